@@ -4,30 +4,30 @@
 internal partial class AreaGrid
 {
 	/// <summary>Adds every area of range to the set.</summary>
-	internal void 쎒(Worksheet.CellRange range)
+	internal void AddRange(Worksheet.CellRange range)
 	{
 		for (int i = 0; i < range.GetAreaCount(); i++)
 		{
 			GridRect area = range.GetAreaRect(i);
-			식(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
+			AddArea(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
 		}
 	}
 
 	/// <summary>Takes every area of range out of the set.</summary>
-	internal void 쀉(Worksheet.CellRange range)
+	internal void RemoveRange(Worksheet.CellRange range)
 	{
 		for (int i = 0; i < range.GetAreaCount(); i++)
 		{
-			쀉(range.GetAreaRect(i));
+			RemoveArea(range.GetAreaRect(i));
 		}
 	}
 
 	/// <summary>Whether the set holds a cell of range.</summary>
-	internal bool 숨(Worksheet.CellRange range)
+	internal bool Intersects(Worksheet.CellRange range)
 	{
 		for (int i = 0; i < range.GetAreaCount(); i++)
 		{
-			if (셳(range.GetAreaRect(i)))
+			if (Intersects(range.GetAreaRect(i)))
 			{
 				return true;
 			}
@@ -38,16 +38,16 @@ internal partial class AreaGrid
 	/// <summary>Whether the set holds a cell of range (as 삾 of one area).</summary>
 	internal bool 삾(Worksheet.CellRange range)
 	{
-		return 숨(range);
+		return Intersects(range);
 	}
 
 	/// <summary>Whether the set holds every cell of range.</summary>
-	internal bool 셳(Worksheet.CellRange range)
+	internal bool ContainsAll(Worksheet.CellRange range)
 	{
 		for (int i = 0; i < range.GetAreaCount(); i++)
 		{
 			GridRect area = range.GetAreaRect(i);
-			if (!뽔(ref area))
+			if (!ContainsAll(ref area))
 			{
 				return false;
 			}
@@ -61,7 +61,7 @@ internal partial class AreaGrid
 	/// A part that is no reference is passed over. (What workbookSet and flag change is not shown
 	/// by the callers.)
 	/// </summary>
-	internal void 뽔(꼖 workbookSet, 霌 locale, string text, ref int row, ref int column, bool flag)
+	internal void ReadSqref(꼖 workbookSet, 霌 locale, string text, ref int row, ref int column, bool flag)
 	{
 		bool first = true;
 		foreach (string part in text.Split(' '))
@@ -82,7 +82,7 @@ internal partial class AreaGrid
 				column = area.MinColumn;
 				first = false;
 			}
-			식(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
+			AddArea(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
 		}
 	}
 
@@ -91,7 +91,7 @@ internal partial class AreaGrid
 	/// gives the top-left cell of the first area, which the formulas written with them are relative
 	/// to.
 	/// </summary>
-	internal void 뽔(XmlPartWriter writer, out int firstRow, out int firstColumn)
+	internal void WriteSqref(XmlPartWriter writer, out int firstRow, out int firstColumn)
 	{
 		firstRow = count != 0 ? areas[0].MinRow : 0;
 		firstColumn = count != 0 ? areas[0].MinColumn : 0;

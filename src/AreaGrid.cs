@@ -23,7 +23,7 @@ internal partial class AreaGrid
 	/// Adds columns firstColumn to lastColumn of rows firstRow to lastRow, cut to the grid; cells
 	/// already in the set are not added twice.
 	/// </summary>
-	internal void 식(int firstColumn, int firstRow, int lastColumn, int lastRow)
+	internal void AddArea(int firstColumn, int firstRow, int lastColumn, int lastRow)
 	{
 		if (firstColumn < 0)
 		{
@@ -50,19 +50,19 @@ internal partial class AreaGrid
 	}
 
 	/// <summary>Takes columns firstColumn to lastColumn of rows firstRow to lastRow out of the set.</summary>
-	internal void 쀉(int firstColumn, int firstRow, int lastColumn, int lastRow)
+	internal void RemoveArea(int firstColumn, int firstRow, int lastColumn, int lastRow)
 	{
 		Remove(firstColumn, firstRow, lastColumn, lastRow);
 	}
 
 	/// <summary>Takes the cells of area out of the set.</summary>
-	internal void 쀉(GridRect area)
+	internal void RemoveArea(GridRect area)
 	{
 		Remove(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
 	}
 
 	/// <summary>Whether the cell at column and row is in the set.</summary>
-	internal bool 쀉(int column, int row)
+	internal bool Contains(int column, int row)
 	{
 		for (int i = 0; i < count; i++)
 		{
@@ -76,36 +76,36 @@ internal partial class AreaGrid
 	}
 
 	/// <summary>Adds every area of other to the set.</summary>
-	internal void 쑇(AreaGrid other)
+	internal void UnionWith(AreaGrid other)
 	{
 		GridRect[] otherAreas = other.areas;
 		int otherCount = other.count;
 		for (int i = 0; i < otherCount; i++)
 		{
 			GridRect area = otherAreas[i];
-			식(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
+			AddArea(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
 		}
 	}
 
 	/// <summary>Adds every area of other to the set (a copy of other's areas into an empty set).</summary>
 	internal void 쎒(AreaGrid other)
 	{
-		쑇(other);
+		UnionWith(other);
 	}
 
 	/// <summary>Takes every area of other out of the set.</summary>
-	internal void 뽔(AreaGrid other)
+	internal void ExceptWith(AreaGrid other)
 	{
 		GridRect[] otherAreas = other.areas;
 		int otherCount = other.count;
 		for (int i = 0; i < otherCount; i++)
 		{
-			쀉(otherAreas[i]);
+			RemoveArea(otherAreas[i]);
 		}
 	}
 
 	/// <summary>Whether the set and other share a cell.</summary>
-	internal bool 쀉(AreaGrid other)
+	internal bool Overlaps(AreaGrid other)
 	{
 		for (int i = 0; i < count; i++)
 		{
@@ -123,7 +123,7 @@ internal partial class AreaGrid
 	}
 
 	/// <summary>Whether the set holds a cell of columns firstColumn to lastColumn of rows firstRow to lastRow.</summary>
-	internal bool 삾(int firstColumn, int firstRow, int lastColumn, int lastRow)
+	internal bool Intersects(int firstColumn, int firstRow, int lastColumn, int lastRow)
 	{
 		for (int i = 0; i < count; i++)
 		{
@@ -137,7 +137,7 @@ internal partial class AreaGrid
 	}
 
 	/// <summary>Keeps only the cells that other holds too.</summary>
-	internal void 삾(AreaGrid other)
+	internal void IntersectWith(AreaGrid other)
 	{
 		GridRect[] kept = new GridRect[4];
 		int keptCount = 0;
@@ -162,19 +162,19 @@ internal partial class AreaGrid
 	}
 
 	/// <summary>Whether the set holds every cell of area.</summary>
-	internal bool 뽔(ref GridRect area)
+	internal bool ContainsAll(ref GridRect area)
 	{
 		AreaGrid rest = new AreaGrid(maxColumn, maxRow);
-		rest.식(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
-		for (int i = 0; i < count && !rest.숨(); i++)
+		rest.AddArea(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
+		for (int i = 0; i < count && !rest.IsEmpty(); i++)
 		{
-			rest.쀉(areas[i]);
+			rest.RemoveArea(areas[i]);
 		}
-		return rest.숨();
+		return rest.IsEmpty();
 	}
 
 	/// <summary>The smallest area that holds every cell of the set (left as it is when the set is empty).</summary>
-	internal void 쀉(ref GridRect bounds)
+	internal void GetBounds(ref GridRect bounds)
 	{
 		if (count == 0)
 		{
@@ -195,15 +195,15 @@ internal partial class AreaGrid
 	}
 
 	/// <summary>Empties the set.</summary>
-	internal void 쀉()
+	internal void Clear()
 	{
 		count = 0;
 	}
 
 	/// <summary>Whether the set holds a cell of area.</summary>
-	internal bool 셳(GridRect area)
+	internal bool Intersects(GridRect area)
 	{
-		return 삾(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
+		return Intersects(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
 	}
 
 	/// <summary>
@@ -211,7 +211,7 @@ internal partial class AreaGrid
 	/// does: the source block repeats over the target block, and what falls outside the target block
 	/// or the grid (lastColumnLimit, lastRowLimit) is cut off.
 	/// </summary>
-	internal void 뽔(AreaGrid source, int sourceColumn1, int sourceRow1, int sourceColumn2, int sourceRow2, int targetColumn1, int targetRow1, int targetColumn2, int targetRow2, int lastColumnLimit, int lastRowLimit)
+	internal void PasteFrom(AreaGrid source, int sourceColumn1, int sourceRow1, int sourceColumn2, int sourceRow2, int targetColumn1, int targetRow1, int targetColumn2, int targetRow2, int lastColumnLimit, int lastRowLimit)
 	{
 		int height = sourceRow2 - sourceRow1 + 1;
 		int width = sourceColumn2 - sourceColumn1 + 1;
@@ -230,7 +230,7 @@ internal partial class AreaGrid
 			{
 				for (int column = targetColumn1; column <= targetColumn2; column += width)
 				{
-					식(firstColumn - sourceColumn1 + column, firstRow - sourceRow1 + row, System.Math.Min(System.Math.Min(lastColumn - sourceColumn1 + column, targetColumn2), lastColumnLimit), System.Math.Min(System.Math.Min(lastRow - sourceRow1 + row, targetRow2), lastRowLimit));
+					AddArea(firstColumn - sourceColumn1 + column, firstRow - sourceRow1 + row, System.Math.Min(System.Math.Min(lastColumn - sourceColumn1 + column, targetColumn2), lastColumnLimit), System.Math.Min(System.Math.Min(lastRow - sourceRow1 + row, targetRow2), lastRowLimit));
 				}
 			}
 		}
@@ -245,7 +245,7 @@ internal partial class AreaGrid
 	/// rowOffset - 1, column alike, as the hyperlinks count it), whose cells go; the cells after it
 	/// move into it, and the areas that then line up are joined.
 	/// </summary>
-	internal AreaGrid 쀉(int row1, int column1, int row2, int column2, int rowOffset, int columnOffset)
+	internal AreaGrid MoveBlock(int row1, int column1, int row2, int column2, int rowOffset, int columnOffset)
 	{
 		row1 -= System.Math.Min(rowOffset, 0);
 		column1 -= System.Math.Min(columnOffset, 0);
@@ -257,14 +257,14 @@ internal partial class AreaGrid
 			outside.Append(area);
 			outside.Remove(column1, row1, column2, row2);
 			outside.Remove(column1 + columnOffset, row1 + rowOffset, column2 + columnOffset, row2 + rowOffset);
-			result.쑇(outside);
+			result.UnionWith(outside);
 			int firstRow = System.Math.Max(area.MinRow, row1);
 			int lastRow = System.Math.Min(area.MaxRow, row2);
 			int firstColumn = System.Math.Max(area.MinColumn, column1);
 			int lastColumn = System.Math.Min(area.MaxColumn, column2);
 			if (firstRow <= lastRow && firstColumn <= lastColumn)
 			{
-				result.식(firstColumn + columnOffset, firstRow + rowOffset, lastColumn + columnOffset, lastRow + rowOffset);
+				result.AddArea(firstColumn + columnOffset, firstRow + rowOffset, lastColumn + columnOffset, lastRow + rowOffset);
 			}
 		}
 		if (rowOffset < 0 || columnOffset < 0)
@@ -277,11 +277,11 @@ internal partial class AreaGrid
 	/// <summary>The set after a block of cells moves, as 쀉(int, int, int, int, int, int) gives it.</summary>
 	internal AreaGrid 뽔(int row1, int column1, int row2, int column2, int rowOffset, int columnOffset)
 	{
-		return 쀉(row1, column1, row2, column2, rowOffset, columnOffset);
+		return MoveBlock(row1, column1, row2, column2, rowOffset, columnOffset);
 	}
 
 	/// <summary>Whether the set holds no cell.</summary>
-	internal bool 숨()
+	internal bool IsEmpty()
 	{
 		return count == 0;
 	}
@@ -291,7 +291,7 @@ internal partial class AreaGrid
 	/// when it holds none there (RuleComparer.뽔(int, int, int): rows before it may be treated
 	/// alike, as no conditional format covers them).
 	/// </summary>
-	internal int 뽔(int firstRow, int lastRow, int column)
+	internal int FindFirstRowInColumn(int firstRow, int lastRow, int column)
 	{
 		int result = lastRow + 1;
 		for (int i = 0; i < count; i++)
@@ -319,7 +319,7 @@ internal partial class AreaGrid
 	/// The number of areas; with validOnly, only those GridRect.IsValid accepts, as the writers
 	/// that skip the others count them (a validation's area count).
 	/// </summary>
-	internal int 뽔(bool validOnly)
+	internal int CountAreas(bool validOnly)
 	{
 		if (!validOnly)
 		{
@@ -448,7 +448,7 @@ internal partial class AreaGrid
 			index = -1;
 		}
 
-		internal bool 삾()
+		internal bool MoveNext()
 		{
 			int total = copy != null ? copyCount : grid.count;
 			if (index + 1 < total)
@@ -459,18 +459,18 @@ internal partial class AreaGrid
 			return false;
 		}
 
-		internal void 뽔(out GridRect area)
+		internal void GetCurrent(out GridRect area)
 		{
 			area = copy != null ? copy[index] : grid.areas[index];
 		}
 
-		internal void 쀉()
+		internal void Reset()
 		{
 			index = -1;
 		}
 
 		/// <summary>Keeps a copy of the set's areas, so that changes to the set do not disturb the reading.</summary>
-		internal void 뽔()
+		internal void KeepCopy()
 		{
 			if (copy == null)
 			{

@@ -294,9 +294,9 @@ internal abstract partial class AxisLayout
             line = A_0;
         }
 
-        internal override 샃 숨()
+        internal override UIElementKind 숨()
         {
-            return 샃.턁;
+            return UIElementKind.LegendAndAxisLabels;
         }
 
         internal override void Paint(ChartRenderState A_0)

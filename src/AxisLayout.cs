@@ -167,13 +167,13 @@ internal abstract partial class AxisLayout
     /// axis, drop tick marks wherever the matching gridlines are shown, and get no title. A
     /// reversed cross axis mirrors which side the axis and its labels sit on.
     /// </summary>
-    internal void Initialize(沥.ChartTypeState.AxisUsage A_0)
+    internal void Initialize(ChartImpl.ChartTypeState.AxisUsage A_0)
     {
         SpreadsheetGear.Charts.AxisType type = axis.Type;
         ChartAxis.AxisOptions options = axis.GetOptions();
         AxisScaleKind kind = axis.GetAxisKind();
-        bool categoryIsVertical = A_0.쓼();
-        isSuppressed = A_0.얱();
+        bool categoryIsVertical = A_0.IsHorizontal();
+        isSuppressed = A_0.HasRadarLabels();
         isReversed = options.GetReversePlotOrder();
         isVisible = axis.IsVisible();
         majorTickMark = axis.MajorTickMark;
@@ -363,9 +363,9 @@ internal abstract partial class AxisLayout
                 // until AdjustForLabels reports that they fit, which happens when it returns true.
                 // Each false return has already changed the rotation or the step, so the loop
                 // moves toward a stop.
-                scale.AdjustForLabels(A_0, 㞞.뽔);
+                scale.AdjustForLabels(A_0, AxisFitStep.ResetTicks);
                 scale.RunPhase(A_0, 㛩.삾);
-                while (!scale.AdjustForLabels(A_0, 㞞.쀉))
+                while (!scale.AdjustForLabels(A_0, AxisFitStep.AdjustToFit))
                 {
                     scale.RunPhase(A_0, 㛩.삾);
                 }
@@ -484,7 +484,7 @@ internal abstract partial class AxisLayout
         return GetTickLayout().GetWidth();
     }
 
-    private 沥 GetChartState()
+    private ChartImpl GetChartState()
     {
         return GetChartContext().GetHost();
     }

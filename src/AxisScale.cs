@@ -48,14 +48,14 @@ internal abstract partial class AxisLayout
             /// or label step, so the caller lays out again, and true once labels fit or nothing
             /// more can change.
             /// </summary>
-            internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
+            internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
             {
                 switch (A_1)
                 {
-                case 㞞.뽔:
+                case AxisFitStep.ResetTicks:
                     AdjustTickCount(100);
                     break;
-                case 㞞.쀉:
+                case AxisFitStep.AdjustToFit:
                 {
                     if (!CanRotateLabels() && !IsAutoLabelStep())
                     {
@@ -152,7 +152,7 @@ internal abstract partial class AxisLayout
                     return;
                 }
                 bool vertical = IsVertical();
-                bool fitToPlot = GetChartContext().GetPlotAreaImpl().셳().IsInnerTarget;
+                bool fitToPlot = GetChartContext().GetPlotAreaImpl().GetLayout().IsInnerTarget;
                 if (vertical)
                 {
                     // Each label gets an equal share of the band along the axis. Across the axis
@@ -307,7 +307,7 @@ internal abstract partial class AxisLayout
                 return ValueToCenterFraction(A_0);
             }
 
-            protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+            protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
             {
                 intervalSpacing = options.GetTickMarkSpacing();
                 autoLabelStep = options.GetTickLabelSpacingIsAuto();
@@ -352,7 +352,7 @@ internal abstract partial class AxisLayout
                     return 2;
                 }
 
-                internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
+                internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
                 {
                     return true;
                 }
@@ -374,7 +374,7 @@ internal abstract partial class AxisLayout
                     A_3 = labelFormat;
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     labelFormat = GetTickLabels().GetNumberFormat();
@@ -497,7 +497,7 @@ internal abstract partial class AxisLayout
                     labelSource.GetLabel(A_0, A_1, out A_2, out A_3);
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     labelSource.Load(GetAxis());
@@ -509,7 +509,7 @@ internal abstract partial class AxisLayout
                     }
                     // Between-category placement can be turned off only under these usage and
                     // group conditions. Otherwise the base default of true remains.
-                    if (A_0.식() && A_1.IsCategoryDataClean())
+                    if (A_0.SupportsDropLines() && A_1.IsCategoryDataClean())
                     {
                         betweenCategories = options.GetAxisBetweenCategories();
                     }
@@ -627,9 +627,9 @@ internal abstract partial class AxisLayout
                     }
                 }
 
-                internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
+                internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
                 {
-                    if (A_1 == 㞞.뽔)
+                    if (A_1 == AxisFitStep.ResetTicks)
                     {
                         // Reset starts from a step of 1 in the data's base unit and clears the
                         // dates, so AdjustTickCount always rebuilds them.
@@ -683,7 +683,7 @@ internal abstract partial class AxisLayout
                     A_3 = labelFormat;
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     labelFormat = GetTickLabels().GetNumberFormat();
@@ -694,7 +694,7 @@ internal abstract partial class AxisLayout
                     labelStep = 1;
                     intervalSpacing = 1;
                     autoLabelStep = autoMajorUnit;
-                    if (A_0.식() && A_1.IsCategoryDataClean())
+                    if (A_0.SupportsDropLines() && A_1.IsCategoryDataClean())
                     {
                         betweenCategories = options.GetAxisBetweenCategories();
                     }
@@ -796,15 +796,15 @@ internal abstract partial class AxisLayout
                 return tickValues.쓼();
             }
 
-            internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
+            internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
             {
                 switch (A_1)
                 {
-                case 㞞.뽔:
+                case AxisFitStep.ResetTicks:
                     majorMultiplier = 1;
                     ComputeNumericTicks();
                     break;
-                case 㞞.쀉:
+                case AxisFitStep.AdjustToFit:
                 {
                     // Only an automatic major unit can be coarsened. The multiplier stops at the
                     // subclass maximum.
@@ -972,7 +972,7 @@ internal abstract partial class AxisLayout
                 A_3 = labelFormat;
             }
 
-            protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+            protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
             {
                 SpreadsheetGear.Charts.AxisType type = options.GetAxisType();
                 switch (type)
@@ -1000,7 +1000,7 @@ internal abstract partial class AxisLayout
                 minorUnit = options.GetMinorUnit();
                 // paddingRatio is 0.165% of the group value.
                 paddingRatio = A_1.GetChartGroupValue() * 0.165 / 100.0;
-                chartKind = A_0.뽔();
+                chartKind = A_0.GetLayout();
             }
 
             protected virtual double ToScaleValue(double A_0)
@@ -1508,7 +1508,7 @@ internal abstract partial class AxisLayout
                     A_2 = labelValue;
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     logBase = options.GetLogBase();
@@ -1676,7 +1676,7 @@ internal abstract partial class AxisLayout
 
         protected abstract int GetItemCount();
 
-        internal abstract bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1);
+        internal abstract bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1);
 
         internal abstract double GetCrossesAt();
 
@@ -1692,7 +1692,7 @@ internal abstract partial class AxisLayout
 
         protected abstract void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3);
 
-        protected abstract void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1);
+        protected abstract void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1);
 
         protected abstract void SaveScaleData();
 
@@ -1751,7 +1751,7 @@ internal abstract partial class AxisLayout
                     lines.Clear();
                     break;
                 }
-                坪 state = GetChartState().턁();
+                坪 state = GetChartState().GetWorkbook();
                 RenderContext renderer = A_0.Renderer;
                 ScanContext style = A_0.Target;
                 RenderDevice units = A_0.DataIsEmpty;
@@ -1920,12 +1920,12 @@ internal abstract partial class AxisLayout
             return options;
         }
 
-        protected 沥 GetChartState()
+        protected ChartImpl GetChartState()
         {
             return GetChartContext().GetHost();
         }
 
-        protected 沥.ChartTypeState.AxisUsage GetUsage()
+        protected ChartImpl.ChartTypeState.AxisUsage GetUsage()
         {
             return GetOptions().GetAxisUsage();
         }
@@ -2340,9 +2340,9 @@ internal abstract partial class AxisLayout
             owner = A_0;
         }
 
-        internal override 샃 숨()
+        internal override UIElementKind 숨()
         {
-            return 샃.큌;
+            return UIElementKind.AxisTitle;
         }
 
         /// <summary>
@@ -2403,7 +2403,7 @@ internal abstract partial class AxisLayout
                     // An auto-positioned title sits beyond the labels. A title excluded from
                     // layout overlaps the plot from the opposite edge, when the chart setting
                     // allows that. It is centred along the plot.
-                    bool included = title.IncludeInLayout || !context.GetPlotAreaImpl().셳().IsSpecialCustom;
+                    bool included = title.IncludeInLayout || !context.GetPlotAreaImpl().GetLayout().IsSpecialCustom;
                     float offset = (included ? GetLabelOffset(A_0) : 0);
                     float left;
                     float top;

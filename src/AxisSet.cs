@@ -31,7 +31,7 @@ internal class AxisSet {
 			return owner.GetChart();
 		}
 
-		internal 沥 ChartImpl() {
+		internal ChartImpl ChartImpl() {
 			return owner.GetHost();
 		}
 
@@ -58,7 +58,7 @@ internal class AxisSet {
 		/// </summary>
 		internal void Rebuild(SpreadsheetGear.Charts.IAxes axes) {
 			sets.식();
-			if (ChartImpl().GetTypeState().삾()) {
+			if (ChartImpl().GetTypeState().HasAxes()) {
 				咖<ChartAxisGroup> groups = ((ChartAxisGroup.AxisGroups)axes).GetGroups();
 				int count = groups.쓼();
 				int index = 0;
@@ -204,19 +204,19 @@ internal class AxisSet {
 	}
 
 	private void Initialize(ChartAxisGroup group) {
-		沥.ChartTypeState.AxisUsage usage = group.GetAxisUsage();
+		ChartImpl.ChartTypeState.AxisUsage usage = group.GetAxisUsage();
 		bool hiddenLayout = Owner().IsChartArea();
-		bool radarLayout = usage.얱();
-		bool noSeries = usage.쓼();
-		if (usage.뽔(SpreadsheetGear.Charts.AxisType.Category, true)) {
+		bool radarLayout = usage.HasRadarLabels();
+		bool noSeries = usage.IsHorizontal();
+		if (usage.HasAxis(SpreadsheetGear.Charts.AxisType.Category, true)) {
 			categoryAxis = CreateLayout(hiddenLayout, radarLayout);
 		}
-		if (usage.뽔(SpreadsheetGear.Charts.AxisType.Value, true)) {
+		if (usage.HasAxis(SpreadsheetGear.Charts.AxisType.Value, true)) {
 			valueAxis = CreateLayout(hiddenLayout, radarLayout);
 		}
 		// A series axis is created only with the hidden layout and when the usage does not rule
 		// series out.
-		if (usage.뽔(SpreadsheetGear.Charts.AxisType.Series, true) && hiddenLayout && !noSeries) {
+		if (usage.HasAxis(SpreadsheetGear.Charts.AxisType.Series, true) && hiddenLayout && !noSeries) {
 			seriesAxis = CreateLayout(hiddenLayout, radarLayout);
 		}
 		// All axes are created before any is configured, and each gets its group axis before the

@@ -464,7 +464,7 @@ internal class BiffRecordStream : BiffStreamBase
 				return 毫.뽔(value & 255, value >> 8 & 255, value >> 16 & 255);
 			case 毫.ColorKind.셳:
 				SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex = (SpreadsheetGear.Themes.ColorSchemeIndex)value;
-				ColorSchemeMapper.뽔(ref schemeIndex);
+				ColorSchemeMapper.SwapLightDark(ref schemeIndex);
 				return 毫.뽔(schemeIndex, tint);
 			default:
 				OnCorruptData();

@@ -31,7 +31,7 @@ internal abstract class BiffStreamBase {
 	protected 坪 workbook;
 	protected 꼖 document;
 	protected CellFormat settings;
-	protected 沥 handler;
+	protected ChartImpl handler;
 	readonly internal int Capacity = 8224;
 	internal BiffStreamBase(int capacity) {
 		Capacity = capacity;
@@ -58,7 +58,7 @@ internal abstract class BiffStreamBase {
 			Position = DataEnd - value;
 		}
 	}
-	internal 沥 Handler {
+	internal ChartImpl Handler {
 		get {
 			return handler;
 		}
@@ -183,7 +183,7 @@ internal abstract class BiffStreamBase {
 	internal void SetContext(Worksheet context) {
 		Context = context;
 	}
-	internal void SetHandler(沥 value) {
+	internal void SetHandler(ChartImpl value) {
 		handler = value;
 	}
 	/// <summary>

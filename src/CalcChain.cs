@@ -137,7 +137,7 @@ internal class CalcChain
 
 	private int tail;
 
-	private 鲴 owner;
+	private ChainGroup owner;
 
 	private 꼖 store;
 
@@ -147,7 +147,7 @@ internal class CalcChain
 
 	internal static readonly CalcChain[] emptyNodes;
 
-	internal CalcChain(꼖 store, 鲴 owner, 鵩 kind, 魊 flags, int order)
+	internal CalcChain(꼖 store, ChainGroup owner, CalcChainKind kind, ChainFlags flags, int order)
 	{
 		this.store = store;
 		this.owner = owner;
@@ -160,11 +160,11 @@ internal class CalcChain
 	[SpecialName]
 	internal bool HasBitOne()
 	{
-		return (ReadFlags() & 魊.쀉) != 0;
+		return (ReadFlags() & ChainFlags.None) != 0;
 	}
 
 	[SpecialName]
-	internal 魊 GetFlags()
+	internal ChainFlags GetFlags()
 	{
 		return ReadFlags();
 	}
@@ -279,31 +279,31 @@ internal class CalcChain
 		int step;
 		switch (chain.GetKind())
 		{
-		case 鵩.쀉:
+		case CalcChainKind.ColumnDeterminant:
 			step = 0;
 			break;
-		case 鵩.삾:
+		case CalcChainKind.WorksheetDeterminant:
 			step = 1;
 			break;
-		case 鵩.셳:
+		case CalcChainKind.WorksheetVolatile:
 			step = 2;
 			break;
-		case 鵩.숨:
+		case CalcChainKind.WorksheetCircular:
 			step = 3;
 			break;
-		case 鵩.식:
+		case CalcChainKind.WorkbookDeterminant:
 			step = 4;
 			break;
-		case 鵩.쎒:
+		case CalcChainKind.WorkbookVolatile:
 			step = 5;
 			break;
-		case 鵩.쑇:
+		case CalcChainKind.WorkbookCircular:
 			step = 6;
 			break;
-		case 鵩.쓼:
+		case CalcChainKind.EngineDeterminant:
 			step = 7;
 			break;
-		case 鵩.얱:
+		case CalcChainKind.EngineVolatile:
 			step = 8;
 			break;
 		default:
@@ -320,7 +320,7 @@ internal class CalcChain
 				chain = chain.owner.Shadowed;
 				break;
 			default:
-				chain = chain.owner.삾;
+				chain = chain.owner.Circular;
 				break;
 			}
 			chain.MergeSlots(synchronize);
@@ -353,37 +353,37 @@ internal class CalcChain
 	[SpecialName]
 	internal bool HasBitSeven()
 	{
-		return (ReadFlags() & 魊.쓼) != 0;
+		return (ReadFlags() & ChainFlags.Marked) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasBitEight()
 	{
-		return (ReadFlags() & 魊.숨) != 0;
+		return (ReadFlags() & ChainFlags.Circular) != 0;
 	}
 
 	[SpecialName]
 	internal bool IsRoot()
 	{
-		return ReadKind() == 鵩.뽔;
+		return ReadKind() == CalcChainKind.Constant;
 	}
 
 	[SpecialName]
 	internal bool HasBitThree()
 	{
-		return (ReadFlags() & 魊.삾) != 0;
+		return (ReadFlags() & ChainFlags.Determinant) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasBitFour()
 	{
-		return (ReadFlags() & 魊.쎒) != 0;
+		return (ReadFlags() & ChainFlags.AllDirty) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasBitFive()
 	{
-		return (ReadFlags() & 魊.쑇) != 0;
+		return (ReadFlags() & ChainFlags.Changed) != 0;
 	}
 
 	[SpecialName]
@@ -403,25 +403,25 @@ internal class CalcChain
 	[SpecialName]
 	internal bool HasBitTwo()
 	{
-		return (ReadFlags() & 魊.식) != 0;
+		return (ReadFlags() & ChainFlags.Dirty) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasBitSix()
 	{
-		return (ReadFlags() & 魊.얱) != 0;
+		return (ReadFlags() & ChainFlags.RecalcRequested) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasBitZero()
 	{
-		return (ReadFlags() & 魊.셳) != 0;
+		return (ReadFlags() & ChainFlags.Volatile) != 0;
 	}
 
 	[SpecialName]
 	internal bool IsBitOneSet()
 	{
-		return (ReadFlags() & 魊.쀉) != 0;
+		return (ReadFlags() & ChainFlags.None) != 0;
 	}
 
 	[SpecialName]
@@ -458,57 +458,57 @@ internal class CalcChain
 	{
 		switch (GetKind())
 		{
-		case 鵩.쀉:
+		case CalcChainKind.ColumnDeterminant:
 			return owner.Primary;
-		case 鵩.삾:
+		case CalcChainKind.WorksheetDeterminant:
 			return owner.Parent.Primary;
-		case 鵩.셳:
+		case CalcChainKind.WorksheetVolatile:
 			return owner.Parent.Shadowed;
-		case 鵩.숨:
-			return owner.Parent.삾;
-		case 鵩.식:
+		case CalcChainKind.WorksheetCircular:
+			return owner.Parent.Circular;
+		case CalcChainKind.WorkbookDeterminant:
 			return owner.Parent.Primary;
-		case 鵩.쎒:
+		case CalcChainKind.WorkbookVolatile:
 			return owner.Parent.Shadowed;
-		case 鵩.쑇:
-			return owner.Parent.삾;
+		case CalcChainKind.WorkbookCircular:
+			return owner.Parent.Circular;
 		default:
 			return null;
 		}
 	}
 
 	[SpecialName]
-	internal 鲴 GetOwner()
+	internal ChainGroup GetOwner()
 	{
 		return owner;
 	}
 
 	[SpecialName]
-	internal 鵩 GetKindGroup()
+	internal CalcChainKind GetKindGroup()
 	{
-		return ReadKind() & 鵩.쳃;
+		return ReadKind() & CalcChainKind.ScopeMask;
 	}
 
 	[SpecialName]
-	internal 鵩 GetKind()
+	internal CalcChainKind GetKind()
 	{
 		return ReadKind();
 	}
 
 	[SpecialName]
-	internal 鵩 GetKindClass()
+	internal CalcChainKind GetKindClass()
 	{
-		return ReadKind() & 鵩.종;
+		return ReadKind() & CalcChainKind.Circular;
 	}
 
 	internal void SetBitSix()
 	{
-		SetFlags(ReadFlags() | 魊.얱);
+		SetFlags(ReadFlags() | ChainFlags.RecalcRequested);
 	}
 
 	internal void SetBitFive()
 	{
-		SetFlags(ReadFlags() | 魊.쑇);
+		SetFlags(ReadFlags() | ChainFlags.Changed);
 	}
 
 	internal void MoveToEnd(int index)
@@ -568,7 +568,7 @@ internal class CalcChain
 		}
 		tail = last;
 		SetDirtyFlag();
-		((鲴)store.calcEngine).쎒();
+		((ChainGroup)store.calcEngine).MarkDirtyToRoot();
 	}
 
 	internal void Append(int index, bool dirty)
@@ -638,24 +638,24 @@ internal class CalcChain
 		CalcChain result = default(CalcChain);
 		switch (GetKind())
 		{
-		case 鵩.쀉:
-		case 鵩.셳:
-			result = owner.삾;
+		case CalcChainKind.ColumnDeterminant:
+		case CalcChainKind.WorksheetVolatile:
+			result = owner.Circular;
 			break;
-		case 鵩.삾:
-			result = owner.삾;
+		case CalcChainKind.WorksheetDeterminant:
+			result = owner.Circular;
 			break;
-		case 鵩.식:
-			result = owner.삾;
+		case CalcChainKind.WorkbookDeterminant:
+			result = owner.Circular;
 			break;
-		case 鵩.쎒:
-			result = owner.삾;
+		case CalcChainKind.WorkbookVolatile:
+			result = owner.Circular;
 			break;
-		case 鵩.쓼:
-			result = owner.삾;
+		case CalcChainKind.EngineDeterminant:
+			result = owner.Circular;
 			break;
-		case 鵩.얱:
-			result = owner.삾;
+		case CalcChainKind.EngineVolatile:
+			result = owner.Circular;
 			break;
 		default:
 			result = this;
@@ -712,8 +712,8 @@ internal class CalcChain
 
 	internal bool Precedes(CalcChain other)
 	{
-		鲴 current = GetOwner();
-		鲴 otherOwner = other.GetOwner();
+		ChainGroup current = GetOwner();
+		ChainGroup otherOwner = other.GetOwner();
 		if (this == other)
 		{
 			return true;
@@ -1123,32 +1123,32 @@ internal class CalcChain
 	{
 		// Each negative mask clears one bit: -65 clears 64, -17 clears 16, -33 clears 32, -129
 		// clears 128, -9 clears 8, and -49 clears both 16 and 32.
-		SetFlags(ReadFlags() & (魊)(-65));
+		SetFlags(ReadFlags() & (ChainFlags)(-65));
 	}
 
 	internal void ClearDirty()
 	{
-		SetFlags(ReadFlags() & (魊)(-17));
+		SetFlags(ReadFlags() & (ChainFlags)(-17));
 	}
 
 	internal void ClearBitFive()
 	{
-		SetFlags(ReadFlags() & (魊)(-33));
+		SetFlags(ReadFlags() & (ChainFlags)(-33));
 	}
 
 	internal void ClearBitSix()
 	{
-		SetFlags(ReadFlags() & (魊)(-129));
+		SetFlags(ReadFlags() & (ChainFlags)(-129));
 	}
 
 	internal void ClearDirtyAndBitFive()
 	{
-		SetFlags(ReadFlags() & (魊)(-49));
+		SetFlags(ReadFlags() & (ChainFlags)(-49));
 	}
 
 	internal void ClearFlag8()
 	{
-		SetFlags(ReadFlags() & (魊)(-9));
+		SetFlags(ReadFlags() & (ChainFlags)(-9));
 	}
 
 	internal bool CollectRanges(CalcEngine handler, int generation)
@@ -1174,22 +1174,22 @@ internal class CalcChain
 
 	internal void SetBitSeven()
 	{
-		SetFlags(ReadFlags() | 魊.쓼);
+		SetFlags(ReadFlags() | ChainFlags.Marked);
 	}
 
 	internal void SetBitFour()
 	{
-		SetFlags(ReadFlags() | 魊.쎒);
+		SetFlags(ReadFlags() | ChainFlags.AllDirty);
 	}
 
 	internal void MarkPendingClean()
 	{
-		SetFlags((ReadFlags() | 魊.쑇 | 魊.식) & (魊)(-17));
+		SetFlags((ReadFlags() | ChainFlags.Changed | ChainFlags.Dirty) & (ChainFlags)(-17));
 	}
 
 	internal void MarkPending()
 	{
-		SetFlags((ReadFlags() | 魊.쑇) & (魊)(-17));
+		SetFlags((ReadFlags() | ChainFlags.Changed) & (ChainFlags)(-17));
 	}
 
 	internal void Invalidate(bool merge)
@@ -1206,20 +1206,20 @@ internal class CalcChain
 		SetBitSix();
 		if (owner != null)
 		{
-			owner.쑇();
+			owner.MarkPending();
 		}
 	}
 
 	internal void MarkDirty()
 	{
-		SetFlags(ReadFlags() | 魊.식);
-		if (owner != null && !owner.줺())
+		SetFlags(ReadFlags() | ChainFlags.Dirty);
+		if (owner != null && !owner.IsMarkedDirty())
 		{
-			owner.쎒();
+			owner.MarkDirtyToRoot();
 		}
 	}
 
-	internal void ForEachRange(깡 visitor)
+	internal void ForEachRange(ChainRunAction visitor)
 	{
 		for (int i = 0; i < slots.Length; i++)
 		{
@@ -1273,7 +1273,7 @@ internal class CalcChain
 
 	internal void SetDirtyFlag()
 	{
-		SetFlags(ReadFlags() | 魊.식);
+		SetFlags(ReadFlags() | ChainFlags.Dirty);
 	}
 
 	internal void RefreshIfBitSix()
@@ -1293,9 +1293,9 @@ internal class CalcChain
 		}
 		// Work is done only when either bit of 식 or 쎒 is still clear; once both are set, a
 		// repeated call changes nothing.
-		if ((ReadFlags() & (魊.식 | 魊.쎒)) != (魊.식 | 魊.쎒))
+		if ((ReadFlags() & (ChainFlags.Dirty | ChainFlags.AllDirty)) != (ChainFlags.Dirty | ChainFlags.AllDirty))
 		{
-			SetFlags(ReadFlags() | (魊.식 | 魊.쎒));
+			SetFlags(ReadFlags() | (ChainFlags.Dirty | ChainFlags.AllDirty));
 			ClearBitSix();
 			CellColumn.ChainLink[] links = GetLinks();
 			for (int i = 0; i < slots.Length; i++)
@@ -1352,7 +1352,7 @@ internal class CalcChain
 				formula.Rebind(engine);
 				// Bit 4096 of the state changed during the refresh, so the formula is replaced
 				// with the wrapped or rebuilt form and stored back in its link.
-				if ((((ushort)oldState ^ (ushort)formula.GetFlags()) & 4096) != 0 && !壔.Formula2.뽔(formula.屝()))
+				if ((((ushort)oldState ^ (ushort)formula.GetFlags()) & 4096) != 0 && !壔.Formula2.IsArrayOrDataTable(formula.GetArrayFormulaFlags()))
 				{
 					if ((oldState & 壔.NodeFlags.종) == 0)
 					{
@@ -1390,19 +1390,19 @@ internal class CalcChain
 	}
 
 	[SpecialName]
-	private 鵩 ReadKind()
+	private CalcChainKind ReadKind()
 	{
-		return (鵩)kind;
+		return (CalcChainKind)kind;
 	}
 
 	[SpecialName]
-	private 魊 ReadFlags()
+	private ChainFlags ReadFlags()
 	{
-		return (魊)flags;
+		return (ChainFlags)flags;
 	}
 
 	[SpecialName]
-	private void SetFlags(魊 value)
+	private void SetFlags(ChainFlags value)
 	{
 		flags = (byte)value;
 	}

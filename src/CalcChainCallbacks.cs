@@ -12,4 +12,4 @@ internal delegate void ChainLinkVisitor(ref CellColumn.ChainLink link, int index
 /// <summary>
 /// Called for each run of a chain with its first and last link index.
 /// </summary>
-internal delegate void 깡(ref int first, ref int last);
+internal delegate void ChainRunAction(ref int first, ref int last);

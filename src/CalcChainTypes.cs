@@ -5,36 +5,36 @@
 /// values, masks the class with 종 and the scope with 쳃, and refreshes volatile formulas only
 /// below 17.
 /// </summary>
-internal enum 鵩
+internal enum CalcChainKind
 {
 	/// <summary>Constant (a root chain).</summary>
-	뽔 = 0,
+	Constant = 0,
 	/// <summary>ColumnDeterminant.</summary>
-	쀉 = 4,
+	ColumnDeterminant = 4,
 	/// <summary>WorksheetDeterminant.</summary>
-	삾 = 8,
+	WorksheetDeterminant = 8,
 	/// <summary>WorksheetVolatile.</summary>
-	셳 = 9,
+	WorksheetVolatile = 9,
 	/// <summary>WorksheetCircular.</summary>
-	숨 = 10,
+	WorksheetCircular = 10,
 	/// <summary>WorkbookDeterminant.</summary>
-	식 = 12,
+	WorkbookDeterminant = 12,
 	/// <summary>WorkbookVolatile.</summary>
-	쎒 = 13,
+	WorkbookVolatile = 13,
 	/// <summary>WorkbookCircular.</summary>
-	쑇 = 14,
+	WorkbookCircular = 14,
 	/// <summary>EngineDeterminant.</summary>
-	쓼 = 16,
+	EngineDeterminant = 16,
 	/// <summary>EngineVolatile.</summary>
-	얱 = 17,
+	EngineVolatile = 17,
 	/// <summary>EngineCircular.</summary>
-	왦 = 18,
+	EngineCircular = 18,
 	/// <summary>Circular (the class bits).</summary>
-	종 = 2,
+	Circular = 2,
 	/// <summary>New.</summary>
-	짯 = 20,
+	New = 20,
 	/// <summary>The scope bits.</summary>
-	쳃 = 28
+	ScopeMask = 28
 }
 
 /// <summary>
@@ -44,24 +44,24 @@ internal enum 鵩
 /// 16 and 얱 before it clears 128, and clears 식 and 쎒 together (-49).
 /// </summary>
 [System.Flags]
-internal enum 魊
+internal enum ChainFlags
 {
 	/// <summary>No caller shows a bit of its own.</summary>
-	쀉 = 0,
+	None = 0,
 	/// <summary>Determinant chain.</summary>
-	삾 = 1,
+	Determinant = 1,
 	/// <summary>Volatile chain.</summary>
-	셳 = 2,
+	Volatile = 2,
 	/// <summary>Circular chain.</summary>
-	숨 = 4,
+	Circular = 4,
 	/// <summary>Marked.</summary>
-	쓼 = 8,
+	Marked = 8,
 	/// <summary>Dirty.</summary>
-	식 = 16,
+	Dirty = 16,
 	/// <summary>AllDirty.</summary>
-	쎒 = 32,
+	AllDirty = 32,
 	/// <summary>Changed.</summary>
-	쑇 = 64,
+	Changed = 64,
 	/// <summary>RecalcRequested.</summary>
-	얱 = 128
+	RecalcRequested = 128
 }

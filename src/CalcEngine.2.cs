@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-internal sealed partial class CalcEngine : 鲴 {
+internal sealed partial class CalcEngine : ChainGroup {
   internal partial struct FormulaParser {
     /// <summary>
     /// Reference operators, which fall between Intersect and Range in TokenKind order, force the
@@ -80,7 +80,7 @@ internal sealed partial class CalcEngine : 鲴 {
       this.SetOperandClass(currentOp);
       // The operand must be resolved under the percent's operand class before it is wrapped. After
       // wrapping, the class can no longer be applied to the inner node.
-      壔.Formula2.뽔(ref this, ref this.formulas[kernelIndex]);
+      壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
       hasError = savedError;
       operatorState = savedClass;
       this.formulas[kernelIndex] = new 壔.PercentNode(this.formulas[kernelIndex]);
@@ -97,10 +97,10 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     private static bool IsReferenceOperand(壔.Formula2 node) {
-      while (node.턁() == 壔.儍.쀉.츭) {
+      while (node.GetCode() == 壔.儍.쀉.츭) {
         node = node.GetChild(0);
       }
-      return ((int)node.턁() & 96) == 32;
+      return ((int)node.GetCode() & 96) == 32;
     }
 
     /// <summary>
@@ -115,9 +115,9 @@ internal sealed partial class CalcEngine : 鲴 {
       // The right operand sits at the top slot and is resolved first. kernelIndex then drops to
       // the left operand, and kernelIndex + 1 still addresses the right operand in the switch
       // below.
-      壔.Formula2.뽔(ref this, ref this.formulas[kernelIndex]);
+      壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
       kernelIndex--;
-      壔.Formula2.뽔(ref this, ref this.formulas[kernelIndex]);
+      壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
       hasError = savedError;
       operatorState = savedClass;
       switch (op) {
@@ -199,11 +199,11 @@ internal sealed partial class CalcEngine : 鲴 {
         OperandClass savedClass = operatorState;
         bool savedError = hasError;
         this.SetOperandClass(op);
-        壔.Formula2.뽔(ref this, ref this.formulas[kernelIndex]);
+        壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
         hasError = savedError;
         operatorState = savedClass;
         壔.Formula2 node = this.formulas[kernelIndex];
-        if (node.턁() != 壔.儍.쀉.컢) {
+        if (node.GetCode() != 壔.儍.쀉.컢) {
           if (op == 壔.儍.쀉.쳃) {
             bool folded = false;
             // A startCount of 0 means the literal is the first operand parsed. Only then is a

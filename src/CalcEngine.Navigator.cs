@@ -26,7 +26,7 @@ internal sealed partial class CalcEngine
 		{
 			this.EnsureUpToDate();
 		}
-		if (base.줺() && !this.Recalculate(nested))
+		if (base.IsMarkedDirty() && !this.Recalculate(nested))
 		{
 			Host.RaiseEndCalculate(账.숨);
 		}

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 
-internal sealed partial class CalcEngine : 鲴
+internal sealed partial class CalcEngine : ChainGroup
 {
 	internal CompilerState GetFrame()
 	{
@@ -196,7 +196,7 @@ internal sealed partial class CalcEngine : 鲴
 		ranges[lastVersion].Chain = unit;
 		ranges[lastVersion++].Index = offset;
 	}
-	internal bool Calculate(鲴 group, ref CalcContext context)
+	internal bool Calculate(ChainGroup group, ref CalcContext context)
 	{
 		CalcChain[] units = null;
 		if (this.CalculateRoot(ref context))
@@ -212,10 +212,10 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			for (int i = 0; i < Passes.Length; i++)
 			{
-				鵩 level = Passes[i];
+				CalcChainKind level = Passes[i];
 				// Passes are ordered by level, so the loop stops once it passes the level of the
 				// group's tail because no deeper units can exist.
-				if (level > group.삾.GetKind())
+				if (level > group.Circular.GetKind())
 				{
 					break;
 				}
@@ -347,7 +347,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		return false;
 	}
-	private void CollectNodes(鲴 group, ref CalcContext context, 鵩 level)
+	private void CollectNodes(ChainGroup group, ref CalcContext context, CalcChainKind level)
 	{
 		if (this.IsCancelled())
 		{
@@ -358,22 +358,22 @@ internal sealed partial class CalcEngine : 鲴
 		if (level < group.Primary.GetKind())
 		{
 			int count;
-			if ((count = group.짯()) != 0)
+			if ((count = group.GetCount()) != 0)
 			{
-				鲴[] groups;
+				ChainGroup[] groups;
 				if ((groups = group.GetChildren()) != null)
 				{
 					for (int i = 0; i < count; i++)
 					{
-						鲴 child;
-						if ((child = groups[i]).줺())
+						ChainGroup child;
+						if ((child = groups[i]).IsMarkedDirty())
 						{
 							this.CollectNodes(child, ref context, level);
 						}
 					}
 					return;
 				}
-				CalcChain[] units = group.종();
+				CalcChain[] units = group.GetChannels();
 				for (int j = 0; j < count; j++)
 				{
 					CalcChain unit;
@@ -420,13 +420,13 @@ internal sealed partial class CalcEngine : 鲴
 				}
 			}
 		}
-		else if (!group.삾.IsEmptyNode())
+		else if (!group.Circular.IsEmptyNode())
 		{
-			this.AddNode(group.삾);
+			this.AddNode(group.Circular);
 		}
 		else
 		{
-			group.삾.ClearDirty();
+			group.Circular.ClearDirty();
 			// With its last list empty the group itself is clean (鲴.줺 is what CollectNodes asks
 			// before it visits a group), so later collections stop visiting it.
 			group.ClearDirty();
@@ -449,7 +449,7 @@ internal sealed partial class CalcEngine : 鲴
 	}
 	internal bool Recalculate(bool nested)
 	{
-		if (base.줺())
+		if (base.IsMarkedDirty())
 		{
 			if (!nested)
 			{

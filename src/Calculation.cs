@@ -2,7 +2,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.CustomFunctions;
 
-internal sealed partial class CalcEngine : 鲴
+internal sealed partial class CalcEngine : ChainGroup
 {
 	#region Node factories
 
@@ -1079,7 +1079,7 @@ internal sealed partial class CalcEngine : 鲴
 		RootUnit.RemoveAll(book);
 		Primary.RemoveAll(book);
 		Shadowed.RemoveAll(book);
-		base.삾.RemoveAll(book);
+		base.Circular.RemoveAll(book);
 	}
 
 #if CALC_UNCALLED_READABLE

@@ -1,4 +1,4 @@
-internal sealed partial class CalcEngine : 鲴
+internal sealed partial class CalcEngine : ChainGroup
 {
 	internal readonly 壔.Formula2 EmptyArgument = new 壔.BlankNode();
 
@@ -67,7 +67,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	private System.Func<int, System.Threading.Tasks.ParallelLoopState, CalcEngine.CompilerState, CalcEngine.CompilerState> parallelReduce;
 
-	private static readonly 鵩[] Passes;
+	private static readonly CalcChainKind[] Passes;
 
 	private CalcEngine.ChainPosition[] ranges = new CalcEngine.ChainPosition[1];
 
@@ -151,13 +151,13 @@ internal sealed partial class CalcEngine : 鲴
 		if (!Host.NeverRecalc)
 		{
 			this.EnsureUpToDate();
-			return base.줺();
+			return base.IsMarkedDirty();
 		}
 		return false;
 	}
 
 	internal CalcEngine(꼖 workbook)
-		: base(workbook, (鲴)null, 鵩.쓼)
+		: base(workbook, (ChainGroup)null, CalcChainKind.EngineDeterminant)
 	{
 		Host = workbook;
 		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().ListSeparator().ToString(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Binary, 壔.儍.쀉.쪤);
@@ -169,8 +169,8 @@ internal sealed partial class CalcEngine : 鲴
 		cells = new 壔.Formula2[512];
 		dirtyCells = new 綘<壔.Formula2>.뽔(7);
 		definedNameCache = new 綘<壔.另>.뽔(7);
-		ColumnRange = new CalcChain(workbook, this, 鵩.짯, 魊.쀉, 0);
-		RootUnit = new CalcChain(workbook, this, 鵩.뽔, 魊.쀉, 0);
+		ColumnRange = new CalcChain(workbook, this, CalcChainKind.New, ChainFlags.None, 0);
+		RootUnit = new CalcChain(workbook, this, CalcChainKind.Constant, ChainFlags.None, 0);
 		Position = default(PendingWork);
 		Scope = default(CalcEngine.FormulaParser);
 		this.navigators = new System.Collections.Generic.LinkedList<CellColumn.Navigator>();
@@ -340,7 +340,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			// The Calculated event is raised only when there was work to do and
 			// CompleteCalculation returned false.
-			if (base.줺() && !this.Recalculate(force))
+			if (base.IsMarkedDirty() && !this.Recalculate(force))
 			{
 				Host.RaiseEndCalculate(账.숨);
 			}
@@ -788,7 +788,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			return null;
 		}
-		return new 壔.忦(sheet, range, formula);
+		return new 壔.RangeFormula(sheet, range, formula);
 	}
 
 #if CALC_UNCALLED_READABLE

@@ -2,9 +2,9 @@
 /// The capacity limits of a free-list array (FreeListArray's TLimits): 찎 is the soft capacity,
 /// 쳃 the maximum capacity.
 /// </summary>
-internal interface 㤃
+internal interface IFreeListLimits
 {
-	int 찎();
+	int GetSoftCapacity();
 
-	int 쳃();
+	int GetMaxCapacity();
 }

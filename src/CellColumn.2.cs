@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-internal partial class CellColumn : 㡎
+internal partial class CellColumn : IStorageRelocator
 {
 	/// <summary>
 	/// Walks runs of same-kind cells from StartRow to EndRow and either marks rows (CollectRows) or
@@ -1027,7 +1027,7 @@ internal partial class CellColumn : 㡎
 		}
 		result = Dependencies().sheetRegistry.Allocate();
 		ChainLinks()[result].뽔(this, row, row, row - 1, formula);
-		formula.啋();
+		formula.AddUse();
 		return result;
 	}
 
@@ -1035,10 +1035,10 @@ internal partial class CellColumn : 㡎
 	{
 		// The reference taken here is balanced by releasing the link when nothing ended up owning
 		// it.
-		formula.啋();
+		formula.AddUse();
 		int index = AllocateSlot<Worksheet.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
 		int link = LinkFormula(row, formula);
-		formula.堟(Calculator());
+		formula.ReleaseUse(Calculator());
 		Cells.Items[index].InitializeEmpty(Context, link, ref CellSlots.Items[index]);
 		if (ChainLinks()[link].폕() == null)
 		{
@@ -1053,7 +1053,7 @@ internal partial class CellColumn : 㡎
 	{
 		if (retain)
 		{
-			formula.啋();
+			formula.AddUse();
 		}
 		int slot = AllocateSlot<Worksheet.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
 		Cells.Items[slot].InitializeFormula(this, row, formula, ref CellSlots.Items[slot]);

@@ -4,17 +4,17 @@ using System.Runtime.CompilerServices;
 using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear;
 
-internal partial class CellColumn : 㡎
+internal partial class CellColumn : IStorageRelocator
 {
-	internal struct Block : 㤃
+	internal struct Block : IFreeListLimits
 	{
         [SpecialName]
-        public int 찎()
+        public int GetSoftCapacity()
 		{
 			return 関.뽔();
 		}
         [SpecialName]
-        public int 쳃()
+        public int GetMaxCapacity()
 		{
 			return 関.쪤;
 		}
@@ -240,7 +240,7 @@ internal partial class CellColumn : 㡎
 	/// cleared and the call retried. Just before a following run of that kind, that run grows back
 	/// by one. Otherwise a new one-row segment is inserted.
 	/// </summary>
-	private int AllocateSlot<T, TBlock>(ref FreeListArray<T, TBlock> values, int row, CellColumn.CellKind kind, bool notify) where TBlock : struct, 㤃
+	private int AllocateSlot<T, TBlock>(ref FreeListArray<T, TBlock> values, int row, CellColumn.CellKind kind, bool notify) where TBlock : struct, IFreeListLimits
 	{
 		関.쀉(row, 関.뽔());
 		int index = this.FindSegmentIndex(row);
@@ -278,7 +278,7 @@ internal partial class CellColumn : 㡎
 		}
 		return this.AddSegment<T, TBlock>(ref values, this.Segments.ToLogical(index) + 1, kind, row, 1);
 	}
-	private void CopyRepeated<T, TBlock>(ref FreeListArray<T, TBlock> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<T, TBlock> sourceValues, int sourceRow, int sourceOffset, int period) where TBlock : struct, 㤃
+	private void CopyRepeated<T, TBlock>(ref FreeListArray<T, TBlock> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<T, TBlock> sourceValues, int sourceRow, int sourceOffset, int period) where TBlock : struct, IFreeListLimits
 	{
 		int offset = this.AllocateSlots<T, TBlock>(ref target, row, count, kind, notify, notify);
 		if (sourceOffset < 0)
@@ -298,7 +298,7 @@ internal partial class CellColumn : 㡎
 			count -= chunk;
 		}
 	}
-	private void CopyBlock<T, TBlock>(ref FreeListArray<T, TBlock> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<T, TBlock> sourceValues, int sourceRow, int sourceOffset) where TBlock : struct, 㤃
+	private void CopyBlock<T, TBlock>(ref FreeListArray<T, TBlock> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<T, TBlock> sourceValues, int sourceRow, int sourceOffset) where TBlock : struct, IFreeListLimits
 	{
 		int offset = this.AllocateSlots<T, TBlock>(ref target, row, count, kind, notify, notify);
 		if (sourceOffset < 0)
@@ -419,7 +419,7 @@ internal partial class CellColumn : 㡎
 	/// Same as AllocateSlot, but for count rows. release lets the existing occupants of reused
 	/// slots go before they are overwritten.
 	/// </summary>
-	private int AllocateSlots<T, TBlock>(ref FreeListArray<T, TBlock> values, int row, int count, CellColumn.CellKind kind, bool notify, bool release) where TBlock : struct, 㤃
+	private int AllocateSlots<T, TBlock>(ref FreeListArray<T, TBlock> values, int row, int count, CellColumn.CellKind kind, bool notify, bool release) where TBlock : struct, IFreeListLimits
 	{
 		関.쀉(row + count - 1, 関.뽔());
 		int index = this.FindSegmentIndex(row);
@@ -1029,7 +1029,7 @@ internal partial class CellColumn : 㡎
 	/// are skipped. For formula cells, their double slots are packed into a parallel array in the
 	/// same order.
 	/// </summary>
-	private void Compact<T, TBlock>(ref FreeListArray<T, TBlock> values, T[] buffer, int start, int count, ref int position, int rangeStart, int rangeEnd) where TBlock : struct, 㤃
+	private void Compact<T, TBlock>(ref FreeListArray<T, TBlock> values, T[] buffer, int start, int count, ref int position, int rangeStart, int rangeEnd) where TBlock : struct, IFreeListLimits
 	{
 		int segmentCount = this.SegmentCount();
 		CellColumn.Segment[] segments = this.Segments.Storage;
@@ -1233,7 +1233,7 @@ internal partial class CellColumn : 㡎
 	internal void NotifyRow(int row)
 	{
 	}
-	void 㡎.삾<T, TBlock>(ref FreeListArray<T, TBlock> values, T[] buffer, int start, int count, ref int position, int rangeStart, int rangeEnd)
+	void IStorageRelocator.MoveItems<T, TBlock>(ref FreeListArray<T, TBlock> values, T[] buffer, int start, int count, ref int position, int rangeStart, int rangeEnd)
 	{
 		this.Compact<T, TBlock>(ref values, buffer, start, count, ref position, rangeStart, rangeEnd);
 	}

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class CellColumn : 㡎
+internal partial class CellColumn : IStorageRelocator
 {
     internal int FindMatch(ref CalcEngine.CalcContext ctx, 壔.凇 criterion)
     {

@@ -84,9 +84,9 @@ internal partial class CellDecoration : UIElement.Appearance
     /// <summary>
     /// The element kind: V0 sg_쥏.비 = 1, which 샃 does not name yet.
     /// </summary>
-    internal override 샃 숨()
+    internal override UIElementKind 숨()
     {
-        return (샃)1;
+        return (UIElementKind)1;
     }
     internal void ClearStyles()
     {

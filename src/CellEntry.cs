@@ -5,7 +5,7 @@
 /// The span's first and last columns hide LayoutElement's X/width accessors (V1 callers cast to
 /// LayoutElement for those: ThisFileGetsRenamed.cs SegmentCollection.뽔(另, CellEntry)).
 /// </summary>
-internal class CellEntry : 䪵, 䗂, 䑘
+internal class CellEntry : 䪵, ILayoutBlock, 䑘
 {
 	private int firstColumn;
 	private int lastColumn;
@@ -61,43 +61,43 @@ internal class CellEntry : 䪵, 䗂, 䑘
 		return true;
 	}
 
-	int 䗂.쳃()
+	int ILayoutBlock.GetAnchorRow()
 	{
 		return 쟐();
 	}
 
-	int 䗂.쵸()
+	int ILayoutBlock.쵸()
 	{
 		return 삾();
 	}
 
-	int 䗂.츭()
+	int ILayoutBlock.츭()
 	{
 		return 쀉();
 	}
 
-	䟡 䗂.쾗()
+	CellTextSegment ILayoutBlock.GetSegment()
 	{
 		// Cell entries carry no segment; callers must handle null.
 		return null;
 	}
 
-	CellEntry 䗂.컢()
+	CellEntry ILayoutBlock.GetEntry()
 	{
 		return this;
 	}
 
-	헹 䗂.큌()
+	헹 ILayoutBlock.GetOuterBounds()
 	{
 		return GetEntryBounds();
 	}
 
-	bool 䗂.쪤(RenderPass state)
+	bool ILayoutBlock.RefreshBlock(RenderPass state)
 	{
 		return 삾(state);
 	}
 
-	void 䗂.뽔(RenderContext context, ScanContext target)
+	void ILayoutBlock.DrawBlock(RenderContext context, ScanContext target)
 	{
 		Draw(context, target);
 	}
@@ -105,32 +105,32 @@ internal class CellEntry : 䪵, 䗂, 䑘
 	/// <summary>
 	/// A row's cell entries kept as UI elements (V1 䜬.EntryList; V0 sg_춅.aaw).
 	/// </summary>
-	internal class EntryList : UIElement.UIList<CellEntry>, 䙷
+	internal class EntryList : UIElement.UIList<CellEntry>, ILayoutBlockList
 	{
-		䗂 䙷.쑇(int index)
+		ILayoutBlock ILayoutBlockList.GetItem(int index)
 		{
 			return this[index];
 		}
 
-		void 䙷.쑇(int index, 䗂 item)
+		void ILayoutBlockList.SetItem(int index, ILayoutBlock item)
 		{
 			// Setting null stores null; any other value stores its entry, so entries from other
 			// lists can be placed here.
-			this[index] = item != null ? item.컢() : null;
+			this[index] = item != null ? item.GetEntry() : null;
 		}
 
-		䟡.SegmentCollection 䙷.쑇()
+		CellTextSegment.SegmentCollection ILayoutBlockList.GetSegments()
 		{
 			// This list keeps no segments; the segment view is always null.
 			return null;
 		}
 
-		CellEntry.EntryList 䙷.쓼()
+		CellEntry.EntryList ILayoutBlockList.GetEntries()
 		{
 			return this;
 		}
 
-		int 䙷.얱()
+		int ILayoutBlockList.GetCount()
 		{
 			return Count();
 		}
@@ -149,19 +149,19 @@ internal class CellEntry : 䪵, 䗂, 䑘
 			return Acquire();
 		}
 
-		CellEntry 䙷.쑇(RenderPass state)
+		CellEntry ILayoutBlockList.AcquireEntry(RenderPass state)
 		{
 			return Add(state);
 		}
 
 		/// <summary>Trims count entries off the end (_.4.2.cs after compacting).</summary>
-		void 䙷.쑇(int index, int count)
+		void ILayoutBlockList.RemoveBlocks(int index, int count)
 		{
 			RemoveRange(index, count);
 		}
 
 		/// <summary>Drops the entries down to count (_.4.2.cs Reset(0): all at once).</summary>
-		void 䙷.Reset(int count)
+		void ILayoutBlockList.Reset(int count)
 		{
 			Truncate(count);
 		}

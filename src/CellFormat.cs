@@ -1780,7 +1780,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 						default:
 							writer.WriteInt16((int)毫.뽔(color.짯()));
 							SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex = color.쎒();
-							ColorSchemeMapper.뽔(ref schemeIndex);
+							ColorSchemeMapper.SwapLightDark(ref schemeIndex);
 							writer.WriteInt32((int)schemeIndex);
 							break;
 					}

@@ -11,7 +11,7 @@ partial class Worksheet
                 /// cellFormat holds the colour to match as a differential format.
                 /// </summary>
                 private SpreadsheetGear.AutoFilterOperator colorOperator;
-                private 潴 cellFormat;
+                private DifferentialFormat cellFormat;
 
                 internal CellInterior(AutoFilterColumn column, SpreadsheetGear.AutoFilterOperator filterOperator, SpreadsheetGear.Color color) : base(column)
                 {
@@ -30,7 +30,7 @@ partial class Worksheet
                     var formats = column.owner.owner.ckd.횩();
                     var format = formats.TakeSpare();
                     format.쓼();
-                    var fill = format.쎒();
+                    var fill = format.GetOrCreateFill();
                     fill.AddFlags(Fill.FillFlags.All);
                     fill.ApplyPattern(source.Pattern);
                     switch (source.Pattern)
@@ -69,7 +69,7 @@ partial class Worksheet
                     var formats = cmy.owner.owner.ckd.횩();
                     var format = formats.TakeSpare();
                     format.쓼();
-                    var fill = format.쎒();
+                    var fill = format.GetOrCreateFill();
                     fill.AddFlags(Fill.FillFlags.All);
                     // FontColor stores its colour in the fill with the same layout as CellColor.
                     // MatchesCell and GetFilterColor then read it back from 윛 with a font flag.
@@ -116,7 +116,7 @@ partial class Worksheet
 
                 internal override void cmz()
                 {
-                    ((SharedItem<潴, 潴.DifferentialFormatCollection>)cellFormat).AddReference();
+                    ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)cellFormat).AddReference();
                 }
 
                 /// <summary>
@@ -135,7 +135,7 @@ partial class Worksheet
 
                 internal override void bda()
                 {
-                    ((SharedItem<潴, 潴.DifferentialFormatCollection>)cellFormat).Release();
+                    ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)cellFormat).Release();
                 }
 
                 /// <summary>
@@ -151,7 +151,7 @@ partial class Worksheet
                     var format = formats.TakeSpare();
                     format.삾(reader);
                     cellFormat = formats.Intern(format);
-                    var fill = cellFormat.셳();
+                    var fill = cellFormat.GetFill();
                     if (fontColor)
                         colorOperator = (fill != null && fill.GetPattern() == SpreadsheetGear.Pattern.Solid &&
                             fill.GetPatternColor().윛()) ? SpreadsheetGear.AutoFilterOperator.AutomaticFontColor :
@@ -176,7 +176,7 @@ partial class Worksheet
                     if (cellFormat == null)
                         state.reader.ThrowCorrupt();
 
-                    var fill = cellFormat.쎒();
+                    var fill = cellFormat.GetOrCreateFill();
                     if (colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
                     {
                         if (fill.GetPatternColor().쑇() == 0)

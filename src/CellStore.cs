@@ -631,7 +631,7 @@ internal partial class CellColumn {
 		/// from the middle splits the run, and the tail becomes a new segment that segmentIndex
 		/// then points to.
 		/// </summary>
-		internal void RemoveItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, 㤃 {
+		internal void RemoveItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, IFreeListLimits {
 			if (offset == 0) {
 				list.Free(DataOffset, count);
 				if (Length != count) {
@@ -661,7 +661,7 @@ internal partial class CellColumn {
 		/// Cuts the values out of the list, and the value list may move the run's data. Formula
 		/// runs also cut their matching CellSlots so the two stay aligned.
 		/// </summary>
-		internal void CutItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, 㤃 {
+		internal void CutItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, IFreeListLimits {
 			int newOffset = list.RemoveRange(DataOffset, Length, offset, count);
 			if (typeof(T) == typeof(Worksheet.ArrayGuard)) {
 				store.CellSlots.RemoveRange(DataOffset, Length, offset, count);

@@ -6,7 +6,7 @@ class 䋮 : 䑘, TextCollector
     /// Per-row list of cell elements, kept sorted by column; it also owns the glyph storage those
     /// elements' text segments point into.
     /// </summary>
-    internal class CellBlockList : 咖<䑘>, 快, 㡎, 䔍
+    internal class CellBlockList : 咖<䑘>, 快, IStorageRelocator, 䔍
     {
         FreeListArray<CharacterInfo, GlyphStoreLimits> glyphs;
         ScanContext cache;
@@ -103,7 +103,7 @@ class 䋮 : 䑘, TextCollector
                 // With no shift, the row is trimmed to the layout's column count, so a layout that
                 // shrank leaves no stale tail elements. For example, 12 elements with 10 columns
                 // release entries 10 and 11.
-                int limit = renderer.GetLayout().ColumnIntervals().쓼();
+                int limit = renderer.GetLayout().ColumnIntervals().GetCount();
                 if (limit < this.쓼())
                 {
                     for (int i = limit; i < this.쓼(); i++)
@@ -332,7 +332,7 @@ class 䋮 : 䑘, TextCollector
         /// glyphs into the new array. The start index is threaded through so each one continues
         /// where the previous stopped.
         /// </summary>
-        void 㡎.삾<TItem, TTag>(ref FreeListArray<TItem, TTag> table, TItem[] items, int start, int count, ref int position, int first, int last)
+        void IStorageRelocator.MoveItems<TItem, TTag>(ref FreeListArray<TItem, TTag> table, TItem[] items, int start, int count, ref int position, int first, int last)
         {
             CharacterInfo[] entries = (CharacterInfo[])(object)items;
             for (int i = 0; i < this.쓼(); i++)

@@ -4,7 +4,7 @@ using System;
 /// Collection of items created lazily by index, so every slot below the largest requested index is
 /// filled.
 /// </summary>
-internal class ChannelCollection : 鲴
+internal class ChannelCollection : ChainGroup
 {
 	private readonly byte itemKind;
 
@@ -12,19 +12,19 @@ internal class ChannelCollection : 鲴
 	{
 	}
 
-	internal ChannelCollection(꼖 workbook, 鲴 parent, 鵩 kind, 鵩 itemKind) : base(workbook, parent, kind)
+	internal ChannelCollection(꼖 workbook, ChainGroup parent, CalcChainKind kind, CalcChainKind itemKind) : base(workbook, parent, kind)
 	{
 		this.itemKind = (byte)itemKind;
 	}
 
 	internal CalcChain GetOrCreate(꼖 workbook, int index)
 	{
-		return (index < this.짯()) ? this.종()[index] : this.CreateUpTo(workbook, index);
+		return (index < this.GetCount()) ? this.GetChannels()[index] : this.CreateUpTo(workbook, index);
 	}
 
 	internal CalcChain GetOrNull(int index)
 	{
-		return (index < this.짯()) ? this.종()[index] : null;
+		return (index < this.GetCount()) ? this.GetChannels()[index] : null;
 	}
 
 	/// <summary>
@@ -34,7 +34,7 @@ internal class ChannelCollection : 鲴
 	/// </summary>
 	internal void MoveChain(꼖 workbook, int from, int to)
 	{
-		if (from < this.짯())
+		if (from < this.GetCount())
 		{
 			CalcChain item = base.Channels[from];
 			CalcChain other = GetOrCreate(workbook, to);
@@ -43,9 +43,9 @@ internal class ChannelCollection : 鲴
 		}
 	}
 
-	private 鵩 GetItemKind()
+	private CalcChainKind GetItemKind()
 	{
-		return (鵩)this.itemKind;
+		return (CalcChainKind)this.itemKind;
 	}
 
 	/// <summary>
@@ -74,7 +74,7 @@ internal class ChannelCollection : 鲴
 		ushort current;
 		do
 		{
-			array[(int)this.Count2] = new CalcChain(workbook, this, this.GetItemKind(), 魊.삾, this.Count2);
+			array[(int)this.Count2] = new CalcChain(workbook, this, this.GetItemKind(), ChainFlags.Determinant, this.Count2);
 			self = this;
 			current = this.Count2;
 			self.Count2 = (ushort)(current + 1);

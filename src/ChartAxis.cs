@@ -23,17 +23,17 @@ internal abstract class ChartAxis : IAxis
     {
         get
         {
-            if (!this.GetAxisUsage().식())
+            if (!this.GetAxisUsage().SupportsDropLines())
                 ChartHelper.ThrowInvalidForChartType();
             return this.GetOptions().GetAxisBetweenCategories();
         }
         set
         {
             this.CheckWrite();
-            if (!this.GetAxisUsage().식())
+            if (!this.GetAxisUsage().SupportsDropLines())
                 ChartHelper.ThrowInvalidForChartType();
             this.GetOptions().SetAxisBetweenCategories(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -59,7 +59,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetBaseUnit(value);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
         }
     }
 
@@ -73,7 +73,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetBaseUnitIsAuto(value);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
         }
     }
 
@@ -91,14 +91,14 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             ChartHelper.Validate(value);
-            if (!this.GetAxisUsage().쎒())
+            if (!this.GetAxisUsage().IsCategoryBased())
                 ChartHelper.ThrowInvalidForChartType();
             if (!this.GetAxisGroup(false).AreCategoriesClean())
                 ChartHelper.ThrowInvalidForAxisType();
             if (this.GetOptions().GetCategoryType() != value)
             {
                 this.GetOptions().SetCategoryType(value);
-                this.OnChanged(跛.CategoryType, 着.쀉 | 着.셳);
+                this.OnChanged(ChartChangeKind.CategoryType, 着.쀉 | 着.셳);
             }
         }
     }
@@ -114,7 +114,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetCrosses(value);
-            this.OnChanged(跛.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, 着.쀉);
         }
     }
 
@@ -133,7 +133,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetCrossesAt(value, true);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -154,7 +154,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            if (!this.GetAxisUsage().삾())
+            if (!this.GetAxisUsage().HasChartGroups())
                 ChartHelper.ThrowInvalidForChartType();
             // Gridline changes notify only on an actual transition, so repeated sets are quiet.
             if (this.HasMajorGridlines != value)
@@ -163,7 +163,7 @@ internal abstract class ChartAxis : IAxis
                     this.GetLines(AxisLineKind.MajorGridlines, true);
                 else
                     this.RemoveLines(AxisLineKind.MajorGridlines);
-                this.OnChanged(跛.Axis, 着.뽔);
+                this.OnChanged(ChartChangeKind.Axis, 着.뽔);
             }
         }
     }
@@ -177,7 +177,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            if (!this.GetAxisUsage().삾())
+            if (!this.GetAxisUsage().HasChartGroups())
                 ChartHelper.ThrowInvalidForChartType();
             if (this.HasMinorGridlines != value)
             {
@@ -185,7 +185,7 @@ internal abstract class ChartAxis : IAxis
                     this.GetLines(AxisLineKind.MinorGridlines, true);
                 else
                     this.RemoveLines(AxisLineKind.MinorGridlines);
-                this.OnChanged(跛.Axis, 着.뽔);
+                this.OnChanged(ChartChangeKind.Axis, 着.뽔);
             }
         }
     }
@@ -199,7 +199,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            if (!this.GetAxisUsage().쀉())
+            if (!this.GetAxisUsage().HasAxisTitles())
                 ChartHelper.ThrowInvalidForChartType();
             // Turning the title on creates it with default formatting, font and orientation;
             // turning it off detaches it.
@@ -209,7 +209,7 @@ internal abstract class ChartAxis : IAxis
                     this.EnsureTitle(true, true);
                 else
                     this.RemoveTitle();
-                this.OnChanged(跛.AxisTitle, 着.쀉 | 着.숨);
+                this.OnChanged(ChartChangeKind.AxisTitle, 着.쀉 | 着.숨);
             }
         }
     }
@@ -224,7 +224,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetLogBase(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -247,7 +247,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             tickLabels.SetMajorTickMark(value);
-            this.OnChanged(跛.AxisPosition, 着.뽔);
+            this.OnChanged(ChartChangeKind.AxisPosition, 着.뽔);
         }
     }
 
@@ -262,7 +262,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMajorUnit(value, true);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -276,7 +276,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMajorUnitIsAuto(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -292,7 +292,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetMajorUnitScale(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -307,7 +307,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMaximumScale(value, true);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
         }
     }
 
@@ -321,7 +321,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMaximumScaleIsAuto(value);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
         }
     }
 
@@ -336,7 +336,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinimumScale(value, true);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
         }
     }
 
@@ -350,7 +350,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinimumScaleIsAuto(value);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
         }
     }
 
@@ -373,7 +373,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             tickLabels.SetMinorTickMark(value);
-            this.OnChanged(跛.AxisPosition, 着.뽔);
+            this.OnChanged(ChartChangeKind.AxisPosition, 着.뽔);
         }
     }
 
@@ -388,7 +388,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinorUnit(value, true);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -402,7 +402,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinorUnitIsAuto(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -418,7 +418,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetMinorUnitScale(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -432,7 +432,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetReversePlotOrder(value);
-            this.OnChanged(跛.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, 着.쀉);
         }
     }
 
@@ -447,7 +447,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetScaleType(value);
-            this.OnChanged(跛.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, 着.쀉);
         }
     }
 
@@ -462,7 +462,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             tickLabels.SetPosition(value);
-            this.OnChanged(跛.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, 着.쀉);
         }
     }
 
@@ -485,7 +485,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetTickLabelSpacing(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -499,7 +499,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetTickLabelSpacingIsAuto(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
         }
     }
 
@@ -513,18 +513,18 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetTickMarkSpacing(value);
-            this.OnChanged(跛.Axis, 着.뽔);
+            this.OnChanged(ChartChangeKind.Axis, 着.뽔);
         }
     }
 
     internal int GetAxisGroupIndex() { return owner.GetIndex(); }
-    internal 沥 GetChart() { return owner.GetChart(); }
+    internal ChartImpl GetChart() { return owner.GetChart(); }
     internal ChartGroup GetChartGroup() { return owner.GetChartGroup(); }
     internal ChartGroup.ChartGroupCollection GetChartGroups() { return owner.GetChartGroups(); }
     /// <summary>
     /// Owner accessors. Callers must not use them after Detach, which clears owner.
     /// </summary>
-    internal 沥.ChartTypeState.AxisUsage GetAxisUsage() { return owner.GetAxisUsage(); }
+    internal ChartImpl.ChartTypeState.AxisUsage GetAxisUsage() { return owner.GetAxisUsage(); }
     internal ChartLayout.AxisGroup2 GetAxisGroup(bool create) { return owner.GetAxisGroupData(create); }
     internal bool IsView3DRightAngle() { return this.GetChart().IsView3DRightAngle(); }
 
@@ -631,7 +631,7 @@ internal abstract class ChartAxis : IAxis
 
     internal bool IsVertical()
     {
-        return this.IsVertical(this.GetAxisUsage().쓼());
+        return this.IsVertical(this.GetAxisUsage().IsHorizontal());
     }
 
     internal bool IsVertical(bool horizontalBars)
@@ -1047,13 +1047,13 @@ internal abstract class ChartAxis : IAxis
         string position;
         switch (this.GetAxisPosition())
         {
-            case 烣.뽔:
+            case AxisSide.Left:
                 position = "l";
                 break;
-            case 烣.쀉:
+            case AxisSide.Top:
                 position = "t";
                 break;
-            case 烣.삾:
+            case AxisSide.Right:
                 position = "r";
                 break;
             default:
@@ -1153,7 +1153,7 @@ internal abstract class ChartAxis : IAxis
     /// axis's plot order swaps minimum and maximum, so Maximum on a reversed axis lands at the
     /// minimum side.
     /// </summary>
-    private 烣 GetAxisPosition()
+    private AxisSide GetAxisPosition()
     {
         ChartAxis.AxisOptions crossOptions = this.GetCrossingAxis().GetOptions();
         bool atMaximum = crossOptions.GetCrosses() == AxisCrosses.Maximum;
@@ -1161,11 +1161,11 @@ internal abstract class ChartAxis : IAxis
             atMaximum = !atMaximum;
 
         if (this.IsVertical())
-            return atMaximum ? 烣.삾 : 烣.뽔;
+            return atMaximum ? AxisSide.Right : AxisSide.Left;
         else if (atMaximum)
-            return 烣.쀉;
+            return AxisSide.Top;
         else
-            return 烣.셳;
+            return AxisSide.Bottom;
     }
 
     /// <summary>
@@ -1204,11 +1204,11 @@ internal abstract class ChartAxis : IAxis
             {
                 case AxisType.Category:
                     this.WriteLinesHeader(writer, AxisLineKind.WallsAndFloor);
-                    this.GetChart().GetBackWall().셳().Write(writer);
+                    this.GetChart().GetBackWall().GetFormat().Write(writer);
                     break;
                 case AxisType.Value:
                     this.WriteLinesHeader(writer, AxisLineKind.WallsAndFloor);
-                    this.GetChart().GetFloor().셳().Write(writer);
+                    this.GetChart().GetFloor().GetFormat().Write(writer);
                     break;
             }
         }
@@ -1243,19 +1243,19 @@ internal abstract class ChartAxis : IAxis
     /// </summary>
     private void CheckRead(bool isAuto)
     {
-        this.GetChart().쪤();
+        this.GetChart().CheckReadable();
         if (isAuto)
-            this.GetChart().뽔(竉.뽔);
+            this.GetChart().FireChanged(竉.뽔);
     }
 
     private void CheckWrite()
     {
-        this.GetChart().짯();
+        this.GetChart().CheckWritable();
     }
 
-    private void OnChanged(跛 change, 着 flags)
+    private void OnChanged(ChartChangeKind change, 着 flags)
     {
-        this.GetChart().뽔(change, flags);
+        this.GetChart().NotifyChanged(change, flags);
     }
 
     /// <summary>
@@ -1286,7 +1286,7 @@ internal abstract class ChartAxis : IAxis
     {
         if (axisTitle != null)
         {
-            axisTitle.槑(this.GetChart().쾗());
+            axisTitle.Destroy(this.GetChart().GetSheet());
             axisTitle = null;
         }
     }
@@ -1549,7 +1549,7 @@ internal abstract class ChartAxis : IAxis
         internal virtual CategoryType GetCategoryType() { ChartHelper.ThrowInvalidForAxisType(); return CategoryType.AutomaticScale; }
         internal virtual void SetCategoryType(CategoryType value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal 沥 GetChart()
+        internal ChartImpl GetChart()
         {
             return axis.GetChart();
         }
@@ -1559,7 +1559,7 @@ internal abstract class ChartAxis : IAxis
             return axis.GetChartGroups();
         }
 
-        internal 沥.ChartTypeState.AxisUsage GetAxisUsage()
+        internal ChartImpl.ChartTypeState.AxisUsage GetAxisUsage()
         {
             return axis.GetAxisUsage();
         }
@@ -2325,7 +2325,7 @@ internal abstract class ChartAxis : IAxis
                         }
 
                         // month is zero-based here, so 1 is added to get a calendar month.
-                        int serial = 浕.뽔(year, month + 1, 1, this.GetChart().턁().Date1904, true);
+                        int serial = 浕.뽔(year, month + 1, 1, this.GetChart().GetWorkbook().Date1904, true);
                         if (serial != -1)
                             value = serial;
                     }
@@ -2342,7 +2342,7 @@ internal abstract class ChartAxis : IAxis
                 {
                     if (unit == TimeUnit.Months || unit == TimeUnit.Years)
                     {
-                        bool date1904 = this.GetChart().턁().Date1904;
+                        bool date1904 = this.GetChart().GetWorkbook().Date1904;
                         if (浕.삾(value, date1904))
                         {
                             浕 date = default(浕);
@@ -2404,7 +2404,7 @@ internal abstract class ChartAxis : IAxis
                 // Percent-usage axes take the chart's percent format instead of the axis group
                 // default.
                 if (this.GetUsageKind() == AxisSetKind.Stacked100)
-                    return this.GetChart().얱();
+                    return this.GetChart().GetPercentFormat();
 
                 return base.GetDefaultNumberFormat();
             }
@@ -2780,7 +2780,7 @@ internal abstract class ChartAxis : IAxis
 
             private AxisSetKind GetUsageKind()
             {
-                return this.GetAxisUsage().뽔();
+                return this.GetAxisUsage().GetLayout();
             }
 
             /// <summary>
@@ -2837,13 +2837,13 @@ internal abstract class ChartAxis : IAxis
             get
             {
                 this.CheckRead();
-                return this.GetChart().뽔(this.GetNumberFormat(), false).ToString();
+                return this.GetChart().GetFormatCode(this.GetNumberFormat(), false).ToString();
             }
             set
             {
                 this.CheckWrite();
-                this.GetSeries().SetNumberFormat(this.GetChart().뽔(value));
-                this.OnChanged(跛.Axis, 着.쀉);
+                this.GetSeries().SetNumberFormat(this.GetChart().GetFormat(value));
+                this.OnChanged(ChartChangeKind.Axis, 着.쀉);
             }
         }
 
@@ -2864,8 +2864,8 @@ internal abstract class ChartAxis : IAxis
                     if (value)
                         this.GetSeries().SetNumberFormat((NumberFormat)null);
                     else
-                        this.GetSeries().SetNumberFormat(this.GetChart().뽔(this.GetDefaultNumberFormat()));
-                    this.OnChanged(跛.Axis, 着.쀉);
+                        this.GetSeries().SetNumberFormat(this.GetChart().InternFormat(this.GetDefaultNumberFormat()));
+                    this.OnChanged(ChartChangeKind.Axis, 着.쀉);
                 }
             }
         }
@@ -2888,7 +2888,7 @@ internal abstract class ChartAxis : IAxis
                     orientation = 0;
                 ChartHelper.CheckOrientation(orientation);
                 format.Rotation = orientation;
-                this.OnChanged(跛.Axis, 着.쀉);
+                this.OnChanged(ChartChangeKind.Axis, 着.쀉);
             }
         }
 
@@ -2919,7 +2919,7 @@ internal abstract class ChartAxis : IAxis
         bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool value) { return false; }
         bool DataLabelFormat.IDataLabelOptions.HasManualLayout { get { return false; } }
         bool DataLabelFormat.IDataLabelOptions.AlwaysWriteRotation { get { return true; } }
-        void DataLabelFormat.IDataLabelOptions.OnTextChanged() { this.OnChanged(跛.Axis, 着.쀉); }
+        void DataLabelFormat.IDataLabelOptions.OnTextChanged() { this.OnChanged(ChartChangeKind.Axis, 着.쀉); }
         void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord font) { }
 
         internal bool IsAutoOrientation() { return (flags & 餰.셳) != 0; }
@@ -2932,7 +2932,7 @@ internal abstract class ChartAxis : IAxis
                 flags &= ~餰.셳;
         }
 
-        internal 沥 GetChart() { return axis.GetChart(); }
+        internal ChartImpl GetChart() { return axis.GetChart(); }
         internal ChartSeries GetSeries() { return format.Series; }
         internal AxisType GetAxisType() { return axis.Type; }
 
@@ -3063,17 +3063,17 @@ internal abstract class ChartAxis : IAxis
 
         private void CheckRead()
         {
-            this.GetChart().쪤();
+            this.GetChart().CheckReadable();
         }
 
         private void CheckWrite()
         {
-            this.GetChart().짯();
+            this.GetChart().CheckWritable();
         }
 
-        private void OnChanged(跛 change, 着 changeFlags)
+        private void OnChanged(ChartChangeKind change, 着 changeFlags)
         {
-            this.GetChart().뽔(change, changeFlags);
+            this.GetChart().NotifyChanged(change, changeFlags);
         }
 
         internal TickLabelSet(ChartAxis axis)
@@ -3143,12 +3143,12 @@ internal abstract class ChartAxis : IAxis
             set { this.윛().OffsetY = value; }
         }
 
-        internal override FontRecord 晈(bool flag) { return this.쳃().ḥ(); }
+        internal override FontRecord GetDefaultFont(bool flag) { return this.쳃().ḥ(); }
 
         internal override int 曽() { return this.GetRotation(axis.IsVertical()); }
-        internal override string 枲() { return "Axis Title"; }
-        internal override bool 桧() { return true; }
-        internal override bool 検(bool flag) { return true; }
+        internal override string GetDefaultText() { return "Axis Title"; }
+        internal override bool HasDefaultText() { return true; }
+        internal override bool ResolveAutoScale(bool flag) { return true; }
 
         internal string GetRawText()
         {
@@ -3183,18 +3183,18 @@ internal abstract class ChartAxis : IAxis
             this.얱().RawRotation = (ushort)this.GetRotation(vertical);
         }
 
-        internal override void 槑(Worksheet context)
+        internal override void Destroy(Worksheet context)
         {
-            base.槑(context);
+            base.Destroy(context);
             axis = null;
         }
 
-        internal override void 檆()
+        internal override void OnFontChanged()
         {
-            this.뽔(跛.AxisTitle, 着.쀉 | 着.숨);
+            this.뽔(ChartChangeKind.AxisTitle, 着.쀉 | 着.숨);
         }
 
-        internal override void 欻(FontRecord font)
+        internal override void ApplyFontDefaults(FontRecord font)
         {
             if (!font.IsBoldSet())
             {
@@ -3205,8 +3205,8 @@ internal abstract class ChartAxis : IAxis
 
         private FontRecord CreateFont()
         {
-            沥 chart = this.쳃();
-            FontRecord.FontTable fonts = chart.턁().ᾏ();
+            ChartImpl chart = this.쳃();
+            FontRecord.FontTable fonts = chart.GetWorkbook().ᾏ();
             FontRecord font = fonts.TakeSpare();
             font.CopyFrom(chart.ḥ());
             font.ClearExplicitFlags();

@@ -39,7 +39,7 @@ internal class ChartAxisGroup
         return _index;
     }
 
-    internal 沥 GetChart()
+    internal ChartImpl GetChart()
     {
         return _owner.GetChart();
     }
@@ -54,14 +54,14 @@ internal class ChartAxisGroup
         return GetChart().GetChartGroups();
     }
 
-    internal 沥.ChartTypeState.AxisUsage GetAxisUsage()
+    internal ChartImpl.ChartTypeState.AxisUsage GetAxisUsage()
     {
-        return GetChart().뽔(GetIndex());
+        return GetChart().GetAxisUsage(GetIndex());
     }
 
     internal ChartLayout.AxisGroup2 GetAxisGroupData(bool create)
     {
-        return GetChart().쀉(GetIndex(), create);
+        return GetChart().GetAxisGroup(GetIndex(), create);
     }
 
     internal void Release(Worksheet context)
@@ -166,12 +166,12 @@ internal class ChartAxisGroup
     /// </summary>
     internal void WriteRecords(BiffRecordStream writer)
     {
-        沥.ChartTypeState.AxisUsage usage = GetAxisUsage();
+        ChartImpl.ChartTypeState.AxisUsage usage = GetAxisUsage();
 
-        bool hasCategory = usage.뽔(AxisType.Category, false);
-        bool hasValue = usage.뽔(AxisType.Value, false);
-        bool hasSeries = usage.뽔(AxisType.Series, false);
-        bool requiresCategory = usage.숨();
+        bool hasCategory = usage.HasAxis(AxisType.Category, false);
+        bool hasValue = usage.HasAxis(AxisType.Value, false);
+        bool hasSeries = usage.HasAxis(AxisType.Series, false);
+        bool requiresCategory = usage.IsRadar();
         bool writeCategory = hasCategory | requiresCategory;
 
         switch (GetIndex())
@@ -229,12 +229,12 @@ internal class ChartAxisGroup
 
     internal void WriteXml(XmlPartWriter writer)
     {
-        沥.ChartTypeState.AxisUsage usage = GetAxisUsage();
+        ChartImpl.ChartTypeState.AxisUsage usage = GetAxisUsage();
 
-        bool hasCategory = usage.뽔(AxisType.Category, false);
-        bool hasValue = usage.뽔(AxisType.Value, false);
-        bool hasSeries = usage.뽔(AxisType.Series, false);
-        bool requiresCategory = usage.숨();
+        bool hasCategory = usage.HasAxis(AxisType.Category, false);
+        bool hasValue = usage.HasAxis(AxisType.Value, false);
+        bool hasSeries = usage.HasAxis(AxisType.Series, false);
+        bool requiresCategory = usage.IsRadar();
 
         // As WriteRecords: the secondary group writes its value axis before its category axis,
         // the order in which ReadAxisXml takes a secondary group's axes.
@@ -279,7 +279,7 @@ internal class ChartAxisGroup
     /// </summary>
     internal class AxisGroups : IAxes, IHasAxis
     {
-        private 沥 _chart;
+        private ChartImpl _chart;
         private 咖<ChartAxisGroup> _groups;
 
         public IAxis this[AxisType type]
@@ -359,7 +359,7 @@ internal class ChartAxisGroup
             return _groups.셳(index);
         }
 
-        internal 沥 GetChart()
+        internal ChartImpl GetChart()
         {
             return _chart;
         }
@@ -482,7 +482,7 @@ internal class ChartAxisGroup
         /// </summary>
         internal void Reset()
         {
-            ReleaseAll(_chart.쾗());
+            ReleaseAll(_chart.GetSheet());
             GetOrCreate(0);
         }
 
@@ -539,7 +539,7 @@ internal class ChartAxisGroup
             // Guess: the decompile's first call on the base reader is XmlPartReader's debug-only
             // state check ([Conditional("DEBUG")] CheckNotEof); no build declares ElementReader.
             ((XmlPartReader)reader).CheckNotEof();
-            沥 chart = GetChart();
+            ChartImpl chart = GetChart();
             AxisType axisType;
             AxisScaleKind scaleKind;
             AxisElementKind elementKind = ChartAxis.ParseElementKind(reader.LocalName());
@@ -658,11 +658,11 @@ internal class ChartAxisGroup
         /// </summary>
         private ChartAxis FindAxisForRead(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
         {
-            _chart.쪤();
+            _chart.CheckReadable();
             ChartHelper.Validate(group);
             ChartHelper.Validate(axisType);
             int groupIndex = (int)group;
-            hasAxis = _chart.뽔(groupIndex).뽔(axisType, false);
+            hasAxis = _chart.GetAxisUsage(groupIndex).HasAxis(axisType, false);
 
             if (!hasAxis)
             {
@@ -674,11 +674,11 @@ internal class ChartAxisGroup
 
         private ChartAxis FindAxisForWrite(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
         {
-            _chart.짯();
+            _chart.CheckWritable();
             ChartHelper.Validate(group);
             ChartHelper.Validate(axisType);
             int groupIndex = (int)group;
-            hasAxis = _chart.뽔(groupIndex).뽔(axisType, false);
+            hasAxis = _chart.GetAxisUsage(groupIndex).HasAxis(axisType, false);
 
             if (!hasAxis)
             {
@@ -700,16 +700,16 @@ internal class ChartAxisGroup
 
         private void Remove(ChartAxisGroup group)
         {
-            group.Release(_chart.쾗());
+            group.Release(_chart.GetSheet());
             _groups.Remove(group);
         }
 
         private void OnChanged(着 flags)
         {
-            _chart.뽔(flags);
+            _chart.MarkChanged(flags);
         }
 
-        internal AxisGroups(沥 chart)
+        internal AxisGroups(ChartImpl chart)
         {
             _chart = chart;
             _groups = new 咖<ChartAxisGroup>();

@@ -7,7 +7,7 @@ using System;
 /// copies of ChartGroup and ChartSeries2 pass. 13 is a change to the whole chart, named
 /// CategoryType, SeriesList and Colors by its callers.
 /// </summary>
-internal enum 跛
+internal enum ChartChangeKind
 {
 	Axis = 0,
 	AxisPosition = 1,
@@ -47,10 +47,10 @@ internal enum 着
 /// The parts of a chart format: 쀉 the fill, 삾 the line (ChartFormat.InvalidateAutomatic).
 /// </summary>
 [Flags]
-internal enum 痖
+internal enum ChartFormatParts
 {
-	쀉 = 1,
-	삾 = 2
+	Fill = 1,
+	Line = 2
 }
 
 /// <summary>
@@ -106,14 +106,14 @@ internal enum 駥 : ushort
 /// borders, 삾 vertical borders, 셳 outline, 숨 legend keys; 뽔 none, 식 all.
 /// </summary>
 [Flags]
-internal enum 菺 : ushort
+internal enum DataTableFlags : ushort
 {
-	뽔 = 0,
-	쀉 = 0x1,
-	삾 = 0x2,
-	셳 = 0x4,
-	숨 = 0x8,
-	식 = 0xF
+	None = 0,
+	HorizontalBorders = 0x1,
+	VerticalBorders = 0x2,
+	Outline = 0x4,
+	LegendKeys = 0x8,
+	All = 0xF
 }
 
 /// <summary>
@@ -249,11 +249,11 @@ internal enum DefaultTextKind
 /// Which surface a 3-D wall format belongs to (WallFloorImpl): 뽔 the floor, 쀉 the back wall,
 /// 삾 the side wall.
 /// </summary>
-internal enum 霑
+internal enum WallKind
 {
-	뽔,
-	쀉,
-	삾
+	Floor,
+	BackWall,
+	SideWall
 }
 
 /// <summary>
@@ -273,13 +273,13 @@ internal enum 裭
 /// 셳 do not size with the window, 숨 manual plot area, 식 always automatic plot area.
 /// </summary>
 [Flags]
-internal enum 閧
+internal enum ChartSheetPropertyFlags
 {
-	쀉 = 0x1,
-	삾 = 0x2,
-	셳 = 0x4,
-	숨 = 0x8,
-	식 = 0x10
+	ManualSeriesAllocation = 0x1,
+	PlotVisibleOnly = 0x2,
+	NoSizeWithWindow = 0x4,
+	ManualPlotArea = 0x8,
+	AlwaysAutoPlotArea = 0x10
 }
 
 /// <summary>
@@ -330,12 +330,12 @@ internal enum AxisSetKind
 /// <summary>
 /// The side an axis is drawn on (c:axPos): 뽔 left, 쀉 top, 삾 right, 셳 bottom.
 /// </summary>
-internal enum 烣
+internal enum AxisSide
 {
-	뽔,
-	쀉,
-	삾,
-	셳
+	Left,
+	Top,
+	Right,
+	Bottom
 }
 
 /// <summary>

@@ -136,13 +136,13 @@ internal class ChartConverter
         // The chart placeholder lives on its own chart sheet. It is laid out once with empty
         // bounds so that GetChartShape has a shape to return. The caller gets the chart shape, not
         // the rectangle drawn inside it.
-        沥 chartModel = workbook.ChartSheets.Add().Chart as 沥;
+        ChartImpl chartModel = workbook.ChartSheets.Add().Chart as ChartImpl;
         this.chartPlaceholderShape = chartModel.Shapes.AddShape(AutoShapeType.Rectangle, 0.0, 0.0, 1.0, 1.0) as ShapeFactory.ShapeImpl;
         this.InitializePlaceholder(this.chartPlaceholderShape);
         this.chartPlaceholderShape.GetClientAnchor().SetBounds(0.0, 0.0, 1.0, 1.0);
         GridRect bounds = default(GridRect);
-        chartModel.뽔(ref bounds);
-        this.chartShape = chartModel.퉫();
+        chartModel.ResetUserShapeLayout(ref bounds);
+        this.chartShape = chartModel.GetShape();
       }
       return this.chartShape;
     }

@@ -169,7 +169,7 @@ internal class ChartElementTarget
                     ChartSeries2.ErrorBar2.ErrorBarCollection errorBars = GetErrorBars(chart);
                     if (errorBars != null)
                     {
-                        result = errorBars.CreateFormatCollection((kind == ChartElementKind.XErrorBars) ? ((玷)2) : ((玷)3));
+                        result = errorBars.CreateFormatCollection((kind == ChartElementKind.XErrorBars) ? ((SeriesFormatScope)2) : ((SeriesFormatScope)3));
                     }
                     break;
                 }
@@ -508,7 +508,7 @@ internal class ChartElementTarget
 
     private IAxis FindAxis(IChart chart)
     {
-        return ((沥)(object)chart).GetAxes().GetAxis(axisType, axisGroup);
+        return ((ChartImpl)(object)chart).GetAxes().GetAxis(axisType, axisGroup);
     }
 
     private IAxisTitle GetAxisTitle(IChart chart)
@@ -657,6 +657,6 @@ internal class ChartElementTarget
 
     private bool IsChartEx(IChart chart)
     {
-        return ((沥)(object)chart).IsChartEx();
+        return ((ChartImpl)(object)chart).IsChartEx();
     }
 }

@@ -6,12 +6,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal interface IFormatSource
 	{
 		[System.Runtime.CompilerServices.SpecialName]
-		沥 GetChart();
+		ChartImpl GetChart();
 
 		[System.Runtime.CompilerServices.SpecialName]
-		痖 GetParts();
+		ChartFormatParts GetParts();
 
-		void Prepare(痖 A_0);
+		void Prepare(ChartFormatParts A_0);
 
 		void GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1);
 
@@ -30,19 +30,19 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		internal interface IFormatOwner
 		{
 			[System.Runtime.CompilerServices.SpecialName]
-			沥 GetChart();
+			ChartImpl GetChart();
 
 			[System.Runtime.CompilerServices.SpecialName]
 			long GetVersion();
 
-			void LoadFormats(咖<ChartFormat> A_0, 玷 A_1);
+			void LoadFormats(咖<ChartFormat> A_0, SeriesFormatScope A_1);
 
-			void OnChanged(PropertyCategory A_0, 玷 A_1);
+			void OnChanged(PropertyCategory A_0, SeriesFormatScope A_1);
 		}
 
 		private readonly IFormatOwner owner;
 
-		private readonly 玷 context;
+		private readonly SeriesFormatScope context;
 
 		private readonly 咖<ChartFormat> formats;
 
@@ -199,7 +199,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		private 沥 GetChart()
+		private ChartImpl GetChart()
 		{
 			return owner.GetChart();
 		}
@@ -207,7 +207,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		[System.Runtime.CompilerServices.SpecialName]
 		private 坪 GetColorContext()
 		{
-			return GetChart().턁();
+			return GetChart().GetWorkbook();
 		}
 
 		/// <summary>
@@ -226,12 +226,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 		private void Validate()
 		{
-			this.GetChart().쪤();
+			this.GetChart().CheckReadable();
 		}
 
 		internal void MarkDirty()
 		{
-			this.GetChart().셳(true);
+			this.GetChart().CheckUnprotected(true);
 		}
 
 		private void NotifyChanged(PropertyCategory A_0)
@@ -239,7 +239,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			owner.OnChanged(A_0, context);
 			if (A_0 == PropertyCategory.Fill || A_0 == PropertyCategory.Line)
 			{
-				this.GetChart().뽔((跛)8, 着.뽔);
+				this.GetChart().NotifyChanged((ChartChangeKind)8, 着.뽔);
 			}
 		}
 
@@ -261,7 +261,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			}
 		}
 
-		internal ChartFormatCollection(IFormatOwner A_0, 玷 A_1)
+		internal ChartFormatCollection(IFormatOwner A_0, SeriesFormatScope A_1)
 		{
 			owner = A_0;
 			context = A_1;
@@ -1024,13 +1024,13 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Drops a resolved automatic fill or line back to the recompute state, so the next Ensure call
 	/// pulls fresh defaults. Explicit formats and pending-default states are left alone.
 	/// </summary>
-	internal void InvalidateAutomatic(痖 A_0)
+	internal void InvalidateAutomatic(ChartFormatParts A_0)
 	{
-		if ((A_0 & 痖.쀉) != 0 && fillAutomatic && fillState == 0)
+		if ((A_0 & ChartFormatParts.Fill) != 0 && fillAutomatic && fillState == 0)
 		{
 			fillState = 瑬.쀉;
 		}
-		if ((A_0 & 痖.삾) != 0 && lineAutomatic && lineState == 0)
+		if ((A_0 & ChartFormatParts.Line) != 0 && lineAutomatic && lineState == 0)
 		{
 			lineState = PendingLineDefault.ThemeDefaults;
 		}
@@ -1068,7 +1068,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	void IDrawingNode.MarkUnsupported()
 	{
-		GetChart().쑇();
+		GetChart().InvalidateChartObject();
 	}
 
 		ShapeProperty.ShapePropertyList IShapePropertySource.this[int A_0]
@@ -1092,7 +1092,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	void IShapePropertySource.CheckRead()
 	{
-		GetChart().쪤();
+		GetChart().CheckReadable();
 	}
 
 	void IShapePropertySource.CheckWrite()
@@ -1102,11 +1102,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	internal void MarkDirty()
 	{
-		GetChart().셳(true);
+		GetChart().CheckUnprotected(true);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	private 沥 GetChart()
+	private ChartImpl GetChart()
 	{
 		return source.GetChart();
 	}
@@ -1114,7 +1114,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	private bool SupportsFill()
 	{
-		return (source.GetParts() & 痖.쀉) != 0;
+		return (source.GetParts() & ChartFormatParts.Fill) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1130,7 +1130,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	private bool SupportsLine()
 	{
-		return (source.GetParts() & 痖.삾) != 0;
+		return (source.GetParts() & ChartFormatParts.Line) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1146,7 +1146,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	private 坪 GetColorContext()
 	{
-		return GetChart().턁();
+		return GetChart().GetWorkbook();
 	}
 
 	/// <summary>
@@ -1157,7 +1157,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		source.OnChanged(A_0);
 		if (A_0 == PropertyCategory.Fill || A_0 == PropertyCategory.Line)
 		{
-			GetChart().뽔((跛)8, 着.뽔);
+			GetChart().NotifyChanged((ChartChangeKind)8, 着.뽔);
 		}
 	}
 
@@ -1168,7 +1168,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// </summary>
 	private void EnsureFill()
 	{
-		source.Prepare(痖.쀉);
+		source.Prepare(ChartFormatParts.Fill);
 		if (fillState != 0)
 		{
 			瑬 a = fillState;
@@ -1211,7 +1211,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// </summary>
 	private void EnsureLine()
 	{
-		source.Prepare(痖.삾);
+		source.Prepare(ChartFormatParts.Line);
 		if (lineState != 0)
 		{
 			PendingLineDefault a = lineState;

@@ -33,9 +33,9 @@ internal enum PendingMarkerWork
 
 /// <summary>The flags word of the BIFF SERFMT record: smoothed line, 3-D bubbles.</summary>
 [System.Flags]
-internal enum 陜 : ushort
+internal enum SeriesFormatFlags : ushort
 {
-	뽔 = 0,
-	쀉 = 0x1,
-	삾 = 0x2
+	None = 0,
+	Smoothed = 0x1,
+	Bubbles3D = 0x2
 }

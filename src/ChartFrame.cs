@@ -39,7 +39,7 @@ internal abstract class ChartFrame : ISelectable
 	{
 		return groupRenderers;
 	}
-	internal 沥 GetHost()
+	internal ChartImpl GetHost()
 	{
 		return chartRenderer.ChartInternal;
 	}
@@ -51,7 +51,7 @@ internal abstract class ChartFrame : ISelectable
 	{
 		return chartRenderer.PlotArea;
 	}
-	internal 沥.PlotAreaImpl GetPlotAreaImpl()
+	internal ChartImpl.PlotAreaImpl GetPlotAreaImpl()
 	{
 		return chartRenderer.PlotAreaInternal;
 	}
@@ -74,9 +74,9 @@ internal abstract class ChartFrame : ISelectable
 		PendingChanges state = args.GetDirtyState();
 		if (state.HasFlag8())
 		{
-			沥.PlotAreaImpl plotArea = this.GetPlotAreaImpl();
-			ElementLayout activeLayout = plotArea.셳();
-			ElementLayout selectedLayout = plotArea.삾();
+			ChartImpl.PlotAreaImpl plotArea = this.GetPlotAreaImpl();
+			ElementLayout activeLayout = plotArea.GetLayout();
+			ElementLayout selectedLayout = plotArea.GetComputedLayout();
 			bool useActive = activeLayout.IsInnerTarget;
 			횮 outer = chartRenderer.ToRect(activeLayout);
 			횮 inner = outer;
@@ -179,13 +179,13 @@ internal abstract class ChartFrame : ISelectable
 				RenderPen stroke = args.CreatePen(format);
 				context.DrawOutline(stroke, bounds);
 			}
-			groupRenderers.PaintLayer(args, ㅁ.삾);
-			groupRenderers.PaintLayer(args, ㅁ.숨);
+			groupRenderers.PaintLayer(args, ChartGroupLayer.Back);
+			groupRenderers.PaintLayer(args, ChartGroupLayer.숨);
 			axes.Draw(args, LegendStyleOptions.뽔);
-			groupRenderers.PaintLayer(args, ㅁ.셳);
-			groupRenderers.PaintLayer(args, ㅁ.쀉);
-			groupRenderers.PaintLayer(args, ㅁ.뽔);
-			groupRenderers.PaintLayer(args, ㅁ.식);
+			groupRenderers.PaintLayer(args, ChartGroupLayer.셳);
+			groupRenderers.PaintLayer(args, ChartGroupLayer.Front);
+			groupRenderers.PaintLayer(args, ChartGroupLayer.뽔);
+			groupRenderers.PaintLayer(args, ChartGroupLayer.식);
 			axes.Draw(args, LegendStyleOptions.삾);
 		}
 	}

@@ -14,7 +14,7 @@ internal partial class ChartGroup
 
 		public ChartGroup group;
 
-		public 沥 model;
+		public ChartImpl model;
 
 		public ChartConverter.SeriesAdapter adapter;
 
@@ -68,7 +68,7 @@ internal partial class ChartGroup
 			case "ser":
 			{
 				// Every series is attached to this group's current index when created.
-				ChartSeries2 series = model.폕().CreateSeries(group.Index);
+				ChartSeries2 series = model.GetSeriesCollection().CreateSeries(group.Index);
 				ChartConverter.SeriesAdapter.DataPointAdapter pointAdapter = adapter.AddPoint(series);
 				series.ReadXml(node, pointAdapter, group, seriesKind);
 				break;
@@ -120,7 +120,7 @@ internal partial class ChartGroup
 				if (Allowed(ChartXmlParts.GapDepth))
 				{
 					// A missing value falls back to 150.
-					model.톶().셳((short)node.ReadOptionalIntVal(0, 500, 150));
+					model.GetView3D().SetGapDepth((short)node.ReadOptionalIntVal(0, 500, 150));
 				}
 				break;
 			case "overlap":
@@ -280,7 +280,7 @@ internal partial class ChartGroup
 				// Clustering is stored only for 3-D views; for 2-D bars it is implied.
 				if (model.IsView3DRightAngle())
 				{
-					model.톶().삾(true);
+					model.GetView3D().SetClustered(true);
 				}
 				break;
 			case "percentStacked":

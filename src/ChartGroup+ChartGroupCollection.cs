@@ -5,7 +5,7 @@ internal partial class ChartGroup
 {
 	internal class ChartGroupCollection : IChartGroups, IComparer<ChartGroup>
 	{
-		private 沥 model;
+		private ChartImpl model;
 
 		private 咖<ChartGroup> items;
 
@@ -19,7 +19,7 @@ internal partial class ChartGroup
 
 		public int Count => items.쓼();
 
-		internal 沥 GetModel()
+		internal ChartImpl GetModel()
 		{
 			return model;
 		}
@@ -147,7 +147,7 @@ internal partial class ChartGroup
 
 		internal void Clear()
 		{
-			DisposeGroups(model.쾗());
+			DisposeGroups(model.GetSheet());
 		}
 
 		/// <summary>
@@ -334,7 +334,7 @@ internal partial class ChartGroup
 				group.index = i;
 				group.GetSeries().SetChartGroupIndex(i);
 			}
-			GetModel().뽔(着.삾 | 着.셳);
+			GetModel().MarkChanged(着.삾 | 着.셳);
 		}
 
 		internal void SetCount(int count)
@@ -374,7 +374,7 @@ internal partial class ChartGroup
 
 		private void Remove(ChartGroup group)
 		{
-			group.Dispose(model.쾗());
+			group.Dispose(model.GetSheet());
 			items.Remove(group);
 		}
 
@@ -441,7 +441,7 @@ internal partial class ChartGroup
 			return x.CompareTo(y);
 		}
 
-		internal ChartGroupCollection(沥 model)
+		internal ChartGroupCollection(ChartImpl model)
 		{
 			this.model = model;
 			items = new 咖<ChartGroup>();

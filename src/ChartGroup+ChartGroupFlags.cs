@@ -244,7 +244,7 @@ internal partial class ChartGroup
 			case ChartGroupType.Surface:
 			{
 				// The result is unused; surface type is resolved later by GetChartType.
-				this.owner.GetModel().톶().셳();
+				this.owner.GetModel().GetView3D().IsTopView();
 				family = ChartTypeInternal.Surface;
 				surface = true;
 				if (!this.owner.IsFilled())

@@ -29,7 +29,7 @@ internal partial class ChartGroup
 			return null;
 		}
 
-		internal 沥 GetModel()
+		internal ChartImpl GetModel()
 		{
 			return owner.GetModel();
 		}
@@ -138,12 +138,12 @@ internal partial class ChartGroup
 			{
 				return;
 			}
-			沥 model = GetModel();
+			ChartImpl model = GetModel();
 			// Filters on the owner's current Index, so a reindex without Invalidate leaves stale
 			// members.
 			int num = owner.Index;
 			items = new 咖<ChartSeries2>();
-			咖<ChartSeries2> all = model.폕().GetItems();
+			咖<ChartSeries2> all = model.GetSeriesCollection().GetItems();
 			int num2 = all.쓼();
 			for (int i = 0; i < num2; i++)
 			{

@@ -150,17 +150,17 @@ internal partial class ChartGroup
 
 		public IChartFormat Format => format;
 
-		沥 ChartFormat.IFormatSource.GetChart()
+		ChartImpl ChartFormat.IFormatSource.GetChart()
 		{
 			return GetModel();
 		}
 
-		痖 ChartFormat.IFormatSource.GetParts()
+		ChartFormatParts ChartFormat.IFormatSource.GetParts()
 		{
-			return 痖.쀉 | 痖.삾;
+			return ChartFormatParts.Fill | ChartFormatParts.Line;
 		}
 
-		void ChartFormat.IFormatSource.Prepare(痖 features)
+		void ChartFormat.IFormatSource.Prepare(ChartFormatParts features)
 		{
 		}
 
@@ -217,7 +217,7 @@ internal partial class ChartGroup
 			return format;
 		}
 
-		private 沥 GetModel()
+		private ChartImpl GetModel()
 		{
 			return GetGroup().GetModel();
 		}

@@ -81,7 +81,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			// cast never wraps.
 			ChartHelper.CheckRange(value, 0.0, 300.0, "BubbleScale");
 			bubbleScale = (ushort)value;
-			OnChanged(跛.Format, 着.쀉 | 着.셳, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, 着.쀉 | 着.셳, InvalidateScope.None);
 		}
 	}
 
@@ -102,7 +102,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			holeSize = (ushort)value;
 			// Hole size decides between the Pie and Doughnut families, so the cached flags are
 			// dropped.
-			OnChanged(跛.Format, 着.삾, InvalidateScope.Flags);
+			OnChanged(ChartChangeKind.Format, 着.삾, InvalidateScope.Flags);
 		}
 	}
 
@@ -133,7 +133,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			// Rounded rather than truncated, so 359.6 becomes 360, which the range check allows.
 			int a = (int)Math.Round(value);
 			SetFirstSliceAngle(a);
-			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -152,7 +152,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			ChartHelper.CheckRange(value, 0.0, 500.0, "GapWidth");
 			// Truncating cast: 99.9 is stored as 99.
 			gapWidth = (ushort)value;
-			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -169,7 +169,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (shading != value)
 			{
 				shading = value;
-				OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 			}
 		}
 	}
@@ -195,7 +195,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveDropLines();
 				}
-				OnChanged(跛.Elements, 着.셳, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Elements, 着.셳, InvalidateScope.None);
 			}
 		}
 	}
@@ -221,7 +221,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				}
 				// Hi-lo lines feed IsStockHlc, which changes the chart type, so flags are
 				// invalidated.
-				OnChanged(跛.Elements, 着.삾 | 着.셳, InvalidateScope.Flags);
+				OnChanged(ChartChangeKind.Elements, 着.삾 | 着.셳, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -244,7 +244,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			// No support check here; this writes straight to the category axis labels.
 			SetRadarLabels(value);
-			OnChanged(跛.Elements, 着.쀉, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Elements, 着.쀉, InvalidateScope.None);
 		}
 	}
 
@@ -267,7 +267,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveSeriesLines();
 				}
-				OnChanged(跛.Elements, 着.뽔, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Elements, 着.뽔, InvalidateScope.None);
 			}
 		}
 	}
@@ -292,7 +292,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 					RemoveUpDownBars();
 				}
 				// Up-down bars feed IsStockOhlc, so the derived chart type must be recomputed.
-				OnChanged(跛.Elements, 着.삾 | 着.셳, InvalidateScope.Flags);
+				OnChanged(ChartChangeKind.Elements, 着.삾 | 着.셳, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -313,7 +313,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			ChartHelper.CheckRange(value, -100.0, 100.0, "Overlap");
 			// Truncating cast to short: -50.9 is stored as -50.
 			overlap = (short)value;
-			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -351,7 +351,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				// Rounded: 74.5 becomes 74 under banker's rounding, 74.6 becomes 75.
 				int a = (int)Math.Round(value);
 				split.SetSecondPlotSize(a);
-				OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 			}
 		}
 	}
@@ -370,7 +370,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		{
 			CheckWrite();
 			showNegativeBubbles = value;
-			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -385,7 +385,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			ChartHelper.Validate(value);
 			sizeRepresents = value;
-			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -407,7 +407,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (HasSplitSettings())
 			{
 				split.SetSplitType(value);
-				OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 			}
 		}
 	}
@@ -429,7 +429,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (HasSplitSettings())
 			{
 				split.SetSplitValue(value);
-				OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 			}
 		}
 	}
@@ -460,7 +460,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				varyByCategories = value;
 				// Vary-colors changes legend entries and colors, and the flags cache depends on
 				// it.
-				OnChanged(跛.Colors, 着.쀉 | 着.셳 | 着.숨, InvalidateScope.Flags);
+				OnChanged(ChartChangeKind.Colors, 着.쀉 | 着.셳 | 着.숨, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -483,7 +483,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			{
 				RemoveLeaderLines();
 			}
-			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -696,7 +696,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		return sizeRepresents;
 	}
 
-	internal 沥 GetModel()
+	internal ChartImpl GetModel()
 	{
 		return groups.GetModel();
 	}
@@ -809,7 +809,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	internal bool IsDepthLayout()
 	{
 		// Depth layout means a 3-D view that is neither clustered nor stacked.
-		if (!GetModel().톶().식())
+		if (!GetModel().GetView3D().IsClustered())
 		{
 			return !IsStacked();
 		}
@@ -983,7 +983,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		return 潹.뽔;
 	}
 
-	沥 DataSeriesFormat.ISeriesHost.GetPalette()
+	ChartImpl DataSeriesFormat.ISeriesHost.GetPalette()
 	{
 		return GetModel();
 	}
@@ -1054,7 +1054,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 
 	void DataLabelFormat.IDataLabelOptions.OnTextChanged()
 	{
-		OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
+		OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
 	}
 
 	void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord font)
@@ -1296,7 +1296,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		{
 			// Only 3-D columns split into clustered and depth variants; 3-D bars are always
 			// treated as clustered.
-			bool clustered = GetModel().톶().식();
+			bool clustered = GetModel().GetView3D().IsClustered();
 			switch (shape)
 			{
 			case BarShape.ConeToMax:
@@ -1459,7 +1459,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			return ChartType.XYScatterLinesNoMarkers;
 		case ChartTypeInternal.Surface:
 		{
-			bool topView = GetModel().톶().셳();
+			bool topView = GetModel().GetView3D().IsTopView();
 			if (IsFilled())
 			{
 				if (topView)
@@ -1765,11 +1765,11 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		// The view, split and helper lines are set before AssignAxisGroup and flag invalidation,
 		// so the flags rebuild from the new state.
-		GetModel().식(false);
-		沥.View3DImpl view3D = GetModel().톶();
-		view3D.숨(threeD);
-		view3D.삾(clustered);
-		view3D.뽔(topView);
+		GetModel().SetChartEx(false);
+		ChartImpl.View3DImpl view3D = GetModel().GetView3D();
+		view3D.Set3D(threeD);
+		view3D.SetClustered(clustered);
+		view3D.SetDefaultAngles(topView);
 		if (ofPieKind != OfPieKind.None)
 		{
 			EnsureSplit(true).SetKind(ofPieKind);
@@ -1946,10 +1946,10 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// <summary>
 	/// Caches are cleared before the model is notified so listeners see fresh state.
 	/// </summary>
-	internal void OnChanged(跛 kind, 着 changeFlags, InvalidateScope invalidate)
+	internal void OnChanged(ChartChangeKind kind, 着 changeFlags, InvalidateScope invalidate)
 	{
 		Invalidate(invalidate);
-		GetModel().뽔(kind, changeFlags);
+		GetModel().NotifyChanged(kind, changeFlags);
 	}
 
 	internal void ReadXml(StyleElementReader reader)
@@ -1999,7 +1999,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// </summary>
 	private void WriteXml(XmlPartWriter writer)
 	{
-		沥 model = GetModel();
+		ChartImpl model = GetModel();
 		ChartXmlKind kind = GetXmlKind();
 		ChartXmlParts parts = GetXmlParts(kind);
 		SeriesXmlKind seriesKind = GetSeriesXmlKind(kind);
@@ -2031,7 +2031,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			{
 				value2 = ((!stacked100) ? "stacked" : "percentStacked");
 			}
-			else if (!threeD || model.톶().식())
+			else if (!threeD || model.GetView3D().IsClustered())
 			{
 				value2 = "clustered";
 			}
@@ -2103,7 +2103,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		if ((parts & ChartXmlParts.GapDepth) != 0)
 		{
-			int num = model.톶().얱();
+			int num = model.GetView3D().GetGapDepth();
 			if (num != 150)
 			{
 				writer.WriteIntValElement("c", "gapDepth", num);
@@ -2288,7 +2288,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 
 	internal ChartXmlKind GetXmlKind()
 	{
-		沥 model = GetModel();
+		ChartImpl model = GetModel();
 		bool threeD = model.IsView3DRightAngle();
 		// Surface is chosen for top view and Surface3D otherwise.
 		return plotKind switch
@@ -2300,7 +2300,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			ChartGroupType.Pie => threeD ? ChartXmlKind.Pie3D : (HasHole() ? ChartXmlKind.Doughnut : ChartXmlKind.Pie), 
 			ChartGroupType.Radar => ChartXmlKind.Radar, 
 			ChartGroupType.Scatter => IsBubble() ? ChartXmlKind.Bubble : ChartXmlKind.Scatter, 
-			ChartGroupType.Surface => model.톶().셳() ? ChartXmlKind.Surface : ChartXmlKind.Surface3D, 
+			ChartGroupType.Surface => model.GetView3D().IsTopView() ? ChartXmlKind.Surface : ChartXmlKind.Surface3D, 
 			_ => ChartXmlKind.Bar, 
 		};
 	}
@@ -2676,10 +2676,10 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			break;
 		}
 		}
-		GetModel().톶().뽔(stream, this);
+		GetModel().GetView3D().WriteBiff(stream, this);
 		if (index == 0 && GetModel().HasLegend)
 		{
-			GetModel().픿().WriteBiff(stream);
+			GetModel().GetLegend().WriteBiff(stream);
 		}
 		if (upDownBars != null)
 		{
@@ -2824,12 +2824,12 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 
 	private void CheckRead()
 	{
-		GetModel().쪤();
+		GetModel().CheckReadable();
 	}
 
 	private void CheckWrite()
 	{
-		GetModel().짯();
+		GetModel().CheckWritable();
 	}
 
 	private SplitSettings EnsureSplit(bool reset)

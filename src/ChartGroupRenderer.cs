@@ -112,7 +112,7 @@ internal abstract class ChartGroupRenderer
 	/// </summary>
 	protected void PaintUnsupportedMessage(ChartRenderState args, string message)
 	{
-		if (args.Phase == RenderPhase.Rendering && args.ChartTheme == default(ㅁ))
+		if (args.Phase == RenderPhase.Rendering && args.ChartTheme == default(ChartGroupLayer))
 		{
 			RenderContext context = args.Renderer;
 			ScanContext clip = args.Target;
@@ -321,7 +321,7 @@ internal abstract class ChartGroupRenderer
 		/// </summary>
 		internal override void PaintLayer(ChartRenderState args)
 		{
-			ㅁ layer = args.ChartTheme;
+			ChartGroupLayer layer = args.ChartTheme;
 			if (args.Phase != RenderPhase.Rendering)
 			{
 				return;
@@ -330,12 +330,12 @@ internal abstract class ChartGroupRenderer
 			bool interactive = seriesData.HasItems;
 			switch (layer)
 			{
-			case ㅁ.쀉:
-			case ㅁ.삾:
+			case ChartGroupLayer.Front:
+			case ChartGroupLayer.Back:
 			{
 				// Lines and bars are drawn only in the front layer, between the two series passes,
 				// so series drawn in the second pass sit over them.
-				bool isFront = layer == ㅁ.쀉;
+				bool isFront = layer == ChartGroupLayer.Front;
 				bool paintSeries = interactive && this.GetBaseLayer() == layer;
 				bool paintDropLines = isFront && this.HasDropLines();
 				bool paintHighLow = isFront && this.HasHighLowLines();
@@ -354,7 +354,7 @@ internal abstract class ChartGroupRenderer
 					{
 						context.BeginGroup();
 					}
-					seriesData.Render(args, 㤈.셳);
+					seriesData.Render(args, SeriesDrawLayer.Series);
 					if (save)
 					{
 						context.EndGroup();
@@ -382,7 +382,7 @@ internal abstract class ChartGroupRenderer
 					{
 						context.BeginGroup();
 					}
-					seriesData.Render(args, 㤈.숨);
+					seriesData.Render(args, SeriesDrawLayer.Markers);
 					if (save)
 					{
 						context.EndGroup();
@@ -394,43 +394,43 @@ internal abstract class ChartGroupRenderer
 				}
 				return;
 			}
-			case ㅁ.셳:
-			case ㅁ.숨:
+			case ChartGroupLayer.셳:
+			case ChartGroupLayer.숨:
 			{
 				// Each of these layers serves the series whose base layer is the opposite pair; X
 				// and Y passes are offset along one axis each.
-				bool matches = interactive && (layer == ㅁ.숨 ? this.GetBaseLayer() == ㅁ.삾 : this.GetBaseLayer() == ㅁ.쀉);
+				bool matches = interactive && (layer == ChartGroupLayer.숨 ? this.GetBaseLayer() == ChartGroupLayer.Back : this.GetBaseLayer() == ChartGroupLayer.Front);
 				bool paintX = matches && seriesData.HasErrorBars;
 				bool paintY = matches && seriesData.HasVerticalErrorBars;
 				if (paintX)
 				{
 					args.BeginPlotClip(0, args.ExtraLargeGap);
-					seriesData.Render(args, 㤈.쀉);
+					seriesData.Render(args, SeriesDrawLayer.XErrorBars);
 					args.EndPlotClip();
 				}
 				if (paintY)
 				{
 					args.BeginPlotClip(args.ExtraLargeGap, 0);
-					seriesData.Render(args, 㤈.삾);
+					seriesData.Render(args, SeriesDrawLayer.YErrorBars);
 					args.EndPlotClip();
 				}
 				return;
 			}
-			case ㅁ.식:
+			case ChartGroupLayer.식:
 				if (interactive && seriesData.HasSeriesLines)
 				{
 					context.BeginGroup();
 					args.BeginPlotClip(0, 0);
-					seriesData.Render(args, 㤈.식);
+					seriesData.Render(args, SeriesDrawLayer.SeriesLines);
 					args.EndPlotClip();
 					context.EndGroup();
-					seriesData.Render(args, 㤈.쎒);
+					seriesData.Render(args, SeriesDrawLayer.SeriesLineLabels);
 				}
 				return;
-			case ㅁ.뽔:
+			case ChartGroupLayer.뽔:
 				if (interactive)
 				{
-					seriesData.Render(args, 㤈.뽔);
+					seriesData.Render(args, SeriesDrawLayer.DataLabels);
 				}
 				return;
 			default:
@@ -442,7 +442,7 @@ internal abstract class ChartGroupRenderer
 		/// Line and scatter groups draw series in the front layer; radar depends on the group; all others
 		/// use the back layer.
 		/// </summary>
-		private ㅁ GetBaseLayer()
+		private ChartGroupLayer GetBaseLayer()
 		{
 			switch (plotType)
 			{
@@ -450,18 +450,18 @@ internal abstract class ChartGroupRenderer
 			case ChartGroupType.Bar:
 			case ChartGroupType.BopPop:
 			case ChartGroupType.Pie:
-				return ㅁ.삾;
+				return ChartGroupLayer.Back;
 			case ChartGroupType.Line:
 			case ChartGroupType.Scatter:
-				return ㅁ.쀉;
+				return ChartGroupLayer.Front;
 			case ChartGroupType.Radar:
 				if (this.GetChartGroup().IsFilled())
 				{
-					return ㅁ.삾;
+					return ChartGroupLayer.Back;
 				}
-				return ㅁ.쀉;
+				return ChartGroupLayer.Front;
 			default:
-				return ㅁ.삾;
+				return ChartGroupLayer.Back;
 			}
 		}
 
@@ -987,7 +987,7 @@ internal abstract class ChartGroupRenderer
 		/// The layer is set on the arguments before each renderer runs, so every renderer reads it
 		/// from there.
 		/// </summary>
-		internal void PaintLayer(ChartRenderState args, ㅁ layer)
+		internal void PaintLayer(ChartRenderState args, ChartGroupLayer layer)
 		{
 			args.ChartTheme = layer;
 			for (int count = renderers.쓼(), i = 0; i < count; i++)

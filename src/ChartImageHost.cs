@@ -24,7 +24,7 @@ internal abstract class ChartImageHost : IChartHost
   /// </summary>
   internal void Draw(RenderDevice device)
   {
-    沥.ChartAreaImpl chartArea = GetChartImpl().GetChartArea();
+    ChartImpl.ChartAreaImpl chartArea = GetChartImpl().GetChartArea();
     ChartRenderer renderer = new ChartRenderer(this);
     this.device = device;
     // The readable copy also sets the renderer's options to an image mode; V1's render pass takes
@@ -33,19 +33,19 @@ internal abstract class ChartImageHost : IChartHost
     {
       // ChartAreaImpl 쓼() / 얱(): the area's width and height in points (the hosting shape's when
       // there is one).
-      int width = device.PointsToPixelsX(chartArea.쓼());
-      int height = device.PointsToPixelsY(chartArea.얱());
+      int width = device.PointsToPixelsX(chartArea.GetWidth());
+      int height = device.PointsToPixelsY(chartArea.GetHeight());
       renderer.SetSize(width, height);
       renderer.Dirty.Add((ㇶ)InvalidateFlags.All, ChangeFlags.All);
       renderer.Render(context);
     }
   }
 
-  private 沥 GetChartImpl() => (沥) chart;
+  private ChartImpl GetChartImpl() => (ChartImpl) chart;
 
   SpreadsheetGear.Charts.IChart IChartHost.GetChart() => chart;
 
-  沥.ChartFormatState IChartHost.GetFormatState() => null;
+  ChartImpl.ChartFormatState IChartHost.GetFormatState() => null;
 
   void IChartHost.Attach(object state)
   {

@@ -3,13 +3,13 @@ using SpreadsheetGear.Charts;
 
 internal class ChartLayout
 {
-    private readonly 沥 chart;
+    private readonly ChartImpl chart;
     private readonly SeriesLayout.SeriesLayoutList seriesLayouts;
     private readonly AxisGroup2.AxisGroupList axisGroups;
     private readonly LegendLayout.LegendEntry.LegendEntryList legendEntries;
     private bool computed;
 
-    internal ChartLayout(沥 chart)
+    internal ChartLayout(ChartImpl chart)
     {
         this.chart = chart;
         seriesLayouts = new SeriesLayout.SeriesLayoutList(this);
@@ -54,7 +54,7 @@ internal class ChartLayout
             legendEntries.Build(context);
     }
 
-    private 沥 GetChart() => chart;
+    private ChartImpl GetChart() => chart;
 
     private SeriesLayout.SeriesLayoutList GetSeriesLayouts() => seriesLayouts;
 
@@ -94,7 +94,7 @@ internal class ChartLayout
 
         internal SeriesLayout.SeriesLayoutList GetSeriesLayouts() => owner.GetLayout().GetSeriesLayouts();
 
-        internal 沥 GetChart() => owner.GetChart();
+        internal ChartImpl GetChart() => owner.GetChart();
 
         internal ChartSeries GetCategoryData() => categoryData;
 
@@ -178,7 +178,7 @@ internal class ChartLayout
             壔.CalcValue value = cache.GetValue(level, pointIndex);
             NumberFormat format = cache.GetNumberFormat(pointIndex);
             text.윛(0);
-            GetChart().뽔(value, format, ref text);
+            GetChart().AppendFormattedValue(value, format, ref text);
         }
 
         internal void GetCategoryPosition(int pointIndex, out double start, out double end, out 鈞 state)
@@ -223,7 +223,7 @@ internal class ChartLayout
         {
             SeriesLayout.SeriesLayoutList layouts = GetSeriesLayouts();
             ChartAxis axis = null;
-            NumberFormat format = GetChart().왦();
+            NumberFormat format = GetChart().GetGeneralFormat();
             categoryFormat = format;
             valueFormat = format;
             seriesFormat = format;
@@ -261,7 +261,7 @@ internal class ChartLayout
                         categoryData = categories;
                         axis = group.GetCategoryAxis();
                         ChartAxis.AxisOptions options = axis.GetOptions();
-                        if (options.IsValueScale() || !options.GetAxisUsage().쎒() || options.GetCategoryType() == CategoryType.CategoryScale || categories.GetSourceMode() != ChartSeries.SourceMode.Reference || categories.GetDataMode() != ChartSeries.SeriesValueType.Number || (categories.GetValueKinds() & ChartSeries.ValueKinds.Number) == 0 || categories.HasDirtyCache())
+                        if (options.IsValueScale() || !options.GetAxisUsage().IsCategoryBased() || options.GetCategoryType() == CategoryType.CategoryScale || categories.GetSourceMode() != ChartSeries.SourceMode.Reference || categories.GetDataMode() != ChartSeries.SeriesValueType.Number || (categories.GetValueKinds() & ChartSeries.ValueKinds.Number) == 0 || categories.HasDirtyCache())
                             continue;
                         switch (options.GetCategoryType())
                         {
@@ -389,7 +389,7 @@ internal class ChartLayout
 
             internal AxisGroup2 this[int index] => groups.셳(index);
 
-            internal 沥 GetChart() => layout.GetChart();
+            internal ChartImpl GetChart() => layout.GetChart();
 
             internal int GetCount() => groups.쓼();
 
@@ -416,9 +416,9 @@ internal class ChartLayout
                 }
                 if (other == null)
                     return;
-                沥.ChartTypeState.AxisUsage usage = axis.GetAxisUsage();
-                沥.ChartTypeState.AxisUsage otherUsage = otherAxis.GetAxisUsage();
-                if (!usage.뽔(axisType, false) || !otherUsage.뽔(axisType, false) || usage.쓼() != otherUsage.쓼() || usage.얱() != otherUsage.얱())
+                ChartImpl.ChartTypeState.AxisUsage usage = axis.GetAxisUsage();
+                ChartImpl.ChartTypeState.AxisUsage otherUsage = otherAxis.GetAxisUsage();
+                if (!usage.HasAxis(axisType, false) || !otherUsage.HasAxis(axisType, false) || usage.IsHorizontal() != otherUsage.IsHorizontal() || usage.HasRadarLabels() != otherUsage.HasRadarLabels())
                     return;
                 AxisGroup2 group = groups.셳(index);
                 switch (axisType)
@@ -517,7 +517,7 @@ internal class ChartLayout
 
         internal ChartGroup GetChartGroup() => chartGroup;
 
-        internal 沥 GetChart() => owner.GetChart();
+        internal ChartImpl GetChart() => owner.GetChart();
 
         internal ChartLayout GetLayout() => owner.GetLayout();
 
@@ -848,7 +848,7 @@ internal class ChartLayout
 
             internal SeriesLayout this[int index] => items.셳(index);
 
-            internal 沥 GetChart() => layout.GetChart();
+            internal ChartImpl GetChart() => layout.GetChart();
 
             internal int GetCount() => items.쓼();
 
@@ -929,13 +929,13 @@ internal class ChartLayout
                     entries = new 咖<LegendEntry>();
                 }
 
-                internal 沥 GetChart() => layout.GetChart();
+                internal ChartImpl GetChart() => layout.GetChart();
 
                 internal int GetCount() => entries.쓼();
 
                 internal 咖<LegendEntry> GetEntries() => entries;
 
-                internal ChartLegend GetLegend() => GetChart().픿();
+                internal ChartLegend GetLegend() => GetChart().GetLegend();
 
                 internal void Build(LayoutContext context)
                 {
@@ -1542,7 +1542,7 @@ internal class ChartLayout
 
             internal SeriesLayout GetSeriesLayout() => seriesLayout;
 
-            internal 沥 GetChart() => GetSeriesLayout().GetChart();
+            internal ChartImpl GetChart() => GetSeriesLayout().GetChart();
 
             internal int GetCount() => items.쓼();
 
@@ -1880,7 +1880,7 @@ internal class ChartLayout
 
             internal TrendlineModel(TrendlineList list) => this.list = list;
 
-            internal 沥 GetChart() => GetTrendline().GetChart();
+            internal ChartImpl GetChart() => GetTrendline().GetChart();
 
             internal double GetEnd() => end;
 
@@ -1952,10 +1952,10 @@ internal class ChartLayout
             internal string GetLabelText(DataLabelFormat labelFormat, out SpreadsheetGear.Color color)
             {
                 TrendlineType trendlineType = GetEffectiveType();
-                沥 chart = GetChart();
-                EscapedNameBuffer richText = chart.큌().addressBuffer;
+                ChartImpl chart = GetChart();
+                EscapedNameBuffer richText = chart.GetWorkbookSet().addressBuffer;
                 richText.윛(0);
-                NumberFormat format = labelFormat.Series.GetNumberFormat() ?? chart.왦();
+                NumberFormat format = labelFormat.Series.GetNumberFormat() ?? chart.GetGeneralFormat();
                 color = SpreadsheetGear.Colors.Empty;
                 bool flag = false;
                 if (ShowsEquation())
@@ -2405,7 +2405,7 @@ internal class ChartLayout
                     numDigits = Math.Max(numDigits, 1);
                     global::MathUtil.RoundSignificant(ref value, numDigits);
                 }
-                GetChart().뽔(value, format, digits, ref text);
+                GetChart().AppendFormattedNumber(value, format, digits, ref text);
             }
 
             internal class TrendlineList
@@ -2502,7 +2502,7 @@ internal class ChartLayout
 
         internal SeriesLayout GetSeriesLayout() => seriesLayout;
 
-        internal 沥 GetChart() => GetSeriesLayout().GetChart();
+        internal ChartImpl GetChart() => GetSeriesLayout().GetChart();
 
         internal DateAxisScale GetCategoryScale() => GetAxisGroup().GetCategoryScale();
 

@@ -50,10 +50,10 @@ internal enum 㛩
 /// A step of fitting an axis scale to its labels (AdjustForLabels): 뽔 resets the ticks,
 /// 쀉 adjusts rotation or step until the labels fit.
 /// </summary>
-internal enum 㞞
+internal enum AxisFitStep
 {
-	뽔,
-	쀉
+	ResetTicks,
+	AdjustToFit
 }
 
 /// <summary>
@@ -80,11 +80,11 @@ internal enum 㐕
 /// A layer chart groups are painted in (ChartFrame paints 삾, 숨, 셳, 쀉, 뽔 and 식 in that
 /// order); a group's series go to the back layer 삾 or the front layer 쀉.
 /// </summary>
-internal enum ㅁ
+internal enum ChartGroupLayer
 {
 	뽔,
-	쀉,
-	삾,
+	Front,
+	Back,
 	셳,
 	숨,
 	식
@@ -106,13 +106,13 @@ internal enum AxisScaleKind
 /// elements): 뽔 data labels, 쀉 and 삾 the X and Y error bars, 셳 the series, 숨 their markers,
 /// 식 the series lines and 쎒 the labels of those lines.
 /// </summary>
-internal enum 㤈
+internal enum SeriesDrawLayer
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨,
-	식,
-	쎒
+	DataLabels,
+	XErrorBars,
+	YErrorBars,
+	Series,
+	Markers,
+	SeriesLines,
+	SeriesLineLabels
 }

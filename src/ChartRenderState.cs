@@ -32,8 +32,8 @@ internal class ChartRenderState
 	private ChartPart _part;
 	private AxisStyleOptions _axisStyle;
 	private LegendStyleOptions _legendStyle;
-	private ㅁ _chartTheme;
-	private 㤈 _pass;
+	private ChartGroupLayer _chartTheme;
+	private SeriesDrawLayer _pass;
 	private 룼 _transformKind;
 	private int _smallGap;
 	private int _mediumGap;
@@ -74,7 +74,7 @@ internal class ChartRenderState
 		set { _legendStyle = value; }
 	}
 
-	internal ㅁ ChartTheme
+	internal ChartGroupLayer ChartTheme
 	{
 		get { return _chartTheme; }
 		set { _chartTheme = value; }
@@ -119,9 +119,9 @@ internal class ChartRenderState
 	/// <summary>
 	/// The layer the series elements draw in this pass.
 	/// </summary>
-	internal 㤈 Layer => _pass;
+	internal SeriesDrawLayer Layer => _pass;
 
-	internal void SetLayer(㤈 layer)
+	internal void SetLayer(SeriesDrawLayer layer)
 	{
 		_pass = layer;
 	}
@@ -199,11 +199,11 @@ internal class ChartRenderState
 
 	internal 헹 PlotBounds => _plotBounds;
 
-	internal 沥 Model => this.Host.ChartInternal;
+	internal ChartImpl Model => this.Host.ChartInternal;
 
 	internal HitTester HitTester => _hitTester;
 
-	internal 㤈 Pass
+	internal SeriesDrawLayer Pass
 	{
 		get { return _pass; }
 		set { _pass = value; }

@@ -35,15 +35,15 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal IChartArea ChartArea => Chart.ChartArea;
 
-    internal 沥.ChartAreaImpl ChartAreaInternal => (沥.ChartAreaImpl)ChartArea;
+    internal ChartImpl.ChartAreaImpl ChartAreaInternal => (ChartImpl.ChartAreaImpl)ChartArea;
 
-    internal 沥 ChartInternal => (沥)Chart;
+    internal ChartImpl ChartInternal => (ChartImpl)Chart;
 
     internal IChartHost Container => _container;
 
     internal IChartTitle ChartTitle => Chart.ChartTitle;
 
-    internal 沥.ChartTitleImpl ChartTitleInternal => (沥.ChartTitleImpl)ChartTitle;
+    internal ChartImpl.ChartTitleImpl ChartTitleInternal => (ChartImpl.ChartTitleImpl)ChartTitle;
 
     internal bool CheckFormatState
     {
@@ -73,7 +73,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal IPlotArea PlotArea => Chart.PlotArea;
 
-    internal 沥.PlotAreaImpl PlotAreaInternal => (沥.PlotAreaImpl)PlotArea;
+    internal ChartImpl.PlotAreaImpl PlotAreaInternal => (ChartImpl.PlotAreaImpl)PlotArea;
 
     internal ChartFrame Frame => _frame;
 
@@ -207,11 +207,11 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         HitTester selection = Selection;
         if (CheckFormatState)
         {
-            沥.ChartFormatState state = Container.GetFormatState();
+            ChartImpl.ChartFormatState state = Container.GetFormatState();
             if (state != null)
             {
-                if (state.셳() != selection.GetSelectedKind())
-                    Select(HitTestMode.Element, state.셳(), 0, 0);
+                if (state.GetStyle() != selection.GetSelectedKind())
+                    Select(HitTestMode.Element, state.GetStyle(), 0, 0);
             }
             else
                 selection.Clear();
@@ -252,11 +252,11 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     private void PerformLayout(ChartRenderState pass)
     {
         RenderContext context = pass.Renderer;
-        坪 workbook = ChartInternal.턁();
+        坪 workbook = ChartInternal.GetWorkbook();
         // Captured here and set back at the end of layout.
         Calculation calculation = workbook.workbookSet.SuspendCalculation();
         PendingChanges dirty = pass.GetDirtyState();
-        沥 chart = ChartInternal;
+        ChartImpl chart = ChartInternal;
         if (pass.IsKindC)
             AddUIElement(context);
         chart.hdt();
@@ -324,7 +324,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             int width = Width;
             int height = Height;
-            ChartAreaInternal.뽔(pass.DataIsEmpty.PixelsToPointsX(width), pass.DataIsEmpty.PixelsToPointsY(height));
+            ChartAreaInternal.SetSize(pass.DataIsEmpty.PixelsToPointsX(width), pass.DataIsEmpty.PixelsToPointsY(height));
             bool titleInLayout = false;
             bool legendInLayout = false;
             int margin = pass.LargeGap;
@@ -449,7 +449,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             횮 plotRect = 횮.뽔(plotLeft, plotTop, plotRight, plotBottom);
             pass.PlotArea = plotRect;
             // The plot area's own layout: ChartFrame.Layout reads its outer box from it.
-            ElementLayout plotLayout = PlotAreaInternal.셳();
+            ElementLayout plotLayout = PlotAreaInternal.GetLayout();
             plotLayout.CheckLayout();
             bool automatic = plotLayout.Position == ChartElementPosition.Automatic;
             bool useDefault = plotLayout.IsCustom;
@@ -552,7 +552,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     private void EnsureShapes(ChartRenderState pass)
     {
-        if (ChartInternal.쀉())
+        if (ChartInternal.HasUserShapes())
         {
             if (!HasShapes)
             {
@@ -729,7 +729,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             _renderer = renderer;
         }
 
-        internal override 샃 숨() => 샃.큌;
+        internal override UIElementKind 숨() => UIElementKind.AxisTitle;
 
         /// <summary>
         /// Measures the title text with word wrap, within the pass's maximum text size and the
@@ -753,6 +753,6 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
         private IChartTitle ChartTitle => _renderer.ChartTitle;
 
-        private 沥.ChartTitleImpl TitleInternal => _renderer.ChartTitleInternal;
+        private ChartImpl.ChartTitleImpl TitleInternal => _renderer.ChartTitleInternal;
     }
 }

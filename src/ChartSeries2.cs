@@ -47,7 +47,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 if (AxisGroup != value)
                 {
                     GetGroups().SetSeriesChartType(this, group.GetChartType(), (int)value, false);
-                    OnChanged(跛.SeriesList, 着.식);
+                    OnChanged(ChartChangeKind.SeriesList, 着.식);
                 }
             }
             else
@@ -75,7 +75,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 ApplyBarShape(value);
             }
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, 着.삾, InvalidateScope.Series);
         }
     }
 
@@ -92,7 +92,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.BubbleSizes);
             data.GetBubbleSizesRef().SetValue(value, true);
-            OnChanged(跛.SeriesData, 着.쀉);
+            OnChanged(ChartChangeKind.SeriesData, 着.쀉);
         }
     }
 
@@ -141,7 +141,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int explosion = (int)Math.Round(value);
             GetStyle().GetExplosion().SetValue(explosion);
             GetPoints().SetExplosion(explosion);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, 着.삾, InvalidateScope.Series);
         }
     }
 
@@ -149,7 +149,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         get
         {
-            return GetPoints().CreateFormatCollection(玷.Series);
+            return GetPoints().CreateFormatCollection(SeriesFormatScope.Series);
         }
     }
 
@@ -164,7 +164,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetSmooth().SetBubble3D(value);
             GetPoints().SetHas3DEffect(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, 着.삾, InvalidateScope.Series);
         }
     }
 
@@ -180,7 +180,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChartGroup().SupportsLabels();
             BeginEdit();
             GetPoints().SetHasDataLabels(value);
-            OnChanged(跛.SeriesFormat, 着.뽔);
+            OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
         }
     }
 
@@ -214,7 +214,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             else
             {
                 DisposeErrorBars();
-                OnChanged(跛.ErrorBars, 着.쀉 | 着.셳);
+                OnChanged(ChartChangeKind.ErrorBars, 着.쀉 | 着.셳);
             }
         }
     }
@@ -247,7 +247,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetFormat().SetInvertIfNegative(value);
             GetPoints().SetInvertIfNegative(value);
-            OnChanged(跛.SeriesFormat, 着.뽔);
+            OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
         }
     }
 
@@ -270,7 +270,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetBackColor(value);
             GetPoints().SetMarkerBackgroundColor(value);
-            OnChanged(跛.Marker, 着.뽔);
+            OnChanged(ChartChangeKind.Marker, 着.뽔);
         }
     }
 
@@ -285,7 +285,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetForeColor(value);
             GetPoints().SetMarkerForegroundColor(value);
-            OnChanged(跛.Marker, 着.뽔);
+            OnChanged(ChartChangeKind.Marker, 着.뽔);
         }
     }
 
@@ -302,7 +302,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int size = (int)Math.Round(value);
             GetStyle().GetMarker().SetSize(size);
             GetPoints().SetMarkerSize(size);
-            OnChanged(跛.SeriesFormat, 着.뽔);
+            OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
         }
     }
 
@@ -318,7 +318,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartHelper.Validate(value);
             GetStyle().GetMarker().SetStyle(value);
             GetPoints().SetMarkerStyle(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, 着.삾, InvalidateScope.Series);
         }
     }
 
@@ -340,7 +340,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.Name);
             data.GetNameRef().SetTextOrFormula(value, true);
-            OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
+            OnChanged(ChartChangeKind.SeriesData, 着.쀉 | 着.숨);
         }
     }
 
@@ -354,7 +354,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         set
         {
             BeginEdit();
-            GetChartGroup().OnChanged(跛.SeriesList, 着.쀉 | 着.삾 | 着.숨, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesList, 着.쀉 | 着.삾 | 着.숨, InvalidateScope.Series);
         }
     }
 
@@ -381,7 +381,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetSmooth().SetSmooth(value);
             GetPoints().SetSmooth(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉 | 着.삾 | 着.셳, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, 着.쀉 | 着.삾 | 着.셳, InvalidateScope.Series);
         }
     }
 
@@ -403,10 +403,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
         set
         {
-            GetChart().셳(false);
+            GetChart().CheckUnprotected(false);
             GetChartGroup().CheckDataKind(SeriesDataKind.Values);
             data.GetValuesRef().SetValue(value, false);
-            OnChanged(跛.SeriesData, 着.쀉);
+            OnChanged(ChartChangeKind.SeriesData, 着.쀉);
         }
     }
 
@@ -420,19 +420,19 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
         set
         {
-            GetChart().셳(false);
+            GetChart().CheckUnprotected(false);
             GetChartGroup().CheckDataKind(SeriesDataKind.Categories);
             data.GetCategoriesRef().SetValue(value, true);
-            OnChanged(跛.SeriesData, 着.쀉);
+            OnChanged(ChartChangeKind.SeriesData, 着.쀉);
         }
     }
 
     public void Delete()
     {
-        沥 chart = GetChart();
-        chart.짯();
+        ChartImpl chart = GetChart();
+        chart.CheckWritable();
         collection.Remove(this);
-        chart.뽔(跛.SeriesList, 着.쀉 | 着.숨);
+        chart.NotifyChanged(ChartChangeKind.SeriesList, 着.쀉 | 着.숨);
     }
 
     public IErrorBars ErrorBar(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount)
@@ -445,7 +445,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(跛.ErrorBars, 着.쀉 | 着.셳);
+        OnChanged(ChartChangeKind.ErrorBars, 着.쀉 | 着.셳);
         return errorBars;
     }
 
@@ -459,7 +459,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(跛.ErrorBars, 着.쀉 | 着.셳);
+        OnChanged(ChartChangeKind.ErrorBars, 着.쀉 | 着.셳);
         return errorBars;
     }
 
@@ -468,7 +468,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         return GetChartGroup().GetAxisGroup();
     }
 
-    internal 沥 GetChart()
+    internal ChartImpl GetChart()
     {
         return data.GetChart();
     }
@@ -548,7 +548,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetBubbleSizesRef().SetFormulaText(formula, true);
-        OnChanged(跛.SeriesData, 着.쀉);
+        OnChanged(ChartChangeKind.SeriesData, 着.쀉);
     }
 
     internal string GetNameFormula()
@@ -561,7 +561,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetNameRef().SetTextOrFormula(formula, true);
-        OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
+        OnChanged(ChartChangeKind.SeriesData, 着.쀉 | 着.숨);
     }
 
     internal string GetXValuesFormula()
@@ -574,7 +574,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetCategoriesRef().SetFormulaText(formula, true);
-        OnChanged(跛.SeriesData, 着.쀉);
+        OnChanged(ChartChangeKind.SeriesData, 着.쀉);
     }
 
     internal string GetValuesFormula()
@@ -587,7 +587,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetValuesRef().SetFormulaText(formula, false);
-        OnChanged(跛.SeriesData, 着.쀉);
+        OnChanged(ChartChangeKind.SeriesData, 着.쀉);
     }
 
     internal SeriesData.DataPoint.DataPointCollection GetPoints()
@@ -741,7 +741,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
         if (!flags.SupportsTrendlines())
         {
-            trendlines.Clear(GetChart().쾗());
+            trendlines.Clear(GetChart().GetSheet());
         }
     }
 
@@ -777,7 +777,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         if (errorBars != null)
         {
-            errorBars.Dispose(GetChart().쾗());
+            errorBars.Dispose(GetChart().GetSheet());
             errorBars = null;
         }
     }
@@ -966,7 +966,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         ChartHelper.Validate(chartType, true);
-        if (GetChart().횩() && GetChart().헴())
+        if (GetChart().HasSingleChartGroup() && GetChart().HasSingleSeries())
         {
             GetChart().ChartType = chartType;
             return;
@@ -974,7 +974,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         if (ChartHelper.Is2DNonScatterLayout(ChartHelper.GetAxisLayout(chartType)))
         {
             GetGroups().SetSeriesChartType(this, chartType, GetAxisGroupIndex(), true);
-            OnChanged(跛.SeriesList, 着.식);
+            OnChanged(ChartChangeKind.SeriesList, 着.식);
             return;
         }
         if (applyToChart)
@@ -1001,17 +1001,17 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
     private void BeginRead()
     {
-        GetChart().쪤();
+        GetChart().CheckReadable();
     }
 
     private void BeginEdit()
     {
-        GetChart().짯();
+        GetChart().CheckWritable();
     }
 
-    private void OnChanged(跛 kind, 着 flags)
+    private void OnChanged(ChartChangeKind kind, 着 flags)
     {
-        GetChart().뽔(kind, flags);
+        GetChart().NotifyChanged(kind, flags);
     }
 
     潹 IStyleSet.GetFormatStyle()
@@ -1061,7 +1061,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
     internal class SeriesCollection2 : ISeriesCollection
     {
-        private 沥 chart;
+        private ChartImpl chart;
         private 咖<ChartSeries2> items;
 
         public int Count
@@ -1082,14 +1082,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         ISeries ISeriesCollection.Add()
         {
-            chart.짯();
+            chart.CheckWritable();
             ChartHelper.CheckSeriesCount(Count);
             ChartSeries2 series, unused;
             AddSeries(Count, 0, out series, out unused);
             SeriesData seriesData = series.GetData();
             seriesData.GetValuesRef().SetNumber(1d);
             seriesData.GetCategoriesRef().SetAutomatic();
-            OnChanged(跛.SeriesList, 着.쀉 | 着.숨);
+            OnChanged(ChartChangeKind.SeriesList, 着.쀉 | 着.숨);
             return series;
         }
 
@@ -1147,7 +1147,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartGroup.ChartGroupCollection groups = chart.GetChartGroups();
             for (int end = index + removeCount, i = index; i < end; i++)
             {
-                items.셳(i).Dispose(chart.쾗());
+                items.셳(i).Dispose(chart.GetSheet());
             }
             items.뽔(index, removeCount);
             groups.Invalidate(InvalidateScope.All);
@@ -1211,7 +1211,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal void Clear()
         {
-            DisposeAll(chart.쾗());
+            DisposeAll(chart.GetSheet());
         }
 
         internal int GetFirstUnusedIndex()
@@ -1298,7 +1298,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             if (created)
             {
                 groups.Invalidate(InvalidateScope.All);
-                chart.뽔(着.삾 | 着.셳);
+                chart.MarkChanged(着.삾 | 着.셳);
             }
             return series;
         }
@@ -1375,9 +1375,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return new ChartSeries2(this, seriesData);
         }
 
-        private void OnChanged(跛 kind, 着 flags)
+        private void OnChanged(ChartChangeKind kind, 着 flags)
         {
-            chart.뽔(kind, flags);
+            chart.NotifyChanged(kind, flags);
         }
 
         private void DisposeAll(Worksheet context)
@@ -1389,7 +1389,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             items.식();
         }
 
-        internal SeriesCollection2(沥 owner)
+        internal SeriesCollection2(ChartImpl owner)
         {
             chart = owner;
             items = new 咖<ChartSeries2>();
@@ -1399,7 +1399,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     internal class SeriesData : ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource, ChartSeries.IChartHost, DataSeriesFormat.ISeriesHost
     {
         private IStyleSet owner;
-        private 沥 chart;
+        private ChartImpl chart;
         private SeriesData.DataPoint.DataPointCollection points;
         private ChartSeries nameRef;
         private ChartSeries valuesRef;
@@ -1428,7 +1428,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return GetFormatStyle();
         }
 
-        沥 DataSeriesFormat.ISeriesHost.GetPalette()
+        ChartImpl DataSeriesFormat.ISeriesHost.GetPalette()
         {
             return chart;
         }
@@ -1444,7 +1444,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetPoints().ClearStyleCache();
         }
 
-        沥 ChartSeries.IChartHost.GetChart()
+        ChartImpl ChartSeries.IChartHost.GetChart()
         {
             return chart;
         }
@@ -1488,7 +1488,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return owner.GetChartGroup();
         }
 
-        internal 沥 GetChart()
+        internal ChartImpl GetChart()
         {
             return chart;
         }
@@ -1783,7 +1783,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             stream.WriteEnd();
         }
 
-        internal SeriesData(沥 owner)
+        internal SeriesData(ChartImpl owner)
         {
             chart = owner;
             nameRef = new ChartSeries(this, SeriesDataKind.Name);
@@ -1828,7 +1828,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (Explosion != explosion)
                     {
                         GetOrCreateStyle().GetExplosion().SetValue(explosion);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -1864,7 +1864,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         label = GetOrCreateLabel();
                         label.SetVisible(value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -1881,7 +1881,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (InvertIfNegative != value)
                     {
                         GetOrCreateStyle().GetFormat().SetInvertIfNegative(value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -1898,7 +1898,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerBackgroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetBackColor(value);
-                        OnChanged(跛.Marker, 着.뽔);
+                        OnChanged(ChartChangeKind.Marker, 着.뽔);
                     }
                 }
             }
@@ -1915,7 +1915,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerForegroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetForeColor(value);
-                        OnChanged(跛.Marker, 着.뽔);
+                        OnChanged(ChartChangeKind.Marker, 着.뽔);
                     }
                 }
             }
@@ -1934,7 +1934,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerSize != size)
                     {
                         GetOrCreateStyle().GetMarker().SetSize(size);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -1952,7 +1952,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerStyle != value)
                     {
                         GetOrCreateStyle().GetMarker().SetStyle(value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -1969,7 +1969,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetChartGroup().SplitType == ChartSplitType.Custom)
                     {
                         inSecondaryPlot = value;
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2010,13 +2010,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 get
                 {
                     BeginRead();
-                    return GetChart().뽔(GetEffectiveNumberFormat(), false).ToString();
+                    return GetChart().GetFormatCode(GetEffectiveNumberFormat(), false).ToString();
                 }
                 set
                 {
                     BeginEdit();
-                    GetOrCreateLabel().Series.SetNumberFormat(GetChart().뽔(value));
-                    OnChanged(跛.SeriesFormat, 着.뽔);
+                    GetOrCreateLabel().Series.SetNumberFormat(GetChart().GetFormat(value));
+                    OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                 }
             }
 
@@ -2039,9 +2039,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         }
                         else
                         {
-                            pointLabel.Series.SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
+                            pointLabel.Series.SetNumberFormat(GetChart().InternFormat(GetDefaultNumberFormat()));
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2071,7 +2071,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetOrientation(value, true);
-                    OnChanged(跛.SeriesFormat, 着.뽔);
+                    OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                 }
             }
 
@@ -2086,7 +2086,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetPosition(value, true);
-                    OnChanged(跛.SeriesFormat, 着.뽔);
+                    OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                 }
             }
 
@@ -2102,7 +2102,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowBubbleSize != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.BubbleSize, value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2119,7 +2119,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowCategoryName != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.CategoryName, value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2136,7 +2136,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowLegendKey != value)
                     {
                         GetOrCreateLabel().얱().ShowLegendKey = value;
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2153,7 +2153,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowPercentage != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Percentage, value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2170,7 +2170,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowValue != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Value, value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2204,7 +2204,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return points.GetChartGroup();
             }
 
-            internal 沥 GetChart()
+            internal ChartImpl GetChart()
             {
                 return points.GetChart();
             }
@@ -2244,7 +2244,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal 坪 GetSettings()
             {
-                return GetChart().턁();
+                return GetChart().GetWorkbook();
             }
 
             潹 DataSeriesFormat.ISeriesHost.GetGroupType()
@@ -2252,7 +2252,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return points.GetData().GetFormatStyle();
             }
 
-            沥 DataSeriesFormat.ISeriesHost.GetPalette()
+            ChartImpl DataSeriesFormat.ISeriesHost.GetPalette()
             {
                 return GetChart();
             }
@@ -2508,24 +2508,24 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             private void BeginRead()
             {
-                GetChart().쪤();
+                GetChart().CheckReadable();
             }
 
             private void BeginEdit()
             {
-                GetChart().짯();
+                GetChart().CheckWritable();
             }
 
-            private void OnChanged(跛 kind, 着 flags)
+            private void OnChanged(ChartChangeKind kind, 着 flags)
             {
-                GetChart().뽔(kind, flags);
+                GetChart().NotifyChanged(kind, flags);
             }
 
             private void DisposeLabel(Worksheet context)
             {
                 if (label != null)
                 {
-                    label.槑(context);
+                    label.Destroy(context);
                     label = null;
                 }
             }
@@ -2541,8 +2541,8 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             private void CopyFrom(SeriesData.DataPoint source, 壔.䶄 context)
             {
-                沥 chart = GetChart();
-                Worksheet disposeContext = chart.쾗();
+                ChartImpl chart = GetChart();
+                Worksheet disposeContext = chart.GetSheet();
                 index = source.index;
                 inSecondaryPlot = source.inSecondaryPlot;
                 DataSeriesFormat sourceStyle = source.style;
@@ -2685,7 +2685,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 private int GetCheckedPointCount()
                 {
-                    GetChart().셳(false);
+                    GetChart().CheckUnprotected(false);
                     return GetPointCount();
                 }
 
@@ -2715,7 +2715,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2731,7 +2731,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return CreateFormatCollection(玷.DataLabels);
+                        return CreateFormatCollection(SeriesFormatScope.DataLabels);
                     }
                 }
 
@@ -2740,12 +2740,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     get
                     {
                         BeginRead();
-                        return GetChart().뽔(GetEffectiveNumberFormat(), false).ToString();
+                        return GetChart().GetFormatCode(GetEffectiveNumberFormat(), false).ToString();
                     }
                     set
                     {
                         BeginEdit();
-                        NumberFormat format = GetChart().뽔(value);
+                        NumberFormat format = GetChart().GetFormat(value);
                         GetDefaultLabels().Series.SetNumberFormat(format);
                         for (int count = items.쓼(), i = 0; i < count; i++)
                         {
@@ -2759,7 +2759,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2782,7 +2782,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         else
                         {
                             ChartHelper.CheckDataPointCount(count);
-                            format = GetChart().뽔(GetDefaultNumberFormat());
+                            format = GetChart().InternFormat(GetDefaultNumberFormat());
                         }
                         GetDefaultLabels().Series.SetNumberFormat(format);
                         for (int i = 0; i < count; i++)
@@ -2797,7 +2797,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2838,7 +2838,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2865,7 +2865,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2894,7 +2894,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2923,7 +2923,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2949,7 +2949,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2978,7 +2978,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -3007,7 +3007,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -3033,7 +3033,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return data.GetChartGroup();
                 }
 
-                internal 沥 GetChart()
+                internal ChartImpl GetChart()
                 {
                     return data.GetChart();
                 }
@@ -3117,7 +3117,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetHasDataLabels(bool value)
                 {
-                    Worksheet context = GetChart().쾗();
+                    Worksheet context = GetChart().GetSheet();
                     if (value)
                     {
                         EnsureLabels(DataLabelScope.Series).SetVisible(true);
@@ -3286,7 +3286,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal 坪 GetSettings()
                 {
-                    return GetChart().턁();
+                    return GetChart().GetWorkbook();
                 }
 
                 DataSeriesFormat ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetHost(int index)
@@ -3312,7 +3312,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             format = cache.GetNumberFormat(index);
                         }
                     }
-                    return GetChart().뽔(value, format).ToString();
+                    return GetChart().FormatValue(value, format).ToString();
                 }
 
                 ChartLegend.akv ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetEntryOptions(int index)
@@ -3330,7 +3330,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return GetData().GetFormatStyle();
                 }
 
-                沥 DataSeriesFormat.ISeriesHost.GetPalette()
+                ChartImpl DataSeriesFormat.ISeriesHost.GetPalette()
                 {
                     return GetChart();
                 }
@@ -3344,7 +3344,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                 }
 
-                沥 ChartFormat.ChartFormatCollection.IFormatOwner.GetChart()
+                ChartImpl ChartFormat.ChartFormatCollection.IFormatOwner.GetChart()
                 {
                     return GetChart();
                 }
@@ -3361,11 +3361,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return next;
                 }
 
-                void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(咖<ChartFormat> formats, 玷 target)
+                void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(咖<ChartFormat> formats, SeriesFormatScope target)
                 {
                     switch (target)
                     {
-                        case 玷.DataLabels:
+                        case SeriesFormatScope.DataLabels:
                             if (labels != null)
                             {
                                 formats.식(labels.쵸());
@@ -3383,7 +3383,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                             return;
-                        case 玷.Series:
+                        case SeriesFormatScope.Series:
                             formats.식(GetData().GetStyle().GetFormat());
                             for (int count = items.쓼(), i = 0; i < count; i++)
                             {
@@ -3401,9 +3401,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                 }
 
-                void ChartFormat.ChartFormatCollection.IFormatOwner.OnChanged(PropertyCategory change, 玷 target)
+                void ChartFormat.ChartFormatCollection.IFormatOwner.OnChanged(PropertyCategory change, SeriesFormatScope target)
                 {
-                    if (target == 玷.Series)
+                    if (target == SeriesFormatScope.Series)
                     {
                         ClearStyleCache();
                     }
@@ -3507,7 +3507,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     咖<SeriesData.DataPoint> sourceItems = source.items;
                     int count = sourceItems.쓼();
                     items.쀉(count);
-                    沥 chart;
+                    ChartImpl chart;
                     Worksheet disposeContext;
                     DataLabelBase sourceLabels;
                     ChartLegend.akv sourceEntry;
@@ -3523,7 +3523,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         items.식(point);
                     }
                     chart = GetChart();
-                    disposeContext = chart.쾗();
+                    disposeContext = chart.GetSheet();
                     sourceLabels = source.labels;
                     if (sourceLabels != null)
                     {
@@ -3598,7 +3598,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void ReleaseLayouts()
                 {
-                    Worksheet context = GetChart().쾗();
+                    Worksheet context = GetChart().GetSheet();
                     if (labels != null)
                     {
                         labels.숨();
@@ -3619,7 +3619,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void ReleaseLegendEntries()
                 {
-                    Worksheet context = GetChart().쾗();
+                    Worksheet context = GetChart().GetSheet();
                     if (legendEntry != null)
                     {
                         legendEntry.삾(context);
@@ -3662,7 +3662,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                 }
 
-                internal ChartFormat.ChartFormatCollection CreateFormatCollection(玷 target)
+                internal ChartFormat.ChartFormatCollection CreateFormatCollection(SeriesFormatScope target)
                 {
                     return new ChartFormat.ChartFormatCollection(this, target);
                 }
@@ -3819,8 +3819,8 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal string BuildLabelText(DataLabelFormat format, int index, out SpreadsheetGear.Color color)
                 {
-                    沥 chart = GetChart();
-                    EscapedNameBuffer buffer = chart.큌().addressBuffer;
+                    ChartImpl chart = GetChart();
+                    EscapedNameBuffer buffer = chart.GetWorkbookSet().addressBuffer;
                     buffer.SetLength(0);
                     NumberFormat numberFormat = format.Series.GetNumberFormat();
                     color = SpreadsheetGear.Colors.Empty;
@@ -3841,7 +3841,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             numberFormat = categoryCache.GetNumberFormat(index);
                         }
-                        chart.뽔(categoryValue, numberFormat, isText, ref buffer, ref color);
+                        chart.AppendFormattedValue(categoryValue, numberFormat, isText, ref buffer, ref color);
                         hasText = true;
                     }
                     if (showValue)
@@ -3857,7 +3857,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             numberFormat = valueCache.GetNumberFormat(index);
                         }
-                        chart.뽔(value, numberFormat, isText, ref buffer, ref color);
+                        chart.AppendFormattedValue(value, numberFormat, isText, ref buffer, ref color);
                         hasText = true;
                     }
                     if (showBubbleSize)
@@ -3872,7 +3872,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             numberFormat = bubbleCache.GetNumberFormat(index);
                         }
-                        chart.뽔(bubbleSize, numberFormat, ref buffer);
+                        chart.AppendFormattedValue(bubbleSize, numberFormat, ref buffer);
                         hasText = true;
                     }
                     if (showPercentage)
@@ -3889,9 +3889,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             double percentage = Math.Abs(valueCache.GetNumber(index, out kind)) / total;
                             if (useSourceFormat)
                             {
-                                numberFormat = chart.얱();
+                                numberFormat = chart.GetPercentFormat();
                             }
-                            chart.뽔(percentage, numberFormat, 11, ref buffer);
+                            chart.AppendFormattedNumber(percentage, numberFormat, 11, ref buffer);
                         }
                         hasText = true;
                     }
@@ -3952,7 +3952,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void DeleteLabels()
                 {
-                    DisposeLabels(GetChart().쾗());
+                    DisposeLabels(GetChart().GetSheet());
                 }
 
                 internal ChartLegend.akv EnsureLegendEntry(bool applyDefaults)
@@ -4334,24 +4334,24 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 private void BeginRead()
                 {
-                    GetChart().쪤();
+                    GetChart().CheckReadable();
                 }
 
                 private void BeginEdit()
                 {
-                    GetChart().짯();
+                    GetChart().CheckWritable();
                 }
 
-                private void OnChanged(跛 kind, 着 flags)
+                private void OnChanged(ChartChangeKind kind, 着 flags)
                 {
-                    GetChart().뽔(kind, flags);
+                    GetChart().NotifyChanged(kind, flags);
                 }
 
                 private void DisposeLabels(Worksheet context)
                 {
                     if (labels != null)
                     {
-                        labels.槑(context);
+                        labels.Destroy(context);
                         labels = null;
                     }
                 }
@@ -4383,33 +4383,33 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         return points.GetChartGroup();
                     }
 
-                    internal override FontRecord 晈(bool ignoreDefaults)
+                    internal override FontRecord GetDefaultFont(bool ignoreDefaults)
                     {
                         return 쳃().ḥ();
                     }
 
-                    internal override string 枲()
+                    internal override string GetDefaultText()
                     {
                         return null;
                     }
 
-                    internal override bool 桧()
+                    internal override bool HasDefaultText()
                     {
                         return false;
                     }
 
-                    internal override bool 検(bool value)
+                    internal override bool ResolveAutoScale(bool value)
                     {
                         return false;
                     }
 
-                    internal override void 檆()
+                    internal override void OnFontChanged()
                     {
                         points.ReleaseLabelLayouts();
-                        뽔(跛.SeriesFormat, 着.뽔);
+                        뽔(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
 
-                    internal override void 欻(FontRecord font)
+                    internal override void ApplyFontDefaults(FontRecord font)
                     {
                     }
 
@@ -4507,7 +4507,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return point.GetChartGroup();
                 }
 
-                internal override FontRecord 晈(bool ignoreDefaults)
+                internal override FontRecord GetDefaultFont(bool ignoreDefaults)
                 {
                     if (!ignoreDefaults)
                     {
@@ -4520,27 +4520,27 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return 쳃().ḥ();
                 }
 
-                internal override string 枲()
+                internal override string GetDefaultText()
                 {
                     return point.GetAutoText(얱());
                 }
 
-                internal override bool 桧()
+                internal override bool HasDefaultText()
                 {
                     return true;
                 }
 
-                internal override bool 検(bool value)
+                internal override bool ResolveAutoScale(bool value)
                 {
                     return false;
                 }
 
-                internal override void 檆()
+                internal override void OnFontChanged()
                 {
-                    뽔(跛.SeriesFormat, 着.뽔);
+                    뽔(ChartChangeKind.SeriesFormat, 着.뽔);
                 }
 
-                internal override void 欻(FontRecord font)
+                internal override void ApplyFontDefaults(FontRecord font)
                 {
                 }
 
@@ -4706,7 +4706,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             IsDeleted = true;
             SetShowsContent(true);
             ClearRichText();
-            檆();
+            OnFontChanged();
         }
 
         internal void SetAutoText(bool value)
@@ -4718,9 +4718,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             }
             else if (IsDeleted)
             {
-                SetTextCore(枲());
+                SetTextCore(GetDefaultText());
             }
-            檆();
+            OnFontChanged();
         }
 
         internal void SetOrientation(int orientation, bool validate)
@@ -4998,7 +4998,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 set
                 {
-                    GetChart().짯();
+                    GetChart().CheckWritable();
                     ChartHelper.Validate(value);
                     for (int count = bars.쓼(), i = 0; i < count; i++)
                     {
@@ -5008,7 +5008,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             bar.SetEndStyle(value);
                         }
                     }
-                    OnChanged(跛.ErrorBars, 着.뽔);
+                    OnChanged(ChartChangeKind.ErrorBars, 着.뽔);
                 }
             }
 
@@ -5016,11 +5016,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return CreateFormatCollection(玷.ErrorBars);
+                    return CreateFormatCollection(SeriesFormatScope.ErrorBars);
                 }
             }
 
-            internal 沥 GetChart()
+            internal ChartImpl GetChart()
             {
                 return series.GetChart();
             }
@@ -5053,7 +5053,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return series;
             }
 
-            沥 ChartFormat.ChartFormatCollection.IFormatOwner.GetChart()
+            ChartImpl ChartFormat.ChartFormatCollection.IFormatOwner.GetChart()
             {
                 return GetChart();
             }
@@ -5070,7 +5070,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return next;
             }
 
-            void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(咖<ChartFormat> formats, 玷 target)
+            void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(咖<ChartFormat> formats, SeriesFormatScope target)
             {
                 for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
@@ -5081,11 +5081,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         ErrorBarSide barSide = bar.GetSide();
                         if (barSide == ErrorBarSide.XPlus || barSide == ErrorBarSide.XMinus)
                         {
-                            include = target == 玷.ErrorBars || target == 玷.XErrorBars;
+                            include = target == SeriesFormatScope.ErrorBars || target == SeriesFormatScope.XErrorBars;
                         }
                         else if (barSide == ErrorBarSide.YPlus || barSide == ErrorBarSide.YMinus)
                         {
-                            include = target == 玷.ErrorBars || target == 玷.YErrorBars;
+                            include = target == SeriesFormatScope.ErrorBars || target == SeriesFormatScope.YErrorBars;
                         }
                         if (include)
                         {
@@ -5095,11 +5095,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
 
-            void ChartFormat.ChartFormatCollection.IFormatOwner.OnChanged(PropertyCategory change, 玷 target)
+            void ChartFormat.ChartFormatCollection.IFormatOwner.OnChanged(PropertyCategory change, SeriesFormatScope target)
             {
             }
 
-            internal ChartFormat.ChartFormatCollection CreateFormatCollection(玷 target)
+            internal ChartFormat.ChartFormatCollection CreateFormatCollection(SeriesFormatScope target)
             {
                 if (HasFormatTarget(target))
                 {
@@ -5145,7 +5145,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     ErrorBar2 bar = bars.셳(slot);
                     if (bar != null)
                     {
-                        bar.Dispose(GetChart().쾗());
+                        bar.Dispose(GetChart().GetSheet());
                         bars.쀉(slot, null);
                         ResetVersion();
                     }
@@ -5336,15 +5336,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return false;
             }
 
-            internal bool HasFormatTarget(玷 target)
+            internal bool HasFormatTarget(SeriesFormatScope target)
             {
                 switch (target)
                 {
-                    case 玷.ErrorBars:
+                    case SeriesFormatScope.ErrorBars:
                         return HasAny();
-                    case 玷.XErrorBars:
+                    case SeriesFormatScope.XErrorBars:
                         return HasDirection(ErrorBarDirection.X);
-                    case 玷.YErrorBars:
+                    case SeriesFormatScope.YErrorBars:
                         return HasDirection(ErrorBarDirection.Y);
                     default:
                         return false;
@@ -5631,9 +5631,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return new ErrorBar2(this, barData);
             }
 
-            private void OnChanged(跛 kind, 着 flags)
+            private void OnChanged(ChartChangeKind kind, 着 flags)
             {
-                GetChart().뽔(kind, flags);
+                GetChart().NotifyChanged(kind, flags);
             }
 
             private ErrorBar2 Create(ErrorBarSide barSide, ErrorBarType type)
@@ -5875,7 +5875,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 BeginEdit();
                 ChartHelper.CheckRange(value, 0d, GetMaximumBackward(), "Backward");
                 backward = value;
-                OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
             }
         }
 
@@ -5901,7 +5901,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 SetDisplayEquation(value);
-                OnChanged(跛.Trendline, 着.뽔);
+                OnChanged(ChartChangeKind.Trendline, 着.뽔);
             }
         }
 
@@ -5915,7 +5915,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 SetDisplayRSquared(value);
-                OnChanged(跛.Trendline, 着.셳);
+                OnChanged(ChartChangeKind.Trendline, 着.셳);
             }
         }
 
@@ -5938,7 +5938,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 BeginEdit();
                 ChartHelper.CheckMinimum(value, 0d, "Forward");
                 forward = value;
-                OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
             }
         }
 
@@ -5968,7 +5968,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     intercept = value;
                     interceptIsAuto = false;
-                    OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                    OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
                 }
             }
         }
@@ -5990,7 +5990,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         intercept = 0d;
                     }
-                    OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                    OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
                 }
             }
         }
@@ -6033,7 +6033,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetNameRef().SetLiteralText(value);
-                OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
+                OnChanged(ChartChangeKind.SeriesData, 着.쀉 | 着.숨);
             }
         }
 
@@ -6057,7 +6057,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         GetNameRef().SetLiteralText(null);
                     }
                 }
-                OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
+                OnChanged(ChartChangeKind.SeriesData, 着.쀉 | 着.숨);
             }
         }
 
@@ -6079,7 +6079,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     case TrendlineType.Polynomial:
                         ChartHelper.CheckRange(value, 2, 6, "Order");
                         orderOrPeriod = (byte)value;
-                        OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                        OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
                         return;
                     case TrendlineType.MovingAvg:
                         ChartHelper.ThrowInvalidForTrendlineType();
@@ -6105,7 +6105,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     ChartHelper.CheckRange(value, 2, GetMaximumPeriod(), "Period");
                     orderOrPeriod = (byte)value;
-                    OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                    OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
                     return;
                 }
                 ChartHelper.ThrowInvalidForTrendlineType();
@@ -6130,10 +6130,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         public void Delete()
         {
-            沥 chart = GetChart();
-            chart.짯();
+            ChartImpl chart = GetChart();
+            chart.CheckWritable();
             collection.Remove(this);
-            chart.뽔(跛.SeriesList, 着.쀉 | 着.셳 | 着.숨);
+            chart.NotifyChanged(ChartChangeKind.SeriesList, 着.쀉 | 着.셳 | 着.숨);
         }
 
         bool IDataLabel.AutoText
@@ -6172,13 +6172,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             get
             {
                 BeginRead();
-                return GetChart().뽔(GetEffectiveNumberFormat(), false).ToString();
+                return GetChart().GetFormatCode(GetEffectiveNumberFormat(), false).ToString();
             }
             set
             {
                 BeginEdit();
-                GetLabel().Series.SetNumberFormat(GetChart().뽔(value));
-                OnChanged(跛.Trendline, 着.뽔);
+                GetLabel().Series.SetNumberFormat(GetChart().GetFormat(value));
+                OnChanged(ChartChangeKind.Trendline, 着.뽔);
             }
         }
 
@@ -6200,16 +6200,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     else
                     {
-                        GetLabel().Series.SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
+                        GetLabel().Series.SetNumberFormat(GetChart().InternFormat(GetDefaultNumberFormat()));
                     }
-                    OnChanged(跛.Trendline, 着.뽔);
+                    OnChanged(ChartChangeKind.Trendline, 着.뽔);
                 }
             }
         }
 
         private NumberFormat GetDefaultNumberFormat()
         {
-            return GetChart().왦();
+            return GetChart().GetGeneralFormat();
         }
 
         private NumberFormat GetEffectiveNumberFormat()
@@ -6232,7 +6232,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetLabel().SetOrientation(value, true);
-                OnChanged(跛.Trendline, 着.뽔);
+                OnChanged(ChartChangeKind.Trendline, 着.뽔);
             }
         }
 
@@ -6358,7 +6358,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return collection.GetChartGroup();
         }
 
-        internal 沥 GetChart()
+        internal ChartImpl GetChart()
         {
             return collection.GetChart();
         }
@@ -6456,7 +6456,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             ChartHelper.Validate(type);
             ApplyType(type, reset);
-            OnChanged(跛.Trendline, 着.쀉 | 着.셳 | 着.숨);
+            OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳 | 着.숨);
         }
 
         internal void ReadXml(StyleElementReader reader)
@@ -6631,17 +6631,17 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         private void BeginRead()
         {
-            GetChart().쪤();
+            GetChart().CheckReadable();
         }
 
         private void BeginEdit()
         {
-            GetChart().짯();
+            GetChart().CheckWritable();
         }
 
-        private void OnChanged(跛 kind, 着 flags)
+        private void OnChanged(ChartChangeKind kind, 着 flags)
         {
-            GetChart().뽔(kind, flags);
+            GetChart().NotifyChanged(kind, flags);
         }
 
         private void CopyFrom(Trendline source, 壔.䶄 context)
@@ -6720,12 +6720,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             ITrendline ITrendlines.Add(TrendlineType type)
             {
-                GetChart().짯();
+                GetChart().CheckWritable();
                 GetChartGroup().CheckTrendlines();
                 ChartHelper.Validate(type);
                 ChartHelper.CheckTrendlineCount(Count);
                 Trendline trendline = Add(null, type, true);
-                OnChanged(跛.SeriesList, 着.쀉 | 着.셳 | 着.숨);
+                OnChanged(ChartChangeKind.SeriesList, 着.쀉 | 着.셳 | 着.숨);
                 return trendline;
             }
 
@@ -6734,7 +6734,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return GetSeries().GetChartGroup();
             }
 
-            internal 沥 GetChart()
+            internal ChartImpl GetChart()
             {
                 return series.GetChart();
             }
@@ -6751,7 +6751,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void Remove(Trendline trendline)
             {
-                trendline.Dispose(GetChart().쾗());
+                trendline.Dispose(GetChart().GetSheet());
                 items.Remove(trendline);
             }
 
@@ -6871,9 +6871,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return new Trendline(this, trendlineData);
             }
 
-            private void OnChanged(跛 kind, 着 flags)
+            private void OnChanged(ChartChangeKind kind, 着 flags)
             {
-                GetChart().뽔(kind, flags);
+                GetChart().NotifyChanged(kind, flags);
             }
 
             internal TrendlineCollection(ChartSeries2 owner)

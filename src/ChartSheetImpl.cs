@@ -90,7 +90,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 		}
 	}
 
-	private 沥 chart;
+	private ChartImpl chart;
 
 	SpreadsheetGear.IFactory SpreadsheetGear.IFactoryChild.Factory
 	{
@@ -116,11 +116,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().getProtection().HasAny(鸞.쪤);
+			return base.뽔().getProtection().HasAny(SheetProtectionFlags.ProtectContents);
 		}
 		set
 		{
-			base.뽔().getProtection().SetFlag(value, 鸞.쪤, true);
+			base.뽔().getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, true);
 		}
 	}
 
@@ -128,11 +128,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().getProtection().HasAny(鸞.쭙);
+			return base.뽔().getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
 		}
 		set
 		{
-			base.뽔().getProtection().SetFlag(value, 鸞.쭙, true);
+			base.뽔().getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, true);
 		}
 	}
 
@@ -140,11 +140,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().getProtection().HasAny(鸞.짯);
+			return base.뽔().getProtection().HasAny(SheetProtectionFlags.UserInterfaceOnly);
 		}
 		set
 		{
-			base.뽔().getProtection().SetFlag(value, 鸞.짯, true);
+			base.뽔().getProtection().SetFlag(value, SheetProtectionFlags.UserInterfaceOnly, true);
 		}
 	}
 
@@ -195,44 +195,44 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 		}
 	}
 
-	internal ChartSheetImpl(Worksheet sheet, 沥 chart) : base(sheet)
+	internal ChartSheetImpl(Worksheet sheet, ChartImpl chart) : base(sheet)
 	{
 		this.chart = chart;
 	}
 
 	internal bool GetProtectContents()
 	{
-		return base.뽔().getProtection().HasAny(鸞.쪤);
+		return base.뽔().getProtection().HasAny(SheetProtectionFlags.ProtectContents);
 	}
 
 	internal void SetProtectContents(bool value)
 	{
-		base.뽔().getProtection().SetFlag(value, 鸞.쪤, false);
+		base.뽔().getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, false);
 	}
 
 	internal bool GetProtectDrawingObjects()
 	{
-		return base.뽔().getProtection().HasAny(鸞.쭙);
+		return base.뽔().getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
 	}
 
 	internal void SetProtectDrawingObjects(bool value)
 	{
-		base.뽔().getProtection().SetFlag(value, 鸞.쭙, false);
+		base.뽔().getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, false);
 	}
 
 	public void Protect(string password, bool protectDrawingObjects, bool protectContents, bool userInterfaceOnly)
 	{
 		// Protect passes this full mask together with the chosen flags; flags that are not
 		// requested go through with their bits clear.
-		鸞 allFlags = (鸞)4026533887u;
-		鸞 flags = 鸞.뽔;
-		ChartSheetImpl.AddFlag(鸞.쭙, protectDrawingObjects, ref flags);
-		ChartSheetImpl.AddFlag(鸞.쪤, protectContents, ref flags);
-		ChartSheetImpl.AddFlag(鸞.짯, userInterfaceOnly, ref flags);
+		SheetProtectionFlags allFlags = (SheetProtectionFlags)4026533887u;
+		SheetProtectionFlags flags = SheetProtectionFlags.None;
+		ChartSheetImpl.AddFlag(SheetProtectionFlags.ProtectDrawingObjects, protectDrawingObjects, ref flags);
+		ChartSheetImpl.AddFlag(SheetProtectionFlags.ProtectContents, protectContents, ref flags);
+		ChartSheetImpl.AddFlag(SheetProtectionFlags.UserInterfaceOnly, userInterfaceOnly, ref flags);
 		base.뽔().getProtection().Update(password, allFlags, flags, true, true);
 	}
 
-	private static void AddFlag(鸞 flag, bool enabled, ref 鸞 flags)
+	private static void AddFlag(SheetProtectionFlags flag, bool enabled, ref SheetProtectionFlags flags)
 	{
 		bool isEnabled = enabled;
 		if (isEnabled)
@@ -247,7 +247,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	public void Unprotect(string password)
 	{
 		base.뽔().UpdateProtectionFlags();
-		base.뽔().getProtection().Update(password, 鸞.쳃, 鸞.뽔, false, true);
+		base.뽔().getProtection().Update(password, SheetProtectionFlags.ProtectionBits, SheetProtectionFlags.None, false, true);
 	}
 
 	/// <summary>

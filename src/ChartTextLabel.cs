@@ -4,17 +4,17 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 {
     private DataLabelFormat format;
 
-    internal abstract FontRecord 晈(bool create);
+    internal abstract FontRecord GetDefaultFont(bool create);
 
-    internal abstract string 枲();
+    internal abstract string GetDefaultText();
 
-    internal abstract bool 検(bool value);
+    internal abstract bool ResolveAutoScale(bool value);
 
-    internal abstract bool 桧();
+    internal abstract bool HasDefaultText();
 
-    internal abstract void 檆();
+    internal abstract void OnFontChanged();
 
-    internal abstract void 欻(FontRecord style);
+    internal abstract void ApplyFontDefaults(FontRecord style);
 
     internal 龍(DataLabelFormat format)
     {
@@ -23,7 +23,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 
     internal ChartFormat 쵸() => format.Format.쓼();
 
-    internal 沥 쳃() => format.Model;
+    internal ChartImpl 쳃() => format.Model;
 
     internal ChartSeries Series => format.Series;
 
@@ -66,7 +66,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
         BeginChange();
         ChartHelper.CheckOrientation(value);
         format.Rotation = value;
-        檆();
+        OnFontChanged();
     }
 
     internal DataLabelFormat 얱() => format;
@@ -80,7 +80,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     /// After detaching, the format reference is null, so any later member access on this label will
     /// throw.
     /// </summary>
-    internal virtual void 槑(Worksheet context)
+    internal virtual void Destroy(Worksheet context)
     {
         format.Dispose(context);
         format = null;
@@ -108,7 +108,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 
     internal void BeginChange()
     {
-        쳃().짯();
+        쳃().CheckWritable();
     }
 
     internal void 뽔(FontRecord style)
@@ -152,7 +152,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     /// </summary>
     internal string GetCurrentText(bool formulaText)
     {
-        쳃().쪤();
+        쳃().CheckReadable();
         return 쀉(formulaText);
     }
 
@@ -164,7 +164,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     {
         if (IsDeleted)
         {
-            return 枲();
+            return GetDefaultText();
         }
         if (HasFormulaRef)
         {
@@ -183,7 +183,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     {
         BeginChange();
         SetTextCore(text);
-        檆();
+        OnFontChanged();
     }
 
     /// <summary>
@@ -213,9 +213,9 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
         this.format.Options = this;
     }
 
-    internal void 뽔(跛 change, 着 flags)
+    internal void 뽔(ChartChangeKind change, 着 flags)
     {
-        쳃().뽔(change, flags);
+        쳃().NotifyChanged(change, flags);
     }
 
     internal void 셳(StyleElementReader element)
@@ -374,7 +374,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 
     FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool create)
     {
-        return 晈(create);
+        return GetDefaultFont(create);
     }
 
     /// <summary>
@@ -383,7 +383,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     /// </summary>
     string DataLabelFormat.IDataLabelOptions.GetAutoText()
     {
-        if (桧())
+        if (HasDefaultText())
         {
             if (IsDeleted || HasFormulaRef)
             {
@@ -395,21 +395,21 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 
     bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool value)
     {
-        return 検(value);
+        return ResolveAutoScale(value);
     }
 
-    bool DataLabelFormat.IDataLabelOptions.HasManualLayout => 桧();
+    bool DataLabelFormat.IDataLabelOptions.HasManualLayout => HasDefaultText();
 
     bool DataLabelFormat.IDataLabelOptions.AlwaysWriteRotation => false;
 
     void DataLabelFormat.IDataLabelOptions.OnTextChanged()
     {
-        檆();
+        OnFontChanged();
     }
 
     void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord style)
     {
-        欻(style);
+        ApplyFontDefaults(style);
     }
 
     private sealed class TitleChildReader

@@ -356,7 +356,7 @@ internal class ChartUtil
   /// Each margin kind is a fixed size scaled to the device. Custom values are used as given,
   /// without scaling. Unknown kinds give zero margins.
   /// </summary>
-  internal static TextMargins GetMargins(RenderDevice device, 샃 kind, float customX, float customY)
+  internal static TextMargins GetMargins(RenderDevice device, UIElementKind kind, float customX, float customY)
   {
     float left;
     float top;
@@ -364,27 +364,27 @@ internal class ChartUtil
     float bottom;
     switch (kind)
     {
-      case 샃.츭:
+      case UIElementKind.츭:
         left = right = device.TwipsToPixelsX(144);
         top = bottom = device.TwipsToPixelsY(72);
         break;
-      case 샃.컢:
+      case UIElementKind.ShapeText:
         left = right = device.TwipsToPixelsX(36);
         top = (bottom = 0.0f);
         break;
-      case 샃.쾗:
+      case UIElementKind.Cell:
         left = right = customX;
         top = bottom = customY;
         break;
-      case 샃.큌:
+      case UIElementKind.AxisTitle:
         left = right = device.TwipsToPixelsX(45);
         top = bottom = device.TwipsToPixelsY(30);
         break;
-      case 샃.턁:
+      case UIElementKind.LegendAndAxisLabels:
         left = right = device.TwipsToPixelsX(45);
         top = (bottom = 0.0f);
         break;
-      case 샃.쭙:
+      case UIElementKind.쭙:
         left = right = device.TwipsToPixelsX(40);
         top = (bottom = 0.0f);
         break;

@@ -138,7 +138,7 @@ internal enum InvalidateScope
 /// the series' own, its data labels', or its error bars' (both directions, X only, Y only). X and
 /// Y error bars are 2 and 3, as ChartElementTarget casts them; the other values are free.
 /// </summary>
-internal enum 玷
+internal enum SeriesFormatScope
 {
 	Series = 0,
 	ErrorBars = 1,

@@ -52,7 +52,7 @@ internal partial class ColorSchemeMapper
 	/// Files number the first four theme colours light 1, dark 1, light 2, dark 2, the reverse of
 	/// ColorSchemeIndex in each pair; this swaps them, both when reading and when writing.
 	/// </summary>
-	internal static void 뽔(ref SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex)
+	internal static void SwapLightDark(ref SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex)
 	{
 		if (schemeIndex >= SpreadsheetGear.Themes.ColorSchemeIndex.Text1 && schemeIndex <= SpreadsheetGear.Themes.ColorSchemeIndex.Background2)
 		{
@@ -61,7 +61,7 @@ internal partial class ColorSchemeMapper
 	}
 
 	/// <summary>The scheme's colour at schemeIndex.</summary>
-	internal ThemeColor2 뽔(SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex)
+	internal ThemeColor2 GetColor(SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex)
 	{
 		return colors[(int)schemeIndex];
 	}

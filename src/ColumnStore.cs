@@ -1,4 +1,4 @@
-internal partial class CellColumn : 㡎
+internal partial class CellColumn : IStorageRelocator
 {
 	/// <summary>
 	/// Storage class of one run of cells; each kind keeps its data in a different backing list
@@ -569,7 +569,7 @@ internal partial class CellColumn : 㡎
 		/// Moves this segment's slice to a new length; when cells move, their cached doubles in
 		/// CellSlots are copied alongside so each cell keeps its slot.
 		/// </summary>
-		internal int Resize<T, TTraits>(CellColumn store, ref FreeListArray<T, TTraits> items, int newLength) where TTraits : struct, 㤃
+		internal int Resize<T, TTraits>(CellColumn store, ref FreeListArray<T, TTraits> items, int newLength) where TTraits : struct, IFreeListLimits
 		{
 			int offset = items.Resize(this.DataOffset, this.Length, newLength, store);
 			bool flag = typeof(T) == typeof(Worksheet.ArrayGuard) && offset != this.DataOffset;
@@ -586,7 +586,7 @@ internal partial class CellColumn : 㡎
 		/// Extends the segment toward lower indexes by count cells: existing data moves up by
 		/// count, the freed front is cleared, and FirstIndex drops so old cells keep their indexes.
 		/// </summary>
-		internal int GrowFront<T, TTraits>(CellColumn store, ref FreeListArray<T, TTraits> items, int count) where TTraits : struct, 㤃
+		internal int GrowFront<T, TTraits>(CellColumn store, ref FreeListArray<T, TTraits> items, int count) where TTraits : struct, IFreeListLimits
 		{
 			int length = this.Length;
 			int added = count;

@@ -1,7 +1,7 @@
 #nullable enable annotations
 #nullable disable warnings
 
-internal sealed partial class CalcEngine : 鲴
+internal sealed partial class CalcEngine : ChainGroup
 {
   internal partial struct FormulaParser
   {
@@ -475,7 +475,7 @@ internal sealed partial class CalcEngine : 鲴
       if (this.ParseOperand() && this.ParseLevel(9) && this.currentOp == 0)
       {
         formula = this.formulas[0];
-        switch (formula.턁())
+        switch (formula.GetCode())
         {
           case 壔.儍.쀉.셳:
             this.formulas[0] = (壔.Formula2) new 壔.嚵(formula.GetChild(0), formula.GetChild(1));
@@ -484,7 +484,7 @@ internal sealed partial class CalcEngine : 鲴
             this.formulas[0] = (壔.Formula2) new 壔.FinalSubtractionNode(formula.GetChild(0), formula.GetChild(1));
             break;
           default:
-            壔.Formula2.뽔(ref this, ref this.formulas[0]);
+            壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[0]);
             break;
         }
         owner.OptimizeCells(0, 1);
@@ -867,7 +867,7 @@ internal sealed partial class CalcEngine : 鲴
           }
           if (!this.ParseLevel(9))
             return false;
-          壔.Formula2.뽔(ref this, ref this.formulas[this.kernelIndex]);
+          壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[this.kernelIndex]);
           this.operatorState = outerState;
           this.hasError = savedHasError;
           this.hasRangeContext = savedHasRangeContext;

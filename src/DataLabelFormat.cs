@@ -13,7 +13,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	#region ChartSeries.IChartHost Members
 
-	沥 ChartSeries.IChartHost.GetChart()
+	ChartImpl ChartSeries.IChartHost.GetChart()
 	{
 		return this.Model;
 	}
@@ -53,7 +53,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	#region ElementLayout.ILayoutHost Members
 
-	沥 ElementLayout.ILayoutHost.Chart
+	ChartImpl ElementLayout.ILayoutHost.Chart
 	{
 		get { return this.Model; }
 	}
@@ -90,7 +90,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	Worksheet TextBody.ITextBodyHost.GetSheet()
 	{
-		return this.Model.쾗();
+		return this.Model.GetSheet();
 	}
 
 	void TextBody.ITextBodyHost.NotifyChanged(TextBody.ChangeKind change)
@@ -174,7 +174,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	void ITextBodySource.CheckRead()
 	{
-		this.Model.쪤();
+		this.Model.CheckReadable();
 	}
 
 	void ITextBodySource.CheckWrite()
@@ -303,7 +303,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		return shapeFormat.쓼();
 	}
 
-	internal 沥 Model
+	internal ChartImpl Model
 	{
 		get { return shapeFormat.쑇(); }
 	}
@@ -518,7 +518,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal 坪 Palette
 	{
-		get { return this.Model.턁(); }
+		get { return this.Model.GetWorkbook(); }
 	}
 
 	internal void ResetText()
@@ -1059,15 +1059,15 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	private void NotifyChanged()
 	{
-		this.Model.뽔(着.숨);
+		this.Model.MarkChanged(着.숨);
 	}
 
 	private void NotifyLayoutChanged()
 	{
-		this.Model.뽔(着.쀉 | 着.숨);
+		this.Model.MarkChanged(着.쀉 | 着.숨);
 	}
 
-	internal DataLabelFormat(沥 model) : this(model, null)
+	internal DataLabelFormat(ChartImpl model) : this(model, null)
 	{
 	}
 
@@ -1075,7 +1075,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// The options are not checked for null here. The rotation, serialization and run-format paths
 	/// use them without a check, so callers that reach those paths must supply options.
 	/// </summary>
-	internal DataLabelFormat(沥 model, DataLabelFormat.IDataLabelOptions options)
+	internal DataLabelFormat(ChartImpl model, DataLabelFormat.IDataLabelOptions options)
 	{
 		series = new ChartSeries(this, SeriesDataKind.Name);
 		shapeFormat = new 默(model, 蠸.숨);

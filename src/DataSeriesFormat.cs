@@ -20,7 +20,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         [System.Runtime.CompilerServices.SpecialName]
         潹 GetGroupType();
         [System.Runtime.CompilerServices.SpecialName]
-        沥 GetPalette();
+        ChartImpl GetPalette();
         void ApplyFillFormat(PropertyCategory fillFormat);
         bool TryGetPointCount(out int count);
     }
@@ -42,18 +42,18 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    沥 ChartFormat.IFormatSource.GetChart()
+    ChartImpl ChartFormat.IFormatSource.GetChart()
     {
         return this.GetPalette();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    痖 ChartFormat.IFormatSource.GetParts()
+    ChartFormatParts ChartFormat.IFormatSource.GetParts()
     {
-        return 痖.쀉 | 痖.삾;
+        return ChartFormatParts.Fill | ChartFormatParts.Line;
     }
 
-    void ChartFormat.IFormatSource.Prepare(痖 options)
+    void ChartFormat.IFormatSource.Prepare(ChartFormatParts options)
     {
         this.Refresh();
     }
@@ -188,7 +188,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     internal void ResetAutomatic()
     {
-        _format.InvalidateAutomatic(痖.쀉 | 痖.삾);
+        _format.InvalidateAutomatic(ChartFormatParts.Fill | ChartFormatParts.Line);
         _marker.ResetAutomatic();
     }
 
@@ -436,7 +436,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         else
         {
             index = _seriesIndex;
-            count = this.GetPalette().폕().Count;
+            count = this.GetPalette().GetSeriesCollection().Count;
         }
 
         int support = index % 6;
@@ -449,14 +449,14 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         return bandedColors.Build();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    private 沥 GetPalette()
+    private ChartImpl GetPalette()
     {
         return _host.GetPalette();
     }
     [System.Runtime.CompilerServices.SpecialName]
     private 坪 GetColorScheme()
     {
-        return this.GetPalette().턁();
+        return this.GetPalette().GetWorkbook();
     }
 
     private void Refresh()
@@ -700,18 +700,18 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        沥 ChartFormat.IFormatSource.GetChart()
+        ChartImpl ChartFormat.IFormatSource.GetChart()
         {
             return this.GetPalette();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        痖 ChartFormat.IFormatSource.GetParts()
+        ChartFormatParts ChartFormat.IFormatSource.GetParts()
         {
-            return 痖.쀉 | 痖.삾;
+            return ChartFormatParts.Fill | ChartFormatParts.Line;
         }
 
-        void ChartFormat.IFormatSource.Prepare(痖 options)
+        void ChartFormat.IFormatSource.Prepare(ChartFormatParts options)
         {
             _dataSeries.Refresh();
         }
@@ -1100,7 +1100,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             }
         }
         [System.Runtime.CompilerServices.SpecialName]
-        private 沥 GetPalette()
+        private ChartImpl GetPalette()
         {
             return _dataSeries.GetPalette();
         }
@@ -1163,7 +1163,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         internal void ResetAutomatic()
         {
-            _shapeProperties.InvalidateAutomatic(痖.쀉 | 痖.삾);
+            _shapeProperties.InvalidateAutomatic(ChartFormatParts.Fill | ChartFormatParts.Line);
             this.InvalidateAutomatic();
         }
         /// <summary>
@@ -1276,27 +1276,27 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     internal class SmoothState
     {
-        private 陜 _flags;
+        private SeriesFormatFlags _flags;
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool IsBubble3D() { return (_flags & 陜.삾) != 0; }
+        internal bool IsBubble3D() { return (_flags & SeriesFormatFlags.Bubbles3D) != 0; }
         [System.Runtime.CompilerServices.SpecialName]
         internal void SetBubble3D(bool set)
         {
             if (set)
-                _flags |= 陜.삾;
+                _flags |= SeriesFormatFlags.Bubbles3D;
             else
-                _flags &= ~陜.삾;
+                _flags &= ~SeriesFormatFlags.Bubbles3D;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool IsSmooth() { return (_flags & 陜.쀉) != 0; }
+        internal bool IsSmooth() { return (_flags & SeriesFormatFlags.Smoothed) != 0; }
         [System.Runtime.CompilerServices.SpecialName]
         internal void SetSmooth(bool set)
         {
             if (set)
-                _flags |= 陜.쀉;
+                _flags |= SeriesFormatFlags.Smoothed;
             else
-                _flags &= ~陜.쀉;
+                _flags &= ~SeriesFormatFlags.Smoothed;
         }
 
         internal void CopyFrom(DataSeriesFormat.SmoothState other)
@@ -1311,7 +1311,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         internal void Reset()
         {
-            _flags = 陜.뽔;
+            _flags = SeriesFormatFlags.None;
         }
 
         internal void ReadBubble3D(StyleElementReader element)
@@ -1340,7 +1340,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         internal void ReadRecord(BiffRecordStream reader)
         {
-            _flags = (陜)((BiffStreamBase)reader).ReadUInt16();
+            _flags = (SeriesFormatFlags)((BiffStreamBase)reader).ReadUInt16();
         }
 
         /// <summary>
@@ -1349,7 +1349,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         /// </summary>
         internal void WriteRecord(BiffRecordStream writer)
         {
-            if (_flags != 陜.뽔)
+            if (_flags != SeriesFormatFlags.None)
             {
                 writer.BeginRecord(BiffRecordStream.RecordType.SerFmt);
                 ((BiffStreamBase)writer).WriteUInt16((int)_flags);

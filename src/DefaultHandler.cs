@@ -14,7 +14,7 @@ internal class DefaultHandler : 쎗
 
 	internal override RenderDevice 봺()
 	{
-		return new 曽(屢.뽔);
+		return new 曽(RenderEnvironment.Default);
 	}
 
 	/// <summary>

@@ -1,7 +1,7 @@
 using static 壔;
 using static CellColumn;
 
-internal sealed partial class CalcEngine : 鲴 {
+internal sealed partial class CalcEngine : ChainGroup {
     /// <summary>
     /// The row of a relative reference token as an offset from the cell the formula belongs to
     /// (record.Mark), wrapped into the 1048576 rows of the grid. A shared formula (isRelative)
@@ -38,7 +38,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// </summary>
     internal Formula2 ParseArrayFormula(int length, BiffRecordStream record, GridRect area) {
         Formula2 formula = ParseFormula(length, record, (䭥)null, false, false, 矰.삾, record.CurrentContext, false, false, true, !area.IsSingleCell);
-        return new 壔.忦(record.CurrentContext, area, formula);
+        return new 壔.RangeFormula(record.CurrentContext, area, formula);
     }
 
     /// <summary>
@@ -761,7 +761,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
                         // V1 tests 'inner is 壔.痑 && !inner.쀉()' (a function call; 痑 and its 쀉() are declared
                         // nowhere): the three function bases stand for it.
-                        if (inner is 壔.櫅 || inner is 壔.窤 || inner is 壔.䒿 || inner is 壔.㵆) {
+                        if (inner is 壔.櫅 || inner is 壔.FixedArgumentFunction || inner is 壔.䒿 || inner is 壔.㵆) {
                             node = this.Intern(new 壔.悛(spaceAfter, node));
                             spaceAfter = 65535;
                         }
@@ -793,8 +793,8 @@ internal sealed partial class CalcEngine : 鲴 {
 
             while (top >= 0) {
                 Formula2 pending = stack[top--];
-                pending.啋();
-                pending.堟(this);
+                pending.AddUse();
+                pending.ReleaseUse(this);
             }
 
             compilerState.state.WorkbookOptions = null;
@@ -881,7 +881,7 @@ internal sealed partial class CalcEngine : 鲴 {
             return new 壔.ConstantPlusNode(left, right, constant);
         }
 
-        return new 壔.嘀(left, right);
+        return new 壔.AdditionNode(left, right);
     }
 
     internal Formula2 CreateAreaReference(global::壔.儍.쀉 token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {

@@ -41,13 +41,13 @@ internal sealed class DependencyTracker
 	}
 
 	/// <summary>A running calculation was asked to stop.</summary>
-	internal void 삾()
+	internal void RequestCancel()
 	{
 		cancelRequested = true;
 	}
 
 	/// <summary>The pending navigator updates of a calculation pass were applied.</summary>
-	internal void 쀉()
+	internal void OnUpdatesApplied()
 	{
 		cancelRequested = false;
 	}

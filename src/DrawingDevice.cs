@@ -11,9 +11,9 @@ using SpreadsheetGear.Shapes;
 /// DefaultHandler makes its devices with 뽔). No build declares its values; the readable copy
 /// stores it as the device's environment option.
 /// </summary>
-internal enum 屢
+internal enum RenderEnvironment
 {
-	뽔
+	Default
 }
 
 /// <summary>
@@ -38,9 +38,9 @@ internal class 曽 : RenderDevice
 	private TextBlock.FittedTextBlock fittedText;
 	private ScanContext measurer;
 	private FontFile lookupKey = new FontFile();
-	private readonly 屢 environment;
+	private readonly RenderEnvironment environment;
 
-	internal 曽(屢 environment) : base(true)
+	internal 曽(RenderEnvironment environment) : base(true)
 	{
 		// Each check-and-create runs under one lock, so two devices made at once cannot each
 		// install a separate dictionary and split the cache.
@@ -62,7 +62,7 @@ internal class 曽 : RenderDevice
 		this.environment = environment;
 	}
 
-	internal 屢 Environment()
+	internal RenderEnvironment Environment()
 	{
 		return environment;
 	}
@@ -245,7 +245,7 @@ internal class 曽 : RenderDevice
 		return new FontInfo(this, fontKey, fontFile);
 	}
 
-	internal override int MeasureHeight(샃 kind, FontRecord font)
+	internal override int MeasureHeight(UIElementKind kind, FontRecord font)
 	{
 		return FittedText().GetLineHeightInPixels(this, kind, font);
 	}
@@ -319,22 +319,22 @@ internal class 曽 : RenderDevice
 		}
 	}
 
-	internal override void MeasureString(샃 kind, string text, FontRecord font, out double width, out double height)
+	internal override void MeasureString(UIElementKind kind, string text, FontRecord font, out double width, out double height)
 	{
 		FittedText().Measure(this, Measurer(), kind, font, text, false, false, 0d, 0d, out width, out height);
 	}
 
-	internal override void MeasureWrappedString(샃 kind, string text, FontRecord font, double wrapWidth, out double width, out double height)
+	internal override void MeasureWrappedString(UIElementKind kind, string text, FontRecord font, double wrapWidth, out double width, out double height)
 	{
 		FittedText().Measure(this, Measurer(), kind, font, text, false, true, wrapWidth, 0d, out width, out height);
 	}
 
-	internal override void MeasureRichText(샃 kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, FontRecord font, int orientation, double wrapWidth, out double width, out double height)
+	internal override void MeasureRichText(UIElementKind kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, FontRecord font, int orientation, double wrapWidth, out double width, out double height)
 	{
 		FittedText().Measure(this, Measurer(), kind, runs, ref buffer, font, orientation, wrapWidth, out width, out height);
 	}
 
-	internal override void MeasureStackedString(샃 kind, string text, FontRecord font, out double width, out double height)
+	internal override void MeasureStackedString(UIElementKind kind, string text, FontRecord font, out double width, out double height)
 	{
 		FittedText().Measure(this, Measurer(), kind, font, text, true, true, 0d, 0d, out width, out height);
 	}

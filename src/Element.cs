@@ -123,29 +123,29 @@ internal abstract class Element
 	{
 		switch (par.Layer)
 		{
-			case 㤈.뽔:
+			case SeriesDrawLayer.DataLabels:
 				this.DataLabels.Render(par);
 				return;
-			case 㤈.쀉:
-			case 㤈.삾:
+			case SeriesDrawLayer.XErrorBars:
+			case SeriesDrawLayer.YErrorBars:
 				if (this.HasErrorBars)
 				{
 					errorBars.Render(par);
 					return;
 				}
 				break;
-			case 㤈.셳:
-			case 㤈.숨:
+			case SeriesDrawLayer.Series:
+			case SeriesDrawLayer.Markers:
 				this.OnRenderShapes(par);
 				return;
-			case 㤈.식:
+			case SeriesDrawLayer.SeriesLines:
 				if (this.HasSeriesLines)
 				{
 					seriesLines.RenderLines(par);
 					return;
 				}
 				break;
-			case 㤈.쎒:
+			case SeriesDrawLayer.SeriesLineLabels:
 				if (this.HasSeriesLines)
 				{
 					seriesLines.RenderLabels(par);
@@ -313,7 +313,7 @@ internal abstract class Element
 			internal override void OnRenderShapes(ChartRenderState par)
 			{
 				// Area shapes are painted only on the Series layer and only in paint mode.
-				if (par.Layer == 㤈.숨)
+				if (par.Layer == SeriesDrawLayer.Markers)
 					return;
 
 				if (par.Phase != RenderPhase.Rendering)
@@ -535,7 +535,7 @@ internal abstract class Element
 			/// <param name="par">param</param>
 			internal override void OnRenderShapes(ChartRenderState par)
 			{
-				if (par.Layer == 㤈.숨)
+				if (par.Layer == SeriesDrawLayer.Markers)
 					return;
 
 				if (par.Phase != RenderPhase.Rendering)
@@ -1024,7 +1024,7 @@ internal abstract class Element
 			/// <param name="par">param</param>
 			internal override void OnRenderShapes(ChartRenderState par)
 			{
-				if (par.Layer == 㤈.숨)
+				if (par.Layer == SeriesDrawLayer.Markers)
 					return;
 
 				if (par.Phase != RenderPhase.Rendering)
@@ -1115,7 +1115,7 @@ internal abstract class Element
 
 				internal override void OnRenderShapes(ChartRenderState par)
 				{
-					if (par.Layer == 㤈.숨)
+					if (par.Layer == SeriesDrawLayer.Markers)
 						return;
 
 					if (par.Phase != RenderPhase.Rendering)
@@ -1227,7 +1227,7 @@ internal abstract class Element
 
 				internal override void OnRenderShapes(ChartRenderState par)
 				{
-					if (par.Layer == 㤈.숨)
+					if (par.Layer == SeriesDrawLayer.Markers)
 						return;
 
 					if (par.Phase != RenderPhase.Rendering)
@@ -1442,7 +1442,7 @@ internal abstract class Element
 			}
 		}
 
-		internal void Render(ChartRenderState par, 㤈 layer)
+		internal void Render(ChartRenderState par, SeriesDrawLayer layer)
 		{
 			// Each Element.Render chooses what to draw from the pass's layer, so the layer must be
 			// set first.
@@ -1656,7 +1656,7 @@ internal abstract class Element
 		private readonly ErrorBarCollection owner;
 		private readonly IntBounds.BoundsList bounds;
 		private ChartLayout.DataSeries.ErrorBarSet errorBarSet;
-		private 㤈 layer;
+		private SeriesDrawLayer layer;
 		private bool vertical;
 		private bool horizontalChart;
 		private int lastX1;
@@ -1672,7 +1672,7 @@ internal abstract class Element
 
 		internal int Count { get { return bounds.Count; } }
 
-		internal 㤈 Layer { get { return layer; } }
+		internal SeriesDrawLayer Layer { get { return layer; } }
 
 		private ChartSeries2.ErrorBar2 ErrorBar { get { return errorBarSet.GetErrorBar(); } }
 
@@ -1696,10 +1696,10 @@ internal abstract class Element
 			// on the shared error bar layer.
 			if (this.vertical && !this.horizontalChart)
 			{
-				layer = 㤈.삾;
+				layer = SeriesDrawLayer.YErrorBars;
 				return;
 			}
-			layer = 㤈.쀉;
+			layer = SeriesDrawLayer.XErrorBars;
 		}
 
 		/// <summary>
@@ -1815,10 +1815,10 @@ internal abstract class Element
 					errorBars.Initialize(errorBarSet);
 					switch (errorBars.Layer)
 					{
-						case 㤈.쀉:
+						case SeriesDrawLayer.XErrorBars:
 							hasErrorBarLayer = true;
 							break;
-						case 㤈.삾:
+						case SeriesDrawLayer.YErrorBars:
 							hasVerticalErrorBarLayer = true;
 							break;
 					}

@@ -26,7 +26,7 @@ internal class ElementLayout
             }
             else
                 this.IsSpecialCustom = false;
-            this.SetStatus((跛)9, 着.쀉 | 着.숨);
+            this.SetStatus((ChartChangeKind)9, 着.쀉 | 着.숨);
         }
     } }
 
@@ -55,7 +55,7 @@ internal class ElementLayout
             // The new fraction is clamped. A height larger than the area therefore reads back as
             // the full area height, not the value assigned.
             this.CheckFactors();
-            this.SetStatus((跛)10, 着.쀉);
+            this.SetStatus((ChartChangeKind)10, 着.쀉);
         }
     }
 
@@ -73,9 +73,9 @@ internal class ElementLayout
         {
             // The chart layout is marked clean before the flag changes, so the status change below
             // does the re-layout.
-            this.RealArea.짯();
+            this.RealArea.CheckWritable();
             this.OverlayFlag = value;
-            this.SetStatus((跛)9, 着.쀉 | 着.숨);
+            this.SetStatus((ChartChangeKind)9, 着.쀉 | 着.숨);
         }
     }
 
@@ -89,13 +89,13 @@ internal class ElementLayout
             this.CheckFactorsIfNot();
             // The fraction is measured from the chart's own origin, so the area's left edge is
             // subtracted to give an offset inside the area.
-            return this.XFactor * this.RealElementWidth - this.ChartElementReal.쑇();
+            return this.XFactor * this.RealElementWidth - this.ChartElementReal.GetHorizontalPadding();
         }
         set
         {
             this.CheckFactorsIf();
             double ceWidth = this.ChartElementWidth;
-            double delta = this.ChartElementReal.쑇();
+            double delta = this.ChartElementReal.GetHorizontalPadding();
             // Example: area width 400 and left edge 10. Setting 90 gives (90 + 10) / 400 = 0.25,
             // and the getter returns 0.25 * 400 - 10 = 90.
             this.XFactor = value / ceWidth;
@@ -104,7 +104,7 @@ internal class ElementLayout
             this.IsSpecialXY = false;
             this.ClearManual();
             this.CheckFactors();
-            this.SetStatus((跛)10, 着.쀉);
+            this.SetStatus((ChartChangeKind)10, 着.쀉);
         }
     }
 
@@ -116,13 +116,13 @@ internal class ElementLayout
         get
         {
             this.CheckFactorsIfNot();
-            return this.YFactor * this.RealElementHeight - this.ChartElementReal.쎒();
+            return this.YFactor * this.RealElementHeight - this.ChartElementReal.GetVerticalPadding();
         }
         set
         {
             this.CheckFactorsIf();
             double ceHeight = this.ChartElementHeight;
-            double delta = this.ChartElementReal.쎒();
+            double delta = this.ChartElementReal.GetVerticalPadding();
             // Same as OffsetX on the vertical axis. The area's top edge is added so the getter's
             // subtraction returns the value assigned.
             this.YFactor = value / ceHeight;
@@ -130,7 +130,7 @@ internal class ElementLayout
             this.IsSpecialXY = false;
             this.ClearManual();
             this.CheckFactors();
-            this.SetStatus((跛)10, 着.쀉);
+            this.SetStatus((ChartChangeKind)10, 着.쀉);
         }
     }
 
@@ -152,7 +152,7 @@ internal class ElementLayout
             this.IsSpecialWH = false;
             this.ClearManual();
             this.CheckFactors();
-            this.SetStatus((跛)10, 着.쀉);
+            this.SetStatus((ChartChangeKind)10, 着.쀉);
         }
     }
 
@@ -888,7 +888,7 @@ internal class ElementLayout
             writer.WriteValElement("c", "layoutTarget", "inner");
     }
 
-    private 沥.ChartAreaImpl ChartElementReal
+    private ChartImpl.ChartAreaImpl ChartElementReal
     {
         get
         {
@@ -900,7 +900,7 @@ internal class ElementLayout
     {
         get
         {
-            return this.ChartElementReal.쓼();
+            return this.ChartElementReal.GetWidth();
         }
     }
 
@@ -916,7 +916,7 @@ internal class ElementLayout
     {
         get
         {
-            return this.ChartElementReal.얱();
+            return this.ChartElementReal.GetHeight();
         }
     }
 
@@ -928,7 +928,7 @@ internal class ElementLayout
         }
     }
 
-    private 沥 RealArea
+    private ChartImpl RealArea
     {
         get
         {
@@ -939,14 +939,14 @@ internal class ElementLayout
     private void CheckFactorsIfNot()
     {
         // Reads mark the chart dirty and then update, so the getters see a freshly laid-out area.
-        this.RealArea.쪤();
-        this.RealArea.뽔(竉.쀉);
+        this.RealArea.CheckReadable();
+        this.RealArea.FireChanged(竉.쀉);
     }
 
     private void CheckFactorsIf()
     {
-        this.RealArea.짯();
-        this.RealArea.뽔(竉.쀉);
+        this.RealArea.CheckWritable();
+        this.RealArea.FireChanged(竉.쀉);
     }
 
     /// <summary>
@@ -989,9 +989,9 @@ internal class ElementLayout
     /// Set a status flag on the chart.
     /// </summary>
     /// <param name="bit"></param>
-    private void SetStatus(跛 bit, 着 grbit)
+    private void SetStatus(ChartChangeKind bit, 着 grbit)
     {
-        this.RealArea.뽔(bit, grbit);
+        this.RealArea.NotifyChanged(bit, grbit);
     }
     
     /// <summary>
@@ -1186,7 +1186,7 @@ internal class ElementLayout
     
     internal interface ILayoutHost
     {
-        沥 Chart { get; }
+        ChartImpl Chart { get; }
 
         bool IsXlsLayoutNeeded { get; }
 

@@ -1422,7 +1422,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 					SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = (SpreadsheetGear.Themes.ColorSchemeIndex)value;
 					// Theme indexes go through ColorSchemeMapper both when reading and when
 					// writing.
-					ColorSchemeMapper.뽔(ref themeIndex);
+					ColorSchemeMapper.SwapLightDark(ref themeIndex);
 					color = 毫.뽔(themeIndex, (int)毫.뽔(tint));
 				}
 			}
@@ -1440,7 +1440,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 				else
 				{
 					SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = color.식();
-					ColorSchemeMapper.뽔(ref themeIndex);
+					ColorSchemeMapper.SwapLightDark(ref themeIndex);
 					value = (int)themeIndex;
 				}
 				record.WriteInt32(value);

@@ -70,7 +70,7 @@ class FontInfo
 	/// The space around text of an element kind (ChartUtil.GetMargins); the cell kind, whose
 	/// margins are given by the caller there, gets none here.
 	/// </summary>
-	internal TextMargins GetMargins(RenderDevice device, 샃 kind)
+	internal TextMargins GetMargins(RenderDevice device, UIElementKind kind)
 	{
 		return ChartUtil.GetMargins(device, kind, 0f, 0f);
 	}

@@ -13,8 +13,8 @@ internal sealed class DeviceFontData : 쑌
 	{
 		base.뽔 = device.GetZoomScale();
 		base.쀉 = device.GetDpiY();
-		얶 run = new 얶();
-		run.뽔(record);
+		TextElementRun run = new TextElementRun();
+		run.LoadFont(record);
 		font = device.GetFont(run);
 	}
 

@@ -39,11 +39,11 @@ internal interface IStoredFontColor
 /// <summary>
 /// A border's colour as stored.
 /// </summary>
-internal interface 聬
+internal interface IBorderColor
 {
     毫 bdt();
 
-    void ょ(毫 color);
+    void SetBorderColor(毫 color);
 }
 
 /// <summary>
@@ -58,9 +58,9 @@ internal interface 蒪
 /// A conditional format seen through IFormatCondition: the rule it stands for, and the swap of
 /// its priority with another condition's.
 /// </summary>
-internal interface 荀
+internal interface IFormatConditionRule
 {
-    Worksheet.RuleComparer.ConditionalFormat 쀉();
+    Worksheet.RuleComparer.ConditionalFormat GetRule();
 
-    void 쀉(SpreadsheetGear.IFormatCondition other);
+    void SwapPriority(SpreadsheetGear.IFormatCondition other);
 }

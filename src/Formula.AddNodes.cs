@@ -4,13 +4,13 @@ internal partial class 壔
 	/// Addition (CalcEngine.BuildAddition): the sum of the operands djn and djo taken as numbers,
 	/// item by item over an array operand; an error of either becomes the result.
 	/// </summary>
-	internal partial class 嘀 : Formula2
+	internal partial class AdditionNode : Formula2
 	{
 		protected Formula2 djn;
 
 		protected Formula2 djo;
 
-		internal 嘀(Formula2 left, Formula2 right)
+		internal AdditionNode(Formula2 left, Formula2 right)
 			: base(儍.쀉.셳, (NodeFlags)16512, left.GetFlags() | right.GetFlags(), 2)
 		{
 			djn = left;
@@ -41,7 +41,7 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			嘀 node = other as 嘀;
+			AdditionNode node = other as AdditionNode;
 			return node != null && node.GetType() == GetType() && node.djn == djn && node.djo == djo;
 		}
 
@@ -85,7 +85,7 @@ internal partial class 壔
 
 		protected virtual Formula2 Create(Formula2 left, Formula2 right)
 		{
-			return new 嘀(left, right);
+			return new AdditionNode(left, right);
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -96,7 +96,7 @@ internal partial class 壔
 	}
 
 	/// <summary>Addition whose right operand is a number constant, folded into constant when the formula was compiled.</summary>
-	internal partial class 堟 : 嘀
+	internal partial class 堟 : AdditionNode
 	{
 		protected readonly double constant;
 

@@ -131,7 +131,7 @@ internal partial class 壔
 			}
 			CalcEngine engine = context.얱();
 			engine.cells[0] = arguments[0];
-			Formula2 node = engine.CreateFunction(턁(), 蓩(), 0, 1, global::矰.뽔, context.욇());
+			Formula2 node = engine.CreateFunction(GetCode(), 蓩(), 0, 1, global::矰.뽔, context.욇());
 			engine.cells[0] = null;
 			return context.쓹(node);
 		}

@@ -42,7 +42,7 @@ internal partial class 壔
 		private readonly double value;
 
 		internal ScaledNode(Formula2 inner, double value)
-			: base(inner.턁(), NodeFlags.쀉, inner.GetFlags(), 1)
+			: base(inner.GetCode(), NodeFlags.쀉, inner.GetFlags(), 1)
 		{
 			this.inner = inner;
 			this.value = value;
@@ -88,9 +88,9 @@ internal partial class 壔
 		{
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
-			inner.蛇(ref state, tail);
+			inner.EmitTokens(ref state, tail);
 		}
 
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
@@ -115,7 +115,7 @@ internal partial class 壔
 	internal sealed class WrappedNode : InnerNode
 	{
 		internal WrappedNode(Formula2 inner)
-			: base(inner.턁(), inner)
+			: base(inner.GetCode(), inner)
 		{
 		}
 
@@ -135,9 +135,9 @@ internal partial class 壔
 			return new WrappedNode(mapped);
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
-			inner.蛇(ref state, tail);
+			inner.EmitTokens(ref state, tail);
 		}
 
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)

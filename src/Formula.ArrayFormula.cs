@@ -7,7 +7,7 @@ internal partial class 壔
 	/// range: a result of one row or one column is repeated across, one past the result's size is
 	/// #N/A. Written from its callers; no build holds it.
 	/// </summary>
-	internal sealed class 忦 : Formula2
+	internal sealed class RangeFormula : Formula2
 	{
 		private readonly Worksheet sheet;
 
@@ -18,7 +18,7 @@ internal partial class 壔
 		/// <summary>Calculation generation stamp (CalcEngine.ResetGenerations sets it to 0).</summary>
 		internal int doo;
 
-		internal 忦(Worksheet sheet, GridRect range, Formula2 formula)
+		internal RangeFormula(Worksheet sheet, GridRect range, Formula2 formula)
 			: base(儍.쀉.쀉, 0, formula.GetFlags(), 1)
 		{
 			this.sheet = sheet;
@@ -28,19 +28,19 @@ internal partial class 壔
 		}
 
 		/// <summary>True when the array formula stands in one cell (GetDependencyKind: otherwise shared).</summary>
-		internal bool 뽔()
+		internal bool IsSingleCell()
 		{
 			return range.IsSingleCell;
 		}
 
-		internal override GridRect 嫳()
+		internal override GridRect GetRange()
 		{
 			return range;
 		}
 
-		internal override ArrayFormulaFlags 屝()
+		internal override ArrayFormulaFlags GetArrayFormulaFlags()
 		{
-			return ArrayFormulaFlags.뽔;
+			return ArrayFormulaFlags.ArrayFormula;
 		}
 
 		internal override Formula2 GetChild(int index)
@@ -55,7 +55,7 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			忦 array = other as 忦;
+			RangeFormula array = other as RangeFormula;
 			return array != null && array.sheet == sheet && array.range.Equals(range) && array.formula == formula;
 		}
 
@@ -106,7 +106,7 @@ internal partial class 壔
 				return copy.CopyArray(range, formula);
 			}
 			Formula2 mapped = formula.Clone(context);
-			return mapped == formula ? this : context.쓹(new 忦(sheet, range, mapped));
+			return mapped == formula ? this : context.쓹(new RangeFormula(sheet, range, mapped));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -130,13 +130,13 @@ internal partial class 壔
 		}
 
 		/// <summary>The tokens are the formula's, as in the range's first cell (guess: the array record's token stream).</summary>
-		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			int row = state.currentRow;
 			int column = state.currentCol;
 			state.currentRow = range.MinRow;
 			state.currentCol = range.MinColumn;
-			formula.蛇(ref state, tail);
+			formula.EmitTokens(ref state, tail);
 			state.currentRow = row;
 			state.currentCol = column;
 		}
@@ -147,26 +147,26 @@ internal partial class 壔
 	/// 뽔() gives the node that takes its place (CalcContext.ConvertTopToken). 삾 is the marker
 	/// pushed under a cell's evaluation (CalcContext.EvaluateCurrent); nothing follows it.
 	/// </summary>
-	internal sealed class 書 : Formula2
+	internal sealed class ChainedFormula : Formula2
 	{
-		internal static readonly 書 삾 = new 書(null);
+		internal static readonly ChainedFormula EvaluationMarker = new ChainedFormula(null);
 
 		private readonly Formula2 next;
 
-		internal 書(Formula2 next)
+		internal ChainedFormula(Formula2 next)
 			: base(儍.쀉.뽔, 0, 0)
 		{
 			this.next = next;
 		}
 
-		internal Formula2 뽔()
+		internal Formula2 GetNext()
 		{
 			return next;
 		}
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			書 node = other as 書;
+			ChainedFormula node = other as ChainedFormula;
 			return node != null && node.next == next;
 		}
 

@@ -19,7 +19,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			ArrayLiteral literal = other as ArrayLiteral;
-			return literal != null && literal.턁() == 턁() && literal.array == array;
+			return literal != null && literal.GetCode() == GetCode() && literal.array == array;
 		}
 
 		/// <summary>The constant array is the result.</summary>
@@ -90,7 +90,7 @@ internal partial class 壔
 		/// </summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			for (int i = 0; i < 7; i++)
 			{
 				state.emitter.WriteByte(0);

@@ -11,9 +11,9 @@ internal partial class 壔
 		/// (callers: Worksheet.6.2, _.CellRange, the array-formula text writer, which puts the
 		/// braces around it).
 		/// </summary>
-		internal bool 쵸()
+		internal bool IsArrayOrDataTable()
 		{
-			return 뽔(屝());
+			return IsArrayOrDataTable(GetArrayFormulaFlags());
 		}
 
 		/// <summary>
@@ -21,7 +21,7 @@ internal partial class 壔
 		/// and a region extended down stops at them (Worksheet.ExtendDown). V1 name; my reading of
 		/// its callers (no build holds the body).
 		/// </summary>
-		internal bool 헴()
+		internal bool CallsSubtotal()
 		{
 			return CallsFunction(this, SubtotalFunctionCode);
 		}
@@ -31,7 +31,7 @@ internal partial class 壔
 		/// SUBTOTAL call. AGGREGATE calls (code 255 with the function's name) are not detected yet.
 		/// V1 name; my reading of its caller (__.cs PushCells).
 		/// </summary>
-		internal bool 픿()
+		internal bool HasNestedSubtotal()
 		{
 			return CallsFunction(this, SubtotalFunctionCode);
 		}
@@ -42,7 +42,7 @@ internal partial class 壔
 			{
 				return false;
 			}
-			if ((node is 櫅 list && list.蓩() == code) || (node is 窤 fixedFunction && fixedFunction.GetFunctionNumber() == code))
+			if ((node is 櫅 list && list.蓩() == code) || (node is FixedArgumentFunction fixedFunction && fixedFunction.GetFunctionNumber() == code))
 			{
 				return true;
 			}

@@ -160,7 +160,7 @@ internal partial class 壔
 			{
 				return reference;
 			}
-			return 쓹(얱().CreateReference(reference.턁(), target, newCellRow, rowRelative, newCellColumn, columnRelative, option));
+			return 쓹(얱().CreateReference(reference.GetCode(), target, newCellRow, rowRelative, newCellColumn, columnRelative, option));
 		}
 
 		/// <summary>
@@ -182,7 +182,7 @@ internal partial class 壔
 			{
 				return reference;
 			}
-			return 쓹(얱().CreateReference(reference.턁(), entry, newCellRow, rowRelative, newCellColumn, columnRelative, option));
+			return 쓹(얱().CreateReference(reference.GetCode(), entry, newCellRow, rowRelative, newCellColumn, columnRelative, option));
 		}
 
 		/// <summary>
@@ -190,7 +190,7 @@ internal partial class 壔
 		/// move does with its array node), and its formula, seen from the range's first cell, moves
 		/// as a cell's formula does from there.
 		/// </summary>
-		internal Formula2 MoveArray(忦 array, Worksheet target, GridRect range, Formula2 formula)
+		internal Formula2 MoveArray(RangeFormula array, Worksheet target, GridRect range, Formula2 formula)
 		{
 			GridRect moved = range;
 			if (target == sheet)
@@ -211,7 +211,7 @@ internal partial class 壔
 			{
 				return array;
 			}
-			return 쓹(new 忦(target, moved, mapped));
+			return 쓹(new RangeFormula(target, moved, mapped));
 		}
 
 		/// <summary>
@@ -229,7 +229,7 @@ internal partial class 壔
 			{
 				return area;
 			}
-			return 쓹(얱().CreateAreaReference(area.턁(), cellSheet, firstRow, area.IsFirstRowRelative(), firstColumn, area.IsFirstColumnRelative(), lastRow, area.IsLastRowRelative(), lastColumn, area.IsLastColumnRelative(), djb));
+			return 쓹(얱().CreateAreaReference(area.GetCode(), cellSheet, firstRow, area.IsFirstRowRelative(), firstColumn, area.IsFirstColumnRelative(), lastRow, area.IsLastRowRelative(), lastColumn, area.IsLastColumnRelative(), djb));
 		}
 
 		/// <summary>
@@ -248,7 +248,7 @@ internal partial class 壔
 			{
 				return area;
 			}
-			return 쓹(얱().CreateExternalAreaReference(area.턁(), entry, firstRow, area.첿(), firstColumn, area.읎(), lastRow, area.칍(), lastColumn, area.죜(), djb));
+			return 쓹(얱().CreateExternalAreaReference(area.GetCode(), entry, firstRow, area.첿(), firstColumn, area.읎(), lastRow, area.칍(), lastColumn, area.죜(), djb));
 		}
 
 		/// <summary>

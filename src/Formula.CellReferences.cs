@@ -35,7 +35,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			SheetCellReference cell = other as SheetCellReference;
-			return cell != null && cell.GetType() == GetType() && cell.턁() == 턁() && cell.sheet == sheet && cell.row == row && cell.column == column && cell.rowRelative == rowRelative && cell.columnRelative == columnRelative && cell.option == option;
+			return cell != null && cell.GetType() == GetType() && cell.GetCode() == GetCode() && cell.sheet == sheet && cell.row == row && cell.column == column && cell.rowRelative == rowRelative && cell.columnRelative == columnRelative && cell.option == option;
 		}
 
 		/// <summary>
@@ -243,16 +243,16 @@ internal partial class 壔
 		}
 
 		/// <summary>The node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 				externalSheet.AddReference();
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 				externalSheet.Release();
 		}

@@ -78,7 +78,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			Operation<TOperator> node = other as Operation<TOperator>;
-			return node != null && node.GetType() == GetType() && node.턁() == 턁() && node.left == left && node.right == right && node.constant == constant;
+			return node != null && node.GetType() == GetType() && node.GetCode() == GetCode() && node.left == left && node.right == right && node.constant == constant;
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
@@ -170,7 +170,7 @@ internal partial class 壔
 
 		protected virtual Formula2 Create(Formula2 l, Formula2 r)
 		{
-			return new Operation<TOperator>(턁(), l, r);
+			return new Operation<TOperator>(GetCode(), l, r);
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -184,27 +184,27 @@ internal partial class 壔
 	internal sealed class FoldedOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
 		internal FoldedOperation(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, left, right, true, false, 0.0) { }
-		protected override Formula2 Create(Formula2 l, Formula2 r) { return new FoldedOperation<TOperator>(턁(), l, r); }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new FoldedOperation<TOperator>(GetCode(), l, r); }
 	}
 
 	/// <summary>A comparison with a number other than 0 as the right operand, folded in.</summary>
 	internal sealed class ConstantOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
 		internal ConstantOperation(儍.쀉 kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, false, constant) { }
-		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ConstantOperation<TOperator>(턁(), l, r, constant); }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ConstantOperation<TOperator>(GetCode(), l, r, constant); }
 	}
 
 	/// <summary>A comparison with 0 as the left operand, folded in.</summary>
 	internal sealed class ReversedOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
 		internal ReversedOperation(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, left, right, true, true, 0.0) { }
-		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedOperation<TOperator>(턁(), l, r); }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedOperation<TOperator>(GetCode(), l, r); }
 	}
 
 	/// <summary>A comparison with a number other than 0 as the left operand, folded in.</summary>
 	internal sealed class ReversedConstantOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
 		internal ReversedConstantOperation(儍.쀉 kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, true, constant) { }
-		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedConstantOperation<TOperator>(턁(), l, r, constant); }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedConstantOperation<TOperator>(GetCode(), l, r, constant); }
 	}
 }

@@ -576,7 +576,7 @@ internal partial class 壔
 						if (sheet != null && values.drb + column < sheet.ckf.Length)
 						{
 							Formula2 formula = sheet.ckf[values.drb + column].GetFormula(values.drf + row);
-							if (formula != null && formula.헴())
+							if (formula != null && formula.CallsSubtotal())
 							{
 								continue;
 							}

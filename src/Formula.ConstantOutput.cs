@@ -12,7 +12,7 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			double number = value;
 			state.emitter.鳮(ref number);
 		}
@@ -27,7 +27,7 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteUInt16(value);
 		}
 
@@ -41,7 +41,7 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteByte(value ? 1 : 0);
 		}
 
@@ -55,7 +55,7 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteByte((int)Worksheet.ToErrorCode(error));
 		}
 
@@ -69,7 +69,7 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			EscapedNameBuffer buffer = new EscapedNameBuffer(text);
 			state.emitter.鳮(ref buffer, true);
 		}

@@ -102,7 +102,7 @@ internal partial class 壔
 			// returned so callers can test for change by reference equality.
 			if (area != A_0.GetExternalSheet() || name != A_0.GetDefinedName() || entry != A_0.GetExternalName())
 			{
-				return 쓹(new ExternalNameNode(A_0.턁(), area, entry, name));
+				return 쓹(new ExternalNameNode(A_0.GetCode(), area, entry, name));
 			}
 			return A_0;
 		}
@@ -121,7 +121,7 @@ internal partial class 壔
 				// requests a copy.
 				if (읎() || MapSheet(sheet) != sheet || num != row || num2 != column)
 				{
-					return 쓹(얱().CreateReference(A_0.턁(), MapSheet(sheet), num, rowRelative, num2, columnRelative, option));
+					return 쓹(얱().CreateReference(A_0.GetCode(), MapSheet(sheet), num, rowRelative, num2, columnRelative, option));
 				}
 				return A_0;
 			}
@@ -142,7 +142,7 @@ internal partial class 壔
 			{
 				if (읎() || area != A_0.externalSheet || num != row || num2 != column)
 				{
-					return 쓹(얱().CreateReference(A_0.턁(), area, num, rowRelative, num2, columnRelative, option));
+					return 쓹(얱().CreateReference(A_0.GetCode(), area, num, rowRelative, num2, columnRelative, option));
 				}
 				return A_0;
 			}
@@ -186,7 +186,7 @@ internal partial class 壔
 			sourceColumn = column;
 			djl = newRow;
 			targetColumn = newColumn;
-			return 쓹(new 忦(targetSheet, target, mapped));
+			return 쓹(new RangeFormula(targetSheet, target, mapped));
 		}
 
 #if V4_REFERENCE_NODES // V4 reference node 湀 has no V1 type
@@ -320,8 +320,8 @@ internal partial class 壔
 				}
 				if (formula != null)
 				{
-					formula.啋();
-					formula.堟(얱());
+					formula.AddUse();
+					formula.ReleaseUse(얱());
 				}
 			}
 			return result;

@@ -185,21 +185,21 @@ internal partial class 壔
 		}
 
 		/// <summary>The name node is no child (the arguments are): the call's first use holds it too (its name entry, which the parse lets go at EndParse), and the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 			{
-				nameNode.啋();
+				nameNode.AddUse();
 			}
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 			{
-				nameNode.堟(owner);
+				nameNode.ReleaseUse(owner);
 			}
 		}
 
@@ -281,7 +281,7 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(ResolveNamedFunction(context.욇(), 턁(), arguments, name) ?? new CustomFunctionCall(engine, 턁(), arguments, name));
+			return context.쓹(ResolveNamedFunction(context.욇(), GetCode(), arguments, name) ?? new CustomFunctionCall(engine, GetCode(), arguments, name));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -291,7 +291,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The name node, the arguments, the tail, then FuncVar with the argument count (the name counts) and code 255.</summary>
-		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			nameNode.Emit(ref state);
 			for (int i = 0; i < dji.Length; i++)
@@ -302,7 +302,7 @@ internal partial class 壔
 			{
 				tail.EmitTail(ref state);
 			}
-			state.emitter.WriteToken(똣());
+			state.emitter.WriteToken(GetFuncVarCode());
 			state.emitter.WriteByte(dji.Length + 1);
 			state.emitter.WriteUInt16(255);
 		}

@@ -60,7 +60,7 @@ internal partial class 壔
 		/// the array-formula range member's callers read a data table (the .xls writer and the edit
 		/// check, Worksheet.6.cs and ArrayFormulaCheck.Verify, take the block one row and column in).
 		/// </summary>
-		internal override GridRect 嫳()
+		internal override GridRect GetRange()
 		{
 			return new GridRect(range.MinRow - 1, range.MinColumn - 1, range.MaxRow, range.MaxColumn);
 		}
@@ -89,9 +89,9 @@ internal partial class 壔
 			return usesSecondInput;
 		}
 
-		internal override ArrayFormulaFlags 屝()
+		internal override ArrayFormulaFlags GetArrayFormulaFlags()
 		{
-			return ArrayFormulaFlags.쀉;
+			return ArrayFormulaFlags.DataTable;
 		}
 
 		public override bool BaseEquals(Formula2 other)

@@ -67,7 +67,7 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), 65, arguments[0], arguments[1], arguments[2], default(矰), context.욇()));
+			return context.쓹(context.얱().CreateFunction(GetCode(), 65, arguments[0], arguments[1], arguments[2], default(矰), context.욇()));
 		}
 	}
 
@@ -121,7 +121,7 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), 66, arguments[0], arguments[1], arguments[2], default(矰), context.욇()));
+			return context.쓹(context.얱().CreateFunction(GetCode(), 66, arguments[0], arguments[1], arguments[2], default(矰), context.욇()));
 		}
 	}
 
@@ -388,7 +388,7 @@ internal partial class 壔
 	/// A function of no arguments whose value changes from one calculation to the next (NOW, TODAY,
 	/// RAND): its node is marked volatile (NodeFlags.삾, one of the bits Formula2.IsVolatile tests).
 	/// </summary>
-	internal abstract class VolatileFunction : 窤
+	internal abstract class VolatileFunction : FixedArgumentFunction
 	{
 		internal VolatileFunction(儍.쀉 kind)
 			: base(kind, (NodeFlags)16512 | NodeFlags.삾, 0, 0)

@@ -207,7 +207,7 @@ internal partial class 壔
 			Formula2.qw result = state.CheckChain(drr != null && drr.IsVolatile() ? state.ActiveReferences.Shadowed : state.ActiveReferences.Primary);
 			if (drr != null && this.BeginEvaluation())
 			{
-				result &= drr.枭(ref state, index, context, force);
+				result &= drr.Prepare(ref state, index, context, force);
 				EndEvaluation();
 			}
 			return result;
@@ -220,7 +220,7 @@ internal partial class 壔
 			if (drr != null && this.BeginEvaluation())
 			{
 				dru = stack.NodeCount();
-				drr.溿(ref stack);
+				drr.ScheduleEvaluation(ref stack);
 				return;
 			}
 			if (this.IsEvaluating() && dru > 0 && dru == stack.NodeCount())
@@ -515,7 +515,7 @@ internal partial class 壔
 			IsLocal = false;
 			if (drr != null)
 			{
-				drr.堟(this.GetContext());
+				drr.ReleaseUse(this.GetContext());
 				drr = null;
 			}
 		}
@@ -605,7 +605,7 @@ internal partial class 壔
 				{
 					drr = expression;
 					if (this.GetReferenceCount() != 0u)
-						expression.啋();
+						expression.AddUse();
 					this.AddReference();
 					this.GetPool().ClearSorted();
 				}
@@ -614,13 +614,13 @@ internal partial class 壔
 					wasVolatile = drr.IsVolatile();
 					if (expression != null)
 					{
-						expression.啋();
-						drr.堟(parser);
+						expression.AddUse();
+						drr.ReleaseUse(parser);
 						drr = expression;
 					}
 					else
 					{
-						drr.堟(parser);
+						drr.ReleaseUse(parser);
 						drr = null;
 						this.Release();
 						this.GetPool().ClearSorted();

@@ -8,7 +8,7 @@ internal partial class 壔
 		/// What the formula of a cell is: an array formula or a data table; a plain formula is
 		/// neither (the array formula node gives its own).
 		/// </summary>
-		internal virtual ArrayFormulaFlags 屝()
+		internal virtual ArrayFormulaFlags GetArrayFormulaFlags()
 		{
 			return 0;
 		}
@@ -18,13 +18,13 @@ internal partial class 壔
 		/// (CalcContext.UnwindAll/UnwindTo call it until the stack is down to their level, so each
 		/// call pops one token); a node that saved state with its token restores it first.
 		/// </summary>
-		internal virtual void 㬢(ref CalcEngine.CalcContext state)
+		internal virtual void UnwindToken(ref CalcEngine.CalcContext state)
 		{
 			state.PopToken();
 		}
 
 		/// <summary>True for an array formula or a data table (flags of 屝).</summary>
-		internal static bool 뽔(ArrayFormulaFlags flags)
+		internal static bool IsArrayOrDataTable(ArrayFormulaFlags flags)
 		{
 			return flags != 0;
 		}
@@ -33,11 +33,11 @@ internal partial class 壔
 		/// Evaluates the formula for count rows of a chain run, from the context's current cell on
 		/// (CalcContext.ResetPosition puts it on the first); true when calculation is to stop.
 		/// </summary>
-		internal virtual bool 뽔(ref CalcEngine.CalcContext state, int count)
+		internal virtual bool EvaluateRows(ref CalcEngine.CalcContext state, int count)
 		{
 			while (true)
 			{
-				矰(ref state);
+				EvaluateIntoCell(ref state);
 				if (--count == 0 || state.HasExternalLinks())
 				{
 					break;

@@ -828,7 +828,7 @@ internal partial class 壔
 				{
 					return false;
 				}
-				this.SetValues(new 戅(reader.Workbook, (鲴)null));
+				this.SetValues(new 戅(reader.Workbook, (ChainGroup)null));
 				return true;
 			}
 
@@ -902,7 +902,7 @@ internal partial class 壔
 				{
 					sheetDataReader.reader.ThrowCorrupt();
 				}
-				this.SetValues(new 戅(this.owner.GetWorkbook(), (鲴)null));
+				this.SetValues(new 戅(this.owner.GetWorkbook(), (ChainGroup)null));
 				sheetDataReader.reader.ForEachAttribute(new SimpleCallback(sheetDataReader.ReadAttribute));
 				sheetDataReader.reader.ReadChildren(new SimpleCallback(sheetDataReader.ReadRow));
 			}
@@ -956,7 +956,7 @@ internal partial class 壔
 				{
 					return this.linkValues;
 				}
-				return this.linkValues = new 戅(this.sheet.ckd, (鲴)null);
+				return this.linkValues = new 戅(this.sheet.ckd, (ChainGroup)null);
 			}
 
 			/// <summary>

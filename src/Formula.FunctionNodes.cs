@@ -17,7 +17,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The node's value as a whole number (V3 脭).</summary>
-		internal virtual int 脭(ref CalcEngine.CalcContext state)
+		internal virtual int EvaluateAsInt(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
@@ -28,7 +28,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The node's value as a logical (V3 敛).</summary>
-		internal virtual bool 敛(ref CalcEngine.CalcContext state)
+		internal virtual bool EvaluateAsBool(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
@@ -42,7 +42,7 @@ internal partial class 壔
 		/// The node's value as a logical, where an empty value (an omitted argument) gives the
 		/// default (V3 铈, as 匬.ToBoolOr).
 		/// </summary>
-		internal bool 铈(ref CalcEngine.CalcContext state, bool defaultValue)
+		internal bool EvaluateBoolOr(ref CalcEngine.CalcContext state, bool defaultValue)
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
@@ -53,7 +53,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The node's value as text, into the buffer (V3 冐).</summary>
-		internal virtual void 冐(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		internal virtual void EvaluateText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
@@ -66,7 +66,7 @@ internal partial class 壔
 		/// The node's value as a whole number from minimum to maximum; outside them #VALUE! (V3
 		/// 舜, as 匬.ToIntInRange).
 		/// </summary>
-		internal int 舜(ref CalcEngine.CalcContext state, int minimum, int maximum)
+		internal int EvaluateIntInRange(ref CalcEngine.CalcContext state, int minimum, int maximum)
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
@@ -94,7 +94,7 @@ internal partial class 壔
 		/// The node's value as a number, where an empty value (an omitted argument) gives the
 		/// default (V3 菺).
 		/// </summary>
-		internal virtual double 菺(ref CalcEngine.CalcContext state, ref double defaultValue)
+		internal virtual double EvaluateNumberOr(ref CalcEngine.CalcContext state, ref double defaultValue)
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
@@ -242,7 +242,7 @@ internal partial class 壔
 		/// Evaluates the node into the cell being calculated (the chain's current cell, as
 		/// CalcContext.Write* address it; V3 象): the value goes to the writer of its kind.
 		/// </summary>
-		internal virtual void 矰(ref CalcEngine.CalcContext state)
+		internal virtual void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
@@ -277,7 +277,7 @@ internal partial class 壔
 		/// (OnJump) pushes itself and then its arguments; the default evaluates the node at once
 		/// into a new slot.
 		/// </summary>
-		internal virtual void 溿(ref CalcEngine.CalcContext state)
+		internal virtual void ScheduleEvaluation(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
 			Calc(ref state, state.ActiveSegment);
@@ -564,7 +564,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			櫅 function = other as 櫅;
-			if (function == null || function.GetType() != GetType() || function.턁() != 턁() || function.蓩() != 蓩() || function.dji.Length != dji.Length)
+			if (function == null || function.GetType() != GetType() || function.GetCode() != GetCode() || function.蓩() != 蓩() || function.dji.Length != dji.Length)
 			{
 				return false;
 			}
@@ -586,7 +586,7 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), arguments, global::矰.뽔, context.욇()));
+			return context.쓹(context.얱().CreateFunction(GetCode(), 蓩(), arguments, global::矰.뽔, context.욇()));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -611,7 +611,7 @@ internal partial class 壔
 			}
 			CalcEngine engine = context.얱();
 			ArrayHelper<Formula2>.Copy(arguments, 0, engine.cells, 0, arguments.Length);
-			Formula2 node = engine.CreateFunction(턁(), 蓩(), 0, arguments.Length, context.욇());
+			Formula2 node = engine.CreateFunction(GetCode(), 蓩(), 0, arguments.Length, context.욇());
 			ArrayHelper<Formula2>.Clear(engine.cells, 0, arguments.Length);
 			return context.쓹(node);
 		}
@@ -726,9 +726,9 @@ internal partial class 壔
 	/// A function of a fixed number of operands; the node's options take in the operands'
 	/// options (as ꝴ passes them).
 	/// </summary>
-	internal abstract partial class 窤 : Formula2
+	internal abstract partial class FixedArgumentFunction : Formula2
 	{
-		internal 窤(儍.쀉 kind, NodeFlags flags, NodeFlags operandFlags, int count)
+		internal FixedArgumentFunction(儍.쀉 kind, NodeFlags flags, NodeFlags operandFlags, int count)
 			: base(kind, flags, operandFlags, count)
 		{
 		}
@@ -738,8 +738,8 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			窤 function = other as 窤;
-			if (function == null || function.GetType() != GetType() || function.턁() != 턁() || function.GetFunctionNumber() != GetFunctionNumber())
+			FixedArgumentFunction function = other as FixedArgumentFunction;
+			if (function == null || function.GetType() != GetType() || function.GetCode() != GetCode() || function.GetFunctionNumber() != GetFunctionNumber())
 			{
 				return false;
 			}
@@ -763,7 +763,7 @@ internal partial class 壔
 	}
 
 	/// <summary>A function of one operand, djk.</summary>
-	internal abstract partial class uw : 窤
+	internal abstract partial class uw : FixedArgumentFunction
 	{
 		protected Formula2 djk;
 
@@ -790,7 +790,7 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), GetFunctionNumber(), operand, context.욇()));
+			return context.쓹(context.얱().CreateFunction(GetCode(), GetFunctionNumber(), operand, context.욇()));
 		}
 
 		/// <summary>Evaluates the function from its operand's slot (index) on the state's stack, through 柸.</summary>
@@ -845,7 +845,7 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract partial class BinaryFunction : 窤
+	internal abstract partial class BinaryFunction : FixedArgumentFunction
 	{
 		protected Formula2 djn;
 
@@ -883,7 +883,7 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), GetFunctionNumber(), left, right, context.욇()));
+			return context.쓹(context.얱().CreateFunction(GetCode(), GetFunctionNumber(), left, right, context.욇()));
 		}
 
 		/// <summary>Evaluates the function from its operands' slots (index, index + 1) on the state's stack, through 搼.</summary>
@@ -1018,7 +1018,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			䒿 function = other as 䒿;
-			return function != null && function.턁() == 턁() && function.djr == djr && function.djs == djs && function.djt == djt;
+			return function != null && function.GetCode() == GetCode() && function.djr == djr && function.djs == djs && function.djt == djt;
 		}
 
 		internal override void Rebind(CalcEngine owner)

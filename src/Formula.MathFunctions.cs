@@ -106,7 +106,7 @@ internal partial class 壔
 	}
 
 	/// <summary>A function of no arguments whose value never changes (PI, TRUE, FALSE, NA).</summary>
-	internal abstract class ConstantFunction : 窤
+	internal abstract class ConstantFunction : FixedArgumentFunction
 	{
 		internal ConstantFunction(儍.쀉 kind)
 			: base(kind, (NodeFlags)16512, 0, 0)

@@ -356,7 +356,7 @@ internal partial class 壔
 			this.쬱().AddReference();
 			if (dhv != null)
 			{
-				dhv.啋();
+				dhv.AddUse();
 			}
 		}
 
@@ -390,7 +390,7 @@ internal partial class 壔
 			}
 			if (dhv != null && A_0.EnterVisit((object) dhv))
 			{
-				壔.Formula2.qw result = dhv.枭(ref A_0, A_1, A_2, A_3);
+				壔.Formula2.qw result = dhv.Prepare(ref A_0, A_1, A_2, A_3);
 				A_0.ExitVisit((object) dhv);
 				return result;
 			}
@@ -452,7 +452,7 @@ internal partial class 壔
 			dht = EscapedNameBuffer.EmptyValue;
 			if (dhv != null)
 			{
-				dhv.堟(this.쬱().GetContext());
+				dhv.ReleaseUse(this.쬱().GetContext());
 			}
 			this.쬱().Release();
 		}
@@ -539,11 +539,11 @@ internal partial class 壔
 					{
 						if (formula != null)
 						{
-							formula.啋();
+							formula.AddUse();
 						}
 						if (dhv != null)
 						{
-							dhv.堟(this.GetWorkbookSet().calcEngine);
+							dhv.ReleaseUse(this.GetWorkbookSet().calcEngine);
 						}
 					}
 					dhv = formula;
@@ -661,7 +661,7 @@ internal partial class 壔
 			if (dhv != null && this.켔())
 			{
 				dhw = A_0.NodeCount();
-				dhv.溿(ref A_0);
+				dhv.ScheduleEvaluation(ref A_0);
 				return;
 			}
 			if (this.읎() && dhw > 0 && dhw == A_0.NodeCount())

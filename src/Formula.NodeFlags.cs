@@ -63,8 +63,8 @@ internal partial class 壔
 		[Flags]
 		internal enum ArrayFormulaFlags
 		{
-			뽔 = 0x1,
-			쀉 = 0x2
+			ArrayFormula = 0x1,
+			DataTable = 0x2
 		}
 
 		/// <summary>
@@ -74,7 +74,7 @@ internal partial class 壔
 		[Flags]
 		internal enum qw
 		{
-			뽔 = 0x1,
+			Prepared = 0x1,
 			쀉 = 0x2,
 			삾 = 0x4
 		}

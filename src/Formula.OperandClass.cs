@@ -9,7 +9,7 @@ internal partial class 壔
 		/// FormulaParser.AdjustValueClass gives for it; parentheses and spaces pass the class to their
 		/// operand; operators and constants keep their form.
 		/// </summary>
-		internal static void 뽔(ref CalcEngine.FormulaParser parser, ref Formula2 node)
+		internal static void ApplyOperandClass(ref CalcEngine.FormulaParser parser, ref Formula2 node)
 		{
 			Formula2 operand = node;
 			while (operand.code == 儍.쀉.츭 || operand.code == 儍.쀉.턁)

@@ -104,7 +104,7 @@ internal partial class 壔
 	internal sealed class SingleValueNode : InnerNode
 	{
 		internal SingleValueNode(Formula2 inner)
-			: base(inner.턁(), inner)
+			: base(inner.GetCode(), inner)
 		{
 		}
 
@@ -120,9 +120,9 @@ internal partial class 壔
 		}
 
 		/// <summary>The wrapper is not written: text and tokens are the inner formula's (it carries the inner code).</summary>
-		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
-			inner.蛇(ref state, tail);
+			inner.EmitTokens(ref state, tail);
 		}
 
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)

@@ -86,7 +86,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			ReferenceOperatorNode node = other as ReferenceOperatorNode;
-			return node != null && node.GetType() == GetType() && node.턁() == 턁() && node.left == left && node.right == right;
+			return node != null && node.GetType() == GetType() && node.GetCode() == GetCode() && node.left == left && node.right == right;
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
@@ -160,7 +160,7 @@ internal partial class 壔
 
 		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
 		{
-			return new OffsetNode(턁(), left, right);
+			return new OffsetNode(GetCode(), left, right);
 		}
 
 		protected override 儍.쀉 OperatorToken()
@@ -185,7 +185,7 @@ internal partial class 壔
 
 		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
 		{
-			return new RangeNode(턁(), left, right);
+			return new RangeNode(GetCode(), left, right);
 		}
 
 		protected override 儍.쀉 OperatorToken()
@@ -234,7 +234,7 @@ internal partial class 壔
 
 		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
 		{
-			return new UnionNode(턁(), left, right);
+			return new UnionNode(GetCode(), left, right);
 		}
 
 		protected override 儍.쀉 OperatorToken()

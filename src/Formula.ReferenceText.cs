@@ -26,7 +26,7 @@ internal partial class 壔
 
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			EmitSheet(ref state);
 			state.emitter.WriteUInt16(PlacedRow(ref state));
 			state.emitter.WriteUInt16(SheetAreaReference.ColumnField(PlacedColumn(ref state), rowRelative, columnRelative));
@@ -43,7 +43,7 @@ internal partial class 壔
 		/// </summary>
 		protected virtual bool AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
-			if (sheet != null && (IsThreeDToken(턁()) || sheet != state.ActiveReferences))
+			if (sheet != null && (IsThreeDToken(GetCode()) || sheet != state.ActiveReferences))
 			{
 				state.Engine.AppendSheetName(sheet, false, ref text);
 			}
@@ -79,7 +79,7 @@ internal partial class 壔
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			if (sheet != null && (SheetCellReference.IsThreeDToken(턁()) || sheet != state.ActiveReferences))
+			if (sheet != null && (SheetCellReference.IsThreeDToken(GetCode()) || sheet != state.ActiveReferences))
 			{
 				state.Engine.AppendSheetName(sheet, false, ref text);
 			}
@@ -102,7 +102,7 @@ internal partial class 壔
 
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			EmitArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
 		}
 
@@ -135,7 +135,7 @@ internal partial class 壔
 
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.뽔(externalSheet);
 			SheetAreaReference.EmitArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
 		}
@@ -152,7 +152,7 @@ internal partial class 壔
 		/// <summary>The token and the area's eight bytes, which the token reader skips, as zeros.</summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
@@ -171,7 +171,7 @@ internal partial class 壔
 		/// <summary>The token and the cell's four bytes, which the token reader skips, as zeros.</summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
 		}
@@ -191,7 +191,7 @@ internal partial class 壔
 		/// <summary>The token, the sheet entry and the cell's four bytes, which the token reader skips, as zeros.</summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.뽔(externalSheet);
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
@@ -212,7 +212,7 @@ internal partial class 壔
 		/// <summary>The token, the sheet entry and the area's eight bytes, which the token reader skips, as zeros.</summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.뽔(externalSheet);
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
@@ -232,7 +232,7 @@ internal partial class 壔
 		/// <summary>The token, the name's place among the workbook's sorted names plus one, 16 reserved bits.</summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteUInt16(System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName) + 1);
 			state.emitter.WriteUInt16(0);
 		}
@@ -280,7 +280,7 @@ internal partial class 壔
 		/// </summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.뽔(externalSheet);
 			state.emitter.WriteUInt16((externalName != null ? ((IndexedItem<䭥>)externalName).GetSlotIndex() : System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName)) + 1);
 			state.emitter.WriteUInt16(0);
@@ -333,7 +333,7 @@ internal partial class 壔
 				}
 				return;
 			}
-			int code = (int)operand.턁();
+			int code = (int)operand.GetCode();
 			if (Kind <= 1 && operand.ChildCount() == 2 && OperatorSymbol(ref state, code) != null)
 			{
 				operand.GetChild(0).AppendText(ref state, null, ref text);
@@ -354,20 +354,20 @@ internal partial class 壔
 
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteByte(0x40);
 			state.emitter.WriteUInt16(spacing);
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			if (Kind == 4 || Kind == 5 || tail != null)
 			{
-				operand.蛇(ref state, tail);
+				operand.EmitTokens(ref state, tail);
 				EmitToken(ref state);
 				return;
 			}
-			operand.蛇(ref state, this);
+			operand.EmitTokens(ref state, this);
 		}
 	}
 }

@@ -62,7 +62,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			SheetAreaReference area = other as SheetAreaReference;
-			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.sheet == sheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
+			return area != null && area.GetType() == GetType() && area.GetCode() == GetCode() && area.sheet == sheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
 		}
 
 		/// <summary>
@@ -193,7 +193,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			宨 area = other as 宨;
-			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.externalSheet == externalSheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
+			return area != null && area.GetType() == GetType() && area.GetCode() == GetCode() && area.externalSheet == externalSheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
 		}
 
 		/// <summary>
@@ -247,16 +247,16 @@ internal partial class 壔
 		}
 
 		/// <summary>As ExternalReference: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 				externalSheet.AddReference();
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 				externalSheet.Release();
 		}
@@ -282,7 +282,7 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			return other is 崒 && other.턁() == 턁();
+			return other is 崒 && other.GetCode() == GetCode();
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
@@ -333,7 +333,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			㩲 name = other as 㩲;
-			return name != null && name.턁() == 턁() && (object)name.definedName == definedName && name.sheet == sheet;
+			return name != null && name.GetCode() == GetCode() && (object)name.definedName == definedName && name.sheet == sheet;
 		}
 
 		/// <summary>The name's formula is evaluated into the target; a name without one gives #NAME?.</summary>
@@ -363,16 +363,16 @@ internal partial class 壔
 		}
 
 		/// <summary>As 㬧: the node's first use holds its name entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 				definedName.AddReference();
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 				definedName.Release();
 		}
@@ -401,7 +401,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			ExternalNameNode name = other as ExternalNameNode;
-			return name != null && name.턁() == 턁() && name.externalSheet == externalSheet && (object)name.externalName == externalName && (object)name.definedName == definedName;
+			return name != null && name.GetCode() == GetCode() && name.externalSheet == externalSheet && (object)name.externalName == externalName && (object)name.definedName == definedName;
 		}
 
 		/// <summary>The other workbook's name, or else this workbook's name of the other sheet, is evaluated into the target.</summary>
@@ -449,7 +449,7 @@ internal partial class 壔
 		}
 
 		/// <summary>As ExternalReference: the node's first use holds its sheet entry and its name entry, the other workbook's or this one's (the parse lets its own holds go at EndParse); the last use lets them go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 			{
@@ -457,12 +457,12 @@ internal partial class 壔
 				externalName?.AddReference();
 				definedName?.AddReference();
 			}
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 			{
 				externalSheet.Release();
@@ -482,7 +482,7 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			return other is DeletedCellNode && other.턁() == 턁();
+			return other is DeletedCellNode && other.GetCode() == GetCode();
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
@@ -518,7 +518,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			䥋 reference = other as 䥋;
-			return reference != null && reference.턁() == 턁() && reference.externalSheet == externalSheet;
+			return reference != null && reference.GetCode() == GetCode() && reference.externalSheet == externalSheet;
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
@@ -531,20 +531,20 @@ internal partial class 壔
 		internal override Formula2 Clone(䳏 context)
 		{
 			䰚 sheet = context.牛(externalSheet);
-			return sheet == externalSheet ? this : context.쓹(new 䥋(턁(), sheet));
+			return sheet == externalSheet ? this : context.쓹(new 䥋(GetCode(), sheet));
 		}
 
 		/// <summary>As 宨: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 				externalSheet.AddReference();
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 				externalSheet.Release();
 		}
@@ -572,7 +572,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			NumericLiteralNode reference = other as NumericLiteralNode;
-			return reference != null && reference.턁() == 턁() && reference.externalSheet == externalSheet;
+			return reference != null && reference.GetCode() == GetCode() && reference.externalSheet == externalSheet;
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
@@ -585,20 +585,20 @@ internal partial class 壔
 		internal override Formula2 Clone(䳏 context)
 		{
 			䰚 sheet = context.牛(externalSheet);
-			return sheet == externalSheet ? this : context.쓹(new NumericLiteralNode(턁(), sheet));
+			return sheet == externalSheet ? this : context.쓹(new NumericLiteralNode(GetCode(), sheet));
 		}
 
 		/// <summary>As 宨: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 				externalSheet.AddReference();
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 				externalSheet.Release();
 		}
@@ -633,7 +633,7 @@ internal partial class 壔
 		public override bool BaseEquals(Formula2 other)
 		{
 			NumberLiteral number = other as NumberLiteral;
-			return number != null && number.턁() == 턁() && number.value == value;
+			return number != null && number.GetCode() == GetCode() && number.value == value;
 		}
 
 		/// <summary>The constant is the result.</summary>

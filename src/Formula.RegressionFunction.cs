@@ -28,8 +28,8 @@ internal partial class 壔
 			double[,] x = ReadOptional(ref state, 1);
 			double[,] newX = estimate ? null : ReadOptional(ref state, 2);
 			int constantIndex = estimate ? 2 : 3;
-			bool hasConstant = ChildCount() <= constantIndex || dji[constantIndex].铈(ref state, true);
-			bool stats = estimate && ChildCount() > 3 && dji[3].铈(ref state, false);
+			bool hasConstant = ChildCount() <= constantIndex || dji[constantIndex].EvaluateBoolOr(ref state, true);
+			bool stats = estimate && ChildCount() > 3 && dji[3].EvaluateBoolOr(ref state, false);
 			if (!state.IsSuccess())
 			{
 				result.SetErrorFrom(ref state);

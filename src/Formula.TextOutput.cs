@@ -14,7 +14,7 @@ internal partial class 壔
 		/// </summary>
 		internal virtual void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			int code = (int)턁();
+			int code = (int)GetCode();
 			string symbol = OperatorSymbol(ref state, code);
 			if (symbol != null && ChildCount() == 2)
 			{
@@ -109,7 +109,7 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract partial class 窤
+	internal abstract partial class FixedArgumentFunction
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{

@@ -20,14 +20,14 @@ internal partial class 壔
 		/// </summary>
 		internal void Emit(ref CalcEngine.CalcContext state)
 		{
-			蛇(ref state, null);
+			EmitTokens(ref state, null);
 		}
 
 		/// <summary>
 		/// Writes the node's tokens (V3 蛇): every operand (妉), then the tail, when given, then the
 		/// node's own token (EmitToken). IF and CHOOSE write their jumps themselves.
 		/// </summary>
-		internal virtual void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
+		internal virtual void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			int count = ChildCount();
 			for (int i = 0; i < count; i++)
@@ -53,12 +53,12 @@ internal partial class 壔
 		/// </summary>
 		internal virtual void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			int code = (int)턁();
+			int code = (int)GetCode();
 			if (code < 0x03 || code > 0x16)
 			{
 				throw new System.NotSupportedException("The token of formula node " + GetType().Name + " (code " + code + ") is not written yet.");
 			}
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 		}
 
 		/// <summary>
@@ -66,9 +66,9 @@ internal partial class 壔
 		/// code when it is one (FuncVar, of any class), else the FuncVar code of the node's class
 		/// (the value class when it has none).
 		/// </summary>
-		internal 儍.쀉 똣()
+		internal 儍.쀉 GetFuncVarCode()
 		{
-			int code = (int)턁();
+			int code = (int)GetCode();
 			if ((code & 0x1F) == (int)儍.쀉.헴 - 0x20)
 			{
 				return (儍.쀉)code;
@@ -93,14 +93,14 @@ internal partial class 壔
 		/// </summary>
 		internal void EmitFunctionToken(ref CalcEngine.CalcContext state, int functionId)
 		{
-			int code = (int)턁();
+			int code = (int)GetCode();
 			if ((code & 0x1F) == (int)儍.쀉.픿 - 0x20)
 			{
 				state.emitter.WriteToken((儍.쀉)code);
 				state.emitter.WriteUInt16(functionId);
 				return;
 			}
-			state.emitter.WriteToken(똣());
+			state.emitter.WriteToken(GetFuncVarCode());
 			state.emitter.WriteByte(ChildCount());
 			state.emitter.WriteUInt16(functionId);
 		}
@@ -114,7 +114,7 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract partial class 窤
+	internal abstract partial class FixedArgumentFunction
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{

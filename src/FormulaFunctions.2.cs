@@ -876,7 +876,7 @@ internal partial class 壔
             cell.SetNumber(ref state, ref slot, this.EvaluateNumber(ref state));
         }
 
-        internal override void 矰(ref CalcEngine.CalcContext state)
+        internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state)
         {
             state.WriteNumber(this.EvaluateNumber(ref state));
         }

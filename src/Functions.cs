@@ -15,10 +15,10 @@ using ATFuncNum = CalcEngine.ATFuncNum;
 			// argument classes. It is assigned before any definition below refers to it.
 			Templates = new OperandClass[0];
 			// Ten pass steps are listed, First through Tenth, in that order.
-			Passes = new 鵩[]
+			Passes = new CalcChainKind[]
 			{
-				鵩.쀉, 鵩.삾, 鵩.셳, 鵩.숨, 鵩.식,
-				鵩.쎒, 鵩.쑇, 鵩.쓼, 鵩.얱, 鵩.왦
+				CalcChainKind.ColumnDeterminant, CalcChainKind.WorksheetDeterminant, CalcChainKind.WorksheetVolatile, CalcChainKind.WorksheetCircular, CalcChainKind.WorkbookDeterminant,
+				CalcChainKind.WorkbookVolatile, CalcChainKind.WorkbookCircular, CalcChainKind.EngineDeterminant, CalcChainKind.EngineVolatile, CalcChainKind.EngineCircular
 			};
 			IsLoading = false;
 

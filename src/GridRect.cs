@@ -343,11 +343,11 @@ internal struct GridRect {
 				// This runs after the row edges have moved, but the side pieces use this.MinRow
 				// and this.MaxRow, which are the unshifted bounds.
 				if (minColumn < firstColumn) {
-					result.식(minColumn, this.MinRow, firstColumn - 1, this.MaxRow);
+					result.AddArea(minColumn, this.MinRow, firstColumn - 1, this.MaxRow);
 					minColumn = firstColumn;
 				}
 				if (maxColumn > lastColumn) {
-					result.식(lastColumn + 1, this.MinRow, maxColumn, this.MaxRow);
+					result.AddArea(lastColumn + 1, this.MinRow, maxColumn, this.MaxRow);
 					maxColumn = lastColumn;
 				}
 			}
@@ -369,15 +369,15 @@ internal struct GridRect {
 				}
 			}
 			if (minRow < firstRow) {
-				result.식(this.MinColumn, minRow, this.MaxColumn, firstRow - 1);
+				result.AddArea(this.MinColumn, minRow, this.MaxColumn, firstRow - 1);
 				minRow = firstRow;
 			}
 			if (maxRow > lastRow) {
-				result.식(this.MinColumn, lastRow + 1, this.MaxColumn, maxRow);
+				result.AddArea(this.MinColumn, lastRow + 1, this.MaxColumn, maxRow);
 				maxRow = lastRow;
 			}
 		}
-		result.식(minColumn, minRow, maxColumn, maxRow);
+		result.AddArea(minColumn, minRow, maxColumn, maxRow);
 	}
 
 	internal bool IsSameAs(int firstRow, int firstColumn, int lastRow, int lastColumn) {
@@ -613,11 +613,11 @@ internal struct GridRect {
 					return;
 				}
 				if (minColumn < firstColumn) {
-					result.식(minColumn, this.MinRow, firstColumn - 1, this.MaxRow);
+					result.AddArea(minColumn, this.MinRow, firstColumn - 1, this.MaxRow);
 					minColumn = firstColumn;
 				}
 				if (maxColumn > lastColumn) {
-					result.식(lastColumn + 1, this.MinRow, maxColumn, this.MaxRow);
+					result.AddArea(lastColumn + 1, this.MinRow, maxColumn, this.MaxRow);
 					maxColumn = lastColumn;
 				}
 			}
@@ -635,15 +635,15 @@ internal struct GridRect {
 				return;
 			}
 			if (minRow < firstRow) {
-				result.식(this.MinColumn, minRow, this.MaxColumn, firstRow - 1);
+				result.AddArea(this.MinColumn, minRow, this.MaxColumn, firstRow - 1);
 				minRow = firstRow;
 			}
 			if (maxRow > lastRow) {
-				result.식(this.MinColumn, lastRow + 1, this.MaxColumn, maxRow);
+				result.AddArea(this.MinColumn, lastRow + 1, this.MaxColumn, maxRow);
 				maxRow = lastRow;
 			}
 		}
-		result.식(minColumn, minRow, maxColumn, maxRow);
+		result.AddArea(minColumn, minRow, maxColumn, maxRow);
 	}
 
 	internal void RefreshCorners() {

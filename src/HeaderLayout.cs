@@ -12,7 +12,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	private ScanContext qgh;
 
-	private 샃 qgi;
+	private UIElementKind qgi;
 
 	private int qgj;
 
@@ -169,7 +169,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		return false;
 	}
 
-	internal override 샃 숨()
+	internal override UIElementKind 숨()
 	{
 		return qgi;
 	}
@@ -208,7 +208,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		qgd = new 䪵.CellLayoutList();
 		qge = new 䪵.CellLayoutList();
 		qgf = new 䪵();
-		qgf.컢().뽔(샃.톶);
+		qgf.컢().뽔(UIElementKind.CornerHeader);
 	}
 
 	internal void UpdateLayout(RenderContext A_0)
@@ -231,7 +231,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			LayoutColumnHeaders(A_0);
 			LayoutRowHeaders(A_0);
 			ResetSurface(A_0, false);
-			qgc.팠().쀉(䶉.셳);
+			qgc.팠().ClearInvalidateFlags(䶉.셳);
 		}
 	}
 
@@ -460,11 +460,11 @@ internal partial class HeaderLayout : UIElement.Appearance
 		if (HasRowHeaders())
 		{
 			SpreadsheetGear.IWorkbookSet workbookSet = qgc.줺().bmj().Workbook.WorkbookSet;
-			嚺.IntervalList axis = RowAxis();
+			Interval.IntervalList axis = RowAxis();
 			// Row headers stack downward from the first visible row's top; each advances the
 			// position by its height.
 			int position = WindowInfo().ViewLeft();
-			int count = axis.쓼();
+			int count = axis.GetCount();
 			qge.Reset(count);
 			string fontName;
 			float fontSize;
@@ -472,9 +472,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 			GetHeaderFont(A_0, out fontName, out fontSize, out color);
 			for (int i = 0; i < count; i++)
 			{
-				嚺 entry = axis.셳(i);
-				int index = entry.쀉();
-				int size = entry.뽔();
+				Interval entry = axis.GetAt(i);
+				int index = entry.GetIndex();
+				int size = entry.GetSize();
 				䪵 layout;
 				if (A_0.IsCompact())
 				{
@@ -487,7 +487,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 				{
 					layout = qge.짯().Acquire();
 				}
-				layout.뽔((샃)4);
+				layout.뽔((UIElementKind)4);
 				layout.SetBounds(position, qgl, size, qgm);
 				// -1 marks "no column" so the layout refers to a whole row.
 				layout.뽔(-1, index);
@@ -526,9 +526,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 	{
 		if (HasColumnHeaders())
 		{
-			嚺.IntervalList axis = ColumnAxis();
+			Interval.IntervalList axis = ColumnAxis();
 			int position = WindowInfo().ViewTop();
-			int count = axis.쓼();
+			int count = axis.GetCount();
 			qgd.Reset(count);
 			string fontName;
 			float fontSize;
@@ -536,9 +536,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 			GetHeaderFont(A_0, out fontName, out fontSize, out color);
 			for (int i = 0; i < count; i++)
 			{
-				嚺 entry = axis.셳(i);
-				int index = entry.쀉();
-				int size = entry.뽔();
+				Interval entry = axis.GetAt(i);
+				int index = entry.GetIndex();
+				int size = entry.GetSize();
 				䪵 layout;
 				if (A_0.IsCompact())
 				{
@@ -549,7 +549,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 				{
 					layout = qgd.짯().Acquire();
 				}
-				layout.뽔(샃.짯);
+				layout.뽔(UIElementKind.RowHeader);
 				layout.SetBounds(qgj, position, qgk, size);
 				layout.뽔(index, -1);
 				layout.SetText(GetHeaderText(index));
@@ -609,13 +609,13 @@ internal partial class HeaderLayout : UIElement.Appearance
 		if (A_0.IsMonochrome() && A_0.GetDevice().IsCompact)
 		{
 			// The mode depends on both context checks; all other cases use the default mode.
-			qgi = 샃.팠;
+			qgi = UIElementKind.팠;
 			return;
 		}
-		qgi = 샃.퉫;
+		qgi = UIElementKind.퉫;
 	}
 
-	private 嚺.IntervalList RowAxis()
+	private Interval.IntervalList RowAxis()
 	{
 		return WindowInfo().RowIntervals();
 	}
@@ -648,7 +648,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		return qgc.쓼();
 	}
 
-	private 嚺.IntervalList ColumnAxis()
+	private Interval.IntervalList ColumnAxis()
 	{
 		return WindowInfo().ColumnIntervals();
 	}

@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
     internal sealed partial class PageSetup2 : SpreadsheetGear.IPageSetup, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
         public string PrintTitleRows {
             get {
@@ -693,11 +693,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(double value) {
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 沥 GetChartHost() {
+        internal ChartImpl GetChartHost() {
             return this.graphicsOwner;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal void SetChartHost(沥 chart) {
+        internal void SetChartHost(ChartImpl chart) {
             this.graphicsOwner = chart;
         }
         [System.Runtime.CompilerServices.SpecialName]

@@ -4,31 +4,31 @@ using System.Collections.Generic;
 /// <summary>
 /// One visible line (row or column) of a sheet view: its index and its size along the axis.
 /// </summary>
-internal class 嚺
+internal class Interval
 {
 	private int index;
 
 	private int size;
 
 	/// <summary>The row or column index of the line.</summary>
-	internal int 쀉()
+	internal int GetIndex()
 	{
 		return index;
 	}
 
 	/// <summary>The size of the line in pixels.</summary>
-	internal int 뽔()
+	internal int GetSize()
 	{
 		return size;
 	}
 
 	/// <summary>Copies index and size from another line; the two stay separate objects.</summary>
-	internal void 뽔(嚺 other)
+	internal void Set(Interval other)
 	{
-		뽔(other.index, other.size);
+		Set(other.index, other.size);
 	}
 
-	internal void 뽔(int index, int size)
+	internal void Set(int index, int size)
 	{
 		this.index = index;
 		this.size = size;
@@ -42,50 +42,50 @@ internal class 嚺
 	{
 		private int count;
 
-		private 嚺[] items;
+		private Interval[] items;
 
 		internal readonly SheetViewLayout owner;
 
 		internal readonly bool allowSplit;
 
-		private List<嚺> saved;
+		private List<Interval> saved;
 
 		private int anchor;
 
 		internal IntervalList(SheetViewLayout owner, int capacity, bool allowSplit)
 		{
 			this.owner = owner;
-			items = new 嚺[capacity];
+			items = new Interval[capacity];
 			this.allowSplit = allowSplit;
 		}
 
 		/// <summary>Ensures the capacity and empties the list (the line objects are kept).</summary>
-		internal void 식(int capacity)
+		internal void Reset(int capacity)
 		{
 			EnsureCapacity(capacity);
 			count = 0;
 		}
 
 		/// <summary>Appends the next line; it may hold stale values, so the caller sets it.</summary>
-		internal 嚺 왦()
+		internal Interval NextInterval()
 		{
 			return GetItem(count++);
 		}
 
-		private 嚺 GetItem(int position)
+		private Interval GetItem(int position)
 		{
 			if (position >= items.Length)
 			{
 				EnsureCapacity(position + 1);
 			}
-			return items[position] ?? (items[position] = new 嚺());
+			return items[position] ?? (items[position] = new Interval());
 		}
 
 		/// <summary>
 		/// Drops the lines whose index is before the given one and moves the others to the front.
 		/// shift is minus the sum of the removed sizes.
 		/// </summary>
-		internal void 뽔(int index, out int shift, out int removedCount, out int keptCount, out int keptSize)
+		internal void RemoveBefore(int index, out int shift, out int removedCount, out int keptCount, out int keptSize)
 		{
 			shift = 0;
 			removedCount = 0;
@@ -93,11 +93,11 @@ internal class 嚺
 			keptSize = 0;
 			for (int i = 0; i < count; i++)
 			{
-				嚺 line = items[i];
-				int size = line.뽔();
-				if (line.쀉() >= index)
+				Interval line = items[i];
+				int size = line.GetSize();
+				if (line.GetIndex() >= index)
 				{
-					items[keptCount++].뽔(line);
+					items[keptCount++].Set(line);
 					keptSize += size;
 				}
 				else
@@ -110,13 +110,13 @@ internal class 嚺
 		}
 
 		/// <summary>Keeps a copy of the current lines for the restoring 뽔(ref, int, 偝).</summary>
-		internal void 얱()
+		internal void Save()
 		{
-			saved = new List<嚺>(count);
+			saved = new List<Interval>(count);
 			for (int i = 0; i < count; i++)
 			{
-				嚺 copy = new 嚺();
-				copy.뽔(items[i]);
+				Interval copy = new Interval();
+				copy.Set(items[i]);
 				saved.Add(copy);
 			}
 		}
@@ -126,20 +126,20 @@ internal class 嚺
 		/// fit mode 뽔 a line that would pass the limit is dropped unless nothing was placed yet.
 		/// Must follow 얱(); the saved copies are restored once.
 		/// </summary>
-		internal int 뽔(ref int extent, int limit, 偝 mode)
+		internal int Restore(ref int extent, int limit, 偝 mode)
 		{
 			int position = 0;
 			int total = 0;
 			while (extent < limit && saved != null && position < saved.Count)
 			{
-				嚺 line = saved[position++];
-				int size = line.뽔();
+				Interval line = saved[position++];
+				int size = line.GetSize();
 				int next = extent + size;
 				if (next > limit && extent != 0 && mode == 偝.뽔)
 				{
 					break;
 				}
-				왦().뽔(line);
+				NextInterval().Set(line);
 				extent = next;
 				total += size;
 			}
@@ -148,13 +148,13 @@ internal class 嚺
 		}
 
 		/// <summary>The line at a position of the list.</summary>
-		internal 嚺 셳(int position)
+		internal Interval GetAt(int position)
 		{
 			return items[position];
 		}
 
 		/// <summary>The number of lines.</summary>
-		internal int 쓼()
+		internal int GetCount()
 		{
 			return count;
 		}
@@ -163,40 +163,40 @@ internal class 嚺
 		{
 			if (capacity > items.Length)
 			{
-				嚺[] grown = new 嚺[Math.Max(capacity, Math.Max(11, items.Length * 4 / 3))];
+				Interval[] grown = new Interval[Math.Max(capacity, Math.Max(11, items.Length * 4 / 3))];
 				Array.Copy(items, grown, items.Length);
 				items = grown;
 			}
 		}
 
 		/// <summary>The first line, or null when empty.</summary>
-		internal 嚺 쎒()
+		internal Interval GetFirst()
 		{
-			return 뽔() ? null : items[0];
+			return IsEmpty() ? null : items[0];
 		}
 
 		/// <summary>The index of the first line, or -1 when empty.</summary>
-		internal int 식()
+		internal int GetFirstIndex()
 		{
-			return 뽔() ? -1 : items[0].쀉();
+			return IsEmpty() ? -1 : items[0].GetIndex();
 		}
 
 		/// <summary>The last line, or null when empty.</summary>
-		internal 嚺 Last()
+		internal Interval Last()
 		{
-			return 뽔() ? null : items[count - 1];
+			return IsEmpty() ? null : items[count - 1];
 		}
 
 		/// <summary>The index of the last line, or -1 when empty.</summary>
-		internal int 셳()
+		internal int GetLastIndex()
 		{
-			return 뽔() ? -1 : items[count - 1].쀉();
+			return IsEmpty() ? -1 : items[count - 1].GetIndex();
 		}
 
 		/// <summary>The index after the last line (0 when empty).</summary>
-		internal int 삾()
+		internal int GetEnd()
 		{
-			return 셳() + 1;
+			return GetLastIndex() + 1;
 		}
 
 		/// <summary>The anchor line index of the last layout (readable copy: Version).</summary>
@@ -211,17 +211,17 @@ internal class 嚺
 		}
 
 		/// <summary>True when the list holds no line.</summary>
-		internal bool 뽔()
+		internal bool IsEmpty()
 		{
 			return count == 0;
 		}
 
 		/// <summary>The line whose index is the given one (the earliest if several), or null.</summary>
-		internal 嚺 GetLineAt(int index)
+		internal Interval GetLineAt(int index)
 		{
 			for (int i = 0; i < count; i++)
 			{
-				if (items[i].쀉() == index)
+				if (items[i].GetIndex() == index)
 				{
 					return items[i];
 				}

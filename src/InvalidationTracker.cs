@@ -145,7 +145,7 @@ internal class InvalidationTracker
 		if (!IsSuspended())
 		{
 			// Arguments are passed column first, the reverse of this method's parameters.
-			pendingCells.식(column1, row1, column2, row2);
+			pendingCells.AddArea(column1, row1, column2, row2);
 			kind = PendingKind.Partial;
 		}
 	}
@@ -154,7 +154,7 @@ internal class InvalidationTracker
 	{
 		if (!IsSuspended())
 		{
-			pendingSecondary.식(column1, row1, column2, row2);
+			pendingSecondary.AddArea(column1, row1, column2, row2);
 			hasPendingSecondary = true;
 		}
 	}
@@ -182,9 +182,9 @@ internal class InvalidationTracker
 			bool map = context == null || context.RowsHaveContent();
 			invalidRanges.Clear(1);
 			AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(pendingCells);
-			while (cursor.삾())
+			while (cursor.MoveNext())
 			{
-				cursor.뽔(out var range);
+				cursor.GetCurrent(out var range);
 				if (map)
 				{
 					if (context == null)
@@ -218,9 +218,9 @@ internal class InvalidationTracker
 		}
 		secondaryRanges.Clear(1);
 		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(pendingSecondary);
-		while (cursor.삾())
+		while (cursor.MoveNext())
 		{
-			cursor.뽔(out var range);
+			cursor.GetCurrent(out var range);
 			secondaryRanges.Add(range);
 		}
 		hasPendingSecondary = false;
@@ -263,14 +263,14 @@ internal class InvalidationTracker
 	{
 		kind = PendingKind.None;
 		flags = RedrawFlags.None;
-		pendingCells.쀉();
+		pendingCells.Clear();
 		invalidRanges.Clear(1);
 		invalidRects.Clear();
 	}
 
 	internal void ClearSecondary()
 	{
-		pendingSecondary.쀉();
+		pendingSecondary.Clear();
 		secondaryRanges.Clear(1);
 		hasPendingSecondary = false;
 	}
@@ -303,7 +303,7 @@ internal class InvalidationTracker
 	{
 		if (!IsSuspended())
 		{
-			pendingCells.식(column1, row1, column2, row2);
+			pendingCells.AddArea(column1, row1, column2, row2);
 			kind = PendingKind.Partial;
 		}
 	}

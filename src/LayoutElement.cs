@@ -52,9 +52,9 @@ internal class LayoutElement : UIElement
 	/// The element kind. No caller tests it for a plain layout element and no build's copy shows the
 	/// value: 0, a kind no other element returns (guess).
 	/// </summary>
-	internal override 샃 숨()
+	internal override UIElementKind 숨()
 	{
-		return (샃)0;
+		return (UIElementKind)0;
 	}
 
 	internal int GetRowCount()

@@ -84,9 +84,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		internal class SeriesLabelLayout : DataLabelDrawObject
 		{
 			[System.Runtime.CompilerServices.SpecialName]
-			internal override 샃 숨()
+			internal override UIElementKind 숨()
 			{
-				return 샃.턁;
+				return UIElementKind.LegendAndAxisLabels;
 			}
 
 			protected override ChartElementKind SelectionKind
@@ -561,7 +561,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 沥 GetSource()
+	internal ChartImpl GetSource()
 	{
 		return renderer.ChartInternal;
 	}
@@ -603,9 +603,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override 샃 숨()
+	internal override UIElementKind 숨()
 	{
-		return 샃.쓼;
+		return UIElementKind.쓼;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -634,7 +634,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 
 	internal void Load(SpreadsheetGear.Charts.ILegend legend)
 	{
-		group.Load(GetSource().쎒(true));
+		group.Load(GetSource().GetLegendEntries(true));
 	}
 
 	internal void Update(ChartRenderState context, 㐕 phase)
@@ -644,7 +644,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		switch (phase)
 		{
 		case 㐕.뽔:
-			GetSource().쎒(true);
+			GetSource().GetLegendEntries(true);
 			group.Measure(context);
 			break;
 		case 㐕.쀉:

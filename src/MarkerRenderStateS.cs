@@ -306,7 +306,7 @@ internal struct MarkerRenderStateS
 		/// </summary>
 		internal void Draw(ChartRenderState state)
 		{
-			bool isPrimaryPass = state.Pass == 㤈.셳;
+			bool isPrimaryPass = state.Pass == SeriesDrawLayer.Series;
 			RenderContext g = state.Renderer;
 			int count = Count;
 			ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _owner.Series.GetPoints();

@@ -1,14 +1,14 @@
-internal struct MaxGridLimits : 㤃
+internal struct MaxGridLimits : IFreeListLimits
 {
 	/// <summary>
 	/// Both limits return the same fixed size, 2147482623.
 	/// </summary>
-	public int 찎()
+	public int GetSoftCapacity()
 	{
 		return 2147482623;
 	}
 
-	public int 쳃()
+	public int GetMaxCapacity()
 	{
 		return 2147482623;
 	}

@@ -875,7 +875,7 @@ internal class ObjRecord
 		parsed = this.ParseFormula(formula, fileFormat);
 		if (parsed != null)
 		{
-			parsed.啋();
+			parsed.AddUse();
 			ControlRecord.FormulaRecord record = new ControlRecord.FormulaRecord(kind, parsed, this.worksheet);
 			this.ReplaceRecord(record, kind);
 			workbookSet.calcEngine.EndParse();
@@ -934,7 +934,7 @@ internal class ObjRecord
 		// gives the absolute link the comment asks for.)
 		CalcEngine engine = this.worksheet.GetWorkbookSet().calcEngine;
 		formula = engine.Intern(engine.CreateReference(壔.儍.쀉.흞, this.worksheet, row, false, column, false, false));
-		formula.啋();
+		formula.AddUse();
 		record = new ControlRecord.FormulaRecord(kind, formula, this.worksheet);
 		this.ReplaceRecord(record, kind);
 		this.Refresh(false, true, false);
@@ -2105,7 +2105,7 @@ internal class ObjRecord
 			if (size != 0)
 			{
 				formula = reader.Document.calcEngine.ParseFormula(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
-				formula.啋();
+				formula.AddUse();
 			}
 			else
 			{
@@ -2176,7 +2176,7 @@ internal class ObjRecord
 			{
 				if (this.formula != null)
 				{
-					this.formula.堟(recalc);
+					this.formula.ReleaseUse(recalc);
 				}
 				this.formula = null;
 			}
@@ -2186,7 +2186,7 @@ internal class ObjRecord
 				if (this.formula != null)
 				{
 					copy = copier.뽔(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
-					copy.啋();
+					copy.AddUse();
 					copier.얱().EndParse();
 				}
 				return new ObjRecord.ControlRecord.FormulaHolder(copy);
@@ -2215,11 +2215,11 @@ internal class ObjRecord
 				{
 					if (value != null)
 					{
-						value.啋();
+						value.AddUse();
 					}
 					if (this.formula != null)
 					{
-						this.formula.堟(recalc);
+						this.formula.ReleaseUse(recalc);
 					}
 					this.formula = value;
 				}
@@ -2271,7 +2271,7 @@ internal class ObjRecord
 					int size = ((BiffStreamBase)reader).ReadUInt16();
 					reader.Skip(4);
 					this.formula = reader.Document.calcEngine.ParseFormula(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
-					this.formula.啋();
+					this.formula.AddUse();
 					reader.Skip(1);
 				}
 			}
@@ -2287,7 +2287,7 @@ internal class ObjRecord
 			{
 				if (this.formula != null)
 				{
-					this.formula.堟(((戅)this.worksheet).뽔());
+					this.formula.ReleaseUse(((戅)this.worksheet).뽔());
 					this.formula = null;
 				}
 			}
@@ -2297,7 +2297,7 @@ internal class ObjRecord
 				if (this.formula != null)
 				{
 					copy = copier.뽔(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
-					copy.啋();
+					copy.AddUse();
 					copier.얱().EndParse();
 				}
 				return new ObjRecord.ControlRecord.FormulaRecord(this.GetKind(), copy, targetSheet);
@@ -2330,11 +2330,11 @@ internal class ObjRecord
 				{
 					if (value != null)
 					{
-						value.啋();
+						value.AddUse();
 					}
 					if (this.formula != null)
 					{
-						this.formula.堟(((戅)this.worksheet).뽔());
+						this.formula.ReleaseUse(((戅)this.worksheet).뽔());
 					}
 					this.formula = value;
 				}

@@ -189,7 +189,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				this.columnAxis.Clear(context);
 			}
 			this.ResetSurface(context, false);
-			this.owner.팠().쀉(䶉.숨);
+			this.owner.팠().ClearInvalidateFlags(䶉.숨);
 		}
 	}
 	/// <summary>
@@ -326,7 +326,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			var sheet = host.쓼();
 			bool summaryBefore;
 			int levelCount;
-			嚺.IntervalList intervals;
+			Interval.IntervalList intervals;
 			if (this.isRows) {
 				levelCount = sheet.GetOutlineRowLevelCount();
 				summaryBefore = sheet.Outline.SummaryRow == SpreadsheetGear.SummaryRow.Above;
@@ -386,7 +386,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					}
 				}
 			}
-			if (!intervals.뽔()) {
+			if (!intervals.IsEmpty()) {
 				int previousIndex = -1;
 				int previousLevel = 1;
 				int position;
@@ -396,13 +396,13 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					position = this.isRows ? view.ViewBottomEdge() : view.ViewRightEdge();
 				}
 				int previousPosition = position;
-				int intervalCount = intervals.쓼();
+				int intervalCount = intervals.GetCount();
 				for (int i = 0; i < intervalCount; i++) {
 					// When the summary is after the group, the intervals are walked from last to
 					// first, so position always moves away from the summary line.
 					int intervalIndex = summaryBefore ? i : intervalCount - i - 1;
-					嚺 interval = intervals.셳(intervalIndex);
-					int index = interval.쀉();
+					Interval interval = intervals.GetAt(intervalIndex);
+					int index = interval.GetIndex();
 					int level = GetOutlineLevel(sheet, index, this.isRows);
 					int line = index;
 					// On the first interval the walk has no previous index. If that line is
@@ -451,9 +451,9 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					previousLevel = level;
 					previousPosition = position;
 					if (summaryBefore) {
-						position += interval.뽔();
+						position += interval.GetSize();
 					} else {
-						position -= interval.뽔();
+						position -= interval.GetSize();
 					}
 					// Markers are added only after position has moved, so they sit centred on the
 					// line just passed.
@@ -840,8 +840,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			internal int SymbolLineCount() {
 				return this.symbol.Count;
 			}
-			internal override 샃 숨() {
-				return 샃.식;
+			internal override UIElementKind 숨() {
+				return UIElementKind.Outline;
 			}
 			#endregion
 			#region Methods

@@ -154,13 +154,13 @@ internal partial class PartContext
 			writer.GetXmlWriter().WriteAttributeString("xmlns", "xm", null, OpenXmlPackage.XmNamespace);
 			AreaGrid areas = block.GetAreas();
 			GridRect bounds = default(GridRect);
-			areas.쀉(ref bounds);
+			areas.GetBounds(ref bounds);
 			for (int i = 0; i < rules.Count; i++)
 			{
 				rules[i].WriteExtensionRule(writer, kinds[i], bounds.MinRow, bounds.MinColumn);
 			}
 			writer.GetXmlWriter().WriteStartElement("xm", "sqref", null);
-			areas.뽔(writer, out int row, out int column);
+			areas.WriteSqref(writer, out int row, out int column);
 			writer.WriteEndElement();
 			writer.WriteEndElement();
 		}

@@ -22,7 +22,7 @@ internal struct PendingWork
 		{
 			Array.Resize(ref items, count * 2);
 		}
-		item.뽔();
+		item.AddRef();
 		items[count++] = item;
 	}
 
@@ -37,7 +37,7 @@ internal struct PendingWork
 		while (count > 0)
 		{
 			count--;
-			items[count].쀉();
+			items[count].ReleaseRef();
 			items[count] = null;
 		}
 	}

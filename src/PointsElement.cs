@@ -6,7 +6,7 @@ internal class PointsElement : UIElement
 	private 咖<IntPoint> points = new 咖<IntPoint>();
 
 	internal 咖<IntPoint> GetPoints() => this.points;
-	internal override 샃 숨() => 샃.윛;
+	internal override UIElementKind 숨() => UIElementKind.Points;
 	internal void AddPoint(int x, int y)
 	{
 		this.points.식(new IntPoint(x, y));

@@ -100,9 +100,9 @@ internal abstract partial class AxisLayout
                 owner = A_0;
             }
 
-            internal override 샃 숨()
+            internal override UIElementKind 숨()
             {
-                return 샃.턁;
+                return UIElementKind.LegendAndAxisLabels;
             }
 
             internal override void Paint(ChartRenderState A_0)
@@ -322,7 +322,7 @@ internal abstract partial class AxisLayout
                     RenderContext renderer = A_0.Renderer;
                     ScanContext style = A_0.Target;
                     RenderDevice units = A_0.DataIsEmpty;
-                    坪 state = GetChartState().턁();
+                    坪 state = GetChartState().GetWorkbook();
                     SpreadsheetGear.IFont font = radarLabelMetrics.GetFont();
                     int rotation = radarLabelMetrics.GetRotation();
                     int maxWidth = 0;

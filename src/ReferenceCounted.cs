@@ -13,7 +13,7 @@ internal interface IBaseEquatable<T>
 /// </summary>
 internal interface IReferenceCounted
 {
-    void 뽔();
-    void 쀉();
+    void AddRef();
+    void ReleaseRef();
     uint 삾();
 }

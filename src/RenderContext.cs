@@ -366,10 +366,10 @@ internal abstract class RenderContext : IDisposable
     internal void FillArea(더 brush, AreaGrid grid)
     {
         AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(grid);
-        while (cursor.삾())
+        while (cursor.MoveNext())
         {
             GridRect area;
-            cursor.뽔(out area);
+            cursor.GetCurrent(out area);
             this.FillArea(brush, new 헹(area.MinColumn, area.MinRow, area.MaxColumn - area.MinColumn + 1, area.MaxRow - area.MinRow + 1));
         }
     }

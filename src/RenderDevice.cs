@@ -98,7 +98,7 @@ internal abstract class RenderDevice
     
     internal abstract GraphicsTransform CreateCache();
     
-    internal abstract int MeasureHeight(샃 kind, FontRecord font);
+    internal abstract int MeasureHeight(UIElementKind kind, FontRecord font);
     
     internal abstract GraphicRenderer CreatePictureRenderer(IPictureFormat pictureFormat);
     
@@ -122,15 +122,15 @@ internal abstract class RenderDevice
     
     internal abstract void PrepareChart(IChart chart);
     
-    internal abstract void MeasureString(샃 kind, string text, FontRecord font, out double width, out double height);
+    internal abstract void MeasureString(UIElementKind kind, string text, FontRecord font, out double width, out double height);
     
-    internal abstract void MeasureWrappedString(샃 kind, string text, FontRecord font, double wrapWidth, out double width, out double height);
+    internal abstract void MeasureWrappedString(UIElementKind kind, string text, FontRecord font, double wrapWidth, out double width, out double height);
     
-    internal abstract void MeasureRichText(샃 kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, FontRecord font, int orientation, double wrapWidth, out double width, out double height);
+    internal abstract void MeasureRichText(UIElementKind kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, FontRecord font, int orientation, double wrapWidth, out double width, out double height);
     
     internal abstract void SetTextFormat(TextBlock format);
     
-    internal abstract void MeasureStackedString(샃 kind, string text, FontRecord font, out double width, out double height);
+    internal abstract void MeasureStackedString(UIElementKind kind, string text, FontRecord font, out double width, out double height);
     
     internal abstract bool IsPrinting();
     
@@ -287,13 +287,13 @@ internal abstract class RenderDevice
         // digitWidth is the width of eight digits minus seven, so any fixed per-string padding
         // cancels. Example: 59 - 52 = 7 px. The one-digit width minus 7 then gives the padding,
         // e.g. 12 - 7 = 5.
-        this.MeasureString(샃.쾗, this.GetEightDigitSample(), font, out num2, out num3);
+        this.MeasureString(UIElementKind.Cell, this.GetEightDigitSample(), font, out num2, out num3);
         num = num2;
-        this.MeasureString(샃.쾗, this.GetSevenDigitSample(), font, out num2, out num3);
+        this.MeasureString(UIElementKind.Cell, this.GetSevenDigitSample(), font, out num2, out num3);
         this.digitWidth = num - num2;
-        this.MeasureString(샃.쾗, this.GetOneDigitSample(), font, out num2, out num3);
+        this.MeasureString(UIElementKind.Cell, this.GetOneDigitSample(), font, out num2, out num3);
         this.digitPadding = num2 - this.digitWidth;
-        this.defaultRowHeight = this.TwipsToPixelsY(this.MeasureHeight(샃.숨, font));
+        this.defaultRowHeight = this.TwipsToPixelsY(this.MeasureHeight(UIElementKind.숨, font));
         // A column unit is 1/256 of a digit width (0.00390625). With a 7 px digit, 256 units = 7
         // px.
         this.columnUnitToPixel = 0.00390625 * this.digitWidth;
@@ -387,9 +387,9 @@ internal abstract class RenderDevice
         return created.GetFont();
     }
     
-    internal FontInfo GetFont(얶 source)
+    internal FontInfo GetFont(TextElementRun source)
     {
-        return this.GetFont(source.쓼(), source.식(), source.쑇());
+        return this.GetFont(source.GetFontName(), source.GetFontStyle(), source.GetFontSize());
     }
     
     /// <summary>
@@ -479,16 +479,16 @@ internal abstract class RenderDevice
         // An empty run array is measured as plain text, just like null.
         if (runs != null && runs.Length != 0)
         {
-            this.MeasureRichText(샃.쾗, runs, ref workbookSet.formatOutput.text, font, orientation, wrapWidth, out width, out height);
+            this.MeasureRichText(UIElementKind.Cell, runs, ref workbookSet.formatOutput.text, font, orientation, wrapWidth, out width, out height);
             return;
         }
         string text = workbookSet.formatOutput.text.ToString();
         if (orientation == 255)
         {
-            this.MeasureStackedString(샃.쾗, text, font, out width, out height);
+            this.MeasureStackedString(UIElementKind.Cell, text, font, out width, out height);
             return;
         }
-        this.MeasureWrappedString(샃.쾗, text, font, wrapWidth, out width, out height);
+        this.MeasureWrappedString(UIElementKind.Cell, text, font, wrapWidth, out width, out height);
         // Rotation comes after wrapping, so the wrap width applies to the unrotated text.
         this.ApplyRotation(orientation, ref width, ref height);
     }
@@ -501,7 +501,7 @@ internal abstract class RenderDevice
         // The first run supplies the font, so the body must yield at least one run.
         FontRecord font = runs[0].쀉();
         int orientation = ShapeUtilities.ToTextRotation(body.Orientation);
-        this.MeasureRichText(샃.컢, runs, ref buffer, font, orientation, wrapWidth, out width, out height);
+        this.MeasureRichText(UIElementKind.ShapeText, runs, ref buffer, font, orientation, wrapWidth, out width, out height);
     }
     
     /// <summary>
@@ -597,7 +597,7 @@ internal abstract class RenderDevice
             var commandManager = this.GetWorkbookSet().GetCommandManager();
             if (commandManager != null)
             {
-                commandManager.蛓();
+                commandManager.SetupImageHandler();
             }
         }
         if (RenderDevice.imageHandler == null)

@@ -13,7 +13,7 @@ internal class RenderPass
 {
 	private readonly 啐 owner;
 
-	private readonly 凇 state;
+	private readonly ViewChangeState state;
 
 	private readonly ScanContext scan;
 
@@ -72,7 +72,7 @@ internal class RenderPass
 	internal RenderPass(啐 owner)
 	{
 		this.owner = owner;
-		state = new 凇();
+		state = new ViewChangeState();
 		scan = new ScanContext();
 	}
 
@@ -145,7 +145,7 @@ internal class RenderPass
 		return GetInvalidationTracker().InvalidRanges();
 	}
 
-	internal 凇 GetState()
+	internal ViewChangeState GetState()
 	{
 		return state;
 	}
@@ -170,7 +170,7 @@ internal class RenderPass
 	/// <summary>The invalid areas of the pass state.</summary>
 	internal InvalidationTracker GetInvalidationTracker()
 	{
-		return state.윛();
+		return state.GetState();
 	}
 
 	/// <summary>The layout of the view drawn.</summary>
@@ -354,8 +354,8 @@ internal class RenderPass
 	/// <summary>Whether the laid-out rows hold any cell, in any column (0 through 16383).</summary>
 	internal bool RowsHaveContent()
 	{
-		嚺.IntervalList rows = GetLayout().RowIntervals();
-		return GetWorksheet().HasCellsIn(rows.식(), 0, rows.셳(), 16383);
+		Interval.IntervalList rows = GetLayout().RowIntervals();
+		return GetWorksheet().HasCellsIn(rows.GetFirstIndex(), 0, rows.GetLastIndex(), 16383);
 	}
 
 	/// <summary>
@@ -391,10 +391,10 @@ internal class RenderPass
 	/// </summary>
 	internal void Prepare(int rotation)
 	{
-		嚺.IntervalList columns = GetLayout().ColumnIntervals();
-		firstColumn = columns.식();
-		lastColumn = columns.셳();
-		hasColumns = !columns.뽔();
+		Interval.IntervalList columns = GetLayout().ColumnIntervals();
+		firstColumn = columns.GetFirstIndex();
+		lastColumn = columns.GetLastIndex();
+		hasColumns = !columns.IsEmpty();
 		isRotated = rotation != 0 && rotation > -90 && rotation < 90;
 		if (isRotated)
 		{

@@ -397,26 +397,26 @@ internal enum 뷯
 /// legend and axis labels, 빥 = 4, 빰 = 5 outline, 뼕 = 20 chart text, 뻞 = 15 row header, 뼠 = 21
 /// and 뻴 = 17 the wide and compact margins).
 /// </summary>
-internal enum 샃
+internal enum UIElementKind
 {
 	숨 = 4,
-	식 = 5,
+	Outline = 5,
 	쓼 = 8,
 	/// <summary>A path of points (PointsElement; V0 뺲 = 11).</summary>
-	윛 = 11,
+	Points = 11,
 	/// <summary>A row header cell.</summary>
-	짯 = 15,
+	RowHeader = 15,
 	/// <summary>40 twips of horizontal margin.</summary>
 	쭙 = 17,
-	쵸 = 20,
+	ChartText = 20,
 	/// <summary>144 x 72 twips of margin.</summary>
 	츭 = 21,
-	컢 = 22,
-	쾗 = 23,
-	큌 = 24,
-	턁 = 25,
+	ShapeText = 22,
+	Cell = 23,
+	AxisTitle = 24,
+	LegendAndAxisLabels = 25,
 	/// <summary>The corner header cell.</summary>
-	톶 = 26,
+	CornerHeader = 26,
 	퉫 = 27,
 	팠 = 28,
 	/// <summary>Text laid out without glyph counting (TextBlock).</summary>

@@ -69,7 +69,7 @@ internal class RowElement : UIElement.Appearance
 		/// <summary>Starts a layout of the view's cells: one element for each visible row.</summary>
 		internal void BeginDraw(RenderPass pass)
 		{
-			Truncate(pass.GetLayout().RowIntervals().쓼());
+			Truncate(pass.GetLayout().RowIntervals().GetCount());
 		}
 
 		internal void Paint(RenderPass pass)

@@ -599,8 +599,8 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	}
 
 	// The shape kind is 16 (V0 sg_쥏.뻩 = 16 by the value order of 샃; V1's name for it is not declared).
-	internal override 샃 숨() {
-		return (샃)16;
+	internal override UIElementKind 숨() {
+		return (UIElementKind)16;
 	}
 
 	[SpecialName] internal bool IsFlippedVertically() {
@@ -678,7 +678,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			// locked.
 			bool locked = this.userShape.HasChart && this.userShape.Chart.ProtectFormatting;
 			if ( !locked ) {
-				沥 chart = this.GetShapeImpl().ClientChart;
+				ChartImpl chart = this.GetShapeImpl().ClientChart;
 				locked = chart != null && chart.IsFormattingProtected();
 			}
 
@@ -778,9 +778,9 @@ internal class ChartShape : ShapeBase, IChartHost {
 		return renderer;
 	}
 
-	[SpecialName] internal 沥.ChartFormatState GetChartFormatState() {
+	[SpecialName] internal ChartImpl.ChartFormatState GetChartFormatState() {
 		ShapeSelection2 selection = this.GetShapeSelection();
-		return selection != null && selection.IsSelectedChart( this.GetChart() ) ? selection.Chart().풊() : null;
+		return selection != null && selection.IsSelectedChart( this.GetChart() ) ? selection.Chart().GetFormatState() : null;
 	}
 
 	internal override void Dispose() {
@@ -839,7 +839,7 @@ internal class ChartShape : ShapeBase, IChartHost {
 	[SpecialName] SGC.IChart IChartHost.GetChart() {
 		return this.GetChart();
 	}
-	[SpecialName] 沥.ChartFormatState IChartHost.GetFormatState() {
+	[SpecialName] ChartImpl.ChartFormatState IChartHost.GetFormatState() {
 		return this.GetChartFormatState();
 	}
 	void IChartHost.Attach( object value ) {

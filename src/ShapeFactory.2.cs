@@ -207,7 +207,7 @@ internal partial class ShapeFactory : IDrawingNode
 	{
 		private ShapeImpl _next;
 		private ShapeImpl _prev;
-		private 沥 _chart;
+		private ChartImpl _chart;
 		private ChildShapeCollection _childShapes;
 		private ClientAnchor _clientAnchor;
 		private ChildAnchor _childAnchor;

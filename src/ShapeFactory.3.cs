@@ -759,7 +759,7 @@ internal partial class ShapeFactory
 								xw.Stream.EndRecord();
 								_shape._obj.Write(xw.Stream);
 								if (_shape._chart != null)
-									_shape._chart.뽔(xw.Stream, true);
+									_shape._chart.WriteBiff(xw.Stream, true);
 								xw.Stream.BeginRecord(BiffRecordStream.RecordType.MsoDrawing);
 							}
 

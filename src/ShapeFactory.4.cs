@@ -734,7 +734,7 @@ internal partial class ShapeFactory
 				string partName = writer.GetPackageWriter().NewChartPartUri();
 				string relationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chart";
 				string contentType = "application/vnd.openxmlformats-officedocument.drawingml.chart+xml";
-				Action<XmlPartWriter> writePart = shape._chart.식;
+				Action<XmlPartWriter> writePart = shape._chart.WriteXml;
 				writer.WriteStartElement("a", "graphic", OpenXmlPackage.DrawingNamespace);
 				writer.WriteStartElement("a", "graphicData");
 				writer.WriteAttribute("uri", chartNamespace);

@@ -1325,11 +1325,11 @@ internal partial class ShapeFactory : IDrawingNode
 						// The type, object kind and chart object are set before the chart content
 						// is read, because the chart is built from this shape and its worksheet.
 						this.Parent.Shape._obj.SetObjType(ObjRecord.ObjType.Chart);
-						this.Parent.Shape._chart = new 沥(this.Parent.Shape.Worksheet, this.Parent.Shape);
+						this.Parent.Shape._chart = new ChartImpl(this.Parent.Shape.Worksheet, this.Parent.Shape);
 						this.Parent.Shape.ApplyDefaultProperties(true);
 						if (this.IsChartUri)
 						{
-							this.Parent.Shape._chart.쑇(chartElement);
+							this.Parent.Shape._chart.ReadXml(chartElement);
 						}
 					}
 				}

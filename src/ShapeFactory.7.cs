@@ -132,21 +132,21 @@ internal partial class ShapeFactory : IDrawingNode
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			private 沥 OwnerDrawing() 
+			private ChartImpl OwnerDrawing() 
 			{ 
-				return Client as 沥;
+				return Client as ChartImpl;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			private double ScaleX() 
 			{ 
-				return OwnerDrawing().GetChartArea().쓼();
+				return OwnerDrawing().GetChartArea().GetWidth();
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			private double ScaleY() 
 			{ 
-				return OwnerDrawing().GetChartArea().얱();
+				return OwnerDrawing().GetChartArea().GetHeight();
 			}
 
 			private void GetOffsetAdjustment(out float x, out float y) 

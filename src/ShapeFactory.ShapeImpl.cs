@@ -299,7 +299,7 @@ internal partial class ShapeFactory : IDrawingNode
             get { return new DoubleRectangle(this.Left, this.Top, this.Width, this.Height); }
         }
 
-        internal 沥 ChartImpl
+        internal ChartImpl ChartImpl
         {
             get { return _chart; }
         }
@@ -1376,7 +1376,7 @@ internal partial class ShapeFactory : IDrawingNode
 
             if (_chart != null)
             {
-                _chart.삾(notify);
+                _chart.Destroy(notify);
             }
 
             if (_obj != null)

@@ -14,9 +14,9 @@ internal partial class ShapeFactory
             }
 
             [System.Runtime.CompilerServices.SpecialName]
-            internal 沥 GetChart()
+            internal ChartImpl GetChart()
             {
-                return GetContext() as 沥;
+                return GetContext() as ChartImpl;
             }
 
             [System.Runtime.CompilerServices.SpecialName]

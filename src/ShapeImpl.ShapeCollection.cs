@@ -234,9 +234,9 @@ internal partial class ShapeFactory
         return this.OwnerRef;
       }
 
-      internal 沥 GetChartOwner()
+      internal ChartImpl GetChartOwner()
       {
-        return this.GetOwner() as 沥;
+        return this.GetOwner() as ChartImpl;
       }
 
       internal ShapeFactory.ShapeClientKind GetOwnerKind()
@@ -729,7 +729,7 @@ internal partial class ShapeFactory
         ShapeImpl shape = chart.GetSheetDrawing().previousShape;
         if (shape == null || shape.IsUnsupported)
           return false;
-        shape.EnsureChart().숨(chart);
+        shape.EnsureChart().ReadBiff(chart);
         return true;
       }
 

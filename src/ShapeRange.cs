@@ -740,9 +740,9 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         return client;
     }
 
-    internal 沥 GetChartClient()
+    internal ChartImpl GetChartClient()
     {
-        return GetClient() as 沥;
+        return GetClient() as ChartImpl;
     }
 
     /// <summary>
@@ -768,7 +768,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     /// </summary>
     internal void CheckSelect()
     {
-        沥 chartClient = GetChartClient();
+        ChartImpl chartClient = GetChartClient();
         if (chartClient != null && chartClient.IsSelectionProtected())
             throw new InvalidOperationException(GetHost().cjn().ShapeSelectionProtected);
         for (int i = 0; i < shapes.Count; i++)
@@ -787,7 +787,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     private void CheckFormat()
     {
         int count = Count;
-        沥 chartClient = GetChartClient();
+        ChartImpl chartClient = GetChartClient();
         if (chartClient != null && chartClient.IsFormattingProtected())
             throw new InvalidOperationException(GetHost().cjn().ShapeFormattingProtected);
         for (int i = 0; i < count; i++)

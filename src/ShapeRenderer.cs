@@ -262,7 +262,7 @@ internal class ShapeRenderer : ShapeBase {
 		// never carry over.
 		// Readable SetStandardBox = V6 osf(text box): taken as option A, the exact box (no extra pixel,
 		// TextBlock.GetPixelBounds) for a text box (guess).
-		textRenderer.SetOptionA(textRenderer.숨() == 샃.컢);
+		textRenderer.SetOptionA(textRenderer.숨() == UIElementKind.ShapeText);
 		// The V6 copy (ShapeBase+ShapeXXX.cs, 隐) sets osf(text box), osb(true), osj(wrap), ose(wrap)
 		// with wrap = !㒆(); V6 CellLayout.SetAlignmentFlags (ose, osj, osb, osd) = V1 䪵.뽔(wrap,
 		// enabled) (SetOptionM, B, J, N) gives osb = J, osj = B, ose = M. osf (the standard-box flag)
@@ -360,11 +360,11 @@ internal class ShapeRenderer : ShapeBase {
 			frame = new LayoutElement();
 		}
 
-		internal override 샃 숨() {
+		internal override UIElementKind 숨() {
 			if (owner.GetShapeType() == ShapeType.Comment) {
-				return 샃.Comment;
+				return UIElementKind.Comment;
 			}
-			return 샃.컢;
+			return UIElementKind.ShapeText;
 		}
 
 		/// <summary>

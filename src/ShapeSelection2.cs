@@ -68,7 +68,7 @@ internal class ShapeSelection2 {
     internal string SelectionName() {
         if (IsSingle()) {
             if (IsChartSelected()) {
-                return ChartHelper.GetElementName(Chart().풊().셳());
+                return ChartHelper.GetElementName(Chart().GetFormatState().GetStyle());
             }
             return First().Name;
         }
@@ -79,8 +79,8 @@ internal class ShapeSelection2 {
         return shapes;
     }
 
-    internal 沥 Chart() {
-        return (沥)First().Chart;
+    internal ChartImpl Chart() {
+        return (ChartImpl)First().Chart;
     }
 
     internal bool ChartSelectionEnabled() {
@@ -186,7 +186,7 @@ internal class ShapeSelection2 {
 
     private void ReleaseChart() {
         if (IsChartSelected()) {
-            Chart().풊().삾();
+            Chart().GetFormatState().Clear();
         }
     }
 }

@@ -187,7 +187,7 @@ internal class ShapeUtilities : 셸
 		}
 		if (workShape.HasChart && workShape.Chart.ProtectSelection)
 			return true;
-		if (workShape.ClientChart is 沥 clientChart)
+		if (workShape.ClientChart is ChartImpl clientChart)
 			return clientChart.IsSelectionProtected();
 
 		return false;
@@ -217,7 +217,7 @@ internal class ShapeUtilities : 셸
 		if (shape.HasChart &&
 			(shape.Chart.ProtectSelection || shape.Chart.ProtectFormatting))
 			return true;
-		if ((shape as ShapeFactory.ShapeImpl).ClientChart is 沥 clientChart)
+		if ((shape as ShapeFactory.ShapeImpl).ClientChart is ChartImpl clientChart)
 			return clientChart.IsAnyProtected();
 		return false;
 	}

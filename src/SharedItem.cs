@@ -167,11 +167,11 @@ where TRow : SharedItem<TV, TRow>.Pool
             A_0.Add(GetSelf());
         }
     }
-    void IReferenceCounted.뽔()
+    void IReferenceCounted.AddRef()
     {
         AddReference();
     }
-    void IReferenceCounted.쀉()
+    void IReferenceCounted.ReleaseRef()
     {
         Release();
     }

@@ -745,7 +745,7 @@ internal class SharedStringTable
         /// <param name="length">The length of the value to store, in bytes.</param>
         internal int Allocate(int length)
         {
-            return this.storage.Allocate(length, (㡎)null);
+            return this.storage.Allocate(length, (IStorageRelocator)null);
         }
 
         /// <summary>

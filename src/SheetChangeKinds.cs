@@ -21,13 +21,13 @@ internal enum SheetChangeKind
 /// (뽔 0, 쀉 1, 삾 2, ...), the readable names take free places of that order; the casts (躐)2 for an
 /// interior change and (躐)10 for a removed autofilter agree with it.
 /// </summary>
-internal enum 躐
+internal enum RangeChangeKind
 {
 	/// <summary>Nothing yet: the starting value of a copy's result.</summary>
 	Default = 0,
 	뽔 = Default,
 	/// <summary>Values (restoring values).</summary>
-	쀉 = 1,
+	Values = 1,
 	/// <summary>Formats (restoring formats, an interior change).</summary>
 	삾 = 2,
 	셳 = 3,
@@ -37,7 +37,7 @@ internal enum 躐
 	FormatAndBorders = 7,
 	Data = 8,
 	/// <summary>Values and formats together, or the sheet's layout.</summary>
-	얱 = 9,
+	Layout = 9,
 	AutoFilter = 10,
 	뤵 = 11,
 	祲 = 12,

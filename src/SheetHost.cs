@@ -13,9 +13,9 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 {
 	private readonly Worksheet worksheet;
 
-	private readonly 儒 window;
+	private readonly IWorksheetViewHost window;
 
-	private readonly 凇 scroller;
+	private readonly ViewChangeState scroller;
 
 	private readonly SheetViewLayout layout;
 
@@ -51,11 +51,11 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 
 	private int selectionOffsetY;
 
-	internal 啐(Worksheet worksheet, 儒 window)
+	internal 啐(Worksheet worksheet, IWorksheetViewHost window)
 	{
 		this.worksheet = worksheet;
 		this.window = window;
-		scroller = new 凇();
+		scroller = new ViewChangeState();
 		layout = new SheetViewLayout(this);
 		header = new HeaderLayout(this);
 		gridlines = new 䢖(this);
@@ -65,7 +65,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 		fills = new LayoutElement.GridCellList();
 		// A new view has everything to do: layout, shapes and parts (V0's pass state is made so,
 		// CellRenderContext's constructor).
-		scroller.뽔(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
+		scroller.AddFlags(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
 	}
 
 	/// <summary>The worksheet shown.</summary>
@@ -75,13 +75,13 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 	}
 
 	/// <summary>The window settings of the view (top row, left column, limits, gridlines).</summary>
-	internal 儒 줺()
+	internal IWorksheetViewHost 줺()
 	{
 		return window;
 	}
 
 	/// <summary>The scroll and invalidation state of the view.</summary>
-	internal 凇 팠()
+	internal ViewChangeState 팠()
 	{
 		return scroller;
 	}
@@ -89,7 +89,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 	/// <summary>The cell areas that wait to be drawn again (the scroll state's).</summary>
 	internal InvalidationTracker 큌()
 	{
-		return scroller.윛();
+		return scroller.GetState();
 	}
 
 	/// <summary>The layout of the visible rows and columns.</summary>
@@ -219,7 +219,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 	internal bool FitsInViewport(RenderContext context)
 	{
 		layout.UpdateLayout(context.GetDevice());
-		return layout.GetNextColumn() > window.왦();
+		return layout.GetNextColumn() > window.GetLastColumnLimit();
 	}
 
 	/// <summary>The drawing pass of the view.</summary>
@@ -280,26 +280,26 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 		fills.Trim(0);
 		rowElements.BeginDraw(pass);
 		IRange visibleRange = pass.GetCellRange();
-		嚺.IntervalList rowSpans = layout.RowIntervals();
-		嚺.IntervalList columnSpans = layout.ColumnIntervals();
+		Interval.IntervalList rowSpans = layout.RowIntervals();
+		Interval.IntervalList columnSpans = layout.ColumnIntervals();
 		AreaList mask = pass.InvalidRanges();
-		int rowCount = rowSpans.쓼();
-		int columnCount = columnSpans.쓼();
+		int rowCount = rowSpans.GetCount();
+		int columnCount = columnSpans.GetCount();
 		int top = layout.ViewTop();
 		for (int visibleRowIndex = 0; visibleRowIndex < rowCount; visibleRowIndex++)
 		{
-			嚺 rowBounds = rowSpans.셳(visibleRowIndex);
-			int row = rowBounds.쀉();
+			Interval rowBounds = rowSpans.GetAt(visibleRowIndex);
+			int row = rowBounds.GetIndex();
 			int left = layout.ViewLeft();
-			int height = rowBounds.뽔();
+			int height = rowBounds.GetSize();
 			RowElement rowElement = rowElements[visibleRowIndex];
 			rowElement.Begin(pass, row, top, height);
 			int width;
 			for (int visibleColumnIndex = 0; visibleColumnIndex < columnCount; left += width, visibleColumnIndex++)
 			{
-				嚺 columnBounds = columnSpans.셳(visibleColumnIndex);
-				int column = columnBounds.쀉();
-				width = columnBounds.뽔();
+				Interval columnBounds = columnSpans.GetAt(visibleColumnIndex);
+				int column = columnBounds.GetIndex();
+				width = columnBounds.GetSize();
 				IRange range = visibleRange[row, column];
 				// A cell inside a merged area is drawn with its merge, whose layer is not joined.
 				if (!pass.IsInMergedArea(row, column) && mask.Contains(row, column))
@@ -337,12 +337,12 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 	// state is the scroll state's, as the printer raises it.
 	void IViewHost.Invalidate(InvalidateFlags flags)
 	{
-		scroller.쀉((ㇶ)flags);
+		scroller.ClearUpdateFlags((ㇶ)flags);
 	}
 
 	void IViewHost.Invalidate(ChangeFlags flags)
 	{
-		scroller.쀉(flags);
+		scroller.ClearChangeFlags(flags);
 	}
 
 	void IViewHost.Attach(object target)
@@ -385,7 +385,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 
 	InvalidateFlags IViewHost.GetPendingInvalidation()
 	{
-		return (InvalidateFlags)scroller.셳();
+		return (InvalidateFlags)scroller.GetUpdateFlags();
 	}
 
 	IChartHost IViewHost.GetChartHost()
@@ -395,12 +395,12 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 
 	Task<ChangeFlags> IViewHost.ProcessAsync(LockedObject lockedObject)
 	{
-		return TaskHelpers.FromResult(scroller.숨());
+		return TaskHelpers.FromResult(scroller.GetChangeFlags());
 	}
 
 	ChangeFlags IViewHost.GetChanges()
 	{
-		return scroller.숨();
+		return scroller.GetChangeFlags();
 	}
 
 	/// <summary>
@@ -449,7 +449,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 /// column shown, the row and column limits, the measuring device and the gridline settings. The
 /// page printer implements it for each printed region; SheetWindow is the on-screen settings.
 /// </summary>
-internal interface 儒
+internal interface IWorksheetViewHost
 {
 	SpreadsheetGear.IWorksheet bmj();
 
@@ -457,25 +457,25 @@ internal interface 儒
 
 	void ᾏ();
 
-	int 쓼();
+	int GetTopRow();
 
-	void 쎒(int row);
+	void SetTopRow(int row);
 
-	int 쑇();
+	int GetLeftColumn();
 
-	void 식(int column);
+	void SetLeftColumn(int column);
 
-	int 식(bool scrollable);
+	int GetTopRow(bool scrollable);
 
-	int 쎒(bool scrollable);
+	int GetLeftColumn(bool scrollable);
 
 	int bmc();
 
-	int 횩();
+	int GetLastRowLimit();
 
-	int 흞();
+	int GetFirstColumnLimit();
 
-	int 왦();
+	int GetLastColumnLimit();
 
 	void ᰆ();
 
@@ -487,7 +487,7 @@ internal interface 儒
 
 	偝 bmd();
 
-	void 식(out SpreadsheetGear.Color color, out int colorIndex, out bool show);
+	void GetGridlineSettings(out SpreadsheetGear.Color color, out int colorIndex, out bool show);
 }
 
 /// <summary>
@@ -496,7 +496,7 @@ internal interface 儒
 /// measuring device. No build declares it; written from its callers (SheetViewLayout.cs,
 /// WPFGridlinesDrawingBrush.cs, _LOC.cs).
 /// </summary>
-internal class SheetWindow : 儒
+internal class SheetWindow : IWorksheetViewHost
 {
 	private readonly SpreadsheetGear.IWorksheet worksheet;
 
@@ -549,35 +549,35 @@ internal class SheetWindow : 儒
 	}
 
 	/// <summary>The first row shown.</summary>
-	public int 쓼()
+	public int GetTopRow()
 	{
 		return topRow;
 	}
 
-	public void 쎒(int row)
+	public void SetTopRow(int row)
 	{
 		topRow = Clamp(row, firstRowLimit, lastRowLimit);
 	}
 
 	/// <summary>The first column shown.</summary>
-	public int 쑇()
+	public int GetLeftColumn()
 	{
 		return leftColumn;
 	}
 
-	public void 식(int column)
+	public void SetLeftColumn(int column)
 	{
 		leftColumn = Clamp(column, firstColumnLimit, lastColumnLimit);
 	}
 
 	/// <summary>The first row shown (scrollable: past the row limit when asked).</summary>
-	public int 식(bool scrollable)
+	public int GetTopRow(bool scrollable)
 	{
 		return scrollable ? System.Math.Max(topRow, firstRowLimit) : topRow;
 	}
 
 	/// <summary>The first column shown (scrollable: past the column limit when asked).</summary>
-	public int 쎒(bool scrollable)
+	public int GetLeftColumn(bool scrollable)
 	{
 		return scrollable ? System.Math.Max(leftColumn, firstColumnLimit) : leftColumn;
 	}
@@ -589,19 +589,19 @@ internal class SheetWindow : 儒
 	}
 
 	/// <summary>The last row the view may show.</summary>
-	public int 횩()
+	public int GetLastRowLimit()
 	{
 		return lastRowLimit;
 	}
 
 	/// <summary>The first column the view may show.</summary>
-	public int 흞()
+	public int GetFirstColumnLimit()
 	{
 		return firstColumnLimit;
 	}
 
 	/// <summary>The last column the view may show.</summary>
-	public int 왦()
+	public int GetLastColumnLimit()
 	{
 		return lastColumnLimit;
 	}
@@ -658,7 +658,7 @@ internal class SheetWindow : 儒
 	}
 
 	/// <summary>The gridline settings: colour, colour index (-1: automatic) and whether they show.</summary>
-	public void 식(out SpreadsheetGear.Color color, out int colorIndex, out bool show)
+	public void GetGridlineSettings(out SpreadsheetGear.Color color, out int colorIndex, out bool show)
 	{
 		color = gridColor;
 		colorIndex = gridColorIndex;

@@ -7,44 +7,44 @@ using System;
 /// and 28 to 31, which the remaining flags take in their declared order (쳃 is all four high bits).
 /// </summary>
 [Flags]
-internal enum 鸞 : uint
+internal enum SheetProtectionFlags : uint
 {
 	/// <summary>No option.</summary>
-	뽔 = 0,
+	None = 0,
 	/// <summary>Allow formatting cells.</summary>
-	쀉 = 0x1,
+	AllowFormatCells = 0x1,
 	/// <summary>Allow formatting columns.</summary>
-	삾 = 0x2,
+	AllowFormatColumns = 0x2,
 	/// <summary>Allow formatting rows.</summary>
-	셳 = 0x4,
+	AllowFormatRows = 0x4,
 	/// <summary>Allow inserting columns.</summary>
-	숨 = 0x8,
+	AllowInsertColumns = 0x8,
 	/// <summary>Allow inserting rows.</summary>
-	식 = 0x10,
+	AllowInsertRows = 0x10,
 	/// <summary>Allow inserting hyperlinks.</summary>
-	쎒 = 0x20,
+	AllowInsertHyperlinks = 0x20,
 	/// <summary>Allow deleting columns.</summary>
-	쑇 = 0x40,
+	AllowDeleteColumns = 0x40,
 	/// <summary>Allow deleting rows.</summary>
-	쓼 = 0x80,
+	AllowDeleteRows = 0x80,
 	/// <summary>Allow sorting.</summary>
-	얱 = 0x100,
+	AllowSort = 0x100,
 	/// <summary>Allow filtering.</summary>
-	왦 = 0x200,
+	AllowFilter = 0x200,
 	/// <summary>Allow using pivot tables.</summary>
-	윛 = 0x400,
+	AllowPivotTables = 0x400,
 	쟐 = 0x800,
 	종 = 0x1000,
 	줺 = 0x2000,
 	/// <summary>User interface only.</summary>
-	짯 = 0x4000,
+	UserInterfaceOnly = 0x4000,
 	/// <summary>Protect contents.</summary>
-	쪤 = 0x10000000,
+	ProtectContents = 0x10000000,
 	/// <summary>Protect drawing objects.</summary>
-	쭙 = 0x20000000,
+	ProtectDrawingObjects = 0x20000000,
 	/// <summary>Protect scenarios.</summary>
-	찎 = 0x40000000,
+	ProtectScenarios = 0x40000000,
 	/// <summary>The protection that Unprotect clears: the four bits above the allow flags
 	/// (contents, drawing objects, scenarios and the top bit).</summary>
-	쳃 = 0xF0000000
+	ProtectionBits = 0xF0000000
 }

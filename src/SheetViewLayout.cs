@@ -6,8 +6,8 @@ internal class SheetViewLayout
 
 	private int rowScrollOffset;
 	private int columnScrollOffset;
-	private 嚺.IntervalList rowIntervals;
-	private 嚺.IntervalList columnIntervals;
+	private Interval.IntervalList rowIntervals;
+	private Interval.IntervalList columnIntervals;
 	private ViewTracker tracker;
 	internal readonly 啐 SheetHost;
 	private 헹 visibleBounds = 헹.fvz;
@@ -16,8 +16,8 @@ internal class SheetViewLayout
 	internal SheetViewLayout(啐 host)
 	{
 		SheetHost = host;
-		rowIntervals = new 嚺.IntervalList(this, 0, true);
-		columnIntervals = new 嚺.IntervalList(this, 0, false);
+		rowIntervals = new Interval.IntervalList(this, 0, true);
+		columnIntervals = new Interval.IntervalList(this, 0, false);
 		tracker = new ViewTracker(this);
 	}
 	#endregion Constructor
@@ -157,24 +157,24 @@ internal class SheetViewLayout
 	#endregion Point tests
 
 	#region Rows
-	internal 嚺.IntervalList ColumnIntervals()
+	internal Interval.IntervalList ColumnIntervals()
 	{
 		return columnIntervals;
 	}
 
-	internal 嚺.IntervalList RowIntervals()
+	internal Interval.IntervalList RowIntervals()
 	{
 		return rowIntervals;
 	}
 
 	internal int FirstRow()
 	{
-		return rowIntervals.식();
+		return rowIntervals.GetFirstIndex();
 	}
 
 	internal bool HasEmptyAxis()
 	{
-		return rowIntervals.뽔() || columnIntervals.뽔();
+		return rowIntervals.IsEmpty() || columnIntervals.IsEmpty();
 	}
 
 	internal int FirstFullRow()
@@ -183,13 +183,13 @@ internal class SheetViewLayout
 		// past zero is the first row that is fully shown. This holds when the header size is
 		// negative because the view has been scrolled partway into a row.
 		int offset = HeaderHeight();
-		嚺.IntervalList list = rowIntervals;
-		for (int i = 0; i < list.쓼(); i++)
+		Interval.IntervalList list = rowIntervals;
+		for (int i = 0; i < list.GetCount(); i++)
 		{
-			嚺 interval = list.셳(i);
+			Interval interval = list.GetAt(i);
 			if (offset >= 0)
-				return interval.쀉();
-			offset += interval.뽔();
+				return interval.GetIndex();
+			offset += interval.GetSize();
 		}
 		return -1;
 	}
@@ -197,15 +197,15 @@ internal class SheetViewLayout
 	internal int FirstShownRow()
 	{
 		int offset = HeaderHeight();
-		嚺.IntervalList list = rowIntervals;
-		for (int i = 0; i < list.쓼(); i++)
+		Interval.IntervalList list = rowIntervals;
+		for (int i = 0; i < list.GetCount(); i++)
 		{
-			嚺 interval = list.셳(i);
+			Interval interval = list.GetAt(i);
 			// This differs from the full-row walk in that the size is added before the test. A row
 			// that is only partly on screen counts as shown.
-			offset += interval.뽔();
+			offset += interval.GetSize();
 			if (offset > 0)
-				return interval.쀉();
+				return interval.GetIndex();
 		}
 		return -1;
 	}
@@ -215,7 +215,7 @@ internal class SheetViewLayout
 		int row = this.FirstRow();
 		if (row >= 0)
 			return row;
-		return this.SheetWindow().쓼();
+		return this.SheetWindow().GetTopRow();
 	}
 
 	internal int FirstFullRowOrDefault()
@@ -223,26 +223,26 @@ internal class SheetViewLayout
 		int row = this.FirstFullRow();
 		if (row >= 0)
 			return row;
-		return this.SheetWindow().쓼();
+		return this.SheetWindow().GetTopRow();
 	}
 	#endregion Rows
 
 	#region Columns
 	internal int FirstColumn()
 	{
-		return columnIntervals.식();
+		return columnIntervals.GetFirstIndex();
 	}
 
 	internal int FirstFullColumn()
 	{
 		int offset = this.HeaderWidth();
-		嚺.IntervalList list = columnIntervals;
-		for (int i = 0; i < list.쓼(); i++)
+		Interval.IntervalList list = columnIntervals;
+		for (int i = 0; i < list.GetCount(); i++)
 		{
-			嚺 interval = list.셳(i);
+			Interval interval = list.GetAt(i);
 			if (offset >= 0)
-				return interval.쀉();
-			offset += interval.뽔();
+				return interval.GetIndex();
+			offset += interval.GetSize();
 		}
 		return -1;
 	}
@@ -250,13 +250,13 @@ internal class SheetViewLayout
 	internal int FirstShownColumn()
 	{
 		int offset = this.HeaderWidth();
-		嚺.IntervalList list = columnIntervals;
-		for (int i = 0; i < list.쓼(); i++)
+		Interval.IntervalList list = columnIntervals;
+		for (int i = 0; i < list.GetCount(); i++)
 		{
-			嚺 interval = list.셳(i);
-			offset += interval.뽔();
+			Interval interval = list.GetAt(i);
+			offset += interval.GetSize();
 			if (offset > 0)
-				return interval.쀉();
+				return interval.GetIndex();
 		}
 		return -1;
 	}
@@ -266,7 +266,7 @@ internal class SheetViewLayout
 		int column = this.FirstColumn();
 		if (column >= 0)
 			return column;
-		return this.SheetWindow().쑇();
+		return this.SheetWindow().GetLeftColumn();
 	}
 
 	internal int FirstFullColumnOrDefault()
@@ -274,20 +274,20 @@ internal class SheetViewLayout
 		int column = this.FirstFullColumn();
 		if (column >= 0)
 			return column;
-		return this.SheetWindow().쑇();
+		return this.SheetWindow().GetLeftColumn();
 	}
 	#endregion Columns
 
 	#region Last rows
 	internal int LastRow()
 	{
-		return rowIntervals.셳();
+		return rowIntervals.GetLastIndex();
 	}
 
 	/// <summary>The row after the last laid-out row (where the next printed page starts).</summary>
 	internal int GetNextRow()
 	{
-		return rowIntervals.삾();
+		return rowIntervals.GetEnd();
 	}
 
 	internal int LastRowOrDefault()
@@ -295,7 +295,7 @@ internal class SheetViewLayout
 		int row = this.LastRow();
 		if (row >= 0)
 			return row;
-		return this.SheetWindow().쓼();
+		return this.SheetWindow().GetTopRow();
 	}
 
 	internal int AnchorRow()
@@ -308,7 +308,7 @@ internal class SheetViewLayout
 		int row = this.LastShownRow();
 		if (row >= 0)
 			return row;
-		return this.SheetWindow().쓼();
+		return this.SheetWindow().GetTopRow();
 	}
 
 	internal int LastFullRow()
@@ -318,16 +318,16 @@ internal class SheetViewLayout
 		// trailing row, and shown-row tests keep it. All of them return -1 when the list is empty
 		// or nothing fits.
 		int remaining = BottomWithHeader() - SheetHost.쵸();
-		int i = rowIntervals.쓼();
+		int i = rowIntervals.GetCount();
 		while (i-- != 0)
 		{
-			嚺 interval = rowIntervals.셳(i);
+			Interval interval = rowIntervals.GetAt(i);
 			if (remaining <= 0)
 			{
-				result = interval.쀉();
+				result = interval.GetIndex();
 				break;
 			}
-			remaining -= interval.뽔();
+			remaining -= interval.GetSize();
 		}
 		return result;
 	}
@@ -336,14 +336,14 @@ internal class SheetViewLayout
 	{
 		int result = -1;
 		int remaining = BottomWithHeader() - SheetHost.쵸();
-		int i = rowIntervals.쓼();
+		int i = rowIntervals.GetCount();
 		while (i-- != 0)
 		{
-			嚺 interval = rowIntervals.셳(i);
-			remaining -= interval.뽔();
+			Interval interval = rowIntervals.GetAt(i);
+			remaining -= interval.GetSize();
 			if (remaining < 0)
 			{
-				result = interval.쀉();
+				result = interval.GetIndex();
 				break;
 			}
 		}
@@ -355,20 +355,20 @@ internal class SheetViewLayout
 		int row = this.LastFullRow();
 		if (row >= 0)
 			return row;
-		return this.SheetWindow().쓼();
+		return this.SheetWindow().GetTopRow();
 	}
 	#endregion Last rows
 
 	#region Last columns
 	internal int LastColumn()
 	{
-		return columnIntervals.셳();
+		return columnIntervals.GetLastIndex();
 	}
 
 	/// <summary>The column after the last laid-out column (where the next printed page starts).</summary>
 	internal int GetNextColumn()
 	{
-		return columnIntervals.삾();
+		return columnIntervals.GetEnd();
 	}
 
 	internal int LastColumnOrDefault()
@@ -376,7 +376,7 @@ internal class SheetViewLayout
 		int column = this.LastColumn();
 		if (column >= 0)
 			return column;
-		return this.SheetWindow().쑇();
+		return this.SheetWindow().GetLeftColumn();
 	}
 
 	internal int AnchorColumn()
@@ -388,16 +388,16 @@ internal class SheetViewLayout
 	{
 		int result = -1;
 		int remaining = RightWithHeader() - SheetHost.쳃();
-		int i = columnIntervals.쓼();
+		int i = columnIntervals.GetCount();
 		while (i-- != 0)
 		{
-			嚺 interval = columnIntervals.셳(i);
+			Interval interval = columnIntervals.GetAt(i);
 			if (remaining <= 0)
 			{
-				result = interval.쀉();
+				result = interval.GetIndex();
 				break;
 			}
-			remaining -= interval.뽔();
+			remaining -= interval.GetSize();
 		}
 		return result;
 	}
@@ -406,14 +406,14 @@ internal class SheetViewLayout
 	{
 		int result = -1;
 		int remaining = RightWithHeader() - SheetHost.쳃();
-		int i = columnIntervals.쓼();
+		int i = columnIntervals.GetCount();
 		while (i-- != 0)
 		{
-			嚺 interval = columnIntervals.셳(i);
-			remaining -= interval.뽔();
+			Interval interval = columnIntervals.GetAt(i);
+			remaining -= interval.GetSize();
 			if (remaining < 0)
 			{
-				result = interval.쀉();
+				result = interval.GetIndex();
 				break;
 			}
 		}
@@ -425,7 +425,7 @@ internal class SheetViewLayout
 		int column = this.LastShownColumn();
 		if (column >= 0)
 			return column;
-		return this.SheetWindow().쑇();
+		return this.SheetWindow().GetLeftColumn();
 	}
 
 	internal int LastFullColumnOrDefault()
@@ -433,12 +433,12 @@ internal class SheetViewLayout
 		int column = this.LastFullColumn();
 		if (column >= 0)
 			return column;
-		return this.SheetWindow().쑇();
+		return this.SheetWindow().GetLeftColumn();
 	}
 	#endregion Last columns
 
 	#region Collaborators
-	internal 凇 Scroller()
+	internal ViewChangeState Scroller()
 	{
 		return SheetHost.팠();
 	}
@@ -448,7 +448,7 @@ internal class SheetViewLayout
 		return tracker;
 	}
 
-	internal 儒 SheetWindow()
+	internal IWorksheetViewHost SheetWindow()
 	{
 		return SheetHost.줺();
 	}
@@ -469,7 +469,7 @@ internal class SheetViewLayout
 	{
 		// A range is filled only when both axes have laid-out lines. Content uses the partly shown
 		// rows and columns, while View uses every laid-out line.
-		if (!columnIntervals.뽔() && !rowIntervals.뽔())
+		if (!columnIntervals.IsEmpty() && !rowIntervals.IsEmpty())
 		{
 			if (axis == SheetViewLayout.Axis.Content)
 			{
@@ -550,11 +550,11 @@ internal class SheetViewLayout
 					// The bottom defaults to the view's far edge. The loop narrows it when the
 					// last row is found, or when it falls in a gap of hidden rows.
 					bottom = axis == SheetViewLayout.Axis.View ? this.ViewBottomEdge() : this.ContentBottomLimit();
-					for (int i = 0; i < rowIntervals.쓼(); i++)
+					for (int i = 0; i < rowIntervals.GetCount(); i++)
 					{
-						嚺 interval = rowIntervals.셳(i);
-						int index = interval.쀉();
-						int size = interval.뽔();
+						Interval interval = rowIntervals.GetAt(i);
+						int index = interval.GetIndex();
+						int size = interval.GetSize();
 						int end = rowEdge + size;
 						if (firstRowIndex == index)
 							top = rowEdge;
@@ -605,11 +605,11 @@ internal class SheetViewLayout
 				else
 				{
 					right = axis == SheetViewLayout.Axis.View ? this.ViewRightEdge() : this.ContentRightLimit();
-					for (int i = 0; i < columnIntervals.쓼(); i++)
+					for (int i = 0; i < columnIntervals.GetCount(); i++)
 					{
-						嚺 interval = columnIntervals.셳(i);
-						int index = interval.쀉();
-						int size = interval.뽔();
+						Interval interval = columnIntervals.GetAt(i);
+						int index = interval.GetIndex();
+						int size = interval.GetSize();
 						int end = columnEdge + size;
 						if (firstColumnIndex == index)
 							left = columnEdge;
@@ -705,7 +705,7 @@ internal class SheetViewLayout
 
 	internal void ClipRowsToVisible(InvalidationTracker target, int firstRow, int lastRow)
 	{
-		if (!this.ColumnIntervals().뽔() && this.RowsIntersect(firstRow, lastRow, SheetViewLayout.Axis.View))
+		if (!this.ColumnIntervals().IsEmpty() && this.RowsIntersect(firstRow, lastRow, SheetViewLayout.Axis.View))
 		{
 			firstRow = Math.Max(firstRow, this.FirstRow());
 			lastRow = Math.Min(lastRow, this.LastRow());
@@ -718,12 +718,12 @@ internal class SheetViewLayout
 	internal bool RowSizesChanged(RenderDevice access)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		for (int i = 0; i < rowIntervals.쓼(); i++)
+		for (int i = 0; i < rowIntervals.GetCount(); i++)
 		{
-			嚺 interval = rowIntervals.셳(i);
+			Interval interval = rowIntervals.GetAt(i);
 			// This returns true on the first laid-out row whose size no longer matches the
 			// worksheet, signalling that a relayout is needed.
-			if (worksheet.GetRowHeightPixels(access, interval.쀉()) != interval.뽔())
+			if (worksheet.GetRowHeightPixels(access, interval.GetIndex()) != interval.GetSize())
 				return true;
 		}
 		return false;
@@ -771,15 +771,15 @@ internal class SheetViewLayout
 		{
 			top += HeaderHeight();
 			row = this.LastShownRowOrDefault();
-			for (int i = 0; i < rowIntervals.쓼(); i++)
+			for (int i = 0; i < rowIntervals.GetCount(); i++)
 			{
-				嚺 interval = rowIntervals.셳(i);
-				int size = interval.뽔();
+				Interval interval = rowIntervals.GetAt(i);
+				int size = interval.GetSize();
 				int bottom = top + size;
 				// Both edges are inclusive, so a point on a shared border goes to the earlier row.
 				if (y >= top && y <= bottom)
 				{
-					row = interval.쀉();
+					row = interval.GetIndex();
 					cellBounds.숨(top);
 					cellBounds.삾(size);
 					break;
@@ -797,14 +797,14 @@ internal class SheetViewLayout
 		{
 			left += this.HeaderWidth();
 			column = this.LastShownColumnOrDefault();
-			for (int i = 0; i < columnIntervals.쓼(); i++)
+			for (int i = 0; i < columnIntervals.GetCount(); i++)
 			{
-				嚺 interval = columnIntervals.셳(i);
-				int size = interval.뽔();
+				Interval interval = columnIntervals.GetAt(i);
+				int size = interval.GetSize();
 				int right = left + size;
 				if (x >= left && x <= right)
 				{
-					column = interval.쀉();
+					column = interval.GetIndex();
 					cellBounds.식(left);
 					cellBounds.셳(size);
 					break;
@@ -824,7 +824,7 @@ internal class SheetViewLayout
 		{
 			// Scrolling is allowed with an empty interval list only if the host still has space on
 			// this axis.
-			if (!rowIntervals.뽔() || SheetHost.찎() > 0)
+			if (!rowIntervals.IsEmpty() || SheetHost.찎() > 0)
 			{
 				int first = fullLines ? this.FirstFullRowOrDefault() : this.FirstRowOrDefault();
 				int last = this.LastRowOrDefault();
@@ -846,16 +846,16 @@ internal class SheetViewLayout
 				}
 				if (kind == AxisScrollKind.Forward)
 				{
-					int limit = this.SheetWindow().횩();
+					int limit = this.SheetWindow().GetLastRowLimit();
 					if (first < limit)
 					{
 						int target = first + amount;
 						if (target > last)
-							this.Scroller().뽔(this, 举.쀉, true, target, fullLines);
+							this.Scroller().SetAxis(this, 举.쀉, true, target, fullLines);
 						else if (byPage)
-							this.Scroller().뽔(this, 举.쀉, true, last, fullLines);
+							this.Scroller().SetAxis(this, 举.쀉, true, last, fullLines);
 						else
-							this.Scroller().뽔(this, 举.삾, true, target, fullLines);
+							this.Scroller().SetAxis(this, 举.삾, true, target, fullLines);
 					}
 				}
 				else if (kind == AxisScrollKind.Back)
@@ -870,32 +870,32 @@ internal class SheetViewLayout
 						RenderDevice access = this.SheetWindow().Ớ();
 						try
 						{
-							嚺 interval = this.PreviousVisibleRow(access, target);
+							Interval interval = this.PreviousVisibleRow(access, target);
 							if (interval == null)
 							{
-								嚺 next = this.NextVisibleRow(access, minimum);
-								if (next != null && next.쀉() < first)
+								Interval next = this.NextVisibleRow(access, minimum);
+								if (next != null && next.GetIndex() < first)
 									interval = next;
 							}
 							if (interval != null)
 							{
-								int start = interval.쀉();
+								int start = interval.GetIndex();
 								if (start >= minimum)
 								{
 									if (byPage)
 									{
 										int pageStart = this.FirstRowFitting(access, start);
-										this.Scroller().뽔(this, 举.쀉, true, pageStart, fullLines);
+										this.Scroller().SetAxis(this, 举.쀉, true, pageStart, fullLines);
 										return;
 									}
 									// With a single laid-out row, the move is an absolute
 									// reposition, not an incremental shift.
 									if (first == last)
 									{
-										this.Scroller().뽔(this, 举.쀉, true, start, fullLines);
+										this.Scroller().SetAxis(this, 举.쀉, true, start, fullLines);
 										return;
 									}
-									this.Scroller().뽔(this, 举.셳, true, start, fullLines);
+									this.Scroller().SetAxis(this, 举.셳, true, start, fullLines);
 								}
 							}
 						}
@@ -907,13 +907,13 @@ internal class SheetViewLayout
 				}
 				else
 				{
-					this.Scroller().뽔(this, kind == AxisScrollKind.ToEnd ? 举.식 : 举.숨, true, 0, fullLines);
+					this.Scroller().SetAxis(this, kind == AxisScrollKind.ToEnd ? 举.식 : 举.숨, true, 0, fullLines);
 				}
 			}
 		}
 		else
 		{
-			if (!columnIntervals.뽔() || SheetHost.쭙() > 0)
+			if (!columnIntervals.IsEmpty() || SheetHost.쭙() > 0)
 			{
 				int first = fullLines ? this.FirstFullColumnOrDefault() : this.FirstColumnOrDefault();
 				int last = this.LastColumnOrDefault();
@@ -932,57 +932,57 @@ internal class SheetViewLayout
 				}
 				if (kind == AxisScrollKind.Forward)
 				{
-					int limit = this.SheetWindow().왦();
+					int limit = this.SheetWindow().GetLastColumnLimit();
 					if (first < limit)
 					{
 						int target = first + amount;
 						if (target > last)
 						{
-							this.Scroller().뽔(this, 举.쀉, false, target, fullLines);
+							this.Scroller().SetAxis(this, 举.쀉, false, target, fullLines);
 							return;
 						}
 						if (byPage)
 						{
-							this.Scroller().뽔(this, 举.쀉, false, last, fullLines);
+							this.Scroller().SetAxis(this, 举.쀉, false, last, fullLines);
 							return;
 						}
-						this.Scroller().뽔(this, 举.삾, false, target, fullLines);
+						this.Scroller().SetAxis(this, 举.삾, false, target, fullLines);
 						return;
 					}
 				}
 				else if (kind == AxisScrollKind.Back)
 				{
-					int minimum = this.SheetWindow().흞();
+					int minimum = this.SheetWindow().GetFirstColumnLimit();
 					if (first > minimum)
 					{
 						int target = Math.Max(first - amount + 1, minimum + 1);
 						RenderDevice access = this.SheetWindow().Ớ();
 						try
 						{
-							嚺 interval = this.PreviousVisibleColumn(access, target);
+							Interval interval = this.PreviousVisibleColumn(access, target);
 							if (interval == null)
 							{
-								嚺 next = this.NextVisibleColumn(access, minimum);
-								if (next != null && next.쀉() < first)
+								Interval next = this.NextVisibleColumn(access, minimum);
+								if (next != null && next.GetIndex() < first)
 									interval = next;
 							}
 							if (interval != null)
 							{
-								int start = interval.쀉();
+								int start = interval.GetIndex();
 								if (start >= minimum)
 								{
 									if (byPage)
 									{
 										int pageStart = this.FirstColumnFitting(access, start);
-										this.Scroller().뽔(this, 举.쀉, false, pageStart, fullLines);
+										this.Scroller().SetAxis(this, 举.쀉, false, pageStart, fullLines);
 										return;
 									}
 									if (first == last)
 									{
-										this.Scroller().뽔(this, 举.쀉, false, start, fullLines);
+										this.Scroller().SetAxis(this, 举.쀉, false, start, fullLines);
 										return;
 									}
-									this.Scroller().뽔(this, 举.셳, false, start, fullLines);
+									this.Scroller().SetAxis(this, 举.셳, false, start, fullLines);
 								}
 							}
 						}
@@ -994,7 +994,7 @@ internal class SheetViewLayout
 				}
 				else
 				{
-					this.Scroller().뽔(this, kind == AxisScrollKind.ToEnd ? 举.식 : 举.숨, false, 0, fullLines);
+					this.Scroller().SetAxis(this, kind == AxisScrollKind.ToEnd ? 举.식 : 举.숨, false, 0, fullLines);
 				}
 			}
 		}
@@ -1006,14 +1006,14 @@ internal class SheetViewLayout
 	{
 		this.UpdateRows(access);
 		this.UpdateColumns(access);
-		this.Scroller().쀉(䶉.삾 | 䶉.식);
+		this.Scroller().ClearInvalidateFlags(䶉.삾 | 䶉.식);
 	}
 
 	internal void UpdateRows(RenderDevice access)
 	{
 		if (this.Scroller().쪤())
 		{
-			if (this.Scroller().쑇() == 举.쎒)
+			if (this.Scroller().GetSecondAxisMode() == 举.쎒)
 			{
 				// Before rebuilding, the bounds are reset from the host and the window's own first
 				// row is fed back to the scroller. The offset is zeroed so no stale extent carries
@@ -1021,14 +1021,14 @@ internal class SheetViewLayout
 				visibleBounds.숨(SheetHost.폕().RowHeaderRight());
 				visibleBounds.삾(SheetHost.찎());
 				columnScrollOffset = 0;
-				this.Scroller().뽔(this.SheetWindow().쓼());
+				this.Scroller().SetSecondAxisIndex(this.SheetWindow().GetTopRow());
 			}
 			// The scroller state has to be cleared after the relayout reads it and before the
 			// window's top row is set.
 			int topRow = this.Relayout(access, true);
-			this.Scroller().쀉();
+			this.Scroller().ResetSecondAxis();
 			if (topRow >= 0)
-				this.SheetWindow().쎒(topRow);
+				this.SheetWindow().SetTopRow(topRow);
 		}
 	}
 
@@ -1036,17 +1036,17 @@ internal class SheetViewLayout
 	{
 		if (this.Scroller().쭙())
 		{
-			if (this.Scroller().쓼() == 举.쎒)
+			if (this.Scroller().GetFirstAxisMode() == 举.쎒)
 			{
 				visibleBounds.식(SheetHost.폕().ColumnHeaderRight());
 				visibleBounds.셳(SheetHost.쭙());
 				rowScrollOffset = 0;
-				this.Scroller().쀉(this.SheetWindow().쑇());
+				this.Scroller().SetFirstAxisIndex(this.SheetWindow().GetLeftColumn());
 			}
 			int leftColumn = this.Relayout(access, false);
-			this.Scroller().뽔();
+			this.Scroller().ResetFirstAxis();
 			if (leftColumn >= 0)
-				this.SheetWindow().식(leftColumn);
+				this.SheetWindow().SetLeftColumn(leftColumn);
 		}
 	}
 
@@ -1057,26 +1057,26 @@ internal class SheetViewLayout
 		int extent = 0;
 		举 action;
 		int index, last, available;
-		嚺.IntervalList list;
+		Interval.IntervalList list;
 		ViewTracker.AxisTracker axisTracker;
 		if (vertical)
 		{
-			action = this.Scroller().쑇();
-			index = this.Scroller().얱();
-			if (this.Scroller().식())
+			action = this.Scroller().GetSecondAxisMode();
+			index = this.Scroller().GetSecondAxisIndex();
+			if (this.Scroller().GetSecondAxisFlag())
 				this.SheetWindow().ᰆ();
-			last = this.SheetWindow().횩();
+			last = this.SheetWindow().GetLastRowLimit();
 			available = SheetHost.찎();
 			list = rowIntervals;
 			axisTracker = tracker.GetRowTracker();
 		}
 		else
 		{
-			action = this.Scroller().쓼();
-			index = this.Scroller().왦();
-			if (this.Scroller().쎒())
+			action = this.Scroller().GetFirstAxisMode();
+			index = this.Scroller().GetFirstAxisIndex();
+			if (this.Scroller().GetFirstAxisFlag())
 				this.SheetWindow().bmi();
-			last = this.SheetWindow().왦();
+			last = this.SheetWindow().GetLastColumnLimit();
 			available = SheetHost.쭙();
 			list = columnIntervals;
 			axisTracker = tracker.GetColumnTracker();
@@ -1087,7 +1087,7 @@ internal class SheetViewLayout
 			// This action shifts the existing intervals rather than rebuilding them. The tracker
 			// is given the strip uncovered by the shift so that only that strip needs repainting.
 			int shiftExtent, shiftIndex, changeCount;
-			list.뽔(index, out shiftExtent, out shiftIndex, out changeCount, out extent);
+			list.RemoveBefore(index, out shiftExtent, out shiftIndex, out changeCount, out extent);
 			if (vertical)
 			{
 				int left = SheetHost.폕().ColumnHeaderLeft();
@@ -1113,17 +1113,17 @@ internal class SheetViewLayout
 			axisTracker.SetOffset(shiftExtent);
 			axisTracker.SetPending(shiftIndex);
 			axisTracker.ChangeCount = changeCount;
-			index = list.삾();
+			index = list.GetEnd();
 		}
 		else if (action == 举.셳 || action == 举.식)
 		{
 			// The list is cleared and rebuilt. The end is taken from the list's current first
 			// entry less one, so the loop refills the lines before the old start.
 			if (action == 举.식)
-				index = list.식();
-			last = list.쎒().쀉() - 1;
-			list.얱();
-			list.식(0);
+				index = list.GetFirstIndex();
+			last = list.GetFirst().GetIndex() - 1;
+			list.Save();
+			list.Reset(0);
 		}
 		else if (action == 举.숨)
 		{
@@ -1135,12 +1135,12 @@ internal class SheetViewLayout
 			int width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
 			int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
 			tracker.SetPosition(new 헹(left, top, width, height));
-			axisTracker.ChangeCount = list.쓼();
-			index = list.삾();
+			axisTracker.ChangeCount = list.GetCount();
+			index = list.GetEnd();
 		}
 		else
 		{
-			list.식(0);
+			list.Reset(0);
 		}
 
 		while (extent < available)
@@ -1162,7 +1162,7 @@ internal class SheetViewLayout
 			int grown = extent + size;
 			if (grown > available && extent != 0 && fitMode == 偝.뽔)
 				break;
-			list.왦().뽔(index, size);
+			list.NextInterval().Set(index, size);
 			extent = grown;
 			index++;
 		}
@@ -1173,11 +1173,11 @@ internal class SheetViewLayout
 		if (action == 举.셳 || action == 举.식)
 		{
 			int startExtent = extent;
-			int startCount = list.쓼();
+			int startCount = list.GetCount();
 			axisTracker.SetOffset(startExtent);
 			axisTracker.SetPending(startCount);
-			int edge = list.뽔(ref extent, available, fitMode);
-			axisTracker.ChangeCount = list.쓼() - startCount;
+			int edge = list.Restore(ref extent, available, fitMode);
+			axisTracker.ChangeCount = list.GetCount() - startCount;
 			if (vertical)
 			{
 				int left = SheetHost.폕().ColumnHeaderLeft();
@@ -1212,8 +1212,8 @@ internal class SheetViewLayout
 				int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
 				tracker.SetPosition(new 헹(left, top, width, height));
 			}
-			index = list.삾();
-			last = vertical ? this.SheetWindow().횩() : this.SheetWindow().왦();
+			index = list.GetEnd();
+			last = vertical ? this.SheetWindow().GetLastRowLimit() : this.SheetWindow().GetLastColumnLimit();
 			// If the lines still do not fill the space, the end of the sheet was reached, so the
 			// index is marked past the limit.
 			if (extent < available)
@@ -1221,9 +1221,9 @@ internal class SheetViewLayout
 		}
 
 		list.쀉(index);
-		int anchor = list.식();
+		int anchor = list.GetFirstIndex();
 		axisTracker.SetCurrentStart(anchor);
-		axisTracker.SetCurrentEnd(list.셳());
+		axisTracker.SetCurrentEnd(list.GetLastIndex());
 		// When the sheet's end was reached and the lines do not fill the space, one extra pixel is
 		// added to the extent. The same is done under the other fit mode.
 		if (fitMode == 偝.삾 || extent < available)
@@ -1262,75 +1262,75 @@ internal class SheetViewLayout
 	#endregion Layout
 
 	#region Hidden and visible lines
-	internal 嚺 HiddenLineBefore(RenderDevice access, int index, bool rows)
+	internal Interval HiddenLineBefore(RenderDevice access, int index, bool rows)
 	{
 		// Only the line just before the index is checked. An interval is returned only when that
 		// line exists within the window's minimum and has zero size.
 		index--;
-		if (index >= (rows ? this.SheetWindow().bmc() : this.SheetWindow().흞()))
+		if (index >= (rows ? this.SheetWindow().bmc() : this.SheetWindow().GetFirstColumnLimit()))
 		{
 			int size = rows ? this.WorksheetImpl().GetRowHeightPixels(access, index) : this.WorksheetImpl().GetColumnWidthPixels(access, index);
 			if (size == 0)
 			{
-				嚺 interval = new 嚺();
-				interval.뽔(index, size);
+				Interval interval = new Interval();
+				interval.Set(index, size);
 				return interval;
 			}
 		}
 		return null;
 	}
 
-	internal 嚺 PreviousVisibleColumn(RenderDevice access, int column)
+	internal Interval PreviousVisibleColumn(RenderDevice access, int column)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		int minimum = this.SheetWindow().흞();
+		int minimum = this.SheetWindow().GetFirstColumnLimit();
 		int size;
 		if (ChartUtil.FindPreviousVisibleColumn(access, worksheet, column - 1, minimum, out column, out size))
 		{
-			嚺 interval = new 嚺();
-			interval.뽔(column, size);
+			Interval interval = new Interval();
+			interval.Set(column, size);
 			return interval;
 		}
 		return null;
 	}
 
-	internal 嚺 NextVisibleColumn(RenderDevice access, int column)
+	internal Interval NextVisibleColumn(RenderDevice access, int column)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		int maximum = this.SheetWindow().왦();
+		int maximum = this.SheetWindow().GetLastColumnLimit();
 		int size;
 		if (ChartUtil.FindNextVisibleColumn(access, worksheet, column + 1, maximum, out column, out size))
 		{
-			嚺 interval = new 嚺();
-			interval.뽔(column, size);
+			Interval interval = new Interval();
+			interval.Set(column, size);
 			return interval;
 		}
 		return null;
 	}
 
-	internal 嚺 PreviousVisibleRow(RenderDevice access, int row)
+	internal Interval PreviousVisibleRow(RenderDevice access, int row)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().bmc();
 		int size;
 		if (ChartUtil.FindPreviousVisibleRow(access, worksheet, row - 1, minimum, out row, out size))
 		{
-			嚺 interval = new 嚺();
-			interval.뽔(row, size);
+			Interval interval = new Interval();
+			interval.Set(row, size);
 			return interval;
 		}
 		return null;
 	}
 
-	internal 嚺 NextVisibleRow(RenderDevice access, int row)
+	internal Interval NextVisibleRow(RenderDevice access, int row)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		int maximum = this.SheetWindow().횩();
+		int maximum = this.SheetWindow().GetLastRowLimit();
 		int size;
 		if (ChartUtil.FindNextVisibleRow(access, worksheet, row + 1, maximum, out row, out size))
 		{
-			嚺 interval = new 嚺();
-			interval.뽔(row, size);
+			Interval interval = new Interval();
+			interval.Set(row, size);
 			return interval;
 		}
 		return null;
@@ -1344,7 +1344,7 @@ internal class SheetViewLayout
 	internal int FirstColumnFitting(RenderDevice access, int column, int available)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		int minimum = this.SheetWindow().흞();
+		int minimum = this.SheetWindow().GetFirstColumnLimit();
 		int extent = 0;
 		int size;
 		// The walk goes backwards over visible lines while their total fits the space. If a line
@@ -1394,12 +1394,12 @@ internal class SheetViewLayout
 
 	internal int ClampColumn(int column)
 	{
-		return Clamp(this.SheetWindow().흞(), column, this.SheetWindow().왦());
+		return Clamp(this.SheetWindow().GetFirstColumnLimit(), column, this.SheetWindow().GetLastColumnLimit());
 	}
 
 	internal int ClampRow(int row)
 	{
-		return Clamp(this.SheetWindow().bmc(), row, this.SheetWindow().횩());
+		return Clamp(this.SheetWindow().bmc(), row, this.SheetWindow().GetLastRowLimit());
 	}
 
 	/// <summary>

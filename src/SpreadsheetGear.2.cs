@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Resources;
 using System.Runtime.Versioning;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 
 	internal partial class RuleComparer : IComparer<Worksheet.RuleComparer.ConditionalFormat>
@@ -153,7 +153,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal bool 뽔(int row1, int column1, int row2, int column2)
 				{
-					return range.삾(column1, row1, column2, row2);
+					return range.Intersects(column1, row1, column2, row2);
 				}
 
 				internal bool 삾(Worksheet.CellRange cellRange)
@@ -163,7 +163,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal bool ContainsArea(GridRect rect)
 				{
-					return range.뽔(ref rect);
+					return range.ContainsAll(ref rect);
 				}
 
 				internal void MarkDirty()
@@ -173,13 +173,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal bool ContainsRange(Worksheet.CellRange cellRange)
 				{
-					return range.셳(cellRange);
+					return range.ContainsAll(cellRange);
 				}
 
 				internal void SetRange(Worksheet.CellRange cellRange)
 				{
-					range.쀉();
-					range.쎒(cellRange);
+					range.Clear();
+					range.AddRange(cellRange);
 					this.InvalidateRange();
 				}
 
@@ -203,7 +203,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						lastRow = ((BiffStreamBase)reader).ReadUInt16();
 						firstColumn = ((BiffStreamBase)reader).ReadUInt16();
 						lastColumn = ((BiffStreamBase)reader).ReadUInt16();
-						range.식(firstColumn, firstRow, lastColumn, lastRow);
+						range.AddArea(firstColumn, firstRow, lastColumn, lastRow);
 
 						if (i == 0)
 						{
@@ -311,7 +311,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									writer.WriteStartElement("conditionalFormatting");
 									writer.GetXmlWriter().WriteStartAttribute("sqref");
-									range.뽔(writer, out refRow, out refColumn);
+									range.WriteSqref(writer, out refRow, out refColumn);
 									writer.GetXmlWriter().WriteEndAttribute();
 									first = false;
 								}
@@ -336,8 +336,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						// The copy keeps only the part of this range that lies inside the given
 						// range. Nothing is added when the two ranges do not overlap.
-						copy.range.쎒(cellRange);
-						copy.range.삾(range);
+						copy.range.AddRange(cellRange);
+						copy.range.IntersectWith(range);
 
 						// The list is created on the first match, so a caller that passes null
 						// gets null back when nothing overlaps.
@@ -376,10 +376,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					List<GridRect> areas = new List<GridRect>();
 					AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(this.range);
 
-					while (cursor.삾())
+					while (cursor.MoveNext())
 					{
 						GridRect area;
-						cursor.뽔(out area);
+						cursor.GetCurrent(out area);
 
 						// Empty areas are skipped. The bounds grow to cover every kept area in the
 						// batch.
@@ -561,7 +561,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							}
 							else
 							{
-								this.Owner.range.뽔(this.Owner.GetWorksheet().GetWorkbookSet(), this.Reader.GetDefaultMode(), ((XmlPartReader)this.Reader).GetValue(), ref this.RefRow, ref this.RefColumn, this.ParseFlag);
+								this.Owner.range.ReadSqref(this.Owner.GetWorksheet().GetWorkbookSet(), this.Reader.GetDefaultMode(), ((XmlPartReader)this.Reader).GetValue(), ref this.RefRow, ref this.RefColumn, this.ParseFlag);
 							}
 						}
 						else
@@ -694,7 +694,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						else
 						{
-							this.owner.range.뽔(this.owner.GetWorksheet().GetWorkbookSet(), this.reader.GetDefaultMode(), ((XmlPartReader)this.reader).ReadText(), ref this.refRow, ref this.refColumn, false);
+							this.owner.range.ReadSqref(this.owner.GetWorksheet().GetWorkbookSet(), this.reader.GetDefaultMode(), ((XmlPartReader)this.reader).ReadText(), ref this.refRow, ref this.refColumn, false);
 						}
 					}
 				}
@@ -1422,7 +1422,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// including when SetFormula throws.
 							if (parsed != null)
 							{
-								parsed.堟(((戅)sheet).뽔());
+								parsed.ReleaseUse(((戅)sheet).뽔());
 							}
 
 							workbookSet.isDirty = wasDirty;

@@ -507,7 +507,7 @@ internal class GoalSeeker
         // The workbook-set version is recorded so that TryStep can stop if the workbook set
         // changes between steps.
         this.workbookSetVersion = this.GetWorkbookSet().NextUniqueId();
-        this.changingCell.PrepareChange(true, false, true, true, 鸞.뽔);
+        this.changingCell.PrepareChange(true, false, true, true, SheetProtectionFlags.None);
         this.changingCell.EnsureSingleCell();
         this.resultCell.EnsureSingleCell();
         this.resultCell.EnsureSameSheet(changingRange);
@@ -517,7 +517,7 @@ internal class GoalSeeker
     {
         if (!this.worksheet.IsDisposed)
         {
-            this.changingCell.OnChanged(躐.쀉);
+            this.changingCell.OnChanged(RangeChangeKind.Values);
         }
     }
 

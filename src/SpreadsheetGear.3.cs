@@ -3,11 +3,11 @@ using System.Collections;
 using SpreadsheetGear;
 using SpreadsheetGear.Themes;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : IRange, IEnumerable, IPrintable, IFactoryChild, IHyperlinks
     {
-        internal partial class FormatCondition : 荀, IFormatCondition, 菵, IInterior, IStoredFontColor, IFont
+        internal partial class FormatCondition : IFormatConditionRule, IFormatCondition, 菵, IInterior, IStoredFontColor, IFont
         {
             /// <summary>
             /// Collects the edits of one setter call against a single conditional format entry. A
@@ -73,14 +73,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                     // Non-border setters refresh with 躐.Format. The border setters call the
                     // overload directly with 躐.FormatAndBorders.
-                    Commit(躐.Format);
+                    Commit(RangeChangeKind.Format);
                 }
 
                 /// <summary>
                 /// Does nothing when Edit was never called. A setter that assigns the value already
                 /// stored therefore neither copies the rule nor refreshes any cells.
                 /// </summary>
-                internal void Commit(躐 change)
+                internal void Commit(RangeChangeKind change)
                 {
                     if (workingEntry != null)
                     {
@@ -98,7 +98,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             // These steps run on the new rule in this order. Until the assignment
                             // at the end, this FormatCondition and its GetFormat still refer to
                             // the old rule.
-                            range.PrepareChange(false, false, true, true, 鸞.쀉);
+                            range.PrepareChange(false, false, true, true, SheetProtectionFlags.AllowFormatCells);
                             range.worksheet.borderResolver.RemoveRange(range);
                             Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = workingEntry.Owner();
                             rule.InternStyles();
@@ -122,7 +122,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             /// edges at once. With All, the value reads report the top edge, while the Defined
             /// properties are true only when every edge is defined.
             /// </summary>
-            internal class ConditionalBorder : IBorders, 聬, IBorder
+            internal class ConditionalBorder : IBorders, IBorderColor, IBorder
             {
                 /// <summary>
                 /// Bit flags let HasTop and the other tests pick out a single edge from a combined
@@ -258,7 +258,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             }
                         }
 
-                        editor.Commit(躐.FormatAndBorders);
+                        editor.Commit(RangeChangeKind.FormatAndBorders);
                     }
                 }
 
@@ -353,7 +353,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             }
                         }
 
-                        editor.Commit(躐.FormatAndBorders);
+                        editor.Commit(RangeChangeKind.FormatAndBorders);
                     }
                 }
 
@@ -373,12 +373,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     }
                 }
 
-                毫 聬.bdt()
+                毫 IBorderColor.bdt()
                 {
                     return GetColor();
                 }
 
-                void 聬.ょ(毫 color)
+                void IBorderColor.SetBorderColor(毫 color)
                 {
                     SetColor(color);
                 }
@@ -503,7 +503,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         editor.Edit().SetRightBorderColor(color);
                     }
 
-                    editor.Commit(躐.FormatAndBorders);
+                    editor.Commit(RangeChangeKind.FormatAndBorders);
                 }
             }
 
@@ -1107,7 +1107,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 editor.Commit();
             }
 
-            Worksheet.RuleComparer.ConditionalFormat 荀.쀉()
+            Worksheet.RuleComparer.ConditionalFormat IFormatConditionRule.GetRule()
             {
                 return GetFormat();
             }
@@ -1119,7 +1119,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             /// null and GetFormat then throws NullReferenceException. When the two priorities are
             /// equal, nothing changes and nothing is refreshed.
             /// </summary>
-            void 荀.쀉(IFormatCondition other)
+            void IFormatConditionRule.SwapPriority(IFormatCondition other)
             {
                 Worksheet.RuleComparer.ConditionalFormat format = GetFormat();
                 Worksheet.RuleComparer.ConditionalFormat otherFormat = (other as Worksheet.CellRange.FormatCondition).GetFormat();
@@ -1132,9 +1132,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     // The ranges of both rules are gathered into one grid, so the cells of both
                     // are refreshed by a single call.
                     AreaGrid area = new AreaGrid(16383, 1048575);
-                    area.쎒(format.Range());
-                    area.쎒(otherFormat.Range());
-                    Worksheet.CellRange.Create(format.GetWorksheet(), area).OnChanged(躐.Format);
+                    area.AddRange(format.Range());
+                    area.AddRange(otherFormat.Range());
+                    Worksheet.CellRange.Create(format.GetWorksheet(), area).OnChanged(RangeChangeKind.Format);
                 }
             }
 
@@ -1241,7 +1241,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
             private void NotifyChanged()
             {
-                GetRuleRange().OnChanged(躐.Format);
+                GetRuleRange().OnChanged(RangeChangeKind.Format);
             }
 
             bool IFont.Bold

@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-internal sealed partial class CalcEngine : 鲴 {
+internal sealed partial class CalcEngine : ChainGroup {
     internal partial struct CalcContext {
         /// <summary>
         /// Binary search over the column between StartRow and EndRow, returning an offset from
@@ -513,8 +513,8 @@ internal sealed partial class CalcEngine : 鲴 {
         /// throws.
         /// </summary>
         internal void ConvertTopToken() {
-            壔.書 top = (壔.書)this.nodes[this.nodeCount - 1];
-            this.nodes[this.nodeCount - 1] = top.뽔();
+            壔.ChainedFormula top = (壔.ChainedFormula)this.nodes[this.nodeCount - 1];
+            this.nodes[this.nodeCount - 1] = top.GetNext();
         }
 
         /// <summary>
@@ -743,7 +743,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 depth = iterationCount;
                 nodeCount = NodeCount();
                 keepValue = true;
-                formula.溿(ref this);
+                formula.ScheduleEvaluation(ref this);
                 return;
             }
             if (nodeCount > 0 && nodeCount == NodeCount()) {
@@ -1171,7 +1171,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 Worksheet.ArrayGuard[] guards = ChainHead.폕();
                 int slot = ChainHead.퉫();
                 guards[slot].MarkEvaluating();
-                links[linkIndex].퉫().矰(ref this);
+                links[linkIndex].퉫().EvaluateIntoCell(ref this);
                 guards[slot].ClearEvaluating();
                 linkIndex = guards[slot].CellIndex;
                 links = this.Chains;
@@ -1218,7 +1218,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 int current = row;
                 currentRow = current;
                 this.SetBaseRow(current);
-                links[linkIndex].퉫().矰(ref this);
+                links[linkIndex].퉫().EvaluateIntoCell(ref this);
                 row = row + 1;
                 remaining = remaining - 1;
                 passes++;

@@ -335,9 +335,9 @@ internal class Validation
 		return CastChecked<SpreadsheetGear.Shapes.IShape, ShapeFactory.ShapeImpl>(shape, name);
 	}
 
-	internal static 沥 ToImpl(SpreadsheetGear.Charts.IChart chart, string name)
+	internal static ChartImpl ToImpl(SpreadsheetGear.Charts.IChart chart, string name)
 	{
-		return CastChecked<SpreadsheetGear.Charts.IChart, 沥>(chart, name);
+		return CastChecked<SpreadsheetGear.Charts.IChart, ChartImpl>(chart, name);
 	}
 
 	internal static ShapeRange ToImpl(SpreadsheetGear.Shapes.IShapeRange shapeRange, string name)

@@ -247,7 +247,7 @@ internal interface IBufferFiller {
     /// constrained calls without boxing. position is passed by ref so the caller sees how far the
     /// fill advanced.
     /// </summary>
-    void Fill<TItem, TKey>(ref FreeListArray<TItem, TKey> buffer, TItem[] items, int start, int count, ref int position, int first, int last) where TKey : struct, 㤃;
+    void Fill<TItem, TKey>(ref FreeListArray<TItem, TKey> buffer, TItem[] items, int start, int count, ref int position, int first, int last) where TKey : struct, IFreeListLimits;
 }
 internal enum PlacementKind : int {
     Value0 = 0,
@@ -276,7 +276,7 @@ internal interface IChartHost {
     [SpecialName]
     SpreadsheetGear.Charts.IChart GetChart();
     [SpecialName]
-    沥.ChartFormatState GetFormatState();
+    ChartImpl.ChartFormatState GetFormatState();
     void Attach(object target);
     void Detach(object target);
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
@@ -312,20 +312,20 @@ internal delegate void RefAction<T>(ref T value);
 /// A block of a row's cell items: its anchor, first and last column (쳃/쵸/츭), itself as a segment
 /// (쾗), its underlying entry if any (컢), its outer box (큌), measuring and drawing.
 /// </summary>
-internal interface 䗂 : 䑘 {
+internal interface ILayoutBlock : 䑘 {
     [SpecialName]
-    int 쳃();
+    int GetAnchorRow();
     [SpecialName]
     int 쵸();
     [SpecialName]
     int 츭();
     [SpecialName]
-    䟡 쾗();
+    CellTextSegment GetSegment();
     [SpecialName]
-    CellEntry 컢();
-    헹 큌();
-    bool 쪤(RenderPass state);
-    void 뽔(RenderContext context, ScanContext target);
+    CellEntry GetEntry();
+    헹 GetOuterBounds();
+    bool RefreshBlock(RenderPass state);
+    void DrawBlock(RenderContext context, ScanContext target);
 }
 /// <summary>
 /// The list of a row's blocks: its segments (쑇()), entries (쓼()), count (얱()), the block at an
@@ -333,19 +333,19 @@ internal interface 䗂 : 䑘 {
 /// (쑇(int, int)) and resetting.
 /// </summary>
 [DefaultMember("Item")]
-internal interface 䙷 {
+internal interface ILayoutBlockList {
     [SpecialName]
-    䟡.SegmentCollection 쑇();
+    CellTextSegment.SegmentCollection GetSegments();
     [SpecialName]
-    CellEntry.EntryList 쓼();
+    CellEntry.EntryList GetEntries();
     [SpecialName]
-    int 얱();
+    int GetCount();
     [SpecialName]
-    䗂 쑇(int index);
+    ILayoutBlock GetItem(int index);
     [SpecialName]
-    void 쑇(int index, 䗂 item);
-    CellEntry 쑇(RenderPass state);
-    void 쑇(int start, int delta);
+    void SetItem(int index, ILayoutBlock item);
+    CellEntry AcquireEntry(RenderPass state);
+    void RemoveBlocks(int start, int delta);
     void Reset(int count);
 }
 internal interface IPackage : IDisposable {

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.CustomFunctions;
 
-internal sealed partial class CalcEngine : 鲴
+internal sealed partial class CalcEngine : ChainGroup
 {
   internal partial struct CalcContext
   {
@@ -64,7 +64,7 @@ internal sealed partial class CalcEngine : 鲴
           // means evaluation was diverted to another chain or deferred. When the formula requires
           // it, the sheet chain is checked first, using a non-short-circuit &, so the formula is
           // always evaluated.
-          壔.Formula2.qw prepared = formula.IsVolatile() ? CheckChain(this.ActiveReferences.Shadowed) & formula.枭(ref this, count, mode, false) : formula.枭(ref this, count, mode, false);
+          壔.Formula2.qw prepared = formula.IsVolatile() ? CheckChain(this.ActiveReferences.Shadowed) & formula.Prepare(ref this, count, mode, false) : formula.Prepare(ref this, count, mode, false);
           // A formula that reads no cell is diverted from nothing on the root chain, which is
           // emptied after each calculation; it goes to the chain of its column, as one reading its
           // own column does (Worksheet.AdvanceChain), where a full calculation reaches it.
@@ -303,14 +303,14 @@ internal sealed partial class CalcEngine : 鲴
           if (evaluate)
           {
             this.ResetPosition(current.Owner, row);
-            if (current.퉫().뽔(ref this, count))
+            if (current.퉫().EvaluateRows(ref this, count))
               return true;
           }
         }
         else if (count == 1)
         {
           this.ResetPosition(current.Owner, row);
-          current.퉫().矰(ref this);
+          current.퉫().EvaluateIntoCell(ref this);
         }
         current.ResetCursor();
         if ((link = current.헴()) <= 0)
@@ -336,7 +336,7 @@ internal sealed partial class CalcEngine : 鲴
         SnapshotCell = node.Next();
         this.SetNavigator(in node);
         node.쭙();
-        node.삾().矰(ref this);
+        node.삾().EvaluateIntoCell(ref this);
         node.짯();
         node.쪤();
         node = SnapshotCell;
@@ -369,7 +369,7 @@ internal sealed partial class CalcEngine : 鲴
         double before = node.GetValueKind() == Worksheet.CellAlignmentKind.Number ? node.GetNumber() : 0d;
         this.SetNavigator(in node);
         node.쭙();
-        node.삾().矰(ref this);
+        node.삾().EvaluateIntoCell(ref this);
         node.짯();
         node.쪤();
         Worksheet.CellAlignmentKind kind = node.GetValueKind();
@@ -419,13 +419,13 @@ internal sealed partial class CalcEngine : 鲴
         if (chain.GetKindClass() > this.GetCursor().GetKindClass())
         {
           SetActiveChain(chain, 0);
-          return 壔.Formula2.qw.뽔;
+          return 壔.Formula2.qw.Prepared;
         }
       }
       else if (!ReferenceEquals(chain, this.GetCursor()))
       {
         SetActiveChain(chain, 0);
-        return 壔.Formula2.qw.뽔;
+        return 壔.Formula2.qw.Prepared;
       }
       return 壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾;
     }
@@ -497,13 +497,13 @@ internal sealed partial class CalcEngine : 鲴
     private void UnwindAll()
     {
       while (this.nodeCount > 0)
-        this.nodes[this.nodeCount - 1].㬢(ref this);
+        this.nodes[this.nodeCount - 1].UnwindToken(ref this);
     }
 
     internal void UnwindTo(int level)
     {
       while (this.nodeCount > level)
-        this.nodes[this.nodeCount - 1].㬢(ref this);
+        this.nodes[this.nodeCount - 1].UnwindToken(ref this);
     }
 
     private void AttachChain(CalcChain chain)
@@ -543,7 +543,7 @@ internal sealed partial class CalcEngine : 鲴
       chain.SetBitFive();
     }
 
-    private void SplitChains(鵩 level)
+    private void SplitChains(CalcChainKind level)
     {
       ref CellColumn.Navigator position = ref ChainHead;
       int next = iterationCount - 1;
@@ -572,8 +572,8 @@ internal sealed partial class CalcEngine : 鲴
     {
       PrepareCurrent();
       int count = NodeCount();
-      this.PushToken((壔.Formula2)壔.書.삾);
-      CurrentCell.삾().溿(ref this);
+      this.PushToken((壔.Formula2)壔.ChainedFormula.EvaluationMarker);
+      CurrentCell.삾().ScheduleEvaluation(ref this);
       if (CurrentCell.얱().HasBitEight())
         CurrentCell.얱().SetBitSeven();
       if (count == 0)
@@ -757,10 +757,10 @@ internal sealed partial class CalcEngine : 鲴
       {
         if (!compiler.state.ChainHead.흞())
         {
-          壔.忦 arrayFormula = compiler.state.ChainHead.삾() as 壔.忦;
+          壔.RangeFormula arrayFormula = compiler.state.ChainHead.삾() as 壔.RangeFormula;
           if (arrayFormula != null)
           {
-            GridRect range = arrayFormula.嫳();
+            GridRect range = arrayFormula.GetRange();
             formulaRowIndex = range.MinRow;
             formulaColumnIndex = range.MinColumn;
             rowIndex = range.MaxRow;
@@ -956,7 +956,7 @@ internal sealed partial class CalcEngine : 鲴
         int row = startRow + i * chunkSize;
         int count = Math.Min(links[linkIndex].End - row + 1, chunkSize);
         threadName.state.Reset(links[linkIndex].Owner, row);
-        if (threadName.state.ChainHead.삾().뽔(ref threadName.state, count))
+        if (threadName.state.ChainHead.삾().EvaluateRows(ref threadName.state, count))
           state.Break();
         return threadName;
       }

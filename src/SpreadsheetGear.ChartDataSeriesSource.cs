@@ -6,7 +6,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	internal interface IChartHost
 	{
 		[System.Runtime.CompilerServices.SpecialName]
-		沥 GetChart();
+		ChartImpl GetChart();
 
 		[System.Runtime.CompilerServices.SpecialName]
 		string GetSeriesText();
@@ -106,7 +106,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 沥 GetWorkbookCalc()
+	internal ChartImpl GetWorkbookCalc()
 	{
 		return host.GetChart();
 	}
@@ -126,11 +126,11 @@ internal class ChartSeries : 壔.IFormulaOwner
 	/// </summary>
 	private static bool IsReferenceFormula(Formula2 node)
 	{
-		while (node != null && (node.턁() == 儍.쀉.츭 || node.턁() == 儍.쀉.턁))
+		while (node != null && (node.GetCode() == 儍.쀉.츭 || node.GetCode() == 儍.쀉.턁))
 			node = node.GetChild(0);
 		if (node == null)
 			return false;
-		int code = (int)node.턁();
+		int code = (int)node.GetCode();
 		if (code == (int)儍.쀉.짯 || code == (int)儍.쀉.쪤 || code == (int)儍.쀉.쭙)
 			return true;
 		if (code < 32 || code >= 128)
@@ -295,19 +295,19 @@ internal class ChartSeries : 壔.IFormulaOwner
 	[System.Runtime.CompilerServices.SpecialName]
 	internal 坪 GetWorkbookModel()
 	{
-		return GetWorkbookCalc().턁();
+		return GetWorkbookCalc().GetWorkbook();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal 꼖 GetWorkbookState()
 	{
-		return GetWorkbookCalc().큌();
+		return GetWorkbookCalc().GetWorkbookSet();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal Worksheet GetSheet()
 	{
-		return GetWorkbookCalc().쾗();
+		return GetWorkbookCalc().GetSheet();
 	}
 
 	[System.Diagnostics.Conditional("DEBUG")]
@@ -350,7 +350,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			return cache.GetNumberFormat(index);
 		}
-		return GetWorkbookCalc().왦();
+		return GetWorkbookCalc().GetGeneralFormat();
 	}
 
 	internal void Detach(Worksheet sheet)
@@ -386,7 +386,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		if (formula != null)
 		{
-			formula.堟(GetFormulaContext());
+			formula.ReleaseUse(GetFormulaContext());
 			formula = null;
 		}
 	}
@@ -404,7 +404,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			{
 				// The new formula takes its reference before the old one is released. This order
 				// keeps a formula that both sides share alive through the swap.
-				newFormula.啋();
+				newFormula.AddUse();
 			}
 			ReleaseFormula();
 			formula = newFormula;
@@ -427,7 +427,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			// The copied formula gets its own reference, and the copier's engine ends the parse so
 			// nothing from this copy carries into the next one (as ObjRecord's formula clone).
 			formula = copier.뽔(source.formula, 0, 0, 0, 0, 矰.쀉, GetSheet(), false);
-			formula.啋();
+			formula.AddUse();
 			copier.얱().EndParse();
 		}
 		if (source.numberFormat != null)
@@ -469,7 +469,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		if (!IsRefKind())
 		{
-			GetWorkbookCalc().뽔(着.셳 | 着.쀉 | 着.숨);
+			GetWorkbookCalc().MarkChanged(着.셳 | 着.쀉 | 着.숨);
 		}
 	}
 
@@ -506,7 +506,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			numberFormat = null;
 			return;
 		}
-		NumberFormat format = GetWorkbookCalc().뽔(handler.formatCode, true);
+		NumberFormat format = GetWorkbookCalc().FindFormat(handler.formatCode, true);
 		if (format == null)
 		{
 			handler.Reader.ThrowCorrupt();
@@ -524,7 +524,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			return;
 		}
 		writer.WriteStartElement(extended ? "cx" : "c", "numFmt");
-		沥 chart = GetWorkbookCalc();
+		ChartImpl chart = GetWorkbookCalc();
 		NumberFormat format;
 		bool sourceLinked;
 		if (hasFormat)
@@ -534,10 +534,10 @@ internal class ChartSeries : 壔.IFormulaOwner
 		}
 		else
 		{
-			format = chart.왦();
+			format = chart.GetGeneralFormat();
 			sourceLinked = true;
 		}
-		EscapedNameBuffer formatCode = chart.뽔(format, true);
+		EscapedNameBuffer formatCode = chart.GetFormatCode(format, true);
 		writer.WriteTextAttribute("formatCode", ref formatCode);
 		writer.WriteBoolAttribute("sourceLinked", sourceLinked);
 		writer.WriteEndElement();
@@ -803,7 +803,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			newFormula = ParseFormula(engine, reader.GetDefaultMode(), formulaText, referenceStyle);
 			if (newFormula != null)
 			{
-				newFormula.啋();
+				newFormula.AddUse();
 				parsed = true;
 			}
 		}
@@ -828,7 +828,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 				}
 				else
 				{
-					newFormula.堟(engine);
+					newFormula.ReleaseUse(engine);
 				}
 			}
 		}
@@ -885,7 +885,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		if (length != 0)
 		{
 			formula = stream.Document.calcEngine.ParseFormula(length, stream, (壔.䭥)null, false, false, 矰.쀉, stream.CurrentContext, true, false, false, false);
-			formula.啋();
+			formula.AddUse();
 		}
 		else
 		{
@@ -946,7 +946,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			stream.BeginRecord(BiffRecordStream.RecordType.SeriesText);
 			((BiffStreamBase)stream).WriteUInt16(0);
 			stream.TextBuilder.숨(seriesText);
-			GetWorkbookCalc().뽔(stream, ref stream.TextBuilder);
+			GetWorkbookCalc().WriteBiffString(stream, ref stream.TextBuilder);
 			stream.EndRecord();
 		}
 	}
@@ -1074,8 +1074,8 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		if (formula != null)
 		{
-			沥 chart = GetWorkbookCalc();
-			EscapedNameBuffer buffer = chart.큌().addressBuffer;
+			ChartImpl chart = GetWorkbookCalc();
+			EscapedNameBuffer buffer = chart.GetWorkbookSet().addressBuffer;
 			buffer.SetLength(0);
 			// Cached values are joined with single spaces. For example, three cells "Q1", "Q2" and
 			// "Q3" give "Q1 Q2 Q3". With a formula this expects a cache to exist.
@@ -1084,7 +1084,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			{
 				壔.CalcValue value = cache.GetValue(i);
 				NumberFormat format = cache.GetNumberFormat(i);
-				chart.뽔(value, format, ref buffer);
+				chart.AppendFormattedValue(value, format, ref buffer);
 				if (i < count - 1)
 				{
 					buffer.Append(' ');
@@ -1228,7 +1228,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 				newFormula = ParseFormula(engine, hostState.GetLocale(), value, hostState.GetReferenceStyle());
 				if (newFormula != null)
 				{
-					newFormula.啋();
+					newFormula.AddUse();
 					CalcEngine.CompilerState compilerState = engine.GetFrame();
 					// The formula is bound on the chart's sheet to learn whether it spans several
 					// areas or yields text. Those flags decide whether this part of the series
@@ -1277,7 +1277,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 					}
 					else
 					{
-						newFormula.堟(engine);
+						newFormula.ReleaseUse(engine);
 					}
 				}
 			}

@@ -129,7 +129,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 // protection, because selecting is not an edit.
                 this.CheckSheetValid();
                 Worksheet.CheckShapeEditable(this);
-                沥 clientChart = ClientChart;
+                ChartImpl clientChart = ClientChart;
                 // Selection throws when the shape's own chart protects selection or when the chart
                 // hosting this shape protects selection.
                 if (HasChart && Chart.ProtectSelection || clientChart != null && clientChart.IsSelectionProtected()) {
@@ -190,11 +190,11 @@ internal partial class ShapeFactory : IDrawingNode {
                     return _shapes.GetOwner();
                 }
             }
-        internal 沥 ClientChart {
+        internal ChartImpl ClientChart {
                 get {
                     // This is null when the client is not a chart, for example when it is a
                     // worksheet.
-                    return (object)Client as 沥;
+                    return (object)Client as ChartImpl;
                 }
             }
         internal ShapeFactory.ShapeClientKind ClientType {
@@ -509,7 +509,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 copy._id = id;
                 copy._shapeID = shapeID;
                 if (_chart != null) {
-                    copy._chart = _chart.뽔(worksheet, copy);
+                    copy._chart = _chart.Clone(worksheet, copy);
                 }
                 if (_childShapes != null) {
                     // Children are cloned into the new group and linked to the parent group's
@@ -594,7 +594,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _obj.UpdateReferences(request);
                 }
                 if (_chart != null) {
-                    _chart.뽔(request);
+                    _chart.Remap(request);
                 }
                 if (_clientAnchor != null) {
                     _clientAnchor.ApplyRangeChange(request);
@@ -620,7 +620,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _obj.Revalidate();
                 }
                 if (_chart != null) {
-                    _chart.쟐();
+                    _chart.CommitCachedState();
                 }
             }
         internal void Detach() {
@@ -631,7 +631,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _obj.ResetRefresh();
                 }
                 if (_chart != null) {
-                    _chart.종();
+                    _chart.ResetCachedState();
                 }
             }
         internal bool IsComment {
@@ -680,14 +680,14 @@ internal partial class ShapeFactory : IDrawingNode {
             }
         private void NotifyChart(bool first, bool second) {
             if (_chart != null) {
-                _chart.쀉(first, second);
+                _chart.UpdateUserShapes(first, second);
             }
         }
-        internal 沥 EnsureChart() {
+        internal ChartImpl EnsureChart() {
                 if (_chart != null) {
                     return _chart;
                 }
-                return _chart = new 沥(Worksheet, this);
+                return _chart = new ChartImpl(Worksheet, this);
             }
         internal ShapeFactory.ShapeImpl.ChildShapeCollection EnsureChildShapes(ShapeFactory.ShapeImpl.ChildShapeCollection parentList) {
                 if (_childShapes != null) {
@@ -901,7 +901,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _childShapes.UpdateLayoutState(ref printArea);
                 }
                 if (_chart != null) {
-                    _chart.뽔(ref printArea);
+                    _chart.ResetUserShapeLayout(ref printArea);
                 }
             }
         internal int ObjID {

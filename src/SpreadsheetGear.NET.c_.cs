@@ -407,8 +407,8 @@ internal partial class ShapeFactory : IDrawingNode
 			internal ShapeImpl CreateChart(double left, double top, double width, double height)
 			{
 				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
-				shapeImpl._chart = new 沥(GetWorkbook(), shapeImpl);
-				shapeImpl._chart.뽔(裭.뽔);
+				shapeImpl._chart = new ChartImpl(GetWorkbook(), shapeImpl);
+				shapeImpl._chart.Initialize(裭.뽔);
 				shapeImpl.ApplyDefaultProperties(false);
 				return shapeImpl;
 			}
@@ -416,8 +416,8 @@ internal partial class ShapeFactory : IDrawingNode
 			internal void LoadChart(BiffRecordStream source)
 			{
 				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, 0.0, 0.0, 0.0, 0.0, false);
-				shapeImpl._chart = new 沥(GetWorkbook(), shapeImpl);
-				shapeImpl._chart.숨(source);
+				shapeImpl._chart = new ChartImpl(GetWorkbook(), shapeImpl);
+				shapeImpl._chart.ReadBiff(source);
 				shapeImpl.ApplyDefaultProperties(false);
 			}
 

@@ -234,7 +234,7 @@ internal class DateAxisScale
     this.axis = A_0;
     this.categoryData = A_1.GetCache();
     this.pointCount = A_2;
-    this.date1904 = this.axis.GetChart().턁().Date1904;
+    this.date1904 = this.axis.GetChart().GetWorkbook().Date1904;
     double minValue = this.GetCategoryData().GetMinimum();
     double maxValue = this.GetCategoryData().GetMaximum();
     if (this.pointCount < this.GetDataCount())
@@ -342,7 +342,7 @@ internal class DateAxisScale
 }
 internal class 默 : ChartFormat.IFormatSource
 {
-  private 沥 chart;
+  private ChartImpl chart;
 
   private ChartFormat format;
 
@@ -352,13 +352,13 @@ internal class 默 : ChartFormat.IFormatSource
 
   private FrameOptions options;
 
-  沥 ChartFormat.IFormatSource.GetChart() => this.쑇();
+  ChartImpl ChartFormat.IFormatSource.GetChart() => this.쑇();
 
-  痖 ChartFormat.IFormatSource.GetParts() => 痖.쀉 | 痖.삾;
+  ChartFormatParts ChartFormat.IFormatSource.GetParts() => ChartFormatParts.Fill | ChartFormatParts.Line;
 
-  void ChartFormat.IFormatSource.Prepare(痖 A_0)
+  void ChartFormat.IFormatSource.Prepare(ChartFormatParts A_0)
   {
-    if ((A_0 & 痖.쀉) == 0 || this.쎒() != 蠸.쀉)
+    if ((A_0 & ChartFormatParts.Fill) == 0 || this.쎒() != 蠸.쀉)
       return;
     this.쑇().ᾏ();
   }
@@ -387,7 +387,7 @@ internal class 默 : ChartFormat.IFormatSource
         A_1 = 酩.뽔;
         break;
       case 蠸.쀉:
-        A_1 = !this.쑇().GetTypeState().뽔() ? 酩.뽔 : 酩.쀉;
+        A_1 = !this.쑇().GetTypeState().HasAxesIn2D() ? 酩.뽔 : 酩.쀉;
         break;
       default:
         A_1 = 酩.쀉;
@@ -418,7 +418,7 @@ internal class 默 : ChartFormat.IFormatSource
 
   internal ChartFormat 쓼() => this.format;
 
-  internal 沥 쑇() => this.chart;
+  internal ChartImpl 쑇() => this.chart;
 
   internal 蠸 쎒() => this.kind;
 
@@ -443,7 +443,7 @@ internal class 默 : ChartFormat.IFormatSource
 
   internal void 셳()
   {
-    this.chart = (沥) null;
+    this.chart = (ChartImpl) null;
     this.format = (ChartFormat) null;
   }
 
@@ -518,7 +518,7 @@ internal class 默 : ChartFormat.IFormatSource
     A_0.WriteEnd();
   }
 
-  internal 默(沥 A_0, 蠸 A_1)
+  internal 默(ChartImpl A_0, 蠸 A_1)
   {
     this.chart = A_0;
     this.kind = A_1;
@@ -568,7 +568,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       this.뽔();
       ChartHelper.Validate(value);
       this.SetPosition(value);
-      this.NotifyChanged(跛.Legend, 着.쀉 | 着.숨);
+      this.NotifyChanged(ChartChangeKind.Legend, 着.쀉 | 着.숨);
     }
   }
 
@@ -600,15 +600,15 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   void DataLabelFormat.IDataLabelOptions.OnTextChanged()
   {
-    this.GetChart().찎();
-    this.NotifyChanged(跛.Legend, 着.쀉 | 着.숨);
+    this.GetChart().UpdateSeriesData();
+    this.NotifyChanged(ChartChangeKind.Legend, 着.쀉 | 着.숨);
   }
 
   void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord A_0)
   {
   }
 
-  沥 ElementLayout.ILayoutHost.Chart => this.GetChart();
+  ChartImpl ElementLayout.ILayoutHost.Chart => this.GetChart();
 
   bool ElementLayout.ILayoutHost.IsXlsLayoutNeeded => true;
 
@@ -616,7 +616,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   internal ChartFormat GetFormat() => this.area.쓼();
 
-  internal 沥 GetChart() => this.area.쑇();
+  internal ChartImpl GetChart() => this.area.쑇();
 
   internal 默 GetArea() => this.area;
 
@@ -823,9 +823,9 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     A_0.WriteEnd();
   }
 
-  internal void 뽔() => this.GetChart().쪤();
+  internal void 뽔() => this.GetChart().CheckReadable();
 
-  private void NotifyChanged(跛 A_0, 着 A_1) => this.GetChart().뽔(A_0, A_1);
+  private void NotifyChanged(ChartChangeKind A_0, 着 A_1) => this.GetChart().NotifyChanged(A_0, A_1);
 
   /// <summary>
   /// Left, Right and Corner stack entries vertically; Top and Bottom lay them out horizontally.
@@ -849,7 +849,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.GetLayout().IsSpecialCustom = true;
   }
 
-  internal ChartLegend(沥 A_0, 蠸 A_1)
+  internal ChartLegend(ChartImpl A_0, 蠸 A_1)
   {
     this.area = new 默(A_0, A_1);
     this.text = new DataLabelFormat(A_0, (DataLabelFormat.IDataLabelOptions) this);
@@ -858,7 +858,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   internal class akv : DataLabelFormat.IDataLabelOptions
   {
-    private 沥 chart;
+    private ChartImpl chart;
     private DataLabelFormat text;
     private bool marked;
 
@@ -866,7 +866,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
     int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
-    FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.chart.픿().text.TextRunFormat;
+    FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.chart.GetLegend().text.TextRunFormat;
 
     string DataLabelFormat.IDataLabelOptions.GetAutoText() => (string) null;
 
@@ -902,7 +902,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     internal void Release(Worksheet A_0)
     {
       this.ReleaseText(A_0);
-      this.chart = (沥) null;
+      this.chart = (ChartImpl) null;
     }
 
     internal void UpdateReferences(壔.䳏 A_0)
@@ -935,7 +935,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       if (source != null)
         this.EnsureText(false).CopyFrom(source, A_1);
       else
-        this.ReleaseText(this.chart.쾗());
+        this.ReleaseText(this.chart.GetSheet());
       this.marked = A_0.marked;
     }
 
@@ -1003,22 +1003,22 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       return this.text;
     }
 
-    internal akv(沥 A_0) => this.chart = A_0;
+    internal akv(ChartImpl A_0) => this.chart = A_0;
   }
 }
 internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Charts.IGridlines, SpreadsheetGear.Charts.IHiLoLines, SpreadsheetGear.Charts.ILeaderLines, SpreadsheetGear.Charts.ISeriesLines, ChartFormat.IFormatSource
 {
-  private 沥 chart;
+  private ChartImpl chart;
 
   private ChartFormat format;
 
   public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.format;
 
-  沥 ChartFormat.IFormatSource.GetChart() => this.chart;
+  ChartImpl ChartFormat.IFormatSource.GetChart() => this.chart;
 
-  痖 ChartFormat.IFormatSource.GetParts() => 痖.삾;
+  ChartFormatParts ChartFormat.IFormatSource.GetParts() => ChartFormatParts.Line;
 
-  void ChartFormat.IFormatSource.Prepare(痖 A_0)
+  void ChartFormat.IFormatSource.Prepare(ChartFormatParts A_0)
   {
   }
 
@@ -1058,7 +1058,7 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
 
   internal void Dispose()
   {
-    this.chart = (沥) null;
+    this.chart = (ChartImpl) null;
     this.format = (ChartFormat) null;
   }
 
@@ -1087,7 +1087,7 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
 
   internal void WriteBiff(BiffRecordStream A_0) => this.format.WriteLineFormat(A_0);
 
-  internal LinesFormat(沥 A_0)
+  internal LinesFormat(ChartImpl A_0)
   {
     this.chart = A_0;
     this.format = new ChartFormat((ChartFormat.IFormatSource) this);

@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class AutoFilterImpl : SpreadsheetGear.IAutoFilter
 	{
@@ -1142,10 +1142,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void NotifyChanged()
 		{
-			owner.쑇();
+			owner.MarkPending();
 			owner.RefreshFiltersIfNeeded(); // V1 흞() = V0 뾯 (the map's pair), V3 ꜳ()
 			owner.dirtyState.MarkRowsChanged(false);
-			GetRange().OnChanged(躐.AutoFilter);
+			GetRange().OnChanged(RangeChangeKind.AutoFilter);
 		}
 
 		internal CellRange GetRange()

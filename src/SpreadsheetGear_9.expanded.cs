@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IBaseEquatable<Worksheet>, ITab, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IBaseEquatable<Worksheet>, ITab, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner
 {
   internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
   {
@@ -195,7 +195,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           壔.Formula2 formula = engine.Parse(context, formulaText, sheet, row, column, 矰.뽔, style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
           if (formula == null)
             throw new ArgumentException("Invalid conditional format formula.");
-          formula.啋();
+          formula.AddUse();
           engine.EndParse();
           return formula;
         }
@@ -238,7 +238,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           else
             throw new InvalidOperationException(string.Format("Conditional format text limited to {0} characters.", (object) byte.MaxValue));
         }
-        result.啋();
+        result.AddUse();
         return result;
       }
       return (壔.Formula2) null;
@@ -359,7 +359,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       private const uint IconFlag = 131072;
       private const uint DataBarFlag = 262144;
       private string identifier;
-      private 潴 dxfStyle;
+      private DifferentialFormat dxfStyle;
       private FormatConditionOperator formatOperator;
       private ContainsOperator containsOperator;
       private TimePeriods timePeriod;
@@ -394,7 +394,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           if (object.ReferenceEquals((object) newOwner, (object) this.owner) & shareFormat)
           {
             copy.dxfStyle = this.dxfStyle;
-            ((SharedItem<潴, 潴.DifferentialFormatCollection>) this.dxfStyle).AddReference();
+            ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>) this.dxfStyle).AddReference();
             copy.UpdateFlags();
           }
           else
@@ -533,7 +533,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             壔.Formula2 formula = this.formula2.뽔();
             // Text rules whose second formula is not of the plain text kind are flagged, which
             // IsSupported then rejects.
-            if (formula != null && formula.턁() != 壔.儍.쀉.쾗)
+            if (formula != null && formula.GetCode() != 壔.儍.쀉.쾗)
               return ConditionFlags.Extension;
             break;
           case FormatConditionType.ColorScale:
@@ -777,7 +777,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         workbook.formulaBuffer.윛(0);
         if (formula != null)
         {
-          formula.턁();
+          formula.GetCode();
           if (!a1Style)
             workbook.formulaBuffer.삾('=');
           if (formula != null)
@@ -793,7 +793,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         if (this.conditionType == FormatConditionType.TextString)
         {
           壔.Formula2 formula = this.formula2.뽔();
-          if (formula != null && formula.턁() == 壔.儍.쀉.쾗)
+          if (formula != null && formula.GetCode() == 壔.儍.쀉.쾗)
             return ((壔.TextConstant) (object) formula).뽔();
         }
         return EscapedNameBuffer.SharedScratch;

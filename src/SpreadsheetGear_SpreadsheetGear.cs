@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
-internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
+internal struct FreeListArray<T, TLimits> where TLimits : struct, IFreeListLimits
 {
 	private static TLimits limits;
 
@@ -40,12 +40,12 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 
 	internal static int SoftCapacity
 	{
-		get { return limits.찎(); }
+		get { return limits.GetSoftCapacity(); }
 	}
 
 	internal static int MaxCapacity
 	{
-		get { return limits.쳃(); }
+		get { return limits.GetMaxCapacity(); }
 	}
 
 	internal bool IsDetached
@@ -95,12 +95,12 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		usedEnd = 0;
 	}
 
-	internal int Allocate(int count, 㡎 copier)
+	internal int Allocate(int count, IStorageRelocator copier)
 	{
 		return Allocate(count, 0, ref unusedIndex, copier);
 	}
 
-	private int Allocate(int count, int keep, ref int movedStart, 㡎 copier)
+	private int Allocate(int count, int keep, ref int movedStart, IStorageRelocator copier)
 	{
 		// Fast path: when count more cells fit past usedEnd, the allocation is simply appended
 		// there. The long casts keep usedEnd + count from overflowing int near MaxCapacity.
@@ -185,7 +185,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		return start;
 	}
 
-	internal int Resize(int start, int oldLength, int newLength, 㡎 copier)
+	internal int Resize(int start, int oldLength, int newLength, IStorageRelocator copier)
 	{
 		if (newLength > oldLength)
 		{
@@ -198,12 +198,12 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		return start;
 	}
 
-	internal void Attach<TOther, TOtherLimits>(T[] items, ref FreeListArray<TOther, TOtherLimits> other, int count) where TOtherLimits : struct, 㤃
+	internal void Attach<TOther, TOtherLimits>(T[] items, ref FreeListArray<TOther, TOtherLimits> other, int count) where TOtherLimits : struct, IFreeListLimits
 	{
 		Items = items;
 	}
 
-	internal int Grow(int start, int oldLength, int newLength, 㡎 copier)
+	internal int Grow(int start, int oldLength, int newLength, IStorageRelocator copier)
 	{
 		if (oldLength == 0)
 		{
@@ -307,7 +307,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		return result;
 	}
 
-	internal void Expand(int count, int freeTotal, int keep, ref int movedStart, 㡎 copier)
+	internal void Expand(int count, int freeTotal, int keep, ref int movedStart, IStorageRelocator copier)
 	{
 		int usedCount = Items.Length - freeTotal;
 		// Growth factor is 7/4 (len * 7 >> 2), clamped to SoftCapacity the first time it is
@@ -342,7 +342,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		if (copier != null)
 		{
 			T[] array = new T[capacity];
-			copier.삾<T, TLimits>(ref this, array, 0, movedStart, ref movedStart, count, newUsed);
+			copier.MoveItems<T, TLimits>(ref this, array, 0, movedStart, ref movedStart, count, newUsed);
 			freeRangeCount = 0;
 			freeRanges = null;
 			Items = array;
@@ -478,7 +478,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		}
 	}
 
-	internal void Compact(㡎 copier)
+	internal void Compact(IStorageRelocator copier)
 	{
 		int count = usedEnd;
 		for (int i = 0; i < freeRangeCount; i++)
@@ -494,7 +494,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 				if (freeRangeCount != 0)
 				{
 					T[] array = new T[count];
-					copier.삾<T, TLimits>(ref this, array, 0, unusedIndex, ref unusedIndex, 0, 0);
+					copier.MoveItems<T, TLimits>(ref this, array, 0, unusedIndex, ref unusedIndex, 0, 0);
 					Items = array;
 				}
 				else
@@ -539,7 +539,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		limits = Activator.CreateInstance<TLimits>();
 	}
 
-	internal class CopyCallbackAdapter : 㡎
+	internal class CopyCallbackAdapter : IStorageRelocator
 	{
 		private CopyCallback callback;
 
@@ -548,7 +548,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 			this.callback = callback;
 		}
 
-		void 㡎.삾<TItem, TItemLimits>(ref FreeListArray<TItem, TItemLimits> source, TItem[] target, int targetIndex, int movedStart, ref int movedTarget, int count, int newUsed)
+		void IStorageRelocator.MoveItems<TItem, TItemLimits>(ref FreeListArray<TItem, TItemLimits> source, TItem[] target, int targetIndex, int movedStart, ref int movedTarget, int count, int newUsed)
 		{
 			callback((T[])(object)target, targetIndex, movedStart, ref movedTarget, count, newUsed);
 		}

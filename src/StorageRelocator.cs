@@ -2,7 +2,7 @@
 /// Moves a free-list array's items into a new buffer when the array grows or is compacted; the
 /// owner of the items can move its own parallel data with them.
 /// </summary>
-internal interface 㡎
+internal interface IStorageRelocator
 {
-	void 삾<T, TLimits>(ref FreeListArray<T, TLimits> source, T[] target, int targetIndex, int movedStart, ref int movedTarget, int count, int newUsed) where TLimits : struct, 㤃;
+	void MoveItems<T, TLimits>(ref FreeListArray<T, TLimits> source, T[] target, int targetIndex, int movedStart, ref int movedTarget, int count, int newUsed) where TLimits : struct, IFreeListLimits;
 }

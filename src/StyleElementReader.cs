@@ -740,7 +740,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 				SpreadsheetGear.Themes.ColorSchemeIndex scheme = (SpreadsheetGear.Themes.ColorSchemeIndex)reader.ReadInt();
 				// The raw theme number goes through ColorSchemeMapper before it is stored as the
 				// index.
-				ColorSchemeMapper.뽔(ref scheme);
+				ColorSchemeMapper.SwapLightDark(ref scheme);
 				index = (int)scheme;
 				break;
 			}

@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable <Worksheet >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable <Worksheet >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
 	internal partial class CellRange : SpreadsheetGear.IRange , System.Collections.IEnumerable , SpreadsheetGear.IPrintable , SpreadsheetGear.IFactoryChild , SpreadsheetGear.IHyperlinks {
 		/// <summary>
 		/// Resolves an address relative to this range's top-left cell. The address may list several
@@ -127,7 +127,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// notice is raised only if some cell was actually rewritten.
 			set {
 				CheckAccess () ;
-				PrepareChange (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false ) ;
 				while (cursor .GetCurrentCell () !=null ) {
@@ -140,7 +140,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					cursor .MoveNext ();
 				}
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public bool AddIndentDefined {
@@ -279,8 +279,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				壔.Formula2 formula =((戅 )worksheet ).쎒 (area .MinRow ,area .MinColumn );
-				if (formula !=null &&壔.Formula2 .뽔 (formula .屝 () ))
-					return new CellRange (worksheet ,formula .嫳 () );
+				if (formula !=null &&壔.Formula2 .IsArrayOrDataTable (formula .GetArrayFormulaFlags () ))
+					return new CellRange (worksheet ,formula .GetRange () );
 				return null ;
 			}
 		}
@@ -396,8 +396,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// it is then copied to every area so relative references shift per cell.
 			set {
 				CheckAccess ();
-				PrepareChange (true ,false ,false ,true ,鸞 .뽔 );
-				躐 dirty = 躐 .쀉 ;
+				PrepareChange (true ,false ,false ,true ,SheetProtectionFlags .None );
+				RangeChangeKind dirty = RangeChangeKind .Values ;
 				int row =area .MinRow;
 				int col =area .MinColumn;
 				bool simple;
@@ -418,10 +418,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CheckAccess ();
 				// Unlike Formula, the third flag is true and the whole rectangle is passed, so one
 				// array formula covers the full area.
-				PrepareChange (true ,false ,true ,true ,鸞 .뽔 );
+				PrepareChange (true ,false ,true ,true ,SheetProtectionFlags .None );
 				if (!worksheet .EnterRangeValue (area .MinRow ,area .MinColumn ,area .MaxRow ,area .MaxColumn ,value ))
 					throw new ArgumentException ("Invalid array formula.");
-				OnChanged (躐 .쀉 );
+				OnChanged (RangeChangeKind .Values );
 			}
 		}
 		public bool FormulaHidden {
@@ -430,7 +430,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				PrepareChange (false, false, false, true, 鸞 .뽔 );
+				PrepareChange (false, false, false, true, SheetProtectionFlags .None );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .GetCurrentCell () !=null ) {
@@ -443,7 +443,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					cursor .MoveNext ();
 				}
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public bool FormulaHiddenDefined {
@@ -458,8 +458,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				PrepareChange (true ,false ,false ,true ,鸞 .뽔 );
-				躐 dirty = 躐 .쀉 ;
+				PrepareChange (true ,false ,false ,true ,SheetProtectionFlags .None );
+				RangeChangeKind dirty = RangeChangeKind .Values ;
 				bool simple;
 				if (!worksheet .EnterText (area .MinRow ,area .MinColumn ,value ,SpreadsheetGear.ReferenceStyle.R1C1 ,out simple ,true ))
 					throw new ArgumentException ("Invalid formula.") ;
@@ -542,7 +542,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				EnsureEntireRowsOrColumns ();
 				bool columns =IsColumnRange ();
 				// Bit 4 marks rows and bit 2 marks columns in the flags passed to the worksheet.
-				worksheet .CheckProtection ((鸞 )(uint )((IsRowRange ()?4:0 )|(columns?2:0)));
+				worksheet .CheckProtection ((SheetProtectionFlags )(uint )((IsRowRange ()?4:0 )|(columns?2:0)));
 				BeginChange (IsRowRange () ,columns ,false );
 				AreaEnumerator enumerator = new AreaEnumerator (this ,columns );
 				GridRect rect;
@@ -550,7 +550,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (columns ) worksheet .SetColumnsHidden (rect .MinColumn ,rect .MaxColumn ,value );
 					else worksheet .SetRowsHidden (rect .MinRow ,rect .MaxRow ,value );
 				}
-				OnChanged (躐 .식 );
+				OnChanged (RangeChangeKind .식 );
 			}
 		}
 		public SpreadsheetGear.HAlign HorizontalAlignment {
@@ -559,7 +559,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				PrepareChange (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				bool changed = false;
 				// Values outside the HAlign set are rejected before any cell is touched.
 				if (関 .뽔 (value )) {
@@ -574,7 +574,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						cursor .MoveNext ();
 					}
 					if (changed )
-						OnChanged (躐 .셳 );
+						OnChanged (RangeChangeKind .셳 );
 				}else
 					throw new ArgumentException ("Invalid HAlign value.") ;
 			}
@@ -597,7 +597,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// Distributed. For example, a centered cell given indent 2 becomes left-aligned.
 			set {
 				CheckAccess ();
-				PrepareChange (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				bool changed = false;
 				// This call checks the value's range before the loop runs.
 				関.얱 (value );
@@ -616,7 +616,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					cursor .MoveNext ();
 				}
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public SpreadsheetGear.IInterior Interior {
@@ -678,7 +678,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				PrepareChange (false, false, false, true ,鸞 .뽔 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .None );
 				bool changed =false ;
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .GetCurrentCell () !=null ) {
@@ -691,7 +691,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					cursor .MoveNext () ;
 				}
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public bool LockedDefined {
@@ -770,7 +770,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				PrepareChange (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				꼖 scratch =worksheet .ckb ;
 				// A null value is rejected. An empty string is replaced in the buffer before
 				// parsing.
@@ -799,7 +799,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// readable copy calls OnNumberFormatChanged() here, declared in no build).
 				InvalidateRows ();
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public NumberFormatType NumberFormatType {
@@ -839,7 +839,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				PrepareChange (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				// Accepts degrees from -90 to 90, plus 255. Any other value throws before any cell
 				// changes.
 				if (value >=-90 &&value <=90 ||value ==255 ) {
@@ -856,7 +856,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					if (changed ) {
 						InvalidateRows ();
-						OnChanged (躐 .셳 );
+						OnChanged (RangeChangeKind .셳 );
 					}
 				}else
 					throw new ArgumentOutOfRangeException ("Invalid Orientation.") ;
@@ -889,11 +889,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (value >=1 &&value <=8 ) {
 					EnsureEntireRowsOrColumns ();
 					if (IsRowRange () )
-						worksheet .CheckProtection (鸞 .셳 );
+						worksheet .CheckProtection (SheetProtectionFlags .AllowFormatRows );
 					if (IsColumnRange () )
-						worksheet .CheckProtection (鸞 .삾 );
+						worksheet .CheckProtection (SheetProtectionFlags .AllowFormatColumns );
 					SetOutlineLevel (value -1);
-					OnChanged (躐 .祲 );
+					OnChanged (RangeChangeKind .祲 );
 				}else
 					throw new ArgumentException ("OutlineLevel must be between 1 and 8.") ;
 			}
@@ -961,7 +961,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public void SetPrefixCharacter (char value ) {
 			CheckAccess ();
-			PrepareChange (true ,true ,false ,true ,鸞 .쀉 );
+			PrepareChange (true ,true ,false ,true ,SheetProtectionFlags .AllowFormatCells );
 			bool hasPrefix ;
 			if (value ==0L)
 				hasPrefix =false ;
@@ -981,7 +981,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				loData .MoveNext ();
 			}
 			if (changed )
-				OnChanged (躐 .셳 );
+				OnChanged (RangeChangeKind .셳 );
 		}
 		public bool PrefixCharacterDefined {
 			get {
@@ -1081,7 +1081,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				PrepareChange (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .GetCurrentCell () !=null ) {
@@ -1094,7 +1094,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					cursor .MoveNext ();
 				}
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public bool ShrinkToFitDefined {
@@ -1108,9 +1108,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				PrepareChange (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				if (ApplyStyle (((CellStyleRecord )value ).쑇 ()))
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		/// <summary>
@@ -1167,7 +1167,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// Copies the top-left cell's formula across every area, except when an area is just that
 		/// cell.
 		/// </summary>
-		private void CopyTopLeftFormula (bool loSimpleFormula ,ref 躐 loDirty ) {
+		private void CopyTopLeftFormula (bool loSimpleFormula ,ref RangeChangeKind loDirty ) {
 			int row =area .MinRow;
 			int col =area .MinColumn;
 			int i =0 ;

@@ -1,9 +1,9 @@
 /// <summary>
 /// A sheet whose tab has a colour: 쀉() reads it, 쀉(color) sets it.
 /// </summary>
-internal interface 豱
+internal interface ITabColorOwner
 {
-	毫 쀉();
+	毫 GetSheetTabColor();
 
-	void 쀉(毫 color);
+	void SetSheetTabColor(毫 color);
 }

@@ -71,10 +71,10 @@ internal class TextBlock : TextElement
 	{
 		// Glyphs are counted for every kind except Plain. Segment counts and glyph indexes stay
 		// zero for plain text.
-		state.SetActive(숨() != 샃.Plain);
+		state.SetActive(숨() != UIElementKind.Plain);
 		ParagraphLayout paragraph = GetParagraphLayout();
-		샃 marginKind = 숨();
-		얶.ParagraphList paragraphs = TextState();
+		UIElementKind marginKind = 숨();
+		TextElementRun.ParagraphList paragraphs = TextState();
 		FontInfo tallestFont = FindTallestFont(context, paragraphs);
 		TextMargins margins = tallestFont.GetMargins(context, marginKind);
 		float horizontalMargin = margins.Left + margins.Right;
@@ -396,24 +396,24 @@ internal class TextBlock : TextElement
 	/// <summary>
 	/// Returns null when there are no runs. Callers then dereference it.
 	/// </summary>
-	private FontInfo FindTallestFont(RenderDevice context, 얶.ParagraphList paragraphs)
+	private FontInfo FindTallestFont(RenderDevice context, TextElementRun.ParagraphList paragraphs)
 	{
 		FontInfo tallest = null;
 		for (int count = paragraphs.Count, i = 0; i < count; i++)
 		{
-			FontInfo font = context.GetFont(paragraphs.셳(i));
+			FontInfo font = context.GetFont(paragraphs.GetRun(i));
 			if (tallest == null || font.LineSpacing > tallest.LineSpacing)
 				tallest = font;
 		}
 		return tallest;
 	}
 
-	private FontInfo FindWidestFont(RenderDevice context, 얶.ParagraphList paragraphs)
+	private FontInfo FindWidestFont(RenderDevice context, TextElementRun.ParagraphList paragraphs)
 	{
 		FontInfo widest = null;
 		for (int count = paragraphs.Count, i = 0; i < count; i++)
 		{
-			FontInfo font = context.GetFont(paragraphs.셳(i));
+			FontInfo font = context.GetFont(paragraphs.GetRun(i));
 			if (widest == null || font.CharWidth > widest.CharWidth)
 				widest = font;
 		}
@@ -496,10 +496,10 @@ internal class TextBlock : TextElement
 	protected void GetPixelBounds(룼 bounds, out int x, out int y, out int width, out int height)
 	{
 		GetMargins(bounds, out x, out y, out width, out height);
-		샃 kind = 숨();
+		UIElementKind kind = 숨();
 		// The unpadded kinds and option A use the exact bounds. All others gain a pixel in width
 		// and height so text can touch the right and bottom edges.
-		if (kind != 샃.UnpaddedA && kind != 샃.UnpaddedB && kind != 샃.UnpaddedC && kind != 샃.UnpaddedD && !IsOptionA())
+		if (kind != UIElementKind.UnpaddedA && kind != UIElementKind.UnpaddedB && kind != UIElementKind.UnpaddedC && kind != UIElementKind.UnpaddedD && !IsOptionA())
 		{
 			width++;
 			height++;
@@ -789,17 +789,17 @@ internal class TextBlock : TextElement
 
 	internal class FittedTextBlock : TextBlock
 	{
-		private 샃 kind = 샃.쾗;
+		private UIElementKind kind = UIElementKind.Cell;
 
-		internal override 샃 숨()
+		internal override UIElementKind 숨()
 		{
 			return kind;
 		}
 
-		internal int GetLineHeightInPixels(RenderDevice context, 샃 elementKind, FontRecord format)
+		internal int GetLineHeightInPixels(RenderDevice context, UIElementKind elementKind, FontRecord format)
 		{
 			FontInfo font = context.GetCachedFont(format);
-			TextMargins margins = font.GetMargins(context, 샃.쾗);
+			TextMargins margins = font.GetMargins(context, UIElementKind.Cell);
 			// Line height in pixels uses cell margins whatever kind is passed.
 			double height = font.LineSpacing + (margins.Top + margins.Bottom);
 			// MeasureHeight callers take twips (RenderDevice.TwipsToPixelsY, AutoFitRows), as the
@@ -807,7 +807,7 @@ internal class TextBlock : TextElement
 			return context.PixelsToTwipsY(Math.Ceiling(height));
 		}
 
-		internal void Measure(RenderDevice context, ScanContext state, 샃 elementKind, FontRecord format, string text, bool vertical, bool option, double maxWidth, double maxHeight, out double width, out double height)
+		internal void Measure(RenderDevice context, ScanContext state, UIElementKind elementKind, FontRecord format, string text, bool vertical, bool option, double maxWidth, double maxHeight, out double width, out double height)
 		{
 			kind = elementKind;
 			width = height = 0d;
@@ -876,7 +876,7 @@ internal class TextBlock : TextElement
 			height = TopValue();
 		}
 
-		internal void Measure(RenderDevice context, ScanContext state, 샃 elementKind, EscapedNameBuffer.NameEntry[] entries, ref EscapedNameBuffer buffer, FontRecord format, int rotation, double maxWidth, out double width, out double height)
+		internal void Measure(RenderDevice context, ScanContext state, UIElementKind elementKind, EscapedNameBuffer.NameEntry[] entries, ref EscapedNameBuffer buffer, FontRecord format, int rotation, double maxWidth, out double width, out double height)
 		{
 			kind = elementKind;
 			Reset();
@@ -1684,18 +1684,18 @@ internal class TextBlock : TextElement
 			maxHeight = availableHeight;
 		}
 
-		internal void AddParagraphs(RenderDevice context, ScanContext state, 얶.ParagraphList paragraphs, int breakIndex)
+		internal void AddParagraphs(RenderDevice context, ScanContext state, TextElementRun.ParagraphList paragraphs, int breakIndex)
 		{
 			bool useFallback = state.IsEnabled();
 			bool justify = HorizontalAnchor == TextAnchor.Justify;
 			int charCount = 0;
 			for (int runCount = paragraphs.Count, runIndex = 0; runIndex < runCount; runIndex++)
 			{
-				얶 run = paragraphs.셳(runIndex);
+				TextElementRun run = paragraphs.GetRun(runIndex);
 				string text = run.Text;
 				int length = text.Length;
 				FontInfo runFont = context.GetFont(run);
-				SetFormat(state, runFont, run.종());
+				SetFormat(state, runFont, run.GetColor());
 				for (int charIndex = 0; charIndex < length; charIndex++)
 				{
 					char ch = text[charIndex];
@@ -1725,7 +1725,7 @@ internal class TextBlock : TextElement
 							if (!glyph.HasGlyph)
 								runFont.TryGetSubstitute(context, ref glyph, ref glyphFont);
 							if (!ReferenceEquals(currentFont, glyphFont))
-								SetFormat(state, glyphFont, run.종());
+								SetFormat(state, glyphFont, run.GetColor());
 						}
 						// breakIndex is a character position where breaking is not allowed. It is
 						// -1 when there are multiple lines, so breaks are then never blocked.

@@ -23,12 +23,12 @@ internal abstract class TextElement : LayoutElement {
 
 	private int indent;
 
-	private 얶.ParagraphList paragraphs;
+	private TextElementRun.ParagraphList paragraphs;
 
 	internal NumberFormat.FormatOutput lineLayout;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override 샃 숨() => 샃.쵸;
+	internal override UIElementKind 숨() => UIElementKind.ChartText;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int AnchorX() => anchorX;
@@ -108,51 +108,51 @@ internal abstract class TextElement : LayoutElement {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal string Caption() => TextState().얱();
+	internal string Caption() => TextState().GetCaption();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal SpreadsheetGear.Color FillColor() => TextRun().종();
+	internal SpreadsheetGear.Color FillColor() => TextRun().GetColor();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetFillColor(SpreadsheetGear.Color value)
 	{
-		TextRun().뽔(value);
+		TextRun().SetColor(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal string FontName() => TextRun().쓼();
+	internal string FontName() => TextRun().GetFontName();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetFontName(string value)
 	{
-		TextRun().삾(value);
+		TextRun().SetFontName(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int TextLength() => TextState().왦();
+	internal int TextLength() => TextState().GetTextLength();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 얶 TextRun() => TextState().쓼();
+	internal TextElementRun TextRun() => TextState().GetFirstRun();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 얶.ParagraphList TextState() => paragraphs;
+	internal TextElementRun.ParagraphList TextState() => paragraphs;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal double FontSize() => TextRun().쑇();
+	internal double FontSize() => TextRun().GetFontSize();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetFontSize(double value)
 	{
-		TextRun().뽔(value);
+		TextRun().SetFontSize(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal FontStyleFlags FontStyle() => TextRun().식();
+	internal FontStyleFlags FontStyle() => TextRun().GetFontStyle();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetFontStyle(FontStyleFlags value)
 	{
-		TextRun().뽔(value);
+		TextRun().SetFontStyle(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -195,7 +195,7 @@ internal abstract class TextElement : LayoutElement {
 	internal bool HasMultipleLines() => this.LineCount() > 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsEditable() => TextRun().윛();
+	internal bool IsEditable() => TextRun().HasText();
 
 	/// <summary>
 	/// 255 is a sentinel outside the -90..90 range that HasSmallRotation tests, so it never counts
@@ -496,12 +496,12 @@ internal abstract class TextElement : LayoutElement {
 	internal int LineCount() => lineLayout.GetPaddingCount();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal string Text() => TextState().셳();
+	internal string Text() => TextState().GetText();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetText(string value)
 	{
-		TextRun().쀉(value);
+		TextRun().SetText(value);
 		// Changing the text invalidates the measured sizes, so the layout is reset and marked
 		// pending.
 		this.ResetLayout();
@@ -560,7 +560,7 @@ internal abstract class TextElement : LayoutElement {
 	{
 		base.CopyFrom(source);
 		TextElement other = source as TextElement;
-		paragraphs.쀉(other.paragraphs);
+		paragraphs.CopyFrom(other.paragraphs);
 		lineLayout.CopyFrom(ref other.lineLayout);
 		flags = other.flags;
 		offset = other.offset;
@@ -617,9 +617,9 @@ internal abstract class TextElement : LayoutElement {
 		flags = 봺.삾 | 봺.셳 | 봺.얱 | 봺.왦 | 봺.종;
 		if (paragraphs == null)
 		{
-			paragraphs = new 얶.ParagraphList(this);
+			paragraphs = new TextElementRun.ParagraphList(this);
 		}
-		paragraphs.쀉(1);
+		paragraphs.SetRunCount(1);
 		lineLayout.Reset();
 		horizontalAlignment = SpreadsheetGear.HAlign.Center;
 		verticalAlignment = SpreadsheetGear.VAlign.Center;
@@ -643,22 +643,22 @@ internal abstract class TextElement : LayoutElement {
 
 	internal void SetFont(string fontName, double size, FontStyleFlags style, SpreadsheetGear.Color color)
 	{
-		TextRun().뽔(fontName, size, style, color);
+		TextRun().SetFormat(fontName, size, style, color);
 	}
 
 	internal void LoadFont(SpreadsheetGear.IFont font)
 	{
-		TextRun().쀉(font);
+		TextRun().LoadFont(font);
 	}
 
 	internal void ApplyFont(SpreadsheetGear.IFont font)
 	{
-		TextRun().뽔(font);
+		TextRun().ApplyFont(font);
 	}
 
 	internal void ApplyFormat(FontRecord format)
 	{
-		TextRun().뽔(format);
+		TextRun().LoadFont(format);
 	}
 
 	internal void LoadTextFrame(SpreadsheetGear.Shapes.ITextFrame textFrame)
@@ -691,21 +691,21 @@ internal abstract class TextElement : LayoutElement {
 		}
 		if (count > 1)
 		{
-			TextState().쀉(count);
+			TextState().SetRunCount(count);
 			int start = 0;
 			for (int i = 0; i < count; i++)
 			{
 				int next = i + 1;
 				int end = ((next < count) ? entries[next].뽔() : length);
 				int runLength = end - start;
-				얶 run = TextState().셳(i);
-				run.뽔(entries[i].쀉());
+				TextElementRun run = TextState().GetRun(i);
+				run.LoadFont(entries[i].쀉());
 				string text = buffer.Substring(start, runLength);
 				if (decode)
 				{
 					text = Utilities.ConvertToCrLf(text);
 				}
-				run.쀉(text);
+				run.SetText(text);
 				start = end;
 			}
 			// The multi-run path writes runs directly and never goes through SetText, so the
@@ -713,7 +713,7 @@ internal abstract class TextElement : LayoutElement {
 			this.ResetLayout();
 			return;
 		}
-		TextState().쀉(1);
+		TextState().SetRunCount(1);
 		this.ApplyFormat(entries[0].쀉());
 		string wholeText = buffer.ToString();
 		if (decode)

@@ -7,7 +7,7 @@ using System.Text;
 /// hidden names below), RenderDevice.GetFont(얶) (쓼 name, 식 style, 쑇 size) and TextBlock (Text, 종
 /// colour, the paragraph list). The font readers repeat ChartUtil.GetFontStyle/GetFontColor (ChartUtil is not built).
 /// </summary>
-internal sealed class 얶
+internal sealed class TextElementRun
 {
 	private string fontName = "Calibri";
 	private double fontSize = 10d;
@@ -18,32 +18,32 @@ internal sealed class 얶
 	internal string Text => text;
 
 	/// <summary>Font name.</summary>
-	internal string 쓼() => fontName;
+	internal string GetFontName() => fontName;
 
-	internal void 삾(string value)
+	internal void SetFontName(string value)
 	{
 		fontName = value;
 	}
 
 	/// <summary>Font size in points.</summary>
-	internal double 쑇() => fontSize;
+	internal double GetFontSize() => fontSize;
 
-	internal void 뽔(double value)
+	internal void SetFontSize(double value)
 	{
 		fontSize = value;
 	}
 
-	internal FontStyleFlags 식() => fontStyle;
+	internal FontStyleFlags GetFontStyle() => fontStyle;
 
-	internal void 뽔(FontStyleFlags value)
+	internal void SetFontStyle(FontStyleFlags value)
 	{
 		fontStyle = value;
 	}
 
 	/// <summary>Text colour.</summary>
-	internal SpreadsheetGear.Color 종() => color;
+	internal SpreadsheetGear.Color GetColor() => color;
 
-	internal void 뽔(SpreadsheetGear.Color value)
+	internal void SetColor(SpreadsheetGear.Color value)
 	{
 		color = value;
 	}
@@ -52,15 +52,15 @@ internal sealed class 얶
 	/// Whether the run holds text (TextElement.IsEditable; readable copy TextShape.HasText:
 	/// GetMainRun().HasText()), which the cell's measuring step waits on.
 	/// </summary>
-	internal bool 윛() => text.Length > 0;
+	internal bool HasText() => text.Length > 0;
 
 	/// <summary>Sets the text; null becomes empty.</summary>
-	internal void 쀉(string value)
+	internal void SetText(string value)
 	{
 		text = value ?? string.Empty;
 	}
 
-	internal void 뽔(string name, double size, FontStyleFlags style, SpreadsheetGear.Color textColor)
+	internal void SetFormat(string name, double size, FontStyleFlags style, SpreadsheetGear.Color textColor)
 	{
 		fontName = name;
 		fontSize = size;
@@ -72,7 +72,7 @@ internal sealed class 얶
 	/// Takes name, size, style and colour from the font (TextElement.LoadFont). TextElement.ApplyFont
 	/// calls 뽔(IFont), which no build shows to differ: both take the whole font.
 	/// </summary>
-	internal void 쀉(SpreadsheetGear.IFont font)
+	internal void LoadFont(SpreadsheetGear.IFont font)
 	{
 		fontName = font.Name;
 		fontSize = font.Size;
@@ -89,13 +89,13 @@ internal sealed class 얶
 		color = font.ColorIndex == -1 ? SpreadsheetGear.SystemColors.WindowText : font.Color;
 	}
 
-	internal void 뽔(SpreadsheetGear.IFont font)
+	internal void ApplyFont(SpreadsheetGear.IFont font)
 	{
-		쀉(font);
+		LoadFont(font);
 	}
 
 	/// <summary>Takes the format of a font record (size in twentieths of a point).</summary>
-	internal void 뽔(FontRecord format)
+	internal void LoadFont(FontRecord format)
 	{
 		fontName = format.GetName();
 		fontSize = format.GetSize() / 20d;
@@ -112,7 +112,7 @@ internal sealed class 얶
 		color = format.GetColor().셳(workbook, true) == -1 ? SpreadsheetGear.SystemColors.WindowText : format.GetColor().숨(workbook, true);
 	}
 
-	internal void CopyFrom(얶 other)
+	internal void CopyFrom(TextElementRun other)
 	{
 		fontName = other.fontName;
 		fontSize = other.fontSize;
@@ -127,7 +127,7 @@ internal sealed class 얶
 	internal sealed class ParagraphList
 	{
 		private readonly TextElement owner;
-		private readonly List<얶> runs = new List<얶>();
+		private readonly List<TextElementRun> runs = new List<TextElementRun>();
 
 		internal ParagraphList(TextElement owner)
 		{
@@ -137,26 +137,26 @@ internal sealed class 얶
 		internal int Count => runs.Count;
 
 		/// <summary>Run index.</summary>
-		internal 얶 셳(int index) => runs[index];
+		internal TextElementRun GetRun(int index) => runs[index];
 
 		/// <summary>The first run, which carries the element's single font.</summary>
-		internal 얶 쓼() => runs[0];
+		internal TextElementRun GetFirstRun() => runs[0];
 
 		/// <summary>
 		/// Sets the number of runs. Run 0 stays; added runs start with the first run's format and
 		/// no text (TextElement.LoadRuns then sets each run's format and text).
 		/// </summary>
-		internal void 쀉(int count)
+		internal void SetRunCount(int count)
 		{
 			if (runs.Count == 0)
-				runs.Add(new 얶());
+				runs.Add(new TextElementRun());
 			if (count < 1)
 				count = 1;
 			if (runs.Count > count)
 				runs.RemoveRange(count, runs.Count - count);
 			while (runs.Count < count)
 			{
-				얶 run = new 얶();
+				TextElementRun run = new TextElementRun();
 				run.CopyFrom(runs[0]);
 				run.text = string.Empty;
 				runs.Add(run);
@@ -164,24 +164,24 @@ internal sealed class 얶
 		}
 
 		/// <summary>Copies the other list's runs (TextElement.CopyFrom), not sharing them.</summary>
-		internal void 쀉(ParagraphList other)
+		internal void CopyFrom(ParagraphList other)
 		{
 			runs.Clear();
-			foreach (얶 source in other.runs)
+			foreach (TextElementRun source in other.runs)
 			{
-				얶 run = new 얶();
+				TextElementRun run = new TextElementRun();
 				run.CopyFrom(source);
 				runs.Add(run);
 			}
 		}
 
 		/// <summary>The whole text: the runs' texts joined.</summary>
-		internal string 셳()
+		internal string GetText()
 		{
 			if (runs.Count == 1)
 				return runs[0].text;
 			StringBuilder builder = new StringBuilder();
-			foreach (얶 run in runs)
+			foreach (TextElementRun run in runs)
 				builder.Append(run.text);
 			return builder.ToString();
 		}
@@ -190,7 +190,7 @@ internal sealed class 얶
 		/// TextElement.Caption(); no caller reads it and no build shows how it differs from the
 		/// whole text, which it returns.
 		/// </summary>
-		internal string 얱() => 셳();
+		internal string GetCaption() => GetText();
 
 		/// <summary>
 		/// TextBlock's layout: true when a run's font differs from the first
@@ -201,10 +201,10 @@ internal sealed class 얶
 		{
 			get
 			{
-				얶 first = runs[0];
+				TextElementRun first = runs[0];
 				for (int i = 1; i < runs.Count; i++)
 				{
-					얶 run = runs[i];
+					TextElementRun run = runs[i];
 					if (run.fontSize != first.fontSize || run.fontStyle != first.fontStyle || run.fontName != first.fontName)
 						return true;
 				}
@@ -213,10 +213,10 @@ internal sealed class 얶
 		}
 
 		/// <summary>Total text length over all runs.</summary>
-		internal int 왦()
+		internal int GetTextLength()
 		{
 			int length = 0;
-			foreach (얶 run in runs)
+			foreach (TextElementRun run in runs)
 				length += run.text.Length;
 			return length;
 		}

@@ -438,7 +438,7 @@ internal partial class ThemeColor
                     }
                     else
                     {
-                        schemeColor = context.GetThemeInternal().뽔(SchemeIndex).RGB;
+                        schemeColor = context.GetThemeInternal().GetColor(SchemeIndex).RGB;
                     }
                     if (!hasModifiers)
                         return schemeColor;

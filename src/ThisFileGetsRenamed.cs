@@ -1,4 +1,4 @@
-internal class 䟡 : 䋮, 䗂, 䑘
+internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 {
 	private int anchor;
 
@@ -11,61 +11,61 @@ internal class 䟡 : 䋮, 䗂, 䑘
 	private int extent;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int 숨()
+	internal int GetAnchor()
 	{
 		return anchor;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void 숨(int value)
+	internal void SetAnchor(int value)
 	{
 		anchor = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int 셳()
+	internal int GetFirst()
 	{
 		return first;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void 셳(int value)
+	internal void SetFirst(int value)
 	{
 		first = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int 삾()
+	internal int GetLast()
 	{
 		return last;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void 삾(int value)
+	internal void SetLast(int value)
 	{
 		last = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int 쀉()
+	internal int GetTop()
 	{
 		return position;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void 쀉(int value)
+	internal void SetTop(int value)
 	{
 		position = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int 뽔()
+	internal int GetHeight()
 	{
 		return extent;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void 뽔(int value)
+	internal void SetHeight(int value)
 	{
 		extent = value;
 	}
@@ -75,57 +75,57 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		base.Move(start, delta);
 		// The base shift runs first, then the position moves by the same delta, so a segment
 		// shifted along with its neighbours keeps its offset relative to them.
-		쀉(쀉() + delta);
+		SetTop(GetTop() + delta);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	int 䗂.쳃()
+	int ILayoutBlock.GetAnchorRow()
 	{
-		return this.숨();
+		return this.GetAnchor();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	int 䗂.쵸()
+	int ILayoutBlock.쵸()
 	{
-		return 셳();
+		return GetFirst();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	int 䗂.츭()
+	int ILayoutBlock.츭()
 	{
-		return 삾();
+		return GetLast();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	䟡 䗂.쾗()
+	CellTextSegment ILayoutBlock.GetSegment()
 	{
 		return this;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	CellEntry 䗂.컢()
+	CellEntry ILayoutBlock.GetEntry()
 	{
 		// A segment built here never has an underlying entry, so callers that need one must test
 		// for null.
 		return null;
 	}
 
-	헹 䗂.큌()
+	헹 ILayoutBlock.GetOuterBounds()
 	{
-		return new 헹(base.Left, 쀉(), base.Width, 뽔());
+		return new 헹(base.Left, GetTop(), base.Width, GetHeight());
 	}
 
-	bool 䗂.쪤(RenderPass state)
+	bool ILayoutBlock.RefreshBlock(RenderPass state)
 	{
-		return this.Refresh(state, this.숨(), 쀉(), this.뽔());
+		return this.Refresh(state, this.GetAnchor(), GetTop(), this.GetHeight());
 	}
 
-	void 䗂.뽔(RenderContext context, ScanContext target)
+	void ILayoutBlock.DrawBlock(RenderContext context, ScanContext target)
 	{
-		this.Draw(context, target, 쀉(), this.뽔());
+		this.Draw(context, target, GetTop(), this.GetHeight());
 	}
 
-	internal class SegmentCollection : 咖<䗂>, 快, 㡎, 䙷
+	internal class SegmentCollection : 咖<ILayoutBlock>, 快, IStorageRelocator, ILayoutBlockList
 	{
 		private FreeListArray<CharacterInfo, GlyphStoreLimits> values;
 
@@ -140,7 +140,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 䑘 삾()
+		internal 䑘 GetFirstElement()
 		{
 			// An empty collection returns null rather than throwing, for both the first and the
 			// last segment.
@@ -152,7 +152,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 䑘 쀉()
+		internal 䑘 GetLastElement()
 		{
 			if (쓼() <= 0)
 			{
@@ -189,10 +189,10 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			Owner(null);
 		}
 
-		internal void 뽔(RenderPass state, CellEntry entry)
+		internal void AddEntry(RenderPass state, CellEntry entry)
 		{
 			((䪵)entry).뽔(state);
-			䗂 item;
+			ILayoutBlock item;
 			// When the test passes, the entry itself is appended; otherwise its fields are copied
 			// into a new segment, which is then handed back to the entry with the owner.
 			if (((䪵)entry).윛())
@@ -203,15 +203,15 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			else
 			{
 				RenderContext context = state.GetSelection();
-				䟡 segment = new 䟡();
-				segment.숨(((䪵)entry).쟐());
+				CellTextSegment segment = new CellTextSegment();
+				segment.SetAnchor(((䪵)entry).쟐());
 				((䋮)segment).Column = entry.픿();
-				segment.셳(entry.삾());
-				segment.삾(entry.쀉());
+				segment.SetFirst(entry.삾());
+				segment.SetLast(entry.쀉());
 				((䋮)segment).Left = ((LayoutElement)entry).쀉();
-				segment.쀉(((LayoutElement)entry).뽔());
+				segment.SetTop(((LayoutElement)entry).뽔());
 				((䋮)segment).Width = ((LayoutElement)entry).삾();
-				segment.뽔(((LayoutElement)entry).짯());
+				segment.SetHeight(((LayoutElement)entry).짯());
 				((䋮)segment).Flags = entry.팠();
 				entry.CollectText(context, Owner(), (TextCollector)segment);
 				item = segment;
@@ -226,7 +226,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			return entry;
 		}
 
-		internal void 뽔(int start, int delta)
+		internal void ShiftItems(int start, int delta)
 		{
 			for (int i = 0; i < this.쓼(); i++)
 			{
@@ -250,31 +250,31 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		䟡.SegmentCollection 䙷.쑇()
+		CellTextSegment.SegmentCollection ILayoutBlockList.GetSegments()
 		{
 			return this;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		CellEntry.EntryList 䙷.쓼()
+		CellEntry.EntryList ILayoutBlockList.GetEntries()
 		{
 			return null;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		int 䙷.얱()
+		int ILayoutBlockList.GetCount()
 		{
 			return this.쓼();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		䗂 䙷.쑇(int index)
+		ILayoutBlock ILayoutBlockList.GetItem(int index)
 		{
 			return this.셳(index);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		void 䙷.쑇(int index, 䗂 item)
+		void ILayoutBlockList.SetItem(int index, ILayoutBlock item)
 		{
 			this.쀉(index, item);
 		}
@@ -283,7 +283,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		{
 			// The returned count plus the offset gives the slot where the value is stored, so the
 			// value lands right after the range the call reserved.
-			int count = values.Resize(start, offset, offset + 1, (㡎)this);
+			int count = values.Resize(start, offset, offset + 1, (IStorageRelocator)this);
 			values[count + offset] = value;
 			return count;
 		}
@@ -324,7 +324,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			return values.CopyBlock(ref position, ref cursor, buffer, start, count, ref written, first, last, true);
 		}
 
-		void 㡎.삾<TValue, TInfo>(ref FreeListArray<TValue, TInfo> list, TValue[] buffer, int position, int count, ref int written, int first, int last)
+		void IStorageRelocator.MoveItems<TValue, TInfo>(ref FreeListArray<TValue, TInfo> list, TValue[] buffer, int position, int count, ref int written, int first, int last)
 		{
 			CharacterInfo[] items = (CharacterInfo[])(object)buffer;
 			for (int i = 0; i < this.쓼(); i++)
@@ -336,17 +336,17 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			Owner().GetSource().쪤((快)this, items, position, count, ref written, first, last);
 		}
 
-		CellEntry 䙷.쑇(RenderPass state)
+		CellEntry ILayoutBlockList.AcquireEntry(RenderPass state)
 		{
 			return this.뽔(state);
 		}
 
-		void 䙷.쑇(int start, int delta)
+		void ILayoutBlockList.RemoveBlocks(int start, int delta)
 		{
 			base.뽔(start, delta);
 		}
 
-		void 䙷.Reset(int count)
+		void ILayoutBlockList.Reset(int count)
 		{
 			this.뽔(count);
 		}

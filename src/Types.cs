@@ -330,11 +330,11 @@ internal class SheetContext
 
   private SheetChangeKind kindG;
 
-  private 躐 kindH;
+  private RangeChangeKind kindH;
 
   private ShapeChange kindI;
 
-  private 跛 kindJ;
+  private ChartChangeKind kindJ;
 
   private 账 kindK;
 
@@ -422,12 +422,12 @@ internal class SheetContext
     this.chart = A_0;
   }
 
-  internal 跛 GetKindJ()
+  internal ChartChangeKind GetKindJ()
   {
     return this.kindJ;
   }
 
-  internal void SetKindJ(跛 A_0)
+  internal void SetKindJ(ChartChangeKind A_0)
   {
     this.kindJ = A_0;
   }
@@ -452,12 +452,12 @@ internal class SheetContext
     this.range = A_0;
   }
 
-  internal 躐 GetKindH()
+  internal RangeChangeKind GetKindH()
   {
     return this.kindH;
   }
 
-  internal void SetKindH(躐 A_0)
+  internal void SetKindH(RangeChangeKind A_0)
   {
     this.kindH = A_0;
   }

@@ -55,14 +55,14 @@ internal enum 偝
 /// The capacity limits of a row's glyph store (FreeListArray&lt;CharacterInfo, 㦸&gt;): the same
 /// fixed size as MaxGridLimits.
 /// </summary>
-internal struct GlyphStoreLimits : 㤃
+internal struct GlyphStoreLimits : IFreeListLimits
 {
-	public int 찎()
+	public int GetSoftCapacity()
 	{
 		return 2147482623;
 	}
 
-	public int 쳃()
+	public int GetMaxCapacity()
 	{
 		return 2147482623;
 	}

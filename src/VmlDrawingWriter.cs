@@ -34,7 +34,7 @@ class VmlShapeWriter : XmlPartWriter
             FontRecord style = this.GetWorkbook().GetStylesInternal();
             // Converts twips to points at 72 points per 1440 twips. For example, 300 twips * 72 /
             // 1440 = 15 pt.
-            standardSize = GetSheet().MeasureHeight(샃.숨, style) * 72.0 / 1440.0;
+            standardSize = GetSheet().MeasureHeight(UIElementKind.숨, style) * 72.0 / 1440.0;
         }
         return standardSize;
     }

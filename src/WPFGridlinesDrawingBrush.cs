@@ -18,11 +18,11 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 	{
 		RenderDevice valueSet = state.GetValueSet();
 		SheetViewLayout view = state.GetLayout();
-		嚺.IntervalList rows = view.RowIntervals();
-		嚺.IntervalList columns = view.ColumnIntervals();
+		Interval.IntervalList rows = view.RowIntervals();
+		Interval.IntervalList columns = view.ColumnIntervals();
 		Worksheet sheet = state.GetWorksheet();
-		int rowCount = rows.쓼() + 1;
-		int columnCount = columns.쓼() + 1;
+		int rowCount = rows.GetCount() + 1;
+		int columnCount = columns.GetCount() + 1;
 		int x = view.ViewLeft();
 		int firstColumn;
 		// Columns are skipped while their accumulated width still lies before the start of the
@@ -30,14 +30,14 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		// so an out-of-view area still yields a valid index.
 		for (firstColumn = 0; firstColumn + 1 < columnCount && x < bounds.쓼(); firstColumn++)
 		{
-			x += columns.셳(firstColumn).뽔();
+			x += columns.GetAt(firstColumn).GetSize();
 		}
 		int lastColumn;
 		// This scan continues from the x left by the previous loop and stops at the first column
 		// that reaches the far edge, which is included.
 		for (lastColumn = firstColumn; lastColumn + 1 < columnCount; lastColumn++)
 		{
-			x += columns.셳(lastColumn).뽔();
+			x += columns.GetAt(lastColumn).GetSize();
 			if (x >= bounds.셳())
 			{
 				break;
@@ -47,7 +47,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		int firstRow;
 		for (firstRow = 0; firstRow + 1 < rowCount && y < bounds.쑇(); firstRow++)
 		{
-			y += rows.셳(firstRow).뽔();
+			y += rows.GetAt(firstRow).GetSize();
 		}
 		// Edges are cleared only inside the area: the first row keeps its vertical edge and the
 		// first column keeps its horizontal edge, so borders on the area's outline remain.
@@ -67,13 +67,13 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			}
 			if (row + 1 < rowCount)
 			{
-				y += rows.셳(row).뽔();
+				y += rows.GetAt(row).GetSize();
 			}
 			else
 			{
 				// The final slot has no interval, so its height comes from the sheet row after the
 				// previous slot's row, looked up within the 1048575 limit.
-				int nextRow = sheet.NextVisibleRow(rows.셳(row - 1).쀉(), 1048575);
+				int nextRow = sheet.NextVisibleRow(rows.GetAt(row - 1).GetIndex(), 1048575);
 				if (nextRow <= 1048575)
 				{
 					y += sheet.GetRowHeightPixels(valueSet, nextRow);
@@ -91,10 +91,10 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		RenderContext context = state.GetSelection();
 		Worksheet sheet = state.GetWorksheet();
 		SheetViewLayout view = state.GetLayout();
-		嚺.IntervalList rows = view.RowIntervals();
-		嚺.IntervalList columns = view.ColumnIntervals();
-		儒 settings = owner.줺();
-		settings.식(out var gridColor, out var colorIndex, out var showGrid);
+		Interval.IntervalList rows = view.RowIntervals();
+		Interval.IntervalList columns = view.ColumnIntervals();
+		IWorksheetViewHost settings = owner.줺();
+		settings.GetGridlineSettings(out var gridColor, out var colorIndex, out var showGrid);
 		// A colour index of -1 means the grid colour comes from the context fill; with no fill,
 		// the grid is hidden and gets an empty colour.
 		if (showGrid && colorIndex == -1)
@@ -110,8 +110,8 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 				gridColor = SpreadsheetGear.Colors.Empty;
 			}
 		}
-		int rowCount = rows.쓼() + 1;
-		int columnCount = columns.쓼() + 1;
+		int rowCount = rows.GetCount() + 1;
+		int columnCount = columns.GetCount() + 1;
 		int cellCount = rowCount * columnCount;
 		EdgePair pair = default(EdgePair);
 		// The edge buffer only grows, so it may be longer than rowCount * columnCount, and stale
@@ -136,30 +136,30 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			if (!printing)
 			{
 				firstRowLimit = settings.bmc();
-				firstColumnLimit = settings.흞();
-				lastRowLimit = settings.횩();
-				lastColumnLimit = settings.왦();
+				firstColumnLimit = settings.GetFirstColumnLimit();
+				lastRowLimit = settings.GetLastRowLimit();
+				lastColumnLimit = settings.GetLastColumnLimit();
 			}
 			else
 			{
-				firstRowLimit = settings.쓼();
-				lastRowLimit = rows.셳(rowCount - 2).쀉();
-				firstColumnLimit = settings.쑇();
-				lastColumnLimit = columns.셳(columnCount - 2).쀉();
+				firstRowLimit = settings.GetTopRow();
+				lastRowLimit = rows.GetAt(rowCount - 2).GetIndex();
+				firstColumnLimit = settings.GetLeftColumn();
+				lastColumnLimit = columns.GetAt(columnCount - 2).GetIndex();
 			}
-			int previousRow = sheet.PreviousVisibleRow(rows.셳(0).쀉(), firstRowLimit);
+			int previousRow = sheet.PreviousVisibleRow(rows.GetAt(0).GetIndex(), firstRowLimit);
 			// A neighbour found before the first limit is treated as absent (-1).
 			if (previousRow < firstRowLimit)
 			{
 				previousRow = -1;
 			}
-			int firstPreviousColumn = sheet.PreviousVisibleColumn(columns.셳(0).쀉(), firstColumnLimit);
+			int firstPreviousColumn = sheet.PreviousVisibleColumn(columns.GetAt(0).GetIndex(), firstColumnLimit);
 			if (firstPreviousColumn < firstColumnLimit)
 			{
 				firstPreviousColumn = -1;
 			}
 			int index = 0;
-			int finalColumn = sheet.NextVisibleColumn(columns.셳(columnCount - 2).쀉(), lastColumnLimit);
+			int finalColumn = sheet.NextVisibleColumn(columns.GetAt(columnCount - 2).GetIndex(), lastColumnLimit);
 			// Past the limit, the final column is set to 16384 and the final row to 1048576, which
 			// lie beyond any valid index.
 			if (finalColumn > lastColumnLimit)
@@ -171,11 +171,11 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 				int row;
 				if (i + 1 < rowCount)
 				{
-					row = rows.셳(i).쀉();
+					row = rows.GetAt(i).GetIndex();
 				}
 				else
 				{
-					row = sheet.NextVisibleRow(rows.셳(i - 1).쀉(), lastRowLimit);
+					row = sheet.NextVisibleRow(rows.GetAt(i - 1).GetIndex(), lastRowLimit);
 					if (row > lastRowLimit)
 					{
 						row = 1048576;
@@ -184,7 +184,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 				int previousColumn = firstPreviousColumn;
 				for (int j = 0; j < columnCount; j++)
 				{
-					int column = ((j + 1 < columnCount) ? columns.셳(j).쀉() : finalColumn);
+					int column = ((j + 1 < columnCount) ? columns.GetAt(j).GetIndex() : finalColumn);
 					bool changed = false;
 					sheet.GetGridlineBorders(row, column, previousRow, previousColumn, showGrid, gridColor, defaultColor, flag, out pair.vertical.Style, out pair.vertical.Color, out pair.horizontal.Style, out pair.horizontal.Color, ref changed);
 					// A change reported for a cell marks its row in the owner.
@@ -205,10 +205,10 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		base.SetSurface(context, true);
 		rectangles.Trim(0);
 		SheetViewLayout view = owner.종();
-		嚺.IntervalList rows = view.RowIntervals();
-		嚺.IntervalList columns = view.ColumnIntervals();
-		int rowCount = rows.쓼() + 1;
-		int columnCount = columns.쓼() + 1;
+		Interval.IntervalList rows = view.RowIntervals();
+		Interval.IntervalList columns = view.ColumnIntervals();
+		int rowCount = rows.GetCount() + 1;
+		int columnCount = columns.GetCount() + 1;
 		// When printing, the resolution is scaled by a percentage from the context, where 100
 		// means 1.0.
 		double scale = context.AdjustsColors() ? context.GetZoom() * 0.01 : 1.0;
@@ -238,7 +238,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			{
 				top = bottom;
 				int start = top;
-				bottom += rows.셳(row).뽔();
+				bottom += rows.GetAt(row).GetSize();
 				if (row != 0)
 				{
 					GetHorizontal(row - 1, column, out before);
@@ -265,7 +265,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						break;
 					}
 					row++;
-					bottom += rows.셳(row).뽔();
+					bottom += rows.GetAt(row).GetSize();
 				}
 				while (row + 1 < rowCount);
 				int end = bottom - 1;
@@ -377,7 +377,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			{
 				break;
 			}
-			left += columns.셳(column).뽔();
+			left += columns.GetAt(column).GetSize();
 		}
 		top = view.ViewTop() + 1;
 		BorderEdge previous = default(BorderEdge);
@@ -394,7 +394,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			{
 				left = right;
 				int start = left;
-				right += columns.셳(column).뽔();
+				right += columns.GetAt(column).GetSize();
 				if (column != 0)
 				{
 					GetVertical(row, column - 1, out previous);
@@ -420,7 +420,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						break;
 					}
 					column++;
-					right += columns.셳(column).뽔();
+					right += columns.GetAt(column).GetSize();
 				}
 				while (column + 1 < columnCount);
 				int end = right - 1;
@@ -526,7 +526,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			{
 				break;
 			}
-			top += rows.셳(row).뽔();
+			top += rows.GetAt(row).GetSize();
 		}
 		// Elements left over from the previous draw and not reused in this pass are removed.
 		rectangles.Recycle(context, UIElementsMode.Paint);
@@ -605,13 +605,13 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 
 	private void GetVertical(int row, int column, out BorderEdge edge)
 	{
-		int index = row * (owner.종().ColumnIntervals().쓼() + 1) + column;
+		int index = row * (owner.종().ColumnIntervals().GetCount() + 1) + column;
 		edge = edges[index].vertical;
 	}
 
 	private void GetHorizontal(int row, int column, out BorderEdge edge)
 	{
-		int index = row * (owner.종().ColumnIntervals().쓼() + 1) + column;
+		int index = row * (owner.종().ColumnIntervals().GetCount() + 1) + column;
 		edge = edges[index].horizontal;
 	}
 

@@ -7,7 +7,7 @@ using SpreadsheetGear.Data.Core.Icons;
 /// A workbook: its worksheets in tab order, and its place in the workbook set. It is the calculation
 /// parent of its sheets (戅 passes it as their 鲴), below the set's engine.
 /// </summary>
-internal partial class 坪 : 鲴, IWorkbook
+internal partial class 坪 : ChainGroup, IWorkbook
 {
 	/// <summary>
 	/// Workbooks open in the process; the licence reset refuses while any is open.
@@ -65,7 +65,7 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	private readonly 忦.BorderCollection borders;
 
-	private readonly 潴.DifferentialFormatCollection differentialFormats;
+	private readonly DifferentialFormat.DifferentialFormatCollection differentialFormats;
 
 	private readonly NumberFormat.NumberFormatCollection numberFormats;
 
@@ -128,7 +128,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// A workbook of the set, named name; the set adds it, then calls CompleteOpen.
 	/// </summary>
 	internal 坪(꼖 workbookSet, string name, bool displayWaitScreen)
-		: base(workbookSet, (鲴)workbookSet.calcEngine, 鵩.식)
+		: base(workbookSet, (ChainGroup)workbookSet.calcEngine, CalcChainKind.WorkbookDeterminant)
 	{
 		this.workbookSet = workbookSet;
 		this.name = System.IO.Path.GetFileName(name);
@@ -142,7 +142,7 @@ internal partial class 坪 : 鲴, IWorkbook
 		cellStyles = new CellStyleRecord.CellStyleCollection(this);
 		fonts = new FontRecord.FontTable(this);
 		borders = new 忦.BorderCollection(this);
-		differentialFormats = new 潴.DifferentialFormatCollection(this);
+		differentialFormats = new DifferentialFormat.DifferentialFormatCollection(this);
 		numberFormats = new NumberFormat.NumberFormatCollection(workbookSet);
 		sharedStrings = new SharedStringTable(workbookSet);
 		sheetReferences = new 壔.䰚.QuoteEntry(this);
@@ -233,7 +233,7 @@ internal partial class 坪 : 鲴, IWorkbook
 				cellFormats.ReadAll(reader);
 				break;
 			case "dxfs":
-				differentialFormats.뽔(reader);
+				differentialFormats.ReadXml(reader);
 				break;
 			default:
 				// cellStyles, colors, tableStyles, extLst: not read here.
@@ -419,7 +419,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	/// <summary>The workbook's differential formats (conditional formats, table styles).</summary>
-	internal 潴.DifferentialFormatCollection 횩()
+	internal DifferentialFormat.DifferentialFormatCollection 횩()
 	{
 		return differentialFormats;
 	}
@@ -477,7 +477,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	{
 		sheetReferences.쓹(workbook, first, last);
 		GetExternalReferencesInternal().RemoveSheets(workbook, first, last);
-		뽔(鵩.삾, false);
+		뽔(CalcChainKind.WorksheetDeterminant, false);
 	}
 
 	/// <summary>
@@ -489,7 +489,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	{
 		GetExternalReferencesInternal().OrderSheets(workbook);
 		sheetReferences.쐲(workbook, index, index);
-		뽔(鵩.삾, false);
+		뽔(CalcChainKind.WorksheetDeterminant, false);
 	}
 
 	/// <summary>
@@ -878,7 +878,7 @@ internal partial class 坪 : 鲴, IWorkbook
 		string[] colorNames = { "dk1", "lt1", "dk2", "lt2", "accent1", "accent2", "accent3", "accent4", "accent5", "accent6", "hlink", "folHlink" };
 		for (int i = 0; i < colorNames.Length; i++)
 		{
-			Color rgb = theme.뽔((SpreadsheetGear.Themes.ColorSchemeIndex)i).RGB;
+			Color rgb = theme.GetColor((SpreadsheetGear.Themes.ColorSchemeIndex)i).RGB;
 			xmlWriter.WriteStartElement("a", colorNames[i], ns);
 			xmlWriter.WriteStartElement("a", "srgbClr", ns);
 			xmlWriter.WriteAttributeString("val", rgb.R.ToString("X2") + rgb.G.ToString("X2") + rgb.B.ToString("X2"));
@@ -981,10 +981,10 @@ internal partial class 坪 : 鲴, IWorkbook
 				((SharedItem<忦, 忦.BorderCollection>)xf.Borders()).CollectUnindexed(borderList);
 			}
 		}
-		System.Collections.Generic.List<潴> differentialList = new System.Collections.Generic.List<潴>();
-		differentialFormats.ForEachUnordered(delegate (潴 format)
+		System.Collections.Generic.List<DifferentialFormat> differentialList = new System.Collections.Generic.List<DifferentialFormat>();
+		differentialFormats.ForEachUnordered(delegate (DifferentialFormat format)
 		{
-			((SharedItem<潴, 潴.DifferentialFormatCollection>)format).CollectUnindexed(differentialList);
+			((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)format).CollectUnindexed(differentialList);
 		});
 		System.Xml.XmlWriter xmlWriter = writer.GetXmlWriter();
 		xmlWriter.WriteStartElement("styleSheet", OpenXmlPackage.WorksheetNamespace);
@@ -994,7 +994,7 @@ internal partial class 坪 : 鲴, IWorkbook
 		borders.뽔(writer, borderList);
 		styleFormats.Write(writer, styleList);
 		cellFormats.Write(writer, cellList);
-		differentialFormats.뽔(writer, differentialList);
+		differentialFormats.WriteXml(writer, differentialList);
 		xmlWriter.WriteEndElement();
 	}
 
@@ -1183,13 +1183,13 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// A range changed: the set takes a new unique id, so a sheet whose change stamp was reset
 	/// takes a new one (Worksheet.cachedHash), as every change below does; the command manager is told.
 	/// </summary>
-	internal void 뽔(IRange range, 躐 change)
+	internal void 뽔(IRange range, RangeChangeKind change)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnRangeChanged(range, change);
 	}
 
-	internal void 뽔(SpreadsheetGear.Charts.IChart chart, 跛 change)
+	internal void 뽔(SpreadsheetGear.Charts.IChart chart, ChartChangeKind change)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnChartChanged(chart, change);

@@ -11,7 +11,7 @@ internal class WorkbookPools
   internal PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection> CellStyleList;
   internal PooledList<CellFormat, CellFormat.CellFormatCollection> CellFormatList;
   internal PooledList<CellFormat, CellFormat.CellFormatCollection> StyleFormatList;
-  internal PooledList<潴, 潴.DifferentialFormatCollection> DifferentialFormatList;
+  internal PooledList<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection> DifferentialFormatList;
   internal PooledList<壔.䰚, 壔.䰚.QuoteEntry> QuoteList;
   private 坪 workbook;
 
@@ -30,7 +30,7 @@ internal class WorkbookPools
     CellStyleList = new PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection>(thrower);
     CellFormatList = new PooledList<CellFormat, CellFormat.CellFormatCollection>(thrower);
     StyleFormatList = new PooledList<CellFormat, CellFormat.CellFormatCollection>(thrower);
-    DifferentialFormatList = new PooledList<潴, 潴.DifferentialFormatCollection>(thrower);
+    DifferentialFormatList = new PooledList<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>(thrower);
     QuoteList = new PooledList<壔.䰚, 壔.䰚.QuoteEntry>(thrower);
   }
 

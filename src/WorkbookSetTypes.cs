@@ -72,41 +72,41 @@ internal interface 팠
 /// The command manager (a view's host) attached to a workbook set: told of changes, of the end of
 /// calculations and of the lock's release.
 /// </summary>
-internal interface ᵰ
+internal interface ICommandManager
 {
 	/// <summary>Whether the manager owns the commands, so that blocking waits for the lock are refused.</summary>
 	bool IsOwner { get; }
 
 	/// <summary>Whether the calling thread may block (false on the manager's own thread).</summary>
-	bool 脫();
+	bool CanBlock();
 
 	/// <summary>The user name the manager gives when the set has none.</summary>
-	string 熝();
+	string GetDefaultUserName();
 
 	/// <summary>Detaches the manager from the set.</summary>
-	void 识();
+	void Detach();
 
 	/// <summary>The outermost update has ended.</summary>
-	void 玼();
+	void OnUpdateEnded();
 
 	/// <summary>The lock has been released; pending tells whether calculation work is left.</summary>
-	void 皐(bool pending);
+	void OnLockReleased(bool pending);
 
 	/// <summary>Background calculation starts (true) or stops (false).</summary>
-	void 牒(bool running);
+	void OnBackgroundCalculation(bool running);
 
 	/// <summary>Takes the lock back for owner on the manager's thread.</summary>
-	Task 뽔(LockedObject owner);
+	Task TakeLockBack(LockedObject owner);
 
 	void 猇(账 reason);
 
 	void 繗(WorkbookSetChange change);
 
 	/// <summary>Rows first to last of sheet need their height fitted.</summary>
-	void 睅(Worksheet sheet, int first, int last);
+	void FitRowHeights(Worksheet sheet, int first, int last);
 
 	/// <summary>Sets up the image handler that drawing uses.</summary>
-	void 蛓();
+	void SetupImageHandler();
 
 	/// <summary>A workbook is about to change (坪.뽔(酤)).</summary>
 	void OnWorkbookChanging(坪 workbook, 酤 change);
@@ -117,9 +117,9 @@ internal interface ᵰ
 	/// <summary>A sheet's settings have changed.</summary>
 	void OnSheetChanged(Worksheet sheet, SheetChangeKind change);
 
-	void OnRangeChanged(SpreadsheetGear.IRange range, 躐 change);
+	void OnRangeChanged(SpreadsheetGear.IRange range, RangeChangeKind change);
 
-	void OnChartChanged(SpreadsheetGear.Charts.IChart chart, 跛 change);
+	void OnChartChanged(SpreadsheetGear.Charts.IChart chart, ChartChangeKind change);
 
 	void OnShapeChanged(IShapeList shapes, ShapeChange change);
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : System.Collections.Generic.IComparer<Worksheet.RuleComparer.ConditionalFormat>
     {
@@ -1096,7 +1096,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             return;
                         case "dxfId":
                             rule.dxfStyle = element.GetPackage().폕.DifferentialFormatList[((XmlPartReader)element).ReadInt()];
-                            ((SharedItem<潴, 潴.DifferentialFormatCollection>)rule.dxfStyle).AddReference();
+                            ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)rule.dxfStyle).AddReference();
                             rule.UpdateFlags();
                             return;
                         case "priority":

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
 	{
@@ -18,8 +18,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			set
 			{
 				this.CheckAccess();
-				this.PrepareChange(true, false, false, true, 鸞.뽔);
-				躐 changes = 躐.뽔;
+				this.PrepareChange(true, false, false, true, SheetProtectionFlags.None);
+				RangeChangeKind changes = RangeChangeKind.뽔;
 				int row = area.MinRow;
 				int column = area.MinColumn;
 				bool changed;
@@ -61,7 +61,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			set
 			{
 				this.CheckAccess();
-				this.PrepareChange(false, false, false, true, 鸞.쀉);
+				this.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 				if (関.뽔(value))
 				{
 					bool flag = false;
@@ -79,7 +79,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					if (flag)
 					{
-						this.OnChanged(躐.셳);
+						this.OnChanged(RangeChangeKind.셳);
 					}
 				}
 				else
@@ -125,7 +125,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			set
 			{
 				this.CheckAccess();
-				this.PrepareChange(false, false, false, true, 鸞.쀉);
+				this.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 				bool flag = false;
 				CellCursor cursor = new CellCursor(this, false);
 				while (cursor.GetCurrentCell() != null)
@@ -146,7 +146,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Wrapping changes row heights, so auto row heights are recomputed before
 					// change notification.
 					this.InvalidateRows();
-					this.OnChanged(躐.셳);
+					this.OnChanged(RangeChangeKind.셳);
 				}
 			}
 		}
@@ -254,12 +254,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// cover the source. Every other fill type writes only to the trimmed destination rect.
 			if (autoFillType == SpreadsheetGear.AutoFillType.LinearTrend || autoFillType == SpreadsheetGear.AutoFillType.GrowthTrend)
 			{
-				this.PrepareChange(true, false, false, true, 鸞.뽔);
+				this.PrepareChange(true, false, false, true, SheetProtectionFlags.None);
 				worksheet.CheckNotMerged(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			}
 			else
 			{
-				worksheet.PrepareRangeChange(true, false, false, true, 鸞.뽔, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.PrepareRangeChange(true, false, false, true, SheetProtectionFlags.None, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				worksheet.CheckNotMerged(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 			}
 			SpreadsheetGear.DataSeriesType type = SpreadsheetGear.DataSeriesType.AutoFill;
@@ -272,7 +272,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// The change kind starts as values and collects the kinds of the copies; target.OnChanged at
 				// the end of the method reports them once.
-				躐 changes = 躐.쀉;
+				RangeChangeKind changes = RangeChangeKind.Values;
 				if (direction == DataSeriesFiller.FillDirection.Down || direction == DataSeriesFiller.FillDirection.Right)
 				{
 					worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
@@ -393,7 +393,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				filler.Init(worksheet, area, rect, direction, type, date, trend);
 			}
 			worksheet.MarkColumnsChanged(target.area.MinColumn, target.area.MaxColumn, false);
-			target.OnChanged(躐.쀉);
+			target.OnChanged(RangeChangeKind.Values);
 		}
 
 		private void CheckNoAutoFilter()
@@ -409,12 +409,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.CheckAccess();
 			this.EnsureSingleArea();
 			this.CheckNoAutoFilter();
-			this.PrepareChange(true, false, false, true, 鸞.뽔);
+			this.PrepareChange(true, false, false, true, SheetProtectionFlags.None);
 			worksheet.CheckNotMerged(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			DataSeriesFiller filler = default(DataSeriesFiller);
 			filler.InitSeries(worksheet, area, fillDown ? DataSeriesFiller.FillDirection.Down : DataSeriesFiller.FillDirection.Right, type, date, step, stop, trend);
 			worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, false);
-			this.OnChanged(躐.쀉);
+			this.OnChanged(RangeChangeKind.Values);
 		}
 
 		public void FillDown()
@@ -497,12 +497,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// range.
 			if (worksheet.autoFilter != null)
 			{
-				worksheet.CheckProtection(鸞.뽔);
+				worksheet.CheckProtection(SheetProtectionFlags.None);
 				worksheet.RemoveAutoFilter(true);
 				return;
 			}
 			this.EnsureSingleArea();
-			this.PrepareChange(false, false, false, true, 鸞.뽔);
+			this.PrepareChange(false, false, false, true, SheetProtectionFlags.None);
 			worksheet.CreateAutoFilter(area);
 			// CreateAutoFilter can leave autoFilter null when the range cannot be filtered, so the
 			// result is checked before NotifyChanged is called.
@@ -519,7 +519,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.EnsureSingleArea();
 			if (worksheet.GetProtectContents())
 			{
-				if (!worksheet.IsAllowed(鸞.왦))
+				if (!worksheet.IsAllowed(SheetProtectionFlags.AllowFilter))
 				{
 					throw new System.InvalidOperationException(worksheet.getWorkbookHost().ezc);
 				}
@@ -530,7 +530,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					throw new System.InvalidOperationException(worksheet.getWorkbookHost().ezc);
 				}
 			}
-			this.PrepareChange(false, false, false, true, 鸞.왦);
+			this.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFilter);
 			worksheet.ApplyAutoFilter(area, field, criteria1, op, criteria2, visibleDropDown);
 			worksheet.autoFilter.NotifyChanged();
 		}
@@ -760,7 +760,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				worksheet.RefreshFiltersIfNeeded();
 			}
-			this.OnChanged(躐.얱);
+			this.OnChanged(RangeChangeKind.Layout);
 		}
 
 #if V0_NO_V1_CALLER // no V1 caller (no file names RefreshAreas); the sheet has no 4-argument Invalidate in any build
@@ -788,7 +788,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void ClearCore(bool removeHyperlinks)
 		{
 			this.CheckAccess();
-			this.PrepareChange(true, false, true, true, 鸞.뽔);
+			this.PrepareChange(true, false, true, true, SheetProtectionFlags.None);
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.NextArea(out GridRect rect))
 			{
@@ -804,7 +804,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				((SpreadsheetGear.IHyperlinks)this).Delete();
 			}
-			this.OnChanged(躐.쀉);
+			this.OnChanged(RangeChangeKind.Values);
 			this.UpdateAutoFilter();
 		}
 
@@ -845,14 +845,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (flag)
 				{
-					worksheet.CheckProtection(鸞.삾);
+					worksheet.CheckProtection(SheetProtectionFlags.AllowFormatColumns);
 				}
 				num2 = area.MinColumn;
 				num3 = area.MaxColumn;
 			}
 			else if (!flag)
 			{
-				worksheet.CheckProtection(鸞.삾);
+				worksheet.CheckProtection(SheetProtectionFlags.AllowFormatColumns);
 			}
 			if (flag || !flag2)
 			{
@@ -904,13 +904,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			this.CheckAccess();
 			this.ClearContentsCore();
-			this.OnChanged(躐.쀉);
+			this.OnChanged(RangeChangeKind.Values);
 			this.UpdateAutoFilter();
 		}
 
 		internal void ClearContentsCore()
 		{
-			this.PrepareChange(true, false, true, true, 鸞.뽔);
+			this.PrepareChange(true, false, true, true, SheetProtectionFlags.None);
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.NextArea(out GridRect rect))
 			{
@@ -921,14 +921,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void ClearFormats()
 		{
 			this.CheckAccess();
-			this.PrepareChange(false, false, false, true, 鸞.쀉);
+			this.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.NextArea(out GridRect rect))
 			{
 				worksheet.UpdateRulesRange(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				worksheet.ClearCellsInternal(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.SpansAllColumns, this.IsColumnRange() || rect.SpansAllRows, true, false, true);
 			}
-			this.OnChanged(躐.셳);
+			this.OnChanged(RangeChangeKind.셳);
 			this.UpdateAutoFilter();
 		}
 
@@ -937,13 +937,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.CheckAccess();
 			this.EnsureSingleArea();
 			CellRange target = 関.뽔(destination, "destination");
-			CopyFlags copyFlags = target.PrepareChange(true, false, true, true, 鸞.뽔);
+			CopyFlags copyFlags = target.PrepareChange(true, false, true, true, SheetProtectionFlags.None);
 			// Source values are recalculated first, so the copy does not carry stale results.
 			if (worksheet.fullRecalcPending)
 			{
 				this.Recalculate(true);
 			}
-			躐 changes = 躐.뽔;
+			RangeChangeKind changes = RangeChangeKind.뽔;
 			// The batch scope is always ended, even when a copy throws.
 			worksheet.ckd.쪤();
 			try

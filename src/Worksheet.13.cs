@@ -27,10 +27,10 @@ internal partial class Worksheet
                     }
                 } else {
                     AreaGrid grid = new AreaGrid(16383, 1048575);
-                    grid.쎒(this);
+                    grid.AddRange(this);
                     AreaGrid otherGrid = new AreaGrid(16383, 1048575);
-                    otherGrid.쎒(other);
-                    grid.삾(otherGrid);
+                    otherGrid.AddRange(other);
+                    grid.IntersectWith(otherGrid);
                     if (grid.Count() != 0) {
                         return Create(worksheet, grid);
                     }
@@ -98,10 +98,10 @@ internal partial class Worksheet
         {
             CheckAccess();
             EnsureSingleArea();
-            if (worksheet.GetProtectContents() && !worksheet.IsAllowed(鸞.얱))
+            if (worksheet.GetProtectContents() && !worksheet.IsAllowed(SheetProtectionFlags.AllowSort))
                 throw new InvalidOperationException(worksheet.getWorkbookHost().ezc);
 
-            PrepareChange(false, true, false, true, 鸞.뽔);
+            PrepareChange(false, true, false, true, SheetProtectionFlags.None);
             worksheet.CheckNotMerged(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
             int maxKey = (orientation == SortOrientation.Rows ? ColumnCount : RowCount) - 1;
             for (int i = 0; i < keys.Length; i++) {
@@ -120,7 +120,7 @@ internal partial class Worksheet
                 // be detached and put back, and only then is the sheet sent a refresh notice (V0 as well).
                 bool changed = new SortItem.SortComparer(worksheet, area, orientation, caseSensitive, keys).Reorder(ref shapesMoved);
                 worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, changed);
-                OnChanged(躐.쀉);
+                OnChanged(RangeChangeKind.Values);
                 if (shapesMoved)
                     worksheet.OnSheetChanged((SheetChangeKind)0);
             }
@@ -136,9 +136,9 @@ internal partial class Worksheet
         public IRange Subtract(IRange range2) {
             if (worksheet == range2.Worksheet) {
                 AreaGrid grid = new AreaGrid(16383, 1048575);
-                grid.쎒(this);
-                grid.쀉(関.뽔(range2, "range2"));
-                return grid.숨() ? null : Create(worksheet, grid);
+                grid.AddRange(this);
+                grid.RemoveRange(関.뽔(range2, "range2"));
+                return grid.IsEmpty() ? null : Create(worksheet, grid);
             }
             return this;
         }
@@ -155,7 +155,7 @@ internal partial class Worksheet
             if (area.RowCount < 2 || area.ColumnCount < 2)
                 throw new ArgumentException("Data table requires at least two rows and two columns.");
             int firstRow = area.MinRow + 1, firstColumn = area.MinColumn + 1;
-            worksheet.PrepareRangeChange(true, false, true, true, 鸞.뽔, firstRow, firstColumn, area.MaxRow, area.MaxColumn);
+            worksheet.PrepareRangeChange(true, false, true, true, SheetProtectionFlags.None, firstRow, firstColumn, area.MaxRow, area.MaxColumn);
             龈 rowCell = default(龈), columnCell = default(龈);
             bool hasRowInput = false, hasColumnInput = false;
             CellRange rowRange = rowInput != null ? 関.뽔(rowInput, "rowInput") : null;
@@ -186,7 +186,7 @@ internal partial class Worksheet
             worksheet.MarkColumnsChanged(firstColumn, lastColumn, true);
             壔.Formula2 formula = ((戅)worksheet).뽔().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
             worksheet.SetFormulaRange(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
-            OnChanged(躐.쀉);
+            OnChanged(RangeChangeKind.Values);
         }
 
         public void Ungroup() {
@@ -202,8 +202,8 @@ internal partial class Worksheet
         {
             EnsureSameSheet(range2);
             AreaGrid grid = new AreaGrid(16383, 1048575);
-            grid.쎒(this);
-            grid.쎒(関.뽔(range2, "range2"));
+            grid.AddRange(this);
+            grid.AddRange(関.뽔(range2, "range2"));
             return Create(worksheet, grid);
         }
 
@@ -270,15 +270,15 @@ internal partial class Worksheet
         {
             AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(grid);
             int count = grid.Count();
-            cursor.삾();
+            cursor.MoveNext();
             GridRect first;
-            cursor.뽔(out first);
+            cursor.GetCurrent(out first);
             if (count == 1)
                 return new CellRange(worksheet, first);
             GridRect[] rects = new GridRect[count];
             rects[0] = first;
-            for (int i = 1; cursor.삾(); i++)
-                cursor.뽔(out rects[i]);
+            for (int i = 1; cursor.MoveNext(); i++)
+                cursor.GetCurrent(out rects[i]);
             return new MultiAreaRange(worksheet, rects);
         }
 
@@ -440,7 +440,7 @@ internal partial class Worksheet
                 // The readable copy runs a range copier here (Formulas.RangeCopier, declared in no
                 // build); V1's block copy is the sheet's CopyRange, called as a Formulas paste
                 // (formulas adjusted, values; no formats, comments or shapes) (guess).
-                躐 changeKind = 躐.쀉;
+                RangeChangeKind changeKind = RangeChangeKind.Values;
                 worksheet.CopyRange(source.worksheet, source.area.MinRow, source.area.MinColumn, source.area.MaxRow, source.area.MaxColumn, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, false, false, false, true, true, false, false, PasteOperation.None, false, ref changeKind, false, false, false, false, false);
             }
         }
@@ -548,10 +548,10 @@ internal partial class Worksheet
             if (WholeRowsOrColumns() is CellRange whole) { whole.ChangeOutlineLevel(delta); return; }
             EnsureSingleArea();
             EnsureEntireRowsOrColumns();
-            if (IsRowRange()) worksheet.CheckProtection(鸞.셳);
+            if (IsRowRange()) worksheet.CheckProtection(SheetProtectionFlags.AllowFormatRows);
             bool changed = false;
             if (IsColumnRange()) {
-                worksheet.CheckProtection(鸞.삾);
+                worksheet.CheckProtection(SheetProtectionFlags.AllowFormatColumns);
                 changed = worksheet.AdjustOutlineLevels(ref worksheet.columnFlags, area.MinColumn, area.MaxColumn, delta);
                 worksheet.dirtyState.MarkColumnsChanged(true);
             }
@@ -561,7 +561,7 @@ internal partial class Worksheet
             }
             if (!changed)
                 throw new InvalidOperationException("Outline level cannot be set " + (delta > 0 ? "higher." : "lower."));
-            OnChanged(躐.祲);
+            OnChanged(RangeChangeKind.祲);
         }
         /// <summary>
         /// Each area is handled on its own. Any old merges that overlap the area are removed first,
@@ -570,7 +570,7 @@ internal partial class Worksheet
         /// </summary>
         internal void SetMergeCells(bool merge) {
             EnsureNotSingleCell();
-            PrepareChange(true, true, true, true, 鸞.뽔);
+            PrepareChange(true, true, true, true, SheetProtectionFlags.None);
             int index = 0;
             do {
                 GridRect rect = GetAreaRect(index);
@@ -608,7 +608,7 @@ internal partial class Worksheet
                             // before the other cells are cleared, so the merged cell keeps that
                             // value.
                             if (firstRow != rect.MinRow || firstColumn != rect.MinColumn) {
-                                躐 change = 躐.뽔;
+                                RangeChangeKind change = RangeChangeKind.뽔;
                                 worksheet.CopyRange(worksheet, firstRow, firstColumn, firstRow, firstColumn, rect.MinRow, rect.MinColumn, rect.MinRow, rect.MinColumn, true, false, false, true, true, false, false,
                                     PasteOperation.None, false, ref change, false, true, true, true, false);
                             }
@@ -622,9 +622,9 @@ internal partial class Worksheet
                 }
             }
             while (++index < GetAreaCount());
-            OnChanged(躐.쀉);
+            OnChanged(RangeChangeKind.Values);
         }
-        internal void OnChanged(躐 change) {
+        internal void OnChanged(RangeChangeKind change) {
             worksheet.OnRangeChanged((IRange)this, change);
         }
         internal void NotifyUsed() {
@@ -647,7 +647,7 @@ internal partial class Worksheet
             }
         }
 #endif
-        internal CopyFlags PrepareChange(bool checkCells, bool checkArrays, bool checkTables, bool checkLocked, 鸞 action) {
+        internal CopyFlags PrepareChange(bool checkCells, bool checkArrays, bool checkTables, bool checkLocked, SheetProtectionFlags action) {
             関.쑇(area.MaxRow, area.MaxColumn);
             CopyFlags flags = worksheet.PrepareRangeChange(checkCells, checkArrays, checkTables, checkLocked, action, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
             // Any extra area means the edit no longer covers a single block, so the Single flag is
@@ -911,7 +911,7 @@ internal partial class Worksheet
         /// </summary>
         private void SetColumnWidth(double width) {
             関.삾(width);
-            worksheet.CheckProtection(鸞.삾);
+            worksheet.CheckProtection(SheetProtectionFlags.AllowFormatColumns);
             worksheet.cjl();
             BeginChange(false, true, false);
             int units = worksheet.getZoomState().CharactersToColumnUnits(width);
@@ -941,7 +941,7 @@ internal partial class Worksheet
                 column = areas[areaIndex].MinColumn;
                 lastColumn = areas[areaIndex].MaxColumn;
             }
-            OnChanged(躐.쎒);
+            OnChanged(RangeChangeKind.쎒);
         }
         /// <summary>
         /// The mask -8 keeps every bit except the low three, so level should be in the range 0 to
@@ -993,7 +993,7 @@ internal partial class Worksheet
         /// </summary>
         private void SetRowHeight(double height) {
             global::Validation.ValidateRowHeight(height);
-            worksheet.CheckProtection(鸞.셳);
+            worksheet.CheckProtection(SheetProtectionFlags.AllowFormatRows);
             BeginChange(true, false, false);
             int units = (int)Math.Round(height * 20.0);
             int row = area.MinRow, lastRow = area.MaxRow;
@@ -1031,7 +1031,7 @@ internal partial class Worksheet
                 row = areas[areaIndex].MinRow;
                 lastRow = areas[areaIndex].MaxRow;
             }
-            OnChanged(躐.쎒);
+            OnChanged(RangeChangeKind.쎒);
         }
         private RangeKind Kind {
             get { return (RangeKind)area.Min.OutlineLevel; }

@@ -473,7 +473,7 @@ internal partial class Worksheet
 				}
 			}
 
-			private sealed class Border : 聬, IBorder
+			private sealed class Border : IBorderColor, IBorder
 			{
 				internal bool hasValue;
 
@@ -668,13 +668,13 @@ internal partial class Worksheet
 					borders.BeginEdit();
 				}
 
-				毫 聬.bdt()
+				毫 IBorderColor.bdt()
 				{
 					Refresh();
 					return color;
 				}
 
-				void 聬.ょ(毫 value)
+				void IBorderColor.SetBorderColor(毫 value)
 				{
 					BeginEdit();
 					var format = default(BorderFormat);
@@ -769,7 +769,7 @@ internal partial class Worksheet
 			/// </summary>
 			internal void Apply(CellRange range)
 			{
-				range.PrepareChange(false, false, false, true, 鸞.쀉);
+				range.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 				CellCursor cursor = new CellCursor(range, true);
 				while (cursor.GetCurrentCell() != null)
 				{
@@ -840,7 +840,7 @@ internal partial class Worksheet
 					}
 					cursor.MoveNext();
 				}
-				range.OnChanged(躐.FormatAndBorders);
+				range.OnChanged(RangeChangeKind.FormatAndBorders);
 			}
 
 			internal void Set(毫 value)
@@ -976,7 +976,7 @@ internal partial class Worksheet
 				var characters = owner as CellFormatAccess.CharacterRange;
 				source = access;
 				CellRange range = owner.GetRange();
-				range.PrepareChange(false, false, false, true, 鸞.쀉);
+				range.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 				usesCellCursor = false;
 				cellCursor = default(CellCursor);
 				textRunReader = default(CellFormatAccess.CharacterRange.FontRunEditor);

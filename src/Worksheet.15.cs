@@ -1,10 +1,10 @@
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
     {
-        internal partial class FormatCondition : 荀, SpreadsheetGear.IFormatCondition, 菵, SpreadsheetGear.IInterior, IStoredFontColor, SpreadsheetGear.IFont
+        internal partial class FormatCondition : IFormatConditionRule, SpreadsheetGear.IFormatCondition, 菵, SpreadsheetGear.IInterior, IStoredFontColor, SpreadsheetGear.IFont
         {
             internal abstract partial class GradientBase : SpreadsheetGear.IGradient, SpreadsheetGear.IColorStops
             {
@@ -278,9 +278,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 finally
                 {
                     if (first != null)
-                        first.堟(((戅)sheet).뽔());
+                        first.ReleaseUse(((戅)sheet).뽔());
                     if (second != null)
-                        second.堟(((戅)sheet).뽔());
+                        second.ReleaseUse(((戅)sheet).뽔());
                 }
             }
 
@@ -310,9 +310,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 finally
                 {
                     if (first != null)
-                        first.堟(((戅)sheet).뽔());
+                        first.ReleaseUse(((戅)sheet).뽔());
                     if (second != null)
-                        second.堟(((戅)sheet).뽔());
+                        second.ReleaseUse(((戅)sheet).뽔());
                 }
             }
 
@@ -362,7 +362,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             if (loading) break;
                             throw new System.ArgumentException("Invalid data validation formula.");
                         }
-                        formula.啋();
+                        formula.AddUse();
                         engine.EndParse();
                         // A list formula that parses to plain text is rebuilt as a list of items.
                         // The locale's list separator is replaced by '\0' between items.
@@ -372,10 +372,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             if (listText != null)
                             {
                                 context.addressBuffer.CopyFrom(listText.뽔());
-                                formula.堟(engine);
+                                formula.ReleaseUse(engine);
                                 context.addressBuffer.뽔(locale.ListSeparator(), '\0');
                                 formula = engine.Intern(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
-                                formula.啋();
+                                formula.AddUse();
                             }
                         }
                         return formula;
@@ -406,7 +406,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         context.addressBuffer.뽔(locale.ListSeparator(), '\0');
                         formula = engine.Intern(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
                     }
-                    formula.啋();
+                    formula.AddUse();
                     return formula;
                 }
                 return null;

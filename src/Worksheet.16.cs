@@ -142,7 +142,7 @@ internal partial class Worksheet
 			}
 			if (SelectedShapes != null)
 			{
-				沥 owner = SelectedShapes.GetChartClient();
+				ChartImpl owner = SelectedShapes.GetChartClient();
 				if (owner == null || !owner.IsSelectionProtected())
 				{
 					bool protectLocked = OwnerSheet.GetProtectDrawingObjects() && (SelectedShapes.Locked || !SelectedShapes.LockedDefined);

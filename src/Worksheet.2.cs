@@ -2,7 +2,7 @@ using global::System;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal void CopyConditionalRules(Worksheet source, int srcTop, int srcLeft, int srcBottom, int srcRight, int dstTop, int dstLeft, int dstBottom, int dstRight)
 	{
@@ -637,7 +637,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int rowHeight = GetRowHeightPixels(metrics, row);
 		int limit = Math.Min(ignoreColumn ? rowHeight : GetColumnWidthPixels(metrics, column), rowHeight);
 		FontRecord font = columnStyles.줺().Font();
-		int fontHeight = metrics.MeasureHeight(샃.쾗, font);
+		int fontHeight = metrics.MeasureHeight(UIElementKind.Cell, font);
 		int fontPixels = metrics.TwipsToPixelsY(fontHeight);
 		// Never exceeds the row height, the column width unless ignored, or the default font
 		// height, and never goes below zero.
@@ -885,9 +885,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal void VisitAreas(AreaGrid areas, INumberSink visitor)
 	{
 		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(areas);
-		while (cursor.삾())
+		while (cursor.MoveNext())
 		{
-			cursor.뽔(out GridRect area);
+			cursor.GetCurrent(out GridRect area);
 			VisitColumns(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, visitor);
 		}
 	}
@@ -895,9 +895,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal void VisitAreas(AreaGrid areas, 捯 visitor)
 	{
 		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(areas);
-		while (cursor.삾())
+		while (cursor.MoveNext())
 		{
-			cursor.뽔(out GridRect area);
+			cursor.GetCurrent(out GridRect area);
 			VisitColumns(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, visitor);
 		}
 	}

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Walks rowSet run by run from first to last; inside each run whose flags lack bit 8 (not
@@ -75,7 +75,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return (rowFlags.쭙(row) & 8) == 0;
 	}
 
-	internal void OnChartChanged(SpreadsheetGear.Charts.IChart chart, 跛 change)
+	internal void OnChartChanged(SpreadsheetGear.Charts.IChart chart, ChartChangeKind change)
 	{
 		changeStamp = 0L;
 		ckd.뽔(chart, change);
@@ -124,7 +124,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void OnRangeChanged(SpreadsheetGear.IRange range, 躐 change)
+	internal void OnRangeChanged(SpreadsheetGear.IRange range, RangeChangeKind change)
 	{
 		changeStamp = 0L;
 		dirty = true;
@@ -135,7 +135,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		// Runs before the change stamp is reset and the workbook is notified.
 		this.SetPrimaryLayoutPending();
-		this.OnRangeChanged(range, 躐.뤵);
+		this.OnRangeChanged(range, RangeChangeKind.뤵);
 	}
 
 	internal void NotifyListeners()

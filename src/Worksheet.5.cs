@@ -371,7 +371,7 @@ internal partial class Worksheet
                   {
                     CellColumn columnCells = base.쀉(column)[column];
                     Formula2 existing = columnCells.GetFormula(row);
-                    if (existing == null || !Formula2.뽔(existing.屝()))
+                    if (existing == null || !Formula2.IsArrayOrDataTable(existing.GetArrayFormulaFlags()))
                     {
                       switch (cellState)
                       {
@@ -764,7 +764,7 @@ internal partial class Worksheet
         this.ckd.쪤();
         try
         {
-          躐 pasteMode = 躐.Default;
+          RangeChangeKind pasteMode = RangeChangeKind.Default;
           this.CopyRange(this, firstRow, firstColumn, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, false, formatChanged, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref pasteMode, false, false, false, false, false);
           this.MarkColumnsChanged(firstColumn, lastColumn, false);
         }
@@ -794,26 +794,26 @@ internal partial class Worksheet
 
   internal void ResetColumnState(int column)
   {
-    if (column < base.짯())
-      base.종()[column].MergeSlots(false);
-    ((鲴) this).식();
+    if (column < base.GetCount())
+      base.GetChannels()[column].MergeSlots(false);
+    ((ChainGroup) this).식();
   }
 
   internal void MarkColumnChanged(int column, bool value)
   {
-    if (column < base.짯())
-      base.종()[column].InvalidateAll(value);
-    ((鲴) this).뽔(value);
+    if (column < base.GetCount())
+      base.GetChannels()[column].InvalidateAll(value);
+    ((ChainGroup) this).뽔(value);
   }
 
   internal void MarkColumnsChanged(int firstColumn, int lastColumn, bool value)
   {
-    if (lastColumn >= base.짯())
-      lastColumn = base.짯() - 1;
-    CalcChain[] columns = base.종();
+    if (lastColumn >= base.GetCount())
+      lastColumn = base.GetCount() - 1;
+    CalcChain[] columns = base.GetChannels();
     for (int index = firstColumn; index <= lastColumn; ++index)
       columns[index].InvalidateAll(value);
-    ((鲴) this).뽔(value);
+    ((ChainGroup) this).뽔(value);
   }
 
   internal void SetRowsHidden(int firstRow, int lastRow, bool hidden)

@@ -276,7 +276,7 @@ partial class Worksheet
 
         internal void Evaluate(ref CalcEngine.CalcContext context)
         {
-            context.Engine.GetChains()[this.cellIndex].퉫().矰(ref context);
+            context.Engine.GetChains()[this.cellIndex].퉫().EvaluateIntoCell(ref context);
         }
 
         internal 壔.Formula2 GetFormula(꼖 engine)
@@ -313,7 +313,7 @@ partial class Worksheet
             }
             this.cellIndex = newIndex;
             // The formula is retained once for the new link before the old one is split.
-            formula.啋();
+            formula.AddUse();
             links[index].삾(index, row);
             links = engine.GetChains();
             this.NotifyMoved(links, newIndex, index, true, true);
@@ -340,7 +340,7 @@ partial class Worksheet
                 int newIndex = engine.sheetRegistry.Allocate();
                 links = engine.GetChains();
                 links[newIndex].뽔(links[index].Owner, row, row + count - 1, row - 1, formula);
-                formula.啋();
+                formula.AddUse();
                 links[index].쀉(index, row, row + count - 1);
                 links = engine.GetChains();
                 for (int i = 0; i < count; i++)
@@ -374,7 +374,7 @@ partial class Worksheet
                     links[newIndex].MarkDirty();
                 }
                 this.cellIndex = newIndex;
-                formula.啋();
+                formula.AddUse();
                 links[index].쀉(index, row, row + count - 1);
                 links = engine.GetChains();
                 this.NotifyMoved(links, newIndex, index, true, true);
@@ -400,14 +400,14 @@ partial class Worksheet
 
         internal static 矰 GetDependencyKind(壔.Formula2 formula, out bool flag)
         {
-            if (formula.쵸())
+            if (formula.IsArrayOrDataTable())
             {
                 // 쵸() holds for array formulas and data tables (壔.䶉) alike; the copies cast to the
                 // array node only. A data table is a block like a multi-cell array formula: the
                 // same kind, flag = the block holds more than one cell (guess).
-                壔.忦 array = formula as 壔.忦;
+                壔.RangeFormula array = formula as 壔.RangeFormula;
                 if (array != null)
-                    flag = !array.뽔();
+                    flag = !array.IsSingleCell();
                 else
                     flag = formula is 壔.DataTableFormula table && !table.GetResultRange().IsSingleCell;
                 return 矰.삾;
@@ -431,7 +431,7 @@ partial class Worksheet
 
         internal bool TestFormula(꼖 engine)
         {
-            return 壔.Formula2.뽔(this.GetFormula(engine).屝());
+            return 壔.Formula2.IsArrayOrDataTable(this.GetFormula(engine).GetArrayFormulaFlags());
         }
 
         internal void EnsureRow(꼖 engine, int row)

@@ -3,7 +3,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Save
 
@@ -20,7 +20,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		// Chart sheets delegate their whole stream and skip every worksheet record below.
 		if (this.Type == SheetType.Chart)
 		{
-			this.GetChart().뽔(writer, false);
+			this.GetChart().WriteBiff(writer, false);
 			return;
 		}
 
@@ -392,7 +392,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 									bits = 1;
 								if (navigator.쟐())
 									bits |= 2;
-								var arrayFlags = formula.屝();
+								var arrayFlags = formula.GetArrayFormulaFlags();
 								if (arrayFlags == 0)
 								{
 									int sharedLastRow, sharedLastColumn;
@@ -455,11 +455,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 								}
 								else
 								{
-									bool hasInputHeaders = (arrayFlags & 壔.Formula2.ArrayFormulaFlags.쀉) != 0;
-									bool isArray = (arrayFlags & 壔.Formula2.ArrayFormulaFlags.뽔) != 0;
+									bool hasInputHeaders = (arrayFlags & 壔.Formula2.ArrayFormulaFlags.DataTable) != 0;
+									bool isArray = (arrayFlags & 壔.Formula2.ArrayFormulaFlags.ArrayFormula) != 0;
 									writer.WriteUInt16(bits);
 									writer.WriteZeros(4);
-									var arrayRange = formula.嫳();
+									var arrayRange = formula.GetRange();
 									if (arrayRange.IsValid())
 									{
 										if (hasInputHeaders)

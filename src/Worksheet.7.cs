@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	private static CellVisitor defaultCallback = new CellVisitor(CheckArrayFormula);
 
@@ -162,10 +162,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								壔.Formula2 formula = navigator.삾();
 								bool volatileFormula = formula.IsVolatile() | navigator.얱().HasBitZero() | navigator.쟐();
-								壔.Formula2.ArrayFormulaFlags formulaFlags = formula.屝();
-								if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.뽔) != 0)
+								壔.Formula2.ArrayFormulaFlags formulaFlags = formula.GetArrayFormulaFlags();
+								if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.ArrayFormula) != 0)
 								{
-									GridRect arrayRange = formula.嫳();
+									GridRect arrayRange = formula.GetRange();
 									if (arrayRange.MinRow == row && arrayRange.MinColumn == column)
 									{
 										output.뽔("<f t=\"array\"");
@@ -192,7 +192,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										output.뽔("<f ca=\"1\" />");
 									}
 								}
-								else if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.쀉) != 0)
+								else if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.DataTable) != 0)
 								{
 									壔.DataTableFormula dataTable = (壔.DataTableFormula)(object)formula;
 									GridRect tableRange = dataTable.GetResultRange();
@@ -657,14 +657,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal 沥 GetChart()
+	internal ChartImpl GetChart()
 	{
 		ShapeFactory.ShapeImpl.ShapeCollection shapes = this.GetChartDrawing();
 		if (shapes.GetShapeCount() == 0)
 		{
 			shapes.CreateChart(0d, 0d, 682d, 494d);
 		}
-		return (沥)(object)shapes.GetChildShapes().GetLast().Chart;
+		return (ChartImpl)(object)shapes.GetChildShapes().GetLast().Chart;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

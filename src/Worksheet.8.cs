@@ -6,7 +6,7 @@ internal partial class Worksheet :
 	SpreadsheetGear.IFactoryChild,
 	SpreadsheetGear.Advanced.Cells.IValues,
 	SpreadsheetGear.IWorksheetWindowInfos,
-	豱,
+	ITabColorOwner,
 	SpreadsheetGear.ITab,
 	IBaseEquatable<Worksheet>,
 	ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellStore : IComparer<GridRect>
 	{
@@ -668,7 +668,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// Each format's grid can change the bound. The loop stops early once the
 					// result equals A_0.
-					result = this.state.entries.셳(i).Owner().GetAreas().뽔(A_0, result - 1, A_2);
+					result = this.state.entries.셳(i).Owner().GetAreas().FindFirstRowInColumn(A_0, result - 1, A_2);
 					if (result == A_0)
 					{
 						break;
@@ -998,18 +998,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					AreaGrid seen = this.sheet.ckb.GetPrimaryGrid();
 					AreaGrid duplicates = this.sheet.ckb.GetSecondaryGrid();
-					seen.쀉();
-					duplicates.쀉();
+					seen.Clear();
+					duplicates.Clear();
 					for (int i = 0; i < this.itemCount; i++)
 					{
 						AreaGrid grid = this.items[i].GetAreas();
 						// Grids that hit one already seen are recorded in duplicates. Rules whose
 						// grid touches a duplicate are left unmerged.
-						if (seen.쀉(grid))
+						if (seen.Overlaps(grid))
 						{
-							duplicates.쑇(grid);
+							duplicates.UnionWith(grid);
 						}
-						seen.쑇(grid);
+						seen.UnionWith(grid);
 					}
 					綘<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.뽔 unique = new 綘<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.뽔(this.itemCount);
 					int index = this.itemCount;
@@ -1021,7 +1021,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						if (rule.HasNoRuleHandlers())
 						{
 							AreaGrid grid = rule.GetAreas();
-							if (!duplicates.쀉(grid))
+							if (!duplicates.Overlaps(grid))
 							{
 								Worksheet.RuleComparer.ConditionalFormat.ConditionRule existing = unique.AddIfNeeded(rule);
 								if ((object)existing != (object)rule)

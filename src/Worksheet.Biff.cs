@@ -8,6 +8,6 @@ internal partial class Worksheet
 	{
 		SetSheetKind(SpreadsheetGear.SheetType.Chart);
 		reader.SetContext(this);
-		GetChart().숨(reader);
+		GetChart().ReadBiff(reader);
 	}
 }

@@ -7,6 +7,6 @@ internal partial class Worksheet
 	/// </summary>
 	public void Protect(string password)
 	{
-		getProtection().Update(password, 鸞.쪤, 鸞.쪤, true, true);
+		getProtection().Update(password, SheetProtectionFlags.ProtectContents, SheetProtectionFlags.ProtectContents, true, true);
 	}
 }

@@ -7,7 +7,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear.Shapes;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Class Members
 
@@ -158,8 +158,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		autoFilterApplied = false;
 		IName name = Names[cjn().ezn];
 		name?.Delete();
-		쑇();
-		range.OnChanged(躐.AutoFilter);
+		MarkPending();
+		range.OnChanged(RangeChangeKind.AutoFilter);
 	}
 	private bool TryGetFilterDatabase(out 壔.另 name, out GridRect area)
 	{
@@ -329,7 +329,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					{
 						int link = column.Cells.Items[column.Segments.Storage[segment].DataOffset + (current + 1 - column.Segments.Storage[segment].FirstIndex)].CellIndex;
 						CellColumn.ChainLink[] links = column.ChainLinks();
-						if (links[link].퉫().헴())
+						if (links[link].퉫().CallsSubtotal())
 						{
 							break;
 						}
@@ -722,7 +722,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		set
 		{
 			cjl();
-			CheckProtection(鸞.뽔);
+			CheckProtection(SheetProtectionFlags.None);
 			if (value)
 			{
 				throw new InvalidOperationException("AutoFilterMode cannot be set to true, Use IRange.AutoFilter().");
@@ -914,45 +914,45 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		get
 		{
-			return getProtection().HasAny(鸞.쪤);
+			return getProtection().HasAny(SheetProtectionFlags.ProtectContents);
 		}
 		set
 		{
-			getProtection().SetFlag(value, 鸞.쪤, true);
+			getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, true);
 		}
 	}
-	internal bool GetProtectContents() => getProtection().HasAny(鸞.쪤);
-	internal void SetProtectContents(bool value) => getProtection().SetFlag(value, 鸞.쪤, false);
-	internal bool GetProtectContentsEffective() => getProtection().HasAnyIncludingOverrides(鸞.쪤);
+	internal bool GetProtectContents() => getProtection().HasAny(SheetProtectionFlags.ProtectContents);
+	internal void SetProtectContents(bool value) => getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, false);
+	internal bool GetProtectContentsEffective() => getProtection().HasAnyIncludingOverrides(SheetProtectionFlags.ProtectContents);
 
 	bool SpreadsheetGear.IWorksheet.ProtectDrawingObjects
 	{
 		get
 		{
-			return getProtection().HasAny(鸞.쭙);
+			return getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
 		}
 		set
 		{
-			getProtection().SetFlag(value, 鸞.쭙, true);
+			getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, true);
 		}
 	}
-	internal bool GetProtectDrawingObjects() => getProtection().HasAny(鸞.쭙);
-	internal void SetProtectDrawingObjects(bool value) => getProtection().SetFlag(value, 鸞.쭙, false);
+	internal bool GetProtectDrawingObjects() => getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
+	internal void SetProtectDrawingObjects(bool value) => getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, false);
 
 	bool SpreadsheetGear.IWorksheet.ProtectScenarios
 	{
 		get
 		{
-			return getProtection().HasAny(鸞.찎);
+			return getProtection().HasAny(SheetProtectionFlags.ProtectScenarios);
 		}
 		set
 		{
-			getProtection().SetFlag(value, 鸞.찎, true);
+			getProtection().SetFlag(value, SheetProtectionFlags.ProtectScenarios, true);
 		}
 	}
-	internal bool GetProtectScenarios() => getProtection().HasAny(鸞.찎);
-	internal void SetProtectScenarios(bool value) => getProtection().SetFlag(value, 鸞.찎, false);
-	internal bool GetProtectionOption() => getProtection().HasAny(鸞.쳃);
+	internal bool GetProtectScenarios() => getProtection().HasAny(SheetProtectionFlags.ProtectScenarios);
+	internal void SetProtectScenarios(bool value) => getProtection().SetFlag(value, SheetProtectionFlags.ProtectScenarios, false);
+	internal bool GetProtectionOption() => getProtection().HasAny(SheetProtectionFlags.ProtectionBits);
 
 	public IRange Range => Cells;
 	public IShapes Shapes => GetChartDrawing();
@@ -1104,7 +1104,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	public void ResetBlockFlags(ref BlockSet blocks, int first, int last, bool after)
 	{
 		cjl();
-		CheckProtection((鸞)(IsRowSet(ref blocks) ? 4u : 2u));
+		CheckProtection((SheetProtectionFlags)(IsRowSet(ref blocks) ? 4u : 2u));
 		if (after)
 		{
 			if (last < blocks.쟐())
@@ -1304,13 +1304,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal 毫 GetTabColor() => tabColor;
 
-	毫 豱.쀉()
+	毫 ITabColorOwner.GetSheetTabColor()
 	{
 		cjl();
 		return tabColor;
 	}
 
-	void 豱.쀉(毫 color)
+	void ITabColorOwner.SetSheetTabColor(毫 color)
 	{
 		cjl();
 		if (毫.뽔(tabColor, color))

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System;
 using System.Xml;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     /// <summary>
     /// Brings the stored default row flags and default row height into line with the values held at
@@ -111,7 +111,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         context.element = reader;
         context.sheet = this;
         context.options = versionFlags;
-        ((鲴)this).뽔(true);
+        ((ChainGroup)this).뽔(true);
         autoRecalc = recalculate;
         // IsDirty stays true for the whole load and is cleared only after the shapes are handed
         // over. An exception part way through leaves it true.

@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	private partial struct DataSeriesFiller
 	{
@@ -487,7 +487,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 					}
 
-					躐 outcome = 躐.Default;
+					RangeChangeKind outcome = RangeChangeKind.Default;
 					this.Worksheet.CopyRange(this.Worksheet, source.MinRow, source.MinColumn, source.MaxRow, source.MaxColumn,
 						target.MinRow, target.MinColumn, target.MaxRow, target.MaxColumn, true, false, false, true, true,
 						false, false, SpreadsheetGear.PasteOperation.None, false, ref outcome, false, false, false, false, false);
@@ -1284,11 +1284,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void Verify(꼖 A_0, ref ArrayGuard A_1)
 		{
 			壔.Formula2 formula = A_1.GetFormula(A_0);
-			壔.Formula2.ArrayFormulaFlags flags = formula.屝();
-			if (壔.Formula2.뽔(flags))
+			壔.Formula2.ArrayFormulaFlags flags = formula.GetArrayFormulaFlags();
+			if (壔.Formula2.IsArrayOrDataTable(flags))
 			{
-				GridRect range = formula.嫳();
-				if ((flags & 壔.Formula2.ArrayFormulaFlags.쀉) != 0)
+				GridRect range = formula.GetRange();
+				if ((flags & 壔.Formula2.ArrayFormulaFlags.DataTable) != 0)
 				{
 					// The row and column holding a data table's inputs are excluded from its range
 					// before the containment check.

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Converts a vertical distance in measurer units to a fractional row index by walking runs of
@@ -462,7 +462,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				format = columnStyles.줺();
 			}
 			FontRecord font = format.Font();
-			int height = measurer.MeasureHeight(샃.쾗, format.Font());
+			int height = measurer.MeasureHeight(UIElementKind.Cell, format.Font());
 			// Excludes trailing cell columns that have no entries at or beyond this row.
 			while (lastColumn >= 0 && row >= ckf[lastColumn].GetRowLimit())
 			{
@@ -606,7 +606,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					FontRecord cellFont = format.Font();
 					if (!ReferenceEquals(cellFont, font))
 					{
-						int fontHeight = measurer.MeasureHeight(샃.쾗, format.Font());
+						int fontHeight = measurer.MeasureHeight(UIElementKind.Cell, format.Font());
 						if (fontHeight > height)
 						{
 							height = fontHeight;
@@ -672,7 +672,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return false;
 	}
 
-	private void CheckProtection(鸞 permission)
+	private void CheckProtection(SheetProtectionFlags permission)
 	{
 		if (GetProtectContents() && !IsAllowed(permission))
 		{
@@ -683,7 +683,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	[SpecialName]
 	private bool AreObjectsProtected()
 	{
-		return getProtection().Matches(鸞.쭙);
+		return getProtection().Matches(SheetProtectionFlags.ProtectDrawingObjects);
 	}
 
 	/// <summary>
@@ -693,9 +693,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal bool CheckFormatPermission(bool rows, bool columns, bool quiet = false, bool throwAlways = false)
 	{
 		bool allowed = true;
-		if ((columns | rows) & GetProtectContents() & (quiet | !IsAllowed(鸞.짯)))
+		if ((columns | rows) & GetProtectContents() & (quiet | !IsAllowed(SheetProtectionFlags.UserInterfaceOnly)))
 		{
-			鸞 permission = (鸞)((uint)(rows ? 4 : 0) | (uint)(columns ? 2 : 0));
+			SheetProtectionFlags permission = (SheetProtectionFlags)((uint)(rows ? 4 : 0) | (uint)(columns ? 2 : 0));
 			allowed &= IsAllowed(permission);
 			if (!allowed && (!quiet || throwAlways))
 			{
@@ -820,7 +820,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			formula = parser.Parse(ref cursor, this, row, column, 矰.쀉, referenceStyle, this, state, true, false, false, false);
 			if (formula != null)
 			{
-				formula.啋();
+				formula.AddUse();
 				壔.㩲 name = formula as 壔.㩲;
 				return name != null ? name.욇().뽔(this) : ToRange(parser, this, formula, row, column);
 			}
@@ -830,7 +830,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			parser.EndParse();
 			if (formula != null)
 			{
-				formula.堟(parser);
+				formula.ReleaseUse(parser);
 			}
 		}
 		return null;
@@ -915,7 +915,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			formula = parser.Parse(ref cursor, this, row, column, 矰.뽔, ckb.GetReferenceStyle(), this, state, true, false, false, false);
 			if (formula != null)
 			{
-				formula.啋();
+				formula.AddUse();
 				return ToObject(ref compilerState.state, parser.Evaluate(this, formula, row, column, false));
 			}
 		}
@@ -924,7 +924,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			parser.EndParse();
 			if (formula != null)
 			{
-				formula.堟(parser);
+				formula.ReleaseUse(parser);
 			}
 		}
 		return null;

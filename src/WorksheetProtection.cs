@@ -10,7 +10,7 @@ using SpreadsheetGear;
 internal class WorksheetProtection : IProtection
 {
   private readonly Worksheet worksheet;
-  private 鸞 flags;
+  private SheetProtectionFlags flags;
   internal bool IsEnabled = true;
   internal bool IsVisible = true;
 
@@ -23,21 +23,21 @@ internal class WorksheetProtection : IProtection
   /// <summary>
   /// True when at least one bit of mask is set. An empty mask gives false.
   /// </summary>
-  internal bool HasAny(鸞 mask) => ((uint) this.flags & (uint) mask) > 0U;
+  internal bool HasAny(SheetProtectionFlags mask) => ((uint) this.flags & (uint) mask) > 0U;
 
   /// <summary>
   /// The top bit is added to the mask, so a set top bit makes the match fail even when every bit in
   /// mask is present.
   /// </summary>
-  internal bool Matches(鸞 mask) => ((uint) this.flags & ((uint) mask | 2147483648U /*0x80000000*/)) == (uint) mask;
+  internal bool Matches(SheetProtectionFlags mask) => ((uint) this.flags & ((uint) mask | 2147483648U /*0x80000000*/)) == (uint) mask;
 
   /// <summary>
   /// Only the given flag's bits change. With notify true the sheet must be editable and a change
   /// event is raised.
   /// </summary>
-  internal void SetFlag(bool value, 鸞 flag, bool notify)
+  internal void SetFlag(bool value, SheetProtectionFlags flag, bool notify)
   {
-    this.Update((string) null, flag, value ? flag : default(鸞), false, notify);
+    this.Update((string) null, flag, value ? flag : default(SheetProtectionFlags), false, notify);
   }
 
   /// <summary>
@@ -64,8 +64,8 @@ internal class WorksheetProtection : IProtection
 
   internal void Update(
     string password,
-    鸞 mask,
-    鸞 value,
+    SheetProtectionFlags mask,
+    SheetProtectionFlags value,
     bool protect,
     bool notify)
   {
@@ -77,10 +77,10 @@ internal class WorksheetProtection : IProtection
       return;
     // Clears the masked bits, then ORs in value. Bits of value outside mask are kept too, so
     // callers pass value as a subset of mask.
-    this.flags = (鸞) ((int) ((uint) this.flags & ~(uint) mask) | (int) value);
+    this.flags = (SheetProtectionFlags) ((int) ((uint) this.flags & ~(uint) mask) | (int) value);
     // The refresh test runs on the new flags, so it also fires when the protected bit was already
     // set before this call.
-    if ((this.flags & 鸞.쳃) != 0)
+    if ((this.flags & SheetProtectionFlags.ProtectionBits) != 0)
       this.worksheet.NotifyListeners();
     if (!notify)
       return;
@@ -90,9 +90,9 @@ internal class WorksheetProtection : IProtection
   /// <summary>
   /// Clears only bit 0x40000000 and keeps all others.
   /// </summary>
-  internal void ClearPending() => this.flags &= (鸞) 3221225471U /*0xBFFFFFFF*/;
+  internal void ClearPending() => this.flags &= (SheetProtectionFlags) 3221225471U /*0xBFFFFFFF*/;
 
-  internal void SetPending() => this.flags |= 鸞.찎;
+  internal void SetPending() => this.flags |= SheetProtectionFlags.ProtectScenarios;
 
   /// <summary>
   /// Only ORs bits in and never clears any. A flag already set before reading stays set even if the
@@ -102,27 +102,27 @@ internal class WorksheetProtection : IProtection
   {
     uint num = stream.ReadUInt32();
     if (((int) num & 4) != 0)
-      this.flags |= 鸞.쀉;
+      this.flags |= SheetProtectionFlags.AllowFormatCells;
     if (((int) num & 8) != 0)
-      this.flags |= 鸞.삾;
+      this.flags |= SheetProtectionFlags.AllowFormatColumns;
     if (((int) num & 16 /*0x10*/) != 0)
-      this.flags |= 鸞.셳;
+      this.flags |= SheetProtectionFlags.AllowFormatRows;
     if (((int) num & 32 /*0x20*/) != 0)
-      this.flags |= 鸞.숨;
+      this.flags |= SheetProtectionFlags.AllowInsertColumns;
     if (((int) num & 64 /*0x40*/) != 0)
-      this.flags |= 鸞.식;
+      this.flags |= SheetProtectionFlags.AllowInsertRows;
     if (((int) num & 128 /*0x80*/) != 0)
-      this.flags |= 鸞.쎒;
+      this.flags |= SheetProtectionFlags.AllowInsertHyperlinks;
     if (((int) num & 256 /*0x0100*/) != 0)
-      this.flags |= 鸞.쑇;
+      this.flags |= SheetProtectionFlags.AllowDeleteColumns;
     if (((int) num & 512 /*0x0200*/) != 0)
-      this.flags |= 鸞.쓼;
+      this.flags |= SheetProtectionFlags.AllowDeleteRows;
     if (((int) num & 2048 /*0x0800*/) != 0)
-      this.flags |= 鸞.얱;
+      this.flags |= SheetProtectionFlags.AllowSort;
     if (((int) num & 4096 /*0x1000*/) != 0)
-      this.flags |= 鸞.왦;
+      this.flags |= SheetProtectionFlags.AllowFilter;
     if (((int) num & 8192 /*0x2000*/) != 0)
-      this.flags |= 鸞.윛;
+      this.flags |= SheetProtectionFlags.AllowPivotTables;
     // Bits 0x4000 and 0x0400 together encode the selection mode: neither means no selection, and
     // 0x4000 alone means unlocked cells only. Any other combination leaves the sheet's current
     // mode as it is.
@@ -198,13 +198,13 @@ internal class WorksheetProtection : IProtection
   /// <summary>
   /// True only when every bit of mask is set. An empty mask always gives true.
   /// </summary>
-  internal bool HasAll(鸞 mask) => (this.flags & mask) == mask;
+  internal bool HasAll(SheetProtectionFlags mask) => (this.flags & mask) == mask;
 
   /// <summary>
   /// The workbook set's overrides widen the mask, so any override bit set on this sheet also makes
   /// this true.
   /// </summary>
-  internal bool HasAnyIncludingOverrides(鸞 mask) => ((uint) this.flags & ((uint) mask | (uint) this.worksheet.GetWorkbookSet().GetSuspendMode())) > 0U;
+  internal bool HasAnyIncludingOverrides(SheetProtectionFlags mask) => ((uint) this.flags & ((uint) mask | (uint) this.worksheet.GetWorkbookSet().GetSuspendMode())) > 0U;
 
   /// <summary>
   /// Interface setters pass notify true, which checks editability and raises a change event. The
@@ -212,133 +212,133 @@ internal class WorksheetProtection : IProtection
   /// </summary>
   bool IProtection.AllowDeletingRows
   {
-    get => this.HasAny(鸞.쓼);
-    set => this.SetFlag(value, 鸞.쓼, true);
+    get => this.HasAny(SheetProtectionFlags.AllowDeleteRows);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowDeleteRows, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowDeletingRows() => this.HasAny(鸞.쓼);
+  internal bool GetAllowDeletingRows() => this.HasAny(SheetProtectionFlags.AllowDeleteRows);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowDeletingRows(bool value) => this.SetFlag(value, 鸞.쓼, false);
+  internal void SetAllowDeletingRows(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowDeleteRows, false);
 
   bool IProtection.AllowDeletingColumns
   {
-    get => this.HasAny(鸞.쑇);
-    set => this.SetFlag(value, 鸞.쑇, true);
+    get => this.HasAny(SheetProtectionFlags.AllowDeleteColumns);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowDeleteColumns, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowDeletingColumns() => this.HasAny(鸞.쑇);
+  internal bool GetAllowDeletingColumns() => this.HasAny(SheetProtectionFlags.AllowDeleteColumns);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowDeletingColumns(bool value) => this.SetFlag(value, 鸞.쑇, false);
+  internal void SetAllowDeletingColumns(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowDeleteColumns, false);
 
   bool IProtection.AllowFiltering
   {
-    get => this.HasAny(鸞.왦);
-    set => this.SetFlag(value, 鸞.왦, true);
+    get => this.HasAny(SheetProtectionFlags.AllowFilter);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowFilter, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowFiltering() => this.HasAny(鸞.왦);
+  internal bool GetAllowFiltering() => this.HasAny(SheetProtectionFlags.AllowFilter);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowFiltering(bool value) => this.SetFlag(value, 鸞.왦, false);
+  internal void SetAllowFiltering(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowFilter, false);
 
   bool IProtection.AllowFormattingCells
   {
-    get => this.HasAny(鸞.쀉);
-    set => this.SetFlag(value, 鸞.쀉, true);
+    get => this.HasAny(SheetProtectionFlags.AllowFormatCells);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowFormatCells, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowFormattingCells() => this.HasAny(鸞.쀉);
+  internal bool GetAllowFormattingCells() => this.HasAny(SheetProtectionFlags.AllowFormatCells);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowFormattingCells(bool value) => this.SetFlag(value, 鸞.쀉, false);
+  internal void SetAllowFormattingCells(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowFormatCells, false);
 
   bool IProtection.AllowFormattingColumns
   {
-    get => this.HasAny(鸞.삾);
-    set => this.SetFlag(value, 鸞.삾, true);
+    get => this.HasAny(SheetProtectionFlags.AllowFormatColumns);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowFormatColumns, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowFormattingColumns() => this.HasAny(鸞.삾);
+  internal bool GetAllowFormattingColumns() => this.HasAny(SheetProtectionFlags.AllowFormatColumns);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowFormattingColumns(bool value) => this.SetFlag(value, 鸞.삾, false);
+  internal void SetAllowFormattingColumns(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowFormatColumns, false);
 
   bool IProtection.AllowFormattingRows
   {
-    get => this.HasAny(鸞.셳);
-    set => this.SetFlag(value, 鸞.셳, true);
+    get => this.HasAny(SheetProtectionFlags.AllowFormatRows);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowFormatRows, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowFormattingRows() => this.HasAny(鸞.셳);
+  internal bool GetAllowFormattingRows() => this.HasAny(SheetProtectionFlags.AllowFormatRows);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowFormattingRows(bool value) => this.SetFlag(value, 鸞.셳, false);
+  internal void SetAllowFormattingRows(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowFormatRows, false);
 
   bool IProtection.AllowInsertingColumns
   {
-    get => this.HasAny(鸞.숨);
-    set => this.SetFlag(value, 鸞.숨, true);
+    get => this.HasAny(SheetProtectionFlags.AllowInsertColumns);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowInsertColumns, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowInsertingColumns() => this.HasAny(鸞.숨);
+  internal bool GetAllowInsertingColumns() => this.HasAny(SheetProtectionFlags.AllowInsertColumns);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowInsertingColumns(bool value) => this.SetFlag(value, 鸞.숨, false);
+  internal void SetAllowInsertingColumns(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowInsertColumns, false);
 
   bool IProtection.AllowInsertingHyperlinks
   {
-    get => this.HasAny(鸞.쎒);
-    set => this.SetFlag(value, 鸞.쎒, true);
+    get => this.HasAny(SheetProtectionFlags.AllowInsertHyperlinks);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowInsertHyperlinks, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowInsertingHyperlinks() => this.HasAny(鸞.쎒);
+  internal bool GetAllowInsertingHyperlinks() => this.HasAny(SheetProtectionFlags.AllowInsertHyperlinks);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowInsertingHyperlinks(bool value) => this.SetFlag(value, 鸞.쎒, false);
+  internal void SetAllowInsertingHyperlinks(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowInsertHyperlinks, false);
 
   bool IProtection.AllowInsertingRows
   {
-    get => this.HasAny(鸞.식);
-    set => this.SetFlag(value, 鸞.식, true);
+    get => this.HasAny(SheetProtectionFlags.AllowInsertRows);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowInsertRows, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowInsertingRows() => this.HasAny(鸞.식);
+  internal bool GetAllowInsertingRows() => this.HasAny(SheetProtectionFlags.AllowInsertRows);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowInsertingRows(bool value) => this.SetFlag(value, 鸞.식, false);
+  internal void SetAllowInsertingRows(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowInsertRows, false);
 
   bool IProtection.AllowSorting
   {
-    get => this.HasAny(鸞.얱);
-    set => this.SetFlag(value, 鸞.얱, true);
+    get => this.HasAny(SheetProtectionFlags.AllowSort);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowSort, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowSorting() => this.HasAny(鸞.얱);
+  internal bool GetAllowSorting() => this.HasAny(SheetProtectionFlags.AllowSort);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowSorting(bool value) => this.SetFlag(value, 鸞.얱, false);
+  internal void SetAllowSorting(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowSort, false);
 
   bool IProtection.AllowUsingPivotTables
   {
-    get => this.HasAny(鸞.윛);
-    set => this.SetFlag(value, 鸞.윛, true);
+    get => this.HasAny(SheetProtectionFlags.AllowPivotTables);
+    set => this.SetFlag(value, SheetProtectionFlags.AllowPivotTables, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowUsingPivotTables() => this.HasAny(鸞.윛);
+  internal bool GetAllowUsingPivotTables() => this.HasAny(SheetProtectionFlags.AllowPivotTables);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowUsingPivotTables(bool value) => this.SetFlag(value, 鸞.윛, false);
+  internal void SetAllowUsingPivotTables(bool value) => this.SetFlag(value, SheetProtectionFlags.AllowPivotTables, false);
 }

@@ -1470,7 +1470,7 @@ internal partial class 壔
             // change. Otherwise the original is reused.
             if (this.읎() || this.targetSheet != this.sourceSheet || num != A_0.GetFirstRow() || num2 != A_0.GetLastRow() || num1 != A_0.GetFirstColumn() || num3 != A_0.GetLastColumn() || flag != A_0.IsFirstRowRelative() || flag2 != A_0.IsLastRowRelative() || flag1 != A_0.IsFirstColumnRelative() || flag3 != A_0.IsLastColumnRelative())
             {
-                return this.쓹(this.얱().CreateAreaReference(A_0.턁(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.쓹(this.얱().CreateAreaReference(A_0.GetCode(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
             return A_0;
         }
@@ -1492,7 +1492,7 @@ internal partial class 壔
             }
             if (this.읎() || nullable != A_0.엀() || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
             {
-                return this.쓹(this.얱().CreateExternalAreaReference(A_0.턁(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.쓹(this.얱().CreateExternalAreaReference(A_0.GetCode(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
             return A_0;
         }
@@ -1533,7 +1533,7 @@ internal partial class 壔
             }
             if (nullable != null)
             {
-                return this.쓹(new 壔.㩲(A_0.턁(), nullable, this.춆));
+                return this.쓹(new 壔.㩲(A_0.GetCode(), nullable, this.춆));
             }
             return this.얱().GetErrorValue(SpreadsheetGear.ValueError.NA);
         }

@@ -535,7 +535,7 @@ class XmlPartWriter : IDisposable
             case 毫.ColorKind.셳: /*Theme*/
                 SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = color.식();
                 // The theme index is remapped before writing. Tint is omitted when it is zero.
-                ColorSchemeMapper.뽔(ref themeIndex);
+                ColorSchemeMapper.SwapLightDark(ref themeIndex);
                 this.WriteIntAttribute("theme", (int)themeIndex);
                 double tint = color.짯();
                 if (tint != 0)

@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Themes;
 #pragma warning disable 628
 #nullable disable
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
   internal partial class AutoFilterImpl : IAutoFilter
   {
@@ -18,7 +18,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           // format record comes after the fixed header.
           int num1 = this.IsFontColorFilter() ? 2 : 1;
           AutoFilterColumn.CriteriaBase.WriteExtendedHead(pic, num1, 0, 0, 0);
-          this.cellFormat.뽔(pic);
+          this.cellFormat.WriteBiff(pic);
         }
 
         internal override void bmh(XmlPartWriter picXml)
@@ -31,10 +31,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         }
 
         [SpecialName]
-        Fill GetFill() => this.cellFormat.셳();
+        Fill GetFill() => this.cellFormat.GetFill();
 
         [SpecialName]
-        坪 GetWorkbook() => ((SharedItem<潴, 潴.DifferentialFormatCollection>) this.cellFormat).GetWorkbook();
+        坪 GetWorkbook() => ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>) this.cellFormat).GetWorkbook();
 
         void EnsureOpen()
         {
@@ -44,21 +44,21 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         void ModifyFormat(Action<Fill> modify)
         {
           this.EnsureOpen();
-          潴.DifferentialFormatCollection formats = this.GetWorkbook().횩();
-          潴 current = this.cellFormat;
+          DifferentialFormat.DifferentialFormatCollection formats = this.GetWorkbook().횩();
+          DifferentialFormat current = this.cellFormat;
           // Edits go to a copy from the collection and never to the shared format in place, since
           // other criteria may point at the same differential format.
-          潴 editable = formats.CreateCopy(current);
-          modify(editable.셳());
-          潴 result = formats.Intern(editable);
+          DifferentialFormat editable = formats.CreateCopy(current);
+          modify(editable.GetFill());
+          DifferentialFormat result = formats.Intern(editable);
           // A different instance comes back when the edited format matches one already in the
           // collection or was added as new. The old reference is then released and the new one
           // retained before the field is switched, and the owner is told that the filter changed.
           // When the same instance comes back, nothing is swapped.
           if ((object) result != (object) current)
           {
-            ((SharedItem<潴, 潴.DifferentialFormatCollection>) current).Release();
-            ((SharedItem<潴, 潴.DifferentialFormatCollection>) result).AddReference();
+            ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>) current).Release();
+            ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>) result).AddReference();
             this.cellFormat = result;
             this.cmy.owner.ApplyColumnFilters();
             this.cmy.owner.NotifyChanged();
@@ -220,7 +220,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           get => this.GetColor(true).식();
           set => this.ModifyFormat(fill =>
           {
-            Color rgb = this.GetWorkbook().GetThemeInternal().뽔(value).RGB;
+            Color rgb = this.GetWorkbook().GetThemeInternal().GetColor(value).RGB;
             this.SetColor(fill, 毫.뽔(rgb), true);
           });
         }
@@ -240,7 +240,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           get => this.GetColor(false).식();
           set => this.ModifyFormat(fill =>
           {
-            Color rgb = this.GetWorkbook().GetThemeInternal().뽔(value).RGB;
+            Color rgb = this.GetWorkbook().GetThemeInternal().GetColor(value).RGB;
             this.SetColor(fill, 毫.뽔(rgb), false);
           });
         }
@@ -377,7 +377,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 this.GetGradientFill();
                 this.gradient.interior.ModifyFormat(fill =>
                 {
-                  Color rgb = this.GetWorkbook().GetThemeInternal().뽔(value).RGB;
+                  Color rgb = this.GetWorkbook().GetThemeInternal().GetColor(value).RGB;
                   fill.Gradient().SetStopColor(this.stopIndex, 毫.뽔(rgb));
                 });
               }

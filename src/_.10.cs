@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal sealed partial class Outline2 : SpreadsheetGear.IOutline
     {
@@ -21,7 +21,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             set
             {
                 this.EnsureValid();
-                this.owner.CheckProtection(鸞.뽔);
+                this.owner.CheckProtection(SheetProtectionFlags.None);
                 // The enum value is compared as zero or non-zero, so any non-zero value is treated
                 // as Right (or Below).
                 if (ApplyStyles != ((uint)(int)value != 0))
@@ -46,7 +46,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             set
             {
                 this.EnsureValid();
-                this.owner.CheckProtection(鸞.뽔);
+                this.owner.CheckProtection(SheetProtectionFlags.None);
                 if (SummaryBelow != ((uint)(int)value != 0))
                 {
                     SummaryBelow = !SummaryBelow;
@@ -977,7 +977,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal int ZoomValue;
 
-		private 沥 graphicsOwner;
+		private ChartImpl graphicsOwner;
 
 		private const int LeftSection = 0;
 

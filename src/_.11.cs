@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
     {
@@ -92,7 +92,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         EnsureValid();
                         // Marks the range as data-modified before any edit, so the change is
                         // recorded even if a later step throws.
-                        dbw.PrepareChange(false, false, false, true, 鸞.뽔);
+                        dbw.PrepareChange(false, false, false, true, SheetProtectionFlags.None);
                         // A null value is treated as a deletion of the addressed span.
                         if (value == null)
                         {
@@ -200,7 +200,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         // Stores the rebuilt text and runs as the cell's new rich text, then
                         // raises a data-change notification.
                         SetRichText(ref workbookSet.addressBuffer, runs, runCount);
-                        dbw.OnChanged(躐.Data);
+                        dbw.OnChanged(RangeChangeKind.Data);
                     }
                 }
 
@@ -1361,7 +1361,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 private void NotifyChanged()
                 {
-                    owner.GetRange().OnChanged(躐.Format);
+                    owner.GetRange().OnChanged(RangeChangeKind.Format);
                 }
 
                 /// <summary>
@@ -1371,7 +1371,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     Worksheet.CellRange range = owner.GetRange();
                     range.InvalidateRows();
-                    range.OnChanged(躐.Format);
+                    range.OnChanged(RangeChangeKind.Format);
                 }
             }
 
@@ -1406,7 +1406,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+                        Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
                         bool changed = false;
                         Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
                         while (cursor.GetCurrentCell() != null)
@@ -1450,7 +1450,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // instead of storing a colour.
                     if (!color.쓼())
                     {
-                        Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+                        Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
                         bool changed = false;
                         Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
                         while (cursor.GetCurrentCell() != null)
@@ -1503,7 +1503,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         // become a colour whose form depends on each cell's pattern.
                         if (value != -2)
                         {
-                            Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+                            Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
                             bool changed = false;
                             Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
                             while (cursor.GetCurrentCell() != null)

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 
-internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEquatable<潴> {
-	internal class DifferentialFormatCollection : SharedItem<潴, 潴.DifferentialFormatCollection>.Pool {
+internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>, IBaseEquatable<DifferentialFormat> {
+	internal class DifferentialFormatCollection : SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>.Pool {
 		internal DifferentialFormatCollection(坪 workbook)
 			: base(workbook, 0)
 		{
 		}
 
-		internal void 뽔(StyleElementReader reader)
+		internal void ReadXml(StyleElementReader reader)
 		{
 			reader.ForEachAttribute(new SimpleCallback(() =>
 			{
@@ -27,8 +27,8 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 					// A blank format is filled from the stream and then passed through the pool,
 					// which may return a different, shared instance. Only that returned instance
 					// is recorded.
-					潴 format = this.TakeSpare();
-					format.쀉(reader);
+					DifferentialFormat format = this.TakeSpare();
+					format.ReadXml(reader);
 					format = this.Intern(format);
 					reader.GetPackage().폕.DifferentialFormatList.AddAndReference(format);
 					return;
@@ -37,7 +37,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 			}));
 		}
 
-		internal void 뽔(XmlPartWriter writer, List<潴> formats)
+		internal void WriteXml(XmlPartWriter writer, List<DifferentialFormat> formats)
 		{
 			// An empty list writes no "dxfs" element at all.
 			int num = formats.Count;
@@ -46,7 +46,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 				writer.WriteStartElement("dxfs");
 				writer.WriteIntAttribute("count", num);
 				for (int index = 0; index < num; ++index)
-					formats[index].뽔(writer, (string)null);
+					formats[index].WriteXml(writer, (string)null);
 				writer.WriteEndElement();
 			}
 		}
@@ -55,9 +55,9 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 		/// Overrides Pool.CreateObject to return a new DXF.
 		/// </summary>
 		/// <returns>A new DXF.</returns>
-		internal override 潴 CreateItem()
+		internal override DifferentialFormat CreateItem()
 		{
-			return new 潴(this);
+			return new DifferentialFormat(this);
 		}
 	}
 
@@ -106,7 +106,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// Constructor
 	/// </summary>
 	/// <param name="collection">The parent pool.</param>
-	internal 潴(潴.DifferentialFormatCollection collection)
+	internal DifferentialFormat(DifferentialFormat.DifferentialFormatCollection collection)
 		: base(collection)
 	{
 	}
@@ -114,7 +114,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// <summary>
 	/// Returns true if something is set.
 	/// </summary>
-	internal bool 얱()
+	internal bool IsSet()
 	{
 		// A part counts as set only when it exists and has at least one set property. A number
 		// format counts whenever it is present.
@@ -130,26 +130,26 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// Reads our DifferentialFormatting.
 	/// </summary>
 	/// <param name="reader">The document stream.</param>
-	internal void 쀉(StyleElementReader reader)
+	internal void ReadXml(StyleElementReader reader)
 	{
 		reader.ReadElement(OpenXmlPackage.MainNamespace, new SimpleCallback(() =>
 		{
 			switch (reader.LocalName())
 			{
 				case "font":
-					this.쑇().ReadXml(reader, false);
+					this.GetOrCreateFont().ReadXml(reader, false);
 					break;
 				case "numFmt":
-					this.뽔(reader);
+					this.ReadNumberFormat(reader);
 					break;
 				case "fill":
-					this.쎒().Read(reader, true);
+					this.GetOrCreateFill().Read(reader, true);
 					break;
 				case "alignment":
 					reader.SkipElement();
 					break;
 				case "border":
-					this.식().뽔(reader);
+					this.GetOrCreateBorder().뽔(reader);
 					break;
 				case "protection":
 					reader.SkipElement();
@@ -169,7 +169,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// Reads our NumberFormat.
 	/// </summary>
 	/// <param name="reader">The document stream.</param>
-	internal void 뽔(StyleElementReader reader)
+	internal void ReadNumberFormat(StyleElementReader reader)
 	{
 		int id = -1;
 		string res = null;
@@ -211,7 +211,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// </summary>
 	/// <param name="writer">The document stream.</param>
 	/// <param name="elementName">The element name or null for "dxf".</param>
-	internal void 뽔(XmlPartWriter writer, string elementName)
+	internal void WriteXml(XmlPartWriter writer, string elementName)
 	{
 		// Passing null writes the element as "dxf".
 		writer.WriteStartElement(elementName, "dxf");
@@ -230,7 +230,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// Reads our data.
 	/// </summary>
 	/// <param name="reader">The document stream.</param>
-	internal void 셳(BiffRecordStream reader)
+	internal void ReadBiff(BiffRecordStream reader)
 	{
 		// Sections appear in a fixed order (font, then border, then fill), each only when its flag
 		// bit is set. Reading a section that is absent would shift every later field.
@@ -257,7 +257,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 			bool flag7 = ((BiffStreamBase)reader).ReadInt32() == 0;
 			reader.Skip(16);
 			((BiffStreamBase)reader).ReadUInt16();
-			FontRecord font = this.쑇();
+			FontRecord font = this.GetOrCreateFont();
 			if (flag5)
 			{
 				font.SetBold(flag4);
@@ -289,7 +289,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 			int num1 = ((BiffStreamBase)reader).ReadUInt16();
 			int val = ((BiffStreamBase)reader).ReadInt32();
 			reader.Skip(2);
-			忦 border = this.식();
+			忦 border = this.GetOrCreateBorder();
 			// A cleared "unchanged" bit means this edge carries a value.
 			if ((num & LeftBorderUnchangedFlag) == 0)
 			{
@@ -317,7 +317,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 			return;
 		int id = ((BiffStreamBase)reader).ReadUInt16();
 		int flags = ((BiffStreamBase)reader).ReadInt16();
-		Fill fill = this.쎒();
+		Fill fill = this.GetOrCreateFill();
 		if ((num & PatternStyleUnchangedFlag) == 0)
 		{
 			fill.SetPattern((SpreadsheetGear.Pattern)(id >> 10 & 63));
@@ -359,13 +359,13 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// </summary>
 	/// <param name="writer">The document stream.</param>
 	/// <param name="group">Receives the attribute group.</param>
-	internal void 뽔(BiffRecordStream writer, ref CellFormat.CellFormatAttribute.AttributeGroup group)
+	internal void WriteBiff(BiffRecordStream writer, ref CellFormat.CellFormatAttribute.AttributeGroup group)
 	{
 		坪 book = writer.Workbook;
 		// Writing starts from the default mask. Section bits are OR'd in, and each "unchanged" bit
 		// is cleared for every part that is set, so a cleared bit marks a written value.
 		uint flags = DefaultFlags;
-		FontRecord font = this.쀉();
+		FontRecord font = this.GetFont();
 		bool flag1 = font != null && font.GetExplicitFlags() != 0;
 		group = new CellFormat.CellFormatAttribute.AttributeGroup(null, 0);
 		if (flag1)
@@ -373,7 +373,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 			flags |= FontFlag;
 			font.CollectAttributes(group);
 		}
-		Fill fill = this.셳();
+		Fill fill = this.GetFill();
 		bool flag2 = fill != null && fill.AppliedFlags() != 0;
 		bool flag3 = false;
 		if (flag2)
@@ -409,7 +409,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 				flags &= 4294836223U;
 			fill.AddAttributes(group);
 		}
-		忦 border = this.숨();
+		忦 border = this.GetBorder();
 		bool flag4 = border != null && border.쎒() != 0;
 		if (flag4)
 		{
@@ -523,46 +523,46 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 
 	internal void 삾(BiffRecordStream reader)
 	{
-		this.셳(reader);
+		this.ReadBiff(reader);
 		// The attribute block is read only when record data remains after the fixed part.
 		if (reader.RemainingLength() > 0)
-			this.쀉(reader);
+			this.ReadAttributeBlock(reader);
 		base.MarkModified();
 	}
 
-	internal void 쀉(BiffRecordStream reader)
+	internal void ReadAttributeBlock(BiffRecordStream reader)
 	{
 		((BiffStreamBase)reader).ReadUInt16();
 		((BiffStreamBase)reader).ReadUInt16();
 		((BiffStreamBase)reader).ReadUInt16();
 		int count = ((BiffStreamBase)reader).ReadUInt16();
-		this.뽔(reader, count);
+		this.ReadAttributes(reader, count);
 	}
 
-	internal FontRecord 뽔(ref FontRecord target)
+	internal FontRecord EnsureFontCopy(ref FontRecord target)
 	{
 		if (target == null)
 			target = base.GetWorkbook().ᾏ().CreateCopy(this.font);
 		return target;
 	}
 
-	internal Fill 뽔(ref Fill target)
+	internal Fill EnsureFillCopy(ref Fill target)
 	{
 		if (target == null)
 			target = base.GetWorkbook().풊().CreateCopy(this.fill);
 		return target;
 	}
 
-	internal void 뽔(BiffRecordStream reader, ref 忦 target, SpreadsheetGear.BordersIndex index)
+	internal void ReadBorderColor(BiffRecordStream reader, ref 忦 target, SpreadsheetGear.BordersIndex index)
 	{
 		if (target == null)
-			target = this.식();
+			target = this.GetOrCreateBorder();
 		BorderLine line = target[index];
 		line.LineColor = reader.ReadFullColor();
 		target[index] = line;
 	}
 
-	internal void 뽔(BiffRecordStream reader, int count)
+	internal void ReadAttributes(BiffRecordStream reader, int count)
 	{
 		// Attributes are collected into local copies made from the current parts, and they are
 		// assigned only after the whole loop. Parts without any attribute keep their existing
@@ -577,45 +577,45 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 			switch (kind)
 			{
 				case CellFormat.AttributeKind.LegacyForegroundColor:
-					this.뽔(ref fill).SetColor(reader.ReadRgbColor());
+					this.EnsureFillCopy(ref fill).SetColor(reader.ReadRgbColor());
 					fill.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.LegacyBackgroundColor:
-					this.뽔(ref fill).SetPatternColor(reader.ReadRgbColor());
+					this.EnsureFillCopy(ref fill).SetPatternColor(reader.ReadRgbColor());
 					fill.SetPatternColorSet(true);
 					break;
 				case CellFormat.AttributeKind.ForegroundColor:
-					this.뽔(ref fill);
+					this.EnsureFillCopy(ref fill);
 					fill.SetPatternColor(reader.ReadFullColor());
 					fill.SetPatternColorSet(true);
 					break;
 				case CellFormat.AttributeKind.BackgroundColor:
-					this.뽔(ref fill);
+					this.EnsureFillCopy(ref fill);
 					fill.SetColor(reader.ReadFullColor());
 					fill.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.TextColor:
-					this.뽔(ref font).SetColor(reader.ReadFullColor());
+					this.EnsureFontCopy(ref font).SetColor(reader.ReadFullColor());
 					font.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.FontScheme:
-					this.뽔(ref font).SetThemeFont((SpreadsheetGear.Themes.ThemeFont)(int)((BiffStreamBase)reader).ReadByte());
+					this.EnsureFontCopy(ref font).SetThemeFont((SpreadsheetGear.Themes.ThemeFont)(int)((BiffStreamBase)reader).ReadByte());
 					font.SetColorSet(true);
 					break;
 				case CellFormat.AttributeKind.TopBorderColor:
-					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeTop);
+					this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.EdgeTop);
 					border.셳(true);
 					break;
 				case CellFormat.AttributeKind.BottomBorderColor:
-					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeBottom);
+					this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.EdgeBottom);
 					border.쀉(true);
 					break;
 				case CellFormat.AttributeKind.LeftBorderColor:
-					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeLeft);
+					this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.EdgeLeft);
 					border.삾(true);
 					break;
 				case CellFormat.AttributeKind.RightBorderColor:
-					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeRight);
+					this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.EdgeRight);
 					border.뽔(true);
 					break;
 				case CellFormat.AttributeKind.DiagonalBorderColor:
@@ -624,12 +624,12 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 					if (border == null)
 						border = base.GetWorkbook().픿().CreateCopy(this.border);
 					if (border.종())
-						this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalDown);
+						this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalDown);
 					else if (border.쟐())
-						this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalUp);
+						this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalUp);
 					break;
 				default:
-					this.뽔(ref fill).InitializeGradient();
+					this.EnsureFillCopy(ref fill).InitializeGradient();
 					fill.Gradient().ReadBinary(reader);
 					break;
 			}
@@ -642,10 +642,10 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 			this.border = border;
 	}
 
-	internal void 뽔(BiffRecordStream writer)
+	internal void WriteBiff(BiffRecordStream writer)
 	{
 		CellFormat.CellFormatAttribute.AttributeGroup group = null;
-		this.뽔(writer, ref group);
+		this.WriteBiff(writer, ref group);
 		group.WriteInline(writer);
 	}
 
@@ -658,7 +658,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// Gets the Font, creating if necessary.
 	/// </summary>
 	/// <returns>The same font or a newly created font.</returns>
-	internal FontRecord 쑇()
+	internal FontRecord GetOrCreateFont()
 	{
 		if (this.font == null)
 			this.font = new FontRecord(base.GetPool().GetWorkbook().ᾏ(), FontRecord.FontFlags.Differential);
@@ -669,7 +669,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// Gets the Fill, creating if necessary.
 	/// </summary>
 	/// <returns>The same Fill or a newly created Fill.</returns>
-	internal Fill 쎒()
+	internal Fill GetOrCreateFill()
 	{
 		if (this.fill == null)
 			this.fill = new Fill(base.GetPool().GetWorkbook().풊(), Fill.FillFlags.Empty);
@@ -680,7 +680,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// Gets the FormatBorder, creating if necessary.
 	/// </summary>
 	/// <returns>The FormatBorder.</returns>
-	internal 忦 식()
+	internal 忦 GetOrCreateBorder()
 	{
 		if (this.border == null)
 			this.border = new 忦(base.GetPool().GetWorkbook().픿(), (忦.BorderFlags)1024);
@@ -692,7 +692,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// </summary>
 	/// <param name="other">The DXF we are comparing to.</param>
 	/// <returns>True if they are the same, false if not.</returns>
-	public bool BaseEquals(潴 other)
+	public bool BaseEquals(DifferentialFormat other)
 	{
 		// Both the presence checks and the value checks must pass. The number format is compared
 		// by reference, which relies on formats being shared through the workbook's pool.
@@ -704,7 +704,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// <summary>
 	/// Returns this DXF.
 	/// </summary>
-	internal override 潴 GetSelf()
+	internal override DifferentialFormat GetSelf()
 	{
 		return this;
 	}
@@ -713,19 +713,19 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// Copy our data from another DIF.
 	/// </summary>
 	/// <param name="source">The DXF to copy from.</param>
-	internal override void CopyFrom(潴 source)
+	internal override void CopyFrom(DifferentialFormat source)
 	{
 		if (source.border != null)
-			this.식().CopyFrom(source.border);
+			this.GetOrCreateBorder().CopyFrom(source.border);
 		if (source.fill != null)
-			this.쎒().CopyFrom(source.fill);
+			this.GetOrCreateFill().CopyFrom(source.fill);
 		if (source.font != null)
-			this.쑇().CopyFrom(source.font);
+			this.GetOrCreateFont().CopyFrom(source.font);
 		if (source.numberFormat != null)
 		{
 			// Within the same workbook the number format object is shared. Across workbooks it is
 			// re-added to the target workbook's number format pool.
-			if ((object)base.GetWorkbook() == (object)((SharedItem<潴, 潴.DifferentialFormatCollection>)source).GetWorkbook())
+			if ((object)base.GetWorkbook() == (object)((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)source).GetWorkbook())
 				this.numberFormat = source.numberFormat;
 			else
 				this.numberFormat = base.GetWorkbook().Ớ().Intern(source.numberFormat);
@@ -736,7 +736,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// <summary>
 	/// Gets the FormatBorder for this DXF, or null if there isn't one.
 	/// </summary>
-	internal 忦 숨()
+	internal 忦 GetBorder()
 	{
 		return this.border;
 	}
@@ -744,7 +744,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// <summary>
 	/// Gets the Fill for this DXF, or null if there isn't one.
 	/// </summary>
-	internal Fill 셳()
+	internal Fill GetFill()
 	{
 		return this.fill;
 	}
@@ -752,7 +752,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// <summary>
 	/// Gets the Font for this DXF, or null if there isn't one.
 	/// </summary>
-	internal FontRecord 쀉()
+	internal FontRecord GetFont()
 	{
 		return this.font;
 	}
@@ -760,7 +760,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// <summary>
 	/// Gets the NumberFormat for this DXF, or null if there isn't one.
 	/// </summary>
-	internal NumberFormat 뽔()
+	internal NumberFormat GetNumberFormat()
 	{
 		return this.numberFormat;
 	}
@@ -769,7 +769,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 	/// Sets the NumberFormat for this DXF.
 	/// </summary>
 	/// <param name="numberFormat">The NumberFormat, or null to remove it.</param>
-	internal void 뽔(NumberFormat numberFormat)
+	internal void SetNumberFormat(NumberFormat numberFormat)
 	{
 		this.numberFormat = numberFormat;
 	}

@@ -82,7 +82,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					{
 						// V1 calls 鲴.셳() (declared nowhere): data tables, left out of the calculation
 						// while semi-automatic, are stale, so everything is invalidated (guess).
-						((鲴)calcEngine).InvalidateAll();
+						((ChainGroup)calcEngine).InvalidateAll();
 					}
 					GetCalcSettings().calculation = value;
 					UpdateBackgroundFlag();
@@ -126,7 +126,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				calculationOnDemand = value;
 				if (value)
 				{
-					((鲴)calcEngine).MarkDirty();
+					((ChainGroup)calcEngine).MarkDirty();
 				}
 				NotifyChange(WorkbookSetChange.Settings);
 			}
@@ -321,8 +321,8 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal bool IsBlockingThread()
 	{
-		ᵰ manager = GetCommandManager();
-		return manager != null && !manager.脫();
+		ICommandManager manager = GetCommandManager();
+		return manager != null && !manager.CanBlock();
 	}
 
 	public bool HasLock
@@ -625,7 +625,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal string GetUserName()
 	{
-		return userName ?? GetCommandManager()?.熝();
+		return userName ?? GetCommandManager()?.GetDefaultUserName();
 	}
 
 	internal void SetUserName(string value)
@@ -680,7 +680,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		AcquireLock();
 		updateCount++;
-		activeCommandManager = default(ᵰ);
+		activeCommandManager = default(ICommandManager);
 	}
 
 	public void Calculate()
@@ -860,11 +860,11 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		workbooks = null;
 		workbookCollection.Detach();
 		workbookCollection = null;
-		ᵰ manager = commandManager;
+		ICommandManager manager = commandManager;
 		activeCommandManager = commandManager = null;
 		if (manager != null)
 		{
-			manager.识();
+			manager.Detach();
 		}
 		isDisposed = true;
 	}
@@ -885,7 +885,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			activeCommandManager = commandManager;
 			if (activeCommandManager != null)
 			{
-				activeCommandManager.玼();
+				activeCommandManager.OnUpdateEnded();
 			}
 		}
 		ReleaseLockInternal();
@@ -1015,7 +1015,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			suspendedOwnerThreadId = int.MinValue;
 			ownerThreadId = AsyncBridge.GetCurrentThreadId();
 		}
-		return GetCommandManager().뽔(owner);
+		return GetCommandManager().TakeLockBack(owner);
 	}
 
 	/// <summary>
@@ -1186,7 +1186,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			lockState = LockState.CancelRequested;
 			if (calcEngine.Tracker != null)
 			{
-				calcEngine.Tracker.삾();
+				calcEngine.Tracker.RequestCancel();
 			}
 		}
 	}
@@ -1447,10 +1447,10 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				}
 				if (notify)
 				{
-					ᵰ manager = activeCommandManager;
+					ICommandManager manager = activeCommandManager;
 					if (manager != null)
 					{
-						manager.皐(false);
+						manager.OnLockReleased(false);
 					}
 				}
 			}
@@ -1654,7 +1654,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return null;
 	}
 
-	internal ᵰ GetCommandManager()
+	internal ICommandManager GetCommandManager()
 	{
 		return commandManager;
 	}
@@ -1663,9 +1663,9 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	/// Only one command manager may be attached at a time. While inside BeginUpdate, the active
 	/// manager stays null until EndUpdate.
 	/// </summary>
-	internal void SetCommandManager(ᵰ manager)
+	internal void SetCommandManager(ICommandManager manager)
 	{
-		ᵰ previous = commandManager;
+		ICommandManager previous = commandManager;
 		if (previous != null && manager != null)
 		{
 			throw new Exception("Unable to attach workbook set to multiple command managers.");
@@ -1679,7 +1679,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		UpdateBackgroundFlag();
 		if (previous != null)
 		{
-			previous.识();
+			previous.Detach();
 		}
 	}
 
@@ -1718,7 +1718,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return defaultFontSize;
 	}
 
-	internal ᵰ GetActiveCommandManager()
+	internal ICommandManager GetActiveCommandManager()
 	{
 		return activeCommandManager;
 	}
@@ -1801,8 +1801,8 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		// V1 calls CalcEngine.쳃() and 풊() here (declared nowhere): the new workbook's chains must be
 		// reached by the next flush and calculation, so the pending and dirty marks are set up the
 		// tree (鲴.쑇 and 鲴.쎒; guess).
-		engine.쑇();
-		engine.쎒();
+		engine.MarkPending();
+		engine.MarkDirtyToRoot();
 	}
 
 	internal void BroadcastChange(坪 workbook, int index)
@@ -2383,7 +2383,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			{
 				if (commandManager != null)
 				{
-					commandManager.牒(true);
+					commandManager.OnBackgroundCalculation(true);
 				}
 				try
 				{
@@ -2393,7 +2393,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				{
 					if (commandManager != null)
 					{
-						commandManager.牒(false);
+						commandManager.OnBackgroundCalculation(false);
 					}
 				}
 				// Captured before pendingUpdates is cleared. When a cancel interrupted the pass
@@ -2414,7 +2414,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 						}
 					}
 					pendingUpdates = null;
-					calcEngine.Tracker?.쀉();
+					calcEngine.Tracker?.OnUpdatesApplied();
 				}
 			}
 			while (!morePending && pendingWork != null && pendingWork.TryStep());
@@ -2427,7 +2427,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			}
 			if (activeCommandManager != null)
 			{
-				activeCommandManager.皐(morePending);
+				activeCommandManager.OnLockReleased(morePending);
 			}
 			FinishRelease(false, morePending);
 		}
@@ -2502,7 +2502,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		CellColumn.ChainLink[] chains = GetChains();
 		for (int i = 1; i < chains.Length; i++)
 		{
-			壔.忦 formula = chains[i].퉫() as 壔.忦;
+			壔.RangeFormula formula = chains[i].퉫() as 壔.RangeFormula;
 			if (formula != null)
 			{
 				formula.doo = 0;
@@ -2549,7 +2549,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return lockState == LockState.Queued;
 	}
 
-	internal 鸞 GetSuspendMode()
+	internal SheetProtectionFlags GetSuspendMode()
 	{
 		return suspendMode;
 	}
@@ -2557,7 +2557,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	internal void BeginSuspend()
 	{
 		suspendCount++;
-		suspendMode = 鸞.뽔;
+		suspendMode = SheetProtectionFlags.None;
 	}
 
 	internal void EndSuspend()
@@ -2565,7 +2565,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		suspendCount--;
 		if (suspendCount == 0)
 		{
-			suspendMode = 鸞.짯;
+			suspendMode = SheetProtectionFlags.UserInterfaceOnly;
 		}
 	}
 
@@ -2813,13 +2813,13 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private bool calculationOnDemand;
 
-	private ᵰ commandManager;
+	private ICommandManager commandManager;
 
 	private int suspendCount;
 
 	private bool isCommandOwner;
 
-	private 鸞 suspendMode = 鸞.짯;
+	private SheetProtectionFlags suspendMode = SheetProtectionFlags.UserInterfaceOnly;
 
 	internal IWorkbookSetLink externalLink;
 
@@ -2853,7 +2853,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private WorkbookCloseHandler closeHandler;
 
-	private ᵰ activeCommandManager;
+	private ICommandManager activeCommandManager;
 
 	private string libraryPath;
 

@@ -13,7 +13,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 
 	private CellDecoration alignment;
 
-	private 샃 kind = 샃.쾗;
+	private UIElementKind kind = UIElementKind.Cell;
 
 	[SpecialName]
 	private int AvailableWidth()
@@ -478,7 +478,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 	}
 
 	[SpecialName]
-	internal override 샃 숨()
+	internal override UIElementKind 숨()
 	{
 		return kind;
 	}
@@ -638,7 +638,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		}
 		// For this kind, in areas 2 and 3, the top is pinned to zero unless the derived override
 		// reports otherwise.
-		if (숨() == 샃.쾗 && ((int)area == 2 || (int)area == 3) && !뛝())
+		if (숨() == UIElementKind.Cell && ((int)area == 2 || (int)area == 3) && !뛝())
 		{
 			top = 0;
 		}
@@ -670,7 +670,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		column = columnIndex;
 	}
 
-	internal void 뽔(샃 value)
+	internal void 뽔(UIElementKind value)
 	{
 		kind = value;
 	}

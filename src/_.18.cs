@@ -8,7 +8,7 @@ using SpreadsheetGear.Shapes;
 
 using ClientHandle = ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle;
 
-internal class 沥 :
+internal class ChartImpl :
     IChart,
     IPrintable,
     IFactoryChild,
@@ -35,7 +35,7 @@ internal class 沥 :
 
         public IChartFormat Format
         {
-            get { return 종(); }
+            get { return GetFormat(); }
         }
 
         bool DataLabelFormat.IDataLabelOptions.VerticalText
@@ -94,20 +94,20 @@ internal class 沥 :
         /// </summary>
         void DataLabelFormat.IDataLabelOptions.OnTextChanged()
         {
-            GetChart().쳃();
-            Notify((跛)13, 着.쀉 | 着.숨);
+            GetChart().ApplyDefaultTextFonts();
+            Notify((ChartChangeKind)13, 着.쀉 | 着.숨);
         }
 
         void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord value)
         {
         }
 
-        internal ChartFormat 종()
+        internal ChartFormat GetFormat()
         {
             return formatHolder.쓼();
         }
 
-        internal FontRecord 쟐()
+        internal FontRecord GetDefaultFont()
         {
             // The label format's own font wins. Otherwise a fresh default font is built on every
             // call, so callers should not rely on getting the same instance back.
@@ -118,12 +118,12 @@ internal class 沥 :
             return CreateDefaultFont();
         }
 
-        internal DataLabelFormat 윛()
+        internal DataLabelFormat GetLabelFormat()
         {
             return labelFormat;
         }
 
-        internal 默 왦()
+        internal 默 GetElement()
         {
             return formatHolder;
         }
@@ -132,9 +132,9 @@ internal class 沥 :
         /// When the chart is hosted by a shape, the shape's height is used rather than the stored
         /// field.
         /// </summary>
-        internal double 얱()
+        internal double GetHeight()
         {
-            ShapeFactory.ShapeImpl shape = GetChart().퉫();
+            ShapeFactory.ShapeImpl shape = GetChart().GetShape();
             if (shape != null)
             {
                 return shape.Height;
@@ -142,9 +142,9 @@ internal class 沥 :
             return height;
         }
 
-        internal double 쓼()
+        internal double GetWidth()
         {
-            ShapeFactory.ShapeImpl shape = GetChart().퉫();
+            ShapeFactory.ShapeImpl shape = GetChart().GetShape();
             if (shape != null)
             {
                 return shape.Width;
@@ -152,12 +152,12 @@ internal class 沥 :
             return width;
         }
 
-        internal double 쑇()
+        internal double GetHorizontalPadding()
         {
             return 4.0;
         }
 
-        internal double 쎒()
+        internal double GetVerticalPadding()
         {
             return 4.0;
         }
@@ -166,7 +166,7 @@ internal class 沥 :
         /// A font is created only when the label format has none yet, so this is idempotent and
         /// never replaces a font the user set.
         /// </summary>
-        internal void 식()
+        internal void ApplyDefaultFont()
         {
             if (!labelFormat.HasTextProperties)
             {
@@ -180,7 +180,7 @@ internal class 沥 :
         /// This tears the area down. The holders are released first and then nulled, so any later
         /// call on this instance fails on a null reference.
         /// </summary>
-        internal void 뽔(Worksheet sheet)
+        internal void Destroy(Worksheet sheet)
         {
             formatHolder.셳();
             labelFormat.Dispose(sheet);
@@ -188,22 +188,22 @@ internal class 沥 :
             labelFormat = null;
         }
 
-        internal void 뽔(壔.䳏 context)
+        internal void Remap(壔.䳏 context)
         {
             labelFormat.UpdateReferences(context);
         }
 
-        internal void 숨()
+        internal void ResetCache()
         {
             labelFormat.ActivateSeries();
         }
 
-        internal void 셳()
+        internal void CommitCache()
         {
             labelFormat.DeactivateSeries();
         }
 
-        internal void 뽔(ChartAreaImpl source, 壔.䶄 context)
+        internal void CopyFrom(ChartAreaImpl source, 壔.䶄 context)
         {
             formatHolder.쀉(source.formatHolder);
             labelFormat.CopyFrom(source.labelFormat, context);
@@ -213,7 +213,7 @@ internal class 沥 :
             top = source.top;
         }
 
-        internal void 뽔(bool createFont)
+        internal void Initialize(bool createFont)
         {
             // These are the reset defaults: origin 0,0 and a size of 684 by 468 points.
             left = (top = 0.0);
@@ -223,11 +223,11 @@ internal class 沥 :
             labelFormat.SetDefaults(true);
             if (createFont)
             {
-                식();
+                ApplyDefaultFont();
             }
         }
 
-        internal void 쀉(BiffRecordStream reader)
+        internal void ReadBiff(BiffRecordStream reader)
         {
             // Each position and size field is 16.16 fixed point, so multiplying by 1/65536
             // (1.52587890625E-05) gives the value in points; a raw 0x00010000 reads as 1.0.
@@ -252,14 +252,14 @@ internal class 沥 :
                     shapeWidth = width;
                     shapeHeight = height;
                 }
-                GetChart().퉫().GetClientAnchor().SetBoundsAndGrow(x, y, shapeWidth, shapeHeight);
+                GetChart().GetShape().GetClientAnchor().SetBoundsAndGrow(x, y, shapeWidth, shapeHeight);
             }
             // The stored bounds always take the recorded values, even when the shape was given the
             // old size above.
             SetBounds(x, y, w, h);
         }
 
-        internal void 뽔(BiffRecordStream writer)
+        internal void WriteBiff(BiffRecordStream writer)
         {
             double x = left;
             double y = top;
@@ -268,10 +268,10 @@ internal class 沥 :
             // Unless the plot-area layout reports the state tested here, the written size comes
             // from the hosting shape when one exists, so the record follows the shape rather than
             // stale stored fields.
-            if (!GetChart().plotArea.셳().IsPositionValid)
+            if (!GetChart().plotArea.GetLayout().IsPositionValid)
             {
-                w = 쓼();
-                h = 얱();
+                w = GetWidth();
+                h = GetHeight();
             }
             // This is the inverse of the read conversion: points times 65536, rounded. For example
             // 684.0 becomes 44826624. Width and height are written unsigned, so a negative size
@@ -282,7 +282,7 @@ internal class 沥 :
             ((BiffStreamBase)writer).WriteUInt32((uint)Math.Round(h * 65536.0));
         }
 
-        internal void 뽔(double newWidth, double newHeight)
+        internal void SetSize(double newWidth, double newHeight)
         {
             // A chart sheet takes its size from the sheet's shape, so only embedded charts keep
             // the given size here.
@@ -300,7 +300,7 @@ internal class 沥 :
             height = newHeight;
         }
 
-        private 沥 GetChart()
+        private ChartImpl GetChart()
         {
             return formatHolder.쑇();
         }
@@ -315,19 +315,19 @@ internal class 沥 :
             // The default chart-area font starts from a fresh table entry, gets a size value of
             // 200, and is then interned through the font table. The returned instance can be
             // shared.
-            FontRecord.FontTable fonts = GetChart().턁().ᾏ();
+            FontRecord.FontTable fonts = GetChart().GetWorkbook().ᾏ();
             FontRecord result = fonts.TakeSpare();
             result.ResetToDefault();
             result.SetSize(200);
             return fonts.Intern(result);
         }
 
-        private void Notify(跛 change, 着 flags)
+        private void Notify(ChartChangeKind change, 着 flags)
         {
-            GetChart().뽔(change, flags);
+            GetChart().NotifyChanged(change, flags);
         }
 
-        internal ChartAreaImpl(沥 chart)
+        internal ChartAreaImpl(ChartImpl chart)
         {
             formatHolder = new 默(chart, 蠸.뽔);
             labelFormat = new DataLabelFormat(chart, (DataLabelFormat.IDataLabelOptions)this);
@@ -368,17 +368,17 @@ internal class 沥 :
 
             private AxisSetKind direction;
 
-            internal int 왦()
+            internal int GetGroupCount()
             {
                 return groupCount;
             }
 
-            internal bool 얱()
+            internal bool HasRadarLabels()
             {
                 return isRadar;
             }
 
-            internal bool 쓼()
+            internal bool IsHorizontal()
             {
                 return is3D;
             }
@@ -387,42 +387,42 @@ internal class 沥 :
             /// True when any of the category, series or value axes is in use. The radar axis does
             /// not count here.
             /// </summary>
-            internal bool 쑇()
+            internal bool HasAnyAxis()
             {
                 return hasCategoryAxis || hasSeriesAxis || hasValueAxis;
             }
 
-            internal bool 쎒()
+            internal bool IsCategoryBased()
             {
                 return hasHighLowLines;
             }
 
-            internal bool 식()
+            internal bool SupportsDropLines()
             {
                 return hasDropLines;
             }
 
-            internal bool 숨()
+            internal bool IsRadar()
             {
                 return hasRadarAxis;
             }
 
-            internal bool 셳()
+            internal bool HasCategoryGridlines()
             {
                 return hasGridlines;
             }
 
-            internal bool 삾()
+            internal bool HasChartGroups()
             {
                 return isUsed;
             }
 
-            internal bool 쀉()
+            internal bool HasAxisTitles()
             {
                 return hasAxisLines;
             }
 
-            internal AxisSetKind 뽔()
+            internal AxisSetKind GetLayout()
             {
                 return direction;
             }
@@ -431,7 +431,7 @@ internal class 沥 :
             /// With includeOptional set, the optional category and value axes also count. The
             /// series axis has no optional form.
             /// </summary>
-            internal bool 뽔(AxisType type, bool includeOptional = false)
+            internal bool HasAxis(AxisType type, bool includeOptional = false)
             {
                 switch (type)
                 {
@@ -451,7 +451,7 @@ internal class 沥 :
             /// decided only by the first group added. Every later group can only switch flags on,
             /// never off.
             /// </summary>
-            internal void 뽔(ChartGroup group)
+            internal void Add(ChartGroup group)
             {
                 groupCount++;
                 group.GetAxisGroup();
@@ -546,7 +546,7 @@ internal class 沥 :
             }
         }
 
-        private readonly 沥 chart;
+        private readonly ChartImpl chart;
 
         private ChartType chartType;
 
@@ -558,22 +558,22 @@ internal class 沥 :
 
         private bool supportsDataTable;
 
-        internal ChartType 숨()
+        internal ChartType GetChartType()
         {
             return chartType;
         }
 
-        internal ChartTypeInternal 셳()
+        internal ChartTypeInternal GetChartTypeInternal()
         {
             return groupType;
         }
 
-        internal bool 삾()
+        internal bool HasAxes()
         {
-            return primaryAxes.쑇() || secondaryAxes.쑇();
+            return primaryAxes.HasAnyAxis() || secondaryAxes.HasAnyAxis();
         }
 
-        internal bool 쀉()
+        internal bool AllowsDataTable()
         {
             return supportsDataTable;
         }
@@ -582,15 +582,15 @@ internal class 沥 :
         /// Axes count as active only when the 3-D view has not been explicitly set and at least one
         /// axis kind is in use.
         /// </summary>
-        internal bool 뽔()
+        internal bool HasAxesIn2D()
         {
-            return !chart.IsView3DRightAngle() && 삾();
+            return !chart.IsView3DRightAngle() && HasAxes();
         }
 
         /// <summary>
         /// Any index other than 0 maps to the secondary set, including out-of-range values.
         /// </summary>
-        internal AxisUsage 뽔(int axisGroup)
+        internal AxisUsage GetAxisUsage(int axisGroup)
         {
             if (axisGroup != 0)
             {
@@ -605,7 +605,7 @@ internal class 沥 :
         /// the type of the second group, but only when there are exactly two groups and the first
         /// is of the kind tested.
         /// </summary>
-        internal ChartTypeState(沥 chart)
+        internal ChartTypeState(ChartImpl chart)
         {
             this.chart = chart;
             ChartGroup.ChartGroupCollection groups = chart.chartGroups;
@@ -620,7 +620,7 @@ internal class 沥 :
                 ChartTypeInternal kind = group.GetChartFamily();
                 // Each group feeds either the primary or the secondary axis usage, chosen by its
                 // axis index. Any index other than 0 counts as secondary.
-                뽔(group.GetAxisGroup()).뽔(group);
+                GetAxisUsage(group.GetAxisGroup()).Add(group);
                 if (i == 0)
                 {
                     chartType = type;
@@ -656,7 +656,7 @@ internal class 沥 :
             }
             // Building the state also updates the plot-area format. Rebuilding therefore has a
             // side effect, not just a cache fill.
-            chart.plotArea.식().InvalidateAutomatic(痖.쀉);
+            chart.plotArea.GetFormat().InvalidateAutomatic(ChartFormatParts.Fill);
         }
     }
 
@@ -664,7 +664,7 @@ internal class 沥 :
     {
         private ChartLegend legendHolder;
 
-        private 菺 options;
+        private DataTableFlags options;
 
         public IChartFormat Format
         {
@@ -678,15 +678,15 @@ internal class 沥 :
         {
             get
             {
-                return (options & 菺.쀉) != 0;
+                return (options & DataTableFlags.HorizontalBorders) != 0;
             }
             set
             {
                 // Every setter checks that the sheet is writable before changing the option, so a
                 // protected sheet throws and leaves the options unchanged.
                 CheckWritable();
-                SetOption(菺.쀉, value);
-                Notify((跛)7, 着.뽔);
+                SetOption(DataTableFlags.HorizontalBorders, value);
+                Notify((ChartChangeKind)7, 着.뽔);
             }
         }
 
@@ -694,13 +694,13 @@ internal class 沥 :
         {
             get
             {
-                return (options & 菺.셳) != 0;
+                return (options & DataTableFlags.Outline) != 0;
             }
             set
             {
                 CheckWritable();
-                SetOption(菺.셳, value);
-                Notify((跛)7, 着.뽔);
+                SetOption(DataTableFlags.Outline, value);
+                Notify((ChartChangeKind)7, 着.뽔);
             }
         }
 
@@ -708,13 +708,13 @@ internal class 沥 :
         {
             get
             {
-                return (options & 菺.삾) != 0;
+                return (options & DataTableFlags.VerticalBorders) != 0;
             }
             set
             {
                 CheckWritable();
-                SetOption(菺.삾, value);
-                Notify((跛)7, 着.뽔);
+                SetOption(DataTableFlags.VerticalBorders, value);
+                Notify((ChartChangeKind)7, 着.뽔);
             }
         }
 
@@ -722,61 +722,61 @@ internal class 沥 :
         {
             get
             {
-                return (options & 菺.숨) != 0;
+                return (options & DataTableFlags.LegendKeys) != 0;
             }
             set
             {
                 CheckWritable();
-                SetOption(菺.숨, value);
-                Notify((跛)7, 着.뽔);
+                SetOption(DataTableFlags.LegendKeys, value);
+                Notify((ChartChangeKind)7, 着.뽔);
             }
         }
 
-        internal ChartLegend 쑇()
+        internal ChartLegend GetLegend()
         {
             return legendHolder;
         }
 
-        internal void 뽔(FontRecord font)
+        internal void SetDefaultFont(FontRecord font)
         {
             legendHolder.ApplyRunFormat(font);
         }
 
-        internal void 쎒()
+        internal void ApplyDefaultFonts()
         {
             legendHolder.ResetText();
         }
 
-        internal void 뽔(Worksheet sheet)
+        internal void Destroy(Worksheet sheet)
         {
             legendHolder.Release(sheet);
             legendHolder = null;
         }
 
-        internal void 뽔(壔.䳏 context)
+        internal void Remap(壔.䳏 context)
         {
             legendHolder.UpdateReferences(context);
         }
 
-        internal void 식()
+        internal void ResetCache()
         {
             legendHolder.ActivateSeries();
         }
 
-        internal void 숨()
+        internal void CommitCache()
         {
             legendHolder.DeactivateSeries();
         }
 
-        internal void 뽔(DataTableImpl source, 壔.䶄 context)
+        internal void CopyFrom(DataTableImpl source, 壔.䶄 context)
         {
             legendHolder.CopyFrom(source.legendHolder, context);
             options = source.options;
         }
 
-        internal void 셳()
+        internal void Initialize()
         {
-            options = 菺.식;
+            options = DataTableFlags.All;
             legendHolder.SetDefaults();
         }
 
@@ -784,24 +784,24 @@ internal class 沥 :
         /// Reading starts from cleared options, so a flag absent from the XML stays off rather than
         /// keeping an earlier value.
         /// </summary>
-        internal void 뽔(StyleElementReader reader)
+        internal void ReadXml(StyleElementReader reader)
         {
-            options = 菺.뽔;
+            options = DataTableFlags.None;
             reader.ReadElement(new SimpleCallback(() =>
             {
                 switch (reader.LocalName())
                 {
                     case "showHorzBorder":
-                        SetOption(菺.쀉, reader.ReadFlag());
+                        SetOption(DataTableFlags.HorizontalBorders, reader.ReadFlag());
                         break;
                     case "showVertBorder":
-                        SetOption(菺.삾, reader.ReadFlag());
+                        SetOption(DataTableFlags.VerticalBorders, reader.ReadFlag());
                         break;
                     case "showOutline":
-                        SetOption(菺.셳, reader.ReadFlag());
+                        SetOption(DataTableFlags.Outline, reader.ReadFlag());
                         break;
                     case "showKeys":
-                        SetOption(菺.숨, reader.ReadFlag());
+                        SetOption(DataTableFlags.LegendKeys, reader.ReadFlag());
                         break;
                     case "spPr":
                         legendHolder.GetFormat().ReadShapeProperties(reader);
@@ -823,7 +823,7 @@ internal class 沥 :
         /// Elements are written in a fixed order: borders, keys, then shape and text properties.
         /// The reader accepts any order.
         /// </summary>
-        internal void 뽔(XmlPartWriter writer)
+        internal void WriteXml(XmlPartWriter writer)
         {
             writer.WriteStartElement("c", "dTable");
             writer.WriteExplicitBoolElement("c", "showHorzBorder", HasBorderHorizontal);
@@ -835,16 +835,16 @@ internal class 沥 :
             writer.WriteEndElement();
         }
 
-        internal void 쀉(BiffRecordStream reader)
+        internal void ReadBiff(BiffRecordStream reader)
         {
-            options = (菺)((BiffStreamBase)reader).ReadUInt16();
+            options = (DataTableFlags)((BiffStreamBase)reader).ReadUInt16();
         }
 
         /// <summary>
         /// In the binary form the options record is written first, and the legend holder's records
         /// follow in a nested block.
         /// </summary>
-        internal void 뽔(BiffRecordStream writer)
+        internal void WriteBiff(BiffRecordStream writer)
         {
             writer.BeginRecord(BiffRecordStream.RecordType.Dat);
             ((BiffStreamBase)writer).WriteUInt16((int)options);
@@ -854,7 +854,7 @@ internal class 沥 :
             writer.WriteEnd();
         }
 
-        private 沥 GetChart()
+        private ChartImpl GetChart()
         {
             return legendHolder.GetChart();
         }
@@ -866,18 +866,18 @@ internal class 沥 :
 
         private void CheckWritable()
         {
-            GetChart().짯();
+            GetChart().CheckWritable();
         }
 
-        private void Notify(跛 change, 着 flags)
+        private void Notify(ChartChangeKind change, 着 flags)
         {
-            GetChart().뽔(change, flags);
+            GetChart().NotifyChanged(change, flags);
         }
 
         /// <summary>
         /// Only the given bit is touched. The other option bits keep their values.
         /// </summary>
-        private void SetOption(菺 option, bool value)
+        private void SetOption(DataTableFlags option, bool value)
         {
             if (value)
             {
@@ -889,7 +889,7 @@ internal class 沥 :
             }
         }
 
-        internal DataTableImpl(沥 chart)
+        internal DataTableImpl(ChartImpl chart)
         {
             legendHolder = new ChartLegend(chart, 蠸.삾);
         }
@@ -905,7 +905,7 @@ internal class 沥 :
         {
             get
             {
-                return 식();
+                return GetFormat();
             }
         }
 
@@ -975,7 +975,7 @@ internal class 沥 :
             }
         }
 
-        沥 ElementLayout.ILayoutHost.Chart
+        ChartImpl ElementLayout.ILayoutHost.Chart
         {
             get
             {
@@ -999,27 +999,27 @@ internal class 沥 :
             }
         }
 
-        internal ChartFormat 식()
+        internal ChartFormat GetFormat()
         {
             return formatHolder.쓼();
         }
 
-        internal 默 숨()
+        internal 默 GetElement()
         {
             return formatHolder;
         }
 
-        internal ElementLayout 셳()
+        internal ElementLayout GetLayout()
         {
             return layout;
         }
 
-        internal ElementLayout 삾()
+        internal ElementLayout GetComputedLayout()
         {
             return layout.ChartElementManualLayout;
         }
 
-        internal void 뽔(PlotAreaImpl source, 壔.䶄 context)
+        internal void CopyFrom(PlotAreaImpl source, 壔.䶄 context)
         {
             formatHolder.쀉(source.formatHolder);
             layout.CopyFrom(source.layout);
@@ -1028,7 +1028,7 @@ internal class 沥 :
         /// <summary>
         /// After teardown the holders are nulled, and this object must not be used again.
         /// </summary>
-        internal void 뽔(Worksheet sheet)
+        internal void Destroy(Worksheet sheet)
         {
             formatHolder.셳();
             layout.Reset();
@@ -1039,34 +1039,34 @@ internal class 沥 :
         /// <summary>
         /// This resets both the layout and the inner layout it holds, together with the format.
         /// </summary>
-        internal void 쀉()
+        internal void Reset()
         {
             formatHolder.삾();
             layout.ClearPositionValues();
             layout.CreateChartElementEx().ClearPositionValues();
         }
 
-        internal void 쀉(BiffRecordStream reader)
+        internal void ReadPositionBiff(BiffRecordStream reader)
         {
-            삾().ReadAutoLayoutXLS(reader);
+            GetComputedLayout().ReadAutoLayoutXLS(reader);
         }
 
-        internal void 뽔(BiffRecordStream writer)
+        internal void WritePositionBiff(BiffRecordStream writer)
         {
-            삾().WriteLayoutValuesXLS(writer);
+            GetComputedLayout().WriteLayoutValuesXLS(writer);
         }
 
-        internal void 뽔(BiffRecordStream writer, bool primary)
+        internal void WriteLayoutBiff(BiffRecordStream writer, bool primary)
         {
             layout.WriteAutomaticXLS(writer, primary);
         }
 
-        private 沥 GetChart()
+        private ChartImpl GetChart()
         {
             return formatHolder.쑇();
         }
 
-        internal PlotAreaImpl(沥 chart)
+        internal PlotAreaImpl(ChartImpl chart)
         {
             formatHolder = new 默(chart, 蠸.쀉);
             layout = new ElementLayout(this);
@@ -1075,41 +1075,41 @@ internal class 沥 :
 
     internal class ChartFormatState
     {
-        private 沥 chart;
+        private ChartImpl chart;
 
         private ChartElementTarget target;
 
-        internal bool 숨()
+        internal bool IsSet()
         {
             return target.HasTarget();
         }
 
-        internal ChartElementKind 셳()
+        internal ChartElementKind GetStyle()
         {
             return target.GetKind();
         }
 
-        internal void 삾()
+        internal void Clear()
         {
             target.Reset();
         }
 
-        internal void 쀉()
+        internal void Destroy()
         {
             chart = null;
         }
 
-        internal void 뽔()
+        internal void Reset()
         {
-            뽔(ChartElementKind.ChartArea);
+            Set(ChartElementKind.ChartArea);
         }
 
-        internal void 뽔(ChartElementKind value)
+        internal void Set(ChartElementKind value)
         {
             target.Init(value);
         }
 
-        internal ChartFormatState(沥 chart)
+        internal ChartFormatState(ChartImpl chart)
         {
             this.chart = chart;
             target = new ChartElementTarget();
@@ -1118,11 +1118,11 @@ internal class 沥 :
 
     internal class WallFloorImpl : IFloor, IWalls, ChartFormat.IFormatSource
     {
-        private 沥 chart;
+        private ChartImpl chart;
 
         private ChartFormat format;
 
-        private 霑 kind;
+        private WallKind kind;
 
         private ushort thickness;
 
@@ -1134,17 +1134,17 @@ internal class 沥 :
             }
         }
 
-        沥 ChartFormat.IFormatSource.GetChart()
+        ChartImpl ChartFormat.IFormatSource.GetChart()
         {
             return chart;
         }
 
-        痖 ChartFormat.IFormatSource.GetParts()
+        ChartFormatParts ChartFormat.IFormatSource.GetParts()
         {
-            return 痖.쀉 | 痖.삾;
+            return ChartFormatParts.Fill | ChartFormatParts.Line;
         }
 
-        void ChartFormat.IFormatSource.Prepare(痖 value)
+        void ChartFormat.IFormatSource.Prepare(ChartFormatParts value)
         {
         }
 
@@ -1156,7 +1156,7 @@ internal class 沥 :
         {
             if ((int)GetKind() == 0)
             {
-                color = chart.턁().삾(23);
+                color = chart.GetWorkbook().삾(23);
             }
             else
             {
@@ -1196,7 +1196,7 @@ internal class 沥 :
         {
         }
 
-        internal ChartFormat 셳()
+        internal ChartFormat GetFormat()
         {
             return format;
         }
@@ -1205,25 +1205,25 @@ internal class 沥 :
         /// Only the format and the thickness are copied. The owning chart and the kind stay those
         /// of this instance.
         /// </summary>
-        internal void 뽔(WallFloorImpl source)
+        internal void CopyFrom(WallFloorImpl source)
         {
             format.CopyFrom(source.format);
             thickness = source.thickness;
         }
 
-        internal void 삾()
+        internal void Destroy()
         {
             chart = null;
             format = null;
         }
 
-        internal void 쀉()
+        internal void Reset()
         {
             format.ResetToAutomatic();
             thickness = 0;
         }
 
-        internal void 뽔(StyleElementReader reader)
+        internal void ReadXml(StyleElementReader reader)
         {
             reader.ReadElement(new SimpleCallback(() =>
             {
@@ -1262,9 +1262,9 @@ internal class 沥 :
         /// Walls and floor are written only when the 3-D view reports the state tested, and
         /// thickness is always written as 0, so a thickness that was read is not round-tripped.
         /// </summary>
-        internal void 뽔(XmlPartWriter writer, string elementName)
+        internal void WriteXml(XmlPartWriter writer, string elementName)
         {
-            if (chart.톶().쑇())
+            if (chart.GetView3D().Is3D())
             {
                 writer.WriteStartElement("c", elementName);
                 writer.WriteCountValElement("c", "thickness", 0);
@@ -1273,12 +1273,12 @@ internal class 沥 :
             }
         }
 
-        private 霑 GetKind()
+        private WallKind GetKind()
         {
             return kind;
         }
 
-        internal WallFloorImpl(沥 chart, 霑 kind)
+        internal WallFloorImpl(ChartImpl chart, WallKind kind)
         {
             this.chart = chart;
             this.kind = kind;
@@ -1288,7 +1288,7 @@ internal class 沥 :
 
     internal class View3DImpl
     {
-        private 沥 chart;
+        private ChartImpl chart;
 
         private bool isSet;
 
@@ -1306,62 +1306,62 @@ internal class 沥 :
 
         private 駥 flags;
 
-        internal short 윛()
+        internal short GetDepthPercent()
         {
             return depthPercent;
         }
 
-        internal void 식(short value)
+        internal void SetDepthPercent(short value)
         {
             depthPercent = value;
         }
 
-        internal short 왦()
+        internal short GetElevation()
         {
             return elevation;
         }
 
-        internal void 숨(short value)
+        internal void SetElevation(short value)
         {
             elevation = value;
         }
 
-        internal short 얱()
+        internal short GetGapDepth()
         {
             return gapDepth;
         }
 
-        internal void 셳(short value)
+        internal void SetGapDepth(short value)
         {
             gapDepth = value;
         }
 
-        internal short 쓼()
+        internal short GetHeightPercent()
         {
             return heightPercent;
         }
 
-        internal void 삾(short value)
+        internal void SetHeightPercent(short value)
         {
             heightPercent = value;
         }
 
-        internal bool 쑇()
+        internal bool Is3D()
         {
             return isSet;
         }
 
-        internal void 숨(bool value)
+        internal void Set3D(bool value)
         {
             isSet = value;
         }
 
-        internal bool 쎒()
+        internal bool IsAutoScaling()
         {
             return (flags & 駥.삾) != 0;
         }
 
-        internal void 셳(bool value)
+        internal void SetAutoScaling(bool value)
         {
             if (value)
             {
@@ -1373,12 +1373,12 @@ internal class 沥 :
             }
         }
 
-        internal bool 식()
+        internal bool IsClustered()
         {
             return (flags & 駥.쀉) != 0;
         }
 
-        internal void 삾(bool value)
+        internal void SetClustered(bool value)
         {
             if (value)
             {
@@ -1390,12 +1390,12 @@ internal class 沥 :
             }
         }
 
-        internal bool 숨()
+        internal bool HasPerspective()
         {
             return (flags & 駥.뽔) != 0;
         }
 
-        internal void 쀉(bool value)
+        internal void SetPerspectiveEnabled(bool value)
         {
             if (value)
             {
@@ -1410,32 +1410,32 @@ internal class 沥 :
         /// <summary>
         /// A flat view means looking straight down: elevation 90 and rotation 0.
         /// </summary>
-        internal bool 셳()
+        internal bool IsTopView()
         {
             return elevation == 90 && rotation == 0;
         }
 
-        internal short 삾()
+        internal short GetPerspective()
         {
             return perspective;
         }
 
-        internal void 쀉(short value)
+        internal void SetPerspective(short value)
         {
             perspective = value;
         }
 
-        internal short 쀉()
+        internal short GetRotation()
         {
             return rotation;
         }
 
-        internal void 뽔(short value)
+        internal void SetRotation(short value)
         {
             rotation = value;
         }
 
-        internal void 뽔(View3DImpl source)
+        internal void CopyFrom(View3DImpl source)
         {
             isSet = source.isSet;
             depthPercent = source.depthPercent;
@@ -1451,7 +1451,7 @@ internal class 沥 :
         /// These are the 3-D defaults: rotation 20, elevation 15, perspective 30, height and depth
         /// 100%, gap depth 150. The view starts as not explicitly set.
         /// </summary>
-        internal void 뽔()
+        internal void Reset()
         {
             isSet = false;
             rotation = 20;
@@ -1463,7 +1463,7 @@ internal class 沥 :
             flags = 駥.뽔 | 駥.삾 | 駥.셳;
         }
 
-        internal void 뽔(StyleElementReader reader)
+        internal void ReadXml(StyleElementReader reader)
         {
             // Any view3D element marks the view as set, even when it has no children.
             isSet = true;
@@ -1479,7 +1479,7 @@ internal class 沥 :
                     case "hPercent":
                         // An explicit hPercent clears the flag tested by the height-percent check.
                         // That flag decides whether hPercent is written back out.
-                        셳(false);
+                        SetAutoScaling(false);
                         heightPercent = (short)reader.ReadOptionalIntVal(5, 500, 100);
                         break;
                     case "rotY":
@@ -1492,13 +1492,13 @@ internal class 沥 :
                     case "rAngAx":
                         // rAngAx is stored inverted, because the flag records the opposite of
                         // right-angle axes.
-                        쀉(!reader.ReadFlag());
+                        SetPerspectiveEnabled(!reader.ReadFlag());
                         break;
                     case "perspective":
                         perspective = (short)reader.ReadOptionalIntVal(0, 200, 30);
                         // Seeing a perspective element turns on the flag that rAngAx also
                         // controls. If both elements appear, the one read last wins.
-                        쀉(true);
+                        SetPerspectiveEnabled(true);
                         break;
                     case "extLst":
                         reader.SkipElement();
@@ -1510,7 +1510,7 @@ internal class 沥 :
             }));
         }
 
-        internal void 뽔(XmlPartWriter writer)
+        internal void WriteXml(XmlPartWriter writer)
         {
             if (!isSet)
             {
@@ -1518,7 +1518,7 @@ internal class 沥 :
             }
             writer.WriteStartElement("c", "view3D");
             writer.WriteIndexValElement("c", "rotX", (int)elevation);
-            if (!쎒())
+            if (!IsAutoScaling())
             {
                 writer.WriteNumberValElement("c", "hPercent", (int)heightPercent);
             }
@@ -1540,8 +1540,8 @@ internal class 沥 :
             {
                 writer.WriteNumberValElement("c", "depthPercent", (int)depthPercent);
             }
-            writer.WriteExplicitBoolElement("c", "rAngAx", !숨());
-            if (숨())
+            writer.WriteExplicitBoolElement("c", "rAngAx", !HasPerspective());
+            if (HasPerspective())
             {
                 writer.WriteNumberValElement("c", "perspective", (int)perspective);
             }
@@ -1553,7 +1553,7 @@ internal class 沥 :
         /// its perspective to 0 and pushes the rotation into the group, so the group ends up
         /// holding the rotation.
         /// </summary>
-        internal void 쀉(BiffRecordStream reader, ChartGroup group)
+        internal void ReadBiff(BiffRecordStream reader, ChartGroup group)
         {
             isSet = true;
             rotation = ((BiffStreamBase)reader).ReadInt16();
@@ -1568,35 +1568,35 @@ internal class 沥 :
                 case ChartGroupType.Bar:
                     if (group.IsHorizontal())
                     {
-                        쀉(false);
+                        SetPerspectiveEnabled(false);
                         perspective = 30;
                     }
-                    셳(false);
+                    SetAutoScaling(false);
                     break;
                 case ChartGroupType.Pie:
                     // For this plot kind, a height of exactly 100 turns on auto scaling.
                     if (heightPercent == 100)
                     {
-                        셳(true);
+                        SetAutoScaling(true);
                     }
-                    쀉(true);
+                    SetPerspectiveEnabled(true);
                     perspective = 0;
                     group.SetFirstSliceAngle((int)rotation);
                     break;
                 default:
-                    셳(false);
+                    SetAutoScaling(false);
                     break;
             }
         }
 
-        internal void 뽔(BiffRecordStream writer, ChartGroup group)
+        internal void WriteBiff(BiffRecordStream writer, ChartGroup group)
         {
             if (!isSet)
             {
                 return;
             }
-            bool autoScaling = 쎒();
-            bool usePerspective = 숨();
+            bool autoScaling = IsAutoScaling();
+            bool usePerspective = HasPerspective();
             bool flag3 = true;
             short perspectiveValue = perspective;
             short rotationValue = rotation;
@@ -1688,7 +1688,7 @@ internal class 沥 :
         /// This switches between the top-down preset (elevation 90, rotation 0, perspective 0) and
         /// the default preset (15, 20, 30).
         /// </summary>
-        internal void 뽔(bool flat)
+        internal void SetDefaultAngles(bool flat)
         {
             if (flat)
             {
@@ -1704,7 +1704,7 @@ internal class 沥 :
             }
         }
 
-        internal View3DImpl(沥 chart)
+        internal View3DImpl(ChartImpl chart)
         {
             this.chart = chart;
         }
@@ -1809,22 +1809,22 @@ internal class 沥 :
             }
         }
 
-        internal override FontRecord 晈(bool value)
+        internal override FontRecord GetDefaultFont(bool value)
         {
             return 쳃().ḥ();
         }
 
-        internal override string 枲()
+        internal override string GetDefaultText()
         {
             return "Chart Title";
         }
 
-        internal override bool 桧()
+        internal override bool HasDefaultText()
         {
             return true;
         }
 
-        internal override bool 検(bool value)
+        internal override bool ResolveAutoScale(bool value)
         {
             return true;
         }
@@ -1834,7 +1834,7 @@ internal class 沥 :
             return 쀉(true);
         }
 
-        internal void 뽔(string value)
+        internal void SetText(string value)
         {
             Text = value;
         }
@@ -1843,7 +1843,7 @@ internal class 沥 :
         /// This returns true only when it had to create a default font. The binary reader uses this
         /// to decide whether a title label counts as linked.
         /// </summary>
-        internal bool 삾()
+        internal bool ApplyDefaultFont()
         {
             if (!얱().HasTextProperties)
             {
@@ -1855,21 +1855,21 @@ internal class 沥 :
             return false;
         }
 
-        internal override void 槑(Worksheet sheet)
+        internal override void Destroy(Worksheet sheet)
         {
-            base.槑(sheet);
+            base.Destroy(sheet);
         }
 
-        internal override void 檆()
+        internal override void OnFontChanged()
         {
-            뽔((跛)4, 着.쀉 | 着.숨);
+            뽔((ChartChangeKind)4, 着.쀉 | 着.숨);
         }
 
         /// <summary>
         /// Only properties the font has not already set are filled in, so user choices survive. A
         /// size value of 360 matches the default title font built below.
         /// </summary>
-        internal override void 欻(FontRecord font)
+        internal override void ApplyFontDefaults(FontRecord font)
         {
             if (!font.IsBoldSet())
             {
@@ -1885,8 +1885,8 @@ internal class 沥 :
 
         private FontRecord CreateDefaultFont()
         {
-            沥 chart = 쳃();
-            FontRecord.FontTable fonts = chart.턁().ᾏ();
+            ChartImpl chart = 쳃();
+            FontRecord.FontTable fonts = chart.GetWorkbook().ᾏ();
             FontRecord result = fonts.TakeSpare();
             result.CopyFrom(chart.ḥ());
             result.SetBold(true);
@@ -1980,15 +1980,15 @@ internal class 沥 :
     {
         get
         {
-            return view3D.쎒();
+            return view3D.IsAutoScaling();
         }
         set
         {
             // Every 3-D setter first requires the sheet to be writable and then validates against
             // the 3-D view state before changing anything.
-            줺();
-            view3D.셳(value);
-            뽔((跛)14, 着.쀉);
+            Check3DWritable();
+            view3D.SetAutoScaling(value);
+            NotifyChanged((ChartChangeKind)14, 着.쀉);
         }
     }
 
@@ -2036,17 +2036,17 @@ internal class 沥 :
     {
         get
         {
-            쪤();
-            return GetTypeState().숨();
+            CheckReadable();
+            return GetTypeState().GetChartType();
         }
         set
         {
-            짯();
+            CheckWritable();
             // The type is validated first, then against the current series count, so an invalid
             // request throws before any structure changes.
             ChartHelper.Validate(value, false);
             ChartHelper.CheckSeriesCountForChartType(value, seriesCollection.Count);
-            쀉();
+            HasUserShapes();
             // The two volume-stock types are stored as two groups: the first series on a volume
             // group on axis set 0, and every other series on the stock group on axis set 1. With
             // no series, no series is reassigned.
@@ -2084,7 +2084,7 @@ internal class 沥 :
                 chartGroups.Invalidate(InvalidateScope.Series);
                 group.SetChartType(value, 0);
             }
-            뽔((跛)13, 着.식);
+            NotifyChanged((ChartChangeKind)13, 着.식);
         }
     }
 
@@ -2092,10 +2092,10 @@ internal class 沥 :
     {
         get
         {
-            쪤();
+            CheckReadable();
             // The getter returns null when the current type does not support a data table, even if
             // one is stored.
-            if (!GetTypeState().쀉())
+            if (!GetTypeState().AllowsDataTable())
             {
                 return null;
             }
@@ -2107,14 +2107,14 @@ internal class 沥 :
     {
         get
         {
-            return view3D.윛();
+            return view3D.GetDepthPercent();
         }
         set
         {
-            줺();
+            Check3DWritable();
             ChartHelper.CheckRange(value, 1.0, 2000.0, "DepthPercent");
-            view3D.식((short)value);
-            뽔((跛)14, 着.쀉);
+            view3D.SetDepthPercent((short)value);
+            NotifyChanged((ChartChangeKind)14, 着.쀉);
         }
     }
 
@@ -2126,10 +2126,10 @@ internal class 沥 :
         }
         set
         {
-            짯();
+            CheckWritable();
             ChartHelper.Validate(value);
             displayBlanksAs = value;
-            뽔((跛)12, 着.쀉 | 着.셳);
+            NotifyChanged((ChartChangeKind)12, 着.쀉 | 着.셳);
         }
     }
 
@@ -2142,11 +2142,11 @@ internal class 沥 :
     {
         get
         {
-            return view3D.왦();
+            return view3D.GetElevation();
         }
         set
         {
-            줺();
+            Check3DWritable();
             int minimum;
             bool resetGroup = false;
             // For one group kind the minimum elevation is 0 instead of -90. For another kind,
@@ -2165,12 +2165,12 @@ internal class 沥 :
                     break;
             }
             ChartHelper.CheckRange(value, (double)minimum, 90.0, "Elevation");
-            view3D.숨((short)value);
+            view3D.SetElevation((short)value);
             if (resetGroup)
             {
                 ᵰ().Invalidate(InvalidateScope.Flags);
             }
-            뽔((跛)14, 着.쀉 | 着.삾);
+            NotifyChanged((ChartChangeKind)14, 着.쀉 | 着.삾);
         }
     }
 
@@ -2186,14 +2186,14 @@ internal class 沥 :
     {
         get
         {
-            return view3D.얱();
+            return view3D.GetGapDepth();
         }
         set
         {
-            줺();
+            Check3DWritable();
             ChartHelper.CheckRange(value, 0.0, 500.0, "GapDepth");
-            view3D.셳((short)value);
-            뽔((跛)14, 着.뽔);
+            view3D.SetGapDepth((short)value);
+            NotifyChanged((ChartChangeKind)14, 着.뽔);
         }
     }
 
@@ -2209,15 +2209,15 @@ internal class 沥 :
     {
         get
         {
-            쪤();
-            return GetTypeState().쀉() && dataTable != null;
+            CheckReadable();
+            return GetTypeState().AllowsDataTable() && dataTable != null;
         }
         set
         {
-            셳(false);
+            CheckUnprotected(false);
             // When the type does not support a data table this setter silently does nothing, and
             // toggling to the current value sends no notification.
-            if (GetTypeState().쀉() && (dataTable != null != value))
+            if (GetTypeState().AllowsDataTable() && (dataTable != null != value))
             {
                 if (value)
                 {
@@ -2227,7 +2227,7 @@ internal class 沥 :
                 {
                     RemoveDataTable();
                 }
-                뽔((跛)13, 着.쀉 | 着.숨);
+                NotifyChanged((ChartChangeKind)13, 着.쀉 | 着.숨);
             }
         }
     }
@@ -2240,7 +2240,7 @@ internal class 沥 :
         }
         set
         {
-            짯();
+            CheckWritable();
             if (HasLegend != value)
             {
                 if (value)
@@ -2251,7 +2251,7 @@ internal class 沥 :
                 {
                     RemoveLegend();
                 }
-                뽔((跛)13, 着.쀉 | 着.셳 | 着.숨);
+                NotifyChanged((ChartChangeKind)13, 着.쀉 | 着.셳 | 着.숨);
             }
         }
     }
@@ -2264,7 +2264,7 @@ internal class 沥 :
         }
         set
         {
-            짯();
+            CheckWritable();
             if (HasTitle != value)
             {
                 if (value)
@@ -2275,7 +2275,7 @@ internal class 沥 :
                 {
                     RemoveTitle();
                 }
-                뽔((跛)13, 着.쀉 | 着.숨);
+                NotifyChanged((ChartChangeKind)13, 着.쀉 | 着.숨);
             }
         }
     }
@@ -2284,14 +2284,14 @@ internal class 沥 :
     {
         get
         {
-            return view3D.쓼();
+            return view3D.GetHeightPercent();
         }
         set
         {
-            줺();
+            Check3DWritable();
             ChartHelper.CheckRange(value, 5.0, 500.0, "HeightPercent");
-            view3D.삾((short)value);
-            뽔((跛)14, 着.쀉);
+            view3D.SetHeightPercent((short)value);
+            NotifyChanged((ChartChangeKind)14, 着.쀉);
         }
     }
 
@@ -2315,18 +2315,18 @@ internal class 沥 :
     {
         get
         {
-            return view3D.삾();
+            return view3D.GetPerspective();
         }
         set
         {
-            줺();
+            Check3DWritable();
             // Perspective can only be changed while perspective is on. Otherwise the setter checks
             // writability and then silently ignores the value.
-            if (view3D.숨())
+            if (view3D.HasPerspective())
             {
                 ChartHelper.CheckRange(value, 0.0, 200.0, "Perspective");
-                view3D.쀉((short)value);
-                뽔((跛)14, 着.쀉);
+                view3D.SetPerspective((short)value);
+                NotifyChanged((ChartChangeKind)14, 着.쀉);
             }
         }
     }
@@ -2347,9 +2347,9 @@ internal class 沥 :
         }
         set
         {
-            짯();
+            CheckWritable();
             plotVisibleOnly = value;
-            뽔((跛)12, 着.쀉 | 着.숨);
+            NotifyChanged((ChartChangeKind)12, 着.쀉 | 着.숨);
         }
     }
 
@@ -2366,11 +2366,11 @@ internal class 沥 :
         }
         set
         {
-            쾗().cjl();
+            GetSheet().cjl();
             if (protectData != value)
             {
                 protectData = value;
-                뽔((跛)13, 着.뽔);
+                NotifyChanged((ChartChangeKind)13, 着.뽔);
             }
         }
     }
@@ -2380,7 +2380,7 @@ internal class 沥 :
         return protectData;
     }
 
-    internal void 왦(bool value)
+    internal void SetProtectData(bool value)
     {
         protectData = value;
     }
@@ -2389,11 +2389,11 @@ internal class 沥 :
     {
         // Data protection also applies when the chart sits on its own sheet's shape collection and
         // that sheet is protected, and it is inherited from a client chart when there is one.
-        if (protectData || IsEmbeddedInShapes() && 쾗().isSheetProtected())
+        if (protectData || IsEmbeddedInShapes() && GetSheet().isSheetProtected())
         {
             return true;
         }
-        return 퉫().ClientChart != null && 퉫().ClientChart.IsDataProtected();
+        return GetShape().ClientChart != null && GetShape().ClientChart.IsDataProtected();
     }
 
     bool IChart.ProtectFormatting
@@ -2404,11 +2404,11 @@ internal class 沥 :
         }
         set
         {
-            쾗().cjl();
+            GetSheet().cjl();
             if (protectFormatting != value)
             {
                 protectFormatting = value;
-                뽔((跛)13, 着.뽔);
+                NotifyChanged((ChartChangeKind)13, 着.뽔);
             }
         }
     }
@@ -2418,7 +2418,7 @@ internal class 沥 :
         return protectFormatting;
     }
 
-    internal void 얱(bool value)
+    internal void SetProtectFormatting(bool value)
     {
         protectFormatting = value;
     }
@@ -2429,7 +2429,7 @@ internal class 沥 :
         {
             return true;
         }
-        return 퉫().ClientChart != null && 퉫().ClientChart.IsFormattingProtected();
+        return GetShape().ClientChart != null && GetShape().ClientChart.IsFormattingProtected();
     }
 
     bool IChart.ProtectSelection
@@ -2440,7 +2440,7 @@ internal class 沥 :
         }
         set
         {
-            쾗().cjl();
+            GetSheet().cjl();
             if (protectSelection != value)
             {
                 protectSelection = value;
@@ -2449,7 +2449,7 @@ internal class 沥 :
                 {
                     sheet.NotifyListeners();
                 }
-                뽔((跛)13, 着.뽔);
+                NotifyChanged((ChartChangeKind)13, 着.뽔);
             }
         }
     }
@@ -2459,7 +2459,7 @@ internal class 沥 :
         return protectSelection;
     }
 
-    internal void 쓼(bool value)
+    internal void SetProtectSelection(bool value)
     {
         protectSelection = value;
     }
@@ -2470,7 +2470,7 @@ internal class 沥 :
         {
             return true;
         }
-        return 퉫().ClientChart != null && 퉫().ClientChart.IsSelectionProtected();
+        return GetShape().ClientChart != null && GetShape().ClientChart.IsSelectionProtected();
     }
 
     internal bool IsAnyProtected()
@@ -2480,24 +2480,24 @@ internal class 沥 :
         {
             return true;
         }
-        return 퉫().ClientChart != null && 퉫().ClientChart.IsAnyProtected();
+        return GetShape().ClientChart != null && GetShape().ClientChart.IsAnyProtected();
     }
 
     public bool RightAngleAxes
     {
         get
         {
-            return !view3D.숨();
+            return !view3D.HasPerspective();
         }
         set
         {
-            줺();
+            Check3DWritable();
             // The stored flag is the opposite of RightAngleAxes, so equal values mean a change is
             // needed.
-            if (view3D.숨() == value)
+            if (view3D.HasPerspective() == value)
             {
-                view3D.쀉(!value);
-                뽔((跛)14, 着.쀉);
+                view3D.SetPerspectiveEnabled(!value);
+                NotifyChanged((ChartChangeKind)14, 着.쀉);
             }
         }
     }
@@ -2506,10 +2506,10 @@ internal class 沥 :
     {
         get
         {
-            쪤();
+            CheckReadable();
             // For a single group of the tested kinds, rotation is reported as the first slice
             // angle instead of the 3-D rotation.
-            if (횩())
+            if (HasSingleChartGroup())
             {
                 ChartTypeInternal kind = GetChartGroupType();
                 if (kind == ChartTypeInternal.Doughnut || (uint)((int)kind - 9) <= 1u)
@@ -2517,11 +2517,11 @@ internal class 沥 :
                     return ᵰ().FirstSliceAngle;
                 }
             }
-            return view3D.쀉();
+            return view3D.GetRotation();
         }
         set
         {
-            줺();
+            Check3DWritable();
             bool handled = false;
             bool resetGroup = false;
             switch (GetChartGroupType())
@@ -2539,12 +2539,12 @@ internal class 沥 :
             if (!handled)
             {
                 ChartHelper.CheckRange(value, 0.0, 360.0, "Rotation");
-                view3D.뽔((short)value);
+                view3D.SetRotation((short)value);
                 if (resetGroup)
                 {
                     ᵰ().Invalidate(InvalidateScope.Flags);
                 }
-                뽔((跛)14, 着.쀉 | 着.삾);
+                NotifyChanged((ChartChangeKind)14, 着.쀉 | 着.삾);
             }
         }
     }
@@ -2569,7 +2569,7 @@ internal class 沥 :
     {
         get
         {
-            return 쾗().getSheetImpl();
+            return GetSheet().getSheetImpl();
         }
     }
 
@@ -2583,7 +2583,7 @@ internal class 沥 :
 
     public void SetSourceData(IRange source, RowCol plotBy)
     {
-        셳(false);
+        CheckUnprotected(false);
         ChartHelper.Validate(plotBy);
         if (source.AreaCount != 1)
         {
@@ -2776,7 +2776,7 @@ internal class 沥 :
             }
             seriesCollection.SetCount(seriesIndex);
         }
-        뽔((跛)13, 着.쀉 | 着.숨);
+        NotifyChanged((ChartChangeKind)13, 着.쀉 | 着.숨);
     }
 
     internal ChartAxisGroup.AxisGroups GetAxes()
@@ -2801,12 +2801,12 @@ internal class 沥 :
 
     internal ChartTypeInternal GetChartGroupType()
     {
-        return GetTypeState().셳();
+        return GetTypeState().GetChartTypeInternal();
     }
 
-    internal ChartTypeState.AxisUsage 뽔(int axisGroup)
+    internal ChartTypeState.AxisUsage GetAxisUsage(int axisGroup)
     {
-        return GetTypeState().뽔(axisGroup);
+        return GetTypeState().GetAxisUsage(axisGroup);
     }
 
     internal ChartTypeState GetTypeState()
@@ -2825,7 +2825,7 @@ internal class 沥 :
         }
     }
 
-    internal void 쑇(bool value)
+    internal void EnsureUserShapeGroups(bool value)
     {
         if (shapes != null)
         {
@@ -2833,7 +2833,7 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(ref GridRect rect)
+    internal void ResetUserShapeLayout(ref GridRect rect)
     {
         if (shapes != null)
         {
@@ -2857,7 +2857,7 @@ internal class 沥 :
         }
     }
 
-    internal void 쀉(bool first, bool second)
+    internal void UpdateUserShapes(bool first, bool second)
     {
         if (shapes != null)
         {
@@ -2873,17 +2873,17 @@ internal class 沥 :
         }
     }
 
-    internal ChartLayout.AxisGroup2 쀉(int index, bool value)
+    internal ChartLayout.AxisGroup2 GetAxisGroup(int index, bool value)
     {
         return Ớ().GetAxisGroup(index, value);
     }
 
-    internal ChartLayout.SeriesLayout 뽔(int index, bool value)
+    internal ChartLayout.SeriesLayout GetSeriesLayout(int index, bool value)
     {
         return Ớ().GetSeriesLayout(index, value);
     }
 
-    internal ChartLayout.LegendLayout.LegendEntry.LegendEntryList 쎒(bool value)
+    internal ChartLayout.LegendLayout.LegendEntry.LegendEntryList GetLegendEntries(bool value)
     {
         return Ớ().GetLegendEntries(value);
     }
@@ -2894,14 +2894,14 @@ internal class 沥 :
     /// </summary>
     internal ChartLayout Ớ()
     {
-        쵸();
-        츭();
+        RefreshCache();
+        EnsureLayoutCache();
         return layoutCache;
     }
 
     internal FontRecord ḥ()
     {
-        return chartArea.쟐();
+        return chartArea.GetDefaultFont();
     }
 
     internal ChartGroup ᵰ()
@@ -2916,12 +2916,12 @@ internal class 沥 :
 
     internal CalcEngine GetChartObject()
     {
-        return 큌().calcEngine;
+        return GetWorkbookSet().calcEngine;
     }
 
     internal bool IsView3DRightAngle()
     {
-        return view3D.쑇();
+        return view3D.Is3D();
     }
 
     internal bool IsChartEx()
@@ -2929,7 +2929,7 @@ internal class 沥 :
         return isChartEx;
     }
 
-    internal void 식(bool value)
+    internal void SetChartEx(bool value)
     {
         isChartEx = value;
     }
@@ -2958,88 +2958,88 @@ internal class 沥 :
 
     internal bool HasVisibleContent()
     {
-        return !plotArea.셳().IsSpecialCustom || legend != null && !legend.GetLayout().IsSpecialCustom;
+        return !plotArea.GetLayout().IsSpecialCustom || legend != null && !legend.GetLayout().IsSpecialCustom;
     }
 
-    internal bool 흞()
+    internal bool HasSeries()
     {
         return seriesCollection.Count > 0;
     }
 
-    internal bool 횩()
+    internal bool HasSingleChartGroup()
     {
         return chartGroups.Count == 1;
     }
 
-    internal bool 헴()
+    internal bool HasSingleSeries()
     {
         return seriesCollection.Count == 1;
     }
 
-    internal ChartLegend 픿()
+    internal ChartLegend GetLegend()
     {
         return legend;
     }
 
-    internal ChartFormatState 풊()
+    internal ChartFormatState GetFormatState()
     {
         return formatState;
     }
 
-    internal ChartSeries2.SeriesCollection2 폕()
+    internal ChartSeries2.SeriesCollection2 GetSeriesCollection()
     {
         return seriesCollection;
     }
 
-    internal bool 팠()
+    internal bool HasShape()
     {
-        return 퉫() != null;
+        return GetShape() != null;
     }
 
-    internal ShapeFactory.ShapeImpl 퉫()
+    internal ShapeFactory.ShapeImpl GetShape()
     {
         return shape;
     }
 
-    internal View3DImpl 톶()
+    internal View3DImpl GetView3D()
     {
         return view3D;
     }
 
-    internal 坪 턁()
+    internal 坪 GetWorkbook()
     {
         return sheet.ckd;
     }
 
-    internal 꼖 큌()
+    internal 꼖 GetWorkbookSet()
     {
         return sheet.ckb;
     }
 
-    internal Worksheet 쾗()
+    internal Worksheet GetSheet()
     {
         return sheet;
     }
 
-    internal Worksheet.ActiveCellState 컢()
+    internal Worksheet.ActiveCellState GetWindowInfo()
     {
-        return 쾗().GetWindowInfo();
+        return GetSheet().GetWindowInfo();
     }
 
-    internal void 숨(bool refresh)
+    internal void Recalculate(bool refresh)
     {
-        꼖 workbook = 큌();
+        꼖 workbook = GetWorkbookSet();
         if ((short)workbook.GetCalculation() != 0)
         {
             workbook.RunCalculation();
         }
         if (refresh)
         {
-            쵸();
+            RefreshCache();
         }
     }
 
-    internal void 츭()
+    internal void EnsureLayoutCache()
     {
         if (layoutCache == null)
         {
@@ -3051,7 +3051,7 @@ internal class 沥 :
     /// Nothing happens while the pending flag is set. A refresh request that throws puts the
     /// refresh flags back to their base value instead of passing the error on.
     /// </summary>
-    internal void 뽔(竉 reason)
+    internal void FireChanged(竉 reason)
     {
         if (HasPendingFlag())
         {
@@ -3061,14 +3061,14 @@ internal class 沥 :
         switch (reason)
         {
             case 竉.뽔:
-                숨(true);
+                Recalculate(true);
                 if ((refreshFlags & ChartRefreshFlags.쀉) != 0)
                 {
                     refresh = true;
                 }
                 break;
             case 竉.쀉:
-                숨(true);
+                Recalculate(true);
                 if ((refreshFlags & ChartRefreshFlags.삾) != 0)
                 {
                     refresh = true;
@@ -3077,11 +3077,11 @@ internal class 沥 :
             case 竉.삾:
                 // The plot-area layout is recomputed before it is checked, and a refresh is
                 // requested only when the layout is not in the state tested.
-                ElementLayout layout = plotArea.셳();
-                plotArea.삾();
+                ElementLayout layout = plotArea.GetLayout();
+                plotArea.GetComputedLayout();
                 if (!layout.IsPositionValid)
                 {
-                    if (쀉())
+                    if (HasUserShapes())
                     {
                         refresh = true;
                     }
@@ -3096,7 +3096,7 @@ internal class 沥 :
         {
             try
             {
-                쾗().getZoomState().PrepareChart(this);
+                GetSheet().getZoomState().PrepareChart(this);
             }
             catch
             {
@@ -3105,9 +3105,9 @@ internal class 沥 :
         }
     }
 
-    internal void 쵸()
+    internal void RefreshCache()
     {
-        꼖 workbook = 큌();
+        꼖 workbook = GetWorkbookSet();
         CalcEngine engine = workbook.calcEngine;
         // Series are refreshed when the calculation version or the unique id has changed and no
         // recalculation is pending, or when no layout exists yet. The version is recorded only
@@ -3123,13 +3123,13 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(FontRecord font)
+    internal void SetDefaultFont(FontRecord font)
     {
         axes.ApplyDefaults(font);
         seriesCollection.ApplyDefaultFont(font);
         if (dataTable != null)
         {
-            dataTable.뽔(font);
+            dataTable.SetDefaultFont(font);
         }
         if (legend != null)
         {
@@ -3141,13 +3141,13 @@ internal class 沥 :
         }
     }
 
-    internal void 쳃()
+    internal void ApplyDefaultTextFonts()
     {
         axes.Resume();
         seriesCollection.ReleaseLayouts();
         if (dataTable != null)
         {
-            dataTable.쎒();
+            dataTable.ApplyDefaultFonts();
         }
         if (legend != null)
         {
@@ -3156,11 +3156,11 @@ internal class 沥 :
         if (chartTitle != null)
         {
             chartTitle.숨();
-            chartTitle.삾();
+            chartTitle.ApplyDefaultFont();
         }
     }
 
-    internal void 찎()
+    internal void UpdateSeriesData()
     {
         seriesCollection.ReleaseLegendEntries();
     }
@@ -3170,7 +3170,7 @@ internal class 沥 :
     /// removed at compile time.
     /// </summary>
     [System.Diagnostics.Conditional("CHARTEX")]
-    internal void 쭙()
+    internal void CheckChartEx()
     {
         if (IsChartEx())
         {
@@ -3180,7 +3180,7 @@ internal class 沥 :
     }
 
     [System.Diagnostics.Conditional("CHARTEX")]
-    internal void 뽔(ChartType type)
+    internal void CheckChartEx(ChartType type)
     {
         if (ChartHelper.IsExcludedChartType(type))
         {
@@ -3189,17 +3189,17 @@ internal class 沥 :
         throw new InvalidOperationException("CheckChartEx Called - CHARTEX NOT DEFINED");
     }
 
-    internal void 쪤()
+    internal void CheckReadable()
     {
-        쾗().cjl();
+        GetSheet().cjl();
     }
 
-    internal void 짯()
+    internal void CheckWritable()
     {
-        쾗().cjl();
-        if (쾗().isSheetProtected())
+        GetSheet().cjl();
+        if (GetSheet().isSheetProtected())
         {
-            throw new InvalidOperationException(쾗().getWorkbookHost().ezc);
+            throw new InvalidOperationException(GetSheet().getWorkbookHost().ezc);
         }
     }
 
@@ -3207,18 +3207,18 @@ internal class 沥 :
     /// The formatting argument chooses which protection applies: formatting protection when true,
     /// data protection when false.
     /// </summary>
-    internal void 셳(bool formatting)
+    internal void CheckUnprotected(bool formatting)
     {
-        쾗().cjl();
-        if (쾗().isSheetProtected() || (formatting ? IsFormattingProtected() : IsDataProtected()))
+        GetSheet().cjl();
+        if (GetSheet().isSheetProtected() || (formatting ? IsFormattingProtected() : IsDataProtected()))
         {
-            throw new InvalidOperationException(쾗().getWorkbookHost().ezc);
+            throw new InvalidOperationException(GetSheet().getWorkbookHost().ezc);
         }
     }
 
-    internal void 줺()
+    internal void Check3DWritable()
     {
-        짯();
+        CheckWritable();
         if (!IsView3DRightAngle())
         {
             ChartHelper.ThrowInvalidFor2D();
@@ -3229,7 +3229,7 @@ internal class 沥 :
     /// Teardown releases the optional parts first, then the parts that always exist, and finally
     /// nulls the references. Any later member access fails.
     /// </summary>
-    internal void 삾(bool value)
+    internal void Destroy(bool value)
     {
         RemoveTitle();
         RemoveLegend();
@@ -3237,12 +3237,12 @@ internal class 沥 :
         axes.Release(sheet);
         seriesCollection.Dispose(sheet);
         chartGroups.Dispose(sheet);
-        chartArea.뽔(sheet);
-        plotArea.뽔(sheet);
-        floor.삾();
-        backWall.삾();
-        sideWall.삾();
-        formatState.쀉();
+        chartArea.Destroy(sheet);
+        plotArea.Destroy(sheet);
+        floor.Destroy();
+        backWall.Destroy();
+        sideWall.Destroy();
+        formatState.Destroy();
         if (shapes != null)
         {
             shapes.ReleaseAll(value);
@@ -3263,13 +3263,13 @@ internal class 沥 :
         shapes = null;
     }
 
-    internal void 뽔(壔.䳏 context)
+    internal void Remap(壔.䳏 context)
     {
         context.쬱();
         axes.Relocate(context);
         seriesCollection.UpdateReferences(context);
         chartGroups.UpdateReferences(context);
-        chartArea.뽔(context);
+        chartArea.Remap(context);
         if (chartTitle != null)
         {
             chartTitle.뽔(context);
@@ -3280,18 +3280,18 @@ internal class 沥 :
         }
         if (dataTable != null)
         {
-            dataTable.뽔(context);
+            dataTable.Remap(context);
         }
         context.쯸();
     }
 
-    internal void 종()
+    internal void ResetCachedState()
     {
         lastCalcVersion = 0;
         axes.Invalidate();
         seriesCollection.SaveState();
         chartGroups.RefreshLabels();
-        chartArea.숨();
+        chartArea.ResetCache();
         if (chartTitle != null)
         {
             chartTitle.쓼();
@@ -3302,16 +3302,16 @@ internal class 沥 :
         }
         if (dataTable != null)
         {
-            dataTable.식();
+            dataTable.ResetCache();
         }
     }
 
-    internal void 쟐()
+    internal void CommitCachedState()
     {
         axes.Update();
         seriesCollection.RestoreState();
         chartGroups.InvalidateLabels();
-        chartArea.셳();
+        chartArea.CommitCache();
         if (chartTitle != null)
         {
             chartTitle.쑇();
@@ -3322,7 +3322,7 @@ internal class 沥 :
         }
         if (dataTable != null)
         {
-            dataTable.숨();
+            dataTable.CommitCache();
         }
     }
 
@@ -3331,25 +3331,25 @@ internal class 沥 :
     /// parts are created on the copy only when the source has them. Cached state is then cleared so
     /// the copy recomputes.
     /// </summary>
-    internal 沥 뽔(Worksheet targetSheet, ShapeFactory.ShapeImpl targetShape)
+    internal ChartImpl Clone(Worksheet targetSheet, ShapeFactory.ShapeImpl targetShape)
     {
         壔.䶄 context = new 壔.䶄(sheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
         context.쬱();
-        沥 copy = new 沥(targetSheet, targetShape);
+        ChartImpl copy = new ChartImpl(targetSheet, targetShape);
         copy.seriesCollection.CopyFrom(seriesCollection, context);
         copy.chartGroups.CopyFrom(chartGroups, context);
         copy.axes.CopyFrom(axes, context);
-        copy.backWall.뽔(backWall);
-        copy.chartArea.뽔(chartArea, context);
+        copy.backWall.CopyFrom(backWall);
+        copy.chartArea.CopyFrom(chartArea, context);
         if (dataTable != null)
         {
-            copy.GetOrCreateDataTable(false).뽔(dataTable, context);
+            copy.GetOrCreateDataTable(false).CopyFrom(dataTable, context);
         }
         else
         {
             copy.RemoveDataTable();
         }
-        copy.floor.뽔(floor);
+        copy.floor.CopyFrom(floor);
         if (legend != null)
         {
             copy.GetOrCreateLegend(false).CopyFrom(legend, context);
@@ -3359,9 +3359,9 @@ internal class 沥 :
             copy.RemoveLegend();
         }
         copy.pageSetup.CopyFrom(pageSetup);
-        copy.plotArea.뽔(plotArea, context);
-        copy.sideWall.뽔(sideWall);
-        copy.view3D.뽔(view3D);
+        copy.plotArea.CopyFrom(plotArea, context);
+        copy.sideWall.CopyFrom(sideWall);
+        copy.view3D.CopyFrom(view3D);
         if (chartTitle != null)
         {
             copy.GetOrCreateTitle(false, false).뽔((龍)chartTitle, context);
@@ -3380,8 +3380,8 @@ internal class 沥 :
         copy.plotVisibleOnly = plotVisibleOnly;
         copy.useRecordedSize = useRecordedSize;
         copy.unitsValue = unitsValue;
-        copy.뽔(着.식);
-        copy.윛();
+        copy.MarkChanged(着.식);
+        copy.ResetCalcStamp();
         return copy;
     }
 
@@ -3390,7 +3390,7 @@ internal class 沥 :
     /// default tick settings. With defaults, a legend is created and the value axis gets its line
     /// setting.
     /// </summary>
-    internal void 뽔(裭 options)
+    internal void Initialize(裭 options)
     {
         bool withDefaults = (options & 裭.뽔) != 0;
         bool withFormats = (options & 裭.쀉) != 0;
@@ -3410,18 +3410,18 @@ internal class 沥 :
             valueAxis.GetTickLabels().SetMajorTickMark(TickMark.Outside);
             valueAxis.GetLines(AxisLineKind.MajorGridlines, true);
         }
-        view3D.뽔();
-        chartArea.뽔(withDefaults);
-        plotArea.쀉();
+        view3D.Reset();
+        chartArea.Initialize(withDefaults);
+        plotArea.Reset();
         if (withFormats)
         {
-            chartArea.왦().쀉();
-            plotArea.숨().쀉();
+            chartArea.GetElement().쀉();
+            plotArea.GetElement().쀉();
         }
-        floor.쀉();
-        backWall.쀉();
-        sideWall.쀉();
-        formatState.뽔();
+        floor.Reset();
+        backWall.Reset();
+        sideWall.Reset();
+        formatState.Reset();
         if (withDefaults)
         {
             GetOrCreateLegend(true);
@@ -3435,15 +3435,15 @@ internal class 沥 :
         unitsValue = 0;
         scaleX = (scaleY = 1.0);
         isChartEx = false;
-        뽔(着.식);
-        윛();
+        MarkChanged(着.식);
+        ResetCalcStamp();
     }
 
     /// <summary>
     /// The refresh bits are not added while the pending flag is set, so that state is not
     /// overwritten.
     /// </summary>
-    internal void 뽔(着 flags)
+    internal void MarkChanged(着 flags)
     {
         if ((flags & 着.삾) != 0)
         {
@@ -3466,34 +3466,34 @@ internal class 沥 :
     /// <summary>
     /// Zeroing both keys forces the next update to refresh the series.
     /// </summary>
-    internal void 윛()
+    internal void ResetCalcStamp()
     {
         lastCalcVersion = 0;
         lastUniqueId = 0L;
     }
 
-    internal EscapedNameBuffer 뽔(壔.CalcValue value, NumberFormat numberFormat)
+    internal EscapedNameBuffer FormatValue(壔.CalcValue value, NumberFormat numberFormat)
     {
         if (value != null && !value.IsEmpty())
         {
-            꼖 workbook = 큌();
-            numberFormat.FormatValue(턁(), value, ref workbook.formatOutput, 11, true);
+            꼖 workbook = GetWorkbookSet();
+            numberFormat.FormatValue(GetWorkbook(), value, ref workbook.formatOutput, 11, true);
             return workbook.formatOutput.GetText();
         }
         return EscapedNameBuffer.SharedScratch;
     }
 
-    internal void 뽔(壔.CalcValue value, NumberFormat numberFormat, ref EscapedNameBuffer result)
+    internal void AppendFormattedValue(壔.CalcValue value, NumberFormat numberFormat, ref EscapedNameBuffer result)
     {
         if (value != null && !value.IsEmpty())
         {
-            꼖 workbook = 큌();
-            numberFormat.FormatValue(턁(), value, ref workbook.formatOutput, 11, true);
+            꼖 workbook = GetWorkbookSet();
+            numberFormat.FormatValue(GetWorkbook(), value, ref workbook.formatOutput, 11, true);
             result.식(ref workbook.formatOutput.text);
         }
     }
 
-    internal void 뽔(壔.CalcValue value, NumberFormat numberFormat, bool includeEmpty, ref EscapedNameBuffer result, ref SpreadsheetGear.Color color)
+    internal void AppendFormattedValue(壔.CalcValue value, NumberFormat numberFormat, bool includeEmpty, ref EscapedNameBuffer result, ref SpreadsheetGear.Color color)
     {
         if (value == null)
         {
@@ -3501,8 +3501,8 @@ internal class 沥 :
         }
         if (includeEmpty || !value.IsEmpty())
         {
-            꼖 workbook = 큌();
-            numberFormat.FormatValue(턁(), value, ref workbook.formatOutput, 11, true);
+            꼖 workbook = GetWorkbookSet();
+            numberFormat.FormatValue(GetWorkbook(), value, ref workbook.formatOutput, 11, true);
             result.식(ref workbook.formatOutput.text);
             if (workbook.formatOutput.HasColor())
             {
@@ -3516,54 +3516,54 @@ internal class 沥 :
     /// after use. It writes into a shared workbook buffer, so the result has to be copied out
     /// before any other formatting call.
     /// </summary>
-    internal void 뽔(double value, NumberFormat numberFormat, int width, ref EscapedNameBuffer result)
+    internal void AppendFormattedNumber(double value, NumberFormat numberFormat, int width, ref EscapedNameBuffer result)
     {
-        꼖 workbook = 큌();
+        꼖 workbook = GetWorkbookSet();
         CalcEngine.CompilerState compilerState = workbook.calcEngine.GetFrame();
         compilerState.state.PushSlot();
         壔.CalcValue number = (壔.CalcValue)compilerState.state.ActiveSegment;
         number.SetValue(value);
-        numberFormat.FormatValue(턁(), number, ref workbook.formatOutput, width, true);
+        numberFormat.FormatValue(GetWorkbook(), number, ref workbook.formatOutput, width, true);
         compilerState.state.PopSlot();
         result.식(ref workbook.formatOutput.text);
     }
 
-    internal NumberFormat 왦()
+    internal NumberFormat GetGeneralFormat()
     {
-        return 턁().Ớ().GetItem(0);
+        return GetWorkbook().Ớ().GetItem(0);
     }
 
-    internal NumberFormat 얱()
+    internal NumberFormat GetPercentFormat()
     {
-        return 턁().Ớ().GetItem(9);
+        return GetWorkbook().Ớ().GetItem(9);
     }
 
-    internal NumberFormat 뽔(NumberFormat numberFormat)
+    internal NumberFormat InternFormat(NumberFormat numberFormat)
     {
-        return 턁().Ớ().Intern(numberFormat);
+        return GetWorkbook().Ớ().Intern(numberFormat);
     }
 
     /// <summary>
     /// An empty format string is replaced by the workbook default before the lookup.
     /// </summary>
-    internal NumberFormat 뽔(string format, bool create)
+    internal NumberFormat FindFormat(string format, bool create)
     {
-        꼖 workbook = 큌();
+        꼖 workbook = GetWorkbookSet();
         workbook.formulaBuffer.셳(format);
         if (workbook.formulaBuffer.찎() == 0)
         {
             workbook.GetLocale().식(ref workbook.formulaBuffer);
         }
-        return 턁().Ớ().AddFormat(workbook.formulaBuffer, create);
+        return GetWorkbook().Ớ().AddFormat(workbook.formulaBuffer, create);
     }
 
-    internal NumberFormat 뽔(string format)
+    internal NumberFormat GetFormat(string format)
     {
         if (format == null)
         {
             ChartHelper.ThrowArgumentNull();
         }
-        NumberFormat result = 뽔(format, false);
+        NumberFormat result = FindFormat(format, false);
         if (result == null)
         {
             ChartHelper.ThrowArgument("Invalid number format.");
@@ -3571,15 +3571,15 @@ internal class 沥 :
         return result;
     }
 
-    internal EscapedNameBuffer 뽔(NumberFormat numberFormat, bool local)
+    internal EscapedNameBuffer GetFormatCode(NumberFormat numberFormat, bool local)
     {
-        꼖 workbook = 큌();
+        꼖 workbook = GetWorkbookSet();
         workbook.addressBuffer.윛(0);
         numberFormat.AppendFormatString(ref workbook.addressBuffer, local);
         return workbook.addressBuffer;
     }
 
-    internal ChartPartKind 쓼()
+    internal ChartPartKind GetChartKind()
     {
         if (!IsChartEx())
         {
@@ -3588,25 +3588,25 @@ internal class 沥 :
         return ChartPartKind.ChartEx;
     }
 
-    internal void 뽔(跛 change, 着 flags)
+    internal void NotifyChanged(ChartChangeKind change, 着 flags)
     {
-        뽔(flags);
-        쾗().OnChartChanged((IChart)this, change);
+        MarkChanged(flags);
+        GetSheet().OnChartChanged((IChart)this, change);
     }
 
-    internal void 쑇()
+    internal void InvalidateChartObject()
     {
-        if (퉫() != null)
+        if (GetShape() != null)
         {
-            퉫().MarkUnsupported();
+            GetShape().MarkUnsupported();
         }
     }
 
-    internal void 쓼(StyleElementReader reader)
+    internal void OnPivotContent(StyleElementReader reader)
     {
-        if (퉫() != null)
+        if (GetShape() != null)
         {
-            쑇();
+            InvalidateChartObject();
         }
         else
         {
@@ -3614,23 +3614,23 @@ internal class 沥 :
         }
     }
 
-    internal void 쎒()
+    internal void Suspend()
     {
-        쵸();
-        츭();
+        RefreshCache();
+        EnsureLayoutCache();
         refreshFlags = ChartRefreshFlags.Suspended;
     }
 
-    internal void 식()
+    internal void Resume()
     {
         refreshFlags = ChartRefreshFlags.None;
     }
 
-    internal void 쑇(StyleElementReader reader)
+    internal void ReadXml(StyleElementReader reader)
     {
         // XML reading starts from a reset that keeps visible-only plotting off until plotVisOnly
         // is read.
-        뽔(裭.삾);
+        Initialize(裭.삾);
         reader.GetChartConverter().Reset();
         reader.ReadDescendants("chartSpace", OpenXmlPackage.ChartNamespace, new SimpleCallback(() =>
         {
@@ -3645,7 +3645,7 @@ internal class 沥 :
                     break;
                 case "pivotSource":
                     reader.SkipElement();
-                    쓼(reader);
+                    OnPivotContent(reader);
                     break;
                 case "protection":
                     ReadProtection(reader);
@@ -3654,10 +3654,10 @@ internal class 沥 :
                     ReadChart(reader);
                     break;
                 case "spPr":
-                    chartArea.종().ReadShapeProperties(reader);
+                    chartArea.GetFormat().ReadShapeProperties(reader);
                     break;
                 case "txPr":
-                    chartArea.윛().ReadTextProperties(reader);
+                    chartArea.GetLabelFormat().ReadTextProperties(reader);
                     break;
                 case "externalData":
                     reader.ThrowCorrupt();
@@ -3679,22 +3679,22 @@ internal class 沥 :
         // After reading, a font stored on the chart-area text is spread to every part and then
         // taken off the area. A default area font is then created if none is left.
         seriesCollection.RemoveEmpty();
-        DataLabelFormat areaText = chartArea.윛();
+        DataLabelFormat areaText = chartArea.GetLabelFormat();
         FontRecord font = areaText.HasTextProperties ? areaText.TextRunFormat : null;
-        뽔(font);
+        SetDefaultFont(font);
         if (font != null)
         {
             areaText.ApplyRunFormat((FontRecord)null);
         }
-        chartArea.식();
+        chartArea.ApplyDefaultFont();
         if (chartTitle != null)
         {
-            chartTitle.삾();
+            chartTitle.ApplyDefaultFont();
         }
         axes.Suspend();
     }
 
-    internal void 식(XmlPartWriter writer)
+    internal void WriteXml(XmlPartWriter writer)
     {
         writer.WriteStartElement("c", "chartSpace", OpenXmlPackage.ChartNamespace);
         writer.GetXmlWriter().WriteAttributeString("xmlns", "c", (string)null, OpenXmlPackage.ChartNamespace);
@@ -3707,8 +3707,8 @@ internal class 沥 :
         writer.WriteExplicitBoolElement("c", "roundedCorners", false);
         WriteProtection(writer);
         WriteChart(writer);
-        chartArea.종().WriteShapeProperties(writer, false);
-        chartArea.윛().WriteTextProperties(writer, "txPr", false, false);
+        chartArea.GetFormat().WriteShapeProperties(writer, false);
+        chartArea.GetLabelFormat().WriteTextProperties(writer, "txPr", false, false);
         WritePrintSettings(writer, false);
         WriteUserShapes(writer);
         writer.WriteEndElement();
@@ -3734,19 +3734,19 @@ internal class 沥 :
                     break;
                 case "pivotFmts":
                     reader.SkipElement();
-                    쓼(reader);
+                    OnPivotContent(reader);
                     break;
                 case "view3D":
-                    view3D.뽔(reader);
+                    view3D.ReadXml(reader);
                     break;
                 case "floor":
-                    floor.뽔(reader);
+                    floor.ReadXml(reader);
                     break;
                 case "sideWall":
-                    sideWall.뽔(reader);
+                    sideWall.ReadXml(reader);
                     break;
                 case "backWall":
-                    backWall.뽔(reader);
+                    backWall.ReadXml(reader);
                     break;
                 case "plotArea":
                     ReadPlotArea(reader);
@@ -3802,10 +3802,10 @@ internal class 沥 :
             // not make one up.
             writer.WriteExplicitBoolElement("c", "autoTitleDeleted", true);
         }
-        view3D.뽔(writer);
-        floor.뽔(writer, "floor");
-        sideWall.뽔(writer, "sideWall");
-        backWall.뽔(writer, "backWall");
+        view3D.WriteXml(writer);
+        floor.WriteXml(writer, "floor");
+        sideWall.WriteXml(writer, "sideWall");
+        backWall.WriteXml(writer, "backWall");
         WritePlotArea(writer);
         if (legend != null)
         {
@@ -3837,7 +3837,7 @@ internal class 沥 :
             switch (reader.LocalName())
             {
                 case "layout":
-                    plotArea.셳().ReadLayoutXML(reader);
+                    plotArea.GetLayout().ReadLayoutXML(reader);
                     break;
                 case "areaChart":
                 case "lineChart":
@@ -3864,10 +3864,10 @@ internal class 沥 :
                     axes.ReadAxisXml(reader);
                     break;
                 case "dTable":
-                    GetOrCreateDataTable(true).뽔(reader);
+                    GetOrCreateDataTable(true).ReadXml(reader);
                     break;
                 case "spPr":
-                    plotArea.식().ReadShapeProperties(reader);
+                    plotArea.GetFormat().ReadShapeProperties(reader);
                     break;
                 case "extLst":
                     reader.SkipElement();
@@ -3883,14 +3883,14 @@ internal class 沥 :
     private void WritePlotArea(XmlPartWriter writer)
     {
         writer.WriteStartElement("c", "plotArea");
-        plotArea.셳().WriteLayoutXML(writer);
+        plotArea.GetLayout().WriteLayoutXML(writer);
         chartGroups.WriteXml(writer);
         axes.WriteXml(writer);
         if (dataTable != null)
         {
-            dataTable.뽔(writer);
+            dataTable.WriteXml(writer);
         }
-        plotArea.식().WriteShapeProperties(writer, false);
+        plotArea.GetFormat().WriteShapeProperties(writer, false);
         writer.WriteEndElement();
     }
 
@@ -3991,13 +3991,13 @@ internal class 沥 :
                     reader.SkipElement();
                     break;
                 case "data":
-                    왦(reader.ReadOptionalIntVal(0, 1, 0) != 0);
+                    SetProtectData(reader.ReadOptionalIntVal(0, 1, 0) != 0);
                     break;
                 case "formatting":
-                    얱(reader.ReadOptionalIntVal(0, 1, 0) != 0);
+                    SetProtectFormatting(reader.ReadOptionalIntVal(0, 1, 0) != 0);
                     break;
                 case "selection":
-                    쓼(reader.ReadOptionalIntVal(0, 1, 0) != 0);
+                    SetProtectSelection(reader.ReadOptionalIntVal(0, 1, 0) != 0);
                     break;
                 case "userInterface":
                     reader.SkipElement();
@@ -4014,7 +4014,7 @@ internal class 沥 :
         bool chartSheet = IsChartSheet();
         // Protection is written when any flag is set, or when a chart sheet has sheet-level
         // protection. The chartObject and userInterface values are always 0.
-        if (GetProtectData() | GetProtectFormatting() | GetProtectSelection() || chartSheet && (sheet.GetProtectContents() || sheet.getProtection().HasAny(鸞.쭙)))
+        if (GetProtectData() | GetProtectFormatting() | GetProtectSelection() || chartSheet && (sheet.GetProtectContents() || sheet.getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects)))
         {
             writer.WriteStartElement("c", "protection");
             writer.WriteIndexValElement("c", "chartObject", 0);
@@ -4031,10 +4031,10 @@ internal class 沥 :
     /// each context remembers the depth where it opened, so a matching end record closes it.
     /// Records from nested substreams are skipped.
     /// </summary>
-    internal void 숨(BiffRecordStream reader)
+    internal void ReadBiff(BiffRecordStream reader)
     {
         reader.SetHandler(this);
-        뽔(裭.쀉);
+        Initialize(裭.쀉);
         pageSetup.ApplyLegacyMargins();
         BiffRecordStream.RecordType previousType = reader.CurrentRecordType;
         List<ChartSeries2.SeriesData> seriesList = ((BiffStreamBase)reader).GetSeriesDataList();
@@ -4093,7 +4093,7 @@ internal class 沥 :
                 {
                     continue;
                 }
-                chartArea.식();
+                chartArea.ApplyDefaultFont();
                 return;
             }
             if (substreamDepth > 0)
@@ -4178,7 +4178,7 @@ internal class 沥 :
                         }
                         if (wall != null)
                         {
-                            sideWall.셳().CopyFrom(wall.셳());
+                            sideWall.GetFormat().CopyFrom(wall.GetFormat());
                             wall = null;
                         }
                         groupTarget = null;
@@ -4247,7 +4247,7 @@ internal class 沥 :
                         {
                             break;
                         }
-                        if (큌().ReadObjects)
+                        if (GetWorkbookSet().ReadObjects)
                         {
                             ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(GetOrCreateShapes(), reader.GetChartDrawing());
                         }
@@ -4259,7 +4259,7 @@ internal class 沥 :
                     }
                     break;
                 case 186:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.CodeName && 큌().ReadVBA)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.CodeName && GetWorkbookSet().ReadVBA)
                     {
                         reader.ReadString(ref sheet.codeName);
                     }
@@ -4267,7 +4267,7 @@ internal class 沥 :
                 case 18:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Protect && isChartSheet)
                     {
-                        sheet.getProtection().SetFlag(((BiffStreamBase)reader).ReadBoolean(), 鸞.쪤, false);
+                        sheet.getProtection().SetFlag(((BiffStreamBase)reader).ReadBoolean(), SheetProtectionFlags.ProtectContents, false);
                     }
                     break;
                 case 19:
@@ -4301,16 +4301,16 @@ internal class 沥 :
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Chart)
                     {
                         chartDepth = depth;
-                        chartArea.쀉(reader);
+                        chartArea.ReadBiff(reader);
                     }
                     break;
                 case 68:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.ShtProps)
                     {
-                        閧 flags = (閧)((BiffStreamBase)reader).ReadUInt16();
-                        plotVisibleOnly = (flags & 閧.삾) != 0;
-                        useRecordedSize = (flags & 閧.셳) != 0;
-                        plotArea.셳().IsSpecialCustom = (flags & 閧.식) == 0;
+                        ChartSheetPropertyFlags flags = (ChartSheetPropertyFlags)((BiffStreamBase)reader).ReadUInt16();
+                        plotVisibleOnly = (flags & ChartSheetPropertyFlags.PlotVisibleOnly) != 0;
+                        useRecordedSize = (flags & ChartSheetPropertyFlags.NoSizeWithWindow) != 0;
+                        plotArea.GetLayout().IsSpecialCustom = (flags & ChartSheetPropertyFlags.AlwaysAutoPlotArea) == 0;
                         // The blanks setting is read with a width that depends on the record
                         // length.
                         if (reader.RemainingLength() == 2)
@@ -4331,7 +4331,7 @@ internal class 沥 :
                         // A zero denominator is skipped. For example 3/2 gives a zoom of 150.
                         if (denominator != 0)
                         {
-                            컢().ZoomPercent = (ushort)(numerator * 100 / denominator);
+                            GetWindowInfo().ZoomPercent = (ushort)(numerator * 100 / denominator);
                         }
                     }
                     break;
@@ -4345,7 +4345,7 @@ internal class 沥 :
                 case 53:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.PlotArea)
                     {
-                        textFormat = plotArea.숨();
+                        textFormat = plotArea.GetElement();
                     }
                     break;
                 case 21:
@@ -4400,7 +4400,7 @@ internal class 沥 :
                             }
                             else
                             {
-                                textFormat = chartArea.왦();
+                                textFormat = chartArea.GetElement();
                             }
                         }
                         textDepth = depth;
@@ -4545,7 +4545,7 @@ internal class 沥 :
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Obj)
                     {
-                        if (큌().ReadObjects)
+                        if (GetWorkbookSet().ReadObjects)
                         {
                             GetOrCreateShapes().AttachChartObject(reader);
                         }
@@ -4641,7 +4641,7 @@ internal class 沥 :
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Window2 && isChartSheet)
                     {
-                        Worksheet.ActiveCellState view = 컢();
+                        Worksheet.ActiveCellState view = GetWindowInfo();
                         // The mask drops flag bits before the view flags are stored.
                         view.ViewFlags = (Worksheet.ActiveCellState.FormatStyle)(ushort)(((BiffStreamBase)reader).ReadUInt16() & 63999);
                         view.SetScrollRowValue((int)((BiffStreamBase)reader).ReadUInt16());
@@ -4671,7 +4671,7 @@ internal class 沥 :
                 case 58:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Chart3d)
                     {
-                        view3D.쀉(reader, chartGroup);
+                        view3D.ReadBiff(reader, chartGroup);
                     }
                     break;
                 case 28:
@@ -4725,7 +4725,7 @@ internal class 沥 :
                                 }
                                 break;
                             case DefaultTextKind.AllText:
-                                label = chartArea.윛();
+                                label = chartArea.GetLabelFormat();
                                 break;
                         }
                     }
@@ -4800,7 +4800,7 @@ internal class 沥 :
                                 CreateTitle(label);
                                 // The label counts as linked only when the title did not need a
                                 // default font.
-                                labelLinked = !chartTitle.삾();
+                                labelLinked = !chartTitle.ApplyDefaultFont();
                                 break;
                             case TextLinkTarget.ValueAxisTitle:
                                 labelLinked = !axisGroup.GetAxis(AxisType.Value).CreateTitle(label).EnsureFont();
@@ -4851,8 +4851,8 @@ internal class 沥 :
                         switch (groupIndex)
                         {
                             case 0:
-                                plotArea.쀉(reader);
-                                layout = plotArea.셳();
+                                plotArea.ReadPositionBiff(reader);
+                                layout = plotArea.GetLayout();
                                 break;
                             case 1:
                                 reader.Skip(16);
@@ -4884,12 +4884,12 @@ internal class 沥 :
                         {
                             if (axis.Type == AxisType.Value)
                             {
-                                format = floor.셳();
+                                format = floor.GetFormat();
                             }
                             else
                             {
                                 wall = backWall;
-                                format = wall.셳();
+                                format = wall.GetFormat();
                             }
                         }
                     }
@@ -4926,18 +4926,18 @@ internal class 沥 :
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Dat)
                     {
                         DataTableImpl table = GetOrCreateDataTable(true);
-                        table.쀉(reader);
-                        legendObject = table.쑇();
+                        table.ReadBiff(reader);
+                        legendObject = table.GetLegend();
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.ObjProtect)
                     {
-                        sheet.getProtection().SetFlag(((BiffStreamBase)reader).ReadBoolean(), 鸞.쭙, false);
+                        sheet.getProtection().SetFlag(((BiffStreamBase)reader).ReadBoolean(), SheetProtectionFlags.ProtectDrawingObjects, false);
                     }
                     break;
                 case 72:
                     if (reader.CurrentRecordType == (BiffRecordStream.RecordType)4168)
                     {
-                        쑇();
+                        InvalidateChartObject();
                     }
                     break;
                 case 22:
@@ -4984,14 +4984,14 @@ internal class 沥 :
                     }
                     break;
                 case 182:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Txo && 큌().ReadObjects)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.Txo && GetWorkbookSet().ReadObjects)
                     {
                         GetOrCreateShapes().AttachChartText(reader);
                     }
                     break;
                 case 88:
                 case 89:
-                    쑇();
+                    InvalidateChartObject();
                     break;
                 case 170:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.UserSViewBegin)
@@ -5007,11 +5007,11 @@ internal class 沥 :
                 case 221:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.ScenProtect)
                     {
-                        sheet.getProtection().SetFlag(((BiffStreamBase)reader).ReadBoolean(), 鸞.찎, false);
+                        sheet.getProtection().SetFlag(((BiffStreamBase)reader).ReadBoolean(), SheetProtectionFlags.ProtectScenarios, false);
                     }
                     break;
                 case 236:
-                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.MsoDrawing && 큌().ReadObjects)
+                    if (reader.CurrentRecordType == BiffRecordStream.RecordType.MsoDrawing && GetWorkbookSet().ReadObjects)
                     {
                         ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(GetOrCreateShapes(), reader.GetChartDrawing());
                     }
@@ -5020,10 +5020,10 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(BiffRecordStream writer, bool writeBof)
+    internal void WriteBiff(BiffRecordStream writer, bool writeBof)
     {
         // Layout is refreshed before writing so that sizes and flags are up to date.
-        뽔(竉.삾);
+        FireChanged(竉.삾);
         writer.SetHandler(this);
         bool chartSheet = IsChartSheet();
         if (writeBof)
@@ -5096,20 +5096,20 @@ internal class 沥 :
                 ((BiffStreamBase)writer).WriteBoolean(true);
                 writer.EndRecord();
             }
-            if (sheet.getProtection().HasAny(鸞.쭙))
+            if (sheet.getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects))
             {
                 writer.BeginRecord(BiffRecordStream.RecordType.ObjProtect);
                 ((BiffStreamBase)writer).WriteBoolean(true);
                 writer.EndRecord();
             }
-            if (sheet.getProtection().HasAny(鸞.찎))
+            if (sheet.getProtection().HasAny(SheetProtectionFlags.ProtectScenarios))
             {
                 writer.BeginRecord(BiffRecordStream.RecordType.ScenProtect);
                 ((BiffStreamBase)writer).WriteBoolean(true);
                 writer.EndRecord();
             }
         }
-        if (쀉())
+        if (HasUserShapes())
         {
             writer.BeginRecord(BiffRecordStream.RecordType.MsoDrawing);
             ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Write(shapes, writer.GetChartDrawing());
@@ -5118,7 +5118,7 @@ internal class 沥 :
         ((BiffStreamBase)writer).WriteUInt16((int)unitsValue);
         writer.EndRecord();
         writer.BeginRecord(BiffRecordStream.RecordType.Chart);
-        chartArea.뽔(writer);
+        chartArea.WriteBiff(writer);
         writer.EndRecord();
         writer.WriteBegin();
         WriteZoomRecord(writer);
@@ -5126,22 +5126,22 @@ internal class 沥 :
         ((BiffStreamBase)writer).WriteUInt32((uint)(scaleX * 65536.0));
         ((BiffStreamBase)writer).WriteUInt32((uint)(scaleY * 65536.0));
         writer.EndRecord();
-        chartArea.왦().뽔(writer);
+        chartArea.GetElement().뽔(writer);
         seriesCollection.WriteSeriesRecords(writer);
         writer.BeginRecord(BiffRecordStream.RecordType.ShtProps);
-        閧 flags = 閧.쀉 | 閧.숨;
+        ChartSheetPropertyFlags flags = ChartSheetPropertyFlags.ManualSeriesAllocation | ChartSheetPropertyFlags.ManualPlotArea;
         if (plotVisibleOnly)
         {
-            flags |= 閧.삾;
+            flags |= ChartSheetPropertyFlags.PlotVisibleOnly;
         }
         if (useRecordedSize)
         {
-            flags |= 閧.셳;
+            flags |= ChartSheetPropertyFlags.NoSizeWithWindow;
         }
         // The flag is written with the opposite sense from how it is read back into the plot area.
         if (HasVisibleContent())
         {
-            flags |= 閧.식;
+            flags |= ChartSheetPropertyFlags.AlwaysAutoPlotArea;
         }
         ((BiffStreamBase)writer).WriteUInt16((int)flags);
         ((BiffStreamBase)writer).WriteUInt16((int)displayBlanksAs);
@@ -5149,11 +5149,11 @@ internal class 沥 :
         writer.BeginRecord(BiffRecordStream.RecordType.DefaultText);
         ((BiffStreamBase)writer).WriteUInt16(2);
         writer.EndRecord();
-        chartArea.윛().WriteBiff(writer);
+        chartArea.GetLabelFormat().WriteBiff(writer);
         writer.BeginRecord(BiffRecordStream.RecordType.DefaultText);
         ((BiffStreamBase)writer).WriteUInt16(3);
         writer.EndRecord();
-        chartArea.윛().WriteBiff(writer);
+        chartArea.GetLabelFormat().WriteBiff(writer);
         writer.BeginRecord(BiffRecordStream.RecordType.AxesUsed);
         咖<ChartAxisGroup> axisGroups = axes.GetGroups();
         ((BiffStreamBase)writer).WriteUInt16(axisGroups.쓼());
@@ -5164,23 +5164,23 @@ internal class 沥 :
             writer.BeginRecord(BiffRecordStream.RecordType.AxisParent);
             bool primary = i == 0;
             ((BiffStreamBase)writer).WriteUInt16(i);
-            plotArea.뽔(writer);
+            plotArea.WritePositionBiff(writer);
             writer.EndRecord();
             writer.WriteBegin();
-            plotArea.뽔(writer, primary);
+            plotArea.WriteLayoutBiff(writer, primary);
             group.WriteRecords(writer);
-            if (primary && plotArea.숨().뽔())
+            if (primary && plotArea.GetElement().뽔())
             {
                 writer.BeginRecord(BiffRecordStream.RecordType.PlotArea);
                 writer.EndRecord();
-                plotArea.숨().뽔(writer);
+                plotArea.GetElement().뽔(writer);
             }
             chartGroups.WriteBiff(writer, i);
             writer.WriteEnd();
         }
         if (dataTable != null)
         {
-            dataTable.뽔(writer);
+            dataTable.WriteBiff(writer);
         }
         if (chartTitle != null)
         {
@@ -5204,7 +5204,7 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(BiffRecordStream writer, ref EscapedNameBuffer text)
+    internal void WriteBiffString(BiffRecordStream writer, ref EscapedNameBuffer text)
     {
         // The text is cut to 255 characters, the most a single length byte can hold.
         int length = Math.Min(text.찎(), 255);
@@ -5219,9 +5219,9 @@ internal class 沥 :
         if (IsChartSheet())
         {
             writer.BeginRecord(BiffRecordStream.RecordType.Window2);
-            坪 workbook = 턁();
-            Worksheet worksheet = 쾗();
-            Worksheet.ActiveCellState.FormatStyle flags = 컢().ViewFlags;
+            坪 workbook = GetWorkbook();
+            Worksheet worksheet = GetSheet();
+            Worksheet.ActiveCellState.FormatStyle flags = GetWindowInfo().ViewFlags;
             // When this chart sheet is the active sheet, the selected and active view flags are
             // added.
             if (workbook.windowInfo.종() == worksheet.Index)
@@ -5238,7 +5238,7 @@ internal class 沥 :
     {
         if (IsChartSheet())
         {
-            Worksheet.ActiveCellState view = 컢();
+            Worksheet.ActiveCellState view = GetWindowInfo();
             // A zoom of 0 or 100 is the default and is not written.
             if (view.ZoomPercent != 0 && view.ZoomPercent != 100)
             {
@@ -5257,7 +5257,7 @@ internal class 沥 :
             dataTable = new DataTableImpl(this);
             if (initialize)
             {
-                dataTable.셳();
+                dataTable.Initialize();
             }
         }
         return dataTable;
@@ -5267,7 +5267,7 @@ internal class 沥 :
     {
         if (dataTable != null)
         {
-            dataTable.뽔(sheet);
+            dataTable.Destroy(sheet);
             dataTable = null;
         }
     }
@@ -5307,7 +5307,7 @@ internal class 沥 :
             }
             if (createFont)
             {
-                chartTitle.삾();
+                chartTitle.ApplyDefaultFont();
             }
         }
         return chartTitle;
@@ -5326,7 +5326,7 @@ internal class 沥 :
     {
         if (chartTitle != null)
         {
-            chartTitle.槑(sheet);
+            chartTitle.Destroy(sheet);
             chartTitle = null;
         }
     }
@@ -5373,12 +5373,12 @@ internal class 沥 :
 
     IShapes ClientHandle.Shapes
     {
-        get { return 퉫().ParentShapes; }
+        get { return GetShape().ParentShapes; }
     }
 
     Worksheet ClientHandle.Worksheet
     {
-        get { return 쾗(); }
+        get { return GetSheet(); }
     }
 
     void ClientHandle.Update(bool value)
@@ -5387,38 +5387,38 @@ internal class 沥 :
 
     ShapeFactory ClientHandle.GetFactory(bool value)
     {
-        return 턁().뽔((WorkbookFormat)0, value);
+        return GetWorkbook().뽔((WorkbookFormat)0, value);
     }
 
     void ClientHandle.Update(IShapeList range, bool value, ObjRecord.ValueSourceKind kind)
     {
-        쾗().OnShapeListChanged(range, value, kind);
+        GetSheet().OnShapeListChanged(range, value, kind);
     }
 
     void ClientHandle.Update(IShapeList range, ShapeChange value)
     {
-        쾗().OnShapeChanged(range, value);
+        GetSheet().OnShapeChanged(range, value);
     }
 
     void ClientHandle.Update(double value)
     {
         if (!IsChartSheet())
         {
-            ShapeFactory.ShapeImpl.ClientAnchor anchor = 퉫().GetClientAnchor();
-            쾗().EnsureRowHeights(anchor.Top() + anchor.Height());
+            ShapeFactory.ShapeImpl.ClientAnchor anchor = GetShape().GetClientAnchor();
+            GetSheet().EnsureRowHeights(anchor.Top() + anchor.Height());
         }
     }
 
-    internal void 뽔(ShapeBoundsSink context, RenderDevice options)
+    internal void DrawUserShapes(ShapeBoundsSink context, RenderDevice options)
     {
         if (shapes != null)
         {
-            bool visible = !(턁().DisplayDrawingObjects == DisplayDrawingObjects.Hide);
+            bool visible = !(GetWorkbook().DisplayDrawingObjects == DisplayDrawingObjects.Hide);
             shapes.ApplyRangeChange(context, options, visible);
         }
     }
 
-    internal bool 쀉()
+    internal bool HasUserShapes()
     {
         return shapes != null && shapes.GetShapeCount() != 0;
     }
@@ -5467,7 +5467,7 @@ internal class 沥 :
             if (reader.CurrentLocalName() == "id")
             {
                 string id = ((XmlPartReader)reader).GetValue();
-                if (큌().ReadObjects)
+                if (GetWorkbookSet().ReadObjects)
                 {
                     using (StyleElementReader partReader = reader.OpenRelatedReader(id))
                     {
@@ -5488,7 +5488,7 @@ internal class 沥 :
     private void WriteUserShapes(XmlPartWriter writer)
     {
         // User shapes are written only when the layout state's second count exceeds its first.
-        if (쀉() && shapes.LayoutState.ShapeCount > shapes.LayoutState.ControlCount)
+        if (HasUserShapes() && shapes.LayoutState.ShapeCount > shapes.LayoutState.ControlCount)
         {
             writer.WriteStartElement("c", "userShapes");
             string id = writer.NextRelationshipId();
@@ -5503,14 +5503,14 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(StyleElementReader reader)
+    internal void ReadLegacyDrawing(StyleElementReader reader)
     {
         reader.ForEachAttribute(new SimpleCallback(() =>
         {
             if (reader.CurrentLocalName() == "id")
             {
                 string id = ((XmlPartReader)reader).GetValue();
-                if (큌().ReadObjects)
+                if (GetWorkbookSet().ReadObjects)
                 {
                     using (DrawingPartReader partReader = reader.OpenRelatedPart(id))
                     {
@@ -5528,9 +5528,9 @@ internal class 沥 :
         ((XmlPartReader)reader).ReadEmptyContent();
     }
 
-    internal void 뽔(XmlPartWriter writer)
+    internal void WriteLegacyDrawingElement(XmlPartWriter writer)
     {
-        if (쀉() && shapes.LayoutState.ControlCount > 0)
+        if (HasUserShapes() && shapes.LayoutState.ControlCount > 0)
         {
             writer.WriteStartElement("legacyDrawing");
             string id = writer.NextRelationshipId();
@@ -5540,7 +5540,7 @@ internal class 沥 :
         }
     }
 
-    internal 沥(Worksheet sheet, ShapeFactory.ShapeImpl shape)
+    internal ChartImpl(Worksheet sheet, ShapeFactory.ShapeImpl shape)
     {
         this.sheet = sheet;
         this.shape = shape;
@@ -5553,9 +5553,9 @@ internal class 沥 :
         axes = new ChartAxisGroup.AxisGroups(this);
         chartArea = new ChartAreaImpl(this);
         plotArea = new PlotAreaImpl(this);
-        floor = new WallFloorImpl(this, 霑.뽔);
-        backWall = new WallFloorImpl(this, 霑.쀉);
-        sideWall = new WallFloorImpl(this, 霑.삾);
+        floor = new WallFloorImpl(this, WallKind.Floor);
+        backWall = new WallFloorImpl(this, WallKind.BackWall);
+        sideWall = new WallFloorImpl(this, WallKind.SideWall);
         formatState = new ChartFormatState(this);
         view3D = new View3DImpl(this);
     }

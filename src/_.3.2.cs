@@ -1,4 +1,4 @@
-internal class 凇
+internal class ViewChangeState
 {
 	private readonly InvalidationTracker state;
 
@@ -23,7 +23,7 @@ internal class 凇
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasAnyChange()
 	{
-		if (!this.흞() && !this.찎() && !this.횩())
+		if (!this.HasInvalidateFlags() && !this.찎() && !this.횩())
 		{
 			return this.HasChangeFlags();
 		}
@@ -37,7 +37,7 @@ internal class 凇
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool 흞()
+	internal bool HasInvalidateFlags()
 	{
 		return invalidateFlags != 0;
 	}
@@ -179,72 +179,72 @@ internal class 凇
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal InvalidationTracker 윛()
+	internal InvalidationTracker GetState()
 	{
 		return state;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int 왦()
+	internal int GetFirstAxisIndex()
 	{
 		return firstAxisIndex;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void 쀉(int A_0)
+	internal void SetFirstAxisIndex(int A_0)
 	{
 		firstAxisIndex = A_0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int 얱()
+	internal int GetSecondAxisIndex()
 	{
 		return secondAxisIndex;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void 뽔(int A_0)
+	internal void SetSecondAxisIndex(int A_0)
 	{
 		secondAxisIndex = A_0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 举 쓼()
+	internal 举 GetFirstAxisMode()
 	{
 		return firstAxisMode;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 举 쑇()
+	internal 举 GetSecondAxisMode()
 	{
 		return secondAxisMode;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool 쎒()
+	internal bool GetFirstAxisFlag()
 	{
 		return firstAxisFlag;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool 식()
+	internal bool GetSecondAxisFlag()
 	{
 		return secondAxisFlag;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ChangeFlags 숨()
+	internal ChangeFlags GetChangeFlags()
 	{
 		return changeFlags;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ㇶ 셳()
+	internal ㇶ GetUpdateFlags()
 	{
 		return updateFlags;
 	}
 
-	internal 凇()
+	internal ViewChangeState()
 	{
 		state = new InvalidationTracker();
 	}
@@ -254,7 +254,7 @@ internal class 凇
 	{
 	}
 
-	internal void 쀉(ㇶ A_0)
+	internal void ClearUpdateFlags(ㇶ A_0)
 	{
 		updateFlags &= ~A_0;
 	}
@@ -263,39 +263,39 @@ internal class 凇
 	/// Clearing the bit checked below also resets both axis states, so a pending scroll request is
 	/// dropped together with it.
 	/// </summary>
-	internal void 쀉(䶉 A_0)
+	internal void ClearInvalidateFlags(䶉 A_0)
 	{
 		invalidateFlags &= ~A_0;
 		if ((A_0 & 䶉.삾) != 0)
 		{
-			this.뽔();
-			this.쀉();
+			this.ResetFirstAxis();
+			this.ResetSecondAxis();
 		}
 	}
 
 	/// <summary>
 	/// -1 means no index.
 	/// </summary>
-	internal void 쀉()
+	internal void ResetSecondAxis()
 	{
 		secondAxisMode = 举.뽔;
 		secondAxisIndex = -1;
 		secondAxisFlag = false;
 	}
 
-	internal void 뽔()
+	internal void ResetFirstAxis()
 	{
 		firstAxisMode = 举.뽔;
 		firstAxisIndex = -1;
 		firstAxisFlag = false;
 	}
 
-	internal void 쀉(ChangeFlags A_0)
+	internal void ClearChangeFlags(ChangeFlags A_0)
 	{
 		changeFlags &= ~A_0;
 	}
 
-	internal void 뽔(ㇶ A_0)
+	internal void AddUpdateFlags(ㇶ A_0)
 	{
 		updateFlags |= A_0;
 	}
@@ -304,7 +304,7 @@ internal class 凇
 	/// Setting that bit marks both axes with the same mode and an index of -1. The extra flag is
 	/// combined by OR, so once it is set it stays set until the axis is reset.
 	/// </summary>
-	internal void 뽔(䶉 A_0)
+	internal void AddInvalidateFlags(䶉 A_0)
 	{
 		invalidateFlags |= A_0;
 		if ((A_0 & 䶉.삾) != 0)
@@ -319,23 +319,23 @@ internal class 凇
 		}
 	}
 
-	internal void 뽔(ChangeFlags A_0)
+	internal void AddChangeFlags(ChangeFlags A_0)
 	{
 		changeFlags |= A_0;
 	}
 
-	internal void 뽔(䶉 A_0, ChangeFlags A_1, ㇶ A_2)
+	internal void AddFlags(䶉 A_0, ChangeFlags A_1, ㇶ A_2)
 	{
-		this.뽔(A_0);
-		this.뽔(A_1);
-		this.뽔(A_2);
+		this.AddInvalidateFlags(A_0);
+		this.AddChangeFlags(A_1);
+		this.AddUpdateFlags(A_2);
 	}
 
 	/// <summary>
 	/// The boolean chooses the axis. Each axis converts the index through its own mapping on the
 	/// grid.
 	/// </summary>
-	internal void 뽔(SheetViewLayout A_0, 举 A_1, bool A_2, int A_3, bool A_4)
+	internal void SetAxis(SheetViewLayout A_0, 举 A_1, bool A_2, int A_3, bool A_4)
 	{
 		if (A_2)
 		{

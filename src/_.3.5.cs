@@ -1044,11 +1044,11 @@ internal partial class 壔
 			{
 				if (value != null)
 				{
-					value.啋();
+					value.AddUse();
 				}
 				if (formula != null)
 				{
-					formula.堟(engine);
+					formula.ReleaseUse(engine);
 				}
 				formula = value;
 			}
@@ -1140,7 +1140,7 @@ internal partial class 壔
 			return childCount;
 		}
 
-		internal virtual GridRect 嫳()
+		internal virtual GridRect GetRange()
 		{
 			return default(GridRect);
 		}
@@ -1192,7 +1192,7 @@ internal partial class 壔
 		internal bool HasCompoundArgument()
 		{
 			byte count = childCount;
-			if (count > 1 && (this is 櫅 || (count > 2 && this is 窤)))
+			if (count > 1 && (this is 櫅 || (count > 2 && this is FixedArgumentFunction)))
 			{
 				return true;
 			}
@@ -1286,7 +1286,7 @@ internal partial class 壔
 			return (options & NodeFlags.쀉) != 0;
 		}
 
-		internal 儍.쀉 턁()
+		internal 儍.쀉 GetCode()
 		{
 			return code;
 		}
@@ -1297,7 +1297,7 @@ internal partial class 壔
 			// from the first node that is neither.
 			if (!(this is UnaryNode) && !(this is 㵆))
 			{
-				return IsLowerCaseCode(턁());
+				return IsLowerCaseCode(GetCode());
 			}
 			return GetChild(0).IsLowerCase();
 		}
@@ -1306,7 +1306,7 @@ internal partial class 壔
 		{
 			if (!(this is UnaryNode) && !(this is 㵆))
 			{
-				return IsLetterCode(턁());
+				return IsLetterCode(GetCode());
 			}
 			return GetChild(0).IsLetter();
 		}
@@ -1361,12 +1361,12 @@ internal partial class 壔
 		{
 			if ((flags & NodeFlags.쟐) != 0)
 			{
-				return qw.뽔;
+				return qw.Prepared;
 			}
 			return qw.쀉 | qw.삾;
 		}
 
-		internal virtual qw 枭(ref CalcEngine.CalcContext state, int index, PrepareMode context, bool force = false)
+		internal virtual qw Prepare(ref CalcEngine.CalcContext state, int index, PrepareMode context, bool force = false)
 		{
 			// V3 answered 쀉 | 삾 for an array node (UsesArrays) before the line below; both answers
 			// are now the same, and the operands are checked for either.
@@ -1378,7 +1378,7 @@ internal partial class 壔
 			qw result = qw.쀉 | qw.삾;
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				result &= GetChild(i).枭(ref state, index, context, false);
+				result &= GetChild(i).Prepare(ref state, index, context, false);
 			}
 			return result;
 		}
@@ -1400,7 +1400,7 @@ internal partial class 壔
 			if (!(this is UnaryNode) && !(this is 㵆))
 			{
 				// Operator and constant tokens have codes below 32 (V3 黌).
-				return IsLowRangeCode(턁());
+				return IsLowRangeCode(GetCode());
 			}
 			return GetChild(0).IsOperatorNode();
 		}
@@ -1423,7 +1423,7 @@ internal partial class 壔
 		/// </summary>
 		internal bool IsRangeCode()
 		{
-			switch (NormalizeCharCode(턁()))
+			switch (NormalizeCharCode(GetCode()))
 			{
 			case 儍.쀉.흞:
 			case 儍.쀉.Area:
@@ -1474,7 +1474,7 @@ internal partial class 壔
 
 		internal Formula2 GetOperand()
 		{
-			switch (턁())
+			switch (GetCode())
 			{
 			case 儍.쀉.삾:
 				return null;
@@ -1499,10 +1499,10 @@ internal partial class 壔
 			// Keeps only bits 5 and 6 of the node code, so the category is one of 0, 32, 64 or 96:
 			// the operand class bits of a token code (0x20 reference, 0x40 value, 0x60 array), which
 			// callers (Wwf_fdh.cs) put back on another code such as 43 (a #REF! reference).
-			return (儍.쀉)((int)턁() & 96);
+			return (儍.쀉)((int)GetCode() & 96);
 		}
 
-		internal virtual void 啋()
+		internal virtual void AddUse()
 		{
 			// Children are visited only on the first visit, so a shared subtree is walked once
 			// while its count still records every visit.
@@ -1510,7 +1510,7 @@ internal partial class 壔
 			{
 				for (int i = 0; i < ChildCount(); i++)
 				{
-					GetChild(i).啋();
+					GetChild(i).AddUse();
 				}
 			}
 		}
@@ -1519,13 +1519,13 @@ internal partial class 壔
 		/// Releases a use that 啋 added: the last one releases the children and drops the node from
 		/// the engine's shared nodes (CalcEngine.Intern).
 		/// </summary>
-		internal virtual void 堟(CalcEngine owner)
+		internal virtual void ReleaseUse(CalcEngine owner)
 		{
 			if (--visitCount == 0)
 			{
 				for (int i = 0; i < ChildCount(); i++)
 				{
-					GetChild(i).堟(owner);
+					GetChild(i).ReleaseUse(owner);
 				}
 				owner.RemoveDirtyCell(this);
 			}

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal ProtectionPassword GetAutoFilter2(string text)
 	{
@@ -91,35 +91,35 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		get
 		{
-			return getProtection().HasAny(鸞.짯);
+			return getProtection().HasAny(SheetProtectionFlags.UserInterfaceOnly);
 		}
 		set
 		{
-			getProtection().SetFlag(value, 鸞.짯, true);
+			getProtection().SetFlag(value, SheetProtectionFlags.UserInterfaceOnly, true);
 		}
 	}
 
-	internal bool IsProtected(鸞 flags)
+	internal bool IsProtected(SheetProtectionFlags flags)
 	{
 		return evalContext.HasAnyIncludingOverrides(flags);
 	}
 
-	internal bool IsAllowed(鸞 flags)
+	internal bool IsAllowed(SheetProtectionFlags flags)
 	{
 		return evalContext.HasAll(flags);
 	}
 
-	internal bool IsProtected(鸞 flags, bool entireRows, bool entireColumns)
+	internal bool IsProtected(SheetProtectionFlags flags, bool entireRows, bool entireColumns)
 	{
 		// Bits removed by each mask are checked only when the range covers entire rows or entire
 		// columns.
 		if (!entireRows)
 		{
-			flags &= (鸞)4294967147u;
+			flags &= (SheetProtectionFlags)4294967147u;
 		}
 		if (!entireColumns)
 		{
-			flags &= (鸞)4294967221u;
+			flags &= (SheetProtectionFlags)4294967221u;
 		}
 		return evalContext.HasAnyIncludingOverrides(flags);
 	}
@@ -128,27 +128,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		// Options start from 鸞.뽔, and each true argument ORs in its own flag. Arguments set to
 		// false add nothing.
-		鸞 protectMask = (鸞)4026533887u;
-		鸞 options = 鸞.뽔;
-		AddFlag(鸞.쭙, protectDrawingObjects, ref options);
-		AddFlag(鸞.쪤, protectContents, ref options);
-		AddFlag(鸞.찎, protectScenarios, ref options);
-		AddFlag(鸞.짯, userInterfaceOnly, ref options);
-		AddFlag(鸞.쀉, allowFormattingCells, ref options);
-		AddFlag(鸞.삾, allowFormattingColumns, ref options);
-		AddFlag(鸞.셳, allowFormattingRows, ref options);
-		AddFlag(鸞.숨, allowInsertingColumns, ref options);
-		AddFlag(鸞.식, allowInsertingRows, ref options);
-		AddFlag(鸞.쎒, allowInsertingHyperlinks, ref options);
-		AddFlag(鸞.쑇, allowDeletingColumns, ref options);
-		AddFlag(鸞.쓼, allowDeletingRows, ref options);
-		AddFlag(鸞.얱, allowSorting, ref options);
-		AddFlag(鸞.왦, allowFiltering, ref options);
-		AddFlag(鸞.윛, allowUsingPivotTables, ref options);
+		SheetProtectionFlags protectMask = (SheetProtectionFlags)4026533887u;
+		SheetProtectionFlags options = SheetProtectionFlags.None;
+		AddFlag(SheetProtectionFlags.ProtectDrawingObjects, protectDrawingObjects, ref options);
+		AddFlag(SheetProtectionFlags.ProtectContents, protectContents, ref options);
+		AddFlag(SheetProtectionFlags.ProtectScenarios, protectScenarios, ref options);
+		AddFlag(SheetProtectionFlags.UserInterfaceOnly, userInterfaceOnly, ref options);
+		AddFlag(SheetProtectionFlags.AllowFormatCells, allowFormattingCells, ref options);
+		AddFlag(SheetProtectionFlags.AllowFormatColumns, allowFormattingColumns, ref options);
+		AddFlag(SheetProtectionFlags.AllowFormatRows, allowFormattingRows, ref options);
+		AddFlag(SheetProtectionFlags.AllowInsertColumns, allowInsertingColumns, ref options);
+		AddFlag(SheetProtectionFlags.AllowInsertRows, allowInsertingRows, ref options);
+		AddFlag(SheetProtectionFlags.AllowInsertHyperlinks, allowInsertingHyperlinks, ref options);
+		AddFlag(SheetProtectionFlags.AllowDeleteColumns, allowDeletingColumns, ref options);
+		AddFlag(SheetProtectionFlags.AllowDeleteRows, allowDeletingRows, ref options);
+		AddFlag(SheetProtectionFlags.AllowSort, allowSorting, ref options);
+		AddFlag(SheetProtectionFlags.AllowFilter, allowFiltering, ref options);
+		AddFlag(SheetProtectionFlags.AllowPivotTables, allowUsingPivotTables, ref options);
 		getProtection().Update(password, protectMask, options, true, true);
 	}
 
-	private static void AddFlag(鸞 flag, bool enabled, ref 鸞 options)
+	private static void AddFlag(SheetProtectionFlags flag, bool enabled, ref SheetProtectionFlags options)
 	{
 		if (enabled)
 		{
@@ -160,7 +160,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		// The enabled and visible state is synced before the protection is removed.
 		UpdateProtectionFlags();
-		getProtection().Update(password, 鸞.쳃, 鸞.뽔, false, true);
+		getProtection().Update(password, SheetProtectionFlags.ProtectionBits, SheetProtectionFlags.None, false, true);
 	}
 
 	internal void UpdateProtectionFlags()
@@ -198,7 +198,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	}
 
 	internal Worksheet(坪 workbook, int index)
-		: base(workbook, (鲴)workbook)
+		: base(workbook, (ChainGroup)workbook)
 	{
 		cachedRowIndex = index;
 		cellBlocks = emptyRowStyles;
@@ -234,7 +234,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		EnsureWindowStates();
 		SetActiveWindowState(workbook.windowInfo.Index);
 		tabColor = 毫.eeg;
-		((鲴)this).뽔(CalcChain.emptyNodes, 0);
+		((ChainGroup)this).뽔(CalcChain.emptyNodes, 0);
 		cellRules = new 羷.ConditionalRules(this);
 		dirty = true;
 		꼖.CheckLicense();
@@ -382,7 +382,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal bool isSheetProtected()
 	{
 		// The protection word's high bits (鸞.쳃, the ones Unprotect clears) mark a protected sheet.
-		return evalContext.HasAny(鸞.쳃);
+		return evalContext.HasAny(SheetProtectionFlags.ProtectionBits);
 	}
 
 	internal 霌 getWorkbookHost()
@@ -456,7 +456,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			sheetAdapter = new ChartSheetImpl(this, this.GetChart());
 			break;
 		case SpreadsheetGear.SheetType.VisualBasicModule:
-			sheetAdapter = new 顶(this);
+			sheetAdapter = new ModuleSheetImpl(this);
 			break;
 		default:
 			if (GetHidden())
@@ -609,7 +609,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return false;
 	}
 
-	internal CopyFlags PrepareRangeChange(bool notifyEdges, bool notifyAll, bool collectFlags, bool checkProtection, 鸞 flags, int firstRow, int firstColumn, int lastRow, int lastColumn)
+	internal CopyFlags PrepareRangeChange(bool notifyEdges, bool notifyAll, bool collectFlags, bool checkProtection, SheetProtectionFlags flags, int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
 		ArrayFormulaCheck check = new ArrayFormulaCheck();
 		check.firstRow = firstRow;
@@ -801,7 +801,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			return;
 		}
-		ᵰ handler = ckb.GetCommandManager();
+		ICommandManager handler = ckb.GetCommandManager();
 		if (handler != null)
 		{
 			CellFormat style = this.GetFormat(row, column);
@@ -810,7 +810,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// With a handler, the flag is cleared only when the cell style needs it, and the
 				// single row is reported. Without a handler, the flag is always cleared.
 				rowFlags.윛(row, (ushort)flags & 0xFEFF);
-				handler.睅(this, row, row);
+				handler.FitRowHeights(this, row, row);
 			}
 		}
 		else
@@ -857,12 +857,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			return;
 		}
-		ᵰ handler = ckb.GetCommandManager();
+		ICommandManager handler = ckb.GetCommandManager();
 		if (handler != null)
 		{
 			// The handler is told once, for the span from the first to the last flagged row, and
 			// that span may include unflagged rows in between.
-			handler.睅(this, first, last);
+			handler.FitRowHeights(this, first, last);
 		}
 	}
 
@@ -1215,7 +1215,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		source.ckd.쪤();
 		try
 		{
-			躐 pasteMode = 躐.뽔;
+			RangeChangeKind pasteMode = RangeChangeKind.뽔;
 			hasCustomColumnWidth = source.hasCustomColumnWidth;
 			columnWidths.쪤(source.columnWidths.줺());
 			this.CopyRange(source, 0, 0, 1048575, 16383, 0, 0, 1048575, 16383, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, true, ref pasteMode, false, false, false, false, true);
@@ -1355,7 +1355,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				return;
 			}
-			shapes.GetLast().ChartImpl.쑇(redraw); // V1 쪤(): the chart sheet's chart shape, as GetChart() takes it
+			shapes.GetLast().ChartImpl.EnsureUserShapeGroups(redraw); // V1 쪤(): the chart sheet's chart shape, as GetChart() takes it
 		}
 		else
 		{
@@ -1417,6 +1417,6 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			autoFilter.ShowButtons();
 		}
-		this.쎒();
+		this.MarkDirtyToRoot();
 	}
 }

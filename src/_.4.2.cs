@@ -2,7 +2,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 {
 	private readonly 啐 owner;
 
-	private 䙷 entries;
+	private ILayoutBlockList entries;
 
 	internal 剼(啐 A_0)
 	{
@@ -10,7 +10,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 䙷 뽔()
+	internal ILayoutBlockList 뽔()
 	{
 		return entries;
 	}
@@ -21,15 +21,15 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// </summary>
 	internal void 뽔(ref int A_0, ref int A_1)
 	{
-		䙷 list = this.entries;
+		ILayoutBlockList list = this.entries;
 		if (list == null)
 		{
 			return;
 		}
-		for (int i = 0; i < list.얱(); i++)
+		for (int i = 0; i < list.GetCount(); i++)
 		{
-			䗂 entry = list.쑇(i);
-			int num = entry.쳃();
+			ILayoutBlock entry = list.GetItem(i);
+			int num = entry.GetAnchorRow();
 			int num2 = entry.쵸();
 			if (num < A_0)
 			{
@@ -53,15 +53,15 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		if (A_0.GetSelection().IsCompact())
 		{
 			segments = A_0.GetScan();
-			segments.UseSecondaryCollector((快)entries.쑇());
+			segments.UseSecondaryCollector((快)entries.GetSegments());
 		}
 		bool result = false;
-		for (int i = 0; i < entries.얱(); i++)
+		for (int i = 0; i < entries.GetCount(); i++)
 		{
-			䗂 entry = entries.쑇(i);
-			if (entry.쪤(A_0))
+			ILayoutBlock entry = entries.GetItem(i);
+			if (entry.RefreshBlock(A_0))
 			{
-				int top = entry.쳃();
+				int top = entry.GetAnchorRow();
 				int bottom = entry.쵸();
 				int left = ((䑘)entry).쪤();
 				int right = entry.츭();
@@ -83,9 +83,9 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	{
 		if (A_0)
 		{
-			if (!(entries is 䟡.SegmentCollection))
+			if (!(entries is CellTextSegment.SegmentCollection))
 			{
-				entries = new 䟡.SegmentCollection();
+				entries = new CellTextSegment.SegmentCollection();
 			}
 		}
 		else if (!(entries is CellEntry.EntryList))
@@ -102,7 +102,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		RenderContext context = A_0.GetSelection();
 		this.SetSurface(context, false);
 		this.뽔(context.IsCompact());
-		䟡.SegmentCollection collection = entries.쑇();
+		CellTextSegment.SegmentCollection collection = entries.GetSegments();
 		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
 		if (A_0.GetLayout().Tracker().HasMoved())
 		{
@@ -122,7 +122,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		this.SetSurface(context, false);
 		if (!context.IsCompact())
 		{
-			entries.쓼().Release(context, UIElementsMode.Paint);
+			entries.GetEntries().Release(context, UIElementsMode.Paint);
 		}
 		this.ResetSurface(context, false);
 	}
@@ -136,10 +136,10 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		if (this.FindEntry(A_2, A_3) == null)
 		{
 			A_0.GetSelection();
-			䟡.SegmentCollection collection = entries.쑇();
+			CellTextSegment.SegmentCollection collection = entries.GetSegments();
 			快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
 			SpreadsheetGear.Advanced.Cells.IValue value = A_0.GetValues()[A_2, A_3];
-			CellEntry entry = entries.쑇(A_0);
+			CellEntry entry = entries.AcquireEntry(A_0);
 			entry.뽔(A_2, A_3);
 			entry.쀉(A_4);
 			entry.뽔(A_5);
@@ -151,7 +151,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			}
 			if (collection != null)
 			{
-				collection.뽔(A_0, entry);
+				collection.AddEntry(A_0, entry);
 				collection.뽔(saved);
 			}
 		}
@@ -160,12 +160,12 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// <summary>
 	/// Entries are matched by their top and left values only.
 	/// </summary>
-	private 䗂 FindEntry(int A_0, int A_1)
+	private ILayoutBlock FindEntry(int A_0, int A_1)
 	{
-		for (int i = 0; i < entries.얱(); i++)
+		for (int i = 0; i < entries.GetCount(); i++)
 		{
-			䗂 entry = entries.쑇(i);
-			if (entry.쳃() == A_0 && ((䑘)entry).쪤() == A_1)
+			ILayoutBlock entry = entries.GetItem(i);
+			if (entry.GetAnchorRow() == A_0 && ((䑘)entry).쪤() == A_1)
 			{
 				return entry;
 			}
@@ -178,14 +178,14 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		RenderContext context = A_0.GetSelection();
 		ScanContext segments = A_0.GetScan();
 		䢖 painter = owner.풊();
-		䟡.SegmentCollection collection = entries.쑇();
+		CellTextSegment.SegmentCollection collection = entries.GetSegments();
 		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
 		this.SetSurface(context, true);
-		for (int i = 0; i < entries.얱(); i++)
+		for (int i = 0; i < entries.GetCount(); i++)
 		{
-			䗂 entry = entries.쑇(i);
-			entry.뽔(context, segments);
-			painter.뽔(A_0, entry.큌());
+			ILayoutBlock entry = entries.GetItem(i);
+			entry.DrawBlock(context, segments);
+			painter.뽔(A_0, entry.GetOuterBounds());
 		}
 		this.ResetSurface(context, true);
 		collection?.뽔(saved);
@@ -206,34 +206,34 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		scroll.TryGetRange(ref result, false, false);
 		int num3 = 0;
 		int num4 = 0;
-		int i = entries.얱();
+		int i = entries.GetCount();
 		for (; num3 < i; num3++)
 		{
-			䗂 entry = entries.쑇(num3);
-			if (result.Intersects(entry.쳃(), ((䑘)entry).쪤(), entry.쵸(), entry.츭()))
+			ILayoutBlock entry = entries.GetItem(num3);
+			if (result.Intersects(entry.GetAnchorRow(), ((䑘)entry).쪤(), entry.쵸(), entry.츭()))
 			{
 				entry.랒(num2, num);
 				if (num4 > 0)
 				{
 					int index = num3 - num4;
-					entries.쑇(index, entry);
-					entries.쑇(num3, (䗂)null);
+					entries.SetItem(index, entry);
+					entries.SetItem(num3, (ILayoutBlock)null);
 				}
 			}
 			else
 			{
 				if (context.IsCompact())
 				{
-					((䑘)entry).쪤((快)entries.쑇());
+					((䑘)entry).쪤((快)entries.GetSegments());
 				}
 				else
 				{
-					entry.컢().RemoveUIElements(context, (UIElementsMode)3);
+					entry.GetEntry().RemoveUIElements(context, (UIElementsMode)3);
 				}
 				num4++;
 			}
 		}
-		entries.쑇(i - num4, num4);
+		entries.RemoveBlocks(i - num4, num4);
 	}
 
 	/// <summary>
@@ -253,11 +253,11 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		A_0.GetLayout().GetVisibleRange(ref result, SheetViewLayout.Axis.View);
 		int num = 0;
 		int num2 = 0;
-		int i = entries.얱();
+		int i = entries.GetCount();
 		for (; num < i; num++)
 		{
-			䗂 entry = entries.쑇(num);
-			int num3 = entry.쳃();
+			ILayoutBlock entry = entries.GetItem(num);
+			int num3 = entry.GetAnchorRow();
 			int num4 = ((䑘)entry).쪤();
 			int num5 = entry.쵸();
 			int num6 = entry.츭();
@@ -265,21 +265,21 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			{
 				if (context.IsCompact())
 				{
-					((䑘)entry).쪤((快)entries.쑇());
+					((䑘)entry).쪤((快)entries.GetSegments());
 				}
 				else
 				{
-					entry.컢().RemoveUIElements(context, (UIElementsMode)3);
+					entry.GetEntry().RemoveUIElements(context, (UIElementsMode)3);
 				}
 				num2++;
 			}
 			else if (num2 > 0)
 			{
 				int index = num - num2;
-				entries.쑇(index, entry);
-				entries.쑇(num, (䗂)null);
+				entries.SetItem(index, entry);
+				entries.SetItem(num, (ILayoutBlock)null);
 			}
 		}
-		entries.쑇(i - num2, num2);
+		entries.RemoveBlocks(i - num2, num2);
 	}
 }

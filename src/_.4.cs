@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Scans forward along the row, wrapping to the next row after column 16383 and to row 0 after
@@ -519,7 +519,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return result;
 	}
 
-	internal void CopyRangeInSegments(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, ItemFlags flags, SpreadsheetGear.PasteOperation operation, ref 躐 result)
+	internal void CopyRangeInSegments(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, ItemFlags flags, SpreadsheetGear.PasteOperation operation, ref RangeChangeKind result)
 	{
 		// The filter flag is cleared so that each CopyRange call made below does not split into
 		// segments again. The finally block restores it, even if a copy throws an error.
@@ -579,7 +579,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// <summary>
 	/// Packs the boolean options into ItemFlags and forwards them to the flag-based overload.
 	/// </summary>
-	internal void CopyRange(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool formats, bool pasteFormats, bool mergeFormats, bool adjustFormulas, bool values, bool skipBlanks, bool transpose, SpreadsheetGear.PasteOperation operation, bool moveCells, ref 躐 result, bool contextOption, bool copyComments, bool copyShapes, bool skipCellStore, bool skipConditionalFormats)
+	internal void CopyRange(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool formats, bool pasteFormats, bool mergeFormats, bool adjustFormulas, bool values, bool skipBlanks, bool transpose, SpreadsheetGear.PasteOperation operation, bool moveCells, ref RangeChangeKind result, bool contextOption, bool copyComments, bool copyShapes, bool skipCellStore, bool skipConditionalFormats)
 	{
 		ItemFlags flags = default(ItemFlags);
 		if (formats)
@@ -834,7 +834,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void CopyRange(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, ItemFlags flags, SpreadsheetGear.PasteOperation operation, ref 躐 result)
+	internal void CopyRange(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, ItemFlags flags, SpreadsheetGear.PasteOperation operation, ref RangeChangeKind result)
 	{
 		int sourceRowCount = sourceBottom - sourceTop + 1;
 		// When the source has filtered rows (and this is not a move), the copy is split into
@@ -916,7 +916,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				columnHeights.뽔(ref source.columnHeights, sourceTop, sourceBottom, targetTop, targetBottom);
 				rowFlags.뽔(ref source.rowFlags, sourceTop, sourceBottom, targetTop, targetBottom);
 				dirtyState.MarkRowsChanged(source.dirtyState.RowLevelsChanged);
-				result = 躐.얱;
+				result = RangeChangeKind.Layout;
 			}
 			if ((flags & (ItemFlags.Formats | ItemFlags.PasteFormats)) != 0)
 			{
@@ -940,7 +940,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				columnWidths.뽔(ref source.columnWidths, sourceLeft, sourceRight, targetLeft, targetRight);
 				columnFlags.뽔(ref source.columnFlags, sourceLeft, sourceRight, targetLeft, targetRight);
 				dirtyState.MarkColumnsChanged(source.dirtyState.AutoStyle);
-				result = 躐.얱;
+				result = RangeChangeKind.Layout;
 			}
 			if ((flags & (ItemFlags.Formats | ItemFlags.PasteFormats)) != 0)
 			{

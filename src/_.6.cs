@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
   [DefaultMemberAttribute("Item")]
   internal partial class CellStore : System.Collections.Generic.IComparer<GridRect>
@@ -376,19 +376,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             if (grid == null)
             {
               grid = new AreaGrid(16383, 1048575);
-              grid.식(col1, row1, col2, row2);
+              grid.AddArea(col1, row1, col2, row2);
             }
-            grid.쀉(cells[i]);
+            grid.RemoveArea(cells[i]);
           }
         }
       }
       if (grid != null)
       {
         AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(grid);
-        if (cursor.삾())
+        if (cursor.MoveNext())
         {
           GridRect free;
-          cursor.뽔(out free);
+          cursor.GetCurrent(out free);
           return returnRow ? free.MinRow : free.MinColumn;
         }
         return -1;
@@ -915,9 +915,9 @@ internal partial class Worksheet
     {
       if (context.Values.츭)
       {
-        return this.얱(context.Engine).헴();
+        return this.얱(context.Engine).CallsSubtotal();
       }
-      return context.Values.컢 && this.얱(context.Engine).픿();
+      return context.Values.컢 && this.얱(context.Engine).HasNestedSubtotal();
     }
 
     /// <summary>

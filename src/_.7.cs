@@ -280,9 +280,9 @@ internal partial class Worksheet
                 finally
                 {
                     if (null != first)
-                        first.堟(((戅)sheet).뽔());
+                        first.ReleaseUse(((戅)sheet).뽔());
                     if (null != second)
-                        second.堟(((戅)sheet).뽔());
+                        second.ReleaseUse(((戅)sheet).뽔());
                 }
             }
 
@@ -306,7 +306,7 @@ internal partial class Worksheet
 
             internal void RaiseChange()
             {
-                this.Range().OnChanged((躐)2);
+                this.Range().OnChanged((RangeChangeKind)2);
             }
 
             internal bool ReadBody(StyleElementReader reader, int row, int column)
@@ -528,7 +528,7 @@ internal partial class Worksheet
                 // An index of 1 selects the first formula, and any other value selects the second.
                 壔.凂 target = index == 1 ? this.formula1 : this.formula2;
                 target.뽔(book, sheet.borderResolver.ParseFormula(this.conditionType, this.formatOperator, text, index, row, column, true, false, reader.GetDefaultMode()));
-                target.뽔().堟(book);
+                target.뽔().ReleaseUse(book);
             }
 
             /// <summary>
@@ -637,7 +637,7 @@ internal partial class Worksheet
                         this.WriteFormula(writer, this.formula2, "xm", "f", row, column);
                         if (this.dxfStyle != null)
                         {
-                            this.dxfStyle.뽔(writer, "x14");
+                            this.dxfStyle.WriteXml(writer, "x14");
                             break;
                         }
                         break;

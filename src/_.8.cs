@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
     {
@@ -55,7 +55,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     // The handler-built formula is released once its bytes are in the buffer. It
                     // is never stored on the rule.
-                    first.堟(((戅)sheet).뽔());
+                    first.ReleaseUse(((戅)sheet).뽔());
                 }
                 // The first formula's bytes are copied out now because the same buffer is reused
                 // for the second formula. Without the copy, writing the second formula would
@@ -292,7 +292,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 formula2.뽔(context, (壔.Formula2)null);
                 if (dxfStyle != null)
                 {
-                    ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).Release();
+                    ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)dxfStyle).Release();
                     dxfStyle = null;
                 }
                 if (ruleHandler != null)
@@ -526,7 +526,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     return null;
                 }
-                return dxfStyle.셳();
+                return dxfStyle.GetFill();
             }
 
             internal FontRecord GetFont()
@@ -535,7 +535,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     return null;
                 }
-                return dxfStyle.쀉();
+                return dxfStyle.GetFont();
             }
 
             internal NumberFormat GetNumberFormat()
@@ -544,12 +544,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     return null;
                 }
-                return dxfStyle.뽔();
+                return dxfStyle.GetNumberFormat();
             }
 
             internal void SetNumberFormat(NumberFormat format)
             {
-                this.GetOrCreateStyle().뽔(format);
+                this.GetOrCreateStyle().SetNumberFormat(format);
             }
 
             internal Fill.GradientFill GetGradient()
@@ -568,7 +568,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     return null;
                 }
-                return dxfStyle.숨();
+                return dxfStyle.GetBorder();
             }
 
             internal bool SupportsFormat()
@@ -589,8 +589,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 if (dxfStyle != null)
                 {
-                    潴 copy = owner.GetWorksheet().ckd.횩().CreateCopy(dxfStyle);
-                    ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).Release();
+                    DifferentialFormat copy = owner.GetWorksheet().ckd.횩().CreateCopy(dxfStyle);
+                    ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)dxfStyle).Release();
                     dxfStyle = copy;
                 }
             }
@@ -604,13 +604,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 AreaOperation value = AreaOperation.뽔;
                 if (dxfStyle != null)
                 {
-                    if (dxfStyle.뽔() != null)
+                    if (dxfStyle.GetNumberFormat() != null)
                     {
                         value |= AreaOperation.식;
                     }
-                    if (dxfStyle.쀉() != null)
+                    if (dxfStyle.GetFont() != null)
                     {
-                        FontRecord.FontFlags fontFlags = dxfStyle.쀉().GetExplicitFlags();
+                        FontRecord.FontFlags fontFlags = dxfStyle.GetFont().GetExplicitFlags();
                         if (fontFlags != 0)
                         {
                             if ((fontFlags & FontRecord.FontFlags.ColorSet) != 0)
@@ -623,11 +623,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             }
                         }
                     }
-                    if (dxfStyle.셳() != null && dxfStyle.셳().AppliedFlags() != 0)
+                    if (dxfStyle.GetFill() != null && dxfStyle.GetFill().AppliedFlags() != 0)
                     {
                         value |= AreaOperation.쓼;
                     }
-                    if (dxfStyle.숨() != null && dxfStyle.숨().쎒() != 0)
+                    if (dxfStyle.GetBorder() != null && dxfStyle.GetBorder().쎒() != 0)
                     {
                         value |= AreaOperation.얱;
                     }
@@ -657,8 +657,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     if (this.SupportsFormat())
                     {
-                        dxfStyle = ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).GetPool().Intern(dxfStyle);
-                        ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).AddReference();
+                        dxfStyle = ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)dxfStyle).GetPool().Intern(dxfStyle);
+                        ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)dxfStyle).AddReference();
                     }
                     else
                     {
@@ -672,7 +672,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// Creates the style lazily. The setters below therefore never see a null style, but
             /// the getters can.
             /// </summary>
-            internal 潴 GetOrCreateStyle()
+            internal DifferentialFormat GetOrCreateStyle()
             {
                 if (dxfStyle == null)
                 {
@@ -684,17 +684,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
             internal 忦 GetOrCreateBorders()
             {
-                return this.GetOrCreateStyle().식();
+                return this.GetOrCreateStyle().GetOrCreateBorder();
             }
 
             internal Fill GetOrCreateFill()
             {
-                return this.GetOrCreateStyle().쎒();
+                return this.GetOrCreateStyle().GetOrCreateFill();
             }
 
             internal FontRecord GetOrCreateFont()
             {
-                return this.GetOrCreateStyle().쑇();
+                return this.GetOrCreateStyle().GetOrCreateFont();
             }
 
             internal bool IsBold()
@@ -909,7 +909,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     if (cachedRange == null)
                     {
                         cachedRange = CellRange.Create(this.GetWorksheet(), range);
-                        range.쀉(ref cachedBounds);
+                        range.GetBounds(ref cachedBounds);
                     }
                 }
 
@@ -951,7 +951,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 internal bool HasRange()
                 {
-                    return !range.숨();
+                    return !range.IsEmpty();
                 }
 
                 /// <summary>
@@ -976,32 +976,32 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         if (first != null)
                         {
-                            first.堟(((戅)sheet).뽔());
+                            first.ReleaseUse(((戅)sheet).뽔());
                         }
                         if (second != null)
                         {
-                            second.堟(((戅)sheet).뽔());
+                            second.ReleaseUse(((戅)sheet).뽔());
                         }
                     }
                 }
 
                 internal void AddArea(int row1, int col1, int row2, int col2)
                 {
-                    range.식(col1, row1, col2, row2);
+                    range.AddArea(col1, row1, col2, row2);
                     this.OnAreasChanged();
                     this.InvalidateRange();
                 }
 
                 internal void AddRange(CellRange cellRange)
                 {
-                    range.쎒(cellRange);
+                    range.AddRange(cellRange);
                     this.OnAreasChanged();
                     this.InvalidateRange();
                 }
 
                 internal void AddAreas(ConditionRule other)
                 {
-                    range.쑇(other.range);
+                    range.UnionWith(other.range);
                     this.OnAreasChanged();
                     this.InvalidateRange();
                 }
@@ -1050,19 +1050,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 internal void RemoveArea(int row1, int col1, int row2, int col2)
                 {
-                    range.쀉(col1, row1, col2, row2);
+                    range.RemoveArea(col1, row1, col2, row2);
                     this.InvalidateRange();
                 }
 
                 internal void RemoveAreas(AreaGrid areas)
                 {
-                    range.뽔(areas);
+                    range.ExceptWith(areas);
                     this.InvalidateRange();
                 }
 
                 internal void RemoveRange(CellRange cellRange)
                 {
-                    range.쀉(cellRange);
+                    range.RemoveRange(cellRange);
                     if (!this.HasRange())
                     {
                         // Once no area is left, the rule is removed from the sheet's collection.
@@ -1073,17 +1073,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 internal bool Intersects(CellRange cellRange)
                 {
-                    return range.숨(cellRange);
+                    return range.Intersects(cellRange);
                 }
 
                 internal bool Intersects(GridRect rect)
                 {
-                    return range.셳(rect);
+                    return range.Intersects(rect);
                 }
 
                 internal bool Contains(int row, int col)
                 {
-                    return range.쀉(col, row);
+                    return range.Contains(col, row);
                 }
 
                 /// <summary>
@@ -1127,7 +1127,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 internal void CopyAreas(ConditionRule source, int sourceRow1, int sourceCol1, int sourceRow2, int sourceCol2, int targetRow1, int targetCol1, int targetRow2, int targetCol2)
                 {
-                    range.뽔(source.range, sourceCol1, sourceRow1, sourceCol2, sourceRow2, targetCol1, targetRow1, targetCol2, targetRow2, 16383, 1048575);
+                    range.PasteFrom(source.range, sourceCol1, sourceRow1, sourceCol2, sourceRow2, targetCol1, targetRow1, targetCol2, targetRow2, 16383, 1048575);
                     this.OnAreasChanged();
                     this.InvalidateRange();
                 }
@@ -1166,7 +1166,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 internal void OffsetAreas(int row1, int col1, int row2, int col2, int rowOffset, int colOffset)
                 {
-                    range = range.쀉(row1, col1, row2, col2, rowOffset, colOffset);
+                    range = range.MoveBlock(row1, col1, row2, col2, rowOffset, colOffset);
                     this.OnAreasChanged();
                     this.InvalidateRange();
                 }
@@ -1251,10 +1251,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     bool split = false;
                     AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(range);
                     RuleComparer comparer = owner.borderResolver;
-                    while (cursor.삾())
+                    while (cursor.MoveNext())
                     {
                         GridRect area;
-                        cursor.뽔(out area);
+                        cursor.GetCurrent(out area);
                         for (int col = area.MinColumn; col <= area.MaxColumn; col++)
                         {
                             int row = area.MinRow;
@@ -1280,7 +1280,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             // The cursor is told the areas will change before the
                                             // first split, because RemoveArea below modifies the
                                             // grid being iterated.
-                                            cursor.뽔();
+                                            cursor.KeepCopy();
                                             split = true;
                                         }
                                         if (copy == null)

@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CommentCollection
 	{
@@ -50,7 +50,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (flag)
 				{
 					SpreadsheetGear.ValidationType validationType = this.GetValidationType();
-					壔.儍.쀉 kind = A_1.턁();
+					壔.儍.쀉 kind = A_1.GetCode();
 					if (kind == 壔.儍.쀉.쾗)
 					{
 						bool flag2 = validationType == SpreadsheetGear.ValidationType.List || validationType == SpreadsheetGear.ValidationType.Custom;
@@ -152,10 +152,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal bool ValidateAreas(GridRect A_0)
 			{
 				AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(this.Ranges);
-				while (cursor.삾())
+				while (cursor.MoveNext())
 				{
 					GridRect rect;
-					cursor.뽔(out rect);
+					cursor.GetCurrent(out rect);
 					bool flag = rect.Intersects(A_0);
 					if (flag)
 					{
@@ -171,7 +171,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal bool Intersects(int A_0, int A_1, int A_2, int A_3)
 			{
-				return this.Ranges.삾(A_1, A_0, A_3, A_2);
+				return this.Ranges.Intersects(A_1, A_0, A_3, A_2);
 			}
 
 			internal bool Intersects(Worksheet.CellRange A_0)
@@ -181,12 +181,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal bool Contains(GridRect A_0)
 			{
-				return this.Ranges.뽔(ref A_0);
+				return this.Ranges.ContainsAll(ref A_0);
 			}
 
 			internal bool Contains(Worksheet.CellRange A_0)
 			{
-				return this.Ranges.셳(A_0);
+				return this.Ranges.ContainsAll(A_0);
 			}
 
 			internal void Modify(SpreadsheetGear.ValidationType A_0, SpreadsheetGear.ValidationAlertStyle A_1, SpreadsheetGear.ValidationOperator A_2, 壔.Formula2 A_3, 壔.Formula2 A_4)
@@ -243,7 +243,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					bool flag3 = num8 <= num9 && num6 <= num7;
 					if (flag3)
 					{
-						this.Ranges.식(num8, num6, num9, num7);
+						this.Ranges.AddArea(num8, num6, num9, num7);
 					}
 				}
 				// 쎒 runs after the ranges are loaded so it sees the final area set.
@@ -338,7 +338,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Writing sqref also gives the top-left cell of the ranges, and both formulas are
 				// written relative to that cell.
 				A_0.GetXmlWriter().WriteStartAttribute("sqref");
-				this.Ranges.뽔(A_0, out int num, out int num2);
+				this.Ranges.WriteSqref(A_0, out int num, out int num2);
 				A_0.GetXmlWriter().WriteEndAttribute();
 				this.WriteFormula(A_0, "formula1", this.Formula12, num, num2);
 				this.WriteFormula(A_0, "formula2", this.Formula22, num, num2);
@@ -640,8 +640,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (flag)
 				{
 					Worksheet.CommentCollection.ChartEntry entry = this.Clone();
-					entry.Ranges.쎒(A_0);
-					entry.Ranges.삾(this.Ranges);
+					entry.Ranges.AddRange(A_0);
+					entry.Ranges.IntersectWith(this.Ranges);
 					bool flag2 = A_1 == null;
 					if (flag2)
 					{
@@ -1213,7 +1213,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal int GetAreaCount()
 			{
-				return this.Ranges.뽔(true);
+				return this.Ranges.CountAreas(true);
 			}
 
 			/// <summary>
@@ -1222,9 +1222,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// </summary>
 			internal bool NextArea(ref AreaGrid.AreaCursor A_0, ref GridRect A_1)
 			{
-				while (A_0.삾())
+				while (A_0.MoveNext())
 				{
-					A_0.뽔(out A_1);
+					A_0.GetCurrent(out A_1);
 					bool flag = A_1.IsValid();
 					if (flag)
 					{
@@ -1245,7 +1245,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					num++;
 				}
-				cursor.쀉();
+				cursor.Reset();
 				while (num != 0)
 				{
 					this.NextArea(ref cursor, ref rect);
@@ -1395,7 +1395,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							// The parsed sqref also sets Row and Column, which the formula
 							// elements read afterwards.
-							this.Validation2.Ranges.뽔(this.Validation2.Owner.GetWorkbookSet(), this.Reader.GetDefaultMode(), this.Reader.ReadValue(), ref this.Row, ref this.Column, this.Option);
+							this.Validation2.Ranges.ReadSqref(this.Validation2.Owner.GetWorkbookSet(), this.Reader.GetDefaultMode(), this.Reader.ReadValue(), ref this.Row, ref this.Column, this.Option);
 							return;
 						}
 					}
@@ -1427,7 +1427,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.CreateFormula(this.Validation2.Owner, this.Row, this.Column, this.Validation2.GetValidationType(), this.Validation2.GetOperator(), text3, this.FormulaIndex, true, this.Reader.GetDefaultMode());
 						CalcEngine fju = ((戅)this.Validation2.Owner).뽔();
 						this.Target.뽔(fju, qu);
-						qu.堟(fju);
+						qu.ReleaseUse(fju);
 					}
 				}
 			}

@@ -15,7 +15,7 @@ internal partial class Worksheet
 				/// </summary>
 				private const SpreadsheetGear.Pattern UnsetPattern = (SpreadsheetGear.Pattern)0;
 
-				private const 躐 InteriorChanged = (躐)2;
+				private const RangeChangeKind InteriorChanged = (RangeChangeKind)2;
 
 				/// <summary>
 				/// Returns the gradient captured from the first cell of the range, or the value
@@ -37,7 +37,7 @@ internal partial class Worksheet
 					this.Refresh();
 					// Prepares the range for a formatting change before any cell is touched; every
 					// setter in this class repeats this call first.
-					this.Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+					this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 					bool changed = false;
 					CellCursor cursor = new CellCursor(this.Owner.dbn, false);
 					while (cursor.GetCurrentCell() != null)
@@ -79,7 +79,7 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						// Automatic is stored as Solid; reading Pattern back after setting
 						// Automatic yields Solid.
 						if (value == SpreadsheetGear.Pattern.Automatic)
@@ -131,7 +131,7 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						bool changed = false;
 						毫 color = 毫.뽔(value, false);
 						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
@@ -170,7 +170,7 @@ internal partial class Worksheet
 					// pattern to None instead of storing it.
 					if (!value.쓼())
 					{
-						this.Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						bool changed = false;
 						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
 						while (cursor.GetCurrentCell() != null)
@@ -220,7 +220,7 @@ internal partial class Worksheet
 						// pattern to None.
 						if (value != -2)
 						{
-							this.Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+							this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 							bool changed = false;
 							毫 color = 毫.뽔(value);
 							CellCursor cursor = new CellCursor(this.Owner.dbn, false);
@@ -259,7 +259,7 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						bool changed = false;
 						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
 						while (cursor.GetCurrentCell() != null)
@@ -296,7 +296,7 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						bool changed = false;
 						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
 						while (cursor.GetCurrentCell() != null)
@@ -345,7 +345,7 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						bool changed = false;
 						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
 						while (cursor.GetCurrentCell() != null)
@@ -382,7 +382,7 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						bool changed = false;
 						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
 						while (cursor.GetCurrentCell() != null)
@@ -543,7 +543,7 @@ internal partial class Worksheet
 						// Validates that the gradient is still present before mutating any cell.
 						this.GetFill();
 						CellFormatAccess owner = interior.Owner;
-						owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+						owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						bool changed = false;
 						int stopIndex = -1;
 						CellCursor cursor = new CellCursor(owner.dbn, false);
@@ -576,7 +576,7 @@ internal partial class Worksheet
 					{
 						this.GetFill();
 						CellFormatAccess owner = interior.Owner;
-						owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+						owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						bool changed = false;
 						CellCursor cursor = new CellCursor(owner.dbn, false);
 						while (cursor.GetCurrentCell() != null)
@@ -657,7 +657,7 @@ internal partial class Worksheet
 							{
 								this.GetFill();
 								CellFormatAccess owner = gradient.interior.Owner;
-								owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+								owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.GetCurrentCell() != null)
@@ -696,7 +696,7 @@ internal partial class Worksheet
 								Fill.GradientFill.CheckPosition(value);
 								int newIndex = index;
 								CellFormatAccess owner = gradient.interior.Owner;
-								owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+								owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.GetCurrentCell() != null)
@@ -734,7 +734,7 @@ internal partial class Worksheet
 							{
 								this.GetFill();
 								CellFormatAccess owner = gradient.interior.Owner;
-								owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+								owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.GetCurrentCell() != null)
@@ -778,7 +778,7 @@ internal partial class Worksheet
 								if (color.쑇() == 毫.ColorKind.셳)
 								{
 									CellFormatAccess owner = gradient.interior.Owner;
-									owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+									owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 									bool changed = false;
 									CellCursor cursor = new CellCursor(owner.dbn, false);
 									while (cursor.GetCurrentCell() != null)
@@ -807,7 +807,7 @@ internal partial class Worksheet
 						{
 							this.GetFill();
 							CellFormatAccess owner = gradient.interior.Owner;
-							owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+							owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 							bool changed = false;
 							CellCursor cursor = new CellCursor(owner.dbn, false);
 							while (cursor.GetCurrentCell() != null)
@@ -884,7 +884,7 @@ internal partial class Worksheet
 							{
 								this.GetFill();
 								CellFormatAccess owner = interior.Owner;
-								owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+								owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.GetCurrentCell() != null)
@@ -937,7 +937,7 @@ internal partial class Worksheet
 								// cell is edited.
 								Fill.GradientFill.CheckEdge(value);
 								CellFormatAccess owner = interior.Owner;
-								owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+								owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.GetCurrentCell() != null)
@@ -973,7 +973,7 @@ internal partial class Worksheet
 								base.GetFill();
 								Fill.GradientFill.CheckEdge(value);
 								CellFormatAccess owner = interior.Owner;
-								owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+								owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.GetCurrentCell() != null)
@@ -1009,7 +1009,7 @@ internal partial class Worksheet
 								base.GetFill();
 								Fill.GradientFill.CheckEdge(value);
 								CellFormatAccess owner = interior.Owner;
-								owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+								owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.GetCurrentCell() != null)
@@ -1045,7 +1045,7 @@ internal partial class Worksheet
 								base.GetFill();
 								Fill.GradientFill.CheckEdge(value);
 								CellFormatAccess owner = interior.Owner;
-								owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
+								owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
 								while (cursor.GetCurrentCell() != null)

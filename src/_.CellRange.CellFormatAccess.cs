@@ -529,7 +529,7 @@ internal partial class Worksheet
 									{
 										// The formula flag must match the first formula cell seen;
 										// a cell disagreeing with it clears the shared-state flag.
-										if (壔.Formula2.뽔(formula.屝()) != hasArray)
+										if (壔.Formula2.IsArrayOrDataTable(formula.GetArrayFormulaFlags()) != hasArray)
 										{
 											hasArrayDefined = false;
 										}
@@ -540,7 +540,7 @@ internal partial class Worksheet
 									}
 									else
 									{
-										hasArray = 壔.Formula2.뽔(formula.屝());
+										hasArray = 壔.Formula2.IsArrayOrDataTable(formula.GetArrayFormulaFlags());
 										hasFormula = true;
 									}
 									break;

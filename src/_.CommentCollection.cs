@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
-internal partial class Worksheet : 戅, IWorksheet, 豱
+internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 {
 	internal partial class CommentCollection
 	{
@@ -789,7 +789,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			[System.Runtime.CompilerServices.SpecialName]
 			internal bool HasRanges()
 			{
-				return Ranges.숨() == false;
+				return Ranges.IsEmpty() == false;
 			}
 
 			internal void InvalidateCache()
@@ -799,19 +799,19 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 			internal void AddArea(int firstRow, int firstColumn, int lastRow, int lastColumn)
 			{
-				Ranges.식(firstColumn, firstRow, lastColumn, lastRow);
+				Ranges.AddArea(firstColumn, firstRow, lastColumn, lastRow);
 				NotifyListChanged();
 			}
 
 			internal void AddRange(CellRange range)
 			{
-				Ranges.쎒(range);
+				Ranges.AddRange(range);
 				NotifyListChanged();
 			}
 
 			internal void AddRangesOf(ChartEntry other)
 			{
-				Ranges.쑇(other.Ranges);
+				Ranges.UnionWith(other.Ranges);
 				NotifyListChanged();
 			}
 
@@ -830,29 +830,29 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 			internal void RemoveArea(int firstRow, int firstColumn, int lastRow, int lastColumn)
 			{
-				Ranges.쀉(firstColumn, firstRow, lastColumn, lastRow);
+				Ranges.RemoveArea(firstColumn, firstRow, lastColumn, lastRow);
 				NotifyListChanged();
 			}
 
 			internal void RemoveAreas(AreaGrid areas)
 			{
-				Ranges.뽔(areas);
+				Ranges.ExceptWith(areas);
 				NotifyListChanged();
 			}
 
 			internal bool 삾(CellRange range)
 			{
-				return Ranges.숨(range);
+				return Ranges.Intersects(range);
 			}
 
 			internal bool 삾(GridRect area)
 			{
-				return Ranges.셳(area);
+				return Ranges.Intersects(area);
 			}
 
 			internal bool ContainsCell(int row, int column)
 			{
-				return Ranges.쀉(column, row);
+				return Ranges.Contains(column, row);
 			}
 
 			internal void CopyFrom(壔.䶄 translator, ChartEntry source, bool copyRanges)
@@ -913,13 +913,13 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 			internal void CopyAreas(ChartEntry source, int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn)
 			{
-				Ranges.뽔(source.Ranges, srcFirstColumn, srcFirstRow, srcLastColumn, srcLastRow, dstFirstColumn, dstFirstRow, dstLastColumn, dstLastRow, 16383, 1048575);
+				Ranges.PasteFrom(source.Ranges, srcFirstColumn, srcFirstRow, srcLastColumn, srcLastRow, dstFirstColumn, dstFirstRow, dstLastColumn, dstLastRow, 16383, 1048575);
 				NotifyListChanged();
 			}
 
 			internal void OffsetAreas(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowCount, int columnCount)
 			{
-				Ranges = Ranges.쀉(firstRow, firstColumn, lastRow, lastColumn, rowCount, columnCount);
+				Ranges = Ranges.MoveBlock(firstRow, firstColumn, lastRow, lastColumn, rowCount, columnCount);
 				NotifyListChanged();
 			}
 
@@ -963,16 +963,16 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					if (ReferenceEquals(processed, null))
 					{
 						processed = new AreaGrid(16383, 1048575);
-						processed.식(0, 0, 16383, 1048575);
+						processed.AddArea(0, 0, 16383, 1048575);
 					}
 					else
-						pending.삾(processed);
+						pending.IntersectWith(processed);
 					AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(pending);
 					CommentCollection validations = Owner.comments;
-					while (cursor.삾())
+					while (cursor.MoveNext())
 					{
 						GridRect area;
-						cursor.뽔(out area);
+						cursor.GetCurrent(out area);
 						for (int column = area.MinColumn; column <= area.MaxColumn; ++column)
 						{
 							for (int row = area.MinRow; row <= area.MaxRow; row += context.dld)
@@ -998,7 +998,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 							}
 						}
 					}
-					processed.뽔(pending);
+					processed.ExceptWith(pending);
 				}
 				else
 				{

@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, IWorksheet, 豱
+internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 {
 	internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
 	{
@@ -34,13 +34,13 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 								break;
 
 							case "dxf":
-								潴 style = rule.GetSettings().횩().TakeSpare();
-								style.쀉(element);
+								DifferentialFormat style = rule.GetSettings().횩().TakeSpare();
+								style.ReadXml(element);
 								// The parsed style is passed through Intern and the result is
 								// kept, so the rule holds the returned instance, not the one first
 								// parsed.
 								style = rule.GetSettings().횩().Intern(style);
-								((SharedItem<潴, 潴.DifferentialFormatCollection>)style).AddReference();
+								((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)style).AddReference();
 								rule.dxfStyle = style;
 								rule.UpdateFlags();
 								break;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
     {

@@ -85,9 +85,9 @@ internal class ViewTracker
 	/// </summary>
 	internal void Save()
 	{
-		儒 layout = this.view.SheetWindow();
-		this.savedLayoutRow = layout.식(false);
-		this.savedLayoutColumn = layout.쎒(false);
+		IWorksheetViewHost layout = this.view.SheetWindow();
+		this.savedLayoutRow = layout.GetTopRow(false);
+		this.savedLayoutColumn = layout.GetLeftColumn(false);
 		this.savedRowScrollOffset = this.view.RowScrollOffset();
 		this.savedColumnScrollOffset = this.view.ColumnScrollOffset();
 		this.savedPaneRow = layout.bmg();
@@ -179,7 +179,7 @@ internal class ViewTracker
 
 	internal bool PaneChanged()
 	{
-		儒 obj = this.view.SheetWindow();
+		IWorksheetViewHost obj = this.view.SheetWindow();
 		if (this.savedPaneRow == obj.bmg())
 		{
 			return this.savedPaneColumn != obj.bmh();

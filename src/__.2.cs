@@ -1,4 +1,4 @@
-internal partial class CellColumn : 㡎 {
+internal partial class CellColumn : IStorageRelocator {
     internal partial struct CellCursor {
 
         [System.Diagnostics.Conditional("DEBUG")]
@@ -696,7 +696,7 @@ internal partial class CellColumn : 㡎 {
             End = last;
             this.SetCursor(other.Cursor);
             childLink = (parentLink = 0);
-            style.啋();
+            style.AddUse();
             this.쑇(link);
         }
         internal void Reset() {
@@ -752,7 +752,7 @@ internal partial class CellColumn : 㡎 {
                     꼖 engine = this.찎();
                     // The formula is released before Reset wipes the reference to it. Reversing
                     // this order would lose it.
-                    this.퉫().堟(engine.calcEngine);
+                    this.퉫().ReleaseUse(engine.calcEngine);
                     Reset();
                     engine.sheetRegistry.Free(link);
                     return;
@@ -787,7 +787,7 @@ internal partial class CellColumn : 㡎 {
             int created = this.찎().sheetRegistry.Allocate();
             CellColumn.ChainLink[] links = this.찎().GetChains();
             links[created].뽔(Owner, splitStart, End, Cursor, this.퉫());
-            this.퉫().啋();
+            this.퉫().AddUse();
             links[link].SetEnd(keepEnd);
             links[created].DetachCells(created, segment);
             if (this.폕() != null) {
@@ -800,7 +800,7 @@ internal partial class CellColumn : 㡎 {
             // The front piece ends at splitEnd, so its Cursor is capped there. This keeps Cursor
             // from pointing past the piece's End.
             links[created].뽔(Owner, Start, splitEnd, System.Math.Min(Cursor, splitEnd), this.퉫());
-            this.퉫().啋();
+            this.퉫().AddUse();
             links[link].SetStart(keepStart);
             links[created].DetachCells(created, segment);
             if (this.폕() != null) {
@@ -960,8 +960,8 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal void 뽔(壔.Formula2 formula) {
-            formula.啋();
-            style.堟(this.쳃());
+            formula.AddUse();
+            style.ReleaseUse(this.쳃());
             style = formula;
             this.윛();
         }
@@ -978,7 +978,7 @@ internal partial class CellColumn : 㡎 {
                 this.SetCursor(limit - 1);
             }
             if ((int)this.폕().GetKind() <= 4) {
-                if (this.폕().GetKind() == 鵩.쀉) {
+                if (this.폕().GetKind() == CalcChainKind.ColumnDeterminant) {
                     ((ChannelCollection)block.Context).GetOrCreate(block.Dependencies(), block.Epoch).TakeItem(this.ToCursor());
                     return;
                 }
@@ -1054,7 +1054,7 @@ internal partial class CellColumn : 㡎 {
         internal int 쀉(int link, int otherLink) {
             꼖 engine = this.찎();
             CalcEngine calc = engine.calcEngine;
-            this.퉫().堟(calc);
+            this.퉫().ReleaseUse(calc);
             CellColumn.ChainLink[] links = engine.GetChains();
             ref CellColumn.ChainLink other = ref links[otherLink];
             if (End - Start >= other.End - other.Start) {

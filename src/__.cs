@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-internal partial class CellColumn : 㡎
+internal partial class CellColumn : IStorageRelocator
 {
 	/// <summary>
 	/// Shared starting layout: one segment of kind 숨 beginning at index 0, so a fresh column is a
@@ -195,7 +195,7 @@ internal partial class CellColumn : 㡎
 		Segments.SetExtending(position, segment);
 	}
 
-	private int AddSegment<TItem, TBlock>(ref FreeListArray<TItem, TBlock> values, int position, CellKind kind, int start, int size) where TBlock : struct, 㤃
+	private int AddSegment<TItem, TBlock>(ref FreeListArray<TItem, TBlock> values, int position, CellKind kind, int start, int size) where TBlock : struct, IFreeListLimits
 	{
 		InsertSegment(position, new Segment(kind, start));
 		// The segment is located again through 얱 after insertion, since the shift can change where
@@ -203,7 +203,7 @@ internal partial class CellColumn : 㡎
 		return Segments.Storage[Segments.ToPhysical(position)].Resize<TItem, TBlock>(this, ref values, size);
 	}
 
-	private void AddSegment<TItem, TBlock>(ref FreeListArray<TItem, TBlock> values, int position, CellKind kind, int start, int first, int second) where TBlock : struct, 㤃
+	private void AddSegment<TItem, TBlock>(ref FreeListArray<TItem, TBlock> values, int position, CellKind kind, int start, int first, int second) where TBlock : struct, IFreeListLimits
 	{
 		InsertSegment(position, new Segment(kind, start, first, second));
 	}
@@ -550,7 +550,7 @@ internal partial class CellColumn : 㡎
 		{
 			int linkIndex = Cells.Items[context.ParseCursor.Column].CellIndex;
 			ChainLink[] links = ChainLinks();
-			if ((context.Values.츭 && links[linkIndex].퉫().헴()) || (context.Values.컢 && links[linkIndex].퉫().픿()))
+			if ((context.Values.츭 && links[linkIndex].퉫().CallsSubtotal()) || (context.Values.컢 && links[linkIndex].퉫().HasNestedSubtotal()))
 			{
 				if (processed > flushed)
 				{
@@ -926,7 +926,7 @@ internal partial class CellColumn : 㡎
 									// CalculateCircular repeats.
 									if (links[head].GetLevel() != 0 && (int)link.GetState() != 0)
 									{
-										context.SetActiveChain(chain.GetOwner()[鵩.종], 0);
+										context.SetActiveChain(chain.GetOwner()[CalcChainKind.Circular], 0);
 										return true;
 									}
 									found = true;
@@ -981,7 +981,7 @@ internal partial class CellColumn : 㡎
 									// circular chain as a retried head does above.
 									if (found)
 									{
-										context.SetActiveChain(chain.GetOwner()[鵩.종], 0);
+										context.SetActiveChain(chain.GetOwner()[CalcChainKind.Circular], 0);
 										return true;
 									}
 								}

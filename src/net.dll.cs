@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellRange : SpreadsheetGear.IRange, IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
 	{
@@ -63,7 +63,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal void Release()
 				{
-					this.formula.堟(this.registry);
+					this.formula.ReleaseUse(this.registry);
 				}
 
 				internal void Restore()
@@ -115,7 +115,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				internal void Release()
 				{
 					if (this.formula != null) {
-						this.formula.堟(this.source.calcEngine);
+						this.formula.ReleaseUse(this.source.calcEngine);
 					}
 				}
 
@@ -158,7 +158,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// The formula and the string index take a reference here that Release
 							// gives back, so Restore and Dispose must each lead to exactly one
 							// Release.
-							this.valueTarget.啋();
+							this.valueTarget.AddUse();
 							return;
 						case CellColumn.CellKind.Text:
 							this.StringIndex = probe.Index;
@@ -174,7 +174,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					switch (this.kind) {
 						case CellColumn.CellKind.Formula:
-							this.valueTarget.堟(((戅)this.sheet).뽔());
+							this.valueTarget.ReleaseUse(((戅)this.sheet).뽔());
 							break;
 						case CellColumn.CellKind.Text:
 							((戅)this.sheet).삾(this.area.쑇()).StringTable().ReleaseReference(this.StringIndex);
@@ -371,7 +371,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// The change kind passed to the range at the end depends on the exact option set:
 				// formats only, values only, or formats plus values each get a narrower kind, and
 				// any other combination falls to the widest kind.
-				躐 change = ((options == RestoreOptions.Formats) ? 躐.삾 : (((options == RestoreOptions.Values) || options == (RestoreOptions.Formats | RestoreOptions.Values)) ? 躐.쀉 : 躐.얱));
+				RangeChangeKind change = ((options == RestoreOptions.Formats) ? RangeChangeKind.삾 : (((options == RestoreOptions.Values) || options == (RestoreOptions.Formats | RestoreOptions.Values)) ? RangeChangeKind.Values : RangeChangeKind.Layout));
 				do {
 					area = this.range.GetAreaRect(areaIndex);
 					int firstRow = area.MinRow - this.baseRow;
@@ -581,7 +581,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void SaveConditionRule(Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule)
 			{
 				if ((options & RestoreOptions.ConditionalFormats) != 0) {
-					rule.GetAreas().쀉(this.range);
+					rule.GetAreas().RemoveRange(this.range);
 					if (!rule.HasRange()) {
 						rule.ReleaseFormats();
 						return;
@@ -602,7 +602,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void SaveChartEntry(Worksheet.CommentCollection.ChartEntry entry)
 			{
 				if ((options & RestoreOptions.Comments) != 0) {
-					entry.GetRanges().쀉(this.range);
+					entry.GetRanges().RemoveRange(this.range);
 					if (!entry.HasRanges()) {
 						entry.삾();
 						return;
@@ -625,7 +625,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ConditionalFormat item = new ConditionalFormat(sheet, row, column, count, formula);
 				this.conditionalFormats.Add(item);
 				// The formula takes a reference that ConditionalFormat.Release gives back.
-				formula.啋();
+				formula.AddUse();
 			}
 
 			internal void SaveValidation(꼖 source, 壔.IFormulaOwner valueApplier, 壔.Formula2 formula)
@@ -637,7 +637,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				DataValidationRule item = new DataValidationRule(source, valueApplier, formula);
 				this.validations.Add(item);
 				if (formula != null) {
-					formula.啋();
+					formula.AddUse();
 				}
 			}
 
@@ -805,7 +805,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				format.AssignPriority();
 				format.SetStopIfTrue(true);
-				this.range.OnChanged(躐.삾);
+				this.range.OnChanged(RangeChangeKind.삾);
 				// The new condition's index in the rule is the last one, rule count minus 1.
 				return new FormatCondition(this, rule, rule.GetCount() - 1, formatConditions.쓼());
 			}
@@ -813,9 +813,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			public void Delete()
 			{
 				this.CheckAccess();
-				this.range.PrepareChange(false, false, true, true, 鸞.쀉);
+				this.range.PrepareChange(false, false, true, true, SheetProtectionFlags.AllowFormatCells);
 				this.range.worksheet.borderResolver.RemoveRange(this.range);
-				this.range.OnChanged(躐.삾);
+				this.range.OnChanged(RangeChangeKind.삾);
 			}
 
 			internal FormatConditionCollection(Worksheet.CellRange range)
@@ -867,7 +867,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal partial class FormatCondition : 荀, IFormatCondition, 菵, IInterior, IStoredFontColor, IFont
+		internal partial class FormatCondition : IFormatConditionRule, IFormatCondition, 菵, IInterior, IStoredFontColor, IFont
 		{
 			private bool isModifying;
 
@@ -1035,10 +1035,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						format.Owner().MarkDirty();
 					}
 
-					edit.Commit(躐.삾);
+					edit.Commit(RangeChangeKind.삾);
 				} finally {
-					first?.堟(((戅)sheet).뽔());
-					second?.堟(((戅)sheet).뽔());
+					first?.ReleaseUse(((戅)sheet).뽔());
+					second?.ReleaseUse(((戅)sheet).뽔());
 				}
 			}
 
@@ -1073,9 +1073,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Both the old and the new range are marked changed, so cells leaving and
 					// cells joining the rule are redrawn.
 					grid = new AreaGrid(16383, 1048575);
-					grid.쎒(oldRange);
-					grid.쎒(newRange);
-					Worksheet.CellRange.Create(sheet, grid).OnChanged(躐.삾);
+					grid.AddRange(oldRange);
+					grid.AddRange(newRange);
+					Worksheet.CellRange.Create(sheet, grid).OnChanged(RangeChangeKind.삾);
 				}
 			}
 		}

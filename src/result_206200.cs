@@ -724,7 +724,7 @@ using SpreadsheetGear.Charts;
  }
  internal class ChartPagePrinter : PagePrinter, IChartHost {
  private readonly SpreadsheetGear.Charts.IChart chart;
- internal ChartPagePrinter(SpreadsheetGear.Charts.IChart chart, PrintContext printContext) : base(((沥)chart).쾗(), ((沥)chart).쾗().GetWindowInfo(), chart.PageSetup, printContext) {
+ internal ChartPagePrinter(SpreadsheetGear.Charts.IChart chart, PrintContext printContext) : base(((ChartImpl)chart).GetSheet(), ((ChartImpl)chart).GetSheet().GetWindowInfo(), chart.PageSetup, printContext) {
  this.chart = chart;
  }
  protected override void PaginateCore(RenderContext context) {
@@ -734,11 +734,11 @@ using SpreadsheetGear.Charts;
  }
  protected override bool RenderBody(RenderContext context, bool measureOnly) {
  RenderDevice metrics = context.GetDevice();
- 沥.ChartAreaImpl chartArea = this.GetChartImpl().GetChartArea();
+ ChartImpl.ChartAreaImpl chartArea = this.GetChartImpl().GetChartArea();
  ChartRenderer renderer = new ChartRenderer(this);
  renderer.Dirty.Add((ㇶ)InvalidateFlags.All, ChangeFlags.All);
- double chartWidth = chartArea.쓼();
- double chartHeight = chartArea.얱();
+ double chartWidth = chartArea.GetWidth();
+ double chartHeight = chartArea.GetHeight();
  int widthPixels = metrics.PointsToPixelsX(chartWidth);
  int heightPixels = metrics.PointsToPixelsY(chartHeight);
  헹 chartBounds = new 헹(0, 0, widthPixels, heightPixels);
@@ -776,8 +776,8 @@ using SpreadsheetGear.Charts;
  private SpreadsheetGear.Charts.IChart GetChart() {
  return chart;
  }
- private 沥 GetChartImpl() {
- return (沥)this.GetChart();
+ private ChartImpl GetChartImpl() {
+ return (ChartImpl)this.GetChart();
  }
  private void FitToBounds(헹 source, 헹 target, out 헹 fitted, out float scale) {
  float width = source.쎒();
@@ -805,7 +805,7 @@ using SpreadsheetGear.Charts;
  SpreadsheetGear.Charts.IChart IChartHost.GetChart() {
  return this.GetChart();
  }
- 沥.ChartFormatState IChartHost.GetFormatState() {
+ ChartImpl.ChartFormatState IChartHost.GetFormatState() {
  return null;
  }
  void IChartHost.Attach(object shape) {
@@ -835,7 +835,7 @@ using SpreadsheetGear.Charts;
  void IChartHost.AdjustPosition(int index, ref int x, ref int y) {
  }
  }
- internal class RangePagePrinter : PagePrinter, 儒 {
+ internal class RangePagePrinter : PagePrinter, IWorksheetViewHost {
  private readonly System.Collections.Generic.List<啐> views;
  private GridRect printArea;
  private 헹 titleCornerBounds;
@@ -1193,7 +1193,7 @@ using SpreadsheetGear.Charts;
  this.currentRegion = region;
  this.currentBounds = bounds;
  this.GetCurrentView().SetBounds(bounds.숨(), bounds.삾(), bounds.숨() + headingWidth, bounds.삾() + headingHeight, bounds.쎒() - headingWidth, bounds.식() - headingHeight);
- this.GetCurrentView().팠().뽔(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
+ this.GetCurrentView().팠().AddFlags(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
  }
  private void MeasureRegion(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
@@ -1216,12 +1216,12 @@ using SpreadsheetGear.Charts;
  context.SetOffset(-bounds.숨(), -bounds.삾());
  this.ResetSurface(context, true);
  }
- RenderDevice 儒.Ớ() {
+ RenderDevice IWorksheetViewHost.Ớ() {
  return base.GetRenderContext().GetDevice();
  }
- void 儒.ᾏ() {
+ void IWorksheetViewHost.ᾏ() {
  }
- int 儒.쑇() {
+ int IWorksheetViewHost.GetLeftColumn() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleColumns:
@@ -1235,9 +1235,9 @@ using SpreadsheetGear.Charts;
  return currentColumn;
  }
  }
- void 儒.식(int column) {
+ void IWorksheetViewHost.SetLeftColumn(int column) {
  }
- int 儒.쓼() {
+ int IWorksheetViewHost.GetTopRow() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleRows:
@@ -1249,9 +1249,9 @@ using SpreadsheetGear.Charts;
  return currentRow;
  }
  }
- void 儒.쎒(int row) {
+ void IWorksheetViewHost.SetTopRow(int row) {
  }
- int 儒.왦() {
+ int IWorksheetViewHost.GetLastColumnLimit() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleColumns:
@@ -1265,7 +1265,7 @@ using SpreadsheetGear.Charts;
  return printArea.MaxColumn;
  }
  }
- int 儒.횩() {
+ int IWorksheetViewHost.GetLastRowLimit() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleRows:
@@ -1278,7 +1278,7 @@ using SpreadsheetGear.Charts;
  return printArea.MaxRow;
  }
  }
- int 儒.흞() {
+ int IWorksheetViewHost.GetFirstColumnLimit() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleColumns:
@@ -1287,7 +1287,7 @@ using SpreadsheetGear.Charts;
  return printArea.MinColumn;
  }
  }
- int 儒.bmc() {
+ int IWorksheetViewHost.bmc() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleRows:
@@ -1296,29 +1296,29 @@ using SpreadsheetGear.Charts;
  return printArea.MinRow;
  }
  }
- 偝 儒.bmd() {
+ 偝 IWorksheetViewHost.bmd() {
  return 偝.뽔;
  }
- int 儒.쎒(bool frozen) {
+ int IWorksheetViewHost.GetLeftColumn(bool frozen) {
  return 0;
  }
- int 儒.식(bool frozen) {
+ int IWorksheetViewHost.GetTopRow(bool frozen) {
  return 0;
  }
- int 儒.bmh() {
+ int IWorksheetViewHost.bmh() {
  return 0;
  }
- int 儒.bmg() {
+ int IWorksheetViewHost.bmg() {
  return 0;
  }
- void 儒.ᰆ() {
+ void IWorksheetViewHost.ᰆ() {
  }
- void 儒.bmi() {
+ void IWorksheetViewHost.bmi() {
  }
- SpreadsheetGear.IWorksheet 儒.bmj() {
+ SpreadsheetGear.IWorksheet IWorksheetViewHost.bmj() {
  return base.GetWorksheet();
  }
- void 儒.식(out SpreadsheetGear.Color color, out int colorIndex, out bool visible) {
+ void IWorksheetViewHost.GetGridlineSettings(out SpreadsheetGear.Color color, out int colorIndex, out bool visible) {
  color = SpreadsheetGear.SystemColors.WindowText;
  colorIndex = -1;
  visible = base.GetPageSetup().PrintGridlines;

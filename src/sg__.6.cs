@@ -2,19 +2,19 @@
 /// A node is either interior (children set) or a leaf (Channels set). The traversals below check
 /// children first and read only the first Count2 entries of whichever array is used.
 /// </summary>
-internal class 鲴
+internal class ChainGroup
 {
     internal readonly CalcChain Primary;
 
     internal readonly CalcChain Shadowed;
 
-    internal readonly CalcChain 삾;
+    internal readonly CalcChain Circular;
 
-    internal readonly 鲴 Parent;
+    internal readonly ChainGroup Parent;
 
     protected CalcChain[] Channels;
 
-    private 鲴[] children;
+    private ChainGroup[] children;
 
     protected ushort Count2;
 
@@ -26,58 +26,58 @@ internal class 鲴
     /// Leaves the three own lists and Parent null, so the traversal and ancestor methods can't be
     /// called on an instance made this way.
     /// </summary>
-    protected 鲴()
+    protected ChainGroup()
     {
     }
 
-    internal 鲴(꼖 owner, 鲴 parentNode, 鵩 poolType)
+    internal ChainGroup(꼖 owner, ChainGroup parentNode, CalcChainKind poolType)
     {
         Parent = parentNode;
-        Primary = new CalcChain(owner, this, poolType, 魊.삾, 0);
+        Primary = new CalcChain(owner, this, poolType, ChainFlags.Determinant, 0);
         // The circular and volatile types are taken as the given type plus 2 and plus 1, so the
         // enum must keep those three members adjacent in that order.
-        삾 = new CalcChain(owner, this, (鵩)((int)poolType + 2), 魊.숨, 0);
-        Shadowed = new CalcChain(owner, this, (鵩)((int)poolType + 1), 魊.셳, 0);
+        Circular = new CalcChain(owner, this, (CalcChainKind)((int)poolType + 2), ChainFlags.Circular, 0);
+        Shadowed = new CalcChain(owner, this, (CalcChainKind)((int)poolType + 1), ChainFlags.Volatile, 0);
         // New nodes start dirty so they are processed on the first pass.
         isDirty = true;
     }
 
-    internal CalcChain this[鵩 poolType]
+    internal CalcChain this[CalcChainKind poolType]
     {
         get
         {
-            if (poolType == (鵩)1)
+            if (poolType == (CalcChainKind)1)
             {
                 return Shadowed;
             }
-            if (poolType == 鵩.종)
+            if (poolType == CalcChainKind.Circular)
             {
-                return 삾;
+                return Circular;
             }
             return Primary;
         }
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal int 짯()
+    internal int GetCount()
     {
         return Count2;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal bool 줺()
+    internal bool IsMarkedDirty()
     {
         return isDirty;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal CalcChain[] 종()
+    internal CalcChain[] GetChannels()
     {
         return Channels;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal 鲴[] GetChildren()
+    internal ChainGroup[] GetChildren()
     {
         return children;
     }
@@ -87,8 +87,8 @@ internal class 鲴
     /// </summary>
     internal void VisitAll(壔.䳏 visitor)
     {
-        int itemCount = 짯();
-        鲴[] childNodes = GetChildren();
+        int itemCount = GetCount();
+        ChainGroup[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -100,7 +100,7 @@ internal class 鲴
         }
         else
         {
-            CalcChain[] leafPools = 종();
+            CalcChain[] leafPools = GetChannels();
             int j = 0;
             while (j < itemCount)
             {
@@ -110,14 +110,14 @@ internal class 鲴
         }
         Primary.Visit(visitor);
         Shadowed.Visit(visitor);
-        삾.Visit(visitor);
+        Circular.Visit(visitor);
     }
 
     internal void VisitAncestors(壔.䳏 visitor)
     {
         Primary.Visit(visitor);
         Shadowed.Visit(visitor);
-        삾.Visit(visitor);
+        Circular.Visit(visitor);
         if (Parent != null)
         {
             Parent.VisitAncestors(visitor);
@@ -126,8 +126,8 @@ internal class 鲴
 
     internal void ResetAll()
     {
-        int itemCount = 짯();
-        鲴[] childNodes = GetChildren();
+        int itemCount = GetCount();
+        ChainGroup[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -139,7 +139,7 @@ internal class 鲴
         }
         else
         {
-            CalcChain[] leafPools = 종();
+            CalcChain[] leafPools = GetChannels();
             int j = 0;
             while (j < itemCount)
             {
@@ -149,13 +149,13 @@ internal class 鲴
         }
         Primary.Clear();
         Shadowed.Clear();
-        삾.Clear();
+        Circular.Clear();
     }
 
     internal void ApplyToAll(CellVisitor action)
     {
-        int itemCount = 짯();
-        鲴[] childNodes = GetChildren();
+        int itemCount = GetCount();
+        ChainGroup[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -167,7 +167,7 @@ internal class 鲴
         }
         else
         {
-            CalcChain[] leafPools = 종();
+            CalcChain[] leafPools = GetChannels();
             int j = 0;
             while (j < itemCount)
             {
@@ -177,13 +177,13 @@ internal class 鲴
         }
         Primary.ForEachLink(action);
         Shadowed.ForEachLink(action);
-        삾.ForEachLink(action);
+        Circular.ForEachLink(action);
     }
 
     internal void ApplyToAll(ChainLinkVisitor action)
     {
-        int itemCount = 짯();
-        鲴[] childNodes = GetChildren();
+        int itemCount = GetCount();
+        ChainGroup[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -195,7 +195,7 @@ internal class 鲴
         }
         else
         {
-            CalcChain[] leafPools = 종();
+            CalcChain[] leafPools = GetChannels();
             int j = 0;
             while (j < itemCount)
             {
@@ -205,7 +205,7 @@ internal class 鲴
         }
         Primary.ForEachLinkRef(action);
         Shadowed.ForEachLinkRef(action);
-        삾.ForEachLinkRef(action);
+        Circular.ForEachLinkRef(action);
     }
 
     internal void ClearDirty()
@@ -216,9 +216,9 @@ internal class 鲴
     internal void InvalidateAll()
     {
         // Every recursive child call also walks up and marks its own ancestors again.
-        쎒();
-        int itemCount = 짯();
-        鲴[] childNodes = GetChildren();
+        MarkDirtyToRoot();
+        int itemCount = GetCount();
+        ChainGroup[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -230,7 +230,7 @@ internal class 鲴
         }
         else
         {
-            CalcChain[] leafPools = 종();
+            CalcChain[] leafPools = GetChannels();
             int j = 0;
             while (j < itemCount)
             {
@@ -240,7 +240,7 @@ internal class 鲴
         }
         Primary.InvalidateAll(false);
         Shadowed.InvalidateAll(false);
-        삾.InvalidateAll(false);
+        Circular.InvalidateAll(false);
         // Cleared here as well, since everything below was just reset.
         hasPending = false;
     }
@@ -250,14 +250,14 @@ internal class 鲴
         isDirty = true;
     }
 
-    internal void 뽔(鵩 poolType, bool flag)
+    internal void 뽔(CalcChainKind poolType, bool flag)
     {
         MarkDirty();
         // The checks are nested. Volatile is tested only if circular passed, and normal only if
         // volatile passed. The whole walk then repeats up to the root.
-        if ((int)삾.GetKind() > (int)poolType)
+        if ((int)Circular.GetKind() > (int)poolType)
         {
-            삾.InvalidateAll(flag);
+            Circular.InvalidateAll(flag);
             if ((int)Shadowed.GetKind() > (int)poolType)
             {
                 Shadowed.InvalidateAll(flag);
@@ -277,20 +277,20 @@ internal class 鲴
     /// Sets the flag on every ancestor up to the root, so that FlushPending, which skips nodes
     /// whose flag is clear, can reach this node.
     /// </summary>
-    internal void 쑇()
+    internal void MarkPending()
     {
         hasPending = true;
         if (Parent != null)
         {
-            Parent.쑇();
+            Parent.MarkPending();
         }
     }
 
-    internal void 쎒()
+    internal void MarkDirtyToRoot()
     {
         MarkDirty();
-        鲴 node = Parent;
-        node?.쎒();
+        ChainGroup node = Parent;
+        node?.MarkDirtyToRoot();
     }
 
     /// <summary>
@@ -298,10 +298,10 @@ internal class 鲴
     /// </summary>
     internal void 식()
     {
-        삾.MergeSlots(false);
+        Circular.MergeSlots(false);
         Shadowed.MergeSlots(false);
         Primary.MergeSlots(false);
-        鲴 node = Parent;
+        ChainGroup node = Parent;
         node?.식();
     }
 
@@ -312,17 +312,17 @@ internal class 鲴
     internal void 뽔(bool flag)
     {
         isDirty = true;
-        삾.InvalidateAll(flag);
+        Circular.InvalidateAll(flag);
         Shadowed.InvalidateAll(flag);
         Primary.InvalidateAll(flag);
-        鲴 node = Parent;
+        ChainGroup node = Parent;
         node.isDirty = true;
-        node.삾.InvalidateAll(flag);
+        node.Circular.InvalidateAll(flag);
         node.Shadowed.InvalidateAll(flag);
         node.Primary.InvalidateAll(flag);
-        鲴 grandparent = node.Parent;
+        ChainGroup grandparent = node.Parent;
         grandparent.MarkDirty();
-        grandparent.삾.InvalidateAll(flag);
+        grandparent.Circular.InvalidateAll(flag);
         grandparent.Shadowed.InvalidateAll(flag);
         grandparent.Primary.InvalidateAll(flag);
     }
@@ -334,8 +334,8 @@ internal class 鲴
     internal void InvalidateVolatile()
     {
         MarkDirty();
-        int itemCount = 짯();
-        鲴[] childNodes = GetChildren();
+        int itemCount = GetCount();
+        ChainGroup[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -347,7 +347,7 @@ internal class 鲴
         }
         else if (hasPending)
         {
-            CalcChain[] leafPools = 종();
+            CalcChain[] leafPools = GetChannels();
             int j = 0;
             while (j < itemCount)
             {
@@ -356,7 +356,7 @@ internal class 鲴
             }
         }
         Shadowed.InvalidateAll(false);
-        삾.InvalidateAll(false);
+        Circular.InvalidateAll(false);
         hasPending = false;
     }
 
@@ -369,8 +369,8 @@ internal class 鲴
         {
             return;
         }
-        int itemCount = 짯();
-        鲴[] childNodes = GetChildren();
+        int itemCount = GetCount();
+        ChainGroup[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -382,7 +382,7 @@ internal class 鲴
         }
         else
         {
-            CalcChain[] leafPools = 종();
+            CalcChain[] leafPools = GetChannels();
             int j = 0;
             while (j < itemCount)
             {
@@ -396,8 +396,8 @@ internal class 鲴
     internal void ClearAll()
     {
         MarkDirty();
-        int itemCount = 짯();
-        鲴[] childNodes = GetChildren();
+        int itemCount = GetCount();
+        ChainGroup[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -409,7 +409,7 @@ internal class 鲴
         }
         else
         {
-            CalcChain[] leafPools = 종();
+            CalcChain[] leafPools = GetChannels();
             int j = 0;
             while (j < itemCount)
             {
@@ -419,7 +419,7 @@ internal class 鲴
         }
         Primary.MergeSlots(false);
         Shadowed.MergeSlots(false);
-        삾.MergeSlots(false);
+        Circular.MergeSlots(false);
     }
 
     /// <summary>
@@ -435,7 +435,7 @@ internal class 鲴
     /// <summary>
     /// Shares Count2 with 뽔, so whichever of the two is called last sets it.
     /// </summary>
-    internal void SetChildren(鲴[] childNodes, int itemCount)
+    internal void SetChildren(ChainGroup[] childNodes, int itemCount)
     {
         children = childNodes;
         Count2 = (ushort)itemCount;
@@ -443,8 +443,8 @@ internal class 鲴
 
     internal void ReleaseAll()
     {
-        int itemCount = 짯();
-        鲴[] childNodes = GetChildren();
+        int itemCount = GetCount();
+        ChainGroup[] childNodes = GetChildren();
         if (childNodes != null)
         {
             int i = 0;
@@ -456,7 +456,7 @@ internal class 鲴
         }
         else
         {
-            CalcChain[] leafPools = 종();
+            CalcChain[] leafPools = GetChannels();
             int j = 0;
             while (j < itemCount)
             {
@@ -466,6 +466,6 @@ internal class 鲴
         }
         Primary.Clear();
         Shadowed.Clear();
-        삾.Clear();
+        Circular.Clear();
     }
 }

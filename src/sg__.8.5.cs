@@ -77,7 +77,7 @@ internal partial class 壔
 		/// <summary>The value as 矰 computes it, into the result.</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((CalcValue)result).SetValue(this.EvaluateBeta(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
+			((CalcValue)result).SetValue(this.EvaluateBeta(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].EvaluateNumberOr(ref state, ref DefaultScale) : 1.0));
 		}
 
 		/// <summary>The array form: BETADIST or BETAINV spread over an array argument (CalcFromStack for each place's items).</summary>
@@ -93,11 +93,11 @@ internal partial class 壔
 			result.SetValue(this.EvaluateBeta(ref state, values[index].ToNumber(ref state), values[index + 1].ToNumber(ref state), values[index + 2].ToNumber(ref state), (this.ChildCount() > 3) ? values[index + 3].ToNumber(ref state) : 0.0, (this.ChildCount() > 4 && !(this.GetChild(4) is BlankNode)) ? values[index + 4].ToNumber(ref state) : 1.0));
 		}
 		
-		internal override void 矰(ref CalcEngine.CalcContext state)
+		internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
 			// A missing fourth argument defaults the lower bound to 0, and a missing fifth
 			// argument defaults the upper bound to 1.
-			state.WriteNumber(this.EvaluateBeta(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
+			state.WriteNumber(this.EvaluateBeta(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].EvaluateNumberOr(ref state, ref DefaultScale) : 1.0));
 		}
 	}
 
@@ -114,7 +114,7 @@ internal partial class 壔
 		
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((CalcValue)result).SetValue(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
+			((CalcValue)result).SetValue(鳮(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state)));
 		}
 		
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
@@ -126,12 +126,12 @@ internal partial class 壔
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return 鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state));
+			return 鳮(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state));
 		}
 		
-		internal override void 矰(ref CalcEngine.CalcContext state)
+		internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
-			state.WriteNumber(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
+			state.WriteNumber(鳮(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state)));
 		}
 
 		
@@ -160,7 +160,7 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract class ꝴ : 窤
+	internal abstract class ꝴ : FixedArgumentFunction
 	{
 		protected Formula2 firstOperand;
 		
@@ -266,12 +266,12 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(this.턁(), this.GetFunctionNumber(), first, second, third, fourth, context.욇()));
+			return context.쓹(context.얱().CreateFunction(this.GetCode(), this.GetFunctionNumber(), first, second, third, fourth, context.욇()));
 		}
 		
-		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, PrepareMode context, bool flag = false)
+		internal override Formula2.qw Prepare(ref CalcEngine.CalcContext state, int index, PrepareMode context, bool flag = false)
 		{
-			return (Formula2.GetEvalResult(this.GetFlags()) & (this.firstOperand.枭(ref state, index, context, false) & this.鷝.枭(ref state, index, context, false))) & (this.黌.枭(ref state, index, context, false) & this.龻.枭(ref state, index, context, false));
+			return (Formula2.GetEvalResult(this.GetFlags()) & (this.firstOperand.Prepare(ref state, index, context, false) & this.鷝.Prepare(ref state, index, context, false))) & (this.黌.Prepare(ref state, index, context, false) & this.龻.Prepare(ref state, index, context, false));
 		}
 		
 		// 踿 (V3: flags from the operands at compile): V1's constructor merges them (base(kind, flags, operand flags, count)).
@@ -279,13 +279,13 @@ internal partial class 壔
 		/// <summary>
 		/// The node is pushed, then its operands in reverse order, from fourth to first.
 		/// </summary>
-		internal override void 溿(ref CalcEngine.CalcContext state)
+		internal override void ScheduleEvaluation(ref CalcEngine.CalcContext state)
 		{
 			state.PushToken(this);
-			this.龻.溿(ref state);
-			this.黌.溿(ref state);
-			this.鷝.溿(ref state);
-			this.firstOperand.溿(ref state);
+			this.龻.ScheduleEvaluation(ref state);
+			this.黌.ScheduleEvaluation(ref state);
+			this.鷝.ScheduleEvaluation(ref state);
+			this.firstOperand.ScheduleEvaluation(ref state);
 		}
 		
 		// 鄌 (V3: visit the operands): V1's Formula2 walks the children itself (妉(i)).
@@ -325,7 +325,7 @@ internal partial class 壔
 			return state.Ceiling(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state));
 		}
 		
-		internal override void 矰(ref CalcEngine.CalcContext state)
+		internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
 			state.WriteNumber(state.Ceiling(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
 		}
@@ -373,7 +373,7 @@ internal partial class 壔
 			infoType.MarkText();
 			state.PushSlot();
 			凇 reference = state.ActiveSegment;
-			dji[0].冐(ref state, ref infoType.dnp);
+			dji[0].EvaluateText(ref state, ref infoType.dnp);
 			// With only one argument there is no reference, and EvaluateInfo then reports #N/A.
 			if (this.ChildCount() == 2)
 			{
@@ -694,7 +694,7 @@ internal partial class 壔
 			return state.ChiDist(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state)));
 		}
 		
-		internal override void 矰(ref CalcEngine.CalcContext state)
+		internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
 			state.WriteNumber(state.ChiDist(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
@@ -734,7 +734,7 @@ internal partial class 壔
 			return state.ChiInv(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state)));
 		}
 		
-		internal override void 矰(ref CalcEngine.CalcContext state)
+		internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
 			state.WriteNumber(state.ChiInv(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
@@ -951,7 +951,7 @@ internal partial class 壔
 		
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
 		{
-			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
+			int choice = dji[0].EvaluateIntInRange(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
 				dji[choice].CalcCell(ref state, ref cell, ref slot);
@@ -993,7 +993,7 @@ internal partial class 壔
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
+			int choice = dji[0].EvaluateIntInRange(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
 				return dji[choice].EvaluateNumber(ref state);
@@ -1011,17 +1011,17 @@ internal partial class 壔
 				if (!state.HasError)
 				{
 					state.PopSlot();
-					dji[choice].溿(ref state);
+					dji[choice].ScheduleEvaluation(ref state);
 				}
 			}
 		}
 		
-		internal override void 矰(ref CalcEngine.CalcContext state)
+		internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
-			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
+			int choice = dji[0].EvaluateIntInRange(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
-				dji[choice].矰(ref state);
+				dji[choice].EvaluateIntoCell(ref state);
 			}
 			else
 			{
@@ -1032,13 +1032,13 @@ internal partial class 壔
 		
 		// 踿 (V3: flags from the operands at compile): the constructor computes the same flags.
 		
-		internal override void 溿(ref CalcEngine.CalcContext state)
+		internal override void ScheduleEvaluation(ref CalcEngine.CalcContext state)
 		{
 			state.PushToken(this);
-			dji[0].溿(ref state);
+			dji[0].ScheduleEvaluation(ref state);
 		}
 		
-		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail callback)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail callback)
 		{
 			int count = this.ChildCount();
 			// Each choice records where its end jump sits (V3 kept these on the context's scratch
@@ -1066,7 +1066,7 @@ internal partial class 壔
 				state.emitter.WriteUInt16(2);
 			}
 			state.emitter.WriteUInt16At((state.emitter.뽔() - tableStart), (tableStart + ((count - 1) * 2)));
-			state.emitter.WriteToken(this.똣());
+			state.emitter.WriteToken(this.GetFuncVarCode());
 			state.emitter.WriteByte(count);
 			state.emitter.WriteUInt16(this.蓩());
 			int end = state.emitter.뽔();
@@ -1116,9 +1116,9 @@ internal partial class 壔
 					// V3 asked the chain's current formula for its array-formula node (嶳, V1 忦) and
 					// its range; V1's Formula2 gives the range (嫳) and says what the formula is (屝).
 					Formula2 source = !state.ChainHead.흞() ? state.ChainHead.삾() : null;
-					if (source != null && (source.屝() & Formula2.ArrayFormulaFlags.뽔) != 0)
+					if (source != null && (source.GetArrayFormulaFlags() & Formula2.ArrayFormulaFlags.ArrayFormula) != 0)
 					{
-						range = source.嫳();
+						range = source.GetRange();
 					}
 					else
 					{

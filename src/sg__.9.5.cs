@@ -15,10 +15,10 @@ internal partial class 壔 {
 			if (condition == djr && whenTrue == djs && whenFalse == djt) {
 				return this;
 			}
-			return context.쓹(new IfFunction(턁(), condition, whenTrue, whenFalse));
+			return context.쓹(new IfFunction(GetCode(), condition, whenTrue, whenFalse));
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail) {
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail) {
 			djr.Emit(ref state);
 			state.emitter.WriteToken(儍.쀉.턁);
 			state.emitter.WriteByte((int)儍.뽔.뽔);
@@ -41,7 +41,7 @@ internal partial class 壔 {
 			state.emitter.WriteByte((int)儍.뽔.삾);
 			state.emitter.WriteUInt16(2);
 			int endJump = state.emitter.뽔();
-			state.emitter.WriteToken(this.똣());
+			state.emitter.WriteToken(this.GetFuncVarCode());
 			state.emitter.WriteByte(this.ChildCount());
 			state.emitter.WriteUInt16(this.蓩());
 			int end = state.emitter.뽔();
@@ -98,10 +98,10 @@ internal partial class 壔 {
 		/// guess: the first argument, the array or reference INDEX reads, in at least mode 쀉, the
 		/// others in mode; the answer as ꝴ's 枭 combines its operands'.
 		/// </summary>
-		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, PrepareMode mode, bool isArray = false) {
+		internal override Formula2.qw Prepare(ref CalcEngine.CalcContext state, int index, PrepareMode mode, bool isArray = false) {
 			Formula2.qw result = Formula2.GetEvalResult(this.GetFlags());
 			for (int i = 0; i < this.ChildCount(); i++) {
-				result &= this.dji[i].枭(ref state, index, i == 0 ? MaxOf(PrepareMode.쀉, mode) : mode, false);
+				result &= this.dji[i].Prepare(ref state, index, i == 0 ? MaxOf(PrepareMode.쀉, mode) : mode, false);
 			}
 			return result;
 		}
@@ -176,7 +176,7 @@ internal partial class 壔 {
 			this.dji[0].Calc(ref state, result);
 			result.쟐(ref state);
 			if (this.ChildCount() > 1) {
-				a1Style = this.dji[1].铈(ref state, true);
+				a1Style = this.dji[1].EvaluateBoolOr(ref state, true);
 			}
 			if (state.IsSuccess()) {
 				EvaluateReference(ref state, result, a1Style, false);
@@ -247,11 +247,11 @@ internal partial class 壔 {
 			state.PopSlot();
 		}
 
-		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, PrepareMode mode, bool isArray = false) {
+		internal override Formula2.qw Prepare(ref CalcEngine.CalcContext state, int index, PrepareMode mode, bool isArray = false) {
 			// V3 also marked the chain's current entry as having references known only when it is
 			// calculated (state.ꂪ(state.ecj.cdr)) and called state.ꊈ(); no build shows those members.
 			// The result is a guess: the reference is known only by evaluating (쀉 | 삾).
-			base.枭(ref state, index, mode, false);
+			base.Prepare(ref state, index, mode, false);
 			return Formula2.qw.쀉 | Formula2.qw.삾;
 		}
 
@@ -393,7 +393,7 @@ internal partial class 壔 {
 			state.PushSlot();
 			凇 key = state.ActiveSegment;
 			key.MarkText();
-			djk.冐(ref state, ref key.dnp);
+			djk.EvaluateText(ref state, ref key.dnp);
 			this.ReturnInfo(ref state, key.GetText(), result);
 			state.PopSlot();
 		}
@@ -537,7 +537,7 @@ internal partial class 壔 {
 			return state.Int(djk.EvaluateNumber(ref state));
 		}
 
-		internal override void 矰(ref CalcEngine.CalcContext state) {
+		internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state) {
 			state.WriteNumber(state.Int(djk.EvaluateNumber(ref state)));
 		}
 	}
@@ -565,7 +565,7 @@ internal partial class 壔 {
 			return this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0);
 		}
 
-		internal override void 矰(ref CalcEngine.CalcContext state) {
+		internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state) {
 			state.WriteNumber(this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
 		}
 
@@ -712,7 +712,7 @@ internal partial class 壔 {
 				}
 				index++;
 			}
-			RateSolverState.鳮(ref state, guess, start, false, 0, 0);
+			RateSolverState.Solve(ref state, guess, start, false, 0, 0);
 			state.Stats.SetEvaluations(start);
 			state.Stats.Mode = savedMode;
 			state.Stats.CurrentFunction = savedOwner;
@@ -720,7 +720,7 @@ internal partial class 壔 {
 		}
 
 		internal partial struct RateSolverState {
-			internal static void 鳮(ref CalcEngine.CalcContext state, double guess, int start, bool isDated, int baseDate, int endDate) {
+			internal static void Solve(ref CalcEngine.CalcContext state, double guess, int start, bool isDated, int baseDate, int endDate) {
 				state.Accumulator = 0.0;
 				while (!state.HasError) {
 					double factor = guess + 1.0;
@@ -732,7 +732,7 @@ internal partial class 壔 {
 					if (guess != 0.0) {
 						solver.鷝(ref state, factor, start, ref outcome);
 					}
-					if (outcome.黌) {
+					if (outcome.Found) {
 						state.Accumulator = outcome.dkd - 1.0;
 						if (!(Math.Abs(state.Accumulator) < 2.2250738585072014E-308)) {
 							break;
@@ -772,7 +772,7 @@ internal partial class 壔 {
 						if (magnitude < bestError) {
 							bestError = magnitude;
 							bestRate = rate;
-							outcome.鷝 = value;
+							outcome.SmallestValue = value;
 						}
 						else {
 							stop = settled;
@@ -800,12 +800,12 @@ internal partial class 壔 {
 					if (converged) {
 						double magnitude = Math.Abs(bestRate);
 						if (magnitude > 0.0 && magnitude <= 1.7976931348623157E+308) {
-							outcome.黌 = true;
+							outcome.Found = true;
 							outcome.dkd = bestRate;
 						}
 					}
 				}
-				outcome.龻 = true;
+				outcome.Finished = true;
 			}
 
 			internal void 鳮(ref CalcEngine.CalcContext state, int start, double rate, ref double value, ref double derivative) {
@@ -853,17 +853,17 @@ internal partial class 壔 {
 				}
 				this.guessFactor = rate;
 				double span = this.isDated ? ((double)Math.Max(1, this.endDate - this.baseDate) / 365.0) : ((double)(state.Stats.Evaluations() - start));
-				this.discountFactor = 鳮(span);
-				double value = this.鷝(ref state, rate, start);
+				this.discountFactor = GetLowerBound(span);
+				double value = this.NetPresentValue(ref state, rate, start);
 				if (global::MathUtil.IsNormalOrZero(ref value)) {
 					this.initialSign = Math.Sign(value);
 					if (this.initialSign == 0.0) {
-						outcome.黌 = true;
+						outcome.Found = true;
 						outcome.dkd = rate;
 					}
 					else {
-						this.positiveBracket.黌 = this.negativeBracket.黌 = rate;
-						this.positiveBracket.龻 = this.negativeBracket.龻 = value;
+						this.positiveBracket.Rate = this.negativeBracket.Rate = rate;
+						this.positiveBracket.Value = this.negativeBracket.Value = value;
 						double lower = rate - 1.0;
 						this.currentRate = lower;
 						this.lowerBound = lower;
@@ -876,15 +876,15 @@ internal partial class 壔 {
 						}
 						if (global::MathUtil.IsNormalOrZero(ref total)) {
 							if (total == 0.0) {
-								outcome.黌 = true;
+								outcome.Found = true;
 								outcome.dkd = 1.0;
 							}
 							else {
 								double totalSign = (double)Math.Sign(total);
 								if (this.initialSign != totalSign) {
-									this.positiveBracket.鳮 = 1.0;
-									this.positiveBracket.鷝 = total;
-									this.鳮(ref state, start, ref this.positiveBracket, rate, ref outcome);
+									this.positiveBracket.PreviousRate = 1.0;
+									this.positiveBracket.PreviousValue = total;
+									this.SolveInBracket(ref state, start, ref this.positiveBracket, rate, ref outcome);
 								}
 								else {
 									for (int j = start; j < state.Stats.Evaluations(); j += step) {
@@ -906,16 +906,16 @@ internal partial class 壔 {
 									this.iteration = 1;
 									do
 									{
-										if (this.鳮(ref state, start, ref this.positiveBracket, 1, this.iteration) && this.鳮(ref state, start, ref this.positiveBracket, rate, ref outcome)) {
+										if (this.StepBracket(ref state, start, ref this.positiveBracket, 1, this.iteration) && this.SolveInBracket(ref state, start, ref this.positiveBracket, rate, ref outcome)) {
 											break;
 										}
-										this.鳮();
-										if (this.鳮(ref state, start, ref this.negativeBracket, -1, this.iteration) && this.鳮(ref state, start, ref this.negativeBracket, rate, ref outcome)) {
+										this.WidenStep();
+										if (this.StepBracket(ref state, start, ref this.negativeBracket, -1, this.iteration) && this.SolveInBracket(ref state, start, ref this.negativeBracket, rate, ref outcome)) {
 											break;
 										}
 									}
-									while (!(this.positiveBracket.ꆙ & this.negativeBracket.ꆙ));
-									if (!outcome.黌) {
+									while (!(this.positiveBracket.Done & this.negativeBracket.Done));
+									if (!outcome.Found) {
 										outcome = default(vg);
 										this.鳮(ref state, rate, start, ref outcome);
 									}
@@ -924,13 +924,13 @@ internal partial class 壔 {
 						}
 					}
 				}
-				outcome.龻 = true;
+				outcome.Finished = true;
 			}
 
 			// The bracket search.
 
 			/// <summary>The lowest rate factor worth trying for a span of periods (V2 RateBounds' lower bound).</summary>
-			internal static double 鳮(double periods) {
+			internal static double GetLowerBound(double periods) {
 				double lower = 2.220446049250313E-16;
 				if (periods > 1.0) {
 					lower = Math.Pow(2.220446049250313E-16, 1.0 / periods) * 1.0000000000000007 - 1.0 + 1.0;
@@ -939,7 +939,7 @@ internal partial class 壔 {
 			}
 
 			/// <summary>The net present value of the collected flows at the rate factor.</summary>
-			internal double 鷝(ref CalcEngine.CalcContext state, double rate, int start) {
+			internal double NetPresentValue(ref CalcEngine.CalcContext state, double rate, int start) {
 				double[] data = state.Stats.EvaluationStack();
 				int end = state.Stats.Evaluations();
 				if (this.isDated) {
@@ -964,7 +964,7 @@ internal partial class 壔 {
 			}
 
 			/// <summary>Widens the step: linearly for ten steps, then doubling.</summary>
-			internal void 鳮() {
+			internal void WidenStep() {
 				if (++this.iteration > 11) {
 					this.currentRate *= 2.0;
 				}
@@ -977,54 +977,54 @@ internal partial class 壔 {
 			/// Runs Newton's method from the bracket's end nearer a root, then from the other end when
 			/// that finds no root inside the bracket; true when a root is found.
 			/// </summary>
-			internal bool 鳮(ref CalcEngine.CalcContext state, int start, ref vf bracket, double guess, ref vg outcome) {
-				double rate = bracket.黌;
-				double otherRate = bracket.鳮;
-				if (Math.Abs(bracket.龻) > Math.Abs(bracket.鷝)) {
-					rate = bracket.鳮;
-					otherRate = bracket.黌;
+			internal bool SolveInBracket(ref CalcEngine.CalcContext state, int start, ref vf bracket, double guess, ref vg outcome) {
+				double rate = bracket.Rate;
+				double otherRate = bracket.PreviousRate;
+				if (Math.Abs(bracket.Value) > Math.Abs(bracket.PreviousValue)) {
+					rate = bracket.PreviousRate;
+					otherRate = bracket.Rate;
 				}
 				this.鳮(ref state, rate, start, ref outcome);
-				if (!outcome.黌 || !global::MathUtil.IsBetween(outcome.dkd, rate, otherRate)) {
+				if (!outcome.Found || !global::MathUtil.IsBetween(outcome.dkd, rate, otherRate)) {
 					vg other = default(vg);
 					this.鳮(ref state, otherRate, start, ref other);
 					outcome.TakeCloser(ref other, guess);
 				}
-				return outcome.黌;
+				return outcome.Found;
 			}
 
 			/// <summary>
 			/// Moves one end of the search a step further in direction; true when the value's sign
 			/// changed there (a root lies in the bracket). A side that leaves the valid rates is done.
 			/// </summary>
-			internal bool 鳮(ref CalcEngine.CalcContext state, int start, ref vf bracket, int direction, int step) {
-				if (bracket.ꆙ) {
+			internal bool StepBracket(ref CalcEngine.CalcContext state, int start, ref vf bracket, int direction, int step) {
+				if (bracket.Done) {
 					return false;
 				}
-				bracket.鳮 = bracket.黌;
-				bracket.鷝 = bracket.龻;
+				bracket.PreviousRate = bracket.Rate;
+				bracket.PreviousValue = bracket.Value;
 				double rate = this.guessFactor + this.currentRate * (double)direction - 1.0 + 1.0;
 				if (!global::MathUtil.IsNormalOrZero(ref rate) || rate > 1.0E+07) {
-					bracket.ꆙ = true;
+					bracket.Done = true;
 					return false;
 				}
 				if (rate < this.discountFactor) {
 					if (this.isAmbiguous) {
-						bracket.ꆙ = true;
+						bracket.Done = true;
 						return false;
 					}
 					this.isAmbiguous = true;
 					rate = this.discountFactor;
 				}
-				double value = this.鷝(ref state, rate, start);
+				double value = this.NetPresentValue(ref state, rate, start);
 				if (!global::MathUtil.IsNormalOrZero(ref value)) {
-					bracket.ꆙ = true;
+					bracket.Done = true;
 					return false;
 				}
-				bracket.黌 = rate;
-				bracket.龻 = value;
+				bracket.Rate = rate;
+				bracket.Value = value;
 				if (this.initialSign != (double)Math.Sign(value)) {
-					bracket.ꆙ = true;
+					bracket.Done = true;
 					return true;
 				}
 				return false;
@@ -1032,23 +1032,23 @@ internal partial class 壔 {
 
 			/// <summary>One end of the search: its rate and value, the previous ones, and whether it is done.</summary>
 			internal struct vf {
-				internal double 黌;
-				internal double 龻;
-				internal double 鳮;
-				internal double 鷝;
-				internal bool ꆙ;
+				internal double Rate;
+				internal double Value;
+				internal double PreviousRate;
+				internal double PreviousValue;
+				internal bool Done;
 			}
 
 			/// <summary>A search result: found, the rate, the smallest value seen, finished.</summary>
 			internal struct vg {
-				internal bool 黌;
+				internal bool Found;
 				internal double dkd;
-				internal double 鷝;
-				internal bool 龻;
+				internal double SmallestValue;
+				internal bool Finished;
 
 				/// <summary>Takes other when it found a root and this did not, or its root lies nearer the guess.</summary>
 				internal void TakeCloser(ref vg other, double guess) {
-					if (other.黌 && (!this.黌 || Math.Abs(other.dkd - guess) < Math.Abs(this.dkd - guess))) {
+					if (other.Found && (!this.Found || Math.Abs(other.dkd - guess) < Math.Abs(this.dkd - guess))) {
 						this = other;
 					}
 				}

@@ -243,7 +243,7 @@ internal partial class Worksheet
 			buffer.윛(0);
 			if (asArray)
 			{
-				if (this.GetFormula(book).쵸())
+				if (this.GetFormula(book).IsArrayOrDataTable())
 				{
 					buffer.쀉('{');
 				}
@@ -1201,7 +1201,7 @@ internal partial class Worksheet
 						}
 						guardIndex++;
 					}
-					links[created].퉫().啋();
+					links[created].퉫().AddUse();
 					links[current].쀉(current, first, last);
 					links = book.GetChains();
 					this.NotifyMoved(links, created, current, false, true);

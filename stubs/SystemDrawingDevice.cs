@@ -20,7 +20,7 @@ internal class SystemDrawingDevice : 曽
 		internal override void Render() { }
 	}
 
-	internal SystemDrawingDevice() : base(屢.뽔)
+	internal SystemDrawingDevice() : base(RenderEnvironment.Default)
 	{
 	}
 

@@ -17,9 +17,9 @@ public class CoreBookTests
 	{
 		long cells = 0;
 		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(grid);
-		while (cursor.삾())
+		while (cursor.MoveNext())
 		{
-			cursor.뽔(out GridRect area);
+			cursor.GetCurrent(out GridRect area);
 			cells += area.CellCount;
 		}
 		return cells;
@@ -29,29 +29,29 @@ public class CoreBookTests
 	public void AreaGridRemovingAHoleKeepsTheCellsAroundIt()
 	{
 		AreaGrid grid = new AreaGrid(16383, 1048575);
-		grid.식(0, 0, 4, 4);
-		grid.쀉(1, 1, 2, 2);
+		grid.AddArea(0, 0, 4, 4);
+		grid.RemoveArea(1, 1, 2, 2);
 		Assert.Equal(21, CellCount(grid));
-		Assert.True(grid.쀉(0, 0));
-		Assert.False(grid.쀉(2, 1));
-		Assert.True(grid.쀉(3, 2));
+		Assert.True(grid.Contains(0, 0));
+		Assert.False(grid.Contains(2, 1));
+		Assert.True(grid.Contains(3, 2));
 		GridRect hole = new GridRect(1, 1, 2, 2);
 		GridRect ring = new GridRect(3, 0, 4, 4);
-		Assert.False(grid.뽔(ref hole));
-		Assert.True(grid.뽔(ref ring));
+		Assert.False(grid.ContainsAll(ref hole));
+		Assert.True(grid.ContainsAll(ref ring));
 	}
 
 	[Fact]
 	public void AreaGridCountsOverlapsOnceAndIntersectsAndClipsToTheGrid()
 	{
 		AreaGrid grid = new AreaGrid(16383, 1048575);
-		grid.식(0, 0, 2, 2);
-		grid.식(1, 1, 3, 3);
+		grid.AddArea(0, 0, 2, 2);
+		grid.AddArea(1, 1, 3, 3);
 		Assert.Equal(14, CellCount(grid));
 		AreaGrid other = new AreaGrid(16383, 1048575);
-		other.식(2, 2, 16383, 1048575 + 10);
-		Assert.True(grid.쀉(other));
-		grid.삾(other);
+		other.AddArea(2, 2, 16383, 1048575 + 10);
+		Assert.True(grid.Overlaps(other));
+		grid.IntersectWith(other);
 		Assert.Equal(4, CellCount(grid));
 		Assert.Equal(16382L * 1048574L, CellCount(other));
 	}

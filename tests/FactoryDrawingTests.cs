@@ -271,7 +271,7 @@ public class FactoryDrawingTests
 		printer.Reset();
 		do
 		{
-			starts.Add((((儒)printer).쓼(), ((儒)printer).쑇()));
+			starts.Add((((IWorksheetViewHost)printer).GetTopRow(), ((IWorksheetViewHost)printer).GetLeftColumn()));
 		}
 		while (printer.RenderPage(context, true));
 

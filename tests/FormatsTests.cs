@@ -149,16 +149,16 @@ public class FormatsTests
 	public void ThemeIndexesSwapLightAndDarkPairs()
 	{
 		SpreadsheetGear.Themes.ColorSchemeIndex index = SpreadsheetGear.Themes.ColorSchemeIndex.Text1;
-		ColorSchemeMapper.뽔(ref index);
+		ColorSchemeMapper.SwapLightDark(ref index);
 		Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.Background1, index);
 		index = SpreadsheetGear.Themes.ColorSchemeIndex.Background2;
-		ColorSchemeMapper.뽔(ref index);
+		ColorSchemeMapper.SwapLightDark(ref index);
 		Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.Text2, index);
 		index = SpreadsheetGear.Themes.ColorSchemeIndex.Accent1;
-		ColorSchemeMapper.뽔(ref index);
+		ColorSchemeMapper.SwapLightDark(ref index);
 		Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1, index);
 		Assert.Equal(SpreadsheetGear.Themes.ThemeFont.None, ColorSchemeMapper.ParseFontScheme("none"));
-		Assert.Equal(unchecked((int)0xFF4F81BD), new ColorSchemeMapper().뽔(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1).RGB.ToArgb());
+		Assert.Equal(unchecked((int)0xFF4F81BD), new ColorSchemeMapper().GetColor(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1).RGB.ToArgb());
 	}
 
 	[Fact]

@@ -18,10 +18,10 @@ using SpreadsheetGear;
                 EnsureSingleArea();
 
                 CellRange target = 関.뽔(destination, "destination");
-                PrepareChange(false, false, true, false, 鸞.뽔);
+                PrepareChange(false, false, true, false, SheetProtectionFlags.None);
 
                 bool hasOrigin = origin != null;
-                鸞 prepareKind = 鸞.뽔;
+                SheetProtectionFlags prepareKind = SheetProtectionFlags.None;
 
                 switch (pasteType)
                 {
@@ -44,13 +44,13 @@ using SpreadsheetGear;
                             Recalculate(false);
                         break;
                     case PasteType.ColumnWidths:
-                        prepareKind = 鸞.삾;
+                        prepareKind = SheetProtectionFlags.AllowFormatColumns;
                         break;
                     case PasteType.Formats:
-                        prepareKind = 鸞.쀉;
+                        prepareKind = SheetProtectionFlags.AllowFormatCells;
                         break;
                 }
-                躐 changeKind = 躐.쀉;
+                RangeChangeKind changeKind = RangeChangeKind.Values;
                 worksheet.ckd.쪤();
                 try
                 {
@@ -79,7 +79,7 @@ using SpreadsheetGear;
                                             break;
                                         case PasteType.ColumnWidths:
                                             target.worksheet.CopyColumnInfo(worksheet, area.MinColumn, area.MaxColumn, targetArea.MinColumn, targetArea.MaxColumn);
-                                            changeKind = 躐.쎒;
+                                            changeKind = RangeChangeKind.쎒;
                                             break;
                                         case PasteType.Comments:
                                             target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, false, false, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, true, false, false);
@@ -132,10 +132,10 @@ using SpreadsheetGear;
             internal void CopyArea(int srcFirstRow, int srcFirstCol, int srcLastRow, int srcLastCol, int dstFirstRow, int dstFirstCol, int dstLastRow, int dstLastCol, bool keepSourceRows)
             {
                 EnsureSingleArea();
-                worksheet.PrepareRangeChange(true, false, true, false, 鸞.뽔, srcFirstRow, srcFirstCol, srcLastRow, srcLastCol);
-                worksheet.PrepareRangeChange(true, false, true, true, 鸞.뽔, dstFirstRow, dstFirstCol, dstLastRow, dstLastCol);
+                worksheet.PrepareRangeChange(true, false, true, false, SheetProtectionFlags.None, srcFirstRow, srcFirstCol, srcLastRow, srcLastCol);
+                worksheet.PrepareRangeChange(true, false, true, true, SheetProtectionFlags.None, dstFirstRow, dstFirstCol, dstLastRow, dstLastCol);
 
-                躐 changeKind = 躐.쀉;
+                RangeChangeKind changeKind = RangeChangeKind.Values;
 
                 worksheet.ckd.쪤();
                 try
@@ -257,9 +257,9 @@ using SpreadsheetGear;
                 // With InsertCells only the template rows are prepared here, because the rows
                 // added later are created by the insert itself.
                 if (insertCells)
-                    sheet.PrepareRangeChange(true, false, true, true, 鸞.뽔, firstRow, firstCol, firstRow + headerRows + 1, firstCol + numCols - 1);
+                    sheet.PrepareRangeChange(true, false, true, true, SheetProtectionFlags.None, firstRow, firstCol, firstRow + headerRows + 1, firstCol + numCols - 1);
                 else if (headerRows + numRows >= 1)
-                    sheet.PrepareRangeChange(true, false, true, true, 鸞.뽔, firstRow, firstCol, firstRow + headerRows + numRows - 1, firstCol + numCols - 1);
+                    sheet.PrepareRangeChange(true, false, true, true, SheetProtectionFlags.None, firstRow, firstCol, firstRow + headerRows + numRows - 1, firstCol + numCols - 1);
 
                 for (; ; )
                 {
@@ -289,7 +289,7 @@ using SpreadsheetGear;
                                     sheet.ckd.쪤();
                                     try
                                     {
-                                        躐 changeKind = 躐.뽔;
+                                        RangeChangeKind changeKind = RangeChangeKind.뽔;
                                         sheet.CopyRange(sheet, firstRow, fillCol, firstRow, lastCol, firstRow + 1, fillCol, lastRow - 1, lastCol, false, false, false, true, true, false, false, PasteOperation.None, false, ref changeKind, false, true, true, false, false);
                                     }
                                     finally { sheet.ckd.짯(); }
@@ -374,34 +374,34 @@ using SpreadsheetGear;
             public void Delete()
             {
                 if (area.SpansAllColumns)
-                    DeleteCore(DeleteShiftDirection.Up, area.SpansAllRows ? 鸞.쑇 | 鸞.쓼 : 鸞.쓼);
+                    DeleteCore(DeleteShiftDirection.Up, area.SpansAllRows ? SheetProtectionFlags.AllowDeleteColumns | SheetProtectionFlags.AllowDeleteRows : SheetProtectionFlags.AllowDeleteRows);
                 else if (area.SpansAllRows)
-                    DeleteCore(DeleteShiftDirection.Left, 鸞.쑇);
+                    DeleteCore(DeleteShiftDirection.Left, SheetProtectionFlags.AllowDeleteColumns);
                 else
                     throw new InvalidOperationException("IRange.Delete must be performed on entire rows, entire columns or an entire worksheet.");
             }
 
             public void Delete(DeleteShiftDirection shiftDirection)
             {
-                鸞 prepareKind = 鸞.뽔;
+                SheetProtectionFlags prepareKind = SheetProtectionFlags.None;
                 if (shiftDirection == DeleteShiftDirection.Left)
                 {
                     if (area.SpansAllRows)
-                        prepareKind = 鸞.쑇;
+                        prepareKind = SheetProtectionFlags.AllowDeleteColumns;
                 }
                 else if (area.SpansAllColumns)
-                    prepareKind = 鸞.쓼;
+                    prepareKind = SheetProtectionFlags.AllowDeleteRows;
 
                 DeleteCore(shiftDirection, prepareKind);
             }
 
-            private void DeleteCore(DeleteShiftDirection direction, 鸞 prepareKind)
+            private void DeleteCore(DeleteShiftDirection direction, SheetProtectionFlags prepareKind)
             {
                 CheckAccess();
                 EnsureSingleArea();
                 worksheet.CheckProtection(prepareKind);
                 DeleteCells(direction);
-                OnChanged(躐.삾);
+                OnChanged(RangeChangeKind.삾);
             }
 
             /// <summary>
@@ -535,20 +535,20 @@ using SpreadsheetGear;
                         if (!関.식(firstRow, lastRow))
                         {
                             clearAll = false;
-                            worksheet.PrepareRangeChange(true, false, true, false, 鸞.뽔, firstRow, firstCol, lastRow, 16383);
+                            worksheet.PrepareRangeChange(true, false, true, false, SheetProtectionFlags.None, firstRow, firstCol, lastRow, 16383);
                         }
                         break;
                     case DeleteShiftDirection.Up:
                         if (!関.쎒(firstCol, lastCol))
                         {
                             clearAll = false;
-                            worksheet.PrepareRangeChange(true, false, true, false, 鸞.뽔, firstRow, firstCol, 1048575, lastCol);
+                            worksheet.PrepareRangeChange(true, false, true, false, SheetProtectionFlags.None, firstRow, firstCol, 1048575, lastCol);
                         }
                         break;
                     default:
                         throw new ArgumentOutOfRangeException("Invalid DeleteShiftDirection");
                 }
-                worksheet.PrepareRangeChange(clearAll, false, clearAll, true, 鸞.뽔, firstRow, firstCol, lastRow, lastCol);
+                worksheet.PrepareRangeChange(clearAll, false, clearAll, true, SheetProtectionFlags.None, firstRow, firstCol, lastRow, lastCol);
             }
 
             /// <summary>
@@ -788,10 +788,10 @@ using SpreadsheetGear;
                                     if (kind == CellColumn.CellKind.Formula)
                                     {
                                         壔.Formula2 formula = column.Segments.Storage[segment].GetFormula(column, row);
-                                        isArray = formula.쵸();
+                                        isArray = formula.IsArrayOrDataTable();
                                         if (isArray)
                                         {
-                                            arrayArea = formula.嫳();
+                                            arrayArea = formula.GetRange();
                                             // An array formula is rewritten only from its top-left
                                             // cell, so the other cells of the array don't apply
                                             // the same replacement again.
@@ -1044,13 +1044,13 @@ using SpreadsheetGear;
                 {
                     if (area.SpansAllColumns == false)
                     {
-                        InsertCore(InsertShiftDirection.Right, 鸞.숨);
+                        InsertCore(InsertShiftDirection.Right, SheetProtectionFlags.AllowInsertColumns);
                         return;
                     }
                 }
                 else if (area.SpansAllColumns)
                 {
-                    InsertCore(InsertShiftDirection.Down, 鸞.식);
+                    InsertCore(InsertShiftDirection.Down, SheetProtectionFlags.AllowInsertRows);
                     return;
                 }
                 throw new InvalidOperationException("IRange.Insert must be performed on entire rows or entire columns.");
@@ -1063,14 +1063,14 @@ using SpreadsheetGear;
 
             public void Insert(InsertShiftDirection shiftDirection)
             {
-                鸞 prepareKind = 鸞.뽔;
+                SheetProtectionFlags prepareKind = SheetProtectionFlags.None;
                 if (shiftDirection == InsertShiftDirection.Right)
                 {
                     if (area.SpansAllRows)
-                        prepareKind = 鸞.숨;
+                        prepareKind = SheetProtectionFlags.AllowInsertColumns;
                 }
                 else if (area.SpansAllColumns)
-                    prepareKind = 鸞.식;
+                    prepareKind = SheetProtectionFlags.AllowInsertRows;
 
                 InsertCore(shiftDirection, prepareKind);
             }
@@ -1080,7 +1080,7 @@ using SpreadsheetGear;
             /// checks that the cells pushed past the edge are empty before inserting. The area
             /// field is changed for a while and is always restored in finally.
             /// </summary>
-            private void InsertCore(InsertShiftDirection direction, 鸞 prepareKind)
+            private void InsertCore(InsertShiftDirection direction, SheetProtectionFlags prepareKind)
             {
                 CheckAccess();
                 EnsureSingleArea();
@@ -1127,7 +1127,7 @@ using SpreadsheetGear;
                     if (!fits)
                         throw new InvalidOperationException("Insert would force values beyond worksheet bounds.");
                     worksheet.InsertCells(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, direction);
-                    OnChanged(躐.식);
+                    OnChanged(RangeChangeKind.식);
                 }
                 finally
                 {

@@ -4,7 +4,7 @@ namespace SpreadsheetGear;
 /// A compact cell position made of an int row, a short column, a byte of state flags and the byte
 /// dzg.
 /// </summary>
-internal struct sg_읕
+internal struct CompactCellPosition
 {
    [Flags]
    private enum StateFlags
@@ -19,24 +19,24 @@ internal struct sg_읕
    private short column;
    private byte state;
    internal byte dzg;
-   internal int 뺑()
+   internal int GetPositionHash()
    {
       // Hash of row and column only, for example row 2, column 5 gives 67. Like the equality
       // checks, it ignores state and dzg.
       return row * 31 + column;
    }
 
-   internal bool 븹(ref sg_읕 other)
+   internal bool IsSamePosition(ref CompactCellPosition other)
    {
       return row == other.row && column == other.column;
    }
 
-   internal bool 빏(int otherRow, int otherColumn)
+   internal bool IsAt(int otherRow, int otherColumn)
    {
       return row == otherRow && column == otherColumn;
    }
 
-   internal sg_읕(int row, int column)
+   internal CompactCellPosition(int row, int column)
    {
       this.row = row;
       // The column is truncated to short, so values above 32767 wrap; for example, 40000 becomes
@@ -45,12 +45,12 @@ internal struct sg_읕
       dzg = (state = 0);
    }
 
-   internal int 뺆()
+   internal int GetColumn()
    {
       return column;
    }
 
-   internal void 비(int value)
+   internal void SetColumn(int value)
    {
       column = (short)value;
    }
@@ -123,23 +123,23 @@ internal struct sg_읕
       }
    }
 
-   internal int 빏()
+   internal int GetRow()
    {
       return row;
    }
 
-   internal void 븹(int value)
+   internal void SetRow(int value)
    {
       row = value;
    }
 
-   internal void 비(int rowOffset, int columnOffset)
+   internal void Offset(int rowOffset, int columnOffset)
    {
       row += rowOffset;
       column = (short)(column + columnOffset);
    }
 
-   internal void 븹(int newRow, int newColumn)
+   internal void SetPosition(int newRow, int newColumn)
    {
       row = newRow;
       column = (short)newColumn;

@@ -57,7 +57,7 @@ internal partial class 戅 : ChannelCollection
 		ckf = emptyColumns;
 	}//戅()
 	///<exclude/>
-	internal 戅(坪 sheet, 鲴 parent) : base(sheet.workbookSet, parent, 鵩.삾, 鵩.쀉)
+	internal 戅(坪 sheet, ChainGroup parent) : base(sheet.workbookSet, parent, CalcChainKind.WorksheetDeterminant, CalcChainKind.ColumnDeterminant)
 	{
 		뺑 = new CellColumn(this, 16384);
 		ckb = sheet.workbookSet;
