@@ -11,7 +11,7 @@ internal sealed class AgileEncryptionInfo : XmlPartReader
 	internal AgileEncryption.Parameters KeyData;
 	internal AgileEncryption.Parameters PasswordEncryptor;
 
-	internal AgileEncryptionInfo(Stream stream, XmlReaderSettings settings, 霌 locale)
+	internal AgileEncryptionInfo(Stream stream, XmlReaderSettings settings, WorkbookCulture locale)
 		: base(stream, settings, locale)
 	{
 	}

@@ -61,7 +61,7 @@ internal partial class AreaGrid
 	/// A part that is no reference is passed over. (What workbookSet and flag change is not shown
 	/// by the callers.)
 	/// </summary>
-	internal void ReadSqref(꼖 workbookSet, 霌 locale, string text, ref int row, ref int column, bool flag)
+	internal void ReadSqref(꼖 workbookSet, WorkbookCulture locale, string text, ref int row, ref int column, bool flag)
 	{
 		bool first = true;
 		foreach (string part in text.Split(' '))
@@ -96,7 +96,7 @@ internal partial class AreaGrid
 		firstRow = count != 0 ? areas[0].MinRow : 0;
 		firstColumn = count != 0 ? areas[0].MinColumn : 0;
 		꼖 formatter = writer.GetPackageWriter().WorkbookSet;
-		formatter.addressBuffer.윛(0);
+		formatter.addressBuffer.Resize(0);
 		for (int i = 0; i < count; i++)
 		{
 			if (i != 0)
@@ -105,6 +105,6 @@ internal partial class AreaGrid
 			}
 			formatter.AppendRangeAddress(areas[i].MinRow, areas[i].MinColumn, areas[i].MaxRow, areas[i].MaxColumn, 0, 0, false, false, false, false, false, true, SpreadsheetGear.ReferenceStyle.A1, ref formatter.addressBuffer);
 		}
-		formatter.addressBuffer.뽔(writer.GetXmlWriter());
+		formatter.addressBuffer.WriteTo(writer.GetXmlWriter());
 	}
 }

@@ -207,9 +207,9 @@ internal class ArrayUtil
         Buffer.BlockCopy(source, sourceIndex * blockSize, destination, destinationIndex * blockSize, length * blockSize);
     }
 
-    internal static int LowerBound(咖<double> list, double value)
+    internal static int LowerBound(FastList<double> list, double value)
     {
-        return ArrayUtil.LowerBound(list.쑇(), value, 0, list.쓼() - 1);
+        return ArrayUtil.LowerBound(list.GetItems(), value, 0, list.GetCount() - 1);
     }
 
     /// <summary>

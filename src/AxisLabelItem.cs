@@ -13,19 +13,19 @@ internal abstract partial class AxisLayout
             {
                 private readonly AxisLayout owner;
 
-                private readonly 咖<AxisLabelLine> lines;
+                private readonly FastList<AxisLabelLine> lines;
 
                 private 헹 bounds;
 
                 internal AxisLabelLineCollection(AxisLayout A_0)
                 {
                     owner = A_0;
-                    lines = new 咖<AxisLabelLine>();
+                    lines = new FastList<AxisLabelLine>();
                 }
 
                 internal AxisLabelLine GetItem(int A_0)
                 {
-                    return lines.셳(A_0);
+                    return lines.GetItem(A_0);
                 }
 
                 internal AxisLayout GetOwner()
@@ -35,12 +35,12 @@ internal abstract partial class AxisLayout
 
                 internal int GetCount()
                 {
-                    return lines.쓼();
+                    return lines.GetCount();
                 }
 
                 internal AxisLabelLine GetFirst()
                 {
-                    return lines.셳(0);
+                    return lines.GetItem(0);
                 }
 
                 internal bool HasLines()
@@ -54,17 +54,17 @@ internal abstract partial class AxisLayout
                 internal int GetTotalThickness()
                 {
                     int total = 0;
-                    int count = lines.쓼();
+                    int count = lines.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        total += lines.셳(i).GetThickness();
+                        total += lines.GetItem(i).GetThickness();
                     }
                     return total;
                 }
 
                 internal void Clear()
                 {
-                    lines.식();
+                    lines.RemoveAll();
                 }
 
                 /// <summary>
@@ -74,10 +74,10 @@ internal abstract partial class AxisLayout
                 internal void ComputeBounds(ChartRenderState A_0)
                 {
                     bounds = 헹.fvz;
-                    int count = lines.쓼();
+                    int count = lines.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        AxisLabelLine line = lines.셳(i);
+                        AxisLabelLine line = lines.GetItem(i);
                         line.ComputeBounds(A_0);
                         if (i == 0)
                         {
@@ -92,10 +92,10 @@ internal abstract partial class AxisLayout
 
                 internal void Draw(ChartRenderState A_0)
                 {
-                    int count = lines.쓼();
+                    int count = lines.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        lines.셳(i).Draw(A_0);
+                        lines.GetItem(i).Draw(A_0);
                     }
                 }
 
@@ -107,16 +107,16 @@ internal abstract partial class AxisLayout
                 {
                     if (A_0 < GetCount())
                     {
-                        lines.뽔(A_0, GetCount() - A_0);
-                        lines.뽔();
+                        lines.RemoveRange(A_0, GetCount() - A_0);
+                        lines.TrimExcess();
                         return;
                     }
                     if (GetCount() < A_0)
                     {
-                        lines.쀉(A_0);
+                        lines.EnsureCapacity(A_0);
                         while (GetCount() < A_0)
                         {
-                            lines.식(new AxisLabelLine(this));
+                            lines.Add(new AxisLabelLine(this));
                         }
                     }
                 }
@@ -124,7 +124,7 @@ internal abstract partial class AxisLayout
 
             private readonly AxisLabelLineCollection owner;
 
-            private readonly 咖<AxisLabelItem> items;
+            private readonly FastList<AxisLabelItem> items;
 
             private int maxWidth;
 
@@ -141,12 +141,12 @@ internal abstract partial class AxisLayout
             internal AxisLabelLine(AxisLabelLineCollection A_0)
             {
                 owner = A_0;
-                items = new 咖<AxisLabelItem>();
+                items = new FastList<AxisLabelItem>();
             }
 
             internal AxisLabelItem GetItem(int A_0)
             {
-                return items.셳(A_0);
+                return items.GetItem(A_0);
             }
 
             internal AxisLayout GetOwner()
@@ -156,7 +156,7 @@ internal abstract partial class AxisLayout
 
             internal int GetCount()
             {
-                return items.쓼();
+                return items.GetCount();
             }
 
             internal AxisLabelItem GetFirst()
@@ -165,7 +165,7 @@ internal abstract partial class AxisLayout
                 {
                     return null;
                 }
-                return items.셳(0);
+                return items.GetItem(0);
             }
 
             internal int GetFirstHeight()
@@ -194,7 +194,7 @@ internal abstract partial class AxisLayout
                 {
                     return null;
                 }
-                return items.셳(GetCount() - 1);
+                return items.GetItem(GetCount() - 1);
             }
 
             internal int GetLastHeight()
@@ -262,10 +262,10 @@ internal abstract partial class AxisLayout
 
             internal void Draw(ChartRenderState A_0)
             {
-                int count = items.쓼();
+                int count = items.GetCount();
                 for (int i = 0; i < count; i++)
                 {
-                    items.셳(i).Paint(A_0);
+                    items.GetItem(i).Paint(A_0);
                 }
             }
 
@@ -273,15 +273,15 @@ internal abstract partial class AxisLayout
             {
                 if (A_0 < GetCount())
                 {
-                    items.뽔(A_0, GetCount() - A_0);
+                    items.RemoveRange(A_0, GetCount() - A_0);
                     return;
                 }
                 if (GetCount() < A_0)
                 {
-                    items.쀉(A_0);
+                    items.EnsureCapacity(A_0);
                     while (GetCount() < A_0)
                     {
-                        items.식(new AxisLabelItem(this));
+                        items.Add(new AxisLabelItem(this));
                     }
                 }
             }
@@ -294,7 +294,7 @@ internal abstract partial class AxisLayout
             line = A_0;
         }
 
-        internal override UIElementKind 숨()
+        internal override UIElementKind GetElementKind()
         {
             return UIElementKind.LegendAndAxisLabels;
         }

@@ -342,21 +342,21 @@ internal abstract partial class AxisLayout
     {
         switch (A_1)
         {
-        case AxisStyleOptions.삾:
+        case AxisStyleOptions.MeasureLabels:
             labelMetrics.Measure(A_0, GetAxis(), IsVertical(), LabelsOnFarSide());
             scale.RunPhase(A_0, 㛩.쀉);
             break;
-        case AxisStyleOptions.쎒:
+        case AxisStyleOptions.ArrangeTitle:
             if (HasTitle())
             {
-                GetTitleLayout().Arrange(A_0, れ.쀉);
+                GetTitleLayout().Arrange(A_0, AxisTitleLayoutStep.Measure);
             }
             break;
         // Both stages run the same fitting loop. IsScaleStage lets only one of them act: the log
         // stage for log axes and the other stage for everything else. This lets log axes settle at
         // a different point in the pipeline.
-        case AxisStyleOptions.식:
-        case AxisStyleOptions.숨:
+        case AxisStyleOptions.FitLogLabels:
+        case AxisStyleOptions.FitLabels:
             if (IsScaleStage(A_1))
             {
                 // The first adjust call resets the ticks. The loop then re-lays out the labels
@@ -371,12 +371,12 @@ internal abstract partial class AxisLayout
                 }
             }
             break;
-        case AxisStyleOptions.셳:
+        case AxisStyleOptions.PlaceTicksAndLabels:
             scale.RunPhase(A_0, 㛩.뽔);
             labelLines.ComputeBounds(A_0);
             if (HasTitle())
             {
-                GetTitleLayout().Arrange(A_0, れ.뽔);
+                GetTitleLayout().Arrange(A_0, AxisTitleLayoutStep.Place);
             }
             // The measured font is cleared once placement is done, so no later pass uses a stale
             // font.
@@ -709,8 +709,8 @@ internal abstract partial class AxisLayout
     {
         return A_0 switch
         {
-            AxisStyleOptions.숨 => !IsLogAxis(),
-            AxisStyleOptions.식 => IsLogAxis(),
+            AxisStyleOptions.FitLabels => !IsLogAxis(),
+            AxisStyleOptions.FitLogLabels => IsLogAxis(),
             _ => false,
         };
     }

@@ -537,7 +537,7 @@ internal abstract partial class AxisLayout
             /// </summary>
             internal class DateScale : AxisScaleBase
             {
-                private readonly 咖<壔.CalcValue> dateValues;
+                private readonly FastList<壔.CalcValue> dateValues;
 
                 private DateAxisScale dateRange;
 
@@ -556,7 +556,7 @@ internal abstract partial class AxisLayout
                 internal DateScale(AxisLayout A_0)
                     : base(A_0)
                 {
-                    dateValues = new 咖<壔.CalcValue>();
+                    dateValues = new FastList<壔.CalcValue>();
                 }
 
                 protected override int GetBaseItemCount()
@@ -566,7 +566,7 @@ internal abstract partial class AxisLayout
 
                 protected override int GetTickValueCount()
                 {
-                    return dateValues.쓼();
+                    return dateValues.GetCount();
                 }
 
                 /// <summary>
@@ -635,7 +635,7 @@ internal abstract partial class AxisLayout
                         // dates, so AdjustTickCount always rebuilds them.
                         step = 1;
                         stepUnit = GetBaseUnit();
-                        dateValues.식();
+                        dateValues.RemoveAll();
                     }
                     return base.AdjustForLabels(A_0, A_1);
                 }
@@ -674,12 +674,12 @@ internal abstract partial class AxisLayout
 
                 internal override double GetItemValue(int A_0)
                 {
-                    return ToDateIndex(dateValues.셳(A_0).GetNumber());
+                    return ToDateIndex(dateValues.GetItem(A_0).GetNumber());
                 }
 
                 protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
                 {
-                    A_2 = dateValues.셳(A_1);
+                    A_2 = dateValues.GetItem(A_1);
                     A_3 = labelFormat;
                 }
 
@@ -733,9 +733,9 @@ internal abstract partial class AxisLayout
         /// </summary>
         internal abstract class NumericScaleBase : AxisScale
         {
-            private readonly 咖<壔.CalcValue> tickValues;
+            private readonly FastList<壔.CalcValue> tickValues;
 
-            private readonly 咖<double> minorValues;
+            private readonly FastList<double> minorValues;
 
             private AxisSetKind chartKind;
 
@@ -782,18 +782,18 @@ internal abstract partial class AxisLayout
             internal NumericScaleBase(AxisLayout A_0)
                 : base(A_0)
             {
-                tickValues = new 咖<壔.CalcValue>();
-                minorValues = new 咖<double>();
+                tickValues = new FastList<壔.CalcValue>();
+                minorValues = new FastList<double>();
             }
 
             protected override int GetExtraTicks()
             {
-                return minorValues.쓼();
+                return minorValues.GetCount();
             }
 
             protected override int GetItemCount()
             {
-                return tickValues.쓼();
+                return tickValues.GetCount();
             }
 
             internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
@@ -914,7 +914,7 @@ internal abstract partial class AxisLayout
 
             internal override double GetMinorValue(int A_0)
             {
-                return minorValues.셳(A_0);
+                return minorValues.GetItem(A_0);
             }
 
             internal override double ValueToCenterFraction(double A_0)
@@ -934,7 +934,7 @@ internal abstract partial class AxisLayout
 
             internal override double GetItemValue(int A_0)
             {
-                return tickValues.셳(A_0).GetNumber();
+                return tickValues.GetItem(A_0).GetNumber();
             }
 
             internal override void ClampScaleRange(ref double A_0, ref double A_1)
@@ -968,7 +968,7 @@ internal abstract partial class AxisLayout
 
             protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
             {
-                A_2 = tickValues.셳(A_1);
+                A_2 = tickValues.GetItem(A_1);
                 A_3 = labelFormat;
             }
 
@@ -1027,12 +1027,12 @@ internal abstract partial class AxisLayout
             {
                 壔.CalcValue value = new 壔.CalcValue(false);
                 value.SetValue(A_0);
-                tickValues.식(value);
+                tickValues.Add(value);
             }
 
             private void AddMinorValue(double A_0)
             {
-                minorValues.식(A_0);
+                minorValues.Add(A_0);
             }
 
             /// <summary>
@@ -1072,12 +1072,12 @@ internal abstract partial class AxisLayout
 
             private void ClearTickValues()
             {
-                tickValues.식();
+                tickValues.RemoveAll();
             }
 
             private void ClearMinorValues()
             {
-                minorValues.식();
+                minorValues.RemoveAll();
             }
 
             /// <summary>
@@ -1614,15 +1614,15 @@ internal abstract partial class AxisLayout
                     ClearMinorValues();
                     if (GetOwner().HasMinorTicks() || GetOwner().HasMinorGridlines())
                     {
-                        int lastIndex = tickValues.쓼() - 1;
+                        int lastIndex = tickValues.GetCount() - 1;
                         double minorSize = FromScaleValue(scaleMinor);
                         double majorSize = FromScaleValue(scaleMajor);
                         double step = global::MathUtil.Normalize(minorSize / majorSize);
                         for (int i = 0; i < lastIndex; i++)
                         {
-                            double tick = tickValues.셳(i).GetNumber();
-                            int minorCount = minorValues.쓼();
-                            double start = ((minorCount > 0) ? minorValues.셳(minorCount - 1) : tick);
+                            double tick = tickValues.GetItem(i).GetNumber();
+                            int minorCount = minorValues.GetCount();
+                            double start = ((minorCount > 0) ? minorValues.GetItem(minorCount - 1) : tick);
                             int steps = (int)logBase;
                             for (int j = 1; j <= steps; j++)
                             {
@@ -2147,43 +2147,43 @@ internal abstract partial class AxisLayout
     {
         internal class AxisTickLayoutCollection
         {
-            private 咖<AxisTickLayout> items;
+            private FastList<AxisTickLayout> items;
 
             internal AxisTickLayoutCollection()
             {
-                items = new 咖<AxisTickLayout>();
+                items = new FastList<AxisTickLayout>();
             }
 
             internal AxisTickLayout GetItem(int A_0)
             {
-                return items.셳(A_0);
+                return items.GetItem(A_0);
             }
 
             internal int GetCount()
             {
-                return items.쓼();
+                return items.GetCount();
             }
 
             internal AxisTickLayout Add()
             {
                 AxisTickLayout item = new AxisTickLayout();
-                items.식(item);
+                items.Add(item);
                 return item;
             }
 
             internal void Clear()
             {
-                items.식();
+                items.RemoveAll();
             }
 
             internal void DrawAxisLines(RenderContext A_0, RenderPen A_1)
             {
                 if (A_1 != null)
                 {
-                    int count = items.쓼();
+                    int count = items.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        items.셳(i).DrawAxisLine(A_0, A_1);
+                        items.GetItem(i).DrawAxisLine(A_0, A_1);
                     }
                 }
             }
@@ -2192,10 +2192,10 @@ internal abstract partial class AxisLayout
             {
                 if (A_1 != null)
                 {
-                    int count = items.쓼();
+                    int count = items.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        items.셳(i).DrawMajorGridlines(A_0, A_1);
+                        items.GetItem(i).DrawMajorGridlines(A_0, A_1);
                     }
                 }
             }
@@ -2204,10 +2204,10 @@ internal abstract partial class AxisLayout
             {
                 if (A_1 != null)
                 {
-                    int count = items.쓼();
+                    int count = items.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        items.셳(i).DrawMinorGridlines(A_0, A_1);
+                        items.GetItem(i).DrawMinorGridlines(A_0, A_1);
                     }
                 }
             }
@@ -2215,7 +2215,7 @@ internal abstract partial class AxisLayout
             internal void Reset(int A_0)
             {
                 Clear();
-                items.쀉(A_0);
+                items.EnsureCapacity(A_0);
             }
         }
 
@@ -2340,7 +2340,7 @@ internal abstract partial class AxisLayout
             owner = A_0;
         }
 
-        internal override UIElementKind 숨()
+        internal override UIElementKind GetElementKind()
         {
             return UIElementKind.AxisTitle;
         }
@@ -2352,7 +2352,7 @@ internal abstract partial class AxisLayout
         internal void ReserveSpace(ChartRenderState A_0)
         {
             ChartAxis.AxisTitleElement title = GetTitle();
-            title.윛().CheckLayout();
+            title.GetLayout().CheckLayout();
             if (!title.IncludeInLayout)
             {
                 return;
@@ -2382,18 +2382,18 @@ internal abstract partial class AxisLayout
             }
         }
 
-        internal void Arrange(ChartRenderState A_0, れ A_1)
+        internal void Arrange(ChartRenderState A_0, AxisTitleLayoutStep A_1)
         {
             switch (A_1)
             {
-            case れ.뽔:
+            case AxisTitleLayoutStep.Place:
             {
                 ChartRenderer renderer = GetRenderer();
                 ChartFrame context = GetChartContext();
                 헹 tickBounds = A_0.ChartBounds;
                 헹 plotBounds = A_0.PlotBounds;
                 ChartAxis.AxisTitleElement title = GetTitle();
-                ElementLayout layout = title.윛();
+                ElementLayout layout = title.GetLayout();
                 layout.CheckLayout();
                 float width = 삾();
                 float height = 짯();
@@ -2470,7 +2470,7 @@ internal abstract partial class AxisLayout
                 뽔(헹.뽔(rect));
                 break;
             }
-            case れ.쀉:
+            case AxisTitleLayoutStep.Measure:
             {
                 RenderContext context = A_0.Renderer;
                 ScanContext style = A_0.Target;
@@ -2479,7 +2479,7 @@ internal abstract partial class AxisLayout
                 bool vertical = IsVertical();
                 int maxWidth = A_0.GetMaxWidth(vertical);
                 int maxHeight = A_0.GetMaxHeight(vertical);
-                SpreadsheetGear.Shapes.ITextFrame textFrame = ((龍)title).쀉();
+                SpreadsheetGear.Shapes.ITextFrame textFrame = ((ChartTextLabel)title).CreateTextFrame();
                 Init(context, style, textFrame, orientation, (float)maxWidth, (float)maxHeight, TextFormatFlags.WordWrap);
                 break;
             }

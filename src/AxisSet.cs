@@ -9,11 +9,11 @@ internal class AxisSet {
 	internal class AxisCollection {
 		private readonly ChartFrame owner;
 
-		private readonly 咖<AxisSet> sets;
+		private readonly FastList<AxisSet> sets;
 
 		internal AxisCollection(ChartFrame owner) {
 			this.owner = owner;
-			sets = new 咖<AxisSet>();
+			sets = new FastList<AxisSet>();
 		}
 
 		/// <summary>
@@ -21,8 +21,8 @@ internal class AxisSet {
 		/// here.
 		/// </summary>
 		internal AxisSet Item(int index) {
-			if (index < sets.쓼()) {
-				return sets.셳(index);
+			if (index < sets.GetCount()) {
+				return sets.GetItem(index);
 			}
 			return null;
 		}
@@ -36,7 +36,7 @@ internal class AxisSet {
 		}
 
 		internal int Count() {
-			return sets.쓼();
+			return sets.GetCount();
 		}
 
 		internal ChartFrame Owner() {
@@ -45,10 +45,10 @@ internal class AxisSet {
 
 		internal void Draw(ChartRenderState painter, ChartPart part) {
 			painter.Part = part;
-			int count = sets.쓼();
+			int count = sets.GetCount();
 			int index = 0;
 			while (index < count) {
-				sets.셳(index).RenderForPart(painter);
+				sets.GetItem(index).RenderForPart(painter);
 				index++;
 			}
 		}
@@ -57,27 +57,27 @@ internal class AxisSet {
 		/// Clears first, so the collection is empty whenever the chart's type state check fails.
 		/// </summary>
 		internal void Rebuild(SpreadsheetGear.Charts.IAxes axes) {
-			sets.식();
+			sets.RemoveAll();
 			if (ChartImpl().GetTypeState().HasAxes()) {
-				咖<ChartAxisGroup> groups = ((ChartAxisGroup.AxisGroups)axes).GetGroups();
-				int count = groups.쓼();
+				FastList<ChartAxisGroup> groups = ((ChartAxisGroup.AxisGroups)axes).GetGroups();
+				int count = groups.GetCount();
 				int index = 0;
 				while (index < count) {
-					ChartAxisGroup group = groups.셳(index);
+					ChartAxisGroup group = groups.GetItem(index);
 					ChartGroup info = group.GetChartGroup();
 					// Only groups whose info is present and passes its check get a set.
 					if (info != null && info.SupportsEffects()) {
 						AxisSet set = new AxisSet(this);
 						set.Initialize(group);
-						sets.식(set);
+						sets.Add(set);
 					}
 					index++;
 				}
 				// Layout is finished only after every set exists, so an axis can reach a sibling
 				// set through GetAxis during this step.
 				int i = 0;
-				while (i < sets.쓼()) {
-					sets.셳(i).FinishLayout();
+				while (i < sets.GetCount()) {
+					sets.GetItem(i).FinishLayout();
 					i++;
 				}
 			}
@@ -85,20 +85,20 @@ internal class AxisSet {
 
 		internal void Draw(ChartRenderState painter, AxisStyleOptions options) {
 			painter.AxisStyle = options;
-			int count = sets.쓼();
+			int count = sets.GetCount();
 			int index = 0;
 			while (index < count) {
-				sets.셳(index).RenderForAxisStyle(painter);
+				sets.GetItem(index).RenderForAxisStyle(painter);
 				index++;
 			}
 		}
 
 		internal void Draw(ChartRenderState painter, LegendStyleOptions options) {
 			painter.LegendStyle = options;
-			int count = sets.쓼();
+			int count = sets.GetCount();
 			int index = 0;
 			while (index < count) {
-				sets.셳(index).RenderForLegendStyle(painter);
+				sets.GetItem(index).RenderForLegendStyle(painter);
 				index++;
 			}
 		}

@@ -405,7 +405,7 @@ internal class BiffRecordStream : BiffStreamBase
 				// trimmed, and count is updated to the number of runs kept.
 				if ((object)font != (object)previous)
 				{
-					runs[used++].뽔(runPosition, font);
+					runs[used++].Set(runPosition, font);
 					previous = font;
 				}
 			}
@@ -437,38 +437,38 @@ internal class BiffRecordStream : BiffStreamBase
 		}
 	}
 
-	internal 毫 ReadRgbColor()
+	internal ColorSpec ReadRgbColor()
 	{
 		int value = base.ReadInt32();
 		// The value is laid out as 0x00RRGGBB. For example, 0x00FF8000 gives red 255, green 128,
 		// blue 0.
-		return 毫.뽔(value >> 16 & 255, value >> 8 & 255, value & 255);
+		return ColorSpec.FromRgb(value >> 16 & 255, value >> 8 & 255, value & 255);
 	}
 
-	internal 毫 ReadFullColor()
+	internal ColorSpec ReadFullColor()
 	{
-		毫.ColorKind kind = (毫.ColorKind)(byte)base.ReadUInt16();
+		ColorSpec.ColorKind kind = (ColorSpec.ColorKind)(byte)base.ReadUInt16();
 		int tint = base.ReadInt16();
 		int value = base.ReadInt32();
 		// The trailing 8 bytes of the colour structure are consumed but not used.
 		Skip(8);
 		switch (kind)
 		{
-			case 毫.ColorKind.뽔:
-				return 毫.eef;
-			case 毫.ColorKind.쀉:
-				return 毫.삾(value);
-			case 毫.ColorKind.삾:
+			case ColorSpec.ColorKind.Automatic:
+				return ColorSpec.eef;
+			case ColorSpec.ColorKind.Indexed:
+				return ColorSpec.FromPaletteIndex(value);
+			case ColorSpec.ColorKind.Rgb:
 				// Here the byte order is reversed, with red in the low byte. For example,
 				// 0x000080FF gives red 255, green 128, blue 0.
-				return 毫.뽔(value & 255, value >> 8 & 255, value >> 16 & 255);
-			case 毫.ColorKind.셳:
+				return ColorSpec.FromRgb(value & 255, value >> 8 & 255, value >> 16 & 255);
+			case ColorSpec.ColorKind.Theme:
 				SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex = (SpreadsheetGear.Themes.ColorSchemeIndex)value;
 				ColorSchemeMapper.SwapLightDark(ref schemeIndex);
-				return 毫.뽔(schemeIndex, tint);
+				return ColorSpec.FromTheme(schemeIndex, tint);
 			default:
 				OnCorruptData();
-				return 毫.eef;
+				return ColorSpec.eef;
 		}
 	}
 

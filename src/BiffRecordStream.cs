@@ -385,7 +385,7 @@ internal abstract class BiffStreamBase {
 			return "";
 		}
 		char c = (char)this.ReadByte();
-		TextBuilder.쀉(c);
+		TextBuilder.SetText(c);
 		while ((length = length - 1) != 0) {
 			c = (char)this.ReadByte();
 			TextBuilder.삾(c);
@@ -397,7 +397,7 @@ internal abstract class BiffStreamBase {
 	/// the stream stays positioned after the full field.
 	/// </summary>
 	internal string ReadUnicodeString(int length) {
-		TextBuilder.윛(0);
+		TextBuilder.Resize(0);
 		while (length != 0) {
 			length--;
 			char c = this.ReadChar();

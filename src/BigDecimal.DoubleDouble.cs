@@ -9,7 +9,7 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 		this = default(BigDecimal<TDigit>);
 		BigDecimal<TDigit> low = Exact(value.GetLow());
 		this = Exact(value.GetHigh());
-		뽔(ref low, true);
+		AlignExponents(ref low, true);
 		mantissa = (negative ? -mantissa : mantissa) + (low.negative ? -low.mantissa : low.mantissa);
 		negative = mantissa.Sign < 0;
 		mantissa = BigInteger.Abs(mantissa);
@@ -47,7 +47,7 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 		string text = digits.Length > 1 ? digits.Substring(0, 1) + "." + digits.Substring(1) : digits;
 		if (!mantissa.IsZero)
 		{
-			text += "E" + (톶() >= 0 ? "+" : "") + 톶().ToString(CultureInfo.InvariantCulture);
+			text += "E" + (GetLeadingDigitExponent() >= 0 ? "+" : "") + GetLeadingDigitExponent().ToString(CultureInfo.InvariantCulture);
 		}
 		return negative ? "-" + text : text;
 	}

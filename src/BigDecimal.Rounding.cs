@@ -6,13 +6,13 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 	/// Rounds the value in place to digits significant digits in the given mode (None leaves it
 	/// as it is); the sign decides the direction of Floor and Ceiling.
 	/// </summary>
-	internal void 뽔(int digits, MathUtil.RoundingMode mode)
+	internal void RoundToSignificantDigits(int digits, MathUtil.RoundingMode mode)
 	{
 		if (mantissa.IsZero || mode == MathUtil.RoundingMode.None)
 		{
 			return;
 		}
-		int shift = exponent + digits - 1 - 톶();
+		int shift = exponent + digits - 1 - GetLeadingDigitExponent();
 		if (shift >= 0)
 		{
 			return;

@@ -72,7 +72,7 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 	}
 
 	/// <summary>The decimal of a double, rounded to 15 significant digits.</summary>
-	internal static void 뽔(double value, out BigDecimal<TDigit> result)
+	internal static void FromDouble(double value, out BigDecimal<TDigit> result)
 	{
 		result = new BigDecimal<TDigit>(value, true);
 	}
@@ -149,13 +149,13 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 	}
 
 	/// <summary>Sets the sign: positive or negative.</summary>
-	internal void 뽔(bool positive)
+	internal void SetSign(bool positive)
 	{
 		negative = !positive;
 	}
 
 	/// <summary>Rounds to a whole number, halves away from zero.</summary>
-	internal void 윛()
+	internal void RoundToInteger()
 	{
 		mantissa = Round(0);
 		exponent = 0;
@@ -166,7 +166,7 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 	/// Brings both numbers to the smaller of their two powers of ten, so that their mantissas
 	/// (헴) compare as the numbers' magnitudes do.
 	/// </summary>
-	internal void 뽔(ref BigDecimal<TDigit> other, bool exact)
+	internal void AlignExponents(ref BigDecimal<TDigit> other, bool exact)
 	{
 		if (mantissa.IsZero)
 		{
@@ -189,7 +189,7 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 	}
 
 	/// <summary>The mantissa: the magnitude over ten to the power of the exponent.</summary>
-	internal BigInteger 헴()
+	internal BigInteger GetMantissa()
 	{
 		return mantissa;
 	}
@@ -205,13 +205,13 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 	}
 
 	/// <summary>Whether the value is zero.</summary>
-	internal bool 큌()
+	internal bool IsZero()
 	{
 		return mantissa.IsZero;
 	}
 
 	/// <summary>Whether the value is above zero.</summary>
-	internal bool 컢()
+	internal bool IsPositive()
 	{
 		if (!negative)
 		{
@@ -223,7 +223,7 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 	/// <summary>
 	/// The power of ten of the first significant digit: 2 for 123.4, -3 for 0.00123; 0 for zero.
 	/// </summary>
-	internal int 톶()
+	internal int GetLeadingDigitExponent()
 	{
 		if (mantissa.IsZero)
 		{

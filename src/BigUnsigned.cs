@@ -1247,7 +1247,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             for (int i = 0; i < this.Count; i++)
             {
-                hash = 繍.뽔(hash, words[i].GetHashCode());
+                hash = HashHelper.Combine(hash, words[i].GetHashCode());
             }
         }
         return hash;

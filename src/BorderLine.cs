@@ -4,7 +4,7 @@ internal struct BorderLine
 {
     private byte style;
 
-    private 毫 color;
+    private ColorSpec color;
 
     /// <summary>
     /// This table ranks the byte style codes 0 to 15, and a higher rank wins where cells meet.
@@ -30,18 +30,18 @@ internal struct BorderLine
         2
     };
 
-    internal static readonly BorderLine Empty = new BorderLine(BorderLineStyle.None, 毫.eeg);
+    internal static readonly BorderLine Empty = new BorderLine(BorderLineStyle.None, ColorSpec.eeg);
 
     public override int GetHashCode()
     {
-        return 繍.뽔((int)style, color.GetHashCode());
+        return HashHelper.Combine((int)style, color.GetHashCode());
     }
 
     internal bool IsSameAs(ref BorderLine other)
     {
         if (style == other.style)
         {
-            return 毫.쀉(color, other.color);
+            return ColorSpec.AreEqual(color, other.color);
         }
         return false;
     }
@@ -62,10 +62,10 @@ internal struct BorderLine
     internal BorderLine(BorderLineStyle lineStyle, int colorIndex)
     {
         style = (byte)lineStyle;
-        color = 毫.삾(colorIndex);
+        color = ColorSpec.FromPaletteIndex(colorIndex);
     }
 
-    internal BorderLine(BorderLineStyle lineStyle, 毫 lineColor)
+    internal BorderLine(BorderLineStyle lineStyle, ColorSpec lineColor)
     {
         style = (byte)lineStyle;
         color = lineColor;
@@ -83,7 +83,7 @@ internal struct BorderLine
         }
     }
 
-    internal 毫 LineColor
+    internal ColorSpec LineColor
     {
         get
         {
@@ -103,14 +103,14 @@ internal struct BorderLine
     {
         get
         {
-            return Style == BorderLineStyle.None && 毫.쀉(color, 毫.eeg);
+            return Style == BorderLineStyle.None && ColorSpec.AreEqual(color, ColorSpec.eeg);
         }
     }
 
     internal void Clear()
     {
         Style = BorderLineStyle.None;
-        color = 毫.eeg;
+        color = ColorSpec.eeg;
     }
 
     internal SpreadsheetGear.LineStyle LineStyle
@@ -123,7 +123,7 @@ internal struct BorderLine
 
     internal SpreadsheetGear.Color GetColor(坪 palette)
     {
-        return color.숨(palette, true);
+        return color.GetDisplayColor(palette, true);
     }
 
     internal int GetMappedColorCode(坪 palette)
@@ -133,30 +133,30 @@ internal struct BorderLine
 
     internal int GetColorCode(坪 palette)
     {
-        return color.뽔(palette, true);
+        return color.GetFilePaletteIndex(palette, true);
     }
 
     internal bool HasColorFlag
     {
         get
         {
-            return color.윛();
+            return color.IsAutomatic();
         }
     }
 
     internal void SetAutomaticColor()
     {
-        color = 毫.삾(64);
+        color = ColorSpec.FromPaletteIndex(64);
     }
 
     /// <summary>
     /// A colour and a style are kept in step: a real colour turns a missing line into the first
     /// style, and an empty colour clears the line.
     /// </summary>
-    internal void ApplyColor(毫 newColor)
+    internal void ApplyColor(ColorSpec newColor)
     {
         color = newColor;
-        if (!newColor.쓼())
+        if (!newColor.IsEmpty())
         {
             if (Style == BorderLineStyle.None)
             {
@@ -178,12 +178,12 @@ internal struct BorderLine
         Style = newStyle;
         if (newStyle != BorderLineStyle.None)
         {
-            if (color.쓼())
+            if (color.IsEmpty())
             {
                 SetAutomaticColor();
             }
         }
-        else if (!color.쓼())
+        else if (!color.IsEmpty())
         {
             ResetColor();
         }
@@ -191,7 +191,7 @@ internal struct BorderLine
 
     internal void ResetColor()
     {
-        color = 毫.eeg;
+        color = ColorSpec.eeg;
     }
 
     internal SpreadsheetGear.BorderWeight Weight
@@ -216,10 +216,10 @@ internal struct BorderLine
         // wins.
         num = StyleRanks[style] - StyleRanks[other.style];
         // Colour only breaks a tie when both styles have the same rank and the colours differ.
-        if (num == 0 && 毫.뽔(color, other.color))
+        if (num == 0 && ColorSpec.AreDifferent(color, other.color))
         {
-            SpreadsheetGear.Color color1 = color.숨(palette, true);
-            SpreadsheetGear.Color color2 = other.color.숨(palette, true);
+            SpreadsheetGear.Color color1 = color.GetDisplayColor(palette, true);
+            SpreadsheetGear.Color color2 = other.color.GetDisplayColor(palette, true);
             // A fully transparent colour loses: the result is zero against another transparent
             // colour and negative otherwise.
             if (color1.A == 0)
@@ -355,13 +355,13 @@ internal struct BorderLine
     {
         Clear();
         string attribute = reader.GetReader().GetAttribute("style");
-        毫 readColor = color;
+        ColorSpec readColor = color;
         if (attribute != null)
         {
             style = (byte)ParseStyle(attribute);
             // A style attribute changes the fallback colour from the cleared default to a
             // different default, used when no color child element follows.
-            readColor = 毫.eef;
+            readColor = ColorSpec.eef;
         }
         reader.ReadChildren(new SimpleCallback(() =>
         {

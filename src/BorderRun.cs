@@ -9,7 +9,7 @@ internal class BorderRun
 	/// </summary>
 	internal class BorderRunBuilder
 	{
-		private 咖<BorderRun> runs;
+		private FastList<BorderRun> runs;
 
 		private BorderRun lastRun;
 
@@ -17,18 +17,18 @@ internal class BorderRun
 
 		private int pointIndex;
 
-		internal int Count => runs.쓼();
+		internal int Count => runs.GetCount();
 
 		internal BorderRunBuilder()
 		{
-			runs = new 咖<BorderRun>();
+			runs = new FastList<BorderRun>();
 		}
 
 		internal void Add(RenderPen pen, float scaledWidth)
 		{
 			// A line joins the previous run only when pen and width both match, so runs stay
 			// contiguous.
-			if (lastRun != null && 셸.뽔(lastRun.Pen, pen) && lastRun.Width == scaledWidth)
+			if (lastRun != null && RenderColors.PensEqual(lastRun.Pen, pen) && lastRun.Width == scaledWidth)
 			{
 				BorderRun run = lastRun;
 				int lineCount = run.Count;
@@ -37,7 +37,7 @@ internal class BorderRun
 			else
 			{
 				BorderRun newRun = new BorderRun();
-				runs.식(newRun);
+				runs.Add(newRun);
 				newRun.Pen = pen;
 				newRun.Width = scaledWidth;
 				newRun.Count = 1;
@@ -48,7 +48,7 @@ internal class BorderRun
 			pointIndex++;
 		}
 
-		internal void Flush(咖<팥> points)
+		internal void Flush(FastList<팥> points)
 		{
 			팥[] cachedPoints = null;
 			// Only runs added since the last Flush receive points; they all share one array, built
@@ -57,9 +57,9 @@ internal class BorderRun
 			{
 				if (cachedPoints == null)
 				{
-					cachedPoints = points.쀉();
+					cachedPoints = points.ToArray();
 				}
-				runs.셳(index).Points = cachedPoints;
+				runs.GetItem(index).Points = cachedPoints;
 			}
 			flushedCount = Count;
 			// Point indices restart at zero because the next batch gets a fresh points array.
@@ -71,13 +71,13 @@ internal class BorderRun
 		{
 			for (int index = 0; index < Count; index++)
 			{
-				runs.셳(index).Draw(graphics, bounds);
+				runs.GetItem(index).Draw(graphics, bounds);
 			}
 		}
 
 		internal void Reset()
 		{
-			runs.식();
+			runs.RemoveAll();
 			lastRun = null;
 			pointIndex = 0;
 			flushedCount = 0;

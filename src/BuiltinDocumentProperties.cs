@@ -384,12 +384,12 @@ internal class BuiltinDocumentProperties
 
   internal void MarkChanged()
   {
-    workbook.쀉(邯.DocumentProperties);
+    workbook.쀉(WorkbookChangeKind.DocumentProperties);
   }
 
   internal void NotifyChanged()
   {
-    workbook.뽔(邯.DocumentProperties);
+    workbook.뽔(WorkbookChangeKind.DocumentProperties);
   }
 
   SpreadsheetGear.IDocumentProperty SpreadsheetGear.IDocumentProperties.Add(string A_0, object A_1)

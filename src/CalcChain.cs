@@ -91,25 +91,25 @@ internal class CalcChain
 			int next;
 			do
 			{
-				links[index].쟐();
-				next = links[index].헴();
+				links[index].JoinMainList();
+				next = links[index].GetChildLink();
 				index = next;
 			}
 			while (next > 0);
 			if (head != 0)
 			{
-				links[tail].줺(first);
-				links[first].종(tail);
+				links[tail].SetChildLink(first);
+				links[first].SetParentLink(tail);
 			}
 			else
 			{
 				head = first;
-				links[head].종(0);
+				links[head].SetParentLink(0);
 			}
 			tail = last;
 			// Ends the merged list with 0 in place of the negative marker, and clears first and
 			// last so the run reads as empty.
-			links[tail].줺(first = (last = 0));
+			links[tail].SetChildLink(first = (last = 0));
 		}
 
 		/// <summary>
@@ -121,9 +121,9 @@ internal class CalcChain
 		{
 			CellColumn.ChainLink[] links = chain.GetLinks();
 			first = (last = index);
-			links[index].줺(-slotIndex);
-			links[index].종(-slotIndex);
-			links[index].뽔(chain, generation);
+			links[index].SetChildLink(-slotIndex);
+			links[index].SetParentLink(-slotIndex);
+			links[index].SetSource(chain, generation);
 		}
 	}
 
@@ -241,15 +241,15 @@ internal class CalcChain
 			}
 			// Hangs the old main list after the merged runs. If the old list was empty, the merged
 			// tail becomes the list's tail.
-			links[mergedTail].줺(head);
+			links[mergedTail].SetChildLink(head);
 			int index = head;
 			if (index != 0)
 			{
-				links[index].종(mergedTail);
+				links[index].SetParentLink(mergedTail);
 				do
 				{
 					links[index].SetLevel(0);
-					index = links[index].헴();
+					index = links[index].GetChildLink();
 				}
 				while (index != 0);
 			}
@@ -347,7 +347,7 @@ internal class CalcChain
 		{
 			return store.GetChains()[index].ToCursor();
 		}
-		return CellColumn.Navigator.왦();
+		return CellColumn.Navigator.GetEmpty();
 	}
 
 	[SpecialName]
@@ -450,7 +450,7 @@ internal class CalcChain
 			int last = slots[slot].GetCount() - 1;
 			return GetLinks()[slots[slot].GetItems()[last].last].ToEndCursor();
 		}
-		return CellColumn.Navigator.왦();
+		return CellColumn.Navigator.GetEmpty();
 	}
 
 	[SpecialName]
@@ -514,11 +514,11 @@ internal class CalcChain
 	internal void MoveToEnd(int index)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
-		int next = links[index].헴();
-		int previous = links[index].픿();
+		int next = links[index].GetChildLink();
+		int previous = links[index].GetParentLink();
 		if (previous != 0)
 		{
-			links[previous].줺(next);
+			links[previous].SetChildLink(next);
 		}
 		else
 		{
@@ -526,10 +526,10 @@ internal class CalcChain
 		}
 		// Assumes the cell is not the tail already. links[next] is written even when next is 0,
 		// and index must not be 0 either.
-		links[next].종(previous);
-		links[tail].줺(index);
-		links[index].종(tail);
-		links[index].줺(0);
+		links[next].SetParentLink(previous);
+		links[tail].SetChildLink(index);
+		links[index].SetParentLink(tail);
+		links[index].SetChildLink(0);
 		tail = index;
 	}
 
@@ -549,18 +549,18 @@ internal class CalcChain
 		int index = first;
 		while (true)
 		{
-			links[index].뽔(this);
+			links[index].SetSource(this);
 			if (index == last)
 			{
 				break;
 			}
-			index = links[index].헴();
+			index = links[index].GetChildLink();
 		}
 		int oldTail = tail;
 		if (oldTail != 0)
 		{
-			links[oldTail].줺(first);
-			links[first].종(oldTail);
+			links[oldTail].SetChildLink(first);
+			links[first].SetParentLink(oldTail);
 		}
 		else
 		{
@@ -580,8 +580,8 @@ internal class CalcChain
 		}
 		else
 		{
-			links[tail].줺(index);
-			links[index].종(tail);
+			links[tail].SetChildLink(index);
+			links[index].SetParentLink(tail);
 			tail = index;
 		}
 		links[index].뽔(this, index, dirty);
@@ -604,12 +604,12 @@ internal class CalcChain
 	internal void ResetLinkGuards()
 	{
 		CellColumn.ChainLink[] nodes = GetLinks();
-		ForEach(index => nodes[index].뽔((꼖 engine, ref Worksheet.ArrayGuard guard) => guard.ClearEvaluating()));
+		ForEach(index => nodes[index].ForEachCell((꼖 engine, ref Worksheet.ArrayGuard guard) => guard.ClearEvaluating()));
 	}
 
 	internal void ForEachLink(CellVisitor callback)
 	{
-		ForEach(index => GetLinks()[index].뽔(callback));
+		ForEach(index => GetLinks()[index].ForEachCell(callback));
 	}
 
 	internal int CompareTo(CalcChain other)
@@ -627,7 +627,7 @@ internal class CalcChain
 	internal void Visit(壔.䳏 visitor)
 	{
 		CellColumn.Navigator cursor = GetFirstCursor();
-		while (!cursor.흞())
+		while (!cursor.IsDetached())
 		{
 			visitor.䧻(ref cursor);
 		}
@@ -746,7 +746,7 @@ internal class CalcChain
 	internal void MoveItem(in CellColumn.Navigator position, in CellColumn.Navigator item)
 	{
 		CellColumn.Navigator cursor = item;
-		if (cursor.얱() == this)
+		if (cursor.GetChain() == this)
 		{
 			ReorderItem(position, item);
 			return;
@@ -758,9 +758,9 @@ internal class CalcChain
 	{
 		CellColumn.Navigator cursor = item;
 		int index = cursor.CountRun();
-		GetLinks()[index].폕().Remove(index);
+		GetLinks()[index].GetSource().Remove(index);
 		cursor = position;
-		if (cursor.흞())
+		if (cursor.IsDetached())
 		{
 			Append(index, true);
 			return;
@@ -768,13 +768,13 @@ internal class CalcChain
 		cursor = position;
 		int target = cursor.CountItems();
 		CellColumn.ChainLink[] links = GetLinks();
-		int previous = links[target].픿();
-		links[target].종(index);
-		links[index].줺(target);
-		links[index].종(previous);
+		int previous = links[target].GetParentLink();
+		links[target].SetParentLink(index);
+		links[index].SetChildLink(target);
+		links[index].SetParentLink(previous);
 		if (previous != 0)
 		{
-			links[previous].줺(index);
+			links[previous].SetChildLink(index);
 		}
 		else
 		{
@@ -788,7 +788,7 @@ internal class CalcChain
 		CellColumn.Navigator cursor = item;
 		int index = cursor.CountRun();
 		cursor = position;
-		if (cursor.흞())
+		if (cursor.IsDetached())
 		{
 			Remove(index);
 			Append(index, false);
@@ -796,18 +796,18 @@ internal class CalcChain
 		}
 		cursor = item;
 		// Leaves the list as it is when the cell already sits at the given position.
-		if (cursor.삾(position))
+		if (cursor.IsSamePosition(position))
 		{
 			return;
 		}
 		cursor = position;
 		int target = cursor.CountItems();
 		CellColumn.ChainLink[] links = GetLinks();
-		int next = links[index].헴();
-		int previous = links[index].픿();
+		int next = links[index].GetChildLink();
+		int previous = links[index].GetParentLink();
 		if (previous != 0)
 		{
-			links[previous].줺(next);
+			links[previous].SetChildLink(next);
 		}
 		else
 		{
@@ -815,25 +815,25 @@ internal class CalcChain
 		}
 		if (next != 0)
 		{
-			links[next].종(previous);
+			links[next].SetParentLink(previous);
 		}
 		else
 		{
 			tail = previous;
 		}
-		previous = links[target].픿();
-		links[target].종(index);
+		previous = links[target].GetParentLink();
+		links[target].SetParentLink(index);
 		if (previous != 0)
 		{
-			links[previous].줺(index);
+			links[previous].SetChildLink(index);
 		}
 		else
 		{
 			head = index;
 		}
-		links[index].줺(target);
-		links[index].종(previous);
-		links[index].쓼(index);
+		links[index].SetChildLink(target);
+		links[index].SetParentLink(previous);
+		links[index].MergeWithNeighbours(index);
 	}
 
 	internal void AddToSlot(int generation, int index)
@@ -857,12 +857,12 @@ internal class CalcChain
 	{
 		Remove(index);
 		CellColumn.ChainLink[] links = GetLinks();
-		int next = links[after].헴();
-		links[index].종(after);
-		links[index].줺(next);
+		int next = links[after].GetChildLink();
+		links[index].SetParentLink(after);
+		links[index].SetChildLink(next);
 		if (next > 0)
 		{
-			links[next].종(index);
+			links[next].SetParentLink(index);
 		}
 		else if (next != 0)
 		{
@@ -874,8 +874,8 @@ internal class CalcChain
 		{
 			tail = index;
 		}
-		links[after].줺(index);
-		links[index].뽔(this, generation);
+		links[after].SetChildLink(index);
+		links[index].SetSource(this, generation);
 	}
 
 	internal int GetLastUsedSlot()
@@ -896,31 +896,31 @@ internal class CalcChain
 	internal void MoveBefore(int target, int index)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
-		int previous = links[index].픿();
-		int next = links[index].헴();
+		int previous = links[index].GetParentLink();
+		int next = links[index].GetChildLink();
 		// Expects index to have a cell before it, since links[previous] is written even when
 		// previous is 0.
-		links[previous].줺(next);
+		links[previous].SetChildLink(next);
 		if (next != 0)
 		{
-			links[next].종(previous);
+			links[next].SetParentLink(previous);
 		}
 		else
 		{
 			tail = previous;
 		}
-		previous = links[target].픿();
-		links[target].종(index);
+		previous = links[target].GetParentLink();
+		links[target].SetParentLink(index);
 		if (previous != 0)
 		{
-			links[previous].줺(index);
+			links[previous].SetChildLink(index);
 		}
 		else
 		{
 			head = index;
 		}
-		links[index].줺(target);
-		links[index].종(previous);
+		links[index].SetChildLink(target);
+		links[index].SetParentLink(previous);
 	}
 
 	internal void Clear()
@@ -954,7 +954,7 @@ internal class CalcChain
 				{
 					ref CellColumn.ChainLink link = ref links[index];
 					visitor(ref link, index, i, j);
-					index = link.헴();
+					index = link.GetChildLink();
 				}
 			}
 		}
@@ -963,7 +963,7 @@ internal class CalcChain
 		{
 			ref CellColumn.ChainLink link = ref links[current];
 			visitor(ref link, current, 0, 0);
-			current = link.헴();
+			current = link.GetChildLink();
 		}
 	}
 
@@ -980,8 +980,8 @@ internal class CalcChain
 			int index = i;
 			// The next index is read before Remove, because Remove changes the links of the cell
 			// it takes out.
-			i = links[i].헴();
-			if ((object)links[index].쵸() == (object)source)
+			i = links[i].GetChildLink();
+			if ((object)links[index].GetWorkbook() == (object)source)
 			{
 				Remove(index);
 			}
@@ -991,7 +991,7 @@ internal class CalcChain
 	internal void TakeItem(CellColumn.Navigator item)
 	{
 		int index = item.CountRun();
-		GetLinks()[index].폕().Remove(index);
+		GetLinks()[index].GetSource().Remove(index);
 		Append(index, true);
 	}
 
@@ -1016,15 +1016,15 @@ internal class CalcChain
 		}
 		// Moves the cursor forward count - 1 places and removes the cell it then points at.
 		item.CountItems();
-		item.뽔(count - 1);
+		item.MoveBy(count - 1);
 		Remove(item.GetRunKind());
 	}
 
 	internal void InsertAfter(int index, int after, bool dirty, bool value)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
-		links[index].종(after);
-		int next = links[after].헴();
+		links[index].SetParentLink(after);
+		int next = links[after].GetChildLink();
 		byte generation = links[after].Generation;
 		if (next == 0)
 		{
@@ -1032,27 +1032,27 @@ internal class CalcChain
 		}
 		else if (next > 0)
 		{
-			links[index].줺(next);
-			links[next].종(index);
+			links[index].SetChildLink(next);
+			links[next].SetParentLink(index);
 		}
 		else
 		{
 			slots[generation].GetItems()[-next].last = index;
-			links[index].줺(next);
+			links[index].SetChildLink(next);
 		}
-		links[after].줺(index);
-		links[index].뽔(this, value, generation);
+		links[after].SetChildLink(index);
+		links[index].SetSource(this, value, generation);
 		if (dirty)
 		{
-			links[index].쓼(index);
+			links[index].MergeWithNeighbours(index);
 		}
 	}
 
 	internal void InsertBefore(int index, int before, bool dirty, bool value)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
-		links[index].줺(before);
-		int previous = links[before].픿();
+		links[index].SetChildLink(before);
+		int previous = links[before].GetParentLink();
 		int generation = links[before].Generation;
 		if (previous == 0)
 		{
@@ -1060,41 +1060,41 @@ internal class CalcChain
 		}
 		else if (previous > 0)
 		{
-			links[index].종(previous);
-			links[previous].줺(index);
+			links[index].SetParentLink(previous);
+			links[previous].SetChildLink(index);
 		}
 		else
 		{
 			// A negative previous means before was the first cell of a run, so the run's first
 			// entry has to point to the new cell.
 			slots[generation].GetItems()[-previous].first = index;
-			links[index].종(previous);
+			links[index].SetParentLink(previous);
 		}
-		links[before].종(index);
-		links[index].뽔(this, value, generation);
+		links[before].SetParentLink(index);
+		links[index].SetSource(this, value, generation);
 		if (dirty)
 		{
-			links[index].쓼(index);
+			links[index].MergeWithNeighbours(index);
 		}
 	}
 
 	internal void Remove(int index)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
-		int next = links[index].헴();
-		int previous = links[index].픿();
+		int next = links[index].GetChildLink();
+		int previous = links[index].GetParentLink();
 		// The AND of two ints is negative only when both are negative, that is when the cell is
 		// the only cell of a slot run; merging first moves it into the main list so unlinking
 		// never leaves a run with no cells.
 		if ((next & previous) < 0)
 		{
 			MergeSlots(false);
-			next = links[index].헴();
-			previous = links[index].픿();
+			next = links[index].GetChildLink();
+			previous = links[index].GetParentLink();
 		}
 		if (previous > 0)
 		{
-			links[previous].줺(next);
+			links[previous].SetChildLink(next);
 		}
 		else if (previous != 0)
 		{
@@ -1106,7 +1106,7 @@ internal class CalcChain
 		}
 		if (next > 0)
 		{
-			links[next].종(previous);
+			links[next].SetParentLink(previous);
 		}
 		else if (next != 0)
 		{
@@ -1116,7 +1116,7 @@ internal class CalcChain
 		{
 			tail = previous;
 		}
-		links[index].풊();
+		links[index].Detach();
 	}
 
 	internal void ClearFlag64()
@@ -1257,7 +1257,7 @@ internal class CalcChain
 				do
 				{
 					action(index);
-					next = links[index].헴();
+					next = links[index].GetChildLink();
 					index = next;
 				}
 				while (next > 0);
@@ -1267,7 +1267,7 @@ internal class CalcChain
 		while (current != 0)
 		{
 			action(current);
-			current = links[current].헴();
+			current = links[current].GetChildLink();
 		}
 	}
 
@@ -1344,7 +1344,7 @@ internal class CalcChain
 		int index = GetHead();
 		while (index != 0)
 		{
-			壔.Formula2 formula = links[index].퉫();
+			壔.Formula2 formula = links[index].GetFormula();
 			bool refresh = false;
 			if (formula.DependsOnContext())
 			{
@@ -1362,7 +1362,7 @@ internal class CalcChain
 					{
 						formula = formula.GetChild(0);
 					}
-					links[index].뽔(formula);
+					links[index].SetFormula(formula);
 				}
 				refresh = true;
 			}
@@ -1373,13 +1373,13 @@ internal class CalcChain
 			if (refresh)
 			{
 				links[index].Begin();
-				links[index].쭙().MarkColumnChanged(links[index].큌(), true);
+				links[index].GetWorksheet().MarkColumnChanged(links[index].GetEpoch(), true);
 				if (!HasBitTwo())
 				{
 					SetDirtyFlag();
 				}
 			}
-			index = links[index].헴();
+			index = links[index].GetChildLink();
 		}
 	}
 

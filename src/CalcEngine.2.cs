@@ -271,7 +271,7 @@ internal sealed partial class CalcEngine : ChainGroup {
       name = names.뽔(0, cursor.Name);
       if (name == null) {
         // Added with no flags, as a copied formula's external name is (Formula.CopyContext.cs).
-        name = names.뽔(0, cursor.Name, (string)null, (壔.Formula2)null, (壔.另)null, default(壔.䭥.NameFlags));
+        name = names.뽔(0, cursor.Name, (string)null, (壔.Formula2)null, (壔.DefinedName)null, default(壔.䭥.NameFlags));
       }
       compiler.Position.뽔((IReferenceCounted)name);
       kernelIndex++;
@@ -283,7 +283,7 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// for the caller to treat as a non-function name.
     /// </summary>
     private bool TryFunction() {
-      壔.侣 function = CalcEngine.FormatKind.Lookup(cursor.Name);
+      壔.FunctionInfo function = CalcEngine.FormatKind.Lookup(cursor.Name);
       if (function != null && function.Index <= 379) {
         currentFunction = function;
         // A function whose minimum and maximum argument counts are equal is a fixed-argument call.
@@ -647,7 +647,7 @@ internal sealed partial class CalcEngine : ChainGroup {
       matchIndex = 0;
       ChainHead = default(CellColumn.Navigator);
       ParseCursor = default(CellColumn.CellCursor);
-      CurrentCell = CellColumn.Navigator.왦();
+      CurrentCell = CellColumn.Navigator.GetEmpty();
       StartCol = EndCol = 0;
       formulaResult = null;
       HasResult = false;
@@ -681,7 +681,7 @@ internal sealed partial class CalcEngine : ChainGroup {
       hasSpill = false;
       auxiliaryData = new Matrix.MatrixPool();
       IsReadOnly = false;
-      SnapshotCell = CellColumn.Navigator.왦();
+      SnapshotCell = CellColumn.Navigator.GetEmpty();
       Accumulator = lastValue = tempValue = 0d;
       Results = default(ResultSlot);
       FunctionEntry = null;
@@ -755,10 +755,10 @@ internal sealed partial class CalcEngine : ChainGroup {
           return formulaResult;
         }
         formulaResult = new NumberFormat();
-        DefaultContext.쀉(ref formulaText, 7);
+        DefaultContext.GetBuiltInFormat(ref formulaText, 7);
         int index = formulaText.IndexOf('_', 0);
         if (index >= 0 && index + 1 < formulaText.GetLength() && formulaText.CharAt(index + 1) == ')') {
-          formulaText.쎒(index); formulaText.쎒(index);
+          formulaText.RemoveAt(index); formulaText.RemoveAt(index);
         }
         TextCursor source = new TextCursor(DefaultContext, formulaText);
         // Parsing needs a segment buffer of its own, so a segment is pushed for the duration of
@@ -791,15 +791,15 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// Unlike ResetPosition, this also refreshes the cell cursor from the chain head.
     /// </summary>
     internal void Reset(CellColumn chain, int row) {
-      ChainHead.뽔(chain, row);
+      ChainHead.MoveTo(chain, row);
       activeRefs = chain.Context;
-      cursor = ChainHead.얱();
+      cursor = ChainHead.GetChain();
       currentRow = columnIndex = row;
       currentCol = colBase = chain.Epoch;
     }
 
     internal void ResetPosition(CellColumn chain, int row) {
-      ChainHead.뽔(chain, row);
+      ChainHead.MoveTo(chain, row);
       activeRefs = chain.Context;
       currentRow = columnIndex = row;
       currentCol = colBase = chain.Epoch;
@@ -834,13 +834,13 @@ internal sealed partial class CalcEngine : ChainGroup {
 
     internal void Advance() {
       ChainHead.MoveNext();
-      currentRow = columnIndex = ChainHead.턁();
-      cursor = ChainHead.얱();
+      currentRow = columnIndex = ChainHead.GetRow();
+      cursor = ChainHead.GetChain();
     }
 
     /// <summary>Leaves no cell current (SetNavigator makes one current again).</summary>
     internal void ResetCellState() {
-      ChainHead = CellColumn.Navigator.왦();
+      ChainHead = CellColumn.Navigator.GetEmpty();
     }
 
     /// <summary>
@@ -861,10 +861,10 @@ internal sealed partial class CalcEngine : ChainGroup {
 
     internal void SetNavigator(in CellColumn.Navigator navigator) {
       ChainHead = navigator;
-      activeRefs = navigator.쎒();
-      cursor = navigator.얱();
-      currentRow = columnIndex = navigator.턁();
-      currentCol = colBase = navigator.쾗();
+      activeRefs = navigator.GetWorksheet();
+      cursor = navigator.GetChain();
+      currentRow = columnIndex = navigator.GetRow();
+      currentCol = colBase = navigator.GetEpoch();
     }
 
     /// <summary>The chain being calculated (readable Cursor).</summary>
@@ -959,7 +959,7 @@ internal sealed partial class CalcEngine : ChainGroup {
           return alternateFormat;
         }
         alternateFormat = new NumberFormat();
-        DefaultContext.쀉(ref formulaText, 4);
+        DefaultContext.GetBuiltInFormat(ref formulaText, 4);
         TextCursor source = new TextCursor(DefaultContext, formulaText);
         this.PushSlot();
         alternateFormat.Parse(Engine, ref source, ref this.ActiveSegment.dnp, false);
@@ -1036,17 +1036,17 @@ internal sealed partial class CalcEngine : ChainGroup {
       Error = error;
     }
 
-    internal 霌 ReferenceContext {
+    internal WorkbookCulture ReferenceContext {
       get {
         OpenXmlPackage package = Engine.GetOpenXmlPackage();
         if (package != null) {
-          return 霌.屝;
+          return WorkbookCulture.Invariant;
         }
         return Engine.GetLocale();
       }
     }
 
-    internal 霌 DefaultContext {
+    internal WorkbookCulture DefaultContext {
       get { return Engine.GetLocale(); }
     }
 

@@ -28,7 +28,7 @@ internal sealed partial class CalcEngine
 		}
 		if (base.IsMarkedDirty() && !this.Recalculate(nested))
 		{
-			Host.RaiseEndCalculate(账.숨);
+			Host.RaiseEndCalculate(CalculationEndReason.숨);
 		}
 	}
 

@@ -62,7 +62,7 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 	private static void RegisterKernel(int id, int minCount, int maxCount, OperandClass resultType, OperandClass argumentType, OperandClass[] argumentTypes)
 	{
-		壔.侣 kernel = new 壔.侣(id, minCount, maxCount, resultType, argumentType, argumentTypes);
+		壔.FunctionInfo kernel = new 壔.FunctionInfo(id, minCount, maxCount, resultType, argumentType, argumentTypes);
 		FormatTables[id] = kernel;
 		if (id == 255)
 		{
@@ -117,7 +117,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		CompilerState frame = this.GetFrame();
 		this.Calculate(this, ref frame.state);
 		frame.state.ResetCellState();
-		frame.state.SnapshotCell.헴();
+		frame.state.SnapshotCell.Detach();
 		return this.IsCancelled();
 	}
 	[SpecialName]
@@ -959,7 +959,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		internal bool IsTerminal;
 		internal bool IsEligible;
 		private bool isStrict;
-		private 霌.ArgFlags flags;
+		private WorkbookCulture.ArgFlags flags;
 		private byte comparison;
 		private byte mask;
 		private const byte LessBit = 1;
@@ -974,11 +974,11 @@ internal sealed partial class CalcEngine : ChainGroup
 				{
 					// Puts the parsed operator symbol back in front of the text so the operand
 					// reads as it did before Init stripped it.
-					Cell.dnp.뽔(0, 壔.SymbolFor(GetComparison()));
+					Cell.dnp.Insert(0, 壔.SymbolFor(GetComparison()));
 				}
 			}
 		}
-		internal void Init(ref CalcContext context, 壔.凇 operand, bool strict, 霌.ArgFlags argumentFlags)
+		internal void Init(ref CalcContext context, 壔.凇 operand, bool strict, WorkbookCulture.ArgFlags argumentFlags)
 		{
 			Cell = operand;
 			isStrict = strict;
@@ -999,9 +999,9 @@ internal sealed partial class CalcEngine : ChainGroup
 					// text is empty or has no operator marker.
 					if (strict && GetComparison() == 壔.儍.쀉.윛 && (Cell.dnp.Length() == 0 || !IsZero))
 					{
-						flags |= 霌.ArgFlags.ExactMatch;
+						flags |= WorkbookCulture.ArgFlags.ExactMatch;
 					}
-					霌.뽔(ref operand.dnp, ref flags);
+					WorkbookCulture.PrepareCriterion(ref operand.dnp, ref flags);
 					// An empty text left after the operator marker makes the criterion terminal,
 					// which Accepts and the Equal tests use to reject a match.
 					if (IsZero && operand.dnp.Length() == 0)
@@ -1084,7 +1084,7 @@ internal sealed partial class CalcEngine : ChainGroup
 					return !record.MatchesPattern(ref context, bucket, ref Cell.dnp, flags);
 				}
 				record.CopyTo(bucket, ref context.formulaText);
-				int order = context.DefaultContext.삾(ref context.formulaText, ref Cell.dnp);
+				int order = context.DefaultContext.CompareIgnoreCase(ref context.formulaText, ref Cell.dnp);
 				if (!this.TestSign(order))
 				{
 					return false;
@@ -1148,7 +1148,7 @@ internal sealed partial class CalcEngine : ChainGroup
 							return false;
 						}
 					}
-					return context.DefaultContext.뽔(ref Cell.dnp, ref text, flags);
+					return context.DefaultContext.MatchesCriterion(ref Cell.dnp, ref text, flags);
 				}
 				if (GetComparison() == 壔.儍.쀉.줺)
 				{
@@ -1156,9 +1156,9 @@ internal sealed partial class CalcEngine : ChainGroup
 					{
 						return IsZero;
 					}
-					return !context.DefaultContext.뽔(ref Cell.dnp, ref text, flags);
+					return !context.DefaultContext.MatchesCriterion(ref Cell.dnp, ref text, flags);
 				}
-				int order = context.DefaultContext.삾(ref text, ref Cell.dnp);
+				int order = context.DefaultContext.CompareIgnoreCase(ref text, ref Cell.dnp);
 				if (!this.TestSign(order))
 				{
 					return false;
@@ -1531,7 +1531,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		private bool hasError;
 		private 矰 contextKind;
 		private bool allowsExternal;
-		private 壔.侣 currentFunction;
+		private 壔.FunctionInfo currentFunction;
 		private int kernelIndex;
 		private 壔.儍.쀉 currentOp;
 		private bool inArgumentList;

@@ -966,11 +966,11 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 #endif
 
-	internal 壔.Formula2 Parse(霌 _context, string name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal 壔.Formula2 Parse(WorkbookCulture _context, string name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// The text is placed in the host's shared formula buffer, so this overwrites whatever text
 		// that buffer held.
-		Host.formulaBuffer.숨(name);
+		Host.formulaBuffer.SetText(name);
 		TextCursor p = new TextCursor(_context, Host.formulaBuffer);
 		p.Skip('=');
 		return Parse(ref p, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _suppressUnknownNameError, _mayReplaceDefinedNames);
@@ -1111,7 +1111,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			while (index != 0)
 			{
 				links[index].Begin();
-				index = links[index].헴();
+				index = links[index].GetChildLink();
 			}
 			// The new formulas (queued on ColumnRange by CalcEngine.쀉) join the root chain, which
 			// CalculateRoot evaluates: the readable copy's SyncRootUnit (RootUnit.CopyFrom(ColumnRange),
@@ -1125,7 +1125,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			while (rootIndex != 0)
 			{
 				links[rootIndex].Begin();
-				rootIndex = links[rootIndex].헴();
+				rootIndex = links[rootIndex].GetChildLink();
 			}
 			RootUnit.SetDirtyFlag();
 			needsRefresh = true;
@@ -1198,7 +1198,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		CompilerState compiler = GetFrame();
 		compiler.state.SetNavigator(in navigator);
 		// Compiling from a navigator uses the full sheet limits.
-		Compile(navigator.삾(), false, separated, false, out tokens, out operands);
+		Compile(navigator.GetFormula(), false, separated, false, out tokens, out operands);
 		compiler.state.ResetCellState();
 	}
 

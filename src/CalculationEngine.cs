@@ -39,11 +39,11 @@ internal sealed partial class CalcEngine : ChainGroup
 
 	internal CalcChain RootUnit;
 
-	internal static 壔.侣[] FormatTables;
+	internal static 壔.FunctionInfo[] FormatTables;
 
-	internal static 壔.侣 DefaultFormat;
+	internal static 壔.FunctionInfo DefaultFormat;
 
-	internal static 壔.侣.KernelQueue FormatKind;
+	internal static 壔.FunctionInfo.KernelQueue FormatKind;
 
 	internal static 壔.FunctionEntry.ResultFactory NumberStyle;
 
@@ -119,7 +119,7 @@ internal sealed partial class CalcEngine : ChainGroup
 
 	/// <summary>The defined names interned by InternName (V1 names the type 偘 there; the readable copy's NameNode, and the
 	/// other readable copy's Formula.Definition: the defined name, 另, the only 糣 class of its kind).</summary>
-	private 綘<壔.另>.뽔 definedNameCache;
+	private 綘<壔.DefinedName>.뽔 definedNameCache;
 
 	private CalcEngine.CalcPhase phase;
 
@@ -168,7 +168,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		autoRecalc = true;
 		cells = new 壔.Formula2[512];
 		dirtyCells = new 綘<壔.Formula2>.뽔(7);
-		definedNameCache = new 綘<壔.另>.뽔(7);
+		definedNameCache = new 綘<壔.DefinedName>.뽔(7);
 		ColumnRange = new CalcChain(workbook, this, CalcChainKind.New, ChainFlags.None, 0);
 		RootUnit = new CalcChain(workbook, this, CalcChainKind.Constant, ChainFlags.None, 0);
 		Position = default(PendingWork);
@@ -249,7 +249,7 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 #endif
 
-	internal void AddDefinedName(壔.另 name)
+	internal void AddDefinedName(壔.DefinedName name)
 	{
 		definedNameCache.Add(name);
 	}
@@ -266,7 +266,7 @@ internal sealed partial class CalcEngine : ChainGroup
 				// formulas entered since the last calculation join the root chain (RefreshChains).
 				this.EnsureUpToDate();
 				this.Recalculate(force);
-				Host.RaiseEndCalculate(账.숨);
+				Host.RaiseEndCalculate(CalculationEndReason.숨);
 			}
 		}
 		else
@@ -289,7 +289,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			{
 				this.EnsureUpToDate();
 				this.Recalculate(force);
-				Host.RaiseEndCalculate(账.숨);
+				Host.RaiseEndCalculate(CalculationEndReason.숨);
 			}
 		}
 		else
@@ -342,7 +342,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			// CompleteCalculation returned false.
 			if (base.IsMarkedDirty() && !this.Recalculate(force))
 			{
-				Host.RaiseEndCalculate(账.숨);
+				Host.RaiseEndCalculate(CalculationEndReason.숨);
 			}
 		}
 		else
@@ -658,7 +658,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		return false;
 	}
 
-	internal bool IsCachedName(壔.另 name)
+	internal bool IsCachedName(壔.DefinedName name)
 	{
 		if (!isSuspended)
 		{

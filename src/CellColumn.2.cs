@@ -333,7 +333,7 @@ internal partial class CellColumn : IStorageRelocator
 			default:
 				{
 					EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
-					return cx.DefaultContext.삾(ref empty, ref obj);
+					return cx.DefaultContext.CompareIgnoreCase(ref empty, ref obj);
 				}
 		}
 	}
@@ -626,8 +626,8 @@ internal partial class CellColumn : IStorageRelocator
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				obj.윛(0);
-				obj.삾(DoubleValues.Items[cx.ParseCursor.Column], cx.DefaultContext);
+				obj.Resize(0);
+				obj.AppendRoundTripNumber(DoubleValues.Items[cx.ParseCursor.Column], cx.DefaultContext);
 				break;
 			case CellKind.Formula:
 				Cells.Items[cx.ParseCursor.Column].뽔(ref cx, ref obj, ref CellSlots.Items[cx.ParseCursor.Column]);
@@ -644,19 +644,19 @@ internal partial class CellColumn : IStorageRelocator
 					int num = IntValues.Items[cx.ParseCursor.Column];
 					if (IsBooleanCode(num))
 					{
-						obj.Append(cx.DefaultContext.뽔(ToBoolean(num)));
+						obj.Append(cx.DefaultContext.LogicalText(ToBoolean(num)));
 					}
 					else
 					{
 						cx.SetLastError(ToValueError(num));
 						// An error leaves the buffer empty but still records the error on the
 						// context.
-						obj.윛(0);
+						obj.Resize(0);
 					}
 					break;
 				}
 			default:
-				obj.윛(0);
+				obj.Resize(0);
 				break;
 		}
 	}
@@ -821,8 +821,8 @@ internal partial class CellColumn : IStorageRelocator
 
 	internal void Emit(ref CalcEngine.CalcContext cx, ref Navigator owner)
 	{
-		ref Worksheet.ArrayGuard piece = ref owner.폕()[owner.퉫()];
-		ref double padding = ref owner.팠()[owner.퉫()];
+		ref Worksheet.ArrayGuard piece = ref owner.GetCells()[owner.GetDataIndex()];
+		ref double padding = ref owner.GetCellSlots()[owner.GetDataIndex()];
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
@@ -910,9 +910,9 @@ internal partial class CellColumn : IStorageRelocator
 			ChainLink[] links = owner.GetChains();
 			// The link index comes from the cell and may be stale, so it is bounds-checked and the
 			// link must still cover this row before its formula is trusted.
-			if (link < links.Length && links[link].찎(row))
+			if (link < links.Length && links[link].Contains(row))
 			{
-				壔.Formula2 formula = links[link].퉫();
+				壔.Formula2 formula = links[link].GetFormula();
 				if (formula != null)
 				{
 					return formula;
@@ -1020,13 +1020,13 @@ internal partial class CellColumn : IStorageRelocator
 		if (position != 0)
 		{
 			result = Cells.Items[offset + position - 1].CellIndex;
-			if (ChainLinks()[result].뽔(row, formula))
+			if (ChainLinks()[result].TryExtend(row, formula))
 			{
 				return result;
 			}
 		}
 		result = Dependencies().sheetRegistry.Allocate();
-		ChainLinks()[result].뽔(this, row, row, row - 1, formula);
+		ChainLinks()[result].Initialize(this, row, row, row - 1, formula);
 		formula.AddUse();
 		return result;
 	}
@@ -1040,7 +1040,7 @@ internal partial class CellColumn : IStorageRelocator
 		int link = LinkFormula(row, formula);
 		formula.ReleaseUse(Calculator());
 		Cells.Items[index].InitializeEmpty(Context, link, ref CellSlots.Items[index]);
-		if (ChainLinks()[link].폕() == null)
+		if (ChainLinks()[link].GetSource() == null)
 		{
 			Calculator().QueueNewFormulaLink(link);
 		}

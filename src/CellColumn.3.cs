@@ -87,9 +87,9 @@ internal partial class CellColumn : IStorageRelocator
 			column.Locate(ref this);
 			return column;
 		}
-		internal CellColumn MoveTo(戅 sheet, int row, int column)
+		internal CellColumn MoveTo(CellTable sheet, int row, int column)
 		{
-			return this.SetRow(sheet.삾(column), row);
+			return this.SetRow(sheet.GetColumn(column), row);
 		}
 		internal CellColumn MoveTo(CellColumn column, int row)
 		{
@@ -315,7 +315,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// position wraps at period, so the source strings repeat every period target rows. Each id
 	/// comes back from the string table and is registered for its new row before it is stored.
 	/// </summary>
-	private void CopyStringsRepeated(ref FreeListArray<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, int period, bool includeFormulas, 壔.䶄 context)
+	private void CopyStringsRepeated(ref FreeListArray<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, int period, bool includeFormulas, 壔.CopyContext context)
 	{
 		int offset = this.AllocateSlots<int, CellColumn.Block>(ref target, row, count, kind, notify, notify);
 		if (sourceOffset < 0)
@@ -341,7 +341,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// Deep copy of formula cells. Runs of rows that share one chain in the source are rebuilt as
 	/// one shared link in the target, so the formula is not re-created for every row.
 	/// </summary>
-	private void CopyCells(int row, int count, bool notify, CellColumn source, int sourceRow, int sourceOffset, int period, 壔.䶄 context, bool adjust)
+	private void CopyCells(int row, int count, bool notify, CellColumn source, int sourceRow, int sourceOffset, int period, 壔.CopyContext context, bool adjust)
 	{
 		int offset = this.AllocateSlots<Worksheet.ArrayGuard, CellColumn.Block>(ref this.Cells, row, count, CellColumn.CellKind.Formula, notify, false);
 		if (sourceOffset < 0)
@@ -381,7 +381,7 @@ internal partial class CellColumn : IStorageRelocator
 				}
 				// A chain holds at most the context's limit rows (1048576 without a context), so
 				// remaining is one less, since the first row is already copied.
-				remaining = Math.Min(((context != null) ? context.종 : 1048576) - 1, count - copied - 1);
+				remaining = Math.Min(((context != null) ? context.RowLimit : 1048576) - 1, count - copied - 1);
 				if (remaining > 0)
 				{
 					chain = source.Cells[sourceOffset + position].CellIndex;
@@ -399,7 +399,7 @@ internal partial class CellColumn : IStorageRelocator
 			}
 		}
 	}
-	private void CopyStrings(ref FreeListArray<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, bool includeFormulas, 壔.䶄 context)
+	private void CopyStrings(ref FreeListArray<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, bool includeFormulas, 壔.CopyContext context)
 	{
 		int offset = this.AllocateSlots<int, CellColumn.Block>(ref target, row, count, kind, notify, notify);
 		if (sourceOffset < 0)
@@ -707,7 +707,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// Copies count rows from source into this column, repeating the source pattern every period
 	/// rows. Returns true when formula cells were copied as formulas.
 	/// </summary>
-	internal bool CopyRange(CellColumn source, int sourceRow, int row, int count, int period, bool deepCopy, bool includeFormulas, 壔.䶄 context, bool notify, bool adjust, bool clearTarget = true)
+	internal bool CopyRange(CellColumn source, int sourceRow, int row, int count, int period, bool deepCopy, bool includeFormulas, 壔.CopyContext context, bool notify, bool adjust, bool clearTarget = true)
 	{
 		bool result = false;
 		// A target that starts inside its source, below its first row, in this same column would
@@ -1104,13 +1104,13 @@ internal partial class CellColumn : IStorageRelocator
 			return;
 		}
 	}
-	private static string FormatEncodedValue(int code, 霌 formatter)
+	private static string FormatEncodedValue(int code, WorkbookCulture formatter)
 	{
 		if (!CellColumn.IsBooleanCode(code))
 		{
 			return formatter.ErrorText(CellColumn.ToValueError(code));
 		}
-		return formatter.뽔(CellColumn.ToBoolean(code));
+		return formatter.LogicalText(CellColumn.ToBoolean(code));
 	}
 	internal static bool IsBooleanCode(int code)
 	{
@@ -1200,11 +1200,11 @@ internal partial class CellColumn : IStorageRelocator
 						{
 							if (tail.Length <= segment.Length)
 							{
-								this.ChainLinks()[link].쀉(link, tail.FirstIndex, tail.FirstIndex - 1, index);
+								this.ChainLinks()[link].SplitAfter(link, tail.FirstIndex, tail.FirstIndex - 1, index);
 							}
 							else
 							{
-								this.ChainLinks()[link].뽔(link, tail.FirstIndex - 1, tail.FirstIndex, index);
+								this.ChainLinks()[link].SplitBefore(link, tail.FirstIndex - 1, tail.FirstIndex, index);
 							}
 						}
 					}

@@ -7,7 +7,7 @@ internal partial class CellColumn
 		/// before the cell's pending flag is cleared): when the cursor already passed the row, it is
 		/// set back to the row before it, so the run evaluates that row again.
 		/// </summary>
-		internal void 쎒(int row)
+		internal void MarkRowUnevaluated(int row)
 		{
 			if (Cursor >= row)
 			{

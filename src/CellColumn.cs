@@ -308,7 +308,7 @@ internal partial class CellColumn : IStorageRelocator
                 if (cursor.Kind == CellKind.Formula)
                 {
                     for (int i = 0; i < count; i++)
-                        ChainLinks()[Cells.Items[cursor.Column + i].CellIndex].뽔(this, firstRow, lastRow);
+                        ChainLinks()[Cells.Items[cursor.Column + i].CellIndex].Rebind(this, firstRow, lastRow);
                 }
                 cursor.Row += count;
                 if (cursor.Row > lastRow)
@@ -327,12 +327,12 @@ internal partial class CellColumn : IStorageRelocator
         if (HasCells())
         {
             Navigator navigator = GetNavigator(firstRow);
-            if (!navigator.흞())
+            if (!navigator.IsDetached())
                 navigator.CountItems();
             if (firstRow < lastRow)
             {
                 navigator = GetNavigator(firstRow);
-                if (!navigator.흞())
+                if (!navigator.IsDetached())
                     navigator.GetRunKind();
             }
         }
@@ -420,7 +420,7 @@ internal partial class CellColumn : IStorageRelocator
                 guards[index].InitializeEmpty(Context, link, ref slots[index]);
                 links[link].End = firstRow;
                 // A link with no frame yet is queued once for every cell attached to it.
-                if (links[link].폕() == null)
+                if (links[link].GetSource() == null)
                     Calculator().QueueNewFormulaLink(link);
                 index++;
                 firstRow++;

@@ -84,7 +84,7 @@ internal partial class CellDecoration : UIElement.Appearance
     /// <summary>
     /// The element kind: V0 sg_쥏.비 = 1, which 샃 does not name yet.
     /// </summary>
-    internal override UIElementKind 숨()
+    internal override UIElementKind GetElementKind()
     {
         return (UIElementKind)1;
     }
@@ -311,7 +311,7 @@ internal partial class CellDecoration : UIElement.Appearance
         }
         private RenderPen CreateAxisPen(RenderContext context)
         {
-            return context.CreateStyledPen(barStyle.얱, 1d, 꼛.삾, (꿐)0, LineDashStyle.SysDash);
+            return context.CreateStyledPen(barStyle.얱, 1d, PenLineCap.Round, (꿐)0, LineDashStyle.SysDash);
         }
         private RenderPen CreateBorderPen(RenderContext context)
         {
@@ -324,7 +324,7 @@ internal partial class CellDecoration : UIElement.Appearance
             {
                 // The white stop at 1.25 lies past the end of the bar, so the bar fades only part
                 // of the way toward white.
-                쟕[] stops = new 쟕[] { new 쟕(fill, 0f), new 쟕(Colors.White, 1.25f) };
+                GradientBrushStop[] stops = new GradientBrushStop[] { new GradientBrushStop(fill, 0f), new GradientBrushStop(Colors.White, 1.25f) };
                 // A reversed bar turns the gradient by 180° so that it fades away from the axis
                 // side.
                 int angle = IsReversed(barStyle) ? 180 : 0;
@@ -1093,7 +1093,7 @@ internal partial class CellDecoration : UIElement.Appearance
                         // no primary colour, null is returned, which leaves the shape unfilled.
                         if (end != start)
                         {
-                            쟕[] stops = new 쟕[] { new 쟕(start, 0f), new 쟕(end, 1f) };
+                            GradientBrushStop[] stops = new GradientBrushStop[] { new GradientBrushStop(start, 0f), new GradientBrushStop(end, 1f) };
                             // V0: the same gradient with the angle mode (sg_즧.xx)5 (scaled with the shape).
                             유 gradient = new 유(new 횮(0f, 0f, 1f, 1f), 4, Angle(), 5);
                             return context.CreateGradientBrush(ShapeFill.GradientPathKind.LINEAR, stops, gradient, area);
@@ -1110,7 +1110,7 @@ internal partial class CellDecoration : UIElement.Appearance
                     // Stroke width equals the renderer's spacing, so strokes grow with the icon
                     // size. When there is no tertiary colour, null is returned and no outline is
                     // drawn.
-                    return context.CreateStyledPen(TertiaryColor().Value, Owner().Spacing(), 꼛.삾, LineStyle(), LineDashStyle.Solid);
+                    return context.CreateStyledPen(TertiaryColor().Value, Owner().Spacing(), PenLineCap.Round, LineStyle(), LineDashStyle.Solid);
                 }
                 return null;
             }

@@ -29,7 +29,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	public override int GetHashCode()
 	{
 		if (!IsCellStyleXf())
-			return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(font.GetBaseHashCode(), numberFormat.GetIdentityHash(), borders.GetBaseHashCode(), fill.GetBaseHashCode()), (int)flags, (int)horizontalAlignment, (int)verticalAlignment), (int)readingOrder, (int)indent, cellStyleXf.GetBaseHashCode()), (int)textRotation);
+			return HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(font.GetBaseHashCode(), numberFormat.GetIdentityHash(), borders.GetBaseHashCode(), fill.GetBaseHashCode()), (int)flags, (int)horizontalAlignment, (int)verticalAlignment), (int)readingOrder, (int)indent, cellStyleXf.GetBaseHashCode()), (int)textRotation);
 		return GetBaseHashCode();
 	}
 
@@ -772,12 +772,12 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			SetBorders(base.GetWorkbook().픿().Intern(newBorders));
 	}
 
-	internal 毫 ReadColor(BiffRecordStream reader)
+	internal ColorSpec ReadColor(BiffRecordStream reader)
 	{
 		return reader.ReadFullColor();
 	}
 
-	internal 毫 ReadLegacyColor(BiffRecordStream reader)
+	internal ColorSpec ReadLegacyColor(BiffRecordStream reader)
 	{
 		return reader.ReadRgbColor();
 	}
@@ -862,8 +862,8 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			if (backgroundIndex < 8 || backgroundIndex >= 64)
 				backgroundIndex = 65;
 		}
-		毫 foreground = 毫.삾(foregroundIndex);
-		毫 background = 毫.삾(backgroundIndex);
+		ColorSpec foreground = ColorSpec.FromPaletteIndex(foregroundIndex);
+		ColorSpec background = ColorSpec.FromPaletteIndex(backgroundIndex);
 		fill = base.GetWorkbook().풊().Create(pattern, foreground, background);
 		base.MarkModified();
 	}
@@ -1385,8 +1385,8 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		}
 		else
 		{
-			foregroundIndex = fill.GetColor().뽔(base.GetWorkbook(), pattern != SpreadsheetGear.Pattern.Solid);
-			backgroundIndex = fill.GetPatternColor().뽔(base.GetWorkbook(), false);
+			foregroundIndex = fill.GetColor().GetFilePaletteIndex(base.GetWorkbook(), pattern != SpreadsheetGear.Pattern.Solid);
+			backgroundIndex = fill.GetPatternColor().GetFilePaletteIndex(base.GetWorkbook(), false);
 			if (global::Fill.IsPatterned(pattern))
 				Utilities.Swap(ref foregroundIndex, ref backgroundIndex);
 			// Indexes of 64 and above are written as 64 or 65. For Solid the foreground gets 65
@@ -1696,7 +1696,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	internal struct CellFormatAttribute
 	{
 		private AttributeKind kind;
-		private 毫 color;
+		private ColorSpec color;
 		private byte value;
 		private Fill.GradientFill gradient;
 
@@ -1710,7 +1710,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			value = (byte)themeFont;
 		}
 
-		internal CellFormatAttribute(AttributeKind kind, 毫 color)
+		internal CellFormatAttribute(AttributeKind kind, ColorSpec color)
 		{
 			this.kind = kind;
 			this.color = color;
@@ -1721,7 +1721,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		internal CellFormatAttribute(AttributeKind kind, SpreadsheetGear.Themes.ThemeFont themeFont)
 		{
 			this.kind = kind;
-			color = default(毫);
+			color = default(ColorSpec);
 			value = 0;
 			gradient = null;
 			SetFontScheme(themeFont);
@@ -1730,7 +1730,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		internal CellFormatAttribute(AttributeKind kind, int value)
 		{
 			this.kind = kind;
-			color = default(毫);
+			color = default(ColorSpec);
 			this.value = (byte)value;
 			gradient = null;
 		}
@@ -1738,7 +1738,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		internal CellFormatAttribute(AttributeKind kind, Fill.GradientFill gradient)
 		{
 			this.kind = kind;
-			color = default(毫);
+			color = default(ColorSpec);
 			value = 0;
 			this.gradient = gradient;
 		}
@@ -1764,22 +1764,22 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 				default:
 					((BiffStreamBase)writer).WriteUInt16((int)kind);
 					((BiffStreamBase)writer).WriteUInt16(20);
-					((BiffStreamBase)writer).WriteUInt16((int)color.쑇());
-					switch (color.쑇())
+					((BiffStreamBase)writer).WriteUInt16((int)color.GetKind());
+					switch (color.GetKind())
 					{
-						case 毫.ColorKind.뽔:
+						case ColorSpec.ColorKind.Automatic:
 							((BiffStreamBase)writer).WriteZeros(6);
 							break;
-						case 毫.ColorKind.삾:
+						case ColorSpec.ColorKind.Rgb:
 							((BiffStreamBase)writer).WriteZeros(2);
-							SpreadsheetGear.Color rgb = color.셳();
+							SpreadsheetGear.Color rgb = color.GetColor();
 							// The colour is packed as 0x00BBGGRR: red in the low byte.
 							int packed = rgb.R | rgb.G << 8 | rgb.B << 16;
 							writer.WriteInt32(packed);
 							break;
 						default:
-							writer.WriteInt16((int)毫.뽔(color.짯()));
-							SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex = color.쎒();
+							writer.WriteInt16((int)ColorSpec.ScaleTint(color.GetTint()));
+							SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex = color.GetStoredIndex();
 							ColorSchemeMapper.SwapLightDark(ref schemeIndex);
 							writer.WriteInt32((int)schemeIndex);
 							break;

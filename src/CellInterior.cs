@@ -39,14 +39,14 @@ partial class Worksheet
                             // No fill: the same layout Initialize writes for the NoFill operator
                             // (the decompiled helper call is declared by no build; guess).
                             fill.SetPattern(SpreadsheetGear.Pattern.None);
-                            fill.SetColor(毫.eeh);
-                            fill.SetPatternColor(毫.eei);
+                            fill.SetColor(ColorSpec.eeh);
+                            fill.SetPatternColor(ColorSpec.eei);
                             break;
                         case SpreadsheetGear.Pattern.Solid:
                             // For a solid fill the match colour goes in 삾, beside white in 셳,
                             // which is the same layout Initialize uses for CellColor.
-                            fill.SetColor(毫.뽔(255, 255, 255));
-                            fill.SetPatternColor(毫.뽔(source.Color));
+                            fill.SetColor(ColorSpec.FromRgb(255, 255, 255));
+                            fill.SetPatternColor(ColorSpec.FromColor(source.Color));
                             break;
 
                         case SpreadsheetGear.Pattern.LinearGradient:
@@ -55,8 +55,8 @@ partial class Worksheet
                             break;
 
                         default:
-                            fill.SetColor(毫.뽔(source.Color));
-                            fill.SetPatternColor(毫.뽔(source.PatternColor));
+                            fill.SetColor(ColorSpec.FromColor(source.Color));
+                            fill.SetPatternColor(ColorSpec.FromColor(source.PatternColor));
                             break;
                     }
 
@@ -77,23 +77,23 @@ partial class Worksheet
                     {
                         case SpreadsheetGear.AutoFilterOperator.CellColor:
                             fill.SetPattern(SpreadsheetGear.Pattern.Solid);
-                            fill.SetColor(毫.뽔(255, 255, 255));
-                            fill.SetPatternColor(毫.뽔(color));
+                            fill.SetColor(ColorSpec.FromRgb(255, 255, 255));
+                            fill.SetPatternColor(ColorSpec.FromColor(color));
                             break;
                         case SpreadsheetGear.AutoFilterOperator.FontColor:
                             fill.SetPattern(SpreadsheetGear.Pattern.Solid);
-                            fill.SetColor(毫.뽔(255, 255, 255));
-                            fill.SetPatternColor(毫.뽔(color));
+                            fill.SetColor(ColorSpec.FromRgb(255, 255, 255));
+                            fill.SetPatternColor(ColorSpec.FromColor(color));
                             break;
                         case SpreadsheetGear.AutoFilterOperator.AutomaticFontColor:
                             fill.SetPattern(SpreadsheetGear.Pattern.Solid);
-                            fill.SetColor(毫.eeh);
-                            fill.SetPatternColor(毫.eef);
+                            fill.SetColor(ColorSpec.eeh);
+                            fill.SetPatternColor(ColorSpec.eef);
                             break;
                         case SpreadsheetGear.AutoFilterOperator.NoFill:
                             fill.SetPattern(SpreadsheetGear.Pattern.None);
-                            fill.SetColor(毫.eeh);
-                            fill.SetPatternColor(毫.eei);
+                            fill.SetColor(ColorSpec.eeh);
+                            fill.SetPatternColor(ColorSpec.eei);
                             break;
                     }
                     cellFormat = formats.Intern(format);
@@ -154,10 +154,10 @@ partial class Worksheet
                     var fill = cellFormat.GetFill();
                     if (fontColor)
                         colorOperator = (fill != null && fill.GetPattern() == SpreadsheetGear.Pattern.Solid &&
-                            fill.GetPatternColor().윛()) ? SpreadsheetGear.AutoFilterOperator.AutomaticFontColor :
+                            fill.GetPatternColor().IsAutomatic()) ? SpreadsheetGear.AutoFilterOperator.AutomaticFontColor :
                             SpreadsheetGear.AutoFilterOperator.FontColor;
                     else
-                        colorOperator = (fill == null || fill.GetPattern() == SpreadsheetGear.Pattern.None || fill.GetColor().쓼()) ?
+                        colorOperator = (fill == null || fill.GetPattern() == SpreadsheetGear.Pattern.None || fill.GetColor().IsEmpty()) ?
                             SpreadsheetGear.AutoFilterOperator.NoFill :
                             SpreadsheetGear.AutoFilterOperator.CellColor;
                 }
@@ -179,7 +179,7 @@ partial class Worksheet
                     var fill = cellFormat.GetOrCreateFill();
                     if (colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
                     {
-                        if (fill.GetPatternColor().쑇() == 0)
+                        if (fill.GetPatternColor().GetKind() == 0)
                             colorOperator = SpreadsheetGear.AutoFilterOperator.AutomaticFontColor;
                     }
                     else
@@ -205,7 +205,7 @@ partial class Worksheet
 
                 private SpreadsheetGear.Color GetFilterColor()
                 {
-                    return GetFill().GetPatternColor().숨(GetWorkbook(), IsFontColorFilter());
+                    return GetFill().GetPatternColor().GetDisplayColor(GetWorkbook(), IsFontColorFilter());
                 }
 
                 internal override object bmd()
@@ -257,15 +257,15 @@ partial class Worksheet
                         var fontFlags = FontRecord.FontFlags.None;
                         var underline = SpreadsheetGear.UnderlineStyle.None;
                         var fontColor = font.GetColor();
-                        var color = fontColor.숨(workbook, true);
+                        var color = fontColor.GetDisplayColor(workbook, true);
                         bool strike = false;
                         bool outline = false;
                         worksheet.borderResolver.ResolveFont(row, column, ref fontFlags, ref underline, ref color, ref strike, ref outline);
                         if (this.colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
-                            return GetFill().GetPatternColor().삾(workbook, true) == color.ToArgb();
+                            return GetFill().GetPatternColor().GetDisplayArgb(workbook, true) == color.ToArgb();
                         // Automatic font colour matches only when the font has no explicit colour
                         // and the resolved colour is WindowText.
-                        return fontColor.종() == false && color == SpreadsheetGear.SystemColors.WindowText;
+                        return fontColor.IsExplicit() == false && color == SpreadsheetGear.SystemColors.WindowText;
                     }
                     else
                     {
@@ -275,8 +275,8 @@ partial class Worksheet
                         var foreColor = fill.GetPatternColor();
                         // An unset back colour counts as Window and an unset fore colour as
                         // WindowText before comparing.
-                        var cellColor = backColor.윛() ? SpreadsheetGear.SystemColors.Window : backColor.숨(workbook, false);
-                        var patternColor = foreColor.윛() ? SpreadsheetGear.SystemColors.WindowText : foreColor.숨(workbook, true);
+                        var cellColor = backColor.IsAutomatic() ? SpreadsheetGear.SystemColors.Window : backColor.GetDisplayColor(workbook, false);
+                        var patternColor = foreColor.IsAutomatic() ? SpreadsheetGear.SystemColors.WindowText : foreColor.GetDisplayColor(workbook, true);
                         var gradient = fill.Gradient();
                         var conditional = false;
 
@@ -291,12 +291,12 @@ partial class Worksheet
                                 switch (pattern)
                                 {
                                     case SpreadsheetGear.Pattern.Solid:
-                                        return filterFill.GetPatternColor().삾(workbook, false) == cellColor.ToArgb();
+                                        return filterFill.GetPatternColor().GetDisplayArgb(workbook, false) == cellColor.ToArgb();
                                     case SpreadsheetGear.Pattern.LinearGradient:
                                     case SpreadsheetGear.Pattern.RectangularGradient:
                                         return filterFill.Gradient().IsEquivalent(gradient);
                                     default:
-                                        return (filterFill.GetColor().삾(workbook, false) == cellColor.ToArgb()) && (filterFill.GetPatternColor().삾(workbook, true) == patternColor.ToArgb());
+                                        return (filterFill.GetColor().GetDisplayArgb(workbook, false) == cellColor.ToArgb()) && (filterFill.GetPatternColor().GetDisplayArgb(workbook, true) == patternColor.ToArgb());
                                 }
                             }
                             else

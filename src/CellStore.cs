@@ -72,7 +72,7 @@ internal partial class CellColumn {
 		/// <summary>
 		/// Returns the link to its initial state: level 0, cursor before Start, inactive.
 		/// </summary>
-		internal void 윛() {
+		internal void ResetState() {
 			this.SetLevel(0);
 			Cursor = Start - 1;
 			Generation = 255;
@@ -168,13 +168,13 @@ internal partial class CellColumn {
 			/// order. First it counts the used slots: the length minus slot 0 minus every free
 			/// entry.
 			/// </summary>
-			internal void 삾() {
+			internal void Compact() {
 				ChainLink[] source = Nodes;
 				int count = source.Length - 1;
 				int free = Head;
 				while (free != 0) {
 					count--;
-					free = source[free].헴();
+					free = source[free].GetChildLink();
 				}
 				// No links are in use, so the store falls back to the shared one-slot array.
 				if (count == 0) {
@@ -193,21 +193,21 @@ internal partial class CellColumn {
 				// less ends the chain.
 				Context.calcEngine.RemapLinks((ref int first, ref int last) => {
 					int sourceIndex = first;
-					int previous = source[sourceIndex].픿();
+					int previous = source[sourceIndex].GetParentLink();
 					first = nextIndex;
 					while (true) {
 						ref ChainLink link = ref target[nextIndex];
 						link = source[sourceIndex];
-						link.종(previous);
+						link.SetParentLink(previous);
 						previous = nextIndex;
-						sourceIndex = link.헴();
+						sourceIndex = link.GetChildLink();
 						link.DetachCells(nextIndex, link.Owner.FindSegmentIndex(link.Start));
 						nextIndex++;
 						if (sourceIndex <= 0) {
 							last = nextIndex - 1;
 							return;
 						}
-						link.줺(nextIndex);
+						link.SetChildLink(nextIndex);
 					}
 				});
 			}
@@ -217,7 +217,7 @@ internal partial class CellColumn {
 			/// index.
 			/// </summary>
 			internal void Free(int index) {
-				Nodes[index].줺(Head);
+				Nodes[index].SetChildLink(Head);
 				Head = index;
 			}
 
@@ -232,9 +232,9 @@ internal partial class CellColumn {
 				Head = length;
 				ChainLink[] nodes = Nodes;
 				for (int i = length; i < nodes.Length; i++) {
-					nodes[i].줺(i + 1);
+					nodes[i].SetChildLink(i + 1);
 				}
-				nodes[nodes.Length - 1].줺(0);
+				nodes[nodes.Length - 1].SetChildLink(0);
 			}
 
 			/// <summary>
@@ -243,7 +243,7 @@ internal partial class CellColumn {
 			internal void Clear() {
 				ChainLink[] nodes = Nodes;
 				for (int i = 0; i < nodes.Length; i++) {
-					nodes[i].풊();
+					nodes[i].Detach();
 				}
 			}
 
@@ -272,7 +272,7 @@ internal partial class CellColumn {
 		/// Writes this value into the target row. Returns true only for a formula copied with
 		/// copyFormulas set.
 		/// </summary>
-		internal bool CopyTo(CellColumn source, int sourceRow, CellColumn target, int targetRow, bool copyFormulas, 壔.䶄 mode, bool notify, bool reserved) {
+		internal bool CopyTo(CellColumn source, int sourceRow, CellColumn target, int targetRow, bool copyFormulas, 壔.CopyContext mode, bool notify, bool reserved) {
 			switch (Kind) {
 				case CellKind.Number:
 					target.SetNumber(targetRow, Number, notify);
@@ -296,7 +296,7 @@ internal partial class CellColumn {
 		}
 
 		internal 壔.Formula2 GetFormula(ChainLink[] links) {
-			return links[Cell.CellIndex].퉫();
+			return links[Cell.CellIndex].GetFormula();
 		}
 
 		internal 壔.Formula2 ToFormula(CellColumn store, 坪 workbook) {
@@ -473,7 +473,7 @@ internal partial class CellColumn {
 							if (!sheet.GetFormat(row, epoch).QuotePrefix()) {
 								store.StringTable().AddDependencies(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
 							} else {
-								workbookSet.addressBuffer.쭙(); workbookSet.addressBuffer.Append('\'');
+								workbookSet.addressBuffer.Clear(); workbookSet.addressBuffer.Append('\'');
 								store.StringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
 							}
 							// The returned text is the shared address buffer, so the next call
@@ -484,7 +484,7 @@ internal partial class CellColumn {
 							store.Cells.Items[DataOffset + offset].WriteFormulaToBuffer(sheet.ckb, row, flag, out text);
 							return;
 						default:
-							sheet.ckb.addressBuffer.숨(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
+							sheet.ckb.addressBuffer.SetText(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
 							text = sheet.ckb.addressBuffer;
 							return;
 					}
@@ -500,7 +500,7 @@ internal partial class CellColumn {
 			if (offset < Length) {
 				switch (Kind) {
 					case CellKind.Number:
-						buffer.삾(store.DoubleValues.Items[DataOffset + offset], workbookSet.GetLocale());
+						buffer.AppendRoundTripNumber(store.DoubleValues.Items[DataOffset + offset], workbookSet.GetLocale());
 						return;
 					case CellKind.Text:
 						store.StringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref buffer);
@@ -559,7 +559,7 @@ internal partial class CellColumn {
 					int link = cells[DataOffset + i].CellIndex;
 					ChainLink[] links = store.ChainLinks();
 					i += links[link].End - links[link].Start;
-					links[link].쪤(delta);
+					links[link].ShiftDown(delta);
 				}
 			}
 		}
@@ -718,8 +718,8 @@ internal partial class CellColumn {
 				Navigator navigator = new Navigator(store, FirstIndex, DataOffset);
 				context.SetNavigator(in navigator);
 				while (true) {
-					context.ChainHead.폕()[context.ChainHead.퉫()].Evaluate(ref context);
-					if (context.ChainHead.턁() == this.GetLastIndex())
+					context.ChainHead.GetCells()[context.ChainHead.GetDataIndex()].Evaluate(ref context);
+					if (context.ChainHead.GetRow() == this.GetLastIndex())
 						break;
 					context.Advance();
 				}
@@ -797,7 +797,7 @@ internal partial class CellColumn {
 						int link = cells[DataOffset + i].CellIndex;
 						// Each chain is shifted once, then the loop skips over its remaining
 						// cells.
-						store.ChainLinks()[link].쭙(count);
+						store.ChainLinks()[link].ShiftUp(count);
 						i += store.ChainLinks()[link].End - store.ChainLinks()[link].Start;
 					}
 				}
@@ -897,12 +897,12 @@ internal partial class CellColumn {
 				last += DataOffset;
 				switch (Kind) {
 					case CellKind.Text:
-						if (visitor.繍()) {
+						if (visitor.WantsTexts()) {
 							ItemRef item = new ItemRef(store.StringTable());
 							int[] values = store.IntValues.Items;
 							while (first <= last) {
-								item.뽔(values[first++]);
-								visitor.羷(ref item);
+								item.SetIndex(values[first++]);
+								visitor.VisitSharedText(ref item);
 							}
 						}
 						break;
@@ -916,10 +916,10 @@ internal partial class CellColumn {
 						}
 						break;
 					case CellKind.LogicalOrError:
-						if (visitor.綘()) {
+						if (visitor.WantsCodes()) {
 							int[] codes = store.IntValues.Items;
 							while (first <= last) {
-								visitor.缂(codes[first++]);
+								visitor.VisitCode(codes[first++]);
 							}
 						}
 						break;
@@ -1052,7 +1052,7 @@ internal partial class CellColumn {
 					Navigator navigator = new Navigator(store, from, first);
 					while (true) {
 						visitor(ref navigator);
-						if (navigator.퉫() == last)
+						if (navigator.GetDataIndex() == last)
 							break;
 						navigator.MoveNext();
 					}

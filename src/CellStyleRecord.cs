@@ -25,7 +25,7 @@ internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.Cel
 	public override int GetHashCode()
 	{
 		if (builtIn)
-			return 繍.뽔((int)builtInId, (int)outlineLevel);
+			return HashHelper.Combine((int)builtInId, (int)outlineLevel);
 		return GetBaseHashCode();
 	}
 

@@ -6,7 +6,7 @@ class 䋮 : 䑘, TextCollector
     /// Per-row list of cell elements, kept sorted by column; it also owns the glyph storage those
     /// elements' text segments point into.
     /// </summary>
-    internal class CellBlockList : 咖<䑘>, 快, IStorageRelocator, 䔍
+    internal class CellBlockList : FastList<䑘>, IGlyphStore, IStorageRelocator, ICellBlock
     {
         FreeListArray<CharacterInfo, GlyphStoreLimits> glyphs;
         ScanContext cache;
@@ -18,10 +18,10 @@ class 䋮 : 䑘, TextCollector
         /// Returns -1 when the row holds no elements, so callers must treat a negative column as
         /// empty rather than as a real column.
         /// </summary>
-        internal int FirstColumn { get { return this.쓼() <= 0 ? -1 : this.셳(0).쪤(); } }
-        internal int LastColumn { get { return this.쓼() <= 0 ? -1 : this.셳(this.쓼() - 1).쪤(); } }
-        internal 䑘 FirstElement { get { return this.쓼() <= 0 ? null : this.셳(0); } }
-        internal 䑘 LastElement { get { return this.쓼() <= 0 ? null : this.셳(this.쓼() - 1); } }
+        internal int FirstColumn { get { return this.GetCount() <= 0 ? -1 : this.GetItem(0).쪤(); } }
+        internal int LastColumn { get { return this.GetCount() <= 0 ? -1 : this.GetItem(this.GetCount() - 1).쪤(); } }
+        internal 䑘 FirstElement { get { return this.GetCount() <= 0 ? null : this.GetItem(0); } }
+        internal 䑘 LastElement { get { return this.GetCount() <= 0 ? null : this.GetItem(this.GetCount() - 1); } }
 
         ScanContext Cache { get { return this.cache; } set { this.cache = value; } }
 
@@ -48,23 +48,23 @@ class 䋮 : 䑘, TextCollector
             if (delta < 0)
             {
                 kept = 0;
-                for (index = 0; index < this.쓼(); index++)
+                for (index = 0; index < this.GetCount(); index++)
                 {
-                    䑘 element = this.셳(index);
+                    䑘 element = this.GetItem(index);
                     if (element.쪤() >= first)
                     {
                         // kept never exceeds index, so the write target is always a slot that was
                         // already visited or is the current one.
                         int target = kept++;
-                        䑘 moved = this.셳(target);
+                        䑘 moved = this.GetItem(target);
                         if (!object.ReferenceEquals(moved, element))
                         {
                             moved = element;
-                            this.쀉(target, element);
+                            this.SetItem(target, element);
                             // The old slot is nulled after the element moves forward, so the
                             // trailing RemoveRange drops only empty slots and no element appears
                             // twice.
-                            this.쀉(index, null);
+                            this.SetItem(index, null);
                         }
                         // Survivors shift by delta whether or not they moved, so every kept
                         // element ends up with the same horizontal offset.
@@ -74,29 +74,29 @@ class 䋮 : 䑘, TextCollector
                     {
                         // Glyphs are released into this list before the reference is dropped, so
                         // their shared slots can be reused.
-                        element.쪤((快)this);
-                        this.쀉(index, null);
+                        element.쪤((IGlyphStore)this);
+                        this.SetItem(index, null);
                     }
                 }
-                this.뽔(kept, this.쓼() - kept);
+                this.RemoveRange(kept, this.GetCount() - kept);
             }
             else if (delta > 0)
             {
-                index = this.쓼() - 1;
+                index = this.GetCount() - 1;
                 int removed = 0;
                 for (; index >= 0; index--)
                 {
-                    䑘 element = this.셳(index);
+                    䑘 element = this.GetItem(index);
                     if (element.쪤() <= last)
                         element.랒(delta, 0);
                     else
                     {
-                        element.쪤((快)this);
-                        this.쀉(index, null);
+                        element.쪤((IGlyphStore)this);
+                        this.SetItem(index, null);
                         removed++;
                     }
                 }
-                this.뽔(this.쓼() - removed, removed);
+                this.RemoveRange(this.GetCount() - removed, removed);
             }
             else
             {
@@ -104,14 +104,14 @@ class 䋮 : 䑘, TextCollector
                 // shrank leaves no stale tail elements. For example, 12 elements with 10 columns
                 // release entries 10 and 11.
                 int limit = renderer.GetLayout().ColumnIntervals().GetCount();
-                if (limit < this.쓼())
+                if (limit < this.GetCount())
                 {
-                    for (int i = limit; i < this.쓼(); i++)
+                    for (int i = limit; i < this.GetCount(); i++)
                     {
-                        this.셳(i).쪤((快)this);
-                        this.쀉(i, null);
+                        this.GetItem(i).쪤((IGlyphStore)this);
+                        this.SetItem(i, null);
                     }
-                    this.뽔(limit, this.쓼() - limit);
+                    this.RemoveRange(limit, this.GetCount() - limit);
                 }
             }
         }
@@ -161,7 +161,7 @@ class 䋮 : 䑘, TextCollector
             if (insert && element.쪤() < renderer.CurrentColumn())
                 this.Insert(renderer.NextSequence(), element);
             else
-                this.식(element);
+                this.Add(element);
         }
 
         /// <summary>
@@ -169,9 +169,9 @@ class 䋮 : 䑘, TextCollector
         /// </summary>
         void Insert(int index, 䑘 element)
         {
-            this.식(element);
-            䑘[] items = this.쑇();
-            Array.Copy(items, index, items, index + 1, this.쓼() - 1 - index);
+            this.Add(element);
+            䑘[] items = this.GetItems();
+            Array.Copy(items, index, items, index + 1, this.GetCount() - 1 - index);
             items[index] = element;
         }
 
@@ -195,9 +195,9 @@ class 䋮 : 䑘, TextCollector
             // while a rebuilt layout writes into the primary one), cleared after it even when the
             // loop exits early.
             glyphCache.UseSecondaryCollector(this);
-            for (int i = 0; i < this.쓼(); i++)
+            for (int i = 0; i < this.GetCount(); i++)
             {
-                if (this.셳(i).쪤(renderer, row, top, height))
+                if (this.GetItem(i).쪤(renderer, row, top, height))
                 {
                     changed = true;
                     break;
@@ -210,8 +210,8 @@ class 䋮 : 䑘, TextCollector
 
         internal void Move(int dx, int dy)
         {
-            for (int i = 0; i < this.쓼(); i++)
-                this.셳(i).랒(dx, dy);
+            for (int i = 0; i < this.GetCount(); i++)
+                this.GetItem(i).랒(dx, dy);
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ class 䋮 : 䑘, TextCollector
             this.Begin(renderer);
 
             RenderContext context = renderer.GetSelection();
-            䢖 clip = renderer.GetOwner().풊();
+            GridlinesAppearance clip = renderer.GetOwner().풊();
             AreaList visible = renderer.InvalidRanges();
 
             bool draw = renderer.IsFullRedraw();
@@ -244,9 +244,9 @@ class 䋮 : 䑘, TextCollector
                 break;
             }
 
-            for (int i =0; i < this.쓼(); i++)
+            for (int i =0; i < this.GetCount(); i++)
             {
-                䑘 element = this.셳(i);
+                䑘 element = this.GetItem(i);
                 if (element.찎())
                 {
                     if (draw)
@@ -269,60 +269,60 @@ class 䋮 : 䑘, TextCollector
 
         internal void Reset(int row)
         {
-            base.식();
+            base.RemoveAll();
             glyphs.ResetAllocation();
         }
 
-        bool 快.줺() { return true; }
-        int 䔍.줺() { return this.FirstColumn; }
-        int 䔍.짯() { return this.LastColumn; }
-        䑘 䔍.쪤() { return this.LastElement; }
-        int 䔍.쭙() { return this.쓼(); }
-        䑘 䔍.줺(int index) { return this.셳(index); }
+        bool IGlyphStore.KeepsGlyphs() { return true; }
+        int ICellBlock.GetFirstColumn() { return this.FirstColumn; }
+        int ICellBlock.GetLastColumn() { return this.LastColumn; }
+        䑘 ICellBlock.GetLastElement() { return this.LastElement; }
+        int ICellBlock.GetCount() { return this.GetCount(); }
+        䑘 ICellBlock.GetItem(int index) { return this.GetItem(index); }
 
         /// <summary>
         /// Reserves room in the shared array and returns the base slot. The entry is written at
         /// base plus offset, so a multi-glyph run shares one base index.
         /// </summary>
-        int 快.줺(ref CharacterInfo entry, int index, int offset)
+        int IGlyphStore.AddGlyph(ref CharacterInfo entry, int index, int offset)
         {
             int slot = glyphs.Resize(index, offset, offset + 1, this);
             glyphs[slot + offset] = entry;
             return slot;
         }
 
-        void 快.줺(int index, out CharacterInfo entry)
+        void IGlyphStore.GetGlyph(int index, out CharacterInfo entry)
         {
             entry = glyphs[index];
         }
 
-        void 快.줺(int index, out int codePoint, out double value)
+        void IGlyphStore.GetGlyph(int index, out int codePoint, out double value)
         {
             CharacterInfo[] items = glyphs.Items;
             codePoint = items[index].CodePoint;
             value = items[index].NumericValue;
         }
 
-        void 快.줺(int index, out ushort charValue, out double value)
+        void IGlyphStore.GetGlyph(int index, out ushort charValue, out double value)
         {
             CharacterInfo[] items = glyphs.Items;
             charValue = items[index].CharValue;
             value = items[index].NumericValue;
         }
 
-        void 快.줺(int index, out double value, out bool hasValue)
+        void IGlyphStore.GetWidth(int index, out double value, out bool hasValue)
         {
             CharacterInfo[] items = glyphs.Items;
             value = items[index].NumericValue;
             hasValue = items[index].IsNumeric();
         }
 
-        void 快.줺(int start, int count)
+        void IGlyphStore.ReleaseRun(int start, int count)
         {
             glyphs.Free(start, count);
         }
 
-        int 快.줺(ref int start, ref int count, CharacterInfo[] items, int offset, int length, ref int position, int first, int last)
+        int IGlyphStore.CopyRun(ref int start, ref int count, CharacterInfo[] items, int offset, int length, ref int position, int first, int last)
         {
             return glyphs.CopyBlock(ref start, ref count, items, offset, length, ref position, first, last, true);
         }
@@ -335,21 +335,21 @@ class 䋮 : 䑘, TextCollector
         void IStorageRelocator.MoveItems<TItem, TTag>(ref FreeListArray<TItem, TTag> table, TItem[] items, int start, int count, ref int position, int first, int last)
         {
             CharacterInfo[] entries = (CharacterInfo[])(object)items;
-            for (int i = 0; i < this.쓼(); i++)
-                start = this.셳(i).쪤((快)this, entries, start, count, ref position, first, last);
+            for (int i = 0; i < this.GetCount(); i++)
+                start = this.GetItem(i).쪤((IGlyphStore)this, entries, start, count, ref position, first, last);
 
-            start = this.Cache.GetSource().쪤((快)this, entries, start, count, ref position, first, last);
+            start = this.Cache.GetSource().쪤((IGlyphStore)this, entries, start, count, ref position, first, last);
         }
 
-        void 䔍.Reset(int row) { this.Reset(row); }
-        void 䔍.줺(RenderPass renderer) { this.Update(renderer); }
-        void 䔍.찎() { this.End(); }
-        䪵 䔍.줺(RenderPass renderer, int row) { return this.CreateLayout(renderer, row); }
-        䪵.CellLayoutList 䔍.쳃() { return null; }
-        䋮.CellBlockList 䔍.쵸() { return this; }
-        void 䔍.줺(int dx, int dy) { this.Move(dx, dy); }
-        bool 䔍.줺(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
-        void 䔍.줺(RenderPass renderer, int top, int height) { this.Render(renderer, top, height); }
+        void ICellBlock.Reset(int row) { this.Reset(row); }
+        void ICellBlock.UpdateItems(RenderPass renderer) { this.Update(renderer); }
+        void ICellBlock.EndItems() { this.End(); }
+        䪵 ICellBlock.CreateItemLayout(RenderPass renderer, int row) { return this.CreateLayout(renderer, row); }
+        䪵.CellLayoutList ICellBlock.AsLayoutList() { return null; }
+        䋮.CellBlockList ICellBlock.AsBlockList() { return this; }
+        void ICellBlock.MoveItems(int dx, int dy) { this.Move(dx, dy); }
+        bool ICellBlock.RefreshItems(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+        void ICellBlock.RenderItems(RenderPass renderer, int top, int height) { this.Render(renderer, top, height); }
     }
 
     int column;
@@ -402,7 +402,7 @@ class 䋮 : 䑘, TextCollector
                 // The rebuilt text's glyphs are in the primary store and this element's in the
                 // secondary one (this row's list); a mismatch means the text changed.
                 ScanContext cache = renderer.GetScan();
-                快 primary = cache.GetPrimaryCollector(), secondary = cache.GetSecondaryCollector();
+                IGlyphStore primary = cache.GetPrimaryCollector(), secondary = cache.GetSecondaryCollector();
                 if (!layout.GetFirstSegment().Matches(primary, secondary, ref evaluator))
                     return true;
             }
@@ -438,8 +438,8 @@ class 䋮 : 䑘, TextCollector
     bool 䑘.쪤(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
     void 䑘.랒(int dx, int dy) { this.Move(dx, dy); }
     void 䑘.쪤(RenderContext context, ScanContext cache, int top, int height) { this.Draw(context, cache, top, height); }
-    void 䑘.쪤(快 store) { evaluator.ReleaseGlyphs(store); }
-    int 䑘.쪤(快 store, CharacterInfo[] items, int start, int count, ref int position, int first, int last) { return evaluator.CopyGlyphs(store, items, start, count, ref position, first, last); }
+    void 䑘.쪤(IGlyphStore store) { evaluator.ReleaseGlyphs(store); }
+    int 䑘.쪤(IGlyphStore store, CharacterInfo[] items, int start, int count, ref int position, int first, int last) { return evaluator.CopyGlyphs(store, items, start, count, ref position, first, last); }
 
     void TextCollector.Add(TextBlock.TextSegment segment, double offsetX, double offsetY, bool clip)
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// Collects the characters it is given into a list and reads them back by index.
 /// </summary>
-internal class CharacterCollector : 快
+internal class CharacterCollector : IGlyphStore
 {
     private 叡<CharacterInfo> items;
 	internal CharacterCollector()
@@ -14,7 +14,7 @@ internal class CharacterCollector : 快
 		items.식();
 	}
 
-	bool 快.줺()
+	bool IGlyphStore.KeepsGlyphs()
 	{
 		return false;
 	}
@@ -23,7 +23,7 @@ internal class CharacterCollector : 快
 	/// In mode 0 the index of the item just appended is returned. Any other mode echoes the index
 	/// the caller passed, even though the item is still appended.
 	/// </summary>
-	int 快.줺(ref CharacterInfo character, int index, int mode)
+	int IGlyphStore.AddGlyph(ref CharacterInfo character, int index, int mode)
 	{
 		items.식(character);
 		if (mode == 0)
@@ -33,40 +33,40 @@ internal class CharacterCollector : 快
 		return index;
 	}
 
-	void 快.줺(int index, out CharacterInfo character)
+	void IGlyphStore.GetGlyph(int index, out CharacterInfo character)
 	{
 		character = items.식(index);
 	}
 
-	void 快.줺(int index, out int codePoint, out double value)
+	void IGlyphStore.GetGlyph(int index, out int codePoint, out double value)
 	{
 		CharacterInfo[] array = items.쓼();
 		codePoint = array[index].CodePoint;
 		value = array[index].NumericValue;
 	}
 
-	void 快.줺(int index, out ushort charValue, out double value)
+	void IGlyphStore.GetGlyph(int index, out ushort charValue, out double value)
 	{
 		CharacterInfo[] array = items.쓼();
 		charValue = array[index].CharValue;
 		value = array[index].NumericValue;
 	}
 
-	void 快.줺(int index, out double value, out bool numeric)
+	void IGlyphStore.GetWidth(int index, out double value, out bool numeric)
 	{
 		CharacterInfo[] array = items.쓼();
 		value = array[index].NumericValue;
 		numeric = array[index].IsNumeric();
 	}
 
-	void 快.줺(int first, int second)
+	void IGlyphStore.ReleaseRun(int first, int second)
 	{
 	}
 
 	/// <summary>
 	/// Always returns -1; this collector provides no range matching.
 	/// </summary>
-	int 快.줺(ref int first, ref int second, CharacterInfo[] characters, int start, int count, ref int result, int option, int flags)
+	int IGlyphStore.CopyRun(ref int first, ref int second, CharacterInfo[] characters, int start, int count, ref int result, int option, int flags)
 	{
 		return -1;
 	}

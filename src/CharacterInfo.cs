@@ -231,7 +231,7 @@ internal struct CharacterInfo
 	/// </summary>
 	internal static void Append(int codePoint, ref EscapedNameBuffer buffer)
 	{
-		霌.뽔(ref buffer, codePoint);
+		WorkbookCulture.AppendCodePoint(ref buffer, codePoint);
 	}
 
 	/// <param name="high">High surrogate to be checked.</param>
@@ -241,7 +241,7 @@ internal struct CharacterInfo
 	{
 		if (char.IsSurrogatePair(high, low))
 		{
-			codePoint = 霌.뽔(high, low);
+			codePoint = WorkbookCulture.GetCodePoint(high, low);
 			return true;
 		}
 		codePoint = high;

@@ -58,11 +58,11 @@ internal FontRecord StartFont
         EscapedNameBuffer Sprite;
         EscapedNameBuffer.NameEntry[] Spans;
         m_bi.GetText(out Sprite, out Spans);
-        FontRecord Result = Spans[0].쀉();
+        FontRecord Result = Spans[0].GetFont();
         // The last run whose start is at or before m_Start holds the span start. Spans[0] is read
         // without a check, so this requires at least one run.
-        for (int i = 1; i < Spans.Length && Spans[i].뽔() <= m_Start; i++)
-            Result = Spans[i].쀉();
+        for (int i = 1; i < Spans.Length && Spans[i].GetPosition() <= m_Start; i++)
+            Result = Spans[i].GetFont();
         return Result;
     }
 }
@@ -110,9 +110,9 @@ public string Text
         꼖 Proxy = m_bi.GetWorkbook().workbookSet;
         // The new text is built in the workbook set's shared buffer as prefix + value + suffix.
         // That buffer is then handed to SetText, so nothing may use it between here and that call.
-        Proxy.addressBuffer.쀉(ref Sprite, 0, OldStart);
+        Proxy.addressBuffer.SetText(ref Sprite, 0, OldStart);
         Proxy.addressBuffer.Append(value);
-        Proxy.addressBuffer.삾(ref Sprite, OldStart + OldLength, Sprite.GetLength() - (OldStart + OldLength));
+        Proxy.addressBuffer.AppendText(ref Sprite, OldStart + OldLength, Sprite.GetLength() - (OldStart + OldLength));
 
         // Runs only move when the length changes. A replacement of the same length keeps every run
         // start where it was.
@@ -122,7 +122,7 @@ public string Text
             {
                 // Determine if this range is one of those runs that are affected by the
                 // replaced range.
-                if (Charas[i].뽔() >= OldStart)
+                if (Charas[i].GetPosition() >= OldStart)
                 {
                     // Runs before index i start before the edited text and are copied as they are.
                     // The loop then handles run i and every run after it.
@@ -137,32 +137,32 @@ public string Text
                         // A run that starts inside the replaced text keeps its start. When the
                         // text was empty, the first run is kept as well, so a cell with no text
                         // still keeps its leading font.
-                        if (Chara.뽔() < OldStart + OldLength || (j == 0 && IsEmpty))
+                        if (Chara.GetPosition() < OldStart + OldLength || (j == 0 && IsEmpty))
                         {
                             
-                            if (Chara.뽔() < OldStart + NewLength)
+                            if (Chara.GetPosition() < OldStart + NewLength)
                             {
-                                NewRanges[NewRangeCount++] = new EscapedNameBuffer.NameEntry(Chara.뽔(), Chara.쀉());
-                                Chara.쀉().AddReference();
+                                NewRanges[NewRangeCount++] = new EscapedNameBuffer.NameEntry(Chara.GetPosition(), Chara.GetFont());
+                                Chara.GetFont().AddReference();
                             }
                         }
                         else
                         {
                             // Runs after the replaced text shift by the change in length. Example:
                             // replacing 3 characters with 5 moves a run at 10 to 12.
-                            int NewStart = Chara.뽔() - (OldLength - NewLength);
+                            int NewStart = Chara.GetPosition() - (OldLength - NewLength);
                             // When the shift makes a run start at the same place as the one before
                             // it, the later run takes that place, so no run ever has zero width.
-                            if (NewRangeCount > 0 && NewStart == NewRanges[NewRangeCount - 1].뽔())
+                            if (NewRangeCount > 0 && NewStart == NewRanges[NewRangeCount - 1].GetPosition())
                                 NewRangeCount--;
-                            NewRanges[NewRangeCount++] = new EscapedNameBuffer.NameEntry(NewStart, Chara.쀉());
-                            Chara.쀉().AddReference();
+                            NewRanges[NewRangeCount++] = new EscapedNameBuffer.NameEntry(NewStart, Chara.GetFont());
+                            Chara.GetFont().AddReference();
                         }
                         
                         // Each kept run gets its own AddRef above, and this Release drops the old
                         // array's reference. The font counts therefore stay balanced even for runs
                         // that are dropped.
-                        Chara.쀉().Release();
+                        Chara.GetFont().Release();
                     }
 
                     // Runs may have been merged or dropped, so the array is trimmed to the runs
@@ -239,14 +239,14 @@ internal void Revalidate()
         int Length = Math.Min(Sprite.GetLength() - Start, m_Length);
         for (int i = 0; i < Charas.Length; i++)
         {
-            if (Start + Length <= Charas[i].뽔() && MadeValid)
+            if (Start + Length <= Charas[i].GetPosition() && MadeValid)
                 break;
             // A run covers the span start when it is the last run or the next run begins after
             // Start. Runs are ordered by start, so only the run holding Start and the runs after
             // it up to the span end are visited.
-            if (i + 1 == Charas.Length || Start < Charas[i + 1].뽔()) // This range is in our range.
+            if (i + 1 == Charas.Length || Start < Charas[i + 1].GetPosition()) // This range is in our range.
             {
-                FontRecord Src = Charas[i].쀉();
+                FontRecord Src = Charas[i].GetFont();
                 if (MadeValid)
                     m_Font.UpdateStructure(Src);
                 else
@@ -306,10 +306,10 @@ internal struct FormatRunCursor
         // comes before every run, and the setters' loops then do nothing.
         while (m_SpansIndex < m_SpanCount)
         {
-            if (m_Spans[m_SpansIndex].뽔() <= m_Start)
+            if (m_Spans[m_SpansIndex].GetPosition() <= m_Start)
             {
-                this.m_Current = this.m_Spans[m_SpansIndex].쀉();
-                if (m_Spans[m_SpansIndex].뽔() == m_Start)
+                this.m_Current = this.m_Spans[m_SpansIndex].GetFont();
+                if (m_Spans[m_SpansIndex].GetPosition() == m_Start)
                     break;
             }
             else
@@ -337,12 +337,12 @@ internal struct FormatRunCursor
             {
                 EscapedNameBuffer.NameEntry Range = m_NewSpans[i];
                 // Adjacent runs are merged when they refer to the very same font object.
-                bool SkipFontOverride = (Range.뽔() == m_NewSpans[NewCount].뽔() && Range.뽔() == m_Sprite.GetLength());
+                bool SkipFontOverride = (Range.GetPosition() == m_NewSpans[NewCount].GetPosition() && Range.GetPosition() == m_Sprite.GetLength());
 
-                if (((object)Range.쀉()) != m_NewSpans[NewCount].쀉() || SkipFontOverride)
+                if (((object)Range.GetFont()) != m_NewSpans[NewCount].GetFont() || SkipFontOverride)
                     m_NewSpans[++NewCount] = Range;
                 else
-                    Range.쀉().Release();
+                    Range.GetFont().Release();
             }
             int Length = NewCount + 1;
             if (m_NewSpans.Length != Length)
@@ -372,21 +372,21 @@ internal struct FormatRunCursor
                         break;
                     m_Spans =
                     m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount = 1];
-                    m_Spans[0].뽔(m_End, m_Current);
+                    m_Spans[0].Set(m_End, m_Current);
                     m_Current.AddReference();
                     break;
                 }
-                else if (m_Spans[0].뽔() > m_End)
+                else if (m_Spans[0].GetPosition() > m_End)
                 {
                     m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount + 1];
                     Array.Copy(m_Spans, 0, m_NewSpans, 1, m_SpanCount);
                     m_Spans = m_NewSpans;
-                    m_Spans[0].뽔(m_End, m_Current);
+                    m_Spans[0].Set(m_End, m_Current);
                     m_Current.AddReference();
                     ++m_SpanCount;
                     break;
                 }
-                else if (m_Spans[0].뽔() != 0)
+                else if (m_Spans[0].GetPosition() != 0)
                     break;
             }
             // Interning makes equal fonts share one object. Reference comparisons against
@@ -394,25 +394,25 @@ internal struct FormatRunCursor
             m_NewFont = m_Characters.m_bi.GetWorkbook().GetFonts().Intern(m_NewFont);
             if (m_SpansIndex < m_SpanCount)
             {
-                if (m_Spans[m_SpansIndex].뽔() < m_Start)
+                if (m_Spans[m_SpansIndex].GetPosition() < m_Start)
                 {
                     ++m_SpansIndex;
                     // The next run already holds the same interned font, so it is moved back to
                     // start at m_Start instead of adding a run.
-                    if (m_SpansIndex < m_SpanCount && (object)m_Spans[m_SpansIndex].쀉() == m_NewFont)
-                        m_Spans[m_SpansIndex].뽔(m_Start);
+                    if (m_SpansIndex < m_SpanCount && (object)m_Spans[m_SpansIndex].GetFont() == m_NewFont)
+                        m_Spans[m_SpansIndex].SetPosition(m_Start);
                     else
                     {
                         // A run that starts after m_End means the text between m_End and that run
                         // needs its own run that keeps the old font.
-                        bool MakeAndInsertPostTextSpan = m_End < m_Spans[m_SpansIndex].뽔();
+                        bool MakeAndInsertPostTextSpan = m_End < m_Spans[m_SpansIndex].GetPosition();
                         m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount + 1 + (MakeAndInsertPostTextSpan ? 1 : 0)];
                         Array.Copy(m_Spans, m_NewSpans, m_SpansIndex);
-                        m_NewSpans[m_SpansIndex].뽔(m_Start, m_NewFont);
+                        m_NewSpans[m_SpansIndex].Set(m_Start, m_NewFont);
                         m_NewFont.AddReference();
                         if (MakeAndInsertPostTextSpan)
                         {
-                            m_NewSpans[m_SpansIndex + 1].뽔(m_End, m_Current);
+                            m_NewSpans[m_SpansIndex + 1].Set(m_End, m_Current);
                             m_Current.AddReference();
                         }
                         if (m_SpansIndex < m_SpanCount)
@@ -421,19 +421,19 @@ internal struct FormatRunCursor
                         m_Spans = m_NewSpans;
                     }
                 }
-                else if (m_Spans[m_SpansIndex].뽔() > m_Start)
+                else if (m_Spans[m_SpansIndex].GetPosition() > m_Start)
                 {
-                    bool MakeAndInsertPostTextSpan = m_End < m_Spans[m_SpansIndex].뽔();
-                    if ((object)m_Spans[0].쀉() == m_NewFont && !MakeAndInsertPostTextSpan)
-                        m_Spans[0].뽔(m_Start);
+                    bool MakeAndInsertPostTextSpan = m_End < m_Spans[m_SpansIndex].GetPosition();
+                    if ((object)m_Spans[0].GetFont() == m_NewFont && !MakeAndInsertPostTextSpan)
+                        m_Spans[0].SetPosition(m_Start);
                     else
                     {
                         m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount + 1  + (MakeAndInsertPostTextSpan ? 1 : 0)];
-                        m_NewSpans[0].뽔(m_Start, m_NewFont);
+                        m_NewSpans[0].Set(m_Start, m_NewFont);
                         m_NewFont.AddReference();
                         if (MakeAndInsertPostTextSpan)
                         {
-                            m_NewSpans[1].뽔(m_End, m_Current);
+                            m_NewSpans[1].Set(m_End, m_Current);
                             m_Current.AddReference();
                         }
                         Array.Copy(m_Spans, 0, m_NewSpans, 1 + (MakeAndInsertPostTextSpan ? 1 : 0), m_SpanCount);
@@ -451,11 +451,11 @@ internal struct FormatRunCursor
                 if (m_Spans != null)
                     Array.Copy(m_Spans, m_NewSpans, m_SpanCount);
                 m_Spans = m_NewSpans;
-                m_Spans[m_SpanCount].뽔(m_Start, m_NewFont);
+                m_Spans[m_SpanCount].Set(m_Start, m_NewFont);
                 m_NewFont.AddReference();
                 if (MakeAndInsertPostTextSpan)
                 {
-                    m_Spans[m_SpanCount + 1].뽔(m_End, m_Current);
+                    m_Spans[m_SpanCount + 1].Set(m_End, m_Current);
                     m_Current.AddReference();
                 }
                 m_SpanCount += 1 + (MakeAndInsertPostTextSpan ? 1 : 0);
@@ -464,21 +464,21 @@ internal struct FormatRunCursor
             }
             // The current run reaches past m_End, so it is split. The copy at m_End keeps the old
             // font and takes a new reference.
-            if (m_SpansIndex + 1 < m_SpanCount && m_Spans[m_SpansIndex + 1].뽔() > m_End || m_SpansIndex + 1 == m_SpanCount && m_End < m_Sprite.GetLength())
+            if (m_SpansIndex + 1 < m_SpanCount && m_Spans[m_SpansIndex + 1].GetPosition() > m_End || m_SpansIndex + 1 == m_SpanCount && m_End < m_Sprite.GetLength())
             {
                 m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount + 1];
                 Array.Copy(m_Spans, m_NewSpans, m_SpansIndex + 1);
                 Array.Copy(m_Spans, m_SpansIndex, m_NewSpans, m_SpansIndex + 1, m_SpanCount - m_SpansIndex);
                 m_Spans = m_NewSpans;
-                m_Spans[m_SpansIndex + 1].뽔(m_End);
-                m_Spans[m_SpansIndex + 1].쀉().AddReference();
+                m_Spans[m_SpansIndex + 1].SetPosition(m_End);
+                m_Spans[m_SpansIndex + 1].GetFont().AddReference();
                 ++m_SpanCount;
             }
             // AddRef comes before the Release on the old font. If the two are the same object, its
             // count can never reach zero between the calls.
             m_NewFont.AddReference();
-            m_Spans[m_SpansIndex].쀉().Release();
-            m_Spans[m_SpansIndex].뽔(m_NewFont);
+            m_Spans[m_SpansIndex].GetFont().Release();
+            m_Spans[m_SpansIndex].SetFont(m_NewFont);
             break;
         }
         m_NewFont = null;
@@ -497,10 +497,10 @@ internal struct FormatRunCursor
         ++m_SpansIndex;
         if (m_SpansIndex < m_SpanCount)
         {
-            m_Start = m_Spans[m_SpansIndex].뽔();
+            m_Start = m_Spans[m_SpansIndex].GetPosition();
             if (m_Start < m_End)
             {
-                m_Current = m_Spans[m_SpansIndex].쀉();
+                m_Current = m_Spans[m_SpansIndex].GetFont();
                 return;
             }
         }
@@ -561,8 +561,8 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
     public bool BoldDefined { get { Revalidate(); return boldDefined; } }
 
     internal bool colorDefined;
-    internal 毫 color;
-    public 毫 InternalColor
+    internal ColorSpec color;
+    public ColorSpec InternalColor
     {
         get { Revalidate(); return color; }
         set
@@ -571,7 +571,7 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
             CharacterRange.FormatRunCursor Enum = new CharacterRange.FormatRunCursor(this);
             while (Enum.Current != null)
             {
-                if (毫.뽔(Enum.Current.GetColor(), value))
+                if (ColorSpec.AreDifferent(Enum.Current.GetColor(), value))
                 {
                     Enum.BeginEdit().SetColor(value);
                     Enum.Apply();
@@ -581,18 +581,18 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
         }
     }
 
-    毫 IStoredFontColor.삾() { return InternalColor; }
+    ColorSpec IStoredFontColor.GetInternalColor() { return InternalColor; }
 
-    void IStoredFontColor.셳(毫 color) { InternalColor = color; }
+    void IStoredFontColor.SetInternalColor(ColorSpec color) { InternalColor = color; }
 
     /// <include file='RangeDoc.xml' path='//Member[@name="Color"]/*' />
     public SpreadsheetGear.Color Color 
     { 
-        get { return InternalColor.숨(m_Workbook, true); }
+        get { return InternalColor.GetDisplayColor(m_Workbook, true); }
         set
         {   
             Prepare();
-            InternalColor = 毫.뽔(value, true);
+            InternalColor = ColorSpec.FromColor(value, true);
         }
     }
 
@@ -602,16 +602,16 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
     /// <include file='RangeDoc.xml' path='//Member[@name="ColorIndex"]/*' />
     public int ColorIndex 
     { 
-        get { Revalidate(); return color.셳(m_Workbook, true); }
+        get { Revalidate(); return color.GetColorIndex(m_Workbook, true); }
         set 
         {
             Prepare();
-            毫 spec = 毫.쀉(value);
+            ColorSpec spec = ColorSpec.FromForegroundColorIndex(value);
 
             CharacterRange.FormatRunCursor range = new CharacterRange.FormatRunCursor(this);
             while (range.Current != null)
             {
-                if (毫.뽔(range.Current.GetColor(), spec))
+                if (ColorSpec.AreDifferent(range.Current.GetColor(), spec))
                 {
                     range.BeginEdit().SetColor(spec);
                     range.Apply();
@@ -831,7 +831,7 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
     /// <include file='RangeDoc.xml' path='//Member[@name="ThemeColor"]/*' />
     public ColorSchemeIndex ThemeColor 
     { 
-        get { Revalidate(); return color.식(); }
+        get { Revalidate(); return color.GetSchemeIndex(); }
         set
         {
             Prepare();
@@ -839,8 +839,8 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
             while (Enum.Current != null)
             {
                 // Keeps each run's existing tint and changes only the theme colour slot.
-                毫 u = 毫.뽔(value, Enum.Current.GetColor().줺());
-                if (毫.뽔(Enum.Current.GetColor(), u))
+                ColorSpec u = ColorSpec.FromTheme(value, Enum.Current.GetColor().GetScaledTint());
+                if (ColorSpec.AreDifferent(Enum.Current.GetColor(), u))
                 {
                     Enum.BeginEdit().SetColor(u);
                     Enum.Apply();
@@ -853,17 +853,17 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
     /// <include file='RangeDoc.xml' path='//Member[@name="TintAndShade"]/*' />
     public double TintAndShade 
     { 
-        get { Revalidate(); return color.짯(); }
+        get { Revalidate(); return color.GetTint(); }
         set
         {
             Prepare();
             CharacterRange.FormatRunCursor Enum = new CharacterRange.FormatRunCursor(this);
             while (Enum.Current != null)
             {
-                毫 u = 毫.뽔(Enum.Current.GetColor().식(), (int)毫.뽔(value));
+                ColorSpec u = ColorSpec.FromTheme(Enum.Current.GetColor().GetSchemeIndex(), (int)ColorSpec.ScaleTint(value));
                 // The tint is applied only to runs whose result is a theme colour. Runs with a
                 // plain colour keep their colour unchanged.
-                if (u.쑇() == 毫.ColorKind.셳 && 毫.뽔(Enum.Current.GetColor(), u))
+                if (u.GetKind() == ColorSpec.ColorKind.Theme && ColorSpec.AreDifferent(Enum.Current.GetColor(), u))
                 {
                     Enum.BeginEdit().SetColor(u);
                     Enum.Apply();
@@ -907,7 +907,7 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
         if (m_Bold != src.IsBold())
             boldDefined = false;
 
-        if (毫.뽔(color, src.GetColor()))
+        if (ColorSpec.AreDifferent(color, src.GetColor()))
             colorDefined = false;
 
         if (m_Size != src.GetSize())
@@ -918,7 +918,7 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
 
         // Font names are compared without regard to case here, so names that differ only in case
         // keep NameDefined true.
-        if (霌.嫳.삾(m_Name, src.GetName()) != 0)
+        if (WorkbookCulture.Default.CompareIgnoreCase(m_Name, src.GetName()) != 0)
             m_NameDefined = false;
 
         if (m_OutlineFont != src.IsOutline())

@@ -575,7 +575,7 @@ internal abstract class ChartAxis : IAxis
     {
         tickLabels.ApplyFont(font);
         if (axisTitle != null)
-            axisTitle.뽔(font);
+            axisTitle.ApplyRunFormat(font);
     }
 
     internal void EnsureTitleFont()
@@ -589,7 +589,7 @@ internal abstract class ChartAxis : IAxis
         tickLabels.ResetText();
         if (axisTitle != null)
         {
-            ((龍)axisTitle).숨();
+            ((ChartTextLabel)axisTitle).ResetLabelText();
             axisTitle.EnsureFont();
         }
     }
@@ -612,21 +612,21 @@ internal abstract class ChartAxis : IAxis
     {
         tickLabels.Apply(source);
         if (axisTitle != null)
-            axisTitle.뽔(source);
+            axisTitle.UpdateReferences(source);
     }
 
     internal void Refresh()
     {
         tickLabels.Refresh();
         if (axisTitle != null)
-            axisTitle.쓼();
+            axisTitle.ActivateSeries();
     }
 
     internal void Update()
     {
         tickLabels.Update();
         if (axisTitle != null)
-            axisTitle.쑇();
+            axisTitle.DeactivateSeries();
     }
 
     internal bool IsVertical()
@@ -709,7 +709,7 @@ internal abstract class ChartAxis : IAxis
     /// Gridlines and title are created or removed to mirror the source exactly. Passing false
     /// leaves their defaults unapplied, because the source format overwrites them.
     /// </summary>
-    internal void CopyFrom(ChartAxis source, 壔.䶄 context)
+    internal void CopyFrom(ChartAxis source, 壔.CopyContext context)
     {
         format.CopyFrom(source.format);
         if (source.majorGridlines != null)
@@ -722,7 +722,7 @@ internal abstract class ChartAxis : IAxis
             this.RemoveLines(AxisLineKind.MinorGridlines);
         tickLabels.CopyFrom(source.tickLabels, context);
         if (source.axisTitle != null)
-            this.EnsureTitle(false, false).뽔((龍)source.axisTitle, context);
+            this.EnsureTitle(false, false).CopyFrom((ChartTextLabel)source.axisTitle, context);
         else
             this.RemoveTitle();
     }
@@ -798,14 +798,14 @@ internal abstract class ChartAxis : IAxis
     internal void Write(XmlPartWriter writer)
     {
         AxisElementKind kind = this.GetElementKind();
-        簳 flags = this.GetElementFlags(kind);
+        AxisChildElements flags = this.GetElementFlags(kind);
         ChartAxis crossAxis = this.GetCrossingAxis();
         // Crossing settings are written on this axis but read from the crossing axis's options,
         // because the crosses value describes where the other axis meets this one.
         ChartAxis.AxisOptions crossOptions = crossAxis.GetOptions();
         string elementName = this.GetElementName(kind);
-        bool hasTimeUnits = (flags & 簳.줺) != 0;
-        bool hasUnits = (flags & 簳.쓼) != 0;
+        bool hasTimeUnits = (flags & AxisChildElements.TimeUnits) != 0;
+        bool hasUnits = (flags & AxisChildElements.Units) != 0;
         bool visible = this.IsVisible();
 
         writer.WriteStartElement("c", elementName);
@@ -819,7 +819,7 @@ internal abstract class ChartAxis : IAxis
         if (minorGridlines != null)
             minorGridlines.Write(writer, "minorGridlines");
         if (axisTitle != null)
-            axisTitle.삾(writer);
+            axisTitle.WriteTitle(writer);
 
         tickLabels.GetSeries().WriteNumberFormat(writer, false, false);
 
@@ -853,7 +853,7 @@ internal abstract class ChartAxis : IAxis
 
         writer.WriteCountValElement("c", "crossAx", crossAxis.GetAxisId());
 
-        if ((flags & 簳.삾) != 0)
+        if ((flags & AxisChildElements.Crosses) != 0)
         {
             string crosses = null;
             double crossesAt = 0;
@@ -881,26 +881,26 @@ internal abstract class ChartAxis : IAxis
             else
                 writer.WriteDoubleValElement("c", "crossesAt", crossesAt);
         }
-        if ((flags & 簳.셳) != 0)
+        if ((flags & AxisChildElements.CrossBetween) != 0)
         {
             bool between = crossOptions.GetCrossBetween();
             writer.WriteValElement("c", "crossBetween", between ? "between" : "midCat");
         }
-        if ((flags & 簳.쀉) != 0)
+        if ((flags & AxisChildElements.Auto) != 0)
         {
             writer.WriteExplicitBoolElement("c", "auto", this.GetOptions().GetCategoryType() == CategoryType.AutomaticScale);
         }
-        if ((flags & 簳.식) != 0)
+        if ((flags & AxisChildElements.LabelAlignment) != 0)
         {
             writer.WriteValElement("c", "lblAlgn", "ctr");
         }
-        if ((flags & 簳.쎒) != 0)
+        if ((flags & AxisChildElements.LabelOffset) != 0)
         {
             // Label offset is always written as 100 and alignment always as centred; neither is
             // modelled on the axis.
             writer.WriteNumberValElement("c", "lblOffset", 100);
         }
-        if ((flags & 簳.종) != 0)
+        if ((flags & AxisChildElements.TickSkip) != 0)
         {
             if (!this.GetOptions().GetTickLabelSpacingIsAuto())
                 writer.WriteNumberValElement("c", "tickLblSkip", this.GetOptions().GetTickLabelSpacing());
@@ -931,18 +931,18 @@ internal abstract class ChartAxis : IAxis
         scalingReader.Element.ReadElement(new SimpleCallback(scalingReader.ReadElement));
     }
 
-    private void WriteScaling(XmlPartWriter writer, 簳 flags)
+    private void WriteScaling(XmlPartWriter writer, AxisChildElements flags)
     {
         writer.WriteStartElement("c", "scaling");
 
-        if ((flags & 簳.쑇) != 0 && this.GetOptions().GetScaleType() == ScaleType.Logarithmic)
+        if ((flags & AxisChildElements.LogBase) != 0 && this.GetOptions().GetScaleType() == ScaleType.Logarithmic)
         {
             writer.WriteDoubleValElement("c", "logBase", this.GetOptions().GetLogBase());
         }
 
         writer.WriteValElement("c", "orientation", this.GetOptions().GetReversePlotOrder() ? "maxMin" : "minMax");
 
-        if ((flags & 簳.얱) != 0)
+        if ((flags & AxisChildElements.MinMax) != 0)
         {
             if (!this.GetOptions().GetMaximumScaleIsAuto())
                 writer.WriteDoubleValElement("c", "max", this.GetOptions().GetMaximumScale());
@@ -1063,24 +1063,24 @@ internal abstract class ChartAxis : IAxis
         writer.WriteValElement("c", "axPos", position);
     }
 
-    internal 簳 GetElementFlags(AxisElementKind kind)
+    internal AxisChildElements GetElementFlags(AxisElementKind kind)
     {
         // Every kind gets the common flags. Each element kind then adds the child elements its
         // schema allows, and Write emits only the children whose flag is set.
-        簳 flags = 簳.윛 | 簳.쟐 | 簳.짯;
+        AxisChildElements flags = AxisChildElements.윛 | AxisChildElements.쟐 | AxisChildElements.짯;
         switch (kind)
         {
             case AxisElementKind.CatAx:
-                flags |= 簳.쀉 | 簳.삾 | 簳.식 | 簳.쎒 | 簳.왦 | 簳.종;
+                flags |= AxisChildElements.Auto | AxisChildElements.Crosses | AxisChildElements.LabelAlignment | AxisChildElements.LabelOffset | AxisChildElements.왦 | AxisChildElements.TickSkip;
                 break;
             case AxisElementKind.DateAx:
-                flags |= 簳.쀉 | 簳.삾 | 簳.쎒 | 簳.쓼 | 簳.얱 | 簳.줺;
+                flags |= AxisChildElements.Auto | AxisChildElements.Crosses | AxisChildElements.LabelOffset | AxisChildElements.Units | AxisChildElements.MinMax | AxisChildElements.TimeUnits;
                 break;
             case AxisElementKind.SerAx:
-                flags |= 簳.종;
+                flags |= AxisChildElements.TickSkip;
                 break;
             case AxisElementKind.ValAx:
-                flags |= 簳.삾 | 簳.셳 | 簳.숨 | 簳.쑇 | 簳.쓼 | 簳.얱;
+                flags |= AxisChildElements.Crosses | AxisChildElements.CrossBetween | AxisChildElements.숨 | AxisChildElements.LogBase | AxisChildElements.Units | AxisChildElements.MinMax;
                 break;
         }
         return flags;
@@ -1233,7 +1233,7 @@ internal abstract class ChartAxis : IAxis
                     kind = TextLinkTarget.CategoryAxisTitle;
                     break;
             }
-            axisTitle.얱().WriteBiff(writer, kind, 0, 0);
+            axisTitle.GetFormat().WriteBiff(writer, kind, 0, 0);
         }
     }
 
@@ -1334,7 +1334,7 @@ internal abstract class ChartAxis : IAxis
             this.ReleaseValueOptions();
         }
 
-        internal void CopyFrom(ChartAxis.CategoryAxis source, 壔.䶄 context)
+        internal void CopyFrom(ChartAxis.CategoryAxis source, 壔.CopyContext context)
         {
             base.CopyFrom(source, context);
             if (source.valueOptions != null)
@@ -1434,7 +1434,7 @@ internal abstract class ChartAxis : IAxis
             this.ReleaseOptions();
         }
 
-        internal void CopyFrom(ChartAxis.ValueAxis source, 壔.䶄 context)
+        internal void CopyFrom(ChartAxis.ValueAxis source, 壔.CopyContext context)
         {
             base.CopyFrom(source, context);
             options.CopyFrom(source.options);
@@ -1487,7 +1487,7 @@ internal abstract class ChartAxis : IAxis
             this.ReleaseOptions();
         }
 
-        internal void CopyFrom(ChartAxis.SeriesAxis source, 壔.䶄 context)
+        internal void CopyFrom(ChartAxis.SeriesAxis source, 壔.CopyContext context)
         {
             base.CopyFrom(source, context);
             options.CopyFrom(source.options);
@@ -2977,7 +2977,7 @@ internal abstract class ChartAxis : IAxis
             format.DeactivateSeries();
         }
 
-        internal void CopyFrom(ChartAxis.TickLabelSet source, 壔.䶄 context)
+        internal void CopyFrom(ChartAxis.TickLabelSet source, 壔.CopyContext context)
         {
             flags = source.flags;
             majorTickMark = source.majorTickMark;
@@ -3083,42 +3083,42 @@ internal abstract class ChartAxis : IAxis
         }
     }
 
-    internal class AxisTitleElement : 龍, IAxisTitle
+    internal class AxisTitleElement : ChartTextLabel, IAxisTitle
     {
         private ChartAxis axis;
 
         public IFont Font
         {
-            get { return this.얱().Font; }
+            get { return this.GetFormat().Font; }
         }
 
         public IChartFormat Format
         {
-            get { return this.쵸(); }
+            get { return this.GetChartFormat(); }
         }
 
         public bool IncludeInLayout
         {
-            get { return this.윛().IsOverlay; }
-            set { this.윛().IsOverlay = value; }
+            get { return this.GetLayout().IsOverlay; }
+            set { this.GetLayout().IsOverlay = value; }
         }
 
         public double Left
         {
-            get { return this.윛().OffsetX; }
-            set { this.윛().OffsetX = value; }
+            get { return this.GetLayout().OffsetX; }
+            set { this.GetLayout().OffsetX = value; }
         }
 
         public int Orientation
         {
-            get { return this.왦(); }
-            set { base.뽔(value); }
+            get { return this.GetTextRotation(); }
+            set { base.SetTextRotation(value); }
         }
 
         public ChartElementPosition Position
         {
-            get { return this.윛().Position; }
-            set { this.윛().Position = value; }
+            get { return this.GetLayout().Position; }
+            set { this.GetLayout().Position = value; }
         }
 
         /// <summary>
@@ -3127,11 +3127,11 @@ internal abstract class ChartAxis : IAxis
         /// </summary>
         public string Text
         {
-            get { return base.쀉(false); }
+            get { return base.GetText(false); }
             set
             {
                 if (value != null && value.Length > 0)
-                    this.쀉(value);
+                    this.SetLabelText(value);
                 else
                     axis.HasTitle = false;
             }
@@ -3139,11 +3139,11 @@ internal abstract class ChartAxis : IAxis
 
         public double Top
         {
-            get { return this.윛().OffsetY; }
-            set { this.윛().OffsetY = value; }
+            get { return this.GetLayout().OffsetY; }
+            set { this.GetLayout().OffsetY = value; }
         }
 
-        internal override FontRecord GetDefaultFont(bool flag) { return this.쳃().ḥ(); }
+        internal override FontRecord GetDefaultFont(bool flag) { return this.GetModel().ḥ(); }
 
         internal override int 曽() { return this.GetRotation(axis.IsVertical()); }
         internal override string GetDefaultText() { return "Axis Title"; }
@@ -3152,7 +3152,7 @@ internal abstract class ChartAxis : IAxis
 
         internal string GetRawText()
         {
-            return base.쀉(true);
+            return base.GetText(true);
         }
 
         internal void SetText(string text)
@@ -3162,11 +3162,11 @@ internal abstract class ChartAxis : IAxis
 
         internal bool EnsureFont()
         {
-            if (!this.얱().HasTextProperties)
+            if (!this.GetFormat().HasTextProperties)
             {
                 FontRecord font = this.CreateFont();
                 ((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
-                this.얱().GetOrCreateTextBody().SetFont(font);
+                this.GetFormat().GetOrCreateTextBody().SetFont(font);
                 return true;
             }
             return false;
@@ -3174,13 +3174,13 @@ internal abstract class ChartAxis : IAxis
 
         internal void ApplyOrientation()
         {
-            this.얱().RawRotation = (ushort)this.曽();
+            this.GetFormat().RawRotation = (ushort)this.曽();
         }
 
         internal void ApplyOrientation(bool horizontalBars)
         {
             bool vertical = axis.IsVertical(horizontalBars);
-            this.얱().RawRotation = (ushort)this.GetRotation(vertical);
+            this.GetFormat().RawRotation = (ushort)this.GetRotation(vertical);
         }
 
         internal override void Destroy(Worksheet context)
@@ -3205,7 +3205,7 @@ internal abstract class ChartAxis : IAxis
 
         private FontRecord CreateFont()
         {
-            ChartImpl chart = this.쳃();
+            ChartImpl chart = this.GetModel();
             FontRecord.FontTable fonts = chart.GetWorkbook().ᾏ();
             FontRecord font = fonts.TakeSpare();
             font.CopyFrom(chart.ḥ());
@@ -3276,7 +3276,7 @@ internal abstract class ChartAxis : IAxis
                     {
                         ChartAxis.AxisTitleElement title = Axis.EnsureTitle(true, false);
                         ChartConverter.AxisAdapter.AxisTitleAdapter titleAdapter = Adapter.CreateTitle(title);
-                        title.셳(Element);
+                        title.ReadTitle(Element);
                         titleAdapter.EndReading();
                         break;
                     }

@@ -16,22 +16,22 @@ internal enum AxisElementKind
 /// children whose flag is set.
 /// </summary>
 [Flags]
-internal enum 簳
+internal enum AxisChildElements
 {
-	뽔 = 0,
-	쀉 = 0x1,
-	삾 = 0x2,
-	셳 = 0x4,
+	None = 0,
+	Auto = 0x1,
+	Crosses = 0x2,
+	CrossBetween = 0x4,
 	숨 = 0x8,
-	식 = 0x10,
-	쎒 = 0x20,
-	쑇 = 0x40,
-	쓼 = 0x80,
-	얱 = 0x100,
+	LabelAlignment = 0x10,
+	LabelOffset = 0x20,
+	LogBase = 0x40,
+	Units = 0x80,
+	MinMax = 0x100,
 	왦 = 0x200,
 	윛 = 0x400,
-	종 = 0x800,
-	줺 = 0x1000,
+	TickSkip = 0x800,
+	TimeUnits = 0x1000,
 	쟐 = 0x2000,
 	짯 = 0x4000
 }

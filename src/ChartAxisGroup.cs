@@ -96,7 +96,7 @@ internal class ChartAxisGroup
         _seriesAxis.Update();
     }
 
-    internal void CopyFrom(ChartAxisGroup source, 壔.䶄 map)
+    internal void CopyFrom(ChartAxisGroup source, 壔.CopyContext map)
     {
         // The index is copied before the axes so they see the right group while copying.
         _index = source._index;
@@ -280,7 +280,7 @@ internal class ChartAxisGroup
     internal class AxisGroups : IAxes, IHasAxis
     {
         private ChartImpl _chart;
-        private 咖<ChartAxisGroup> _groups;
+        private FastList<ChartAxisGroup> _groups;
 
         public IAxis this[AxisType type]
         {
@@ -356,7 +356,7 @@ internal class ChartAxisGroup
 
         internal ChartAxisGroup GetGroup(int index)
         {
-            return _groups.셳(index);
+            return _groups.GetItem(index);
         }
 
         internal ChartImpl GetChart()
@@ -366,7 +366,7 @@ internal class ChartAxisGroup
 
         internal int GetCount()
         {
-            return _groups.쓼();
+            return _groups.GetCount();
         }
 
         internal bool IsView3DRightAngle()
@@ -374,32 +374,32 @@ internal class ChartAxisGroup
             return _chart.IsView3DRightAngle();
         }
 
-        internal 咖<ChartAxisGroup> GetGroups()
+        internal FastList<ChartAxisGroup> GetGroups()
         {
             return _groups;
         }
 
         internal void ApplyDefaults(FontRecord defaults)
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).ApplyDefaults(defaults);
+                _groups.GetItem(i).ApplyDefaults(defaults);
             }
         }
 
         internal void Suspend()
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Suspend();
+                _groups.GetItem(i).Suspend();
             }
         }
 
         internal void Resume()
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Resume();
+                _groups.GetItem(i).Resume();
             }
         }
 
@@ -412,25 +412,25 @@ internal class ChartAxisGroup
 
         internal void Relocate(壔.䳏 relocator)
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Relocate(relocator);
+                _groups.GetItem(i).Relocate(relocator);
             }
         }
 
         internal void Invalidate()
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Invalidate();
+                _groups.GetItem(i).Invalidate();
             }
         }
 
         internal void Update()
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Update();
+                _groups.GetItem(i).Update();
             }
         }
 
@@ -438,27 +438,27 @@ internal class ChartAxisGroup
         {
             if (groupIndex < GetCount())
             {
-                return _groups.셳(groupIndex).GetAxis(axisType);
+                return _groups.GetItem(groupIndex).GetAxis(axisType);
             }
 
             return null;
         }
 
-        internal void CopyFrom(AxisGroups source, 壔.䶄 map)
+        internal void CopyFrom(AxisGroups source, 壔.CopyContext map)
         {
             // Groups are rebuilt rather than copied in place, so the count always matches the
             // source.
-            _groups.식();
-            咖<ChartAxisGroup> sourceGroups = source._groups;
-            int count = sourceGroups.쓼();
-            _groups.쀉(count);
+            _groups.RemoveAll();
+            FastList<ChartAxisGroup> sourceGroups = source._groups;
+            int count = sourceGroups.GetCount();
+            _groups.EnsureCapacity(count);
 
             for (int i = 0; i < count; ++i)
             {
-                ChartAxisGroup sourceGroup = sourceGroups.셳(i);
+                ChartAxisGroup sourceGroup = sourceGroups.GetItem(i);
                 ChartAxisGroup group = new ChartAxisGroup(this);
                 group.CopyFrom(sourceGroup, map);
-                _groups.식(group);
+                _groups.Add(group);
             }
         }
 
@@ -473,7 +473,7 @@ internal class ChartAxisGroup
             // trimmed.
             while (count < GetCount())
             {
-                Remove(_groups.셳(count));
+                Remove(_groups.GetItem(count));
             }
         }
 
@@ -495,7 +495,7 @@ internal class ChartAxisGroup
             // categories.
             for (int i = 0; i < chartGroups.Count; ++i)
             {
-                switch (chartGroups.GetList().셳(i).GetPlotKind())
+                switch (chartGroups.GetList().GetItem(i).GetPlotKind())
                 {
                     case ChartGroupType.Line:
                     case ChartGroupType.Bar:
@@ -504,9 +504,9 @@ internal class ChartAxisGroup
                 }
             }
 
-            for (int j = 0; j < _groups.쓼(); ++j)
+            for (int j = 0; j < _groups.GetCount(); ++j)
             {
-                _groups.셳(j).GetAxis(AxisType.Category).GetOptions().SetCrossBetween(betweenCategories);
+                _groups.GetItem(j).GetAxis(AxisType.Category).GetOptions().SetCrossBetween(betweenCategories);
             }
 
             GetGroup(groupIndex).ApplyChartType(chartType);
@@ -528,10 +528,10 @@ internal class ChartAxisGroup
             {
                 ChartAxisGroup group = new ChartAxisGroup(this);
                 group.SetIndex(GetCount());
-                _groups.식(group);
+                _groups.Add(group);
             }
 
-            return _groups.셳(index);
+            return _groups.GetItem(index);
         }
 
         internal void ReadAxisXml(StyleElementReader reader)
@@ -581,7 +581,7 @@ internal class ChartAxisGroup
                 // read, later axes go to group 1.
                 groupIndex = GetCount() - 1;
                 ChartConverter converter = reader.GetChartConverter();
-                int axisCount = converter.GetAxes().쓼();
+                int axisCount = converter.GetAxes().GetCount();
 
                 if (axisCount > 1)
                 {
@@ -638,17 +638,17 @@ internal class ChartAxisGroup
 
         internal void WriteXml(XmlPartWriter writer)
         {
-            for (int count = _groups.쓼(), i = 0; i < count; ++i)
+            for (int count = _groups.GetCount(), i = 0; i < count; ++i)
             {
-                _groups.셳(i).WriteXml(writer);
+                _groups.GetItem(i).WriteXml(writer);
             }
         }
 
         internal void WriteRecords(BiffRecordStream writer)
         {
-            for (int count = _groups.쓼(), i = 0; i < count; ++i)
+            for (int count = _groups.GetCount(), i = 0; i < count; ++i)
             {
-                _groups.셳(i).WriteRecords(writer);
+                _groups.GetItem(i).WriteRecords(writer);
             }
         }
 
@@ -690,12 +690,12 @@ internal class ChartAxisGroup
 
         private void ReleaseAll(Worksheet context)
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Release(context);
+                _groups.GetItem(i).Release(context);
             }
 
-            _groups.식();
+            _groups.RemoveAll();
         }
 
         private void Remove(ChartAxisGroup group)
@@ -712,7 +712,7 @@ internal class ChartAxisGroup
         internal AxisGroups(ChartImpl chart)
         {
             _chart = chart;
-            _groups = new 咖<ChartAxisGroup>();
+            _groups = new FastList<ChartAxisGroup>();
         }
     }
 }

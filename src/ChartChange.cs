@@ -82,10 +82,10 @@ internal enum ChartLineWeight
 /// <summary>
 /// Whether a chart format's fill shows: 뽔 none, 쀉 solid.
 /// </summary>
-internal enum 酩
+internal enum ChartFillKind
 {
-	뽔 = 0,
-	쀉 = 1
+	None = 0,
+	Solid = 1
 }
 
 /// <summary>
@@ -93,12 +93,12 @@ internal enum 酩
 /// 삾 automatic scaling, 셳 not a pie chart.
 /// </summary>
 [Flags]
-internal enum 駥 : ushort
+internal enum Chart3DFlags : ushort
 {
-	뽔 = 0x1,
-	쀉 = 0x2,
-	삾 = 0x4,
-	셳 = 0x10
+	Perspective = 0x1,
+	Clustered = 0x2,
+	AutoScaling = 0x4,
+	NotPie = 0x10
 }
 
 /// <summary>
@@ -188,13 +188,13 @@ internal enum 鈞
 /// </summary>
 internal enum AxisStyleOptions
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨,
-	식,
-	쎒
+	MoveTickBandToCross,
+	SetTickBand,
+	MeasureLabels,
+	PlaceTicksAndLabels,
+	FitLabels,
+	FitLogLabels,
+	ArrangeTitle
 }
 
 /// <summary>
@@ -261,11 +261,11 @@ internal enum WallKind
 /// line), 쀉 the default formats, 삾 hides only what is visible.
 /// </summary>
 [Flags]
-internal enum 裭
+internal enum ChartResetOptions
 {
-	뽔 = 0x1,
-	쀉 = 0x2,
-	삾 = 0x4
+	Defaults = 0x1,
+	DefaultFormats = 0x2,
+	PlotHiddenCells = 0x4
 }
 
 /// <summary>

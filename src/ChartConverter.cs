@@ -8,17 +8,17 @@ internal class ChartConverter
   private ShapeFactory.ShapeImpl worksheetShape;
   private ShapeFactory.ShapeImpl chartShape;
   private ShapeFactory.ShapeImpl chartPlaceholderShape;
-  private readonly 咖<ChartConverter.SeriesAdapter> series;
-  private readonly 咖<ChartConverter.AxisAdapter> axes;
-  private 咖<ChartConverter.SeriesAdapter> standardSeries;
-  private 咖<ChartConverter.SeriesAdapter> scatterSeries;
+  private readonly FastList<ChartConverter.SeriesAdapter> series;
+  private readonly FastList<ChartConverter.AxisAdapter> axes;
+  private FastList<ChartConverter.SeriesAdapter> standardSeries;
+  private FastList<ChartConverter.SeriesAdapter> scatterSeries;
   private Dictionary<int, ChartSeries2.SeriesData> seriesDataByFormatIndex;
   private ChartConverter.AxisAdapter currentAxis;
   private int categoryAxisCount;
   private int valueAxisCount;
   private short chartIndex;
 
-  internal 咖<ChartConverter.AxisAdapter> GetAxes() => this.axes;
+  internal FastList<ChartConverter.AxisAdapter> GetAxes() => this.axes;
 
   internal int GetCategoryAxisCount() => this.categoryAxisCount;
 
@@ -28,10 +28,10 @@ internal class ChartConverter
 
   internal bool HasScatterSeries()
   {
-    return this.scatterSeries != null && this.scatterSeries.쓼() > 0;
+    return this.scatterSeries != null && this.scatterSeries.GetCount() > 0;
   }
 
-  internal bool HasStandardSeries() => this.standardSeries != null && this.standardSeries.쓼() > 0;
+  internal bool HasStandardSeries() => this.standardSeries != null && this.standardSeries.GetCount() > 0;
 
   /// <summary>
   /// True when scatter series exist and no standard series shares the first scatter series' first
@@ -44,10 +44,10 @@ internal class ChartConverter
       return false;
     if (this.HasStandardSeries())
     {
-      ChartConverter.SeriesAdapter scatter = this.scatterSeries.셳(0);
-      for (int index = 0; index < this.standardSeries.쓼(); ++index)
+      ChartConverter.SeriesAdapter scatter = this.scatterSeries.GetItem(0);
+      for (int index = 0; index < this.standardSeries.GetCount(); ++index)
       {
-        if (this.standardSeries.셳(index).ContainsGroup(scatter.GetFirstGroupIndex()))
+        if (this.standardSeries.GetItem(index).ContainsGroup(scatter.GetFirstGroupIndex()))
           return false;
       }
     }
@@ -80,10 +80,10 @@ internal class ChartConverter
   /// </summary>
   internal ChartConverter.SeriesAdapter FindSeries(ChartGroup plot)
   {
-    int count = this.series.쓼();
+    int count = this.series.GetCount();
     for (int index = 0; index < count; ++index)
     {
-      ChartConverter.SeriesAdapter adapter = this.series.셳(index);
+      ChartConverter.SeriesAdapter adapter = this.series.GetItem(index);
       if (ReferenceEquals(adapter.GetSource(), plot))
         return adapter;
     }
@@ -96,14 +96,14 @@ internal class ChartConverter
   /// </summary>
   internal ChartConverter.SeriesAdapter FindSeriesByGroup(int groupIndex)
   {
-    int count = this.series.쓼();
+    int count = this.series.GetCount();
     for (int index = 0; index < count; ++index)
     {
-      ChartConverter.SeriesAdapter adapter = this.series.셳(index);
+      ChartConverter.SeriesAdapter adapter = this.series.GetItem(index);
       if (adapter.ContainsGroup(groupIndex))
         return adapter;
     }
-    return this.series.셳(0);
+    return this.series.GetItem(0);
   }
 
   /// <summary>
@@ -192,7 +192,7 @@ internal class ChartConverter
         ++this.valueAxisCount;
         break;
     }
-    this.axes.식(this.currentAxis);
+    this.axes.Add(this.currentAxis);
     return this.currentAxis;
   }
 
@@ -209,16 +209,16 @@ internal class ChartConverter
       case ChartGroupType.Bar:
       case ChartGroupType.Line:
         if (this.standardSeries == null)
-          this.standardSeries = new 咖<ChartConverter.SeriesAdapter>();
-        this.standardSeries.식(adapter);
+          this.standardSeries = new FastList<ChartConverter.SeriesAdapter>();
+        this.standardSeries.Add(adapter);
         break;
       case ChartGroupType.Scatter:
         if (this.scatterSeries == null)
-          this.scatterSeries = new 咖<ChartConverter.SeriesAdapter>();
-        this.scatterSeries.식(adapter);
+          this.scatterSeries = new FastList<ChartConverter.SeriesAdapter>();
+        this.scatterSeries.Add(adapter);
         break;
     }
-    this.series.식(adapter);
+    this.series.Add(adapter);
     return adapter;
   }
 
@@ -230,7 +230,7 @@ internal class ChartConverter
   /// </summary>
   internal void Complete(StyleElementReader reader)
   {
-    int seriesCount = this.series.쓼();
+    int seriesCount = this.series.GetCount();
     if (seriesCount < 1)
       reader.MarkUnsupported();
     // Axis groups must be set on every series before any axis or series Apply runs, so the
@@ -238,7 +238,7 @@ internal class ChartConverter
     int lastAxisGroup = -1;
     for (int index = 0; index < seriesCount; ++index)
     {
-      ChartConverter.SeriesAdapter adapter = this.series.셳(index);
+      ChartConverter.SeriesAdapter adapter = this.series.GetItem(index);
       // ResolveAxes also pushes the series' title-overlay value onto each matched axis, so a later
       // series sharing an axis overwrites an earlier one's value.
       adapter.ResolveAxes();
@@ -257,17 +257,17 @@ internal class ChartConverter
     int defaultAxisGroup = lastAxisGroup == 0 ? 1 : 0;
     for (int index = 0; index < seriesCount; ++index)
     {
-      ChartConverter.SeriesAdapter adapter = this.series.셳(index);
+      ChartConverter.SeriesAdapter adapter = this.series.GetItem(index);
       if (!adapter.HasGroupIndices())
         adapter.GetSource().SetAxisGroup(defaultAxisGroup);
     }
     // Axes are applied before series, so axis visibility, crossing and title overlay are in place
     // before bar shapes and data labels are written.
-    int axisCount = this.axes.쓼();
+    int axisCount = this.axes.GetCount();
     for (int index = 0; index < axisCount; ++index)
-      this.axes.셳(index).Apply();
+      this.axes.GetItem(index).Apply();
     for (int index = 0; index < seriesCount; ++index)
-      this.series.셳(index).Apply();
+      this.series.GetItem(index).Apply();
   }
 
   /// <summary>
@@ -286,10 +286,10 @@ internal class ChartConverter
   /// </summary>
   internal ChartConverter.AxisAdapter FindAxis(int id)
   {
-    int count = this.axes.쓼();
+    int count = this.axes.GetCount();
     for (int index = 0; index < count; ++index)
     {
-      ChartConverter.AxisAdapter axis = this.axes.셳(index);
+      ChartConverter.AxisAdapter axis = this.axes.GetItem(index);
       if (axis.GetId() == id)
         return axis;
     }
@@ -303,13 +303,13 @@ internal class ChartConverter
   /// </summary>
   internal void Reset()
   {
-    this.axes.식();
-    this.series.식();
+    this.axes.RemoveAll();
+    this.series.RemoveAll();
     this.currentAxis = null;
     if (this.standardSeries != null)
-      this.standardSeries.식();
+      this.standardSeries.RemoveAll();
     if (this.scatterSeries != null)
-      this.scatterSeries.식();
+      this.scatterSeries.RemoveAll();
     if (this.seriesDataByFormatIndex != null)
       this.seriesDataByFormatIndex.Clear();
     this.categoryAxisCount = 0;
@@ -323,8 +323,8 @@ internal class ChartConverter
   /// </summary>
   internal ChartConverter()
   {
-    this.series = new 咖<ChartConverter.SeriesAdapter>();
-    this.axes = new 咖<ChartConverter.AxisAdapter>();
+    this.series = new FastList<ChartConverter.SeriesAdapter>();
+    this.axes = new FastList<ChartConverter.AxisAdapter>();
   }
 
   internal class AxisAdapter
@@ -447,7 +447,7 @@ internal class ChartConverter
         // the overlay value derived from the series.
         if ((this.flags & ChartConverter.AxisAdapter.AxisTitleAdapter.TitleFlags.Explicit) != ChartConverter.AxisAdapter.AxisTitleAdapter.TitleFlags.None)
           return;
-        this.titleElement.얱().SetOverlay(this.owner.GetTitleOverlay());
+        this.titleElement.GetFormat().SetOverlay(this.owner.GetTitleOverlay());
       }
 
       /// <summary>
@@ -494,14 +494,14 @@ internal class ChartConverter
   {
     private readonly ChartConverter owner;
     private readonly ChartGroup source;
-    private readonly 咖<ChartConverter.SeriesAdapter.DataPointAdapter> points;
-    private readonly 咖<int> groupIndices;
-    private readonly 咖<ChartConverter.AxisAdapter> axes;
+    private readonly FastList<ChartConverter.SeriesAdapter.DataPointAdapter> points;
+    private readonly FastList<int> groupIndices;
+    private readonly FastList<ChartConverter.AxisAdapter> axes;
     private ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties labelProperties;
     private ChartConverter.SeriesAdapter.ShapeFlags flags;
     private BarShape barShape;
 
-    internal 咖<int> GetGroupIndices() => this.groupIndices;
+    internal FastList<int> GetGroupIndices() => this.groupIndices;
 
     internal void SetBarShape(BarShape value)
     {
@@ -514,20 +514,20 @@ internal class ChartConverter
     /// <summary>
     /// Throws when ResolveAxes found no axis; check HasAxes first.
     /// </summary>
-    internal ChartConverter.AxisAdapter GetPrimaryAxis() => this.axes.셳(0);
+    internal ChartConverter.AxisAdapter GetPrimaryAxis() => this.axes.GetItem(0);
 
     internal int GetFirstGroupIndex()
     {
       if (!this.HasGroupIndices())
         return -1;
-      return this.groupIndices.셳(0);
+      return this.groupIndices.GetItem(0);
     }
 
-    internal bool HasGroupIndices() => this.groupIndices.쓼() > 0;
+    internal bool HasGroupIndices() => this.groupIndices.GetCount() > 0;
 
-    internal bool HasAxes() => this.axes.쓼() > 0;
+    internal bool HasAxes() => this.axes.GetCount() > 0;
 
-    internal void AddGroupIndex(int groupIndex) => this.groupIndices.식(groupIndex);
+    internal void AddGroupIndex(int groupIndex) => this.groupIndices.Add(groupIndex);
 
     /// <summary>
     /// Rebuilt from scratch on each call. Group indices with no axis of that id are skipped, so
@@ -535,16 +535,16 @@ internal class ChartConverter
     /// </summary>
     internal void ResolveAxes()
     {
-      this.axes.식();
-      int count = this.groupIndices.쓼();
+      this.axes.RemoveAll();
+      int count = this.groupIndices.GetCount();
       for (int index = 0; index < count; ++index)
       {
-        int groupIndex = this.groupIndices.셳(index);
+        int groupIndex = this.groupIndices.GetItem(index);
         ChartConverter.AxisAdapter axis = this.owner.FindAxis(groupIndex);
         if (axis != null)
         {
           axis.SetTitleOverlay(this.GetSource().IsHorizontal());
-          this.axes.식(axis);
+          this.axes.Add(axis);
         }
       }
     }
@@ -563,22 +563,22 @@ internal class ChartConverter
     internal ChartConverter.SeriesAdapter.DataPointAdapter AddPoint(ChartSeries2 chartSeries)
     {
       ChartConverter.SeriesAdapter.DataPointAdapter point = new ChartConverter.SeriesAdapter.DataPointAdapter(this, chartSeries);
-      this.points.식(point);
+      this.points.Add(point);
       return point;
     }
 
     internal void Apply()
     {
-      int count = this.points.쓼();
+      int count = this.points.GetCount();
       for (int index = 0; index < count; ++index)
-        this.points.셳(index).Apply();
+        this.points.GetItem(index).Apply();
     }
 
     internal bool ContainsGroup(int id)
     {
-      for (int index = 0; index < this.groupIndices.쓼(); ++index)
+      for (int index = 0; index < this.groupIndices.GetCount(); ++index)
       {
-        if (this.groupIndices.셳(index) == id)
+        if (this.groupIndices.GetItem(index) == id)
           return true;
       }
       return false;
@@ -588,9 +588,9 @@ internal class ChartConverter
     {
       this.owner = owner;
       this.source = source;
-      this.groupIndices = new 咖<int>();
-      this.axes = new 咖<ChartConverter.AxisAdapter>();
-      this.points = new 咖<ChartConverter.SeriesAdapter.DataPointAdapter>();
+      this.groupIndices = new FastList<int>();
+      this.axes = new FastList<ChartConverter.AxisAdapter>();
+      this.points = new FastList<ChartConverter.SeriesAdapter.DataPointAdapter>();
       this.flags = ChartConverter.SeriesAdapter.ShapeFlags.None;
     }
 
@@ -673,8 +673,8 @@ internal class ChartConverter
         {
           if (this.definedProperties.IsDeleted())
             return;
-          DataLabelFormat sourceFormat = source.얱();
-          DataLabelFormat targetFormat = this.point.GetLabel().얱();
+          DataLabelFormat sourceFormat = source.GetFormat();
+          DataLabelFormat targetFormat = this.point.GetLabel().GetFormat();
           if (!this.definedProperties.IsShowOptionsDefined() && groupProperties.IsShowOptionsDefined())
           {
             targetFormat.ShowLegendKey = sourceFormat.ShowLegendKey;
@@ -687,7 +687,7 @@ internal class ChartConverter
           if (!this.definedProperties.IsNumberFormatDefined() && groupProperties.IsNumberFormatDefined())
             targetFormat.Series.SetNumberFormat(sourceFormat.Series.GetNumberFormat());
           if (!this.definedProperties.IsTextDefined() && groupProperties.IsTextDefined())
-            this.point.GetLabel().SetTextCore(source.쀉(true));
+            this.point.GetLabel().SetTextCore(source.GetText(true));
           // Inverted guard: return unless the group defined geometry and this label did not,
           // matching the three checks above.
           if (this.definedProperties.IsGeometryDefined() || !groupProperties.IsGeometryDefined())
@@ -705,7 +705,7 @@ internal class ChartConverter
         internal class LabelGroupAdapter
         {
           private readonly ChartConverter.SeriesAdapter.DataPointAdapter owner;
-          private readonly 咖<ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter> labels;
+          private readonly FastList<ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter> labels;
           private ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties definedProperties;
 
           internal ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties GetDefinedProperties() => this.definedProperties;
@@ -715,7 +715,7 @@ internal class ChartConverter
           internal ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter AddLabel(ChartSeries2.SeriesData.DataPoint point)
           {
             ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter label = new ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter(this, point);
-            this.labels.식(label);
+            this.labels.Add(label);
             return label;
           }
 
@@ -728,15 +728,15 @@ internal class ChartConverter
             ChartSeries2.DataLabelBase defaultLabel = this.owner.chartSeries.GetPoints().GetDefaultLabels();
             if (defaultLabel == null)
               return;
-            int count = this.labels.쓼();
+            int count = this.labels.GetCount();
             for (int index = 0; index < count; ++index)
-              this.labels.셳(index).Apply(defaultLabel, this.definedProperties);
+              this.labels.GetItem(index).Apply(defaultLabel, this.definedProperties);
           }
 
           internal LabelGroupAdapter(ChartConverter.SeriesAdapter.DataPointAdapter owner)
           {
             this.owner = owner;
-            this.labels = new 咖<ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter>();
+            this.labels = new FastList<ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter>();
             this.definedProperties = new ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties();
           }
         }

@@ -13,11 +13,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 		void Prepare(ChartFormatParts A_0);
 
-		void GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1);
+		void GetFillColorDefaults(out SpreadsheetGear.Color A_0, out ChartFillKind A_1);
 
 		void GetLineColorDefaults(out SpreadsheetGear.Color A_0, out ChartLinePattern A_1, out ChartLineWeight A_2);
 
-		void GetFillDefaults(out ThemeColor A_0, out 酩 A_1);
+		void GetFillDefaults(out ThemeColor A_0, out ChartFillKind A_1);
 
 		void GetLineDefaults(out ThemeColor A_0, out ChartLinePattern A_1, out float A_2);
 
@@ -35,7 +35,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			[System.Runtime.CompilerServices.SpecialName]
 			long GetVersion();
 
-			void LoadFormats(咖<ChartFormat> A_0, SeriesFormatScope A_1);
+			void LoadFormats(FastList<ChartFormat> A_0, SeriesFormatScope A_1);
 
 			void OnChanged(PropertyCategory A_0, SeriesFormatScope A_1);
 		}
@@ -44,7 +44,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 		private readonly SeriesFormatScope context;
 
-		private readonly 咖<ChartFormat> formats;
+		private readonly FastList<ChartFormat> formats;
 
 		private long version;
 
@@ -55,14 +55,14 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		[System.Runtime.CompilerServices.SpecialName]
 		private ChartFormat GetItem(int A_0)
 		{
-			return formats.셳(A_0);
+			return formats.GetItem(A_0);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		private int GetCount()
 		{
 			Refresh();
-			return formats.쓼();
+			return formats.GetCount();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -218,7 +218,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			if (owner.GetVersion() != version)
 			{
-				formats.식();
+				formats.RemoveAll();
 				owner.LoadFormats(formats, context);
 				version = owner.GetVersion();
 			}
@@ -265,7 +265,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			owner = A_0;
 			context = A_1;
-			formats = new 咖<ChartFormat>();
+			formats = new FastList<ChartFormat>();
 		}
 	}
 
@@ -674,7 +674,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void ReadAreaFormat(BiffRecordStream A_0)
 	{
 		A_0.Skip(8);
-		酩 pattern = (酩)((BiffStreamBase)A_0).ReadUInt16();
+		ChartFillKind pattern = (ChartFillKind)((BiffStreamBase)A_0).ReadUInt16();
 		ushort num = ((BiffStreamBase)A_0).ReadUInt16();
 		fillAutomatic = (num & 1) != 0;
 		invertIfNegative = (num & 2) != 0;
@@ -751,7 +751,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		int A_5 = SystemColors.WindowText.ToArgb();
 		int A_6 = 77;
 		// The pattern written is 0 when base.뽔 reports A_3 and 1 otherwise.
-		酩 A_7 = (酩)(A_3 ? 0 : 1);
+		ChartFillKind A_7 = (ChartFillKind)(A_3 ? 0 : 1);
 		A_0.BeginRecord(BiffRecordStream.RecordType.AreaFormat);
 		((BiffStreamBase)A_0).WriteRgb(A_4);
 		((BiffStreamBase)A_0).WriteRgb(A_5);
@@ -1179,7 +1179,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				// explicitly formatted.
 				if (a == 瑬.삾)
 				{
-					source.GetFillColorDefaults(out SpreadsheetGear.Color A_, out 酩 A_2);
+					source.GetFillColorDefaults(out SpreadsheetGear.Color A_, out ChartFillKind A_2);
 					base.SetLegacyFill(A_, A_2);
 					fillAutomatic = false;
 				}
@@ -1187,12 +1187,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			else
 			{
 				ThemeColor A_3;
-				酩 A_4;
+				ChartFillKind A_4;
 				source.GetFillDefaults(out A_3, out A_4);
 				ShapeFill A_5 = base.GetFill();
 				// Only this pattern value puts the default color into the fill; any other pattern
 				// clears the fill.
-				if (A_4 == 酩.쀉)
+				if (A_4 == ChartFillKind.Solid)
 				{
 					A_5.SetSolid(A_3);
 				}

@@ -81,9 +81,9 @@ internal abstract class ChartFrame : ISelectable
 			횮 outer = chartRenderer.ToRect(activeLayout);
 			횮 inner = outer;
 			args.SetBounds(inner, outer);
-			axes.Draw(args, AxisStyleOptions.삾);
-			axes.Draw(args, AxisStyleOptions.쀉);
-			axes.Draw(args, AxisStyleOptions.식);
+			axes.Draw(args, AxisStyleOptions.MeasureLabels);
+			axes.Draw(args, AxisStyleOptions.SetTickBand);
+			axes.Draw(args, AxisStyleOptions.FitLogLabels);
 			// With a manual layout the inner rectangle comes from the selected layout; otherwise
 			// it is derived by shrinking the outer one by the measured axis space.
 			if (useActive)
@@ -97,8 +97,8 @@ internal abstract class ChartFrame : ISelectable
 				args.ApplyMargins(ref inner, true);
 			}
 			args.SetBounds(inner, outer);
-			axes.Draw(args, AxisStyleOptions.쀉);
-			axes.Draw(args, AxisStyleOptions.숨);
+			axes.Draw(args, AxisStyleOptions.SetTickBand);
+			axes.Draw(args, AxisStyleOptions.FitLabels);
 			args.ResetMargins();
 			axes.Draw(args, ChartPart.Value0);
 			// A manual layout fixes the inner box, so the outer box is grown back out from it
@@ -127,9 +127,9 @@ internal abstract class ChartFrame : ISelectable
 				args.ApplyMargins(ref outer, false);
 			}
 			args.SetBounds(inner, outer);
-			axes.Draw(args, AxisStyleOptions.쀉);
-			axes.Draw(args, AxisStyleOptions.뽔);
-			axes.Draw(args, AxisStyleOptions.셳);
+			axes.Draw(args, AxisStyleOptions.SetTickBand);
+			axes.Draw(args, AxisStyleOptions.MoveTickBandToCross);
+			axes.Draw(args, AxisStyleOptions.PlaceTicksAndLabels);
 			clientBounds = 헹.뽔(outer);
 			plotBounds = 헹.뽔(inner);
 			// Only the rectangle the layout did not fix is written back to its layout.
@@ -207,14 +207,14 @@ internal abstract class ChartFrame : ISelectable
 
 	#region Interface Implementation
 
-	ChartElementKind ISelectable.쀉()
+	ChartElementKind ISelectable.GetSelectionKind()
 	{
 		return ChartElementKind.PlotArea;
 	}
 	/// <summary>
 	/// Formatting protection adds a flag to the handles drawn around the frame.
 	/// </summary>
-	void ISelectable.쀉(RenderContext context, SelectionHandles handles)
+	void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles)
 	{
 		묛 flags = 묛.얱;
 		if (this.GetChart().ProtectFormatting)
@@ -223,7 +223,7 @@ internal abstract class ChartFrame : ISelectable
 		}
 		handles.Add(context, GetBounds(), flags);
 	}
-	bool ISelectable.쀉(int x, int y)
+	bool ISelectable.HitTest(int x, int y)
 	{
 		return GetBounds().삾(x, y);
 	}

@@ -7,17 +7,17 @@ internal partial class ChartGroup
 	{
 		private ChartImpl model;
 
-		private 咖<ChartGroup> items;
+		private FastList<ChartGroup> items;
 
 		public IChartGroup this[int index]
 		{
 			get
 			{
-				return items.셳(index);
+				return items.GetItem(index);
 			}
 		}
 
-		public int Count => items.쓼();
+		public int Count => items.GetCount();
 
 		internal ChartImpl GetModel()
 		{
@@ -26,10 +26,10 @@ internal partial class ChartGroup
 
 		internal ChartGroup GetFirst()
 		{
-			return items.셳(0);
+			return items.GetItem(0);
 		}
 
-		internal 咖<ChartGroup> GetList()
+		internal FastList<ChartGroup> GetList()
 		{
 			return items;
 		}
@@ -53,38 +53,38 @@ internal partial class ChartGroup
 
 		internal void UpdateReferences(壔.䳏 update)
 		{
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				items.셳(i).UpdateReferences(update);
+				items.GetItem(i).UpdateReferences(update);
 			}
 		}
 
 		internal void RefreshLabels()
 		{
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				items.셳(i).RefreshLabels();
+				items.GetItem(i).RefreshLabels();
 			}
 		}
 
 		internal void InvalidateLabels()
 		{
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				items.셳(i).InvalidateLabels();
+				items.GetItem(i).InvalidateLabels();
 			}
 		}
 
 		internal int CountInAxisGroup(int axisGroup)
 		{
 			int num = 0;
-			int num2 = items.쓼();
+			int num2 = items.GetCount();
 			for (int i = 0; i < num2; i++)
 			{
-				if (items.셳(i).axisGroup == axisGroup)
+				if (items.GetItem(i).axisGroup == axisGroup)
 				{
 					num++;
 				}
@@ -94,10 +94,10 @@ internal partial class ChartGroup
 
 		internal ChartGroup FindInAxisGroup(int axisGroup)
 		{
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup group = items.셳(i);
+				ChartGroup group = items.GetItem(i);
 				if (group.axisGroup == axisGroup)
 				{
 					return group;
@@ -109,10 +109,10 @@ internal partial class ChartGroup
 		internal int CountSeriesInAxisGroup(int axisGroup)
 		{
 			int num = 0;
-			int num2 = items.쓼();
+			int num2 = items.GetCount();
 			for (int i = 0; i < num2; i++)
 			{
-				ChartGroup group = items.셳(i);
+				ChartGroup group = items.GetItem(i);
 				if (group.axisGroup == axisGroup)
 				{
 					num += group.GetSeries().Count;
@@ -121,27 +121,27 @@ internal partial class ChartGroup
 			return num;
 		}
 
-		internal void CopyFrom(ChartGroupCollection source, 壔.䶄 context)
+		internal void CopyFrom(ChartGroupCollection source, 壔.CopyContext context)
 		{
-			items.식();
-			咖<ChartGroup> sourceItems = source.items;
-			int num = sourceItems.쓼();
-			items.쀉(num);
+			items.RemoveAll();
+			FastList<ChartGroup> sourceItems = source.items;
+			int num = sourceItems.GetCount();
+			items.EnsureCapacity(num);
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup sourceGroup = sourceItems.셳(i);
+				ChartGroup sourceGroup = sourceItems.GetItem(i);
 				ChartGroup copy = new ChartGroup(this);
 				copy.CopyFrom(sourceGroup, context);
-				items.식(copy);
+				items.Add(copy);
 			}
 		}
 
 		internal void Invalidate(InvalidateScope invalidate)
 		{
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				items.셳(i).Invalidate(invalidate);
+				items.GetItem(i).Invalidate(invalidate);
 			}
 		}
 
@@ -159,9 +159,9 @@ internal partial class ChartGroup
 			{
 				ChartGroup group = new ChartGroup(this);
 				group.Initialize(Count);
-				items.식(group);
+				items.Add(group);
 			}
-			return items.셳(index);
+			return items.GetItem(index);
 		}
 
 		/// <summary>
@@ -268,17 +268,17 @@ internal partial class ChartGroup
 		/// </summary>
 		internal void RemoveEmpty()
 		{
-			int num = items.쓼();
+			int num = items.GetCount();
 			int num2 = num;
 			while (num2-- > 0)
 			{
-				ChartGroup group = items.셳(num2);
+				ChartGroup group = items.GetItem(num2);
 				SeriesCollection2 series = group.GetSeries();
 				series.EnsureLoaded();
 				if (series.IsEmpty() && num > 1)
 				{
 					Remove(group);
-					num = items.쓼();
+					num = items.GetCount();
 				}
 			}
 		}
@@ -287,10 +287,10 @@ internal partial class ChartGroup
 		{
 			bool flag = false;
 			bool flag2 = false;
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				switch (items.셳(i).GetAxisGroup())
+				switch (items.GetItem(i).GetAxisGroup())
 				{
 				default:
 					continue;
@@ -306,7 +306,7 @@ internal partial class ChartGroup
 			// only if more than one group remains.
 			if (!flag)
 			{
-				items.셳(0).SetAxisGroup(0);
+				items.GetItem(0).SetAxisGroup(0);
 				flag2 = num > 1;
 			}
 			if (!flag2)
@@ -325,12 +325,12 @@ internal partial class ChartGroup
 			FixAxisGroups();
 			if (sort)
 			{
-				items.뽔((IComparer<ChartGroup>)this);
+				items.Sort((IComparer<ChartGroup>)this);
 			}
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup group = items.셳(i);
+				ChartGroup group = items.GetItem(i);
 				group.index = i;
 				group.GetSeries().SetChartGroupIndex(i);
 			}
@@ -346,25 +346,25 @@ internal partial class ChartGroup
 			while (count < Count)
 			{
 				// Always removes at position count until Count drops to it.
-				Remove(items.셳(count));
+				Remove(items.GetItem(count));
 			}
 		}
 
 		internal void WriteXml(XmlPartWriter writer)
 		{
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				items.셳(i).WriteXml(writer);
+				items.GetItem(i).WriteXml(writer);
 			}
 		}
 
 		internal void WriteBiff(BiffRecordStream stream, int axisGroup)
 		{
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup group = items.셳(i);
+				ChartGroup group = items.GetItem(i);
 				if (group.axisGroup == axisGroup)
 				{
 					group.WriteBiff(stream);
@@ -380,20 +380,20 @@ internal partial class ChartGroup
 
 		private void DisposeGroups(Worksheet context)
 		{
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				items.셳(i).Dispose(context);
+				items.GetItem(i).Dispose(context);
 			}
-			items.식();
+			items.RemoveAll();
 		}
 
 		private ChartGroup Find(ChartTypeInternal family, ChartGroupType plotKind, int axisGroup)
 		{
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup group = items.셳(i);
+				ChartGroup group = items.GetItem(i);
 				if (group.GetAxisGroup() == axisGroup && group.GetPlotKind() == plotKind && group.GetChartFamily() == family)
 				{
 					return group;
@@ -405,10 +405,10 @@ internal partial class ChartGroup
 		private void GetAxisCompatibility(ChartTypeInternal family, out bool primaryOk, out bool secondaryOk)
 		{
 			primaryOk = (secondaryOk = true);
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup group = items.셳(i);
+				ChartGroup group = items.GetItem(i);
 				switch (group.GetAxisGroup())
 				{
 				case 0:
@@ -424,10 +424,10 @@ internal partial class ChartGroup
 		private bool AllSupportSecondaryAxis()
 		{
 			bool flag = true;
-			int num = items.쓼();
+			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				if (!ChartHelper.Is2DLayout(items.셳(i).GetChartFamily()))
+				if (!ChartHelper.Is2DLayout(items.GetItem(i).GetChartFamily()))
 				{
 					flag = false;
 					break;
@@ -444,7 +444,7 @@ internal partial class ChartGroup
 		internal ChartGroupCollection(ChartImpl model)
 		{
 			this.model = model;
-			items = new 咖<ChartGroup>();
+			items = new FastList<ChartGroup>();
 		}
 	}
 }

@@ -10,17 +10,17 @@ internal partial class ChartGroup
 	{
 		private ChartGroup owner;
 
-		private 咖<ChartSeries2> items;
+		private FastList<ChartSeries2> items;
 
 		public ISeries this[int index]
 		{
 			get
 			{
-				return GetList().셳(index);
+				return GetList().GetItem(index);
 			}
 		}
 
-		public int Count => GetList().쓼();
+		public int Count => GetList().GetCount();
 
 		public ISeries Add()
 		{
@@ -34,7 +34,7 @@ internal partial class ChartGroup
 			return owner.GetModel();
 		}
 
-		internal 咖<ChartSeries2> GetList()
+		internal FastList<ChartSeries2> GetList()
 		{
 			EnsureLoaded();
 			return items;
@@ -43,7 +43,7 @@ internal partial class ChartGroup
 		internal ChartSeries2 GetFirst()
 		{
 			// Throws or fails on an empty list; callers check HasAny first.
-			return GetList().셳(0);
+			return GetList().GetItem(0);
 		}
 
 		internal bool HasAny()
@@ -68,21 +68,21 @@ internal partial class ChartGroup
 
 		internal void ApplyFormat(DataSeriesFormat format)
 		{
-			咖<ChartSeries2> list = GetList();
-			int num = list.쓼();
+			FastList<ChartSeries2> list = GetList();
+			int num = list.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				list.셳(i).FinishLoading(format);
+				list.GetItem(i).FinishLoading(format);
 			}
 		}
 
 		internal void RefreshAll()
 		{
-			咖<ChartSeries2> list = GetList();
-			int num = list.쓼();
+			FastList<ChartSeries2> list = GetList();
+			int num = list.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				list.셳(i).EvaluateReferences();
+				list.GetItem(i).EvaluateReferences();
 			}
 		}
 
@@ -95,31 +95,31 @@ internal partial class ChartGroup
 
 		internal void SetChartGroupIndex(int groupIndex)
 		{
-			咖<ChartSeries2> list = GetList();
-			int num = list.쓼();
+			FastList<ChartSeries2> list = GetList();
+			int num = list.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				list.셳(i).SetGroupIndex(groupIndex);
+				list.GetItem(i).SetGroupIndex(groupIndex);
 			}
 		}
 
 		internal void ApplyChartType(ChartType chartType, int axisGroup)
 		{
-			咖<ChartSeries2> list = GetList();
-			int num = list.쓼();
+			FastList<ChartSeries2> list = GetList();
+			int num = list.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				list.셳(i).OnChartTypeChanged(chartType, axisGroup);
+				list.GetItem(i).OnChartTypeChanged(chartType, axisGroup);
 			}
 		}
 
 		internal void SetBarShape(BarShape shape)
 		{
-			咖<ChartSeries2> list = GetList();
-			int num = list.쓼();
+			FastList<ChartSeries2> list = GetList();
+			int num = list.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				list.셳(i).ApplyBarShape(shape);
+				list.GetItem(i).ApplyBarShape(shape);
 			}
 		}
 
@@ -127,7 +127,7 @@ internal partial class ChartGroup
 		{
 			if (items != null)
 			{
-				items.식();
+				items.RemoveAll();
 				items = null;
 			}
 		}
@@ -142,15 +142,15 @@ internal partial class ChartGroup
 			// Filters on the owner's current Index, so a reindex without Invalidate leaves stale
 			// members.
 			int num = owner.Index;
-			items = new 咖<ChartSeries2>();
-			咖<ChartSeries2> all = model.GetSeriesCollection().GetItems();
-			int num2 = all.쓼();
+			items = new FastList<ChartSeries2>();
+			FastList<ChartSeries2> all = model.GetSeriesCollection().GetItems();
+			int num2 = all.GetCount();
 			for (int i = 0; i < num2; i++)
 			{
-				ChartSeries2 series = all.셳(i);
+				ChartSeries2 series = all.GetItem(i);
 				if (series.GetGroupIndex() == num)
 				{
-					items.식(series);
+					items.Add(series);
 				}
 			}
 		}
@@ -173,11 +173,11 @@ internal partial class ChartGroup
 
 		internal void WriteXml(XmlPartWriter writer, ChartGroup group, SeriesXmlKind seriesKind)
 		{
-			咖<ChartSeries2> list = GetList();
-			int num = list.쓼();
+			FastList<ChartSeries2> list = GetList();
+			int num = list.GetCount();
 			for (int i = 0; i < num; i++)
 			{
-				list.셳(i).WriteXml(writer, group, seriesKind);
+				list.GetItem(i).WriteXml(writer, group, seriesKind);
 			}
 		}
 

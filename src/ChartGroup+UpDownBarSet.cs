@@ -167,7 +167,7 @@ internal partial class ChartGroup
 		/// <summary>
 		/// Down bars default to window-text color and up bars to window color.
 		/// </summary>
-		void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out 酩 fill)
+		void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out ChartFillKind fill)
 		{
 			if (GetKind() == UpDownBarKind.Down)
 			{
@@ -177,7 +177,7 @@ internal partial class ChartGroup
 			{
 				color = SystemColors.Window;
 			}
-			fill = 酩.쀉;
+			fill = ChartFillKind.Solid;
 		}
 
 		void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out ChartLinePattern dash, out ChartLineWeight weight)
@@ -187,7 +187,7 @@ internal partial class ChartGroup
 			weight = ChartLineWeight.Hairline;
 		}
 
-		void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor color, out 酩 fill)
+		void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor color, out ChartFillKind fill)
 		{
 			if (GetKind() == UpDownBarKind.Down)
 			{
@@ -197,7 +197,7 @@ internal partial class ChartGroup
 			{
 				color = new ThemeColor(ThemeColor.SystemColorKind.Window);
 			}
-			fill = 酩.쀉;
+			fill = ChartFillKind.Solid;
 		}
 
 		void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out ChartLinePattern dash, out float width)

@@ -2713,7 +2713,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// Copies every field and optional part; parts absent in the source are removed here so nothing
 	/// stale remains.
 	/// </summary>
-	private void CopyFrom(ChartGroup source, 壔.䶄 context)
+	private void CopyFrom(ChartGroup source, 壔.CopyContext context)
 	{
 		shading = source.shading;
 		axisGroup = source.axisGroup;

@@ -811,16 +811,16 @@ internal abstract class ChartGroupRenderer
 	internal class BarRectangleSet
 	{
 		private readonly ChartGroupRenderer owner;
-		private readonly 咖<헹> rectangles;
+		private readonly FastList<헹> rectangles;
 
 		internal int GetCount()
 		{
-			return rectangles.쓼();
+			return rectangles.GetCount();
 		}
 
 		internal void Clear()
 		{
-			rectangles.식();
+			rectangles.RemoveAll();
 		}
 		/// <summary>
 		/// Clears before resizing so rectangles from the previous layout are never painted.
@@ -828,7 +828,7 @@ internal abstract class ChartGroupRenderer
 		internal void Initialize(int capacity)
 		{
 			this.Clear();
-			rectangles.쀉(capacity);
+			rectangles.EnsureCapacity(capacity);
 		}
 		/// <summary>
 		/// The isDown flag is passed to brush creation so up and down bars share code but can
@@ -839,9 +839,9 @@ internal abstract class ChartGroupRenderer
 			SpreadsheetGear.Shapes.IFillFormat fill = format.Fill;
 			SpreadsheetGear.Shapes.ILineFormat line = format.Line;
 			RenderContext context = args.Renderer;
-			for (int count = rectangles.쓼(), i = 0; i < count; i++)
+			for (int count = rectangles.GetCount(), i = 0; i < count; i++)
 			{
-				헹 rectangle = rectangles.셳(i);
+				헹 rectangle = rectangles.GetItem(i);
 				더 brush = args.CreateBrush(fill, rectangle, isDown);
 				RenderPen stroke = args.CreatePen(line);
 				context.FillShape(brush, stroke, rectangle);
@@ -849,13 +849,13 @@ internal abstract class ChartGroupRenderer
 		}
 		internal void Add(int x, int y, int width, int height)
 		{
-			rectangles.식(new 헹(x, y, width, height));
+			rectangles.Add(new 헹(x, y, width, height));
 		}
 
 		internal BarRectangleSet(ChartGroupRenderer renderer)
 		{
 			owner = renderer;
-			rectangles = new 咖<헹>();
+			rectangles = new FastList<헹>();
 		}
 	}
 
@@ -863,17 +863,17 @@ internal abstract class ChartGroupRenderer
 	internal class GroupRendererCollection
 	{
 		private readonly ChartFrame frame;
-		private readonly 咖<ChartGroupRenderer> renderers;
+		private readonly FastList<ChartGroupRenderer> renderers;
 
 		internal GroupRendererCollection(ChartFrame owner)
 		{
 			frame = owner;
-			renderers = new 咖<ChartGroupRenderer>();
+			renderers = new FastList<ChartGroupRenderer>();
 		}
 
 		internal ChartGroupRenderer GetItem(int index)
 		{
-			return renderers.셳(index);
+			return renderers.GetItem(index);
 		}
 
 		internal SpreadsheetGear.Charts.IChart GetChart()
@@ -882,7 +882,7 @@ internal abstract class ChartGroupRenderer
 		}
 		internal int GetCount()
 		{
-			return renderers.쓼();
+			return renderers.GetCount();
 		}
 		internal ChartFrame GetFrame()
 		{
@@ -890,9 +890,9 @@ internal abstract class ChartGroupRenderer
 		}
 		internal bool RequiresSquarePlot()
 		{
-			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			for (int count = renderers.GetCount(), i = 0; i < count; i++)
 			{
-				if (renderers.셳(i).RequiresSquarePlot())
+				if (renderers.GetItem(i).RequiresSquarePlot())
 				{
 					return true;
 				}
@@ -906,7 +906,7 @@ internal abstract class ChartGroupRenderer
 		/// </summary>
 		internal void Build(SpreadsheetGear.Charts.IChartGroups chartGroups)
 		{
-			renderers.식();
+			renderers.RemoveAll();
 			for (int count = chartGroups.Count, i = 0; i < count; i++)
 			{
 				ChartGroup chartGroup = (ChartGroup) chartGroups[i];
@@ -965,22 +965,22 @@ internal abstract class ChartGroupRenderer
 					break;
 				}
 				renderer.SetGroup(chartGroup, plotType, groupKind);
-				renderers.식(renderer);
+				renderers.Add(renderer);
 			}
 		}
 
 		internal void Reset()
 		{
-			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			for (int count = renderers.GetCount(), i = 0; i < count; i++)
 			{
-				renderers.셳(i).GetSeriesData().Build();
+				renderers.GetItem(i).GetSeriesData().Build();
 			}
 		}
 		internal void Prepare(ChartRenderState args)
 		{
-			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			for (int count = renderers.GetCount(), i = 0; i < count; i++)
 			{
-				renderers.셳(i).Prepare(args);
+				renderers.GetItem(i).Prepare(args);
 			}
 		}
 		/// <summary>
@@ -990,9 +990,9 @@ internal abstract class ChartGroupRenderer
 		internal void PaintLayer(ChartRenderState args, ChartGroupLayer layer)
 		{
 			args.ChartTheme = layer;
-			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			for (int count = renderers.GetCount(), i = 0; i < count; i++)
 			{
-				renderers.셳(i).PaintLayer(args);
+				renderers.GetItem(i).PaintLayer(args);
 			}
 		}
 	}

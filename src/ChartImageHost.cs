@@ -61,7 +61,7 @@ internal abstract class ChartImageHost : IChartHost
 
   헹 IChartHost.GetBounds() => default(헹);
 
-  헹 IChartHost.Transform(헹 rect, 뛝 mapping) => default(헹);
+  헹 IChartHost.Transform(헹 rect, ShapeViewArea mapping) => default(헹);
 
   ShapeSelection2 IChartHost.GetSelection() => null;
 

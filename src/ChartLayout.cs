@@ -177,7 +177,7 @@ internal class ChartLayout
             ChartSeries.ChartCache cache = GetCategoryData().GetCache();
             壔.CalcValue value = cache.GetValue(level, pointIndex);
             NumberFormat format = cache.GetNumberFormat(pointIndex);
-            text.윛(0);
+            text.Resize(0);
             GetChart().AppendFormattedValue(value, format, ref text);
         }
 
@@ -379,19 +379,19 @@ internal class ChartLayout
         internal class AxisGroupList
         {
             private readonly ChartLayout layout;
-            private readonly 咖<AxisGroup2> groups;
+            private readonly FastList<AxisGroup2> groups;
 
             internal AxisGroupList(ChartLayout layout)
             {
                 this.layout = layout;
-                groups = new 咖<AxisGroup2>();
+                groups = new FastList<AxisGroup2>();
             }
 
-            internal AxisGroup2 this[int index] => groups.셳(index);
+            internal AxisGroup2 this[int index] => groups.GetItem(index);
 
             internal ChartImpl GetChart() => layout.GetChart();
 
-            internal int GetCount() => groups.쓼();
+            internal int GetCount() => groups.GetCount();
 
             internal ChartLayout GetLayout() => layout;
 
@@ -406,13 +406,13 @@ internal class ChartLayout
                 {
                     otherAxis = GetChart().GetAxes().GetAxis(axisType, 1);
                     if (otherAxis != null && otherAxis.IsVisible())
-                        other = groups.셳(1);
+                        other = groups.GetItem(1);
                 }
                 else
                 {
                     otherAxis = GetChart().GetAxes().GetAxis(axisType, 0);
                     if (otherAxis != null)
-                        other = groups.셳(0);
+                        other = groups.GetItem(0);
                 }
                 if (other == null)
                     return;
@@ -420,7 +420,7 @@ internal class ChartLayout
                 ChartImpl.ChartTypeState.AxisUsage otherUsage = otherAxis.GetAxisUsage();
                 if (!usage.HasAxis(axisType, false) || !otherUsage.HasAxis(axisType, false) || usage.IsHorizontal() != otherUsage.IsHorizontal() || usage.HasRadarLabels() != otherUsage.HasRadarLabels())
                     return;
-                AxisGroup2 group = groups.셳(index);
+                AxisGroup2 group = groups.GetItem(index);
                 switch (axisType)
                 {
                     case AxisType.Category:
@@ -448,7 +448,7 @@ internal class ChartLayout
                 {
                     AxisGroup2 group = new AxisGroup2(this, i);
                     group.Initialize();
-                    groups.식(group);
+                    groups.Add(group);
                 }
                 for (int index = 0; index < GetCount(); index++)
                 {
@@ -460,20 +460,20 @@ internal class ChartLayout
             internal void ComputeRanges(LayoutContext context)
             {
                 for (int i = 0; i < GetCount(); i++)
-                    groups.셳(i).ComputeRanges(context);
+                    groups.GetItem(i).ComputeRanges(context);
                 for (int i = 0; i < GetCount(); i++)
                 {
-                    AxisGroup2 group = groups.셳(i);
+                    AxisGroup2 group = groups.GetItem(i);
                     int sharedIndex;
                     if (group.TryGetSharedIndex(AxisType.Category, out sharedIndex) && group.HasRange())
                     {
-                        AxisGroup2 shared = groups.셳(sharedIndex);
+                        AxisGroup2 shared = groups.GetItem(sharedIndex);
                         group.minCategory = shared.minCategory = Math.Min(group.minCategory, shared.minCategory);
                         group.maxCategory = shared.maxCategory = Math.Max(group.maxCategory, shared.maxCategory);
                     }
                     if (group.TryGetSharedIndex(AxisType.Value, out sharedIndex) && group.HasRange())
                     {
-                        AxisGroup2 shared = groups.셳(sharedIndex);
+                        AxisGroup2 shared = groups.GetItem(sharedIndex);
                         group.minValue = shared.minValue = Math.Min(group.minValue, shared.minValue);
                         group.maxValue = shared.maxValue = Math.Max(group.maxValue, shared.maxValue);
                     }
@@ -483,7 +483,7 @@ internal class ChartLayout
             internal void ApplyCategoryScales(LayoutContext context)
             {
                 for (int i = 0; i < GetCount(); i++)
-                    groups.셳(i).ApplyCategoryScale(context);
+                    groups.GetItem(i).ApplyCategoryScale(context);
             }
         }
     }
@@ -838,23 +838,23 @@ internal class ChartLayout
         internal class SeriesLayoutList
         {
             private readonly ChartLayout layout;
-            private readonly 咖<SeriesLayout> items;
+            private readonly FastList<SeriesLayout> items;
 
             internal SeriesLayoutList(ChartLayout layout)
             {
                 this.layout = layout;
-                items = new 咖<SeriesLayout>();
+                items = new FastList<SeriesLayout>();
             }
 
-            internal SeriesLayout this[int index] => items.셳(index);
+            internal SeriesLayout this[int index] => items.GetItem(index);
 
             internal ChartImpl GetChart() => layout.GetChart();
 
-            internal int GetCount() => items.쓼();
+            internal int GetCount() => items.GetCount();
 
             internal ChartLayout GetLayout() => layout;
 
-            internal SeriesLayout GetFirst() => items.셳(0);
+            internal SeriesLayout GetFirst() => items.GetItem(0);
 
             internal void Initialize()
             {
@@ -862,17 +862,17 @@ internal class ChartLayout
                 int count = groups.Count;
                 for (int index = 0; index < count; index++)
                 {
-                    ChartGroup chartGroup = groups.GetList().셳(index);
+                    ChartGroup chartGroup = groups.GetList().GetItem(index);
                     SeriesLayout seriesLayout = new SeriesLayout(this, chartGroup);
                     seriesLayout.Initialize();
-                    items.식(seriesLayout);
+                    items.Add(seriesLayout);
                 }
             }
 
             internal void ComputeRanges(LayoutContext context)
             {
                 for (int index = 0; index < GetCount(); index++)
-                    items.셳(index).ComputeRanges(context);
+                    items.GetItem(index).ComputeRanges(context);
             }
         }
     }
@@ -921,19 +921,19 @@ internal class ChartLayout
             internal class LegendEntryList
             {
                 private readonly ChartLayout layout;
-                private readonly 咖<LegendEntry> entries;
+                private readonly FastList<LegendEntry> entries;
 
                 internal LegendEntryList(ChartLayout layout)
                 {
                     this.layout = layout;
-                    entries = new 咖<LegendEntry>();
+                    entries = new FastList<LegendEntry>();
                 }
 
                 internal ChartImpl GetChart() => layout.GetChart();
 
-                internal int GetCount() => entries.쓼();
+                internal int GetCount() => entries.GetCount();
 
-                internal 咖<LegendEntry> GetEntries() => entries;
+                internal FastList<LegendEntry> GetEntries() => entries;
 
                 internal ChartLegend GetLegend() => GetChart().GetLegend();
 
@@ -1065,9 +1065,9 @@ internal class ChartLayout
 
                 private void AddEntry(ILegendEntrySource source)
                 {
-                    int index = entries.쓼();
+                    int index = entries.GetCount();
                     LegendEntry entry = new LegendEntry(this, source, index);
-                    entries.식(entry);
+                    entries.Add(entry);
                 }
             }
 
@@ -1527,16 +1527,16 @@ internal class ChartLayout
         internal class DataSeriesList
         {
             private readonly SeriesLayout seriesLayout;
-            private readonly 咖<DataSeries> items;
+            private readonly FastList<DataSeries> items;
             private int maxPointCount;
 
             internal DataSeriesList(SeriesLayout seriesLayout)
             {
                 this.seriesLayout = seriesLayout;
-                items = new 咖<DataSeries>();
+                items = new FastList<DataSeries>();
             }
 
-            internal DataSeries this[int index] => items.셳(index);
+            internal DataSeries this[int index] => items.GetItem(index);
 
             internal ChartGroup GetChartGroup() => GetSeriesLayout().GetChartGroup();
 
@@ -1544,20 +1544,20 @@ internal class ChartLayout
 
             internal ChartImpl GetChart() => GetSeriesLayout().GetChart();
 
-            internal int GetCount() => items.쓼();
+            internal int GetCount() => items.GetCount();
 
             internal int GetMaxPointCount() => maxPointCount;
 
             internal void SetMaxPointCount(int value) => maxPointCount = value;
 
-            internal DataSeries GetFirst() => GetCount() > 0 ? items.셳(0) : null;
+            internal DataSeries GetFirst() => GetCount() > 0 ? items.GetItem(0) : null;
 
             internal DataSeries Find(ChartSeries2 chartSeries)
             {
                 int count = GetCount();
                 for (int index = 0; index < count; index++)
                 {
-                    DataSeries series = items.셳(index);
+                    DataSeries series = items.GetItem(index);
                     if (ReferenceEquals(series.GetChartSeries(), chartSeries))
                         return series;
                 }
@@ -1566,19 +1566,19 @@ internal class ChartLayout
 
             internal void Initialize()
             {
-                咖<ChartSeries2> list = GetChartGroup().GetSeries().GetList();
+                FastList<ChartSeries2> list = GetChartGroup().GetSeries().GetList();
                 bool visibleOnly = GetChart().GetPlotVisibleOnly();
                 int maxPoints = 0;
-                int count = list.쓼();
+                int count = list.GetCount();
                 for (int index = 0; index < count; index++)
                 {
-                    ChartSeries2 chartSeries = list.셳(index);
+                    ChartSeries2 chartSeries = list.GetItem(index);
                     if (!visibleOnly || chartSeries.GetData().GetValuesRef().HasValues())
                     {
                         DataSeries series = new DataSeries(this, chartSeries, GetCount());
                         series.Initialize();
                         maxPoints = Math.Max(maxPoints, series.GetPointCount());
-                        items.식(series);
+                        items.Add(series);
                     }
                 }
                 maxPointCount = maxPoints;
@@ -1587,19 +1587,19 @@ internal class ChartLayout
             internal void ComputeRanges(LayoutContext context)
             {
                 for (int index = 0; index < GetCount(); index++)
-                    items.셳(index).ComputeRanges(context);
+                    items.GetItem(index).ComputeRanges(context);
             }
 
             internal void ComputeStatistics(LayoutContext context)
             {
                 for (int index = 0; index < GetCount(); index++)
-                    items.셳(index).ComputeStatistics(context);
+                    items.GetItem(index).ComputeStatistics(context);
             }
 
             internal void ApplyCategoryScale(LayoutContext context)
             {
                 for (int index = 0; index < GetCount(); index++)
-                    items.셳(index).ApplyCategoryScale(context);
+                    items.GetItem(index).ApplyCategoryScale(context);
             }
         }
 
@@ -1761,7 +1761,7 @@ internal class ChartLayout
             internal class ErrorBarList
             {
                 private readonly DataSeries dataSeries;
-                private readonly 咖<ErrorBarSet> errorBars;
+                private readonly FastList<ErrorBarSet> errorBars;
                 private double stdDevX;
                 private double stdDevY;
                 private double stdErrX;
@@ -1772,12 +1772,12 @@ internal class ChartLayout
                 internal ErrorBarList(DataSeries dataSeries)
                 {
                     this.dataSeries = dataSeries;
-                    errorBars = new 咖<ErrorBarSet>();
+                    errorBars = new FastList<ErrorBarSet>();
                 }
 
-                internal ErrorBarSet this[int index] => errorBars.셳(index);
+                internal ErrorBarSet this[int index] => errorBars.GetItem(index);
 
-                internal int GetCount() => errorBars.쓼();
+                internal int GetCount() => errorBars.GetCount();
 
                 internal double GetStdDevX() => stdDevX;
 
@@ -1802,16 +1802,16 @@ internal class ChartLayout
                     ChartSeries2 chartSeries = GetChartSeries();
                     if (!chartSeries.HasErrorBarCollection() || !GetSeries().HasPoints())
                         return;
-                    咖<ChartSeries2.ErrorBar2> list = chartSeries.GetErrorBars().GetItems();
-                    int count = list.쓼();
+                    FastList<ChartSeries2.ErrorBar2> list = chartSeries.GetErrorBars().GetItems();
+                    int count = list.GetCount();
                     for (int index = 0; index < count; index++)
                     {
-                        ChartSeries2.ErrorBar2 errorBar = list.셳(index);
+                        ChartSeries2.ErrorBar2 errorBar = list.GetItem(index);
                         if (errorBar == null)
                             continue;
                         ErrorBarSet set = new ErrorBarSet(this);
                         set.SetErrorBar(errorBar);
-                        errorBars.식(set);
+                        errorBars.Add(set);
                         switch (errorBar.GetBarType())
                         {
                             case ErrorBarType.StDev:
@@ -1857,7 +1857,7 @@ internal class ChartLayout
                     }
                     int setCount = GetCount();
                     for (int index = 0; index < setCount; index++)
-                        errorBars.셳(index).Compute(context);
+                        errorBars.GetItem(index).Compute(context);
                 }
             }
         }
@@ -1894,7 +1894,7 @@ internal class ChartLayout
 
             internal bool ShowsRSquared() => GetTrendline().DisplayRSquared && GetTrendline().HasLabel();
 
-            internal bool RequiresFitStatistics() => ShowsRSquared() && GetTrendline().GetLabel().얱().IsDeleted();
+            internal bool RequiresFitStatistics() => ShowsRSquared() && GetTrendline().GetLabel().GetFormat().IsDeleted();
 
             internal bool HasFit() => hasFit;
 
@@ -1954,7 +1954,7 @@ internal class ChartLayout
                 TrendlineType trendlineType = GetEffectiveType();
                 ChartImpl chart = GetChart();
                 EscapedNameBuffer richText = chart.GetWorkbookSet().addressBuffer;
-                richText.윛(0);
+                richText.Resize(0);
                 NumberFormat format = labelFormat.Series.GetNumberFormat() ?? chart.GetGeneralFormat();
                 color = SpreadsheetGear.Colors.Empty;
                 bool flag = false;
@@ -2411,17 +2411,17 @@ internal class ChartLayout
             internal class TrendlineList
             {
                 private readonly DataSeries series;
-                private readonly 咖<TrendlineModel> items;
+                private readonly FastList<TrendlineModel> items;
 
                 internal TrendlineList(DataSeries series)
                 {
                     this.series = series;
-                    items = new 咖<TrendlineModel>();
+                    items = new FastList<TrendlineModel>();
                 }
 
-                internal TrendlineModel this[int index] => items.셳(index);
+                internal TrendlineModel this[int index] => items.GetItem(index);
 
-                internal int GetCount() => items.쓼();
+                internal int GetCount() => items.GetCount();
 
                 internal bool HasTrendlines() => GetCount() > 0;
 
@@ -2434,7 +2434,7 @@ internal class ChartLayout
                     int count = GetCount();
                     for (int index = 0; index < count; index++)
                     {
-                        TrendlineModel model = items.셳(index);
+                        TrendlineModel model = items.GetItem(index);
                         if (ReferenceEquals(model.GetTrendline(), trendline))
                             return model;
                     }
@@ -2445,16 +2445,16 @@ internal class ChartLayout
                 {
                     if (!context.GetChartGroup().GetFlags().SupportsTrendlines())
                         return;
-                    咖<ChartSeries2.Trendline> list = GetChartSeries().GetTrendlines().GetItems();
-                    int count = list.쓼();
+                    FastList<ChartSeries2.Trendline> list = GetChartSeries().GetTrendlines().GetItems();
+                    int count = list.GetCount();
                     if (count <= 0)
                         return;
                     for (int index = 0; index < count; index++)
                     {
-                        ChartSeries2.Trendline trendline = list.셳(index);
+                        ChartSeries2.Trendline trendline = list.GetItem(index);
                         TrendlineModel model = new TrendlineModel(this);
                         model.SetTrendline(trendline);
-                        items.식(model);
+                        items.Add(model);
                     }
                 }
 
@@ -2462,13 +2462,13 @@ internal class ChartLayout
                 {
                     int count = GetCount();
                     for (int index = 0; index < count; index++)
-                        items.셳(index).Compute(context);
+                        items.GetItem(index).Compute(context);
                 }
 
                 internal void ApplyCategoryScale(LayoutContext context)
                 {
                     for (int index = 0; index < GetCount(); index++)
-                        items.셳(index).ApplyCategoryScale(context);
+                        items.GetItem(index).ApplyCategoryScale(context);
                 }
             }
         }

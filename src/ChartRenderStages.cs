@@ -59,10 +59,10 @@ internal enum AxisFitStep
 /// <summary>
 /// A step of laying out an axis title (AxisTitleLayout.Arrange): 쀉 measures it, 뽔 places it.
 /// </summary>
-internal enum れ
+internal enum AxisTitleLayoutStep
 {
-	뽔,
-	쀉
+	Place,
+	Measure
 }
 
 /// <summary>

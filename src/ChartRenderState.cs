@@ -11,8 +11,8 @@ internal class ChartRenderState
 	private readonly ChartRenderer _host;
 	private readonly PendingChanges _labelCache;
 	private readonly HitTester _hitTester;
-	private readonly 咖<팥> _pointList1;
-	private readonly 咖<팥> _pointList2;
+	private readonly FastList<팥> _pointList1;
+	private readonly FastList<팥> _pointList2;
 	private readonly BorderRun.BorderRunBuilder _borderRunBuilder;
 	private readonly AxisLayout.AxisLabelItem _labelItem;
 	private readonly Matrix.MatrixPool _matrixPool;
@@ -49,8 +49,8 @@ internal class ChartRenderState
 		_labelCache = new PendingChanges();
 		_hitTester = new HitTester();
 		_labelItem = new AxisLayout.AxisLabelItem(null);
-		_pointList1 = new 咖<팥>();
-		_pointList2 = new 咖<팥>();
+		_pointList1 = new FastList<팥>();
+		_pointList2 = new FastList<팥>();
 		_borderRunBuilder = new BorderRun.BorderRunBuilder();
 		_matrixPool = new Matrix.MatrixPool();
 		_resources = new ScanContext();
@@ -452,18 +452,18 @@ internal class ChartRenderState
 		return _renderer.CreateLinePen(line);
 	}
 
-	internal RenderPen CreatePen(ILineFormat line, float width, 꼛 lineCap, 꿐 lineJoin)
+	internal RenderPen CreatePen(ILineFormat line, float width, PenLineCap lineCap, 꿐 lineJoin)
 	{
 		return _renderer.CreateLinePen(line, width, lineCap, lineJoin);
 	}
 
-	internal 咖<팥> GetPointList(int listIndex, int capacity)
+	internal FastList<팥> GetPointList(int listIndex, int capacity)
 	{
 		// Two reusable scratch lists; any index other than 1 selects the first list. Each call
 		// clears the list, so a caller must not hold it across another call for the same index.
-		咖<팥> list = listIndex == 1 ? _pointList2 : _pointList1;
-		list.식();
-		list.쀉(capacity);
+		FastList<팥> list = listIndex == 1 ? _pointList2 : _pointList1;
+		list.RemoveAll();
+		list.EnsureCapacity(capacity);
 		return list;
 	}
 

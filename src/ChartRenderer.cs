@@ -314,7 +314,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
         if (dirty.HasFlag9())
         {
-            _frame.GetAxes().Draw(pass, AxisStyleOptions.삾);
+            _frame.GetAxes().Draw(pass, AxisStyleOptions.MeasureLabels);
             dirty.Add(ㇶ.쓼);
             dirty.Clear(ㇶ.얱);
         }
@@ -338,7 +338,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             int titleBottom = 0;
             if (HasTitle)
             {
-                ElementLayout titleLayout = ChartTitleInternal.윛();
+                ElementLayout titleLayout = ChartTitleInternal.GetLayout();
                 titleLayout.CheckLayout();
                 titleInLayout = titleLayout.IsOverlay;
                 int titleWidth = Title.삾();
@@ -639,9 +639,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
     }
 
-    ChartElementKind ISelectable.쀉() => ChartElementKind.ChartArea;
+    ChartElementKind ISelectable.GetSelectionKind() => ChartElementKind.ChartArea;
 
-    void ISelectable.쀉(RenderContext context, SelectionHandles handles)
+    void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles)
     {
         묛 options = 묛.얱;
         // Locked handles are drawn when the chart's formatting is protected.
@@ -650,7 +650,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         handles.Add(context, Bounds, options);
     }
 
-    bool ISelectable.쀉(int x, int y) => Contains(x, y);
+    bool ISelectable.HitTest(int x, int y) => Contains(x, y);
 
     void IViewHost.Invalidate(InvalidateFlags parts) => Dirty.Clear((ㇶ)parts);
 
@@ -664,7 +664,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     LockableShapeTool IViewHost.CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape) => Container.CreateLockedTool(shapes, shape);
 
-    헹 IViewHost.Transform(헹 bounds, 뛝 mode) => Container.Transform(bounds, mode);
+    헹 IViewHost.Transform(헹 bounds, ShapeViewArea mode) => Container.Transform(bounds, mode);
 
     RenderDevice IViewHost.GetMetrics() => _pass.DataIsEmpty;
 
@@ -729,7 +729,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             _renderer = renderer;
         }
 
-        internal override UIElementKind 숨() => UIElementKind.AxisTitle;
+        internal override UIElementKind GetElementKind() => UIElementKind.AxisTitle;
 
         /// <summary>
         /// Measures the title text with word wrap, within the pass's maximum text size and the
@@ -739,11 +739,11 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             RenderContext context = pass.Renderer;
             ScanContext matrix = pass.Target;
-            龍 text = TitleInternal;
+            ChartTextLabel text = TitleInternal;
             int xm = TitleInternal.Orientation;
             int maxWidth = pass.MaxTitleWidth;
             int maxHeight = pass.MaxTitleHeight;
-            ITextFrame textFrame = text.쀉();
+            ITextFrame textFrame = text.CreateTextFrame();
             Init(context, matrix, textFrame, xm, maxWidth, maxHeight, TextFormatFlags.WordWrap);
         }
 

@@ -477,7 +477,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         if (chartGroup == null)
         {
-            chartGroup = GetGroups().GetList().셳(groupIndex);
+            chartGroup = GetGroups().GetList().GetItem(groupIndex);
         }
         return chartGroup;
     }
@@ -692,7 +692,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         return GetChartGroup().GetAxis(axisType);
     }
 
-    internal void CopyFrom(ChartSeries2 source, 壔.䶄 context)
+    internal void CopyFrom(ChartSeries2 source, 壔.CopyContext context)
     {
         chartGroup = null;
         groupIndex = source.groupIndex;
@@ -1062,13 +1062,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     internal class SeriesCollection2 : ISeriesCollection
     {
         private ChartImpl chart;
-        private 咖<ChartSeries2> items;
+        private FastList<ChartSeries2> items;
 
         public int Count
         {
             get
             {
-                return items.쓼();
+                return items.GetCount();
             }
         }
 
@@ -1076,7 +1076,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return items.셳(index);
+                return items.GetItem(index);
             }
         }
 
@@ -1095,41 +1095,41 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal void RemoveEmpty()
         {
-            for (int i = items.쓼() - 1; i >= 0; i--)
+            for (int i = items.GetCount() - 1; i >= 0; i--)
             {
-                if (items.셳(i) == null)
+                if (items.GetItem(i) == null)
                 {
-                    items.삾(i);
+                    items.RemoveAt(i);
                 }
             }
         }
 
-        internal 咖<ChartSeries2> GetItems()
+        internal FastList<ChartSeries2> GetItems()
         {
             return items;
         }
 
         internal void ApplyDefaultFont(FontRecord font)
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).ApplyDefaultFont(font);
+                items.GetItem(i).ApplyDefaultFont(font);
             }
         }
 
         internal void ReleaseLayouts()
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).ReleaseLayouts();
+                items.GetItem(i).ReleaseLayouts();
             }
         }
 
         internal void ReleaseLegendEntries()
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).ReleaseLegendEntries();
+                items.GetItem(i).ReleaseLegendEntries();
             }
         }
 
@@ -1147,57 +1147,57 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartGroup.ChartGroupCollection groups = chart.GetChartGroups();
             for (int end = index + removeCount, i = index; i < end; i++)
             {
-                items.셳(i).Dispose(chart.GetSheet());
+                items.GetItem(i).Dispose(chart.GetSheet());
             }
-            items.뽔(index, removeCount);
+            items.RemoveRange(index, removeCount);
             groups.Invalidate(InvalidateScope.All);
             groups.Reorder(false);
         }
 
         internal void UpdateReferences(壔.䳏 update)
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).UpdateReferences(update);
+                items.GetItem(i).UpdateReferences(update);
             }
         }
 
         internal void SaveState()
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).SaveState();
+                items.GetItem(i).SaveState();
             }
         }
 
         internal void RestoreState()
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).RestoreState();
+                items.GetItem(i).RestoreState();
             }
         }
 
         internal void EvaluateReferences()
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).EvaluateReferences();
+                items.GetItem(i).EvaluateReferences();
             }
         }
 
-        internal void CopyFrom(SeriesCollection2 source, 壔.䶄 context)
+        internal void CopyFrom(SeriesCollection2 source, 壔.CopyContext context)
         {
-            items.식();
-            咖<ChartSeries2> sourceItems = source.items;
-            int count = sourceItems.쓼();
-            items.쀉(count);
+            items.RemoveAll();
+            FastList<ChartSeries2> sourceItems = source.items;
+            int count = sourceItems.GetCount();
+            items.EnsureCapacity(count);
             for (int i = 0; i < count; i++)
             {
-                ChartSeries2 sourceSeries = sourceItems.셳(i);
+                ChartSeries2 sourceSeries = sourceItems.GetItem(i);
                 ChartSeries2 series = CreateEmpty();
                 series.CopyFrom(sourceSeries, context);
-                items.식(series);
+                items.Add(series);
             }
         }
 
@@ -1216,13 +1216,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal int GetFirstUnusedIndex()
         {
-            int count = items.쓼();
+            int count = items.GetCount();
             for (int index = 0; index < count; index++)
             {
                 bool used = false;
                 for (int i = 0; i < count; i++)
                 {
-                    if (items.셳(i).GetStyle().GetSeriesIndex() == index)
+                    if (items.GetItem(i).GetStyle().GetSeriesIndex() == index)
                     {
                         used = true;
                         break;
@@ -1242,7 +1242,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int next = count;
             for (int i = 0; i < count; i++)
             {
-                DataSeriesFormat style = items.셳(i).GetStyle();
+                DataSeriesFormat style = items.GetItem(i).GetStyle();
                 if (style.GetSeriesIndex() + 1 > next)
                 {
                     next = style.GetSeriesIndex() + 1;
@@ -1268,7 +1268,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 Add(null, groupIndex);
             }
-            return items.셳(index);
+            return items.GetItem(index);
         }
 
         internal ChartSeries2 Add(SeriesData seriesData, int groupIndex)
@@ -1279,7 +1279,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             if (seriesData == null)
             {
                 seriesData = new SeriesData(chart);
-                ChartGroup group = groups.GetList().셳(groupIndex);
+                ChartGroup group = groups.GetList().GetItem(groupIndex);
                 ChartGroupType plotKind = group.GetPlotKind();
                 if (plotKind == ChartGroupType.BopPop || plotKind == ChartGroupType.Pie)
                 {
@@ -1294,7 +1294,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             }
             series = new ChartSeries2(this, seriesData);
             series.Initialize(groupIndex);
-            items.식(series);
+            items.Add(series);
             if (created)
             {
                 groups.Invalidate(InvalidateScope.All);
@@ -1306,7 +1306,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         internal void SetAt(ChartSeries2 series, int position)
         {
             EnsureCount(position + 1);
-            items.쀉(position, series);
+            items.SetItem(position, series);
         }
 
         internal void SetCount(int count)
@@ -1317,25 +1317,25 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             }
             while (count < Count)
             {
-                Remove(items.셳(count));
+                Remove(items.GetItem(count));
             }
         }
 
         internal void WriteSeriesRecords(BiffRecordStream stream)
         {
             int index = 0;
-            int count = items.쓼();
+            int count = items.GetCount();
             for (int i = 0; i < count; i++)
             {
-                items.셳(i).data.WriteRecords(stream, index++);
+                items.GetItem(i).data.WriteRecords(stream, index++);
             }
             for (int i = 0; i < count; i++)
             {
-                index = items.셳(i).trendlines.WriteRecords(stream, index);
+                index = items.GetItem(i).trendlines.WriteRecords(stream, index);
             }
             for (int i = 0; i < count; i++)
             {
-                ChartSeries2 series = items.셳(i);
+                ChartSeries2 series = items.GetItem(i);
                 if (series.errorBars != null)
                 {
                     index = series.errorBars.WriteRecords(stream, index);
@@ -1346,26 +1346,26 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         internal void WriteLabelRecords(BiffRecordStream stream)
         {
             int index = 0;
-            int count = items.쓼();
+            int count = items.GetCount();
             for (int i = 0; i < count; i++)
             {
-                items.셳(i).GetPoints().WriteLabelRecords(stream, index++);
+                items.GetItem(i).GetPoints().WriteLabelRecords(stream, index++);
             }
             for (int i = 0; i < count; i++)
             {
-                index = items.셳(i).trendlines.WriteLabelRecords(stream, index);
+                index = items.GetItem(i).trendlines.WriteLabelRecords(stream, index);
             }
         }
 
         private void EnsureCount(int count)
         {
-            if (items.쓼() < count)
+            if (items.GetCount() < count)
             {
-                items.쀉(count);
+                items.EnsureCapacity(count);
             }
-            while (items.쓼() < count)
+            while (items.GetCount() < count)
             {
-                items.식(null);
+                items.Add(null);
             }
         }
 
@@ -1382,17 +1382,17 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         private void DisposeAll(Worksheet context)
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).Dispose(context);
+                items.GetItem(i).Dispose(context);
             }
-            items.식();
+            items.RemoveAll();
         }
 
         internal SeriesCollection2(ChartImpl owner)
         {
             chart = owner;
-            items = new 咖<ChartSeries2>();
+            items = new FastList<ChartSeries2>();
         }
     }
 
@@ -1702,7 +1702,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             nameRef.ClearCache();
         }
 
-        internal void CopyFrom(SeriesData source, 壔.䶄 context)
+        internal void CopyFrom(SeriesData source, 壔.CopyContext context)
         {
             bubbleSizesRef.CopyFrom(source.bubbleSizesRef, context);
             categoriesRef.CopyFrom(source.categoriesRef, context);
@@ -1993,7 +1993,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetOrCreateLabel().얱().Font;
+                    return GetOrCreateLabel().GetFormat().Font;
                 }
             }
 
@@ -2001,7 +2001,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetOrCreateLabel().쵸();
+                    return GetOrCreateLabel().GetChartFormat();
                 }
             }
 
@@ -2065,7 +2065,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().왦();
+                    return GetEffectiveLabel().GetTextRotation();
                 }
                 set
                 {
@@ -2094,12 +2094,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().얱().ShowBubbleSize;
+                    return GetEffectiveLabel().GetFormat().ShowBubbleSize;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().얱().ShowBubbleSize != value)
+                    if (GetEffectiveLabel().GetFormat().ShowBubbleSize != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.BubbleSize, value);
                         OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
@@ -2111,12 +2111,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().얱().ShowCategoryName;
+                    return GetEffectiveLabel().GetFormat().ShowCategoryName;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().얱().ShowCategoryName != value)
+                    if (GetEffectiveLabel().GetFormat().ShowCategoryName != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.CategoryName, value);
                         OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
@@ -2128,14 +2128,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().얱().ShowLegendKey;
+                    return GetEffectiveLabel().GetFormat().ShowLegendKey;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().얱().ShowLegendKey != value)
+                    if (GetEffectiveLabel().GetFormat().ShowLegendKey != value)
                     {
-                        GetOrCreateLabel().얱().ShowLegendKey = value;
+                        GetOrCreateLabel().GetFormat().ShowLegendKey = value;
                         OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
                     }
                 }
@@ -2145,12 +2145,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().얱().ShowPercentage;
+                    return GetEffectiveLabel().GetFormat().ShowPercentage;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().얱().ShowPercentage != value)
+                    if (GetEffectiveLabel().GetFormat().ShowPercentage != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Percentage, value);
                         OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
@@ -2162,12 +2162,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().얱().ShowValue;
+                    return GetEffectiveLabel().GetFormat().ShowValue;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().얱().ShowValue != value)
+                    if (GetEffectiveLabel().GetFormat().ShowValue != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Value, value);
                         OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
@@ -2183,16 +2183,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     DataLabelBase effective = GetEffectiveLabel();
                     if (effective.IsDeleted)
                     {
-                        return GetAutoText(effective.얱());
+                        return GetAutoText(effective.GetFormat());
                     }
-                    return effective.쀉(false);
+                    return effective.GetText(false);
                 }
                 set
                 {
                     BeginEdit();
                     if (value != null && value.Length > 0)
                     {
-                        GetOrCreateLabel().쀉(value);
+                        GetOrCreateLabel().SetLabelText(value);
                         return;
                     }
                     HasDataLabel = false;
@@ -2294,7 +2294,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.숨();
+                    label.ResetLabelText();
                 }
             }
 
@@ -2318,7 +2318,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.뽔(update);
+                    label.UpdateReferences(update);
                 }
                 if (legendEntry != null)
                 {
@@ -2330,7 +2330,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.쓼();
+                    label.ActivateSeries();
                 }
                 if (legendEntry != null)
                 {
@@ -2342,7 +2342,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.쑇();
+                    label.DeactivateSeries();
                 }
                 if (legendEntry != null)
                 {
@@ -2469,7 +2469,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         info.SetDeleted(true);
                         return;
                     case "layout":
-                        label.윛().ReadLayoutXML(reader);
+                        label.GetLayout().ReadLayoutXML(reader);
                         return;
                     case "tx":
                         if (label.ReadText(reader))
@@ -2492,7 +2492,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 writer.WriteIndexValElement("c", "idx", index);
                 if (label.IsVisible())
                 {
-                    label.윛().WriteLayoutXML(writer);
+                    label.GetLayout().WriteLayoutXML(writer);
                     if (label.WriteText(writer))
                     {
                         defaultFormat = null;
@@ -2539,7 +2539,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
 
-            private void CopyFrom(SeriesData.DataPoint source, 壔.䶄 context)
+            private void CopyFrom(SeriesData.DataPoint source, 壔.CopyContext context)
             {
                 ChartImpl chart = GetChart();
                 Worksheet disposeContext = chart.GetSheet();
@@ -2559,7 +2559,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     DataLabelFormat format = new DataLabelFormat(chart);
                     label = new SeriesData.DataPoint.PointDataLabel(this, format);
-                    label.뽔(sourceLabel, context);
+                    label.CopyFrom(sourceLabel, context);
                 }
                 else
                 {
@@ -2611,7 +2611,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     DataLabelBase defaults = points.GetDefaultLabels();
                     if (defaults != null)
                     {
-                        label.뽔(defaults, null);
+                        label.CopyFrom(defaults, null);
                     }
                     else
                     {
@@ -2631,7 +2631,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             internal class DataPointCollection : IPoints, IDataLabels, ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource, DataSeriesFormat.ISeriesHost, ChartFormat.ChartFormatCollection.IFormatOwner
             {
                 private SeriesData data;
-                private 咖<SeriesData.DataPoint> items;
+                private FastList<SeriesData.DataPoint> items;
                 private SeriesData.DataPoint.DataPointCollection.CollectionDataLabels labels;
                 private ChartLegend.akv legendEntry;
                 private DataSeriesFormat sharedStyle;
@@ -2703,9 +2703,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         }
                         BeginEdit();
                         GetDefaultLabels().ResetText();
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2723,7 +2723,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().Font;
+                        return GetDefaultLabels().GetFormat().Font;
                     }
                 }
 
@@ -2747,9 +2747,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         BeginEdit();
                         NumberFormat format = GetChart().GetFormat(value);
                         GetDefaultLabels().Series.SetNumberFormat(format);
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2773,7 +2773,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     set
                     {
                         BeginEdit();
-                        int count = items.쓼();
+                        int count = items.GetCount();
                         NumberFormat format;
                         if (value)
                         {
@@ -2787,7 +2787,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         GetDefaultLabels().Series.SetNumberFormat(format);
                         for (int i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2820,15 +2820,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().왦();
+                        return GetDefaultLabels().GetTextRotation();
                     }
                     set
                     {
                         BeginEdit();
                         GetDefaultLabels().SetOrientation(value, true);
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2853,9 +2853,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         BeginEdit();
                         GetDefaultLabels().SetPosition(value, true);
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2873,24 +2873,24 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().ShowBubbleSize;
+                        return GetDefaultLabels().GetFormat().ShowBubbleSize;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().얱().ShowBubbleSize != value)
+                        if (GetDefaultLabels().GetFormat().ShowBubbleSize != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.BubbleSize, value);
                         }
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.얱().ShowBubbleSize = value;
+                                    pointLabel.GetFormat().ShowBubbleSize = value;
                                 }
                             }
                         }
@@ -2902,24 +2902,24 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().ShowCategoryName;
+                        return GetDefaultLabels().GetFormat().ShowCategoryName;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().얱().ShowCategoryName != value)
+                        if (GetDefaultLabels().GetFormat().ShowCategoryName != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.CategoryName, value);
                         }
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.얱().ShowCategoryName = value;
+                                    pointLabel.GetFormat().ShowCategoryName = value;
                                 }
                             }
                         }
@@ -2931,21 +2931,21 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().ShowLegendKey;
+                        return GetDefaultLabels().GetFormat().ShowLegendKey;
                     }
                     set
                     {
                         BeginEdit();
-                        GetDefaultLabels().얱().ShowLegendKey = value;
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        GetDefaultLabels().GetFormat().ShowLegendKey = value;
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.얱().ShowLegendKey = value;
+                                    pointLabel.GetFormat().ShowLegendKey = value;
                                 }
                             }
                         }
@@ -2957,24 +2957,24 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().ShowPercentage;
+                        return GetDefaultLabels().GetFormat().ShowPercentage;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().얱().ShowPercentage != value)
+                        if (GetDefaultLabels().GetFormat().ShowPercentage != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.Percentage, value);
                         }
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.얱().ShowPercentage = value;
+                                    pointLabel.GetFormat().ShowPercentage = value;
                                 }
                             }
                         }
@@ -2986,24 +2986,24 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().ShowValue;
+                        return GetDefaultLabels().GetFormat().ShowValue;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().얱().ShowValue != value)
+                        if (GetDefaultLabels().GetFormat().ShowValue != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.Value, value);
                         }
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.얱().ShowValue = value;
+                                    pointLabel.GetFormat().ShowValue = value;
                                 }
                             }
                         }
@@ -3013,9 +3013,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetBarShape(BarShape shape)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3069,14 +3069,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         return null;
                     }
-                    return labels.쵸();
+                    return labels.GetChartFormat();
                 }
 
                 internal void SetExplosion(int explosion)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3091,9 +3091,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetHas3DEffect(bool value)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3126,9 +3126,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         DisposeLabels(context);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.DisposeLabel(context);
@@ -3138,9 +3138,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetInvertIfNegative(bool value)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3155,7 +3155,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal int GetStoredCount()
                 {
-                    return items.쓼();
+                    return items.GetCount();
                 }
 
                 /// <summary>
@@ -3165,10 +3165,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 /// </summary>
                 internal bool 쪤()
                 {
-                    int count = System.Math.Min(GetCheckedPointCount(), items.쓼());
+                    int count = System.Math.Min(GetCheckedPointCount(), items.GetCount());
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null && point.label != null)
                         {
                             return false;
@@ -3177,7 +3177,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return true;
                 }
 
-                internal 咖<SeriesData.DataPoint> GetItems()
+                internal FastList<SeriesData.DataPoint> GetItems()
                 {
                     return items;
                 }
@@ -3189,9 +3189,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetMarkerBackgroundColor(SpreadsheetGear.Color color)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3206,9 +3206,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetMarkerForegroundColor(SpreadsheetGear.Color color)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3223,9 +3223,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetMarkerSize(int size)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3240,9 +3240,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetMarkerStyle(MarkerStyle markerStyle)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3257,9 +3257,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetSmooth(bool value)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3361,39 +3361,39 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return next;
                 }
 
-                void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(咖<ChartFormat> formats, SeriesFormatScope target)
+                void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(FastList<ChartFormat> formats, SeriesFormatScope target)
                 {
                     switch (target)
                     {
                         case SeriesFormatScope.DataLabels:
                             if (labels != null)
                             {
-                                formats.식(labels.쵸());
+                                formats.Add(labels.GetChartFormat());
                             }
-                            for (int count = items.쓼(), i = 0; i < count; i++)
+                            for (int count = items.GetCount(), i = 0; i < count; i++)
                             {
-                                SeriesData.DataPoint point = items.셳(i);
+                                SeriesData.DataPoint point = items.GetItem(i);
                                 if (point != null)
                                 {
                                     DataLabelBase pointLabel = point.label;
                                     if (pointLabel != null)
                                     {
-                                        formats.식(pointLabel.쵸());
+                                        formats.Add(pointLabel.GetChartFormat());
                                     }
                                 }
                             }
                             return;
                         case SeriesFormatScope.Series:
-                            formats.식(GetData().GetStyle().GetFormat());
-                            for (int count = items.쓼(), i = 0; i < count; i++)
+                            formats.Add(GetData().GetStyle().GetFormat());
+                            for (int count = items.GetCount(), i = 0; i < count; i++)
                             {
-                                SeriesData.DataPoint point = items.셳(i);
+                                SeriesData.DataPoint point = items.GetItem(i);
                                 if (point != null)
                                 {
                                     DataSeriesFormat pointStyle = point.style;
                                     if (pointStyle != null)
                                     {
-                                        formats.식(pointStyle.GetFormat());
+                                        formats.Add(pointStyle.GetFormat());
                                     }
                                 }
                             }
@@ -3417,9 +3417,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 [Conditional("DEBUG")]
                 internal void CheckState()
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        items.셳(i);
+                        items.GetItem(i);
                     }
                 }
 
@@ -3427,15 +3427,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     DisposeLabels(context);
                     DisposeLegendEntry(context);
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.Dispose(context);
                         }
                     }
-                    items.식();
+                    items.RemoveAll();
                     items = null;
                     data = null;
                     sharedStyle = null;
@@ -3445,15 +3445,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (labels != null)
                     {
-                        labels.뽔(update);
+                        labels.UpdateReferences(update);
                     }
                     if (legendEntry != null)
                     {
                         legendEntry.UpdateReferences(update);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.UpdateReferences(update);
@@ -3465,15 +3465,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (labels != null)
                     {
-                        labels.쓼();
+                        labels.ActivateSeries();
                     }
                     if (legendEntry != null)
                     {
                         legendEntry.ActivateSeries();
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.SaveState();
@@ -3485,15 +3485,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (labels != null)
                     {
-                        labels.쑇();
+                        labels.DeactivateSeries();
                     }
                     if (legendEntry != null)
                     {
                         legendEntry.DeactivateSeries();
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.RestoreState();
@@ -3501,26 +3501,26 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                 }
 
-                internal void CopyFrom(SeriesData.DataPoint.DataPointCollection source, 壔.䶄 context)
+                internal void CopyFrom(SeriesData.DataPoint.DataPointCollection source, 壔.CopyContext context)
                 {
-                    items.식();
-                    咖<SeriesData.DataPoint> sourceItems = source.items;
-                    int count = sourceItems.쓼();
-                    items.쀉(count);
+                    items.RemoveAll();
+                    FastList<SeriesData.DataPoint> sourceItems = source.items;
+                    int count = sourceItems.GetCount();
+                    items.EnsureCapacity(count);
                     ChartImpl chart;
                     Worksheet disposeContext;
                     DataLabelBase sourceLabels;
                     ChartLegend.akv sourceEntry;
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint sourcePoint = sourceItems.셳(i);
+                        SeriesData.DataPoint sourcePoint = sourceItems.GetItem(i);
                         SeriesData.DataPoint point = null;
                         if (sourcePoint != null)
                         {
                             point = CreatePoint();
                             point.CopyFrom(sourcePoint, context);
                         }
-                        items.식(point);
+                        items.Add(point);
                     }
                     chart = GetChart();
                     disposeContext = chart.GetSheet();
@@ -3529,7 +3529,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         DataLabelFormat format = new DataLabelFormat(chart);
                         labels = new SeriesData.DataPoint.DataPointCollection.CollectionDataLabels(this, format);
-                        labels.뽔(sourceLabels, context);
+                        labels.CopyFrom(sourceLabels, context);
                     }
                     else
                     {
@@ -3553,7 +3553,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     GetData().GetStyle();
                     for (int count = Math.Min(GetStoredCount(), GetPointCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null && point.style != null)
                         {
                             return false;
@@ -3567,11 +3567,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     FontRecord labelFont = font;
                     FontRecord labelFallbackFont = font;
                     FontRecord entryFont = font;
-                    if (labels != null && labels.얱().HasTextProperties)
+                    if (labels != null && labels.GetFormat().HasTextProperties)
                     {
                         if (ChartHelper.UsesNewerVersionFeatures(GetSettings()))
                         {
-                            labelFont = labels.얱().TextRunFormat;
+                            labelFont = labels.GetFormat().TextRunFormat;
                         }
                         else
                         {
@@ -3582,9 +3582,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         legendEntry.ApplyRunFormat(font);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.ApplyFonts(labelFont, labelFallbackFont, entryFont);
@@ -3592,7 +3592,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (labels != null)
                     {
-                        labels.뽔(font);
+                        labels.ApplyRunFormat(font);
                     }
                 }
 
@@ -3601,15 +3601,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     Worksheet context = GetChart().GetSheet();
                     if (labels != null)
                     {
-                        labels.숨();
+                        labels.ResetLabelText();
                     }
                     if (legendEntry != null)
                     {
                         legendEntry.삾(context);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.ReleaseLayouts(context);
@@ -3624,9 +3624,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         legendEntry.삾(context);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.ReleaseLegendEntry(context);
@@ -3636,9 +3636,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void ReleaseLabelLayouts()
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.ReleaseLabelLayout();
@@ -3648,9 +3648,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void ResetStyleCaches()
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3674,11 +3674,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal SeriesData.DataPoint TryGetPoint(int index)
                 {
-                    if (index >= items.쓼())
+                    if (index >= items.GetCount())
                     {
                         return null;
                     }
-                    return items.셳(index);
+                    return items.GetItem(index);
                 }
 
                 internal DataSeriesFormat GetPointStyle(int index)
@@ -3801,7 +3801,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         DataLabelBase pointLabel = point.label;
                         if (pointLabel != null)
                         {
-                            return pointLabel.쵸();
+                            return pointLabel.GetChartFormat();
                         }
                     }
                     return null;
@@ -3901,12 +3901,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal SeriesData.DataPoint GetOrCreate(int index)
                 {
                     EnsureCount(index + 1);
-                    SeriesData.DataPoint point = items.셳(index);
+                    SeriesData.DataPoint point = items.GetItem(index);
                     if (point == null)
                     {
                         point = CreatePoint();
                         point.Initialize(index);
-                        items.쀉(index, point);
+                        items.SetItem(index, point);
                     }
                     return point;
                 }
@@ -3974,9 +3974,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         labels.OnChartTypeChanged(chartType);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3997,7 +3997,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal void SetPoint(SeriesData.DataPoint point, int index)
                 {
                     EnsureCount(index + 1);
-                    items.쀉(index, point);
+                    items.SetItem(index, point);
                     point.index = index;
                     if (point.style != null)
                     {
@@ -4018,7 +4018,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     writer.WriteStartElement("c", "custSplit");
                     for (int count = Math.Min(GetStoredCount(), GetPointCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null && point.inSecondaryPlot)
                         {
                             writer.WriteIndexValElement("c", "secondPiePt", point.GetIndex());
@@ -4042,13 +4042,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     int count = Math.Min(GetStoredCount(), GetPointCount());
                     bool hasDefaults = labels != null && labels.IsVisible();
-                    DataLabelFormat defaultFormat = labels != null ? labels.얱() : null;
+                    DataLabelFormat defaultFormat = labels != null ? labels.GetFormat() : null;
                     bool hasAny = hasDefaults;
                     if (!hasAny)
                     {
                         for (int i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null && point.label != null && point.label.IsVisible())
                             {
                                 hasAny = true;
@@ -4068,13 +4068,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         }
                         for (int i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    DataLabelFormat pointFormat = pointLabel.얱();
+                                    DataLabelFormat pointFormat = pointLabel.GetFormat();
                                     if (defaultFormat == null || !defaultFormat.IsEqual(pointFormat))
                                     {
                                         bool writeText = defaultFormat != null && !defaultFormat.IsTextBodyEqual(pointFormat);
@@ -4127,7 +4127,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     DataSeriesFormat seriesStyle = GetData().GetStyle();
                     for (int count = Math.Min(GetStoredCount(), GetPointCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.WriteXml(writer, elements, seriesStyle, isThinLine, lineWidth);
@@ -4159,7 +4159,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     int offset = (bits.Length * 8 - count) % 8;
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null && point.inSecondaryPlot)
                         {
                             int bitIndex = offset + i;
@@ -4212,7 +4212,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             {
                                 kind = DataLabelScope.Series;
                             }
-                            DataLabelFormat format = EnsureLabels(kind).얱();
+                            DataLabelFormat format = EnsureLabels(kind).GetFormat();
                             format.ShowBubbleSize = showBubbleSize;
                             format.ShowCategoryName = showCategory;
                             format.ShowPercentage = showPercentage;
@@ -4258,7 +4258,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         }
                         for (int count = Math.Min(GetStoredCount(), GetRecordCount()), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataSeriesFormat pointStyle = point.style;
@@ -4273,17 +4273,17 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void WriteLabelRecords(BiffRecordStream stream, int seriesIndex)
                 {
-                    DataLabelFormat defaultFormat = labels != null ? labels.얱() : null;
+                    DataLabelFormat defaultFormat = labels != null ? labels.GetFormat() : null;
                     if (defaultFormat != null && labels.IsVisible())
                     {
                         defaultFormat.WriteBiff(stream, TextLinkTarget.DataLabel, seriesIndex, 65535);
                     }
                     for (int count = Math.Min(GetStoredCount(), GetRecordCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
-                            DataLabelFormat pointFormat = point.label != null ? point.label.얱() : null;
+                            DataLabelFormat pointFormat = point.label != null ? point.label.GetFormat() : null;
                             if (pointFormat != null)
                             {
                                 if (defaultFormat == null || !defaultFormat.IsEqual(pointFormat))
@@ -4304,7 +4304,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             ChartLegend.akv entry = point.legendEntry;
@@ -4322,13 +4322,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 private void EnsureCount(int count)
                 {
-                    if (items.쓼() < count)
+                    if (items.GetCount() < count)
                     {
-                        items.쀉(count);
+                        items.EnsureCapacity(count);
                     }
-                    while (items.쓼() < count)
+                    while (items.GetCount() < count)
                     {
-                        items.식(null);
+                        items.Add(null);
                     }
                 }
 
@@ -4368,7 +4368,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal DataPointCollection(SeriesData owner)
                 {
                     data = owner;
-                    items = new 咖<SeriesData.DataPoint>();
+                    items = new FastList<SeriesData.DataPoint>();
                     labels = null;
                     legendEntry = null;
                     sharedStyle = null;
@@ -4385,7 +4385,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                     internal override FontRecord GetDefaultFont(bool ignoreDefaults)
                     {
-                        return 쳃().ḥ();
+                        return GetModel().ḥ();
                     }
 
                     internal override string GetDefaultText()
@@ -4514,15 +4514,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         DataLabelBase defaults = point.points.GetDefaultLabels();
                         if (defaults != null && defaults.IsVisible())
                         {
-                            return defaults.얱().TextRunFormat;
+                            return defaults.GetFormat().TextRunFormat;
                         }
                     }
-                    return 쳃().ḥ();
+                    return GetModel().ḥ();
                 }
 
                 internal override string GetDefaultText()
                 {
-                    return point.GetAutoText(얱());
+                    return point.GetAutoText(GetFormat());
                 }
 
                 internal override bool HasDefaultText()
@@ -4621,19 +4621,19 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
     }
 
-    internal abstract class DataLabelBase : 龍
+    internal abstract class DataLabelBase : ChartTextLabel
     {
         internal abstract ChartGroup GetChartGroup();
 
         internal bool ShowsAnyContent()
         {
-            DataLabelFormat format = 얱();
+            DataLabelFormat format = GetFormat();
             return format.ShowValue | format.ShowCategoryName | format.ShowPercentage | format.ShowBubbleSize;
         }
 
         internal void SetShowsContent(bool value)
         {
-            DataLabelFormat format = 얱();
+            DataLabelFormat format = GetFormat();
             if (value)
             {
                 if (!ShowsAnyContent())
@@ -4667,30 +4667,30 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             }
             IsDeleted = true;
             SetShowsContent(false);
-            얱().SetDeleted(true);
+            GetFormat().SetDeleted(true);
         }
 
         internal void OnChartTypeChanged(ChartType chartType)
         {
             ChartGroup group = GetChartGroup();
-            if (!group.IsLabelPositionValid(얱().Position))
+            if (!group.IsLabelPositionValid(GetFormat().Position))
             {
-                얱().Position = DataLabelPosition.Automatic;
+                GetFormat().Position = DataLabelPosition.Automatic;
             }
             if (!group.IsLabelContentValid(LabelContent.BubbleSize))
             {
-                얱().ShowBubbleSize = false;
+                GetFormat().ShowBubbleSize = false;
             }
             if (!group.IsLabelContentValid(LabelContent.Percentage))
             {
-                얱().ShowPercentage = false;
+                GetFormat().ShowPercentage = false;
             }
         }
 
         internal DataLabelPosition GetPosition(bool resolveCustom)
         {
-            DataLabelPosition position = 얱().Position;
-            if (resolveCustom && !얱().Layout.IsSpecialCustom)
+            DataLabelPosition position = GetFormat().Position;
+            if (resolveCustom && !GetFormat().Layout.IsSpecialCustom)
             {
                 position = DataLabelPosition.Custom;
             }
@@ -4729,7 +4729,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 ChartHelper.CheckOrientation(orientation);
             }
-            얱().Rotation = orientation;
+            GetFormat().Rotation = orientation;
         }
 
         internal void SetPosition(DataLabelPosition position, bool validate)
@@ -4742,8 +4742,8 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     ChartHelper.ThrowInvalidForChartType();
                 }
             }
-            얱().Position = position;
-            얱().Layout.IsSpecialCustom = true;
+            GetFormat().Position = position;
+            GetFormat().Layout.IsSpecialCustom = true;
         }
 
         internal void SetContent(LabelContent content, bool value)
@@ -4755,16 +4755,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             switch (content)
             {
                 case LabelContent.BubbleSize:
-                    얱().ShowBubbleSize = value;
+                    GetFormat().ShowBubbleSize = value;
                     return;
                 case LabelContent.CategoryName:
-                    얱().ShowCategoryName = value;
+                    GetFormat().ShowCategoryName = value;
                     return;
                 case LabelContent.Percentage:
-                    얱().ShowPercentage = value;
+                    GetFormat().ShowPercentage = value;
                     return;
                 case LabelContent.Value:
-                    얱().ShowValue = value;
+                    GetFormat().ShowValue = value;
                     return;
                 default:
                     return;
@@ -4948,7 +4948,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return collection.GetSeries().GetChartGroup();
         }
 
-        private void CopyFrom(ErrorBar2 source, 壔.䶄 context)
+        private void CopyFrom(ErrorBar2 source, 壔.CopyContext context)
         {
             data.CopyFrom(source.data, context);
             endStyle = source.endStyle;
@@ -4986,7 +4986,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         internal class ErrorBarCollection : IErrorBars, ChartFormat.ChartFormatCollection.IFormatOwner
         {
             private ChartSeries2 series;
-            private 咖<ErrorBar2> bars;
+            private FastList<ErrorBar2> bars;
             private long version;
             private long versionCounter;
 
@@ -5000,9 +5000,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     GetChart().CheckWritable();
                     ChartHelper.Validate(value);
-                    for (int count = bars.쓼(), i = 0; i < count; i++)
+                    for (int count = bars.GetCount(), i = 0; i < count; i++)
                     {
-                        ErrorBar2 bar = bars.셳(i);
+                        ErrorBar2 bar = bars.GetItem(i);
                         if (bar != null)
                         {
                             bar.SetEndStyle(value);
@@ -5027,14 +5027,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal int GetSlotCount()
             {
-                return bars.쓼();
+                return bars.GetCount();
             }
 
             internal ErrorBar2 GetFirst()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         return bar;
@@ -5043,7 +5043,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return null;
             }
 
-            internal 咖<ErrorBar2> GetItems()
+            internal FastList<ErrorBar2> GetItems()
             {
                 return bars;
             }
@@ -5070,11 +5070,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return next;
             }
 
-            void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(咖<ChartFormat> formats, SeriesFormatScope target)
+            void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(FastList<ChartFormat> formats, SeriesFormatScope target)
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bool include = false;
@@ -5089,7 +5089,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         }
                         if (include)
                         {
-                            formats.식(bar.GetFormat());
+                            formats.Add(bar.GetFormat());
                         }
                     }
                 }
@@ -5116,23 +5116,23 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             [Conditional("DEBUG")]
             internal void CheckState()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    bars.셳(i);
+                    bars.GetItem(i);
                 }
             }
 
             internal void Dispose(Worksheet context)
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.Dispose(context);
                     }
                 }
-                bars.식();
+                bars.RemoveAll();
                 bars = null;
                 series = null;
             }
@@ -5142,11 +5142,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 int slot = (int)barSide - 1;
                 if (slot < GetSlotCount())
                 {
-                    ErrorBar2 bar = bars.셳(slot);
+                    ErrorBar2 bar = bars.GetItem(slot);
                     if (bar != null)
                     {
                         bar.Dispose(GetChart().GetSheet());
-                        bars.쀉(slot, null);
+                        bars.SetItem(slot, null);
                         ResetVersion();
                     }
                 }
@@ -5169,9 +5169,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void UpdateReferences(壔.䳏 update)
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.UpdateReferences(update);
@@ -5181,9 +5181,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void SaveState()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.SaveState();
@@ -5193,9 +5193,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void RestoreState()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.RestoreState();
@@ -5203,31 +5203,31 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
 
-            internal void CopyFrom(ErrorBar2.ErrorBarCollection source, 壔.䶄 context)
+            internal void CopyFrom(ErrorBar2.ErrorBarCollection source, 壔.CopyContext context)
             {
-                bars.식();
-                咖<ErrorBar2> sourceBars = source.bars;
-                int count = sourceBars.쓼();
-                bars.쀉(count);
+                bars.RemoveAll();
+                FastList<ErrorBar2> sourceBars = source.bars;
+                int count = sourceBars.GetCount();
+                bars.EnsureCapacity(count);
                 for (int i = 0; i < count; i++)
                 {
-                    ErrorBar2 sourceBar = sourceBars.셳(i);
+                    ErrorBar2 sourceBar = sourceBars.GetItem(i);
                     ErrorBar2 bar = null;
                     if (sourceBar != null)
                     {
                         bar = CreateEmpty();
                         bar.CopyFrom(sourceBar, context);
                     }
-                    bars.식(bar);
+                    bars.Add(bar);
                 }
                 ResetVersion();
             }
 
             internal void FinishLoading()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.data.FinishLoading(null);
@@ -5237,9 +5237,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void EvaluateReferences()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.GetReference().Refresh();
@@ -5251,10 +5251,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 ErrorBar2 plusBar = null;
                 ErrorBar2 minusBar = null;
-                int count = bars.쓼();
+                int count = bars.GetCount();
                 for (int i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         switch (bar.GetSide())
@@ -5326,9 +5326,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal bool HasAny()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    if (bars.셳(i) != null)
+                    if (bars.GetItem(i) != null)
                     {
                         return true;
                     }
@@ -5353,9 +5353,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal bool HasDirection(ErrorBarDirection direction)
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         ErrorBarSide barSide = bar.GetSide();
@@ -5382,20 +5382,20 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 int slot = (int)barSide - 1;
                 EnsureCount(slot + 1);
-                ErrorBar2 bar = bars.셳(slot);
+                ErrorBar2 bar = bars.GetItem(slot);
                 if (bar == null)
                 {
                     bar = new ErrorBar2(this, barData);
                     bar.Initialize(barSide);
-                    bars.쀉(slot, bar);
+                    bars.SetItem(slot, bar);
                     ResetVersion();
                 }
                 return bar;
             }
 
-            internal 咖<ErrorBar2> Set(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount, string plusValues, string minusValues, bool applyValues)
+            internal FastList<ErrorBar2> Set(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount, string plusValues, string minusValues, bool applyValues)
             {
-                咖<ErrorBar2> created = new 咖<ErrorBar2>();
+                FastList<ErrorBar2> created = new FastList<ErrorBar2>();
                 if (include == ErrorBarInclude.None)
                 {
                     RemoveDirection(direction);
@@ -5434,7 +5434,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         minusBar.SetValues(amount, minusValues);
                     }
-                    created.식(minusBar);
+                    created.Add(minusBar);
                 }
                 else
                 {
@@ -5447,7 +5447,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         plusBar.SetValues(amount, plusValues);
                     }
-                    created.식(plusBar);
+                    created.Add(plusBar);
                 }
                 else
                 {
@@ -5492,9 +5492,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 ErrorBar2 yMinus = null;
                 ErrorBarInclude xInclude = ErrorBarInclude.None;
                 ErrorBarInclude yInclude = ErrorBarInclude.None;
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         switch (bar.GetSide())
@@ -5601,9 +5601,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal int WriteRecords(BiffRecordStream stream, int index)
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.data.WriteRecords(stream, index);
@@ -5615,13 +5615,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             private void EnsureCount(int count)
             {
-                if (bars.쓼() < count)
+                if (bars.GetCount() < count)
                 {
-                    bars.쀉(count);
+                    bars.EnsureCapacity(count);
                 }
-                while (bars.쓼() < count)
+                while (bars.GetCount() < count)
                 {
-                    bars.식(null);
+                    bars.Add(null);
                 }
             }
 
@@ -5649,7 +5649,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             internal ErrorBarCollection(ChartSeries2 owner)
             {
                 series = owner;
-                bars = new 咖<ErrorBar2>();
+                bars = new FastList<ErrorBar2>();
             }
 
             private sealed class ErrorBarReader
@@ -5660,7 +5660,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 public bool isHorizontal;
                 public ErrorBarInclude include;
                 public ErrorBarType type;
-                public 咖<ErrorBar2> created;
+                public FastList<ErrorBar2> created;
                 public ErrorBar2.ErrorBarCollection collection;
 
                 internal void Read()
@@ -5735,9 +5735,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             {
                                 return;
                             }
-                            for (int i = 0; i < created.쓼(); i++)
+                            for (int i = 0; i < created.GetCount(); i++)
                             {
-                                created.셳(i).SetEndStyle(EndStyleCap.NoCap);
+                                created.GetItem(i).SetEndStyle(EndStyleCap.NoCap);
                             }
                             return;
                         case "plus":
@@ -5747,9 +5747,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                     return;
                                 }
                                 int readCount = 0;
-                                for (int i = 0; i < created.쓼(); i++)
+                                for (int i = 0; i < created.GetCount(); i++)
                                 {
-                                    ErrorBar2 bar = created.셳(i);
+                                    ErrorBar2 bar = created.GetItem(i);
                                     if (bar.GetBarType() == ErrorBarType.Custom)
                                     {
                                         ErrorBarSide barSide = bar.GetSide();
@@ -5773,9 +5773,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                     return;
                                 }
                                 int readCount = 0;
-                                for (int i = 0; i < created.쓼(); i++)
+                                for (int i = 0; i < created.GetCount(); i++)
                                 {
-                                    ErrorBar2 bar = created.셳(i);
+                                    ErrorBar2 bar = created.GetItem(i);
                                     if (bar.GetBarType() == ErrorBarType.Custom)
                                     {
                                         ErrorBarSide barSide = bar.GetSide();
@@ -5800,9 +5800,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                                 bool applied = false;
                                 double value = reader.ReadSingleValDouble();
-                                for (int i = 0; i < created.쓼(); i++)
+                                for (int i = 0; i < created.GetCount(); i++)
                                 {
-                                    ErrorBar2 bar = created.셳(i);
+                                    ErrorBar2 bar = created.GetItem(i);
                                     ErrorBarType barType = bar.GetBarType();
                                     if (barType == ErrorBarType.FixedValue || barType == ErrorBarType.Percent || barType == ErrorBarType.StDev)
                                     {
@@ -5823,9 +5823,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                     return;
                                 }
                                 ChartFormat format = null;
-                                for (int i = 0; i < created.쓼(); i++)
+                                for (int i = 0; i < created.GetCount(); i++)
                                 {
-                                    ErrorBar2 bar = created.셳(i);
+                                    ErrorBar2 bar = created.GetItem(i);
                                     if (format == null)
                                     {
                                         format = bar.GetFormat();
@@ -6155,7 +6155,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().얱().Font;
+                return GetLabel().GetFormat().Font;
             }
         }
 
@@ -6163,7 +6163,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().쵸();
+                return GetLabel().GetChartFormat();
             }
         }
 
@@ -6226,7 +6226,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().왦();
+                return GetLabel().GetTextRotation();
             }
             set
             {
@@ -6330,18 +6330,18 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (model != null)
                     {
                         SpreadsheetGear.Color color;
-                        return model.GetLabelText(label.얱(), out color);
+                        return model.GetLabelText(label.GetFormat(), out color);
                     }
                     return "";
                 }
-                return label.쀉(false);
+                return label.GetText(false);
             }
             set
             {
                 BeginEdit();
                 if (value != null && value.Length > 0)
                 {
-                    GetLabel().쀉(value);
+                    GetLabel().SetLabelText(value);
                     return;
                 }
                 SetHasLabel(false);
@@ -6644,7 +6644,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChart().NotifyChanged(kind, flags);
         }
 
-        private void CopyFrom(Trendline source, 壔.䶄 context)
+        private void CopyFrom(Trendline source, 壔.CopyContext context)
         {
             data.CopyFrom(source.data, context);
             backward = source.backward;
@@ -6700,13 +6700,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         internal class TrendlineCollection : ITrendlines
         {
             private ChartSeries2 series;
-            private 咖<Trendline> items;
+            private FastList<Trendline> items;
 
             public int Count
             {
                 get
                 {
-                    return items.쓼();
+                    return items.GetCount();
                 }
             }
 
@@ -6714,7 +6714,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return items.셳(index);
+                    return items.GetItem(index);
                 }
             }
 
@@ -6739,7 +6739,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return series.GetChart();
             }
 
-            internal 咖<Trendline> GetItems()
+            internal FastList<Trendline> GetItems()
             {
                 return items;
             }
@@ -6757,11 +6757,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void Clear(Worksheet context)
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).Dispose(context);
+                    items.GetItem(i).Dispose(context);
                 }
-                items.식();
+                items.RemoveAll();
             }
 
             internal void Dispose(Worksheet context)
@@ -6773,48 +6773,48 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void UpdateReferences(壔.䳏 update)
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).UpdateReferences(update);
+                    items.GetItem(i).UpdateReferences(update);
                 }
             }
 
             internal void SaveState()
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).SaveState();
+                    items.GetItem(i).SaveState();
                 }
             }
 
             internal void RestoreState()
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).RestoreState();
+                    items.GetItem(i).RestoreState();
                 }
             }
 
-            internal void CopyFrom(Trendline.TrendlineCollection source, 壔.䶄 context)
+            internal void CopyFrom(Trendline.TrendlineCollection source, 壔.CopyContext context)
             {
-                items.식();
-                咖<Trendline> sourceItems = source.items;
-                int count = sourceItems.쓼();
-                items.쀉(count);
+                items.RemoveAll();
+                FastList<Trendline> sourceItems = source.items;
+                int count = sourceItems.GetCount();
+                items.EnsureCapacity(count);
                 for (int i = 0; i < count; i++)
                 {
-                    Trendline sourceTrendline = sourceItems.셳(i);
+                    Trendline sourceTrendline = sourceItems.GetItem(i);
                     Trendline trendline = CreateEmpty();
                     trendline.CopyFrom(sourceTrendline, context);
-                    items.식(trendline);
+                    items.Add(trendline);
                 }
             }
 
             internal void FinishLoading()
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).data.FinishLoading(null);
+                    items.GetItem(i).data.FinishLoading(null);
                 }
             }
 
@@ -6828,7 +6828,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 Trendline trendline = new Trendline(this, trendlineData);
                 trendline.Initialize(Count, type, applyType);
-                items.식(trendline);
+                items.Add(trendline);
                 return trendline;
             }
 
@@ -6839,17 +6839,17 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void WriteXml(XmlPartWriter writer)
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).WriteXml(writer);
+                    items.GetItem(i).WriteXml(writer);
                 }
             }
 
             internal int WriteRecords(BiffRecordStream stream, int index)
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).data.WriteRecords(stream, index);
+                    items.GetItem(i).data.WriteRecords(stream, index);
                     index++;
                 }
                 return index;
@@ -6857,9 +6857,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal int WriteLabelRecords(BiffRecordStream stream, int index)
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).GetPoints().WriteLabelRecords(stream, index);
+                    items.GetItem(i).GetPoints().WriteLabelRecords(stream, index);
                     index++;
                 }
                 return index;
@@ -6879,7 +6879,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             internal TrendlineCollection(ChartSeries2 owner)
             {
                 series = owner;
-                items = new 咖<Trendline>();
+                items = new FastList<Trendline>();
             }
         }
 

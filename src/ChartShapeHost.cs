@@ -83,7 +83,7 @@ internal class ChartShapeHost : IViewHost {
         return null;
     }
 
-    헹 IViewHost.Transform(헹 rect, 뛝 kind) {
+    헹 IViewHost.Transform(헹 rect, ShapeViewArea kind) {
         return rect;
     }
 

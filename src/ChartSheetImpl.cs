@@ -116,11 +116,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().getProtection().HasAny(SheetProtectionFlags.ProtectContents);
+			return base.GetWorksheet().getProtection().HasAny(SheetProtectionFlags.ProtectContents);
 		}
 		set
 		{
-			base.뽔().getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, true);
+			base.GetWorksheet().getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, true);
 		}
 	}
 
@@ -128,11 +128,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
+			return base.GetWorksheet().getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
 		}
 		set
 		{
-			base.뽔().getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, true);
+			base.GetWorksheet().getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, true);
 		}
 	}
 
@@ -140,11 +140,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().getProtection().HasAny(SheetProtectionFlags.UserInterfaceOnly);
+			return base.GetWorksheet().getProtection().HasAny(SheetProtectionFlags.UserInterfaceOnly);
 		}
 		set
 		{
-			base.뽔().getProtection().SetFlag(value, SheetProtectionFlags.UserInterfaceOnly, true);
+			base.GetWorksheet().getProtection().SetFlag(value, SheetProtectionFlags.UserInterfaceOnly, true);
 		}
 	}
 
@@ -168,7 +168,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().WindowInfos.Count;
+			return base.GetWorksheet().WindowInfos.Count;
 		}
 	}
 
@@ -184,9 +184,9 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			base.뽔().cjl();
+			base.GetWorksheet().cjl();
 			// The index is checked against the current window count, after the call just above.
-			bool flag = index < 0 || index >= base.뽔().WindowInfos.Count;
+			bool flag = index < 0 || index >= base.GetWorksheet().WindowInfos.Count;
 			if (flag)
 			{
 				throw new IndexOutOfRangeException("Invalid IChartSheetWindowInfo index.");
@@ -202,22 +202,22 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 
 	internal bool GetProtectContents()
 	{
-		return base.뽔().getProtection().HasAny(SheetProtectionFlags.ProtectContents);
+		return base.GetWorksheet().getProtection().HasAny(SheetProtectionFlags.ProtectContents);
 	}
 
 	internal void SetProtectContents(bool value)
 	{
-		base.뽔().getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, false);
+		base.GetWorksheet().getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, false);
 	}
 
 	internal bool GetProtectDrawingObjects()
 	{
-		return base.뽔().getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
+		return base.GetWorksheet().getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
 	}
 
 	internal void SetProtectDrawingObjects(bool value)
 	{
-		base.뽔().getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, false);
+		base.GetWorksheet().getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, false);
 	}
 
 	public void Protect(string password, bool protectDrawingObjects, bool protectContents, bool userInterfaceOnly)
@@ -229,7 +229,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 		ChartSheetImpl.AddFlag(SheetProtectionFlags.ProtectDrawingObjects, protectDrawingObjects, ref flags);
 		ChartSheetImpl.AddFlag(SheetProtectionFlags.ProtectContents, protectContents, ref flags);
 		ChartSheetImpl.AddFlag(SheetProtectionFlags.UserInterfaceOnly, userInterfaceOnly, ref flags);
-		base.뽔().getProtection().Update(password, allFlags, flags, true, true);
+		base.GetWorksheet().getProtection().Update(password, allFlags, flags, true, true);
 	}
 
 	private static void AddFlag(SheetProtectionFlags flag, bool enabled, ref SheetProtectionFlags flags)
@@ -246,8 +246,8 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	/// </summary>
 	public void Unprotect(string password)
 	{
-		base.뽔().UpdateProtectionFlags();
-		base.뽔().getProtection().Update(password, SheetProtectionFlags.ProtectionBits, SheetProtectionFlags.None, false, true);
+		base.GetWorksheet().UpdateProtectionFlags();
+		base.GetWorksheet().getProtection().Update(password, SheetProtectionFlags.ProtectionBits, SheetProtectionFlags.None, false, true);
 	}
 
 	/// <summary>
@@ -256,11 +256,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	/// </summary>
 	internal ChartSheetImpl.WindowInfo2 GetActiveWindowInfo()
 	{
-		return new ChartSheetImpl.WindowInfo2(this, base.뽔().GetWindowInfo());
+		return new ChartSheetImpl.WindowInfo2(this, base.GetWorksheet().GetWindowInfo());
 	}
 
 	internal ChartSheetImpl.WindowInfo2 GetWindowInfo(int index)
 	{
-		return new ChartSheetImpl.WindowInfo2(this, base.뽔().GetWindowState(index));
+		return new ChartSheetImpl.WindowInfo2(this, base.GetWorksheet().GetWindowState(index));
 	}
 }

@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
+internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
 {
     private DataLabelFormat format;
 
@@ -16,14 +16,14 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 
     internal abstract void ApplyFontDefaults(FontRecord style);
 
-    internal 龍(DataLabelFormat format)
+    internal ChartTextLabel(DataLabelFormat format)
     {
         Attach(format);
     }
 
-    internal ChartFormat 쵸() => format.Format.쓼();
+    internal ChartFormat GetChartFormat() => format.Format.쓼();
 
-    internal ChartImpl 쳃() => format.Model;
+    internal ChartImpl GetModel() => format.Model;
 
     internal ChartSeries Series => format.Series;
 
@@ -53,15 +53,15 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     /// </summary>
     internal bool IsCustomized => IsDeleted || HasCustomText || HasFormulaRef;
 
-    internal ElementLayout 윛() => format.Layout;
+    internal ElementLayout GetLayout() => format.Layout;
 
-    internal int 왦() => format.Rotation;
+    internal int GetTextRotation() => format.Rotation;
 
     /// <summary>
     /// Validation runs after the writable check, so an invalid value has already passed the owner's
     /// change preparation before it throws.
     /// </summary>
-    internal void 뽔(int value)
+    internal void SetTextRotation(int value)
     {
         BeginChange();
         ChartHelper.CheckOrientation(value);
@@ -69,9 +69,9 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
         OnFontChanged();
     }
 
-    internal DataLabelFormat 얱() => format;
+    internal DataLabelFormat GetFormat() => format;
 
-    internal virtual void 뽔(龍 source, 壔.䶄 context)
+    internal virtual void CopyFrom(ChartTextLabel source, 壔.CopyContext context)
     {
         format.CopyFrom(source.format, context);
     }
@@ -86,32 +86,32 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
         format = null;
     }
 
-    internal void 뽔(壔.䳏 fixup)
+    internal void UpdateReferences(壔.䳏 fixup)
     {
         format.UpdateReferences(fixup);
     }
 
-    internal void 쓼()
+    internal void ActivateSeries()
     {
         format.ActivateSeries();
     }
 
-    internal void 쑇()
+    internal void DeactivateSeries()
     {
         format.DeactivateSeries();
     }
 
-    internal void 숨()
+    internal void ResetLabelText()
     {
         format.ResetText();
     }
 
     internal void BeginChange()
     {
-        쳃().CheckWritable();
+        GetModel().CheckWritable();
     }
 
-    internal void 뽔(FontRecord style)
+    internal void ApplyRunFormat(FontRecord style)
     {
         format.ApplyRunFormat(style);
     }
@@ -141,7 +141,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
         format.ResetText();
     }
 
-    internal SpreadsheetGear.Shapes.ITextFrame 쀉()
+    internal SpreadsheetGear.Shapes.ITextFrame CreateTextFrame()
     {
         return format.CreateDataLabels();
     }
@@ -152,15 +152,15 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     /// </summary>
     internal string GetCurrentText(bool formulaText)
     {
-        쳃().CheckReadable();
-        return 쀉(formulaText);
+        GetModel().CheckReadable();
+        return GetText(formulaText);
     }
 
     /// <summary>
     /// Precedence is deleted, then formula link, then stored rich text; a deleted label reports its
     /// DefaultText rather than whatever text it still holds.
     /// </summary>
-    internal string 쀉(bool formulaText)
+    internal string GetText(bool formulaText)
     {
         if (IsDeleted)
         {
@@ -179,7 +179,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
         return format.Text;
     }
 
-    internal void 쀉(string text)
+    internal void SetLabelText(string text)
     {
         BeginChange();
         SetTextCore(text);
@@ -199,7 +199,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
             ClearRichText();
             return;
         }
-        쀉().Characters.Text = text;
+        CreateTextFrame().Characters.Text = text;
         ClearFormula();
     }
 
@@ -215,10 +215,10 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 
     internal void 뽔(ChartChangeKind change, 着 flags)
     {
-        쳃().NotifyChanged(change, flags);
+        GetModel().NotifyChanged(change, flags);
     }
 
-    internal void 셳(StyleElementReader element)
+    internal void ReadTitle(StyleElementReader element)
     {
         TitleChildReader reader = new TitleChildReader();
         reader.Element = element;
@@ -229,13 +229,13 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     /// <summary>
     /// Child order follows the chart schema sequence for title: tx, layout, overlay, spPr, txPr.
     /// </summary>
-    internal void 삾(XmlPartWriter writer)
+    internal void WriteTitle(XmlPartWriter writer)
     {
         writer.WriteStartElement("c", "title");
         WriteText(writer);
-        윛().WriteLayoutXML(writer);
-        윛().SaveOverlayXML(writer);
-        쵸().WriteShapeProperties(writer, false);
+        GetLayout().WriteLayoutXML(writer);
+        GetLayout().SaveOverlayXML(writer);
+        GetChartFormat().WriteShapeProperties(writer, false);
         WriteTextProperties(writer, null);
         writer.WriteEndElement();
     }
@@ -255,10 +255,10 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     internal void WriteTrendlineLabel(XmlPartWriter writer)
     {
         writer.WriteStartElement("c", "trendlineLbl");
-        윛().WriteLayoutXML(writer);
+        GetLayout().WriteLayoutXML(writer);
         WriteText(writer);
         Series.WriteNumberFormat(writer, false, false);
-        쵸().WriteShapeProperties(writer, false);
+        GetChartFormat().WriteShapeProperties(writer, false);
         WriteTextProperties(writer, null);
         writer.WriteEndElement();
     }
@@ -332,7 +332,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     internal void WriteDataLabelOptions(XmlPartWriter writer, DataLabelFormat overrideFormat, bool linkedNumberFormat)
     {
         Series.WriteNumberFormat(writer, linkedNumberFormat, false);
-        쵸().WriteShapeProperties(writer, false);
+        GetChartFormat().WriteShapeProperties(writer, false);
         WriteTextProperties(writer, overrideFormat);
         string position = format.GetPositionValue();
         if (position != null)
@@ -387,7 +387,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
         {
             if (IsDeleted || HasFormulaRef)
             {
-                return 쀉(false);
+                return GetText(false);
             }
         }
         return null;
@@ -415,7 +415,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     private sealed class TitleChildReader
     {
         public StyleElementReader Element;
-        public 龍 Label;
+        public ChartTextLabel Label;
 
         internal void Read()
         {
@@ -425,15 +425,15 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
                     Label.ReadText(Element);
                     return;
                 case "layout":
-                    Label.윛().ReadLayoutXML(Element);
+                    Label.GetLayout().ReadLayoutXML(Element);
                     return;
                 case "overlay":
                     // The XML flag means the title overlays the plot area, which is the inverse of
                     // being included in layout.
-                    Label.윛().OverlayFlag = !Element.ReadBool();
+                    Label.GetLayout().OverlayFlag = !Element.ReadBool();
                     return;
                 case "spPr":
-                    Label.쵸().ReadShapeProperties(Element);
+                    Label.GetChartFormat().ReadShapeProperties(Element);
                     return;
                 case "txPr":
                     Label.ReadTextBody(Element);
@@ -451,14 +451,14 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     private sealed class TrendlineChildReader
     {
         public StyleElementReader Element;
-        public 龍 Label;
+        public ChartTextLabel Label;
 
         internal void Read()
         {
             switch (Element.LocalName())
             {
                 case "layout":
-                    Label.윛().ReadLayoutXML(Element);
+                    Label.GetLayout().ReadLayoutXML(Element);
                     return;
                 case "tx":
                     Label.ReadText(Element);
@@ -467,7 +467,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
                     Label.Series.ReadNumberFormat(Element);
                     return;
                 case "spPr":
-                    Label.쵸().ReadShapeProperties(Element);
+                    Label.GetChartFormat().ReadShapeProperties(Element);
                     return;
                 case "txPr":
                     Label.ReadTextBody(Element);
@@ -485,7 +485,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
     private sealed class SeriesTextReader
     {
         public StyleElementReader Element;
-        public 龍 Label;
+        public ChartTextLabel Label;
         public bool FoundRichText;
 
         internal void Read()

@@ -524,7 +524,7 @@ internal class ChartUtil
   /// </summary>
   internal static SpreadsheetGear.Color GetFontColor(IFont font) => font.ColorIndex == (short) -1 ? ChartUtil.DefaultFontColor : font.Color;
 
-  internal static SpreadsheetGear.Color GetFontColor(FontRecord font) => font.GetColor().셳(font.GetWorkbook(), true) == (short) -1 ? ChartUtil.DefaultFontColor : font.GetColor().숨(font.GetWorkbook(), true);
+  internal static SpreadsheetGear.Color GetFontColor(FontRecord font) => font.GetColor().GetColorIndex(font.GetWorkbook(), true) == (short) -1 ? ChartUtil.DefaultFontColor : font.GetColor().GetDisplayColor(font.GetWorkbook(), true);
 
   internal static FontStyleFlags GetFontStyle(IFont font)
   {
@@ -723,15 +723,15 @@ internal class ChartUtil
   internal static void GetCellTextRuns(Worksheet sheet, int row, int column, out EscapedNameBuffer.NameEntry[] runs)
   {
     CellColumn.ItemRef item = default(CellColumn.ItemRef);
-    if (((戅) sheet).븹(row, column, ref item))
+    if (((CellTable) sheet).TryGetItem(row, column, ref item))
     {
-      runs = item.셳();
+      runs = item.GetEntries();
       if (runs != null)
       {
         int length = runs.Length;
         // If the first run starts after position 0, the leading characters have no run. A run at 0
         // with the cell's font is therefore inserted, so runs at 3 and 7 become 0, 3 and 7.
-        if (length > 0 && runs[0].뽔() > 0)
+        if (length > 0 && runs[0].GetPosition() > 0)
         {
           FontRecord font = sheet.GetFont(row, column);
           EscapedNameBuffer.NameEntry[] expanded = new EscapedNameBuffer.NameEntry[++length];
@@ -754,7 +754,7 @@ internal class ChartUtil
     if (runs == null)
       return;
     int length = runs.Length;
-    if (length <= 0 || runs[0].뽔() <= 0)
+    if (length <= 0 || runs[0].GetPosition() <= 0)
       return;
     EscapedNameBuffer.NameEntry[] expanded = new EscapedNameBuffer.NameEntry[++length];
     Array.Copy((Array) runs, 0, (Array) expanded, 1, length - 1);

@@ -6,28 +6,28 @@ using System.Globalization;
 /// palette index, an ARGB value, or a theme colour with a tint. A theme tint is kept as a signed
 /// 16-bit number: positive tints are scaled by 32767 and negative ones by 32768.
 /// </summary>
-internal partial struct 毫
+internal partial struct ColorSpec
 {
 	/// <summary>The kinds in the order of the BIFF12 colour type: automatic, indexed, rgb, theme.</summary>
 	internal enum ColorKind : byte
 	{
-		뽔,
-		쀉,
-		삾,
-		셳
+		Automatic,
+		Indexed,
+		Rgb,
+		Theme
 	}
 
 	/// <summary>Automatic.</summary>
-	internal static readonly 毫 eef = new 毫(ColorKind.뽔, 0, 0);
+	internal static readonly ColorSpec eef = new ColorSpec(ColorKind.Automatic, 0, 0);
 
 	/// <summary>Empty: no colour set.</summary>
-	internal static readonly 毫 eeg = default(毫);
+	internal static readonly ColorSpec eeg = default(ColorSpec);
 
 	/// <summary>Palette index 65, the system background.</summary>
-	internal static readonly 毫 eeh = new 毫(ColorKind.쀉, 65, 0);
+	internal static readonly ColorSpec eeh = new ColorSpec(ColorKind.Indexed, 65, 0);
 
 	/// <summary>Palette index 64, the system foreground.</summary>
-	internal static readonly 毫 eei = new 毫(ColorKind.쀉, 64, 0);
+	internal static readonly ColorSpec eei = new ColorSpec(ColorKind.Indexed, 64, 0);
 
 	/// <summary>The palette index, the ARGB value or the colour scheme index, by kind.</summary>
 	private readonly int value;
@@ -38,7 +38,7 @@ internal partial struct 毫
 
 	private readonly bool defined;
 
-	private 毫(ColorKind kind, int value, short tint)
+	private ColorSpec(ColorKind kind, int value, short tint)
 	{
 		this.kind = kind;
 		this.value = value;
@@ -47,62 +47,62 @@ internal partial struct 毫
 	}
 
 	/// <summary>A palette index as files store it (8 to 63, 64 and 65 for the system colours).</summary>
-	internal static 毫 삾(int paletteIndex)
+	internal static ColorSpec FromPaletteIndex(int paletteIndex)
 	{
-		return new 毫(ColorKind.쀉, paletteIndex, 0);
+		return new ColorSpec(ColorKind.Indexed, paletteIndex, 0);
 	}
 
 	/// <summary>A zero-based colour index as callers give it, -1 being the automatic foreground.</summary>
-	internal static 毫 쀉(int colorIndex)
+	internal static ColorSpec FromForegroundColorIndex(int colorIndex)
 	{
-		return 삾(SpreadsheetGear.ColorIndexConverter.ToForegroundIndex(colorIndex));
+		return FromPaletteIndex(SpreadsheetGear.ColorIndexConverter.ToForegroundIndex(colorIndex));
 	}
 
 	/// <summary>A zero-based colour index as callers give it, -1 being the automatic background.</summary>
-	internal static 毫 뽔(int colorIndex)
+	internal static ColorSpec FromBackgroundColorIndex(int colorIndex)
 	{
-		return 삾(SpreadsheetGear.ColorIndexConverter.ToBackgroundIndex(colorIndex));
+		return FromPaletteIndex(SpreadsheetGear.ColorIndexConverter.ToBackgroundIndex(colorIndex));
 	}
 
-	internal static 毫 뽔(SpreadsheetGear.Color color)
+	internal static ColorSpec FromColor(SpreadsheetGear.Color color)
 	{
-		return new 毫(ColorKind.삾, color.ToArgb(), 0);
+		return new ColorSpec(ColorKind.Rgb, color.ToArgb(), 0);
 	}
 
 	/// <summary>Without bAllowTransparent the colour is made opaque.</summary>
-	internal static 毫 뽔(SpreadsheetGear.Color color, bool bAllowTransparent)
+	internal static ColorSpec FromColor(SpreadsheetGear.Color color, bool bAllowTransparent)
 	{
 		if (!bAllowTransparent && color.A != 255)
 		{
 			color = SpreadsheetGear.Color.FromArgb(255, color);
 		}
-		return 뽔(color);
+		return FromColor(color);
 	}
 
-	internal static 毫 뽔(int red, int green, int blue)
+	internal static ColorSpec FromRgb(int red, int green, int blue)
 	{
-		return 뽔(SpreadsheetGear.Color.FromArgb(red, green, blue));
+		return FromColor(SpreadsheetGear.Color.FromArgb(red, green, blue));
 	}
 
 	/// <summary>An ARGB value in hexadecimal; six digits give an opaque colour.</summary>
-	internal static 毫 뽔(string hex)
+	internal static ColorSpec FromHex(string hex)
 	{
 		uint argb = uint.Parse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
 		if (hex.Length <= 6)
 		{
 			argb |= 0xFF000000u;
 		}
-		return new 毫(ColorKind.삾, (int)argb, 0);
+		return new ColorSpec(ColorKind.Rgb, (int)argb, 0);
 	}
 
 	/// <summary>A theme colour with a scaled tint (see 뽔(double)).</summary>
-	internal static 毫 뽔(SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex, int scaledTint)
+	internal static ColorSpec FromTheme(SpreadsheetGear.Themes.ColorSchemeIndex schemeIndex, int scaledTint)
 	{
-		return new 毫(ColorKind.셳, (int)schemeIndex, (short)scaledTint);
+		return new ColorSpec(ColorKind.Theme, (int)schemeIndex, (short)scaledTint);
 	}
 
 	/// <summary>Scales a tint of -1 to 1 to the stored 16-bit form.</summary>
-	internal static short 뽔(double tintAndShade)
+	internal static short ScaleTint(double tintAndShade)
 	{
 		if (tintAndShade > 0)
 		{
@@ -112,38 +112,38 @@ internal partial struct 毫
 	}
 
 	/// <summary>True when the two colours are the same.</summary>
-	internal static bool 쀉(毫 a, 毫 b)
+	internal static bool AreEqual(ColorSpec a, ColorSpec b)
 	{
 		return a.defined == b.defined && a.kind == b.kind && a.value == b.value && a.tint == b.tint;
 	}
 
 	/// <summary>True when the two colours differ.</summary>
-	internal static bool 뽔(毫 a, 毫 b)
+	internal static bool AreDifferent(ColorSpec a, ColorSpec b)
 	{
-		return !쀉(a, b);
+		return !AreEqual(a, b);
 	}
 
-	internal ColorKind 쑇()
+	internal ColorKind GetKind()
 	{
 		return kind;
 	}
 
 	/// <summary>True for the empty colour.</summary>
-	internal bool 쓼()
+	internal bool IsEmpty()
 	{
 		return !defined;
 	}
 
 	/// <summary>True for the automatic colour.</summary>
-	internal bool 윛()
+	internal bool IsAutomatic()
 	{
-		return defined && kind == ColorKind.뽔;
+		return defined && kind == ColorKind.Automatic;
 	}
 
 	/// <summary>The theme colour's scheme index; None for other kinds.</summary>
-	internal SpreadsheetGear.Themes.ColorSchemeIndex 식()
+	internal SpreadsheetGear.Themes.ColorSchemeIndex GetSchemeIndex()
 	{
-		if (!defined || kind != ColorKind.셳)
+		if (!defined || kind != ColorKind.Theme)
 		{
 			return SpreadsheetGear.Themes.ColorSchemeIndex.None;
 		}
@@ -151,13 +151,13 @@ internal partial struct 毫
 	}
 
 	/// <summary>The stored index, palette or scheme, as the BIFF12 writer puts it.</summary>
-	internal SpreadsheetGear.Themes.ColorSchemeIndex 쎒()
+	internal SpreadsheetGear.Themes.ColorSchemeIndex GetStoredIndex()
 	{
 		return (SpreadsheetGear.Themes.ColorSchemeIndex)value;
 	}
 
 	/// <summary>The tint, -1 to 1.</summary>
-	internal double 짯()
+	internal double GetTint()
 	{
 		if (tint > 0)
 		{
@@ -167,13 +167,13 @@ internal partial struct 毫
 	}
 
 	/// <summary>The tint in its stored 16-bit form.</summary>
-	internal short 줺()
+	internal short GetScaledTint()
 	{
 		return tint;
 	}
 
 	/// <summary>The ARGB colour of an rgb colour.</summary>
-	internal SpreadsheetGear.Color 셳()
+	internal SpreadsheetGear.Color GetColor()
 	{
 		return SpreadsheetGear.Color.FromArgb(value);
 	}
@@ -184,7 +184,7 @@ internal partial struct 毫
 	/// </summary>
 	internal void ResolveAutomaticAsForeground()
 	{
-		if (윛())
+		if (IsAutomatic())
 		{
 			this = eeh;
 		}
@@ -193,7 +193,7 @@ internal partial struct 毫
 	/// <summary>An automatic colour becomes palette index 64, as a font and a patterned fill's colour keep it.</summary>
 	internal void ResolveAutomaticAsBackground()
 	{
-		if (윛())
+		if (IsAutomatic())
 		{
 			this = eei;
 		}

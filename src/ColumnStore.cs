@@ -173,7 +173,7 @@ internal partial class CellColumn : IStorageRelocator
 			}
 			else
 			{
-				result = CellColumn.Navigator.왦();
+				result = CellColumn.Navigator.GetEmpty();
 			}
 			return result;
 		}
@@ -184,7 +184,7 @@ internal partial class CellColumn : IStorageRelocator
 			bool result;
 			if (offset < this.Length && this.Kind == CellColumn.CellKind.Text)
 			{
-				itemRef.뽔(store.StringTable(), store.IntValues.Items[this.DataOffset + offset]);
+				itemRef.Set(store.StringTable(), store.IntValues.Items[this.DataOffset + offset]);
 				result = true;
 			}
 			else
@@ -519,11 +519,11 @@ internal partial class CellColumn : IStorageRelocator
 						{
 							// Boxed true and false are reused instead of boxing a new bool on
 							// every call.
-							result = CellColumn.Segment.쟐;
+							result = CellColumn.Segment.TrueValue;
 						}
 						else
 						{
-							result = CellColumn.Segment.종;
+							result = CellColumn.Segment.FalseValue;
 						}
 					}
 					else
@@ -545,7 +545,7 @@ internal partial class CellColumn : IStorageRelocator
 		/// </summary>
 		private static readonly object[] CacheKeys;
 
-		private static readonly object ChangedKey, Div0Error, RowKey, ColumnKey, NameError, 왦, 윛, 쟐, 종;
+		private static readonly object ChangedKey, Div0Error, RowKey, ColumnKey, NameError, NumError, NAError, TrueValue, FalseValue;
 
 		static Segment()
 		{
@@ -558,11 +558,11 @@ internal partial class CellColumn : IStorageRelocator
 				CellColumn.Segment.RowKey = SpreadsheetGear.ValueError.Value,
 				CellColumn.Segment.ColumnKey = SpreadsheetGear.ValueError.Ref,
 				CellColumn.Segment.NameError = SpreadsheetGear.ValueError.Name,
-				CellColumn.Segment.왦 = SpreadsheetGear.ValueError.Num,
-				CellColumn.Segment.윛 = SpreadsheetGear.ValueError.NA
+				CellColumn.Segment.NumError = SpreadsheetGear.ValueError.Num,
+				CellColumn.Segment.NAError = SpreadsheetGear.ValueError.NA
 			};
-			CellColumn.Segment.쟐 = true;
-			CellColumn.Segment.종 = false;
+			CellColumn.Segment.TrueValue = true;
+			CellColumn.Segment.FalseValue = false;
 		}
 
 		/// <summary>

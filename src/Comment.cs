@@ -158,7 +158,7 @@ internal class Comment : TextBody, IComment, IBaseEquatable<Comment>
     {
         // Built from the same row and column that IsSameCell compares, so comments at one cell
         // hash alike.
-        return 繍.뽔(this.Column.GetHashCode(), this.Row);
+        return HashHelper.Combine(this.Column.GetHashCode(), this.Row);
     }
 
     /// <summary>Sets the first flag when this comment is visible, otherwise the second.</summary>
@@ -249,7 +249,7 @@ internal class Comment : TextBody, IComment, IBaseEquatable<Comment>
         // record layout is the same either way.
         if (this.author != null && this.author.Length != 0)
         {
-            bine.TextBuilder.쭙();
+            bine.TextBuilder.Clear();
             bine.TextBuilder.식(author);
             bine.WriteString(ref bine.TextBuilder);
             bine.WriteZeros(1);
@@ -258,7 +258,7 @@ internal class Comment : TextBody, IComment, IBaseEquatable<Comment>
         {
             // Clearing the builder stops text left from an earlier record from being written as
             // this author.
-            bine.TextBuilder.쭙();
+            bine.TextBuilder.Clear();
             bine.WriteString(ref bine.TextBuilder);
             bine.WriteZeros(1);
         }

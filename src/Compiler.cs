@@ -173,7 +173,7 @@ internal sealed partial class CalcEngine : ChainGroup
           this.currentOp = 壔.儍.쀉.䈴;
           return true;
         default:
-          霌 separators = this.lexer.Locale;
+          WorkbookCulture separators = this.lexer.Locale;
           if (ch == separators.ListSeparator())
           {
             this.lexer.Advance();
@@ -551,7 +551,7 @@ internal sealed partial class CalcEngine : ChainGroup
         ++column;
         this.lexer.SkipWhitespace();
         next = this.lexer.Current;
-        if (next == this.lexer.Locale.줺())
+        if (next == this.lexer.Locale.ArrayColumnSeparator())
         {
           this.lexer.Advance();
           if (row == 0)
@@ -563,7 +563,7 @@ internal sealed partial class CalcEngine : ChainGroup
             continue;
           return false;
         }
-        if (next != this.lexer.Locale.종())
+        if (next != this.lexer.Locale.ArrayRowSeparator())
           break;
         this.lexer.Advance();
         if (column != columns)
@@ -585,18 +585,18 @@ internal sealed partial class CalcEngine : ChainGroup
     internal bool ParseName(bool allowFunctions)
     {
       壔.䰚 range = (壔.䰚) null;
-      壔.另 definedName = (壔.另) null;
+      壔.DefinedName definedName = (壔.DefinedName) null;
       壔.䭥 addedName = (壔.䭥) null;
       bool isExternal = this.Host.GetOpenXmlPackage() != null;
       if (this.currentOp == 壔.儍.쀉.횩)
       {
         Worksheet sheet = this.sheet;
-        壔.另.CellReferenceState names = sheet.ckd.GetDefinedNamesInternal();
+        壔.DefinedName.CellReferenceState names = sheet.ckd.GetDefinedNamesInternal();
         if (this.filter != null)
-          definedName = names.뽔(ref this.cursor.Name, this.filter, true);
+          definedName = names.Find(ref this.cursor.Name, this.filter, true);
         if (definedName == null)
         {
-          definedName = names.뽔(ref this.cursor.Name, (Worksheet) null, false);
+          definedName = names.Find(ref this.cursor.Name, (Worksheet) null, false);
           if (definedName == null)
           {
             if (!this.cursor.Name.LooksLikeName(this.Host))
@@ -606,22 +606,22 @@ internal sealed partial class CalcEngine : ChainGroup
             {
               if (!result.IsFutureFunction)
               {
-                this.CreateUnresolvedName(ref range, ref addedName, new TextCursor(), ((壔.侣) result).뽔());
+                this.CreateUnresolvedName(ref range, ref addedName, new TextCursor(), ((壔.FunctionInfo) result).GetName());
               }
               else
               {
-                string text = ((壔.侣) result).뽔();
+                string text = ((壔.FunctionInfo) result).GetName();
                 EscapedNameBuffer escaped = new EscapedNameBuffer(6 + text.Length);
-                escaped.숨("");
+                escaped.SetText("");
                 escaped.식(text);
                 this.cursor.Name = new TextCursor(this.Host.GetLocale(), escaped);
-                definedName = names.뽔(ref this.cursor.Name, (Worksheet) null, false);
+                definedName = names.Find(ref this.cursor.Name, (Worksheet) null, false);
                 if (definedName == null)
                 {
-                  definedName = ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).TakeSpare();
+                  definedName = ((SharedItem<壔.DefinedName, 壔.DefinedName.CellReferenceState>.Pool) names).TakeSpare();
                   壔.Formula2 errorValue = this.compiler.Intern((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Name));
-                  definedName.뽔(escaped, (Worksheet) null, errorValue, false, false, (string) null, 0);
-                  definedName.왦();
+                  definedName.Initialize(escaped, (Worksheet) null, errorValue, false, false, (string) null, 0);
+                  definedName.SetFunctionAndProcedure();
                   this.compiler.Position.뽔((IReferenceCounted) definedName);
                 }
               }
@@ -632,8 +632,8 @@ internal sealed partial class CalcEngine : ChainGroup
             }
             else
             {
-              definedName = ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).TakeSpare();
-              definedName.뽔(ref this.cursor.Name, this.cursor.IsResolved() ? sheet : (Worksheet) null, true, true, (string) null, 0);
+              definedName = ((SharedItem<壔.DefinedName, 壔.DefinedName.CellReferenceState>.Pool) names).TakeSpare();
+              definedName.Initialize(ref this.cursor.Name, this.cursor.IsResolved() ? sheet : (Worksheet) null, true, true, (string) null, 0);
               this.compiler.Position.뽔((IReferenceCounted) definedName);
             }
           }
@@ -662,22 +662,22 @@ internal sealed partial class CalcEngine : ChainGroup
             if (targetSheet != null && (object) targetSheet.ckd != (object) book)
               targetSheet = (Worksheet) null;
           }
-          壔.另.CellReferenceState names = book.GetDefinedNamesInternal();
+          壔.DefinedName.CellReferenceState names = book.GetDefinedNamesInternal();
           if (targetSheet != null)
           {
-            definedName = names.뽔(ref this.cursor.Name, targetSheet, false);
-            if (definedName != null && definedName.쪤() == null && !isExternal && !area.왦())
-              definedName = (壔.另) null;
+            definedName = names.Find(ref this.cursor.Name, targetSheet, false);
+            if (definedName != null && definedName.GetFormula() == null && !isExternal && !area.왦())
+              definedName = (壔.DefinedName) null;
           }
           if (definedName == null)
           {
             if (areaEnd == null || !isExternal)
-              definedName = names.뽔(ref this.cursor.Name, (Worksheet) null, false);
+              definedName = names.Find(ref this.cursor.Name, (Worksheet) null, false);
             if (definedName == null)
             {
               if (area.왦())
               {
-                definedName = names.뽔(this.cursor.Name, areaEnd?.셳(), true);
+                definedName = names.CreateName(this.cursor.Name, areaEnd?.셳(), true);
                 this.compiler.Position.뽔((IReferenceCounted) definedName);
               }
               else if (areaEnd == null)
@@ -685,7 +685,7 @@ internal sealed partial class CalcEngine : ChainGroup
                 areaEnd = area.뽔(0);
                 if (areaEnd.셳() != null)
                 {
-                  definedName = names.뽔(ref this.cursor.Name, areaEnd.셳(), false);
+                  definedName = names.Find(ref this.cursor.Name, areaEnd.셳(), false);
                   if (definedName == null)
                     areaEnd = (壔.AreaReferencePtg.AreaEndPtg) null;
                 }
@@ -695,9 +695,9 @@ internal sealed partial class CalcEngine : ChainGroup
         }
         if (definedName != null)
         {
-          Worksheet nameSheet = definedName.쭙();
+          Worksheet nameSheet = definedName.GetSheet();
           areaEnd = nameSheet != null ? area.뽔(nameSheet.Index) : (壔.AreaReferencePtg.AreaEndPtg) null;
-          if ((object) ((SharedItem<壔.另, 壔.另.CellReferenceState>) definedName).GetWorkbook() == (object) this.workbook)
+          if ((object) ((SharedItem<壔.DefinedName, 壔.DefinedName.CellReferenceState>) definedName).GetWorkbook() == (object) this.workbook)
           {
             range = this.workbook.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
             this.compiler.Position.뽔((IReferenceCounted) range);
@@ -706,10 +706,10 @@ internal sealed partial class CalcEngine : ChainGroup
           {
             range = this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
             this.compiler.Position.뽔((IReferenceCounted) range);
-            TextCursor localName = new TextCursor(this.lexer.Locale, definedName.찎());
+            TextCursor localName = new TextCursor(this.lexer.Locale, definedName.GetNameText());
             addedName = range.얱().셳().뽔(nameSheet != null ? nameSheet.Index : -1, localName, (string) null, (壔.Formula2) null, definedName, default(壔.䭥.NameFlags));
             this.compiler.Position.뽔((IReferenceCounted) addedName);
-            definedName = (壔.另) null;
+            definedName = (壔.DefinedName) null;
           }
         }
         else
@@ -717,7 +717,7 @@ internal sealed partial class CalcEngine : ChainGroup
           if (!this.cursor.Name.LooksLikeName(this.Host))
             return false;
           range = this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
-          addedName = area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.Name, (string) null, (壔.Formula2) null, (壔.另) null, default(壔.䭥.NameFlags));
+          addedName = area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.Name, (string) null, (壔.Formula2) null, (壔.DefinedName) null, default(壔.䭥.NameFlags));
           this.compiler.Position.뽔((IReferenceCounted) addedName);
         }
       }
@@ -742,7 +742,7 @@ internal sealed partial class CalcEngine : ChainGroup
       if (name == null)
       {
         壔.Formula2 errorValue = owner.Intern((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Ref));
-        name = names.뽔(-1, text, formula, errorValue, (壔.另) null, default(壔.䭥.NameFlags));
+        name = names.뽔(-1, text, formula, errorValue, (壔.DefinedName) null, default(壔.䭥.NameFlags));
       }
       owner.Position.뽔((IReferenceCounted) name);
       this.currentOp = 壔.儍.쀉.Ớ;
@@ -750,7 +750,7 @@ internal sealed partial class CalcEngine : ChainGroup
 
     internal bool ParseFunctionCall()
     {
-      壔.侣 function = this.currentFunction;
+      壔.FunctionInfo function = this.currentFunction;
       bool savedHasError = this.hasError;
       bool savedHasRangeContext = this.hasRangeContext;
       bool savedIsBusy = this.isBusy;
@@ -760,9 +760,9 @@ internal sealed partial class CalcEngine : ChainGroup
       int leadingSpaces = this.operandCount;
       this.inArgumentList = true;
       this.execState = ExecState.Finished;
-      if (function.숨 == OperandClass.Value)
+      if (function.ResultClass == OperandClass.Value)
         op += 32;
-      else if (function.숨 == OperandClass.Array)
+      else if (function.ResultClass == OperandClass.Array)
         op += 64;
       壔.Formula2 call;
       if (function.MaxArgs == 0)
@@ -807,7 +807,7 @@ internal sealed partial class CalcEngine : ChainGroup
             break;
           }
           OperandClass outerState = this.operatorState;
-          this.operatorState = function.뽔(argumentCount);
+          this.operatorState = function.GetArgumentClass(argumentCount);
           if (outerState == OperandClass.ReferenceValue && this.operatorState == OperandClass.Value)
             this.operatorState = OperandClass.ReferenceValue;
           short id = function.Index;
@@ -861,7 +861,7 @@ internal sealed partial class CalcEngine : ChainGroup
                 this.isBusy = true;
               break;
             default:
-              if (this.operatorState == OperandClass.Reference || this.operatorState == OperandClass.Array || this.operatorState == OperandClass.RepeatedReference || this.operatorState == OperandClass.Range || this.operatorState == OperandClass.Condition || this.operatorState == OperandClass.Any || this.operatorState == OperandClass.ArrayInput || (function.숨 == OperandClass.Value && this.operatorState != OperandClass.ReferenceValue || function.숨 == OperandClass.Array))
+              if (this.operatorState == OperandClass.Reference || this.operatorState == OperandClass.Array || this.operatorState == OperandClass.RepeatedReference || this.operatorState == OperandClass.Range || this.operatorState == OperandClass.Condition || this.operatorState == OperandClass.Any || this.operatorState == OperandClass.ArrayInput || (function.ResultClass == OperandClass.Value && this.operatorState != OperandClass.ReferenceValue || function.ResultClass == OperandClass.Array))
                 this.hasError = true;
               break;
           }
@@ -1025,7 +1025,7 @@ internal sealed partial class CalcEngine : ChainGroup
         }
         return true;
       }
-      this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.䥋(this.currentOp, range);
+      this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.DeletedExternalCellReference(this.currentOp, range);
       return true;
     }
 

@@ -1,10 +1,10 @@
 /// <summary>
 /// The members of the culture that write into a text buffer.
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>Appends the word for the General number format.</summary>
-	internal void 식(ref EscapedNameBuffer output)
+	internal void AppendGeneralFormat(ref EscapedNameBuffer output)
 	{
 		output.식("General");
 	}
@@ -13,10 +13,10 @@ internal partial class 霌
 	/// Sets code to the built-in number format of an id, with this culture's separators, or to
 	/// empty text where the id is not built in.
 	/// </summary>
-	internal void 쀉(ref EscapedNameBuffer code, int index)
+	internal void GetBuiltInFormat(ref EscapedNameBuffer code, int index)
 	{
-		code.윛(0);
-		if (쎒(index))
+		code.Resize(0);
+		if (IsBuiltInFormat(index))
 		{
 			string format = BuiltInFormats[index];
 			if (decimalSeparator != '.' || groupSeparator != ',')

@@ -1,7 +1,7 @@
 /// <summary>
 /// The members of the culture that read from a text cursor.
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>
 	/// Skips a month name, full or abbreviated, in this culture, ignoring case; month is 1 to 12.
@@ -11,7 +11,7 @@ internal partial class 霌
 	{
 		for (month = 1; month <= 12; month++)
 		{
-			if (cursor.TrySkipIgnoreCase(숨(month)))
+			if (cursor.TrySkipIgnoreCase(MonthName(month)))
 			{
 				abbreviated = false;
 				return true;
@@ -19,7 +19,7 @@ internal partial class 霌
 		}
 		for (month = 1; month <= 12; month++)
 		{
-			if (cursor.TrySkipIgnoreCase(삾(month)))
+			if (cursor.TrySkipIgnoreCase(AbbreviatedMonthName(month)))
 			{
 				abbreviated = true;
 				return true;
@@ -38,7 +38,7 @@ internal partial class 霌
 	{
 		for (month = 1; month <= 12; month++)
 		{
-			if (cursor.TrySkipIgnoringSeparators(숨(month), groupSeparator))
+			if (cursor.TrySkipIgnoringSeparators(MonthName(month), groupSeparator))
 			{
 				abbreviated = false;
 				return true;
@@ -46,7 +46,7 @@ internal partial class 霌
 		}
 		for (month = 1; month <= 12; month++)
 		{
-			if (cursor.TrySkipIgnoringSeparators(삾(month), groupSeparator))
+			if (cursor.TrySkipIgnoringSeparators(AbbreviatedMonthName(month), groupSeparator))
 			{
 				abbreviated = true;
 				return true;

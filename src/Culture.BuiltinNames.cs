@@ -1,7 +1,7 @@
 /// <summary>
 /// The built-in defined names the page setup and the autofilter look up.
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>
 	/// Name of the built-in defined name that holds a sheet's print area.

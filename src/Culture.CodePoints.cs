@@ -1,10 +1,10 @@
 /// <summary>
 /// The members of the culture that join and write Unicode code points (CharacterInfo's helpers).
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>Appends a code point to the buffer: one char, or a surrogate pair above U+FFFF.</summary>
-	internal static void 뽔(ref EscapedNameBuffer buffer, int codePoint)
+	internal static void AppendCodePoint(ref EscapedNameBuffer buffer, int codePoint)
 	{
 		if (codePoint < 0x10000)
 		{
@@ -17,7 +17,7 @@ internal partial class 霌
 	}
 
 	/// <summary>The code point of a surrogate pair (the caller has checked that it is one).</summary>
-	internal static int 뽔(char high, char low)
+	internal static int GetCodePoint(char high, char low)
 	{
 		return char.ConvertToUtf32(high, low);
 	}

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// The members of the culture that text criteria (lookups, filters, counting functions) use.
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>
 	/// Options of a text criterion match, worked out once for a criterion and passed to each

@@ -1,4 +1,4 @@
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>
 	/// Adds this culture's built-in custom lists to the set's parsed lists, in Excel's order:
@@ -6,21 +6,21 @@ internal partial class 霌
 	/// makes room for these four before its own lists, _.15.cs GetParsedCustomLists). No build
 	/// holds the body; written from that caller.
 	/// </summary>
-	internal void 뽔(꼖 set)
+	internal void AddBuiltInCustomLists(꼖 set)
 	{
 		string[] abbreviatedDays = new string[7];
 		string[] days = new string[7];
 		for (int i = 0; i < 7; i++)
 		{
-			abbreviatedDays[i] = 셳(i);
-			days[i] = 식(i);
+			abbreviatedDays[i] = AbbreviatedDayName(i);
+			days[i] = DayName(i);
 		}
 		string[] abbreviatedMonths = new string[12];
 		string[] months = new string[12];
 		for (int i = 0; i < 12; i++)
 		{
-			abbreviatedMonths[i] = 삾(i + 1);
-			months[i] = 숨(i + 1);
+			abbreviatedMonths[i] = AbbreviatedMonthName(i + 1);
+			months[i] = MonthName(i + 1);
 		}
 		set.AddCustomLists(abbreviatedDays);
 		set.AddCustomLists(days);

@@ -1,7 +1,7 @@
 /// <summary>
 /// The members of the culture that the file readers use.
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>
 	/// Message of the error thrown when the given password does not open an encrypted workbook.

@@ -1,7 +1,7 @@
 /// <summary>
 /// Messages of the culture that range addressing and sheet protection throw.
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>
 	/// Message of the error thrown when a reference text names no range and no defined name.

@@ -2,7 +2,7 @@
 /// The characters of cell reference syntax and the character classes of defined names that the
 /// formula text cursor reads with.
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>Marks an absolute row or column: $A$1.</summary>
 	internal char AbsoluteMarker
@@ -38,7 +38,7 @@ internal partial class 霌
 	/// Separates the columns of an array constant: {1,2}. It is the list separator where that is
 	/// a comma, else a period, or a backslash when the period is the decimal separator.
 	/// </summary>
-	internal char 줺()
+	internal char ArrayColumnSeparator()
 	{
 		if (ListSeparator() == ',')
 		{
@@ -48,7 +48,7 @@ internal partial class 霌
 	}
 
 	/// <summary>Separates the rows of an array constant: {1,2;3,4}.</summary>
-	internal char 종()
+	internal char ArrayRowSeparator()
 	{
 		return ';';
 	}
@@ -56,7 +56,7 @@ internal partial class 霌
 	/// <summary>The row separator as the formula lexer reads it outside a list.</summary>
 	internal char 쎒()
 	{
-		return 종();
+		return ArrayRowSeparator();
 	}
 
 	internal static bool IsDigit(char c)

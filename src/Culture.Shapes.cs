@@ -2,7 +2,7 @@
 /// The messages of the errors that shapes, shape ranges and the worksheet's object protection
 /// raise.
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>The sheet is protected and does not allow the operation (Worksheet.CheckProtection).</summary>
 	internal string ezc => "The operation is not allowed because the worksheet is protected.";
@@ -17,10 +17,10 @@ internal partial class 霌
 	internal string ezf => "The shape cannot be changed while the worksheet is protected.";
 
 	/// <summary>The shape belongs to a chart (client kind 0) (Worksheet.CheckShapeClient).</summary>
-	internal string 쾗 => "The operation is not supported for shapes in a chart.";
+	internal string ShapeInChartNotSupported => "The operation is not supported for shapes in a chart.";
 
 	/// <summary>The range holds locked cells of a protected sheet (Worksheet.CheckRangeEditable).</summary>
-	internal string 쳃 => "The cell or range is locked on a protected worksheet.";
+	internal string RangeLockedOnProtectedSheet => "The cell or range is locked on a protected worksheet.";
 
 	internal string ShapeSelectionProtected => "The shape cannot be selected because selection is protected.";
 

@@ -6,7 +6,7 @@ using System.Globalization;
 /// and order, the TRUE and FALSE words, criterion patterns with the wildcards '*' and '?' ('~'
 /// makes the next wildcard or '~' plain), and the built-in defined names of the binary files.
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>
 	/// The built-in defined names by their index in a binary file's NAME record (a built-in name
@@ -39,11 +39,11 @@ internal partial class 霌
 	}
 
 	/// <summary>The index of the built-in defined name that name spells (case ignored), or -1.</summary>
-	internal int 정(ref EscapedNameBuffer name)
+	internal int IndexOfBuiltInName(ref EscapedNameBuffer name)
 	{
 		for (int i = 0; i < BuiltInNameTexts.Length; i++)
 		{
-			if (뽔(ref name, BuiltInNameTexts[i]))
+			if (EqualsIgnoreCase(ref name, BuiltInNameTexts[i]))
 			{
 				return i;
 			}
@@ -55,17 +55,17 @@ internal partial class 霌
 	/// Turns a name read from a binary file that is one character holding a built-in index into
 	/// the built-in name's text; other names are left as they are.
 	/// </summary>
-	internal void 읎(ref EscapedNameBuffer name)
+	internal void ExpandBuiltInName(ref EscapedNameBuffer name)
 	{
-		if (name.찎() == 1 && name.짯(0) < BuiltInNameTexts.Length)
+		if (name.CharCount() == 1 && name.GetChar(0) < BuiltInNameTexts.Length)
 		{
-			name.숨(BuiltInNameTexts[name.짯(0)]);
+			name.SetText(BuiltInNameTexts[name.GetChar(0)]);
 		}
 	}
 
 	private static string TextOf(ref EscapedNameBuffer text)
 	{
-		return text.찎() == 0 ? string.Empty : new string(text.컢(), 1, text.찎());
+		return text.CharCount() == 0 ? string.Empty : new string(text.GetCharArray(), 1, text.CharCount());
 	}
 
 	/// <summary>
@@ -75,13 +75,13 @@ internal partial class 霌
 	/// character and '~' makes the next '*', '?' or '~' plain. No build holds the body; written
 	/// from the caller (SpreadsheetGear/_.CellRange.cs) and the V0 call shapes.
 	/// </summary>
-	internal int 뽔(ref EscapedNameBuffer text, int from, out int matchEnd, ref EscapedNameBuffer pattern, int patternStart, bool caseSensitive, bool wildcards)
+	internal int FindMatch(ref EscapedNameBuffer text, int from, out int matchEnd, ref EscapedNameBuffer pattern, int patternStart, bool caseSensitive, bool wildcards)
 	{
 		matchEnd = -1;
-		int textLength = text.찎();
-		int patternLength = pattern.찎() - patternStart;
-		char[] t = textLength == 0 ? new char[1] : text.컢();
-		char[] p = pattern.찎() == 0 ? new char[1] : pattern.컢();
+		int textLength = text.CharCount();
+		int patternLength = pattern.CharCount() - patternStart;
+		char[] t = textLength == 0 ? new char[1] : text.GetCharArray();
+		char[] p = pattern.CharCount() == 0 ? new char[1] : pattern.GetCharArray();
 		// Tokens: the pattern's characters with escapes resolved; kind 0 = literal, 1 = '?', 2 = '*'.
 		char[] tokens = new char[Math.Max(patternLength, 0)];
 		byte[] kinds = new byte[tokens.Length];
@@ -168,28 +168,28 @@ internal partial class 霌
 	}
 
 	/// <summary>Compares two texts ignoring case, in this culture: below, at or above 0.</summary>
-	internal int 삾(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
+	internal int CompareIgnoreCase(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
 	{
-		return 삾(TextOf(ref first), TextOf(ref second));
+		return CompareIgnoreCase(TextOf(ref first), TextOf(ref second));
 	}
 
 	/// <summary>Compares two texts with case, in this culture: below, at or above 0.</summary>
-	internal int 셳(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
+	internal int CompareCaseSensitive(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
 	{
 		return string.Compare(TextOf(ref first), TextOf(ref second), culture, CompareOptions.None);
 	}
 
 	/// <summary>Whether two texts are equal ignoring case.</summary>
-	internal bool 쀉(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
+	internal bool EqualsIgnoreCase(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
 	{
-		int length = first.찎();
-		if (length != second.찎())
+		int length = first.CharCount();
+		if (length != second.CharCount())
 		{
 			return false;
 		}
 		for (int i = 0; i < length; i++)
 		{
-			if (!SameChar(first.짯(i), second.짯(i)))
+			if (!SameChar(first.GetChar(i), second.GetChar(i)))
 			{
 				return false;
 			}
@@ -198,22 +198,22 @@ internal partial class 霌
 	}
 
 	/// <summary>Whether two names are equal ignoring case.</summary>
-	internal bool 욇(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
+	internal bool NameBuffersEqual(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
 	{
-		return 쀉(ref first, ref second);
+		return EqualsIgnoreCase(ref first, ref second);
 	}
 
 	/// <summary>Whether a text equals a string ignoring case.</summary>
-	internal bool 뽔(ref EscapedNameBuffer text, string value)
+	internal bool EqualsIgnoreCase(ref EscapedNameBuffer text, string value)
 	{
-		int length = text.찎();
+		int length = text.CharCount();
 		if (length != value.Length)
 		{
 			return false;
 		}
 		for (int i = 0; i < length; i++)
 		{
-			if (!SameChar(text.짯(i), value[i]))
+			if (!SameChar(text.GetChar(i), value[i]))
 			{
 				return false;
 			}
@@ -222,29 +222,29 @@ internal partial class 霌
 	}
 
 	/// <summary>Whether a text is the word for TRUE, ignoring case.</summary>
-	internal bool 숨(ref EscapedNameBuffer text)
+	internal bool IsTrueText(ref EscapedNameBuffer text)
 	{
-		return 뽔(ref text, TrueText);
+		return EqualsIgnoreCase(ref text, TrueText);
 	}
 
 	/// <summary>Whether a text is the word for FALSE, ignoring case.</summary>
-	internal bool 셳(ref EscapedNameBuffer text)
+	internal bool IsFalseText(ref EscapedNameBuffer text)
 	{
-		return 뽔(ref text, FalseText);
+		return EqualsIgnoreCase(ref text, FalseText);
 	}
 
 	/// <summary>Whether a criterion text holds a wildcard: a '*' or '?' that no '~' makes plain.</summary>
-	internal bool 삾(ref EscapedNameBuffer text)
+	internal bool HasWildcard(ref EscapedNameBuffer text)
 	{
-		int length = text.찎();
+		int length = text.CharCount();
 		for (int i = 0; i < length; i++)
 		{
-			char c = text.짯(i);
+			char c = text.GetChar(i);
 			if (c == '*' || c == '?')
 			{
 				return true;
 			}
-			if (c == '~' && i + 1 < length && IsEscapable(text.짯(i + 1)))
+			if (c == '~' && i + 1 < length && IsEscapable(text.GetChar(i + 1)))
 			{
 				i++;
 			}
@@ -256,12 +256,12 @@ internal partial class 霌
 	/// Whether a text equals, ignoring case, as many UTF-16 characters (two bytes each, low byte
 	/// first) stored from offset; the caller has checked that the lengths agree.
 	/// </summary>
-	internal bool 뽔(ref EscapedNameBuffer text, byte[] data, int offset)
+	internal bool EqualsUtf16IgnoreCase(ref EscapedNameBuffer text, byte[] data, int offset)
 	{
-		int length = text.찎();
+		int length = text.CharCount();
 		for (int i = 0; i < length; i++)
 		{
-			if (!SameChar(text.짯(i), (char)(data[offset + i * 2] | data[offset + i * 2 + 1] << 8)))
+			if (!SameChar(text.GetChar(i), (char)(data[offset + i * 2] | data[offset + i * 2 + 1] << 8)))
 			{
 				return false;
 			}
@@ -273,12 +273,12 @@ internal partial class 霌
 	/// Whether a text equals, ignoring case, as many one-byte characters stored from offset; the
 	/// caller has checked that the lengths agree.
 	/// </summary>
-	internal bool 쀉(ref EscapedNameBuffer text, byte[] data, int offset)
+	internal bool EqualsSingleByteIgnoreCase(ref EscapedNameBuffer text, byte[] data, int offset)
 	{
-		int length = text.찎();
+		int length = text.CharCount();
 		for (int i = 0; i < length; i++)
 		{
-			if (!SameChar(text.짯(i), (char)data[offset + i]))
+			if (!SameChar(text.GetChar(i), (char)data[offset + i]))
 			{
 				return false;
 			}
@@ -290,22 +290,22 @@ internal partial class 霌
 	/// Works out the options of a criterion text once: a text with no wildcard is made plain (its
 	/// '~' escapes removed) and marked ExactMatch, so it can be compared for equality alone.
 	/// </summary>
-	internal static void 뽔(ref EscapedNameBuffer pattern, ref ArgFlags flags)
+	internal static void PrepareCriterion(ref EscapedNameBuffer pattern, ref ArgFlags flags)
 	{
 		if ((flags & ArgFlags.ExactMatch) != 0)
 		{
 			return;
 		}
-		int length = pattern.찎();
+		int length = pattern.CharCount();
 		bool escaped = false;
 		for (int i = 0; i < length; i++)
 		{
-			char c = pattern.짯(i);
+			char c = pattern.GetChar(i);
 			if (c == '*' || c == '?')
 			{
 				return;
 			}
-			if (c == '~' && i + 1 < length && IsEscapable(pattern.짯(i + 1)))
+			if (c == '~' && i + 1 < length && IsEscapable(pattern.GetChar(i + 1)))
 			{
 				escaped = true;
 				i++;
@@ -313,11 +313,11 @@ internal partial class 霌
 		}
 		if (escaped)
 		{
-			for (int i = 0; i < pattern.찎() - 1; i++)
+			for (int i = 0; i < pattern.CharCount() - 1; i++)
 			{
-				if (pattern.짯(i) == '~' && IsEscapable(pattern.짯(i + 1)))
+				if (pattern.GetChar(i) == '~' && IsEscapable(pattern.GetChar(i + 1)))
 				{
-					pattern.쎒(i);
+					pattern.RemoveAt(i);
 				}
 			}
 		}
@@ -325,7 +325,7 @@ internal partial class 霌
 	}
 
 	/// <summary>Whether texts can be matched to the criterion by equality alone.</summary>
-	internal static bool 뽔(ArgFlags flags)
+	internal static bool IsExactMatch(ArgFlags flags)
 	{
 		return (flags & ArgFlags.ExactMatch) != 0;
 	}
@@ -336,9 +336,9 @@ internal partial class 霌
 	}
 
 	/// <summary>Whether a text matches a criterion pattern, ignoring case.</summary>
-	internal bool 뽔(ref EscapedNameBuffer pattern, ref EscapedNameBuffer text, ArgFlags flags)
+	internal bool MatchesCriterion(ref EscapedNameBuffer pattern, ref EscapedNameBuffer text, ArgFlags flags)
 	{
-		return Match(pattern.컢(), 1, pattern.찎() + 1, text.컢(), 1, text.찎() + 1, flags);
+		return Match(pattern.GetCharArray(), 1, pattern.CharCount() + 1, text.GetCharArray(), 1, text.CharCount() + 1, flags);
 	}
 
 	/// <summary>
@@ -346,7 +346,7 @@ internal partial class 霌
 	/// byte first), from the character start on, match the pattern held in pattern[from..to),
 	/// ignoring case.
 	/// </summary>
-	internal bool 뽔(char[] pattern, int from, int to, byte[] data, int offset, int start, int count, ArgFlags flags, bool compressed)
+	internal bool MatchesCriterion(char[] pattern, int from, int to, byte[] data, int offset, int start, int count, ArgFlags flags, bool compressed)
 	{
 		char[] text = new char[count];
 		for (int i = 0; i < count; i++)

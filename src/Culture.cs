@@ -6,7 +6,7 @@ using System.Globalization;
 /// format codes, and culture-aware case and name comparison. Other parts may add members in
 /// further partial parts.
 /// </summary>
-internal partial class 霌
+internal partial class WorkbookCulture
 {
 	/// <summary>
 	/// Built-in number formats by id (ECMA-376 Part 1, 18.8.30), written with ',' for the group
@@ -15,10 +15,10 @@ internal partial class 霌
 	private static readonly string[] BuiltInFormats = CreateBuiltInFormats();
 
 	/// <summary>The invariant culture, used for file contents.</summary>
-	internal static readonly 霌 屝 = new 霌(CultureInfo.InvariantCulture);
+	internal static readonly WorkbookCulture Invariant = new WorkbookCulture(CultureInfo.InvariantCulture);
 
 	/// <summary>The culture of a workbook set made without one: the current culture.</summary>
-	internal static readonly 霌 嫳 = new 霌(CultureInfo.CurrentCulture);
+	internal static readonly WorkbookCulture Default = new WorkbookCulture(CultureInfo.CurrentCulture);
 
 	private readonly CultureInfo culture;
 
@@ -26,7 +26,7 @@ internal partial class 霌
 
 	private readonly char groupSeparator;
 
-	private 霌(CultureInfo culture)
+	private WorkbookCulture(CultureInfo culture)
 	{
 		this.culture = culture;
 		string text = culture.NumberFormat.NumberDecimalSeparator;
@@ -77,24 +77,24 @@ internal partial class 霌
 		return formats;
 	}
 
-	internal static 霌 뽔(CultureInfo culture)
+	internal static WorkbookCulture FromCultureInfo(CultureInfo culture)
 	{
-		return new 霌(culture);
+		return new WorkbookCulture(culture);
 	}
 
 	/// <summary>The culture of a Windows locale id.</summary>
-	internal static 霌 쓼(int lcid)
+	internal static WorkbookCulture FromLcid(int lcid)
 	{
-		return new 霌(CultureInfo.GetCultureInfo(lcid));
+		return new WorkbookCulture(CultureInfo.GetCultureInfo(lcid));
 	}
 
-	internal CultureInfo 윛()
+	internal CultureInfo GetCultureInfo()
 	{
 		return culture;
 	}
 
 	/// <summary>The Windows locale id.</summary>
-	internal int 쑇()
+	internal int GetLcid()
 	{
 		return culture.LCID;
 	}
@@ -244,25 +244,25 @@ internal partial class 霌
 	}
 
 	/// <summary>Full month name; month is 1 to 12.</summary>
-	internal string 숨(int month)
+	internal string MonthName(int month)
 	{
 		return culture.DateTimeFormat.GetMonthName(month);
 	}
 
 	/// <summary>Abbreviated month name; month is 1 to 12.</summary>
-	internal string 삾(int month)
+	internal string AbbreviatedMonthName(int month)
 	{
 		return culture.DateTimeFormat.GetAbbreviatedMonthName(month);
 	}
 
 	/// <summary>Full day name; 0 is Sunday.</summary>
-	internal string 식(int dayOfWeek)
+	internal string DayName(int dayOfWeek)
 	{
 		return culture.DateTimeFormat.GetDayName((DayOfWeek)dayOfWeek);
 	}
 
 	/// <summary>Abbreviated day name; 0 is Sunday.</summary>
-	internal string 셳(int dayOfWeek)
+	internal string AbbreviatedDayName(int dayOfWeek)
 	{
 		return culture.DateTimeFormat.GetAbbreviatedDayName((DayOfWeek)dayOfWeek);
 	}
@@ -271,35 +271,35 @@ internal partial class 霌
 	/// Whether a one-character literal of a number format is written without quotes: the
 	/// currency symbol, which a format may hold bare.
 	/// </summary>
-	internal bool 짯(char c)
+	internal bool IsCurrencySymbol(char c)
 	{
 		return CurrencySymbol().Length == 1 && CurrencySymbol()[0] == c;
 	}
 
 	/// <summary>The text of a logical value.</summary>
-	internal string 뽔(bool value)
+	internal string LogicalText(bool value)
 	{
 		return value ? "TRUE" : "FALSE";
 	}
 
 	/// <summary>Whether an id below 164 has a built-in number format.</summary>
-	internal bool 쎒(int index)
+	internal bool IsBuiltInFormat(int index)
 	{
 		return index >= 0 && index < BuiltInFormats.Length && BuiltInFormats[index] != null;
 	}
 
 	/// <summary>Compares two names ignoring case, in this culture.</summary>
-	internal int 삾(string first, string second)
+	internal int CompareIgnoreCase(string first, string second)
 	{
 		return string.Compare(first, second, culture, CompareOptions.IgnoreCase);
 	}
 
 	internal bool NamesEqual(string first, string second)
 	{
-		return 삾(first, second) == 0;
+		return CompareIgnoreCase(first, second) == 0;
 	}
 
-	internal static bool 쀉(string first, string second)
+	internal static bool EqualsOrdinal(string first, string second)
 	{
 		return string.Equals(first, second);
 	}

@@ -302,7 +302,7 @@ internal class CustomDocumentProperty
 
   public override int GetHashCode()
   {
-    return 繍.뽔(this.GetName());
+    return HashHelper.HashIgnoreCase(this.GetName());
   }
 
   int IBaseEquatable<CustomDocumentProperty>.GetBaseHashCode()

@@ -142,10 +142,10 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 			return;
 		}
 		if (GetTag(Bits) != Tag.Special)
-			Bits = 뽔(Bits, ExponentOffset(Bits) + scale);
+			Bits = WithExponentOffset(Bits, ExponentOffset(Bits) + scale);
 	}
 
-	internal static ulong 뽔(ulong x, int scale)
+	internal static ulong WithExponentOffset(ulong x, int scale)
 	{
 		return (x & 0x3FFFFFFFFFFFFF) | ((ulong)scale << 54);
 	}

@@ -54,7 +54,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
                 char c = s[i];
                 if (Char.IsWhiteSpace(c))
                     wordWrap = true;
-                else if (霌.GetCharCategory(c) == UnicodeCategory.DashPunctuation)
+                else if (WorkbookCulture.GetCharCategory(c) == UnicodeCategory.DashPunctuation)
                     wordWrap = true;
             }
 
@@ -168,9 +168,9 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 
     protected virtual IChartFormat GetChartFormat() => null;
 
-    ChartElementKind ISelectable.쀉() => SelectionKind;
+    ChartElementKind ISelectable.GetSelectionKind() => SelectionKind;
 
-    void ISelectable.쀉(RenderContext context, SelectionHandles handles) => handles.Add(context, 윛(), 묛.얱, false);
+    void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles) => handles.Add(context, 윛(), 묛.얱, false);
 
-    bool ISelectable.쀉(int x, int y) => GetBounds().Contains(x, y);
+    bool ISelectable.HitTest(int x, int y) => GetBounds().Contains(x, y);
 }

@@ -583,7 +583,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// This copies all state. An existing text body is disposed first, and the source body is
 	/// cloned with this instance as its host so that the two never share one.
 	/// </summary>
-	internal void CopyFrom(DataLabelFormat source, 壔.䶄 context)
+	internal void CopyFrom(DataLabelFormat source, 壔.CopyContext context)
 	{
 		styleIndex = source.styleIndex;
 		textColor = source.textColor;
@@ -1047,7 +1047,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		SpreadsheetGear.Color color;
 		if (this.HasTextProperties)
 		{
-			color = this.TextRunFormat.GetColor().숨(palette, true);
+			color = this.TextRunFormat.GetColor().GetDisplayColor(palette, true);
 		}
 		else
 		{

@@ -10,23 +10,23 @@ internal class DataPointSets {
     internal class PointSetCollection {
         private readonly Element.CategoryRenderer categoryRenderer;
 
-        private readonly 咖<DataPointSets> sets;
+        private readonly FastList<DataPointSets> sets;
 
         internal DataPointSets Item(int index) {
-            return sets.셳(index);
+            return sets.GetItem(index);
         }
 
         internal int Count() {
-            return sets.쓼();
+            return sets.GetCount();
         }
 
         internal void Clear() {
-            sets.식();
+            sets.RemoveAll();
         }
 
         internal void Reset(int size) {
             Clear();
-            sets.쀉(size);
+            sets.EnsureCapacity(size);
         }
 
         internal void Draw(ChartRenderState painter) {
@@ -40,7 +40,7 @@ internal class DataPointSets {
                 ILineFormat line = ((IChartFormat)format).Line;
                 RenderPen lineStyle = painter.CreatePen(line);
                 for (int i = 0; i < count; i++) {
-                    팥[] points = sets.셳(i).Points();
+                    팥[] points = sets.GetItem(i).Points();
                     더 fillStyle = painter.CreateBrush(fill, points, false, true);
                     context.FillAndDrawPolygon(fillStyle, lineStyle, points, 0, points.Length);
                 }
@@ -53,15 +53,15 @@ internal class DataPointSets {
         internal void Add(팥[] points) {
             DataPointSets set = new DataPointSets();
             set.points = points;
-            sets.식(set);
+            sets.Add(set);
         }
 
         /// <summary>
         /// Lists with fewer than two points are dropped, as they cannot outline an area.
         /// </summary>
-        internal void Add(咖<팥> list) {
-            if (list.쓼() > 1) {
-                팥[] arr = list.쀉();
+        internal void Add(FastList<팥> list) {
+            if (list.GetCount() > 1) {
+                팥[] arr = list.ToArray();
                 Add(arr);
             }
         }
@@ -71,14 +71,14 @@ internal class DataPointSets {
         /// and back along the bottom. For three points each: U0 U1 U2 L2 L1 L0. The lower list must
         /// hold at least as many points as the upper.
         /// </summary>
-        internal void AddBand(咖<팥> upper, 咖<팥> lower) {
-            int count = upper.쓼();
+        internal void AddBand(FastList<팥> upper, FastList<팥> lower) {
+            int count = upper.GetCount();
             if (count > 1) {
                 팥[] array = new 팥[count * 2];
                 int back = count * 2 - 1;
                 for (int i = 0; i < count; i++) {
-                    array[i] = upper.셳(i);
-                    array[back--] = lower.셳(i);
+                    array[i] = upper.GetItem(i);
+                    array[back--] = lower.GetItem(i);
                 }
                 Add(array);
             }
@@ -86,7 +86,7 @@ internal class DataPointSets {
 
         internal PointSetCollection(Element.CategoryRenderer renderer) {
             categoryRenderer = renderer;
-            sets = new 咖<DataPointSets>();
+            sets = new FastList<DataPointSets>();
         }
     }
 

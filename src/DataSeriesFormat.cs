@@ -58,17 +58,17 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         this.Refresh();
     }
 
-    void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out 酩 availability)
+    void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out ChartFillKind availability)
     {
         if (this.GetGroupType() == 潹.삾)
         {
             color = this.GetAutomaticColor(true);
-            availability = 酩.쀉;
+            availability = ChartFillKind.Solid;
         }
         else
         {
             color = SystemColors.Window;
-            availability = 酩.뽔;
+            availability = ChartFillKind.None;
         }
     }
 
@@ -89,17 +89,17 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
     }
 
-    void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out 酩 availability)
+    void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out ChartFillKind availability)
     {
         if (this.GetGroupType() == 潹.삾)
         {
             fillMode = this.GetAutomaticFill();
-            availability = 酩.쀉;
+            availability = ChartFillKind.Solid;
         }
         else
         {
             fillMode = new ThemeColor(ThemeColor.SystemColorKind.Window);
-            availability = 酩.뽔;
+            availability = ChartFillKind.None;
         }
     }
 
@@ -716,17 +716,17 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             _dataSeries.Refresh();
         }
 
-        void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out 酩 availability)
+        void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out ChartFillKind availability)
         {
             if (this.GetGroupType() == 潹.셳)
             {
                 color = _dataSeries.GetAutomaticColor(false);
-                availability = 酩.쀉;
+                availability = ChartFillKind.Solid;
             }
             else
             {
                 color = SystemColors.Window;
-                availability = 酩.뽔;
+                availability = ChartFillKind.None;
             }
         }
 
@@ -745,9 +745,9 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             }
         }
 
-        void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out 酩 availability)
+        void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out ChartFillKind availability)
         {
-            availability = 酩.뽔;
+            availability = ChartFillKind.None;
             if (this.GetGroupType() == 潹.셳)
             {
                 fillMode = _dataSeries.GetAutomaticFill();
@@ -759,7 +759,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                     case MarkerStyle.Dot:
                     case MarkerStyle.Dash:
                     case MarkerStyle.Circle:
-                        availability = 酩.쀉;
+                        availability = ChartFillKind.Solid;
                         return;
                 }
             }
@@ -1005,7 +1005,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                 Color background = ((BiffStreamBase)reader).ReadColor();
 
                 ChartLinePattern pattern = autoData ? ChartLinePattern.None : ChartLinePattern.Solid;
-                酩 availability = invertIfNegative ? 酩.뽔 : 酩.쀉;
+                ChartFillKind availability = invertIfNegative ? ChartFillKind.None : ChartFillKind.Solid;
 
                 ((ShapeProperty.ShapePropertyList)_shapeProperties).SetLegacyLine(foreground, pattern, ChartLineWeight.Hairline);
                 _shapeProperties.SetLegacyFill(background, availability);

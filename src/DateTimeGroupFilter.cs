@@ -193,7 +193,7 @@ partial class Worksheet
                         for (int i = 0; i < values.Count; i++)
                         {
                             EscapedNameBuffer text = new EscapedNameBuffer(0);
-                            values[i].FormatTo(霌.屝, ref text, false);
+                            values[i].FormatTo(WorkbookCulture.Invariant, ref text, false);
                             writer.WriteStartElement("filter");
                             writer.WriteAttribute("val", text.ToString());
                             writer.WriteEndElement();
@@ -261,14 +261,14 @@ partial class Worksheet
                     if (count != 0 || cnc)
                     {
                         Worksheet sheet = cmy.owner.owner;
-                        霌 comparer = sheet.GetWorkbookSet().GetLocale();
+                        WorkbookCulture comparer = sheet.GetWorkbookSet().GetLocale();
                         EscapedNameBuffer text;
                         sheet.TryGetDisplayText(row, column, out text);
-                        if (text.찎() == 0 && cnc)
+                        if (text.CharCount() == 0 && cnc)
                             return true;
                         for (int i = 0; i < count; i++)
                         {
-                            if (comparer.쀉(ref values[i].dnp, ref text))
+                            if (comparer.EqualsIgnoreCase(ref values[i].dnp, ref text))
                                 return true;
                         }
                     }

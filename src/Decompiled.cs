@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// The named constants give the full record types that are matched on; the switch below
@@ -46,7 +46,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		bool hyperlinksLoaded = false;
 		ckd.헴();
-		CalcEngine formulaParser = base.뽔();
+		CalcEngine formulaParser = base.GetCalcEngine();
 		if (reader.IsStreaming)
 		{
 			formulaParser.RebindBlock(reader);
@@ -115,10 +115,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.AddFormattingRun(0);
 				if (reader.TryPeekDouble(6))
 				{
-					base.쀉(reader.Mark, reader.Limit, reader.DoubleValue, false);
+					base.SetNumber(reader.Mark, reader.Limit, reader.DoubleValue, false);
 					continue;
 				}
-				base.뽔(reader.Mark, reader.Limit, SpreadsheetGear.ValueError.Num);
+				base.SetError(reader.Mark, reader.Limit, SpreadsheetGear.ValueError.Num);
 				continue;
 			case 4:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Label)
@@ -129,7 +129,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.AddFormattingRun(0);
 				reader.Skip(6);
 				reader.ReadString(ref reader.TextBuilder);
-				base.뽔(reader.Mark, reader.Limit, ckd.GetExternalLinksInternal().Add(ref reader.TextBuilder));
+				base.SetSharedText(reader.Mark, reader.Limit, ckd.GetExternalLinksInternal().Add(ref reader.TextBuilder));
 				if (reader.RemainingLength() != 2)
 				{
 					continue;
@@ -146,10 +146,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				byte boolOrError = reader.PeekByte(6);
 				if (reader.PeekByte(7) == 0)
 				{
-					base.뽔(reader.Mark, reader.Limit, boolOrError != 0);
+					base.SetLogical(reader.Mark, reader.Limit, boolOrError != 0);
 					continue;
 				}
-				base.뽔(reader.Mark, reader.Limit, ToValueError((CellErrorCode)boolOrError));
+				base.SetError(reader.Mark, reader.Limit, ToValueError((CellErrorCode)boolOrError));
 				continue;
 			case 6:
 				if (reader.CurrentRecordType != FormulaRecord && reader.CurrentRecordType != Formula4Record)
@@ -204,7 +204,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// table or array formula record.
 					if (sharedRow != reader.Mark || sharedColumn != reader.Limit)
 					{
-						this.SetFormulaCell(reader.Mark, reader.Limit, base.쎒(sharedRow, sharedColumn));
+						this.SetFormulaCell(reader.Mark, reader.Limit, base.GetFormula(sharedRow, sharedColumn));
 					}
 					else
 					{
@@ -309,7 +309,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// The cached value is stored after the formula so it is attached to the cell that
 				// already holds that formula; a string result arrives in the next record (case 7),
 				// which stores the cell again with the text.
-				this.뽔(reader.Mark, reader.Limit, cellValue);
+				this.CopyAt(reader.Mark, reader.Limit, cellValue);
 				continue;
 			case 7:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.String)
@@ -318,7 +318,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				reader.ReadString(ref cellValue.dnp);
 				cellValue.MarkText();
-				this.뽔(reader.Mark, reader.Limit, cellValue);
+				this.CopyAt(reader.Mark, reader.Limit, cellValue);
 				continue;
 			case 8:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Row)
@@ -953,10 +953,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					reader.AddFormattingRun(0);
 					if ((int)reader.ReadRk(6) == 0)
 					{
-						base.쀉(reader.Mark, reader.Limit, reader.DoubleValue, false);
+						base.SetNumber(reader.Mark, reader.Limit, reader.DoubleValue, false);
 						continue;
 					}
-					base.뽔(reader.Mark, reader.Limit, SpreadsheetGear.ValueError.Num);
+					base.SetError(reader.Mark, reader.Limit, SpreadsheetGear.ValueError.Num);
 					continue;
 				}
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.AutoFilter12)
@@ -1044,7 +1044,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				int filterColumnCount = ((BiffStreamBase)reader).ReadUInt16();
 				GridRect filterArea;
-				壔.另 filterName;
+				壔.DefinedName filterName;
 				// The filter is created only when the sheet's filter database name exists and its
 				// area spans exactly the stored column count; otherwise filtering is switched off
 				// and that name is removed.
@@ -1056,7 +1056,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				autoFilterApplied = false;
 				if (filterName != null)
 				{
-					filterName.팠();
+					filterName.ClearFormula();
 				}
 				continue;
 			case 158:
@@ -1172,11 +1172,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.SetCellFormatIfDifferent(rkRow, rkColumn, reader.Settings);
 					if ((int)reader.ReadRk(rkOffset + 2) == 0)
 					{
-						base.쀉(rkRow, rkColumn, reader.DoubleValue, false);
+						base.SetNumber(rkRow, rkColumn, reader.DoubleValue, false);
 					}
 					else
 					{
-						base.뽔(rkRow, rkColumn, SpreadsheetGear.ValueError.Num);
+						base.SetError(rkRow, rkColumn, SpreadsheetGear.ValueError.Num);
 					}
 					rkColumn++;
 					rkOffset += 6;
@@ -1223,9 +1223,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.ReadString(ref reader.TextBuilder);
 				EscapedNameBuffer nameBuffer = new EscapedNameBuffer(ref reader.TextBuilder);
 				int runCount = ((BiffStreamBase)reader).ReadUInt16();
-				EscapedNameBuffer.NameEntry[] nameEntries = reader.ReadRuns(ref runCount, nameBuffer.찎());
+				EscapedNameBuffer.NameEntry[] nameEntries = reader.ReadRuns(ref runCount, nameBuffer.CharCount());
 				int stringIndex = ckd.GetExternalLinksInternal().Add(ref nameBuffer, nameEntries);
-				base.뽔(reader.Mark, reader.Limit, stringIndex);
+				base.SetSharedText(reader.Mark, reader.Limit, stringIndex);
 				continue;
 			case 221:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ScenProtect)
@@ -1319,7 +1319,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.EnsureAvailable(10);
 				reader.AddFormattingRun(0);
 				uint rkValue = reader.PeekUInt32(6);
-				base.쀉(reader.Limit)[reader.Limit].SetText(reader.Mark, reader.GetOffset((int)rkValue), true);
+				base.EnsureColumns(reader.Limit)[reader.Limit].SetText(reader.Mark, reader.GetOffset((int)rkValue), true);
 				continue;
 			default:
 				continue;

@@ -1,7 +1,7 @@
 /// <summary>
 /// Stateless singleton. EnsureInitialized does nothing, and calling it only forces static setup.
 /// </summary>
-internal class DefaultHandler : 쎗
+internal class DefaultHandler : RenderDeviceFactory
 {
     internal static readonly DefaultHandler Instance = new DefaultHandler();
 	private DefaultHandler()
@@ -12,18 +12,18 @@ internal class DefaultHandler : 쎗
 	{
 	}
 
-	internal override RenderDevice 봺()
+	internal override RenderDevice CreateDevice()
 	{
-		return new 曽(RenderEnvironment.Default);
+		return new MeasuringRenderDevice(RenderEnvironment.Default);
 	}
 
 	/// <summary>
 	/// Only an item of exactly this concrete type is accepted, not subclasses; null is rejected.
 	/// </summary>
-	internal override bool 뷯(RenderDevice item, bool flag, int index, FontRecord context)
+	internal override bool DeviceFits(RenderDevice item, bool flag, int index, FontRecord context)
 	{
 		return item != null
-			&& item.GetType() == typeof(曽)
+			&& item.GetType() == typeof(MeasuringRenderDevice)
 			&& item.Matches(flag, index, context);
 	}
 }
@@ -32,9 +32,9 @@ internal class DefaultHandler : 쎗
 /// Makes the render devices that a workbook set draws with (봺), and tells whether a device made
 /// before still fits the given options and fonts (뷯).
 /// </summary>
-internal abstract class 쎗
+internal abstract class RenderDeviceFactory
 {
-	internal abstract RenderDevice 봺();
+	internal abstract RenderDevice CreateDevice();
 
-	internal abstract bool 뷯(RenderDevice item, bool flag, int index, FontRecord context);
+	internal abstract bool DeviceFits(RenderDevice item, bool flag, int index, FontRecord context);
 }

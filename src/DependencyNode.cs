@@ -52,9 +52,9 @@ internal sealed partial class CalcEngine : ChainGroup {
         }
 
         this.isRebinding = true;
-        PooledList<壔.另, 壔.另.CellReferenceState> names = record.Cache.CellReferenceList;
+        PooledList<壔.DefinedName, 壔.DefinedName.CellReferenceState> names = record.Cache.CellReferenceList;
         for (int index = 0; index < record.BlockLength && index < names.Count; index++) {
-            Formula2 formula = names[index].쪤();
+            Formula2 formula = names[index].GetFormula();
             if (formula != null && formula.DependsOnContext()) {
                 formula.Rebind(this);
             }
@@ -508,7 +508,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                             int nameIndex = reader.뽔() - 1;
                             reader.뽔(2);
                             global::壔.䭥 externalName = null;
-                            global::壔.另 definedName = null;
+                            global::壔.DefinedName definedName = null;
                             top++;
                             if (externalSheet == null) {
                                 node = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
@@ -520,7 +520,7 @@ internal sealed partial class CalcEngine : ChainGroup {
 
                                     externalName = externalSheet.얱().찎().뽔((BiffStreamBase)record, nameIndex);
                                 } else {
-                                    definedName = record.Workbook.GetDefinedNamesInternal().뽔(record.Cache.CellReferenceList, nameIndex, localNames);
+                                    definedName = record.Workbook.GetDefinedNamesInternal().GetOrCreateAt(record.Cache.CellReferenceList, nameIndex, localNames);
                                 }
 
                                 node = new global::壔.ExternalNameNode(token, externalSheet, externalName, definedName);
@@ -608,7 +608,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                             if (externalSheet == null) {
                                 errorNode = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             } else {
-                                errorNode = new global::壔.䥋(token, externalSheet);
+                                errorNode = new global::壔.DeletedExternalCellReference(token, externalSheet);
                             }
 
                             node = errorNode;
@@ -695,7 +695,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                     case global::壔.儍.쀉.FuncV:
                     case global::壔.儍.쀉.ㇱ: {
                             int functionIndex = reader.뽔();
-                            侣 function = this.GetFunctionInfo(record, functionIndex);
+                            FunctionInfo function = this.GetFunctionInfo(record, functionIndex);
                             int argumentCount = function.MinArgs;
                             // A function with a fixed token form must have equal minimum and
                             // maximum arity, so any other entry is reported here.
@@ -723,7 +723,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                             }
 
                             top = top - argumentCount + 1;
-                            侣 function = this.GetFunctionInfo(record, functionIndex);
+                            FunctionInfo function = this.GetFunctionInfo(record, functionIndex);
                             if (argumentCount < function.MinArgs || argumentCount > function.MaxArgs) {
                                 record.OnCorruptData();
                             }
@@ -803,11 +803,11 @@ internal sealed partial class CalcEngine : ChainGroup {
     }
 
     private static Formula2 CreateNameReference(BiffRecordStream record, bool localNames, Worksheet sheet, ref global::壔.儍.삾 reader, global::壔.儍.쀉 token) {
-        壔.另 definedName = record.Workbook.GetDefinedNamesInternal().뽔(record.Cache.CellReferenceList, reader.뽔() - 1, localNames);
+        壔.DefinedName definedName = record.Workbook.GetDefinedNamesInternal().GetOrCreateAt(record.Cache.CellReferenceList, reader.뽔() - 1, localNames);
         // A name that belongs to another sheet is encoded as an external name token. The offset 57
         // + (token - 35) keeps the class variant, that is reference, value or array.
-        if (definedName.쭙() != null && definedName.쭙() != sheet) {
-            return new global::壔.ExternalNameNode(57 + (token - 35), record.Workbook.GetPivotCachesInternal().뽔(definedName.쭙()), null, definedName);
+        if (definedName.GetSheet() != null && definedName.GetSheet() != sheet) {
+            return new global::壔.ExternalNameNode(57 + (token - 35), record.Workbook.GetPivotCachesInternal().뽔(definedName.GetSheet()), null, definedName);
         }
 
         return new global::壔.㩲(token, definedName, sheet);
@@ -833,8 +833,8 @@ internal sealed partial class CalcEngine : ChainGroup {
         return formula;
     }
 
-    private 侣 GetFunctionInfo(BiffRecordStream record, int functionIndex) {
-        侣 function = null;
+    private FunctionInfo GetFunctionInfo(BiffRecordStream record, int functionIndex) {
+        FunctionInfo function = null;
         // Any index outside the table, or a slot in it with no entry, is reported as an
         // unsupported function.
         if (functionIndex >= 0 && functionIndex < FormatTables.Length) {
@@ -862,7 +862,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         return dirtyCells.AddIfNeeded(formula);
     }
 
-    internal 壔.另 InternName(壔.另 name) {
+    internal 壔.DefinedName InternName(壔.DefinedName name) {
         return definedNameCache.AddIfNeeded(name);
     }
 

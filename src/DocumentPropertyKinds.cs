@@ -16,7 +16,7 @@ internal enum DocumentPropertyKind
 /// <summary>
 /// What changed in a workbook, as its change notification (坪.쀉, 坪.뽔) is told.
 /// </summary>
-internal enum 邯
+internal enum WorkbookChangeKind
 {
   뽔,
   DocumentProperties,

@@ -521,7 +521,7 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 
 	internal static bool TryParse(string text, out DoubleDouble result)
 	{
-		TextCursor cursor = new TextCursor(霌.屝, text);
+		TextCursor cursor = new TextCursor(WorkbookCulture.Invariant, text);
 		// DigitLimit is the decimal precision kept for text input.
 		return cursor.TryParseExact<DoubleDouble, ulong>(out result, DigitLimit);
 	}
@@ -1142,7 +1142,7 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 	{
 		// Hashes both parts, so equal pairs that are built differently may hash differently unless
 		// they are normalized.
-		return 繍.뽔(繍.뽔(ref hi), ref lo);
+		return HashHelper.Combine(HashHelper.Combine(ref hi), ref lo);
 	}
 
 	public override bool Equals(object obj)
@@ -1163,12 +1163,12 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		if (GetLow() != 0.0)
 		{
 			BigDecimal<UInt128> formatter = new BigDecimal<UInt128>(this);
-			formatter.뽔(33, MathUtil.RoundingMode.HalfEven);
+			formatter.RoundToSignificantDigits(33, MathUtil.RoundingMode.HalfEven);
 			buffer.Append(formatter.ToString());
 		}
 		else
 		{
-			buffer.쀉(GetHigh());
+			buffer.AppendXmlNumber(GetHigh());
 		}
 		return buffer.ToString();
 	}

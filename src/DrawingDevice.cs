@@ -26,7 +26,7 @@ internal enum RenderEnvironment
 /// the font metrics shipped as resources (FontManager.GetStream) and has no graphics: every
 /// drawing member throws.
 /// </summary>
-internal class 曽 : RenderDevice
+internal class MeasuringRenderDevice : RenderDevice
 {
 	// Both caches are shared by every device, so fonts and metric files are loaded once.
 	private static readonly object sharedLock = new object();
@@ -40,7 +40,7 @@ internal class 曽 : RenderDevice
 	private FontFile lookupKey = new FontFile();
 	private readonly RenderEnvironment environment;
 
-	internal 曽(RenderEnvironment environment) : base(true)
+	internal MeasuringRenderDevice(RenderEnvironment environment) : base(true)
 	{
 		// Each check-and-create runs under one lock, so two devices made at once cannot each
 		// install a separate dictionary and split the cache.

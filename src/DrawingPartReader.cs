@@ -70,7 +70,7 @@ internal class DrawingPartReader : StyleElementReader
 		int position = 0;
 		int length = text.Length;
 		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
-		buffer.윛(0);
+		buffer.Resize(0);
 		while (position < length)
 		{
 			char c = text[position++];
@@ -86,7 +86,7 @@ internal class DrawingPartReader : StyleElementReader
 			if (done)
 			{
 				bool more = item(buffer);
-				buffer.윛(0);
+				buffer.Resize(0);
 				if (!more)
 					return;
 			}
@@ -494,7 +494,7 @@ internal class DrawingPartReader : StyleElementReader
 		string name = string.Empty;
 		string value = string.Empty;
 		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
-		buffer.윛(0);
+		buffer.Resize(0);
 		while (position < length)
 		{
 			char c = styleText[position++];
@@ -502,7 +502,7 @@ internal class DrawingPartReader : StyleElementReader
 			{
 				case ':':
 					name = buffer.ToString();
-					buffer.윛(0);
+					buffer.Resize(0);
 					break;
 				case ';':
 					value = buffer.ToString();
@@ -518,7 +518,7 @@ internal class DrawingPartReader : StyleElementReader
 			if (value.Length > 0 && name.Length > 0)
 			{
 				apply(name, value);
-				buffer.윛(0);
+				buffer.Resize(0);
 				name = value = string.Empty;
 			}
 		}

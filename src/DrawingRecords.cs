@@ -92,16 +92,16 @@ class DrawingRecords {
                 ushort id = (ushort)shape.ObjID;
                 object existing;
                 if (shapesById.TryGetValue(id, out existing)) {
-                    咖<ShapeFactory.ShapeImpl> list;
+                    FastList<ShapeFactory.ShapeImpl> list;
                     ShapeFactory.ShapeImpl single = existing as ShapeFactory.ShapeImpl;
                     if (single != null) {
-                        list = new 咖<ShapeFactory.ShapeImpl>(2);
-                        list.식(single);
+                        list = new FastList<ShapeFactory.ShapeImpl>(2);
+                        list.Add(single);
                         shapesById[id] = list;
                     } else {
-                        list = existing as 咖<ShapeFactory.ShapeImpl>;
+                        list = existing as FastList<ShapeFactory.ShapeImpl>;
                     }
-                    list.식(shape);
+                    list.Add(shape);
                 } else {
                     shapesById.Add(id, shape);
                 }
@@ -119,15 +119,15 @@ class DrawingRecords {
                 if (shape != null) {
                     return shape;
                 }
-                咖<ShapeFactory.ShapeImpl> list = entry as 咖<ShapeFactory.ShapeImpl>;
+                FastList<ShapeFactory.ShapeImpl> list = entry as FastList<ShapeFactory.ShapeImpl>;
                 int index = 0;
                 ShapeFactory.ShapeImpl candidate;
                 do {
-                    candidate = list.셳(index++);
+                    candidate = list.GetItem(index++);
                     shape = candidate;
-                } while (candidate == null && index < list.쓼());
+                } while (candidate == null && index < list.GetCount());
                 if (candidate != null) {
-                    list.쀉(index - 1, null);
+                    list.SetItem(index - 1, null);
                 }
                 return shape;
             }

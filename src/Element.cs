@@ -162,15 +162,15 @@ internal abstract class Element
 	/// </summary>
 	private void ResetDataLabelLayouts()
 	{
-		咖<ChartSeries2.SeriesData.DataPoint> items = this.DataPoints.GetItems();
-		for (int count = items.쓼(), i = 0; i < count; i++)
+		FastList<ChartSeries2.SeriesData.DataPoint> items = this.DataPoints.GetItems();
+		for (int count = items.GetCount(), i = 0; i < count; i++)
 		{
-			if (items.셳(i) != null)
+			if (items.GetItem(i) != null)
 			{
-				ChartSeries2.DataLabelBase label = items.셳(i).GetLabel();
+				ChartSeries2.DataLabelBase label = items.GetItem(i).GetLabel();
 				if (label != null && label.IsVisible())
 				{
-					label.윛().CheckLayout();
+					label.GetLayout().CheckLayout();
 				}
 			}
 		}
@@ -221,8 +221,8 @@ internal abstract class Element
 				double horizontalIntercept = valueAxis.GetScaleBound(stacked);
 				int seriesCount = keys.GetCount();
 				seriesCount = categoryAxis.ClampScaleIndex(seriesCount);
-				咖<팥> topPoints = par.GetPointList(0, seriesCount);
-				咖<팥> basePoints = par.GetPointList(1, seriesCount);
+				FastList<팥> topPoints = par.GetPointList(0, seriesCount);
+				FastList<팥> basePoints = par.GetPointList(1, seriesCount);
 
 				pointSets.Reset(1);
 				dataLabels.Reset(seriesCount);
@@ -259,8 +259,8 @@ internal abstract class Element
 							continue;
 						}
 
-						topPoints.식(new 팥(ptX, ptY));
-						basePoints.식(new 팥(ptX, ptStartY));
+						topPoints.Add(new 팥(ptX, ptY));
+						basePoints.Add(new 팥(ptX, ptStartY));
 
 						lastOppositePtX = ptX;
 						lastOppositePtY = ptY;
@@ -298,8 +298,8 @@ internal abstract class Element
 					else
 					{
 						pointSets.AddBand(topPoints, basePoints);
-						topPoints.식();
-						basePoints.식();
+						topPoints.RemoveAll();
+						basePoints.RemoveAll();
 					}
 				}
 				// Flushes the run still open after the last key.
@@ -1093,7 +1093,7 @@ internal abstract class Element
 					SortKey2.KeyCollection2 keys = this.PointKeys;
 					bool renderZeros = this.RenderZeros;
 					int count = keys.GetCount();
-					咖<팥> points = par.GetPointList(0, count);
+					FastList<팥> points = par.GetPointList(0, count);
 					pointSets.Reset(1);
 					dataLabels.Reset(count);
 					for (int i = 0; i < count; i++)
@@ -1106,7 +1106,7 @@ internal abstract class Element
 							int x, y, labelX, labelY;
 							double value = key.GetSecondaryA();
 							axis.GetSpokeSegment(context, i, value, out x, out y, out labelX, out labelY);
-							points.식(new 팥(x, y));
+							points.Add(new 팥(x, y));
 							this.AddDataLabel(par, key, labelX, labelY);
 						}
 					}
@@ -1358,7 +1358,7 @@ internal abstract class Element
 	internal class SeriesCollection2
 	{
 		private readonly ChartGroupRenderer groupData;
-		private readonly 咖<Element> items;
+		private readonly FastList<Element> items;
 		private bool hasErrorBars;
 		private bool hasVerticalErrorBars;
 		private bool hasSeriesLines;
@@ -1366,10 +1366,10 @@ internal abstract class Element
 		internal SeriesCollection2(ChartGroupRenderer groupData)
 		{
 			this.groupData = groupData;
-			this.items = new 咖<Element>();
+			this.items = new FastList<Element>();
 		}
 
-		internal Element this[int index] { get { return items.셳(index); } }
+		internal Element this[int index] { get { return items.GetItem(index); } }
 
 		internal ChartGroup ChartGroup { get { return this.GroupData.GetChartGroup(); } }
 
@@ -1379,7 +1379,7 @@ internal abstract class Element
 
 		internal ChartLayout.SeriesLayout SeriesLayout { get { return this.GroupData.GetSeriesLayout(); } }
 
-		internal int Count { get { return items.쓼(); } }
+		internal int Count { get { return items.GetCount(); } }
 
 		internal bool HasItems { get { return this.Count > 0; } }
 
@@ -1393,7 +1393,7 @@ internal abstract class Element
 
 		internal void Build()
 		{
-			items.식();
+			items.RemoveAll();
 			hasErrorBars = hasVerticalErrorBars = false;
 			hasSeriesLines = false;
 			bool firstSeriesOnly = false;
@@ -1426,7 +1426,7 @@ internal abstract class Element
 				{
 					hasSeriesLines = true;
 				}
-				items.식(element);
+				items.Add(element);
 				if (firstSeriesOnly)
 				{
 					break;
@@ -1436,9 +1436,9 @@ internal abstract class Element
 
 		internal void Calculate(ChartRenderState par)
 		{
-			for (int count = items.쓼(), i = 0; i < count; i++)
+			for (int count = items.GetCount(), i = 0; i < count; i++)
 			{
-				items.셳(i).Calculate(par);
+				items.GetItem(i).Calculate(par);
 			}
 		}
 
@@ -1447,9 +1447,9 @@ internal abstract class Element
 			// Each Element.Render chooses what to draw from the pass's layer, so the layer must be
 			// set first.
 			par.SetLayer(layer);
-			for (int count = items.쓼(), i = 0; i < count; i++)
+			for (int count = items.GetCount(), i = 0; i < count; i++)
 			{
-				items.셳(i).Render(par);
+				items.GetItem(i).Render(par);
 			}
 		}
 	}
@@ -1479,7 +1479,7 @@ internal abstract class Element
 		internal void Place(int x, int y, bool flipX, bool flipY)
 		{
 			ChartRenderer renderer = this.ChartRenderer;
-			ElementLayout layout = this.Source.윛();
+			ElementLayout layout = this.Source.GetLayout();
 			if (layout.Position != ChartElementPosition.Automatic)
 			{
 				double left = layout.XFactor;
@@ -1515,22 +1515,22 @@ internal abstract class Element
 		internal class DataLabelCollection
 		{
 			private readonly Element owner;
-			private readonly 咖<DataLabel> labels;
+			private readonly FastList<DataLabel> labels;
 
 			internal DataLabelCollection(Element owner)
 			{
 				this.owner = owner;
-				this.labels = new 咖<DataLabel>();
+				this.labels = new FastList<DataLabel>();
 			}
 
 			internal ChartRenderer ChartRenderer { get { return this.Owner.ChartRenderer; } }
 
-			internal int Count { get { return labels.쓼(); } }
+			internal int Count { get { return labels.GetCount(); } }
 
 			internal void Reset(int capacity)
 			{
 				this.Clear();
-				labels.쀉(capacity);
+				labels.EnsureCapacity(capacity);
 			}
 
 			internal DataLabel Create(ChartRenderState par, SortKey2 key)
@@ -1550,8 +1550,8 @@ internal abstract class Element
 				ChartSeries2.DataLabelBase source = points.GetEffectiveLabel(index);
 				if (source != null && source.IsVisible())
 				{
-					source.윛().CheckLayout();
-					DataLabelFormat format = source.얱();
+					source.GetLayout().CheckLayout();
+					DataLabelFormat format = source.GetFormat();
 					ITextFrame textFrame = null;
 					string text = null;
 					Color color = Colors.Empty;
@@ -1561,11 +1561,11 @@ internal abstract class Element
 					}
 					else if (source.HasCustomText)
 					{
-						textFrame = source.쀉();
+						textFrame = source.CreateTextFrame();
 					}
 					else
 					{
-						text = source.쀉(false);
+						text = source.GetText(false);
 					}
 					if (!string.IsNullOrEmpty(text) || textFrame != null)
 					{
@@ -1573,7 +1573,7 @@ internal abstract class Element
 						dataLabel.Attach(source, index);
 						RenderContext context = par.Renderer;
 						ScanContext fonts = par.Resources;
-						int rotation = source.왦();
+						int rotation = source.GetTextRotation();
 						// As the V0 copy has it: the width limit is 18% of the chart height (MaxTitleHeight)
 						// and the height limit half the chart width (MaxTitleWidth).
 						int maxWidth = par.MaxTitleHeight;
@@ -1604,7 +1604,7 @@ internal abstract class Element
 			internal void Add(DataLabel dataLabel, int x, int y, bool flipX, bool flipY)
 			{
 				dataLabel.Place(x, y, flipX, flipY);
-				labels.식(dataLabel);
+				labels.Add(dataLabel);
 			}
 
 			internal void Render(ChartRenderState par)
@@ -1618,7 +1618,7 @@ internal abstract class Element
 					ILineFormat defaultLine = defaultFormat != null ? defaultFormat.Line : null;
 					for (int i = 0; i < count; i++)
 					{
-						DataLabel dataLabel = labels.셳(i);
+						DataLabel dataLabel = labels.GetItem(i);
 						IFillFormat fill;
 						ILineFormat line;
 						// A point's own label format wins; otherwise the series default is used,
@@ -1643,7 +1643,7 @@ internal abstract class Element
 
 			private void Clear()
 			{
-				labels.식();
+				labels.RemoveAll();
 			}
 		}
 	}
@@ -1781,19 +1781,19 @@ internal abstract class Element
 		internal class ErrorBarCollection
 		{
 			private readonly Element owner;
-			private readonly 咖<ErrorBars> items;
+			private readonly FastList<ErrorBars> items;
 			private bool hasErrorBarLayer;
 			private bool hasVerticalErrorBarLayer;
 
 			internal ErrorBarCollection(Element owner)
 			{
 				this.owner = owner;
-				this.items = new 咖<ErrorBars>();
+				this.items = new FastList<ErrorBars>();
 			}
 
-			internal int Count { get { return items.쓼(); } }
+			internal int Count { get { return items.GetCount(); } }
 
-			internal 咖<ErrorBars> Items { get { return items; } }
+			internal FastList<ErrorBars> Items { get { return items; } }
 
 			internal ChartLayout.DataSeries Model { get { return owner.Model; } }
 
@@ -1822,7 +1822,7 @@ internal abstract class Element
 							hasVerticalErrorBarLayer = true;
 							break;
 					}
-					items.식(errorBars);
+					items.Add(errorBars);
 				}
 			}
 
@@ -1830,7 +1830,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).AddPoint(par, index, x, y);
+					items.GetItem(i).AddPoint(par, index, x, y);
 				}
 			}
 
@@ -1838,7 +1838,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).Render(par);
+					items.GetItem(i).Render(par);
 				}
 			}
 
@@ -1846,7 +1846,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).Reset(capacity);
+					items.GetItem(i).Reset(capacity);
 				}
 			}
 		}
@@ -1946,7 +1946,7 @@ internal abstract class Element
 				double fromX = minX;
 				double toX = maxX;
 				int count;
-				咖<팥> list;
+				FastList<팥> list;
 				int lastPixelX, lastPixelY;
 				// A straight trend line needs only its two end points. A curved one gets one point
 				// per pixel across its visible span, or that span converted to logical units above
@@ -1988,25 +1988,25 @@ internal abstract class Element
 						// Neighbouring curve points on the same pixel are merged.
 						if (lastPixelX != x || lastPixelY != y)
 						{
-							list.식(new 팥(x, y));
+							list.Add(new 팥(x, y));
 						}
 						lastPixelX = x;
 						lastPixelY = y;
 					}
 				}
 				// A line needs at least two distinct pixels; otherwise nothing is drawn.
-				if (list.쓼() > 1)
+				if (list.GetCount() > 1)
 				{
-					this.points = list.쀉();
+					this.points = list.ToArray();
 					bool hasLabel = false;
 					if (this.Model.ShowsLabel())
 					{
 						ChartSeries2.DataLabelBase source = trendline.GetLabel();
 						if (source != null && source.IsVisible())
 						{
-							source.윛().CheckLayout();
+							source.GetLayout().CheckLayout();
 							Color color;
-							DataLabelFormat format = source.얱();
+							DataLabelFormat format = source.GetFormat();
 							string text;
 							// When the label format is marked deleted the text and its color come
 							// from the model; otherwise the label's own text is used without a
@@ -2017,7 +2017,7 @@ internal abstract class Element
 							}
 							else
 							{
-								text = source.쀉(false);
+								text = source.GetText(false);
 								color = Colors.Empty;
 							}
 							if (!string.IsNullOrEmpty(text))
@@ -2034,7 +2034,7 @@ internal abstract class Element
 								int width = plotArea.쎒();
 								int height = plotArea.식();
 								int bottom = plotArea.쀉();
-								int rotation = source.왦();
+								int rotation = source.GetTextRotation();
 								label.Init(context, fonts, font, text, rotation, width, height, TextFormatFlags.WordWrap);
 								if (!color.IsEmpty)
 								{
@@ -2070,7 +2070,7 @@ internal abstract class Element
 								label.쀉(labelX);
 								label.뽔(labelY);
 								renderer.ClampToBounds(label);
-								ElementLayout manualLayout = source.윛();
+								ElementLayout manualLayout = source.GetLayout();
 								if (manualLayout.Position != ChartElementPosition.Automatic)
 								{
 									double offsetLeft = manualLayout.XFactor;
@@ -2108,7 +2108,7 @@ internal abstract class Element
 			if (this.HasPoints)
 			{
 				RenderContext context = par.Renderer;
-				RenderPen pen = par.CreatePen(this.Trendline.Format.Line, 1584f, 꼛.뽔, 꿐.삾);
+				RenderPen pen = par.CreatePen(this.Trendline.Format.Line, 1584f, PenLineCap.Flat, 꿐.삾);
 				context.DrawPointRange(pen, this.points, 0, this.points.Length);
 			}
 		}
@@ -2125,17 +2125,17 @@ internal abstract class Element
 		internal class SeriesLineCollection
 		{
 			private readonly Element owner;
-			private readonly 咖<SeriesLine> items;
+			private readonly FastList<SeriesLine> items;
 
 			internal SeriesLineCollection(Element owner)
 			{
 				this.owner = owner;
-				this.items = new 咖<SeriesLine>();
+				this.items = new FastList<SeriesLine>();
 			}
 
 			internal ChartRenderer ChartRenderer { get { return this.Owner.ChartRenderer; } }
 
-			internal int Count { get { return items.쓼(); } }
+			internal int Count { get { return items.GetCount(); } }
 
 			internal ChartLayout.DataSeries Model { get { return owner.Model; } }
 
@@ -2152,7 +2152,7 @@ internal abstract class Element
 					{
 						SeriesLine line = new SeriesLine(this);
 						line.Initialize(trendlineModel);
-						items.식(line);
+						items.Add(line);
 					}
 				}
 			}
@@ -2161,7 +2161,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).Calculate(par);
+					items.GetItem(i).Calculate(par);
 				}
 			}
 
@@ -2169,7 +2169,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).DrawLine(par);
+					items.GetItem(i).DrawLine(par);
 				}
 			}
 
@@ -2177,7 +2177,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).DrawLabel(par);
+					items.GetItem(i).DrawLabel(par);
 				}
 			}
 		}

@@ -12,11 +12,11 @@ internal partial struct EscapedNameBuffer
 	/// decimals rounded to fit and trailing zeros dropped, else scientific, as 1.23457E+11 or
 	/// 1E-05. The value is not zero.
 	/// </summary>
-	internal void 뽔(霌 culture, ref NumberFormat.FormatOutput format)
+	internal void AppendGeneralNumber(WorkbookCulture culture, ref NumberFormat.FormatOutput format)
 	{
 		int width = format.GetGeneralDigits();
 		BigDecimal<ulong> value = format.locale;
-		int exponent = value.톶();
+		int exponent = value.GetLeadingDigitExponent();
 		string digits;
 		if (exponent >= -4 && exponent < width && value.Round(0).ToString(CultureInfo.InvariantCulture).Length <= width)
 		{

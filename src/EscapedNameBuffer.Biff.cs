@@ -9,16 +9,16 @@ internal partial struct EscapedNameBuffer
 	/// <summary>Makes room for at least capacity characters.</summary>
 	internal void EnsureCapacity(int capacity)
 	{
-		if (capacity > 찎())
+		if (capacity > CharCount())
 		{
-			Reserve(capacity - 찎());
+			Reserve(capacity - CharCount());
 		}
 	}
 
 	/// <summary>Replaces the text with count one-byte characters from data at offset.</summary>
 	internal void SetCompressed(byte[] data, int offset, int count)
 	{
-		쭙();
+		Clear();
 		AppendCompressed(data, offset, count);
 	}
 
@@ -36,7 +36,7 @@ internal partial struct EscapedNameBuffer
 	/// <summary>Replaces the text with count two-byte characters from data at offset.</summary>
 	internal void SetUnicode(byte[] data, int offset, int count)
 	{
-		쭙();
+		Clear();
 		AppendUnicode(data, offset, count);
 	}
 
@@ -54,7 +54,7 @@ internal partial struct EscapedNameBuffer
 	/// <summary>True when every character fits in one byte, so the text can be stored compressed.</summary>
 	internal bool IsCompressible()
 	{
-		return IsCompressible(0, 찎());
+		return IsCompressible(0, CharCount());
 	}
 
 	internal bool IsCompressible(int start, int count)

@@ -10,10 +10,10 @@ internal partial struct EscapedNameBuffer
 	/// Appends value as digitCount decimal digits, padded with leading zeros (NumberMath.AppendTo).
 	/// </summary>
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	internal void 뽔(ulong value, int digitCount)
+	internal void AppendZeroPadded(ulong value, int digitCount)
 	{
-		int length = 찎();
-		윛(length + digitCount);
+		int length = CharCount();
+		Resize(length + digitCount);
 		WriteDigits(chars, length, digitCount, value);
 	}
 

@@ -3,9 +3,9 @@ using System;
 internal partial struct EscapedNameBuffer
 {
 	/// <summary>A hash of the text that ignores case, as sheet names compare.</summary>
-	internal int 쎒()
+	internal int GetHashIgnoreCase()
 	{
-		return 繍.HashFolded(컢(), 1, 찎());
+		return HashHelper.HashFolded(GetCharArray(), 1, CharCount());
 	}
 
 	/// <summary>
@@ -17,18 +17,18 @@ internal partial struct EscapedNameBuffer
 		/// <summary>Helpers over arrays of runs.</summary>
 		internal static class NameEntryArray
 		{
-			internal static int 뽔(NameEntry[] items)
+			internal static int ComputeHash(NameEntry[] items)
 			{
 				int hash = items.Length;
 				for (int i = 0; i < items.Length; i++)
 				{
-					hash = 繍.뽔(hash, (int)items[i].position, items[i].font.GetHashCode());
+					hash = HashHelper.Combine(hash, (int)items[i].position, items[i].font.GetHashCode());
 				}
 				return hash;
 			}
 
 			/// <summary>Equal when both arrays hold the same runs in the same order.</summary>
-			internal static bool 뽔(NameEntry[] left, NameEntry[] right)
+			internal static bool AreEqual(NameEntry[] left, NameEntry[] right)
 			{
 				if (left.Length != right.Length)
 				{
@@ -94,28 +94,28 @@ internal partial struct EscapedNameBuffer
 		}
 
 		/// <summary>The first character the run's font applies to.</summary>
-		internal int 뽔()
+		internal int GetPosition()
 		{
 			return position;
 		}
 
-		internal void 뽔(int newPosition)
+		internal void SetPosition(int newPosition)
 		{
 			position = (ushort)newPosition;
 		}
 
-		internal void 뽔(FontRecord newFont)
+		internal void SetFont(FontRecord newFont)
 		{
 			font = newFont;
 		}
 
-		internal void 뽔(int newPosition, FontRecord newFont)
+		internal void Set(int newPosition, FontRecord newFont)
 		{
 			position = (ushort)newPosition;
 			font = newFont;
 		}
 
-		internal FontRecord 쀉()
+		internal FontRecord GetFont()
 		{
 			return font;
 		}

@@ -8,19 +8,19 @@ internal partial struct EscapedNameBuffer
 	/// Wraps [start, start + count) in quote and doubles each quote inside it. The count and index
 	/// go up with each insert so that the loop skips the copy it just made.
 	/// </summary>
-	internal void 뽔(int start, int count, char quote)
+	internal void QuoteRange(int start, int count, char quote)
 	{
-		뽔(start++, quote);
+		Insert(start++, quote);
 		for (int index = start; index < start + count; ++index)
 		{
-			if (짯(index) == quote)
+			if (GetChar(index) == quote)
 			{
-				뽔(index, quote);
+				Insert(index, quote);
 				++index;
 				++count;
 			}
 		}
-		뽔(start + count, quote);
+		Insert(start + count, quote);
 	}
 
 	/// <summary>
@@ -29,6 +29,6 @@ internal partial struct EscapedNameBuffer
 	/// </summary>
 	internal bool HasFutureFunctionPrefix()
 	{
-		return GetLength() >= 6 && 짯(0) == '_' && 짯(1) == 'x' && 짯(2) == 'l' && 짯(3) == 'f' && 짯(4) == 'n' && 짯(5) == '.';
+		return GetLength() >= 6 && GetChar(0) == '_' && GetChar(1) == 'x' && GetChar(2) == 'l' && GetChar(3) == 'f' && GetChar(4) == 'n' && GetChar(5) == '.';
 	}
 }

@@ -19,9 +19,9 @@ internal partial struct EscapedNameBuffer
 	/// Whether the text is exactly text, character for character (a validation list's literal
 	/// item against the value; items from cells go through the culture's comparison).
 	/// </summary>
-	internal bool 뽔(string text)
+	internal bool TextEquals(string text)
 	{
-		int length = 찎();
+		int length = CharCount();
 		if (length != text.Length)
 		{
 			return false;
@@ -40,9 +40,9 @@ internal partial struct EscapedNameBuffer
 	/// Takes count characters out of the text at start; the characters after them move up (a
 	/// copied sheet's name cut to 31 characters before its " (n)" suffix).
 	/// </summary>
-	internal void 식(int start, int count)
+	internal void RemoveRange(int start, int count)
 	{
-		int length = 찎();
+		int length = CharCount();
 		Array.Copy(chars, start + count + 1, chars, start + 1, length - start - count);
 		chars[0] = (char)(length - count);
 	}
@@ -54,12 +54,12 @@ internal partial struct EscapedNameBuffer
 	/// least two digits (1.5E+21); trailing fraction zeros are dropped, the culture's decimal
 	/// separator is used. The digits come from the runtime's rounding to digits places.
 	/// </summary>
-	internal void AppendDouble(double value, int digits, 霌 culture)
+	internal void AppendDouble(double value, int digits, WorkbookCulture culture)
 	{
 		AppendDouble(value, digits, 20, 19, culture);
 	}
 
-	internal void AppendDouble(double value, int digits, int maxIntegerDigits, int maxFractionDigits, 霌 culture)
+	internal void AppendDouble(double value, int digits, int maxIntegerDigits, int maxFractionDigits, WorkbookCulture culture)
 	{
 		if (value == 0.0 || double.IsNaN(value) || double.IsInfinity(value))
 		{

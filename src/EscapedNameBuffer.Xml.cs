@@ -123,16 +123,16 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Writes the characters as they are.</summary>
-	internal void 뽔(XmlWriter writer)
+	internal void WriteTo(XmlWriter writer)
 	{
-		if (찎() != 0)
+		if (CharCount() != 0)
 		{
-			writer.WriteChars(chars, 1, 찎());
+			writer.WriteChars(chars, 1, CharCount());
 		}
 	}
 
 	/// <summary>Writes count characters from offset as they are.</summary>
-	internal void 뽔(XmlWriter writer, int offset, int count)
+	internal void WriteTo(XmlWriter writer, int offset, int count)
 	{
 		if (count != 0)
 		{
@@ -141,7 +141,7 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Writes count characters from offset, escaped as XML text needs.</summary>
-	internal void 쀉(XmlWriter writer, int offset, int count)
+	internal void WriteEscaped(XmlWriter writer, int offset, int count)
 	{
 		if (count <= 0)
 		{
@@ -157,13 +157,13 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Appends an unsigned integer in decimal digits.</summary>
-	internal void 뽔(uint value)
+	internal void AppendInteger(uint value)
 	{
 		식(value.ToString(CultureInfo.InvariantCulture));
 	}
 
 	/// <summary>Appends a long in decimal digits, with '-' when negative.</summary>
-	internal void 뽔(long value)
+	internal void AppendInteger(long value)
 	{
 		식(value.ToString(CultureInfo.InvariantCulture));
 	}
@@ -172,7 +172,7 @@ internal partial struct EscapedNameBuffer
 	/// Appends a number as XML holds it: the shortest text that reads back as the same double,
 	/// with an exponent written as E+NN or E-NN.
 	/// </summary>
-	internal void 쀉(double value)
+	internal void AppendXmlNumber(double value)
 	{
 		식(value.ToString("R", CultureInfo.InvariantCulture));
 	}

@@ -28,7 +28,7 @@ internal partial struct EscapedNameBuffer
 	/// <summary>A buffer holding a copy of source's text.</summary>
 	internal EscapedNameBuffer(ref EscapedNameBuffer source)
 	{
-		int length = source.찎();
+		int length = source.CharCount();
 		chars = null;
 		if (length != 0)
 		{
@@ -49,7 +49,7 @@ internal partial struct EscapedNameBuffer
 	/// <summary>Makes room for extra more characters past the length.</summary>
 	private void Reserve(int extra)
 	{
-		int length = 찎();
+		int length = CharCount();
 		if (chars == null || length + extra >= chars.Length)
 		{
 			char[] larger = new char[Math.Max(length + extra, Math.Max(16, length * 2)) + 1];
@@ -62,18 +62,18 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>The number of characters, held in slot 0.</summary>
-	internal int 찎()
+	internal int CharCount()
 	{
 		return chars == null ? 0 : chars[0];
 	}
 
 	internal int GetLength()
 	{
-		return 찎();
+		return CharCount();
 	}
 
 	/// <summary>The array that holds the text: slot 0 the length, the characters at 1..찎().</summary>
-	internal char[] 컢()
+	internal char[] GetCharArray()
 	{
 		return chars;
 	}
@@ -84,7 +84,7 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>The character at index, counted from 0.</summary>
-	internal char 짯(int index)
+	internal char GetChar(int index)
 	{
 		return chars[index + 1];
 	}
@@ -95,25 +95,25 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Whether the array has been made (on the first write).</summary>
-	internal bool 쳃()
+	internal bool IsAllocated()
 	{
 		return chars != null;
 	}
 
 	/// <summary>Whether there is any text.</summary>
-	internal bool 쪤()
+	internal bool HasText()
 	{
-		return 찎() != 0;
+		return CharCount() != 0;
 	}
 
 	/// <summary>Cuts or extends the text to a length; extending keeps what the array holds.</summary>
-	internal void 윛(int newLength)
+	internal void Resize(int newLength)
 	{
-		Reserve(newLength - 찎());
+		Reserve(newLength - CharCount());
 		chars[0] = (char)newLength;
 	}
 
-	internal void 쭙()
+	internal void Clear()
 	{
 		if (chars != null)
 		{
@@ -130,9 +130,9 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Replaces the text with one character (V0's 비).</summary>
-	internal void 쀉(char c)
+	internal void SetText(char c)
 	{
-		쭙();
+		Clear();
 		삾(c);
 	}
 
@@ -144,22 +144,22 @@ internal partial struct EscapedNameBuffer
 		chars[0] = (char)(length + text.Length);
 	}
 
-	internal void 식(ref EscapedNameBuffer other)
+	internal void AppendText(ref EscapedNameBuffer other)
 	{
-		쀉(other.chars, 1, other.찎());
+		AppendText(other.chars, 1, other.CharCount());
 	}
 
 	/// <summary>Appends count characters of other's text from start.</summary>
-	internal void 삾(ref EscapedNameBuffer other, int start, int count)
+	internal void AppendText(ref EscapedNameBuffer other, int start, int count)
 	{
-		쀉(other.chars, start + 1, count);
+		AppendText(other.chars, start + 1, count);
 	}
 
 	/// <summary>
 	/// Appends count characters of a string from start, each _xHHHH_ escape of the package text
 	/// decoded to its character (Unescape, over the appended part; V0's sg_잗 빏).
 	/// </summary>
-	internal void 삾(string text, int start, int count)
+	internal void AppendUnescaped(string text, int start, int count)
 	{
 		Reserve(count);
 		int length = chars[0];
@@ -172,7 +172,7 @@ internal partial struct EscapedNameBuffer
 	/// Appends a number in the fewest digits that read back as the same value, with the
 	/// culture's decimal separator.
 	/// </summary>
-	internal void 삾(double value, 霌 culture)
+	internal void AppendRoundTripNumber(double value, WorkbookCulture culture)
 	{
 		string text = value.ToString("R", CultureInfo.InvariantCulture);
 		if (culture.DecimalSeparator() != '.')
@@ -183,7 +183,7 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Appends count characters of source from start.</summary>
-	internal void 쀉(char[] source, int start, int count)
+	internal void AppendText(char[] source, int start, int count)
 	{
 		Reserve(count);
 		int length = chars[0];
@@ -195,7 +195,7 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Appends c count times.</summary>
-	internal void 쀉(char c, int count)
+	internal void AppendRepeated(char c, int count)
 	{
 		Reserve(count);
 		int length = chars[0];
@@ -207,28 +207,28 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Replaces the character at index.</summary>
-	internal void 쀉(int index, char c)
+	internal void SetChar(int index, char c)
 	{
 		chars[index + 1] = c;
 	}
 
 	/// <summary>Replaces the text with a copy of other's.</summary>
-	internal void 쀉(ref EscapedNameBuffer other)
+	internal void SetText(ref EscapedNameBuffer other)
 	{
-		int count = other.찎();
-		쭙();
-		쀉(other.chars, 1, count);
+		int count = other.CharCount();
+		Clear();
+		AppendText(other.chars, 1, count);
 	}
 
 	/// <summary>Replaces the text with a string.</summary>
-	internal void 숨(string text)
+	internal void SetText(string text)
 	{
-		쭙();
+		Clear();
 		식(text);
 	}
 
 	/// <summary>Replaces the text with a string; null leaves the text as it is.</summary>
-	internal void 셳(string text)
+	internal void SetTextIfNotNull(string text)
 	{
 		if (text != null)
 		{
@@ -237,24 +237,24 @@ internal partial struct EscapedNameBuffer
 			{
 				throw new ArgumentException("String is too long.");
 			}
-			숨(text);
+			SetText(text);
 		}
 	}
 
 	/// <summary>Replaces the text with a builder's characters.</summary>
-	internal void 삾(System.Text.StringBuilder builder)
+	internal void SetText(System.Text.StringBuilder builder)
 	{
 		int length = builder.Length;
-		쭙();
+		Clear();
 		Reserve(length);
 		builder.CopyTo(0, chars, 1, length);
 		chars[0] = (char)length;
 	}
 
 	/// <summary>Appends the text to a builder.</summary>
-	internal void 쀉(System.Text.StringBuilder builder)
+	internal void AppendTo(System.Text.StringBuilder builder)
 	{
-		int length = 찎();
+		int length = CharCount();
 		if (length != 0)
 		{
 			builder.Append(chars, 1, length);
@@ -262,7 +262,7 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Notes whether a character is a digit or a line feed; the flags are only ever set.</summary>
-	internal static void 뽔(char c, ref bool hasNewLine, ref bool hasDigit)
+	internal static void NoteCharKind(char c, ref bool hasNewLine, ref bool hasDigit)
 	{
 		if (c <= '9')
 		{
@@ -282,10 +282,10 @@ internal partial struct EscapedNameBuffer
 	/// Replaces the text with a string, up to its first NUL character, and notes whether it holds
 	/// a line feed or a digit. The flags are only ever set, so callers reset them first.
 	/// </summary>
-	internal void 뽔(string text, ref bool hasNewLine, ref bool hasDigit)
+	internal void SetTextAndScan(string text, ref bool hasNewLine, ref bool hasDigit)
 	{
 		int length = text.Length;
-		쭙();
+		Clear();
 		Reserve(length);
 		int index = 0;
 		while (index < length)
@@ -294,7 +294,7 @@ internal partial struct EscapedNameBuffer
 			if (c != '\0')
 			{
 				chars[++index] = c;
-				뽔(c, ref hasNewLine, ref hasDigit);
+				NoteCharKind(c, ref hasNewLine, ref hasDigit);
 			}
 			else
 			{
@@ -308,7 +308,7 @@ internal partial struct EscapedNameBuffer
 	/// <summary>True when the text starts or ends with white space; an empty buffer gives false.</summary>
 	internal bool HasOuterWhiteSpace()
 	{
-		int length = 찎();
+		int length = CharCount();
 		if (length != 0)
 		{
 			if (char.IsWhiteSpace(chars[1]) || char.IsWhiteSpace(chars[length]))
@@ -322,7 +322,7 @@ internal partial struct EscapedNameBuffer
 	/// <summary>Drops the white space (char.IsWhiteSpace) at both ends; inner runs stay.</summary>
 	internal void TrimWhiteSpace()
 	{
-		int last = 찎();
+		int last = CharCount();
 		while (last > 0 && char.IsWhiteSpace(chars[last]))
 		{
 			last--;
@@ -344,14 +344,14 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Replaces the text with count characters of other's text from start.</summary>
-	internal void 쀉(ref EscapedNameBuffer other, int start, int count)
+	internal void SetText(ref EscapedNameBuffer other, int start, int count)
 	{
-		쭙();
-		쀉(other.chars, start + 1, count);
+		Clear();
+		AppendText(other.chars, start + 1, count);
 	}
 
 	/// <summary>Inserts c count times at index.</summary>
-	internal void 뽔(int index, char c, int count)
+	internal void Insert(int index, char c, int count)
 	{
 		Reserve(count);
 		int length = chars[0];
@@ -363,13 +363,13 @@ internal partial struct EscapedNameBuffer
 		chars[0] = (char)(length + count);
 	}
 
-	internal void 뽔(int index, char c)
+	internal void Insert(int index, char c)
 	{
-		뽔(index, c, 1);
+		Insert(index, c, 1);
 	}
 
 	/// <summary>Replaces every oldChar with newChar.</summary>
-	internal void 뽔(char oldChar, char newChar)
+	internal void Replace(char oldChar, char newChar)
 	{
 		int length = chars[0];
 		for (int i = 1; i <= length; i++)
@@ -385,20 +385,20 @@ internal partial struct EscapedNameBuffer
 	/// Puts ',' between groups of three digits, from start to the end; the first group takes the
 	/// remainder, or 3 when there is none ("1234567" becomes "1,234,567").
 	/// </summary>
-	internal void 얱(int start)
+	internal void InsertGroupSeparators(int start)
 	{
-		int position = (찎() - start) % 3;
+		int position = (CharCount() - start) % 3;
 		if (position == 0)
 			position += 3;
-		while (start + position < 찎())
+		while (start + position < CharCount())
 		{
-			뽔(start + position, ',');
+			Insert(start + position, ',');
 			position += 4;
 		}
 	}
 
 	/// <summary>Inserts text at index.</summary>
-	internal void 뽔(int index, string text)
+	internal void Insert(int index, string text)
 	{
 		Reserve(text.Length);
 		int length = chars[0];
@@ -408,9 +408,9 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>The count of spaces (' ') at the start of the text; an all-space text gives its length.</summary>
-	internal int 숨()
+	internal int CountLeadingSpaces()
 	{
-		int length = 찎();
+		int length = CharCount();
 		int count = 0;
 		while (count < length && chars[count + 1] == ' ')
 		{
@@ -420,9 +420,9 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>The count of spaces (' ') at the end of the text; an all-space text gives its length.</summary>
-	internal int 식()
+	internal int CountTrailingSpaces()
 	{
-		int length = 찎();
+		int length = CharCount();
 		int count = 0;
 		while (count < length && chars[length - count] == ' ')
 		{
@@ -432,7 +432,7 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Removes the character at index.</summary>
-	internal void 쎒(int index)
+	internal void RemoveAt(int index)
 	{
 		int length = chars[0] - 1;
 		chars[0] = (char)length;
@@ -440,10 +440,10 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Whether both hold the same text.</summary>
-	internal bool 뽔(ref EscapedNameBuffer other)
+	internal bool TextEquals(ref EscapedNameBuffer other)
 	{
-		int length = 찎();
-		if (length != other.찎())
+		int length = CharCount();
+		if (length != other.CharCount())
 		{
 			return false;
 		}
@@ -458,13 +458,13 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Appends an integer in decimal digits, with '-' when negative.</summary>
-	internal void 왦(int value)
+	internal void AppendInteger(int value)
 	{
 		식(value.ToString(CultureInfo.InvariantCulture));
 	}
 
 	/// <summary>Appends an integer in upper-case hexadecimal digits, as in a locale id.</summary>
-	internal void 쓼(int value)
+	internal void AppendHex(int value)
 	{
 		식(value.ToString("X", CultureInfo.InvariantCulture));
 	}
@@ -473,7 +473,7 @@ internal partial struct EscapedNameBuffer
 	/// Appends the digits of a whole, non-negative number, rounded to 15 significant digits as
 	/// values are shown: 0 gives "0".
 	/// </summary>
-	internal void 뽔(double value)
+	internal void AppendWholeNumber(double value)
 	{
 		식(new BigDecimal<ulong>(value, true).Round(0).ToString(CultureInfo.InvariantCulture));
 	}
@@ -483,7 +483,7 @@ internal partial struct EscapedNameBuffer
 	/// digits after the decimal point, with no point and no leading zeros: 1234.5678 with 2
 	/// places gives "123457", with -2 places "12"; a result of zero appends nothing.
 	/// </summary>
-	internal void 뽔(BigDecimal<ulong> value, 霌 culture, int places)
+	internal void AppendRoundedDigits(BigDecimal<ulong> value, WorkbookCulture culture, int places)
 	{
 		BigInteger digits = value.Round(places);
 		if (!digits.IsZero)
@@ -502,17 +502,17 @@ internal partial struct EscapedNameBuffer
 
 	internal int Length()
 	{
-		return 찎();
+		return CharCount();
 	}
 
 	internal bool IsEmpty()
 	{
-		return 찎() == 0;
+		return CharCount() == 0;
 	}
 
 	internal void SetLength(int newLength)
 	{
-		윛(newLength);
+		Resize(newLength);
 	}
 
 	internal void Append(char c)
@@ -528,23 +528,23 @@ internal partial struct EscapedNameBuffer
 	/// <summary>Replaces the text with a copy of other's.</summary>
 	internal void Assign(ref EscapedNameBuffer other)
 	{
-		쀉(ref other);
+		SetText(ref other);
 	}
 
 	internal void CopyFrom(EscapedNameBuffer other)
 	{
-		쀉(ref other);
+		SetText(ref other);
 	}
 
 	internal bool ContentEquals(ref EscapedNameBuffer other)
 	{
-		return 뽔(ref other);
+		return TextEquals(ref other);
 	}
 
 	/// <summary>The index of c at or after start, or -1.</summary>
 	internal int IndexOf(char c, int start)
 	{
-		for (int i = start; i < 찎(); i++)
+		for (int i = start; i < CharCount(); i++)
 		{
 			if (chars[i + 1] == c)
 			{
@@ -563,7 +563,7 @@ internal partial struct EscapedNameBuffer
 	/// Decodes the escapes of file text: each "_xHHHH_", with four hexadecimal digits, stands for
 	/// the character of that code.
 	/// </summary>
-	internal static string 쓼(string text)
+	internal static string UnescapeText(string text)
 	{
 		if (text == null || text.IndexOf("_x", StringComparison.Ordinal) < 0)
 		{
@@ -592,15 +592,15 @@ internal partial struct EscapedNameBuffer
 	{
 		// Hashes only the live characters, so two buffers with equal text hash alike whatever
 		// their spare capacity.
-		return 繍.HashChars(chars, 1, 찎());
+		return HashHelper.HashChars(chars, 1, CharCount());
 	}
 
 	public override string ToString()
 	{
-		if (찎() == 0)
+		if (CharCount() == 0)
 		{
 			return string.Empty;
 		}
-		return new string(chars, 1, 찎());
+		return new string(chars, 1, CharCount());
 	}
 }

@@ -6,9 +6,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 
 	private Fill.FillFlags flags;
 
-	private 毫 color;
+	private ColorSpec color;
 
-	private 毫 patternColor;
+	private ColorSpec patternColor;
 
 	private Fill.GradientFill gradient;
 
@@ -17,12 +17,12 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		// Only the flag bits returned by SignificantFlags take part in the hash, so fills that
 		// differ only in which parts were set hash alike unless Explicit is set. This matches
 		// IsEqual.
-		int hash = 繍.뽔((int)kind, (int)this.SignificantFlags(), (int)pattern, color.GetHashCode(), patternColor.GetHashCode());
+		int hash = HashHelper.Combine((int)kind, (int)this.SignificantFlags(), (int)pattern, color.GetHashCode(), patternColor.GetHashCode());
 		// A gradient's geometry and stops are added on top of the pattern hash, so two gradient
 		// fills with different stops hash differently.
 		if (gradient != null)
 		{
-			hash += 繍.뽔(gradient.GetHashCode());
+			hash += HashHelper.Combine(gradient.GetHashCode());
 		}
 		return hash;
 	}
@@ -54,25 +54,25 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 毫 GetColor()
+	internal ColorSpec GetColor()
 	{
 		return color;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetColor(毫 value)
+	internal void SetColor(ColorSpec value)
 	{
 		color = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 毫 GetPatternColor()
+	internal ColorSpec GetPatternColor()
 	{
 		return patternColor;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetPatternColor(毫 value)
+	internal void SetPatternColor(ColorSpec value)
 	{
 		patternColor = value;
 	}
@@ -196,8 +196,8 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		}
 		坪 target = base.GetWorkbook();
 		坪 origin = ((SharedItem<Fill, Fill.FillCollection>)source).GetWorkbook();
-		color = 毫.뽔(source.color, target, origin);
-		patternColor = 毫.뽔(source.patternColor, target, origin);
+		color = ColorSpec.ConvertToWorkbook(source.color, target, origin);
+		patternColor = ColorSpec.ConvertToWorkbook(source.patternColor, target, origin);
 		flags = source.flags;
 		// Raised last, after every field is copied, so listeners see the complete copy.
 		base.MarkModified();
@@ -213,7 +213,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 	{
 		// Compares only the significant flags, so set-tracking bits matter only for Explicit
 		// fills.
-		if (kind == other.kind && pattern == other.pattern && 毫.쀉(color, other.color) && 毫.쀉(patternColor, other.patternColor) && this.SignificantFlags() == other.SignificantFlags())
+		if (kind == other.kind && pattern == other.pattern && ColorSpec.AreEqual(color, other.color) && ColorSpec.AreEqual(patternColor, other.patternColor) && this.SignificantFlags() == other.SignificantFlags())
 		{
 			// Gradient stops and geometry are checked only when this fill has a gradient.
 			if (gradient != null)
@@ -408,7 +408,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 					{
 						writer.WriteColorElement("fgColor", color, false);
 					}
-					if ((differential || !patternColor.쓼()) && (include & Fill.FillFlags.PatternColor) != 0)
+					if ((differential || !patternColor.IsEmpty()) && (include & Fill.FillFlags.PatternColor) != 0)
 					{
 						writer.WriteColorElement("bgColor", patternColor, true);
 					}
@@ -417,12 +417,12 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 				{
 					// In the non-differential case an empty pattern color, or one at index 65, is
 					// left out. Differential output always writes it.
-					if ((differential || (!patternColor.쓼() && (patternColor.쑇() != 毫.ColorKind.쀉 || (int)patternColor.쎒() != 65))) && (include & Fill.FillFlags.PatternColor) != 0)
+					if ((differential || (!patternColor.IsEmpty() && (patternColor.GetKind() != ColorSpec.ColorKind.Indexed || (int)patternColor.GetStoredIndex() != 65))) && (include & Fill.FillFlags.PatternColor) != 0)
 					{
 						writer.WriteColorElement("fgColor", patternColor, !differential);
 					}
 					// The same rule applies to the color, except the index that is left out is 64.
-					if ((differential || (!color.쓼() && (color.쑇() != 毫.ColorKind.쀉 || (int)color.쎒() != 64))) && (include & Fill.FillFlags.Color) != 0)
+					if ((differential || (!color.IsEmpty() && (color.GetKind() != ColorSpec.ColorKind.Indexed || (int)color.GetStoredIndex() != 64))) && (include & Fill.FillFlags.Color) != 0)
 					{
 						writer.WriteColorElement("bgColor", color, !differential);
 					}
@@ -445,7 +445,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 	internal void Clear()
 	{
 		this.SetPatternCore(SpreadsheetGear.Pattern.None, false);
-		color = (patternColor = 毫.eeg);
+		color = (patternColor = ColorSpec.eeg);
 		base.MarkModified();
 	}
 
@@ -455,8 +455,8 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 	internal void InitializeGradient()
 	{
 		this.SetPatternCore(SpreadsheetGear.Pattern.LinearGradient, false);
-		color = 毫.삾(64);
-		patternColor = 毫.삾(65);
+		color = ColorSpec.FromPaletteIndex(64);
+		patternColor = ColorSpec.FromPaletteIndex(65);
 		flags |= Fill.FillFlags.Pattern;
 	}
 
@@ -479,14 +479,14 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		this.SetPattern(value);
 		if (value == SpreadsheetGear.Pattern.None)
 		{
-			this.SetColor(毫.eeg);
-			this.SetPatternColor(毫.eeg);
+			this.SetColor(ColorSpec.eeg);
+			this.SetPatternColor(ColorSpec.eeg);
 			return;
 		}
 		if (value == SpreadsheetGear.Pattern.LinearGradient || value == SpreadsheetGear.Pattern.RectangularGradient)
 		{
-			this.SetColor(毫.삾(64));
-			this.SetPatternColor(毫.삾(65));
+			this.SetColor(ColorSpec.FromPaletteIndex(64));
+			this.SetPatternColor(ColorSpec.FromPaletteIndex(65));
 			return;
 		}
 		int colorIndex;
@@ -503,17 +503,17 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			patternColorIndex = 65;
 		}
 		// The index is written only when it differs, so a matching color value is kept as it is.
-		if (!毫.쀉(this.GetColor(), 毫.삾(colorIndex)))
+		if (!ColorSpec.AreEqual(this.GetColor(), ColorSpec.FromPaletteIndex(colorIndex)))
 		{
-			this.SetColor(毫.삾(colorIndex));
+			this.SetColor(ColorSpec.FromPaletteIndex(colorIndex));
 		}
-		if (!毫.쀉(this.GetPatternColor(), 毫.삾(patternColorIndex)))
+		if (!ColorSpec.AreEqual(this.GetPatternColor(), ColorSpec.FromPaletteIndex(patternColorIndex)))
 		{
-			this.SetPatternColor(毫.삾(patternColorIndex));
+			this.SetPatternColor(ColorSpec.FromPaletteIndex(patternColorIndex));
 		}
 	}
 
-	internal void ApplyColor(毫 value)
+	internal void ApplyColor(ColorSpec value)
 	{
 		this.ApplyColor(value, false);
 	}
@@ -522,9 +522,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 	/// A non-empty color on a fill with no pattern or a gradient first turns it Solid. An empty
 	/// color turns the fill back to None.
 	/// </summary>
-	internal void ApplyColor(毫 value, bool differential)
+	internal void ApplyColor(ColorSpec value, bool differential)
 	{
-		if (!value.쓼())
+		if (!value.IsEmpty())
 		{
 			switch (this.GetPattern())
 			{
@@ -534,9 +534,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 				this.ApplyPattern(SpreadsheetGear.Pattern.Solid, differential);
 				// An automatic color is replaced by index 65 only when the pattern was just
 				// switched to Solid.
-				if (value.윛())
+				if (value.IsAutomatic())
 				{
-					value = 毫.삾(65);
+					value = ColorSpec.FromPaletteIndex(65);
 				}
 				break;
 			}
@@ -548,7 +548,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		}
 	}
 
-	internal void ApplyPatternColor(毫 value)
+	internal void ApplyPatternColor(ColorSpec value)
 	{
 		this.ApplyPatternColor(value, false);
 	}
@@ -556,9 +556,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 	/// <summary>
 	/// Same rules as ApplyColor, but an automatic value is stored as given.
 	/// </summary>
-	internal void ApplyPatternColor(毫 value, bool differential)
+	internal void ApplyPatternColor(ColorSpec value, bool differential)
 	{
-		if (!value.쓼())
+		if (!value.IsEmpty())
 		{
 			switch (this.GetPattern())
 			{
@@ -724,7 +724,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		/// The pattern is set with default stops. The colors are assigned directly with no
 		/// remapping, and the fill is interned so equal fills share one instance.
 		/// </summary>
-		internal Fill Create(SpreadsheetGear.Pattern pattern, 毫 color, 毫 patternColor)
+		internal Fill Create(SpreadsheetGear.Pattern pattern, ColorSpec color, ColorSpec patternColor)
 		{
 			Fill fill = this.TakeSpare();
 			fill.SetPatternCore(pattern, true);
@@ -790,7 +790,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			}
 		}
 	}
-	internal class GradientFill : 咖<Fill.GradientFill.GradientStop>, System.Collections.Generic.IComparer<Fill.GradientFill.GradientStop>
+	internal class GradientFill : FastList<Fill.GradientFill.GradientStop>, System.Collections.Generic.IComparer<Fill.GradientFill.GradientStop>
 	{
 		private readonly Fill fill;
 
@@ -807,7 +807,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int StopCount()
 		{
-			return base.쓼();
+			return base.GetCount();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -964,19 +964,19 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 
 		private int AddStop(SpreadsheetGear.Themes.ColorSchemeIndex themeIndex, double position)
 		{
-			int count = base.쓼();
+			int count = base.GetCount();
 			// A sort is needed only when the new stop comes before the current last one. A stop at
 			// a position equal to the last one is appended without sorting. For example, with
 			// stops at 0 and 1, adding 0.5 sorts the list and returns 1.
-			bool needsSort = count > 0 && base.셳(count - 1).GetPosition() > position;
-			Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop(毫.뽔(themeIndex, 0), position);
-			this.식(stop);
+			bool needsSort = count > 0 && base.GetItem(count - 1).GetPosition() > position;
+			Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop(ColorSpec.FromTheme(themeIndex, 0), position);
+			this.Add(stop);
 			if (needsSort)
 			{
-				base.뽔(this);
+				base.Sort(this);
 				return this.FindStop(stop);
 			}
-			return base.쓼() - 1;
+			return base.GetCount() - 1;
 		}
 
 		/// <summary>
@@ -990,25 +990,25 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 
 		internal void ClearStops()
 		{
-			base.식();
+			base.RemoveAll();
 		}
 
 		internal void NormalizeStopColor(int index)
 		{
-			base.셳(index).NormalizeColor(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
+			base.GetItem(index).NormalizeColor(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
 		}
 
 		internal void NormalizeStopColors()
 		{
-			for (int i = 0; i < base.쓼(); i++)
+			for (int i = 0; i < base.GetCount(); i++)
 			{
-				base.셳(i).NormalizeColor(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
+				base.GetItem(i).NormalizeColor(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
 			}
 		}
 
 		internal void RemoveStop(int index)
 		{
-			base.삾(index);
+			base.RemoveAt(index);
 		}
 
 		/// <summary>
@@ -1016,9 +1016,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		/// </summary>
 		internal int FindStop(Fill.GradientFill.GradientStop stop)
 		{
-			for (int i = 0; i < base.쓼(); i++)
+			for (int i = 0; i < base.GetCount(); i++)
 			{
-				if (base.셳(i) == stop)
+				if (base.GetItem(i) == stop)
 				{
 					return i;
 				}
@@ -1026,9 +1026,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			return -1;
 		}
 
-		internal 毫 GetStopColor(int index)
+		internal ColorSpec GetStopColor(int index)
 		{
-			return base.셳(index).GetColor();
+			return base.GetItem(index).GetColor();
 		}
 
 		internal ThemeColor GetStopDrawingColor(int index)
@@ -1038,12 +1038,12 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 
 		internal SpreadsheetGear.Color GetStopRgb(int index)
 		{
-			return this.GetStopColor(index).숨(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook(), false);
+			return this.GetStopColor(index).GetDisplayColor(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook(), false);
 		}
 
 		internal double GetStopPosition(int index)
 		{
-			return base.셳(index).GetPosition();
+			return base.GetItem(index).GetPosition();
 		}
 
 		internal void GetStops(System.Collections.Generic.List<ShapeFill.GradientStop> stops)
@@ -1066,21 +1066,21 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		internal void SetStops(System.Collections.Generic.List<ShapeFill.GradientStop> stops)
 		{
 			int count = stops.Count;
-			base.식();
+			base.RemoveAll();
 			for (int i = 0; i < count; i++)
 			{
 				ShapeFill.GradientStop source = stops[i];
-				毫 stopColor = source.GetColor().ToColorRef(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
+				ColorSpec stopColor = source.GetColor().ToColorRef(((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook());
 				float position = source.GetPosition();
 				Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop(stopColor, position);
-				this.식(stop);
+				this.Add(stop);
 			}
-			base.뽔(this);
+			base.Sort(this);
 		}
 
-		internal void SetStopColor(int index, 毫 value)
+		internal void SetStopColor(int index, ColorSpec value)
 		{
-			base.셳(index).SetColor(value);
+			base.GetItem(index).SetColor(value);
 		}
 
 		/// <summary>
@@ -1088,9 +1088,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		/// </summary>
 		internal int SetStopPosition(int index, double position)
 		{
-			Fill.GradientFill.GradientStop stop = base.셳(index);
+			Fill.GradientFill.GradientStop stop = base.GetItem(index);
 			stop.SetPosition(position);
-			base.뽔(this);
+			base.Sort(this);
 			return this.FindStop(stop);
 		}
 
@@ -1100,10 +1100,10 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		/// </summary>
 		public override int GetHashCode()
 		{
-			int hash = 繍.뽔(ref degree) + 繍.뽔(ref left) + 繍.뽔(ref right) + 繍.뽔(ref top) + 繍.뽔(ref bottom);
-			for (int i = 0; i < base.쓼(); i++)
+			int hash = HashHelper.Combine(ref degree) + HashHelper.Combine(ref left) + HashHelper.Combine(ref right) + HashHelper.Combine(ref top) + HashHelper.Combine(ref bottom);
+			for (int i = 0; i < base.GetCount(); i++)
 			{
-				hash += base.셳(i).GetHashCode();
+				hash += base.GetItem(i).GetHashCode();
 			}
 			return hash;
 		}
@@ -1115,13 +1115,13 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			left = source.left;
 			right = source.right;
 			top = source.top;
-			int count = ((咖<Fill.GradientFill.GradientStop>)source).쓼();
-			base.뽔((long)count);
+			int count = ((FastList<Fill.GradientFill.GradientStop>)source).GetCount();
+			base.ClearAndReserve((long)count);
 			for (int i = 0; i < count; i++)
 			{
 				Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop();
-				stop.CopyFrom(((咖<Fill.GradientFill.GradientStop>)source).셳(i));
-				this.식(stop);
+				stop.CopyFrom(((FastList<Fill.GradientFill.GradientStop>)source).GetItem(i));
+				this.Add(stop);
 			}
 		}
 
@@ -1129,12 +1129,12 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		{
 			if (degree == other.degree && bottom == other.bottom && left == other.left && right == other.right && top == other.top)
 			{
-				int count = base.쓼();
-				if (count == ((咖<Fill.GradientFill.GradientStop>)other).쓼())
+				int count = base.GetCount();
+				if (count == ((FastList<Fill.GradientFill.GradientStop>)other).GetCount())
 				{
 					for (int i = 0; i < count; i++)
 					{
-						if (!((咖<Fill.GradientFill.GradientStop>)other).셳(i).IsEqual(base.셳(i)))
+						if (!((FastList<Fill.GradientFill.GradientStop>)other).GetItem(i).IsEqual(base.GetItem(i)))
 						{
 							return false;
 						}
@@ -1167,14 +1167,14 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 				}
 				break;
 			}
-			int count = base.쓼();
-			if (count != ((咖<Fill.GradientFill.GradientStop>)other).쓼())
+			int count = base.GetCount();
+			if (count != ((FastList<Fill.GradientFill.GradientStop>)other).GetCount())
 			{
 				return false;
 			}
 			for (int i = 0; i < count; i++)
 			{
-				if (!base.셳(i).IsEquivalent(((咖<Fill.GradientFill.GradientStop>)other).셳(i), ((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook()))
+				if (!base.GetItem(i).IsEquivalent(((FastList<Fill.GradientFill.GradientStop>)other).GetItem(i), ((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook()))
 				{
 					return false;
 				}
@@ -1188,7 +1188,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		/// </summary>
 		internal int GetNearestColorIndex()
 		{
-			if (base.쓼() > 0)
+			if (base.GetCount() > 0)
 			{
 				SpreadsheetGear.Color first = this.GetStopRgb(0);
 				return ((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook().뽔(first);
@@ -1224,7 +1224,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			{
 				Fill.GradientFill.GradientStop stop = new Fill.GradientFill.GradientStop();
 				stop.ReadBinary(record);
-				this.식(stop);
+				this.Add(stop);
 			}
 		}
 
@@ -1245,7 +1245,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			record.WriteInt32(count);
 			for (int i = 0; i < count; i++)
 			{
-				base.셳(i).WriteBinary(record);
+				base.GetItem(i).WriteBinary(record);
 			}
 		}
 
@@ -1290,9 +1290,9 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			{
 				writer.WriteNumberAttribute("degree", degree);
 			}
-			for (int i = 0; i < base.쓼(); i++)
+			for (int i = 0; i < base.GetCount(); i++)
 			{
-				base.셳(i).Write(writer);
+				base.GetItem(i).Write(writer);
 			}
 			writer.WriteEndElement();
 		}
@@ -1334,13 +1334,13 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		}
 		internal class GradientStop
 		{
-			private 毫 color;
+			private ColorSpec color;
 
 			private double position;
 
 			internal void NormalizeColor(坪 context)
 			{
-				毫.Normalize(context, false, ref color);
+				ColorSpec.Normalize(context, false, ref color);
 			}
 
 			internal void CopyFrom(Fill.GradientFill.GradientStop source)
@@ -1351,7 +1351,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 
 			internal bool IsEqual(Fill.GradientFill.GradientStop other)
 			{
-				if (毫.쀉(color, other.color))
+				if (ColorSpec.AreEqual(color, other.color))
 				{
 					return position == other.position;
 				}
@@ -1362,24 +1362,24 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			{
 				if (position == other.position)
 				{
-					return color.숨(context, false) == other.color.숨(context, false);
+					return color.GetDisplayColor(context, false) == other.color.GetDisplayColor(context, false);
 				}
 				return false;
 			}
 
 			public override int GetHashCode()
 			{
-				return 繍.뽔(color.GetHashCode(), ref position);
+				return HashHelper.Combine(color.GetHashCode(), ref position);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal 毫 GetColor()
+			internal ColorSpec GetColor()
 			{
 				return color;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void SetColor(毫 value)
+			internal void SetColor(ColorSpec value)
 			{
 				color = value;
 			}
@@ -1399,22 +1399,22 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			internal void ReadBinary(BiffRecordStream record)
 			{
 				// Only the low byte of the stored kind is used.
-				毫.ColorKind colorKind = (毫.ColorKind)(byte)((BiffStreamBase)record).ReadUInt16();
+				ColorSpec.ColorKind colorKind = (ColorSpec.ColorKind)(byte)((BiffStreamBase)record).ReadUInt16();
 				int value = ((BiffStreamBase)record).ReadInt32();
 				((BiffStreamBase)record).ReadDouble(ref position);
 				double tint = 0.0;
 				((BiffStreamBase)record).ReadDouble(ref tint);
-				if (colorKind == 毫.ColorKind.삾)
+				if (colorKind == ColorSpec.ColorKind.Rgb)
 				{
 					// The RGB value is packed with red in the low byte. For example, 0x00332211
 					// gives red 0x11, green 0x22 and blue 0x33.
-					color = 毫.뽔(value & 0xFF, (value >> 8) & 0xFF, (value >> 16) & 0xFF);
+					color = ColorSpec.FromRgb(value & 0xFF, (value >> 8) & 0xFF, (value >> 16) & 0xFF);
 				}
 				else
 				{
 					// For kinds other than RGB or theme, the rest of the record is skipped and the
 					// stop keeps its default color. ReadBinary still adds the stop.
-					if (colorKind != 毫.ColorKind.셳)
+					if (colorKind != ColorSpec.ColorKind.Theme)
 					{
 						record.Skip(record.Remaining);
 						return;
@@ -1423,29 +1423,29 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 					// Theme indexes go through ColorSchemeMapper both when reading and when
 					// writing.
 					ColorSchemeMapper.SwapLightDark(ref themeIndex);
-					color = 毫.뽔(themeIndex, (int)毫.뽔(tint));
+					color = ColorSpec.FromTheme(themeIndex, (int)ColorSpec.ScaleTint(tint));
 				}
 			}
 
 			internal void WriteBinary(BiffRecordStream record)
 			{
-				((BiffStreamBase)record).WriteUInt16((int)color.쑇());
+				((BiffStreamBase)record).WriteUInt16((int)color.GetKind());
 				int value;
 				// Every kind other than RGB is written as a theme index.
-				if (color.쑇() == 毫.ColorKind.삾)
+				if (color.GetKind() == ColorSpec.ColorKind.Rgb)
 				{
-					SpreadsheetGear.Color rgb = color.셳();
+					SpreadsheetGear.Color rgb = color.GetColor();
 					value = (rgb.R | ((int)rgb.G << 8) | ((int)rgb.B << 16));
 				}
 				else
 				{
-					SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = color.식();
+					SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = color.GetSchemeIndex();
 					ColorSchemeMapper.SwapLightDark(ref themeIndex);
 					value = (int)themeIndex;
 				}
 				record.WriteInt32(value);
 				((BiffStreamBase)record).WriteDouble(position);
-				((BiffStreamBase)record).WriteDouble(color.짯());
+				((BiffStreamBase)record).WriteDouble(color.GetTint());
 			}
 
 			internal void Read(StyleElementReader reader)
@@ -1468,7 +1468,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			{
 			}
 
-			internal GradientStop(毫 stopColor, double stopPosition)
+			internal GradientStop(ColorSpec stopColor, double stopPosition)
 			{
 				color = stopColor;
 				position = stopPosition;
@@ -1542,7 +1542,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 				{
 					Fill.GradientFill.GradientStop value = new Fill.GradientFill.GradientStop();
 					value.Read(reader);
-					gradient.식(value);
+					gradient.Add(value);
 				}
 				else
 				{
@@ -1579,8 +1579,8 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 				// fgColor and 64 for bgColor, matching the swapped assignment below.
 				if (fill.PatternValue() == SpreadsheetGear.Pattern.None)
 				{
-					colors.foreground = 毫.eeg;
-					colors.background = 毫.eeg;
+					colors.foreground = ColorSpec.eeg;
+					colors.background = ColorSpec.eeg;
 				}
 				else
 				{
@@ -1596,8 +1596,8 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 						foregroundIndex = 64;
 						backgroundIndex = 65;
 					}
-					colors.foreground = 毫.삾(foregroundIndex);
-					colors.background = 毫.삾(backgroundIndex);
+					colors.foreground = ColorSpec.FromPaletteIndex(foregroundIndex);
+					colors.background = ColorSpec.FromPaletteIndex(backgroundIndex);
 				}
 				colors.foregroundSet = false;
 				colors.backgroundSet = false;
@@ -1663,11 +1663,11 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 	}
 	private sealed class PatternColorReader
 	{
-		public 毫 foreground;
+		public ColorSpec foreground;
 
 		public bool foregroundSet;
 
-		public 毫 background;
+		public ColorSpec background;
 
 		public bool backgroundSet;
 

@@ -39,7 +39,7 @@ public override int GetHashCode(
 )
 {
 // Colors are hashed by ARGB to match IsEqual, which compares the same way.
-int hash = 繍.뽔
+int hash = HashHelper.Combine
 (
 (
 int
@@ -61,7 +61,7 @@ if
 (
 fillGradient!=null
 )
-hash +=繍.뽔
+hash +=HashHelper.Combine
 (
 fillGradient.
 GetHashCode

@@ -30,7 +30,7 @@ partial class Worksheet
                 {
                     if (criteria == null) criteria = "";
                     var workbookSet = worksheet.ckb;
-                    workbookSet.formulaBuffer.숨(criteria);
+                    workbookSet.formulaBuffer.SetText(criteria);
                     TextCursor cursor = new TextCursor(workbookSet.GetLocale(), workbookSet.formulaBuffer);
                     criterionOperator = CriteriaBase.ReadComparison(ref cursor);
                     // The third argument is true only for equality, which lets the parser read the
@@ -87,10 +87,10 @@ partial class Worksheet
                         // A single space stored as the value means blank, but only for equal and
                         // not-equal. For example, "<> " becomes "<> blank", while "> " stays a
                         // comparison with a space.
-                        if (valueSet.dnp.찎() == 1 && valueSet.dnp.짯(0) == ' ')
+                        if (valueSet.dnp.CharCount() == 1 && valueSet.dnp.GetChar(0) == ' ')
                         {
                             if (criterionOperator == CriteriaSide.Equal || criterionOperator == CriteriaSide.NotEqual)
-                                valueSet.dnp.쭙(); // space represents blank
+                                valueSet.dnp.Clear(); // space represents blank
                         }
                     }
                     ((XmlPartReader)reader).ReadEmptyContent();
@@ -143,7 +143,7 @@ partial class Worksheet
                 {
                     var workbookSet = worksheet.GetWorkbookSet();
 
-                    霌 comparer = workbookSet.GetLocale();
+                    WorkbookCulture comparer = workbookSet.GetLocale();
                     bool hasWildcards = false;
                     bool isBlankCriterion = false;
                     if (valueSet.IsTextValue())
@@ -151,7 +151,7 @@ partial class Worksheet
                         if (valueSet.dnp.IsEmpty())
                             isBlankCriterion = true;
                         else
-                            hasWildcards = comparer.삾(ref valueSet.dnp);
+                            hasWildcards = comparer.HasWildcard(ref valueSet.dnp);
                     }
 
                     if (criterionOperator == CriteriaSide.Equal && !hasWildcards)
@@ -160,11 +160,11 @@ partial class Worksheet
                     // characters are left after the leading ones, so an all-space string is not
                     // counted twice. For example, "  ab " with leading 2 and trailing 1 keeps the
                     // 2 characters "ab".
-                    int leading = text.숨();
-                    int trailing = leading < text.찎() ? text.식() : 0;
+                    int leading = text.CountLeadingSpaces();
+                    int trailing = leading < text.CharCount() ? text.CountTrailingSpaces() : 0;
                     if (leading + trailing != 0)
                     {
-                        workbookSet.formulaBuffer.쀉(ref text, leading, text.찎() - (trailing + leading));
+                        workbookSet.formulaBuffer.SetText(ref text, leading, text.CharCount() - (trailing + leading));
                         // After this, text refers to the shared formula buffer, so nothing that
                         // reuses that buffer may run before text is last read.
                         text = workbookSet.formulaBuffer;
@@ -173,15 +173,15 @@ partial class Worksheet
                     if (isBlankCriterion)
                         return criterionOperator == (isBlank ? CriteriaSide.Equal : CriteriaSide.NotEqual);
                     if (criterionOperator == CriteriaSide.Equal && !(hasWildcards || isBlank))
-                        return comparer.쀉(ref valueSet.dnp, ref text);
+                        return comparer.EqualsIgnoreCase(ref valueSet.dnp, ref text);
                     // A non-text value can never equal text, so only not-equal succeeds.
                     if (!valueSet.IsTextValue())
                         return criterionOperator == CriteriaSide.NotEqual;
 
                     if (hasWildcards)
-                        return MatchesComparison(comparer.뽔(ref valueSet.dnp, ref text, default(霌.ArgFlags)) ? 0 : 1);
+                        return MatchesComparison(comparer.MatchesCriterion(ref valueSet.dnp, ref text, default(WorkbookCulture.ArgFlags)) ? 0 : 1);
 
-                    return MatchesComparison(comparer.삾(ref text, ref valueSet.dnp));
+                    return MatchesComparison(comparer.CompareIgnoreCase(ref text, ref valueSet.dnp));
                 }
 
                 /// <summary>
@@ -222,14 +222,14 @@ partial class Worksheet
                 private bool MatchesDisplayText(Worksheet worksheet, int row, int column)
                 {
                     worksheet.TryGetDisplayText(row, column, out var text);
-                    int trailing = text.식();
+                    int trailing = text.CountTrailingSpaces();
                     if (trailing != 0)
-                        text.윛(text.찎() - trailing);
-                    int leading = text.숨();
+                        text.Resize(text.CharCount() - trailing);
+                    int leading = text.CountLeadingSpaces();
                     if (leading != 0)
-                        text.쀉(ref text, leading, text.찎() - leading);
+                        text.SetText(ref text, leading, text.CharCount() - leading);
 
-                    return worksheet.cjn().쀉(ref valueSet.dnp, ref text);
+                    return worksheet.cjn().EqualsIgnoreCase(ref valueSet.dnp, ref text);
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
@@ -248,9 +248,9 @@ partial class Worksheet
                     if (criterionOperator != CriteriaSide.Equal)
                         writer.WriteAttribute("operator", FormatOperator(criterionOperator));
                     var workbookSet = writer.GetPackageWriter().WorkbookSet;
-                    workbookSet.formulaBuffer.쭙();
+                    workbookSet.formulaBuffer.Clear();
                     valueSet.FormatTo(writer.GetSettings(), ref workbookSet.formulaBuffer, false);
-                    if (workbookSet.formulaBuffer.찎() == 0)
+                    if (workbookSet.formulaBuffer.CharCount() == 0)
                     {
                         if (criterionOperator == CriteriaSide.Equal || criterionOperator == CriteriaSide.NotEqual)
                             workbookSet.formulaBuffer.삾(' ');
@@ -276,7 +276,7 @@ partial class Worksheet
                         default: prefix = "<>"; break;
                     }
                     valueSet.ToText(ref workbookSet.calcEngine.GetFrame().state, ref workbookSet.formulaBuffer);
-                    workbookSet.formulaBuffer.뽔(0, prefix);
+                    workbookSet.formulaBuffer.Insert(0, prefix);
                     return workbookSet.formulaBuffer.ToString();
                 }
 

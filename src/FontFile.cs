@@ -3,7 +3,7 @@
 /// </summary>
 class FontFile
 {
-	internal 霌 charSet;
+	internal WorkbookCulture charSet;
 
 	internal string baseName;
 
@@ -13,7 +13,7 @@ class FontFile
 	{
 		// The hash is case-sensitive on the name. Names that charSet treats as equal but that
 		// differ in case can hash differently.
-		return 繍.뽔(baseName.GetHashCode(), (int)style);
+		return HashHelper.Combine(baseName.GetHashCode(), (int)style);
 	}
 
 	public override bool Equals(object obj)
@@ -22,7 +22,7 @@ class FontFile
 		return other != null && charSet.NamesEqual(other.baseName, baseName) && other.style == style;
 	}
 
-	internal void Set(霌 charSet, string baseName, FontStyleFlags style)
+	internal void Set(WorkbookCulture charSet, string baseName, FontStyleFlags style)
 	{
 		this.charSet = charSet;
 		this.baseName = baseName;

@@ -201,14 +201,14 @@ class FontInfo
 		return false;
 	}
 
-	protected void EnumerateGlyphs(快 run, ref TextBlock.TextSegment segment, Action<int, ushort, double> callback)
+	protected void EnumerateGlyphs(IGlyphStore run, ref TextBlock.TextSegment segment, Action<int, ushort, double> callback)
 	{
 		int start = segment.StartIndex;
 		int glyphCount = segment.Count;
 		int length = segment.DisplayCount;
 		for (int i = 0; i < glyphCount; i++)
 		{
-			run.줺(i + start, out ushort glyphId, out double advance);
+			run.GetGlyph(i + start, out ushort glyphId, out double advance);
 			callback(i, glyphId, advance);
 		}
 		// Positions beyond the glyph count are filled with dots at the dot's width.
@@ -222,7 +222,7 @@ class FontInfo
 		}
 	}
 
-	internal virtual void Draw(RenderContext context, 快 run, ref TextBlock.TextSegment segment, double x, double y, double angle)
+	internal virtual void Draw(RenderContext context, IGlyphStore run, ref TextBlock.TextSegment segment, double x, double y, double angle)
 	{
 	}
 

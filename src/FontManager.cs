@@ -87,12 +87,12 @@ class FontManager
 		glyph.CodePoint = code;
 		glyph.SetInitialized(true);
 		if (code > 65535)
-			glyph.SetCategory(霌.GetCodePointCategory(code));
+			glyph.SetCategory(WorkbookCulture.GetCodePointCategory(code));
 		else
 		{
 			char ch = (char)code;
 			glyph.SetWhitespace(char.IsWhiteSpace(ch));
-			glyph.SetCategory(霌.GetCharCategory(ch));
+			glyph.SetCategory(WorkbookCulture.GetCharCategory(ch));
 		}
 
 		// Codes present in the width table count as mapped and take their table width.
@@ -318,7 +318,7 @@ class FontManager
 		// The metrics stream is compressed XML. Widths are read in the font's own units, relative
 		// to the em size.
 		using (Stream uncompressedBaseStream = DeflateInputStream.wrap(stream, false, -1L, -1L))
-		using (XmlPartReader xmlReader = new XmlPartReader(uncompressedBaseStream, new XmlReaderSettings(), 霌.屝))
+		using (XmlPartReader xmlReader = new XmlPartReader(uncompressedBaseStream, new XmlReaderSettings(), WorkbookCulture.Invariant))
 		{
 			xmlReader.ReopenStream();
 			string elementName = null;
@@ -535,7 +535,7 @@ class FontManager
 					fontFileGeneric.baseName = "GenericGlyphMap";
 					using (Stream stream = FontManager.GetStream(fontFileGeneric))
 					using (Stream uncompressedBaseStream = DeflateInputStream.wrap(stream, false, -1L, -1L))
-					using (XmlPartReader xmlReader = new XmlPartReader(uncompressedBaseStream, new XmlReaderSettings(), 霌.屝))
+					using (XmlPartReader xmlReader = new XmlPartReader(uncompressedBaseStream, new XmlReaderSettings(), WorkbookCulture.Invariant))
 					{
 						xmlReader.ReopenStream();
 						if (xmlReader.GetReader().ReadToFollowing("map"))

@@ -7,7 +7,7 @@
 /// </summary>
 internal class FontProperties
 {
-	internal 霌 fontNameComparer;
+	internal WorkbookCulture fontNameComparer;
 
 	internal string name;
 
@@ -22,7 +22,7 @@ internal class FontProperties
 	public override int GetHashCode()
 	{
 		// The sizes are cut to whole numbers for hashing only; Equals still tells them apart.
-		return 繍.뽔(name.GetHashCode(), (int)appearance, (int)style, (int)deviceSize, (int)size);
+		return HashHelper.Combine(name.GetHashCode(), (int)appearance, (int)style, (int)deviceSize, (int)size);
 	}
 
 	public override bool Equals(object obj)
@@ -34,7 +34,7 @@ internal class FontProperties
 	/// <summary>
 	/// The appearance is not set here; the constructors set it.
 	/// </summary>
-	internal void Set(霌 comparer, string name, FontStyleFlags style, double size, double deviceSize)
+	internal void Set(WorkbookCulture comparer, string name, FontStyleFlags style, double size, double deviceSize)
 	{
 		fontNameComparer = comparer;
 		this.name = name;

@@ -4,15 +4,15 @@ using System.Xml;
 
 internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseEquatable<FontRecord> {
     private static Dictionary<string, FontMetrics> fontMetrics;
-    internal static 毫 DefaultTextColor;
-    internal static 毫 DefaultIndexedColor;
+    internal static ColorSpec DefaultTextColor;
+    internal static ColorSpec DefaultIndexedColor;
     private FontFlags flags;
     private byte charset;
     private 쑌 extraData;
     private byte family;
     private ushort size;
     private string name;
-    private 毫 color;
+    private ColorSpec color;
     private byte underline;
     private byte themeFont;
     /// <summary>
@@ -20,7 +20,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
     /// still hash the same, since every hashed field is also compared.
     /// </summary>
     public override int GetHashCode() {
-        return 繍.뽔((int)this.GetComparableFlags(), this.color.GetHashCode(), 繍.뽔(this.name), this.size);
+        return HashHelper.Combine((int)this.GetComparableFlags(), this.color.GetHashCode(), HashHelper.HashIgnoreCase(this.name), this.size);
     }
     /// <summary>
     /// For a normal record only the core style bits take part in hashing and equality; a
@@ -80,14 +80,14 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
     internal void SetOutline(bool value) {
         this.SetOutlineBit(value);
     }
-    internal 毫 GetColor() {
+    internal ColorSpec GetColor() {
         return this.color;
     }
-    internal void SetColor(毫 value) {
+    internal void SetColor(ColorSpec value) {
         this.color = value;
     }
     private int GetColorIndex() {
-        return this.color.뽔(base.GetWorkbook(), true);
+        return this.color.GetFilePaletteIndex(base.GetWorkbook(), true);
     }
     internal bool IsShadow() {
         return this.GetShadowBit();
@@ -178,7 +178,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
     internal override void CopyFrom(FontRecord other) {
         this.size = other.size;
         this.flags = other.flags;
-        this.color = 毫.뽔(other.color, base.GetWorkbook(), other.GetWorkbook());
+        this.color = ColorSpec.ConvertToWorkbook(other.color, base.GetWorkbook(), other.GetWorkbook());
         this.SetUnderlineValue(other.GetUnderlineValue());
         this.SetThemeFontValue(other.GetThemeFontValue());
         this.family = other.family;
@@ -187,19 +187,19 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
         base.MarkModified();
     }
     internal bool IsEquivalent(FontRecord other) {
-        return other.size == this.size && other.GetComparableFlags() == this.GetComparableFlags() && 毫.쀉(other.color, this.color) && other.GetUnderlineValue() == this.GetUnderlineValue() && other.GetThemeFontValue() == this.GetThemeFontValue() && base.GetCulture().NamesEqual(other.name, this.name);
+        return other.size == this.size && other.GetComparableFlags() == this.GetComparableFlags() && ColorSpec.AreEqual(other.color, this.color) && other.GetUnderlineValue() == this.GetUnderlineValue() && other.GetThemeFontValue() == this.GetThemeFontValue() && base.GetCulture().NamesEqual(other.name, this.name);
     }
     bool IBaseEquatable<FontRecord>.BaseEquals(FontRecord other) {
         return this.IsEquivalent(other);
     }
     static FontRecord() {
         fontMetrics = new Dictionary<string, FontMetrics>();
-        DefaultTextColor = 毫.뽔(SpreadsheetGear.Themes.ColorSchemeIndex.Text1, 0);
-        DefaultIndexedColor = 毫.삾(81);
+        DefaultTextColor = ColorSpec.FromTheme(SpreadsheetGear.Themes.ColorSchemeIndex.Text1, 0);
+        DefaultIndexedColor = ColorSpec.FromPaletteIndex(81);
         fontMetrics.Add("CALIBRI", new FontMetrics(2, 0));
         fontMetrics.Add("CAMBRIA", new FontMetrics(2, 0));
     }
-    internal void Initialize(int size, FontFlags flags, 毫 color, SpreadsheetGear.UnderlineStyle underline, SpreadsheetGear.Themes.ThemeFont themeFont, byte family, byte charset, string name) {
+    internal void Initialize(int size, FontFlags flags, ColorSpec color, SpreadsheetGear.UnderlineStyle underline, SpreadsheetGear.Themes.ThemeFont themeFont, byte family, byte charset, string name) {
         this.size = (ushort)size;
         // Differential survives from the current flags and is never taken from the argument, so
         // re-initializing cannot turn a differential record into a normal one or the reverse.
@@ -273,7 +273,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
     /// </summary>
     internal void ReadXml(StyleElementReader reader, bool isRun) {
         꼖 settings = base.GetWorkbookSet();
-        this.Initialize(settings.GetDefaultFontSizeTwips(), FontFlags.None, 毫.삾(64), SpreadsheetGear.UnderlineStyle.None, settings.GetDefaultThemeFont(), 0, 0, settings.DefaultFontName);
+        this.Initialize(settings.GetDefaultFontSizeTwips(), FontFlags.None, ColorSpec.FromPaletteIndex(64), SpreadsheetGear.UnderlineStyle.None, settings.GetDefaultThemeFont(), 0, 0, settings.DefaultFontName);
         reader.ReadElement(() => {
             string localName = reader.LocalName();
             switch (localName) {
@@ -421,7 +421,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
     internal void ResolveMetrics() {
         if (this.family == 0 && this.charset == 0 && (this.flags & FontFlags.MetricsResolved) == 0) {
             FontMetrics metrics;
-            if (fontMetrics.TryGetValue(base.GetCulture().윛().TextInfo.ToUpper(this.name), out metrics)) {
+            if (fontMetrics.TryGetValue(base.GetCulture().GetCultureInfo().TextInfo.ToUpper(this.name), out metrics)) {
                 this.family = metrics.Family;
                 this.charset = metrics.Charset;
             }
@@ -468,7 +468,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
         if (a || (mask & FontFlags.ColorSet) != 0) {
             // For a normal record an automatic color is left out; a differential record that sets
             // color writes it even when automatic.
-            if (!a || !this.color.윛()) {
+            if (!a || !this.color.IsAutomatic()) {
                 writer.WriteColorElement("color", this.color, false);
             }
         }
@@ -571,7 +571,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
         stream.WriteByte(this.charset);
         stream.WriteByte(0);
         int length = this.name.Length;
-        stream.TextBuilder.숨(this.name);
+        stream.TextBuilder.SetText(this.name);
         // The name is written with a one-byte character count, then a flag that is 1 when any
         // character needs two bytes.
         stream.WriteByte(length);
@@ -807,8 +807,8 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
         internal EscapedNameBuffer.NameEntry[] CopyRuns(EscapedNameBuffer.NameEntry[] runs, 坪 source, bool retain) {
             EscapedNameBuffer.NameEntry[] newRuns = new EscapedNameBuffer.NameEntry[runs.Length];
             for (int i = 0; i < runs.Length; i++) {
-                int cch = runs[i].뽔();
-                FontRecord font = this.Share(runs[i].쀉());
+                int cch = runs[i].GetPosition();
+                FontRecord font = this.Share(runs[i].GetFont());
                 newRuns[i] = new EscapedNameBuffer.NameEntry(cch, font);
                 if (retain) {
                     font.AddReference();
@@ -819,7 +819,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
         internal FontRecord GetFont(int size, FontFlags flags, string name) {
             return this.GetFont(size, flags, FontRecord.DefaultTextColor, 0, name);
         }
-        internal FontRecord GetFont(int size, FontFlags flags, 毫 color, byte charset, string name) {
+        internal FontRecord GetFont(int size, FontFlags flags, ColorSpec color, byte charset, string name) {
             FontRecord temp = this.TakeSpare();
             temp.Initialize(size, flags, color, SpreadsheetGear.UnderlineStyle.None, SpreadsheetGear.Themes.ThemeFont.None, 0, charset, name);
             return this.Intern(temp);
@@ -880,7 +880,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
             if (string.IsNullOrEmpty(name)) {
                 name = stream.Document.DefaultFontName;
             }
-            font.Initialize(dyHeight, fontflags, 毫.삾(icv), underline, SpreadsheetGear.Themes.ThemeFont.None, bFamily, bCharSet, name);
+            font.Initialize(dyHeight, fontflags, ColorSpec.FromPaletteIndex(icv), underline, SpreadsheetGear.Themes.ThemeFont.None, bFamily, bCharSet, name);
             font = this.Intern(font);
             // Fonts are added in file order after interning, so later records can refer to them by
             // position even when two entries share a record.
@@ -944,13 +944,13 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
                     writer.WriteStartElement("r");
                     // A run opens with a font only when its offset matches the next run start;
                     // text before the first run start is written with no rPr.
-                    if (run_i < runs.Length && offset == runs[run_i].뽔()) {
-                        runs[run_i].쀉().WriteXml(writer, true, FontFlags.None);
+                    if (run_i < runs.Length && offset == runs[run_i].GetPosition()) {
+                        runs[run_i].GetFont().WriteXml(writer, true, FontFlags.None);
                         run_i++;
                     }
                     // A run ends where the next run starts or at the end of the text, so each run
                     // covers text up to the next one.
-                    int run_end = run_i < runs.Length ? runs[run_i].뽔() : text.Length();
+                    int run_end = run_i < runs.Length ? runs[run_i].GetPosition() : text.Length();
                     writer.WriteBufferElement("t", ref text, offset, run_end - offset);
                     offset = run_end;
                     writer.WriteEndElement();
@@ -1071,12 +1071,12 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
                     string value = reader.GetValue();
                     if (value.Length > 0) {
                         if (value == "auto") {
-                            font.color = 毫.eef;
+                            font.color = ColorSpec.eef;
                         } else if (value[0] == '#') {
-                            font.color = 毫.뽔(value.Substring(1));
+                            font.color = ColorSpec.FromHex(value.Substring(1));
                         } else {
                             int index = reader.ReadInt();
-                            font.color = 毫.삾(index);
+                            font.color = ColorSpec.FromPaletteIndex(index);
                         }
                     }
                     break;
@@ -1125,12 +1125,12 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
                 while (offset < text.Length()) {
                     // Writing stops at the first run that does not start at the current offset;
                     // text before the first run, or past a gap, is not written.
-                    if (run_i >= runs.Length || offset != runs[run_i].뽔()) {
+                    if (run_i >= runs.Length || offset != runs[run_i].GetPosition()) {
                         break;
                     }
                     writer.WriteStartElement("font");
                     int ancestor_count = 1;
-                    FontRecord font = runs[run_i].쀉();
+                    FontRecord font = runs[run_i].GetFont();
                     writer.WriteAttribute("face", font.name);
                     ((XmlPartWriter)writer).WriteIntAttribute("size", (int)font.size);
                     writer.WriteColorAttribute("color", ref font.color);
@@ -1159,8 +1159,8 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
                         ancestor_count++;
                     }
                     run_i++;
-                    int run_end = run_i < runs.Length ? runs[run_i].뽔() : text.Length();
-                    text.쀉(((XmlPartWriter)writer).GetXmlWriter(), offset, run_end - offset);
+                    int run_end = run_i < runs.Length ? runs[run_i].GetPosition() : text.Length();
+                    text.WriteEscaped(((XmlPartWriter)writer).GetXmlWriter(), offset, run_end - offset);
                     offset = run_end;
                     // ancestor_count counts the font element plus every style tag opened inside
                     // it, so all of them are closed in turn.

@@ -3,9 +3,9 @@
 /// </summary>
 internal interface IColorSlot
 {
-    毫 GetStoredColor();
+    ColorSpec GetStoredColor();
 
-    void SetStoredColor(毫 value);
+    void SetStoredColor(ColorSpec value);
 }
 
 /// <summary>
@@ -15,15 +15,15 @@ internal interface 菵
 {
     Fill.GradientFill 쀉();
 
-    void 쀉(蒪 update);
+    void 쀉(IGradientFillEdit update);
 
-    毫 bdu();
+    ColorSpec bdu();
 
-    void bdv(毫 color);
+    void bdv(ColorSpec color);
 
-    毫 㐐();
+    ColorSpec 㐐();
 
-    void 㓅(毫 color);
+    void 㓅(ColorSpec color);
 }
 
 /// <summary>
@@ -31,9 +31,9 @@ internal interface 菵
 /// </summary>
 internal interface IStoredFontColor
 {
-    毫 삾();
+    ColorSpec GetInternalColor();
 
-    void 셳(毫 color);
+    void SetInternalColor(ColorSpec color);
 }
 
 /// <summary>
@@ -41,17 +41,17 @@ internal interface IStoredFontColor
 /// </summary>
 internal interface IBorderColor
 {
-    毫 bdt();
+    ColorSpec bdt();
 
-    void SetBorderColor(毫 color);
+    void SetBorderColor(ColorSpec color);
 }
 
 /// <summary>
 /// An edit applied to each gradient fill that an interior changes.
 /// </summary>
-internal interface 蒪
+internal interface IGradientFillEdit
 {
-    void 뽔(Fill.GradientFill gradient);
+    void Apply(Fill.GradientFill gradient);
 }
 
 /// <summary>

@@ -87,7 +87,7 @@ internal class FormatWin : IDocumentProperties
 
     internal static bool NamesEqual(string first, string second)
     {
-        return 霌.屝.NamesEqual(first, second);
+        return WorkbookCulture.Invariant.NamesEqual(first, second);
     }
 
     /// <summary>
@@ -116,7 +116,7 @@ internal class FormatWin : IDocumentProperties
     }
 
     internal void MarkChanged() {
-        workbook.쀉(邯.DocumentProperties);
+        workbook.쀉(WorkbookChangeKind.DocumentProperties);
     }
 
     internal bool Owns(CustomDocumentProperty property) {

@@ -100,7 +100,7 @@ internal partial class 壔
 			{
 				return move.MoveArray(this, sheet, range, formula);
 			}
-			䶄 copy = context as 䶄;
+			CopyContext copy = context as CopyContext;
 			if (copy != null)
 			{
 				return copy.CopyArray(range, formula);

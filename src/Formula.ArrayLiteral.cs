@@ -50,13 +50,13 @@ internal partial class 壔
 			{
 				if (row != 0)
 				{
-					text.삾(state.DefaultContext.종());
+					text.삾(state.DefaultContext.ArrayRowSeparator());
 				}
 				for (int column = 0; column < array.Columns; column++)
 				{
 					if (column != 0)
 					{
-						text.삾(state.DefaultContext.줺());
+						text.삾(state.DefaultContext.ArrayColumnSeparator());
 					}
 					CalcValue item = array.GetItemAt(column, row);
 					switch (item.GetKind())
@@ -70,7 +70,7 @@ internal partial class 壔
 						text.삾('"');
 						break;
 					case 匱.셳:
-						text.식(state.DefaultContext.뽔(item.dnn));
+						text.식(state.DefaultContext.LogicalText(item.dnn));
 						break;
 					case 匱.숨:
 						text.식(state.DefaultContext.ErrorText(item.GetErrorCode()));

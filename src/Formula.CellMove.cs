@@ -76,7 +76,7 @@ internal partial class 壔
 			죜().Host.BroadcastFormulaUpdate(this);
 			for (int i = 0; i < changedCells.Count; i++)
 			{
-				changedCells[i].뽔(changedFormulas[i]);
+				changedCells[i].SetFormula(changedFormulas[i]);
 			}
 			죜().isMoving = false;
 		}
@@ -90,8 +90,8 @@ internal partial class 壔
 		{
 			CellColumn.Navigator cell = cursor;
 			cursor = cursor.Next();
-			Place(cell.쎒(), cell.턁(), cell.쾗(), true);
-			Formula2 formula = cell.삾();
+			Place(cell.GetWorksheet(), cell.GetRow(), cell.GetEpoch(), true);
+			Formula2 formula = cell.GetFormula();
 			Formula2 moved = formula.Clone(this);
 			if (moved != formula)
 			{

@@ -148,7 +148,7 @@ internal partial class 壔
 			{
 				return move.MoveCell(this, sheet, row, rowRelative, column, columnRelative, option);
 			}
-			䶄 copy = context as 䶄;
+			CopyContext copy = context as CopyContext;
 			if (copy == null)
 			{
 				return this;
@@ -156,9 +156,9 @@ internal partial class 壔
 			ExternalReference external = this as ExternalReference;
 			if (external != null)
 			{
-				return copy.烍(external, row, rowRelative, column, columnRelative, option);
+				return copy.CopyExternalCellReference(external, row, rowRelative, column, columnRelative, option);
 			}
-			return copy.瀆(this, sheet, row, rowRelative, column, columnRelative, option);
+			return copy.CopyCellReference(this, sheet, row, rowRelative, column, columnRelative, option);
 		}
 
 		/// <summary>A reference holds its sheet and cell itself: there is nothing to bind again.</summary>

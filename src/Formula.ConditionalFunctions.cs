@@ -146,7 +146,7 @@ internal partial class 壔
 
 			private EscapedNameBuffer text;
 
-			private 霌.ArgFlags flags;
+			private WorkbookCulture.ArgFlags flags;
 
 			/// <summary>An empty criterion text with no operator, or with "=": empty cells match too.</summary>
 			private bool matchesEmpty;
@@ -177,10 +177,10 @@ internal partial class 壔
 					return;
 				}
 				EscapedNameBuffer source = criterion.dnp;
-				int length = source.찎();
+				int length = source.CharCount();
 				int skip = 0;
-				char first = length > 0 ? source.짯(0) : '\0';
-				char second = length > 1 ? source.짯(1) : '\0';
+				char first = length > 0 ? source.GetChar(0) : '\0';
+				char second = length > 1 ? source.GetChar(1) : '\0';
 				if (first == '<' && second == '>')
 				{
 					operation = 1;
@@ -197,8 +197,8 @@ internal partial class 壔
 					skip = 1;
 				}
 				text = default(EscapedNameBuffer);
-				text.쀉(source.컢(), 1 + skip, length - skip);
-				if (text.찎() == 0)
+				text.AppendText(source.GetCharArray(), 1 + skip, length - skip);
+				if (text.CharCount() == 0)
 				{
 					matchesEmpty = operation == 0;
 					strictEmpty = skip == 1;
@@ -213,10 +213,10 @@ internal partial class 壔
 					number = value;
 					return;
 				}
-				if (state.DefaultContext.뽔(ref text, "TRUE") || state.DefaultContext.뽔(ref text, "FALSE"))
+				if (state.DefaultContext.EqualsIgnoreCase(ref text, "TRUE") || state.DefaultContext.EqualsIgnoreCase(ref text, "FALSE"))
 				{
 					kind = 匱.셳;
-					logical = state.DefaultContext.뽔(ref text, "TRUE");
+					logical = state.DefaultContext.EqualsIgnoreCase(ref text, "TRUE");
 					return;
 				}
 				if (reader.TryParseError(out error) && reader.IsAtEndAfterSpaces())
@@ -224,16 +224,16 @@ internal partial class 壔
 					kind = 匱.숨;
 					return;
 				}
-				霌.뽔(ref text, ref flags);
+				WorkbookCulture.PrepareCriterion(ref text, ref flags);
 			}
 
 			internal bool Matches(ref CalcEngine.CalcContext state, CalcValue item)
 			{
 				匱 itemKind = item.GetKind();
 				int comparison;
-				if (itemKind == 匱.뽔 || (itemKind == 匱.삾 && item.dnp.찎() == 0))
+				if (itemKind == 匱.뽔 || (itemKind == 匱.삾 && item.dnp.CharCount() == 0))
 				{
-					if (kind == 匱.삾 && text.찎() == 0)
+					if (kind == 匱.삾 && text.CharCount() == 0)
 					{
 						// "" and "=" take empty cells (only "" takes empty texts too); "<>" takes the others.
 						return matchesEmpty && (!strictEmpty || itemKind == 匱.뽔);
@@ -258,10 +258,10 @@ internal partial class 壔
 				default:
 					if (operation <= 1)
 					{
-						bool equal = 霌.뽔(flags) ? state.DefaultContext.쀉(ref text, ref item.dnp) : state.DefaultContext.뽔(ref text, ref item.dnp, flags);
+						bool equal = WorkbookCulture.IsExactMatch(flags) ? state.DefaultContext.EqualsIgnoreCase(ref text, ref item.dnp) : state.DefaultContext.MatchesCriterion(ref text, ref item.dnp, flags);
 						return equal == (operation == 0);
 					}
-					comparison = state.DefaultContext.삾(ref item.dnp, ref text);
+					comparison = state.DefaultContext.CompareIgnoreCase(ref item.dnp, ref text);
 					break;
 				}
 				switch (operation)
@@ -344,7 +344,7 @@ internal partial class 壔
 				for (int row = 1; row < criteriaRows; row++)
 				{
 					criteria.쀉(ref state, row, column, item);
-					bool empty = item.IsEmpty() || (item.IsTextValue() && item.dnp.찎() == 0);
+					bool empty = item.IsEmpty() || (item.IsTextValue() && item.dnp.CharCount() == 0);
 					tested[row, column] = empty ? -1 : target;
 					if (!empty)
 					{
@@ -459,7 +459,7 @@ internal partial class 壔
 			for (int column = 0; column < columns; column++)
 			{
 				database.쀉(ref state, 0, column, header);
-				if (header.IsTextValue() && state.DefaultContext.쀉(ref header.dnp, ref label.dnp))
+				if (header.IsTextValue() && state.DefaultContext.EqualsIgnoreCase(ref header.dnp, ref label.dnp))
 				{
 					return column;
 				}

@@ -47,7 +47,7 @@ internal partial class 壔
 
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			text.식(state.DefaultContext.뽔(value));
+			text.식(state.DefaultContext.LogicalText(value));
 		}
 	}
 

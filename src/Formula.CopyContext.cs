@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 // the rewriting of the other reference nodes, defined names and external sheet entries.
 internal partial class 壔
 {
-	internal partial class 䶄
+	internal partial class CopyContext
 	{
 		/// <summary>The sheet a copied reference names: the target sheet for the source sheet, else the same sheet.</summary>
 		internal Worksheet MapSheet(Worksheet sheet)
@@ -22,13 +22,13 @@ internal partial class 壔
 				return A_0;
 			}
 			坪 ckl = targetSheet.ckd;
-			另 name = A_0.GetDefinedName();
+			DefinedName name = A_0.GetDefinedName();
 			䰚 area = A_0.GetExternalSheet();
 			䭥 entry = A_0.GetExternalName();
 			if (name != null)
 			{
-				name = 쐲(name, true);
-				Worksheet owner = name.쭙();
+				name = MapName(name, true);
+				Worksheet owner = name.GetSheet();
 				int index = ((owner != null) ? owner.Index : -1);
 				area = ckl.GetPivotCachesInternal().쐲(name.千(), null, null, false, area.죜());
 				얱().Position.뽔((IReferenceCounted)area);
@@ -36,7 +36,7 @@ internal partial class 壔
 				// an external-name entry and the local name is cleared.
 				if (name.千() != targetSheet.ckd)
 				{
-					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.찎());
+					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.GetNameText());
 					// V4 compared with a second workbook accessor of the target sheet (ᭋ()) that V1's
 					// Worksheet lacks; guess: the entry is bound to the live name when
 					// the name is the source workbook's own (always so for a 㬧 holding a defined name).
@@ -87,7 +87,7 @@ internal partial class 壔
 							얱().Position.뽔((IReferenceCounted)area);
 						}
 					}
-					name = ckl.GetDefinedNamesInternal().쐲(entry.즣(), sheet, false);
+					name = ckl.GetDefinedNamesInternal().Find(entry.즣(), sheet, false);
 					// When no matching name exists in the destination, one is created so the
 					// formula still has something to reference.
 					if (name == null)
@@ -111,11 +111,11 @@ internal partial class 壔
 		/// A cell reference (SheetCellReference.Clone hands it here): its row and column move, or are
 		/// transposed, as an area's corners are (氣); one moved off the sheet becomes #REF!.
 		/// </summary>
-		internal Formula2 瀆(SheetCellReference A_0, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal Formula2 CopyCellReference(SheetCellReference A_0, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
 			int num = row;
 			int num2 = column;
-			if (쐲(ref num, ref num2, rowRelative, columnRelative))
+			if (MoveCell(ref num, ref num2, rowRelative, columnRelative))
 			{
 				// Even unchanged coordinates need a new token when the sheet changes or 읎()
 				// requests a copy.
@@ -133,12 +133,12 @@ internal partial class 壔
 		/// is mapped (牛) as 泪 maps a 3-D area's, the cell moved or transposed as 瀆 does; one moved
 		/// off the sheet becomes #REF! through the entry (䥋).
 		/// </summary>
-		internal Formula2 烍(ExternalReference A_0, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal Formula2 CopyExternalCellReference(ExternalReference A_0, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
 			䰚 area = 牛(A_0.externalSheet);
 			int num = row;
 			int num2 = column;
-			if (쐲(ref num, ref num2, rowRelative, columnRelative))
+			if (MoveCell(ref num, ref num2, rowRelative, columnRelative))
 			{
 				if (읎() || area != A_0.externalSheet || num != row || num2 != column)
 				{
@@ -146,7 +146,7 @@ internal partial class 壔
 				}
 				return A_0;
 			}
-			return 쓹(new 䥋(Formula2.GetBaseHashCode((儍.쀉)60, A_0.GetCategory()), area));
+			return 쓹(new DeletedExternalCellReference(Formula2.GetBaseHashCode((儍.쀉)60, A_0.GetCategory()), area));
 		}
 
 		/// <summary>
@@ -170,12 +170,12 @@ internal partial class 壔
 			}
 			else
 			{
-				쐲(ref firstRow, true, ref firstColumn, true);
-				쐲(ref lastRow, true, ref lastColumn, true);
+				TransposeCell(ref firstRow, true, ref firstColumn, true);
+				TransposeCell(ref lastRow, true, ref lastColumn, true);
 			}
 			GridRect target = new GridRect(firstRow, firstColumn, lastRow, lastColumn);
 			target.Intersect(secondRange);
-			종 = target.MaxRow - djl + 1;
+			RowLimit = target.MaxRow - djl + 1;
 			int row = sourceRow, column = sourceColumn, newRow = djl, newColumn = targetColumn;
 			sourceRow = source.MinRow;
 			sourceColumn = source.MinColumn;
@@ -216,13 +216,13 @@ internal partial class 壔
 			return formula.TryGetRange(sheet, ref area);
 		}
 
-		internal 另 쐲(另 A_0, bool A_1)
+		internal DefinedName MapName(DefinedName A_0, bool A_1)
 		{
 			坪 ckl = sourceSheet.ckd;
 			坪 ckl2 = targetSheet.ckd;
 			// A name already mapped during this operation is reused, so each source name is copied
 			// at most once.
-			另 result = A_0.GetShared();
+			DefinedName result = A_0.GetShared();
 			if (result != null)
 			{
 				return result;
@@ -233,7 +233,7 @@ internal partial class 壔
 			bool resolved = false;
 			if (!핌)
 			{
-				Worksheet owner = A_0.쭙();
+				Worksheet owner = A_0.GetSheet();
 				if (owner != null)
 				{
 					resolved = true;
@@ -241,7 +241,7 @@ internal partial class 壔
 					// destination sheet.
 					if (firstOption && owner == sourceSheet)
 					{
-						result = 쐲(A_0, targetSheet);
+						result = CreateTargetName(A_0, targetSheet);
 					}
 					else
 					{
@@ -271,10 +271,10 @@ internal partial class 壔
 							}
 							if (!skip)
 							{
-								result = ckl2.GetDefinedNamesInternal().쐲(A_0.찎(), target, false);
+								result = ckl2.GetDefinedNamesInternal().Find(A_0.GetNameText(), target, false);
 								if (result == null)
 								{
-									result = 쐲(A_0, target);
+									result = CreateTargetName(A_0, target);
 								}
 							}
 						}
@@ -291,23 +291,23 @@ internal partial class 壔
 				{
 					if (!핌)
 					{
-						result = ckl2.GetDefinedNamesInternal().쐲(A_0.찎(), targetSheet, false);
+						result = ckl2.GetDefinedNamesInternal().Find(A_0.GetNameText(), targetSheet, false);
 						if (result == null && firstOption && A_0.ᝨ() != null && (ckl2 != ckl || RefersToSheet(A_0.ᝨ(), sourceSheet)))
 						{
-							result = 쐲(A_0, targetSheet);
+							result = CreateTargetName(A_0, targetSheet);
 						}
 					}
 					if (result == null)
 					{
-						result = ckl2.GetDefinedNamesInternal().쐲(A_0.찎(), null, false);
+						result = ckl2.GetDefinedNamesInternal().Find(A_0.GetNameText(), null, false);
 						if (result == null)
 						{
-							result = 쐲(A_0, null);
+							result = CreateTargetName(A_0, null);
 						}
 					}
 				}
 			}
-			((SharedItem<另, 另.CellReferenceState>)A_0).SetShared(result);
+			((SharedItem<DefinedName, DefinedName.CellReferenceState>)A_0).SetShared(result);
 			if (result != A_0)
 			{
 				Formula2 formula = 쐲(A_0.ᝨ());
@@ -327,10 +327,10 @@ internal partial class 壔
 			return result;
 		}
 
-		internal 另 쐲(另 A_0, Worksheet A_1)
+		internal DefinedName CreateTargetName(DefinedName A_0, Worksheet A_1)
 		{
-			另 created = targetSheet.ckd.GetDefinedNamesInternal().TakeSpare();
-			created.뽔(A_0.찎(), A_1, null, A_0.IsShown, false, null, 0);
+			DefinedName created = targetSheet.ckd.GetDefinedNamesInternal().TakeSpare();
+			created.Initialize(A_0.GetNameText(), A_1, null, A_0.IsShown, false, null, 0);
 			얱().Position.뽔((IReferenceCounted)created);
 			return created;
 		}
@@ -350,7 +350,7 @@ internal partial class 壔
 		}
 
 		[SpecialName]
-		internal void 쐲(bool A_0)
+		internal void SetExtraOption(bool A_0)
 		{
 			extraOption = A_0;
 		}
@@ -513,7 +513,7 @@ internal partial class 壔
 			return result;
 		}
 
-		private bool 쐲(ref int A_0, ref int A_1, bool A_2, bool A_3)
+		private bool MoveCell(ref int A_0, ref int A_1, bool A_2, bool A_3)
 		{
 			int num = A_0;
 			int num2 = A_1;
@@ -543,13 +543,13 @@ internal partial class 壔
 			}
 			else
 			{
-				쐲(ref num, A_2, ref num2, A_3);
+				TransposeCell(ref num, A_2, ref num2, A_3);
 			}
 			// Tracks the smallest room left below any referenced row; for example a reference that
 			// lands on row 1048570 leaves 6 rows.
-			if (1048576 - num < 종)
+			if (1048576 - num < RowLimit)
 			{
-				종 = 1048576 - num;
+				RowLimit = 1048576 - num;
 			}
 			// The row is converted back to an offset relative to the destination origin and masked
 			// again, so a relative reference keeps wrapped encoding while an absolute one keeps
@@ -561,7 +561,7 @@ internal partial class 壔
 			return secondOption | Validation.IsValidCell(num, num2); // V4 죜: ctor A_6, accept out-of-sheet results
 		}
 
-		private bool 쐲(ref int A_0, ref int A_1, ref int A_2, ref int A_3, ref bool A_4, ref bool A_5, ref bool A_6, ref bool A_7)
+		private bool MoveArea(ref int A_0, ref int A_1, ref int A_2, ref int A_3, ref bool A_4, ref bool A_5, ref bool A_6, ref bool A_7)
 		{
 			int num = A_0;
 			int num2 = A_2;
@@ -613,8 +613,8 @@ internal partial class 壔
 			}
 			else
 			{
-				쐲(ref num, A_4, ref num3, A_5);
-				쐲(ref num2, A_6, ref num4, A_7);
+				TransposeCell(ref num, A_4, ref num3, A_5);
+				TransposeCell(ref num2, A_6, ref num4, A_7);
 			}
 			// Rotation or shifting can invert an area's corners, so they are put back in order and
 			// the relative/absolute flags are swapped with them to stay paired with their
@@ -624,9 +624,9 @@ internal partial class 壔
 				Utilities.Swap(ref num, ref num2);
 				Utilities.Swap(ref A_4, ref A_6);
 			}
-			if (1048576 - num2 < 종)
+			if (1048576 - num2 < RowLimit)
 			{
-				종 = 1048576 - num2;
+				RowLimit = 1048576 - num2;
 			}
 			if (num3 > num4)
 			{
@@ -640,7 +640,7 @@ internal partial class 壔
 			return secondOption | Validation.IsValidCells(num, num3, num2, num4);
 		}
 
-		private void 쐲(ref int A_0, bool A_1, ref int A_2, bool A_3)
+		private void TransposeCell(ref int A_0, bool A_1, ref int A_2, bool A_3)
 		{
 			int num;
 			// A cell inside the rotated source block is transposed: its row offset inside the
@@ -681,7 +681,7 @@ internal partial class 壔
 		}
 
 		/// <summary>This workbook's defined name of the other sheet, or null.</summary>
-		internal 另 GetDefinedName()
+		internal DefinedName GetDefinedName()
 		{
 			return definedName;
 		}

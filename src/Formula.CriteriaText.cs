@@ -23,13 +23,13 @@ internal partial class 壔
 	/// marked = true; a text with no operator is left as it is, current is given and marked is
 	/// false. As V3's uncalled TryParseCode (sg__.6.5.cs), through TextCursor.TryParseComparison.
 	/// </summary>
-	internal static 儍.쀉 ParseComparison(霌 culture, ref EscapedNameBuffer text, 儍.쀉 current, out bool marked)
+	internal static 儍.쀉 ParseComparison(WorkbookCulture culture, ref EscapedNameBuffer text, 儍.쀉 current, out bool marked)
 	{
 		TextCursor cursor = new TextCursor(culture, text);
 		儍.쀉 op = current;
 		if (text.Length() != 0 && cursor.TryParseComparison(ref op))
 		{
-			text.식(0, cursor.Position);
+			text.RemoveRange(0, cursor.Position);
 			marked = true;
 			return op;
 		}

@@ -22,10 +22,10 @@ internal partial class 壔
 		{
 			name = name.Substring(6);
 		}
-		侣 function = CalcEngine.FormatKind.Lookup(new TextCursor(霌.屝, name));
+		FunctionInfo function = CalcEngine.FormatKind.Lookup(new TextCursor(WorkbookCulture.Invariant, name));
 		if (function == null)
 		{
-			function = CalcEngine.NumberStyle.Create(new TextCursor(霌.屝, name));
+			function = CalcEngine.NumberStyle.Create(new TextCursor(WorkbookCulture.Invariant, name));
 		}
 		if (function == null || function.Index > 379 || arguments.Length < function.MinArgs || arguments.Length > function.MaxArgs)
 		{
@@ -175,7 +175,7 @@ internal partial class 壔
 			{
 				return null;
 			}
-			return name.욇().찎().ToString();
+			return name.욇().GetNameText().ToString();
 		}
 
 		/// <summary>The function's name node.</summary>

@@ -130,7 +130,7 @@ internal partial class 壔
 		/// </summary>
 		internal bool Fill(CalcEngine engine)
 		{
-			if (((戅)sheet).쎒(range.MinRow, range.MinColumn) != this)
+			if (((CellTable)sheet).GetFormula(range.MinRow, range.MinColumn) != this)
 			{
 				results = null;
 				sheet.MarkColumnChanged(range.MinColumn, false);
@@ -149,15 +149,15 @@ internal partial class 壔
 				{
 					if (usesFirstInput)
 					{
-						Put(firstInput, ((戅)sheet).쀉(column)[column], top, false);
+						Put(firstInput, ((CellTable)sheet).EnsureColumns(column)[column], top, false);
 					}
 					if (usesSecondInput)
 					{
-						Put(columnInput, ((戅)sheet).쀉(left)[left], row, false);
+						Put(columnInput, ((CellTable)sheet).EnsureColumns(left)[left], row, false);
 					}
 					cancelled = engine.CalculateDataTableStep();
 					values[index] = new CalcValue(false);
-					((戅)sheet).뽔(usesSecondInput ? top : row, usesFirstInput ? left : column, values[index], false);
+					((CellTable)sheet).TryCopyAt(usesSecondInput ? top : row, usesFirstInput ? left : column, values[index], false);
 				}
 			}
 			if (usesFirstInput)
@@ -182,7 +182,7 @@ internal partial class 壔
 		{
 			int column = cell.쑇();
 			CellColumn saved = new CellColumn(sheet, column);
-			saved.CopyRange(((戅)sheet).쀉(column)[column], cell.삾(), cell.삾(), 1, 1, true, true, null, false, false);
+			saved.CopyRange(((CellTable)sheet).EnsureColumns(column)[column], cell.삾(), cell.삾(), 1, 1, true, true, null, false, false);
 			return saved;
 		}
 
@@ -195,7 +195,7 @@ internal partial class 壔
 		private void Put(龈 cell, CellColumn source, int sourceRow, bool formulas)
 		{
 			int column = cell.쑇();
-			((戅)sheet).쀉(column)[column].CopyRange(source, sourceRow, cell.삾(), 1, 1, true, formulas, null, true, formulas);
+			((CellTable)sheet).EnsureColumns(column)[column].CopyRange(source, sourceRow, cell.삾(), 1, 1, true, formulas, null, true, formulas);
 			sheet.MarkColumnChanged(column, formulas && source.GetFormula(sourceRow) != null);
 		}
 

@@ -9,7 +9,7 @@ internal partial class 壔
 	/// <summary>
 	/// A defined name of a workbook, global or local to a sheet, and (nested) the workbook's names.
 	/// </summary>
-	internal sealed partial class 另 : SharedItem<另, 另.CellReferenceState>, SpreadsheetGear.IName, IFormulaOwner, IBaseEquatable<另>
+	internal sealed partial class DefinedName : SharedItem<DefinedName, DefinedName.CellReferenceState>, SpreadsheetGear.IName, IFormulaOwner, IBaseEquatable<DefinedName>
 	{
 		/// <summary>
 		/// Name flags; the BIFF and XML option bits are mapped one by one when read or written.
@@ -40,7 +40,7 @@ internal partial class 壔
 		private int builtInIndex;
 		private int sortIndex;
 
-		internal 另(CellReferenceState owner)
+		internal DefinedName(CellReferenceState owner)
 			: base(owner)
 		{
 			drt = -1;
@@ -54,21 +54,21 @@ internal partial class 壔
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return 繍.뽔(繍.HashFolded(drq.GetChars(), 1, drq.GetLength()), drs == null ? -1 : drs.Index);
+			return HashHelper.Combine(HashHelper.HashFolded(drq.GetChars(), 1, drq.GetLength()), drs == null ? -1 : drs.Index);
 		}
 
 		/// <summary>Computes drm again after the name's text changed.</summary>
 		private void Rehash()
 		{
-			drm = 繍.HashFolded(drq.GetChars(), 1, drq.GetLength());
+			drm = HashHelper.HashFolded(drq.GetChars(), 1, drq.GetLength());
 		}
 
-		internal override 另 GetSelf()
+		internal override DefinedName GetSelf()
 		{
 			return this;
 		}
 
-		internal override void CopyFrom(另 other)
+		internal override void CopyFrom(DefinedName other)
 		{
 			drn = other.drn;
 			dro = other.dro;
@@ -78,13 +78,13 @@ internal partial class 壔
 		}
 
 		/// <summary>The sheet of a local name; null for a workbook-level name.</summary>
-		internal Worksheet 쭙()
+		internal Worksheet GetSheet()
 		{
 			return drs;
 		}
 
 		/// <summary>The formula the name refers to; null while the name is only used.</summary>
-		internal Formula2 쪤()
+		internal Formula2 GetFormula()
 		{
 			return drr;
 		}
@@ -94,7 +94,7 @@ internal partial class 壔
 			return drr;
 		}
 
-		internal EscapedNameBuffer 찎()
+		internal EscapedNameBuffer GetNameText()
 		{
 			return drq;
 		}
@@ -114,7 +114,7 @@ internal partial class 壔
 		}
 
 		/// <summary>Removes the name: it keeps no formula (the filter database name of a sheet whose filter is switched off).</summary>
-		internal void 팠()
+		internal void ClearFormula()
 		{
 			SetFormula((Formula2)null, true);
 		}
@@ -126,12 +126,12 @@ internal partial class 壔
 
 		SpreadsheetGear.IRange SpreadsheetGear.IName.RefersToRange
 		{
-			get { return 뽔(drs ?? (this.GetWorkbook().ActiveSheet as Worksheet)); }
+			get { return GetRange(drs ?? (this.GetWorkbook().ActiveSheet as Worksheet)); }
 		}
 
 		void SpreadsheetGear.IName.Delete()
 		{
-			팠();
+			ClearFormula();
 		}
 
 		/// <summary>Whether the name is shown (no hidden="1"); IName.Visible (AutoFilter hides _FilterDatabase).</summary>
@@ -151,7 +151,7 @@ internal partial class 壔
 			drt = -1;
 		}
 
-		internal void 쐲(ref CalcEngine.CalcContext state, 凇 target)
+		internal void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			bool keeping;
 			int depth;
@@ -202,7 +202,7 @@ internal partial class 壔
 		/// sheet's chain when the name changes (a formula whose name holds a constant would otherwise
 		/// wait on no chain once calculated). Then the name's formula is asked.
 		/// </summary>
-		internal Formula2.qw 쐲(ref CalcEngine.CalcContext state, int index, PrepareMode context, bool force)
+		internal Formula2.qw CheckDependencies(ref CalcEngine.CalcContext state, int index, PrepareMode context, bool force)
 		{
 			Formula2.qw result = state.CheckChain(drr != null && drr.IsVolatile() ? state.ActiveReferences.Shadowed : state.ActiveReferences.Primary);
 			if (drr != null && this.BeginEvaluation())
@@ -267,7 +267,7 @@ internal partial class 壔
 
 		internal void GetFormulaText(SpreadsheetGear.ReferenceStyle style, bool absolute, ref EscapedNameBuffer text)
 		{
-			if (this.쪤() != null)
+			if (this.GetFormula() != null)
 			{
 				text.SetLength(0);
 				text.Append('=');
@@ -286,7 +286,7 @@ internal partial class 壔
 				// Written as a cell's formula is (CalcEngine.WriteFormula); the readable copy also set a
 				// print flag here so that names print their references sheet-qualified.
 				CalcEngine engine = this.GetContext();
-				engine.WriteFormula(ref engine.GetFrame().state, sheet, row, column, this.쪤(), style, ref text);
+				engine.WriteFormula(ref engine.GetFrame().state, sheet, row, column, this.GetFormula(), style, ref text);
 				return;
 			}
 			text.SetLength(0);
@@ -301,19 +301,19 @@ internal partial class 壔
 
 		#region Set
 
-		internal void 뽔(EscapedNameBuffer text, Worksheet sheet, Formula2 expression, bool visible, bool updateBuiltIn, string comment, int group)
+		internal void Initialize(EscapedNameBuffer text, Worksheet sheet, Formula2 expression, bool visible, bool updateBuiltIn, string comment, int group)
 		{
 			drq.Assign(ref text);
 			Set(sheet, expression, visible, updateBuiltIn, comment, group);
 		}
 
-		internal void 왦()
+		internal void SetFunctionAndProcedure()
 		{
 			IsFunction = true;
 			IsProcedure = true;
 		}
 
-		internal void 뽔(ref TextCursor source, Worksheet sheet, bool visible, bool updateBuiltIn, string comment, int group)
+		internal void Initialize(ref TextCursor source, Worksheet sheet, bool visible, bool updateBuiltIn, string comment, int group)
 		{
 			source.CopyTo(ref drq);
 			Set(sheet, null, visible, updateBuiltIn, comment, group);
@@ -348,7 +348,7 @@ internal partial class 壔
 		#endregion
 
 		/// <summary>Whether the name's formula is a range on the sheet that is the area (IRange.Name).</summary>
-		internal bool 뽔(Worksheet sheet, ref GridRect area)
+		internal bool RefersToArea(Worksheet sheet, ref GridRect area)
 		{
 			GridRect range = default(GridRect);
 			return drr != null && drr.TryGetRange(sheet, ref range) && range.IsSameAs(area);
@@ -358,17 +358,17 @@ internal partial class 壔
 		{
 			// The readable copy asks a built-in table (BuiltInTable().IndexOf, declared nowhere): the
 			// culture's built-in names, compared ignoring case as names are.
-			霌 culture = this.GetWorkbook().GetWorkbookSetCulture();
+			WorkbookCulture culture = this.GetWorkbook().GetWorkbookSetCulture();
 			EscapedNameBuffer[] names = culture.BuiltInNames;
 			for (int i = 0; i < names.Length; i++)
 			{
-				if (culture.욇(ref names[i], ref drq))
+				if (culture.NameBuffersEqual(ref names[i], ref drq))
 					return i;
 			}
 			return -1;
 		}
 
-		internal SpreadsheetGear.IRange 뽔(Worksheet sheet)
+		internal SpreadsheetGear.IRange GetRange(Worksheet sheet)
 		{
 			if (drr != null)
 			{
@@ -384,7 +384,7 @@ internal partial class 壔
 
 		#region Loading/saving
 
-		private 另 Load(XmlPartReader reader)
+		private DefinedName Load(XmlPartReader reader)
 		{
 			drq.SetLength(0);
 			drn = null;
@@ -441,7 +441,7 @@ internal partial class 壔
 				}
 			}));
 			this.Rehash();
-			另 result = this.GetPool()[this];
+			DefinedName result = this.GetPool()[this];
 			if (result == null)
 				result = this;
 			else
@@ -456,7 +456,7 @@ internal partial class 壔
 				result.RestoreReferences(references);
 			}
 			坪 context = this.GetWorkbook();
-			context.workbookSet.formulaBuffer.숨(reader.ReadText());
+			context.workbookSet.formulaBuffer.SetText(reader.ReadText());
 			if (context.workbookSet.formulaBuffer.Length() != 0)
 			{
 				result.AddReference();
@@ -480,8 +480,8 @@ internal partial class 壔
 			EscapedNameBuffer text;
 			if ((flags & Flags.BuiltIn) != 0)
 			{
-				context.workbookSet.formulaBuffer.숨("");
-				context.workbookSet.formulaBuffer.식(ref drq);
+				context.workbookSet.formulaBuffer.SetText("");
+				context.workbookSet.formulaBuffer.AppendText(ref drq);
 				text = context.workbookSet.formulaBuffer;
 			}
 			else
@@ -497,7 +497,7 @@ internal partial class 壔
 				writer.WriteBoolAttribute("publishToServer", true);
 			if ((flags & Flags.WorkbookParameter) != 0)
 				writer.WriteBoolAttribute("workbookParameter", true);
-			if (this.쪤() != null)
+			if (this.GetFormula() != null)
 			{
 				GetFormulaText(SpreadsheetGear.ReferenceStyle.A1, true, ref context.workbookSet.formulaBuffer);
 				writer.WriteContent(ref context.workbookSet.formulaBuffer, 1, context.workbookSet.formulaBuffer.Length() - 1);
@@ -525,7 +525,7 @@ internal partial class 壔
 			(this.GetWorkbook().ActiveSheet as Worksheet).GetActiveCell(out row, out column);
 		}
 
-		internal void SetFormula(EscapedNameBuffer text, 霌 strings, bool absolute, SpreadsheetGear.ReferenceStyle style)
+		internal void SetFormula(EscapedNameBuffer text, WorkbookCulture strings, bool absolute, SpreadsheetGear.ReferenceStyle style)
 		{
 			坪 context = this.GetPool().GetWorkbook();
 			try
@@ -735,7 +735,7 @@ internal partial class 壔
 		/// counts names up to the first without one), then by name ignoring case, then workbook-level
 		/// names before the names of each sheet in sheet order.
 		/// </summary>
-		internal int CompareTo(另 other)
+		internal int CompareTo(DefinedName other)
 		{
 			if ((drr == null) != (other.drr == null))
 				return drr == null ? 1 : -1;
@@ -825,17 +825,17 @@ internal partial class 壔
 				SetFormula(expression, true);
 		}
 
-		bool IBaseEquatable<另>.BaseEquals(另 other)
+		bool IBaseEquatable<DefinedName>.BaseEquals(DefinedName other)
 		{
-			return this.GetCulture().욇(ref drq, ref other.drq) && drs == other.drs;
+			return this.GetCulture().NameBuffersEqual(ref drq, ref other.drq) && drs == other.drs;
 		}
 
 		#region class CellReferenceState
 
-		internal sealed partial class CellReferenceState : SharedItem<另, CellReferenceState>.Pool, SpreadsheetGear.INames, IEnumerable, IComparer<另>
+		internal sealed partial class CellReferenceState : SharedItem<DefinedName, CellReferenceState>.Pool, SpreadsheetGear.INames, IEnumerable, IComparer<DefinedName>
 		{
 			private bool hasSheetViews;
-			private 另[] sorted;
+			private DefinedName[] sorted;
 			private int sortedCount;
 
 			#region INames interface
@@ -857,7 +857,7 @@ internal partial class 壔
 				get
 				{
 					this.EnsureWorkbookOpen();
-					this.GetWorkbookSet().addressBuffer.숨(name);
+					this.GetWorkbookSet().addressBuffer.SetText(name);
 					return this[this.GetWorkbookSet().addressBuffer, null];
 				}
 			}
@@ -875,16 +875,16 @@ internal partial class 壔
 			SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula)
 			{
 				this.EnsureWorkbookOpen();
-				另 defined = Define(name, formula, this.GetWorkbookSet().GetReferenceStyle(), null);
-				this.GetWorkbook().쀉(邯.뽔);
+				DefinedName defined = Define(name, formula, this.GetWorkbookSet().GetReferenceStyle(), null);
+				this.GetWorkbook().쀉(WorkbookChangeKind.뽔);
 				return defined;
 			}
 
 			SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula, SpreadsheetGear.ReferenceStyle referenceStyle)
 			{
 				this.EnsureWorkbookOpen();
-				另 defined = Define(name, formula, referenceStyle, null);
-				this.GetWorkbook().쀉(邯.뽔);
+				DefinedName defined = Define(name, formula, referenceStyle, null);
+				this.GetWorkbook().쀉(WorkbookChangeKind.뽔);
 				return defined;
 			}
 
@@ -893,7 +893,7 @@ internal partial class 壔
 				this.EnsureWorkbookOpen();
 				if (name != null)
 				{
-					另 item = (另)name;
+					DefinedName item = (DefinedName)name;
 					if (item.GetReferenceCount() != 0u && item.GetPool() == this)
 						return true;
 				}
@@ -904,10 +904,10 @@ internal partial class 壔
 			{
 				this.EnsureWorkbookOpen();
 				EnsureSorted();
-				另[] names = sorted;
+				DefinedName[] names = sorted;
 				if (sortedCount != names.Length)
 				{
-					names = new 另[sortedCount];
+					names = new DefinedName[sortedCount];
 					ArrayUtil.Copy(sorted, names, sortedCount);
 				}
 				return names.GetEnumerator();
@@ -920,7 +920,7 @@ internal partial class 壔
 			{
 			}
 
-			internal 另 this[EscapedNameBuffer text, Worksheet scope]
+			internal DefinedName this[EscapedNameBuffer text, Worksheet scope]
 			{
 				get
 				{
@@ -935,18 +935,18 @@ internal partial class 壔
 						}
 						else
 							sheet = scope;
-						return 뽔(ref key, sheet, false);
+						return Find(ref key, sheet, false);
 					}
 					return null;
 				}
 			}
 
-			internal 另 Define(string name, string formula, SpreadsheetGear.ReferenceStyle style, Worksheet scope)
+			internal DefinedName Define(string name, string formula, SpreadsheetGear.ReferenceStyle style, Worksheet scope)
 			{
 				if (name == null || formula == null)
 					throw new ArgumentNullException();
 				坪 context = this.GetWorkbook();
-				context.workbookSet.addressBuffer.숨(name);
+				context.workbookSet.addressBuffer.SetText(name);
 				Worksheet sheet;
 				TextCursor key;
 				while (TryParseName(ref context.workbookSet.addressBuffer, out sheet, out key, style))
@@ -959,17 +959,17 @@ internal partial class 壔
 					else
 						sheet = scope;
 
-					另 defined = null;
+					DefinedName defined = null;
 					if (sheet == null)
-						defined = 뽔(ref key, (this.GetWorkbook().ActiveSheet as Worksheet), false);
+						defined = Find(ref key, (this.GetWorkbook().ActiveSheet as Worksheet), false);
 					if (defined == null)
-						defined = 뽔(ref key, sheet, false);
+						defined = Find(ref key, sheet, false);
 					if (defined == null)
 					{
 						defined = this.TakeSpare();
-						defined.뽔(ref key, sheet, true, true, null, 0);
+						defined.Initialize(ref key, sheet, true, true, null, 0);
 					}
-					context.workbookSet.formulaBuffer.숨(formula);
+					context.workbookSet.formulaBuffer.SetText(formula);
 					defined.AddReference();
 					try
 					{
@@ -1001,16 +1001,16 @@ internal partial class 壔
 			{
 				if (sorted == null)
 				{
-					另[] names = this.ValuesUnordered;
+					DefinedName[] names = this.ValuesUnordered;
 					sorted = names;
 					if (names.Length > 1)
 						SortHelper.뽔(names, 0, names.Length, this, true);
 					sortedCount = 0;
 					while (sortedCount < names.Length)
 					{
-						另 name = names[sortedCount];
+						DefinedName name = names[sortedCount];
 						name.SetSortIndex(sortedCount);
-						if (name.쪤() == null)
+						if (name.GetFormula() == null)
 						{
 							int index = sortedCount;
 							while (++index < names.Length)
@@ -1022,25 +1022,25 @@ internal partial class 壔
 				}
 			}
 
-			internal 另[] GetSorted()
+			internal DefinedName[] GetSorted()
 			{
 				EnsureSorted();
 				return sorted;
 			}
 
-			internal void 뽔(PooledList<另, CellReferenceState> list)
+			internal void 뽔(PooledList<DefinedName, CellReferenceState> list)
 			{
-				另 previous = null;
+				DefinedName previous = null;
 				sortedCount = 0;
 				int count = list.Count;
 				if (count == this.Count)
 				{
 					for (int index = 0; index < count; index++)
 					{
-						另 name = list[index];
+						DefinedName name = list[index];
 						if (name.GetReferenceCount() == 0u || previous != null && previous.CompareTo(name) > 0)
 							return;
-						if (name.쪤() != null)
+						if (name.GetFormula() != null)
 							sortedCount++;
 						name.SetSortIndex(index);
 						previous = name;
@@ -1066,7 +1066,7 @@ internal partial class 壔
 				}
 			}
 
-			int IComparer<另>.Compare(另 x, 另 y)
+			int IComparer<DefinedName>.Compare(DefinedName x, DefinedName y)
 			{
 				return x.CompareTo(y);
 			}
@@ -1089,23 +1089,23 @@ internal partial class 壔
 
 			#region Copying between sheets
 
-			private void CopyName(Worksheet source, 另 name, Worksheet target, 䶄 copier)
+			private void CopyName(Worksheet source, DefinedName name, Worksheet target, CopyContext copier)
 			{
 				if (name.GetShared() == null)
 				{
-					另 copy = 쐲(name.찎(), target, false);
+					DefinedName copy = Find(name.GetNameText(), target, false);
 					if (copy == null)
 					{
 						copy = this.TakeSpare();
-						copy.뽔(name.찎(), target, null, name.IsShown, false, null, 0);
-						另.Flags copied = ~(另.Flags.Marked | 另.Flags.Local);
+						copy.Initialize(name.GetNameText(), target, null, name.IsShown, false, null, 0);
+						DefinedName.Flags copied = ~(DefinedName.Flags.Marked | DefinedName.Flags.Local);
 						copy.dro = (copy.dro & ~copied) | (name.dro & copied);
 						copy.drm = name.drm;
 						copier.쬱();
 						// Held while the formula is set, as Define and the readers do, so the copy takes
 						// its formula's use (啋) before the copier's parse lets its 3-D references go.
 						copy.AddReference();
-						copy.SetFormula(copier.뽔(name.쪤(), 0, 0, 0, 0, 矰.삾, target, false), false);
+						copy.SetFormula(copier.CopyFormula(name.GetFormula(), 0, 0, 0, 0, 矰.삾, target, false), false);
 						copy.Release();
 						copier.쯸();
 					}
@@ -1115,21 +1115,21 @@ internal partial class 壔
 				}
 			}
 
-			private bool AppliesTo(另 name, Worksheet sheet)
+			private bool AppliesTo(DefinedName name, Worksheet sheet)
 			{
-				Formula2 formula = name.쪤();
+				Formula2 formula = name.GetFormula();
 				// A workbook name goes with the sheet when its formula is a range on it (the readable
 				// copy's Formula2.RefersTo, declared nowhere; V1's TryGetRange tells it for a range).
 				GridRect area = default(GridRect);
 				return formula != null && (name.drs == sheet || name.drs == null && formula.TryGetRange(sheet, ref area));
 			}
 
-			internal void 뽔(Worksheet source, Worksheet target, 䶄 copier)
+			internal void CopySheetNames(Worksheet source, Worksheet target, CopyContext copier)
 			{
 				if (source.ckd == target.ckd)
 				{
 					// Names of the same workbook are collected first: copying adds to the pool being walked.
-					List<另> pending = new List<另>();
+					List<DefinedName> pending = new List<DefinedName>();
 					source.ckd.GetDefinedNamesInternal().ForEachUnordered(name => { if (AppliesTo(name, source)) pending.Add(name); });
 					for (int index = 0; index < pending.Count; index++)
 						CopyName(source, pending[index], target, copier);
@@ -1142,29 +1142,29 @@ internal partial class 壔
 
 			#region Lookup and creation
 
-			internal 另 뽔(ref TextCursor key, Worksheet sheet, bool requireFormula)
+			internal DefinedName Find(ref TextCursor key, Worksheet sheet, bool requireFormula)
 			{
-				另 result;
-				另 probe = this.TakeSpare();
+				DefinedName result;
+				DefinedName probe = this.TakeSpare();
 				key.CopyTo(ref probe.drq);
 				probe.drs = sheet;
 				probe.IsLocal = sheet != null;
 				result = this[probe];
-				if ((result != null && result.쪤() == null) & requireFormula)
+				if ((result != null && result.GetFormula() == null) & requireFormula)
 					result = null;
 				this.ReturnSpare(probe);
 				return result;
 			}
 
-			internal 另 쐲(EscapedNameBuffer text, Worksheet sheet, bool requireFormula)
+			internal DefinedName Find(EscapedNameBuffer text, Worksheet sheet, bool requireFormula)
 			{
-				另 probe = this.TakeSpare();
+				DefinedName probe = this.TakeSpare();
 				EscapedNameBuffer saved = probe.drq;
 				probe.drq = text;
 				probe.drs = sheet;
 				probe.IsLocal = sheet != null;
-				另 result = this[probe];
-				if ((result != null && result.쪤() == null) & requireFormula)
+				DefinedName result = this[probe];
+				if ((result != null && result.GetFormula() == null) & requireFormula)
 					result = null;
 				probe.drq = saved;
 				this.ReturnSpare(probe);
@@ -1176,47 +1176,47 @@ internal partial class 壔
 				ForEachUnordered(name => name.Adjust(adjuster));
 			}
 
-			internal NameStore 뽔(Worksheet sheet)
+			internal NameStore CreateNameStore(Worksheet sheet)
 			{
 				return new NameStore(sheet);
 			}
 
-			internal void GetSheetNames(Worksheet sheet, out 另[] names)
+			internal void GetSheetNames(Worksheet sheet, out DefinedName[] names)
 			{
 				EnsureSorted();
 				int count = 0;
-				另[] result;
+				DefinedName[] result;
 				for (int index = 0; index < sortedCount; index++)
 				{
 					if (sorted[index].drs == sheet)
 						count++;
 				}
-				result = new 另[count];
+				result = new DefinedName[count];
 				count = 0;
 				for (int index = 0; index < sortedCount; index++)
 				{
-					另 name = sorted[index];
+					DefinedName name = sorted[index];
 					if (name.drs == sheet)
 						result[count++] = name;
 				}
 				names = result;
 			}
 
-			internal 另 Create(EscapedNameBuffer text, Worksheet sheet, bool updateBuiltIn)
+			internal DefinedName Create(EscapedNameBuffer text, Worksheet sheet, bool updateBuiltIn)
 			{
-				另 name = this.TakeSpare();
-				name.뽔(text, sheet, null, true, updateBuiltIn, null, 0);
+				DefinedName name = this.TakeSpare();
+				name.Initialize(text, sheet, null, true, updateBuiltIn, null, 0);
 				return name;
 			}
 
-			internal 另 뽔(TextCursor key, Worksheet sheet, bool updateBuiltIn)
+			internal DefinedName CreateName(TextCursor key, Worksheet sheet, bool updateBuiltIn)
 			{
-				另 name = this.TakeSpare();
-				name.뽔(ref key, sheet, true, updateBuiltIn, null, 0);
+				DefinedName name = this.TakeSpare();
+				name.Initialize(ref key, sheet, true, updateBuiltIn, null, 0);
 				return name;
 			}
 
-			internal 另 뽔(PooledList<另, CellReferenceState> list, int index, bool create)
+			internal DefinedName GetOrCreateAt(PooledList<DefinedName, CellReferenceState> list, int index, bool create)
 			{
 				if (index >= 0)
 				{
@@ -1226,7 +1226,7 @@ internal partial class 壔
 					{
 						while (index >= list.Count)
 						{
-							另 name = this.CreateItem();
+							DefinedName name = this.CreateItem();
 							name.SetSortIndex(list.Count);
 							list.Add(name);
 						}
@@ -1237,9 +1237,9 @@ internal partial class 壔
 				return null;
 			}
 
-			internal override 另 CreateItem()
+			internal override DefinedName CreateItem()
 			{
-				return new 另(this);
+				return new DefinedName(this);
 			}
 
 			internal bool TryParseName(ref EscapedNameBuffer text, out Worksheet sheet, out TextCursor key, SpreadsheetGear.ReferenceStyle style)
@@ -1284,7 +1284,7 @@ internal partial class 壔
 				{
 					if (reader.LocalName() == "definedName")
 					{
-						hasFormulas |= this.TakeSpare().Load(reader).쪤() != null;
+						hasFormulas |= this.TakeSpare().Load(reader).GetFormula() != null;
 						return;
 					}
 					reader.SkipIgnorable();
@@ -1293,9 +1293,9 @@ internal partial class 壔
 				{
 					CalcEngine parser = this.GetContext();
 					parser.isRebinding = true;
-					this.ForEachOrdered(delegate(另 name)
+					this.ForEachOrdered(delegate(DefinedName name)
 					{
-						Formula2 formula = name.쪤();
+						Formula2 formula = name.GetFormula();
 						if (formula != null && formula.DependsOnContext())
 							formula.Rebind(parser);
 					});
@@ -1308,13 +1308,13 @@ internal partial class 壔
 				if (this.Count != 0)
 				{
 					EnsureSorted();
-					另[] names = sorted;
-					if (names.Length != 0 && names[0].쪤() != null)
+					DefinedName[] names = sorted;
+					if (names.Length != 0 && names[0].GetFormula() != null)
 					{
 						writer.WriteStartElement("definedNames");
 						for (int index = 0; index < names.Length; index++)
 						{
-							if (names[index].쪤() == null)
+							if (names[index].GetFormula() == null)
 								break;
 							names[index].Save(writer);
 						}
@@ -1344,7 +1344,7 @@ internal partial class 壔
 				int helpTopicLength = stream.ReadByte();
 				stream.ReadByte();
 				int encoding = stream.ReadByte();
-				另 name = 뽔(stream.Cache.CellReferenceList, stream.BlockLength, true);
+				DefinedName name = GetOrCreateAt(stream.Cache.CellReferenceList, stream.BlockLength, true);
 				uint references = name.DetachReferences();
 				stream.ReadStringChars(length, encoding, ref name.drq);
 				TextCursor key;
@@ -1352,9 +1352,9 @@ internal partial class 壔
 				bool visible;
 				if (length == 1)
 				{
-					霌 culture = this.GetWorkbook().GetWorkbookSetCulture();
-					culture.읎(ref name.drq);
-					int index = culture.정(ref name.drq);
+					WorkbookCulture culture = this.GetWorkbook().GetWorkbookSetCulture();
+					culture.ExpandBuiltInName(ref name.drq);
+					int index = culture.IndexOfBuiltInName(ref name.drq);
 					if (index >= 0)
 					{
 						name.SetBuiltInIndex(index);
@@ -1370,7 +1370,7 @@ internal partial class 壔
 				}
 				key = new TextCursor(this.GetCulture(), name.drq);
 				if (key.TryParseCell(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
-					name.drq.쀉(0, '_');
+					name.drq.SetChar(0, '_');
 				visible = (options & 1) == 0;
 				name.Set(sheet, null, visible, false, null, name.drp);
 				if ((options & 2) != 0)
@@ -1378,13 +1378,13 @@ internal partial class 壔
 				if ((options & 8) != 0)
 					name.IsProcedure = true;
 				if ((options & 32) != 0)
-					name.dro |= 另.Flags.BuiltIn;
+					name.dro |= DefinedName.Flags.BuiltIn;
 				name.drp = (byte)((options & 4032) >> 6);
 				while (this[name] != null)
 				{
-					name.drq.쀉(0, '_');
+					name.drq.SetChar(0, '_');
 					name.SetBuiltInIndex(-1);
-					name.dro &= ~另.Flags.BuiltIn;
+					name.dro &= ~DefinedName.Flags.BuiltIn;
 				}
 				name.RestoreReferences(references);
 				// Held while the formula is set, as the package reader does: a name no formula uses yet
@@ -1408,7 +1408,7 @@ internal partial class 壔
 
 			internal void Save(BiffRecordStream stream)
 			{
-				foreach (另 name in GetSorted())
+				foreach (DefinedName name in GetSorted())
 					name.Save(stream);
 			}
 
@@ -1418,7 +1418,7 @@ internal partial class 壔
 
 			internal sealed partial class NameStore : SpreadsheetGear.INames, IEnumerable
 			{
-				private 另[] names;
+				private DefinedName[] names;
 				private Worksheet sheet;
 
 				public SpreadsheetGear.IName this[int index]
@@ -1438,7 +1438,7 @@ internal partial class 壔
 					get
 					{
 						CheckValid();
-						Context().workbookSet.addressBuffer.숨(name);
+						Context().workbookSet.addressBuffer.SetText(name);
 						return Owner()[Context().workbookSet.addressBuffer, sheet];
 					}
 				}
@@ -1456,16 +1456,16 @@ internal partial class 壔
 				SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula)
 				{
 					CheckValid();
-					另 defined = Owner().Define(name, formula, Context().workbookSet.GetReferenceStyle(), sheet);
-					Owner().GetWorkbook().쀉(邯.뽔);
+					DefinedName defined = Owner().Define(name, formula, Context().workbookSet.GetReferenceStyle(), sheet);
+					Owner().GetWorkbook().쀉(WorkbookChangeKind.뽔);
 					return defined;
 				}
 
 				SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula, SpreadsheetGear.ReferenceStyle referenceStyle)
 				{
 					CheckValid();
-					另 defined = Owner().Define(name, formula, referenceStyle, sheet);
-					Owner().GetWorkbook().쀉(邯.뽔);
+					DefinedName defined = Owner().Define(name, formula, referenceStyle, sheet);
+					Owner().GetWorkbook().쀉(WorkbookChangeKind.뽔);
 					return defined;
 				}
 
@@ -1474,7 +1474,7 @@ internal partial class 壔
 					CheckValid();
 					if (name != null)
 					{
-						另 item = (另)name;
+						DefinedName item = (DefinedName)name;
 						return item.GetRefCount() != 0u && item.drs == sheet;
 					}
 					return false;

@@ -25,7 +25,7 @@ internal partial class 壔
 			{
 				EscapedNameBuffer text = EscapedNameBuffer.EmptyValue;
 				name.CopyTo(ref text);
-				if (this.GetCulture().욇(ref text, ref path))
+				if (this.GetCulture().NameBuffersEqual(ref text, ref path))
 				{
 					return true;
 				}

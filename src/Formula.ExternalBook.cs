@@ -77,7 +77,7 @@ internal partial class 壔
 			for (int i = 0; i < sheets.Length; i++)
 			{
 				EscapedNameBuffer sheetName = sheets[i].즣();
-				if (this.GetCulture().욇(ref text, ref sheetName))
+				if (this.GetCulture().NameBuffersEqual(ref text, ref sheetName))
 				{
 					return sheets[i];
 				}
@@ -147,7 +147,7 @@ internal partial class 壔
 				bool started = false;
 				for (int i = 0; i < sheets.Length; i++)
 				{
-					戅 values = sheets[i].정();
+					CellTable values = sheets[i].정();
 					if (values != null)
 					{
 						if (!started)
@@ -157,7 +157,7 @@ internal partial class 壔
 						}
 						writer.WriteStartElement("sheetData");
 						writer.WriteIntAttribute("sheetId", i);
-						values.삾(writer);
+						values.WriteCells(writer);
 						writer.WriteEndElement();
 					}
 				}
@@ -263,7 +263,7 @@ internal partial class 壔
 
 		bool IBaseEquatable<壔.AreaReferencePtg>.BaseEquals(壔.AreaReferencePtg other)
 		{
-			return isInternal == other.isInternal && isAddIn == other.isAddIn && (object)book == (object)other.book && this.GetCulture().욇(ref path, ref other.path);
+			return isInternal == other.isInternal && isAddIn == other.isAddIn && (object)book == (object)other.book && this.GetCulture().NameBuffersEqual(ref path, ref other.path);
 		}
 
 		public override int GetHashCode()
@@ -567,7 +567,7 @@ internal partial class 壔
 						// sheet index.
 						for (int k = 0; k < sheetCount; k++)
 						{
-							戅 values = link.뽔(k).정();
+							CellTable values = link.뽔(k).정();
 							if (values != null)
 							{
 								writer.BeginRecord(BiffRecordStream.RecordType.Xct);
@@ -578,7 +578,7 @@ internal partial class 壔
 								writer.WriteUInt16(0);
 								writer.WriteUInt16(k);
 								writer.EndRecord();
-								writer.PatchUInt16(position, values.븹(writer));
+								writer.PatchUInt16(position, values.WriteCells(writer));
 							}
 						}
 					}
@@ -607,9 +607,9 @@ internal partial class 壔
 		/// </summary>
 		internal sealed class AreaEndPtg
 		{
-			private 戅 values;
+			private CellTable values;
 
-			private 戅 linkValues;
+			private CellTable linkValues;
 
 			private Worksheet sheet;
 
@@ -625,7 +625,7 @@ internal partial class 壔
 				// wipe that sheet. Only unbound caches are cleared.
 				if (this.Values() != null && this.sheet == null)
 				{
-					this.Values().숨();
+					this.Values().ReleaseCells();
 				}
 				this.SetValues(null);
 				this.linkValues = null;
@@ -674,7 +674,7 @@ internal partial class 壔
 			}
 #endif
 
-			internal 戅 읎()
+			internal CellTable 읎()
 			{
 				return this.Values();
 			}
@@ -684,7 +684,7 @@ internal partial class 壔
 			/// cache when unbound. A bound sheet with no snapshot yields null and writes
 			/// nothing.
 			/// </summary>
-			internal 戅 정()
+			internal CellTable 정()
 			{
 				if (this.linkValues != null)
 				{
@@ -765,13 +765,13 @@ internal partial class 壔
 			{
 				// The rows are clamped to the existing row count. This assumes Values() is
 				// non-null, and LinkValues() needs a bound sheet.
-				int last = Math.Min(context.EndCol, this.Values().식() - 1);
+				int last = Math.Min(context.EndCol, this.Values().GetColumnCount() - 1);
 				for (int i = context.StartCol; i <= last; i++)
 				{
-					CellColumn row = this.Values().삾(i);
+					CellColumn row = this.Values().GetColumn(i);
 					if (row.HasAny(context.StartRow, context.EndRow))
 					{
-						this.LinkValues().쀉(i)[i].FillGapsFrom(row, context.StartRow, context.StartRow, context.EndRow - context.StartRow + 1, false);
+						this.LinkValues().EnsureColumns(i)[i].FillGapsFrom(row, context.StartRow, context.StartRow, context.EndRow - context.StartRow + 1, false);
 					}
 				}
 			}
@@ -828,7 +828,7 @@ internal partial class 壔
 				{
 					return false;
 				}
-				this.SetValues(new 戅(reader.Workbook, (ChainGroup)null));
+				this.SetValues(new CellTable(reader.Workbook, (ChainGroup)null));
 				return true;
 			}
 
@@ -858,11 +858,11 @@ internal partial class 壔
 						reader.EnsureAvailable(8);
 						if (reader.TryPeekDouble(0))
 						{
-							this.Values().뽔(row, column, reader.DoubleValue, false);
+							this.Values().SetNumberNormalized(row, column, reader.DoubleValue, false);
 						}
 						else
 						{
-							this.Values().뽔(row, column, ValueError.Num);
+							this.Values().SetError(row, column, ValueError.Num);
 						}
 						reader.Advance(8);
 						break;
@@ -872,15 +872,15 @@ internal partial class 壔
 						int flags = reader.ReadByte();
 						reader.ReadStringChars(count, flags, ref reader.TextBuilder);
 						int stringIndex = this.Values().ckc.Add(ref reader.TextBuilder);
-						this.Values().뽔(row, column, stringIndex);
+						this.Values().SetSharedText(row, column, stringIndex);
 						break;
 					}
 					case 4:
-						this.Values().뽔(row, column, reader.PeekByte(0) != 0);
+						this.Values().SetLogical(row, column, reader.PeekByte(0) != 0);
 						reader.Skip(8);
 						break;
 					case 16:
-						this.Values().뽔(row, column, Worksheet.ToValueError((CellErrorCode)(int)reader.PeekByte(0)));
+						this.Values().SetError(row, column, Worksheet.ToValueError((CellErrorCode)(int)reader.PeekByte(0)));
 						reader.Skip(8);
 						break;
 					default:
@@ -902,7 +902,7 @@ internal partial class 壔
 				{
 					sheetDataReader.reader.ThrowCorrupt();
 				}
-				this.SetValues(new 戅(this.owner.GetWorkbook(), (ChainGroup)null));
+				this.SetValues(new CellTable(this.owner.GetWorkbook(), (ChainGroup)null));
 				sheetDataReader.reader.ForEachAttribute(new SimpleCallback(sheetDataReader.ReadAttribute));
 				sheetDataReader.reader.ReadChildren(new SimpleCallback(sheetDataReader.ReadRow));
 			}
@@ -950,13 +950,13 @@ internal partial class 壔
 #endif
 			}
 
-			private 戅 LinkValues()
+			private CellTable LinkValues()
 			{
 				if (this.linkValues != null)
 				{
 					return this.linkValues;
 				}
-				return this.linkValues = new 戅(this.sheet.ckd, (ChainGroup)null);
+				return this.linkValues = new CellTable(this.sheet.ckd, (ChainGroup)null);
 			}
 
 			/// <summary>
@@ -976,12 +976,12 @@ internal partial class 壔
 				return value;
 			}
 
-			private 戅 Values()
+			private CellTable Values()
 			{
 				return this.values;
 			}
 
-			internal void SetValues(戅 values)
+			internal void SetValues(CellTable values)
 			{
 				this.values = values;
 			}
@@ -1085,28 +1085,28 @@ internal partial class 壔
 							case "n":
 							{
 								double number = reader.ReadDouble();
-								this.parent.owner.Values().뽔(this.row, this.column, number, false);
+								this.parent.owner.Values().SetNumberNormalized(this.row, this.column, number, false);
 								return;
 							}
 							case "str":
 							{
 								int stringIndex = this.parent.owner.Values().ckc.Add(new EscapedNameBuffer(value));
-								this.parent.owner.Values().뽔(this.row, this.column, stringIndex);
+								this.parent.owner.Values().SetSharedText(this.row, this.column, stringIndex);
 								return;
 							}
 							case "b":
 								// Only "1" and "0" are booleans. Any other text becomes #N/A.
 								if (value == "1")
 								{
-									this.parent.owner.Values().뽔(this.row, this.column, true);
+									this.parent.owner.Values().SetLogical(this.row, this.column, true);
 								}
 								else if (value == "0")
 								{
-									this.parent.owner.Values().뽔(this.row, this.column, false);
+									this.parent.owner.Values().SetLogical(this.row, this.column, false);
 								}
 								else
 								{
-									this.parent.owner.Values().뽔(this.row, this.column, ValueError.NA);
+									this.parent.owner.Values().SetError(this.row, this.column, ValueError.NA);
 								}
 								return;
 							case "e":
@@ -1119,7 +1119,7 @@ internal partial class 壔
 								{
 									error = ValueError.NA;
 								}
-								this.parent.owner.Values().뽔(this.row, this.column, error);
+								this.parent.owner.Values().SetError(this.row, this.column, error);
 								return;
 							}
 							default:

@@ -5,7 +5,7 @@ internal partial class 壔
 	/// least and most arguments it takes, the class of its result, and the class each argument is
 	/// taken in.
 	/// </summary>
-	internal partial class 侣
+	internal partial class FunctionInfo
 	{
 		internal readonly short Index;
 
@@ -14,7 +14,7 @@ internal partial class 壔
 		internal readonly int MaxArgs;
 
 		/// <summary>Class of the result: a value class makes the value form of the token.</summary>
-		internal readonly OperandClass 숨;
+		internal readonly OperandClass ResultClass;
 
 		private readonly OperandClass argumentClass;
 
@@ -23,18 +23,18 @@ internal partial class 壔
 		/// <summary>The function's name, where the entry carries one (see FunctionEntry).</summary>
 		protected string name;
 
-		internal 侣(int id, int minCount, int maxCount, OperandClass resultClass, OperandClass argumentClass, OperandClass[] argumentClasses)
+		internal FunctionInfo(int id, int minCount, int maxCount, OperandClass resultClass, OperandClass argumentClass, OperandClass[] argumentClasses)
 		{
 			Index = (short)id;
 			MinArgs = minCount;
 			MaxArgs = maxCount;
-			숨 = resultClass;
+			ResultClass = resultClass;
 			this.argumentClass = argumentClass;
 			this.argumentClasses = argumentClasses;
 			name = BuiltInName(id);
 		}
 
-		internal string 뽔()
+		internal string GetName()
 		{
 			return name;
 		}
@@ -43,7 +43,7 @@ internal partial class 壔
 		/// The per-position classes cover the leading arguments only; every later argument is
 		/// taken in the function's common argument class.
 		/// </summary>
-		internal OperandClass 뽔(int index)
+		internal OperandClass GetArgumentClass(int index)
 		{
 			if (index < argumentClasses.Length)
 			{

@@ -1,6 +1,6 @@
 internal partial class 壔
 {
-	internal partial class 侣
+	internal partial class FunctionInfo
 	{
 		/// <summary>
 		/// The names of the built-in functions, indexed by their BIFF function code (the file

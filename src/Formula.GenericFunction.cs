@@ -19,7 +19,7 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			string name = 侣.BuiltInName(djj);
+			string name = FunctionInfo.BuiltInName(djj);
 			SpreadsheetGear.CustomFunctions.Function function = name != null ? state.Owner.FindFunction(name) : null;
 			if (function == null)
 			{

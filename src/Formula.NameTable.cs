@@ -76,7 +76,7 @@ internal partial class 壔
 				壔.Formula2 ur = null;
 				壔.䭥 item = this.TakeSpare();
 				A_0.ReadStringChars(nameLength, nameOptions, ref item.dht);
-				this.GetCulture().읎(ref item.dht);
+				this.GetCulture().ExpandBuiltInName(ref item.dht);
 				byte[] bytes = null;
 				if (A_0.RemainingLength() > 0)
 				{
@@ -113,7 +113,7 @@ internal partial class 壔
 					// A '_' is put at index 0 to prevent this.
 					if (parser.TryParseCell(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
 					{
-						item.dht.쀉(0, '_');
+						item.dht.SetChar(0, '_');
 					}
 				}
 				item = this.Intern(item);
@@ -242,7 +242,7 @@ internal partial class 壔
 				});
 			}
 
-			internal 壔.䭥 뽔(int A_0, TextCursor A_1, string A_2, 壔.Formula2 A_3, 壔.另 A_4, 壔.䭥.NameFlags A_5)
+			internal 壔.䭥 뽔(int A_0, TextCursor A_1, string A_2, 壔.Formula2 A_3, 壔.DefinedName A_4, 壔.䭥.NameFlags A_5)
 			{
 				壔.䭥 item = this.TakeSpare();
 				if (A_2 != null)
@@ -267,7 +267,7 @@ internal partial class 壔
 
 		private bool dhq;
 
-		private 壔.另 dhr;
+		private 壔.DefinedName dhr;
 
 		private int dhs;
 
@@ -311,7 +311,7 @@ internal partial class 壔
 			return dht.Substring(offset, dht.GetLength() - offset);
 		}
 
-		internal 壔.另 정()
+		internal 壔.DefinedName 정()
 		{
 			return dhr;
 		}
@@ -369,11 +369,11 @@ internal partial class 壔
 		{
 			if (A_1 || !dht.HasFutureFunctionPrefix())
 			{
-				A_0.쀉(ref dht);
+				A_0.SetText(ref dht);
 			}
 			else
 			{
-				A_0.숨(dht.Substring(6, dht.GetLength() - 6));
+				A_0.SetText(dht.Substring(6, dht.GetLength() - 6));
 			}
 		}
 
@@ -386,7 +386,7 @@ internal partial class 壔
 		{
 			if (dhr != null)
 			{
-				return dhr.쐲(ref A_0, A_1, A_2, A_3);
+				return dhr.CheckDependencies(ref A_0, A_1, A_2, A_3);
 			}
 			if (dhv != null && A_0.EnterVisit((object) dhv))
 			{
@@ -471,7 +471,7 @@ internal partial class 壔
 			CalcEngine calc = collection.GetWorkbookSet().calcEngine;
 			壔.AreaReferencePtg link = collection.dhz;
 			坪 source = link.쑇();
-			壔.另 target = null;
+			壔.DefinedName target = null;
 			int sheet = dhu;
 			壔.Formula2 formula = dhv;
 			// Rebinding first tries a name on the recorded sheet, then a workbook-level name. On
@@ -480,7 +480,7 @@ internal partial class 壔
 			{
 				if (sheet >= 0 && sheet < source.GetSheetCountInternal())
 				{
-					target = source.GetDefinedNamesInternal().쐲(dht, source.식(sheet), true);
+					target = source.GetDefinedNamesInternal().Find(dht, source.식(sheet), true);
 				}
 				else
 				{
@@ -488,7 +488,7 @@ internal partial class 壔
 				}
 				if (target == null)
 				{
-					target = source.GetDefinedNamesInternal().쐲(dht, (Worksheet) null, true);
+					target = source.GetDefinedNamesInternal().Find(dht, (Worksheet) null, true);
 					if (target != null)
 					{
 						sheet = -1;
@@ -518,10 +518,10 @@ internal partial class 壔
 						{
 							// The source name's formula is copied into this workbook's context.
 							// When no copy results, a #REF! formula is used instead.
-							壔.䶄 copier = new 壔.䶄(source.식(0), collection.dhz.GetWorkbook().식(0), false, default(GridRect), default(GridRect), false, false);
+							壔.CopyContext copier = new 壔.CopyContext(source.식(0), collection.dhz.GetWorkbook().식(0), false, default(GridRect), default(GridRect), false, false);
 							recalculate = calc.Position.Count() == 0 && state != 0u;
-							copier.쐲(true);
-							formula = copier.뽔(sourceFormula, 0, 0, 0, 0, 矰.쀉, (Worksheet) null, false);
+							copier.SetExtraOption(true);
+							formula = copier.CopyFormula(sourceFormula, 0, 0, 0, 0, 矰.쀉, (Worksheet) null, false);
 						}
 						if (formula == null)
 						{
@@ -574,12 +574,12 @@ internal partial class 壔
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return 繍.뽔(繍.HashFolded(dht.GetChars(), 1, dht.GetLength()), dhu);
+			return HashHelper.Combine(HashHelper.HashFolded(dht.GetChars(), 1, dht.GetLength()), dhu);
 		}
 
 		internal bool 쐲(壔.䭥 A_0)
 		{
-			return this.GetCulture().욇(ref dht, ref A_0.dht) && dhu == A_0.dhu;
+			return this.GetCulture().NameBuffersEqual(ref dht, ref A_0.dht) && dhu == A_0.dhu;
 		}
 
 		/// <summary>
@@ -601,7 +601,7 @@ internal partial class 壔
 		{
 			if (dhr != null)
 			{
-				dhr.쐲(ref A_0, A_1);
+				dhr.Calc(ref A_0, A_1);
 				return;
 			}
 			bool flag;
@@ -825,17 +825,17 @@ internal partial class 壔
 			// the read above.
 			A_0.WriteUInt16((dhu >= 0 && dhu < this.쬱().GetSheetCount()) ? (dhu + 1) : 0);
 			A_0.WriteZeros(2);
-			A_0.TextBuilder.쀉(ref dht);
-			int builtInIndex = this.GetCulture().정(ref A_0.TextBuilder);
+			A_0.TextBuilder.SetText(ref dht);
+			int builtInIndex = this.GetCulture().IndexOfBuiltInName(ref A_0.TextBuilder);
 			// A built-in name is written as a single character holding its index instead of its
 			// text.
 			if (builtInIndex >= 0)
 			{
 				A_0.TextBuilder.SetLength(1);
-				A_0.TextBuilder.쀉(0, (char) builtInIndex);
+				A_0.TextBuilder.SetChar(0, (char) builtInIndex);
 			}
-			int length = A_0.TextBuilder.찎();
-			int wide = A_0.TextBuilder.쳃() ? 0 : 1;
+			int length = A_0.TextBuilder.CharCount();
+			int wide = A_0.TextBuilder.IsAllocated() ? 0 : 1;
 			A_0.WriteByte(length);
 			A_0.WriteByte(wide);
 			A_0.WriteStringChars(ref A_0.TextBuilder, length, wide);

@@ -203,7 +203,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The constant's text.</summary>
-		internal EscapedNameBuffer 뽔()
+		internal EscapedNameBuffer GetTextBuffer()
 		{
 			return new EscapedNameBuffer(text);
 		}

@@ -50,7 +50,7 @@ internal partial class 壔
 		/// reference (#VALUE!) or one on other cells than the first operand's (#VALUE!) puts the
 		/// error in target and gives false.
 		/// </summary>
-		private static bool TryGetArea(ref CalcEngine.CalcContext state, Formula2 operand, 凇 target, ref 戅 cells, out GridRect area)
+		private static bool TryGetArea(ref CalcEngine.CalcContext state, Formula2 operand, 凇 target, ref CellTable cells, out GridRect area)
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
@@ -91,7 +91,7 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			戅 cells = null;
+			CellTable cells = null;
 			if (TryGetArea(ref state, left, target, ref cells, out GridRect first) && TryGetArea(ref state, right, target, ref cells, out GridRect second))
 			{
 				if (Combine(ref first, ref second, out GridRect result))

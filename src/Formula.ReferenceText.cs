@@ -178,7 +178,7 @@ internal partial class 壔
 	}
 
 	/// <summary>A deleted cell through an external sheet entry: the entry's part, then #REF!.</summary>
-	internal partial class 䥋
+	internal partial class DeletedExternalCellReference
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
@@ -226,7 +226,7 @@ internal partial class 壔
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			text.식(definedName.찎().ToString());
+			text.식(definedName.GetNameText().ToString());
 		}
 
 		/// <summary>The token, the name's place among the workbook's sorted names plus one, 16 reserved bits.</summary>
@@ -258,11 +258,11 @@ internal partial class 壔
 				text.식(externalName.쐲(true));
 				return;
 			}
-			if (externalSheet.쯸() == null && definedName.쭙() != null)
+			if (externalSheet.쯸() == null && definedName.GetSheet() != null)
 			{
 				// A copied sheet's node (Formula.CopyContext.cs) holds the name through its book's
 				// entry, with no sheet: the sheet written is the name's own.
-				if (!externalSheet.쐲(ref state, definedName.쭙().Index, ref text, false))
+				if (!externalSheet.쐲(ref state, definedName.GetSheet().Index, ref text, false))
 				{
 					return;
 				}
@@ -271,7 +271,7 @@ internal partial class 壔
 			{
 				return;
 			}
-			text.식(definedName.찎().ToString());
+			text.식(definedName.GetNameText().ToString());
 		}
 
 		/// <summary>

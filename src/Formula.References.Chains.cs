@@ -76,7 +76,7 @@ internal partial class 壔
 		/// </summary>
 		internal override qw Prepare(ref CalcEngine.CalcContext state, int index, PrepareMode mode, bool force = false)
 		{
-			return Name().쐲(ref state, index, mode, force);
+			return Name().CheckDependencies(ref state, index, mode, force);
 		}
 	}
 
@@ -89,7 +89,7 @@ internal partial class 壔
 			{
 				return externalName.쐲(ref state, index, mode, force);
 			}
-			return definedName.쐲(ref state, index, mode, force);
+			return definedName.CheckDependencies(ref state, index, mode, force);
 		}
 	}
 }

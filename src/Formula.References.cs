@@ -305,18 +305,18 @@ internal partial class 壔
 	/// <summary>A defined name of this workbook, used on a sheet (Name token).</summary>
 	internal partial class 㩲 : Formula2
 	{
-		private readonly 另 definedName;
+		private readonly DefinedName definedName;
 
 		private readonly Worksheet sheet;
 
-		internal 㩲(儍.쀉 token, 另 definedName, Worksheet sheet)
+		internal 㩲(儍.쀉 token, DefinedName definedName, Worksheet sheet)
 			: base(token, 0, 0)
 		{
 			this.definedName = definedName;
 			this.sheet = sheet;
 		}
 
-		internal 另 욇() => definedName;
+		internal DefinedName 욇() => definedName;
 
 		internal Worksheet 읎() => sheet;
 
@@ -325,9 +325,9 @@ internal partial class 壔
 		/// workbook entry ParseName makes for an unknown name), the sheet's own name of that text
 		/// defined after the formula, which ParseName would now take first.
 		/// </summary>
-		private 另 Name()
+		private DefinedName Name()
 		{
-			return (definedName.쪤() == null && sheet != null ? definedName.GetPool().쐲(definedName.찎(), sheet, true) : null) ?? definedName;
+			return (definedName.GetFormula() == null && sheet != null ? definedName.GetPool().Find(definedName.GetNameText(), sheet, true) : null) ?? definedName;
 		}
 
 		public override bool BaseEquals(Formula2 other)
@@ -339,7 +339,7 @@ internal partial class 壔
 		/// <summary>The name's formula is evaluated into the target; a name without one gives #NAME?.</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			Name().쐲(ref state, target);
+			Name().Calc(ref state, target);
 		}
 
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
@@ -388,9 +388,9 @@ internal partial class 壔
 
 		private readonly 䭥 externalName;
 
-		private readonly 另 definedName;
+		private readonly DefinedName definedName;
 
-		internal ExternalNameNode(儍.쀉 token, 䰚 externalSheet, 䭥 externalName, 另 definedName)
+		internal ExternalNameNode(儍.쀉 token, 䰚 externalSheet, 䭥 externalName, DefinedName definedName)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -412,7 +412,7 @@ internal partial class 壔
 				externalName.쐲(ref state, target);
 				return;
 			}
-			definedName.쐲(ref state, target);
+			definedName.Calc(ref state, target);
 		}
 
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
@@ -505,11 +505,11 @@ internal partial class 壔
 	/// <summary>
 	/// A deleted cell through an external sheet entry (RefErr3d token): it evaluates to #REF!.
 	/// </summary>
-	internal partial class 䥋 : Formula2
+	internal partial class DeletedExternalCellReference : Formula2
 	{
 		private readonly 䰚 externalSheet;
 
-		internal 䥋(儍.쀉 token, 䰚 externalSheet)
+		internal DeletedExternalCellReference(儍.쀉 token, 䰚 externalSheet)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -517,7 +517,7 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			䥋 reference = other as 䥋;
+			DeletedExternalCellReference reference = other as DeletedExternalCellReference;
 			return reference != null && reference.GetCode() == GetCode() && reference.externalSheet == externalSheet;
 		}
 
@@ -531,7 +531,7 @@ internal partial class 壔
 		internal override Formula2 Clone(䳏 context)
 		{
 			䰚 sheet = context.牛(externalSheet);
-			return sheet == externalSheet ? this : context.쓹(new 䥋(GetCode(), sheet));
+			return sheet == externalSheet ? this : context.쓹(new DeletedExternalCellReference(GetCode(), sheet));
 		}
 
 		/// <summary>As 宨: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>

@@ -24,7 +24,7 @@ internal partial class 壔
 
 		private int columnCount;
 
-		private 戅 source;
+		private CellTable source;
 
 		private ValueTable array;
 
@@ -33,7 +33,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The cells a reference stands on.</summary>
-		internal 戅 퉫()
+		internal CellTable 퉫()
 		{
 			return source;
 		}
@@ -56,7 +56,7 @@ internal partial class 壔
 		}
 
 		/// <summary>Makes the value a reference to one cell.</summary>
-		internal void SetReference(戅 cells, int row, int column)
+		internal void SetReference(CellTable cells, int row, int column)
 		{
 			source = cells;
 			dre = drf = row;
@@ -66,7 +66,7 @@ internal partial class 壔
 		}
 
 		/// <summary>Makes the value a reference to an area.</summary>
-		internal void SetReference(戅 cells, ref GridRect range)
+		internal void SetReference(CellTable cells, ref GridRect range)
 		{
 			source = cells;
 			dre = drf = range.MinRow;
@@ -114,7 +114,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The cells of a reference.</summary>
-		internal void 뽔(ref CalcEngine.CalcContext state, out 戅 cells)
+		internal void 뽔(ref CalcEngine.CalcContext state, out CellTable cells)
 		{
 			cells = source;
 		}
@@ -251,25 +251,25 @@ internal partial class 壔
 		/// <summary>The hash of a number, as 匬.ComputeHash gives it for a number value.</summary>
 		internal static int 뽔(ref double value)
 		{
-			return 繍.뽔((int)匱.쀉, ref value);
+			return HashHelper.Combine((int)匱.쀉, ref value);
 		}
 
 		/// <summary>The hash of a text, as 匬.ComputeHash gives it.</summary>
 		internal static int 뽔(ref EscapedNameBuffer text)
 		{
-			return 繍.뽔((int)匱.삾, text.GetHashCode());
+			return HashHelper.Combine((int)匱.삾, text.GetHashCode());
 		}
 
 		/// <summary>The hash of a logical, as 匬.ComputeHash gives it.</summary>
 		internal static int 뽔(bool value)
 		{
-			return 繍.뽔((int)匱.셳, value ? 1 : 0);
+			return HashHelper.Combine((int)匱.셳, value ? 1 : 0);
 		}
 
 		/// <summary>The hash of an error, as 匬.ComputeHash gives it.</summary>
 		internal static int 뽔(SpreadsheetGear.ValueError error)
 		{
-			return 繍.뽔((int)匱.숨, (int)error);
+			return HashHelper.Combine((int)匱.숨, (int)error);
 		}
 
 		/// <summary>Compares the value with a number (a cell's, for sorting and lookups): as 숨 does.</summary>

@@ -763,7 +763,7 @@ internal partial class 壔
 			}
 			target.SetValue(state.Round(number, decimals));
 			NumberFormat numberFormat = state.SpareText;
-			TextCursor cursor = new TextCursor(霌.屝, format);
+			TextCursor cursor = new TextCursor(WorkbookCulture.Invariant, format);
 			state.PushSlot();
 			bool parsed = numberFormat.Parse(state.Engine, ref cursor, ref state.ActiveSegment.dnp, false);
 			state.PopSlot();
@@ -812,7 +812,7 @@ internal partial class 壔
 			}
 			else
 			{
-				sheet.dnp.윛(0);
+				sheet.dnp.Resize(0);
 			}
 			if (!state.HasError && !(row >= 1.0 && row <= 1048576.0 && column >= 1.0 && column <= 16384.0 && mode >= 1.0 && mode <= 4.0))
 			{
@@ -827,14 +827,14 @@ internal partial class 壔
 			bool rowAbsolute = mode == 1.0 || mode == 2.0;
 			bool columnAbsolute = mode == 1.0 || mode == 3.0;
 			target.SetValue("");
-			if (sheet.dnp.찎() != 0)
+			if (sheet.dnp.CharCount() != 0)
 			{
 				bool quote = global::壔.뽔(state.DefaultContext, ref sheet.dnp, false);
 				if (quote)
 				{
 					target.dnp.삾('\'');
 				}
-				target.dnp.식(ref sheet.dnp);
+				target.dnp.AppendText(ref sheet.dnp);
 				if (quote)
 				{
 					target.dnp.삾('\'');

@@ -76,7 +76,7 @@ internal partial class 壔
 		/// </summary>
 		internal void AppendFunctionText(ref CalcEngine.CalcContext state, int functionId, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			string name = 侣.BuiltInName(functionId);
+			string name = FunctionInfo.BuiltInName(functionId);
 			if (name == null)
 			{
 				throw new System.NotSupportedException("Function " + functionId + " has no built-in name.");

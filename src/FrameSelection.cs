@@ -44,7 +44,7 @@ internal class FrameSelection
 		{
 			return ChartElementKind.None;
 		}
-		return selected.쀉();
+		return selected.GetSelectionKind();
 	}
 
 	#endregion
@@ -53,7 +53,7 @@ internal class FrameSelection
 
 	internal bool SelectAt(ISelectable frame, int x, int y)
 	{
-		if (frame.쀉(x, y))
+		if (frame.HitTest(x, y))
 		{
 			this.SetSelected(frame);
 			return true;
@@ -62,7 +62,7 @@ internal class FrameSelection
 	}
 	internal bool SelectIfKind(ISelectable frame, ChartElementKind kind)
 	{
-		if (frame.쀉() == kind)
+		if (frame.GetSelectionKind() == kind)
 		{
 			this.SetSelected(frame);
 			return true;
@@ -91,7 +91,7 @@ internal class FrameSelection
 		if (this.HasSelection())
 		{
 			handles.ResetPoints(SelectionHandles.HandleMode.Normal);
-			selected.쀉(context, handles);
+			selected.AddSelectionHandles(context, handles);
 			handles.Draw(context);
 		}
 	}

@@ -23,8 +23,8 @@ using ATFuncNum = CalcEngine.ATFuncNum;
 			IsLoading = false;
 
 			// Make new list for all the function declarations themselves.
-			FormatTables = new 壔.侣[383];
-			FormatKind = default(壔.侣.KernelQueue);
+			FormatTables = new 壔.FunctionInfo[383];
+			FormatKind = default(壔.FunctionInfo.KernelQueue);
 
 			#region Short hand aliases for the things we need.
 			OperandClass value = OperandClass.Value;

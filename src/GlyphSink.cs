@@ -2,28 +2,28 @@
 /// A store of the glyphs (characters with their widths) that a text layout adds and reads back by
 /// index; a store that keeps none answers false to the first member.
 /// </summary>
-internal interface 快
+internal interface IGlyphStore
 {
 	/// <summary>Whether the store keeps the glyphs it is given.</summary>
-	bool 줺();
+	bool KeepsGlyphs();
 
 	/// <summary>Adds a glyph; returns the start index of the run it belongs to.</summary>
-	int 줺(ref CharacterInfo glyph, int index, int mode);
+	int AddGlyph(ref CharacterInfo glyph, int index, int mode);
 
-	void 줺(int index, out CharacterInfo glyph);
+	void GetGlyph(int index, out CharacterInfo glyph);
 
 	/// <summary>Code point and width of a glyph.</summary>
-	void 줺(int index, out int codePoint, out double width);
+	void GetGlyph(int index, out int codePoint, out double width);
 
 	/// <summary>Character and width of a glyph.</summary>
-	void 줺(int index, out ushort character, out double width);
+	void GetGlyph(int index, out ushort character, out double width);
 
 	/// <summary>Width of a glyph and whether it is white space.</summary>
-	void 줺(int index, out double width, out bool isWhitespace);
+	void GetWidth(int index, out double width, out bool isWhitespace);
 
 	/// <summary>Releases a run of glyphs.</summary>
-	void 줺(int start, int count);
+	void ReleaseRun(int start, int count);
 
 	/// <summary>Copies glyphs of a run into target; returns the next offset, or -1.</summary>
-	int 줺(ref int start, ref int count, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to);
+	int CopyRun(ref int start, ref int count, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to);
 }

@@ -27,25 +27,25 @@ internal partial class HeaderLayout : UIElement.Appearance
 	/// </summary>
 	internal interface HeaderItem
 	{
-		int 삾();
+		int GetItemOffsetY();
 
-		int 쎒();
+		int GetItemOffsetX();
 
-		int 쓼();
+		int GetItemLeft();
 
-		int 얱();
+		int GetItemRight();
 
-		int 왦();
+		int GetItemTop();
 
-		int 쵸();
+		int GetItemBottom();
 
-		헹 쑇();
+		헹 GetItemRect();
 
-		LayoutShape 츭();
+		LayoutShape AsLayoutShape();
 
-		䪵 컢();
+		䪵 AsCellLayout();
 
-		void 삾(헹 value);
+		void SetItemRect(헹 value);
 	}
 
 	/// <summary>
@@ -53,15 +53,15 @@ internal partial class HeaderLayout : UIElement.Appearance
 	/// </summary>
 	internal interface HeaderCollection
 	{
-		int 종();
+		int GetItemCount();
 
-		HeaderItem 종(int index);
+		HeaderItem GetHeaderItem(int index);
 
 		void Reset(int count);
 
-		LayoutShape.LayoutShapeList 줺();
+		LayoutShape.LayoutShapeList AsShapeList();
 
-		䪵.CellLayoutList 짯();
+		䪵.CellLayoutList AsCellLayoutList();
 	}
 
 	internal HeaderLayout(啐 A_0)
@@ -169,7 +169,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		return false;
 	}
 
-	internal override UIElementKind 숨()
+	internal override UIElementKind GetElementKind()
 	{
 		return qgi;
 	}
@@ -208,7 +208,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		qgd = new 䪵.CellLayoutList();
 		qge = new 䪵.CellLayoutList();
 		qgf = new 䪵();
-		qgf.컢().뽔(UIElementKind.CornerHeader);
+		qgf.AsCellLayout().뽔(UIElementKind.CornerHeader);
 	}
 
 	internal void UpdateLayout(RenderContext A_0)
@@ -222,11 +222,11 @@ internal partial class HeaderLayout : UIElement.Appearance
 			EnsureElements(A_0.IsCompact());
 			if (HasCorner())
 			{
-				qgf.삾(HeaderBounds());
+				qgf.SetItemRect(HeaderBounds());
 			}
 			else if (!A_0.IsCompact())
 			{
-				qgf.컢().RemoveUIElements(A_0, (UIElementsMode)3);
+				qgf.AsCellLayout().RemoveUIElements(A_0, (UIElementsMode)3);
 			}
 			LayoutColumnHeaders(A_0);
 			LayoutRowHeaders(A_0);
@@ -238,13 +238,13 @@ internal partial class HeaderLayout : UIElement.Appearance
 	internal 헹 GetRowHeaderBounds(int A_0)
 	{
 		// Searched from the end; returns the empty rectangle when the row has no header in view.
-		int num = qge.종();
+		int num = qge.GetItemCount();
 		while (num-- > 0)
 		{
-			HeaderItem item = qge.종(num);
-			if (item.삾() == A_0)
+			HeaderItem item = qge.GetHeaderItem(num);
+			if (item.GetItemOffsetY() == A_0)
 			{
-				헹 result = item.쑇();
+				헹 result = item.GetItemRect();
 				// Stored bounds are relative to the view; the origin offset turns them into
 				// absolute coordinates.
 				result.뽔(qgc.식(), qgc.숨());
@@ -256,13 +256,13 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal 헹 GetColumnHeaderBounds(int A_0)
 	{
-		int num = qgd.종();
+		int num = qgd.GetItemCount();
 		while (num-- > 0)
 		{
-			HeaderItem item = qgd.종(num);
-			if (item.쎒() == A_0)
+			HeaderItem item = qgd.GetHeaderItem(num);
+			if (item.GetItemOffsetX() == A_0)
 			{
-				헹 result = item.쑇();
+				헹 result = item.GetItemRect();
 				result.뽔(qgc.식(), qgc.숨());
 				return result;
 			}
@@ -335,20 +335,20 @@ internal partial class HeaderLayout : UIElement.Appearance
 			}
 			if (A_0.IsCompact())
 			{
-				qgh.SetPrimaryCollector((快)qgd.줺());
+				qgh.SetPrimaryCollector((IGlyphStore)qgd.AsShapeList());
 			}
 			// Headers are visited from last to first; for each one, the matching sheet-header
 			// setting decides whether it is drawn.
-			int num3 = qgd.종();
+			int num3 = qgd.GetItemCount();
 			while (num3-- > 0)
 			{
-				HeaderItem item = qgd.종(num3);
-				bool flag2 = A_4 != null && RowInAreas(A_4, item.쎒());
+				HeaderItem item = qgd.GetHeaderItem(num3);
+				bool flag2 = A_4 != null && RowInAreas(A_4, item.GetItemOffsetX());
 				if (A_0.IsCompact())
 				{
 					if (flag2)
 					{
-						item.츭().DrawShape(A_0, qgh, A_2, A_3);
+						item.AsLayoutShape().DrawShape(A_0, qgh, A_2, A_3);
 					}
 				}
 				else
@@ -374,18 +374,18 @@ internal partial class HeaderLayout : UIElement.Appearance
 			}
 			if (A_0.IsCompact())
 			{
-				qgh.SetPrimaryCollector((快)qge.줺());
+				qgh.SetPrimaryCollector((IGlyphStore)qge.AsShapeList());
 			}
-			int num4 = qge.종();
+			int num4 = qge.GetItemCount();
 			while (num4-- > 0)
 			{
-				HeaderItem item2 = qge.종(num4);
-				bool flag3 = A_4 != null && ColumnInAreas(A_4, item2.삾());
+				HeaderItem item2 = qge.GetHeaderItem(num4);
+				bool flag3 = A_4 != null && ColumnInAreas(A_4, item2.GetItemOffsetY());
 				if (A_0.IsCompact())
 				{
 					if (flag3)
 					{
-						item2.츭().DrawShape(A_0, qgh, A_1, A_3);
+						item2.AsLayoutShape().DrawShape(A_0, qgh, A_1, A_3);
 					}
 				}
 				else
@@ -410,7 +410,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			{
 				if (A_5)
 				{
-					qgf.츭().DrawShape(A_0, null, A_1, A_3);
+					qgf.AsLayoutShape().DrawShape(A_0, null, A_1, A_3);
 				}
 			}
 			else
@@ -427,7 +427,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 더 A_2, RenderPen A_3, bool A_4, bool A_5)
 	{
-		䪵 layout = A_1.컢();
+		䪵 layout = A_1.AsCellLayout();
 		// Computed once, before any visibility change, and reused by both branches.
 		bool flag = A_0.GetGraphicsState(layout) == (룼)3;
 		if (A_4)
@@ -485,7 +485,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 				}
 				else
 				{
-					layout = qge.짯().Acquire();
+					layout = qge.AsCellLayoutList().Acquire();
 				}
 				layout.뽔((UIElementKind)4);
 				layout.SetBounds(position, qgl, size, qgm);
@@ -507,7 +507,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			{
 				// After the loop, elements left from a previous pass beyond the new count are
 				// removed.
-				qge.짯().Release(A_0, (UIElementsMode)1);
+				qge.AsCellLayoutList().Release(A_0, (UIElementsMode)1);
 				return;
 			}
 		}
@@ -515,10 +515,10 @@ internal partial class HeaderLayout : UIElement.Appearance
 		{
 			if (A_0.IsCompact())
 			{
-				qge.줺().Clear();
+				qge.AsShapeList().Clear();
 				return;
 			}
-			qge.짯().Recycle(A_0, (UIElementsMode)3);
+			qge.AsCellLayoutList().Recycle(A_0, (UIElementsMode)3);
 		}
 	}
 
@@ -547,7 +547,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 				}
 				else
 				{
-					layout = qgd.짯().Acquire();
+					layout = qgd.AsCellLayoutList().Acquire();
 				}
 				layout.뽔(UIElementKind.RowHeader);
 				layout.SetBounds(qgj, position, qgk, size);
@@ -567,7 +567,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			}
 			if (!A_0.IsCompact())
 			{
-				qgd.짯().Release(A_0, (UIElementsMode)1);
+				qgd.AsCellLayoutList().Release(A_0, (UIElementsMode)1);
 				return;
 			}
 		}
@@ -575,23 +575,23 @@ internal partial class HeaderLayout : UIElement.Appearance
 		{
 			if (A_0.IsCompact())
 			{
-				qgd.줺().Clear();
+				qgd.AsShapeList().Clear();
 				return;
 			}
-			qgd.짯().Recycle(A_0, (UIElementsMode)3);
+			qgd.AsCellLayoutList().Recycle(A_0, (UIElementsMode)3);
 		}
 	}
 
 	private void AddStaticShape(RenderContext A_0, HeaderCollection A_1, 䪵 A_2)
 	{
-		LayoutShape.LayoutShapeList shapes = A_1.줺();
+		LayoutShape.LayoutShapeList shapes = A_1.AsShapeList();
 		LayoutShape shape = new LayoutShape();
 		// The writer is pointed at this list before the layout is serialized into the shape.
-		qgh.SetPrimaryCollector((快)shapes);
+		qgh.SetPrimaryCollector((IGlyphStore)shapes);
 		shape.SetOffset(A_2.쟐(), A_2.픿());
 		shape.SetRect(((LayoutElement)A_2).윛());
 		A_2.CollectText(A_0, qgh, shape);
-		shapes.식(shape);
+		shapes.Add(shape);
 	}
 
 	private void GetHeaderFont(RenderContext A_0, out string A_1, out float A_2, out SpreadsheetGear.Color A_3)

@@ -5,9 +5,9 @@
 /// </summary>
 internal interface ISelectable
 {
-	ChartElementKind 쀉();
+	ChartElementKind GetSelectionKind();
 
-	bool 쀉(int x, int y);
+	bool HitTest(int x, int y);
 
-	void 쀉(RenderContext context, SelectionHandles handles);
+	void AddSelectionHandles(RenderContext context, SelectionHandles handles);
 }

@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
     internal sealed partial class PageSetup2 : SpreadsheetGear.IPageSetup, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
         public string PrintTitleRows {
             get {
@@ -341,7 +341,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             this.WriteSections(ref buffer, HeaderTexts);
         }
         internal void WriteSections(ref EscapedNameBuffer buffer, string[] sections) {
-            buffer.윛(0);
+            buffer.Resize(0);
             for (int i = 0; i < sections.Length; i++) {
                 AppendSection(ref buffer, sections[i], SectionCodes[i][0]);
             }
@@ -554,7 +554,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             TextCursor cursor = new TextCursor(this.worksheet.cjn(), buffer);
             int current = 1;
             int start = 0;
-            霌 host = this.worksheet.cjn();
+            WorkbookCulture host = this.worksheet.cjn();
             while (!cursor.AtEnd) {
                 // A section code is recognised only when the check on the cursor passes. A lone
                 // trailing '&' is copied as ordinary text.
@@ -1007,7 +1007,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             return false;
         }
         public override int GetHashCode() {
-            return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(繍.뽔(((IBaseEquatable<Worksheet>)worksheet).GetBaseHashCode(), (int)this.Kind), area.MinColumn), area.MaxColumn), area.MinRow), area.MaxRow);
+            return HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(((IBaseEquatable<Worksheet>)worksheet).GetBaseHashCode(), (int)this.Kind), area.MinColumn), area.MaxColumn), area.MinRow), area.MaxRow);
         }
         public override string ToString() {
             if (worksheet.ckb != null) {

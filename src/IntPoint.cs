@@ -24,7 +24,7 @@ internal struct IntPoint
 	}
 	public override int GetHashCode()
 	{
-		return 繍.뽔(this.GetX(), this.GetY());
+		return HashHelper.Combine(this.GetX(), this.GetY());
 	}
 	public static bool operator ==(IntPoint left, IntPoint right)
 	{

@@ -5,18 +5,18 @@ using System.Collections.Generic;
 /// A growable list over an array that callers may read directly (the array can be longer than
 /// the count).
 /// </summary>
-internal class 咖<T>
+internal class FastList<T>
 {
 	private T[] items;
 
 	private int count;
 
-	internal 咖()
+	internal FastList()
 		: this(0)
 	{
 	}
 
-	internal 咖(int capacity)
+	internal FastList(int capacity)
 	{
 		items = new T[capacity];
 	}
@@ -24,12 +24,12 @@ internal class 咖<T>
 	/// <summary>
 	/// The count.
 	/// </summary>
-	internal int 쓼() => count;
+	internal int GetCount() => count;
 
 	/// <summary>
 	/// The item at index.
 	/// </summary>
-	internal T 셳(int index)
+	internal T GetItem(int index)
 	{
 		if ((uint)index >= (uint)count)
 		{
@@ -41,7 +41,7 @@ internal class 咖<T>
 	/// <summary>
 	/// Replaces the item at index.
 	/// </summary>
-	internal void 쀉(int index, T item)
+	internal void SetItem(int index, T item)
 	{
 		if ((uint)index >= (uint)count)
 		{
@@ -53,12 +53,12 @@ internal class 咖<T>
 	/// <summary>
 	/// The backing array itself; only the first 쓼() entries are items.
 	/// </summary>
-	internal T[] 쑇() => items;
+	internal T[] GetItems() => items;
 
 	/// <summary>
 	/// A copy of the items, exactly 쓼() long.
 	/// </summary>
-	internal T[] 쀉()
+	internal T[] ToArray()
 	{
 		T[] result = new T[count];
 		Array.Copy(items, result, count);
@@ -68,7 +68,7 @@ internal class 咖<T>
 	/// <summary>
 	/// Adds an item at the end.
 	/// </summary>
-	internal void 식(T item)
+	internal void Add(T item)
 	{
 		if (count == items.Length)
 		{
@@ -80,7 +80,7 @@ internal class 咖<T>
 	/// <summary>
 	/// Adds length items of values from offset on.
 	/// </summary>
-	internal void 뽔(T[] values, int offset, int length)
+	internal void AddRange(T[] values, int offset, int length)
 	{
 		Grow(count + length);
 		Array.Copy(values, offset, items, count, length);
@@ -90,7 +90,7 @@ internal class 咖<T>
 	/// <summary>
 	/// Removes every item; the capacity stays.
 	/// </summary>
-	internal void 식()
+	internal void RemoveAll()
 	{
 		Array.Clear(items, 0, count);
 		count = 0;
@@ -99,9 +99,9 @@ internal class 咖<T>
 	/// <summary>
 	/// Removes the item at index and moves the later ones down.
 	/// </summary>
-	internal void 삾(int index)
+	internal void RemoveAt(int index)
 	{
-		뽔(index, 1);
+		RemoveRange(index, 1);
 	}
 
 	/// <summary>
@@ -120,14 +120,14 @@ internal class 咖<T>
 		int index = IndexOf(item);
 		if (index >= 0)
 		{
-			뽔(index, 1);
+			RemoveRange(index, 1);
 		}
 	}
 
 	/// <summary>
 	/// Removes length items from start on and moves the later ones down.
 	/// </summary>
-	internal void 뽔(int start, int length)
+	internal void RemoveRange(int start, int length)
 	{
 		if (start < 0 || length < 0 || start + length > count)
 		{
@@ -141,7 +141,7 @@ internal class 咖<T>
 	/// <summary>
 	/// Makes room for at least capacity items.
 	/// </summary>
-	internal void 쀉(int capacity)
+	internal void EnsureCapacity(int capacity)
 	{
 		Grow(capacity);
 	}
@@ -150,16 +150,16 @@ internal class 咖<T>
 	/// Empties the list and makes room for at least capacity items (its callers fill it again:
 	/// ValueBuffer.Prepare, GradientFill.CopyFrom).
 	/// </summary>
-	internal void 뽔(long capacity)
+	internal void ClearAndReserve(long capacity)
 	{
-		식();
+		RemoveAll();
 		Grow((int)Math.Min(capacity, int.MaxValue - 64));
 	}
 
 	/// <summary>
 	/// Shrinks the backing array to the count.
 	/// </summary>
-	internal void 뽔()
+	internal void TrimExcess()
 	{
 		if (items.Length != count)
 		{
@@ -170,7 +170,7 @@ internal class 咖<T>
 	/// <summary>
 	/// Sorts the items with comparer.
 	/// </summary>
-	internal void 뽔(IComparer<T> comparer)
+	internal void Sort(IComparer<T> comparer)
 	{
 		Array.Sort(items, 0, count, comparer);
 	}

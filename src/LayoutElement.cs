@@ -52,7 +52,7 @@ internal class LayoutElement : UIElement
 	/// The element kind. No caller tests it for a plain layout element and no build's copy shows the
 	/// value: 0, a kind no other element returns (guess).
 	/// </summary>
-	internal override UIElementKind 숨()
+	internal override UIElementKind GetElementKind()
 	{
 		return (UIElementKind)0;
 	}

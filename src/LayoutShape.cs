@@ -71,25 +71,25 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
     internal void SetAnchorY(double value) => anchorY = value;
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.삾() => OffsetY();
+    int HeaderLayout.HeaderItem.GetItemOffsetY() => OffsetY();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.쎒() => OffsetX();
+    int HeaderLayout.HeaderItem.GetItemOffsetX() => OffsetX();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.쓼() => Left();
+    int HeaderLayout.HeaderItem.GetItemLeft() => Left();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.얱() => Bottom();
+    int HeaderLayout.HeaderItem.GetItemRight() => Bottom();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.왦() => Top();
+    int HeaderLayout.HeaderItem.GetItemTop() => Top();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.쵸() => Right();
+    int HeaderLayout.HeaderItem.GetItemBottom() => Right();
 
     [SpecialName]
-    헹 HeaderLayout.HeaderItem.쑇() => Rect();
+    헹 HeaderLayout.HeaderItem.GetItemRect() => Rect();
 
     /// <summary>
     /// Draws the fill first, then the text, then the border, so the border stays on top of the
@@ -130,22 +130,22 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
         SetAnchorY(y);
     }
 
-    void HeaderLayout.HeaderItem.삾(헹 value)
+    void HeaderLayout.HeaderItem.SetItemRect(헹 value)
     {
         SetRect(value);
     }
 
     [SpecialName]
-    LayoutShape HeaderLayout.HeaderItem.츭() => this;
+    LayoutShape HeaderLayout.HeaderItem.AsLayoutShape() => this;
 
     [SpecialName]
-    䪵 HeaderLayout.HeaderItem.컢() => null;
+    䪵 HeaderLayout.HeaderItem.AsCellLayout() => null;
 
     /// <summary>
     /// Shape list that also collects glyphs for text layout. Runs refer to glyphs by their index in
     /// this list.
     /// </summary>
-    internal class LayoutShapeList : 咖<LayoutShape>, 快, HeaderLayout.HeaderCollection
+    internal class LayoutShapeList : FastList<LayoutShape>, IGlyphStore, HeaderLayout.HeaderCollection
     {
         private ValueList<CharacterInfo> glyphs;
 
@@ -160,7 +160,7 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
         /// </summary>
         internal void Clear()
         {
-            식();
+            RemoveAll();
             glyphs.Clear();
         }
 
@@ -173,19 +173,19 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
         }
 
         [SpecialName]
-        bool 快.줺() => false;
+        bool IGlyphStore.KeepsGlyphs() => false;
 
         [SpecialName]
-        int HeaderLayout.HeaderCollection.종() => 쓼();
+        int HeaderLayout.HeaderCollection.GetItemCount() => GetCount();
 
         [SpecialName]
-        HeaderLayout.HeaderItem HeaderLayout.HeaderCollection.종(int index) => 셳(index);
+        HeaderLayout.HeaderItem HeaderLayout.HeaderCollection.GetHeaderItem(int index) => GetItem(index);
 
         /// <summary>
         /// Mode 0 returns the new glyph's index. Any other mode returns the index that was passed
         /// in.
         /// </summary>
-        int 快.줺(ref CharacterInfo glyph, int index, int mode)
+        int IGlyphStore.AddGlyph(ref CharacterInfo glyph, int index, int mode)
         {
             glyphs.Push(glyph);
             if (mode != 0)
@@ -193,40 +193,40 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
             return glyphs.Count - 1;
         }
 
-        void 快.줺(int index, out CharacterInfo glyph)
+        void IGlyphStore.GetGlyph(int index, out CharacterInfo glyph)
         {
             glyph = glyphs[index];
         }
 
-        void 快.줺(int index, out int charIndex, out double advance)
+        void IGlyphStore.GetGlyph(int index, out int charIndex, out double advance)
         {
             CharacterInfo[] buffer = glyphs.AllItems;
             charIndex = buffer[index].CodePoint;
             advance = buffer[index].NumericValue;
         }
 
-        void 快.줺(int index, out ushort glyphId, out double advance)
+        void IGlyphStore.GetGlyph(int index, out ushort glyphId, out double advance)
         {
             CharacterInfo[] buffer = glyphs.AllItems;
             glyphId = buffer[index].CharValue;
             advance = buffer[index].NumericValue;
         }
 
-        void 快.줺(int index, out double advance, out bool isSpace)
+        void IGlyphStore.GetWidth(int index, out double advance, out bool isSpace)
         {
             CharacterInfo[] buffer = glyphs.AllItems;
             advance = buffer[index].NumericValue;
             isSpace = buffer[index].IsWhitespace();
         }
 
-        void 快.줺(int start, int length)
+        void IGlyphStore.ReleaseRun(int start, int length)
         {
         }
 
         /// <summary>
         /// Shaping is not supported here, which matches SupportsShaping returning false.
         /// </summary>
-        int 快.줺(ref int start, ref int end, CharacterInfo[] buffer, int offset, int count, ref int position, int flags, int limit)
+        int IGlyphStore.CopyRun(ref int start, ref int end, CharacterInfo[] buffer, int offset, int count, ref int position, int flags, int limit)
         {
             return -1;
         }
@@ -237,10 +237,10 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
         }
 
         [SpecialName]
-        LayoutShapeList HeaderLayout.HeaderCollection.줺() => this;
+        LayoutShapeList HeaderLayout.HeaderCollection.AsShapeList() => this;
 
         [SpecialName]
-        䪵.CellLayoutList HeaderLayout.HeaderCollection.짯() => null;
+        䪵.CellLayoutList HeaderLayout.HeaderCollection.AsCellLayoutList() => null;
     }
 }
 

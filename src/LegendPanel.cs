@@ -84,7 +84,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		internal class SeriesLabelLayout : DataLabelDrawObject
 		{
 			[System.Runtime.CompilerServices.SpecialName]
-			internal override UIElementKind 숨()
+			internal override UIElementKind GetElementKind()
 			{
 				return UIElementKind.LegendAndAxisLabels;
 			}
@@ -99,7 +99,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		{
 			private readonly LegendPanel panel;
 
-			private readonly 咖<SeriesItem> items;
+			private readonly FastList<SeriesItem> items;
 
 			private bool useLineSymbols;
 
@@ -112,13 +112,13 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			internal SeriesGroup(LegendPanel owner)
 			{
 				panel = owner;
-				items = new 咖<SeriesItem>();
+				items = new FastList<SeriesItem>();
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal int GetCount()
 			{
-				return items.쓼();
+				return items.GetCount();
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
@@ -147,17 +147,17 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 
 			internal void Load(ChartLayout.LegendLayout.LegendEntry.LegendEntryList entries)
 			{
-				items.식();
-				咖<ChartLayout.LegendLayout.LegendEntry> list = entries.GetEntries();
-				int count = list.쓼();
+				items.RemoveAll();
+				FastList<ChartLayout.LegendLayout.LegendEntry> list = entries.GetEntries();
+				int count = list.GetCount();
 				for (int i = 0; i < count; i++)
 				{
-					ChartLayout.LegendLayout.LegendEntry entry = list.셳(i);
+					ChartLayout.LegendLayout.LegendEntry entry = list.GetItem(i);
 					if (!entry.IsRemoved())
 					{
 						SeriesItem item = new SeriesItem(this);
 						item.SetEntry(entry);
-						items.식(item);
+						items.Add(item);
 					}
 				}
 			}
@@ -179,7 +179,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				int count = GetCount();
 				for (int i = 0; i < count; i++)
 				{
-					SeriesItem item = items.셳(i);
+					SeriesItem item = items.GetItem(i);
 					ChartLayout.LegendLayout.LegendEntry entry = item.GetEntry();
 					SpreadsheetGear.IFont font = entry.FontSource().Font;
 					string text = entry.GetText();
@@ -242,7 +242,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				int maxLineHeight = 0;
 				for (int j = 0; j < count; j++)
 				{
-					SeriesLabelLayout label = items.셳(j).label;
+					SeriesLabelLayout label = items.GetItem(j).label;
 					label.Init(renderContext, measure, availableWidth, availableHeight);
 					int textHeight = ((LayoutElement)label).짯();
 					int lineCount = label.LineCount();
@@ -302,7 +302,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				totalWidth = 0;
 				for (int k = 0; k < count; k++)
 				{
-					SeriesItem item = items.셳(k);
+					SeriesItem item = items.GetItem(k);
 					SeriesLabelLayout label = item.label;
 					SeriesMarkerPainter painter = item.markerPainter;
 					int textWidth = ((LayoutElement)label).삾();
@@ -338,7 +338,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				int count = GetCount();
 				for (int i = 0; i < count; i++)
 				{
-					SeriesItem item = items.셳(i);
+					SeriesItem item = items.GetItem(i);
 					// Items lying wholly outside the panel are skipped, so rows clipped off by the
 					// fitted height are not drawn.
 					if (visible.뽔(item.GetBounds()))
@@ -367,7 +367,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				{
 					for (int k = 0; k < count; k++)
 					{
-						SeriesItem item = items.셳(k);
+						SeriesItem item = items.GetItem(k);
 						item.SetLocation(x, y);
 						x += item.GetWidth();
 					}
@@ -377,7 +377,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				{
 					for (int j = 0; j < count; j++)
 					{
-						SeriesItem item = items.셳(j);
+						SeriesItem item = items.GetItem(j);
 						item.SetLocation(x, y);
 						y += item.GetHeight();
 					}
@@ -388,7 +388,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					int limit = originX + panel.GetWidth();
 					for (int l = 0; l < count; l++)
 					{
-						items.셳(l).SetLocation(x, y);
+						items.GetItem(l).SetLocation(x, y);
 						x += itemWidth;
 						// Wrapping happens after placement, so an item that starts before the
 						// limit but overruns it stays on its row.
@@ -425,7 +425,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					int column = 0;
 					for (int i = 0; i < count; i++)
 					{
-						SeriesItem item = items.셳(i);
+						SeriesItem item = items.GetItem(i);
 						int itemX = x + offsetX;
 						int itemY = y + offsetY;
 						itemY = Math.Min(itemY, maxY);
@@ -603,7 +603,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override UIElementKind 숨()
+	internal override UIElementKind GetElementKind()
 	{
 		return UIElementKind.쓼;
 	}
@@ -761,12 +761,12 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	ChartElementKind ISelectable.쀉()
+	ChartElementKind ISelectable.GetSelectionKind()
 	{
 		return ChartElementKind.Legend;
 	}
 
-	void ISelectable.쀉(RenderContext renderContext, SelectionHandles handles)
+	void ISelectable.AddSelectionHandles(RenderContext renderContext, SelectionHandles handles)
 	{
 		묛 handleFlags = 묛.얱;
 		if (GetChart().ProtectFormatting)
@@ -777,7 +777,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		handles.Add(renderContext, bounds, handleFlags);
 	}
 
-	bool ISelectable.쀉(int x, int y)
+	bool ISelectable.HitTest(int x, int y)
 	{
 		return bounds.삾(x, y);
 	}

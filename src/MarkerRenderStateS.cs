@@ -204,7 +204,7 @@ internal struct MarkerRenderStateS
 	{
 		private readonly Element.CategoryRenderer _owner;
 
-		private readonly 咖<MarkerRenderStateS> _pointsList;
+		private readonly FastList<MarkerRenderStateS> _pointsList;
 
 		private MarkerCollectionFlags _flags;
 
@@ -224,20 +224,20 @@ internal struct MarkerRenderStateS
 		internal DataPointMarkerCollection(Element.CategoryRenderer owner)
 		{
 			_owner = owner;
-			_pointsList = new 咖<MarkerRenderStateS>();
+			_pointsList = new FastList<MarkerRenderStateS>();
 		}
 
 		internal MarkerRenderStateS this[int index]
 		{
 			get
 			{
-				return _pointsList.셳(index);
+				return _pointsList.GetItem(index);
 			}
 		}
 
 		internal int Count
 		{
-			get { return _pointsList.쓼(); }
+			get { return _pointsList.GetCount(); }
 		}
 
 		internal bool HasFill => (_flags & MarkerCollectionFlags.HasFill) != 0;
@@ -268,12 +268,12 @@ internal struct MarkerRenderStateS
 				_flags |= MarkerCollectionFlags.HasConnectedPoints;
 			if (marker.HasFillOrLine)
 				_flags |= MarkerCollectionFlags.HasFillOrLine;
-			_pointsList.식(marker);
+			_pointsList.Add(marker);
 		}
 
 		internal void Clear()
 		{
-			_pointsList.식();
+			_pointsList.RemoveAll();
 		}
 
 		/// <summary>
@@ -289,7 +289,7 @@ internal struct MarkerRenderStateS
 				IFillFormat fillFormat = chartFormat.Fill;
 				for (int i = 0; i < count; i++)
 				{
-					MarkerRenderStateS p = _pointsList.셳(i);
+					MarkerRenderStateS p = _pointsList.GetItem(i);
 					if (p.HasFillOrLine)
 					{
 						더 fill = state.CreateBrush(fillFormat, p.Rect, false, false, false, true);
@@ -313,19 +313,19 @@ internal struct MarkerRenderStateS
 			DataSeriesFormat seriesNode = points.GetData().GetStyle();
 			IChartFormat seriesFormat = seriesNode.GetFormat();
 			ILineFormat seriesLine = seriesFormat.Line;
-			RenderPen seriesPen = state.CreatePen(seriesLine, 1584f, 꼛.뽔, 꿐.삾);
+			RenderPen seriesPen = state.CreatePen(seriesLine, 1584f, PenLineCap.Flat, 꿐.삾);
 
 			// At least two points are needed to form a segment.
 			if (HasConnectedPoints & isPrimaryPass && count > 1)
 			{
-				咖<팥> runPoints = state.GetPointList(0, count);
+				FastList<팥> runPoints = state.GetPointList(0, count);
 				BorderRun.BorderRunBuilder builder = state.GetBorderRunBuilder();
 				// A half-pixel offset is applied to the lines only when the collection has the
 				// HasLine flag.
 				float offset = HasLine ? 0.5f : 0f;
 				for (int j = 0; j < count; j++)
 				{
-					MarkerRenderStateS ptRenderState = _pointsList.셳(j);
+					MarkerRenderStateS ptRenderState = _pointsList.GetItem(j);
 					if (ptRenderState.HasLine)
 					{
 						RenderPen linePen;
@@ -335,7 +335,7 @@ internal struct MarkerRenderStateS
 						if (pointFormat != null)
 						{
 							ILineFormat pointLine = pointFormat.Line;
-							linePen = state.CreatePen(pointLine, 1584f, 꼛.뽔, 꿐.삾);
+							linePen = state.CreatePen(pointLine, 1584f, PenLineCap.Flat, 꿐.삾);
 						}
 						else
 						{
@@ -348,9 +348,9 @@ internal struct MarkerRenderStateS
 						// A point without HasLine breaks the chain: the current run is flushed and
 						// a new one begins at this point.
 						builder.Flush(runPoints);
-						runPoints.식();
+						runPoints.RemoveAll();
 					}
-					runPoints.식(ptRenderState.BitmapPoint);
+					runPoints.Add(ptRenderState.BitmapPoint);
 				}
 				// Flushes the final run; the builder then draws all runs, clipped to the plot
 				// bounds.
@@ -368,7 +368,7 @@ internal struct MarkerRenderStateS
 					IFillFormat seriesFill = seriesFormat.Fill;
 					for (int j = 0; j < count; j++)
 					{
-						MarkerRenderStateS ptRenderState = _pointsList.셳(j);
+						MarkerRenderStateS ptRenderState = _pointsList.GetItem(j);
 						if (ptRenderState.HasFillOrLine)
 						{
 							IFillFormat fillFormat;
@@ -405,7 +405,7 @@ internal struct MarkerRenderStateS
 				ILineFormat markerLine = ((IChartFormat)markerFormat).Line;
 				for (int j = 0; j < count; j++)
 				{
-					MarkerRenderStateS ptRenderState = _pointsList.셳(j);
+					MarkerRenderStateS ptRenderState = _pointsList.GetItem(j);
 					if (ptRenderState.HasFillOrLine)
 					{
 						IFillFormat fillFormat;
@@ -442,7 +442,7 @@ internal struct MarkerRenderStateS
 			bool hasLine)
 		{
 			Clear();
-			_pointsList.쀉(capacity);
+			_pointsList.EnsureCapacity(capacity);
 			_flags = MarkerCollectionFlags.None;
 			if (hasFill)
 				_flags |= MarkerCollectionFlags.HasFill;

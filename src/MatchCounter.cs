@@ -24,7 +24,7 @@ internal class MatchCounter : 壔.CalcValue, 捯
 		this.targetValue = int.MinValue;
 		// The reference cell writes its value into this object; the branch below then takes the
 		// target from whichever form was written.
-		sheet.뽔(rowIndex, columnIndex, this, false);
+		sheet.TryCopyAt(rowIndex, columnIndex, this, false);
 		bool flag = this.IsBool();
 		if (flag)
 		{
@@ -40,17 +40,17 @@ internal class MatchCounter : 壔.CalcValue, 捯
 		}
 	}
 
-	public bool 綘()
+	public bool WantsCodes()
 	{
 		return this.targetValue >= 0;
 	}
 
-	public bool 繍()
+	public bool WantsTexts()
 	{
 		return this.IsTextValue();
 	}
 
-	public void 缂(int value)
+	public void VisitCode(int value)
 	{
 		bool flag = this.targetValue == value;
 		if (flag)
@@ -59,12 +59,12 @@ internal class MatchCounter : 壔.CalcValue, 捯
 		}
 	}
 
-	public void 羷(ref CellColumn.ItemRef itemRef)
+	public void VisitSharedText(ref CellColumn.ItemRef itemRef)
 	{
 		bool flag = this.IsTextValue();
 		if (flag)
 		{
-			bool flag2 = itemRef.뽔(ref this.dnp);
+			bool flag2 = itemRef.EqualsText(ref this.dnp);
 			if (flag2)
 			{
 				this.matchCount++;
@@ -72,12 +72,12 @@ internal class MatchCounter : 壔.CalcValue, 捯
 		}
 	}
 
-	public void 聬(ref EscapedNameBuffer buffer)
+	public void VisitFormulaText(ref EscapedNameBuffer buffer)
 	{
 		bool flag = this.IsTextValue();
 		if (flag)
 		{
-			bool flag2 = buffer.뽔(ref this.dnp);
+			bool flag2 = buffer.TextEquals(ref this.dnp);
 			if (flag2)
 			{
 				this.matchCount++;

@@ -64,7 +64,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind pathKind, 쟕[] stops, 유 origin, ShapeGeometry.Data options)
+	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind pathKind, GradientBrushStop[] stops, 유 origin, ShapeGeometry.Data options)
 	{
 		return null;
 	}
@@ -107,7 +107,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override RenderPen CreateStyledPen(Color color, double width, 꼛 cap, 꿐 join, LineDashStyle dash)
+	internal override RenderPen CreateStyledPen(Color color, double width, PenLineCap cap, 꿐 join, LineDashStyle dash)
 	{
 		return null;
 	}
@@ -117,7 +117,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override RenderPen CreateLinePen(ILineFormat lineFormat, double defaultWidth, 꼛 cap, 꿐 join)
+	internal override RenderPen CreateLinePen(ILineFormat lineFormat, double defaultWidth, PenLineCap cap, 꿐 join)
 	{
 		return null;
 	}

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-internal class NumberFormat : 裨
+internal class NumberFormat : IPendingItem
 {
 	internal class NumberFormatCollection
 	{
@@ -75,8 +75,8 @@ internal class NumberFormat : 裨
 				if (format == null || !format.IsBuiltInResolved())
 				{
 					EscapedNameBuffer code = EscapedNameBuffer.SharedScratch;
-					owner.GetLocale().쀉(ref code, index);
-					if (code.찎() == 0)
+					owner.GetLocale().GetBuiltInFormat(ref code, index);
+					if (code.CharCount() == 0)
 					{
 						int fallbackId = 0;
 						switch (index)
@@ -140,7 +140,7 @@ internal class NumberFormat : 裨
 							fallbackId = 45 + (index - 79);
 							break;
 						}
-						owner.GetLocale().쀉(ref code, fallbackId);
+						owner.GetLocale().GetBuiltInFormat(ref code, fallbackId);
 					}
 					TextCursor cursor = new TextCursor(owner.GetLocale(), code);
 					NumberFormat parsed = new NumberFormat(this, index);
@@ -263,7 +263,7 @@ internal class NumberFormat : 裨
 		internal NumberFormat GetIfDefined(int index)
 		{
 			NumberFormat result = null;
-			if (index >= 164 || owner.GetLocale().쎒(index))
+			if (index >= 164 || owner.GetLocale().IsBuiltInFormat(index))
 			{
 				result = GetItem(index);
 			}
@@ -282,7 +282,7 @@ internal class NumberFormat : 裨
 		internal bool IsValidFormat(string code)
 		{
 			NumberFormat format = new NumberFormat();
-			owner.formulaBuffer.숨(code);
+			owner.formulaBuffer.SetText(code);
 			TextCursor cursor = new TextCursor(owner.GetLocale(), owner.formulaBuffer);
 			return format.Parse(owner, ref cursor, ref owner.addressBuffer, false);
 		}
@@ -444,7 +444,7 @@ internal class NumberFormat : 裨
 				attributes.reader.ThrowCorrupt();
 			}
 			NumberFormat format = new NumberFormat(this, attributes.formatId);
-			owner.formulaBuffer.숨(attributes.formatCode);
+			owner.formulaBuffer.SetText(attributes.formatCode);
 			TextCursor cursor = new TextCursor(owner.GetLocale(), owner.formulaBuffer);
 			if (!format.Parse(owner, ref cursor, ref owner.addressBuffer, true))
 			{
@@ -677,7 +677,7 @@ internal class NumberFormat : 裨
 		internal void CopyFrom(ref FormatOutput other)
 		{
 			Reset();
-			text.쀉(ref other.text);
+			text.SetText(ref other.text);
 			for (int i = 0; i < other.fillCount; i++)
 			{
 				AddFill(other.fillPositions[i], other.fillChars[i]);
@@ -690,7 +690,7 @@ internal class NumberFormat : 裨
 
 		internal bool ContentEquals(ref FormatOutput other)
 		{
-			if (text.뽔(ref other.text) && hasColor == other.hasColor && (!hasColor || color.Equals(other.GetColor())) && fillCount == other.fillCount && paddingCount == other.paddingCount && Utilities.AreEqual(fillChars, other.fillChars, fillCount) && Utilities.AreEqual(fillPositions, other.fillPositions, fillCount))
+			if (text.TextEquals(ref other.text) && hasColor == other.hasColor && (!hasColor || color.Equals(other.GetColor())) && fillCount == other.fillCount && paddingCount == other.paddingCount && Utilities.AreEqual(fillChars, other.fillChars, fillCount) && Utilities.AreEqual(fillPositions, other.fillPositions, fillCount))
 			{
 				return Utilities.AreEqual(paddingPositions, other.paddingPositions, paddingCount);
 			}
@@ -725,12 +725,12 @@ internal class NumberFormat : 裨
 		{
 			int current = fillIndex;
 			int position = fillPositions[current];
-			int length = text.찎();
+			int length = text.CharCount();
 			if (length + width > 65535)
 			{
 				width = 65535 - length;
 			}
-			text.뽔(position, fillChars[current], width);
+			text.Insert(position, fillChars[current], width);
 			for (int i = current; i < fillCount; i++)
 			{
 				fillPositions[i] += width;
@@ -756,7 +756,7 @@ internal class NumberFormat : 裨
 				fillIndex = fillCount - 1;
 			}
 			int position = fillPositions[fillIndex] - 1;
-			text.쎒(position);
+			text.RemoveAt(position);
 			for (int i = fillIndex; i < fillPositions.Length; i++)
 			{
 				fillPositions[i]--;
@@ -793,12 +793,12 @@ internal class NumberFormat : 裨
 			fillCount = (paddingCount = 0);
 			generalDigits = 0;
 			hasColor = false;
-			text.윛(0);
-			CalcEngine.CompilerState compiler = ((戅)worksheet).뽔().GetFrame();
+			text.Resize(0);
+			CalcEngine.CompilerState compiler = ((CellTable)worksheet).GetCalcEngine().GetFrame();
 			compiler.state.PushSlot();
 			壔.CalcValue value = compiler.state.ActiveSegment;
 			bool result = true;
-			if (worksheet.뽔(row, column, value, true))
+			if (worksheet.TryCopyAt(row, column, value, true))
 			{
 				FormatContext context = GetContext(worksheet, omitPadding);
 				result = worksheet.GetNumberFormat(row, column, Worksheet.DisplayMode.Display, ref cellFlag).FormatValue(worksheet.ckd, value, ref this, context, 11, showZeros);
@@ -808,14 +808,14 @@ internal class NumberFormat : 裨
 					{
 						for (int i = 0; i + 1 < paddingCount; i++)
 						{
-							text.쀉(paddingPositions[i], ' ');
+							text.SetChar(paddingPositions[i], ' ');
 						}
 						paddingPositions[0] = paddingPositions[paddingCount - 1];
 						paddingCount = 1;
 					}
-					if (paddingPositions[0] != text.찎() - 1)
+					if (paddingPositions[0] != text.CharCount() - 1)
 					{
-						text.쀉(paddingPositions[0], ' ');
+						text.SetChar(paddingPositions[0], ' ');
 						paddingCount = 0;
 					}
 				}
@@ -828,7 +828,7 @@ internal class NumberFormat : 裨
 		{
 			if (paddingCount != 0)
 			{
-				text.쀉(paddingPositions[0], ' ');
+				text.SetChar(paddingPositions[0], ' ');
 				paddingCount = 0;
 			}
 		}
@@ -838,15 +838,15 @@ internal class NumberFormat : 裨
 			if (GetGeneralDigits() > 1)
 			{
 				int end = GetGeneralStart() + GetGeneralDigits();
-				int trailing = text.찎() - end;
+				int trailing = text.CharCount() - end;
 				generalDigits--;
-				text.윛(GetGeneralStart());
-				text.뽔(worksheet.cjn(), ref this);
+				text.Resize(GetGeneralStart());
+				text.AppendGeneralNumber(worksheet.cjn(), ref this);
 				if (GetGeneralDigits() != 0)
 				{
 					if (trailing > 0)
 					{
-						text.쀉(text.컢(), end + 1, trailing);
+						text.AppendText(text.GetCharArray(), end + 1, trailing);
 					}
 					return true;
 				}
@@ -854,25 +854,25 @@ internal class NumberFormat : 裨
 			return false;
 		}
 
-		internal void AppendGeneral(BigDecimal<ulong> value, int maxDigits, ref EscapedNameBuffer output, 霌 culture)
+		internal void AppendGeneral(BigDecimal<ulong> value, int maxDigits, ref EscapedNameBuffer output, WorkbookCulture culture)
 		{
 			locale = value;
 			AppendGeneral(maxDigits, ref output, culture);
 		}
 
-		internal void AppendGeneral(int maxDigits, ref EscapedNameBuffer output, 霌 culture)
+		internal void AppendGeneral(int maxDigits, ref EscapedNameBuffer output, WorkbookCulture culture)
 		{
-			SetGeneralStart(output.찎());
+			SetGeneralStart(output.CharCount());
 			SetGeneralDigits(maxDigits);
-			if (locale.큌())
+			if (locale.IsZero())
 			{
 				SetGeneralDigits(1);
 				output.삾('0');
 			}
 			else
 			{
-				locale.뽔(true);
-				output.뽔(culture, ref this);
+				locale.SetSign(true);
+				output.AppendGeneralNumber(culture, ref this);
 			}
 		}
 	}
@@ -1218,7 +1218,7 @@ internal class NumberFormat : 裨
 
 		internal bool AppendDateCellCode(ref EscapedNameBuffer output)
 		{
-			output.쭙();
+			output.Clear();
 			if (tokens.Length == 0)
 			{
 				return false;
@@ -1310,7 +1310,7 @@ internal class NumberFormat : 裨
 						return false;
 					}
 					output.삾('D');
-					output.왦(-next);
+					output.AppendInteger(-next);
 					return true;
 				}
 				if (next > 0)
@@ -1331,7 +1331,7 @@ internal class NumberFormat : 裨
 			if (next != -11)
 			{
 				output.삾('D');
-				output.왦(-next);
+				output.AppendInteger(-next);
 				return true;
 			}
 			return false;
@@ -1360,7 +1360,7 @@ internal class NumberFormat : 裨
 				output.삾('F');
 			}
 			int digits = ((decimalDigits <= 15) ? ((decimalDigits >= 0) ? decimalDigits : ((byte)0)) : ((byte)15));
-			output.왦(digits);
+			output.AppendInteger(digits);
 		}
 
 		internal bool HasParentheses()
@@ -1456,7 +1456,7 @@ internal class NumberFormat : 裨
 			return false;
 		}
 
-		internal bool ReadToken(霌 culture, ref TextCursor cursor, out FormatToken token, bool invariant)
+		internal bool ReadToken(WorkbookCulture culture, ref TextCursor cursor, out FormatToken token, bool invariant)
 		{
 			char c = cursor.Current;
 			char upper = culture.ToUpper(c);
@@ -1632,7 +1632,7 @@ internal class NumberFormat : 裨
 			return true;
 		}
 
-		internal bool IsGroupSeparator(char c, bool invariant, 霌 culture)
+		internal bool IsGroupSeparator(char c, bool invariant, WorkbookCulture culture)
 		{
 			if (invariant)
 			{
@@ -1714,10 +1714,10 @@ internal class NumberFormat : 裨
 			double denominator = 1.0;
 			bool grouping = useThousands;
 			char pendingSign = '\0';
-			霌 culture = workbookSet.GetLocale();
+			WorkbookCulture culture = workbookSet.GetLocale();
 			if (!IsDateOrTime())
 			{
-				output.digits.윛(0);
+				output.digits.Resize(0);
 				if (IsFraction())
 				{
 					if (IsPercent())
@@ -1755,8 +1755,8 @@ internal class NumberFormat : 裨
 					{
 						if (whole != 0.0 || (value == 0.0 && !leadingZeroDigit))
 						{
-							output.digits.뽔(whole);
-							integerLength = (pendingDigits = output.digits.찎());
+							output.digits.AppendWholeNumber(whole);
+							integerLength = (pendingDigits = output.digits.CharCount());
 						}
 					}
 					else
@@ -1774,7 +1774,7 @@ internal class NumberFormat : 裨
 				}
 				else
 				{
-					BigDecimal<ulong>.뽔(value, out decimalValue);
+					BigDecimal<ulong>.FromDouble(value, out decimalValue);
 					if (scale != 0)
 					{
 						decimalValue.ShiftScale(scale * -3);
@@ -1785,9 +1785,9 @@ internal class NumberFormat : 裨
 					}
 					if (!IsGeneral())
 					{
-						if (decimalValue.컢())
+						if (decimalValue.IsPositive())
 						{
-							exponent = decimalValue.톶();
+							exponent = decimalValue.GetLeadingDigitExponent();
 							if (IsScientific())
 							{
 								int integerPart = integerDigits;
@@ -1798,8 +1798,8 @@ internal class NumberFormat : 裨
 								pendingDigits = Math.Min(integerPart + decimalDigits, 15);
 								if (pendingDigits != 0)
 								{
-									output.digits.뽔(decimalValue, culture, pendingDigits - (exponent + 1));
-									if (output.digits.찎() > pendingDigits)
+									output.digits.AppendRoundedDigits(decimalValue, culture, pendingDigits - (exponent + 1));
+									if (output.digits.CharCount() > pendingDigits)
 									{
 										exponent++;
 										if (integerDigits != 0)
@@ -1808,7 +1808,7 @@ internal class NumberFormat : 裨
 										}
 									}
 									integerLength = Math.Min(integerPart, pendingDigits);
-									while (pendingDigits > integerLength && output.digits.짯(pendingDigits - 1) == '0')
+									while (pendingDigits > integerLength && output.digits.GetChar(pendingDigits - 1) == '0')
 									{
 										pendingDigits--;
 									}
@@ -1817,24 +1817,24 @@ internal class NumberFormat : 裨
 							}
 							else if (exponent + decimalDigits < 15)
 							{
-								output.digits.뽔(decimalValue, culture, (int)decimalDigits);
-								if (output.digits.쪤())
+								output.digits.AppendRoundedDigits(decimalValue, culture, (int)decimalDigits);
+								if (output.digits.HasText())
 								{
-									integerLength = output.digits.찎() - decimalDigits;
+									integerLength = output.digits.CharCount() - decimalDigits;
 									if (integerLength < 0)
 									{
-										output.digits.뽔(0, '0', -integerLength);
+										output.digits.Insert(0, '0', -integerLength);
 										integerLength = 0;
 									}
-									pendingDigits = output.digits.찎();
-									while (pendingDigits > integerLength && output.digits.짯(pendingDigits - 1) == '0')
+									pendingDigits = output.digits.CharCount();
+									while (pendingDigits > integerLength && output.digits.GetChar(pendingDigits - 1) == '0')
 									{
 										pendingDigits--;
 									}
 								}
 								else
 								{
-									output.digits.쭙();
+									output.digits.Clear();
 									if (integerDigits != 0 || hasDecimalPoint || hasLiteralDigits)
 									{
 										negative = false;
@@ -1843,35 +1843,35 @@ internal class NumberFormat : 裨
 							}
 							else
 							{
-								output.digits.뽔(decimalValue, culture, 15 - (exponent + 1));
-								if (output.digits.찎() > 15)
+								output.digits.AppendRoundedDigits(decimalValue, culture, 15 - (exponent + 1));
+								if (output.digits.CharCount() > 15)
 								{
 									exponent++;
 								}
 								integerLength = exponent + 1;
 								if (integerLength < 0)
 								{
-									output.digits.뽔(0, '0', -integerLength);
+									output.digits.Insert(0, '0', -integerLength);
 									integerLength = 0;
 								}
-								pendingDigits = output.digits.찎();
+								pendingDigits = output.digits.CharCount();
 								if (pendingDigits >= integerLength)
 								{
-									while (pendingDigits > integerLength && output.digits.짯(pendingDigits - 1) == '0')
+									while (pendingDigits > integerLength && output.digits.GetChar(pendingDigits - 1) == '0')
 									{
 										pendingDigits--;
 									}
 								}
 								else
 								{
-									output.digits.쀉('0', integerLength - pendingDigits);
+									output.digits.AppendRepeated('0', integerLength - pendingDigits);
 									pendingDigits = integerLength;
 								}
 							}
-							output.digits.윛(pendingDigits);
+							output.digits.Resize(pendingDigits);
 							pendingDigits = integerLength;
 						}
-						if (pendingDigits <= 0 && IsScientific() && output.digits.찎() == 0 && (integerDigits | decimalDigits) != 0)
+						if (pendingDigits <= 0 && IsScientific() && output.digits.CharCount() == 0 && (integerDigits | decimalDigits) != 0)
 						{
 							output.digits.삾('0');
 							pendingDigits = (integerLength = 1);
@@ -1945,18 +1945,18 @@ internal class NumberFormat : 裨
 					{
 						while (pendingDigits > remainingPlaces)
 						{
-							if (wroteDigit && char.IsDigit(text.짯(text.찎() - 1)) && pendingDigits % 3 == 0)
+							if (wroteDigit && char.IsDigit(text.GetChar(text.CharCount() - 1)) && pendingDigits % 3 == 0)
 							{
 								text.삾(NormalizeSpace(culture.GroupSeparator()));
 							}
-							text.삾(output.digits.짯(digitPos++));
+							text.삾(output.digits.GetChar(digitPos++));
 							wroteDigit = true;
 							pendingDigits--;
 						}
 					}
 					else if (pendingDigits > remainingPlaces)
 					{
-						text.삾(ref output.digits, digitPos, pendingDigits - remainingPlaces);
+						text.AppendText(ref output.digits, digitPos, pendingDigits - remainingPlaces);
 						wroteDigit = true;
 						digitPos += pendingDigits - remainingPlaces;
 						pendingDigits = remainingPlaces;
@@ -1965,22 +1965,22 @@ internal class NumberFormat : 裨
 					{
 						if (grouping && pendingDigits % 3 == 0)
 						{
-							if (wroteDigit && char.IsDigit(text.짯(text.찎() - 1)))
+							if (wroteDigit && char.IsDigit(text.GetChar(text.CharCount() - 1)))
 							{
 								text.삾(NormalizeSpace(culture.GroupSeparator()));
 							}
-							else if (wroteSpace && text.짯(text.찎() - 1) == ' ')
+							else if (wroteSpace && text.GetChar(text.CharCount() - 1) == ' ')
 							{
 								text.삾(' ');
 							}
 						}
-						text.삾(output.digits.짯(digitPos++));
+						text.삾(output.digits.GetChar(digitPos++));
 						wroteDigit = true;
 						pendingDigits--;
 					}
 					else if (token == FormatToken.ZeroDigit)
 					{
-						if (grouping && wroteDigit && char.IsDigit(text.짯(text.찎() - 1)) && remainingPlaces % 3 == 0)
+						if (grouping && wroteDigit && char.IsDigit(text.GetChar(text.CharCount() - 1)) && remainingPlaces % 3 == 0)
 						{
 							text.삾(NormalizeSpace(culture.GroupSeparator()));
 						}
@@ -1989,7 +1989,7 @@ internal class NumberFormat : 裨
 					}
 					else if (token == FormatToken.QuestionDigit)
 					{
-						if (grouping && wroteSpace && text.짯(text.찎() - 1) == ' ' && remainingPlaces % 3 == 0)
+						if (grouping && wroteSpace && text.GetChar(text.CharCount() - 1) == ' ' && remainingPlaces % 3 == 0)
 						{
 							text.삾(' ');
 						}
@@ -2010,7 +2010,7 @@ internal class NumberFormat : 裨
 						int milliseconds = dateTime.짯();
 						if (pendingDigits == 1)
 						{
-							text.왦(milliseconds / 100);
+							text.AppendInteger(milliseconds / 100);
 							break;
 						}
 						if (pendingDigits == 2)
@@ -2019,7 +2019,7 @@ internal class NumberFormat : 裨
 							{
 								text.삾('0');
 							}
-							text.왦(milliseconds / 10);
+							text.AppendInteger(milliseconds / 10);
 							break;
 						}
 						if (milliseconds < 100)
@@ -2033,18 +2033,18 @@ internal class NumberFormat : 裨
 								text.삾('0');
 							}
 						}
-						text.왦(milliseconds);
+						text.AppendInteger(milliseconds);
 						break;
 					}
 					if (!passedDecimal)
 					{
 						if (pendingDigits > 0)
 						{
-							text.삾(ref output.digits, digitPos, pendingDigits);
+							text.AppendText(ref output.digits, digitPos, pendingDigits);
 							digitPos += pendingDigits;
 						}
 						remainingPlaces = decimalDigits;
-						pendingDigits = output.digits.찎() - digitPos;
+						pendingDigits = output.digits.CharCount() - digitPos;
 						rightAlignOptional = (rightAlignZero = false);
 						passedDecimal = true;
 					}
@@ -2054,9 +2054,9 @@ internal class NumberFormat : 裨
 				case FormatToken.FractionSlash:
 					text.삾('/');
 					remainingPlaces = decimalDigits;
-					output.digits.윛(0);
-					output.digits.뽔(denominator);
-					pendingDigits = output.digits.찎();
+					output.digits.Resize(0);
+					output.digits.AppendWholeNumber(denominator);
+					pendingDigits = output.digits.CharCount();
 					digitPos = 0;
 					rightAlignOptional = false;
 					rightAlignZero = true;
@@ -2125,7 +2125,7 @@ internal class NumberFormat : 裨
 							index = sectionEnd;
 							if (hasQuestionDigits)
 							{
-								text.쀉(' ', width);
+								text.AppendRepeated(' ', width);
 							}
 							break;
 						}
@@ -2144,13 +2144,13 @@ internal class NumberFormat : 裨
 							case FormatToken.HashDigit:
 								if (wroteSpace || integerDigits == 0)
 								{
-									text.쀉(' ', padWidth);
+									text.AppendRepeated(' ', padWidth);
 								}
 								index--;
 								stop = true;
 								break;
 							case FormatToken.QuestionDigit:
-								text.쀉(' ', padWidth);
+								text.AppendRepeated(' ', padWidth);
 								index--;
 								stop = true;
 								break;
@@ -2176,16 +2176,16 @@ internal class NumberFormat : 裨
 							}
 						}
 					}
-					output.digits.윛(0);
-					output.digits.뽔(value);
-					pendingDigits = output.digits.찎();
+					output.digits.Resize(0);
+					output.digits.AppendWholeNumber(value);
+					pendingDigits = output.digits.CharCount();
 					digitPos = 0;
 					break;
 				}
 				case FormatToken.FixedDenominator:
-					text.왦(fixedDenominator);
+					text.AppendInteger(fixedDenominator);
 					digitPos = (pendingDigits = 0);
-					output.digits.윛(0);
+					output.digits.Resize(0);
 					break;
 				case FormatToken.Percent:
 					text.삾('%');
@@ -2202,9 +2202,9 @@ internal class NumberFormat : 裨
 						exponent = -exponent;
 					}
 					index++;
-					output.digits.윛(0);
-					output.digits.왦(exponent);
-					pendingDigits = output.digits.찎();
+					output.digits.Resize(0);
+					output.digits.AppendInteger(exponent);
+					pendingDigits = output.digits.CharCount();
 					remainingPlaces = (int)tokens[index++];
 					digitPos = 0;
 					rightAlignOptional = (rightAlignZero = true);
@@ -2227,35 +2227,35 @@ internal class NumberFormat : 裨
 					{
 						text.삾('0');
 					}
-					text.왦(part);
+					text.AppendInteger(part);
 					break;
 				}
 				case FormatToken.MonthLetter:
-					text.삾(culture.숨(dateTime.쟐())[0]);
+					text.삾(culture.MonthName(dateTime.쟐())[0]);
 					break;
 				case FormatToken.MonthName:
-					text.식(culture.숨(dateTime.쟐()));
+					text.식(culture.MonthName(dateTime.쟐()));
 					break;
 				case FormatToken.MonthAbbrev:
-					text.식(culture.삾(dateTime.쟐()));
+					text.식(culture.AbbreviatedMonthName(dateTime.쟐()));
 					break;
 				case FormatToken.DayName:
 				case FormatToken.DayNameAlt:
-					text.식(culture.식(dateTime.쎒()));
+					text.식(culture.DayName(dateTime.쎒()));
 					break;
 				case FormatToken.DayAbbrev:
 				case FormatToken.DayAbbrevAlt:
-					text.식(culture.셳(dateTime.쎒()));
+					text.식(culture.AbbreviatedDayName(dateTime.쎒()));
 					break;
 				case FormatToken.Day2:
 					if (dateTime.쵸() < 10)
 					{
 						text.삾('0');
 					}
-					text.왦(dateTime.쵸());
+					text.AppendInteger(dateTime.쵸());
 					break;
 				case FormatToken.Day1:
-					text.왦(dateTime.쵸());
+					text.AppendInteger(dateTime.쵸());
 					break;
 				case FormatToken.Year:
 				case FormatToken.BuddhistYear:
@@ -2273,7 +2273,7 @@ internal class NumberFormat : 裨
 						}
 						else
 						{
-							text.왦(year);
+							text.AppendInteger(year);
 						}
 					}
 					else
@@ -2283,7 +2283,7 @@ internal class NumberFormat : 裨
 						{
 							text.삾('0');
 						}
-						text.왦(year);
+						text.AppendInteger(year);
 					}
 					break;
 				}
@@ -2303,7 +2303,7 @@ internal class NumberFormat : 裨
 					{
 						text.삾('0');
 					}
-					text.왦(hour);
+					text.AppendInteger(hour);
 					break;
 				}
 				case FormatToken.AmPm:
@@ -2317,17 +2317,17 @@ internal class NumberFormat : 裨
 					{
 						text.삾('0');
 					}
-					text.왦(dateTime.왦());
+					text.AppendInteger(dateTime.왦());
 					break;
 				case FormatToken.Second1:
-					text.왦(dateTime.왦());
+					text.AppendInteger(dateTime.왦());
 					break;
 				case FormatToken.Skip:
 				{
 					if ((context & FormatContext.TrackPadding) != 0)
 					{
 						char paddingChar = (char)tokens[index];
-						output.AddPadding(text.찎());
+						output.AddPadding(text.CharCount());
 						text.삾(paddingChar);
 					}
 					else if ((context & FormatContext.OmitPadding) == 0)
@@ -2342,7 +2342,7 @@ internal class NumberFormat : 裨
 					if ((context & FormatContext.TrackFill) != 0)
 					{
 						char fillChar = (char)tokens[index];
-						output.AddFill(text.찎(), fillChar);
+						output.AddFill(text.CharCount(), fillChar);
 					}
 					index++;
 					break;
@@ -2364,12 +2364,12 @@ internal class NumberFormat : 裨
 				case FormatToken.ElapsedMinutes:
 				case FormatToken.ElapsedSeconds:
 				{
-					int start = text.찎();
-					text.뽔(value);
-					int padding = (int)tokens[index++] - (text.찎() - start);
+					int start = text.CharCount();
+					text.AppendWholeNumber(value);
+					int padding = (int)tokens[index++] - (text.CharCount() - start);
 					if (padding > 0)
 					{
-						text.뽔(start, '0', padding);
+						text.Insert(start, '0', padding);
 					}
 					break;
 				}
@@ -2382,7 +2382,7 @@ internal class NumberFormat : 裨
 					}
 					else
 					{
-						text.왦(eraYear);
+						text.AppendInteger(eraYear);
 					}
 					break;
 				}
@@ -2409,13 +2409,13 @@ internal class NumberFormat : 裨
 				{
 				case FormatToken.General:
 				case FormatToken.TextPlaceholder:
-					text.식(ref value);
+					text.AppendText(ref value);
 					break;
 				case FormatToken.Skip:
 				{
 					if ((context & FormatContext.TrackPadding) != 0)
 					{
-						output.AddPadding(text.찎());
+						output.AddPadding(text.CharCount());
 						text.삾((char)tokens[index]);
 					}
 					else if ((context & FormatContext.OmitPadding) == 0)
@@ -2429,7 +2429,7 @@ internal class NumberFormat : 裨
 				{
 					if ((context & FormatContext.TrackFill) != 0)
 					{
-						output.AddFill(text.찎(), (char)tokens[index]);
+						output.AddFill(text.CharCount(), (char)tokens[index]);
 					}
 					index++;
 					break;
@@ -2574,8 +2574,8 @@ internal class NumberFormat : 裨
 
 		internal bool Parse(꼖 workbookSet, ref TextCursor cursor, ref EscapedNameBuffer buffer, int sectionIndex, bool invariant)
 		{
-			buffer.윛(0);
-			霌 culture = workbookSet.GetLocale();
+			buffer.Resize(0);
+			WorkbookCulture culture = workbookSet.GetLocale();
 			FormatToken previous = FormatToken.None;
 			int lastDigitPos = int.MinValue;
 			int exponentCountPos = -1;
@@ -2615,7 +2615,7 @@ internal class NumberFormat : 裨
 									}
 									buffer.삾('\ue027');
 									buffer.삾('\ue021');
-									int lengthPos = buffer.찎();
+									int lengthPos = buffer.CharCount();
 									buffer.삾('\0');
 									int length = 0;
 									while (true)
@@ -2629,7 +2629,7 @@ internal class NumberFormat : 裨
 										buffer.삾(c);
 										length++;
 									}
-									buffer.쀉(lengthPos, (char)length);
+									buffer.SetChar(lengthPos, (char)length);
 								}
 								recognized = true;
 							}
@@ -2727,7 +2727,7 @@ internal class NumberFormat : 裨
 						}
 						return false;
 					}
-					if (IsGroupSeparator(c, invariant, cursor.Locale) && lastDigitPos == buffer.찎() - 1)
+					if (IsGroupSeparator(c, invariant, cursor.Locale) && lastDigitPos == buffer.CharCount() - 1)
 					{
 						if (IsFraction())
 						{
@@ -2763,7 +2763,7 @@ internal class NumberFormat : 裨
 								return false;
 							}
 							buffer.삾('\ue026');
-							buffer.쀉(fractionEndPos, (char)buffer.찎());
+							buffer.SetChar(fractionEndPos, (char)buffer.CharCount());
 							continue;
 						}
 						hasLiteralDigits = true;
@@ -2813,12 +2813,12 @@ internal class NumberFormat : 裨
 					{
 						scale = 0;
 					}
-					lastDigitPos = buffer.찎();
+					lastDigitPos = buffer.CharCount();
 					buffer.삾((char)token);
 					if (exponentCountPos >= 0)
 					{
-						char exponentDigits = buffer.짯(exponentCountPos);
-						buffer.쀉(exponentCountPos, (char)(exponentDigits + 1));
+						char exponentDigits = buffer.GetChar(exponentCountPos);
+						buffer.SetChar(exponentCountPos, (char)(exponentDigits + 1));
 					}
 					else if (hasDecimalPoint || IsFraction())
 					{
@@ -2830,7 +2830,7 @@ internal class NumberFormat : 裨
 					}
 					if (fractionEndPos > 0)
 					{
-						buffer.쀉(fractionEndPos, (char)buffer.찎());
+						buffer.SetChar(fractionEndPos, (char)buffer.CharCount());
 					}
 					continue;
 				}
@@ -2859,7 +2859,7 @@ internal class NumberFormat : 裨
 						}
 						if (previous == FormatToken.Month2 || previous == FormatToken.Month1)
 						{
-							buffer.쀉(monthPos, '\u0001');
+							buffer.SetChar(monthPos, '\u0001');
 							previous = FormatToken.None;
 							elapsedFlags |= ElapsedFlags.Minutes;
 							continue;
@@ -2883,16 +2883,16 @@ internal class NumberFormat : 裨
 							return false;
 						}
 						int numeratorDigits = 1;
-						while (lastDigitPos > 0 && IsDigitToken((FormatToken)buffer.짯(lastDigitPos - 1)))
+						while (lastDigitPos > 0 && IsDigitToken((FormatToken)buffer.GetChar(lastDigitPos - 1)))
 						{
 							lastDigitPos--;
 							numeratorDigits++;
 						}
-						leadingZeroDigit = buffer.짯(lastDigitPos) == (char)FormatToken.ZeroDigit;
+						leadingZeroDigit = buffer.GetChar(lastDigitPos) == (char)FormatToken.ZeroDigit;
 						integerDigits = (byte)(integerDigits - numeratorDigits);
 						if (integerDigits != 0)
 						{
-							while (lastDigitPos > 0 && !IsDigitToken((FormatToken)buffer.짯(lastDigitPos - 1)))
+							while (lastDigitPos > 0 && !IsDigitToken((FormatToken)buffer.GetChar(lastDigitPos - 1)))
 							{
 								lastDigitPos--;
 							}
@@ -2901,9 +2901,9 @@ internal class NumberFormat : 裨
 						{
 							lastDigitPos = 0;
 						}
-						buffer.뽔(lastDigitPos, '\ue025');
-						buffer.뽔(lastDigitPos + 1, (char)numeratorDigits);
-						buffer.뽔(lastDigitPos + 2, '\0');
+						buffer.Insert(lastDigitPos, '\ue025');
+						buffer.Insert(lastDigitPos + 1, (char)numeratorDigits);
+						buffer.Insert(lastDigitPos + 2, '\0');
 						fractionEndPos = lastDigitPos + 2;
 					}
 					buffer.삾('\ue005');
@@ -2928,7 +2928,7 @@ internal class NumberFormat : 裨
 						cursor.Advance();
 						buffer.삾('\ue007');
 						buffer.삾(c);
-						exponentCountPos = buffer.찎();
+						exponentCountPos = buffer.CharCount();
 						buffer.삾('\0');
 						continue;
 					}
@@ -2945,7 +2945,7 @@ internal class NumberFormat : 裨
 				case FormatToken.Month2:
 				case FormatToken.Month1:
 					buffer.삾((char)token);
-					monthPos = buffer.찎();
+					monthPos = buffer.CharCount();
 					if (previous == FormatToken.Hour2 || previous == FormatToken.Hour1 || previous == FormatToken.Second2 || previous == FormatToken.Second1 || previous == FormatToken.DecimalPoint)
 					{
 						if (!TryMarkTime())
@@ -3051,7 +3051,7 @@ internal class NumberFormat : 裨
 					elapsedFlags |= ElapsedFlags.Seconds;
 					if (previous == FormatToken.Month2 || previous == FormatToken.Month1)
 					{
-						buffer.쀉(monthPos, '\u0001');
+						buffer.SetChar(monthPos, '\u0001');
 						previous = FormatToken.None;
 						elapsedFlags |= ElapsedFlags.Minutes;
 						continue;
@@ -3094,7 +3094,7 @@ internal class NumberFormat : 裨
 				case FormatToken.Quoted:
 				{
 					buffer.삾('\ue021');
-					int lengthPos = buffer.찎();
+					int lengthPos = buffer.CharCount();
 					buffer.삾('\0');
 					int length = 0;
 					bool matchesCurrency = true;
@@ -3108,7 +3108,7 @@ internal class NumberFormat : 裨
 						cursor.Advance();
 						if (c == '"')
 						{
-							buffer.쀉(lengthPos, (char)length);
+							buffer.SetChar(lengthPos, (char)length);
 							break;
 						}
 						if (matchesCurrency)
@@ -3134,7 +3134,7 @@ internal class NumberFormat : 裨
 					return false;
 				}
 			}
-			if ((IsScientific() && buffer.짯(exponentCountPos) == '\0') || (IsFraction() && buffer.짯(fractionEndPos) == '\0'))
+			if ((IsScientific() && buffer.GetChar(exponentCountPos) == '\0') || (IsFraction() && buffer.GetChar(fractionEndPos) == '\0'))
 			{
 				return false;
 			}
@@ -3153,10 +3153,10 @@ internal class NumberFormat : 裨
 					return false;
 				}
 			}
-			tokens = new FormatToken[buffer.찎()];
+			tokens = new FormatToken[buffer.CharCount()];
 			for (int i = 0; i < tokens.Length; i++)
 			{
-				tokens[i] = (FormatToken)buffer.짯(i);
+				tokens[i] = (FormatToken)buffer.GetChar(i);
 			}
 			return true;
 		}
@@ -3243,7 +3243,7 @@ internal class NumberFormat : 裨
 
 		internal void AppendFormatString(꼖 workbookSet, ref EscapedNameBuffer output, bool invariant)
 		{
-			霌 culture = workbookSet.GetLocale();
+			WorkbookCulture culture = workbookSet.GetLocale();
 			if (color != FormatColor2.None)
 			{
 				int nameIndex = (int)color;
@@ -3260,7 +3260,7 @@ internal class NumberFormat : 裨
 				}
 				if ((int)color > 8)
 				{
-					output.왦((int)color - 8);
+					output.AppendInteger((int)color - 8);
 				}
 				output.삾(']');
 			}
@@ -3288,7 +3288,7 @@ internal class NumberFormat : 裨
 					output.식("<>");
 					break;
 				}
-				output.삾(conditionValue, workbookSet.GetLocale());
+				output.AppendRoundTripNumber(conditionValue, workbookSet.GetLocale());
 				output.삾(']');
 			}
 			int remaining = integerDigits;
@@ -3313,7 +3313,7 @@ internal class NumberFormat : 裨
 					remaining--;
 					if (remaining == 0 && scale > 0)
 					{
-						output.쀉(invariant ? ',' : workbookSet.GetLocale().GroupSeparator(), (int)scale);
+						output.AppendRepeated(invariant ? ',' : workbookSet.GetLocale().GroupSeparator(), (int)scale);
 					}
 					break;
 				}
@@ -3321,7 +3321,7 @@ internal class NumberFormat : 裨
 					output.삾(invariant ? '.' : workbookSet.GetLocale().DecimalSeparator());
 					if (IsDateOrTime())
 					{
-						output.쀉('0', (int)tokens[index++]);
+						output.AppendRepeated('0', (int)tokens[index++]);
 					}
 					break;
 				case FormatToken.FractionSlash:
@@ -3331,7 +3331,7 @@ internal class NumberFormat : 裨
 					index += 2;
 					break;
 				case FormatToken.FixedDenominator:
-					output.왦(fixedDenominator);
+					output.AppendInteger(fixedDenominator);
 					break;
 				case FormatToken.Percent:
 					output.삾('%');
@@ -3355,7 +3355,7 @@ internal class NumberFormat : 裨
 					{
 						index++;
 						output.삾('-');
-						output.쓼((int)tokens[index] | ((int)tokens[index + 1] << 16));
+						output.AppendHex((int)tokens[index] | ((int)tokens[index + 1] << 16));
 						index += 2;
 					}
 					output.삾(']');
@@ -3364,12 +3364,12 @@ internal class NumberFormat : 裨
 				case FormatToken.Locale:
 					output.식("[$");
 					output.삾('-');
-					output.쓼((int)tokens[index] | ((int)tokens[index + 1] << 16));
+					output.AppendHex((int)tokens[index] | ((int)tokens[index + 1] << 16));
 					index += 2;
 					output.삾(']');
 					break;
 				case FormatToken.General:
-					workbookSet.GetLocale().식(ref output);
+					workbookSet.GetLocale().AppendGeneralFormat(ref output);
 					break;
 				case FormatToken.Month1:
 					index++;
@@ -3414,7 +3414,7 @@ internal class NumberFormat : 裨
 				{
 					char letter = ((token == FormatToken.Year) ? 'y' : 'b');
 					bool fourDigit = (int)tokens[index++] != 0;
-					output.쀉(letter, fourDigit ? 4 : 2);
+					output.AppendRepeated(letter, fourDigit ? 4 : 2);
 					break;
 				}
 				case FormatToken.Hour2:
@@ -3532,7 +3532,7 @@ internal class NumberFormat : 裨
 				{
 					int length = (int)tokens[index++];
 					bool quoted = false;
-					if (invariant || length != 1 || !workbookSet.GetLocale().짯((char)tokens[index]))
+					if (invariant || length != 1 || !workbookSet.GetLocale().IsCurrencySymbol((char)tokens[index]))
 					{
 						quoted = true;
 						output.삾('"');
@@ -3555,13 +3555,13 @@ internal class NumberFormat : 裨
 					switch (token)
 					{
 					case FormatToken.ElapsedMinutes:
-						output.쀉('m', (int)tokens[index++]);
+						output.AppendRepeated('m', (int)tokens[index++]);
 						break;
 					case FormatToken.ElapsedHours:
-						output.쀉('h', (int)tokens[index++]);
+						output.AppendRepeated('h', (int)tokens[index++]);
 						break;
 					default:
-						output.쀉('s', (int)tokens[index++]);
+						output.AppendRepeated('s', (int)tokens[index++]);
 						break;
 					}
 					output.삾(']');
@@ -3663,7 +3663,7 @@ internal class NumberFormat : 裨
 		return GetHashCode();
 	}
 
-	void 裨.뽔()
+	void IPendingItem.RunPendingWork()
 	{
 		internedFormat = null;
 	}
@@ -3854,7 +3854,7 @@ internal class NumberFormat : 裨
 	internal bool FormatValue(坪 workbook, 壔.CalcValue value, ref FormatOutput output, FormatContext context, int generalDigits, bool showZeros)
 	{
 		꼖 workbookSet = workbook.workbookSet;
-		output.text.윛(0);
+		output.text.Resize(0);
 		if (value.IsEmpty())
 		{
 			value.SetZero();
@@ -3873,7 +3873,7 @@ internal class NumberFormat : 裨
 						{
 							output.text.삾('-');
 						}
-						BigDecimal<ulong>.뽔(value.dno, out output.locale);
+						BigDecimal<ulong>.FromDouble(value.dno, out output.locale);
 						output.AppendGeneral(generalDigits, ref output.text, workbook.GetWorkbookSetCulture());
 						return output.GetGeneralDigits() > 0;
 					}
@@ -3898,24 +3898,24 @@ internal class NumberFormat : 裨
 			}
 			else
 			{
-				output.text.쀉(ref value.dnp);
+				output.text.SetText(ref value.dnp);
 			}
 		}
 		else if (value.IsBool())
 		{
 			if ((sectionCount != 0 && sections[sectionCount - 1].IsText()) || (sectionCount == 4 && (sections[3].IsEmpty() || sections[3].IsGeneral())))
 			{
-				output.digits.숨(workbookSet.GetLocale().뽔(value.GetBool()));
+				output.digits.SetText(workbookSet.GetLocale().LogicalText(value.GetBool()));
 				sections[sectionCount - 1].FormatText(workbook, ref output.digits, ref output, context);
 			}
 			else
 			{
-				output.text.숨(workbookSet.GetLocale().뽔(value.GetBool()));
+				output.text.SetText(workbookSet.GetLocale().LogicalText(value.GetBool()));
 			}
 		}
 		else if (value.IsError())
 		{
-			output.text.숨(workbookSet.GetLocale().ErrorText(value.GetErrorCode()));
+			output.text.SetText(workbookSet.GetLocale().ErrorText(value.GetErrorCode()));
 		}
 		return true;
 	}
@@ -3987,7 +3987,7 @@ internal class NumberFormat : 裨
 
 	internal string ToFormatString(bool invariant)
 	{
-		collection.owner.formulaBuffer.윛(0);
+		collection.owner.formulaBuffer.Resize(0);
 		AppendFormatString(ref collection.owner.formulaBuffer, invariant);
 		return collection.owner.formulaBuffer.ToString();
 	}
@@ -4013,7 +4013,7 @@ internal class NumberFormat : 裨
 	internal void WriteRecord(BiffRecordStream record)
 	{
 		record.BeginRecord(BiffRecordStream.RecordType.Format);
-		record.TextBuilder.윛(0);
+		record.TextBuilder.Resize(0);
 		AppendFormatString(ref record.TextBuilder, true);
 		((BiffStreamBase)record).WriteUInt16(GetFormatId());
 		record.WriteString(ref record.TextBuilder);
@@ -4024,7 +4024,7 @@ internal class NumberFormat : 裨
 	{
 		writer.WriteStartElement("numFmt");
 		꼖 owner = collection.owner;
-		owner.formulaBuffer.윛(0);
+		owner.formulaBuffer.Resize(0);
 		AppendFormatString(ref owner.formulaBuffer, true);
 		writer.WriteIntAttribute("numFmtId", GetFormatId());
 		writer.WriteTextAttribute("formatCode", ref owner.formulaBuffer);
@@ -4039,7 +4039,7 @@ internal class NumberFormat : 裨
 
 	internal bool ContentEquals(NumberFormat other)
 	{
-		if (霌.쀉(fallbackText, other.fallbackText) && numericSectionCount == other.numericSectionCount && sectionCount == other.sectionCount)
+		if (WorkbookCulture.EqualsOrdinal(fallbackText, other.fallbackText) && numericSectionCount == other.numericSectionCount && sectionCount == other.sectionCount)
 		{
 			for (int i = 0; i < sectionCount; i++)
 			{

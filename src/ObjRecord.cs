@@ -471,7 +471,7 @@ internal class ObjRecord
 	/// </summary>
 	internal void Refresh(bool listItems, bool value, bool forWrite = false)
 	{
-		CalcEngine recalc = ((戅)this.worksheet).뽔();
+		CalcEngine recalc = ((CellTable)this.worksheet).GetCalcEngine();
 		if (recalc.GetRecalcDepth() != this.refreshStamp)
 		{
 			if (!recalc.HasPendingRecalc() || (short)recalc.Host.GetCalculation() == 0 || this.refreshStamp != -1 || !recalc.Host.IsRecalcAllowed())
@@ -634,7 +634,7 @@ internal class ObjRecord
 		{
 			return;
 		}
-		CalcEngine.CompilerState compiler = ((戅)this.worksheet).뽔().GetFrame();
+		CalcEngine.CompilerState compiler = ((CellTable)this.worksheet).GetCalcEngine().GetFrame();
 		壔.凇 reference = this.GetLinkReference(forWrite);
 		if (reference != null)
 		{
@@ -665,7 +665,7 @@ internal class ObjRecord
 						{
 							// (Guess: the hidden compare/tests here (쀉 of a 凇 with an item, 컢(), 쳃()) have no
 							// twin; taken as: a non-empty cell value equal to the item's value.)
-							if ((itemValues != null && itemValues[i] != null && !((壔.CalcValue)reference).IsEmpty() && reference.ValueEquals(itemValues[i])) || (items[i] != null && cellText.뽔(items[i])))
+							if ((itemValues != null && itemValues[i] != null && !((壔.CalcValue)reference).IsEmpty() && reference.ValueEquals(itemValues[i])) || (items[i] != null && cellText.TextEquals(items[i])))
 							{
 								newValue = (double)i;
 								break;
@@ -1408,7 +1408,7 @@ internal class ObjRecord
 	internal ObjRecord Clone(ShapeFactory.ShapeImpl targetShape, int newId)
 	{
 		Worksheet targetSheet = targetShape.Worksheet;
-		壔.䶄 copier = new 壔.䶄(this.worksheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
+		壔.CopyContext copier = new 壔.CopyContext(this.worksheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
 		ObjRecord copy = new ObjRecord(targetShape);
 		copy.objType = this.objType;
 		if (newId == 0)
@@ -1498,10 +1498,10 @@ internal class ObjRecord
 			return null;
 		}
 		꼖 workbookSet = this.worksheet.ckb;
-		workbookSet.formulaBuffer.숨(formula);
+		workbookSet.formulaBuffer.SetText(formula);
 		// A leading '=' is accepted and skipped; fileFormat picks the file's formula syntax
 		// instead of the user's.
-		TextCursor cursor = new TextCursor(fileFormat ? 霌.屝 : workbookSet.GetLocale(), workbookSet.formulaBuffer);
+		TextCursor cursor = new TextCursor(fileFormat ? WorkbookCulture.Invariant : workbookSet.GetLocale(), workbookSet.formulaBuffer);
 		cursor.Skip('=');
 		壔.Formula2 result = workbookSet.calcEngine.Parse(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
 		if (result != null)
@@ -1513,7 +1513,7 @@ internal class ObjRecord
 	internal string FormatFormula(ControlRecord record)
 	{
 		꼖 workbookSet = this.worksheet.ckb;
-		workbookSet.addressBuffer.윛(0);
+		workbookSet.addressBuffer.Resize(0);
 		if (record != null)
 		{
 			壔.Formula2 formula = record.GetFormula();
@@ -1522,7 +1522,7 @@ internal class ObjRecord
 				workbookSet.calcEngine.WriteFormula(ref workbookSet.calcEngine.GetFrame().state, this.worksheet, 0, 0, formula, workbookSet.GetReferenceStyle(), ref workbookSet.addressBuffer);
 			}
 		}
-		if (workbookSet.addressBuffer.찎() == 0)
+		if (workbookSet.addressBuffer.CharCount() == 0)
 		{
 			return "";
 		}
@@ -2038,7 +2038,7 @@ internal class ObjRecord
 		{
 			this.WriteUInt16(10, value);
 		}
-		internal virtual ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
+		internal virtual ObjRecord.ControlRecord CloneFor(壔.CopyContext copier, Worksheet targetSheet)
 		{
 			return new ObjRecord.ControlRecord(this.kind, (byte[])this.data.Clone());
 		}
@@ -2180,12 +2180,12 @@ internal class ObjRecord
 				}
 				this.formula = null;
 			}
-			internal ObjRecord.ControlRecord.FormulaHolder Clone(壔.䶄 copier, Worksheet targetSheet)
+			internal ObjRecord.ControlRecord.FormulaHolder Clone(壔.CopyContext copier, Worksheet targetSheet)
 			{
 				壔.Formula2 copy = null;
 				if (this.formula != null)
 				{
-					copy = copier.뽔(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
+					copy = copier.CopyFormula(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
 					copy.AddUse();
 					copier.얱().EndParse();
 				}
@@ -2195,14 +2195,14 @@ internal class ObjRecord
 			{
 				if (this.formula != null)
 				{
-					this.SetFormula(updater.䪰(sheet, 0, 0, 1, false, 矰.쀉, this.formula), ((戅)sheet).뽔());
+					this.SetFormula(updater.䪰(sheet, 0, 0, 1, false, 矰.쀉, this.formula), ((CellTable)sheet).GetCalcEngine());
 				}
 			}
 			internal void Revalidate(Worksheet sheet)
 			{
 				if (this.formula != null && this.formula.DependsOnContext())
 				{
-					this.formula.Rebind(((戅)sheet).뽔());
+					this.formula.Rebind(((CellTable)sheet).GetCalcEngine());
 				}
 			}
 			/// <summary>
@@ -2287,16 +2287,16 @@ internal class ObjRecord
 			{
 				if (this.formula != null)
 				{
-					this.formula.ReleaseUse(((戅)this.worksheet).뽔());
+					this.formula.ReleaseUse(((CellTable)this.worksheet).GetCalcEngine());
 					this.formula = null;
 				}
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(壔.CopyContext copier, Worksheet targetSheet)
 			{
 				壔.Formula2 copy = null;
 				if (this.formula != null)
 				{
-					copy = copier.뽔(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
+					copy = copier.CopyFormula(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
 					copy.AddUse();
 					copier.얱().EndParse();
 				}
@@ -2313,14 +2313,14 @@ internal class ObjRecord
 			{
 				if (this.formula != null && this.formula.DependsOnContext())
 				{
-					this.formula.Rebind(((戅)this.worksheet).뽔());
+					this.formula.Rebind(((CellTable)this.worksheet).GetCalcEngine());
 				}
 			}
 			internal 壔.凇 GetReference()
 			{
 				if (this.formula != null)
 				{
-					return ((戅)this.worksheet).뽔().Evaluate(this.worksheet, this.formula, 0, 0, false);
+					return ((CellTable)this.worksheet).GetCalcEngine().Evaluate(this.worksheet, this.formula, 0, 0, false);
 				}
 				return null;
 			}
@@ -2334,7 +2334,7 @@ internal class ObjRecord
 					}
 					if (this.formula != null)
 					{
-						this.formula.ReleaseUse(((戅)this.worksheet).뽔());
+						this.formula.ReleaseUse(((CellTable)this.worksheet).GetCalcEngine());
 					}
 					this.formula = value;
 				}
@@ -2456,7 +2456,7 @@ internal class ObjRecord
 				}
 				catch
 				{
-					this.holder.Release(((戅)this.worksheet).뽔());
+					this.holder.Release(((CellTable)this.worksheet).GetCalcEngine());
 					throw;
 				}
 			}
@@ -2669,9 +2669,9 @@ internal class ObjRecord
 			}
 			internal override void Release()
 			{
-				this.holder.Release(((戅)this.worksheet).뽔());
+				this.holder.Release(((CellTable)this.worksheet).GetCalcEngine());
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(壔.CopyContext copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.ListRecord(targetSheet, this.holder.Clone(copier, targetSheet), (int)this.dropLines, this.count, (int)this.selection, this.items, this.selectionMode, this.selectedFlags, this.valueSource);
 			}
@@ -2687,7 +2687,7 @@ internal class ObjRecord
 			{
 				if (this.holder.formula != null)
 				{
-					return ((戅)this.worksheet).뽔().Evaluate(this.worksheet, this.holder.formula, 0, 0, false);
+					return ((CellTable)this.worksheet).GetCalcEngine().Evaluate(this.worksheet, this.holder.formula, 0, 0, false);
 				}
 				return null;
 			}
@@ -2777,7 +2777,7 @@ internal class ObjRecord
 			}
 			internal void SetFormula(壔.Formula2 formula)
 			{
-				this.holder.SetFormula(formula, ((戅)this.worksheet).뽔());
+				this.holder.SetFormula(formula, ((CellTable)this.worksheet).GetCalcEngine());
 			}
 			internal override bool Write(BiffRecordStream writer, ObjRecord owner)
 			{
@@ -2805,7 +2805,7 @@ internal class ObjRecord
 						((BiffStreamBase)writer).WriteZeros(2);
 						((BiffStreamBase)writer).WriteUInt16((int)this.dropLines);
 						((BiffStreamBase)writer).WriteUInt16(0);
-						writer.TextBuilder.쭙();
+						writer.TextBuilder.Clear();
 						if ((writer.WriteString(ref writer.TextBuilder) & 1) != 0)
 						{
 							((BiffStreamBase)writer).WriteZeros(1);
@@ -2815,7 +2815,7 @@ internal class ObjRecord
 					{
 						for (int i = 0; i < this.count; i++)
 						{
-							writer.TextBuilder.숨(this.items[i]);
+							writer.TextBuilder.SetText(this.items[i]);
 							writer.WriteString(ref writer.TextBuilder);
 						}
 					}
@@ -2873,7 +2873,7 @@ internal class ObjRecord
 					((BiffStreamBase)writer).WriteUInt16(dropStyle);
 					((BiffStreamBase)writer).WriteUInt16(8);
 					((BiffStreamBase)writer).WriteUInt16(minWidth);
-					writer.TextBuilder.쭙();
+					writer.TextBuilder.Clear();
 					if ((writer.WriteString(ref writer.TextBuilder) & 1) != 0)
 					{
 						((BiffStreamBase)writer).WriteZeros(1);
@@ -3015,7 +3015,7 @@ internal class ObjRecord
 					this.group.SetActiveIndex(position);
 				}
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(壔.CopyContext copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.ObjectLinkRecord((byte[])this.data.Clone());
 			}
@@ -3031,7 +3031,7 @@ internal class ObjRecord
 			{
 				return this.text;
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(壔.CopyContext copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.TextRecord(this.GetKind(), this.text);
 			}

@@ -235,7 +235,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		this.height = height;
 	}
 	#region OutlineAxis
-	internal class OutlineAxis : 快 {
+	internal class OutlineAxis : IGlyphStore {
 		#region Private Members
 		readonly OutlineRenderer owner;
 		readonly System.Collections.Generic.List<OutlineLevel> levels;
@@ -540,7 +540,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				context.SetClip(this.buttonBounds);
 				// The text renderer is bound to this axis only when the context asks for it, and
 				// released by the matching call after the buttons.
-				if (context.IsCompact()) textRenderer.SetPrimaryCollector((快)this);
+				if (context.IsCompact()) textRenderer.SetPrimaryCollector((IGlyphStore)this);
 				for (int count = this.LevelCount(), i = 0; i < count; i++) {
 					this.levels[i].DrawButton(context, textRenderer, buttonPen, buttonBrush);
 				}
@@ -592,10 +592,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		}
 		#endregion
 		#region 快 Members
-		bool 快.줺() {
+		bool IGlyphStore.KeepsGlyphs() {
 			return false;
 		}
-		int 快.줺(ref CharacterInfo glyph, int index, int mode) {
+		int IGlyphStore.AddGlyph(ref CharacterInfo glyph, int index, int mode) {
 			this.glyphs.식(glyph);
 			if (mode != 0) {
 				return index;
@@ -605,26 +605,26 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				return this.glyphs.얱() - 1;
 			}
 		}
-		void 快.줺(int index, out CharacterInfo glyph) {
+		void IGlyphStore.GetGlyph(int index, out CharacterInfo glyph) {
 			glyph = this.glyphs.식(index);
 		}
-		void 快.줺(int index, out int codePoint, out double value) {
+		void IGlyphStore.GetGlyph(int index, out int codePoint, out double value) {
 			var items = this.glyphs.쓼();
 			codePoint = items[index].CodePoint;
 			value = items[index].NumericValue;
 		}
-		void 快.줺(int index, out ushort character, out double value) {
+		void IGlyphStore.GetGlyph(int index, out ushort character, out double value) {
 			var items = this.glyphs.쓼();
 			character = items[index].CharValue;
 			value = items[index].NumericValue;
 		}
-		void 快.줺(int index, out double value, out bool flag) {
+		void IGlyphStore.GetWidth(int index, out double value, out bool flag) {
 			var items = this.glyphs.쓼();
 			value = items[index].NumericValue;
 			flag = items[index].IsNumeric();
 		}
-		void 快.줺(int first, int second) { }
-		int 快.줺(ref int first, ref int second, CharacterInfo[] items, int start, int count, ref int position, int offset, int limit) {
+		void IGlyphStore.ReleaseRun(int first, int second) { }
+		int IGlyphStore.CopyRun(ref int first, ref int second, CharacterInfo[] items, int start, int count, ref int position, int offset, int limit) {
 			return -1;
 		}
 		#endregion
@@ -840,7 +840,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			internal int SymbolLineCount() {
 				return this.symbol.Count;
 			}
-			internal override UIElementKind 숨() {
+			internal override UIElementKind GetElementKind() {
 				return UIElementKind.Outline;
 			}
 			#endregion

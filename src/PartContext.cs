@@ -17,7 +17,7 @@ internal partial class PartContext
 	/// <summary>
 	/// A part starts being read: what the part read before left is dropped.
 	/// </summary>
-	internal void 셳()
+	internal void BeginPartRead()
 	{
 		Clear();
 	}
@@ -25,7 +25,7 @@ internal partial class PartContext
 	/// <summary>
 	/// A part has been read.
 	/// </summary>
-	internal void 쀉()
+	internal void EndPartRead()
 	{
 		Clear();
 	}
@@ -40,7 +40,7 @@ internal partial class PartContext
 	/// <summary>
 	/// Registers a rule under its x14 id. An id may be added once between resets.
 	/// </summary>
-	internal void 뽔(Worksheet.RuleComparer.ConditionalFormat rule)
+	internal void RegisterRule(Worksheet.RuleComparer.ConditionalFormat rule)
 	{
 		rulesById.Add(rule.GetOrCreateId(), rule);
 	}
@@ -48,7 +48,7 @@ internal partial class PartContext
 	/// <summary>
 	/// The rule registered under id, or null.
 	/// </summary>
-	internal Worksheet.RuleComparer.ConditionalFormat 뽔(string id)
+	internal Worksheet.RuleComparer.ConditionalFormat FindRule(string id)
 	{
 		Worksheet.RuleComparer.ConditionalFormat rule;
 		if (rulesById.TryGetValue(id, out rule))
@@ -61,7 +61,7 @@ internal partial class PartContext
 	/// <summary>
 	/// Keeps a rule's formula texts (either may be null) until its block's reference cell is known.
 	/// </summary>
-	internal void 뽔(Worksheet.RuleComparer.ConditionalFormat rule, string firstFormula, string secondFormula)
+	internal void AddPendingFormulas(Worksheet.RuleComparer.ConditionalFormat rule, string firstFormula, string secondFormula)
 	{
 		pendingFormulas.Add(new PendingFormulas(rule, firstFormula, secondFormula));
 	}
@@ -70,7 +70,7 @@ internal partial class PartContext
 	/// Parses the waiting formula texts relative to the block's reference cell; they stay kept
 	/// (V0 WriteEntries).
 	/// </summary>
-	internal void 뽔(StyleElementReader reader, int row, int column)
+	internal void ParsePendingFormulas(StyleElementReader reader, int row, int column)
 	{
 		for (int i = 0; i < pendingFormulas.Count; i++)
 		{
@@ -89,11 +89,11 @@ internal partial class PartContext
 	/// <summary>
 	/// Writes the queued blocks as x14:conditionalFormatting elements.
 	/// </summary>
-	internal void 뽔(XmlPartWriter writer)
+	internal void WriteExtensionBlocks(XmlPartWriter writer)
 	{
 		for (int i = 0; i < extensionBlocks.Count; i++)
 		{
-			extensionBlocks[i].뽔(writer);
+			extensionBlocks[i].Write(writer);
 		}
 	}
 
@@ -101,7 +101,7 @@ internal partial class PartContext
 	/// Starts the conditional formats of another sheet: the blocks queued for the sheet before are
 	/// dropped.
 	/// </summary>
-	internal void 빏()
+	internal void BeginSheet()
 	{
 		extensionBlocks.Clear();
 	}
@@ -109,7 +109,7 @@ internal partial class PartContext
 	/// <summary>
 	/// Number of blocks waiting for the sheet's extension list.
 	/// </summary>
-	internal int 빥()
+	internal int GetExtensionBlockCount()
 	{
 		return extensionBlocks.Count;
 	}
@@ -117,7 +117,7 @@ internal partial class PartContext
 	/// <summary>
 	/// Queues a block for the extension list; its extension rules are added to the entry returned.
 	/// </summary>
-	internal PartContext.cp 뽔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule block)
+	internal PartContext.cp QueueBlock(Worksheet.RuleComparer.ConditionalFormat.ConditionRule block)
 	{
 		PartContext.cp entry = new PartContext.cp(block);
 		extensionBlocks.Add(entry);
@@ -138,7 +138,7 @@ internal partial class PartContext
 			this.block = block;
 		}
 
-		internal void 뽔(Worksheet.RuleComparer.ConditionalFormat format, Worksheet.RuleComparer.ConditionalFormat.ConditionFlags kind)
+		internal void AddRule(Worksheet.RuleComparer.ConditionalFormat format, Worksheet.RuleComparer.ConditionalFormat.ConditionFlags kind)
 		{
 			rules.Add(format);
 			kinds.Add(kind);
@@ -148,7 +148,7 @@ internal partial class PartContext
 		/// The rules are written relative to the top-left corner of the block's areas, the sqref
 		/// after them.
 		/// </summary>
-		internal void 뽔(XmlPartWriter writer)
+		internal void Write(XmlPartWriter writer)
 		{
 			writer.WriteStartElement("x14", "conditionalFormatting");
 			writer.GetXmlWriter().WriteAttributeString("xmlns", "xm", null, OpenXmlPackage.XmNamespace);

@@ -81,19 +81,19 @@ internal class PartStream : Stream
 	}
 
 	/// <summary>Writes text that is already XML, as UTF-8.</summary>
-	internal void 뽔(string text)
+	internal void WriteRaw(string text)
 	{
 		WriteChars(text.ToCharArray(), 0, text.Length);
 	}
 
 	/// <summary>Writes the whole buffer as text that is already XML (a cell or range address).</summary>
-	internal void 뽔(EscapedNameBuffer buffer)
+	internal void WriteRaw(EscapedNameBuffer buffer)
 	{
-		WriteChars(buffer.컢(), 1, buffer.Length());
+		WriteChars(buffer.GetCharArray(), 1, buffer.Length());
 	}
 
 	/// <summary>Writes one character that is already XML.</summary>
-	internal void 뽔(char ch)
+	internal void WriteRaw(char ch)
 	{
 		WriteChars(new char[] { ch }, 0, 1);
 	}
@@ -102,27 +102,27 @@ internal class PartStream : Stream
 	/// Writes count characters of the buffer from start as element text: '&amp;', '&lt;' and
 	/// '&gt;' as entities, and characters XML cannot hold as _xHHHH_.
 	/// </summary>
-	internal void 뽔(ref EscapedNameBuffer buffer, int start, int count)
+	internal void WriteEscapedText(ref EscapedNameBuffer buffer, int start, int count)
 	{
-		string text = new string(buffer.컢(), start + 1, count);
+		string text = new string(buffer.GetCharArray(), start + 1, count);
 		text = EscapedNameBuffer.EscapeText(text).Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
-		뽔(text);
+		WriteRaw(text);
 	}
 
 	/// <summary>
 	/// Writes the attribute xml:space="preserve" when the text from start begins or ends with
 	/// white space, which a reader would drop otherwise; nothing for empty text.
 	/// </summary>
-	internal void 쀉(ref EscapedNameBuffer buffer, int start, int count)
+	internal void WriteSpacePreserve(ref EscapedNameBuffer buffer, int start, int count)
 	{
 		if (count != 0 && (XmlPartReader.IsXmlWhitespace(buffer.CharAt(start)) || XmlPartReader.IsXmlWhitespace(buffer.CharAt(start + count - 1))))
 		{
-			뽔(" xml:space=\"preserve\"");
+			WriteRaw(" xml:space=\"preserve\"");
 		}
 	}
 
 	/// <summary>Flushes what was written to the part.</summary>
-	internal void 숨()
+	internal void FlushPart()
 	{
 		Flush();
 	}

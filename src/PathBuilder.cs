@@ -19,12 +19,12 @@ internal class PathBuilder {
     internal void SetFullPath(string path) {
         path = Utilities.GetFileName(path);
         fullPath = path;
-        fullPathBuffer.숨(path);
+        fullPathBuffer.SetText(path);
         // The file name starts after the last '/', '\\' or ':'. For "C:\\a\\b.xlsx", start is 5,
         // the name is "b.xlsx" and the directory is "C:\\a\\".
         int start = this.FindFileNameStart();
-        fileNameBuffer.쭙();
-        fileNameBuffer.삾(ref fullPathBuffer, start, fullPath.Length - start);
+        fileNameBuffer.Clear();
+        fileNameBuffer.AppendText(ref fullPathBuffer, start, fullPath.Length - start);
     }
     internal EscapedNameBuffer GetFullPathBuffer() {
         return fullPathBuffer;

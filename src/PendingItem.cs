@@ -1,7 +1,7 @@
 /// <summary>
 /// An item with deferred work that the workbook set runs when it processes its pending items.
 /// </summary>
-internal interface 裨
+internal interface IPendingItem
 {
-	void 뽔();
+	void RunPendingWork();
 }

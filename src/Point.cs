@@ -61,7 +61,7 @@ internal struct Point
 
 	public override int GetHashCode()
 	{
-		return 繍.뽔(this.X(), this.Y());
+		return HashHelper.Combine(this.X(), this.Y());
 	}
 
 	public static bool operator ==(Point left, Point right)

@@ -76,6 +76,6 @@ internal struct UnitPoint
 	{
 		double xValue = this.X();
 		double yValue = this.Y();
-		return 繍.뽔(ref xValue) + 繍.뽔(ref yValue);
+		return HashHelper.Combine(ref xValue) + HashHelper.Combine(ref yValue);
 	}
 }

@@ -28,21 +28,21 @@ internal struct PointFormatEntry
     internal class PointFormatList
     {
         private readonly Element.CategoryRenderer _category;
-        private readonly 咖<PointFormatEntry> _entries;
+        private readonly FastList<PointFormatEntry> _entries;
 
         internal PointFormatList(Element.CategoryRenderer category)
         {
             _category = category;
-            _entries = new 咖<PointFormatEntry>();
+            _entries = new FastList<PointFormatEntry>();
         }
 
-        internal PointFormatEntry this[int index] => _entries.셳(index);
+        internal PointFormatEntry this[int index] => _entries.GetItem(index);
 
-        internal int Count => _entries.쓼();
+        internal int Count => _entries.GetCount();
 
         internal void Clear()
         {
-            _entries.식();
+            _entries.RemoveAll();
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ internal struct PointFormatEntry
         internal void Reset(int capacity)
         {
             Clear();
-            _entries.쀉(capacity);
+            _entries.EnsureCapacity(capacity);
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ internal struct PointFormatEntry
                 ILineFormat defaultLine = defaultFormat.Line;
                 for (int i = 0; i < count; i++)
                 {
-                    PointFormatEntry entry = _entries.셳(i);
+                    PointFormatEntry entry = _entries.GetItem(i);
                     IFillFormat fill;
                     ILineFormat line;
                     IChartFormat format = points.GetVariedFormat(entry.PointIndex, true, false, false);
@@ -96,7 +96,7 @@ internal struct PointFormatEntry
         {
             PointFormatEntry entry = PointFormatEntry.Empty;
             entry.Set(x, y, width, height, pointIndex);
-            _entries.식(entry);
+            _entries.Add(entry);
         }
     }
 }

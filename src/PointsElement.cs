@@ -3,13 +3,13 @@
 /// </summary>
 internal class PointsElement : UIElement
 {
-	private 咖<IntPoint> points = new 咖<IntPoint>();
+	private FastList<IntPoint> points = new FastList<IntPoint>();
 
-	internal 咖<IntPoint> GetPoints() => this.points;
-	internal override UIElementKind 숨() => UIElementKind.Points;
+	internal FastList<IntPoint> GetPoints() => this.points;
+	internal override UIElementKind GetElementKind() => UIElementKind.Points;
 	internal void AddPoint(int x, int y)
 	{
-		this.points.식(new IntPoint(x, y));
+		this.points.Add(new IntPoint(x, y));
 	}
 	/// <summary>
 	/// Copies only base state; the point list of the other element is not copied.
@@ -21,6 +21,6 @@ internal class PointsElement : UIElement
 	internal override void Initialize()
 	{
 		base.Initialize();
-		this.points.식();
+		this.points.RemoveAll();
 	}
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// A List class that has special behaviors needed for our collection classes.
 /// </summary>
-internal class PooledList<TItem, TPool> : List<TItem> where TItem : SharedItem<TItem, TPool>, IBaseEquatable<TItem>, IReferenceCounted, 裨 where TPool : SharedItem<TItem, TPool>.Pool
+internal class PooledList<TItem, TPool> : List<TItem> where TItem : SharedItem<TItem, TPool>, IBaseEquatable<TItem>, IReferenceCounted, IPendingItem where TPool : SharedItem<TItem, TPool>.Pool
 {
   꼖 thrower;
 

@@ -100,7 +100,7 @@ internal class ProtectionPassword {
                 // Set before verification, so this can be true even when the call returns false.
                 stateChanged = isProtected != protect;
                 PasswordKey candidate = new PasswordKey(passwordText);
-                if (candidate.裷(password)) {
+                if (candidate.KeyEquals(password)) {
                     isProtected = protect;
                     return true;
                 }

@@ -16,7 +16,7 @@ internal abstract partial class AxisLayout
             internal class RadarLabelCollection
             {
                 private readonly RadarAxisLayout owner;
-                private readonly 咖<RadarLabel> labels;
+                private readonly FastList<RadarLabel> labels;
                 private int maxWidth;
                 private int maxHeight;
                 private int margin;
@@ -24,17 +24,17 @@ internal abstract partial class AxisLayout
                 internal RadarLabelCollection(RadarAxisLayout A_0)
                 {
                     owner = A_0;
-                    labels = new 咖<RadarLabel>();
+                    labels = new FastList<RadarLabel>();
                 }
 
                 internal int GetCount()
                 {
-                    return labels.쓼();
+                    return labels.GetCount();
                 }
 
                 internal RadarLabel GetItem(int A_0)
                 {
-                    return labels.셳(A_0);
+                    return labels.GetItem(A_0);
                 }
 
                 internal int GetMargin()
@@ -55,13 +55,13 @@ internal abstract partial class AxisLayout
                 internal RadarLabel Add()
                 {
                     RadarLabel item = new RadarLabel(this);
-                    labels.식(item);
+                    labels.Add(item);
                     return item;
                 }
 
                 internal void Clear()
                 {
-                    labels.식();
+                    labels.RemoveAll();
                     margin = 0;
                     maxHeight = 0;
                     maxWidth = 0;
@@ -76,10 +76,10 @@ internal abstract partial class AxisLayout
 
                 internal void Draw(ChartRenderState A_0)
                 {
-                    int count = labels.쓼();
+                    int count = labels.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        labels.셳(i).Paint(A_0);
+                        labels.GetItem(i).Paint(A_0);
                     }
                 }
 
@@ -89,7 +89,7 @@ internal abstract partial class AxisLayout
                 internal void Reset(int A_0)
                 {
                     Clear();
-                    labels.쀉(A_0);
+                    labels.EnsureCapacity(A_0);
                 }
             }
 
@@ -100,7 +100,7 @@ internal abstract partial class AxisLayout
                 owner = A_0;
             }
 
-            internal override UIElementKind 숨()
+            internal override UIElementKind GetElementKind()
             {
                 return UIElementKind.LegendAndAxisLabels;
             }
@@ -267,7 +267,7 @@ internal abstract partial class AxisLayout
             base.OnProcessStage(A_0, A_1);
             switch (A_1)
             {
-            case AxisStyleOptions.삾:
+            case AxisStyleOptions.MeasureLabels:
             {
                 ChartLayout.AxisGroup2 group = GetAxisGroup();
                 // One spoke per category, with angleStep = 360 / count. Example: 5 categories give
@@ -297,7 +297,7 @@ internal abstract partial class AxisLayout
                 radarLabelSource = null;
                 return;
             }
-            case AxisStyleOptions.쀉:
+            case AxisStyleOptions.SetTickBand:
             {
                 // The value line runs from the axis box top down to its vertical centre, at the
                 // horizontal centre. That is the 12 o'clock spoke before rotation.
@@ -308,7 +308,7 @@ internal abstract partial class AxisLayout
                 SetTickTop(GetAxisTop());
                 return;
             }
-            case AxisStyleOptions.식:
+            case AxisStyleOptions.FitLogLabels:
             {
                 // This case shares the label stage with non-radar axes, but it acts only when the
                 // stage passes IsScaleStage. Without that check, a log or non-log radar axis would
@@ -359,7 +359,7 @@ internal abstract partial class AxisLayout
                 }
                 return;
             }
-            case AxisStyleOptions.셳:
+            case AxisStyleOptions.PlaceTicksAndLabels:
                 break;
             default:
                 return;

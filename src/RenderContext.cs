@@ -61,7 +61,7 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract 더 CreateRectangleFill(IFillFormat fill, 헹 bounds, bool flipHorizontal, bool flipVertical, bool rotateWithShape, bool isOutline = false);
     
-    internal abstract 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, 쟕[] stops, 유 geometry, ShapeGeometry.Data options);
+    internal abstract 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, GradientBrushStop[] stops, 유 geometry, ShapeGeometry.Data options);
     
     internal abstract 더 CreatePatternBrush(깦 pattern, Color foreColor, Color backColor);
     
@@ -73,11 +73,11 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract RenderPen CreatePen(Color color, double width);
     
-    internal abstract RenderPen CreateStyledPen(Color color, double width, 꼛 lineStart, 꿐 lineEnd, LineDashStyle dashStyle);
+    internal abstract RenderPen CreateStyledPen(Color color, double width, PenLineCap lineStart, 꿐 lineEnd, LineDashStyle dashStyle);
     
     internal abstract RenderPen CreateLinePen(ILineFormat line);
     
-    internal abstract RenderPen CreateLinePen(ILineFormat line, double scale, 꼛 lineStart, 꿐 lineEnd);
+    internal abstract RenderPen CreateLinePen(ILineFormat line, double scale, PenLineCap lineStart, 꿐 lineEnd);
     
     internal abstract void FillEllipse(더 brush, 헹 bounds);
     
@@ -345,19 +345,19 @@ internal abstract class RenderContext : IDisposable
         this.lineScale = Math.Max((int)Math.Round(this.dpiX * 0.013888888888888888), 1);
     }
     
-    internal void FillPolygon(더 brush, 咖<팥> points)
+    internal void FillPolygon(더 brush, FastList<팥> points)
     {
-        this.FillPolygon(brush, points.쑇(), 0, points.쓼());
+        this.FillPolygon(brush, points.GetItems(), 0, points.GetCount());
     }
     
-    internal void FillAndDrawPolygon(더 brush, RenderPen pen, 咖<팥> points)
+    internal void FillAndDrawPolygon(더 brush, RenderPen pen, FastList<팥> points)
     {
-        this.FillAndDrawPolygon(brush, pen, points.쑇(), 0, points.쓼());
+        this.FillAndDrawPolygon(brush, pen, points.GetItems(), 0, points.GetCount());
     }
     
-    internal void DrawPolygon(RenderPen pen, 咖<팥> points)
+    internal void DrawPolygon(RenderPen pen, FastList<팥> points)
     {
-        this.DrawPolygon(pen, points.쑇(), 0, points.쓼());
+        this.DrawPolygon(pen, points.GetItems(), 0, points.GetCount());
     }
     
     /// <summary>

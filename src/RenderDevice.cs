@@ -441,7 +441,7 @@ internal abstract class RenderDevice
         Worksheet sheet = area.Context;
         坪 workbook = sheet.GetWorkbook();
         꼖 workbookSet = workbook.workbookSet;
-        workbookSet.formatOutput.text.윛(0);
+        workbookSet.formatOutput.text.Resize(0);
         EscapedNameBuffer.NameEntry[] runs = null;
         int orientation = format.TextRotation();
         area.Segments.Storage[cursor.SegmentIndex].WriteValue(area, cursor.Row, value, forDisplay);
@@ -470,7 +470,7 @@ internal abstract class RenderDevice
             if (value.IsTextValue())
             {
                 runs = area.Segments.Storage[cursor.SegmentIndex].GetNameEntries(area, cursor.Row);
-                if (runs != null && !workbookSet.formatOutput.text.뽔(ref value.dnp))
+                if (runs != null && !workbookSet.formatOutput.text.TextEquals(ref value.dnp))
                 {
                     runs = null;
                 }
@@ -499,7 +499,7 @@ internal abstract class RenderDevice
         EscapedNameBuffer.NameEntry[] runs;
         body.GetRichText(out buffer, out runs);
         // The first run supplies the font, so the body must yield at least one run.
-        FontRecord font = runs[0].쀉();
+        FontRecord font = runs[0].GetFont();
         int orientation = ShapeUtilities.ToTextRotation(body.Orientation);
         this.MeasureRichText(UIElementKind.ShapeText, runs, ref buffer, font, orientation, wrapWidth, out width, out height);
     }

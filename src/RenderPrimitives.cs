@@ -321,10 +321,10 @@ internal struct 횮
 /// <summary>
 /// The cap drawn at a line's start.
 /// </summary>
-internal enum 꼛
+internal enum PenLineCap
 {
-	뽔 = 0,
-	삾 = 2
+	Flat = 0,
+	Round = 2
 }
 
 /// <summary>
@@ -448,13 +448,13 @@ internal enum 룼
 /// <summary>
 /// One stop of a gradient brush: a colour at a position along the gradient.
 /// </summary>
-internal struct 쟕
+internal struct GradientBrushStop
 {
 	private SpreadsheetGear.Color color;
 
 	private float position;
 
-	internal 쟕(SpreadsheetGear.Color color, float position)
+	internal GradientBrushStop(SpreadsheetGear.Color color, float position)
 	{
 		this.color = color;
 		this.position = position;

@@ -22,7 +22,7 @@ internal class RowElement : UIElement.Appearance
 		this.row = row;
 		this.top = top;
 		this.height = height;
-		((䔍)cells).Reset(0);
+		((ICellBlock)cells).Reset(0);
 	}
 
 	/// <summary>
@@ -47,14 +47,14 @@ internal class RowElement : UIElement.Appearance
 
 	internal void End(RenderPass pass)
 	{
-		((䔍)cells).찎();
+		((ICellBlock)cells).EndItems();
 	}
 
 	/// <summary>Draws the row's cells as one item of the pass (drawn whole when it meets an invalid area).</summary>
 	internal void Paint(RenderPass pass)
 	{
 		pass.BeginItem(this, pass.InvalidRanges().Intersects(row, 0, row, 16383));
-		((䔍)cells).줺(pass, top, height);
+		((ICellBlock)cells).RenderItems(pass, top, height);
 		pass.EndItem();
 	}
 

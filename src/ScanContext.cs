@@ -6,8 +6,8 @@ internal class ScanContext
 {
 	private 룼 mode;
 	private 䑘 source;
-	private 快 primaryCollector;
-	private 快 secondaryCollector;
+	private IGlyphStore primaryCollector;
+	private IGlyphStore secondaryCollector;
 	private bool enabled;
 	private bool completed;
 	private int startIndex;
@@ -38,22 +38,22 @@ internal class ScanContext
 		this.source = value;
 	}
 
-	internal 快 GetPrimaryCollector()
+	internal IGlyphStore GetPrimaryCollector()
 	{
 		return this.primaryCollector;
 	}
 
-	internal void SetPrimaryCollector(快 value)
+	internal void SetPrimaryCollector(IGlyphStore value)
 	{
 		this.primaryCollector = value;
 	}
 
-	internal 快 GetSecondaryCollector()
+	internal IGlyphStore GetSecondaryCollector()
 	{
 		return this.secondaryCollector;
 	}
 
-	internal void SetSecondaryCollector(快 value)
+	internal void SetSecondaryCollector(IGlyphStore value)
 	{
 		this.secondaryCollector = value;
 	}
@@ -175,9 +175,9 @@ internal class ScanContext
 	/// <summary>
 	/// Returns the old collector so the caller can put it back afterwards.
 	/// </summary>
-	internal 快 SwapPrimaryCollector(快 collector)
+	internal IGlyphStore SwapPrimaryCollector(IGlyphStore collector)
 	{
-		快 previous = this.GetPrimaryCollector();
+		IGlyphStore previous = this.GetPrimaryCollector();
 		this.SetPrimaryCollector(collector);
 		return previous;
 	}
@@ -187,7 +187,7 @@ internal class ScanContext
 		this.SetSecondaryCollector(null);
 	}
 
-	internal void UseSecondaryCollector(快 collector)
+	internal void UseSecondaryCollector(IGlyphStore collector)
 	{
 		this.SetSecondaryCollector(collector);
 	}

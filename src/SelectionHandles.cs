@@ -184,7 +184,7 @@ internal class SelectionHandles
 		}
 		case HandleMode.Dashed:
 		{
-			RenderPen pen = graphics.CreateStyledPen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale(), 꼛.삾, 꿐.쀉, SpreadsheetGear.Shapes.LineDashStyle.Dash);
+			RenderPen pen = graphics.CreateStyledPen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale(), PenLineCap.Round, 꿐.쀉, SpreadsheetGear.Shapes.LineDashStyle.Dash);
 			헹 outline = 헹.fvz;
 			for (int i = 0; i < bounds.Count; i++)
 			{

@@ -319,7 +319,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			return null;
 		}
 
-		internal 헹 GetAreaBounds( 뛝 kind ) {
+		internal 헹 GetAreaBounds( ShapeViewArea kind ) {
 			return this.GetViewHost().Transform( this.bounds, kind );
 		}
 
@@ -375,7 +375,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			base.SetSurface( context, true );
 			int count = this.GetCount();
 			if ( count > 0 ) {
-				context.SetClip( this.GetAreaBounds( 뛝.삾 ) );
+				context.SetClip( this.GetAreaBounds( ShapeViewArea.ShapeClip ) );
 				bool printing = context.AdjustsColors();
 
 				// A popped up shape is drawn last so that it stays on top.
@@ -599,7 +599,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	}
 
 	// The shape kind is 16 (V0 sg_쥏.뻩 = 16 by the value order of 샃; V1's name for it is not declared).
-	internal override UIElementKind 숨() {
+	internal override UIElementKind GetElementKind() {
 		return (UIElementKind)16;
 	}
 
@@ -857,10 +857,10 @@ internal class ChartShape : ShapeBase, IChartHost {
 	헹 IChartHost.GetBounds() {
 		return this.GetBounds();
 	}
-	헹 IChartHost.Transform( 헹 frame, 뛝 kind ) {
+	헹 IChartHost.Transform( 헹 frame, ShapeViewArea kind ) {
 		// Areas 뽔, 쀉 and 셳 come from the outer collection, converted into this chart's
 		// local coordinates. Other kinds are passed on to the view host unchanged.
-		if ( kind == 뛝.뽔 || kind == 뛝.쀉 || kind == 뛝.셳 )
+		if ( kind == ShapeViewArea.뽔 || kind == ShapeViewArea.쀉 || kind == ShapeViewArea.DrawerClip )
 		{
 			헹 result = base.GetContainer().GetAreaBounds( kind );
 			result.식( result.쓼() - this.GetX() );

@@ -143,7 +143,7 @@ internal class ShapeDrawer : UIElement.Appearance {
 		passes.Clear();
 		// The clip is set and reset only when the collection is non-empty.
 		if (Shapes().GetCount() > 0) {
-			context.SetClip(Shapes().GetAreaBounds(뛝.셳));
+			context.SetClip(Shapes().GetAreaBounds(ShapeViewArea.DrawerClip));
 			Shapes().QueueShapes(context, this);
 			context.ResetClip();
 		}
@@ -168,10 +168,10 @@ internal class ShapeDrawer : UIElement.Appearance {
 /// the areas a chart's own collection answers in its local coordinates, 삾 is the area a
 /// collection clips its shapes to, 셳 the one the drawer clips its passes to.
 /// </summary>
-internal enum 뛝
+internal enum ShapeViewArea
 {
 	뽔 = 0,
 	쀉 = 1,
-	삾 = 2,
-	셳 = 3
+	ShapeClip = 2,
+	DrawerClip = 3
 }

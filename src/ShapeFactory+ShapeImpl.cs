@@ -659,7 +659,7 @@ internal partial class ShapeFactory : IDrawingNode
 		/// This is one set of option buttons that behave as a group, where at most one member is
 		/// checked. Anchor is the group box that encloses them, if there is one.
 		/// </summary>
-		internal class OverlapGroup : 咖<ShapeImpl>
+		internal class OverlapGroup : FastList<ShapeImpl>
 		{
 			private readonly GroupBuilder Owner;
 			private ShapeImpl Anchor;
@@ -672,7 +672,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal ShapeImpl FirstShape
 			{
-				get { return this.셳(0); }
+				get { return this.GetItem(0); }
 			}
 
 			/// <summary>
@@ -697,7 +697,7 @@ internal partial class ShapeFactory : IDrawingNode
 			/// </summary>
 			internal void SetActiveIndex(int index)
 			{
-				this.SetActive(index > 0 && index <= this.쓼() ? this.셳(index - 1) : null);
+				this.SetActive(index > 0 && index <= this.GetCount() ? this.GetItem(index - 1) : null);
 			}
 
 			/// <summary>
@@ -722,12 +722,12 @@ internal partial class ShapeFactory : IDrawingNode
 
 			private void AddMember(ShapeImpl shape)
 			{
-				int count = this.쓼();
+				int count = this.GetCount();
 				ObjRecord obj = shape.Obj;
 				// The first member added is marked as the group head, and members are numbered
 				// from 1 in the order they were added.
 				obj.SetOptionGroup(this, count == 0, obj.GetObjectId(), count + 1);
-				this.식(shape);
+				this.Add(shape);
 			}
 
 			/// <summary>
@@ -739,9 +739,9 @@ internal partial class ShapeFactory : IDrawingNode
 				ObjRecord first = null;
 				壔.Formula2 formula = null;
 				ObjRecord.ControlRecord.ObjectLinkRecord previousLink = null;
-				for (int i = 0; i < this.쓼(); i++)
+				for (int i = 0; i < this.GetCount(); i++)
 				{
-					ShapeImpl shape = this.셳(i);
+					ShapeImpl shape = this.GetItem(i);
 					ObjRecord obj = shape.Obj;
 					if (i == 0)
 					{
@@ -831,7 +831,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			#region Class - GroupBuilder
 
-			internal class GroupBuilder : 咖<OverlapGroup>, IComparer<ShapeImpl>
+			internal class GroupBuilder : FastList<OverlapGroup>, IComparer<ShapeImpl>
 			{
 				private readonly ShapeCollection Context;
 
@@ -850,8 +850,8 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						return;
 					}
-					咖<ShapeImpl> optionButtons = new 咖<ShapeImpl>();
-					咖<ShapeImpl> groupBoxes = new 咖<ShapeImpl>();
+					FastList<ShapeImpl> optionButtons = new FastList<ShapeImpl>();
+					FastList<ShapeImpl> groupBoxes = new FastList<ShapeImpl>();
 					this.Context.GetChildShapes().ForEach(shape =>
 					{
 						ObjRecord obj = shape.Obj;
@@ -860,36 +860,36 @@ internal partial class ShapeFactory : IDrawingNode
 							switch (obj.GetObjType())
 							{
 								case ObjRecord.ObjType.OptionButton:
-									optionButtons.식(shape);
+									optionButtons.Add(shape);
 									break;
 								case ObjRecord.ObjType.GroupBox:
-									groupBoxes.식(shape);
+									groupBoxes.Add(shape);
 									break;
 							}
 						}
 					});
-					if (optionButtons.쓼() > 0)
+					if (optionButtons.GetCount() > 0)
 					{
-						if (groupBoxes.쓼() > 0)
+						if (groupBoxes.GetCount() > 0)
 						{
-							if (groupBoxes.쓼() > 1)
+							if (groupBoxes.GetCount() > 1)
 							{
 								// The comparer puts contained boxes before the boxes that hold
 								// them. A button inside nested boxes is therefore claimed by the
 								// innermost box, since claimed buttons are removed before outer
 								// boxes are checked.
-								groupBoxes.뽔(this);
+								groupBoxes.Sort(this);
 							}
-							for (int i = 0; i < groupBoxes.쓼(); i++)
+							for (int i = 0; i < groupBoxes.GetCount(); i++)
 							{
-								ShapeImpl groupBox = groupBoxes.셳(i);
+								ShapeImpl groupBox = groupBoxes.GetItem(i);
 								DoubleRectangle bounds = groupBox.Bounds;
 								OverlapGroup group = null;
 								int j = 0;
 								int startIndex = -1;
-								while (j < optionButtons.쓼())
+								while (j < optionButtons.GetCount())
 								{
-									ShapeImpl button = optionButtons.셳(j);
+									ShapeImpl button = optionButtons.GetItem(j);
 									if (bounds.Contains(button.Bounds))
 									{
 										if (group == null)
@@ -906,7 +906,7 @@ internal partial class ShapeFactory : IDrawingNode
 									}
 									else if (startIndex != -1)
 									{
-										optionButtons.뽔(startIndex, j - startIndex);
+										optionButtons.RemoveRange(startIndex, j - startIndex);
 										j = 0;
 										startIndex = -1;
 									}
@@ -917,7 +917,7 @@ internal partial class ShapeFactory : IDrawingNode
 								}
 								if (startIndex != -1)
 								{
-									optionButtons.뽔(startIndex, j - startIndex);
+									optionButtons.RemoveRange(startIndex, j - startIndex);
 								}
 								if (group != null)
 								{
@@ -925,27 +925,27 @@ internal partial class ShapeFactory : IDrawingNode
 								}
 							}
 						}
-						if (optionButtons.쓼() > 0)
+						if (optionButtons.GetCount() > 0)
 						{
 							OverlapGroup remaining = new OverlapGroup(this);
-							for (int k = 0; k < optionButtons.쓼(); k++)
+							for (int k = 0; k < optionButtons.GetCount(); k++)
 							{
-								remaining.AddMember(optionButtons.셳(k));
+								remaining.AddMember(optionButtons.GetItem(k));
 							}
 							this.AddGroup(remaining);
 						}
 						// Initialization runs only after all groups are built, so each group sees
 						// its final membership.
-						for (int l = 0; l < this.쓼(); l++)
+						for (int l = 0; l < this.GetCount(); l++)
 						{
-							this.셳(l).Initialize();
+							this.GetItem(l).Initialize();
 						}
 					}
 				}
 
 				private void AddGroup(OverlapGroup group)
 				{
-					this.식(group);
+					this.Add(group);
 				}
 
 				/// <summary>

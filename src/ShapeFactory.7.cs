@@ -836,42 +836,42 @@ internal partial class ShapeFactory : IDrawingNode
 								// For this anchor kind the VML anchor holds fractional positions
 								// in 1/4000 of the scale, each followed by an offset of 0. A zero
 								// scale writes 0 so there is no division by zero.
-								buffer.왦((int)(ScaleX() > 0d ? Left() / ScaleX() * 4000d : 0d));
+								buffer.AppendInteger((int)(ScaleX() > 0d ? Left() / ScaleX() * 4000d : 0d));
 								break;
 							}
 							case 1:
 							{
-								buffer.왦(0);
+								buffer.AppendInteger(0);
 								break;
 							}
 							case 2:
 							{
-								buffer.왦((int)(ScaleY() > 0d ? Top() / ScaleY() * 4000d : 0d));
+								buffer.AppendInteger((int)(ScaleY() > 0d ? Top() / ScaleY() * 4000d : 0d));
 								break;
 							}
 							case 3:
 							{
-								buffer.왦(0);
+								buffer.AppendInteger(0);
 								break;
 							}
 							case 4:
 							{
-								buffer.왦((int)(ScaleX() > 0d ? (Left() + Width()) / ScaleX() * 4000d : 0d));
+								buffer.AppendInteger((int)(ScaleX() > 0d ? (Left() + Width()) / ScaleX() * 4000d : 0d));
 								break;
 							}
 							case 5:
 							{
-								buffer.왦(0);
+								buffer.AppendInteger(0);
 								break;
 							}
 							case 6:
 							{
-								buffer.왦((int)(ScaleY() > 0d ? (Top() + Height()) / ScaleY() * 4000d : 0d));
+								buffer.AppendInteger((int)(ScaleY() > 0d ? (Top() + Height()) / ScaleY() * 4000d : 0d));
 								break;
 							}
 							case 7:
 							{
-								buffer.왦(0);
+								buffer.AppendInteger(0);
 								break;
 							}
 						}
@@ -889,44 +889,44 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							case 0:
 							{
-								buffer.왦(ColumnIndex);
+								buffer.AppendInteger(ColumnIndex);
 								break;
 							}
 							case 1:
 							{
 								// Offsets are written as pixels derived from points, while cell
 								// indexes are written unchanged.
-								buffer.왦(metrics.PointsToPixelsX(ColumnOffsetPoints()));
+								buffer.AppendInteger(metrics.PointsToPixelsX(ColumnOffsetPoints()));
 								break;
 							}
 							case 2:
 							{
-								buffer.왦(RowIndex);
+								buffer.AppendInteger(RowIndex);
 								break;
 							}
 							case 3:
 							{
-								buffer.왦(metrics.PointsToPixelsY(RowOffsetPoints()));
+								buffer.AppendInteger(metrics.PointsToPixelsY(RowOffsetPoints()));
 								break;
 							}
 							case 4:
 							{
-								buffer.왦(RightColumnIndex);
+								buffer.AppendInteger(RightColumnIndex);
 								break;
 							}
 							case 5:
 							{
-								buffer.왦(metrics.PointsToPixelsX(RightColumnOffsetPoints()));
+								buffer.AppendInteger(metrics.PointsToPixelsX(RightColumnOffsetPoints()));
 								break;
 							}
 							case 6:
 							{
-								buffer.왦(BottomRowIndex);
+								buffer.AppendInteger(BottomRowIndex);
 								break;
 							}
 							case 7:
 							{
-								buffer.왦(metrics.PointsToPixelsY(BottomRowOffsetPoints()));
+								buffer.AppendInteger(metrics.PointsToPixelsY(BottomRowOffsetPoints()));
 								break;
 							}
 						}

@@ -420,16 +420,16 @@ internal partial class ShapeFactory : IDrawingNode {
 
         public override int GetHashCode()
         {
-            return 繍.뽔(繍.뽔(繍.뽔(繍.뽔((int)this.kindPrimary, (int)this.kindSecondary, (int)this.kindTertiary, (int)this.flagsWord), (int)this.totalSize, (int)this.storageMode, (int)this.flagByte1), (int)this.flagByte2, (int)this.flagByte3, HashBytes(this.keyBytes, 7)), HashBytes(this.headerBytes, 13), HashBytes(this.imageBytes, 17));
+            return HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(HashHelper.Combine((int)this.kindPrimary, (int)this.kindSecondary, (int)this.kindTertiary, (int)this.flagsWord), (int)this.totalSize, (int)this.storageMode, (int)this.flagByte1), (int)this.flagByte2, (int)this.flagByte3, HashBytes(this.keyBytes, 7)), HashBytes(this.headerBytes, 13), HashBytes(this.imageBytes, 17));
         }
 
         private static int HashBytes(byte[] bytes, int seed)
         {
             if (bytes != null)
             {
-                return 繍.쀉(bytes, 0, System.Math.Min(bytes.Length, 8));
+                return HashHelper.HashBytes(bytes, 0, System.Math.Min(bytes.Length, 8));
             }
-            return 繍.뽔(seed);
+            return HashHelper.Combine(seed);
         }
 
         internal bool ContentEquals(ShapeFactory.Blip other)
@@ -857,7 +857,7 @@ internal partial class ShapeFactory : IDrawingNode {
     }
 
     [System.Reflection.DefaultMember("Item")]
-    internal class DocumentContext : 咖<ShapeFactory> {
+    internal class DocumentContext : FastList<ShapeFactory> {
         private readonly 坪 serializerContext;
 
         internal DocumentContext(坪 context) {
@@ -867,16 +867,16 @@ internal partial class ShapeFactory : IDrawingNode {
         [System.Runtime.CompilerServices.SpecialName]
         internal ShapeFactory GetFactory(WorkbookFormat key) {
             int index = ((byte)key);
-            if (index >= this.쓼()) {
+            if (index >= this.GetCount()) {
                 return null;
             }
 
-            return this.셳(index);
+            return this.GetItem(index);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
         internal void SetFactory(WorkbookFormat key, ShapeFactory value) {
-            this.쀉((int)(byte)key, value);
+            this.SetItem((int)(byte)key, value);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -885,15 +885,15 @@ internal partial class ShapeFactory : IDrawingNode {
         }
 
         internal void CollectBlips() {
-            for (int index = 0; index < this.쓼(); index++) {
-                ShapeFactory factory = this.셳(index);
+            for (int index = 0; index < this.GetCount(); index++) {
+                ShapeFactory factory = this.GetItem(index);
                 if (factory != null) factory.CollectBlips();
             }
         }
 
         internal void PrepareForSave() {
-            for (int index = 0; index < this.쓼(); index++) {
-                ShapeFactory factory = this.셳(index);
+            for (int index = 0; index < this.GetCount(); index++) {
+                ShapeFactory factory = this.GetItem(index);
                 if (factory != null) factory.PrepareForSave();
             }
         }
@@ -904,15 +904,15 @@ internal partial class ShapeFactory : IDrawingNode {
         /// </summary>
         internal ShapeFactory GetOrCreateFactory(WorkbookFormat key, bool flag) {
             int index = ((byte)key);
-            while (this.쓼() <= index) this.식((ShapeFactory)null);
-            ShapeFactory factory = this.셳(index);
-            if (factory == null) this.쀉(index, factory = new ShapeFactory(this, key, flag));
+            while (this.GetCount() <= index) this.Add((ShapeFactory)null);
+            ShapeFactory factory = this.GetItem(index);
+            if (factory == null) this.SetItem(index, factory = new ShapeFactory(this, key, flag));
             return factory;
         }
 
         internal void Complete() {
-            for (int index = 0; index < this.쓼(); index++) {
-                ShapeFactory factory = this.셳(index);
+            for (int index = 0; index < this.GetCount(); index++) {
+                ShapeFactory factory = this.GetItem(index);
                 if (factory != null) factory.Complete();
             }
         }
@@ -923,15 +923,15 @@ internal partial class ShapeFactory : IDrawingNode {
         /// </summary>
         internal void WriteBlips(OpenXmlPackage part) {
             int offset = 0;
-            for (int index = 0; index < this.쓼(); index++) {
-                ShapeFactory factory = this.셳(index);
+            for (int index = 0; index < this.GetCount(); index++) {
+                ShapeFactory factory = this.GetItem(index);
                 if (factory != null) offset = factory.WriteBlips(part, offset);
             }
         }
 
         internal void ResetBlips() {
-            for (int index = 0; index < this.쓼(); index++) {
-                ShapeFactory factory = this.셳(index);
+            for (int index = 0; index < this.GetCount(); index++) {
+                ShapeFactory factory = this.GetItem(index);
                 if (factory != null) factory.ResetBlips();
             }
         }

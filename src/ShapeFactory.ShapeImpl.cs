@@ -825,10 +825,10 @@ internal partial class ShapeFactory : IDrawingNode
                     // The sheet's shared address buffer is reused, so the name is copied out with
                     // ToString before anything else uses the buffer.
                     꼖 builder = this.Worksheet.GetWorkbookSet();
-                    builder.addressBuffer.쭙();
+                    builder.addressBuffer.Clear();
                     if (spaceBeforeCaps)
                     {
-                        霌 type = builder.GetLocale();
+                        WorkbookCulture type = builder.GetLocale();
                         for (int i = 0; i < name_.Length; i++)
                         {
                             char ch = name_[i];
@@ -850,7 +850,7 @@ internal partial class ShapeFactory : IDrawingNode
                         builder.addressBuffer.식(name_);
                     }
                     builder.addressBuffer.삾(' ');
-                    builder.addressBuffer.왦(this.NameID);
+                    builder.addressBuffer.AppendInteger(this.NameID);
                     name = builder.addressBuffer.ToString();
                 }
                 return name;
@@ -887,10 +887,10 @@ internal partial class ShapeFactory : IDrawingNode
                     if (type != null)
                     {
                         꼖 builder = this.Worksheet.GetWorkbookSet();
-                        builder.addressBuffer.쭙();
+                        builder.addressBuffer.Clear();
                         builder.addressBuffer.식(type);
                         builder.addressBuffer.삾(' ');
-                        builder.addressBuffer.왦(this.NameID);
+                        builder.addressBuffer.AppendInteger(this.NameID);
                         result = builder.addressBuffer.ToString();
                     }
                     else result = Name;

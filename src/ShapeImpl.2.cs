@@ -53,7 +53,7 @@ internal partial class ShapeFactory
 
                 // Text buffer is cleared so a record without text leaves an empty value instead of
                 // stale text.
-                reader.TextBuilder.윛(0);
+                reader.TextBuilder.Resize(0);
                 string value = "";
                 if (reader.RemainingLength() != 0)
                 {
@@ -1182,7 +1182,7 @@ internal partial class ShapeFactory
                 private sealed class CommentsReadState
                 {
                     public StyleElementReader Reader;
-                    public 咖<string> Authors;
+                    public FastList<string> Authors;
                     public CommentCollection Owner;
 
                     internal void ReadRoot()
@@ -1190,7 +1190,7 @@ internal partial class ShapeFactory
                         switch (Reader.LocalName())
                         {
                             case "authors":
-                                Authors = new 咖<string>();
+                                Authors = new FastList<string>();
                                 Reader.ReadChildren(new SimpleCallback(ReadAuthor));
                                 return;
                             case "commentList":
@@ -1209,7 +1209,7 @@ internal partial class ShapeFactory
                     {
                         if (Reader.LocalName() == "author")
                         {
-                            Authors.식(Reader.ReadElementText());
+                            Authors.Add(Reader.ReadElementText());
                             return;
                         }
                         ((XmlPartReader)Reader).SkipIgnorable();
@@ -1255,7 +1255,7 @@ internal partial class ShapeFactory
                         switch (reader.CurrentLocalName())
                         {
                             case "authorId":
-                                Author = Parent.Authors.셳(((XmlPartReader)reader).ReadInt());
+                                Author = Parent.Authors.GetItem(((XmlPartReader)reader).ReadInt());
                                 return;
                             case "ref":
                                 int row = -1;

@@ -2726,9 +2726,9 @@ internal class ShapeProperty
 			return false;
 		}
 
-		internal void SetLegacyFill(SpreadsheetGear.Color color, 酩 mode)
+		internal void SetLegacyFill(SpreadsheetGear.Color color, ChartFillKind mode)
 		{
-			bool isDefault = mode == 酩.뽔;
+			bool isDefault = mode == ChartFillKind.None;
 			fill = ShapeFill.Create(color, isDefault);
 			fillState = ListState.Modified;
 		}

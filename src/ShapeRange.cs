@@ -67,9 +67,9 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     public override int GetHashCode()
     {
         int count = Count;
-        int c = 繍.뽔(count);
+        int c = HashHelper.Combine(count);
         for (int i = 0; i < count; i++)
-            c = 繍.뽔(c, this[i].ID);
+            c = HashHelper.Combine(c, this[i].ID);
         return c;
     }
 

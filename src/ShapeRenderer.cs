@@ -134,7 +134,7 @@ internal class ShapeRenderer : ShapeBase {
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetColor(lineFormat, false);
 							더 arrowBrush = context.CreateSolidBrush(color, true);
-							RenderPen arrowPen = context.CreateStyledPen(color, width, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
+							RenderPen arrowPen = context.CreateStyledPen(color, width, PenLineCap.Round, 꿐.삾, LineDashStyle.Solid);
 							arrowheads.Draw(context, arrowBrush, arrowPen);
 							return;
 						} finally {
@@ -262,7 +262,7 @@ internal class ShapeRenderer : ShapeBase {
 		// never carry over.
 		// Readable SetStandardBox = V6 osf(text box): taken as option A, the exact box (no extra pixel,
 		// TextBlock.GetPixelBounds) for a text box (guess).
-		textRenderer.SetOptionA(textRenderer.숨() == UIElementKind.ShapeText);
+		textRenderer.SetOptionA(textRenderer.GetElementKind() == UIElementKind.ShapeText);
 		// The V6 copy (ShapeBase+ShapeXXX.cs, 隐) sets osf(text box), osb(true), osj(wrap), ose(wrap)
 		// with wrap = !㒆(); V6 CellLayout.SetAlignmentFlags (ose, osj, osb, osd) = V1 䪵.뽔(wrap,
 		// enabled) (SetOptionM, B, J, N) gives osb = J, osj = B, ose = M. osf (the standard-box flag)
@@ -341,7 +341,7 @@ internal class ShapeRenderer : ShapeBase {
 			commentConnector = Arrowhead.ArrowheadPair.UpdateCalloutArrowhead(this, commentConnector, ownSurface ? -GetX() : 0, ownSurface ? -GetY() : 0);
 			Color color = ShapeUtilities.GetColor(GetShape().Line, true);
 			더 brush = context.CreateSolidBrush(color, true);
-			RenderPen pen = context.CreateStyledPen(color, 1d, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
+			RenderPen pen = context.CreateStyledPen(color, 1d, PenLineCap.Round, 꿐.삾, LineDashStyle.Solid);
 			commentConnector.Draw(context, brush, pen);
 		} else {
 			// The cached connector is dropped once the comment has no pointer, so a stale one is
@@ -360,7 +360,7 @@ internal class ShapeRenderer : ShapeBase {
 			frame = new LayoutElement();
 		}
 
-		internal override UIElementKind 숨() {
+		internal override UIElementKind GetElementKind() {
 			if (owner.GetShapeType() == ShapeType.Comment) {
 				return UIElementKind.Comment;
 			}

@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// Static helpers the drawing layer shares for shape capabilities, protection locks, colour
 /// blending, outline points and text orientation.
 /// </summary>
-internal class ShapeUtilities : 셸
+internal class ShapeUtilities : RenderColors
 {
 	internal static bool Contains(IShapes shapes, IShape shape)
 	{

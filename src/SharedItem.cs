@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-internal abstract class SharedItem<TV, TRow> : IndexedItem<TV>, IReferenceCounted, 裨
-where TV : SharedItem<TV, TRow>, IBaseEquatable<TV>, IReferenceCounted, 裨
+internal abstract class SharedItem<TV, TRow> : IndexedItem<TV>, IReferenceCounted, IPendingItem
+where TV : SharedItem<TV, TRow>, IBaseEquatable<TV>, IReferenceCounted, IPendingItem
 where TRow : SharedItem<TV, TRow>.Pool
 {
     private TRow pool;
@@ -61,7 +61,7 @@ where TRow : SharedItem<TV, TRow>.Pool
     {
         return ewu;
     }
-    internal 霌 GetCulture()
+    internal WorkbookCulture GetCulture()
     {
         return pool.GetCulture();
     }
@@ -76,7 +76,7 @@ where TRow : SharedItem<TV, TRow>.Pool
         if (GetWorkbookSet().IsFlagSet())
         {
             base.SharedValue = A_0;
-            GetWorkbookSet().AddPendingItem((裨)this);
+            GetWorkbookSet().AddPendingItem((IPendingItem)this);
             A_0.AddReference();
         }
     }
@@ -183,7 +183,7 @@ where TRow : SharedItem<TV, TRow>.Pool
     /// Drops this item's reference on its shared value, then clears the link so it is not released
     /// twice.
     /// </summary>
-    void 裨.뽔()
+    void IPendingItem.RunPendingWork()
     {
         ((SharedItem<TV, TRow>)(object)base.SharedValue).Release();
         ((IndexedItem<TV>)this).SharedValue = default(TV);
@@ -211,7 +211,7 @@ where TRow : SharedItem<TV, TRow>.Pool
             return workbook.ḥ();
         }
 
-        internal 霌 GetCulture()
+        internal WorkbookCulture GetCulture()
         {
             return workbook.GetWorkbookSetCulture();
         }

@@ -561,12 +561,12 @@ internal class SharedStringTable
                     }
                     s[y].CopyTo(t, ref writer.TextBuilder);
                     var value = writer.TextBuilder;
-                    var total = value.찎();
+                    var total = value.CharCount();
 
                     var args = s[y].GetEntries(this, MakeIndex(shard, y));
 
                     writer.EnsureSpace(null != args ? 5 : 3);
-                    ((BiffStreamBase)writer).WriteUInt16(value.찎());
+                    ((BiffStreamBase)writer).WriteUInt16(value.CharCount());
 
                     // Limits the text in this record so the string fits within the 8 * 1028 byte
                     // record limit. Two more bytes are reserved when a run count follows.
@@ -591,8 +591,8 @@ internal class SharedStringTable
                         for (var a = 0; a < args.Length; a++)
                         {
                             writer.EnsureSpace(4);
-                            ((BiffStreamBase)writer).WriteUInt16(args[a].뽔());
-                            writer.WriteFontIndex(args[a].쀉());
+                            ((BiffStreamBase)writer).WriteUInt16(args[a].GetPosition());
+                            writer.WriteFontIndex(args[a].GetFont());
                         }
                     }
                     ++run;
@@ -1194,7 +1194,7 @@ internal class SharedStringTable
                         if (local != freeHead && null != args)
                         {
                             for (var i = 0; i < args.Length; i++)
-                                ((SharedItem<FontRecord, FontRecord.FontTable>)args[i].쀉()).Release();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)args[i].GetFont()).Release();
                         }
                         t.Records[local].IncrementReference(t);
                         // Indices follow document order, so the n-th si element maps to the n-th

@@ -14,7 +14,7 @@ internal abstract class SheetBase : ISheet, IFactoryChild
 	}
 
 	/// <summary>The worksheet this sheet stands for.</summary>
-	internal Worksheet 뽔()
+	internal Worksheet GetWorksheet()
 	{
 		return owner;
 	}

@@ -21,7 +21,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 
 	private readonly HeaderLayout header;
 
-	private readonly 䢖 gridlines;
+	private readonly GridlinesAppearance gridlines;
 
 	private readonly RenderPass pass;
 
@@ -58,7 +58,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 		scroller = new ViewChangeState();
 		layout = new SheetViewLayout(this);
 		header = new HeaderLayout(this);
-		gridlines = new 䢖(this);
+		gridlines = new GridlinesAppearance(this);
 		pass = new RenderPass(this);
 		rowElements = new RowElement.ElementList();
 		shapes = new ShapeBase.ShapeCollection(this);
@@ -105,7 +105,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 	}
 
 	/// <summary>The gridline painter of the view.</summary>
-	internal 䢖 풊()
+	internal GridlinesAppearance 풊()
 	{
 		return gridlines;
 	}
@@ -363,7 +363,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 		return null;
 	}
 
-	헹 IViewHost.Transform(헹 rect, 뛝 mapping)
+	헹 IViewHost.Transform(헹 rect, ShapeViewArea mapping)
 	{
 		return rect;
 	}

@@ -24,8 +24,8 @@ internal static class SortHelper
     /// <summary>
     /// Sorts the list's numbers in ascending order.
     /// </summary>
-    internal static void 뽔(咖<double> values)
+    internal static void 뽔(FastList<double> values)
     {
-        Array.Sort(values.쑇(), 0, values.쓼());
+        Array.Sort(values.GetItems(), 0, values.GetCount());
     }
 }

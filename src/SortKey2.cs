@@ -261,32 +261,32 @@ internal class SortKey2
 
     internal class KeyCollection2
     {
-        private readonly 咖<SortKey2> items;
+        private readonly FastList<SortKey2> items;
 
         internal KeyCollection2()
         {
-            items = new 咖<SortKey2>();
+            items = new FastList<SortKey2>();
         }
 
         internal SortKey2 GetItem(int index)
         {
-            return items.셳(index);
+            return items.GetItem(index);
         }
 
         internal int GetCount()
         {
-            return items.쓼();
+            return items.GetCount();
         }
 
         internal void SetCapacity(int value)
         {
-            items.삾(value);
+            items.RemoveAt(value);
         }
 
         internal SortKey2 Add()
         {
             SortKey2 key = new SortKey2();
-            items.식(key);
+            items.Add(key);
             return key;
         }
 
@@ -313,12 +313,12 @@ internal class SortKey2
             {
                 return null;
             }
-            return items.셳(index);
+            return items.GetItem(index);
         }
 
         internal void RemoveAt(int index)
         {
-            items.쀉(index);
+            items.EnsureCapacity(index);
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ internal class SortKey2
         {
             if (mode == SortMode.Default)
             {
-                items.뽔((IComparer<SortKey2>)new KeyComparer());
+                items.Sort((IComparer<SortKey2>)new KeyComparer());
             }
         }
 

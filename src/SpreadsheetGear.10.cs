@@ -135,7 +135,7 @@ internal struct RgbColor
 	}
 	public override int GetHashCode()
 	{
-		return 繍.뽔(this.red.GetHashCode(), this.green.GetHashCode(), this.blue.GetHashCode());
+		return HashHelper.Combine(this.red.GetHashCode(), this.green.GetHashCode(), this.blue.GetHashCode());
 	}
 	public static bool operator ==(RgbColor left, RgbColor right)
 	{

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Resources;
 using System.Runtime.Versioning;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 
 	internal partial class RuleComparer : IComparer<Worksheet.RuleComparer.ConditionalFormat>
@@ -18,7 +18,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				private static Worksheet.RuleComparer.ConditionalFormat[] EmptyFormats = new Worksheet.RuleComparer.ConditionalFormat[0];
 
-				internal void CollectFormatsAndMaxPriority(Worksheet.CellRange cellRange, 咖<Worksheet.RuleComparer.ConditionalFormat> list, bool addRules, ref int maxPriority)
+				internal void CollectFormatsAndMaxPriority(Worksheet.CellRange cellRange, FastList<Worksheet.RuleComparer.ConditionalFormat> list, bool addRules, ref int maxPriority)
 				{
 					// Collects the rules, when asked to, and raises maxPriority to the highest
 					// priority seen, so the caller can number the next rule above all existing
@@ -31,7 +31,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						if (addRules)
 						{
-							list.식(format);
+							list.Add(format);
 						}
 
 						int priority = format.Priority();
@@ -270,7 +270,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						// Pending extension data is applied only when the block read cleanly,
 						// using the reference cell taken from sqref.
-						ruleLoader.reader.GetContext().뽔(ruleLoader.reader, ruleLoader.refRow, ruleLoader.refColumn);
+						ruleLoader.reader.GetContext().ParsePendingFormulas(ruleLoader.reader, ruleLoader.refRow, ruleLoader.refColumn);
 					}
 
 					return ruleLoader.isValid && this.GetCount() > 0;
@@ -297,10 +297,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								if (extWriter == null)
 								{
-									extWriter = writer.GetTracker().뽔(this);
+									extWriter = writer.GetTracker().QueueBlock(this);
 								}
 
-								extWriter.뽔(format, kind);
+								extWriter.AddRule(format, kind);
 							}
 
 							if ((kind & Worksheet.RuleComparer.ConditionalFormat.ConditionFlags.Standard) != 0)
@@ -666,7 +666,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										// An extension rule replaces the new format with the one
 										// already registered under the same identifier; a missing
 										// match makes the block invalid.
-										format = this.reader.GetContext().뽔(format.identifier);
+										format = this.reader.GetContext().FindRule(format.identifier);
 										this.isValid = format != null;
 									}
 									else
@@ -682,7 +682,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										{
 											// Both value texts are handed on for later resolution
 											// only after the rule read without error.
-											this.reader.GetContext().뽔(format, firstValue, secondValue);
+											this.reader.GetContext().AddPendingFormulas(format, firstValue, secondValue);
 										}
 									}
 								}
@@ -708,7 +708,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				[SpecialName]
 				internal abstract bool IsActive();
 
-				internal abstract void CopyFrom(ConditionRule2 source, 壔.䶄 context);
+				internal abstract void CopyFrom(ConditionRule2 source, 壔.CopyContext context);
 
 				internal abstract bool IsSameAs(ConditionRule2 other);
 
@@ -752,10 +752,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				private bool TryGetNumber(int row, int column, ref double value)
 				{
-					return this.GetWorksheet().뽔(row, column, ref value, true);
+					return this.GetWorksheet().TryGetNumber(row, column, ref value, true);
 				}
 
-				private 咖<double> GetValues(bool sorted)
+				private FastList<double> GetValues(bool sorted)
 				{
 					return this.GetStatistics().GetValues(sorted);
 				}
@@ -836,7 +836,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					private SpreadsheetGear.ConditionValueTypes valueType;
 
-					private 壔.凂 formula;
+					private 壔.FormulaSlot formula;
 
 					[SpecialName]
 					protected abstract Worksheet.RuleComparer.ConditionalFormat GetRuleOwner();
@@ -852,7 +852,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					internal ConditionValue()
 					{
 						this.greaterEqual = true;
-						this.formula = new 壔.凂();
+						this.formula = new 壔.FormulaSlot();
 					}
 
 					[SpecialName]
@@ -872,7 +872,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							return true;
 						}
-						return this.formula.뽔() != null && this.formula.뽔().DependsOnContext();
+						return this.formula.GetFormula() != null && this.formula.GetFormula().DependsOnContext();
 					}
 
 					[SpecialName]
@@ -899,32 +899,32 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						this.valueType = type;
 					}
 
-					internal void CopyValueFrom(ConditionValue source, 壔.䶄 context)
+					internal void CopyValueFrom(ConditionValue source, 壔.CopyContext context)
 					{
 						this.valueType = source.valueType;
 						this.greaterEqual = source.greaterEqual;
 						this.threshold = source.threshold;
-						壔.Formula2 sourceFormula = source.formula.뽔();
+						壔.Formula2 sourceFormula = source.formula.GetFormula();
 
 						if (sourceFormula != null)
 						{
-							this.formula.뽔(((戅)this.GetSheet()).뽔(), context.뽔(sourceFormula, 0, 0, 0, 0, 矰.쀉, this.GetSheet(), false));
+							this.formula.SetFormula(((CellTable)this.GetSheet()).GetCalcEngine(), context.CopyFormula(sourceFormula, 0, 0, 0, 0, 矰.쀉, this.GetSheet(), false));
 							context.얱().EndParse();
 						}
 					}
 
 					internal bool IsSameValueAs(ConditionValue other)
 					{
-						return this.valueType == other.valueType && this.greaterEqual == other.greaterEqual && this.threshold == other.threshold && object.ReferenceEquals(this.formula.뽔(), other.formula.뽔());
+						return this.valueType == other.valueType && this.greaterEqual == other.greaterEqual && this.threshold == other.threshold && object.ReferenceEquals(this.formula.GetFormula(), other.formula.GetFormula());
 					}
 
 					public override int GetHashCode()
 					{
-						int hash = 繍.뽔(繍.뽔((int)this.valueType, this.greaterEqual ? 3 : 2), ref this.threshold);
+						int hash = HashHelper.Combine(HashHelper.Combine((int)this.valueType, this.greaterEqual ? 3 : 2), ref this.threshold);
 
-						if (this.formula.뽔() != null)
+						if (this.formula.GetFormula() != null)
 						{
-							hash = 繍.뽔(hash, this.formula.뽔().GetHashCode());
+							hash = HashHelper.Combine(hash, this.formula.GetFormula().GetHashCode());
 						}
 
 						return hash;
@@ -981,7 +981,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						case SpreadsheetGear.ConditionValueTypes.Percentile:
 							{
-								咖<double> values = rule.GetValues(true);
+								FastList<double> values = rule.GetValues(true);
 								double percentile;
 
 								if (!this.TryEvaluateThreshold(row, column, out percentile))
@@ -991,7 +991,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 								// The percentile is passed as a fraction of one, so a percentile
 								// of 90 becomes 0.9 over the sorted values.
-								result = global::MathUtil.Percentile(values.쑇(), 0, values.쓼(), percentile / 100d);
+								result = global::MathUtil.Percentile(values.GetItems(), 0, values.GetCount(), percentile / 100d);
 								break;
 							}
 
@@ -1016,9 +1016,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						if (this.HasFormula())
 						{
 							Worksheet sheet = this.GetSheet();
-							CalcEngine calculator = ((戅)sheet).뽔();
+							CalcEngine calculator = ((CellTable)sheet).GetCalcEngine();
 							CalcEngine.CompilerState compilerState = calculator.GetFrame();
-							壔.凇 evaluated = calculator.Evaluate(sheet, this.formula.뽔(), row, column, true);
+							壔.凇 evaluated = calculator.Evaluate(sheet, this.formula.GetFormula(), row, column, true);
 							壔.匱 kind = evaluated.GetKind();
 
 							// Only the first two result kinds are read as numbers; any other kind
@@ -1038,7 +1038,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					internal virtual void ClearFormula()
 					{
-						this.formula.뽔(((戅)this.GetSheet()).뽔(), (壔.Formula2)null);
+						this.formula.SetFormula(((CellTable)this.GetSheet()).GetCalcEngine(), (壔.Formula2)null);
 					}
 
 					internal virtual void ReadValue(StyleElementReader reader)
@@ -1304,11 +1304,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						if (value is string)
 						{
 							string text = (string)value;
-							壔.Formula2 previous = this.formula.뽔();
+							壔.Formula2 previous = this.formula.GetFormula();
 
 							this.SetFormulaText(text, false, null);
 
-							if (!object.ReferenceEquals(previous, this.formula.뽔()))
+							if (!object.ReferenceEquals(previous, this.formula.GetFormula()))
 							{
 								changed = true;
 							}
@@ -1371,7 +1371,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					[SpecialName]
 					private bool HasFormula()
 					{
-						return this.formula.뽔() != null;
+						return this.formula.GetFormula() != null;
 					}
 
 					[SpecialName]
@@ -1392,10 +1392,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					private EscapedNameBuffer FormatFormula(bool forFile)
 					{
-						return this.GetRuleOwner().FormatFormula(this.formula.뽔(), 0, 0, forFile);
+						return this.GetRuleOwner().FormatFormula(this.formula.GetFormula(), 0, 0, forFile);
 					}
 
-					private void SetFormulaText(string text, bool fromFile, 霌 context)
+					private void SetFormulaText(string text, bool fromFile, WorkbookCulture context)
 					{
 						壔.Formula2 parsed = null;
 						Worksheet sheet = this.GetSheet();
@@ -1422,7 +1422,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// including when SetFormula throws.
 							if (parsed != null)
 							{
-								parsed.ReleaseUse(((戅)sheet).뽔());
+								parsed.ReleaseUse(((CellTable)sheet).GetCalcEngine());
 							}
 
 							workbookSet.isDirty = wasDirty;
@@ -1433,10 +1433,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						// Reference equality is used, so assigning the same formula instance again
 						// causes no change notification.
-						if (!object.ReferenceEquals(this.formula.뽔(), value))
+						if (!object.ReferenceEquals(this.formula.GetFormula(), value))
 						{
 							this.GetRuleOwner().Owner().MarkDirty();
-							this.formula.뽔(((戅)this.GetSheet()).뽔(), value);
+							this.formula.SetFormula(((CellTable)this.GetSheet()).GetCalcEngine(), value);
 						}
 					}
 
@@ -1534,9 +1534,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					private ColorSlot parentRule;
 
-					private 毫 color;
+					private ColorSpec color;
 
-					internal ColorSlot(ConditionRule2 owner, 毫 color)
+					internal ColorSlot(ConditionRule2 owner, ColorSpec color)
 					{
 						this.owner = owner;
 						this.color = color;
@@ -1559,7 +1559,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						set
 						{
 							this.CheckWorksheet();
-							this.SetColor(毫.뽔(value, false));
+							this.SetColor(ColorSpec.FromColor(value, false));
 						}
 					}
 
@@ -1569,12 +1569,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							this.CheckWorksheet();
 
-							return SpreadsheetGear.ColorIndexConverter.FromFileIndex(this.EffectiveColor().뽔(this.GetSettings(), false));
+							return SpreadsheetGear.ColorIndexConverter.FromFileIndex(this.EffectiveColor().GetFilePaletteIndex(this.GetSettings(), false));
 						}
 						set
 						{
 							this.CheckWorksheet();
-							this.SetColor(毫.뽔(value));
+							this.SetColor(ColorSpec.FromBackgroundColorIndex(value));
 						}
 					}
 				}

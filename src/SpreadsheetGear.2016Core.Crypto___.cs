@@ -1,8 +1,8 @@
-internal class 繍
+internal class HashHelper
 {
     internal static int Hash(byte[] data)
     {
-        return 쀉(data, 0, data.Length);
+        return HashBytes(data, 0, data.Length);
     }
 
     private static uint ReadUInt16(byte[] data, int offset)
@@ -16,7 +16,7 @@ internal class 繍
     /// </summary>
     internal static int HashFolded(char[] data, int offset, int count)
     {
-        霌 table = 霌.屝;
+        WorkbookCulture table = WorkbookCulture.Invariant;
         // The seed depends on the length, so an empty input hashes to 12345 and inputs of
         // different lengths start apart.
         uint hash = (uint)((long)count + 12345L);
@@ -40,10 +40,10 @@ internal class 繍
         return (int)hash;
     }
 
-    internal static int 뽔(string text)
+    internal static int HashIgnoreCase(string text)
     {
         int length = text.Length;
-        霌 table = 霌.屝;
+        WorkbookCulture table = WorkbookCulture.Invariant;
         uint hash = (uint)((long)length + 12345L);
         int end = length;
         int i = 0;
@@ -64,7 +64,7 @@ internal class 繍
         return (int)hash;
     }
 
-    internal static int 쀉(byte[] data, int offset, int count)
+    internal static int HashBytes(byte[] data, int offset, int count)
     {
         uint hash = (uint)((long)count + 12345L);
         int end = offset + count;
@@ -85,7 +85,7 @@ internal class 繍
         return (int)hash;
     }
 
-    internal static int 뽔(byte[] data, int offset, int charCount)
+    internal static int HashUtf16(byte[] data, int offset, int charCount)
     {
         uint hash = (uint)((long)charCount + 12345L);
         // charCount counts UTF-16 code units, 2 bytes each, read little-endian. A 3-char span
@@ -129,27 +129,27 @@ internal class 繍
         return (int)hash;
     }
 
-    internal static int 뽔(int value)
+    internal static int Combine(int value)
     {
         return 1103515245 * value + 12345;
     }
 
-    internal static int 뽔(int value1, int value2)
+    internal static int Combine(int value1, int value2)
     {
         return -1029531031 * value1 + 1103515245 * value2 + -740551042;
     }
 
-    internal static int 뽔(int value1, int value2, int value3)
+    internal static int Combine(int value1, int value2, int value3)
     {
         return -2139243339 * value1 + -1029531031 * value2 + 1103515245 * value3 + -1492899873;
     }
 
-    internal static int 뽔(int value1, int value2, int value3, int value4)
+    internal static int Combine(int value1, int value2, int value3, int value4)
     {
         return -301564143 * value1 + -2139243339 * value2 + -1029531031 * value3 + 1103515245 * value4 + -698016724;
     }
 
-    internal static int 뽔(int value1, int value2, int value3, int value4, int value5)
+    internal static int Combine(int value1, int value2, int value3, int value4, int value5)
     {
         return -341751747 * value1 + -301564143 * value2 + -2139243339 * value3 + -1029531031 * value4 + 1103515245 * value5 + 229283573;
     }
@@ -158,19 +158,19 @@ internal class 繍
     /// The double's 64 bits are split into their high and low 32-bit halves, so the hash depends on
     /// the bit pattern and not only on the numeric value.
     /// </summary>
-    internal static int 뽔(int value, ref double number)
+    internal static int Combine(int value, ref double number)
     {
         ulong bits = (ulong)MathUtil.DoubleToBits(number);
-        return 뽔(value, (int)(uint)(bits >> 32), (int)(uint)bits);
+        return Combine(value, (int)(uint)(bits >> 32), (int)(uint)bits);
     }
 
-    internal static int 뽔(ref double number)
+    internal static int Combine(ref double number)
     {
         ulong bits = (ulong)MathUtil.DoubleToBits(number);
-        return 뽔((int)(uint)(bits >> 32), (int)(uint)bits);
+        return Combine((int)(uint)(bits >> 32), (int)(uint)bits);
     }
 
-    static 繍()
+    static HashHelper()
     {
     }
 }

@@ -544,7 +544,7 @@ internal class GoalSeeker
     private void SetInput(double value)
     {
         int column = this.changingCell.Column;
-        ((戅)this.GetWorksheet()).뽔(this.changingCell.Row, column, value, true);
+        ((CellTable)this.GetWorksheet()).SetNumberNormalized(this.changingCell.Row, column, value, true);
         this.currentInput = value;
         this.GetWorksheet().MarkColumnChanged(column, false);
     }

@@ -3,7 +3,7 @@ using System.Collections;
 using SpreadsheetGear;
 using SpreadsheetGear.Themes;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : IRange, IEnumerable, IPrintable, IFactoryChild, IHyperlinks
     {
@@ -146,12 +146,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                     get
                     {
-                        return GetColor().숨(GetWorkbook(), true);
+                        return GetColor().GetDisplayColor(GetWorkbook(), true);
                     }
 
                     set
                     {
-                        SetColor(毫.뽔(value, true));
+                        SetColor(ColorSpec.FromColor(value, true));
                     }
                 }
 
@@ -167,12 +167,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                     get
                     {
-                        return GetColor().셳(GetWorkbook(), true);
+                        return GetColor().GetColorIndex(GetWorkbook(), true);
                     }
 
                     set
                     {
-                        SetColor(毫.쀉(value));
+                        SetColor(ColorSpec.FromForegroundColorIndex(value));
                     }
                 }
 
@@ -274,14 +274,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                     get
                     {
-                        return GetColor().식();
+                        return GetColor().GetSchemeIndex();
                     }
 
                     set
                     {
                         // Replaces only the theme index and carries over the current color's 줺
                         // value.
-                        SetColor(毫.뽔(value, GetColor().줺()));
+                        SetColor(ColorSpec.FromTheme(value, GetColor().GetScaledTint()));
                     }
                 }
 
@@ -289,17 +289,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                     get
                     {
-                        return GetColor().짯();
+                        return GetColor().GetTint();
                     }
 
                     set
                     {
-                        毫 color = GetColor();
+                        ColorSpec color = GetColor();
                         // Only a color of kind 셳 takes a tint. For any other kind, the assignment
                         // is ignored without error.
-                        if (color.쑇() == 毫.ColorKind.셳)
+                        if (color.GetKind() == ColorSpec.ColorKind.Theme)
                         {
-                            SetColor(毫.뽔(color.식(), (int)毫.뽔(value)));
+                            SetColor(ColorSpec.FromTheme(color.GetSchemeIndex(), (int)ColorSpec.ScaleTint(value)));
                         }
                     }
                 }
@@ -373,12 +373,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     }
                 }
 
-                毫 IBorderColor.bdt()
+                ColorSpec IBorderColor.bdt()
                 {
                     return GetColor();
                 }
 
-                void IBorderColor.SetBorderColor(毫 color)
+                void IBorderColor.SetBorderColor(ColorSpec color)
                 {
                     SetColor(color);
                 }
@@ -458,7 +458,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     formatCondition.CheckCollection();
                 }
 
-                private 毫 GetColor()
+                private ColorSpec GetColor()
                 {
                     Worksheet.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
                     switch (edge)
@@ -479,26 +479,26 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 /// refreshes once. An edge is edited only when it is undefined or when 毫.뽔 holds
                 /// for its current color and the new one.
                 /// </summary>
-                private void SetColor(毫 color)
+                private void SetColor(ColorSpec color)
                 {
                     CheckCollection();
                     Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(formatCondition);
-                    if (HasTop() && (!editor.Original().HasTopBorder() || 毫.뽔(editor.Original().GetTopBorderColor(), color)))
+                    if (HasTop() && (!editor.Original().HasTopBorder() || ColorSpec.AreDifferent(editor.Original().GetTopBorderColor(), color)))
                     {
                         editor.Edit().SetTopBorderColor(color);
                     }
 
-                    if (HasLeft() && (!editor.Original().GetShowValue() || 毫.뽔(editor.Original().GetLeftBorderColor(), color)))
+                    if (HasLeft() && (!editor.Original().GetShowValue() || ColorSpec.AreDifferent(editor.Original().GetLeftBorderColor(), color)))
                     {
                         editor.Edit().SetLeftBorderColor(color);
                     }
 
-                    if (HasBottom() && (!editor.Original().HasBottomBorder() || 毫.뽔(editor.Original().GetBottomBorderColor(), color)))
+                    if (HasBottom() && (!editor.Original().HasBottomBorder() || ColorSpec.AreDifferent(editor.Original().GetBottomBorderColor(), color)))
                     {
                         editor.Edit().SetBottomBorderColor(color);
                     }
 
-                    if (HasRight() && (!editor.Original().HasRightBorder() || 毫.뽔(editor.Original().GetRightBorderColor(), color)))
+                    if (HasRight() && (!editor.Original().HasRightBorder() || ColorSpec.AreDifferent(editor.Original().GetRightBorderColor(), color)))
                     {
                         editor.Edit().SetRightBorderColor(color);
                     }
@@ -532,7 +532,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
                             if (editor.Original().GetGradient().GetStopRgb(stopIndex) != value)
                             {
-                                editor.Edit().GetGradient().SetStopColor(stopIndex, 毫.뽔(value));
+                                editor.Edit().GetGradient().SetStopColor(stopIndex, ColorSpec.FromColor(value));
                             }
 
                             editor.Commit();
@@ -567,18 +567,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         get
                         {
-                            return GetFill().GetStopColor(stopIndex).식();
+                            return GetFill().GetStopColor(stopIndex).GetSchemeIndex();
                         }
 
                         set
                         {
                             Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                            毫 color = editor.Original().GetGradient().GetStopColor(stopIndex);
-                            if (color.식() != value)
+                            ColorSpec color = editor.Original().GetGradient().GetStopColor(stopIndex);
+                            if (color.GetSchemeIndex() != value)
                             {
                                 // Replaces only the theme index and carries over the stop's
                                 // current 줺 value.
-                                editor.Edit().GetGradient().SetStopColor(stopIndex, 毫.뽔(value, color.줺()));
+                                editor.Edit().GetGradient().SetStopColor(stopIndex, ColorSpec.FromTheme(value, color.GetScaledTint()));
                             }
 
                             editor.Commit();
@@ -589,18 +589,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         get
                         {
-                            return GetFill().GetStopColor(stopIndex).짯();
+                            return GetFill().GetStopColor(stopIndex).GetTint();
                         }
 
                         set
                         {
                             Worksheet.CellRange.FormatCondition.FormatEditor editor = BeginEdit();
-                            毫 color = editor.Original().GetGradient().GetStopColor(stopIndex);
+                            ColorSpec color = editor.Original().GetGradient().GetStopColor(stopIndex);
                             // Only a color of kind 셳 takes a tint, and only a changed value is
                             // written. For other kinds the assignment is ignored without error.
-                            if (color.쑇() == 毫.ColorKind.셳 && color.짯() != value)
+                            if (color.GetKind() == ColorSpec.ColorKind.Theme && color.GetTint() != value)
                             {
-                                editor.Edit().GetGradient().SetStopColor(stopIndex, 毫.뽔(color.식(), (int)毫.뽔(value)));
+                                editor.Edit().GetGradient().SetStopColor(stopIndex, ColorSpec.FromTheme(color.GetSchemeIndex(), (int)ColorSpec.ScaleTint(value)));
                                 editor.Commit();
                             }
                         }
@@ -864,12 +864,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 get
                 {
                     Worksheet.RuleComparer.ConditionalFormat format = GetFormat();
-                    return format.GetBackgroundColor().숨(format.GetSettings(), false);
+                    return format.GetBackgroundColor().GetDisplayColor(format.GetSettings(), false);
                 }
 
                 set
                 {
-                    SetInteriorColor(毫.뽔(value, false), false);
+                    SetInteriorColor(ColorSpec.FromColor(value, false), false);
                 }
             }
 
@@ -886,12 +886,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 get
                 {
                     Worksheet.RuleComparer.ConditionalFormat format = GetFormat();
-                    return format.GetBackgroundColor().셳(format.GetSettings(), false);
+                    return format.GetBackgroundColor().GetColorIndex(format.GetSettings(), false);
                 }
 
                 set
                 {
-                    SetInteriorColor(毫.뽔(value), false);
+                    SetInteriorColor(ColorSpec.FromBackgroundColorIndex(value), false);
                 }
             }
 
@@ -953,12 +953,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 get
                 {
                     Worksheet.RuleComparer.ConditionalFormat format = GetFormat();
-                    return format.GetPatternColor().숨(format.GetSettings(), true);
+                    return format.GetPatternColor().GetDisplayColor(format.GetSettings(), true);
                 }
 
                 set
                 {
-                    SetInteriorColor(毫.뽔(value, true), true);
+                    SetInteriorColor(ColorSpec.FromColor(value, true), true);
                 }
             }
 
@@ -975,12 +975,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 get
                 {
                     Worksheet.RuleComparer.ConditionalFormat format = GetFormat();
-                    return format.GetPatternColor().셳(format.GetSettings(), true);
+                    return format.GetPatternColor().GetColorIndex(format.GetSettings(), true);
                 }
 
                 set
                 {
-                    SetInteriorColor(毫.쀉(value), true);
+                    SetInteriorColor(ColorSpec.FromForegroundColorIndex(value), true);
                 }
             }
 
@@ -988,12 +988,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             {
                 get
                 {
-                    return GetFormat().GetPatternColor().식();
+                    return GetFormat().GetPatternColor().GetSchemeIndex();
                 }
 
                 set
                 {
-                    SetInteriorColor(毫.뽔(value, GetFormat().GetPatternColor().줺()), true);
+                    SetInteriorColor(ColorSpec.FromTheme(value, GetFormat().GetPatternColor().GetScaledTint()), true);
                 }
             }
 
@@ -1001,15 +1001,15 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             {
                 get
                 {
-                    return GetFormat().GetPatternColor().짯();
+                    return GetFormat().GetPatternColor().GetTint();
                 }
 
                 set
                 {
-                    毫 color = GetFormat().GetPatternColor();
-                    if (color.쑇() == 毫.ColorKind.셳)
+                    ColorSpec color = GetFormat().GetPatternColor();
+                    if (color.GetKind() == ColorSpec.ColorKind.Theme)
                     {
-                        SetInteriorColor(毫.뽔(color.식(), (int)毫.뽔(value)), true);
+                        SetInteriorColor(ColorSpec.FromTheme(color.GetSchemeIndex(), (int)ColorSpec.ScaleTint(value)), true);
                     }
                 }
             }
@@ -1018,12 +1018,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             {
                 get
                 {
-                    return GetFormat().GetBackgroundColor().식();
+                    return GetFormat().GetBackgroundColor().GetSchemeIndex();
                 }
 
                 set
                 {
-                    SetInteriorColor(毫.뽔(value, GetFormat().GetBackgroundColor().줺()), false);
+                    SetInteriorColor(ColorSpec.FromTheme(value, GetFormat().GetBackgroundColor().GetScaledTint()), false);
                 }
             }
 
@@ -1031,15 +1031,15 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             {
                 get
                 {
-                    return GetFormat().GetBackgroundColor().짯();
+                    return GetFormat().GetBackgroundColor().GetTint();
                 }
 
                 set
                 {
-                    毫 color = GetFormat().GetBackgroundColor();
-                    if (color.쑇() == 毫.ColorKind.셳)
+                    ColorSpec color = GetFormat().GetBackgroundColor();
+                    if (color.GetKind() == ColorSpec.ColorKind.Theme)
                     {
-                        SetInteriorColor(毫.뽔(color.식(), (int)毫.뽔(value)), false);
+                        SetInteriorColor(ColorSpec.FromTheme(color.GetSchemeIndex(), (int)ColorSpec.ScaleTint(value)), false);
                     }
                 }
             }
@@ -1049,22 +1049,22 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 return GetFormat().GetGradient();
             }
 
-            毫 菵.bdu()
+            ColorSpec 菵.bdu()
             {
                 return GetFormat().GetBackgroundColor();
             }
 
-            void 菵.bdv(毫 color)
+            void 菵.bdv(ColorSpec color)
             {
                 SetInteriorColor(color, false);
             }
 
-            毫 菵.㐐()
+            ColorSpec 菵.㐐()
             {
                 return GetFormat().GetPatternColor();
             }
 
-            void 菵.㓅(毫 color)
+            void 菵.㓅(ColorSpec color)
             {
                 SetInteriorColor(color, true);
             }
@@ -1074,11 +1074,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             /// nothing. update receives the working entry's gradient fill, and the result is
             /// committed.
             /// </summary>
-            void 菵.쀉(蒪 update)
+            void 菵.쀉(IGradientFillEdit update)
             {
                 CheckCollection();
                 Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
-                update.뽔(editor.Edit().GetGradient());
+                update.Apply(editor.Edit().GetGradient());
                 editor.Commit();
             }
 
@@ -1087,19 +1087,19 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             /// with the other setters, the entry is edited only when that color is undefined or
             /// when 毫.뽔 holds for the old and new color.
             /// </summary>
-            private void SetInteriorColor(毫 color, bool patternColor)
+            private void SetInteriorColor(ColorSpec color, bool patternColor)
             {
                 CheckCollection();
                 Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
                 Worksheet.RuleComparer.ConditionalFormat original = editor.Original();
                 if (patternColor)
                 {
-                    if (!original.HasPatternColor() || 毫.뽔(original.GetPatternColor(), color))
+                    if (!original.HasPatternColor() || ColorSpec.AreDifferent(original.GetPatternColor(), color))
                     {
                         editor.Edit().SetPatternColor(color);
                     }
                 }
-                else if (!original.HasBackgroundColor() || 毫.뽔(original.GetBackgroundColor(), color))
+                else if (!original.HasBackgroundColor() || ColorSpec.AreDifferent(original.GetBackgroundColor(), color))
                 {
                     editor.Edit().SetBackgroundColor(color);
                 }
@@ -1276,12 +1276,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             {
                 get
                 {
-                    return GetFormat().GetFontColor().숨(GetWorkbook(), true);
+                    return GetFormat().GetFontColor().GetDisplayColor(GetWorkbook(), true);
                 }
 
                 set
                 {
-                    SetFontColor(毫.뽔(value, true));
+                    SetFontColor(ColorSpec.FromColor(value, true));
                 }
             }
 
@@ -1297,13 +1297,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             {
                 get
                 {
-                    return GetFormat().GetFontColor().셳(GetWorkbook(), true);
+                    return GetFormat().GetFontColor().GetColorIndex(GetWorkbook(), true);
                 }
 
                 set
                 {
                     // -1 is mapped to 毫.eef rather than passed to 毫.쀉.
-                    SetFontColor((value == -1) ? 毫.eef : 毫.쀉(value));
+                    SetFontColor((value == -1) ? ColorSpec.eef : ColorSpec.FromForegroundColorIndex(value));
                 }
             }
 
@@ -1512,12 +1512,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             {
                 get
                 {
-                    return GetFormat().GetFontColor().식();
+                    return GetFormat().GetFontColor().GetSchemeIndex();
                 }
 
                 set
                 {
-                    SetFontColor(毫.뽔(value, GetFormat().GetFontColor().줺()));
+                    SetFontColor(ColorSpec.FromTheme(value, GetFormat().GetFontColor().GetScaledTint()));
                 }
             }
 
@@ -1525,15 +1525,15 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             {
                 get
                 {
-                    return GetFormat().GetFontColor().짯();
+                    return GetFormat().GetFontColor().GetTint();
                 }
 
                 set
                 {
-                    毫 color = GetFormat().GetFontColor();
-                    if (color.쑇() == 毫.ColorKind.셳)
+                    ColorSpec color = GetFormat().GetFontColor();
+                    if (color.GetKind() == ColorSpec.ColorKind.Theme)
                     {
-                        SetFontColor(毫.뽔(color.식(), (int)毫.뽔(value)));
+                        SetFontColor(ColorSpec.FromTheme(color.GetSchemeIndex(), (int)ColorSpec.ScaleTint(value)));
                     }
                 }
             }
@@ -1596,23 +1596,23 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 }
             }
 
-            毫 IStoredFontColor.삾()
+            ColorSpec IStoredFontColor.GetInternalColor()
             {
                 return GetFormat().GetFontColor();
             }
 
-            void IStoredFontColor.셳(毫 color)
+            void IStoredFontColor.SetInternalColor(ColorSpec color)
             {
                 SetFontColor(color);
             }
 
-            private void SetFontColor(毫 color)
+            private void SetFontColor(ColorSpec color)
             {
                 // Same pattern as the interior colors: the entry is edited only when the font
                 // color is undefined or when 毫.뽔 holds for the old and new color.
                 CheckCollection();
                 Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);
-                if (!editor.Original().HasFontColor() || 毫.뽔(editor.Original().GetFontColor(), color))
+                if (!editor.Original().HasFontColor() || ColorSpec.AreDifferent(editor.Original().GetFontColor(), color))
                 {
                     editor.Edit().SetFontColor(color);
                 }

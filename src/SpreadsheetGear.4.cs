@@ -89,11 +89,11 @@ internal sealed partial class CalcEngine : ChainGroup {
             int columns = 1;
             lookupArray.뽔(ref rows, ref columns);
             this.PushSlot();
-            霌.ArgFlags flags = 0;
+            WorkbookCulture.ArgFlags flags = 0;
             // Text lookup values get their comparison flags worked out once here, so they are not
             // recomputed for each candidate.
             if (((壔.CalcValue)lookupValue).IsTextValue()) {
-                霌.뽔(ref lookupValue.dnp, ref flags);
+                WorkbookCulture.PrepareCriterion(ref lookupValue.dnp, ref flags);
             }
             壔.凇 candidate = this.ActiveSegment;
             if (vertical) {
@@ -102,7 +102,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                     // Text is compared to text through the default context using those flags; a
                     // text candidate that differs is skipped without the general comparison.
                     if (((壔.CalcValue)candidate).IsTextValue() && ((壔.CalcValue)lookupValue).IsTextValue()) {
-                        if (DefaultContext.뽔(ref lookupValue.dnp, ref candidate.dnp, flags)) {
+                        if (DefaultContext.MatchesCriterion(ref lookupValue.dnp, ref candidate.dnp, flags)) {
                             lastError = SpreadsheetGear.ValueError.None;
                             this.PopSlot();
                             return row;
@@ -129,7 +129,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                 for (int column = 0; column < columns; column++) {
                     lookupArray.쀉(ref this, 0, column, (壔.CalcValue)candidate);
                     if (((壔.CalcValue)candidate).IsTextValue() && ((壔.CalcValue)lookupValue).IsTextValue()) {
-                        if (DefaultContext.뽔(ref lookupValue.dnp, ref candidate.dnp, flags)) {
+                        if (DefaultContext.MatchesCriterion(ref lookupValue.dnp, ref candidate.dnp, flags)) {
                             lastError = SpreadsheetGear.ValueError.None;
                             this.PopSlot();
                             return column;
@@ -214,9 +214,9 @@ internal sealed partial class CalcEngine : ChainGroup {
             // Vertical lookups on this array kind go through a per-column cache. EndRow is clamped
             // to the cache size first, so neither search reads past the cached rows.
             if (kind == 壔.匱.쑇 && vertical) {
-                戅 source;
+                CellTable source;
                 lookupArray.뽔(ref this, out source);
-                CellColumn cache = source.삾(StartCol);
+                CellColumn cache = source.GetColumn(StartCol);
                 if (EndRow >= cache.GetRowLimit()) {
                     EndRow = cache.GetRowLimit() - 1;
                     if (EndRow < StartRow) {
@@ -553,7 +553,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// characters, or counts outside -1..32767, give #VALUE!.
         /// </summary>
         internal void RepeatText(ref EscapedNameBuffer text, double times) {
-            int length = text.찎();
+            int length = text.CharCount();
             if (length != 0) {
                 if (times > -1d && times < 32768d) {
                     int count = (int)times;
@@ -563,12 +563,12 @@ internal sealed partial class CalcEngine : ChainGroup {
                             // Otherwise the buffer is resized to the full length and the first
                             // length characters are copied count - 1 times.
                             if (length == 1) {
-                                text.쀉(text.짯(0), count - 1);
+                                text.AppendRepeated(text.GetChar(0), count - 1);
                                 return;
                             }
                             text.EnsureCapacity(length * count);
                             while ((count = count - 1) > 0) {
-                                text.삾(ref text, 0, length);
+                                text.AppendText(ref text, 0, length);
                             }
                             return;
                         }
@@ -577,7 +577,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                             return;
                         }
                         if (count == 0) {
-                            text.윛(0);
+                            text.Resize(0);
                             return;
                         }
                     }
@@ -591,7 +591,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// how many smaller subtractive symbols may be tried, giving the more concise forms.
         /// </summary>
         internal void ToRoman(ref EscapedNameBuffer text, int number, int form) {
-            text.윛(0);
+            text.Resize(0);
             for (int i = 0; i < RomanNumeralValues.Length; i++) {
                 short value = RomanNumeralValues[i];
                 char symbol = RomanNumeralSymbols[i];
@@ -610,11 +610,11 @@ internal sealed partial class CalcEngine : ChainGroup {
                     number -= value;
                     continue;
                 case 2:
-                    text.쀉(symbol, 2);
+                    text.AppendRepeated(symbol, 2);
                     number -= value + value;
                     continue;
                 case 3:
-                    text.쀉(symbol, 3);
+                    text.AppendRepeated(symbol, 3);
                     number -= value * 3;
                     continue;
                 case 4:
@@ -640,7 +640,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                 // Counts 5 through 8 are written as the next larger symbol followed by count - 5
                 // copies of this symbol. Example: 7 with value 1 gives VII.
                 text.삾(RomanNumeralSymbols[i - 1]);
-                text.쀉(symbol, count - 5);
+                text.AppendRepeated(symbol, count - 5);
                 number -= value * count;
             }
         }
@@ -765,10 +765,10 @@ internal sealed partial class CalcEngine : ChainGroup {
         }
 
         internal bool ParseLogical(ref EscapedNameBuffer text) {
-            if (DefaultContext.숨(ref text)) {
+            if (DefaultContext.IsTrueText(ref text)) {
                 return true;
             }
-            if (DefaultContext.셳(ref text)) {
+            if (DefaultContext.IsFalseText(ref text)) {
                 return false;
             }
             this.Error = SpreadsheetGear.ValueError.Value;
@@ -776,11 +776,11 @@ internal sealed partial class CalcEngine : ChainGroup {
         }
 
         internal bool TryParseLogical(ref EscapedNameBuffer text, out bool value) {
-            if (DefaultContext.숨(ref text)) {
+            if (DefaultContext.IsTrueText(ref text)) {
                 return value = true;
             }
             value = false;
-            if (DefaultContext.셳(ref text)) {
+            if (DefaultContext.IsFalseText(ref text)) {
                 return true;
             }
             return false;
@@ -855,25 +855,25 @@ internal sealed partial class CalcEngine : ChainGroup {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteError() {
-            ChainHead.폕()[ChainHead.퉫()].SetError(Engine, ref ChainHead.팠()[ChainHead.퉫()], lastError);
+            ChainHead.GetCells()[ChainHead.GetDataIndex()].SetError(Engine, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()], lastError);
             lastError = SpreadsheetGear.ValueError.None;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteAccumulator() {
-            ChainHead.폕()[ChainHead.퉫()].SetNumberResult(ref this, ref ChainHead.팠()[ChainHead.퉫()], Accumulator);
+            ChainHead.GetCells()[ChainHead.GetDataIndex()].SetNumberResult(ref this, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()], Accumulator);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteNumber(double value) {
-            ChainHead.폕()[ChainHead.퉫()].SetNumberResult(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
+            ChainHead.GetCells()[ChainHead.GetDataIndex()].SetNumberResult(ref this, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()], value);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteErrorValue(SpreadsheetGear.ValueError error) {
-            ref Worksheet.ArrayGuard slot = ref ChainHead.폕()[ChainHead.퉫()];
+            ref Worksheet.ArrayGuard slot = ref ChainHead.GetCells()[ChainHead.GetDataIndex()];
             꼖 engine = Engine;
-            ref double value = ref ChainHead.팠()[ChainHead.퉫()];
+            ref double value = ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()];
             // An earlier failure takes priority over the error passed in.
             slot.SetError(engine, ref value, IsSuccess() ? error : lastError);
             lastError = SpreadsheetGear.ValueError.None;
@@ -882,7 +882,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteBoolean(bool value) {
             if (IsSuccess()) {
-                ChainHead.폕()[ChainHead.퉫()].SetLogical(Engine, ref ChainHead.팠()[ChainHead.퉫()], value);
+                ChainHead.GetCells()[ChainHead.GetDataIndex()].SetLogical(Engine, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()], value);
                 return;
             }
             this.WriteError();
@@ -891,7 +891,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteBlank() {
             if (IsSuccess()) {
-                ChainHead.폕()[ChainHead.퉫()].SetEmptyText(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
+                ChainHead.GetCells()[ChainHead.GetDataIndex()].SetEmptyText(Engine, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()]);
                 return;
             }
             this.WriteError();
@@ -900,7 +900,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteText(ref EscapedNameBuffer text) {
             if (IsSuccess()) {
-                ChainHead.폕()[ChainHead.퉫()].SetText(Engine, ref text, ref ChainHead.팠()[ChainHead.퉫()]);
+                ChainHead.GetCells()[ChainHead.GetDataIndex()].SetText(Engine, ref text, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()]);
                 return;
             }
             this.WriteError();
@@ -1028,7 +1028,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteCurrent() {
             if (IsSuccess()) {
-                ChainHead.폕()[ChainHead.퉫()].ClearToNone(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
+                ChainHead.GetCells()[ChainHead.GetDataIndex()].ClearToNone(Engine, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()]);
                 return;
             }
             this.WriteError();
@@ -1036,22 +1036,22 @@ internal sealed partial class CalcEngine : ChainGroup {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteCurrentUnchecked() {
-            ChainHead.폕()[ChainHead.퉫()].ClearToNone(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
+            ChainHead.GetCells()[ChainHead.GetDataIndex()].ClearToNone(Engine, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()]);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void StoreResult(double value) {
-            ChainHead.폕()[ChainHead.퉫()].SetNumber(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
+            ChainHead.GetCells()[ChainHead.GetDataIndex()].SetNumber(ref this, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()], value);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void MergeResult(double value) {
-            ChainHead.폕()[ChainHead.퉫()].삾(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
+            ChainHead.GetCells()[ChainHead.GetDataIndex()].삾(ref this, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()], value);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void CombineResult(double value) {
-            ChainHead.폕()[ChainHead.퉫()].쀉(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
+            ChainHead.GetCells()[ChainHead.GetDataIndex()].쀉(ref this, ref ChainHead.GetCellSlots()[ChainHead.GetDataIndex()], value);
         }
 
         internal void AddResults(double[] values, int count) {
@@ -1123,7 +1123,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         }
 
         internal void CommitIndex() {
-            ChainHead.폕()[ChainHead.퉫()].쀉(Engine, ChainHead.턁());
+            ChainHead.GetCells()[ChainHead.GetDataIndex()].쀉(Engine, ChainHead.GetRow());
             this.RestoreState();
         }
 
@@ -1168,38 +1168,38 @@ internal sealed partial class CalcEngine : ChainGroup {
                 if (this.HasExternalLinks()) {
                     return true;
                 }
-                Worksheet.ArrayGuard[] guards = ChainHead.폕();
-                int slot = ChainHead.퉫();
+                Worksheet.ArrayGuard[] guards = ChainHead.GetCells();
+                int slot = ChainHead.GetDataIndex();
                 guards[slot].MarkEvaluating();
-                links[linkIndex].퉫().EvaluateIntoCell(ref this);
+                links[linkIndex].GetFormula().EvaluateIntoCell(ref this);
                 guards[slot].ClearEvaluating();
                 linkIndex = guards[slot].CellIndex;
                 links = this.Chains;
                 links[linkIndex].짯(this.CurrentRow());
-                if (!SnapshotCell.흞()) {
-                    SnapshotCell.큌();
+                if (!SnapshotCell.IsDetached()) {
+                    SnapshotCell.SeekUnevaluated();
                 }
-                if (this.CurrentRow() < links[linkIndex].End && this.CurrentRow() + 1 == SnapshotCell.턁() && (object)ChainHead.톶() == (object)SnapshotCell.톶()) {
-                    ChainHead.식();
+                if (this.CurrentRow() < links[linkIndex].End && this.CurrentRow() + 1 == SnapshotCell.GetRow() && (object)ChainHead.GetColumn() == (object)SnapshotCell.GetColumn()) {
+                    ChainHead.StepForward();
                 } else {
-                    int nextLink = links[linkIndex].헴();
+                    int nextLink = links[linkIndex].GetChildLink();
                     linkIndex = nextLink;
-                    if (nextLink != 0 && links[linkIndex].Start == SnapshotCell.턁() && (object)links[linkIndex].Owner == (object)SnapshotCell.톶()) {
+                    if (nextLink != 0 && links[linkIndex].Start == SnapshotCell.GetRow() && (object)links[linkIndex].Owner == (object)SnapshotCell.GetColumn()) {
                         ChainHead = SnapshotCell;
-                        colBase = currentCol = ChainHead.쾗();
-                        activeRefs = ChainHead.쎒();
-                    } else if (!SnapshotCell.흞()) {
+                        colBase = currentCol = ChainHead.GetEpoch();
+                        activeRefs = ChainHead.GetWorksheet();
+                    } else if (!SnapshotCell.IsDetached()) {
                         ChainHead = SnapshotCell;
-                        colBase = currentCol = ChainHead.쾗();
-                        activeRefs = ChainHead.쎒();
+                        colBase = currentCol = ChainHead.GetEpoch();
+                        activeRefs = ChainHead.GetWorksheet();
                         linkIndex = ChainHead.GetNodeLink();
-                        cursor = links[linkIndex].폕();
+                        cursor = links[linkIndex].GetSource();
                     } else {
                         return false;
                     }
                 }
-                columnIndex = currentRow = ChainHead.턁();
-                SnapshotCell.셳(SnapshotCell.GetNodeLink());
+                columnIndex = currentRow = ChainHead.GetRow();
+                SnapshotCell.Advance(SnapshotCell.GetNodeLink());
             }
         }
 
@@ -1218,11 +1218,11 @@ internal sealed partial class CalcEngine : ChainGroup {
                 int current = row;
                 currentRow = current;
                 this.SetBaseRow(current);
-                links[linkIndex].퉫().EvaluateIntoCell(ref this);
+                links[linkIndex].GetFormula().EvaluateIntoCell(ref this);
                 row = row + 1;
                 remaining = remaining - 1;
                 passes++;
-                ChainHead.식();
+                ChainHead.StepForward();
                 long now = Clock.GetTimestamp();
                 long elapsed = now - previousTime;
                 if (elapsed >= interval) {

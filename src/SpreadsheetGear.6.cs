@@ -95,7 +95,7 @@ internal interface IViewHost {
     void Detach(object target);
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
-    헹 Transform(헹 rect, 뛝 mapping);
+    헹 Transform(헹 rect, ShapeViewArea mapping);
     RenderDevice GetMetrics();
     bool IsVisible(IShape shape);
     ShapeSelection2 GetSelection();
@@ -282,7 +282,7 @@ internal interface IChartHost {
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
     헹 GetBounds();
-    헹 Transform(헹 rect, 뛝 mapping);
+    헹 Transform(헹 rect, ShapeViewArea mapping);
     ShapeSelection2 GetSelection();
     RenderDevice GetMetrics();
     void Refresh();
@@ -494,7 +494,7 @@ internal interface IWorksheetView {
     void Detach(object target);
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
-    헹 Transform(헹 rect, 뛝 mapping);
+    헹 Transform(헹 rect, ShapeViewArea mapping);
     bool IsVisible(IShape shape);
     RenderDevice GetMetrics();
     void AdjustRect(ref GridRect rect, SheetViewLayout.Axis axis);
@@ -886,9 +886,9 @@ internal enum ViewFlags : int {
 }
 internal interface IBorderEx : IBorder {
     [SpecialName]
-    毫 GetColorValue();
+    ColorSpec GetColorValue();
     [SpecialName]
-    void SetColorValue(毫 value);
+    void SetColorValue(ColorSpec value);
 }
 internal enum GradientKind : int {
     Value0 = 0,
@@ -919,9 +919,9 @@ internal enum DirtyFlags : int {
 }
 internal interface IFontEx : IFont {
     [SpecialName]
-    毫 GetColorValue();
+    ColorSpec GetColorValue();
     [SpecialName]
-    void SetColorValue(毫 value);
+    void SetColorValue(ColorSpec value);
 }
 internal enum LockKind : int {
     Value0 = 0,
@@ -929,9 +929,9 @@ internal enum LockKind : int {
 }
 internal interface IFormatColorEx : IFormatColor {
     [SpecialName]
-    毫 GetColorValue();
+    ColorSpec GetColorValue();
     [SpecialName]
-    void SetColorValue(毫 value);
+    void SetColorValue(ColorSpec value);
 }
 internal enum ClipKind : int {
     Value0 = 0,
@@ -956,14 +956,14 @@ internal interface IInteriorEx : IInterior {
     [SpecialName]
     Fill.GradientFill GetGradient();
     [SpecialName]
-    毫 GetColorValue();
+    ColorSpec GetColorValue();
     [SpecialName]
-    void SetColorValue(毫 value);
+    void SetColorValue(ColorSpec value);
     [SpecialName]
-    毫 GetPatternColorValue();
+    ColorSpec GetPatternColorValue();
     [SpecialName]
-    void SetPatternColorValue(毫 value);
-    void Apply(蒪 data);
+    void SetPatternColorValue(ColorSpec value);
+    void Apply(IGradientFillEdit data);
 }
 [Flags]
 internal enum RefreshFlags : int {
@@ -1136,9 +1136,9 @@ internal enum ResultKind : int {
 }
 internal interface ITabEx : ITab {
     [SpecialName]
-    毫 GetColorValue();
+    ColorSpec GetColorValue();
     [SpecialName]
-    void SetColorValue(毫 value);
+    void SetColorValue(ColorSpec value);
 }
 internal enum LegendKind : int {
     Value0 = 0,

@@ -34,7 +34,7 @@ internal sealed partial class CalcEngine : ChainGroup
       // returns without marking any link.
       while (links[scan].GetLevel() >= threshold)
       {
-        scan = links[scan].헴();
+        scan = links[scan].GetChildLink();
         if (scan == 0)
           return this.HasExternalLinks();
       }
@@ -46,7 +46,7 @@ internal sealed partial class CalcEngine : ChainGroup
       do
       {
         links[mark].SetState(玲.뽔);
-        mark = links[mark].헴();
+        mark = links[mark].GetChildLink();
       } while (mark != 0);
       壔.PrepareMode mode = (壔.PrepareMode)(trackDepth ? 0 : 1);
       while (true)
@@ -57,9 +57,9 @@ internal sealed partial class CalcEngine : ChainGroup
             return true;
           int first = links[link].Start;
           int count = links[link].End - first + 1;
-          matchIndex = links[link].픿();
+          matchIndex = links[link].GetParentLink();
           this.ResetPosition(links[link].Owner, first);
-          壔.Formula2 formula = links[link].퉫();
+          壔.Formula2 formula = links[link].GetFormula();
           // Only the combined flag value means the whole range was evaluated. Any other result
           // means evaluation was diverted to another chain or deferred. When the formula requires
           // it, the sheet chain is checked first, using a non-short-circuit &, so the formula is
@@ -74,7 +74,7 @@ internal sealed partial class CalcEngine : ChainGroup
           {
             links[link].SetState(玲.셳);
             links[link].SetLevel(links[link].GetLevel() + 1);
-            int next = links[link].헴();
+            int next = links[link].GetChildLink();
             if (pendingIndex != 0)
             {
               // The depth is kept below 255 before it is recorded in the root.
@@ -82,7 +82,7 @@ internal sealed partial class CalcEngine : ChainGroup
               {
                 root.InsertInSlot(depth, link, pendingIndex);
                 if (isVolatileResult || !RuntimeConfig.ParallelEnabled)
-                  links[link].얱();
+                  links[link].ClearDirty();
               }
               pendingIndex = 0;
             }
@@ -90,7 +90,7 @@ internal sealed partial class CalcEngine : ChainGroup
             {
               root.AddToSlot(depth + 1, link);
               if (isVolatileResult || !RuntimeConfig.ParallelEnabled)
-                links[link].얱();
+                links[link].ClearDirty();
             }
             isVolatileResult = false;
             depth = -1;
@@ -128,14 +128,14 @@ internal sealed partial class CalcEngine : ChainGroup
             // Resumes after the matched link, or from the first link of the root when there is no
             // match. Any following links that are still in the deferred state are reset so that
             // they run again.
-            link = matchIndex != 0 ? links[matchIndex].헴() : root.GetHead();
+            link = matchIndex != 0 ? links[matchIndex].GetChildLink() : root.GetHead();
             if (link == 0)
               return this.HasExternalLinks();
             int pending = link;
             while (links[pending].GetState() == 玲.삾)
             {
               links[pending].SetState(玲.쀉);
-              pending = links[pending].헴();
+              pending = links[pending].GetChildLink();
               if (pending == 0)
                 break;
             }
@@ -146,14 +146,14 @@ internal sealed partial class CalcEngine : ChainGroup
           {
             hasDeferred = false;
             links[link].SetLevel(links[link].GetLevel() + 1);
-            link = matchIndex != 0 ? links[matchIndex].헴() : root.GetHead();
+            link = matchIndex != 0 ? links[matchIndex].GetChildLink() : root.GetHead();
             if (link == 0)
               return this.HasExternalLinks();
             int pending = link;
             while (links[pending].GetState() == 玲.삾)
             {
               links[pending].SetState(玲.쀉);
-              pending = links[pending].헴();
+              pending = links[pending].GetChildLink();
               if (pending == 0)
                 break;
             }
@@ -162,7 +162,7 @@ internal sealed partial class CalcEngine : ChainGroup
           links[link].SetLevel(links[link].GetLevel() + 1);
         }
         links[link].SetState(玲.셳);
-        if ((link = links[link].헴()) == 0)
+        if ((link = links[link].GetChildLink()) == 0)
           break;
       }
       return this.HasExternalLinks();
@@ -175,7 +175,7 @@ internal sealed partial class CalcEngine : ChainGroup
     internal bool EvaluateFirstPending(int link)
     {
       CellColumn.ChainLink[] links = this.Chains;
-      this.SetUnit(links[link].폕());
+      this.SetUnit(links[link].GetSource());
       do
       {
         int row = links[link].GetNextCursor();
@@ -183,10 +183,10 @@ internal sealed partial class CalcEngine : ChainGroup
         {
           this.ResetPosition(links[link].Owner, row);
           SnapshotCell = ChainHead;
-          SnapshotCell.셳(link);
+          SnapshotCell.Advance(link);
           return this.ContinueChain();
         }
-        link = links[link].헴();
+        link = links[link].GetChildLink();
       } while (link != 0);
       return false;
     }
@@ -255,7 +255,7 @@ internal sealed partial class CalcEngine : ChainGroup
       ParallelChunkRunner runner = null;
       CellColumn.ChainLink[] links = this.Chains;
       ref CellColumn.ChainLink current = ref links[link];
-      this.SetUnit(current.폕());
+      this.SetUnit(current.GetSource());
       while (true)
       {
         if (this.HasExternalLinks())
@@ -303,17 +303,17 @@ internal sealed partial class CalcEngine : ChainGroup
           if (evaluate)
           {
             this.ResetPosition(current.Owner, row);
-            if (current.퉫().EvaluateRows(ref this, count))
+            if (current.GetFormula().EvaluateRows(ref this, count))
               return true;
           }
         }
         else if (count == 1)
         {
           this.ResetPosition(current.Owner, row);
-          current.퉫().EvaluateIntoCell(ref this);
+          current.GetFormula().EvaluateIntoCell(ref this);
         }
         current.ResetCursor();
-        if ((link = current.헴()) <= 0)
+        if ((link = current.GetChildLink()) <= 0)
           break;
         current = ref links[link];
       }
@@ -326,9 +326,9 @@ internal sealed partial class CalcEngine : ChainGroup
         this.evaluateAll = true;
       while (true)
       {
-        if (!node.큌())
+        if (!node.SeekUnevaluated())
         {
-          SnapshotCell.헴();
+          SnapshotCell.Detach();
           return false;
         }
         if (!(node.IsEnd() | this.evaluateAll))
@@ -336,11 +336,11 @@ internal sealed partial class CalcEngine : ChainGroup
         SnapshotCell = node.Next();
         this.SetNavigator(in node);
         node.쭙();
-        node.삾().EvaluateIntoCell(ref this);
+        node.GetFormula().EvaluateIntoCell(ref this);
         node.짯();
         node.쪤();
         node = SnapshotCell;
-        if (node.흞())
+        if (node.IsDetached())
           break;
         if (this.HasExternalLinks())
           return true;
@@ -358,32 +358,32 @@ internal sealed partial class CalcEngine : ChainGroup
     {
       while (true)
       {
-        if (!node.큌())
+        if (!node.SeekUnevaluated())
         {
-          SnapshotCell.헴();
+          SnapshotCell.Detach();
           return false;
         }
         SnapshotCell = node.Next();
-        if (node.얱().HasBitSeven())
+        if (node.GetChain().HasBitSeven())
           return EvaluateRemaining(node);
         double before = node.GetValueKind() == Worksheet.CellAlignmentKind.Number ? node.GetNumber() : 0d;
         this.SetNavigator(in node);
         node.쭙();
-        node.삾().EvaluateIntoCell(ref this);
+        node.GetFormula().EvaluateIntoCell(ref this);
         node.짯();
         node.쪤();
         Worksheet.CellAlignmentKind kind = node.GetValueKind();
         if (kind == default)
         {
           if (Math.Abs(before) >= TodaySerial())
-            node.얱().SetBitSeven();
+            node.GetChain().SetBitSeven();
         }
         else if (kind == Worksheet.CellAlignmentKind.Number && Math.Abs(node.GetNumber() - before) >= TodaySerial())
         {
-          node.얱().SetBitSeven();
+          node.GetChain().SetBitSeven();
         }
         node = SnapshotCell;
-        if (node.흞())
+        if (node.IsDetached())
           break;
         if (this.HasExternalLinks())
           return true;
@@ -397,7 +397,7 @@ internal sealed partial class CalcEngine : ChainGroup
     /// </summary>
     internal void SetActiveChain(CalcChain chain, int index)
     {
-      CalcChain resolved = chain.FindCommon(activeChain == null ? this.GetCursor() : activeChain, ChainHead.톶());
+      CalcChain resolved = chain.FindCommon(activeChain == null ? this.GetCursor() : activeChain, ChainHead.GetColumn());
       if (ReferenceEquals(activeChain, resolved))
       {
         pendingIndex = 0;
@@ -438,11 +438,11 @@ internal sealed partial class CalcEngine : ChainGroup
     internal bool CalculateCircular(CalcChain chain)
     {
       CellColumn.Navigator node = chain.GetFirstCursor();
-      if (!node.흞())
+      if (!node.IsDetached())
       {
         chain.SetBitFive();
         CalcChain.MarkList(this.Chains, chain.GetHead());
-        while (!node.흞())
+        while (!node.IsDetached())
         {
           node.쑇();
           node.MoveNext();
@@ -463,15 +463,15 @@ internal sealed partial class CalcEngine : ChainGroup
           if (chain.HasBitFive())
           {
             CellColumn.Navigator scan = chain.GetFirstCursor();
-            while (!scan.흞())
+            while (!scan.IsDetached())
             {
               if (!scan.IsEnd())
               {
                 CellColumn.Navigator next = scan.Next();
-                if (next.흞())
+                if (next.IsDetached())
                   break;
                 chain.RelinkItem(scan);
-                while (!next.삾(in scan))
+                while (!next.IsSamePosition(in scan))
                 {
                   CellColumn.Navigator previous = next;
                   next = previous.Next();
@@ -488,7 +488,7 @@ internal sealed partial class CalcEngine : ChainGroup
           chain.InvalidateAll(false);
           Owner.MarkDirty();
           remaining = chain.GetFirstCursor();
-        } while (!remaining.흞());
+        } while (!remaining.IsDetached());
       }
       chain.ClearDirty();
       return false;
@@ -510,9 +510,9 @@ internal sealed partial class CalcEngine : ChainGroup
     {
       this.GetCursor().MergeUpTo(chain, false);
       CellColumn.Navigator start;
-      if (!ReferenceEquals(chain, CurrentCell.얱()))
+      if (!ReferenceEquals(chain, CurrentCell.GetChain()))
       {
-        start = CellColumn.Navigator.왦();
+        start = CellColumn.Navigator.GetEmpty();
         if (!CurrentCell.Ớ())
         {
           SnapshotCell.쀉(in CurrentCell);
@@ -529,7 +529,7 @@ internal sealed partial class CalcEngine : ChainGroup
       int next = iterationCount - 1;
       do
       {
-        ref Worksheet.ArrayGuard guard = ref position.폕()[position.퉫()];
+        ref Worksheet.ArrayGuard guard = ref position.GetCells()[position.GetDataIndex()];
         SnapshotCell.쀉(in position);
         CalcChain owner = guard.GetCalcChain(Engine);
         if (chain.GetKind() < owner.GetKind())
@@ -538,7 +538,7 @@ internal sealed partial class CalcEngine : ChainGroup
         if (next < 0)
           break;
         position = ref operandStack[next--].Head;
-      } while (!position.흞());
+      } while (!position.IsDetached());
       cursor = chain;
       chain.SetBitFive();
     }
@@ -547,25 +547,25 @@ internal sealed partial class CalcEngine : ChainGroup
     {
       ref CellColumn.Navigator position = ref ChainHead;
       int next = iterationCount - 1;
-      CellColumn.Navigator start = CellColumn.Navigator.왦();
-      CalcChain owner = position.폕()[position.퉫()].GetCalcChain(Engine);
+      CellColumn.Navigator start = CellColumn.Navigator.GetEmpty();
+      CalcChain owner = position.GetCells()[position.GetDataIndex()].GetCalcChain(Engine);
       do
       {
         SnapshotCell.쀉(in position);
         CalcChain split = owner.GetOwner()[level];
         owner.MergeUpTo(split, false);
-        if (start.흞() || !ReferenceEquals(start.얱(), split))
+        if (start.IsDetached() || !ReferenceEquals(start.GetChain(), split))
           start = split.GetFirstCursor();
         split.TransferItem(in start, in position);
         split.SetBitFive();
         if (next < 0)
           break;
         position = ref operandStack[next--].Head;
-        if (position.흞())
+        if (position.IsDetached())
           break;
-        owner = position.폕()[position.퉫()].GetCalcChain(Engine);
+        owner = position.GetCells()[position.GetDataIndex()].GetCalcChain(Engine);
       } while ((int)owner.GetKindClass() < (int)level);
-      cursor = ChainHead.얱();
+      cursor = ChainHead.GetChain();
     }
 
     private void EvaluateCurrent()
@@ -573,9 +573,9 @@ internal sealed partial class CalcEngine : ChainGroup
       PrepareCurrent();
       int count = NodeCount();
       this.PushToken((壔.Formula2)壔.ChainedFormula.EvaluationMarker);
-      CurrentCell.삾().ScheduleEvaluation(ref this);
-      if (CurrentCell.얱().HasBitEight())
-        CurrentCell.얱().SetBitSeven();
+      CurrentCell.GetFormula().ScheduleEvaluation(ref this);
+      if (CurrentCell.GetChain().HasBitEight())
+        CurrentCell.GetChain().SetBitSeven();
       if (count == 0)
         UnwindAll();
     }
@@ -583,18 +583,18 @@ internal sealed partial class CalcEngine : ChainGroup
     private CalcChain ResolveChain(CalcChain chain)
     {
       CalcChain owner = this.GetCursor();
-      chain = chain.FindCommon(owner, ChainHead.톶());
+      chain = chain.FindCommon(owner, ChainHead.GetColumn());
       int next = iterationCount - 1;
       while (next >= 0)
       {
         ref CellColumn.Navigator position = ref operandStack[next--].Head;
-        if (position.흞())
+        if (position.IsDetached())
           break;
-        CalcChain candidate = position.폕()[position.퉫()].GetCalcChain(Engine);
+        CalcChain candidate = position.GetCells()[position.GetDataIndex()].GetCalcChain(Engine);
         if (!ReferenceEquals(owner, candidate))
         {
           owner = candidate;
-          chain = chain.FindCommon(owner, ChainHead.톶());
+          chain = chain.FindCommon(owner, ChainHead.GetColumn());
         }
       }
       return chain;
@@ -639,8 +639,8 @@ internal sealed partial class CalcEngine : ChainGroup
       int next = iterationCount;
       while (true)
       {
-        position.폕()[position.퉫()].쓼();
-        if (position.삾(in CurrentCell))
+        position.GetCells()[position.GetDataIndex()].쓼();
+        if (position.IsSamePosition(in CurrentCell))
           break;
         position = ref operandStack[--next].Head;
       }
@@ -706,13 +706,13 @@ internal sealed partial class CalcEngine : ChainGroup
         get
         {
           CellColumn.Navigator head = compiler.state.ChainHead;
-          if (head.흞())
+          if (head.IsDetached())
             return null;
           compiler.state.ResetCellState();
           try
           {
             꼖 engine = compiler.state.Engine;
-            head.폕()[head.퉫()].WriteFormulaText(engine, ref compiler.state, head.턁(), ref compiler.state.formulaText, engine.GetReferenceStyle(), true);
+            head.GetCells()[head.GetDataIndex()].WriteFormulaText(engine, ref compiler.state, head.GetRow(), ref compiler.state.formulaText, engine.GetReferenceStyle(), true);
             return compiler.state.formulaText.ToString();
           }
           finally
@@ -755,9 +755,9 @@ internal sealed partial class CalcEngine : ChainGroup
 
       bool IArguments.GetArrayFormulaInfo(ref int formulaRowIndex, ref int formulaColumnIndex, ref int rowIndex, ref int columnIndex)
       {
-        if (!compiler.state.ChainHead.흞())
+        if (!compiler.state.ChainHead.IsDetached())
         {
-          壔.RangeFormula arrayFormula = compiler.state.ChainHead.삾() as 壔.RangeFormula;
+          壔.RangeFormula arrayFormula = compiler.state.ChainHead.GetFormula() as 壔.RangeFormula;
           if (arrayFormula != null)
           {
             GridRect range = arrayFormula.GetRange();
@@ -956,7 +956,7 @@ internal sealed partial class CalcEngine : ChainGroup
         int row = startRow + i * chunkSize;
         int count = Math.Min(links[linkIndex].End - row + 1, chunkSize);
         threadName.state.Reset(links[linkIndex].Owner, row);
-        if (threadName.state.ChainHead.삾().EvaluateRows(ref threadName.state, count))
+        if (threadName.state.ChainHead.GetFormula().EvaluateRows(ref threadName.state, count))
           state.Break();
         return threadName;
       }
@@ -1001,7 +1001,7 @@ internal sealed partial class CalcEngine : ChainGroup
       /// </summary>
       internal void Save(ref CalcContext context)
       {
-        Head.셳(ref context.ChainHead);
+        Head.Assign(ref context.ChainHead);
         parseCursor.CopyFrom(ref context.ParseCursor);
         columnIndex = context.columnIndex;
         colBase = (short)context.colBase;
@@ -1027,7 +1027,7 @@ internal sealed partial class CalcEngine : ChainGroup
 
       internal void Restore(ref CalcContext context)
       {
-        context.ChainHead.셳(ref Head);
+        context.ChainHead.Assign(ref Head);
         context.ParseCursor.CopyFrom(ref parseCursor);
         context.columnIndex = columnIndex;
         context.colBase = colBase;
@@ -1039,7 +1039,7 @@ internal sealed partial class CalcEngine : ChainGroup
         context.frame = frame;
         context.activeRefs = activeRefs;
         // When the saved head is not empty, its own chain takes priority over the saved cursor.
-        context.cursor = !Head.흞() ? Head.얱() : cursor;
+        context.cursor = !Head.IsDetached() ? Head.GetChain() : cursor;
         context.StartRow = startRow;
         context.StartCol = startCol;
         context.EndRow = endRow;
@@ -1052,7 +1052,7 @@ internal sealed partial class CalcEngine : ChainGroup
         context.dateFlag = isDate;
         // References are cleared after restore so that the saved slot no longer keeps the chain
         // objects alive.
-        Head.헴();
+        Head.Detach();
         activeRefs = null;
         cursor = null;
       }

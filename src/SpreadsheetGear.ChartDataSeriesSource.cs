@@ -416,7 +416,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		ChangeFormula(newFormula);
 	}
 
-	internal void CopyFrom(ChartSeries source, 壔.䶄 copier)
+	internal void CopyFrom(ChartSeries source, 壔.CopyContext copier)
 	{
 		sourceMode = source.sourceMode;
 		dataMode = source.dataMode;
@@ -426,7 +426,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			// The copied formula gets its own reference, and the copier's engine ends the parse so
 			// nothing from this copy carries into the next one (as ObjRecord's formula clone).
-			formula = copier.뽔(source.formula, 0, 0, 0, 0, 矰.쀉, GetSheet(), false);
+			formula = copier.CopyFormula(source.formula, 0, 0, 0, 0, 矰.쀉, GetSheet(), false);
 			formula.AddUse();
 			copier.얱().EndParse();
 		}
@@ -945,7 +945,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			stream.BeginRecord(BiffRecordStream.RecordType.SeriesText);
 			((BiffStreamBase)stream).WriteUInt16(0);
-			stream.TextBuilder.숨(seriesText);
+			stream.TextBuilder.SetText(seriesText);
 			GetWorkbookCalc().WriteBiffString(stream, ref stream.TextBuilder);
 			stream.EndRecord();
 		}
@@ -1491,7 +1491,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		}
 	}
 
-	private Formula2 ParseFormula(CalcEngine engine, 霌 context, string formulaText, SpreadsheetGear.ReferenceStyle referenceStyle)
+	private Formula2 ParseFormula(CalcEngine engine, WorkbookCulture context, string formulaText, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
 		if (formulaText != null && formulaText.Length != 0)
 		{

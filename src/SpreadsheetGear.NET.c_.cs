@@ -408,7 +408,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 				shapeImpl._chart = new ChartImpl(GetWorkbook(), shapeImpl);
-				shapeImpl._chart.Initialize(裭.뽔);
+				shapeImpl._chart.Initialize(ChartResetOptions.Defaults);
 				shapeImpl.ApplyDefaultProperties(false);
 				return shapeImpl;
 			}

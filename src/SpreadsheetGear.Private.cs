@@ -114,16 +114,16 @@ internal class DateAxisScale
   /// Fills the list with one tick per step from minimum up to maximum inclusive. The loop stops
   /// when the next value does not grow, which ends it once the clamped maximum serial repeats.
   /// </summary>
-  internal void FillTicks(咖<壔.CalcValue> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
+  internal void FillTicks(FastList<壔.CalcValue> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
   {
-    A_0.식();
+    A_0.RemoveAll();
     this.BeginSteps(A_1, this.minimum, A_2);
     double value = this.minimum;
     while (value <= this.maximum)
     {
       壔.CalcValue tick = new 壔.CalcValue(false);
       tick.SetValue(value);
-      A_0.식(tick);
+      A_0.Add(tick);
       double next = this.NextStep();
       if (!(next > value))
         break;
@@ -363,10 +363,10 @@ internal class 默 : ChartFormat.IFormatSource
     this.쑇().ᾏ();
   }
 
-  void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color A_0, out ChartFillKind A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
-    A_1 = 酩.쀉;
+    A_1 = ChartFillKind.Solid;
   }
 
   void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out ChartLinePattern A_1, out ChartLineWeight A_2)
@@ -376,7 +376,7 @@ internal class 默 : ChartFormat.IFormatSource
     A_2 = ChartLineWeight.Hairline;
   }
 
-  void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out ChartFillKind A_1)
   {
     A_0 = new ThemeColor(ThemeColor.SystemColorKind.Window);
     switch (this.쎒())
@@ -384,13 +384,13 @@ internal class 默 : ChartFormat.IFormatSource
       case 蠸.삾:
       case 蠸.셳:
       case 蠸.숨:
-        A_1 = 酩.뽔;
+        A_1 = ChartFillKind.None;
         break;
       case 蠸.쀉:
-        A_1 = !this.쑇().GetTypeState().HasAxesIn2D() ? 酩.뽔 : 酩.쀉;
+        A_1 = !this.쑇().GetTypeState().HasAxesIn2D() ? ChartFillKind.None : ChartFillKind.Solid;
         break;
       default:
-        A_1 = 酩.쀉;
+        A_1 = ChartFillKind.Solid;
         break;
     }
   }
@@ -648,7 +648,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   internal void DeactivateSeries() => this.text.DeactivateSeries();
 
-  internal void CopyFrom(ChartLegend A_0, 壔.䶄 A_1)
+  internal void CopyFrom(ChartLegend A_0, 壔.CopyContext A_1)
   {
     this.position = A_0.position;
     this.extraFlag = A_0.extraFlag;
@@ -929,7 +929,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// <summary>
     /// Copies the source text, creating one if needed, or releases ours when the source has none.
     /// </summary>
-    internal void CopyFrom(ChartLegend.akv A_0, 壔.䶄 A_1)
+    internal void CopyFrom(ChartLegend.akv A_0, 壔.CopyContext A_1)
     {
       DataLabelFormat source = A_0.text;
       if (source != null)
@@ -1022,10 +1022,10 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
   {
   }
 
-  void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color A_0, out ChartFillKind A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
-    A_1 = 酩.쀉;
+    A_1 = ChartFillKind.Solid;
   }
 
   void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out ChartLinePattern A_1, out ChartLineWeight A_2)
@@ -1035,10 +1035,10 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
     A_2 = ChartLineWeight.Hairline;
   }
 
-  void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out ChartFillKind A_1)
   {
     A_0 = (ThemeColor) null;
-    A_1 = 酩.뽔;
+    A_1 = ChartFillKind.None;
   }
 
   void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out ChartLinePattern A_1, out float A_2)

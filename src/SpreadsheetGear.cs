@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class AutoFilterImpl : SpreadsheetGear.IAutoFilter
 	{
@@ -294,11 +294,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (criteria != null)
 				{
-					戅 sheet = owner.owner;
+					CellTable sheet = owner.owner;
 					// A shared scratch value from the sheet is filled with the cell value. It is
 					// dispatched by kind; when no value is read, the blank-cell rule applies.
-					壔.凇 value = sheet.뽔().GetFrame().state.ActiveSegment;
-					if (sheet.뽔(row, column, (壔.CalcValue)value, true))
+					壔.凇 value = sheet.GetCalcEngine().GetFrame().state.ActiveSegment;
+					if (sheet.TryCopyAt(row, column, (壔.CalcValue)value, true))
 					{
 						switch (value.GetKind())
 						{
@@ -385,12 +385,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					System.Collections.Generic.List<壔.CalcValue> list = null;
 					// An equal blank, read as an empty text for a custom filter, is the list's blank entry.
-					if (second != null && second.GetKind() == 壔.匱.삾 && second.dnp.찎() == 0)
+					if (second != null && second.GetKind() == 壔.匱.삾 && second.dnp.CharCount() == 0)
 					{
 						hasBlanks = true;
 						second = null;
 					}
-					if (first != null && first.GetKind() == 壔.匱.삾 && first.dnp.찎() == 0)
+					if (first != null && first.GetKind() == 壔.匱.삾 && first.dnp.CharCount() == 0)
 					{
 						hasBlanks = true;
 						first = second;
@@ -418,11 +418,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// Only non-empty strings are written, each preceded by a flag byte that is 1 when
 				// the text cannot be stored compressed (one byte a character).
-				if (criterion.GetKind() == 壔.匱.삾 && criterion.dnp.찎() > 0)
+				if (criterion.GetKind() == 壔.匱.삾 && criterion.dnp.CharCount() > 0)
 				{
 					int num = (!criterion.dnp.IsCompressible() ? 1 : 0);
 					writer.WriteByte(num);
-					writer.WriteStringChars(ref criterion.dnp, criterion.dnp.찎(), num);
+					writer.WriteStringChars(ref criterion.dnp, criterion.dnp.CharCount(), num);
 				}
 			}
 
@@ -551,7 +551,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					((BiffStreamBase)writer).WriteDouble(criterion.dno);
 					break;
 				case 壔.匱.삾:
-					if (criterion.dnp.찎() == 0)
+					if (criterion.dnp.CharCount() == 0)
 					{
 						// An empty string is written as a special type: 14 for operator 숨, 12 for
 						// 쀉, and 10 otherwise. The return value reports whether the operator was 쀉
@@ -570,8 +570,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					// At most 252 characters are declared; a text with no wildcard is a simple
 					// comparison, marked in the next byte and reported by the final return.
-					writer.WriteByte(Math.Min(criterion.dnp.찎(), 252));
-					bool flag2 = writer.Document.GetLocale().삾(ref criterion.dnp);
+					writer.WriteByte(Math.Min(criterion.dnp.CharCount(), 252));
+					bool flag2 = writer.Document.GetLocale().HasWildcard(ref criterion.dnp);
 					writer.WriteByte(!flag2 ? 1 : 0);
 					((BiffStreamBase)writer).WriteZeros(2);
 					if (extended)
@@ -842,7 +842,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				IConvertible number = criterion as IConvertible;
 				if (number != null && number.GetTypeCode() >= TypeCode.SByte && number.GetTypeCode() <= TypeCode.Decimal)
 				{
-					return number.ToString(owner.owner.ckb.GetLocale().윛());
+					return number.ToString(owner.owner.ckb.GetLocale().GetCultureInfo());
 				}
 				return criterion as string;
 			}
@@ -964,12 +964,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					Worksheet sheet = autoFilter.owner;
 					int column = autoFilter.filterRange.MinColumn + cmy.columnIndex;
 					System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
-					CalcEngine.CompilerState compiler = ((戅)sheet).뽔().GetFrame();
+					CalcEngine.CompilerState compiler = ((CellTable)sheet).GetCalcEngine().GetFrame();
 					compiler.state.PushSlot();
 					壔.凇 value = compiler.state.ActiveSegment;
 					for (int row = autoFilter.filterRange.MinRow + 1; row <= autoFilter.filterRange.MaxRow; row++)
 					{
-						if (((戅)sheet).뽔(row, column, (壔.CalcValue)value, true) && value.GetKind() == 壔.匱.쀉)
+						if (((CellTable)sheet).TryCopyAt(row, column, (壔.CalcValue)value, true) && value.GetKind() == 壔.匱.쀉)
 						{
 							numbers.Add(value.dno);
 						}
@@ -1230,7 +1230,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void DefineFilterDatabase()
 		{
-			owner.ckb.addressBuffer.숨("=");
+			owner.ckb.addressBuffer.SetText("=");
 			// With its sheet: a 3-D area, as the .xls reader (TryGetFilterDatabase) takes the name.
 			owner.ckb.AppendSheetName(owner, false, ref owner.ckb.addressBuffer);
 			owner.ckb.AppendAreaAddress(filterRange, 0, 0, true, true, true, true, false, owner.ckb.GetReferenceStyle(), ref owner.ckb.addressBuffer);

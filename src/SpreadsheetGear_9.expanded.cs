@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IBaseEquatable<Worksheet>, ITab, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, IBaseEquatable<Worksheet>, ITab, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner
 {
   internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
   {
@@ -27,7 +27,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       formula2Result = (壔.Formula2) null;
       int row = range.Row;
       int column = range.Column;
-      霌 context = this.sheet.cjn();
+      WorkbookCulture context = this.sheet.cjn();
       string text = (string) null;
       switch (type)
       {
@@ -38,12 +38,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           formula2Result = this.ParseFormula(type, conditionOperator, textValue, 2, row, column, false, false, context);
           // The shared formula buffer is cleared first so that a null result leaves it empty and
           // the fallback on the next step applies.
-          this.sheet.ckb.formulaBuffer.윛(0);
+          this.sheet.ckb.formulaBuffer.Resize(0);
           if (formula2Result != null)
             this.sheet.ckb.calcEngine.WriteFormula(ref this.sheet.ckb.calcEngine.GetFrame().state, this.sheet, row, column, formula2Result, this.sheet.ckb.GetReferenceStyle(), ref this.sheet.ckb.formulaBuffer);
           // An empty rendered text becomes a pair of double quotes, so the generated formula still
           // has a valid string literal, e.g. =ISERROR(SEARCH("",A1)).
-          string str = this.sheet.ckb.formulaBuffer.찎() != 0 ? this.sheet.ckb.formulaBuffer.ToString() : "\"\"";
+          string str = this.sheet.ckb.formulaBuffer.CharCount() != 0 ? this.sheet.ckb.formulaBuffer.ToString() : "\"\"";
           switch (containsOperator)
           {
             case ContainsOperator.BeginsWith:
@@ -151,7 +151,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       int column,
       bool isFormula,
       bool isInternal,
-      霌 context)
+      WorkbookCulture context)
     {
       // Only between/not-between value rules and text rules may carry a second formula.
       bool flag = false;
@@ -185,7 +185,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           // passed.
           if (isInternal)
           {
-            context = 霌.屝;
+            context = WorkbookCulture.Invariant;
             style = ReferenceStyle.A1;
           }
           else if (isFormula && !sheet.ckd.셳())
@@ -199,7 +199,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           engine.EndParse();
           return formula;
         }
-        workbook.addressBuffer.숨(formulaText);
+        workbook.addressBuffer.SetText(formulaText);
         壔.Formula2 result = (壔.Formula2) null;
         TextCursor cursor = new TextCursor(context, workbook.addressBuffer);
         cursor.TrimEnd();
@@ -233,7 +233,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         if (!parsed)
         {
           // String constants are limited to 255 characters, matching byte.MaxValue in the message.
-          if (sheet.ckb.addressBuffer.찎() <= 255)
+          if (sheet.ckb.addressBuffer.CharCount() <= 255)
             result = engine.InternAlways(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
           else
             throw new InvalidOperationException(string.Format("Conditional format text limited to {0} characters.", (object) byte.MaxValue));
@@ -367,8 +367,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       private bool stopIfTrue;
       private AreaOperation flags;
       private FormatConditionType conditionType;
-      private 壔.凂 formula1;
-      private 壔.凂 formula2;
+      private 壔.FormulaSlot formula1;
+      private 壔.FormulaSlot formula2;
       private ConditionRule owner;
       private ConditionRule2 ruleHandler;
 
@@ -376,7 +376,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       /// Copies the rule's settings to a new owner. If an adjuster is given, formulas are rewritten
       /// through it; otherwise they are copied as they are.
       /// </summary>
-      internal ConditionalFormat Clone(ConditionRule newOwner, 壔.䶄 adjuster, bool shareFormat)
+      internal ConditionalFormat Clone(ConditionRule newOwner, 壔.CopyContext adjuster, bool shareFormat)
       {
         ConditionalFormat copy = new ConditionalFormat(newOwner);
         copy.SetConditionType(this.conditionType);
@@ -406,26 +406,26 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
               copy.UpdateFlags();
           }
         }
-        CalcEngine engine = ((戅) newOwner.GetWorksheet()).뽔();
+        CalcEngine engine = ((CellTable) newOwner.GetWorksheet()).GetCalcEngine();
         if (adjuster == null)
         {
-          copy.formula1.뽔(engine, this.formula1.뽔());
-          copy.formula2.뽔(engine, this.formula2.뽔());
+          copy.formula1.SetFormula(engine, this.formula1.GetFormula());
+          copy.formula2.SetFormula(engine, this.formula2.GetFormula());
         }
         else
         {
-          壔.Formula2 formula = this.formula1.뽔();
+          壔.Formula2 formula = this.formula1.GetFormula();
           if (formula != null)
           {
-            copy.formula1.뽔(engine, adjuster.뽔(formula, 0, 0, 0, 0, 矰.쀉, copy.GetWorksheet(), false));
+            copy.formula1.SetFormula(engine, adjuster.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, copy.GetWorksheet(), false));
             // Reset after each adjust call, since the adjuster's engine state is reused for the
             // second formula.
             adjuster.얱().EndParse();
           }
-          formula = this.formula2.뽔();
+          formula = this.formula2.GetFormula();
           if (formula != null)
           {
-            copy.formula2.뽔(engine, adjuster.뽔(formula, 0, 0, 0, 0, 矰.쀉, copy.GetWorksheet(), false));
+            copy.formula2.SetFormula(engine, adjuster.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, copy.GetWorksheet(), false));
             adjuster.얱().EndParse();
           }
         }
@@ -435,8 +435,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       internal ConditionalFormat(ConditionRule owner)
       {
         this.owner = owner;
-        this.formula1 = new 壔.凂();
-        this.formula2 = new 壔.凂();
+        this.formula1 = new 壔.FormulaSlot();
+        this.formula2 = new 壔.FormulaSlot();
       }
 
       internal ConditionalFormat(
@@ -453,9 +453,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         this.formatOperator = conditionOperator;
         this.containsOperator = containsOperator;
         this.timePeriod = timePeriod;
-        CalcEngine engine = ((戅) owner.GetWorksheet()).뽔();
-        this.formula1.뽔(engine, formula1);
-        this.formula2.뽔(engine, formula2);
+        CalcEngine engine = ((CellTable) owner.GetWorksheet()).GetCalcEngine();
+        this.formula1.SetFormula(engine, formula1);
+        this.formula2.SetFormula(engine, formula2);
       }
 
       [SpecialName]
@@ -498,8 +498,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       internal void Refresh()
       {
         꼖 workbook = this.GetSettings().workbookSet;
-        this.formula1.뽔(workbook);
-        this.formula2.뽔(workbook);
+        this.formula1.Release(workbook);
+        this.formula2.Release(workbook);
       }
 
       [SpecialName]
@@ -514,11 +514,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           case FormatConditionType.NoBlanksCondition:
           case FormatConditionType.ErrorsCondition:
           case FormatConditionType.NoErrorsCondition:
-            return this.formula1.뽔() == null;
+            return this.formula1.GetFormula() == null;
           case FormatConditionType.CellValue:
-            if (this.formula1.뽔() == null)
+            if (this.formula1.GetFormula() == null)
               return true;
-            return (this.formatOperator == FormatConditionOperator.Between || this.formatOperator == FormatConditionOperator.NotBetween) && this.formula2.뽔() == null;
+            return (this.formatOperator == FormatConditionOperator.Between || this.formatOperator == FormatConditionOperator.NotBetween) && this.formula2.GetFormula() == null;
           default:
             return false;
         }
@@ -530,7 +530,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         switch (this.conditionType)
         {
           case FormatConditionType.TextString:
-            壔.Formula2 formula = this.formula2.뽔();
+            壔.Formula2 formula = this.formula2.GetFormula();
             // Text rules whose second formula is not of the plain text kind are flagged, which
             // IsSupported then rejects.
             if (formula != null && formula.GetCode() != 壔.儍.쀉.쾗)
@@ -545,7 +545,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       }
 
       [SpecialName]
-      internal bool HasVolatileFormula() => this.formula1.뽔() != null && this.formula1.뽔().HasRelativeReferences() || this.formula2.뽔() != null && this.formula2.뽔().HasRelativeReferences();
+      internal bool HasVolatileFormula() => this.formula1.GetFormula() != null && this.formula1.GetFormula().HasRelativeReferences() || this.formula2.GetFormula() != null && this.formula2.GetFormula().HasRelativeReferences();
 
       [SpecialName]
       internal FormatConditionOperator FormatOperator() => this.formatOperator;
@@ -586,7 +586,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       [SpecialName]
       // Guess: V1's Formula2.폕() is the reference test (readable twin Worksheet.9.2.cs:422 HasReferences());
       // the member that does it here is DependsOnContext (recursive, reference nodes answer for themselves).
-      internal bool HasDependencies() => this.formula1.뽔() != null && this.formula1.뽔().DependsOnContext() || this.formula2.뽔() != null && this.formula2.뽔().DependsOnContext() || this.ruleHandler != null && this.ruleHandler.IsActive();
+      internal bool HasDependencies() => this.formula1.GetFormula() != null && this.formula1.GetFormula().DependsOnContext() || this.formula2.GetFormula() != null && this.formula2.GetFormula().DependsOnContext() || this.ruleHandler != null && this.ruleHandler.IsActive();
 
       [SpecialName]
       internal FormatConditionType ConditionType() => this.conditionType;
@@ -617,7 +617,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         int column = context.GetRow();
         int row = context.GetColumn();
         Worksheet worksheet = this.owner.GetWorksheet();
-        CalcEngine engine = ((戅) worksheet).뽔();
+        CalcEngine engine = ((CellTable) worksheet).GetCalcEngine();
         CalcEngine.CompilerState compiler = engine.GetFrame();
         bool flag = false;
         switch (this.ConditionType())
@@ -629,9 +629,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           case FormatConditionType.NoBlanksCondition:
           case FormatConditionType.ErrorsCondition:
           case FormatConditionType.NoErrorsCondition:
-            if (this.formula1.뽔() != null)
+            if (this.formula1.GetFormula() != null)
             {
-              壔.CalcValue condition = (壔.CalcValue) engine.Evaluate(worksheet, this.formula1.뽔(), column, row, true);
+              壔.CalcValue condition = (壔.CalcValue) engine.Evaluate(worksheet, this.formula1.GetFormula(), column, row, true);
               bool passed = condition.ToBoolOr(ref compiler.state, false);
               flag = !condition.IsError() & passed;
             }
@@ -639,9 +639,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           case FormatConditionType.ColorScale:
           case FormatConditionType.Databar:
           case FormatConditionType.IconSets:
-            if (this.formula1.뽔() != null)
+            if (this.formula1.GetFormula() != null)
             {
-              壔.CalcValue test = (壔.CalcValue) engine.Evaluate(worksheet, this.formula1.뽔(), column, row, true);
+              壔.CalcValue test = (壔.CalcValue) engine.Evaluate(worksheet, this.formula1.GetFormula(), column, row, true);
               bool met = test.ToBoolOr(ref compiler.state, false);
               // A guard formula that errors or is false stops the check, and the result stays
               // false.
@@ -660,12 +660,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           default:
             compiler.state.PushSlot();
             壔.凇 cellValue = compiler.state.ActiveSegment;
-            ((戅) worksheet).삾(row).TryCopyAt(column, (壔.CalcValue) cellValue, false);
+            ((CellTable) worksheet).GetColumn(row).TryCopyAt(column, (壔.CalcValue) cellValue, false);
             // An error in the cell never matches.
             if (!((壔.CalcValue) cellValue).IsError())
             {
               bool hasError = false;
-              壔.凇 limit = this.EvaluateFormula(this.formula1.뽔(), column, row, ref hasError);
+              壔.凇 limit = this.EvaluateFormula(this.formula1.GetFormula(), column, row, ref hasError);
               int comparison = cellValue.식(ref compiler.state, limit);
               if (!hasError)
               {
@@ -673,7 +673,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                   case FormatConditionOperator.Between:
                   case FormatConditionOperator.NotBetween:
-                    limit = this.EvaluateFormula(this.formula2.뽔(), column, row, ref hasError);
+                    limit = this.EvaluateFormula(this.formula2.GetFormula(), column, row, ref hasError);
                     if (!hasError)
                     {
                       int comparison2 = cellValue.식(ref compiler.state, limit);
@@ -717,7 +717,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       {
         壔.凇 value;
         Worksheet sheet = this.owner.GetWorksheet();
-        CalcEngine engine = ((戅) sheet).뽔();
+        CalcEngine engine = ((CellTable) sheet).GetCalcEngine();
         CalcEngine.CompilerState compiler = engine.GetFrame();
         if (formula != null)
         {
@@ -742,7 +742,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           case FormatConditionType.ColorScale:
           case FormatConditionType.Databar:
           case FormatConditionType.IconSets:
-            return this.FormatFormula(this.formula1.뽔(), row, column, false).ToString();
+            return this.FormatFormula(this.formula1.GetFormula(), row, column, false).ToString();
         }
         return string.Empty;
       }
@@ -759,12 +759,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           case FormatConditionType.NoBlanksCondition:
           case FormatConditionType.ErrorsCondition:
           case FormatConditionType.NoErrorsCondition:
-            return this.FormatFormula(this.formula1.뽔(), row, column, false).ToString();
+            return this.FormatFormula(this.formula1.GetFormula(), row, column, false).ToString();
         }
         return string.Empty;
       }
 
-      internal string GetFormula2Text(int row, int column) => this.conditionType != FormatConditionType.CellValue ? string.Empty : this.FormatFormula(this.formula2.뽔(), row, column, false).ToString();
+      internal string GetFormula2Text(int row, int column) => this.conditionType != FormatConditionType.CellValue ? string.Empty : this.FormatFormula(this.formula2.GetFormula(), row, column, false).ToString();
 
       /// <summary>
       /// Returns the shared workbook buffer, which is overwritten by the next call; read or copy it
@@ -774,7 +774,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       {
         Worksheet worksheet = this.owner.GetWorksheet();
         꼖 workbook = worksheet.ckb;
-        workbook.formulaBuffer.윛(0);
+        workbook.formulaBuffer.Resize(0);
         if (formula != null)
         {
           formula.GetCode();
@@ -782,7 +782,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             workbook.formulaBuffer.삾('=');
           if (formula != null)
             workbook.calcEngine.WriteFormula(ref workbook.calcEngine.GetFrame().state, worksheet, row, column, formula, a1Style ? ReferenceStyle.A1 : workbook.GetReferenceStyle(), ref workbook.formulaBuffer);
-          if (workbook.formulaBuffer.찎() != 0)
+          if (workbook.formulaBuffer.CharCount() != 0)
             return workbook.formulaBuffer;
         }
         return EscapedNameBuffer.SharedScratch;
@@ -792,9 +792,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       {
         if (this.conditionType == FormatConditionType.TextString)
         {
-          壔.Formula2 formula = this.formula2.뽔();
+          壔.Formula2 formula = this.formula2.GetFormula();
           if (formula != null && formula.GetCode() == 壔.儍.쀉.쾗)
-            return ((壔.TextConstant) (object) formula).뽔();
+            return ((壔.TextConstant) (object) formula).GetTextBuffer();
         }
         return EscapedNameBuffer.SharedScratch;
       }
@@ -851,7 +851,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         }
         if (!font.IsColorSet() || (mask & FontRecord.FontFlags.ColorSet) == 0)
           return;
-        color = font.GetColor().숨(this.GetSettings(), true);
+        color = font.GetColor().GetDisplayColor(this.GetSettings(), true);
         hasColor = true;
         // Setting the colour also clears more bits than the colour bit alone.
         mask = mask & (FontRecord.FontFlags.CoreMask | FontRecord.FontFlags.Frozen | FontRecord.FontFlags.MetricsResolved | FontRecord.FontFlags.SchemeSet | FontRecord.FontFlags.AppearanceSet | FontRecord.FontFlags.Differential);

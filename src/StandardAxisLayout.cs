@@ -206,7 +206,7 @@ internal abstract partial class AxisLayout
             base.OnProcessStage(A_0, A_1);
             // Stage 뽔 collapses the tick band onto the cross position, so the axis line runs where
             // the other axis crosses it. This happens after stage 쀉 has set the full band.
-            if (A_1 == AxisStyleOptions.뽔)
+            if (A_1 == AxisStyleOptions.MoveTickBandToCross)
             {
                 int crossPosition = GetCrossPosition();
                 if (IsVertical())
@@ -221,7 +221,7 @@ internal abstract partial class AxisLayout
                 }
                 return;
             }
-            if (A_1 != AxisStyleOptions.쀉)
+            if (A_1 != AxisStyleOptions.SetTickBand)
             {
                 return;
             }

@@ -68,7 +68,7 @@ internal class StatisticsCache
 		}
 	}
 
-	private 咖<double> GetValuesCore(bool sorted)
+	private FastList<double> GetValuesCore(bool sorted)
 	{
 		long total = this.GetCount();
 		bool flag = this.valuesDirty;
@@ -143,7 +143,7 @@ internal class StatisticsCache
 		return this.squaredDeviation.GetSumOfSquares();
 	}
 
-	internal 咖<double> GetValues(bool sorted)
+	internal FastList<double> GetValues(bool sorted)
 	{
 		return this.GetValuesCore(sorted);
 	}
@@ -169,7 +169,7 @@ internal class StatisticsCache
 		else
 		{
 			ValueBuffer buffer = this.values;
-			accumulator.AddNumbers(buffer.쑇(), 0, buffer.쓼());
+			accumulator.AddNumbers(buffer.GetItems(), 0, buffer.GetCount());
 		}
 	}
 
@@ -254,7 +254,7 @@ internal class StatisticsCache
 				}
 			}
 			{
-				咖<double> sortedValues = this.GetValues(false);
+				FastList<double> sortedValues = this.GetValues(false);
 				// In ascending order the k-th largest sits at count-k and the k-th smallest at
 				// k-1; for 40 values and rank 3 that gives 37 or 2.
 				int index = fromLargest ? (int)(total - (long)rank) : rank - 1;
@@ -264,11 +264,11 @@ internal class StatisticsCache
 				{
 					// Unsorted buffer: selection finds the element at that index without a full
 					// sort.
-					value = MathUtil.SelectNth(sortedValues.쑇(), 0, index, sortedValues.쓼() - 1);
+					value = MathUtil.SelectNth(sortedValues.GetItems(), 0, index, sortedValues.GetCount() - 1);
 				}
 				else
 				{
-					value = sortedValues.셳(index);
+					value = sortedValues.GetItem(index);
 				}
 				if (fromLargest)
 				{

@@ -35,7 +35,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	{
 		if (this.GetPackage().HasPartContext)
 		{
-			this.GetPackage().PartContext.셳();
+			this.GetPackage().PartContext.BeginPartRead();
 		}
 	}
 
@@ -43,7 +43,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	{
 		if (this.GetPackage().HasPartContext)
 		{
-			this.GetPackage().PartContext.쀉();
+			this.GetPackage().PartContext.EndPartRead();
 		}
 	}
 
@@ -66,9 +66,9 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	}
 
 	[SpecialName]
-	internal 霌 GetDefaultMode()
+	internal WorkbookCulture GetDefaultMode()
 	{
-		return 霌.屝;
+		return WorkbookCulture.Invariant;
 	}
 
 	[SpecialName]
@@ -147,13 +147,13 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		return package.GetRelationship(part, relationshipId);
 	}
 
-	internal 毫 ReadColor(bool isBackground, bool swapSystemColors)
+	internal ColorSpec ReadColor(bool isBackground, bool swapSystemColors)
 	{
 		StyleElementReader.ColorParser parser = new StyleElementReader.ColorParser();
 		parser.reader = this;
 		parser.swapSystemColors = swapSystemColors;
 		parser.isBackground = isBackground;
-		parser.kind = 毫.ColorKind.뽔;
+		parser.kind = ColorSpec.ColorKind.Automatic;
 		parser.index = 0;
 		parser.rgb = null;
 		parser.tint = 0;
@@ -162,14 +162,14 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		// the scaled tint.
 		switch (parser.kind)
 		{
-		case 毫.ColorKind.뽔:
-			return 毫.eef;
-		case 毫.ColorKind.쀉:
-			return 毫.삾(parser.index);
-		case 毫.ColorKind.삾:
-			return 毫.뽔(parser.rgb);
+		case ColorSpec.ColorKind.Automatic:
+			return ColorSpec.eef;
+		case ColorSpec.ColorKind.Indexed:
+			return ColorSpec.FromPaletteIndex(parser.index);
+		case ColorSpec.ColorKind.Rgb:
+			return ColorSpec.FromHex(parser.rgb);
 		default:
-			return 毫.뽔((SpreadsheetGear.Themes.ColorSchemeIndex)parser.index, parser.tint);
+			return ColorSpec.FromTheme((SpreadsheetGear.Themes.ColorSchemeIndex)parser.index, parser.tint);
 		}
 	}
 
@@ -414,7 +414,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal string Unescape(string text)
 	{
-		return EscapedNameBuffer.쓼(text);
+		return EscapedNameBuffer.UnescapeText(text);
 	}
 
 	internal string ReadElementText()
@@ -461,7 +461,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		else
 		{
 			// An empty element clears the buffer, so stale text never stays in it.
-			buffer.윛(0);
+			buffer.Resize(0);
 		}
 	}
 
@@ -482,9 +482,9 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal void CopyValue(ref EscapedNameBuffer buffer)
 	{
-		buffer.윛(0);
+		buffer.Resize(0);
 		string text = GetReader().Value;
-		buffer.삾(text, 0, text.Length);
+		buffer.AppendUnescaped(text, 0, text.Length);
 	}
 
 	internal void TrimWhitespace(string text, ref int start, ref int length)
@@ -510,7 +510,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		{
 			this.TrimWhitespace(text, ref start, ref length);
 		}
-		buffer.삾(text, start, length);
+		buffer.AppendUnescaped(text, start, length);
 	}
 
 	internal int MapIndex(int index)
@@ -680,7 +680,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	{
 		internal StyleElementReader reader;
 
-		internal 毫.ColorKind kind;
+		internal ColorSpec.ColorKind kind;
 
 		internal int index;
 
@@ -697,7 +697,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 			switch (reader.CurrentLocalName())
 			{
 			case "indexed":
-				kind = 毫.ColorKind.쀉;
+				kind = ColorSpec.ColorKind.Indexed;
 				index = reader.ReadInt();
 				// Indexed colour 0 is remapped to 82 before any other rule applies.
 				if (index == 0)
@@ -731,12 +731,12 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 				}
 				break;
 			case "rgb":
-				kind = 毫.ColorKind.삾;
+				kind = ColorSpec.ColorKind.Rgb;
 				rgb = reader.GetValue();
 				break;
 			case "theme":
 			{
-				kind = 毫.ColorKind.셳;
+				kind = ColorSpec.ColorKind.Theme;
 				SpreadsheetGear.Themes.ColorSchemeIndex scheme = (SpreadsheetGear.Themes.ColorSchemeIndex)reader.ReadInt();
 				// The raw theme number goes through ColorSchemeMapper before it is stored as the
 				// index.

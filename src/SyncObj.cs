@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable <Worksheet >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable <Worksheet >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
 	internal partial class CellRange : SpreadsheetGear.IRange , System.Collections.IEnumerable , SpreadsheetGear.IPrintable , SpreadsheetGear.IFactoryChild , SpreadsheetGear.IHyperlinks {
 		/// <summary>
 		/// Resolves an address relative to this range's top-left cell. The address may list several
@@ -38,7 +38,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// With no separator the whole string is one part. Otherwise each part ends at
 					// the next separator, or at the string's end for the last part.
 					int end = separatorCount == 0 ? reference .Length : FindUnquoted (reference ,start ,separator );
-					scratch .addressBuffer .쭙 (); scratch .addressBuffer .삾 (reference, start, end - start);
+					scratch .addressBuffer .Clear (); scratch .addressBuffer .AppendUnescaped (reference, start, end - start);
 					start = end;
 					TextCursor cursor = new TextCursor (this .GetLocale (), scratch .addressBuffer );
 					// A reference that is not an entire row or entire column must have its row
@@ -54,12 +54,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// The name is looked up in the worksheet's scope first, then again
 							// from the raw buffer with no sheet. A name with nothing to refer to
 							// ends the loop and throws.
-							壔.另 name =worksheet .ckd .GetDefinedNamesInternal ().뽔 (ref cursor, worksheet ,true ) ;
+							壔.DefinedName name =worksheet .ckd .GetDefinedNamesInternal ().Find (ref cursor, worksheet ,true ) ;
 							if (name ==null )
-								name =worksheet .ckd .GetDefinedNamesInternal ().쐲 (scratch .addressBuffer, (Worksheet )null, true ) ;
-							if (name ==null ||name .쪤 () ==null )
+								name =worksheet .ckd .GetDefinedNamesInternal ().Find (scratch .addressBuffer, (Worksheet )null, true ) ;
+							if (name ==null ||name .GetFormula () ==null )
 								break ;
-							return name .뽔 (worksheet );
+							return name .GetRange (worksheet );
 						}
 					}
 					// The rectangle is normalised before the bounds check and before it is shifted
@@ -278,7 +278,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange CurrentArray {
 			get {
 				CheckAccess ();
-				壔.Formula2 formula =((戅 )worksheet ).쎒 (area .MinRow ,area .MinColumn );
+				壔.Formula2 formula =((CellTable )worksheet ).GetFormula (area .MinRow ,area .MinColumn );
 				if (formula !=null &&壔.Formula2 .IsArrayOrDataTable (formula .GetArrayFormulaFlags () ))
 					return new CellRange (worksheet ,formula .GetRange () );
 				return null ;
@@ -497,7 +497,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public bool HasFormula {
 			get {
 				worksheet .cjl ();
-				return worksheet .얱 (area .MinRow ,area .MinColumn );
+				return worksheet .HasFormula (area .MinRow ,area .MinColumn );
 			}
 		}
 		public bool HasFormulaDefined {
@@ -528,7 +528,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				else if ((Kind &RangeKind .Rows )!=0 )
 					return worksheet .IsRowHidden (area .MinRow );
 				else
-					throw new InvalidOperationException (this .GetLocale ().흞 );
+					throw new InvalidOperationException (this .GetLocale ().RangeNotEntireRowsOrColumns );
 			}
 			// Rows are hidden for a range of row kind, otherwise columns; an address of whole
 			// columns or whole rows ("B:B", "2:2") is taken as its entire columns or rows. Each
@@ -664,8 +664,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CheckAccess ();
 				if (!area .IsSingleCell ||GetAreas ()!=null )
 					throw new InvalidOperationException ();
-				CellColumn.Navigator navigator =((戅 )worksheet ).쑇 (area .MinRow ,area .MinColumn );
-				if (!navigator .흞 ()) {
+				CellColumn.Navigator navigator =((CellTable )worksheet ).GetNavigator (area .MinRow ,area .MinColumn );
+				if (!navigator .IsDetached ()) {
 					navigator .픿 ();
 					return navigator .횩 ();
 				}
@@ -738,8 +738,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				if (GetAreaCount () ==1 ) {
-					foreach (壔.另 name in worksheet .ckd .GetDefinedNamesInternal ().GetSorted ()) {
-						if (name .뽔 (worksheet ,ref area ))
+					foreach (壔.DefinedName name in worksheet .ckd .GetDefinedNamesInternal ().GetSorted ()) {
+						if (name .RefersToArea (worksheet ,ref area ))
 							return name ;
 					}
 				}
@@ -776,9 +776,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// parsing.
 				if (value ==null )
 					throw new ArgumentNullException ();
-				scratch .formulaBuffer .셳 (value );
-				if (scratch .formulaBuffer .찎 () ==0 )
-					scratch .GetLocale () .식 (ref scratch .formulaBuffer );
+				scratch .formulaBuffer .SetTextIfNotNull (value );
+				if (scratch .formulaBuffer .CharCount () ==0 )
+					scratch .GetLocale () .AppendGeneralFormat (ref scratch .formulaBuffer );
 				NumberFormat format =worksheet .ckd .Ớ() .AddFormat (scratch .formulaBuffer ,false );
 				if (format ==null )
 					throw new ArgumentException("Invalid number format.");
@@ -1000,7 +1000,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// <summary>
 		/// The workbook set's locale: list separator and messages.
 		/// </summary>
-		internal 霌 GetLocale () {
+		internal WorkbookCulture GetLocale () {
 			return worksheet .cjn () ;
 		}
 		public int Row {
@@ -1213,7 +1213,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			object[,] loReturn =new object[area .RowCount ,area .ColumnCount ];
 			for (int row =0 ;row <area .RowCount ;row ++ ) {
 				for (int col =0 ;col <area .ColumnCount ;col ++ )
-					loReturn [row ,col ] =((戅 )worksheet ).GetObject (area .MinRow +row ,area .MinColumn +col );
+					loReturn [row ,col ] =((CellTable )worksheet ).GetObject (area .MinRow +row ,area .MinColumn +col );
 			}
 			return loReturn ;
 		}

@@ -3,7 +3,7 @@
 /// </summary>
 internal interface ITabColorOwner
 {
-	毫 GetSheetTabColor();
+	ColorSpec GetSheetTabColor();
 
-	void SetSheetTabColor(毫 color);
+	void SetSheetTabColor(ColorSpec color);
 }

@@ -71,9 +71,9 @@ internal class TextBlock : TextElement
 	{
 		// Glyphs are counted for every kind except Plain. Segment counts and glyph indexes stay
 		// zero for plain text.
-		state.SetActive(숨() != UIElementKind.Plain);
+		state.SetActive(GetElementKind() != UIElementKind.Plain);
 		ParagraphLayout paragraph = GetParagraphLayout();
-		UIElementKind marginKind = 숨();
+		UIElementKind marginKind = GetElementKind();
 		TextElementRun.ParagraphList paragraphs = TextState();
 		FontInfo tallestFont = FindTallestFont(context, paragraphs);
 		TextMargins margins = tallestFont.GetMargins(context, marginKind);
@@ -282,7 +282,7 @@ internal class TextBlock : TextElement
 			ParagraphLayout paragraph = GetParagraphLayout();
 			if (paragraph.HasLines)
 			{
-				快 sink = state.GetPrimaryCollector();
+				IGlyphStore sink = state.GetPrimaryCollector();
 				bool smallRotation = HasSmallRotation();
 				bool autoRotation = IsAutoRotation();
 				bool multipleLines = HasMultipleLines();
@@ -383,12 +383,12 @@ internal class TextBlock : TextElement
 		return paragraph.FirstSegment;
 	}
 
-	internal void ReleaseGlyphs(快 sink)
+	internal void ReleaseGlyphs(IGlyphStore sink)
 	{
 		GetParagraphLayout().ReleaseGlyphs(sink);
 	}
 
-	internal int CopyGlyphs(快 sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
+	internal int CopyGlyphs(IGlyphStore sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 	{
 		return GetParagraphLayout().CopyGlyphs(sink, target, offset, length, ref cursor, from, to);
 	}
@@ -496,7 +496,7 @@ internal class TextBlock : TextElement
 	protected void GetPixelBounds(룼 bounds, out int x, out int y, out int width, out int height)
 	{
 		GetMargins(bounds, out x, out y, out width, out height);
-		UIElementKind kind = 숨();
+		UIElementKind kind = GetElementKind();
 		// The unpadded kinds and option A use the exact bounds. All others gain a pixel in width
 		// and height so text can touch the right and bottom edges.
 		if (kind != UIElementKind.UnpaddedA && kind != UIElementKind.UnpaddedB && kind != UIElementKind.UnpaddedC && kind != UIElementKind.UnpaddedD && !IsOptionA())
@@ -662,7 +662,7 @@ internal class TextBlock : TextElement
 		}
 	}
 
-	internal class GlyphBlock : TextBlock, 快
+	internal class GlyphBlock : TextBlock, IGlyphStore
 	{
 		private ValueList<CharacterInfo> glyphs;
 
@@ -731,7 +731,7 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		bool 快.줺()
+		bool IGlyphStore.KeepsGlyphs()
 		{
 			return false;
 		}
@@ -740,7 +740,7 @@ internal class TextBlock : TextElement
 		/// The first glyph of a segment (count 0) gets its own new index as the start. Later glyphs
 		/// keep the existing start, which assumes glyphs arrive in order.
 		/// </summary>
-		int 快.줺(ref CharacterInfo glyph, int startIndex, int count)
+		int IGlyphStore.AddGlyph(ref CharacterInfo glyph, int startIndex, int count)
 		{
 			glyphs.Push(glyph);
 			if (count != 0)
@@ -748,40 +748,40 @@ internal class TextBlock : TextElement
 			return glyphs.Count - 1;
 		}
 
-		void 快.줺(int index, out CharacterInfo glyph)
+		void IGlyphStore.GetGlyph(int index, out CharacterInfo glyph)
 		{
 			glyph = glyphs[index];
 		}
 
-		void 快.줺(int index, out int codePoint, out double width)
+		void IGlyphStore.GetGlyph(int index, out int codePoint, out double width)
 		{
 			CharacterInfo[] items = glyphs.AllItems;
 			codePoint = items[index].CodePoint;
 			width = items[index].NumericValue;
 		}
 
-		void 快.줺(int index, out ushort character, out double width)
+		void IGlyphStore.GetGlyph(int index, out ushort character, out double width)
 		{
 			CharacterInfo[] items = glyphs.AllItems;
 			character = items[index].CharValue;
 			width = items[index].NumericValue;
 		}
 
-		void 快.줺(int index, out double width, out bool isWhitespace)
+		void IGlyphStore.GetWidth(int index, out double width, out bool isWhitespace)
 		{
 			CharacterInfo[] items = glyphs.AllItems;
 			width = items[index].NumericValue;
 			isWhitespace = items[index].IsWhitespace();
 		}
 
-		void 快.줺(int startIndex, int count)
+		void IGlyphStore.ReleaseRun(int startIndex, int count)
 		{
 		}
 
 		/// <summary>
 		/// -1 is returned, and the offset is not moved forward.
 		/// </summary>
-		int 快.줺(ref int startIndex, ref int count, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
+		int IGlyphStore.CopyRun(ref int startIndex, ref int count, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 		{
 			return -1;
 		}
@@ -791,7 +791,7 @@ internal class TextBlock : TextElement
 	{
 		private UIElementKind kind = UIElementKind.Cell;
 
-		internal override UIElementKind 숨()
+		internal override UIElementKind GetElementKind()
 		{
 			return kind;
 		}
@@ -988,7 +988,7 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		internal void AddEllipsis(快 sink, EllipsisMode mode, double maxWidth)
+		internal void AddEllipsis(IGlyphStore sink, EllipsisMode mode, double maxWidth)
 		{
 			int dotsLeft = 3;
 			int index = SegmentCount;
@@ -1083,7 +1083,7 @@ internal class TextBlock : TextElement
 			return result;
 		}
 
-		internal void Draw(RenderContext context, 快 sink, double x, double y, double breakSpacing)
+		internal void Draw(RenderContext context, IGlyphStore sink, double x, double y, double breakSpacing)
 		{
 			for (int i = 0; i < SegmentCount; i++)
 			{
@@ -1112,14 +1112,14 @@ internal class TextBlock : TextElement
 			this.color = color;
 		}
 
-		internal int CopyGlyphs(快 sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
+		internal int CopyGlyphs(IGlyphStore sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 		{
 			for (int i = 0; i < SegmentCount; i++)
 				offset = Segments[i].CopyGlyphs(sink, target, offset, length, ref cursor, from, to);
 			return offset;
 		}
 
-		internal void ReleaseGlyphs(快 sink)
+		internal void ReleaseGlyphs(IGlyphStore sink)
 		{
 			for (int i = 0; i < SegmentCount; i++)
 				Segments[i].ReleaseGlyphs(sink);
@@ -1316,14 +1316,14 @@ internal class TextBlock : TextElement
 			width = newWidth;
 			if (state.IsActive())
 			{
-				快 sink = state.GetPrimaryCollector();
+				IGlyphStore sink = state.GetPrimaryCollector();
 				if (sink != null)
 				{
 					// The sink returns the start index to store. GlyphBlock returns the new
 					// glyph's own index for the first glyph and keeps the existing start
 					// afterwards, so it relies on the glyphs of a segment being added next to each
 					// other.
-					StartIndex = sink.줺(ref glyph, StartIndex, Count);
+					StartIndex = sink.AddGlyph(ref glyph, StartIndex, Count);
 					OwnsGlyphs = true;
 				}
 				Count++;
@@ -1364,7 +1364,7 @@ internal class TextBlock : TextElement
 			Close();
 		}
 
-		internal bool InsertEllipsis(快 sink, ref CharacterInfo dot, ref int dotsLeft, ref double ellipsisWidth, bool fitsWhole, bool isFirst)
+		internal bool InsertEllipsis(IGlyphStore sink, ref CharacterInfo dot, ref int dotsLeft, ref double ellipsisWidth, bool fitsWhole, bool isFirst)
 		{
 			int index = StartIndex + Count;
 			double glyphWidth;
@@ -1375,7 +1375,7 @@ internal class TextBlock : TextElement
 			{
 				while (--index >= StartIndex)
 				{
-					sink.줺(index, out glyphWidth, out isSpace);
+					sink.GetWidth(index, out glyphWidth, out isSpace);
 					if (!isSpace)
 						break;
 					Count--;
@@ -1397,7 +1397,7 @@ internal class TextBlock : TextElement
 			// keeps at least its own ellipsis.
 			while (--index >= StartIndex)
 			{
-				sink.줺(index, out glyphWidth, out isSpace);
+				sink.GetWidth(index, out glyphWidth, out isSpace);
 				ellipsisWidth -= glyphWidth;
 				width -= glyphWidth - dotWidth;
 				dotsLeft--;
@@ -1411,7 +1411,7 @@ internal class TextBlock : TextElement
 					// right after the last visible glyph.
 					while (--index >= StartIndex)
 					{
-						sink.줺(index, out glyphWidth, out isSpace);
+						sink.GetWidth(index, out glyphWidth, out isSpace);
 						if (!isSpace)
 							break;
 						Count--;
@@ -1425,7 +1425,7 @@ internal class TextBlock : TextElement
 			return false;
 		}
 
-		internal double Draw(RenderContext context, 快 sink, double x, double y)
+		internal double Draw(RenderContext context, IGlyphStore sink, double x, double y)
 		{
 			return Draw(context, sink, Font, x, y);
 		}
@@ -1435,7 +1435,7 @@ internal class TextBlock : TextElement
 		/// mixed fonts share one baseline. The returned advance is TrimmedWidth, so trailing spaces
 		/// do not move the next segment.
 		/// </summary>
-		internal double Draw(RenderContext context, 快 sink, FontInfo lineFont, double x, double y)
+		internal double Draw(RenderContext context, IGlyphStore sink, FontInfo lineFont, double x, double y)
 		{
 			double ascent = lineFont.Ascent;
 			if (Font.IsUnderline)
@@ -1471,7 +1471,7 @@ internal class TextBlock : TextElement
 			this.color = color;
 		}
 
-		internal bool Matches(快 sink, 快 otherSink, ref TextSegment other)
+		internal bool Matches(IGlyphStore sink, IGlyphStore otherSink, ref TextSegment other)
 		{
 			// Segments match only with the same font instance, color, flags and glyph codes. Glyph
 			// widths are read but not compared.
@@ -1481,10 +1481,10 @@ internal class TextBlock : TextElement
 				{
 					int code;
 					double glyphWidth;
-					sink.줺(i + StartIndex, out code, out glyphWidth);
+					sink.GetGlyph(i + StartIndex, out code, out glyphWidth);
 					int otherCode;
 					double otherWidth;
-					otherSink.줺(i + other.StartIndex, out otherCode, out otherWidth);
+					otherSink.GetGlyph(i + other.StartIndex, out otherCode, out otherWidth);
 					if (code != otherCode)
 						return false;
 				}
@@ -1493,23 +1493,23 @@ internal class TextBlock : TextElement
 			return false;
 		}
 
-		internal void ReleaseGlyphs(快 sink)
+		internal void ReleaseGlyphs(IGlyphStore sink)
 		{
 			if (OwnsGlyphs)
 			{
-				sink.줺(StartIndex, Count);
+				sink.ReleaseRun(StartIndex, Count);
 				Count = 0;
 				StartIndex = 0;
 				OwnsGlyphs = false;
 			}
 		}
 
-		internal int CopyGlyphs(快 sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
+		internal int CopyGlyphs(IGlyphStore sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 		{
 			if (OwnsGlyphs)
 			{
 				int glyphCount = Count;
-				offset = sink.줺(ref startIndex, ref glyphCount, target, offset, length, ref cursor, from, to);
+				offset = sink.CopyRun(ref startIndex, ref glyphCount, target, offset, length, ref cursor, from, to);
 				Count = glyphCount;
 			}
 			return offset;
@@ -1566,7 +1566,7 @@ internal class TextBlock : TextElement
 		}
 	}
 
-	internal class ParagraphLayout : 咖<TextBlock.LineLayout>
+	internal class ParagraphLayout : FastList<TextBlock.LineLayout>
 	{
 		private LineLayout currentLine;
 		private FontInfo currentFont;
@@ -1625,7 +1625,7 @@ internal class TextBlock : TextElement
 
 		internal TextSegment FirstSegment
 		{
-			get { return 셳(0).FirstSegment; }
+			get { return GetItem(0).FirstSegment; }
 		}
 
 		internal bool IsTruncated
@@ -1642,15 +1642,15 @@ internal class TextBlock : TextElement
 		{
 			get
 			{
-				if (!HasLines || base.쓼() <= 0)
+				if (!HasLines || base.GetCount() <= 0)
 					return 0;
-				return 셳(0).SegmentCount;
+				return GetItem(0).SegmentCount;
 			}
 		}
 
 		internal void ResetLayout()
 		{
-			base.식();
+			base.RemoveAll();
 			lineCount = 0;
 			width = height = maxLineHeight = 0d;
 			finished = false;
@@ -1661,10 +1661,10 @@ internal class TextBlock : TextElement
 
 		internal void Discard(ScanContext state)
 		{
-			快 sink = state.GetPrimaryCollector();
+			IGlyphStore sink = state.GetPrimaryCollector();
 			// Glyphs are released only for a sink that tracks them. GlyphBlock reports false, so
 			// its list is cleared in PerformLayout instead.
-			if (sink != null && sink.줺())
+			if (sink != null && sink.KeepsGlyphs())
 				ReleaseGlyphs(sink);
 			ResetLayout();
 		}
@@ -1783,7 +1783,7 @@ internal class TextBlock : TextElement
 				EnsureLine(state);
 		}
 
-		internal void Draw(RenderContext context, 快 sink, double x, double y, double boxWidth, double boxHeight)
+		internal void Draw(RenderContext context, IGlyphStore sink, double x, double y, double boxWidth, double boxHeight)
 		{
 			if (lineCount > 0)
 			{
@@ -1793,7 +1793,7 @@ internal class TextBlock : TextElement
 				// when more than one line is shown.
 				if (Ellipsis != EllipsisMode.None && IsTruncated)
 				{
-					LineLayout lastLine = 셳(lineCount - 1);
+					LineLayout lastLine = GetItem(lineCount - 1);
 					EllipsisMode mode = Ellipsis;
 					if (mode == EllipsisMode.Forced && lineCount > 1)
 						mode = EllipsisMode.Fitted;
@@ -1810,7 +1810,7 @@ internal class TextBlock : TextElement
 				lineY = y;
 				for (int i = 0; i < lineCount; i++)
 				{
-					LineLayout line = 셳(i);
+					LineLayout line = GetItem(i);
 					double slack = Math.Max(boxWidth - line.Width, 0d);
 					double breakSpacing = 0d;
 					double lineX = x;
@@ -1850,17 +1850,17 @@ internal class TextBlock : TextElement
 			EnsureLine(state);
 		}
 
-		internal int CopyGlyphs(快 sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
+		internal int CopyGlyphs(IGlyphStore sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 		{
-			for (int i = 0; i < base.쓼(); i++)
-				offset = 셳(i).CopyGlyphs(sink, target, offset, length, ref cursor, from, to);
+			for (int i = 0; i < base.GetCount(); i++)
+				offset = GetItem(i).CopyGlyphs(sink, target, offset, length, ref cursor, from, to);
 			return offset;
 		}
 
-		internal void ReleaseGlyphs(快 sink)
+		internal void ReleaseGlyphs(IGlyphStore sink)
 		{
-			for (int i = 0; i < base.쓼(); i++)
-				셳(i).ReleaseGlyphs(sink);
+			for (int i = 0; i < base.GetCount(); i++)
+				GetItem(i).ReleaseGlyphs(sink);
 		}
 
 		private bool HasCurrentLine
@@ -1903,7 +1903,7 @@ internal class TextBlock : TextElement
 			{
 				// Trailing spaces are kept in the measured width only for a single-segment,
 				// single-line plain layout.
-				state.SetCompleted(isLast && base.쓼() == 1 && currentLine.SegmentCount == 1 && !wrapText && !stackCharacters && Ellipsis == EllipsisMode.None && HorizontalAnchor != TextAnchor.Justify);
+				state.SetCompleted(isLast && base.GetCount() == 1 && currentLine.SegmentCount == 1 && !wrapText && !stackCharacters && Ellipsis == EllipsisMode.None && HorizontalAnchor != TextAnchor.Justify);
 				currentLine.Finish(state);
 				CommitLine();
 				currentLine = null;
@@ -1922,7 +1922,7 @@ internal class TextBlock : TextElement
 				CommitLine();
 				currentLine = nextLine;
 				if (currentLine != null)
-					식(currentLine);
+					Add(currentLine);
 			}
 		}
 
@@ -1935,7 +1935,7 @@ internal class TextBlock : TextElement
 				// from a previous line.
 				state.ResetPositions();
 				currentLine.SetFormat(state, currentFont, currentColor);
-				식(currentLine);
+				Add(currentLine);
 			}
 			return currentLine;
 		}

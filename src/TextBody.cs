@@ -68,7 +68,7 @@ internal class TextBody : Cell
 
 	internal FontRecord FirstRunFont
 	{
-		get { return runs[0].쀉(); }
+		get { return runs[0].GetFont(); }
 	}
 
 	internal bool HasRuns
@@ -282,7 +282,7 @@ internal class TextBody : Cell
 		{
 			for (int i = 0; i < runs.Length; i++)
 			{
-				runs[i].쀉().AddReference();
+				runs[i].GetFont().AddReference();
 			}
 		}
 	}
@@ -293,7 +293,7 @@ internal class TextBody : Cell
 		{
 			for (int i = 0; i < runs.Length; i++)
 			{
-				FontRecord current = runs[i].쀉();
+				FontRecord current = runs[i].GetFont();
 				FontRecord.FontTable fonts = Sheet.GetWorkbook().GetFonts();
 				// Each run font is copied, merged with first and then second, so second wins on
 				// conflicts. It is then interned and swapped in, with the new reference added
@@ -312,7 +312,7 @@ internal class TextBody : Cell
 				merged = fonts.Intern(merged);
 				merged.AddReference();
 				current.Release();
-				runs[i].뽔(merged);
+				runs[i].SetFont(merged);
 			}
 		}
 	}
@@ -325,7 +325,7 @@ internal class TextBody : Cell
 			// into the new single-run array.
 			for (int i = keepFirst ? 1 : 0; i < runs.Length; i++)
 			{
-				runs[i].쀉().Release();
+				runs[i].GetFont().Release();
 			}
 			// The first font is re-anchored at position 0. If there are no runs, runs becomes
 			// null.
@@ -424,7 +424,7 @@ internal class TextBody : Cell
 	/// </summary>
 	internal bool IsSameAs(TextBody other)
 	{
-		return flags == other.flags && orientation == other.orientation && text.뽔(ref other.text) && RunsEqual(other);
+		return flags == other.flags && orientation == other.orientation && text.TextEquals(ref other.text) && RunsEqual(other);
 	}
 
 	/// <summary>Whether the body holds run formatting (fonts of its own).</summary>
@@ -1219,7 +1219,7 @@ internal class TextBody : Cell
 			// current where the previous one stopped.
 			for (int count = runs.Length, i = runIndex; i < count; i++)
 			{
-				int runStart = runs[i].뽔();
+				int runStart = runs[i].GetPosition();
 				// A run that begins before this paragraph still covers its start when it is the
 				// last run. Otherwise the loop moves to later runs, which may also cover the
 				// start.
@@ -1241,13 +1241,13 @@ internal class TextBody : Cell
 				if (runStart < end)
 				{
 					writer.WriteStartElement("a", "r", OpenXmlPackage.DrawingNamespace);
-					FontRecord font = runs[i].쀉();
+					FontRecord font = runs[i].GetFont();
 					WriteRunProperties(writer, "rPr", font, defaultFont, chartText);
 					int next = i + 1;
 					int runEnd;
 					if (next < count)
 					{
-						runEnd = runs[next].뽔();
+						runEnd = runs[next].GetPosition();
 						// A run may span a line break, so its end is clipped to the paragraph end.
 						// The remainder is written in the next paragraph.
 						runEnd = Math.Min(runEnd, end);
@@ -1268,7 +1268,7 @@ internal class TextBody : Cell
 				}
 				else
 				{
-					WriteRunProperties(writer, "endParaRPr", runs[i].쀉(), defaultFont, chartText);
+					WriteRunProperties(writer, "endParaRPr", runs[i].GetFont(), defaultFont, chartText);
 					break;
 				}
 			}
@@ -1371,13 +1371,13 @@ internal class TextBody : Cell
 			{
 				writer.WriteIntAttribute("baseline", baseline);
 			}
-			if (writeFillAndName || 毫.뽔(defaultFont.GetColor(), font.GetColor()))
+			if (writeFillAndName || ColorSpec.AreDifferent(defaultFont.GetColor(), font.GetColor()))
 			{
 				writer.WriteStartElement("a", "solidFill", OpenXmlPackage.DrawingNamespace);
 				ThemeColor color;
 				if (writeFillAndName)
 				{
-					color = new ThemeColor(font.GetColor().숨(Sheet.GetWorkbook(), true));
+					color = new ThemeColor(font.GetColor().GetDisplayColor(Sheet.GetWorkbook(), true));
 				}
 				else
 				{
@@ -1406,7 +1406,7 @@ internal class TextBody : Cell
 		FontRecord.FontTable fonts = Sheet.GetWorkbook().GetFonts();
 		FontRecord editable = fonts.CreateCopy(font);
 		// The packed RGB value is split into bytes 0xRRGGBB, so 0x112233 gives 0x11, 0x22, 0x33.
-		editable.SetColor(毫.뽔(rgb >> 16 & 255, rgb >> 8 & 255, rgb & 255));
+		editable.SetColor(ColorSpec.FromRgb(rgb >> 16 & 255, rgb >> 8 & 255, rgb & 255));
 		font = fonts.Intern(editable);
 		if (addRef)
 		{
@@ -1455,8 +1455,8 @@ internal class TextBody : Cell
 			stream.WriteUInt16(count);
 			for (int i = 0; i < count; i++)
 			{
-				stream.WriteUInt16(runs[i].뽔());
-				stream.WriteFontIndex(runs[i].쀉());
+				stream.WriteUInt16(runs[i].GetPosition());
+				stream.WriteFontIndex(runs[i].GetFont());
 			}
 			stream.EndRecord();
 		}
@@ -1579,7 +1579,7 @@ internal class TextBody : Cell
 				runCount = body.runs.Length;
 				// The last run starts before the end of the text, so the binary record needs an
 				// extra closing run whose position equals the text length.
-				if (body.runs[runCount - 1].뽔() < body.text.GetLength())
+				if (body.runs[runCount - 1].GetPosition() < body.text.GetLength())
 				{
 					closingRun = 1;
 				}
@@ -1600,8 +1600,8 @@ internal class TextBody : Cell
 				stream.BeginRecord(BiffRecordStream.RecordType.Continue);
 				for (int i = 0; i < runCount; i++)
 				{
-					stream.WriteUInt16(body.runs[i].뽔());
-					stream.WriteFontIndex(body.runs[i].쀉());
+					stream.WriteUInt16(body.runs[i].GetPosition());
+					stream.WriteFontIndex(body.runs[i].GetFont());
 					stream.WriteZeros(4);
 				}
 				if (closingRun != 0)

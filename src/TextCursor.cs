@@ -11,7 +11,7 @@ using SpreadsheetGear;
 /// </summary>
 internal struct TextCursor
 {
-	private readonly 霌 locale;
+	private readonly WorkbookCulture locale;
 	private EscapedNameBuffer buffer;
 	private ushort end;
 	private ushort start;
@@ -23,13 +23,13 @@ internal struct TextCursor
 
 	internal int GetTextHash()
 	{
-		return 繍.HashChars(this.buffer.GetChars(), this.start + 1, this.end - this.start);
+		return HashHelper.HashChars(this.buffer.GetChars(), this.start + 1, this.end - this.start);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal int GetUpperTextHash()
 	{
-		return 繍.HashFolded(this.buffer.GetChars(), this.start + 1, this.end - this.start);
+		return HashHelper.HashFolded(this.buffer.GetChars(), this.start + 1, this.end - this.start);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -49,14 +49,14 @@ internal struct TextCursor
 		{
 			return TextCursor.IsAsciiLetter(next);
 		}
-		return 霌.IsDigit(first);
+		return WorkbookCulture.IsDigit(first);
 	}
 
 	/// <summary>
 	/// Uses the shared scratch buffer. Any other cursor or name built on SharedScratch sees its
 	/// contents overwritten by the next user of that buffer.
 	/// </summary>
-	internal TextCursor(霌 locale, int capacity)
+	internal TextCursor(WorkbookCulture locale, int capacity)
 	{
 		this.locale = locale;
 		this.buffer = EscapedNameBuffer.SharedScratch;
@@ -65,7 +65,7 @@ internal struct TextCursor
 		this.buffer.EnsureCapacity(capacity);
 	}
 
-	internal TextCursor(霌 locale, string text)
+	internal TextCursor(WorkbookCulture locale, string text)
 	{
 		this.locale = locale;
 		this.buffer = new EscapedNameBuffer(text);
@@ -95,7 +95,7 @@ internal struct TextCursor
 	/// </summary>
 	internal void ReadValue(XmlReader reader, bool normalize)
 	{
-		this.buffer.쭙();
+		this.buffer.Clear();
 		char[] array = this.buffer.GetChars();
 		int num = 1;
 		while (true)
@@ -140,15 +140,15 @@ internal struct TextCursor
 
 	internal void SetText(string text)
 	{
-		this.buffer.숨(text);
+		this.buffer.SetText(text);
 		this.end = (ushort)text.Length;
 		this.start = 0;
 	}
 
 	internal void SetText(string text, int offset, int length)
 	{
-		this.buffer.쭙();
-		this.buffer.삾(text, offset, length);
+		this.buffer.Clear();
+		this.buffer.AppendUnescaped(text, offset, length);
 		this.start = 0;
 		this.end = (ushort)length;
 	}
@@ -160,7 +160,7 @@ internal struct TextCursor
 		this.start = 0;
 	}
 
-	internal TextCursor(霌 locale, EscapedNameBuffer text)
+	internal TextCursor(WorkbookCulture locale, EscapedNameBuffer text)
 	{
 		this.locale = locale;
 		this.buffer = text;
@@ -168,7 +168,7 @@ internal struct TextCursor
 		this.start = 0;
 	}
 
-	internal TextCursor(霌 locale, EscapedNameBuffer text, int first, int last)
+	internal TextCursor(WorkbookCulture locale, EscapedNameBuffer text, int first, int last)
 	{
 		this.locale = locale;
 		this.buffer = text;
@@ -201,7 +201,7 @@ internal struct TextCursor
 		}
 	}
 
-	internal 霌 Locale
+	internal WorkbookCulture Locale
 	{
 		get
 		{
@@ -276,7 +276,7 @@ internal struct TextCursor
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal void ShareInto(ref EscapedNameBuffer target)
 	{
-		target.쀉(ref this.buffer, this.Position, this.End - this.Position);
+		target.SetText(ref this.buffer, this.Position, this.End - this.Position);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -393,7 +393,7 @@ internal struct TextCursor
 					// A row range must not run into a name character or '!'. Without this check,
 					// "1:2abc" would be read as rows 1 to 2, and "1:2!" would be read as a
 					// reference instead of a sheet name.
-					if (!Validation.IsValidRows(first, last) || 霌.IsNameChar(this.Current) || this.IsAtSheetSeparator())
+					if (!Validation.IsValidRows(first, last) || WorkbookCulture.IsNameChar(this.Current) || this.IsAtSheetSeparator())
 					{
 						this.start = saved;
 						return false;
@@ -419,7 +419,7 @@ internal struct TextCursor
 						Utilities.Swap(ref first, ref last);
 						Utilities.Swap(ref firstAbsolute, ref lastAbsolute);
 					}
-					if (Validation.IsValidColumns(first, last) && !霌.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
+					if (Validation.IsValidColumns(first, last) && !WorkbookCulture.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
 					{
 						range = new GridRect(0, first, 1048575, last);
 						range.Min.셳(!firstAbsolute);
@@ -468,7 +468,7 @@ internal struct TextCursor
 					}
 					if (Validation.IsValidRows(first, last))
 					{
-						if (!霌.IsNameChar(this.Current))
+						if (!WorkbookCulture.IsNameChar(this.Current))
 						{
 							range = new GridRect(first, 0, last, 16383);
 							range.Min.뽔(firstRelative);
@@ -482,7 +482,7 @@ internal struct TextCursor
 						int column;
 						bool columnRelative;
 						bool columnHasNumber;
-						if (this.TryParseR1C1Part(this.locale.ColumnPrefix, out column, out columnRelative, out columnHasNumber, baseColumn) && !霌.IsNameChar(this.Current))
+						if (this.TryParseR1C1Part(this.locale.ColumnPrefix, out column, out columnRelative, out columnHasNumber, baseColumn) && !WorkbookCulture.IsNameChar(this.Current))
 						{
 							range = new GridRect(first, column, last, column);
 							range.Min.뽔(firstRelative);
@@ -501,7 +501,7 @@ internal struct TextCursor
 					{
 						this.Position = this.start - spaces;
 					}
-					if (!霌.IsNameChar(this.Current))
+					if (!WorkbookCulture.IsNameChar(this.Current))
 					{
 						range = new GridRect(first, 0, first, 16383);
 						range.Min.뽔(firstRelative);
@@ -539,7 +539,7 @@ internal struct TextCursor
 						Utilities.Swap(ref first, ref last);
 						Utilities.Swap(ref firstRelative, ref lastRelative);
 					}
-					if (Validation.IsValidColumns(first, last) && !霌.IsNameChar(this.Current))
+					if (Validation.IsValidColumns(first, last) && !WorkbookCulture.IsNameChar(this.Current))
 					{
 						range = new GridRect(0, first, 1048575, last);
 						range.Min.셳(firstRelative);
@@ -555,7 +555,7 @@ internal struct TextCursor
 					{
 						this.Position = this.start - spaces;
 					}
-					if (!霌.IsNameChar(this.Current))
+					if (!WorkbookCulture.IsNameChar(this.Current))
 					{
 						range = new GridRect(0, first, 1048575, first);
 						range.Min.셳(firstRelative);
@@ -582,7 +582,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		霌 culture = this.Locale;
+		WorkbookCulture culture = this.Locale;
 		for (int i = 0; i < length; i++)
 		{
 			if (culture.ToUpper(text.CharAt(i)) != culture.ToUpper(this[i]))
@@ -613,7 +613,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		霌 culture = this.Locale;
+		WorkbookCulture culture = this.Locale;
 		for (int i = 0; i < length; i++)
 		{
 			if (culture.ToUpper(text[i]) != culture.ToUpper(this[i]))
@@ -636,7 +636,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		霌 culture = this.Locale;
+		WorkbookCulture culture = this.Locale;
 		for (int i = 0; i < length; i++)
 		{
 			if (text[i] != culture.ToUpper(this[i]))
@@ -738,7 +738,7 @@ internal struct TextCursor
 				break;
 			}
 			this.SkipSpaces();
-			if (!霌.IsDigit(this.Current))
+			if (!WorkbookCulture.IsDigit(this.Current))
 			{
 				break;
 			}
@@ -800,7 +800,7 @@ internal struct TextCursor
 		first = second = -1;
 		int month = -1;
 		bool dayOnly = false;
-		if (霌.IsDigit(this.Current))
+		if (WorkbookCulture.IsDigit(this.Current))
 		{
 			if (!this.TryReadNumber(out first, ref firstLength))
 			{
@@ -814,7 +814,7 @@ internal struct TextCursor
 		if (this.TryParseMonthName(out month))
 		{
 			this.SkipDateDelimiter();
-			if (霌.IsDigit(this.Current))
+			if (WorkbookCulture.IsDigit(this.Current))
 			{
 				if (first == -1)
 				{
@@ -827,7 +827,7 @@ internal struct TextCursor
 					if (this.SkipDateSeparator())
 					{
 						this.SkipSpaces();
-						if (!霌.IsDigit(this.Current) || !this.TryReadNumber(out second, ref secondLength))
+						if (!WorkbookCulture.IsDigit(this.Current) || !this.TryReadNumber(out second, ref secondLength))
 						{
 							this.Position = saved;
 							return false;
@@ -835,13 +835,13 @@ internal struct TextCursor
 					}
 					else if (this.Skip(this.locale.ListSeparator()))
 					{
-						if (!霌.IsBlank(this.Current))
+						if (!WorkbookCulture.IsBlank(this.Current))
 						{
 							this.Position = saved;
 							return false;
 						}
 						this.SkipSpaces();
-						if (!霌.IsDigit(this.Current) || !this.TryReadNumber(out second, ref secondLength))
+						if (!WorkbookCulture.IsDigit(this.Current) || !this.TryReadNumber(out second, ref secondLength))
 						{
 							this.Position = saved;
 							return false;
@@ -1178,7 +1178,7 @@ internal struct TextCursor
 	/// </summary>
 	internal bool TryReadNumber(out int value, ref int length)
 	{
-		if (霌.IsDigit(this.Current))
+		if (WorkbookCulture.IsDigit(this.Current))
 		{
 			int begin = this.start;
 			if (this.TryReadInteger(out value))
@@ -1320,7 +1320,7 @@ internal struct TextCursor
 	/// </summary>
 	internal bool TryReadHex(out int result)
 	{
-		霌 culture = this.locale;
+		WorkbookCulture culture = this.locale;
 		char c = culture.ToUpper(this.Current);
 		int value;
 		if (c >= '0' && c <= '9')
@@ -1426,7 +1426,7 @@ internal struct TextCursor
 		{
 			return TextCursor.NumberFlags.Invalid;
 		}
-		霌 culture = this.locale;
+		WorkbookCulture culture = this.locale;
 		TextCursor.NumberFlags sign = 0;
 		TextCursor.NumberFlags kind = 0;
 		int exponent = 0;
@@ -1485,7 +1485,7 @@ internal struct TextCursor
 							digits++;
 						}
 					}
-					else if (culture.IsGroupSeparator(c) && digits != 0 && 霌.IsDigit(this[-1]) && this.Remaining >= 4 && 霌.IsDigit(this[1]) && 霌.IsDigit(this[2]) && 霌.IsDigit(this[3]))
+					else if (culture.IsGroupSeparator(c) && digits != 0 && WorkbookCulture.IsDigit(this[-1]) && this.Remaining >= 4 && WorkbookCulture.IsDigit(this[1]) && WorkbookCulture.IsDigit(this[2]) && WorkbookCulture.IsDigit(this[3]))
 					{
 						sign |= TextCursor.NumberFlags.Thousands;
 					}
@@ -1536,7 +1536,7 @@ internal struct TextCursor
 				{
 					kind = TextCursor.NumberFlags.Currency;
 				}
-				else if (霌.IsBlank(c))
+				else if (WorkbookCulture.IsBlank(c))
 				{
 					this.Advance();
 				}
@@ -1640,7 +1640,7 @@ internal struct TextCursor
 				}
 				kind |= TextCursor.NumberFlags.Currency;
 			}
-			else if (霌.IsBlank(c))
+			else if (WorkbookCulture.IsBlank(c))
 			{
 				this.Advance();
 			}
@@ -1655,7 +1655,7 @@ internal struct TextCursor
 				int beforeFraction = this.start;
 				double numerator = 0d;
 				bool isFraction = false;
-				if (霌.IsDigit(c))
+				if (WorkbookCulture.IsDigit(c))
 				{
 					// Mixed form "1 1/2": the digits after the space are the numerator, and the
 					// result is 1 + 1/2 = 1.5.
@@ -1814,7 +1814,7 @@ internal struct TextCursor
 		}
 		bool negative = false;
 		char decimalSeparator = this.locale.DecimalSeparator();
-		while (!霌.IsDigit(c) && c != decimalSeparator)
+		while (!WorkbookCulture.IsDigit(c) && c != decimalSeparator)
 		{
 			if (c == '-')
 			{
@@ -1824,7 +1824,7 @@ internal struct TextCursor
 				}
 				negative = true;
 			}
-			else if (!霌.IsBlank(c))
+			else if (!WorkbookCulture.IsBlank(c))
 			{
 				return false;
 			}
@@ -2007,7 +2007,7 @@ internal struct TextCursor
 		}
 		bool negative = false;
 		char decimalSeparator = this.locale.DecimalSeparator();
-		while (!霌.IsDigit(c) && c != decimalSeparator)
+		while (!WorkbookCulture.IsDigit(c) && c != decimalSeparator)
 		{
 			if (c == '-')
 			{
@@ -2017,7 +2017,7 @@ internal struct TextCursor
 				}
 				negative = true;
 			}
-			else if (!霌.IsBlank(c))
+			else if (!WorkbookCulture.IsBlank(c))
 			{
 				return this.TryParseSpecialValue<TNumber, TDigit>(out value);
 			}
@@ -2205,7 +2205,7 @@ internal struct TextCursor
 	internal int SkipWhitespaceCountingSpaces()
 	{
 		int spaces = 0;
-		霌 culture = this.Locale;
+		WorkbookCulture culture = this.Locale;
 		char c = this.Current;
 		while (culture.IsWhitespace(c))
 		{
@@ -2450,7 +2450,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		霌 culture = this.locale;
+		WorkbookCulture culture = this.locale;
 		for (int i = 0; i < length; i++)
 		{
 			if (text[i] != culture.ToUpper(this[i]))
@@ -2458,7 +2458,7 @@ internal struct TextCursor
 				return false;
 			}
 		}
-		if (length < this.end - this.start && 霌.IsNameChar(this[length]))
+		if (length < this.end - this.start && WorkbookCulture.IsNameChar(this[length]))
 		{
 			return false;
 		}
@@ -2474,7 +2474,7 @@ internal struct TextCursor
 	{
 		char c = this.Current;
 		name = new TextCursor(this.locale, this.buffer, this.start, this.start);
-		if (!霌.IsNameStart(c))
+		if (!WorkbookCulture.IsNameStart(c))
 		{
 			return false;
 		}
@@ -2483,7 +2483,7 @@ internal struct TextCursor
 			this.Advance();
 			c = this.Current;
 		}
-		while (霌.IsNameChar(c));
+		while (WorkbookCulture.IsNameChar(c));
 		name.End = this.start;
 		return true;
 	}
@@ -2492,7 +2492,7 @@ internal struct TextCursor
 	{
 		char c = this.Current;
 		name = new TextCursor(this.locale, this.buffer, this.start, this.start);
-		if (!霌.IsNameChar(c))
+		if (!WorkbookCulture.IsNameChar(c))
 		{
 			return false;
 		}
@@ -2501,7 +2501,7 @@ internal struct TextCursor
 			this.Advance();
 			c = this.Current;
 		}
-		while (霌.IsNameChar(c));
+		while (WorkbookCulture.IsNameChar(c));
 		name.End = this.start;
 		return true;
 	}
@@ -2544,13 +2544,13 @@ internal struct TextCursor
 			if (escaped)
 			{
 				name.buffer = EscapedNameBuffer.SharedScratch;
-				name.buffer.쀉(ref this.buffer, name.start, name.end - name.start);
+				name.buffer.SetText(ref this.buffer, name.start, name.end - name.start);
 				int length = name.End - name.Position;
 				int written = 0;
 				for (int i = 0; i < length; i++)
 				{
 					c = name.buffer.CharAt(i);
-					name.buffer.쀉(written++, c);
+					name.buffer.SetChar(written++, c);
 					if (c == '\'')
 					{
 						i++;
@@ -2561,7 +2561,7 @@ internal struct TextCursor
 			}
 			return true;
 		}
-		if (!霌.IsNameStart(c))
+		if (!WorkbookCulture.IsNameStart(c))
 		{
 			return false;
 		}
@@ -2570,7 +2570,7 @@ internal struct TextCursor
 			this.Advance();
 			c = this.Current;
 		}
-		while (霌.IsNameChar(c));
+		while (WorkbookCulture.IsNameChar(c));
 		name.End = this.start;
 		return true;
 	}
@@ -2606,7 +2606,7 @@ internal struct TextCursor
 		value = 0d;
 		char c = this.Current;
 		int count = 0;
-		if (霌.IsDigit(c))
+		if (WorkbookCulture.IsDigit(c))
 		{
 			value = c - '0';
 			while (true)
@@ -2614,7 +2614,7 @@ internal struct TextCursor
 				count++;
 				this.Advance();
 				c = this.Current;
-				if (!霌.IsDigit(c))
+				if (!WorkbookCulture.IsDigit(c))
 				{
 					return true;
 				}
@@ -2638,7 +2638,7 @@ internal struct TextCursor
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	internal static int Compare(ref EscapedNameBuffer text, ref TextCursor cursor, 霌 locale)
+	internal static int Compare(ref EscapedNameBuffer text, ref TextCursor cursor, WorkbookCulture locale)
 	{
 		// Offsets are shifted by one because the char arrays are 1-based.
 		return locale.Compare(text.GetChars(), 1, text.GetLength(), cursor.buffer.GetChars(), cursor.Position + 1, cursor.End - cursor.Position);
@@ -2647,13 +2647,13 @@ internal struct TextCursor
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal void CopyTo(ref EscapedNameBuffer target)
 	{
-		target.쀉(ref this.buffer, this.Position, this.End - this.Position);
+		target.SetText(ref this.buffer, this.Position, this.End - this.Position);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal void CopyTo(ref EscapedNameBuffer target, int offset, int length)
 	{
-		target.쀉(ref this.buffer, this.Position + offset, length);
+		target.SetText(ref this.buffer, this.Position + offset, length);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -2716,10 +2716,10 @@ internal struct TextCursor
 		int saved = this.start;
 		bool result = false;
 		GridRect range;
-		if (霌.IsNameStart(this.Current) && !this.TryParseRange(0, 0, out range, settings.GetReferenceStyle(), false, false))
+		if (WorkbookCulture.IsNameStart(this.Current) && !this.TryParseRange(0, 0, out range, settings.GetReferenceStyle(), false, false))
 		{
 			int index = this.start + 1;
-			while (index < this.end && 霌.IsNameChar(this.buffer.CharAt(index)))
+			while (index < this.end && WorkbookCulture.IsNameChar(this.buffer.CharAt(index)))
 			{
 				index++;
 			}
@@ -2795,7 +2795,7 @@ internal struct TextCursor
 				return false;
 			}
 		}
-		if (row >= 0 && row <= 1048575 && column >= 0 && column <= 16383 && !霌.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
+		if (row >= 0 && row <= 1048575 && column >= 0 && column <= 16383 && !WorkbookCulture.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
 		{
 			cell.셳(columnRelative);
 			cell.뽔(rowRelative);
@@ -2835,7 +2835,7 @@ internal struct TextCursor
 		int parsedColumn = this.ReadColumnLetters();
 		this.SkipAbsoluteMarker();
 		int parsedRow = this.ReadRowNumber();
-		if (parsedRow >= 0 && parsedRow <= 1048575 && parsedColumn >= 0 && parsedColumn <= 16383 && !霌.IsNameChar(this.Current))
+		if (parsedRow >= 0 && parsedRow <= 1048575 && parsedColumn >= 0 && parsedColumn <= 16383 && !WorkbookCulture.IsNameChar(this.Current))
 		{
 			row = parsedRow;
 			column = parsedColumn;
@@ -2857,7 +2857,7 @@ internal struct TextCursor
 		{
 			char[] chars = this.buffer.GetChars();
 			char c = chars[index + 1];
-			int column = 霌.ColumnLetterIndex(c);
+			int column = WorkbookCulture.ColumnLetterIndex(c);
 			if (column >= 0)
 			{
 				column++;
@@ -2865,7 +2865,7 @@ internal struct TextCursor
 				if (++index < this.end)
 				{
 					c = chars[index + 1];
-					int letter = 霌.ColumnLetterIndex(c);
+					int letter = WorkbookCulture.ColumnLetterIndex(c);
 					if (letter >= 0)
 					{
 						column = column * 26 + letter + 1;
@@ -2873,7 +2873,7 @@ internal struct TextCursor
 						if (++index < this.end)
 						{
 							c = chars[index + 1];
-							letter = 霌.ColumnLetterIndex(c);
+							letter = WorkbookCulture.ColumnLetterIndex(c);
 							if (letter >= 0)
 							{
 								column = column * 26 + letter + 1;
@@ -2910,7 +2910,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		if (this.Current == '[' || 霌.IsDigit(this.Current))
+		if (this.Current == '[' || WorkbookCulture.IsDigit(this.Current))
 		{
 			relative = this.Skip('[');
 			if (!this.TryReadInteger(out index))
@@ -3023,7 +3023,7 @@ internal struct TextCursor
 		bool hasDigits = false;
 		int digits = 0;
 		double mantissa = 0d;
-		霌 culture = this.locale;
+		WorkbookCulture culture = this.locale;
 		if (decimalSeparator == '\0')
 		{
 			decimalSeparator = culture.DecimalSeparator();
@@ -3242,7 +3242,7 @@ internal struct TextCursor
 				c = this.AdvanceSkippingWhitespace();
 			}
 			int exponentValue = 0;
-			if (霌.IsDigit(c))
+			if (WorkbookCulture.IsDigit(c))
 			{
 				do
 				{
@@ -3259,7 +3259,7 @@ internal struct TextCursor
 						return true;
 					}
 				}
-				while (霌.IsDigit(c));
+				while (WorkbookCulture.IsDigit(c));
 			}
 			else
 			{
@@ -3406,7 +3406,7 @@ internal struct TextCursor
 			{
 				c = this.AdvanceSkippingWhitespace();
 			}
-			if (!霌.IsDigit(c))
+			if (!WorkbookCulture.IsDigit(c))
 			{
 				break;
 			}
@@ -3459,7 +3459,7 @@ internal struct TextCursor
 		first = second = -1;
 		int month = -1;
 		this.SkipChars(groupSeparator);
-		if (霌.IsDigit(this.Current))
+		if (WorkbookCulture.IsDigit(this.Current))
 		{
 			if (!this.TryReadLocaleNumber(out first, decimalSeparator, groupSeparator, ref firstLength))
 			{
@@ -3476,12 +3476,12 @@ internal struct TextCursor
 			if (this.SkipDateSeparator())
 			{
 				this.SkipChars(groupSeparator);
-				if (!霌.IsDigit(this.Current) && first != -1)
+				if (!WorkbookCulture.IsDigit(this.Current) && first != -1)
 				{
 					this.Position = saved;
 					return false;
 				}
-				if (霌.IsDigit(this.Current))
+				if (WorkbookCulture.IsDigit(this.Current))
 				{
 					if (first == -1)
 					{
@@ -3494,7 +3494,7 @@ internal struct TextCursor
 						if (this.SkipDateSeparator())
 						{
 							this.SkipChars(groupSeparator);
-							if (!霌.IsDigit(this.Current) || !this.TryReadLocaleNumber(out second, decimalSeparator, groupSeparator, ref secondLength))
+							if (!WorkbookCulture.IsDigit(this.Current) || !this.TryReadLocaleNumber(out second, decimalSeparator, groupSeparator, ref secondLength))
 							{
 								this.Position = saved;
 								return false;
@@ -3508,7 +3508,7 @@ internal struct TextCursor
 								return false;
 							}
 							this.SkipWhitespaceChars();
-							if (!霌.IsDigit(this.Current) || !this.TryReadLocaleNumber(out second, decimalSeparator, groupSeparator, ref secondLength))
+							if (!WorkbookCulture.IsDigit(this.Current) || !this.TryReadLocaleNumber(out second, decimalSeparator, groupSeparator, ref secondLength))
 							{
 								this.Position = saved;
 								return false;
@@ -3765,7 +3765,7 @@ internal struct TextCursor
 	private bool TryReadLocaleNumber(out int value, char decimalSeparator, char groupSeparator, ref int length)
 	{
 		this.SkipChars(groupSeparator);
-		if (霌.IsDigit(this.Current))
+		if (WorkbookCulture.IsDigit(this.Current))
 		{
 			int begin = this.start;
 			if (this.TryReadLocaleInteger(out value, decimalSeparator, groupSeparator, 1000000))
@@ -3773,7 +3773,7 @@ internal struct TextCursor
 				length = 0;
 				for (; begin < this.start; begin++)
 				{
-					if (霌.IsDigit(this[begin - this.start]))
+					if (WorkbookCulture.IsDigit(this[begin - this.start]))
 					{
 						length = length + 1;
 					}
@@ -3788,7 +3788,7 @@ internal struct TextCursor
 	private bool TryReadLocaleNumber(out int value, char decimalSeparator, char groupSeparator, int maxDigits, ref int length)
 	{
 		this.SkipChars(groupSeparator);
-		if (霌.IsDigit(this.Current))
+		if (WorkbookCulture.IsDigit(this.Current))
 		{
 			int begin = this.start;
 			if (this.TryReadLocaleInteger(out value, decimalSeparator, groupSeparator, maxDigits))
@@ -3796,7 +3796,7 @@ internal struct TextCursor
 				length = 0;
 				for (; begin < this.start; begin++)
 				{
-					if (霌.IsDigit(this[begin - this.start]))
+					if (WorkbookCulture.IsDigit(this[begin - this.start]))
 					{
 						length = length + 1;
 					}
@@ -3882,7 +3882,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		霌 culture = this.Locale;
+		WorkbookCulture culture = this.Locale;
 		int offset = 0;
 		for (int i = 0; i < length; i++)
 		{

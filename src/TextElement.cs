@@ -1,5 +1,5 @@
 internal abstract class TextElement : LayoutElement {
-	private 봺 flags;
+	private TextElementFlags flags;
 
 	private FloatPoint offset;
 
@@ -28,7 +28,7 @@ internal abstract class TextElement : LayoutElement {
 	internal NumberFormat.FormatOutput lineLayout;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override UIElementKind 숨() => UIElementKind.ChartText;
+	internal override UIElementKind GetElementKind() => UIElementKind.ChartText;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int AnchorX() => anchorX;
@@ -205,98 +205,98 @@ internal abstract class TextElement : LayoutElement {
 	internal bool IsAutoRotation() => rotation == 255;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionL() => (flags & 봺.쟐) != 0;
+	internal bool IsOptionL() => (flags & TextElementFlags.쟐) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionL(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.쟐;
+			flags |= TextElementFlags.쟐;
 		}
 		else
 		{
-			flags &= ~봺.쟐;
+			flags &= ~TextElementFlags.쟐;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionA() => (flags & 봺.쀉) != 0;
+	internal bool IsOptionA() => (flags & TextElementFlags.쀉) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionA(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.쀉;
+			flags |= TextElementFlags.쀉;
 		}
 		else
 		{
-			flags &= ~봺.쀉;
+			flags &= ~TextElementFlags.쀉;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionB() => (flags & 봺.삾) != 0;
+	internal bool IsOptionB() => (flags & TextElementFlags.삾) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionB(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.삾;
+			flags |= TextElementFlags.삾;
 		}
 		else
 		{
-			flags &= ~봺.삾;
+			flags &= ~TextElementFlags.삾;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionC() => (flags & 봺.셳) != 0;
+	internal bool IsOptionC() => (flags & TextElementFlags.셳) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionC(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.셳;
+			flags |= TextElementFlags.셳;
 		}
 		else
 		{
-			flags &= ~봺.셳;
+			flags &= ~TextElementFlags.셳;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionD() => (flags & 봺.줺) != 0;
+	internal bool IsOptionD() => (flags & TextElementFlags.줺) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionD(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.줺;
+			flags |= TextElementFlags.줺;
 		}
 		else
 		{
-			flags &= ~봺.줺;
+			flags &= ~TextElementFlags.줺;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionE() => (flags & 봺.윛) != 0;
+	internal bool IsOptionE() => (flags & TextElementFlags.윛) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionE(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.윛;
+			flags |= TextElementFlags.윛;
 		}
 		else
 		{
-			flags &= ~봺.윛;
+			flags &= ~TextElementFlags.윛;
 		}
 	}
 
@@ -304,7 +304,7 @@ internal abstract class TextElement : LayoutElement {
 	internal bool IsAvailable() => true;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsLayoutPending() => (flags & 봺.종) != 0;
+	internal bool IsLayoutPending() => (flags & TextElementFlags.LayoutPending) != 0;
 
 	/// <summary>
 	/// Setting pending also clears option D, so D never stays set once a layout is requested;
@@ -315,12 +315,12 @@ internal abstract class TextElement : LayoutElement {
 	{
 		if (value)
 		{
-			flags |= 봺.종;
-			flags &= ~봺.줺;
+			flags |= TextElementFlags.LayoutPending;
+			flags &= ~TextElementFlags.줺;
 		}
 		else
 		{
-			flags &= ~봺.종;
+			flags &= ~TextElementFlags.LayoutPending;
 		}
 	}
 
@@ -328,82 +328,82 @@ internal abstract class TextElement : LayoutElement {
 	internal bool IsEditablePending() => this.IsLayoutPending() && IsEditable();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionG() => (flags & 봺.숨) != 0;
+	internal bool IsOptionG() => (flags & TextElementFlags.숨) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionG(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.숨;
+			flags |= TextElementFlags.숨;
 		}
 		else
 		{
-			flags &= ~봺.숨;
+			flags &= ~TextElementFlags.숨;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionH() => (flags & 봺.식) != 0;
+	internal bool IsOptionH() => (flags & TextElementFlags.식) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionH(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.식;
+			flags |= TextElementFlags.식;
 		}
 		else
 		{
-			flags &= ~봺.식;
+			flags &= ~TextElementFlags.식;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionI() => (flags & 봺.쎒) != 0;
+	internal bool IsOptionI() => (flags & TextElementFlags.쎒) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionI(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.쎒;
+			flags |= TextElementFlags.쎒;
 		}
 		else
 		{
-			flags &= ~봺.쎒;
+			flags &= ~TextElementFlags.쎒;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionJ() => (flags & 봺.쑇) != 0;
+	internal bool IsOptionJ() => (flags & TextElementFlags.쑇) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionJ(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.쑇;
+			flags |= TextElementFlags.쑇;
 		}
 		else
 		{
-			flags &= ~봺.쑇;
+			flags &= ~TextElementFlags.쑇;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionK() => (flags & 봺.쓼) != 0;
+	internal bool IsOptionK() => (flags & TextElementFlags.쓼) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionK(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.쓼;
+			flags |= TextElementFlags.쓼;
 		}
 		else
 		{
-			flags &= ~봺.쓼;
+			flags &= ~TextElementFlags.쓼;
 		}
 	}
 
@@ -414,7 +414,7 @@ internal abstract class TextElement : LayoutElement {
 		{
 			return false;
 		}
-		return (flags & 봺.얱) != 0;
+		return (flags & TextElementFlags.얱) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -422,27 +422,27 @@ internal abstract class TextElement : LayoutElement {
 	{
 		if (value)
 		{
-			flags |= 봺.얱;
+			flags |= TextElementFlags.얱;
 		}
 		else
 		{
-			flags &= ~봺.얱;
+			flags &= ~TextElementFlags.얱;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionN() => (flags & 봺.왦) != 0;
+	internal bool IsOptionN() => (flags & TextElementFlags.왦) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionN(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.왦;
+			flags |= TextElementFlags.왦;
 		}
 		else
 		{
-			flags &= ~봺.왦;
+			flags &= ~TextElementFlags.왦;
 		}
 	}
 
@@ -614,7 +614,7 @@ internal abstract class TextElement : LayoutElement {
 	/// </summary>
 	internal void ResetDefaults()
 	{
-		flags = 봺.삾 | 봺.셳 | 봺.얱 | 봺.왦 | 봺.종;
+		flags = TextElementFlags.삾 | TextElementFlags.셳 | TextElementFlags.얱 | TextElementFlags.왦 | TextElementFlags.LayoutPending;
 		if (paragraphs == null)
 		{
 			paragraphs = new TextElementRun.ParagraphList(this);
@@ -663,13 +663,13 @@ internal abstract class TextElement : LayoutElement {
 
 	internal void LoadTextFrame(SpreadsheetGear.Shapes.ITextFrame textFrame)
 	{
-		셸.뽔(textFrame, out var buffer, out var entries);
+		RenderColors.GetTextRuns(textFrame, out var buffer, out var entries);
 		this.LoadRuns(ref buffer, entries, decode: false);
 	}
 
 	internal void LoadRuns(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries, FontRecord format)
 	{
-		셸.뽔(ref entries, format);
+		RenderColors.PrependDefaultRun(ref entries, format);
 		this.LoadRuns(ref buffer, entries, decode: false);
 	}
 
@@ -682,10 +682,10 @@ internal abstract class TextElement : LayoutElement {
 	internal void LoadRuns(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries, bool decode)
 	{
 		int count = entries.Length;
-		int length = buffer.찎();
+		int length = buffer.CharCount();
 		// Example: buffer length 10 with entries at 0, 4 and 10; the last one is dropped, giving
 		// runs 0..4 and 4..10.
-		while (count > 1 && entries[count - 1].뽔() >= length)
+		while (count > 1 && entries[count - 1].GetPosition() >= length)
 		{
 			count--;
 		}
@@ -696,10 +696,10 @@ internal abstract class TextElement : LayoutElement {
 			for (int i = 0; i < count; i++)
 			{
 				int next = i + 1;
-				int end = ((next < count) ? entries[next].뽔() : length);
+				int end = ((next < count) ? entries[next].GetPosition() : length);
 				int runLength = end - start;
 				TextElementRun run = TextState().GetRun(i);
-				run.LoadFont(entries[i].쀉());
+				run.LoadFont(entries[i].GetFont());
 				string text = buffer.Substring(start, runLength);
 				if (decode)
 				{
@@ -714,7 +714,7 @@ internal abstract class TextElement : LayoutElement {
 			return;
 		}
 		TextState().SetRunCount(1);
-		this.ApplyFormat(entries[0].쀉());
+		this.ApplyFormat(entries[0].GetFont());
 		string wholeText = buffer.ToString();
 		if (decode)
 		{
@@ -732,7 +732,7 @@ internal abstract class TextElement : LayoutElement {
 /// TextElement's option and state bits (its flags field); 삾, 셳, 얱, 왦 and 종 are set by ResetDefaults.
 /// </summary>
 [System.Flags]
-internal enum 봺
+internal enum TextElementFlags
 {
 	쀉 = 1,
 	삾 = 2,
@@ -746,6 +746,6 @@ internal enum 봺
 	왦 = 0x200,
 	윛 = 0x400,
 	쟐 = 0x800,
-	종 = 0x1000,
+	LayoutPending = 0x1000,
 	줺 = 0x2000
 }

@@ -109,7 +109,7 @@ internal sealed class TextElementRun
 		if (format.GetUnderline() == SpreadsheetGear.UnderlineStyle.Single)
 			fontStyle |= FontStyleFlags.Underline;
 		坪 workbook = format.GetWorkbook();
-		color = format.GetColor().셳(workbook, true) == -1 ? SpreadsheetGear.SystemColors.WindowText : format.GetColor().숨(workbook, true);
+		color = format.GetColor().GetColorIndex(workbook, true) == -1 ? SpreadsheetGear.SystemColors.WindowText : format.GetColor().GetDisplayColor(workbook, true);
 	}
 
 	internal void CopyFrom(TextElementRun other)

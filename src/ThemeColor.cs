@@ -307,26 +307,26 @@ internal partial class ThemeColor
     /// Maps to the compact reference used by cell formatting. Scheme colors keep their index and
     /// tint, while Rgb, Hsl, ScRgb and Preset colors are resolved and stored as opaque RGB.
     /// </summary>
-    internal 毫 ToColorRef(坪 context)
+    internal ColorSpec ToColorRef(坪 context)
     {
         float tint;
         switch (_kind)
         {
             case ColorKind.Indexed:
-                return 毫.삾(IndexValue);
+                return ColorSpec.FromPaletteIndex(IndexValue);
             case ColorKind.Scheme:
                 if (TryGetLuminanceTint(out tint))
-                    return 毫.뽔(SchemeIndex, 毫.뽔((double)tint));
-                return 毫.뽔(SchemeIndex, 0);
+                    return ColorSpec.FromTheme(SchemeIndex, ColorSpec.ScaleTint((double)tint));
+                return ColorSpec.FromTheme(SchemeIndex, 0);
             case ColorKind.SystemColor:
                 // Any system color other than Window maps to window text.
                 if (SystemColorValue == SystemColorKind.Window)
-                    return 毫.eeh;
-                return 毫.eei;
+                    return ColorSpec.eeh;
+                return ColorSpec.eei;
             case ColorKind.Empty:
-                return 毫.eeg;
+                return ColorSpec.eeg;
             default:
-                return 毫.뽔(GetOpaqueColor(context), true);
+                return ColorSpec.FromColor(GetOpaqueColor(context), true);
         }
     }
 

@@ -125,7 +125,7 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 		this.Draw(context, target, GetTop(), this.GetHeight());
 	}
 
-	internal class SegmentCollection : 咖<ILayoutBlock>, 快, IStorageRelocator, ILayoutBlockList
+	internal class SegmentCollection : FastList<ILayoutBlock>, IGlyphStore, IStorageRelocator, ILayoutBlockList
 	{
 		private FreeListArray<CharacterInfo, GlyphStoreLimits> values;
 
@@ -144,21 +144,21 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 		{
 			// An empty collection returns null rather than throwing, for both the first and the
 			// last segment.
-			if (쓼() <= 0)
+			if (GetCount() <= 0)
 			{
 				return null;
 			}
-			return this.셳(0);
+			return this.GetItem(0);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal 䑘 GetLastElement()
 		{
-			if (쓼() <= 0)
+			if (GetCount() <= 0)
 			{
 				return null;
 			}
-			return this.셳(this.쓼() - 1);
+			return this.GetItem(this.GetCount() - 1);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -177,13 +177,13 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 		/// The owner is taken from the state and kept until the matching release call clears it, so
 		/// calls that use Owner() must fall between the two.
 		/// </summary>
-		internal 快 쀉(RenderPass state)
+		internal IGlyphStore 쀉(RenderPass state)
 		{
 			Owner(state.GetScan());
-			return Owner().SwapPrimaryCollector((快)this);
+			return Owner().SwapPrimaryCollector((IGlyphStore)this);
 		}
 
-		internal void 뽔(快 target)
+		internal void 뽔(IGlyphStore target)
 		{
 			Owner().SwapPrimaryCollector(target);
 			Owner(null);
@@ -216,7 +216,7 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 				entry.CollectText(context, Owner(), (TextCollector)segment);
 				item = segment;
 			}
-			this.식(item);
+			this.Add(item);
 		}
 
 		internal CellEntry 뽔(RenderPass state)
@@ -228,9 +228,9 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 
 		internal void ShiftItems(int start, int delta)
 		{
-			for (int i = 0; i < this.쓼(); i++)
+			for (int i = 0; i < this.GetCount(); i++)
 			{
-				this.셳(i).랒(start, delta);
+				this.GetItem(i).랒(start, delta);
 			}
 		}
 
@@ -239,12 +239,12 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 		/// </summary>
 		internal void 뽔(int count)
 		{
-			base.식();
+			base.RemoveAll();
 			values.ResetAllocation();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		bool 快.줺()
+		bool IGlyphStore.KeepsGlyphs()
 		{
 			return true;
 		}
@@ -264,22 +264,22 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 		[System.Runtime.CompilerServices.SpecialName]
 		int ILayoutBlockList.GetCount()
 		{
-			return this.쓼();
+			return this.GetCount();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		ILayoutBlock ILayoutBlockList.GetItem(int index)
 		{
-			return this.셳(index);
+			return this.GetItem(index);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		void ILayoutBlockList.SetItem(int index, ILayoutBlock item)
 		{
-			this.쀉(index, item);
+			this.SetItem(index, item);
 		}
 
-		int 快.줺(ref CharacterInfo value, int start, int offset)
+		int IGlyphStore.AddGlyph(ref CharacterInfo value, int start, int offset)
 		{
 			// The returned count plus the offset gives the slot where the value is stored, so the
 			// value lands right after the range the call reserved.
@@ -288,38 +288,38 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 			return count;
 		}
 
-		void 快.줺(int index, out CharacterInfo value)
+		void IGlyphStore.GetGlyph(int index, out CharacterInfo value)
 		{
 			value = values[index];
 		}
 
-		void 快.줺(int index, out int codePoint, out double number)
+		void IGlyphStore.GetGlyph(int index, out int codePoint, out double number)
 		{
 			CharacterInfo[] items = values.Items;
 			codePoint = items[index].CodePoint;
 			number = items[index].NumericValue;
 		}
 
-		void 快.줺(int index, out ushort character, out double number)
+		void IGlyphStore.GetGlyph(int index, out ushort character, out double number)
 		{
 			CharacterInfo[] items = values.Items;
 			character = items[index].CharValue;
 			number = items[index].NumericValue;
 		}
 
-		void 快.줺(int index, out double number, out bool flag)
+		void IGlyphStore.GetWidth(int index, out double number, out bool flag)
 		{
 			CharacterInfo[] items = values.Items;
 			number = items[index].NumericValue;
 			flag = items[index].IsNumeric();
 		}
 
-		void 快.줺(int start, int count)
+		void IGlyphStore.ReleaseRun(int start, int count)
 		{
 			values.Free(start, count);
 		}
 
-		int 快.줺(ref int position, ref int cursor, CharacterInfo[] buffer, int start, int count, ref int written, int first, int last)
+		int IGlyphStore.CopyRun(ref int position, ref int cursor, CharacterInfo[] buffer, int start, int count, ref int written, int first, int last)
 		{
 			return values.CopyBlock(ref position, ref cursor, buffer, start, count, ref written, first, last, true);
 		}
@@ -327,13 +327,13 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 		void IStorageRelocator.MoveItems<TValue, TInfo>(ref FreeListArray<TValue, TInfo> list, TValue[] buffer, int position, int count, ref int written, int first, int last)
 		{
 			CharacterInfo[] items = (CharacterInfo[])(object)buffer;
-			for (int i = 0; i < this.쓼(); i++)
+			for (int i = 0; i < this.GetCount(); i++)
 			{
-				position = ((䑘)this.셳(i)).쪤((快)this, items, position, count, ref written, first, last);
+				position = ((䑘)this.GetItem(i)).쪤((IGlyphStore)this, items, position, count, ref written, first, last);
 			}
 			// After every segment has written into the buffer in order, the owner writes last,
 			// continuing from the position the segments left.
-			Owner().GetSource().쪤((快)this, items, position, count, ref written, first, last);
+			Owner().GetSource().쪤((IGlyphStore)this, items, position, count, ref written, first, last);
 		}
 
 		CellEntry ILayoutBlockList.AcquireEntry(RenderPass state)
@@ -343,7 +343,7 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 
 		void ILayoutBlockList.RemoveBlocks(int start, int delta)
 		{
-			base.뽔(start, delta);
+			base.RemoveRange(start, delta);
 		}
 
 		void ILayoutBlockList.Reset(int count)

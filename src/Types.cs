@@ -322,11 +322,11 @@ internal class SheetContext
 
   private WorkbookSetChange kindC;
 
-  private 邯 kindD;
+  private WorkbookChangeKind kindD;
 
   private 鋎 kindE;
 
-  private 鎃 kindF;
+  private WindowChangeKind kindF;
 
   private SheetChangeKind kindG;
 
@@ -336,7 +336,7 @@ internal class SheetContext
 
   private ChartChangeKind kindJ;
 
-  private 账 kindK;
+  private CalculationEndReason kindK;
 
   private bool itemAssigned;
 
@@ -348,7 +348,7 @@ internal class SheetContext
   /// </summary>
   internal bool IsSimpleCommand()
   {
-    return this.command == CommandId.윛 || (this.command == CommandId.왦 && this.kindD == 邯.뽔);
+    return this.command == CommandId.윛 || (this.command == CommandId.왦 && this.kindD == WorkbookChangeKind.뽔);
   }
 
   /// <summary>
@@ -369,7 +369,7 @@ internal class SheetContext
       // Command 짯 is non-editing only when kindF is 鎃.Display; with any other kindF it counts as
       // editing.
       case CommandId.짯: {
-        if (this.GetKindF() == 鎃.Display)
+        if (this.GetKindF() == WindowChangeKind.Display)
         {
           return false;
         }
@@ -380,7 +380,7 @@ internal class SheetContext
       // Command 왦 is non-editing only when kindD is 邯.뽔, matching the condition in
       // IsSimpleCommand.
       case CommandId.왦: {
-        if (this.GetKindD() == 邯.뽔)
+        if (this.GetKindD() == WorkbookChangeKind.뽔)
         {
           return false;
         }
@@ -402,12 +402,12 @@ internal class SheetContext
     this.command = A_0;
   }
 
-  internal 账 GetKindK()
+  internal CalculationEndReason GetKindK()
   {
     return this.kindK;
   }
 
-  internal void SetKindK(账 A_0)
+  internal void SetKindK(CalculationEndReason A_0)
   {
     this.kindK = A_0;
   }
@@ -531,12 +531,12 @@ internal class SheetContext
     this.worksheetWindowInfo = A_0;
   }
 
-  internal 鎃 GetKindF()
+  internal WindowChangeKind GetKindF()
   {
     return this.kindF;
   }
 
-  internal void SetKindF(鎃 A_0)
+  internal void SetKindF(WindowChangeKind A_0)
   {
     this.kindF = A_0;
   }
@@ -551,12 +551,12 @@ internal class SheetContext
     this.workbook = A_0;
   }
 
-  internal 邯 GetKindD()
+  internal WorkbookChangeKind GetKindD()
   {
     return this.kindD;
   }
 
-  internal void SetKindD(邯 A_0)
+  internal void SetKindD(WorkbookChangeKind A_0)
   {
     this.kindD = A_0;
   }

@@ -424,7 +424,7 @@ internal struct UInt128 : IComparable<UInt128>
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public override int GetHashCode()
 	{
-		return 繍.뽔(High.GetHashCode(), Low.GetHashCode());
+		return HashHelper.Combine(High.GetHashCode(), Low.GetHashCode());
 	}
 
 	public override bool Equals(object? obj)

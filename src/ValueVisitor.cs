@@ -6,17 +6,17 @@
 internal interface 捯
 {
 	/// <summary>Whether the logical and error codes are wanted.</summary>
-	bool 綘();
+	bool WantsCodes();
 
 	/// <summary>Whether texts are wanted.</summary>
-	bool 繍();
+	bool WantsTexts();
 
 	/// <summary>A packed logical or error code.</summary>
-	void 缂(int code);
+	void VisitCode(int code);
 
 	/// <summary>A text held in the shared-string table.</summary>
-	void 羷(ref CellColumn.ItemRef item);
+	void VisitSharedText(ref CellColumn.ItemRef item);
 
 	/// <summary>A text result of a formula.</summary>
-	void 聬(ref EscapedNameBuffer text);
+	void VisitFormulaText(ref EscapedNameBuffer text);
 }

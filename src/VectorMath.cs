@@ -4,7 +4,7 @@ using System.Numerics;
 /// Both components are narrowed through the base conversion before the Vector2 is built, because
 /// Vector2 holds single-precision floats.
 /// </summary>
-internal class VectorMath : 셸
+internal class VectorMath : RenderColors
 {
 	internal static Vector2 CreateVector(double x, double y)
 	{

@@ -64,7 +64,7 @@ class VmlShapeWriter : XmlPartWriter
     /// </summary>
     void AppendPoints(double points)
     {
-        buffer.쀉(points);
+        buffer.AppendXmlNumber(points);
         buffer.Append("pt");
     }
 
@@ -89,9 +89,9 @@ class VmlShapeWriter : XmlPartWriter
         // When both values are zero the attribute is still written, but with an empty value.
         if ((first != 0 || second != 0))
         {
-            this.buffer.쀉(first);
+            this.buffer.AppendXmlNumber(first);
             this.buffer.Append(',');
-            this.buffer.쀉(second);
+            this.buffer.AppendXmlNumber(second);
         }
         this.WriteBufferAttribute(name, ref this.buffer);
     }
@@ -113,7 +113,7 @@ class VmlShapeWriter : XmlPartWriter
             if (value != defaultValue)
             {
                 this.buffer.SetLength(0);
-                this.buffer.뽔(value);
+                this.buffer.AppendInteger(value);
                 if (value > 0)
                 {
                     this.buffer.Append('f');
@@ -140,7 +140,7 @@ class VmlShapeWriter : XmlPartWriter
         if (percent != 0)
         {
             this.buffer.SetLength(0);
-            this.buffer.왦(percent);
+            this.buffer.AppendInteger(percent);
             this.buffer.Append('%');
             this.WriteBufferAttribute(name, ref this.buffer);
         }
@@ -276,7 +276,7 @@ class VmlShapeWriter : XmlPartWriter
             if (isIndexed)
             {
                 this.buffer.Append(" [");
-                this.buffer.뽔(colorValue);
+                this.buffer.AppendInteger(colorValue);
                 this.buffer.Append("]");
             }
         }
@@ -303,12 +303,12 @@ class VmlShapeWriter : XmlPartWriter
                 // followed by a space.
                 if (position > 0 && position < 1)
                 {
-                    this.buffer.뽔(ShapeProperty.FloatToFixed(position));
+                    this.buffer.AppendInteger(ShapeProperty.FloatToFixed(position));
                     this.buffer.Append("f ");
                 }
                 else
                 {
-                    this.buffer.왦((int)position);
+                    this.buffer.AppendInteger((int)position);
                     this.buffer.Append(' ');
                 }
                 this.AppendColor((uint)entry.Color);
@@ -330,13 +330,13 @@ class VmlShapeWriter : XmlPartWriter
             long width = ((long)Math.Round((shape.ChildWidth * 12700.0 / 100.0)));
             long height = ((long)Math.Round((shape.ChildHeight * 12700.0 / 100.0)));
             this.buffer.Append("left:");
-            this.buffer.뽔(left);
+            this.buffer.AppendInteger(left);
             this.buffer.Append(";top:");
-            this.buffer.뽔(top);
+            this.buffer.AppendInteger(top);
             this.buffer.Append(";width:");
-            this.buffer.뽔(width);
+            this.buffer.AppendInteger(width);
             this.buffer.Append(";height:");
-            this.buffer.뽔(height);
+            this.buffer.AppendInteger(height);
         }
         else
         {
@@ -351,7 +351,7 @@ class VmlShapeWriter : XmlPartWriter
             this.AppendPoints(bounds.Height());
             this.buffer.Append(";z-index:");
             // The z-index comes from the document's counter, read once per shape.
-            this.buffer.왦(this.GetDocument().NextCounter());
+            this.buffer.AppendInteger(this.GetDocument().NextCounter());
         }
         // Visibility is written when either flag is set. It reads "hidden" whenever 쀒 is true,
         // otherwise "visible".
@@ -417,20 +417,20 @@ class VmlShapeWriter : XmlPartWriter
         }
     }
 
-    internal void WriteColorAttribute(string name, ref 毫 color)
+    internal void WriteColorAttribute(string name, ref ColorSpec color)
     {
         // Automatic writes "auto" and Indexed writes the index number. Every other kind is
         // resolved to RGB against the workbook and written as lowercase "#rrggbb".
-        switch (color.쑇())
+        switch (color.GetKind())
         {
-            case 毫.ColorKind.뽔: /*Automatic*/
+            case ColorSpec.ColorKind.Automatic: /*Automatic*/
                 this.WriteAttribute("color", "auto");
                 break;
-            case 毫.ColorKind.쀉: /*Indexed*/
-                this.WriteIntAttribute("color", (int)color.쎒());
+            case ColorSpec.ColorKind.Indexed: /*Indexed*/
+                this.WriteIntAttribute("color", (int)color.GetStoredIndex());
                 break;
             default:
-                SpreadsheetGear.Color rgb = color.숨(this.GetWorkbook(), true);
+                SpreadsheetGear.Color rgb = color.GetDisplayColor(this.GetWorkbook(), true);
                 this.buffer.SetLength(0);
                 this.buffer.Append("#");
                 this.buffer.Append(((rgb.R << 16 | rgb.G << 8 | rgb.B).ToString("x6")));
@@ -458,7 +458,7 @@ class VmlShapeWriter : XmlPartWriter
                 {
                     data.Append(',');
                 }
-                data.왦((index + 1));
+                data.AppendInteger((index + 1));
             }
         }
         this.WriteBufferAttribute("data", ref data);

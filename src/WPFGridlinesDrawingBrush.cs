@@ -1,6 +1,6 @@
 using System;
 
-internal class 䢖 : UIElement.Appearance.AppearanceVariant
+internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 {
 	private 啐 owner;
 
@@ -8,7 +8,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 
 	private EdgePair[] edges;
 
-	internal 䢖(啐 owner)
+	internal GridlinesAppearance(啐 owner)
 	{
 		this.owner = owner;
 		rectangles = new LayoutElement.GridCellList();

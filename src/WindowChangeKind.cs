@@ -2,7 +2,7 @@
 /// What changed in a worksheet window, passed with the window's change notification (the
 /// window info raises it through Worksheet.OnActiveCellChanged).
 /// </summary>
-internal enum 鎃
+internal enum WindowChangeKind
 {
 	/// <summary>A display option: formulas, headings, zeros, outline symbols or right to left.</summary>
 	Display,

@@ -88,7 +88,7 @@ internal partial class 坪
 				writer.WriteByte(0);
 				break;
 			}
-			writer.TextBuilder.숨(sheet.Name);
+			writer.TextBuilder.SetText(sheet.Name);
 			int flags = !writer.TextBuilder.IsCompressible() ? 1 : 0;
 			writer.WriteByte(writer.TextBuilder.Length());
 			writer.WriteByte(flags);

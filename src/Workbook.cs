@@ -85,7 +85,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 
 	private ColorSchemeMapper theme;
 
-	private 壔.另.CellReferenceState definedNames;
+	private 壔.DefinedName.CellReferenceState definedNames;
 
 	private BuiltinDocumentProperties builtinProperties;
 
@@ -395,9 +395,9 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	}
 
 	/// <summary>The workbook's defined names, made on first use.</summary>
-	internal 壔.另.CellReferenceState GetDefinedNamesInternal()
+	internal 壔.DefinedName.CellReferenceState GetDefinedNamesInternal()
 	{
-		return definedNames ?? (definedNames = new 壔.另.CellReferenceState(this));
+		return definedNames ?? (definedNames = new 壔.DefinedName.CellReferenceState(this));
 	}
 
 	/// <summary>The workbook's built-in document properties, made on first use.</summary>
@@ -779,10 +779,10 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	{
 		for (int i = first; i <= last; i++)
 		{
-			GetDefinedNamesInternal().GetSheetNames(sheets[i], out 壔.另[] names);
-			foreach (壔.另 name in names)
+			GetDefinedNamesInternal().GetSheetNames(sheets[i], out 壔.DefinedName[] names);
+			foreach (壔.DefinedName name in names)
 			{
-				name.팠();
+				name.ClearFormula();
 			}
 			sheets[i].disposeState();
 		}
@@ -971,7 +971,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		System.Collections.Generic.List<Fill> fillList = new System.Collections.Generic.List<Fill>();
 		System.Collections.Generic.List<忦> borderList = new System.Collections.Generic.List<忦>();
 		((SharedItem<Fill, Fill.FillCollection>)fills.CreateEmpty()).CollectUnindexed(fillList);
-		((SharedItem<Fill, Fill.FillCollection>)fills.Create(Pattern.Gray16, default(毫), default(毫))).CollectUnindexed(fillList);
+		((SharedItem<Fill, Fill.FillCollection>)fills.Create(Pattern.Gray16, default(ColorSpec), default(ColorSpec))).CollectUnindexed(fillList);
 		foreach (System.Collections.Generic.List<CellFormat> list in new[] { styleList, cellList })
 		{
 			foreach (CellFormat xf in list)
@@ -1158,7 +1158,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	}
 
 	/// <summary>The workbook was changed by an edit (its sheets, its document properties): told as 뽔(邯).</summary>
-	internal void 쀉(邯 change)
+	internal void 쀉(WorkbookChangeKind change)
 	{
 		뽔(change);
 	}
@@ -1167,7 +1167,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// The workbook has changed, also where a save or a print brings its document properties up to
 	/// date: the set's command manager, if one is attached, is told.
 	/// </summary>
-	internal void 뽔(邯 change)
+	internal void 뽔(WorkbookChangeKind change)
 	{
 		workbookSet.GetActiveCommandManager()?.OnWorkbookChanged(this, change);
 	}
@@ -1216,7 +1216,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	}
 
 	/// <summary>A sheet window's state changed (Worksheet.OnActiveCellChanged).</summary>
-	internal void 뽔(Worksheet.ActiveCellState window, 鎃 change)
+	internal void 뽔(Worksheet.ActiveCellState window, WindowChangeKind change)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnWorksheetWindowInfoChanged(window, change);
@@ -1309,9 +1309,9 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// Whether two workbook names are the same: in the locale without regard to case (ignoreCase),
 	/// or exactly.
 	/// </summary>
-	internal static bool 뽔(霌 locale, string first, string second, bool ignoreCase)
+	internal static bool 뽔(WorkbookCulture locale, string first, string second, bool ignoreCase)
 	{
-		return ignoreCase ? locale.NamesEqual(first, second) : 霌.쀉(first, second);
+		return ignoreCase ? locale.NamesEqual(first, second) : WorkbookCulture.EqualsOrdinal(first, second);
 	}
 
 	internal bool 쀉(TextCursor name, bool useFullName)
@@ -1342,10 +1342,10 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	{
 		for (int i = 0; i < sheetCount; i++)
 		{
-			戅 sheet = sheets[i];
-			for (int k = 0; k < sheet.식(); k++)
+			CellTable sheet = sheets[i];
+			for (int k = 0; k < sheet.GetColumnCount(); k++)
 			{
-				sheet.삾(k).CollectStatistics(ref stat0, ref stat1, ref stat2, ref stat3, ref stat4, ref stat5, ref stat6, ref stat7, ref stat8, ref stat9, ref stat10, ref ratio0, ref ratio1);
+				sheet.GetColumn(k).CollectStatistics(ref stat0, ref stat1, ref stat2, ref stat3, ref stat4, ref stat5, ref stat6, ref stat7, ref stat8, ref stat9, ref stat10, ref ratio0, ref ratio1);
 			}
 		}
 	}
@@ -1425,7 +1425,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		return workbookSet.calcEngine;
 	}
 
-	internal 霌 GetWorkbookSetCulture()
+	internal WorkbookCulture GetWorkbookSetCulture()
 	{
 		return workbookSet.GetLocale();
 	}

@@ -78,8 +78,8 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 
 		for (int id = 1; ; id++) 
 		{
-			WorkbookSet.addressBuffer.숨("Book");
-			WorkbookSet.addressBuffer.왦( id );
+			WorkbookSet.addressBuffer.SetText("Book");
+			WorkbookSet.addressBuffer.AppendInteger( id );
 			name = WorkbookSet.addressBuffer.ToString();
 
 			if (WorkbookSet.FindWorkbook(name) == null) break;

@@ -4,7 +4,7 @@ internal class WorkbookPools
   internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> AmkSecondaryList;
   internal PooledList<忦, 忦.BorderCollection> BorderList;
   internal PooledList<Fill, Fill.FillCollection> FillList;
-  internal PooledList<壔.另, 壔.另.CellReferenceState> CellReferenceList;
+  internal PooledList<壔.DefinedName, 壔.DefinedName.CellReferenceState> CellReferenceList;
   internal PooledList<壔.䭥, 壔.䭥.NameTable2> NameList;
   internal PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa> AreaReferenceList;
   internal PooledList<FontRecord, FontRecord.FontTable> FontList;
@@ -23,7 +23,7 @@ internal class WorkbookPools
     AmkSecondaryList = new PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>(thrower);
     BorderList = new PooledList<忦, 忦.BorderCollection>(thrower);
     FillList = new PooledList<Fill, Fill.FillCollection>(thrower);
-    CellReferenceList = new PooledList<壔.另, 壔.另.CellReferenceState>(thrower);
+    CellReferenceList = new PooledList<壔.DefinedName, 壔.DefinedName.CellReferenceState>(thrower);
     NameList = new PooledList<壔.䭥, 壔.䭥.NameTable2>(thrower);
     AreaReferenceList = new PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>(thrower);
     FontList = new PooledList<FontRecord, FontRecord.FontTable>(thrower);

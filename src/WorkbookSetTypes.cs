@@ -38,7 +38,7 @@ internal enum WorkbookSetChange
 /// Why a calculation ended, as the set tells its command manager; 숨 also ends a requested
 /// recalculation.
 /// </summary>
-internal enum 账
+internal enum CalculationEndReason
 {
 	숨
 }
@@ -98,7 +98,7 @@ internal interface ICommandManager
 	/// <summary>Takes the lock back for owner on the manager's thread.</summary>
 	Task TakeLockBack(LockedObject owner);
 
-	void 猇(账 reason);
+	void 猇(CalculationEndReason reason);
 
 	void 繗(WorkbookSetChange change);
 
@@ -112,7 +112,7 @@ internal interface ICommandManager
 	void OnWorkbookChanging(坪 workbook, 酤 change);
 
 	/// <summary>A workbook has changed (坪.쀉(邯), 坪.뽔(邯)).</summary>
-	void OnWorkbookChanged(坪 workbook, 邯 change);
+	void OnWorkbookChanged(坪 workbook, WorkbookChangeKind change);
 
 	/// <summary>A sheet's settings have changed.</summary>
 	void OnSheetChanged(Worksheet sheet, SheetChangeKind change);
@@ -129,7 +129,7 @@ internal interface ICommandManager
 	/// <summary>The values of an area have changed.</summary>
 	void OnValueChanged(Worksheet sheet, int row1, int column1, int row2, int column2, bool fireRangeChanged);
 
-	void OnWorksheetWindowInfoChanged(SpreadsheetGear.IWorksheetWindowInfo windowInfo, 鎃 change);
+	void OnWorksheetWindowInfoChanged(SpreadsheetGear.IWorksheetWindowInfo windowInfo, WindowChangeKind change);
 }
 
 /// <summary>

@@ -503,7 +503,7 @@ internal partial class Worksheet {
 							}
 						}
 
-						internal void CopyFrom(BarConditionValue source, 壔.䶄 context) {
+						internal void CopyFrom(BarConditionValue source, 壔.CopyContext context) {
 							isHighest = source.isHighest;
 							base.CopyValueFrom(source, context);
 						}
@@ -516,7 +516,7 @@ internal partial class Worksheet {
 						/// alike.
 						/// </summary>
 						public override int GetHashCode()
-							=> 繍.뽔(base.GetHashCode(), isHighest ? 3 : 2);
+							=> HashHelper.Combine(base.GetHashCode(), isHighest ? 3 : 2);
 					}
 
 					private sealed class DataBarAttributeReader {
@@ -641,8 +641,8 @@ internal partial class Worksheet {
 				[DefaultMember("Item")]
 				internal partial class IconSetRule : ConditionRule2, IIconSetCondition, IIconCriteria, IIconSet {
 					private IIconSet iconSetSource;
-					private 咖<脡> customIcons;
-					private 咖<IconCriterion> criteria;
+					private FastList<脡> customIcons;
+					private FastList<IconCriterion> criteria;
 					private bool isReversed;
 					private bool showValue;
 
@@ -779,7 +779,7 @@ internal partial class Worksheet {
 
 					internal override bool IsActive() {
 						for (int i = 0; i < this.GetCriteriaCount(); i++) {
-							if (criteria.셳(i).DependsOnCells()) {
+							if (criteria.GetItem(i).DependsOnCells()) {
 								return true;
 							}
 						}
@@ -802,29 +802,29 @@ internal partial class Worksheet {
 					/// Criteria are rebuilt as new objects owned by this rule, so they never point
 					/// back at the source rule.
 					/// </summary>
-					internal override void CopyFrom(ConditionRule2 source, 壔.䶄 context) {
+					internal override void CopyFrom(ConditionRule2 source, 壔.CopyContext context) {
 						IconSetRule other = source as IconSetRule;
 						this.SetIconSet(other.GetIconSetId());
 						isReversed = other.isReversed;
 						showValue = other.showValue;
-						咖<脡> icons = other.customIcons;
+						FastList<脡> icons = other.customIcons;
 						if (icons != null) {
-							int count = icons.쓼();
-							customIcons = new 咖<脡>(count);
+							int count = icons.GetCount();
+							customIcons = new FastList<脡>(count);
 							for (int i = 0; i < count; i++) {
-								customIcons.식(other.customIcons.셳(i));
+								customIcons.Add(other.customIcons.GetItem(i));
 							}
 						}
 						else {
 							customIcons = null;
 						}
-						咖<IconCriterion> sourceCriteria = other.criteria;
-						int criteriaCount = sourceCriteria.쓼();
-						criteria = new 咖<IconCriterion>(criteriaCount);
+						FastList<IconCriterion> sourceCriteria = other.criteria;
+						int criteriaCount = sourceCriteria.GetCount();
+						criteria = new FastList<IconCriterion>(criteriaCount);
 						for (int j = 0; j < criteriaCount; j++) {
 							IconCriterion criterion = new IconCriterion(this, j);
-							criterion.CopyValueFrom(sourceCriteria.셳(j), context);
-							criteria.식(criterion);
+							criterion.CopyValueFrom(sourceCriteria.GetItem(j), context);
+							criteria.Add(criterion);
 						}
 					}
 
@@ -833,21 +833,21 @@ internal partial class Worksheet {
 						// The criteria and custom-icon lists are compared only after the cheaper
 						// scalar fields match.
 						if (isReversed == other.isReversed && showValue == other.showValue && this.HasCustomIcons() == other.HasCustomIcons() && this.GetIconSetId() == other.GetIconSetId()) {
-							int count = criteria.쓼();
-							int otherCount = other.criteria.쓼();
+							int count = criteria.GetCount();
+							int otherCount = other.criteria.GetCount();
 							if (count == otherCount) {
 								for (int j = 0; j < count; j++) {
-									if (!criteria.셳(j).IsSameValueAs(other.criteria.셳(j))) {
+									if (!criteria.GetItem(j).IsSameValueAs(other.criteria.GetItem(j))) {
 										return false;
 									}
 								}
 								if (this.HasCustomIcons()) {
-									count = customIcons.쓼();
+									count = customIcons.GetCount();
 									// Equal criteria counts imply equal custom-icon counts, so
 									// otherCount is not checked here.
-									otherCount = other.customIcons.쓼();
+									otherCount = other.customIcons.GetCount();
 									for (int i = 0; i < count; i++) {
-										if (!customIcons.셳(i).뽔(other.customIcons.셳(i))) {
+										if (!customIcons.GetItem(i).뽔(other.customIcons.GetItem(i))) {
 											return false;
 										}
 									}
@@ -859,13 +859,13 @@ internal partial class Worksheet {
 					}
 
 					public override int GetHashCode() {
-						int hash = 繍.뽔((int)this.GetIconSetId(), this.GetCriteriaCount(), this.HasCustomIcons() ? 3 : 2, isReversed ? 7 : 5, showValue ? 13 : 11);
+						int hash = HashHelper.Combine((int)this.GetIconSetId(), this.GetCriteriaCount(), this.HasCustomIcons() ? 3 : 2, isReversed ? 7 : 5, showValue ? 13 : 11);
 						for (int i = 0; i < this.GetCriteriaCount(); i++) {
-							hash = 繍.뽔(hash, criteria.셳(i).GetHashCode());
+							hash = HashHelper.Combine(hash, criteria.GetItem(i).GetHashCode());
 						}
 						if (this.HasCustomIcons()) {
-							for (int j = 0; j < customIcons.쓼(); j++) {
-								hash = 繍.뽔(hash, customIcons.셳(j).GetHashCode());
+							for (int j = 0; j < customIcons.GetCount(); j++) {
+								hash = HashHelper.Combine(hash, customIcons.GetItem(j).GetHashCode());
 							}
 						}
 						return hash;
@@ -885,7 +885,7 @@ internal partial class Worksheet {
 							// one the value meets. Criterion 0 is the fallback, so its threshold
 							// is never tested.
 							for (int index = this.GetCriteriaCount(); --index > 0; ) {
-								IconCriterion criterion = criteria.셳(index);
+								IconCriterion criterion = criteria.GetItem(index);
 								double threshold;
 								if (!criterion.TryEvaluateThreshold(row, column, out threshold)) {
 									return false;
@@ -907,15 +907,15 @@ internal partial class Worksheet {
 									break;
 								case ConditionValueTypes.Percentile: {
 									if (!percentileReady) {
-										咖<double> sorted = base.GetValues(true);
-										int count = sorted.쓼();
+										FastList<double> sorted = base.GetValues(true);
+										int count = sorted.GetCount();
 										if (count > 1) {
 											int position = global::ArrayUtil.LowerBound(sorted, value);
 											// Move to the last of any equal values so that ties
 											// get the highest rank. For example, the sorted list
 											// [1,2,2,4] with value 2 gives position 2 and
 											// percentile 200/3, about 66.7.
-											while (position + 1 < count && sorted.셳(position + 1) == value) {
+											while (position + 1 < count && sorted.GetItem(position + 1) == value) {
 												position++;
 											}
 											percentile = (double)(position * 100) / ((double)count - 1.0);
@@ -940,7 +940,7 @@ internal partial class Worksheet {
 								}
 							}
 							if (match == null) {
-								match = criteria.셳(0);
+								match = criteria.GetItem(0);
 							}
 						}
 						if (match != null) {
@@ -964,8 +964,8 @@ internal partial class Worksheet {
 
 					private void DetachCriteria() {
 						if (criteria != null) {
-							for (int count = criteria.쓼(), i = 0; i < count; i++) {
-								criteria.셳(i).ClearFormula();
+							for (int count = criteria.GetCount(), i = 0; i < count; i++) {
+								criteria.GetItem(i).ClearFormula();
 							}
 						}
 					}
@@ -992,7 +992,7 @@ internal partial class Worksheet {
 						// Criteria must exist before the child elements are read, since the
 						// expected count comes from them.
 						this.EnsureCriteria();
-						reader.criterionCount = criteria.쓼();
+						reader.criterionCount = criteria.GetCount();
 						reader.criterionReadCount = 0;
 						reader.element.ReadChildren(new SimpleCallback(reader.ReadElement));
 						if (reader.criterionReadCount != reader.criterionCount) {
@@ -1010,7 +1010,7 @@ internal partial class Worksheet {
 						if (reader.isCustom) {
 							this.ParseComputedFormula();
 						}
-						reader.criterionCount = criteria.쓼();
+						reader.criterionCount = criteria.GetCount();
 						reader.criterionReadCount = 0;
 						reader.iconReadCount = 0;
 						reader.element.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(reader.ReadElement));
@@ -1039,8 +1039,8 @@ internal partial class Worksheet {
 						if (isReversed) {
 							writer.WriteBoolAttribute("reverse", isReversed);
 						}
-						for (int count = criteria.쓼(), i = 0; i < count; i++) {
-							criteria.셳(i).WriteCfvo(writer);
+						for (int count = criteria.GetCount(), i = 0; i < count; i++) {
+							criteria.GetItem(i).WriteCfvo(writer);
 						}
 						writer.WriteEndElement();
 					}
@@ -1058,13 +1058,13 @@ internal partial class Worksheet {
 						else if (isReversed) {
 							writer.WriteBoolAttribute("reverse", isReversed);
 						}
-						int count = criteria.쓼();
+						int count = criteria.GetCount();
 						for (int i = 0; i < count; i++) {
-							criteria.셳(i).WriteX14Cfvo(writer);
+							criteria.GetItem(i).WriteX14Cfvo(writer);
 						}
 						if (this.HasCustomIcons()) {
 							for (int j = 0; j < count; j++) {
-								脡 icon = customIcons.셳(j);
+								脡 icon = customIcons.GetItem(j);
 								writer.WriteStartElement("x14", "cfIcon");
 								string value = (icon.삾() == Icon.NoCellIcon) ? "NoIcons" : 脡.IconSetNames.뽔(icon.쀉());
 								writer.WriteAttribute("iconSet", value);
@@ -1086,12 +1086,12 @@ internal partial class Worksheet {
 
 					private int GetCriteriaCount() {
 						this.EnsureCriteria();
-						return criteria.쓼();
+						return criteria.GetCount();
 					}
 
 					private IconCriterion GetCriterion(int index) {
 						this.EnsureCriteria();
-						return criteria.셳(index);
+						return criteria.GetItem(index);
 					}
 
 					private IconSet GetIconSetId() {
@@ -1111,9 +1111,9 @@ internal partial class Worksheet {
 						}
 						if (criteria == null) {
 							int count = iconSetSource.Count;
-							criteria = new 咖<IconCriterion>(count);
+							criteria = new FastList<IconCriterion>(count);
 							for (int i = 0; i < count; i++) {
-								criteria.식(new IconCriterion(this, i));
+								criteria.Add(new IconCriterion(this, i));
 							}
 							base.GetOwner().Owner().MarkDirty();
 						}
@@ -1121,7 +1121,7 @@ internal partial class Worksheet {
 
 					private 脡 GetIcon(int index) {
 						if (customIcons != null) {
-							return customIcons.셳(index);
+							return customIcons.GetItem(index);
 						}
 						if (isReversed) {
 							// Reversal maps index i to the mirrored position. For example, in a

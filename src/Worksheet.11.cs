@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : System.Collections.Generic.IComparer<Worksheet.RuleComparer.ConditionalFormat>
     {
@@ -114,7 +114,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             return owner.GetIcon(criterionIndex);
                         }
 
-                        internal void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion A_0, 壔.䶄 A_1)
+                        internal void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion A_0, 壔.CopyContext A_1)
                         {
                             // The criterion index is copied as well, so the copy refers to the
                             // same icon slot as its source.
@@ -133,7 +133,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             // The index is mixed into the hash so that criteria sharing the same
                             // value but sitting in different slots hash differently.
-                            return 繍.뽔(base.GetHashCode(), criterionIndex);
+                            return HashHelper.Combine(base.GetHashCode(), criterionIndex);
                         }
 
                         internal override void ReadValue(StyleElementReader A_0)
@@ -249,7 +249,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // list.
                             if (element.LocalName() == "cfvo" && criterionReadCount < criterionCount)
                             {
-                                owner.criteria.셳(criterionReadCount++).ReadValue(element);
+                                owner.criteria.GetItem(criterionReadCount++).ReadValue(element);
                                 return;
                             }
                             element.ThrowCorrupt();
@@ -303,7 +303,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 case "cfvo":
                                     if (criterionReadCount < criterionCount)
                                     {
-                                        owner.criteria.셳(criterionReadCount++).ReadExtValue(element);
+                                        owner.criteria.GetItem(criterionReadCount++).ReadExtValue(element);
                                         return;
                                     }
                                     break;
@@ -388,10 +388,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // original icons. Later calls reuse the list and only replace one
                             // slot.
                             int count = this.GetCriteriaCount();
-                            customIcons = new 咖<脡>(count);
+                            customIcons = new FastList<脡>(count);
                             for (int i = 0; i < count; i++)
                             {
-                                customIcons.식(iconSetSource[i] as 脡);
+                                customIcons.Add(iconSetSource[i] as 脡);
                             }
                         }
                     }
@@ -400,7 +400,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         EnsureCustomIcons();
                         // V1 坪.ょ() is the workbook's icon-set table (IconSets).
-                        customIcons.쀉(A_0, ((脡.IconSetEntry.IconSetCollection)this.GetSettings().IconSets).Find(A_1));
+                        customIcons.SetItem(A_0, ((脡.IconSetEntry.IconSetCollection)this.GetSettings().IconSets).Find(A_1));
                     }
 
                     private void SetIcon(int A_0, SpreadsheetGear.IconSet A_1, int A_2, bool A_3)
@@ -413,7 +413,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             SetIcon(A_0, SpreadsheetGear.Icon.NoCellIcon);
                             return;
                         }
-                        customIcons.쀉(A_0, this.GetSettings().IconSets[A_1][A_2] as 脡);
+                        customIcons.SetItem(A_0, this.GetSettings().IconSets[A_1][A_2] as 脡);
                     }
                 }
 
@@ -596,7 +596,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         return true;
                     }
 
-                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.䶄 A_1)
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.CopyContext A_1)
                     {
                         // The cast assumes the source is the same rule type. Any other type gives
                         // a null and an exception on the first field read. The other CopyFrom and
@@ -617,7 +617,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         // Distinct constants for each boolean keep true and false apart in the
                         // combined hash.
-                        return 繍.뽔(isAbove ? 3 : 2, includeEqual ? 7 : 5, stdDevCount);
+                        return HashHelper.Combine(isAbove ? 3 : 2, includeEqual ? 7 : 5, stdDevCount);
                     }
 
                     internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
@@ -857,7 +857,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         return true;
                     }
 
-                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.䶄 A_1)
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.CopyContext A_1)
                     {
                         Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule rule = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule;
                         isPercent = rule.isPercent;
@@ -873,7 +873,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                     public override int GetHashCode()
                     {
-                        return 繍.뽔((int)topBottom, rank, isPercent ? 3 : 2);
+                        return HashHelper.Combine((int)topBottom, rank, isPercent ? 3 : 2);
                     }
 
                     internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
@@ -993,7 +993,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         return true;
                     }
 
-                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.䶄 A_1)
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.CopyContext A_1)
                     {
                         Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings rule = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings;
                         dupeUnique = rule.dupeUnique;
@@ -1007,7 +1007,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                     public override int GetHashCode()
                     {
-                        return 繍.뽔((int)dupeUnique);
+                        return HashHelper.Combine((int)dupeUnique);
                     }
 
                     internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
@@ -1038,12 +1038,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         int num2 = A_0.GetColumn();
                         if (base.TryGetNumber(num, num2, ref A_2))
                         {
-                            咖<double> A_3 = base.GetValues(true);
+                            FastList<double> A_3 = base.GetValues(true);
                             int num3 = ArrayUtil.LowerBound(A_3, A_2);
                             // flag is true when the position returned for this value is the last
                             // in the list or the next entry differs, which is taken to mean the
                             // value occurs once.
-                            bool flag = num3 + 1 == A_3.쓼() || !(A_3.셳(num3 + 1) == A_2);
+                            bool flag = num3 + 1 == A_3.GetCount() || !(A_3.GetItem(num3 + 1) == A_2);
                             // Any setting other than Unique is treated as the duplicate test.
                             if (dupeUnique != SpreadsheetGear.DupeUnique.Unique)
                             {
@@ -1055,7 +1055,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         uniqueSet.Initialize(je.GetWorksheet(), num, num2);
                         // If nothing is collected for this cell, it matches neither unique nor
                         // duplicate.
-                        if (!uniqueSet.綘() && !uniqueSet.繍()) // guess: no logical/error code and no text to match
+                        if (!uniqueSet.WantsCodes() && !uniqueSet.WantsTexts()) // guess: no logical/error code and no text to match
                         {
                             return false;
                         }

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
 	{
@@ -11,7 +11,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.CheckAccess();
 				if (area.IsSingleCell)
 				{
-					return ((戅)worksheet).GetObject(area.MinRow, area.MinColumn);
+					return ((CellTable)worksheet).GetObject(area.MinRow, area.MinColumn);
 				}
 				return GetValues();
 			}
@@ -50,7 +50,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		public SpreadsheetGear.ValueType ValueType => ((戅)worksheet).삾(Column).GetValueType(Row);
+		public SpreadsheetGear.ValueType ValueType => ((CellTable)worksheet).GetColumn(Column).GetValueType(Row);
 
 		public SpreadsheetGear.VAlign VerticalAlignment
 		{
@@ -177,7 +177,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				state.ActivePane2.Select(selection, index, activeCell, true);
 			}
-			worksheet.OnActiveCellChanged(state, 鎃.Selection);
+			worksheet.OnActiveCellChanged(state, WindowChangeKind.Selection);
 		}
 
 		public SpreadsheetGear.IComment AddComment(string text)
@@ -593,7 +593,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					for (int i = rect.MinColumn; i <= rect.MaxColumn; i++)
 					{
 						double maxWidth = 0d;
-						CellColumn cells = ((戅)worksheet).삾(i);
+						CellColumn cells = ((CellTable)worksheet).GetColumn(i);
 						// Rows past the last stored cell in this column are empty, so the scan
 						// stops at the smaller of the two limits.
 						int lastRow = System.Math.Min(rect.MaxRow, cells.GetRowLimit() - 1);

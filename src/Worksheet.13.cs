@@ -184,7 +184,7 @@ internal partial class Worksheet
             // remain inside the result block.
             worksheet.ClearRangeContents(firstRow, firstColumn, lastRow, lastColumn, false);
             worksheet.MarkColumnsChanged(firstColumn, lastColumn, true);
-            壔.Formula2 formula = ((戅)worksheet).뽔().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
+            壔.Formula2 formula = ((CellTable)worksheet).GetCalcEngine().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
             worksheet.SetFormulaRange(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
             OnChanged(RangeChangeKind.Values);
         }
@@ -287,7 +287,7 @@ internal partial class Worksheet
         /// gives two areas. Any token that does not parse is treated as a corrupt stream. Empty
         /// text leaves count at 0 and gives no range.
         /// </summary>
-        internal static CellRange Parse(Worksheet worksheet, 霌 context, string text)
+        internal static CellRange Parse(Worksheet worksheet, WorkbookCulture context, string text)
         {
             GridRect first = default(GridRect);
             List<GridRect> rects = null;
@@ -501,7 +501,7 @@ internal partial class Worksheet
             if ((flags & GetDataFlags.NoColumnTypes) == 0 && row <= rect.MaxRow) {
                 for (int col = rect.MinColumn; col <= rect.MaxColumn; col++) {
                     DataColumn column = table.Columns[col - rect.MinColumn];
-                    CellColumn data = ((戅)worksheet).삾(col);
+                    CellColumn data = ((CellTable)worksheet).GetColumn(col);
                     if (data.HasValueAt(row)) {
                         if ((flags & GetDataFlags.FormattedText) != 0)
                             column.DataType = typeof(string);
@@ -528,7 +528,7 @@ internal partial class Worksheet
                 Object[] values = new Object[rect.ColumnCount];
                 for (; row <= rect.MaxRow; row++) {
                     for (int col = rect.MinColumn; col <= rect.MaxColumn; col++)
-                        values[col - rect.MinColumn] = ((戅)worksheet).GetObject(row, col);
+                        values[col - rect.MinColumn] = ((CellTable)worksheet).GetObject(row, col);
                     table.Rows.Add(values);
                 }
             }

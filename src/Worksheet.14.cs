@@ -64,7 +64,7 @@ internal partial class Worksheet
 
 			private readonly Border[] edges;
 
-			private 毫 color;
+			private ColorSpec color;
 
 			private bool colorDefined;
 
@@ -88,7 +88,7 @@ internal partial class Worksheet
 			{
 				Refresh();
 				other.Refresh();
-				if (毫.뽔(color, other.color) || colorDefined != other.colorDefined || lineStyle != other.lineStyle || lineStyleDefined != other.lineStyleDefined || weight != other.weight || weightDefined != other.weightDefined)
+				if (ColorSpec.AreDifferent(color, other.color) || colorDefined != other.colorDefined || lineStyle != other.lineStyle || lineStyleDefined != other.lineStyleDefined || weight != other.weight || weightDefined != other.weightDefined)
 				{
 					return false;
 				}
@@ -138,7 +138,7 @@ internal partial class Worksheet
 				get
 				{
 					Refresh();
-					return color.숨(range.worksheet.ckd, true);
+					return color.GetDisplayColor(range.worksheet.ckd, true);
 				}
 				// Every collection-level setter checks editability first, then selects the four
 				// outer and two inside edges. Diagonals are left unchanged.
@@ -147,7 +147,7 @@ internal partial class Worksheet
 					BeginEdit();
 					var format = default(BorderFormat);
 					format.SelectAll();
-					format.Set(毫.뽔(value, true));
+					format.Set(ColorSpec.FromColor(value, true));
 					format.Apply(range);
 				}
 			}
@@ -166,14 +166,14 @@ internal partial class Worksheet
 				get
 				{
 					Refresh();
-					return color.셳(range.worksheet.ckd, true);
+					return color.GetColorIndex(range.worksheet.ckd, true);
 				}
 				set
 				{
 					BeginEdit();
 					var format = default(BorderFormat);
 					format.SelectAll();
-					format.Set(毫.뽔(value));
+					format.Set(ColorSpec.FromBackgroundColorIndex(value));
 					format.Apply(range);
 				}
 			}
@@ -209,7 +209,7 @@ internal partial class Worksheet
 				get
 				{
 					Refresh();
-					return color.식();
+					return color.GetSchemeIndex();
 				}
 				set
 				{
@@ -226,14 +226,14 @@ internal partial class Worksheet
 				get
 				{
 					Refresh();
-					return color.짯();
+					return color.GetTint();
 				}
 				set
 				{
 					BeginEdit();
 					var format = default(BorderFormat);
 					format.SelectAll();
-					format.Set(毫.뽔(value));
+					format.Set(ColorSpec.ScaleTint(value));
 					format.Apply(range);
 				}
 			}
@@ -287,7 +287,7 @@ internal partial class Worksheet
 			{
 				if (isLoaded)
 				{
-					if (毫.뽔(color, line.LineColor))
+					if (ColorSpec.AreDifferent(color, line.LineColor))
 					{
 						colorDefined = false;
 					}
@@ -479,7 +479,7 @@ internal partial class Worksheet
 
 				private readonly BorderCollection borders;
 
-				private 毫 color;
+				private ColorSpec color;
 
 				private bool colorDefined;
 
@@ -495,7 +495,7 @@ internal partial class Worksheet
 
 				internal bool SameAs(Border other)
 				{
-					return hasValue == other.hasValue && 毫.쀉(color, other.color) && colorDefined == other.colorDefined && lineStyle == other.lineStyle && lineStyleDefined == other.lineStyleDefined && weight == other.weight && weightDefined == other.weightDefined;
+					return hasValue == other.hasValue && ColorSpec.AreEqual(color, other.color) && colorDefined == other.colorDefined && lineStyle == other.lineStyle && lineStyleDefined == other.lineStyleDefined && weight == other.weight && weightDefined == other.weightDefined;
 				}
 
 				public IWorkbookSet WorkbookSet => borders.WorkbookSet;
@@ -505,14 +505,14 @@ internal partial class Worksheet
 					get
 					{
 						Refresh();
-						return color.숨(borders.range.worksheet.ckd, true);
+						return color.GetDisplayColor(borders.range.worksheet.ckd, true);
 					}
 					set
 					{
 						BeginEdit();
 						var format = default(BorderFormat);
 						format.Select(index);
-						format.Set(毫.뽔(value, true));
+						format.Set(ColorSpec.FromColor(value, true));
 						format.Apply(borders.range);
 					}
 				}
@@ -531,14 +531,14 @@ internal partial class Worksheet
 					get
 					{
 						Refresh();
-						return color.셳(borders.range.worksheet.ckd, true);
+						return color.GetColorIndex(borders.range.worksheet.ckd, true);
 					}
 					set
 					{
 						BeginEdit();
 						var format = default(BorderFormat);
 						format.Select(index);
-						format.Set(毫.뽔(value));
+						format.Set(ColorSpec.FromBackgroundColorIndex(value));
 						format.Apply(borders.range);
 					}
 				}
@@ -574,7 +574,7 @@ internal partial class Worksheet
 					get
 					{
 						Refresh();
-						return color.식();
+						return color.GetSchemeIndex();
 					}
 					set
 					{
@@ -591,14 +591,14 @@ internal partial class Worksheet
 					get
 					{
 						Refresh();
-						return color.짯();
+						return color.GetTint();
 					}
 					set
 					{
 						BeginEdit();
 						var format = default(BorderFormat);
 						format.Select(index);
-						format.Set(毫.뽔(value));
+						format.Set(ColorSpec.ScaleTint(value));
 						format.Apply(borders.range);
 					}
 				}
@@ -639,7 +639,7 @@ internal partial class Worksheet
 				{
 					if (hasValue)
 					{
-						if (毫.뽔(color, line.LineColor))
+						if (ColorSpec.AreDifferent(color, line.LineColor))
 						{
 							colorDefined = false;
 						}
@@ -668,13 +668,13 @@ internal partial class Worksheet
 					borders.BeginEdit();
 				}
 
-				毫 IBorderColor.bdt()
+				ColorSpec IBorderColor.bdt()
 				{
 					Refresh();
 					return color;
 				}
 
-				void IBorderColor.SetBorderColor(毫 value)
+				void IBorderColor.SetBorderColor(ColorSpec value)
 				{
 					BeginEdit();
 					var format = default(BorderFormat);
@@ -689,7 +689,7 @@ internal partial class Worksheet
 		{
 			private BorderLine edge;
 
-			private 毫 color;
+			private ColorSpec color;
 
 			private bool colorSet;
 
@@ -843,7 +843,7 @@ internal partial class Worksheet
 				range.OnChanged(RangeChangeKind.FormatAndBorders);
 			}
 
-			internal void Set(毫 value)
+			internal void Set(ColorSpec value)
 			{
 				color = value;
 				colorSet = true;
@@ -889,16 +889,16 @@ internal partial class Worksheet
 					// existing theme colour.
 					if (themeColorSet)
 					{
-						color = 毫.뽔(themeColor, edge.LineColor.줺());
+						color = ColorSpec.FromTheme(themeColor, edge.LineColor.GetScaledTint());
 					}
 					else if (tintSet)
 					{
-						color = 毫.뽔(edge.LineColor.식(), tint);
+						color = ColorSpec.FromTheme(edge.LineColor.GetSchemeIndex(), tint);
 					}
 					edge.LineColor = color;
 					// An empty colour turns the line off. A colour on an edge with no line gives
 					// it a Thin line, so the colour shows.
-					if (color.쓼())
+					if (color.IsEmpty())
 					{
 						edge.Style = BorderLineStyle.None;
 					}
@@ -922,7 +922,7 @@ internal partial class Worksheet
 					}
 					if (edge.Style != BorderLineStyle.None)
 					{
-						if (edge.LineColor.쓼())
+						if (edge.LineColor.IsEmpty())
 						{
 							edge.ResetColor();
 						}
@@ -1122,17 +1122,17 @@ internal partial class Worksheet
 			{
 				CellColumn.ItemRef item = default(CellColumn.ItemRef);
 				Worksheet sheet = source.GetRange().worksheet;
-				if (!((戅)sheet).븹(column, row, ref item))
+				if (!((CellTable)sheet).TryGetItem(column, row, ref item))
 				{
 					return false;
 				}
-				int index = item.식();
-				if (!item.쎒()[index].HasFormulas)
+				int index = item.GetLocalIndex();
+				if (!item.GetRecords()[index].HasFormulas)
 				{
 					return false;
 				}
 				CellRange cell = new CellRange(sheet, column, row);
-				CellFormatAccess.CharacterRange characters = (CellFormatAccess.CharacterRange)cell.GetCharacters(0, item.삾());
+				CellFormatAccess.CharacterRange characters = (CellFormatAccess.CharacterRange)cell.GetCharacters(0, item.GetLength());
 				textRunReader = new CellFormatAccess.CharacterRange.FontRunEditor(characters);
 				return true;
 			}

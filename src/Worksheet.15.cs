@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
     {
@@ -268,7 +268,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     int row = range.Row;
                     int column = range.Column;
-                    霌 locale = sheet.cjn();
+                    WorkbookCulture locale = sheet.cjn();
                     first = CreateFormula(sheet, row, column, type, op, formula1, 1, false, locale);
                     second = CreateFormula(sheet, row, column, type, op, formula2, 2, false, locale);
                     validation = new CommentCollection.ChartEntry(range.worksheet, type, alertStyle, op, first, second);
@@ -278,9 +278,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 finally
                 {
                     if (first != null)
-                        first.ReleaseUse(((戅)sheet).뽔());
+                        first.ReleaseUse(((CellTable)sheet).GetCalcEngine());
                     if (second != null)
-                        second.ReleaseUse(((戅)sheet).뽔());
+                        second.ReleaseUse(((CellTable)sheet).GetCalcEngine());
                 }
             }
 
@@ -298,7 +298,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     int row = range.Row;
                     int column = range.Column;
-                    霌 locale = sheet.cjn();
+                    WorkbookCulture locale = sheet.cjn();
                     first = CreateFormula(sheet, row, column, type, op, formula1, 1, false, locale);
                     second = CreateFormula(sheet, row, column, type, op, formula2, 2, false, locale);
                     // The entry is only changed when the new settings differ from the current
@@ -310,9 +310,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 finally
                 {
                     if (first != null)
-                        first.ReleaseUse(((戅)sheet).뽔());
+                        first.ReleaseUse(((CellTable)sheet).GetCalcEngine());
                     if (second != null)
-                        second.ReleaseUse(((戅)sheet).뽔());
+                        second.ReleaseUse(((CellTable)sheet).GetCalcEngine());
                 }
             }
 
@@ -323,7 +323,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// tried as a formula first. The argument checks are skipped, and text that fails to
             /// parse falls back to the literal path instead of throwing.
             /// </summary>
-            internal static 壔.Formula2 CreateFormula(Worksheet sheet, int row, int column, ValidationType type, ValidationOperator op, string text, int formulaIndex, bool loading, 霌 locale)
+            internal static 壔.Formula2 CreateFormula(Worksheet sheet, int row, int column, ValidationType type, ValidationOperator op, string text, int formulaIndex, bool loading, WorkbookCulture locale)
             {
                 bool isList = false;
                 bool allowsFormula = true;
@@ -371,16 +371,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             壔.TextConstant listText = formula as 壔.TextConstant;
                             if (listText != null)
                             {
-                                context.addressBuffer.CopyFrom(listText.뽔());
+                                context.addressBuffer.CopyFrom(listText.GetTextBuffer());
                                 formula.ReleaseUse(engine);
-                                context.addressBuffer.뽔(locale.ListSeparator(), '\0');
+                                context.addressBuffer.Replace(locale.ListSeparator(), '\0');
                                 formula = engine.Intern(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
                                 formula.AddUse();
                             }
                         }
                         return formula;
                     }
-                    context.addressBuffer.숨(text);
+                    context.addressBuffer.SetText(text);
                     if (!isList)
                     {
                         TextCursor cursor = new TextCursor(locale, context.addressBuffer);
@@ -401,9 +401,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     else
                     {
                         // A literal list longer than 255 characters is rejected.
-                        if (context.addressBuffer.찎() > 255)
+                        if (context.addressBuffer.CharCount() > 255)
                             throw new System.InvalidOperationException(string.Format("Data Validation lists are limited to {0} characters.", 255));
-                        context.addressBuffer.뽔(locale.ListSeparator(), '\0');
+                        context.addressBuffer.Replace(locale.ListSeparator(), '\0');
                         formula = engine.Intern(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
                     }
                     formula.AddUse();
@@ -565,7 +565,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 SpreadsheetGear.SortKey[] sortKeys = keys;
                 Worksheet ws = sheet;
-                CalcEngine engine = ((戅)ws).뽔();
+                CalcEngine engine = ((CellTable)ws).GetCalcEngine();
 
                 CellColumn.CellCursor cursorA = default(CellColumn.CellCursor);
                 CellColumn.CellCursor cursorB = default(CellColumn.CellCursor);
@@ -579,14 +579,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     int keyIndex = sortKey.Key;
                     if (orientation == SortOrientation.Rows)
                     {
-                        columnA = columnB = ((戅)ws).삾(range.MinColumn + keyIndex);
+                        columnA = columnB = ((CellTable)ws).GetColumn(range.MinColumn + keyIndex);
                         cursorA.Seek(columnA, range.MinRow + first);
                         cursorB.SeekFrom(columnA, ref cursorA, range.MinRow + second);
                     }
                     else
                     {
-                        cursorA.Seek(columnA = ((戅)ws).삾(range.MinColumn + first), range.MinRow + keyIndex);
-                        cursorB.Seek(columnB = ((戅)ws).삾(range.MinColumn + second), range.MinRow + keyIndex);
+                        cursorA.Seek(columnA = ((CellTable)ws).GetColumn(range.MinColumn + first), range.MinRow + keyIndex);
+                        cursorB.Seek(columnB = ((CellTable)ws).GetColumn(range.MinColumn + second), range.MinRow + keyIndex);
                     }
                     // An empty cell sorts after a non-empty one whatever the key's direction,
                     // because the 1 and -1 returned here ignore KeySign. Two empty cells tie on
@@ -622,7 +622,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             state = GetState();
                                         EscapedNameBuffer nameA = columnA.Segments.Storage[cursorA.SegmentIndex].GetText(columnA, cursorA.Row, ref state.LeftBuffer, false);
                                         EscapedNameBuffer nameB = columnB.Segments.Storage[cursorB.SegmentIndex].GetText(columnB, cursorB.Row, ref state.RightBuffer, false);
-                                        int compared = matchCase ? ws.cjn().셳(ref nameA, ref nameB) : ws.cjn().삾(ref nameA, ref nameB);
+                                        int compared = matchCase ? ws.cjn().CompareCaseSensitive(ref nameA, ref nameB) : ws.cjn().CompareIgnoreCase(ref nameA, ref nameB);
                                         if (compared == 0) continue;
                                         return compared * sortKey.KeySign;
                                     }
@@ -661,7 +661,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             if (!matchCase || !((壔.CalcValue)state.LeftKey).IsTextValue() || !((壔.CalcValue)state.RightKey).IsTextValue())
                                 result = state.LeftKey.식(ref engine.GetFrame().state, state.RightKey);
                             else
-                                result = ws.cjn().셳(ref state.LeftKey.dnp, ref state.RightKey.dnp);
+                                result = ws.cjn().CompareCaseSensitive(ref state.LeftKey.dnp, ref state.RightKey.dnp);
                             if (result != 0) return result * sortKey.KeySign;
                         }
                         else return -1;
@@ -753,16 +753,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             ranges[offset] = rule;
                             break;
                         }
-                        咖<羷> list;
+                        FastList<羷> list;
                         // The first rule at an offset is stored bare. A second one turns that slot
                         // into a list holding both.
                         if (entry is 羷)
                         {
-                            ranges[offset] = list = new 咖<羷>(2);
-                            list.식((羷)entry);
+                            ranges[offset] = list = new FastList<羷>(2);
+                            list.Add((羷)entry);
                         }
-                        else list = (咖<羷>)entry;
-                        list.식(rule);
+                        else list = (FastList<羷>)entry;
+                        list.Add(rule);
                         break;
                     }
                 }
@@ -835,7 +835,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         else if (format != null && format.WrapText())
                                             needsShapeMove = true;
                                     }
-                                    if (column < ((戅)ws).식())
+                                    if (column < ((CellTable)ws).GetColumnCount())
                                     {
                                         beyond = false;
                                         ws.ckf[column].DetachRange(top + i, range.MaxRow);
@@ -855,7 +855,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             int startRow = top + i;
 
                             for (int c = 0; c < columnCount; c++)
-                                ((戅)ws).삾(left + c).ProbeCell(ref probes[c], startRow);
+                                ((CellTable)ws).GetColumn(left + c).ProbeCell(ref probes[c], startRow);
 
                             int current = i;
                             int target = startRow;
@@ -878,9 +878,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             rule.쀉(target);
                                         else
                                         {
-                                            咖<羷> list = (咖<羷>)entry;
-                                            for (int o = 0; o < list.쓼(); o++)
-                                                list.셳(o).쀉(target);
+                                            FastList<羷> list = (FastList<羷>)entry;
+                                            for (int o = 0; o < list.GetCount(); o++)
+                                                list.GetItem(o).쀉(target);
                                         }
                                     }
                                 }
@@ -916,7 +916,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                                 for (int c = 0; c < columnCount; c++)
                                 {
-                                    CellColumn column = ((戅)ws).삾(left + c);
+                                    CellColumn column = ((CellTable)ws).GetColumn(left + c);
                                     moved |= column.CopyCell(source, target);
                                 }
 
@@ -930,8 +930,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 // The probed cell content is written into the last target of the
                                 // cycle.
                                 if (probes[c].Kind == CellColumn.CellKind.Formula)
-                                    probes[c].Cell.뽔(((戅)ws).삾(left + c), target);
-                                ((戅)ws).삾(left + c).SetFromProbe(target, ref probes[c], false, false, true);
+                                    probes[c].Cell.뽔(((CellTable)ws).GetColumn(left + c), target);
+                                ((CellTable)ws).GetColumn(left + c).SetFromProbe(target, ref probes[c], false, false, true);
                             }
                         }
                         else
@@ -953,7 +953,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                             for (int r = 0; r < rowCount; r++)
                             {
-                                ((戅)ws).븹(ref probes[r], top + r, startColumn);
+                                ((CellTable)ws).ProbeCell(ref probes[r], top + r, startColumn);
                                 CellFormat format = ws.GetFormat(top + r, startColumn);
                                 ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
                                 savedFormats[r] = format;
@@ -978,9 +978,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             rule.뽔(target);
                                         else
                                         {
-                                            咖<羷> list = (咖<羷>)entry;
-                                            for (int o = 0; o < list.쓼(); o++)
-                                                list.셳(o).뽔(target);
+                                            FastList<羷> list = (FastList<羷>)entry;
+                                            for (int o = 0; o < list.GetCount(); o++)
+                                                list.GetItem(o).뽔(target);
                                         }
                                     }
                                 }
@@ -1014,9 +1014,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                                 // The source column's cells over the range rows are copied into
                                 // the target column. moved records whether anything was copied.
-                                CellColumn targetColumn = ((戅)ws).쀉(target)[target];
+                                CellColumn targetColumn = ((CellTable)ws).EnsureColumns(target)[target];
 
-                                if (targetColumn.CopyRange(((戅)ws).삾(source), top, top, rowCount, rowCount, false, true, (壔.䶄)null, false, false, true))
+                                if (targetColumn.CopyRange(((CellTable)ws).GetColumn(source), top, top, rowCount, rowCount, false, true, (壔.CopyContext)null, false, false, true))
                                 {
                                     moved = true;
                                     targetColumn.InvalidateRange(top, range.MaxRow);
@@ -1039,7 +1039,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                             for (int r = 0; r < rowCount; r++)
                             {
-                                ((戅)ws).븹(ref probes[r], top + r, target, false, false, true);
+                                ((CellTable)ws).SetFromProbe(ref probes[r], top + r, target, false, false, true);
                                 CellFormat saved = savedFormats[r];
                                 CellFormat existing = ws.GetFormat(top + r, target);
                                 // The saved formats of the first column land on the final target.

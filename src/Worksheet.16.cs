@@ -58,7 +58,7 @@ internal partial class Worksheet
 			{
 				ZoomPercent = (ushort)zoom;
 				ZoomToFit = zoomToFit;
-				NotifyChanged(鎃.Zoom);
+				NotifyChanged(WindowChangeKind.Zoom);
 			}
 		}
 
@@ -193,7 +193,7 @@ internal partial class Worksheet
 			// A single Layout notification is raised, and only when the flags or the split
 			// actually changed.
 			if (changed)
-				NotifyChanged(鎃.Layout);
+				NotifyChanged(WindowChangeKind.Layout);
 		}
 
 		internal void CopyFrom(ActiveCellState other)
@@ -230,7 +230,7 @@ internal partial class Worksheet
 				// Selected shapes are carried over only within the same sheet. For a different
 				// sheet the selection is dropped.
 				SelectedShapes = ReferenceEquals(OwnerSheet, other.OwnerSheet) ? other.SelectedShapes : null;
-				NotifyChanged(鎃.Layout);
+				NotifyChanged(WindowChangeKind.Layout);
 			}
 		}
 
@@ -239,7 +239,7 @@ internal partial class Worksheet
 			return OwnerSheet.ComputeZoomState(this.GetDisplayFormulas(), Zoom);
 		}
 
-		internal void NotifyChanged(鎃 change)
+		internal void NotifyChanged(WindowChangeKind change)
 		{
 			OwnerSheet.OnActiveCellChanged(this, change);
 		}
@@ -255,7 +255,7 @@ internal partial class Worksheet
 				{
 					SelectedShapes = null;
 					if (notify)
-						NotifyChanged(鎃.Selection);
+						NotifyChanged(WindowChangeKind.Selection);
 					return;
 				}
 			}
@@ -634,7 +634,7 @@ internal partial class Worksheet
 					{
 						view.Split.SetLeftColumn(value);
 					}
-					view.NotifyChanged(鎃.Scroll);
+					view.NotifyChanged(WindowChangeKind.Scroll);
 				}
 			}
 
@@ -660,7 +660,7 @@ internal partial class Worksheet
 					{
 						view.Split.SetTopRow(value);
 					}
-					view.NotifyChanged(鎃.Scroll);
+					view.NotifyChanged(WindowChangeKind.Scroll);
 				}
 			}
 
@@ -671,7 +671,7 @@ internal partial class Worksheet
 				{
 					view.ActivePane2 = this;
 					view.OwnerSheet.SetAllLayoutPending();
-					view.NotifyChanged(鎃.ActivePane);
+					view.NotifyChanged(WindowChangeKind.ActivePane);
 				}
 			}
 
@@ -1088,7 +1088,7 @@ internal partial class Worksheet
 				case FillDirection.Down:
 					for (int row = range.MinColumn; row <= range.MaxColumn; row++)
 					{
-						CellColumn rowData = ((戅)sheet).삾(row);
+						CellColumn rowData = ((CellTable)sheet).GetColumn(row);
 						int column = range.MinRow;
 						if (findData)
 						{
@@ -1123,7 +1123,7 @@ internal partial class Worksheet
 						if (findData)
 						{
 							row = Math.Min(range.MaxColumn, sheet.ckf.Length - 1);
-							while (row > range.MinColumn && !((戅)sheet).셳(column, row))
+							while (row > range.MinColumn && !((CellTable)sheet).IsOccupied(column, row))
 								row--;
 							if (row < range.MinColumn || (row >= range.MaxColumn && !useTrend))
 								continue;
@@ -1144,7 +1144,7 @@ internal partial class Worksheet
 				case FillDirection.Up:
 					for (int row = range.MinColumn; row <= range.MaxColumn; row++)
 					{
-						CellColumn rowData = ((戅)sheet).삾(row);
+						CellColumn rowData = ((CellTable)sheet).GetColumn(row);
 						int column = range.MaxRow;
 						if (findData)
 						{
@@ -1183,7 +1183,7 @@ internal partial class Worksheet
 								continue;
 							// For a leftward fill, the first column holding data becomes the
 							// source start, and the target ends just before it.
-							while (row < range.MaxColumn && !((戅)sheet).셳(column, row))
+							while (row < range.MaxColumn && !((CellTable)sheet).IsOccupied(column, row))
 								row++;
 							if (row >= range.MaxColumn)
 								return;

@@ -54,8 +54,8 @@ partial class Worksheet
 		{
 			get
 			{
-				SharedStringTable.StringBucket bucket = this.cellRef.쑇();
-				return bucket.Records[this.cellRef.식()].GetString(bucket);
+				SharedStringTable.StringBucket bucket = this.cellRef.GetBucket();
+				return bucket.Records[this.cellRef.GetLocalIndex()].GetString(bucket);
 			}
 		}
 
@@ -69,7 +69,7 @@ partial class Worksheet
 
 		internal TextValue(SharedStringTable table, int index)
 		{
-			this.cellRef.뽔(table, index);
+			this.cellRef.Set(table, index);
 		}
 
 		void SpreadsheetGear.Advanced.Cells.IValue.GetFormula(System.Text.StringBuilder builder)
@@ -81,8 +81,8 @@ partial class Worksheet
 		{
 			// The bucket is fetched first because the record holds only an offset into that
 			// bucket's byte buffer.
-			SharedStringTable.StringBucket bucket = this.cellRef.쑇();
-			bucket.Records[this.cellRef.식()].GetText(bucket, builder);
+			SharedStringTable.StringBucket bucket = this.cellRef.GetBucket();
+			bucket.Records[this.cellRef.GetLocalIndex()].GetText(bucket, builder);
 		}
 	}
 }

@@ -2,7 +2,7 @@ using global::System;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal void CopyConditionalRules(Worksheet source, int srcTop, int srcLeft, int srcBottom, int srcRight, int dstTop, int dstLeft, int dstBottom, int dstRight)
 	{
@@ -471,12 +471,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal bool LookupFormatKey(ref EscapedNameBuffer key)
 	{
-		return ckb.GetLocale().쀉(ref formatKey, ref key);
+		return ckb.GetLocale().EqualsIgnoreCase(ref formatKey, ref key);
 	}
 
 	internal bool MatchesFormatKey(EscapedNameBuffer key)
 	{
-		return ckb.GetLocale().쀉(ref formatKey, ref key);
+		return ckb.GetLocale().EqualsIgnoreCase(ref formatKey, ref key);
 	}
 
 	internal bool CursorMatches(TextCursor cursor)
@@ -774,7 +774,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		EscapedNameBuffer text;
 		FormatCellText(row, column, formatted, out text);
-		if (text.찎() == 0)
+		if (text.CharCount() == 0)
 		{
 			return "";
 		}
@@ -783,13 +783,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal void FormatCellText(int row, int column, bool formatted, out EscapedNameBuffer text)
 	{
-		base.삾(column).FormatCell(row, formatted, out text);
+		base.GetColumn(column).FormatCell(row, formatted, out text);
 	}
 
 	internal void FormatNumber(NumberFormat format, double value, out EscapedNameBuffer result)
 	{
 		NumberFormat timeFormat = null;
-		ckb.formulaBuffer.윛(0);
+		ckb.formulaBuffer.Resize(0);
 		// A date-like format on a value in the date range is shown as date, time or both; other
 		// values fall through to general number text.
 		if (format.IsDateOrTime() && 浕.삾(value, ckd.Date1904))
@@ -815,16 +815,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (format.IsPercent() && global::MathUtil.IsNumber(value * 100.0))
 			{
 				value *= 100.0;
-				ckb.formulaBuffer.삾(value, cjn());
+				ckb.formulaBuffer.AppendRoundTripNumber(value, cjn());
 				ckb.formulaBuffer.삾('%');
 				result = ckb.formulaBuffer;
 				return;
 			}
-			ckb.formulaBuffer.삾(value, cjn());
+			ckb.formulaBuffer.AppendRoundTripNumber(value, cjn());
 			result = ckb.formulaBuffer;
 			return;
 		}
-		CalcEngine.CompilerState compiler = base.뽔().GetFrame();
+		CalcEngine.CompilerState compiler = base.GetCalcEngine().GetFrame();
 		compiler.state.PushSlot();
 		壔.CalcValue operand = compiler.state.ActiveSegment;
 		operand.SetValue(value);
@@ -833,10 +833,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		// time text is formatted after it.
 		if (timeFormat != null)
 		{
-			operand.dnp.쀉(ref ckb.formatOutput.text);
+			operand.dnp.SetText(ref ckb.formatOutput.text);
 			operand.dnp.식("  ");
 			timeFormat.FormatValue(ckd, operand, ref ckb.formatOutput, 11, true);
-			ckb.formatOutput.text.뽔(0, operand.dnp.ToString());
+			ckb.formatOutput.text.Insert(0, operand.dnp.ToString());
 		}
 		compiler.state.PopSlot();
 		result = ckb.formatOutput.GetText();
@@ -1037,10 +1037,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal 羷 GetHyperlink(int row, int column)
 	{
-		壔.Formula2 formula = base.삾(column).GetFormula(row);
+		壔.Formula2 formula = base.GetColumn(column).GetFormula(row);
 		if (formula is 壔.HyperlinkFunction)
 		{
-			string text = base.뽔().EvaluateToText(this, formula, row, column);
+			string text = base.GetCalcEngine().EvaluateToText(this, formula, row, column);
 			string subAddress = null;
 			if (text != null)
 			{

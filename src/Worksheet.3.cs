@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Jumps over a run of columns with equal flags once the position is past the last allocated
@@ -151,7 +151,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// </summary>
 	private int FindRowEdge(int row, int column, int direction)
 	{
-		CellColumn cells = base.삾(column);
+		CellColumn cells = base.GetColumn(column);
 		bool startOnValue = cells.HasValueAt(row);
 		bool firstStep = true;
 		int result = row;
@@ -222,10 +222,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// </summary>
 	internal bool TryGetDisplayText(int row, int column, DisplayMode mode, out EscapedNameBuffer text)
 	{
-		CalcEngine.CompilerState compiler = base.뽔().GetFrame();
+		CalcEngine.CompilerState compiler = base.GetCalcEngine().GetFrame();
 		compiler.state.PushSlot();
 		壔.凇 value = compiler.state.ActiveSegment;
-		bool found = base.뽔(row, column, value, true);
+		bool found = base.TryCopyAt(row, column, value, true);
 		if (found)
 		{
 			GetNumberFormat(row, column, mode).FormatValue(ckd, value, ref ckb.formatOutput, 11, activeSelection.DisplayZeros);
@@ -246,7 +246,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal string GetRangeText(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-		CalcEngine.CompilerState compiler = base.뽔().GetFrame();
+		CalcEngine.CompilerState compiler = base.GetCalcEngine().GetFrame();
 		compiler.state.PushSlot();
 		// guess: 식 (16) = the conditional number formats (RuleComparer.뽔(row, column, ref NumberFormat, ref bool)).
 		ApplyAreaOperation(firstRow, firstColumn, lastRow, lastColumn, RuleComparer.AreaOperation.식);
@@ -259,11 +259,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int column = firstColumn;
 				while (true)
 				{
-					base.삾(column).TryCopyAt(row, value, true);
+					base.GetColumn(column).TryCopyAt(row, value, true);
 					if (!value.IsEmpty())
 					{
 						GetNumberFormat(row, column, DisplayMode.Clipboard).FormatValue(ckd, value, ref ckb.formatOutput, 11, activeSelection.DisplayZeros);
-						ckb.formatOutput.GetText().쀉(stringBuilder);
+						ckb.formatOutput.GetText().AppendTo(stringBuilder);
 					}
 					if (++column > lastColumn)
 					{
@@ -288,9 +288,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal string GetFormulaText(int row, int column, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
-		ckb.formulaBuffer.윛(0);
-		base.삾(column).FormatCell(ref ckb.calcEngine.GetFrame().state, row, ref ckb.formulaBuffer, referenceStyle, false);
-		if (ckb.formulaBuffer.찎() == 0)
+		ckb.formulaBuffer.Resize(0);
+		base.GetColumn(column).FormatCell(ref ckb.calcEngine.GetFrame().state, row, ref ckb.formulaBuffer, referenceStyle, false);
+		if (ckb.formulaBuffer.CharCount() == 0)
 		{
 			return "";
 		}
@@ -1123,7 +1123,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		if (result > row + 1)
 		{
-			CellColumn cells = base.삾(column);
+			CellColumn cells = base.GetColumn(column);
 			if (cells.GetRowLimit() > row)
 			{
 				next = cells.NextOccupied(row + 1);
@@ -1266,7 +1266,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (sourceLast >= firstRow && source.HasAny(firstRow, sourceLast))
 					{
 						copied = sourceLast - firstRow + 1;
-						CellColumn[] cells = base.쀉(target);
+						CellColumn[] cells = base.EnsureColumns(target);
 						cells[target].CopyRange(source, firstRow, firstRow, copied, copied, false, true, null, false, false, true);
 						cells[target].InvalidateRange(firstRow, sourceLast);
 					}
@@ -1352,9 +1352,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (firstColumn > 0)
 			{
 				borderResolver.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
-				borderResolver.CopyRange((壔.䶄)null, borderResolver, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.CopyRange((壔.CopyContext)null, borderResolver, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
 				comments.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
-				comments.CopyRange((壔.䶄)null, comments, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
+				comments.CopyRange((壔.CopyContext)null, comments, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
 			}
 			// From here on lastColumn marks the end of the affected area, no longer the inserted
 			// block.
@@ -1452,9 +1452,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (firstRow > 0)
 			{
 				borderResolver.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
-				borderResolver.CopyRange((壔.䶄)null, borderResolver, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.CopyRange((壔.CopyContext)null, borderResolver, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
 				comments.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
-				comments.CopyRange((壔.䶄)null, comments, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
+				comments.CopyRange((壔.CopyContext)null, comments, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
 			}
 			lastRow = 1048575;
 		}

@@ -155,7 +155,7 @@ partial class Worksheet
 					EscapedNameBuffer.NameEntry[] entries = bucket.Owner.GetPendingArguments(index);
 					for (int i = 0; i < entries.Length; i++)
 					{
-						((SharedItem<FontRecord, FontRecord.FontTable>)entries[i].쀉()).AddReference();
+						((SharedItem<FontRecord, FontRecord.FontTable>)entries[i].GetFont()).AddReference();
 					}
 				}
 			}
@@ -192,7 +192,7 @@ partial class Worksheet
 					bucket.Owner.RemovePendingArguments(index);
 					for (int i = 0; i < entries.Length; i++)
 					{
-						((SharedItem<FontRecord, FontRecord.FontTable>)entries[i].쀉()).Release();
+						((SharedItem<FontRecord, FontRecord.FontTable>)entries[i].GetFont()).Release();
 					}
 				}
 				// This must run before offset is reset, because GetByteSize reads the length
@@ -290,7 +290,7 @@ partial class Worksheet
 			this.CopyTo(bucket, ref context.formulaText);
 			// The comparison is made from the other side, so the result is negated to give this
 			// record's order.
-			return -context.DefaultContext.삾(ref text, ref context.formulaText);
+			return -context.DefaultContext.CompareIgnoreCase(ref text, ref context.formulaText);
 		}
 
 		internal int CompareWithFormula(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, 壔.Formula2 formula)
@@ -331,18 +331,18 @@ partial class Worksheet
 			return result;
 		}
 
-		internal bool MatchesPattern(ref CalcEngine.CalcContext context, SharedStringTable.StringBucket bucket, ref EscapedNameBuffer pattern, 霌.ArgFlags argFlags)
+		internal bool MatchesPattern(ref CalcEngine.CalcContext context, SharedStringTable.StringBucket bucket, ref EscapedNameBuffer pattern, WorkbookCulture.ArgFlags argFlags)
 		{
 			// The pattern length is passed as 찎()+1 and starts at 1, matching the 1-based
 			// character layout that CopyTo writes.
-			return context.DefaultContext.뽔(pattern.컢(), 1, pattern.찎() + 1, bucket.Storage, this.DataOffset, 0, this.GetLength(bucket), argFlags, this.IsByteText);
+			return context.DefaultContext.MatchesCriterion(pattern.GetCharArray(), 1, pattern.CharCount() + 1, bucket.Storage, this.DataOffset, 0, this.GetLength(bucket), argFlags, this.IsByteText);
 		}
 
 		internal bool EqualsText(ref CalcEngine.CalcContext context, SharedStringTable.StringBucket bucket, ref EscapedNameBuffer text)
 		{
 			// The lengths are checked first, so the character comparison never reads past this
 			// record's data.
-			return text.찎() == this.GetLength(bucket) && (this.IsByteText ? context.DefaultContext.쀉(ref text, bucket.Storage, this.DataOffset) : context.DefaultContext.뽔(ref text, bucket.Storage, this.DataOffset));
+			return text.CharCount() == this.GetLength(bucket) && (this.IsByteText ? context.DefaultContext.EqualsSingleByteIgnoreCase(ref text, bucket.Storage, this.DataOffset) : context.DefaultContext.EqualsUtf16IgnoreCase(ref text, bucket.Storage, this.DataOffset));
 		}
 
 		internal bool ToLogical(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context)
@@ -395,8 +395,8 @@ partial class Worksheet
 			int length = this.GetLength(bucket);
 			// Decodes into the engine's shared address buffer, so the result is only valid until
 			// that buffer is next used.
-			bucket.WorkbookSet.addressBuffer.윛(length);
-			char[] chars = bucket.WorkbookSet.addressBuffer.컢();
+			bucket.WorkbookSet.addressBuffer.Resize(length);
+			char[] chars = bucket.WorkbookSet.addressBuffer.GetCharArray();
 			int start = this.DataOffset;
 			if (this.IsByteText)
 			{
@@ -441,8 +441,8 @@ partial class Worksheet
 		internal void CopyTo(SharedStringTable.StringBucket bucket, ref EscapedNameBuffer buffer)
 		{
 			int length = this.GetLength(bucket);
-			buffer.윛(length);
-			char[] chars = buffer.컢();
+			buffer.Resize(length);
+			char[] chars = buffer.GetCharArray();
 			byte[] data = bucket.Storage;
 			int start = this.DataOffset;
 			if (this.IsByteText)
@@ -469,8 +469,8 @@ partial class Worksheet
 
 		internal static void Decode(byte[] data, int length, int start, bool isByteText, ref EscapedNameBuffer buffer)
 		{
-			buffer.윛(length);
-			char[] chars = buffer.컢();
+			buffer.Resize(length);
+			char[] chars = buffer.GetCharArray();
 			if (isByteText)
 			{
 				for (int i = 0; i < length; i++)
@@ -487,10 +487,10 @@ partial class Worksheet
 
 		internal void AppendTo(SharedStringTable.StringBucket bucket, ref EscapedNameBuffer buffer)
 		{
-			int position = buffer.찎();
+			int position = buffer.CharCount();
 			int length = this.GetLength(bucket);
-			buffer.윛(position + length);
-			char[] chars = buffer.컢();
+			buffer.Resize(position + length);
+			char[] chars = buffer.GetCharArray();
 			byte[] data = bucket.Storage;
 			int start = this.DataOffset;
 			// The new text goes right after the existing characters, taking the 1-based buffer
@@ -527,17 +527,17 @@ partial class Worksheet
 			int hash;
 			if (this.IsByteText)
 			{
-				hash = 繍.쀉(bucket.Storage, this.DataOffset, this.GetLength(bucket));
+				hash = HashHelper.HashBytes(bucket.Storage, this.DataOffset, this.GetLength(bucket));
 			}
 			else
 			{
-				hash = 繍.뽔(bucket.Storage, this.DataOffset, this.GetLength(bucket));
+				hash = HashHelper.HashUtf16(bucket.Storage, this.DataOffset, this.GetLength(bucket));
 			}
 			// Records carrying entries include them in the hash, so the same text with different
 			// entries hashes differently.
 			if (this.HasFormulas)
 			{
-				hash = 繍.뽔(hash, EscapedNameBuffer.NameEntry.NameEntryArray.뽔(bucket.Owner.GetPendingArguments(index)));
+				hash = HashHelper.Combine(hash, EscapedNameBuffer.NameEntry.NameEntryArray.ComputeHash(bucket.Owner.GetPendingArguments(index)));
 			}
 			return hash;
 		}
@@ -547,7 +547,7 @@ partial class Worksheet
 			int hash = text.GetHashCode();
 			if (entries != null)
 			{
-				hash = 繍.뽔(hash, EscapedNameBuffer.NameEntry.NameEntryArray.뽔(entries));
+				hash = HashHelper.Combine(hash, EscapedNameBuffer.NameEntry.NameEntryArray.ComputeHash(entries));
 			}
 			return hash;
 		}
@@ -571,13 +571,13 @@ partial class Worksheet
 			{
 				return false;
 			}
-			return !this.HasFormulas || EscapedNameBuffer.NameEntry.NameEntryArray.뽔(bucket.Owner.GetPendingArguments(index), entries);
+			return !this.HasFormulas || EscapedNameBuffer.NameEntry.NameEntryArray.AreEqual(bucket.Owner.GetPendingArguments(index), entries);
 		}
 
 		internal bool EqualsChars(SharedStringTable.StringBucket bucket, int index, ref EscapedNameBuffer text)
 		{
 			int length = this.GetLength(bucket);
-			if (length != text.찎())
+			if (length != text.CharCount())
 			{
 				return false;
 			}
@@ -587,7 +587,7 @@ partial class Worksheet
 			{
 				for (int i = 0; i < length; i++)
 				{
-					if (data[start + i] != text.짯(i))
+					if (data[start + i] != text.GetChar(i))
 					{
 						return false;
 					}
@@ -597,7 +597,7 @@ partial class Worksheet
 			{
 				for (int j = 0; j < length; j++)
 				{
-					if ((ushort)(data[start + j * 2] | data[start + j * 2 + 1] << 8) != text.짯(j))
+					if ((ushort)(data[start + j * 2] | data[start + j * 2 + 1] << 8) != text.GetChar(j))
 					{
 						return false;
 					}
@@ -625,7 +625,7 @@ partial class Worksheet
 			{
 				return false;
 			}
-			if (this.HasFormulas && !EscapedNameBuffer.NameEntry.NameEntryArray.뽔(bucket.Owner.GetPendingArguments(index), otherBucket.Owner.GetPendingArguments(otherIndex)))
+			if (this.HasFormulas && !EscapedNameBuffer.NameEntry.NameEntryArray.AreEqual(bucket.Owner.GetPendingArguments(index), otherBucket.Owner.GetPendingArguments(otherIndex)))
 			{
 				return false;
 			}
@@ -682,7 +682,7 @@ partial class Worksheet
 
 		internal void Store(SharedStringTable.StringBucket bucket, int index, ref EscapedNameBuffer text, bool isByteText, EscapedNameBuffer.NameEntry[] entries, int initialFlags)
 		{
-			int length = text.찎();
+			int length = text.CharCount();
 			this.Allocate(bucket, index, length, isByteText, entries, initialFlags);
 			byte[] data = bucket.Storage;
 			int start = this.DataOffset;
@@ -690,16 +690,16 @@ partial class Worksheet
 			{
 				for (int i = 0; i < length; i++)
 				{
-					data[start + i] = (byte)text.짯(i);
+					data[start + i] = (byte)text.GetChar(i);
 				}
 				return;
 			}
 			for (int j = 0; j < length; j++)
 			{
-				data[start + j * 2] = (byte)text.짯(j);
+				data[start + j * 2] = (byte)text.GetChar(j);
 				// Writes the low byte then the high byte, matching the little-endian decoding in
 				// the indexer.
-				data[start + j * 2 + 1] = (byte)(text.짯(j) >> 8);
+				data[start + j * 2 + 1] = (byte)(text.GetChar(j) >> 8);
 			}
 		}
 

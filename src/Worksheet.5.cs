@@ -282,7 +282,7 @@ internal partial class Worksheet
                   EscapedNameBuffer.NameEntry[] runs;
                   this.ckd.ᾏ().ReadRichText(reader, ref value.dnp, out runs);
                   int stringIndex = this.ckd.GetExternalLinksInternal().Add(ref value.dnp, runs);
-                  base.뽔(row, column, stringIndex);
+                  base.SetSharedText(row, column, stringIndex);
                 }
                 else
                 {
@@ -295,18 +295,18 @@ internal partial class Worksheet
                       switch (formulaKind)
                       {
                         case FormulaKind.Normal:
-                          Formula2 formula = base.뽔().ParseFormula(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
+                          Formula2 formula = base.GetCalcEngine().ParseFormula(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
                           if (formula == null)
                             reader.ThrowCorrupt();
                           this.SetFormulaCell(row, column, formula);
-                          base.뽔().EndParse();
+                          base.GetCalcEngine().EndParse();
                           break;
                         case FormulaKind.Shared:
                           if ((formulaFlags & FormulaFlags.SharedIndex) == 0 || sharedIndex < 0)
                             reader.ThrowCorrupt();
                           if (hasRef)
                           {
-                            Formula2 sharedFormula = base.뽔().ParseFormula(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
+                            Formula2 sharedFormula = base.GetCalcEngine().ParseFormula(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
                             if (sharedFormula == null)
                               reader.ThrowCorrupt();
                             if (sharedAsRange)
@@ -325,7 +325,7 @@ internal partial class Worksheet
                               else
                                 sharedFormulas[sharedIndex] = sharedFormula;
                             }
-                            base.뽔().EndParse();
+                            base.GetCalcEngine().EndParse();
                           }
                           else if (!sharedAsRange && (formulaFlags & FormulaFlags.SharedIndex) != 0)
                           {
@@ -338,11 +338,11 @@ internal partial class Worksheet
                         case FormulaKind.Array:
                           if (hasRef)
                           {
-                            Formula2 arrayFormula = base.뽔().ParseSharedFormula(ref formulaText, this, refRange, SpreadsheetGear.ReferenceStyle.A1);
+                            Formula2 arrayFormula = base.GetCalcEngine().ParseSharedFormula(ref formulaText, this, refRange, SpreadsheetGear.ReferenceStyle.A1);
                             if (arrayFormula == null)
                               reader.ThrowCorrupt();
                             this.SetFormulaRange(arrayFormula, refRange.MinRow, refRange.MinColumn, refRange.MinRow, refRange.MinColumn, refRange.MaxRow, refRange.MaxColumn, true);
-                            base.뽔().EndParse();
+                            base.GetCalcEngine().EndParse();
                           }
                           break;
                         default:
@@ -354,7 +354,7 @@ internal partial class Worksheet
                     {
                       if (!hasRef || row != refRange.MinRow || column != refRange.MinColumn)
                         reader.ThrowCorrupt();
-                      Formula2 tableFormula = base.뽔().CreateTableFormula(this, row, column, row, column, refRange.MaxRow, refRange.MaxColumn, r1Ref, r2Ref, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) != 0, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) == 0, (formulaFlags & FormulaFlags.Deleted1) != 0, (formulaFlags & FormulaFlags.Deleted2) != 0);
+                      Formula2 tableFormula = base.GetCalcEngine().CreateTableFormula(this, row, column, row, column, refRange.MaxRow, refRange.MaxColumn, r1Ref, r2Ref, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) != 0, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) == 0, (formulaFlags & FormulaFlags.Deleted1) != 0, (formulaFlags & FormulaFlags.Deleted2) != 0);
                       this.SetFormulaRange(tableFormula, row, column, row, column, refRange.MaxRow, refRange.MaxColumn, true);
                     }
                     else if (!sharedAsRange && (formulaFlags & FormulaFlags.SharedIndex) != 0)
@@ -365,11 +365,11 @@ internal partial class Worksheet
                       this.SetFormulaCell(row, column, masterFormula);
                     }
                     if (!value.IsEmpty())
-                      this.뽔(row, column, value);
+                      this.CopyAt(row, column, value);
                   }
                   else
                   {
-                    CellColumn columnCells = base.쀉(column)[column];
+                    CellColumn columnCells = base.EnsureColumns(column)[column];
                     Formula2 existing = columnCells.GetFormula(row);
                     if (existing == null || !Formula2.IsArrayOrDataTable(existing.GetArrayFormulaFlags()))
                     {
@@ -383,7 +383,7 @@ internal partial class Worksheet
                           columnCells.SetNumber(row, 0.0, true);
                           break;
                         case CellState.SharedString:
-                          base.뽔(row, column, reader.MapIndex(sharedStringIndex));
+                          base.SetSharedText(row, column, reader.MapIndex(sharedStringIndex));
                           break;
                         case CellState.Boolean:
                           columnCells.SetLogical(row, value.GetBool(), true);
@@ -393,7 +393,7 @@ internal partial class Worksheet
                           break;
                         case CellState.String:
                           int textIndex = this.ckd.GetExternalLinksInternal().Add(ref value.dnp);
-                          base.뽔(row, column, textIndex);
+                          base.SetSharedText(row, column, textIndex);
                           break;
                         default:
                           reader.ThrowCorrupt();
@@ -424,7 +424,7 @@ internal partial class Worksheet
 
   internal void SetFormulaRange(Formula2 formula, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, bool isArray)
   {
-    base.쀉(lastColumn);
+    base.EnsureColumns(lastColumn);
     this.ckf[column].SetFormula(row, formula, true);
     for (int index = firstColumn; index <= lastColumn; ++index)
       this.ckf[index].AttachFormula(formula, row, column, isArray, firstRow, lastRow);
@@ -458,7 +458,7 @@ internal partial class Worksheet
       }
     }
     int stringIndex = this.ckd.GetExternalLinksInternal().Add(ref text, runs);
-    base.뽔(row, column, stringIndex);
+    base.SetSharedText(row, column, stringIndex);
   }
 
   internal void SetColumnsHidden(int firstColumn, int lastColumn, bool hidden)
@@ -521,7 +521,7 @@ internal partial class Worksheet
   {
     if (Worksheet.NeedsQuotePrefix(ch))
     {
-      this.ckb.formulaBuffer.쀉('\'');
+      this.ckb.formulaBuffer.SetText('\'');
       this.ckb.formulaBuffer.삾(ch);
       bool formatChanged;
       this.EnterValue(row, column, this.ckb.formulaBuffer, SpreadsheetGear.ReferenceStyle.A1, false, false, out formatChanged, false);
@@ -530,11 +530,11 @@ internal partial class Worksheet
     {
       if (ch == 0)
       {
-        base.뽔(row, column, 1, true);
+        base.ClearRows(row, column, 1, true);
       }
       else
       {
-        this.ckb.formulaBuffer.쀉(ch);
+        this.ckb.formulaBuffer.SetText(ch);
         this.SetTextCell(row, column, ref this.ckb.formulaBuffer);
       }
     }
@@ -545,7 +545,7 @@ internal partial class Worksheet
     関.왦(text.Length);
     bool markAsText = false;
     bool mayBeNumber = false;
-    this.ckb.formulaBuffer.뽔(text, ref markAsText, ref mayBeNumber);
+    this.ckb.formulaBuffer.SetTextAndScan(text, ref markAsText, ref mayBeNumber);
     return this.EnterValue(row, column, this.ckb.formulaBuffer, referenceStyle, markAsText, mayBeNumber, out formatChanged, checkCell);
   }
 
@@ -622,13 +622,13 @@ internal partial class Worksheet
       if (quoted || sectionFlags == NumberFormat.SectionFlags.Text)
       {
         if (quoted)
-          text.쎒(0);
-        base.뽔(row, column, this.ckd.GetExternalLinksInternal().Add(ref text));
+          text.RemoveAt(0);
+        base.SetSharedText(row, column, this.ckd.GetExternalLinksInternal().Add(ref text));
         setTextFlag = markAsText;
       }
       else if (cursor.Remaining > 1 && cursor.Skip('='))
       {
-        Formula2 formula = base.뽔().ParseFormula(ref cursor, this, row, column, referenceStyle);
+        Formula2 formula = base.GetCalcEngine().ParseFormula(ref cursor, this, row, column, referenceStyle);
         if (formula == null)
           return false;
         this.SetFormulaCell(row, column, formula);
@@ -636,7 +636,7 @@ internal partial class Worksheet
       }
       else if (cursor.AtEnd)
       {
-        base.뽔(row, column, 1, true);
+        base.ClearRows(row, column, 1, true);
       }
       else
       {
@@ -647,12 +647,12 @@ internal partial class Worksheet
           double number = 0.0;
           if (cursor.TryParseFormattedNumber(ref number, ref formatIndex, !numberFormat.IsDateOrTime() && sectionFlags != NumberFormat.SectionFlags.Number, false))
           {
-            base.쀉(row, column, number, true);
+            base.SetNumber(row, column, number, true);
             handled = true;
           }
           else if (cursor.TryParseDateTime(ref number, ref formatIndex, this.ckd.Date1904, -1, false))
           {
-            base.쀉(row, column, number, true);
+            base.SetNumber(row, column, number, true);
             handled = true;
           }
           else
@@ -664,7 +664,7 @@ internal partial class Worksheet
           cursor.SkipSpaces();
           if (cursor.AtEnd)
           {
-            base.뽔(row, column, booleanValue);
+            base.SetLogical(row, column, booleanValue);
             handled = true;
           }
         }
@@ -674,13 +674,13 @@ internal partial class Worksheet
           cursor.SkipSpaces();
           if (cursor.AtEnd)
           {
-            base.뽔(row, column, errorValue);
+            base.SetError(row, column, errorValue);
             handled = true;
           }
         }
         if (!handled)
         {
-          base.뽔(row, column, this.ckd.GetExternalLinksInternal().Add(ref text));
+          base.SetSharedText(row, column, this.ckd.GetExternalLinksInternal().Add(ref text));
           setTextFlag = markAsText;
         }
       }
@@ -726,7 +726,7 @@ internal partial class Worksheet
     }
     finally
     {
-      base.뽔().EndParse();
+      base.GetCalcEngine().EndParse();
     }
     return true;
   }
@@ -741,17 +741,17 @@ internal partial class Worksheet
       cursor.Skip('=');
       try
       {
-        Formula2 formula = base.뽔().ParseSharedFormula(ref cursor, this, new GridRect(firstRow, firstColumn, lastRow, lastColumn), this.ckb.GetReferenceStyle());
+        Formula2 formula = base.GetCalcEngine().ParseSharedFormula(ref cursor, this, new GridRect(firstRow, firstColumn, lastRow, lastColumn), this.ckb.GetReferenceStyle());
         if (formula == null)
           return false;
-        base.쀉(firstColumn)[firstColumn].SetFormula(firstRow, formula, true);
+        base.EnsureColumns(firstColumn)[firstColumn].SetFormula(firstRow, formula, true);
         for (int index = firstColumn; index <= lastColumn; ++index)
-          base.쀉(index)[index].AttachFormula(formula, firstRow, firstColumn, true, firstRow, lastRow);
+          base.EnsureColumns(index)[index].AttachFormula(formula, firstRow, firstColumn, true, firstRow, lastRow);
         this.MarkColumnsChanged(firstColumn, lastColumn, true);
       }
       finally
       {
-        base.뽔().EndParse();
+        base.GetCalcEngine().EndParse();
       }
     }
     else
@@ -901,8 +901,8 @@ internal partial class Worksheet
 
   internal void SetString(int row, int column, string text)
   {
-    this.ckb.formulaBuffer.숨(text);
-    base.뽔(row, column, this.ckd.GetExternalLinksInternal().Add(ref this.ckb.formulaBuffer));
+    this.ckb.formulaBuffer.SetText(text);
+    base.SetSharedText(row, column, this.ckd.GetExternalLinksInternal().Add(ref this.ckb.formulaBuffer));
     this.MarkColumnChanged(column, false);
   }
 
@@ -913,7 +913,7 @@ internal partial class Worksheet
       return;
     if (value is double)
     {
-      base.뽔(row, column, (double) value, true);
+      base.SetNumberNormalized(row, column, (double) value, true);
     }
     else if (value is string)
     {
@@ -928,16 +928,16 @@ internal partial class Worksheet
     }
     else if (value is int)
     {
-      base.쀉(row, column, (double) (int) value, true);
+      base.SetNumber(row, column, (double) (int) value, true);
     }
     else if (value is bool)
     {
-      base.뽔(row, column, (bool) value);
+      base.SetLogical(row, column, (bool) value);
     }
     else if (value is DateTime)
     {
       double serial = 浕.뽔(((DateTime) value).Ticks, this.ckd.Date1904);
-      base.쀉(row, column, serial, true);
+      base.SetNumber(row, column, serial, true);
       if (浕.삾(serial, this.ckd.Date1904) && !this.GetFormat(row, column).NumberFormat().IsDateOrTime())
       {
         bool hasDate = serial >= 1.0;
@@ -955,9 +955,9 @@ internal partial class Worksheet
     }
     else if (value == null || value == DBNull.Value)
     {
-      if (base.셳(row, column))
+      if (base.IsOccupied(row, column))
       {
-        base.뽔(row, column, 1, true);
+        base.ClearRows(row, column, 1, true);
         range.NotifyUsed(); // V1 헴(), the readable copy's range.MarkChanged() (declared in no build): the range's no-argument change notice (guess)
         this.MarkColumnChanged(column, false);
       }
@@ -965,23 +965,23 @@ internal partial class Worksheet
     }
     else if (value is SpreadsheetGear.ValueError)
     {
-      base.뽔(row, column, (SpreadsheetGear.ValueError) value);
+      base.SetError(row, column, (SpreadsheetGear.ValueError) value);
     }
     else if (value is decimal)
     {
-      base.뽔(row, column, (double) (decimal) value, true);
+      base.SetNumberNormalized(row, column, (double) (decimal) value, true);
     }
     else if (value is long)
     {
-      base.쀉(row, column, (double) (long) value, true);
+      base.SetNumber(row, column, (double) (long) value, true);
     }
     else if (value is short)
     {
-      base.쀉(row, column, (double) (short) value, true);
+      base.SetNumber(row, column, (double) (short) value, true);
     }
     else if (value is float)
     {
-      base.뽔(row, column, (double) (float) value, true);
+      base.SetNumberNormalized(row, column, (double) (float) value, true);
     }
     else if (value is char)
     {
@@ -989,7 +989,7 @@ internal partial class Worksheet
     }
     else if (value is byte)
     {
-      base.쀉(row, column, (double) (byte) value, true);
+      base.SetNumber(row, column, (double) (byte) value, true);
     }
     else if (value is CalcValue)
     {
@@ -997,16 +997,16 @@ internal partial class Worksheet
       switch (cellValue.Kind())
       {
         case 匱.쀉:
-          base.쀉(row, column, cellValue.dno, true);
+          base.SetNumber(row, column, cellValue.dno, true);
           break;
         case 匱.삾:
           this.SetTextCell(row, column, ref cellValue.dnp);
           break;
         case 匱.셳:
-          base.뽔(row, column, cellValue.GetBool());
+          base.SetLogical(row, column, cellValue.GetBool());
           break;
         default:
-          base.뽔(row, column, cellValue.GetErrorCode());
+          base.SetError(row, column, cellValue.GetErrorCode());
           break;
       }
     }

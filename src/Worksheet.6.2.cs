@@ -30,7 +30,7 @@ partial class Worksheet
 
         internal SpreadsheetGear.ValueError GetError(ref CellColumn.Navigator navigator, ref double value)
         {
-            this.RecalculateIfNeeded(navigator.찎(), navigator.턁());
+            this.RecalculateIfNeeded(navigator.GetDependencies(), navigator.GetRow());
             if (this.GetValueKind() != CellAlignmentKind.Error)
             {
                 return SpreadsheetGear.ValueError.None;
@@ -40,21 +40,21 @@ partial class Worksheet
 
         internal string GetFormulaText(ref CellColumn.Navigator navigator)
         {
-            꼖 engine = navigator.쎒().ckb;
-            engine.addressBuffer.윛(0);
-            this.WriteFormulaText(engine, ref engine.calcEngine.GetFrame().state, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
+            꼖 engine = navigator.GetWorksheet().ckb;
+            engine.addressBuffer.Resize(0);
+            this.WriteFormulaText(engine, ref engine.calcEngine.GetFrame().state, navigator.GetRow(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
             return engine.addressBuffer.ToString();
         }
 
         internal bool GetLogical(ref CellColumn.Navigator navigator, ref double value)
         {
-            this.RecalculateIfNeeded(navigator.찎(), navigator.턁());
+            this.RecalculateIfNeeded(navigator.GetDependencies(), navigator.GetRow());
             return this.GetValueKind() == CellAlignmentKind.Logical && this.ToLogical(ref value);
         }
 
         internal double GetNumber(ref CellColumn.Navigator navigator, ref double value)
         {
-            this.RecalculateIfNeeded(navigator.찎(), navigator.턁());
+            this.RecalculateIfNeeded(navigator.GetDependencies(), navigator.GetRow());
             // A number reads directly from the value; the other numeric kind reads as 0; any other
             // kind gives NaN.
             if (this.GetValueKind() == CellAlignmentKind.Number)
@@ -70,10 +70,10 @@ partial class Worksheet
 
         internal string GetText(ref CellColumn.Navigator navigator, ref double value)
         {
-            this.RecalculateIfNeeded(navigator.찎(), navigator.턁());
+            this.RecalculateIfNeeded(navigator.GetDependencies(), navigator.GetRow());
             if (this.GetValueKind() == CellAlignmentKind.Text)
             {
-                return this.GetFormulas(navigator.쎒())[this.GetStringIndex(ref value)].ToString();
+                return this.GetFormulas(navigator.GetWorksheet())[this.GetStringIndex(ref value)].ToString();
             }
             // This text kind is always the empty string; other non-text kinds give null.
             if (this.GetValueKind() == CellAlignmentKind.EmptyText)
@@ -146,19 +146,19 @@ partial class Worksheet
 
         internal void GetFormulaText(ref CellColumn.Navigator navigator, System.Text.StringBuilder builder)
         {
-            꼖 engine = navigator.쎒().ckb;
-            engine.addressBuffer.윛(0);
-            this.WriteFormulaText(navigator.찎(), ref engine.calcEngine.GetFrame().state, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
-            engine.addressBuffer.쀉(builder);
+            꼖 engine = navigator.GetWorksheet().ckb;
+            engine.addressBuffer.Resize(0);
+            this.WriteFormulaText(navigator.GetDependencies(), ref engine.calcEngine.GetFrame().state, navigator.GetRow(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
+            engine.addressBuffer.AppendTo(builder);
         }
 
         internal void GetText(ref CellColumn.Navigator navigator, ref double value, System.Text.StringBuilder builder, int index)
         {
-            this.RecalculateIfNeeded(navigator.찎(), index);
+            this.RecalculateIfNeeded(navigator.GetDependencies(), index);
             builder.Length = 0;
             if (this.GetValueKind() == CellAlignmentKind.Text)
             {
-                this.GetFormulas(navigator.쎒())[this.GetStringIndex(ref value)].쀉(builder);
+                this.GetFormulas(navigator.GetWorksheet())[this.GetStringIndex(ref value)].AppendTo(builder);
             }
         }
 
@@ -207,7 +207,7 @@ partial class Worksheet
         {
             꼖 engine = owner.Dependencies();
             this.cellIndex = engine.sheetRegistry.Allocate();
-            engine.GetChains()[this.cellIndex].뽔(owner, row, row, row - 1, formula);
+            engine.GetChains()[this.cellIndex].Initialize(owner, row, row, row - 1, formula);
             value = 0.0;
             this.flags = (byte)(owner.Context.getSuspended() ? 2 : 0);
             this.complexFlag = 0;
@@ -223,7 +223,7 @@ partial class Worksheet
 
         internal void Refresh(꼖 engine)
         {
-            engine.GetChains()[this.CellIndex].쓼(this.CellIndex);
+            engine.GetChains()[this.CellIndex].MergeWithNeighbours(this.CellIndex);
         }
 
         internal CellFlags Flags
@@ -271,17 +271,17 @@ partial class Worksheet
 
         internal int GetSpan(꼖 engine)
         {
-            return engine.GetChains()[this.cellIndex].큌();
+            return engine.GetChains()[this.cellIndex].GetEpoch();
         }
 
         internal void Evaluate(ref CalcEngine.CalcContext context)
         {
-            context.Engine.GetChains()[this.cellIndex].퉫().EvaluateIntoCell(ref context);
+            context.Engine.GetChains()[this.cellIndex].GetFormula().EvaluateIntoCell(ref context);
         }
 
         internal 壔.Formula2 GetFormula(꼖 engine)
         {
-            return engine.GetChains()[this.CellIndex].퉫();
+            return engine.GetChains()[this.CellIndex].GetFormula();
         }
 
         internal void Release(꼖 engine)
@@ -296,17 +296,17 @@ partial class Worksheet
             CellColumn.ChainLink[] links = engine.GetChains();
             // A link that can be updated in place is rewritten directly; otherwise this row gets
             // its own new link, and the old link is split at this row.
-            if (links[index].턁())
+            if (links[index].IsSingleRow())
             {
-                links[index].뽔(formula);
-                links[index].쓼(index);
+                links[index].SetFormula(formula);
+                links[index].MergeWithNeighbours(index);
                 return;
             }
             // Adding a link can grow the link array, so it is fetched again after each allocation
             // before any index is used.
             int newIndex = engine.sheetRegistry.Allocate();
             links = engine.GetChains();
-            links[newIndex].뽔(links[index].Owner, row, row, row - 1, formula);
+            links[newIndex].Initialize(links[index].Owner, row, row, row - 1, formula);
             if (this.HasPayload)
             {
                 links[newIndex].MarkDirty();
@@ -314,7 +314,7 @@ partial class Worksheet
             this.cellIndex = newIndex;
             // The formula is retained once for the new link before the old one is split.
             formula.AddUse();
-            links[index].삾(index, row);
+            links[index].RemoveRow(index, row);
             links = engine.GetChains();
             this.NotifyMoved(links, newIndex, index, true, true);
         }
@@ -323,10 +323,10 @@ partial class Worksheet
         {
             int index = this.CellIndex;
             CellColumn.ChainLink[] links = engine.GetChains();
-            if (links[index].Start == row && links[index].츭() == count)
+            if (links[index].Start == row && links[index].GetRowCount() == count)
             {
-                links[index].뽔(formula);
-                links[index].쓼(index);
+                links[index].SetFormula(formula);
+                links[index].MergeWithNeighbours(index);
             }
             else
             {
@@ -339,9 +339,9 @@ partial class Worksheet
                 }
                 int newIndex = engine.sheetRegistry.Allocate();
                 links = engine.GetChains();
-                links[newIndex].뽔(links[index].Owner, row, row + count - 1, row - 1, formula);
+                links[newIndex].Initialize(links[index].Owner, row, row + count - 1, row - 1, formula);
                 formula.AddUse();
-                links[index].쀉(index, row, row + count - 1);
+                links[index].RemoveRows(index, row, row + count - 1);
                 links = engine.GetChains();
                 for (int i = 0; i < count; i++)
                 {
@@ -363,19 +363,19 @@ partial class Worksheet
             int index = this.CellIndex;
             CellColumn.ChainLink[] links = engine.GetChains();
             // Nothing is done when the block already covers exactly these rows.
-            if (links[index].Start != row || links[index].츭() != count)
+            if (links[index].Start != row || links[index].GetRowCount() != count)
             {
                 links[index].뽔(index, row, row + count - 1);
                 int newIndex = engine.sheetRegistry.Allocate();
                 links = engine.GetChains();
-                links[newIndex].뽔(links[index].Owner, row, row + count - 1, row - 1, formula);
+                links[newIndex].Initialize(links[index].Owner, row, row + count - 1, row - 1, formula);
                 if (links[index].NeedsUpdate())
                 {
                     links[newIndex].MarkDirty();
                 }
                 this.cellIndex = newIndex;
                 formula.AddUse();
-                links[index].쀉(index, row, row + count - 1);
+                links[index].RemoveRows(index, row, row + count - 1);
                 links = engine.GetChains();
                 this.NotifyMoved(links, newIndex, index, true, true);
             }
@@ -384,7 +384,7 @@ partial class Worksheet
 
         private void NotifyMoved(CellColumn.ChainLink[] links, int newIndex, int oldIndex, bool first, bool second)
         {
-            CalcChain listener = links[oldIndex].폕();
+            CalcChain listener = links[oldIndex].GetSource();
             if (listener != null)
             {
                 // The listener is told whether the new block lies entirely before the old one or

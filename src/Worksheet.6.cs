@@ -3,7 +3,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Save
 
@@ -253,7 +253,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int firstColumn = bounds.MinColumn;
 		int lastColumn = bounds.MaxColumn;
 		var cursor = default(CellColumn.CellCursor);
-		var navigator = CellColumn.Navigator.왦();
+		var navigator = CellColumn.Navigator.GetEmpty();
 		int nextRowBlock = cellBounds.MinRow;
 		int nextBlankBlock = nextRowBlock;
 		int firstCellColumn = 1;
@@ -341,7 +341,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 							columnData.Segments.Storage[cursor.SegmentIndex].WriteValue(columnData, row, (壔.CalcValue)value, false);
 							if (cursor.Kind == CellColumn.CellKind.Formula)
 							{
-								navigator.뽔(columnData, ref cursor);
+								navigator.MoveTo(columnData, ref cursor);
 								writer.BeginRecord(BiffRecordStream.RecordType.Formula);
 								writer.WriteUInt16(row);
 								writer.WriteUInt16(col);
@@ -384,11 +384,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 								}
 
 								bits = 0;
-								var formula = navigator.삾();
+								var formula = navigator.GetFormula();
 								// Option bit 1 means always recalculate and bit 2 means calculate
 								// on load. Bit 8 is added when the cell points into a shared
 								// formula.
-								if (formula.IsVolatile() | navigator.얱().HasBitZero())
+								if (formula.IsVolatile() | navigator.GetChain().HasBitZero())
 									bits = 1;
 								if (navigator.쟐())
 									bits |= 2;
@@ -889,13 +889,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		// SHEETEXT is written only for an explicit tab colour. Empty or automatic colours leave it
 		// out.
-		if (!(tabColor.쓼() | tabColor.윛()))
+		if (!(tabColor.IsEmpty() | tabColor.IsAutomatic()))
 		{
 			writer.BeginRecord(BiffRecordStream.RecordType.SheetExt);
 			writer.WriteUInt16(2146);
 			writer.WriteZeros(10);
 			writer.WriteUInt32(20u);
-			writer.WriteInt32(tabColor.뽔(ckd, false));
+			writer.WriteInt32(tabColor.GetFilePaletteIndex(ckd, false));
 			writer.EndRecord();
 		}
 	}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	private static CellVisitor defaultCallback = new CellVisitor(CheckArrayFormula);
 
@@ -19,7 +19,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		int sharedIndex = 0;
 		PartStream output = writer.FlushStream();
-		output.뽔("<sheetData>");
+		output.WriteRaw("<sheetData>");
 		壔.凇 value = new 壔.凇();
 		CalcEngine.CompilerState compilerState = ckb.calcEngine.GetFrame();
 		RowFlags defaultRowFlags = (RowFlags)(ushort)((ushort)rowFlags.줺() & 65279);
@@ -27,7 +27,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int firstColumn = dataRange.MinColumn;
 		int lastColumn = dataRange.MaxColumn;
 		CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
-		CellColumn.Navigator navigator = CellColumn.Navigator.왦();
+		CellColumn.Navigator navigator = CellColumn.Navigator.GetEmpty();
 		int nextScanRow = dataRange.MinRow;
 		int nextStyleRow = nextScanRow;
 		int startColumn = 1;
@@ -55,55 +55,55 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (column <= lastCellColumn || ((flags & RowFlags.CustomHeight) != 0 && height != columnHeights.줺() || (flags != defaultRowFlags || rowFormat != null)))
 			{
-				output.뽔("<row");
+				output.WriteRaw("<row");
 				if (lastWrittenRow + cellRefStep != row)
 				{
-					output.뽔(" r=\"");
+					output.WriteRaw(" r=\"");
 					writer.WriteToStream((uint)(row + 1));
-					output.뽔('"');
+					output.WriteRaw('"');
 				}
 				lastWrittenRow = row;
 				if (height != columnHeights.줺() || (((ushort)flags | (ushort)defaultRowFlags) & 32) != 0)
 				{
-					output.뽔(" ht=\"");
+					output.WriteRaw(" ht=\"");
 					writer.WriteToStream(height / 20d);
-					output.뽔('"');
+					output.WriteRaw('"');
 				}
 				if ((flags & RowFlags.Hidden) != 0)
 				{
-					output.뽔(" hidden=\"1\"");
+					output.WriteRaw(" hidden=\"1\"");
 				}
 				if ((flags & RowFlags.CustomHeight) != 0)
 				{
-					output.뽔(" customHeight=\"1\"");
+					output.WriteRaw(" customHeight=\"1\"");
 				}
 				if ((flags & RowFlags.OutlineLevelMask) != 0)
 				{
-					output.뽔(" outlineLevel=\"");
+					output.WriteRaw(" outlineLevel=\"");
 					writer.WriteToStream((ushort)flags & 7u);
-					output.뽔('"');
+					output.WriteRaw('"');
 				}
 				if ((flags & RowFlags.Collapsed) != 0)
 				{
-					output.뽔(" collapsed=\"1\"");
+					output.WriteRaw(" collapsed=\"1\"");
 				}
 				if ((flags & RowFlags.ThickTop) != 0)
 				{
-					output.뽔(" thickTop=\"1\"");
+					output.WriteRaw(" thickTop=\"1\"");
 				}
 				if ((flags & RowFlags.ThickBottom) != 0)
 				{
-					output.뽔(" thickBot=\"1\"");
+					output.WriteRaw(" thickBot=\"1\"");
 				}
 				if (rowFormat != null)
 				{
 					if (((IndexedItem<CellFormat>)rowFormat).GetSlotIndex() != 0)
 					{
-						output.뽔(" s=\"");
+						output.WriteRaw(" s=\"");
 						writer.WriteToStream((uint)((SharedItem<CellFormat, CellFormat.CellFormatCollection>)rowFormat).GetIndex());
-						output.뽔('"');
+						output.WriteRaw('"');
 					}
-					output.뽔(" customFormat=\"1\"");
+					output.WriteRaw(" customFormat=\"1\"");
 				}
 				int lastWrittenColumn = -1;
 				CellFormat cellFormat = null;
@@ -119,77 +119,77 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							if (cursor.Kind == CellColumn.CellKind.Formula)
 							{
-								navigator.뽔(cells, ref cursor);
+								navigator.MoveTo(cells, ref cursor);
 							}
 							cellFormat = this.GetFormat(row, column);
 							if (!rowOpen)
 							{
 								rowOpen = true;
-								output.뽔('>');
+								output.WriteRaw('>');
 							}
-							output.뽔("<c");
+							output.WriteRaw("<c");
 							if (lastWrittenColumn + cellRefStep != column)
 							{
-								output.뽔(" r=\"");
-								output.뽔(GetWorkbookSet().GetCellAddress(new 龈(row, column)));
-								output.뽔('"');
+								output.WriteRaw(" r=\"");
+								output.WriteRaw(GetWorkbookSet().GetCellAddress(new 龈(row, column)));
+								output.WriteRaw('"');
 							}
 							lastWrittenColumn = column;
 							int styleIndex = ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)cellFormat).GetIndex();
 							if (styleIndex != 0)
 							{
-								output.뽔(" s=\"");
+								output.WriteRaw(" s=\"");
 								writer.WriteToStream((uint)styleIndex);
-								output.뽔('"');
+								output.WriteRaw('"');
 							}
 							cells.Segments.Storage[cursor.SegmentIndex].WriteValue(cells, row, (壔.CalcValue)value, false);
 							switch (value.Kind())
 							{
 							case 壔.匱.삾:
-								output.뽔((cursor.Kind == CellColumn.CellKind.Formula) ? " t=\"str\"" : " t=\"s\"");
+								output.WriteRaw((cursor.Kind == CellColumn.CellKind.Formula) ? " t=\"str\"" : " t=\"s\"");
 								break;
 							case 壔.匱.셳:
-								output.뽔(" t=\"b\"");
+								output.WriteRaw(" t=\"b\"");
 								break;
 							case 壔.匱.쀉:
 								break;
 							default:
-								output.뽔(" t=\"e\"");
+								output.WriteRaw(" t=\"e\"");
 								break;
 							}
-							output.뽔('>');
+							output.WriteRaw('>');
 							if (cursor.Kind == CellColumn.CellKind.Formula)
 							{
-								壔.Formula2 formula = navigator.삾();
-								bool volatileFormula = formula.IsVolatile() | navigator.얱().HasBitZero() | navigator.쟐();
+								壔.Formula2 formula = navigator.GetFormula();
+								bool volatileFormula = formula.IsVolatile() | navigator.GetChain().HasBitZero() | navigator.쟐();
 								壔.Formula2.ArrayFormulaFlags formulaFlags = formula.GetArrayFormulaFlags();
 								if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.ArrayFormula) != 0)
 								{
 									GridRect arrayRange = formula.GetRange();
 									if (arrayRange.MinRow == row && arrayRange.MinColumn == column)
 									{
-										output.뽔("<f t=\"array\"");
+										output.WriteRaw("<f t=\"array\"");
 										if (volatileFormula)
 										{
-											output.뽔(" aca=\"1\"");
+											output.WriteRaw(" aca=\"1\"");
 										}
-										output.뽔(" ref=\"");
-										output.뽔(ckb.GetRangeAddress(arrayRange.MinRow, arrayRange.MinColumn, arrayRange.MaxRow, arrayRange.MaxColumn));
-										output.뽔('"');
+										output.WriteRaw(" ref=\"");
+										output.WriteRaw(ckb.GetRangeAddress(arrayRange.MinRow, arrayRange.MinColumn, arrayRange.MaxRow, arrayRange.MaxColumn));
+										output.WriteRaw('"');
 										if (volatileFormula)
 										{
-											output.뽔(" ca=\"1\"");
+											output.WriteRaw(" ca=\"1\"");
 										}
-										ckb.formulaBuffer.윛(0);
+										ckb.formulaBuffer.Resize(0);
 										navigator.뽔(ref compilerState.state, ref ckb.formulaBuffer, SpreadsheetGear.ReferenceStyle.A1, false);
-										output.쀉(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.찎() - 1);
-										output.뽔('>');
-										output.뽔(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.찎() - 1);
-										output.뽔("</f>");
+										output.WriteSpacePreserve(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.CharCount() - 1);
+										output.WriteRaw('>');
+										output.WriteEscapedText(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.CharCount() - 1);
+										output.WriteRaw("</f>");
 									}
 									else if (volatileFormula)
 									{
-										output.뽔("<f ca=\"1\" />");
+										output.WriteRaw("<f ca=\"1\" />");
 									}
 								}
 								else if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.DataTable) != 0)
@@ -200,47 +200,47 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									int tableColumn = tableRange.MinColumn;
 									if (tableRow == row && tableColumn == column)
 									{
-										output.뽔("<f t=\"dataTable\"");
+										output.WriteRaw("<f t=\"dataTable\"");
 										if (volatileFormula)
 										{
-											output.뽔(" aca=\"1\"");
+											output.WriteRaw(" aca=\"1\"");
 										}
-										output.뽔(" ref=\"");
-										output.뽔(ckb.GetRangeAddress(tableRow, tableColumn, tableRange.MaxRow, tableRange.MaxColumn));
-										output.뽔('"');
+										output.WriteRaw(" ref=\"");
+										output.WriteRaw(ckb.GetRangeAddress(tableRow, tableColumn, tableRange.MaxRow, tableRange.MaxColumn));
+										output.WriteRaw('"');
 										bool twoDimensional = dataTable.UsesFirstInput() & dataTable.UsesSecondInput();
-										output.뽔(twoDimensional ? " dt2D=\"1\"" : " dt2D=\"0\"");
-										output.뽔(dataTable.UsesFirstInput() ? " dtr=\"1\"" : " dtr=\"0\"");
+										output.WriteRaw(twoDimensional ? " dt2D=\"1\"" : " dt2D=\"0\"");
+										output.WriteRaw(dataTable.UsesFirstInput() ? " dtr=\"1\"" : " dtr=\"0\"");
 										if (dataTable.dqt)
 										{
-											output.뽔(" del1=\"1\"");
+											output.WriteRaw(" del1=\"1\"");
 										}
 										if (dataTable.dqu)
 										{
-											output.뽔(" del2=\"1\"");
+											output.WriteRaw(" del2=\"1\"");
 										}
-										output.뽔(" r1=\"");
-										output.뽔(ckb.GetCellAddress(dataTable.GetFirstInput()));
-										output.뽔('"');
+										output.WriteRaw(" r1=\"");
+										output.WriteRaw(ckb.GetCellAddress(dataTable.GetFirstInput()));
+										output.WriteRaw('"');
 										if (twoDimensional)
 										{
-											output.뽔(" r2=\"");
-											output.뽔(ckb.GetCellAddress(dataTable.GetSecondInput()));
-											output.뽔('"');
+											output.WriteRaw(" r2=\"");
+											output.WriteRaw(ckb.GetCellAddress(dataTable.GetSecondInput()));
+											output.WriteRaw('"');
 										}
 										if (volatileFormula)
 										{
-											output.뽔(" ca=\"1\"");
+											output.WriteRaw(" ca=\"1\"");
 										}
-										output.뽔(" />");
+										output.WriteRaw(" />");
 									}
 								}
 								else
 								{
-									output.뽔("<f");
+									output.WriteRaw("<f");
 									if (volatileFormula)
 									{
-										output.뽔(" ca=\"1\"");
+										output.WriteRaw(" ca=\"1\"");
 									}
 									if (positions[column].LastSharedRow < row)
 									{
@@ -250,67 +250,67 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										// declares: every block the range search finds is shared.
 										if (this.TryFindSharedFormulaRange(navigator, row, column, 1048575, out sharedLastRow, out sharedLastColumn, positions, sharedIndex, 2, 255))
 										{
-											output.뽔(" t=\"shared\" si=\"");
+											output.WriteRaw(" t=\"shared\" si=\"");
 											writer.WriteToStream((uint)sharedIndex);
-											output.뽔("\" ref=\"");
-											output.뽔(ckb.GetRangeAddress(row, column, sharedLastRow, sharedLastColumn));
-											output.뽔('"');
+											output.WriteRaw("\" ref=\"");
+											output.WriteRaw(ckb.GetRangeAddress(row, column, sharedLastRow, sharedLastColumn));
+											output.WriteRaw('"');
 											sharedIndex++;
 										}
-										ckb.formulaBuffer.윛(0);
+										ckb.formulaBuffer.Resize(0);
 										navigator.뽔(ref compilerState.state, ref ckb.formulaBuffer, SpreadsheetGear.ReferenceStyle.A1, false);
-										output.쀉(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.찎() - 1);
-										output.뽔('>');
-										output.뽔(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.찎() - 1);
-										output.뽔("</f>");
+										output.WriteSpacePreserve(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.CharCount() - 1);
+										output.WriteRaw('>');
+										output.WriteEscapedText(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.CharCount() - 1);
+										output.WriteRaw("</f>");
 									}
 									else
 									{
-										output.뽔(" t=\"shared\" si=\"");
+										output.WriteRaw(" t=\"shared\" si=\"");
 										writer.WriteToStream((uint)positions[column].AnchorRow);
-										output.뽔("\" />");
+										output.WriteRaw("\" />");
 									}
 								}
 							}
 							switch (((壔.CalcValue)value).Kind())
 							{
 							case 壔.匱.쀉:
-								output.뽔("<v>");
+								output.WriteRaw("<v>");
 								writer.WriteToStream(value.dno);
-								output.뽔("</v>");
+								output.WriteRaw("</v>");
 								break;
 							case 壔.匱.삾:
 								if (cursor.Kind != CellColumn.CellKind.Formula)
 								{
-									output.뽔("<v>");
+									output.WriteRaw("<v>");
 									writer.WriteToStream((uint)writer.GetPackageWriter().GetSharedStringIndex(cells.IntValues.Items[cursor.Column]));
-									output.뽔("</v>");
+									output.WriteRaw("</v>");
 								}
-								else if (value.dnp.찎() != 0)
+								else if (value.dnp.CharCount() != 0)
 								{
-									output.뽔("<v");
-									output.쀉(ref value.dnp, 0, value.dnp.찎());
-									output.뽔('>');
-									output.뽔(ref value.dnp, 0, value.dnp.찎());
-									output.뽔("</v>");
+									output.WriteRaw("<v");
+									output.WriteSpacePreserve(ref value.dnp, 0, value.dnp.CharCount());
+									output.WriteRaw('>');
+									output.WriteEscapedText(ref value.dnp, 0, value.dnp.CharCount());
+									output.WriteRaw("</v>");
 								}
 								else
 								{
-									output.뽔("<v xml:space=\"preserve\"></v>");
+									output.WriteRaw("<v xml:space=\"preserve\"></v>");
 								}
 								break;
 							case 壔.匱.셳:
-								output.뽔("<v>");
-								output.뽔(((壔.CalcValue)value).GetBool() ? '1' : '0');
-								output.뽔("</v>");
+								output.WriteRaw("<v>");
+								output.WriteRaw(((壔.CalcValue)value).GetBool() ? '1' : '0');
+								output.WriteRaw("</v>");
 								break;
 							case 壔.匱.숨:
-								output.뽔("<v>");
-								output.뽔(cjn().ErrorText(((壔.CalcValue)value).GetErrorCode()));
-								output.뽔("</v>");
+								output.WriteRaw("<v>");
+								output.WriteRaw(cjn().ErrorText(((壔.CalcValue)value).GetErrorCode()));
+								output.WriteRaw("</v>");
 								break;
 							}
-							output.뽔("</c>");
+							output.WriteRaw("</c>");
 							continue;
 						}
 					}
@@ -322,24 +322,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							if (!rowOpen)
 							{
 								rowOpen = true;
-								output.뽔('>');
+								output.WriteRaw('>');
 							}
-							output.뽔("<c");
+							output.WriteRaw("<c");
 							if (lastWrittenColumn + cellRefStep != column)
 							{
-								output.뽔(" r=\"");
-								output.뽔(ckb.GetCellAddress(new 龈(row, column)));
-								output.뽔('"');
+								output.WriteRaw(" r=\"");
+								output.WriteRaw(ckb.GetCellAddress(new 龈(row, column)));
+								output.WriteRaw('"');
 							}
 							lastWrittenColumn = column;
 							int styleIndex = ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)cellFormat).GetIndex();
 							if (styleIndex != 0)
 							{
-								output.뽔(" s=\"");
+								output.WriteRaw(" s=\"");
 								writer.WriteToStream((uint)styleIndex);
-								output.뽔('"');
+								output.WriteRaw('"');
 							}
-							output.뽔(" />");
+							output.WriteRaw(" />");
 							if (column == runEnd)
 							{
 								break;
@@ -352,15 +352,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						column = runEnd;
 					}
 				}
-				output.뽔(rowOpen ? "</row>" : "/>");
+				output.WriteRaw(rowOpen ? "</row>" : "/>");
 			}
 			else
 			{
 				row = global::ArrayUtil.Min(nextScanRow, cellFormats.쓼(row), rowFlags.종(row), columnHeights.종(row)) - 1;
 			}
 		}
-		output.뽔("</sheetData>");
-		output.숨();
+		output.WriteRaw("</sheetData>");
+		output.FlushPart();
 	}
 
 	private void NarrowColumnRange(ref int firstColumn, ref int lastColumn, ref int nextRow, ref int startColumn, ref int endColumn, int row)
@@ -406,7 +406,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		int link = navigator.GetNodeLink();
 		CellColumn.ChainLink[] links = ckb.GetChains();
-		壔.Formula2 formula = links[link].퉫();
+		壔.Formula2 formula = links[link].GetFormula();
 		int end = links[link].End;
 		if (!ckb.noSharedFormulas)
 		{
@@ -431,7 +431,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (sharedLastRow == limit)
 						break;
 					link = cells.Cells.Items[segment.DataOffset + (sharedLastRow + 1 - segment.FirstIndex)].CellIndex;
-					if (!ReferenceEquals(links[link].퉫(), formula))
+					if (!ReferenceEquals(links[link].GetFormula(), formula))
 						break;
 					end = links[link].End;
 				}
@@ -456,7 +456,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					do
 					{
 						link = cells.Cells.Items[segment.DataOffset + (next - segment.FirstIndex)].CellIndex;
-						if (!ReferenceEquals(links[link].퉫(), formula))
+						if (!ReferenceEquals(links[link].GetFormula(), formula))
 							break;
 						next = links[link].End + 1;
 					}
@@ -640,7 +640,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private void GrowCellBlocks(int column)
 	{
-		CellBlock[] blocks = new CellBlock[戅.뽔(column, cellBlocks.Length, ckh, 16384)];
+		CellBlock[] blocks = new CellBlock[CellTable.GetGrownLength(column, cellBlocks.Length, ckh, 16384)];
 		global::ArrayUtil.Copy((Array)cellBlocks, (Array)blocks, cellBlocks.Length);
 		for (int index = cellBlocks.Length; index < blocks.Length; index++)
 		{
@@ -857,7 +857,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int row = 0;
 			int column = 0;
 			EscapedNameBuffer text = sheet.ckb.formulaBuffer;
-			text.윛(0);
+			text.Resize(0);
 			bool firstHint = false;
 			bool secondHint = false;
 			int ch;
@@ -884,28 +884,28 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 								reader.Read();
 							}
-							if (text.찎() < 32767 && ch != 0 && ch != 13)
+							if (text.CharCount() < 32767 && ch != 0 && ch != 13)
 							{
-								EscapedNameBuffer.뽔((char)ch, ref firstHint, ref secondHint);
+								EscapedNameBuffer.NoteCharKind((char)ch, ref firstHint, ref secondHint);
 								text.삾((char)ch);
 							}
 						}
 						while (ch != -1);
 					}
-					else if (text.찎() < 32767 && ch != 0)
+					else if (text.CharCount() < 32767 && ch != 0)
 					{
-						EscapedNameBuffer.뽔((char)ch, ref firstHint, ref secondHint);
+						EscapedNameBuffer.NoteCharKind((char)ch, ref firstHint, ref secondHint);
 						text.삾((char)ch);
 					}
 					continue;
 				}
-				if (row > 1048575 && text.찎() != 0 || (row > 1048576 || column > 16383))
+				if (row > 1048575 && text.CharCount() != 0 || (row > 1048576 || column > 16383))
 				{
 					throw new IOException("File too big.");
 				}
-				if (text.찎() != 0)
+				if (text.CharCount() != 0)
 				{
-					if (text.짯(0) == '\'')
+					if (text.GetChar(0) == '\'')
 					{
 						sheet.SetTextCell(row, column, ref text);
 					}
@@ -918,7 +918,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 					}
 				}
-				text.윛(0);
+				text.Resize(0);
 				firstHint = secondHint = false;
 				if (ch == separator)
 				{
@@ -1097,12 +1097,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					int column = firstColumn;
 					while (true)
 					{
-						if (sheet.뽔(row, column, scratch, true))
+						if (sheet.TryCopyAt(row, column, scratch, true))
 						{
 							sheet.GetFormat(row, column).NumberFormat().FormatValue(sheet.GetWorkbook(), scratch, ref sheet.GetWorkbookSet().formatOutput, 11, sheet.GetWindowInfo().DisplayZeros);
 							EscapedNameBuffer text = sheet.ckb.formatOutput.GetText();
-							char[] chars = text.컢();
-							int length = text.찎();
+							char[] chars = text.GetCharArray();
+							int length = text.CharCount();
 							bool quoted = false;
 							for (int index = 1; index <= length; index++)
 							{

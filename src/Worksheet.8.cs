@@ -1,5 +1,5 @@
 internal partial class Worksheet :
-	戅,
+	CellTable,
 	SpreadsheetGear.IWorksheet,
 	SpreadsheetGear.ISheet,
 	SpreadsheetGear.IPrintable,

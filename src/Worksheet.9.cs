@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellStore : IComparer<GridRect>
 	{
@@ -405,7 +405,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Copying a whole sheet maps the full XML grid: rows 0..1048575 and columns
 				// 0..16383.
 				GridRect wholeSheet = new GridRect(0, 0, 1048575, 16383);
-				壔.䶄 eFormat = new 壔.䶄(A_0.sheet, this.sheet, false, wholeSheet, wholeSheet, true, false);
+				壔.CopyContext eFormat = new 壔.CopyContext(A_0.sheet, this.sheet, false, wholeSheet, wholeSheet, true, false);
 				for (int i = 0; i < count; i++)
 				{
 					this.items[i] = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(this.sheet);
@@ -415,16 +415,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void CopyRange(壔.䶄 A_0, Worksheet.RuleComparer A_1, int A_2, int A_3, int A_4, int A_5, int A_6, int A_7, int A_8, int A_9)
+		internal void CopyRange(壔.CopyContext A_0, Worksheet.RuleComparer A_1, int A_2, int A_3, int A_4, int A_5, int A_6, int A_7, int A_8, int A_9)
 		{
 			int count = A_1.itemCount;
 			if (count != 0)
 			{
 				if (A_0 == null)
 				{
-					A_0 = new 壔.䶄(A_1.sheet, this.sheet, false, new GridRect(A_2, A_3, A_4, A_5), new GridRect(A_6, A_7, A_8, A_9), false, false);
+					A_0 = new 壔.CopyContext(A_1.sheet, this.sheet, false, new GridRect(A_2, A_3, A_4, A_5), new GridRect(A_6, A_7, A_8, A_9), false, false);
 				}
-				咖<Worksheet.RuleComparer.ConditionalFormat> added = null;
+				FastList<Worksheet.RuleComparer.ConditionalFormat> added = null;
 				for (int i = 0; i < count; i++)
 				{
 					Worksheet.RuleComparer.ConditionalFormat.ConditionRule source = A_1.items[i];
@@ -439,7 +439,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							target.CopyFrom(A_0, source, false);
 							if (added == null)
 							{
-								added = new 咖<Worksheet.RuleComparer.ConditionalFormat>();
+								added = new FastList<Worksheet.RuleComparer.ConditionalFormat>();
 							}
 							target.CopyFormatsTo(added);
 							this.Add(target);
@@ -451,10 +451,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// New rules get their priority (AssignPriority) in the order set by the sheet's comparer, not
 					// in copy order.
-					added.뽔((IComparer<Worksheet.RuleComparer.ConditionalFormat>)this.sheet.borderResolver);
-					for (int i = 0; i < added.쓼(); i++)
+					added.Sort((IComparer<Worksheet.RuleComparer.ConditionalFormat>)this.sheet.borderResolver);
+					for (int i = 0; i < added.GetCount(); i++)
 					{
-						added.셳(i).AssignPriority();
+						added.GetItem(i).AssignPriority();
 					}
 				}
 			}
@@ -610,10 +610,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						break;
 					}
 				}
-				int count = this.state.entries.쓼();
+				int count = this.state.entries.GetCount();
 				for (int i = 0; i < count; i++)
 				{
-					Worksheet.RuleComparer.ConditionalFormat format = this.state.entries.셳(i);
+					Worksheet.RuleComparer.ConditionalFormat format = this.state.entries.GetItem(i);
 					if (format.Owner().Contains(A_0, A_1))
 					{
 						if (context == null)
@@ -653,7 +653,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// The result is marked volatile when a format asked for it or a recalc is still
 				// pending, so the caller knows it may change.
-				A_2 = context.IsVolatile || ((戅)this.sheet).뽔().HasPendingRecalc();
+				A_2 = context.IsVolatile || ((CellTable)this.sheet).GetCalcEngine().HasPendingRecalc();
 			}
 			return context;
 		}
@@ -663,12 +663,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int result = A_1 + 1;
 			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳 | Worksheet.RuleComparer.AreaOperation.식)) != 0)
 			{
-				int count = this.state.entries.쓼();
+				int count = this.state.entries.GetCount();
 				for (int i = 0; i < count; i++)
 				{
 					// Each format's grid can change the bound. The loop stops early once the
 					// result equals A_0.
-					result = this.state.entries.셳(i).Owner().GetAreas().FindFirstRowInColumn(A_0, result - 1, A_2);
+					result = this.state.entries.GetItem(i).Owner().GetAreas().FindFirstRowInColumn(A_0, result - 1, A_2);
 					if (result == A_0)
 					{
 						break;
@@ -685,16 +685,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_5);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
+					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						// The first format with a data bar supplies the bar, and the first with an
 						// icon set supplies the icon. Later ones are ignored for that part.
 						Worksheet.RuleComparer.SheetPart pending = Worksheet.RuleComparer.SheetPart.DataBar | Worksheet.RuleComparer.SheetPart.IconSet;
-						int count = formats.쓼();
+						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							Worksheet.RuleComparer.ConditionalFormat format = formats.셳(i);
+							Worksheet.RuleComparer.ConditionalFormat format = formats.GetItem(i);
 							if ((pending & Worksheet.RuleComparer.SheetPart.DataBar) != 0)
 							{
 								Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.DataBarRule dataBar = format.DataBarSettings();
@@ -730,7 +730,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_6);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
+					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						// Formats come in priority order. Each one clears the font flags it sets,
@@ -739,10 +739,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// The five parts a conditional format may set: the bits ConditionalFormat.ApplyFont
 						// (SpreadsheetGear_9.expanded.cs) tests and clears (V1 皆.FontFlags 쭙 찎 쳃 쾗 턁, order assumed).
 						FontRecord.FontFlags pending = FontRecord.FontFlags.BoldSet | FontRecord.FontFlags.ItalicSet | FontRecord.FontFlags.StrikethroughSet | FontRecord.FontFlags.UnderlineSet | FontRecord.FontFlags.ColorSet;
-						int count = formats.쓼();
+						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).ApplyFont(ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
+							formats.GetItem(i).ApplyFont(ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
 							if (pending == 0)
 							{
 								break;
@@ -760,14 +760,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_3);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
+					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						bool pending = true;
-						int count = formats.쓼();
+						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).ApplyGradient(ref pending, ref A_2);
+							formats.GetItem(i).ApplyGradient(ref pending, ref A_2);
 							if (!pending)
 							{
 								break;
@@ -785,14 +785,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_6);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
+					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						Fill.FillFlags pending = Fill.FillFlags.All;
-						int count = formats.쓼();
+						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).ApplyInterior(context, ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
+							formats.GetItem(i).ApplyInterior(context, ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
 							if (pending == 0)
 							{
 								break;
@@ -810,14 +810,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_7);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
+					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						忦.BorderFlags pending = 忦.BorderFlags.숨 | 忦.BorderFlags.식;
-						int count = formats.쓼();
+						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).ApplyEdgeBorders(ref pending, ref A_2, ref A_3, ref A_4, ref A_5, ref A_6);
+							formats.GetItem(i).ApplyEdgeBorders(ref pending, ref A_2, ref A_3, ref A_4, ref A_5, ref A_6);
 							if (pending == 0)
 							{
 								break;
@@ -835,14 +835,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_5);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
+					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						忦.BorderFlags pending = 忦.BorderFlags.쑇;
-						int count = formats.쓼();
+						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).ApplyHorizontalBorder(ref pending, ref A_2, ref A_3, ref A_4);
+							formats.GetItem(i).ApplyHorizontalBorder(ref pending, ref A_2, ref A_3, ref A_4);
 							if (pending == 0)
 							{
 								break;
@@ -860,14 +860,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_5);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
+					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						忦.BorderFlags pending = 忦.BorderFlags.쎒;
-						int count = formats.쓼();
+						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).ApplyVerticalBorder(ref pending, ref A_2, ref A_3, ref A_4);
+							formats.GetItem(i).ApplyVerticalBorder(ref pending, ref A_2, ref A_3, ref A_4);
 							if (pending == 0)
 							{
 								break;
@@ -915,12 +915,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal 咖<Worksheet.RuleComparer.ConditionalFormat> GetFormatsInArea(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4, out Worksheet.RuleComparer.AreaOperation A_5)
+		internal FastList<Worksheet.RuleComparer.ConditionalFormat> GetFormatsInArea(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4, out Worksheet.RuleComparer.AreaOperation A_5)
 		{
 			// Pending duplicate merges are applied before collecting, and the result is sorted by
 			// this comparer's priority.
 			this.MergeDuplicates(1);
-			咖<Worksheet.RuleComparer.ConditionalFormat> formats = null;
+			FastList<Worksheet.RuleComparer.ConditionalFormat> formats = null;
 			A_5 = Worksheet.RuleComparer.AreaOperation.뽔;
 			if (this.HasFlag(A_4) && 関.뽔(A_0, A_1, A_2, A_3))
 			{
@@ -930,13 +930,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (formats != null)
 				{
-					formats.뽔(this);
+					formats.Sort(this);
 				}
 			}
 			return formats;
 		}
 
-		internal void 뽔(Worksheet.CellRange A_0, 咖<Worksheet.RuleComparer.ConditionalFormat> A_1, out Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_2, out bool A_3, int A_4)
+		internal void 뽔(Worksheet.CellRange A_0, FastList<Worksheet.RuleComparer.ConditionalFormat> A_1, out Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_2, out bool A_3, int A_4)
 		{
 			this.MergeDuplicates(A_4);
 			// version starts at 0 and each rule may raise it through the ref argument.
@@ -971,7 +971,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				rule.CollectFormatsAndMaxPriority(A_0, A_1, intersects, ref this.version);
 			}
-			A_1.뽔(this);
+			A_1.Sort(this);
 		}
 
 		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule 쀉(Worksheet.CellRange A_0)

@@ -7,7 +7,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear.Shapes;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Class Members
 
@@ -40,7 +40,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private CellStore					cellStore;
 	private long						changeStamp;
 	private EscapedNameBuffer			formatKey;
-	internal 壔.另.CellReferenceState.NameStore chartLink;
+	internal 壔.DefinedName.CellReferenceState.NameStore chartLink;
 	private Outline2					dirtyState;
 	private PageSetup2					pageSetupData;
 	private bool						autoRecalc;
@@ -71,7 +71,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private ActiveCellState				activeSelection;
 	private 羷.ConditionalRules			cellRules;
 	internal EscapedNameBuffer			codeName;
-	internal 毫							tabColor;
+	internal ColorSpec							tabColor;
 	private LinkedList<CellRange.RangeNode> disposables;
 	private bool						drawingBusy;
 	private const int					DirtyCellsFlag		= 7;
@@ -88,7 +88,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal void ApplyFilterCriteria(int row, int column, int field, AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria)
 	{
-		base.삾(column).ApplyFilter(row, field, !autoFilterApplied, criteria);
+		base.GetColumn(column).ApplyFilter(row, field, !autoFilterApplied, criteria);
 		autoFilterApplied = true;
 	}
 	internal void UpdateAutoFilterApplied() => autoFilterApplied = autoFilter != null && autoFilter.HasActiveFilter();
@@ -161,12 +161,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		MarkPending();
 		range.OnChanged(RangeChangeKind.AutoFilter);
 	}
-	private bool TryGetFilterDatabase(out 壔.另 name, out GridRect area)
+	private bool TryGetFilterDatabase(out 壔.DefinedName name, out GridRect area)
 	{
-		name = (壔.另)(object)Names[cjn().ezn];
+		name = (壔.DefinedName)(object)Names[cjn().ezn];
 		if (name != null)
 		{
-			壔.宨 reference = name.쪤() as 壔.宨;
+			壔.宨 reference = name.GetFormula() as 壔.宨;
 			if (reference != null)
 			{
 				reference.뽔(0, 0, out area);
@@ -329,7 +329,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					{
 						int link = column.Cells.Items[column.Segments.Storage[segment].DataOffset + (current + 1 - column.Segments.Storage[segment].FirstIndex)].CellIndex;
 						CellColumn.ChainLink[] links = column.ChainLinks();
-						if (links[link].퉫().CallsSubtotal())
+						if (links[link].GetFormula().CallsSubtotal())
 						{
 							break;
 						}
@@ -567,7 +567,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		workbook.뽔(酤.뽔);
 		Worksheet copy = workbook.뽔(sheet.Index + 1, Type);
 		copy.CopyFrom(this);
-		workbook.쀉((邯)0);
+		workbook.쀉((WorkbookChangeKind)0);
 		return 坪.SheetCollection.뽔(copy);
 	}
 
@@ -580,7 +580,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		workbook.뽔(酤.뽔);
 		Worksheet copy = workbook.뽔(sheet.Index, Type);
 		copy.CopyFrom(this);
-		workbook.쀉((邯)0);
+		workbook.쀉((WorkbookChangeKind)0);
 		return 坪.SheetCollection.뽔(copy);
 	}
 
@@ -598,7 +598,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		cjl();
 		関.왦(formula.Length);
-		ckb.formulaBuffer.숨(formula);
+		ckb.formulaBuffer.SetText(formula);
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
 		List<IRange> list = new List<IRange>();
 		while (true)
@@ -628,7 +628,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		cjl();
 		関.왦(formula.Length);
-		ckb.formulaBuffer.숨(formula);
+		ckb.formulaBuffer.SetText(formula);
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
 		object result = EvaluateFormula(ref cursor, (CalcEngine.FormulaParser.ExecState)2);
 		if (result != null)
@@ -645,7 +645,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		cjl();
 		関.왦(formula.Length);
-		ckb.formulaBuffer.숨(formula);
+		ckb.formulaBuffer.SetText(formula);
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
 		List<object> list = new List<object>();
 		while (true)
@@ -671,7 +671,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	public override string ToString()
 	{
-		if (ckd != null && formatKey.쳃() && formatKey.찎() != 0)
+		if (ckd != null && formatKey.IsAllocated() && formatKey.CharCount() != 0)
 		{
 			return "[" + ckd.ToString() + "]" + formatKey.ToString();
 		}
@@ -693,16 +693,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			return true;
 		}
-		if (formatKey.찎() == 0)
+		if (formatKey.CharCount() == 0)
 		{
 			return false;
 		}
 
-		return ckb.GetLocale().쀉(ref formatKey, ref other.formatKey);
+		return ckb.GetLocale().EqualsIgnoreCase(ref formatKey, ref other.formatKey);
 	}
 	public override int GetHashCode()
 	{
-		return formatKey.쎒();
+		return formatKey.GetHashIgnoreCase();
 	}
 
 	public IAutoFilter AutoFilter => autoFilter;
@@ -803,9 +803,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 
 			RegisterSheet();
-			formatKey.셳(value);
+			formatKey.SetTextIfNotNull(value);
 			NotifySheetRenamed();
-			base.뽔().Primary.Invalidate(true);
+			base.GetCalcEngine().Primary.Invalidate(true);
 			OnSheetChanged((SheetChangeKind)1);
 		}
 	}
@@ -816,12 +816,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal void FixSheetNameForOpenXml()
 	{
-		ckb.addressBuffer.윛(0);
-		int length = formatKey.찎();
+		ckb.addressBuffer.Resize(0);
+		int length = formatKey.CharCount();
 		bool changed = false;
 		for (int i = 0; i < length; i++)
 		{
-			char value = formatKey.짯(i);
+			char value = formatKey.GetChar(i);
 			switch (value)
 			{
 			case '[':
@@ -844,9 +844,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 
 			RegisterSheet();
-			formatKey.쀉(ref ckb.addressBuffer);
+			formatKey.SetText(ref ckb.addressBuffer);
 			NotifySheetRenamed();
-			base.뽔().Primary.Invalidate(true);
+			base.GetCalcEngine().Primary.Invalidate(true);
 			OnSheetChanged((SheetChangeKind)1);
 		}
 	}
@@ -859,7 +859,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				if (ckd != null)
 				{
-					chartLink = ckd.GetDefinedNamesInternal().뽔(this);
+					chartLink = ckd.GetDefinedNamesInternal().CreateNameStore(this);
 				}
 			}
 			return chartLink;
@@ -1087,7 +1087,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		for (int column = area.MinColumn; column <= area.MaxColumn; column++)
 		{
-			CellColumn cells = 삾(column);
+			CellColumn cells = GetColumn(column);
 			for (int row = area.MinRow; row <= area.MaxRow; row++)
 			{
 				if (!entry.IsValid(cells, row))
@@ -1166,7 +1166,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		workbook.뽔(酤.뽔);
 		workbook.뽔(Index, Index);
 		workbook.톶();
-		workbook.쀉((邯)0);
+		workbook.쀉((WorkbookChangeKind)0);
 	}
 
 	/// <summary>
@@ -1188,7 +1188,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 
 			ckd.뽔(this, index);
-			ckd.쀉((邯)0);
+			ckd.쀉((WorkbookChangeKind)0);
 		}
 		return 坪.SheetCollection.뽔(this);
 	}
@@ -1208,7 +1208,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 
 			ckd.뽔(this, index);
-			ckd.쀉((邯)0);
+			ckd.쀉((WorkbookChangeKind)0);
 		}
 		return 坪.SheetCollection.뽔(this);
 	}
@@ -1226,13 +1226,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			return tabColor.숨(ckd, false);
+			return tabColor.GetDisplayColor(ckd, false);
 		}
 		set
 		{
 			cjl();
-			毫 color = 毫.뽔(value, false);
-			if (毫.뽔(tabColor, color))
+			ColorSpec color = ColorSpec.FromColor(value, false);
+			if (ColorSpec.AreDifferent(tabColor, color))
 			{
 				tabColor = color;
 				OnSheetChanged((SheetChangeKind)2);
@@ -1245,13 +1245,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			return ColorIndexConverter.FromFileIndex(tabColor.뽔(ckd, false));
+			return ColorIndexConverter.FromFileIndex(tabColor.GetFilePaletteIndex(ckd, false));
 		}
 		set
 		{
 			cjl();
-			毫 color = 毫.뽔(value);
-			if (毫.뽔(tabColor, color))
+			ColorSpec color = ColorSpec.FromBackgroundColorIndex(value);
+			if (ColorSpec.AreDifferent(tabColor, color))
 			{
 				tabColor = color;
 				OnSheetChanged((SheetChangeKind)2);
@@ -1264,13 +1264,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			return tabColor.식();
+			return tabColor.GetSchemeIndex();
 		}
 		set
 		{
 			cjl();
-			毫 color = 毫.뽔(value, tabColor.줺());
-			if (毫.뽔(color, tabColor))
+			ColorSpec color = ColorSpec.FromTheme(value, tabColor.GetScaledTint());
+			if (ColorSpec.AreDifferent(color, tabColor))
 			{
 				tabColor = color;
 				OnSheetChanged((SheetChangeKind)2);
@@ -1283,17 +1283,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			return tabColor.짯();
+			return tabColor.GetTint();
 		}
 		set
 		{
 			cjl();
-			if (tabColor.쑇() == 毫.ColorKind.셳)
+			if (tabColor.GetKind() == ColorSpec.ColorKind.Theme)
 			{
 				// Tint can be changed only on a theme colour. For any other colour kind the set is
 				// ignored.
-				毫 color = 毫.뽔(tabColor.식(), (int)毫.뽔(value));
-				if (毫.뽔(tabColor, color))
+				ColorSpec color = ColorSpec.FromTheme(tabColor.GetSchemeIndex(), (int)ColorSpec.ScaleTint(value));
+				if (ColorSpec.AreDifferent(tabColor, color))
 				{
 					tabColor = color;
 					OnSheetChanged((SheetChangeKind)2);
@@ -1302,18 +1302,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 	}
 
-	internal 毫 GetTabColor() => tabColor;
+	internal ColorSpec GetTabColor() => tabColor;
 
-	毫 ITabColorOwner.GetSheetTabColor()
+	ColorSpec ITabColorOwner.GetSheetTabColor()
 	{
 		cjl();
 		return tabColor;
 	}
 
-	void ITabColorOwner.SetSheetTabColor(毫 color)
+	void ITabColorOwner.SetSheetTabColor(ColorSpec color)
 	{
 		cjl();
-		if (毫.뽔(tabColor, color))
+		if (ColorSpec.AreDifferent(tabColor, color))
 		{
 			tabColor = color;
 			OnSheetChanged((SheetChangeKind)2);
@@ -1321,7 +1321,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	}
 	#endregion
 
-	IValue IValues.this[int row, int column] => base.식(row, column);
+	IValue IValues.this[int row, int column] => base.GetValue(row, column);
 
 	#region IValues
 
@@ -1381,24 +1381,24 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	}
 	void IValues.SetError(int row, int column, ValueError error)
 	{
-		base.뽔(row, column, error);
+		base.SetError(row, column, error);
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
 	}
 
 	private void SetFormulaCell(int row, int column, 壔.Formula2 formula)
 	{
-		base.쀉(column)[column].SetFormula(row, formula, true);
+		base.EnsureColumns(column)[column].SetFormula(row, formula, true);
 	}
 	private bool TryParseFormula(ref TextCursor cursor, int row, int column, ReferenceStyle referenceStyle)
 	{
-		壔.Formula2 formula = base.뽔().Parse(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
+		壔.Formula2 formula = base.GetCalcEngine().Parse(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
 		if (formula == null)
 		{
 			return false;
 		}
 		SetFormulaCell(row, column, formula);
-		base.뽔().EndParse();
+		base.GetCalcEngine().EndParse();
 		return true;
 	}
 	/// <summary>
@@ -1418,23 +1418,23 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	}
 	void IValues.SetFormula(int row, int column, string formula)
 	{
-		ckb.formulaBuffer.숨(formula);
+		ckb.formulaBuffer.SetText(formula);
 		ParseFormulaCell(row, column);
 	}
 	void IValues.SetFormula(int row, int column, StringBuilder formula)
 	{
-		ckb.formulaBuffer.삾(formula);
+		ckb.formulaBuffer.SetText(formula);
 		ParseFormulaCell(row, column);
 	}
 	void IValues.SetLogical(int row, int column, bool value)
 	{
-		base.뽔(row, column, value);
+		base.SetLogical(row, column, value);
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
 	}
 	void IValues.SetNumber(int row, int column, double value)
 	{
-		base.쀉(row, column, value, true);
+		base.SetNumber(row, column, value, true);
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
 	}
@@ -1447,7 +1447,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	void IValues.SetText(int row, int column, string text)
 	{
-		ckb.formulaBuffer.숨(text);
+		ckb.formulaBuffer.SetText(text);
 		SetTextCell(row, column, ref ckb.formulaBuffer);
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
@@ -1455,13 +1455,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private void SetTextCell(int row, int column, ref EscapedNameBuffer text)
 	{
-		base.뽔(row, column, ckd.GetExternalLinksInternal().Add(ref text));
+		base.SetSharedText(row, column, ckd.GetExternalLinksInternal().Add(ref text));
 	}
 
 	void IValues.SetText(int row, int column, StringBuilder text)
 	{
-		ckb.formulaBuffer.삾(text);
-		base.뽔(row, column, ckd.GetExternalLinksInternal().Add(ref ckb.formulaBuffer));
+		ckb.formulaBuffer.SetText(text);
+		base.SetSharedText(row, column, ckd.GetExternalLinksInternal().Add(ref ckb.formulaBuffer));
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
 	}

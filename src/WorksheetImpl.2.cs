@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System;
 using System.Xml;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     /// <summary>
     /// Brings the stored default row flags and default row height into line with the values held at
@@ -62,7 +62,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // Indices outside 8 to 63 are ignored and leave tabColor unchanged.
         if (colorIndex >= 8 && colorIndex <= 63)
         {
-            tabColor = 毫.삾(colorIndex);
+            tabColor = ColorSpec.FromPaletteIndex(colorIndex);
         }
     }
 
@@ -148,7 +148,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             // be written exactly as it is.
             writer.WriteAttribute("uri", "{78C0D931-6437-407d-A8EE-F0AAD7539E65}");
             writer.WriteStartElement("x14", "conditionalFormattings");
-            writer.GetTracker().뽔(writer);
+            writer.GetTracker().WriteExtensionBlocks(writer);
             // These three closes end x14:conditionalFormattings, ext and extLst, matching the
             // three opens above.
             writer.WriteEndElement();
@@ -215,7 +215,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     private void writeChartSheetPr(XmlPartWriter writer)
     {
         // The tab color is written unless it reports 쓼() or 윛().
-        bool hasTabColor = !(this.tabColor.쓼() || this.tabColor.윛());
+        bool hasTabColor = !(this.tabColor.IsEmpty() || this.tabColor.IsAutomatic());
         writer.WriteStartElement("sheetPr");
         if (hasTabColor)
         {
@@ -255,7 +255,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
     private void writeSheetPr(XmlPartWriter writer)
     {
-        bool hasTabColor = !(this.tabColor.쓼() || this.tabColor.윛());
+        bool hasTabColor = !(this.tabColor.IsEmpty() || this.tabColor.IsAutomatic());
         // Outline properties are written when Expanded is set, or when any of the other three
         // flags is false.
         bool writeOutline = this.dirtyState.Expanded || !(this.dirtyState.SummaryBelow && this.dirtyState.ApplyStyles && this.activeSelection.GetDisplayOutline());

@@ -5,7 +5,7 @@ using System.Text;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class AutoFilterImpl : IAutoFilter
     {
@@ -712,14 +712,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         {
             get
             {
-                return reference.폕()[reference.퉫()].GetError(ref reference,ref reference.팠()[reference.퉫()]);
+                return reference.GetCells()[reference.GetDataIndex()].GetError(ref reference,ref reference.GetCellSlots()[reference.GetDataIndex()]);
             }
         }
         string IValue.Formula
         {
             get
             {
-                return reference.폕()[reference.퉫()].GetFormulaText(ref reference);
+                return reference.GetCells()[reference.GetDataIndex()].GetFormulaText(ref reference);
             }
         }
         bool IValue.HasFormula
@@ -733,37 +733,37 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         {
             get
             {
-                return reference.폕()[reference.퉫()].GetLogical(ref reference,ref reference.팠()[reference.퉫()]);
+                return reference.GetCells()[reference.GetDataIndex()].GetLogical(ref reference,ref reference.GetCellSlots()[reference.GetDataIndex()]);
             }
         }
         double IValue.Number
         {
             get
             {
-                return reference.폕()[reference.퉫()].GetNumber(ref reference,ref reference.팠()[reference.퉫()]);
+                return reference.GetCells()[reference.GetDataIndex()].GetNumber(ref reference,ref reference.GetCellSlots()[reference.GetDataIndex()]);
             }
         }
         string IValue.Text
         {
             get
             {
-                return reference.폕()[reference.퉫()].GetText(ref reference,ref reference.팠()[reference.퉫()]);
+                return reference.GetCells()[reference.GetDataIndex()].GetText(ref reference,ref reference.GetCellSlots()[reference.GetDataIndex()]);
             }
         }
         SpreadsheetGear.Advanced.Cells.ValueType IValue.Type
         {
             get
             {
-                return reference.폕()[reference.퉫()].GetValueType(reference.찎(),reference.턁());
+                return reference.GetCells()[reference.GetDataIndex()].GetValueType(reference.GetDependencies(),reference.GetRow());
             }
         }
         void IValue.GetFormula(StringBuilder A_0)
         {
-            reference.폕()[reference.퉫()].GetFormulaText(ref reference,A_0);
+            reference.GetCells()[reference.GetDataIndex()].GetFormulaText(ref reference,A_0);
         }
         void IValue.GetText(StringBuilder A_0)
         {
-            reference.폕()[reference.퉫()].GetText(ref reference,ref reference.팠()[reference.퉫()],A_0,reference.턁());
+            reference.GetCells()[reference.GetDataIndex()].GetText(ref reference,ref reference.GetCellSlots()[reference.GetDataIndex()],A_0,reference.GetRow());
         }
         /// <summary>
         /// Two references are equal when they share the same 톶 object (a reference comparison) and
@@ -773,8 +773,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         {
             CellReferenceValue a=obj as CellReferenceValue;
             return null!=a
-                &&(object)reference.톶()==(object)a.reference.톶()
-                &&reference.턁()==a.reference.턁();
+                &&(object)reference.GetColumn()==(object)a.reference.GetColumn()
+                &&reference.GetRow()==a.reference.GetRow();
         }
         public override int GetHashCode()
         {
@@ -938,7 +938,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         }
         public override int GetHashCode()
         {
-            return 繍.뽔(1,ref this.number);
+            return HashHelper.Combine(1,ref this.number);
         }
         internal NumberValue(double A_0)
         {

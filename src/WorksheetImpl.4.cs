@@ -66,7 +66,7 @@ partial class Worksheet {
 				EnsureValid();
 				if(GetDisplayFormulas() != value) {
 					SetDisplayFormulas(value);
-					NotifyChanged(鎃.Display);
+					NotifyChanged(WindowChangeKind.Display);
 				}
 			}
 		}
@@ -76,7 +76,7 @@ partial class Worksheet {
 				EnsureValid();
 				if(GetDisplayGridlines() != value) {
 					SetDisplayGridlines(value);
-					NotifyChanged(鎃.Gridlines);
+					NotifyChanged(WindowChangeKind.Gridlines);
 				}
 			}
 		}
@@ -86,7 +86,7 @@ partial class Worksheet {
 				EnsureValid();
 				if(GetDisplayHeadings() != value) {
 					SetDisplayHeadings(value);
-					NotifyChanged(鎃.Display);
+					NotifyChanged(WindowChangeKind.Display);
 				}
 			}
 		}
@@ -96,7 +96,7 @@ partial class Worksheet {
 				EnsureValid();
 				if(GetDisplayOutline() != value) {
 					SetDisplayOutline(value);
-					NotifyChanged(鎃.Display);
+					NotifyChanged(WindowChangeKind.Display);
 				}
 			}
 		}
@@ -107,7 +107,7 @@ partial class Worksheet {
 				EnsureValid();
 				if(GetDisplayZeros() != value) {
 					SetDisplayZeros(value);
-					NotifyChanged(鎃.Display);
+					NotifyChanged(WindowChangeKind.Display);
 				}
 			}
 		}
@@ -132,7 +132,7 @@ partial class Worksheet {
 				if(IsDefaultGridColor() || colorIndex != DefaultColumnWidth) {
 					SetDefaultGridColor(false);
 					DefaultColumnWidth = colorIndex;
-					NotifyChanged(鎃.Gridlines);
+					NotifyChanged(WindowChangeKind.Gridlines);
 				}
 			}
 		}
@@ -146,7 +146,7 @@ partial class Worksheet {
 				if(value == -1) {
 					if(!IsDefaultGridColor()) {
 						SetDefaultGridColor(true);
-						NotifyChanged(鎃.Gridlines);
+						NotifyChanged(WindowChangeKind.Gridlines);
 					}
 				}
 				else {
@@ -154,7 +154,7 @@ partial class Worksheet {
 					if(IsDefaultGridColor() || colorIndex != DefaultColumnWidth) {
 						SetDefaultGridColor(false);
 						DefaultColumnWidth = colorIndex;
-						NotifyChanged(鎃.Gridlines);
+						NotifyChanged(WindowChangeKind.Gridlines);
 					}
 				}
 			}
@@ -175,7 +175,7 @@ partial class Worksheet {
 					// A single-area range is used as it is. Otherwise the active cell is the
 					// top-left cell of the range.
 					ActivePane2.Select(range, 0, range.IsSingleCell ? range : new CellRange(OwnerSheet, row, column), true);
-					NotifyChanged(鎃.Selection);
+					NotifyChanged(WindowChangeKind.Selection);
 				}
 			}
 		}
@@ -196,7 +196,7 @@ partial class Worksheet {
 				if(!IsFrozen() || Split.ColumnSplit == 0) {
 					if(FirstColumn != value) {
 						FirstColumn = value;
-						NotifyChanged(鎃.Scroll);
+						NotifyChanged(WindowChangeKind.Scroll);
 					}
 				}
 				else {
@@ -208,7 +208,7 @@ partial class Worksheet {
 
 					if(value != Split.GetLeftColumn()) {
 						Split.SetLeftColumn(value);
-						NotifyChanged(鎃.Scroll);
+						NotifyChanged(WindowChangeKind.Scroll);
 					}
 				}
 			}
@@ -225,7 +225,7 @@ partial class Worksheet {
 		internal void SetScrollColumnValue(int column) {
 			if(column != -1 && FirstColumn != column) {
 				FirstColumn = column;
-				NotifyChanged(鎃.Scroll);
+				NotifyChanged(WindowChangeKind.Scroll);
 			}
 		}
 
@@ -258,7 +258,7 @@ partial class Worksheet {
 						// always passes.
 						if(関.삾(value)) {
 							FirstRow = value;
-							NotifyChanged(鎃.Scroll);
+							NotifyChanged(WindowChangeKind.Scroll);
 						}
 						else throw new ArgumentOutOfRangeException();
 					}
@@ -270,7 +270,7 @@ partial class Worksheet {
 
 					if(value != Split.GetTopRow()) {
 						Split.SetTopRow(value);
-						NotifyChanged(鎃.Scroll);
+						NotifyChanged(WindowChangeKind.Scroll);
 					}
 				}
 			}
@@ -285,7 +285,7 @@ partial class Worksheet {
 		internal void SetScrollRowValue(int row) {
 			if(row != -1 && FirstRow != row) {
 				FirstRow = row;
-				NotifyChanged(鎃.Scroll);
+				NotifyChanged(WindowChangeKind.Scroll);
 			}
 		}
 
@@ -330,7 +330,7 @@ partial class Worksheet {
 			if(SetSplitColumns(columns)) {
 				UpdateActivePane();
 				ResetRightPanes();
-				NotifyChanged(鎃.Split);
+				NotifyChanged(WindowChangeKind.Split);
 			}
 		}
 
@@ -389,7 +389,7 @@ partial class Worksheet {
 					}
 					UpdateActivePane();
 					ResetRightPanes();
-					NotifyChanged(鎃.Split);
+					NotifyChanged(WindowChangeKind.Split);
 				}
 			}
 		}
@@ -408,7 +408,7 @@ partial class Worksheet {
 			if(SetSplitRows(rows)) {
 				UpdateActivePane();
 				ResetBottomPanes();
-				NotifyChanged(鎃.Split);
+				NotifyChanged(WindowChangeKind.Split);
 			}
 		}
 
@@ -453,7 +453,7 @@ partial class Worksheet {
 					}
 					UpdateActivePane();
 					ResetBottomPanes();
-					NotifyChanged(鎃.Split);
+					NotifyChanged(WindowChangeKind.Split);
 				}
 			}
 		}
@@ -464,7 +464,7 @@ partial class Worksheet {
 				EnsureValid();
 				if(ViewMode != value) {
 					ViewMode = value;
-					NotifyChanged(鎃.View);
+					NotifyChanged(WindowChangeKind.View);
 				}
 			}
 		}
@@ -554,7 +554,7 @@ partial class Worksheet {
 				throw new System.ArgumentOutOfRangeException("Active cell must be contained by active area of selection.");
 
 			ActivePane2.Select(selectionRange, activeCellAreaIndex, activeRange, userSelection);
-			NotifyChanged(鎃.Selection);
+			NotifyChanged(WindowChangeKind.Selection);
 		}
 
 		public void SetSelection(SpreadsheetGear.Shapes.IShapeRange selection, bool replace) {
@@ -581,7 +581,7 @@ partial class Worksheet {
 			if(newSelection != SelectedShapes) {
 				newSelection?.CheckSelect();
 				SelectedShapes = newSelection;
-				NotifyChanged(鎃.Selection);
+				NotifyChanged(WindowChangeKind.Selection);
 			}
 		}
 
@@ -602,7 +602,7 @@ partial class Worksheet {
 			if(shapes != null)
 				SelectedShapes = (shapes.Count != 0) ? new ShapeRange(OwnerSheet, shapes) : null;
 
-			NotifyChanged(鎃.Selection);
+			NotifyChanged(WindowChangeKind.Selection);
 		}
 
 		#endregion methods
@@ -1033,7 +1033,7 @@ partial class Worksheet {
 				}
 
 				UpdateActivePane();
-				NotifyChanged(鎃.Split);
+				NotifyChanged(WindowChangeKind.Split);
 			}
 		}
 

@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	private partial struct DataSeriesFiller
 	{
@@ -20,7 +20,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						SeriesSegment segment = new SeriesSegment();
 						this.series.Add(segment);
 						segment.Init(this, column, true, true);
-						CellColumn cells = ((戅)worksheet).삾(column);
+						CellColumn cells = ((CellTable)worksheet).GetColumn(column);
 						for (int row = sourceRange.MinRow; row <= sourceRange.MaxRow; row++)
 						{
 							cells.RunProbe(row, ref cursor, ref probe);
@@ -59,7 +59,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						segment.Init(this, row, false, true);
 						for (int column = sourceRange.MinColumn; column <= sourceRange.MaxColumn; column++)
 						{
-							CellColumn cells = ((戅)worksheet).삾(column);
+							CellColumn cells = ((CellTable)worksheet).GetColumn(column);
 							cells.RunProbe(row, ref cursor, ref probe);
 							SeriesSegment next = segment.Add(column, cells, ref cursor, ref probe, worksheet.GetFormat(row, column).NumberFormat());
 							if (next != segment)
@@ -90,7 +90,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						SeriesSegment segment = new SeriesSegment();
 						this.series.Add(segment);
 						segment.Init(this, column, true, false);
-						CellColumn cells = ((戅)worksheet).삾(column);
+						CellColumn cells = ((CellTable)worksheet).GetColumn(column);
 						for (int row = sourceRange.MaxRow; row >= sourceRange.MinRow; row--)
 						{
 							cells.RunProbe(row, ref cursor, ref probe);
@@ -125,7 +125,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						segment.Init(this, row, false, false);
 						for (int column = sourceRange.MaxColumn; column >= sourceRange.MinColumn; column--)
 						{
-							CellColumn cells = ((戅)worksheet).삾(column);
+							CellColumn cells = ((CellTable)worksheet).GetColumn(column);
 							cells.RunProbe(row, ref cursor, ref probe);
 							SeriesSegment next = segment.Add(column, cells, ref cursor, ref probe, worksheet.GetFormat(row, column).NumberFormat());
 							if (next != segment)
@@ -403,7 +403,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool firstUpper = false;
 				int upperCount = 0;
 				int length = A_0.Length();
-				霌 mapper = this.Worksheet.ckb.GetLocale();
+				WorkbookCulture mapper = this.Worksheet.ckb.GetLocale();
 				for (int i = 0; i < length; i++)
 				{
 					if (mapper.IsUpper(A_0.CharAt(i)))
@@ -526,7 +526,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							// A source slot that was blank in a numeric-only segment stays blank
 							// in the output. Position-based fits still advance the counter.
-							if (this.numericOnly && !(((戅) this.Worksheet).GetObject(sourceRow, sourceColumn) is double))
+							if (this.numericOnly && !(((CellTable) this.Worksheet).GetObject(sourceRow, sourceColumn) is double))
 							{
 								if (this.countSkipped)
 								{
@@ -540,7 +540,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							double value = this.NextValue();
 							if (!MathUtil.IsNormalOrZero(ref value))
 							{
-								((戅) this.Worksheet).뽔(row, column, SpreadsheetGear.ValueError.Num);
+								((CellTable) this.Worksheet).SetError(row, column, SpreadsheetGear.ValueError.Num);
 								break;
 							}
 
@@ -551,7 +551,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								return false;
 							}
 
-							((戅) this.Worksheet).쀉(row, column, value, true);
+							((CellTable) this.Worksheet).SetNumber(row, column, value, true);
 							break;
 						}
 						case SeriesState.TextList:
@@ -564,9 +564,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							while (this.listIndex < 0)
 								this.listIndex += this.list.Count;
 							string item = this.list[this.listIndex];
-							buffers.formulaBuffer.숨(item);
+							buffers.formulaBuffer.SetText(item);
 							char first = buffers.formulaBuffer.CharAt(0);
-							霌 mapper = buffers.GetLocale();
+							WorkbookCulture mapper = buffers.GetLocale();
 							bool upper = mapper.IsUpper(first);
 							switch (this.caseMode)
 							{
@@ -574,7 +574,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									if (upper)
 									{
-										buffers.formulaBuffer.쀉(0, mapper.ToLower(first));
+										buffers.formulaBuffer.SetChar(0, mapper.ToLower(first));
 									}
 
 									break;
@@ -584,7 +584,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									if (!upper)
 									{
-										buffers.formulaBuffer.쀉(0, mapper.ToUpper(first));
+										buffers.formulaBuffer.SetChar(0, mapper.ToUpper(first));
 									}
 
 									break;
@@ -592,8 +592,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 								case BlankMode.UpperCase:
 								{
-									for (int i = 0; i < buffers.formulaBuffer.찎(); i++)
-										buffers.formulaBuffer.쀉(i, mapper.ToUpper(buffers.formulaBuffer.짯(i)));
+									for (int i = 0; i < buffers.formulaBuffer.CharCount(); i++)
+										buffers.formulaBuffer.SetChar(i, mapper.ToUpper(buffers.formulaBuffer.GetChar(i)));
 									break;
 								}
 							}
@@ -603,7 +603,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						default:
 						{
-							buffers.formulaBuffer.쀉(ref this.template, 0, this.numberPosition);
+							buffers.formulaBuffer.SetText(ref this.template, 0, this.numberPosition);
 							if (0 < this.increment)
 							{
 								// Growth stops at long.MaxValue instead of overflowing.
@@ -625,16 +625,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 							}
 
-							buffers.formulaBuffer.삾(this.number, buffers.GetLocale());
+							buffers.formulaBuffer.AppendRoundTripNumber(this.number, buffers.GetLocale());
 							// Leading zeros restore the source width. Example: width 3 and number
 							// 7 give "007".
 							int padding = this.digitWidth - (buffers.formulaBuffer.Length() - this.numberPosition);
 							if (0 < padding)
 							{
-								buffers.formulaBuffer.뽔(this.numberPosition, '0', padding);
+								buffers.formulaBuffer.Insert(this.numberPosition, '0', padding);
 							}
 
-							buffers.formulaBuffer.삾(ref this.template, this.numberPosition, this.template.Length() - this.numberPosition);
+							buffers.formulaBuffer.AppendText(ref this.template, this.numberPosition, this.template.Length() - this.numberPosition);
 							this.Worksheet.SetTextCell(row, column, ref buffers.formulaBuffer);
 							if (this.Worksheet.GetFormat(sourceRow, sourceColumn).QuotePrefix())
 							{
@@ -1105,8 +1105,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										reader.Position = numberEnd;
 									}
 
-									A_3.쀉(ref text, 0, A_4 = numberStart);
-									A_3.삾(ref text, reader.Position, reader.End - reader.Position);
+									A_3.SetText(ref text, 0, A_4 = numberStart);
+									A_3.AppendText(ref text, reader.Position, reader.End - reader.Position);
 									return SeriesState.TextNumber;
 								}
 							}
@@ -1116,10 +1116,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							for (int end = text.Length(); 0 <= --end;)
 							{
 								char c = text.CharAt(end);
-								if (霌.IsDigit(c))
+								if (WorkbookCulture.IsDigit(c))
 								{
 									A_4 = end;
-									while (0 < A_4 && 霌.IsDigit(text.CharAt(A_4 - 1)))
+									while (0 < A_4 && WorkbookCulture.IsDigit(text.CharAt(A_4 - 1)))
 									{
 										--A_4;
 									}
@@ -1128,7 +1128,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									if (reader.TryReadInteger(out A_6))
 									{
 										A_5 = reader.Position - A_4;
-										A_3.쀉(ref text, 0, A_4);
+										A_3.SetText(ref text, 0, A_4);
 										return SeriesState.TextNumber;
 									}
 								}

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Converts a vertical distance in measurer units to a fractional row index by walking runs of
@@ -541,7 +541,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 											{
 												mergedWidth = 0;
 											}
-											while (column < 16383 && !base.삾(column + 1).IsOccupied(row) && GetFormat(row, column + 1).HorizontalAlignment() == HAlign.CenterAcrossSelection)
+											while (column < 16383 && !base.GetColumn(column + 1).IsOccupied(row) && GetFormat(row, column + 1).HorizontalAlignment() == HAlign.CenterAcrossSelection)
 											{
 												column++;
 												if (!IsColumnHidden(column))
@@ -711,7 +711,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			if (throwIfLocked)
 			{
-				throw new InvalidOperationException(cjn().쳃);
+				throw new InvalidOperationException(cjn().RangeLockedOnProtectedSheet);
 			}
 			return false;
 		}
@@ -747,7 +747,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if ((byte)shape.ClientType == 0)
 		{
-			throw new InvalidOperationException(cjn().쾗);
+			throw new InvalidOperationException(cjn().ShapeInChartNotSupported);
 		}
 		if (AreObjectsProtected())
 		{
@@ -795,7 +795,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal SpreadsheetGear.IRange ParseRange(string text, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
 		// The shared formula buffer of the set, as Worksheet.cs's EvaluateRanges/EvaluateValue use it.
-		ckb.formulaBuffer.숨(text);
+		ckb.formulaBuffer.SetText(text);
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
 		SpreadsheetGear.IRange range = ParseRange(ref cursor, (CalcEngine.FormulaParser.ExecState)2, referenceStyle);
 		if (range != null)
@@ -812,7 +812,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private SpreadsheetGear.IRange ParseRange(ref TextCursor cursor, CalcEngine.FormulaParser.ExecState state, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
 		壔.Formula2 formula = null;
-		CalcEngine parser = base.뽔();
+		CalcEngine parser = base.GetCalcEngine();
 		try
 		{
 			// Relative references resolve against the active cell.
@@ -822,7 +822,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				formula.AddUse();
 				壔.㩲 name = formula as 壔.㩲;
-				return name != null ? name.욇().뽔(this) : ToRange(parser, this, formula, row, column);
+				return name != null ? name.욇().GetRange(this) : ToRange(parser, this, formula, row, column);
 			}
 		}
 		finally
@@ -906,7 +906,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private object EvaluateFormula(ref TextCursor cursor, CalcEngine.FormulaParser.ExecState state)
 	{
 		壔.Formula2 formula = null;
-		CalcEngine parser = base.뽔();
+		CalcEngine parser = base.GetCalcEngine();
 		CalcEngine.CompilerState compilerState = parser.GetFrame();
 		try
 		{

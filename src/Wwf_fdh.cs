@@ -168,7 +168,7 @@ internal partial class 壔
                     }
                     case "refersTo":
                     {
-                        욇.formulaBuffer.숨(dio.GetValue());
+                        욇.formulaBuffer.SetText(dio.GetValue());
                         break;
                     }
                     default:
@@ -215,7 +215,7 @@ internal partial class 壔
             壔.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
             int num2 = (xqVar != null ? xqVar.욇() : 7);
             壔.AreaReferencePtg.AreaEndPtg xqVar1 = this.욇();
-            return 繍.뽔(num, num1, num2, (xqVar1 != null ? xqVar1.욇() : 11));
+            return HashHelper.Combine(num, num1, num2, (xqVar1 != null ? xqVar1.욇() : 11));
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -686,19 +686,19 @@ internal partial class 壔
         {
             if (A_0.Engine.GetOpenXmlPackage() == null)
             {
-                霌 culture = A_0.ReferenceContext;
+                WorkbookCulture culture = A_0.ReferenceContext;
                 EscapedNameBuffer book = this.diq.쑇() != null ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath();
-                int start = A_1.찎();
-                A_1.식(ref book);
+                int start = A_1.CharCount();
+                A_1.AppendText(ref book);
                 if (壔.뽔(culture, ref book, true))
                 {
-                    A_1.뽔(start, A_1.찎() - start, '\u0027');
+                    A_1.QuoteRange(start, A_1.CharCount() - start, '\u0027');
                 }
                 A_1.삾(culture.eyz);
                 return true;
             }
             A_1.삾('\u005B');
-            A_1.왦(this.diq.GetLinkIndex());
+            A_1.AppendInteger(this.diq.GetLinkIndex());
             A_1.식("]!");
             return true;
         }
@@ -715,7 +715,7 @@ internal partial class 壔
             int num;
             int num1;
             bool flag1 = (this.diq.쑇() == null ? false : true);
-            霌 sgꃿ = A_0.ReferenceContext;
+            WorkbookCulture sgꃿ = A_0.ReferenceContext;
             // An invalid reference prints only the #REF! text. The result is true only when no
             // package is being read or written (꼖.GetOpenXmlPackage() is null; V4 eiy.혓()), so callers in that context are told
             // the text is not a proper reference.
@@ -724,7 +724,7 @@ internal partial class 壔
                 A_2.식(sgꃿ.ErrorText(SpreadsheetGear.ValueError.Ref));
                 return A_0.Engine.GetOpenXmlPackage() == null;
             }
-            int i = A_2.찎();
+            int i = A_2.CharCount();
             int num2 = i;
             bool flag2 = false;
             壔.AreaReferencePtg.AreaEndPtg xq = this.읎();
@@ -742,16 +742,16 @@ internal partial class 壔
                 if (A_0.Engine.GetOpenXmlPackage() != null)
                 {
                     flag2 = true;
-                    A_2.왦(this.diq.GetLinkIndex());
+                    A_2.AppendInteger(this.diq.GetLinkIndex());
                 }
                 else
                 {
                     // V4 diq.칍().엀()/읎(): an open book by its name, a closed one by its stored path.
                     sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath());
-                    A_2.식(ref sgꡏ);
+                    A_2.AppendText(ref sgꡏ);
                     flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, false);
                 }
-                num1 = A_2.찎();
+                num1 = A_2.CharCount();
             }
             else
             {
@@ -763,29 +763,29 @@ internal partial class 壔
                     if (A_0.Engine.GetOpenXmlPackage() == null)
                     {
                         sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath());
-                        A_2.식(ref sgꡏ);
+                        A_2.AppendText(ref sgꡏ);
                         flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, true);
                     }
                     else
                     {
-                        A_2.왦(this.diq.GetLinkIndex());
+                        A_2.AppendInteger(this.diq.GetLinkIndex());
                     }
                 }
-                num1 = A_2.찎();
+                num1 = A_2.CharCount();
                 sgꡏ = xq.즣();
-                A_2.식(ref sgꡏ);
+                A_2.AppendText(ref sgꡏ);
                 // The quote check only covers the sheet text written here, from num1 to the end of
                 // the buffer.
                 // V4 ctx.쐲(culture, ref text, start, length): the sheet-name quote test, as the book
                 // name's below but with no leading digit allowed (guess).
-                flag3 |= 壔.뽔(sgꃿ, ref A_2, num1, sgꡏ.찎(), false);
+                flag3 |= 壔.뽔(sgꃿ, ref A_2, num1, sgꡏ.CharCount(), false);
                 // A sheet span prints as First:Last. The separator char comes from the formatting
                 // context, so it may not be ':'.
                 if (xq1 != xq)
                 {
                     A_2.삾(sgꃿ.RangeSeparator);
                     sgꡏ = xq1.즣();
-                    A_2.식(ref sgꡏ);
+                    A_2.AppendText(ref sgꡏ);
                     flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, false);
                 }
             }
@@ -805,7 +805,7 @@ internal partial class 壔
                         flag4 = true;
                         break;
                     }
-                    else if (A_2.짯(i1) == '\\' || A_2.짯(i1) == ':' || A_2.짯(i1) == '/')
+                    else if (A_2.GetChar(i1) == '\\' || A_2.GetChar(i1) == ':' || A_2.GetChar(i1) == '/')
                     {
                         flag3 = true;
                         num2 = i1 + 1;
@@ -822,7 +822,7 @@ internal partial class 壔
                         int i2 = i;
                         while (i2 < num2)
                         {
-                            char chr = A_2.짯(i2);
+                            char chr = A_2.GetChar(i2);
                             if (chr != ':')
                             {
                                 if (chr == '\\' || chr == '/')
@@ -842,7 +842,7 @@ internal partial class 壔
                     if (flag4)
                     {
                         string str = WorkbookDirectory(A_0.ActiveReferences.ckd);
-                        A_2.뽔(i, str);
+                        A_2.Insert(i, str);
                         int length1 = str.Length;
                         flag3 = flag3 | 壔.뽔(sgꃿ, ref A_2, i, length1, true);
                         num2 = num2 + length1;
@@ -854,12 +854,12 @@ internal partial class 壔
             // the '[' inserted at num2 has already shifted the text by one.
             if (flag2)
             {
-                A_2.뽔(num2, '\u005B');
-                A_2.뽔(num1 + 1, '\u005D');
+                A_2.Insert(num2, '\u005B');
+                A_2.Insert(num1 + 1, '\u005D');
             }
             else if (!flag3)
             {
-                TextCursor sg굯 = new TextCursor(sgꃿ, A_2, i, A_2.찎());
+                TextCursor sg굯 = new TextCursor(sgꃿ, A_2, i, A_2.CharCount());
                 GridRect sgꣅ = default;
                 flag3 = sg굯.TryParseRange(0, 0, out sgꣅ, A_0.referenceMode, false, false);
             }
@@ -867,7 +867,7 @@ internal partial class 壔
             // the sheet/cell separator char (霌.eyz) is appended.
             if (flag3)
             {
-                A_2.뽔(i, A_2.찎() - i, '\u0027');
+                A_2.QuoteRange(i, A_2.CharCount() - i, '\u0027');
             }
             A_2.삾(sgꃿ.eyz);
             return true;
@@ -1386,7 +1386,7 @@ internal partial class 壔
         }
     }
 
-    internal partial class 䶄 : 壔.䳏
+    internal partial class CopyContext : 壔.䳏
     {
         private int djl;
 
@@ -1414,9 +1414,9 @@ internal partial class 壔
 
         private Worksheet 춆;
 
-        internal int 종;
+        internal int RowLimit;
 
-        internal 䶄(Worksheet A_0, Worksheet A_1, bool A_2, GridRect A_3, GridRect A_4, bool A_5, bool A_6) : base(A_0.ckd.ḥ(), A_1.ckd)
+        internal CopyContext(Worksheet A_0, Worksheet A_1, bool A_2, GridRect A_3, GridRect A_4, bool A_5, bool A_6) : base(A_0.ckd.ḥ(), A_1.ckd)
         {
             this.sourceSheet = A_0;
             this.targetSheet = A_1;
@@ -1425,14 +1425,14 @@ internal partial class 壔
             this.secondRange = A_4;
             this.firstOption = A_5;
             this.secondOption = A_6;
-            this.종 = 1048576;
+            this.RowLimit = 1048576;
         }
 
         /// <summary>
         /// Resets 종 to 1048576 before the walk, so 涱 can lower it. It is clamped to at least 1
         /// afterwards.
         /// </summary>
-        internal 壔.Formula2 뽔(壔.Formula2 A_0, int A_1, int A_2, int A_3, int A_4, 矰 A_5, Worksheet A_6, bool A_7)
+        internal 壔.Formula2 CopyFormula(壔.Formula2 A_0, int A_1, int A_2, int A_3, int A_4, 矰 A_5, Worksheet A_6, bool A_7)
         {
             this.sourceRow = A_1;
             this.sourceColumn = A_2;
@@ -1441,11 +1441,11 @@ internal partial class 壔
             this.djb = A_5;
             this.djc = A_7;
             this.춆 = A_6;
-            this.종 = 1048576;
+            this.RowLimit = 1048576;
             A_0 = A_0.Clone(this);
-            if (this.종 < 1)
+            if (this.RowLimit < 1)
             {
-                this.종 = 1;
+                this.RowLimit = 1;
             }
             return A_0;
         }
@@ -1462,7 +1462,7 @@ internal partial class 壔
             bool flag3 = A_0.IsLastColumnRelative();
             // A reference that cannot be shifted becomes a #REF!-style token with the same token
             // class (GetCategory), not a failure.
-            if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
+            if (!this.MoveArea(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
                 return this.쓹(new 壔.崒(壔.Formula2.GetBaseHashCode((壔.儍.쀉)43, A_0.GetCategory())));
             }
@@ -1486,7 +1486,7 @@ internal partial class 壔
             bool flag1 = A_0.읎();
             bool flag2 = A_0.칍();
             bool flag3 = A_0.죜();
-            if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
+            if (!this.MoveArea(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
                 return this.쓹(new 壔.NumericLiteralNode(壔.Formula2.GetBaseHashCode((壔.儍.쀉)61, A_0.GetCategory()), nullable));
             }
@@ -1524,7 +1524,7 @@ internal partial class 壔
 
         internal override 壔.Formula2 湸(壔.㩲 A_0)
         {
-            壔.另 nullable = this.쐲(A_0.욇(), false);
+            壔.DefinedName nullable = this.MapName(A_0.욇(), false);
             // An unchanged name on the same sheet is reused. A name that cannot be mapped becomes
             // #N/A.
             if ((object)nullable == (object)A_0.욇() && this.targetSheet == A_0.읎())

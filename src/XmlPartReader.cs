@@ -31,7 +31,7 @@ internal XmlPartReader
 (
 string text
 ,System.Xml.XmlReaderSettings readerSettings
-,霌 context
+,WorkbookCulture context
 )
 {
 settings=readerSettings
@@ -53,7 +53,7 @@ internal XmlPartReader
 (
 System.IO.Stream input
 ,System.Xml.XmlReaderSettings readerSettings
-,霌 context
+,WorkbookCulture context
 )
 {
 stream=input

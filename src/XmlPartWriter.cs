@@ -49,7 +49,7 @@ class XmlPartWriter : IDisposable
     {
         if (this.GetPackageWriter().HasPartContext)
         {
-            this.GetPackageWriter().PartContext.빏();
+            this.GetPackageWriter().PartContext.BeginSheet();
         }
     }
 
@@ -69,7 +69,7 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal bool HasTracker()
     {
-        return this.GetPackageWriter().HasPartContext && this.GetPackageWriter().PartContext.빥() > 0;
+        return this.GetPackageWriter().HasPartContext && this.GetPackageWriter().PartContext.GetExtensionBlockCount() > 0;
     }
 
     internal PartContext GetTracker()
@@ -82,9 +82,9 @@ class XmlPartWriter : IDisposable
         return this.GetPackageWriter().ChartConverter;
     }
 
-    internal 霌 GetSettings()
+    internal WorkbookCulture GetSettings()
     {
-        return 霌.屝;
+        return WorkbookCulture.Invariant;
     }
 
     internal OpenXmlPackage GetPackageWriter()
@@ -104,17 +104,17 @@ class XmlPartWriter : IDisposable
 
     internal void WriteBuffer(ref EscapedNameBuffer buffer)
     {
-        buffer.뽔(writer);
+        buffer.WriteTo(writer);
     }
 
     internal void WriteBuffer(ref EscapedNameBuffer buffer, int start, int count)
     {
-        buffer.뽔(writer, start, count);
+        buffer.WriteTo(writer, start, count);
     }
 
     internal void WriteBufferValue(EscapedNameBuffer buffer)
     {
-        buffer.뽔(writer);
+        buffer.WriteTo(writer);
     }
 
     internal void WriteEncodedString(string text)
@@ -252,44 +252,44 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WriteToStream(uint value)
     {
-        this.val.쭙();
-        this.val.뽔(value);
-        this.packageStream.뽔(ref val, 0, val.찎());
+        this.val.Clear();
+        this.val.AppendInteger(value);
+        this.packageStream.WriteEscapedText(ref val, 0, val.CharCount());
     }
 
     internal void WriteToStream(double value)
     {
-        val.쭙();
-        val.쀉(value);
-        packageStream.뽔(ref val, 0, val.찎());
+        val.Clear();
+        val.AppendXmlNumber(value);
+        packageStream.WriteEscapedText(ref val, 0, val.CharCount());
     }
 
     internal void WriteNumber(int value)
     {
-        val.쭙();
-        val.왦(value);
-        this.writer.WriteChars(val.컢(), 1, val.찎());
+        val.Clear();
+        val.AppendInteger(value);
+        this.writer.WriteChars(val.GetCharArray(), 1, val.CharCount());
     }
 
     internal void WriteNumber(uint value)
     {
-        val.쭙();
-        val.뽔(value);
-        this.writer.WriteChars(val.컢(), 1, val.찎());
+        val.Clear();
+        val.AppendInteger(value);
+        this.writer.WriteChars(val.GetCharArray(), 1, val.CharCount());
     }
 
     internal void WriteNumber(long value)
     {
-        val.쭙();
-        val.뽔(value);
-        this.writer.WriteChars(val.컢(), 1, val.찎());
+        val.Clear();
+        val.AppendInteger(value);
+        this.writer.WriteChars(val.GetCharArray(), 1, val.CharCount());
     }
 
     internal void WriteNumber(double value)
     {
-        val.쭙();
-        val.쀉(value);
-        this.writer.WriteChars(val.컢(), 1, val.찎());
+        val.Clear();
+        val.AppendXmlNumber(value);
+        this.writer.WriteChars(val.GetCharArray(), 1, val.CharCount());
     }
 
     /// <summary>
@@ -298,9 +298,9 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WriteRounded(double value, int digits)
     {
-        val.쭙();
-        val.쀉(Math.Round(value, digits, MidpointRounding.AwayFromZero));
-        this.writer.WriteChars(val.컢(), 1, val.찎());
+        val.Clear();
+        val.AppendXmlNumber(Math.Round(value, digits, MidpointRounding.AwayFromZero));
+        this.writer.WriteChars(val.GetCharArray(), 1, val.CharCount());
     }
 
     /// <summary>
@@ -376,7 +376,7 @@ class XmlPartWriter : IDisposable
     internal void WriteRangeAttribute(string name, ref GridRect range)
     {
         꼖 formatter = this.GetPackageWriter().WorkbookSet;
-        formatter.addressBuffer.윛(0);
+        formatter.addressBuffer.Resize(0);
         // The formatter's shared buffer is cleared first because it is reused by every range and
         // preserved-text write.
         formatter.AppendRangeAddress(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn, 0, 0, false, false, false, false, false, true, SpreadsheetGear.ReferenceStyle.A1, ref formatter.addressBuffer);
@@ -386,7 +386,7 @@ class XmlPartWriter : IDisposable
     internal void WriteRangeAttribute(string name, 龈 range)
     {
         꼖 formatter = this.GetPackageWriter().WorkbookSet;
-        formatter.addressBuffer.윛(0);
+        formatter.addressBuffer.Resize(0);
         formatter.AppendCellAddress(range, 0, 0, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref formatter.addressBuffer);
         this.WriteTextAttribute(name, ref formatter.addressBuffer);
     }
@@ -394,21 +394,21 @@ class XmlPartWriter : IDisposable
     internal void WriteBufferAttribute(string name, ref EscapedNameBuffer buffer)
     {
         this.writer.WriteStartAttribute(name);
-        buffer.뽔(writer);
+        buffer.WriteTo(writer);
         this.writer.WriteEndAttribute();
     }
 
     internal void WriteBufferAttribute(string prefix, string localName, string ns, ref EscapedNameBuffer buffer)
     {
         this.writer.WriteStartAttribute(prefix, localName, ns);
-        buffer.뽔(writer);
+        buffer.WriteTo(writer);
         this.writer.WriteEndAttribute();
     }
 
     internal void WriteBufferAttributeValue(string name, EscapedNameBuffer buffer)
     {
         this.writer.WriteStartAttribute(name);
-        buffer.뽔(this.writer);
+        buffer.WriteTo(this.writer);
         this.writer.WriteEndAttribute();
     }
 
@@ -441,7 +441,7 @@ class XmlPartWriter : IDisposable
     internal void WriteTextAttribute(string name, ref EscapedNameBuffer buffer)
     {
         writer.WriteStartAttribute(name);
-        buffer.쀉(this.writer, 0, buffer.찎());
+        buffer.WriteEscaped(this.writer, 0, buffer.CharCount());
         writer.WriteEndAttribute();
     }
 
@@ -482,25 +482,25 @@ class XmlPartWriter : IDisposable
         this.writer.WriteEndElement();
     }
 
-    internal void WriteColorElement(string name, 毫 color, bool swapSystemColors)
+    internal void WriteColorElement(string name, ColorSpec color, bool swapSystemColors)
     {
         this.WriteColorElement(null, name, color, swapSystemColors);
     }
 
-    internal void WriteColorElement(string prefix, string name, 毫 color, bool swapSystemColors)
+    internal void WriteColorElement(string prefix, string name, ColorSpec color, bool swapSystemColors)
     {
         this.WriteStartElement(prefix, name);
-        switch (color.쑇())
+        switch (color.GetKind())
         {
-            case 毫.ColorKind.뽔: /*Automatic*/
+            case ColorSpec.ColorKind.Automatic: /*Automatic*/
                 {
                     this.WriteBoolAttribute("auto", true);
                     break;
                 }
-            case 毫.ColorKind.쀉: /*Indexed*/
+            case ColorSpec.ColorKind.Indexed: /*Indexed*/
                 {
                     // Index 82 is always written as 0.
-                    int index = (int)color.쎒();
+                    int index = (int)color.GetStoredIndex();
                     // If swapSystemColors is true, indexes 64 and 65 are swapped.
                     switch (index)
                     {
@@ -529,15 +529,15 @@ class XmlPartWriter : IDisposable
                     this.WriteIntAttribute("indexed", index);
                     break;
                 }
-            case 毫.ColorKind.삾: /*Rgb*/
-                this.WriteAttribute("rgb", color.셳().ToArgb().ToString("X8", System.Globalization.CultureInfo.InvariantCulture));
+            case ColorSpec.ColorKind.Rgb: /*Rgb*/
+                this.WriteAttribute("rgb", color.GetColor().ToArgb().ToString("X8", System.Globalization.CultureInfo.InvariantCulture));
                 break;
-            case 毫.ColorKind.셳: /*Theme*/
-                SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = color.식();
+            case ColorSpec.ColorKind.Theme: /*Theme*/
+                SpreadsheetGear.Themes.ColorSchemeIndex themeIndex = color.GetSchemeIndex();
                 // The theme index is remapped before writing. Tint is omitted when it is zero.
                 ColorSchemeMapper.SwapLightDark(ref themeIndex);
                 this.WriteIntAttribute("theme", (int)themeIndex);
-                double tint = color.짯();
+                double tint = color.GetTint();
                 if (tint != 0)
                 {
                     this.WriteNumberAttribute("tint", tint);
@@ -717,7 +717,7 @@ class XmlPartWriter : IDisposable
     internal void WritePreservedTextElement(string name, string text)
     {
         꼖 formatter = this.GetPackageWriter().WorkbookSet;
-        formatter.addressBuffer.윛(0);
+        formatter.addressBuffer.Resize(0);
         formatter.addressBuffer.식(text);
         this.WriteBufferElement(name, ref formatter.addressBuffer);
     }
@@ -725,7 +725,7 @@ class XmlPartWriter : IDisposable
     internal void WritePreservedTextElement(string prefix, string name, string text, bool preserveSpace)
     {
         꼖 formatter = this.GetPackageWriter().WorkbookSet;
-        formatter.addressBuffer.윛(0);
+        formatter.addressBuffer.Resize(0);
         formatter.addressBuffer.식(text);
         this.WriteBufferElement(prefix, name, ref formatter.addressBuffer, preserveSpace);
     }
@@ -740,7 +740,7 @@ class XmlPartWriter : IDisposable
     internal void WriteBufferElement(string prefix, string name, ref EscapedNameBuffer buffer, bool preserveSpace)
     {
         this.WriteStartElement(prefix, name);
-        this.WriteContent(ref buffer, 0, buffer.찎(), preserveSpace);
+        this.WriteContent(ref buffer, 0, buffer.CharCount(), preserveSpace);
         this.WriteEndElement();
     }
 
@@ -753,7 +753,7 @@ class XmlPartWriter : IDisposable
 
     internal void WriteContent(ref EscapedNameBuffer buffer)
     {
-        this.WriteContent(ref buffer, 0, buffer.찎());
+        this.WriteContent(ref buffer, 0, buffer.CharCount());
     }
 
     internal void WriteContent(ref EscapedNameBuffer buffer, int start, int count)
@@ -777,7 +777,7 @@ class XmlPartWriter : IDisposable
                     writer.WriteAttributeString("xml", "space", null, "preserve");
                 }
             }
-            buffer.쀉(this.writer, start, count);
+            buffer.WriteEscaped(this.writer, start, count);
         }
     }
 
@@ -786,28 +786,28 @@ class XmlPartWriter : IDisposable
     /// </summary>
     internal void WriteDoubleElement(string name, double value, bool limitLength = false)
     {
-        val.쭙();
+        val.Clear();
         val.삾('<');
         val.식(name);
         val.삾('>');
-        int valueStart = val.찎();
-        val.쀉(value);
+        int valueStart = val.CharCount();
+        val.AppendXmlNumber(value);
         // If the value needs more than 22 chars, adjust it and write it again.
         if (limitLength)
         {
             // When the formatted value is longer than 22 characters, it is rounded to 15
             // significant digits and rewritten over the same span starting at valueStart.
-            if ((this.val.찎() - valueStart) > 22)
+            if ((this.val.CharCount() - valueStart) > 22)
             {
                 value = double.Parse(value.ToString("G15", System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
-                val.윛(valueStart);
-                val.쀉(value);
+                val.Resize(valueStart);
+                val.AppendXmlNumber(value);
             }
         }
         val.식("</");
         val.식(name);
         val.삾('>');
-        this.writer.WriteRaw(val.컢(), 1, val.찎());
+        this.writer.WriteRaw(val.GetCharArray(), 1, val.CharCount());
     }
 
     /// <summary>

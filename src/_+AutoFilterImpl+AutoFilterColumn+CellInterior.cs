@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Themes;
 #pragma warning disable 628
 #nullable disable
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
   internal partial class AutoFilterImpl : IAutoFilter
   {
@@ -65,14 +65,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           }
         }
 
-        毫 GetColor(bool pattern)
+        ColorSpec GetColor(bool pattern)
         {
           this.EnsureOpen();
           Fill fill = this.GetFill();
           switch (fill.GetPattern())
           {
             case Pattern.None:
-              return 毫.eeg;
+              return ColorSpec.eeg;
             case Pattern.Solid:
               // With a solid fill the meanings of foreground and pattern colour are swapped, so
               // the request is flipped before a slot is chosen. A fill with no pattern always
@@ -83,7 +83,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           return pattern ? fill.GetPatternColor() : fill.GetColor();
         }
 
-        void SetColor(Fill fill, 毫 color, bool pattern)
+        void SetColor(Fill fill, ColorSpec color, bool pattern)
         {
           switch (fill.GetPattern())
           {
@@ -111,14 +111,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             case Pattern.Solid:
               // When the fill becomes solid, its two colours are swapped so the visible colour
               // stays the same under the solid slot rule.
-              毫 sourceColor1 = fill.GetColor();
+              ColorSpec sourceColor1 = fill.GetColor();
               fill.SetColor(fill.GetPatternColor());
               fill.SetPatternColor(sourceColor1);
               break;
             case Pattern.LinearGradient:
             case Pattern.RectangularGradient:
               // Switching to a gradient resets the gradient stops.
-              fill.Gradient().쀉();
+              fill.Gradient().ToArray();
               break;
           }
           this.UpdateOperator(fill);
@@ -132,8 +132,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             // values; any other pattern makes it a cell-colour filter.
             case Pattern.None:
               this.colorOperator = AutoFilterOperator.NoFill;
-              fill.SetColor(毫.eeh);
-              fill.SetPatternColor(毫.eei);
+              fill.SetColor(ColorSpec.eeh);
+              fill.SetPatternColor(ColorSpec.eei);
               break;
             default:
               this.colorOperator = AutoFilterOperator.CellColor;
@@ -143,8 +143,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
         Color IInterior.Color
         {
-          get => this.GetColor(false).숨(this.GetWorkbook(), false);
-          set => this.ModifyFormat(fill => this.SetColor(fill, 毫.뽔(value), false));
+          get => this.GetColor(false).GetDisplayColor(this.GetWorkbook(), false);
+          set => this.ModifyFormat(fill => this.SetColor(fill, ColorSpec.FromColor(value), false));
         }
 
         /// <summary>
@@ -154,12 +154,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
         int IInterior.ColorIndex
         {
-          get => this.GetColor(false).셳(this.GetWorkbook(), false);
+          get => this.GetColor(false).GetColorIndex(this.GetWorkbook(), false);
           set => this.ModifyFormat(fill =>
           {
             int fc = SpreadsheetGear.ColorIndexConverter.ToBackgroundIndex(value);
             Color color = this.GetWorkbook().삾(fc);
-            this.SetColor(fill, 毫.뽔(color), false);
+            this.SetColor(fill, ColorSpec.FromColor(color), false);
           });
         }
 
@@ -198,36 +198,36 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
         Color IInterior.PatternColor
         {
-          get => this.GetColor(true).숨(this.GetWorkbook(), true);
-          set => this.ModifyFormat(fill => this.SetColor(fill, 毫.뽔(value), true));
+          get => this.GetColor(true).GetDisplayColor(this.GetWorkbook(), true);
+          set => this.ModifyFormat(fill => this.SetColor(fill, ColorSpec.FromColor(value), true));
         }
 
         bool IInterior.PatternColorDefined => true;
 
         int IInterior.PatternColorIndex
         {
-          get => this.GetColor(true).셳(this.GetWorkbook(), true);
+          get => this.GetColor(true).GetColorIndex(this.GetWorkbook(), true);
           set => this.ModifyFormat(fill =>
           {
             int fc = SpreadsheetGear.ColorIndexConverter.ToForegroundIndex(value);
             Color color = this.GetWorkbook().삾(fc);
-            this.SetColor(fill, 毫.뽔(color), true);
+            this.SetColor(fill, ColorSpec.FromColor(color), true);
           });
         }
 
         ColorSchemeIndex IInterior.PatternThemeColor
         {
-          get => this.GetColor(true).식();
+          get => this.GetColor(true).GetSchemeIndex();
           set => this.ModifyFormat(fill =>
           {
             Color rgb = this.GetWorkbook().GetThemeInternal().GetColor(value).RGB;
-            this.SetColor(fill, 毫.뽔(rgb), true);
+            this.SetColor(fill, ColorSpec.FromColor(rgb), true);
           });
         }
 
         double IInterior.PatternTintAndShade
         {
-          get => this.GetColor(true).짯();
+          get => this.GetColor(true).GetTint();
           // Setting the tint has no effect; the getter reads the stored value, but assignments are
           // dropped.
           set
@@ -237,17 +237,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
         ColorSchemeIndex IInterior.ThemeColor
         {
-          get => this.GetColor(false).식();
+          get => this.GetColor(false).GetSchemeIndex();
           set => this.ModifyFormat(fill =>
           {
             Color rgb = this.GetWorkbook().GetThemeInternal().GetColor(value).RGB;
-            this.SetColor(fill, 毫.뽔(rgb), false);
+            this.SetColor(fill, ColorSpec.FromColor(rgb), false);
           });
         }
 
         double IInterior.TintAndShade
         {
-          get => this.GetColor(false).짯();
+          get => this.GetColor(false).GetTint();
           set
           {
           }
@@ -257,18 +257,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         Fill.GradientFill 菵.쀉() => this.GetFill().Gradient();
 
         [SpecialName]
-        毫 菵.bdu() => throw new NotSupportedException();
+        ColorSpec 菵.bdu() => throw new NotSupportedException();
 
         [SpecialName]
-        void 菵.bdv(毫 A_0) => throw new NotSupportedException();
+        void 菵.bdv(ColorSpec A_0) => throw new NotSupportedException();
 
         [SpecialName]
-        毫 菵.㐐() => throw new NotSupportedException();
+        ColorSpec 菵.㐐() => throw new NotSupportedException();
 
         [SpecialName]
-        void 菵.㓅(毫 A_0) => throw new NotSupportedException();
+        void 菵.㓅(ColorSpec A_0) => throw new NotSupportedException();
 
-        void 菵.쀉(蒪 A_0) => throw new NotSupportedException();
+        void 菵.쀉(IGradientFillEdit A_0) => throw new NotSupportedException();
 
         internal abstract class GradientBase : IGradient, IColorStops
         {
@@ -350,7 +350,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
               set
               {
                 this.GetGradientFill();
-                this.gradient.interior.ModifyFormat(fill => fill.Gradient().SetStopColor(this.stopIndex, 毫.뽔(value)));
+                this.gradient.interior.ModifyFormat(fill => fill.Gradient().SetStopColor(this.stopIndex, ColorSpec.FromColor(value)));
               }
             }
 
@@ -371,21 +371,21 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
             ColorSchemeIndex IColorStop.ThemeColor
             {
-              get => this.GetGradientFill().GetStopColor(this.stopIndex).식();
+              get => this.GetGradientFill().GetStopColor(this.stopIndex).GetSchemeIndex();
               set
               {
                 this.GetGradientFill();
                 this.gradient.interior.ModifyFormat(fill =>
                 {
                   Color rgb = this.GetWorkbook().GetThemeInternal().GetColor(value).RGB;
-                  fill.Gradient().SetStopColor(this.stopIndex, 毫.뽔(rgb));
+                  fill.Gradient().SetStopColor(this.stopIndex, ColorSpec.FromColor(rgb));
                 });
               }
             }
 
             double IColorStop.TintAndShade
             {
-              get => this.GetGradientFill().GetStopColor(this.stopIndex).짯();
+              get => this.GetGradientFill().GetStopColor(this.stopIndex).GetTint();
               set
               {
               }

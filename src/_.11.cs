@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
     {
@@ -76,7 +76,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 throw new System.InvalidOperationException("Cell must be a text cell.");
                             }
                             dbw.worksheet.ckc.AddDependencies(stringIndex, ref dbw.GetWorkbookSet().addressBuffer);
-                            int length = dbw.GetWorkbookSet().addressBuffer.찎();
+                            int length = dbw.GetWorkbookSet().addressBuffer.CharCount();
                             // A start at or past the end of the text yields an empty string
                             // instead of throwing. The length is clamped to what remains: for text
                             // of 10 characters, start 7 and length 5 return the last 3.
@@ -113,18 +113,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         // out-of-range span becomes an append or a no-op removal. For text of 10
                         // characters, start 4, length 3 and value "ab": removed = 3, inserted = 2,
                         // and the new length is 10 - 3 + 2 = 9.
-                        int start = System.Math.Min(dby, buffer.찎());
-                        int removed = System.Math.Min(dbz, buffer.찎() - start);
+                        int start = System.Math.Min(dby, buffer.CharCount());
+                        int removed = System.Math.Min(dbz, buffer.CharCount() - start);
                         int inserted = value.Length;
                         // Validates the resulting length before anything is written into the
                         // shared buffer.
-                        関.쟐(buffer.찎() - removed + inserted);
+                        関.쟐(buffer.CharCount() - removed + inserted);
                         꼖 workbookSet = dbw.worksheet.ckb;
                         // Builds the new text as the prefix before start, then the new value, then
                         // the suffix after the removed span.
-                        workbookSet.addressBuffer.쀉(ref buffer, 0, start);
+                        workbookSet.addressBuffer.SetText(ref buffer, 0, start);
                         workbookSet.addressBuffer.식(value);
-                        workbookSet.addressBuffer.삾(ref buffer, start + removed, buffer.찎() - (start + removed));
+                        workbookSet.addressBuffer.AppendText(ref buffer, start + removed, buffer.CharCount() - (start + removed));
                         int runCount = 0;
                         if (runs != null)
                         {
@@ -137,7 +137,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 {
                                     // Runs before start are untouched. Adjustment begins at the
                                     // first run that starts at or after the edit point.
-                                    if (runs[i].뽔() >= start)
+                                    if (runs[i].GetPosition() >= start)
                                     {
                                         // Copies the untouched leading runs, then rebuilds the
                                         // rest into a new array. The old array is shared with the
@@ -152,11 +152,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             // only if its start still falls inside the inserted
                                             // text. Otherwise its text is gone and the run is
                                             // dropped.
-                                            if (run.뽔() < start + removed)
+                                            if (run.GetPosition() < start + removed)
                                             {
-                                                if (run.뽔() < start + inserted)
+                                                if (run.GetPosition() < start + inserted)
                                                 {
-                                                    adjusted[count++] = new EscapedNameBuffer.NameEntry(run.뽔(), run.쀉());
+                                                    adjusted[count++] = new EscapedNameBuffer.NameEntry(run.GetPosition(), run.GetFont());
                                                 }
                                             }
                                             else
@@ -164,21 +164,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                                 // Runs after the removed span move by inserted -
                                                 // removed. With 3 removed and 2 inserted, a run at 8
                                                 // moves to 7.
-                                                int shifted = run.뽔() - (removed - inserted);
+                                                int shifted = run.GetPosition() - (removed - inserted);
                                                 // A run shifted to offset 0 would duplicate the
                                                 // cell's own font. Its font is applied to the cell
                                                 // format instead, unless the cell already uses that
                                                 // exact font object.
                                                 if (shifted != 0)
                                                 {
-                                                    adjusted[count++] = new EscapedNameBuffer.NameEntry(shifted, run.쀉());
+                                                    adjusted[count++] = new EscapedNameBuffer.NameEntry(shifted, run.GetFont());
                                                 }
                                                 else
                                                 {
                                                     Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(GetRange(), false);
-                                                    if (!object.ReferenceEquals(cursor.GetCurrentCell().Font(), run.쀉()))
+                                                    if (!object.ReferenceEquals(cursor.GetCurrentCell().Font(), run.GetFont()))
                                                     {
-                                                        cursor.GetEditableCell().SetFont(run.쀉());
+                                                        cursor.GetEditableCell().SetFont(run.GetFont());
                                                         cursor.GetCellCache().SetApplyFont(true);
                                                         cursor.MoveNext();
                                                     }
@@ -237,7 +237,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 [System.Runtime.CompilerServices.SpecialName]
                 internal int GetStringIndex()
                 {
-                    CellColumn column = ((戅)dbw.worksheet).삾(dbw.Column);
+                    CellColumn column = ((CellTable)dbw.worksheet).GetColumn(dbw.Column);
                     int segmentIndex = column.FindSegmentIndex(dbw.Row);
                     CellColumn.Segment segment = column.Segments.Storage[segmentIndex];
                     if (segment.Kind == CellColumn.CellKind.Text)
@@ -280,7 +280,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     bool loaded = false;
                     // With no runs, or a span that starts before the first run, the leading
                     // characters use the cell's own font, which becomes the base for merging.
-                    if (runs == null || dby < runs[0].뽔())
+                    if (runs == null || dby < runs[0].GetPosition())
                     {
                         dbx.Load(sheet.GetFont(dbw.Row, dbw.Column));
                         loaded = true;
@@ -291,15 +291,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             // Runs that start at or after the span end cannot affect it, and runs
                             // are ordered, so scanning stops there.
-                            if (dby + dbz <= runs[i].뽔())
+                            if (dby + dbz <= runs[i].GetPosition())
                             {
                                 break;
                             }
                             // Skips runs that end before the span starts. A run counts only if the
                             // span begins before the next run or it is the last run.
-                            if (i + 1 == runs.Length || dby < runs[i + 1].뽔())
+                            if (i + 1 == runs.Length || dby < runs[i + 1].GetPosition())
                             {
-                                FontRecord font = runs[i].쀉();
+                                FontRecord font = runs[i].GetFont();
                                 // The first font found is loaded and later fonts are merged. Any
                                 // setting that differs between them becomes undefined.
                                 if (loaded)
@@ -386,9 +386,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // starting current font.
                             currentFont = range.worksheet.GetFormat(range.Row, range.Column).Font();
                         }
-                        if (end > text.찎())
+                        if (end > text.CharCount())
                         {
-                            end = text.찎();
+                            end = text.CharCount();
                         }
                         runIndex = 0;
                         // Positions runIndex on the run that covers position, and currentFont on
@@ -396,10 +396,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         // 0 and currentFont stays the cell font.
                         while (runIndex < runCount)
                         {
-                            if (runs[runIndex].뽔() <= position)
+                            if (runs[runIndex].GetPosition() <= position)
                             {
-                                currentFont = runs[runIndex].쀉();
-                                if (runs[runIndex].뽔() == position)
+                                currentFont = runs[runIndex].GetFont();
+                                if (runs[runIndex].GetPosition() == position)
                                 {
                                     break;
                                 }
@@ -441,8 +441,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             int last = 0;
                             for (int i = 1; i < ownedRuns.Length; i++)
                             {
-                                FontRecord font = ownedRuns[last].쀉();
-                                if (!object.ReferenceEquals(font, ownedRuns[i].쀉()))
+                                FontRecord font = ownedRuns[last].GetFont();
+                                if (!object.ReferenceEquals(font, ownedRuns[i].GetFont()))
                                 {
                                     ownedRuns[++last] = ownedRuns[i];
                                 }
@@ -457,7 +457,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             owner.SetRichText(ref text, ownedRuns, count);
                             for (int i = 0; i < count; i++)
                             {
-                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)ownedRuns[i].쀉()).Release();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)ownedRuns[i].GetFont()).Release();
                             }
                             // Clearing ownedRuns makes a second Commit a no-op.
                             ownedRuns = null;
@@ -473,15 +473,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         if (runCount == 0)
                         {
-                            if (end < text.찎())
+                            if (end < text.CharCount())
                             {
                                 int size = (runCount = 1);
                                 runs = (ownedRuns = new EscapedNameBuffer.NameEntry[size]);
-                                runs[0].뽔(end, font);
+                                runs[0].Set(end, font);
                                 ((SharedItem<FontRecord, FontRecord.FontTable>)(object)font).AddReference();
                             }
                         }
-                        else if (runs[0].뽔() > end)
+                        else if (runs[0].GetPosition() > end)
                         {
                             int size = runCount + 1;
                             ownedRuns = new EscapedNameBuffer.NameEntry[size];
@@ -490,11 +490,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // owned.
                             global::ArrayUtil.Copy(runs, 0, ownedRuns, 1, runCount);
                             runs = ownedRuns;
-                            runs[0].뽔(end, font);
+                            runs[0].Set(end, font);
                             runCount++;
                             for (int i = 0; i < runCount; i++)
                             {
-                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)runs[i].쀉()).AddReference();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)runs[i].GetFont()).AddReference();
                             }
                         }
                     }
@@ -518,19 +518,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 // The current run started before position, so the edit begins
                                 // mid-run. Either the next run already has the edited font and is
                                 // pulled back to position, or a new run is inserted at position.
-                                if (runs[runIndex].뽔() < position)
+                                if (runs[runIndex].GetPosition() < position)
                                 {
                                     runIndex++;
-                                    if (runIndex < runCount && object.ReferenceEquals(runs[runIndex].쀉(), editedFont))
+                                    if (runIndex < runCount && object.ReferenceEquals(runs[runIndex].GetFont(), editedFont))
                                     {
-                                        runs[runIndex].뽔(position);
-                                        limit = ((runCount > runIndex + 1) ? runs[runIndex + 1].뽔() : text.찎());
+                                        runs[runIndex].SetPosition(position);
+                                        limit = ((runCount > runIndex + 1) ? runs[runIndex + 1].GetPosition() : text.CharCount());
                                     }
                                     else
                                     {
                                         ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1];
                                         global::ArrayUtil.Copy(runs, ownedRuns, runIndex);
-                                        ownedRuns[runIndex].뽔(position, editedFont);
+                                        ownedRuns[runIndex].Set(position, editedFont);
                                         ((SharedItem<FontRecord, FontRecord.FontTable>)(object)editedFont).AddReference();
                                         if (runIndex < runCount)
                                         {
@@ -540,27 +540,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         runs = ownedRuns;
                                     }
                                 }
-                                else if (runs[runIndex].뽔() > position)
+                                else if (runs[runIndex].GetPosition() > position)
                                 {
                                     // The span starts before the first run. split is 1 when the
                                     // edit ends before that run, which needs an extra run
                                     // restoring currentFont at limit.
-                                    int split = ((limit < runs[runIndex].뽔()) ? 1 : 0);
+                                    int split = ((limit < runs[runIndex].GetPosition()) ? 1 : 0);
                                     // If the first run already uses the edited font and touches
                                     // the edit, it is simply extended back to position.
-                                    if (object.ReferenceEquals(runs[0].쀉(), editedFont) && split == 0)
+                                    if (object.ReferenceEquals(runs[0].GetFont(), editedFont) && split == 0)
                                     {
-                                        runs[0].뽔(position);
-                                        limit = ((runCount > 1) ? runs[1].뽔() : text.찎());
+                                        runs[0].SetPosition(position);
+                                        limit = ((runCount > 1) ? runs[1].GetPosition() : text.CharCount());
                                     }
                                     else
                                     {
                                         ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1 + split];
-                                        ownedRuns[0].뽔(position, editedFont);
+                                        ownedRuns[0].Set(position, editedFont);
                                         ((SharedItem<FontRecord, FontRecord.FontTable>)(object)editedFont).AddReference();
                                         if (split != 0)
                                         {
-                                            ownedRuns[1].뽔(limit, currentFont);
+                                            ownedRuns[1].Set(limit, currentFont);
                                             ((SharedItem<FontRecord, FontRecord.FontTable>)(object)currentFont).AddReference();
                                         }
                                         global::ArrayUtil.Copy(runs, 0, ownedRuns, 1 + split, runCount);
@@ -573,18 +573,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // run with currentFont at limit only if text remains after limit.
                             if (runIndex == runCount)
                             {
-                                int tail = ((limit < text.찎()) ? 1 : 0);
+                                int tail = ((limit < text.CharCount()) ? 1 : 0);
                                 ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1 + tail];
                                 if (runs != null)
                                 {
                                     global::ArrayUtil.Copy(runs, ownedRuns, runCount);
                                 }
                                 runs = ownedRuns;
-                                runs[runCount].뽔(position, editedFont);
+                                runs[runCount].Set(position, editedFont);
                                 ((SharedItem<FontRecord, FontRecord.FontTable>)(object)editedFont).AddReference();
                                 if (tail != 0)
                                 {
-                                    runs[runCount + 1].뽔(limit, currentFont);
+                                    runs[runCount + 1].Set(limit, currentFont);
                                     ((SharedItem<FontRecord, FontRecord.FontTable>)(object)currentFont).AddReference();
                                 }
                                 runCount += 1 + tail;
@@ -593,20 +593,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             }
                             // If the edited run extends past limit, split it so the text after
                             // limit keeps currentFont.
-                            if (runIndex + 1 < runCount && runs[runIndex + 1].뽔() > limit || (runIndex + 1 == runCount && limit < text.찎()))
+                            if (runIndex + 1 < runCount && runs[runIndex + 1].GetPosition() > limit || (runIndex + 1 == runCount && limit < text.CharCount()))
                             {
                                 ownedRuns = new EscapedNameBuffer.NameEntry[runCount + 1];
                                 global::ArrayUtil.Copy(runs, ownedRuns, runIndex + 1);
                                 global::ArrayUtil.Copy(runs, runIndex + 1, ownedRuns, runIndex + 2, runCount - runIndex - 1);
                                 runs = ownedRuns;
-                                runs[runIndex + 1].뽔(limit);
-                                runs[runIndex + 1].뽔(currentFont);
+                                runs[runIndex + 1].SetPosition(limit);
+                                runs[runIndex + 1].SetFont(currentFont);
                                 ((SharedItem<FontRecord, FontRecord.FontTable>)(object)currentFont).AddReference();
                                 runCount++;
                             }
                             ((SharedItem<FontRecord, FontRecord.FontTable>)(object)editedFont).AddReference();
-                            ((SharedItem<FontRecord, FontRecord.FontTable>)(object)runs[runIndex].쀉()).Release();
-                            runs[runIndex].뽔(editedFont);
+                            ((SharedItem<FontRecord, FontRecord.FontTable>)(object)runs[runIndex].GetFont()).Release();
+                            runs[runIndex].SetFont(editedFont);
                             break;
                         }
                         editedFont = null;
@@ -625,7 +625,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             for (int i = 0; i < runCount; i++)
                             {
                                 ownedRuns[i] = runs[i];
-                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)ownedRuns[i].쀉()).AddReference();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)(object)ownedRuns[i].GetFont()).AddReference();
                             }
                             runs = ownedRuns;
                         }
@@ -636,12 +636,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         // When the span started before the first run, the next piece to edit
                         // starts at that first run.
-                        if (position == 0 && runCount != 0 && runs[0].뽔() != 0)
+                        if (position == 0 && runCount != 0 && runs[0].GetPosition() != 0)
                         {
-                            position = runs[0].뽔();
+                            position = runs[0].GetPosition();
                             if (position < end)
                             {
-                                currentFont = runs[0].쀉();
+                                currentFont = runs[0].GetFont();
                                 return;
                             }
                         }
@@ -650,10 +650,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         int next = ++runIndex;
                         if (next < runCount)
                         {
-                            position = runs[runIndex].뽔();
+                            position = runs[runIndex].GetPosition();
                             if (position < end)
                             {
-                                currentFont = runs[runIndex].쀉();
+                                currentFont = runs[runIndex].GetFont();
                                 return;
                             }
                         }
@@ -672,7 +672,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 internal bool bold;
                 internal bool boldDefined;
-                internal 毫 color;
+                internal ColorSpec color;
                 internal bool colorDefined;
                 internal int sizeTwips;
                 internal bool sizeDefined;
@@ -699,7 +699,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     other.Refresh();
                     // Defined flags take part in the comparison, so a mixed value never equals a
                     // uniform one, even with the same stored value.
-                    return bold == other.bold && boldDefined == other.boldDefined && 毫.쀉(color, other.color) && colorDefined == other.colorDefined && sizeTwips == other.sizeTwips && sizeDefined == other.sizeDefined && italic == other.italic && italicDefined == other.italicDefined && name == other.name && nameDefined == other.nameDefined && outline == other.outline && outlineDefined == other.outlineDefined && shadow == other.shadow && shadowDefined == other.shadowDefined && strikethrough == other.strikethrough && strikethroughDefined == other.strikethroughDefined && subscript == other.subscript && subscriptDefined == other.subscriptDefined && superscript == other.superscript && superscriptDefined == other.superscriptDefined && underline == other.underline && underlineDefined == other.underlineDefined;
+                    return bold == other.bold && boldDefined == other.boldDefined && ColorSpec.AreEqual(color, other.color) && colorDefined == other.colorDefined && sizeTwips == other.sizeTwips && sizeDefined == other.sizeDefined && italic == other.italic && italicDefined == other.italicDefined && name == other.name && nameDefined == other.nameDefined && outline == other.outline && outlineDefined == other.outlineDefined && shadow == other.shadow && shadowDefined == other.shadowDefined && strikethrough == other.strikethrough && strikethroughDefined == other.strikethroughDefined && subscript == other.subscript && subscriptDefined == other.subscriptDefined && superscript == other.superscript && superscriptDefined == other.superscriptDefined && underline == other.underline && underlineDefined == other.underlineDefined;
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
@@ -760,14 +760,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                public 毫 삾()
+                public ColorSpec GetInternalColor()
                 {
                     Refresh();
                     return color;
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                public void 셳(毫 value)
+                public void SetInternalColor(ColorSpec value)
                 {
                     CheckWorkbook();
                     Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
@@ -776,7 +776,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         // 毫.뽔(a, b) is true when the colours differ, the same test Merge uses to
                         // clear colorDefined.
-                        if (毫.뽔(iterator.GetFont().GetColor(), value) || !iterator.HasOwnFont())
+                        if (ColorSpec.AreDifferent(iterator.GetFont().GetColor(), value) || !iterator.HasOwnFont())
                         {
                             iterator.GetEditableFont().SetColor(value);
                             iterator.MarkChanged();
@@ -794,13 +794,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     get
                     {
-                        return 삾().숨(GetWorkbook(), true);
+                        return GetInternalColor().GetDisplayColor(GetWorkbook(), true);
                     }
                     set
                     {
                         CheckWorkbook();
                         // Transparent colours are accepted here.
-                        셳(毫.뽔(value, bAllowTransparent: true));
+                        SetInternalColor(ColorSpec.FromColor(value, bAllowTransparent: true));
                     }
                 }
 
@@ -818,7 +818,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     get
                     {
                         Refresh();
-                        return color.셳(GetWorkbook(), true);
+                        return color.GetColorIndex(GetWorkbook(), true);
                     }
                     set
                     {
@@ -826,11 +826,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         // Builds the colour from a palette index once, outside the loop. Every run
                         // gets the same value.
-                        毫 newColor = 毫.쀉(value);
+                        ColorSpec newColor = ColorSpec.FromForegroundColorIndex(value);
                         bool changed = false;
                         while (iterator.GetFont() != null)
                         {
-                            if (毫.뽔(iterator.GetFont().GetColor(), newColor) || !iterator.HasOwnFont())
+                            if (ColorSpec.AreDifferent(iterator.GetFont().GetColor(), newColor) || !iterator.HasOwnFont())
                             {
                                 iterator.GetEditableFont().SetColor(newColor);
                                 iterator.MarkChanged();
@@ -1161,7 +1161,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     get
                     {
                         Refresh();
-                        return color.식();
+                        return color.GetSchemeIndex();
                     }
                     set
                     {
@@ -1172,8 +1172,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             // Keeps each run's existing tint (줺) and replaces only the theme slot,
                             // so runs with different tints stay different.
-                            毫 newColor = 毫.뽔(value, iterator.GetFont().GetColor().줺());
-                            if (毫.뽔(iterator.GetFont().GetColor(), newColor) || !iterator.HasOwnFont())
+                            ColorSpec newColor = ColorSpec.FromTheme(value, iterator.GetFont().GetColor().GetScaledTint());
+                            if (ColorSpec.AreDifferent(iterator.GetFont().GetColor(), newColor) || !iterator.HasOwnFont())
                             {
                                 iterator.GetEditableFont().SetColor(newColor);
                                 iterator.MarkChanged();
@@ -1193,7 +1193,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     get
                     {
                         Refresh();
-                        return color.짯();
+                        return color.GetTint();
                     }
                     set
                     {
@@ -1204,10 +1204,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             // Tint applies only to colours of kind 셳. Runs with other colour kinds
                             // are left unchanged.
-                            if (iterator.GetFont().GetColor().쑇() == 毫.ColorKind.셳)
+                            if (iterator.GetFont().GetColor().GetKind() == ColorSpec.ColorKind.Theme)
                             {
-                                毫 newColor = 毫.뽔(iterator.GetFont().GetColor().식(), (int)毫.뽔(value));
-                                if (毫.뽔(iterator.GetFont().GetColor(), newColor) || !iterator.HasOwnFont())
+                                ColorSpec newColor = ColorSpec.FromTheme(iterator.GetFont().GetColor().GetSchemeIndex(), (int)ColorSpec.ScaleTint(value));
+                                if (ColorSpec.AreDifferent(iterator.GetFont().GetColor(), newColor) || !iterator.HasOwnFont())
                                 {
                                     iterator.GetEditableFont().SetColor(newColor);
                                     iterator.MarkChanged();
@@ -1276,7 +1276,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         boldDefined = false;
                     }
-                    if (毫.뽔(color, font.GetColor()))
+                    if (ColorSpec.AreDifferent(color, font.GetColor()))
                     {
                         colorDefined = false;
                     }
@@ -1289,7 +1289,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         this.italicDefined = false;
                     }
                     // Names use the 霌.屝 comparison, not reference or ordinal equality.
-                    if (霌.屝.삾(this.name, font.GetName()) != 0)
+                    if (WorkbookCulture.Invariant.CompareIgnoreCase(this.name, font.GetName()) != 0)
                     {
                         this.nameDefined = false;
                     }
@@ -1377,11 +1377,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
             internal sealed partial class Interior2 : 菵, SpreadsheetGear.IInterior
             {
-                internal 毫 CellColor;
+                internal ColorSpec CellColor;
                 internal bool CellColorDefined;
                 internal SpreadsheetGear.Pattern PatternKind;
                 internal bool PatternKindDefined;
-                internal 毫 PatternColorValue;
+                internal ColorSpec PatternColorValue;
                 internal bool PatternColorValueDefined;
                 internal Fill.GradientFill GradientValue;
                 internal bool GradientValueDefined;
@@ -1401,7 +1401,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         Refresh();
                         // The flag passed with the colour depends on whether the pattern is Solid,
                         // which affects how the stored colour is reported.
-                        return CellColor.숨(workbook, PatternKind != SpreadsheetGear.Pattern.Solid);
+                        return CellColor.GetDisplayColor(workbook, PatternKind != SpreadsheetGear.Pattern.Solid);
                     }
                     set
                     {
@@ -1414,8 +1414,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             SpreadsheetGear.Pattern pattern = cursor.GetCurrentCell().Fill().GetPattern();
                             // The new colour is built per cell, because its form depends on that
                             // cell's current pattern (Fill.삾).
-                            毫 newColor = 毫.뽔(value, Fill.IsPatterned(pattern));
-                            if (毫.뽔(cursor.GetCurrentCell().Fill().GetColor(), newColor) || !cursor.GetCurrentCell().ApplyFill())
+                            ColorSpec newColor = ColorSpec.FromColor(value, Fill.IsPatterned(pattern));
+                            if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetColor(), newColor) || !cursor.GetCurrentCell().ApplyFill())
                             {
                                 CellFormat format = cursor.GetEditableCell();
                                 // Fills are interned: a copy is edited and then re-registered, so
@@ -1436,19 +1436,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                public 毫 bdu()
+                public ColorSpec bdu()
                 {
                     Refresh();
                     return CellColor;
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                public void bdv(毫 color)
+                public void bdv(ColorSpec color)
                 {
                     CheckWorkbook();
                     // A colour for which 쓼() holds removes the fill by setting Pattern to None,
                     // instead of storing a colour.
-                    if (!color.쓼())
+                    if (!color.IsEmpty())
                     {
                         Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
                         bool changed = false;
@@ -1458,7 +1458,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             SpreadsheetGear.Pattern pattern = cursor.GetCurrentCell().Fill().GetPattern();
                             // Cells with pattern 0 are always rewritten, so giving them a colour
                             // also gives them a fill.
-                            if (毫.뽔(cursor.GetCurrentCell().Fill().GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || pattern == 0)
+                            if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || pattern == 0)
                             {
                                 CellFormat format = cursor.GetEditableCell();
                                 Fill fill = workbook.풊().CreateCopy(format.Fill());
@@ -1494,7 +1494,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     get
                     {
                         Refresh();
-                        return CellColor.셳(workbook, PatternKind != SpreadsheetGear.Pattern.Solid);
+                        return CellColor.GetColorIndex(workbook, PatternKind != SpreadsheetGear.Pattern.Solid);
                     }
                     set
                     {
@@ -1509,8 +1509,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             while (cursor.GetCurrentCell() != null)
                             {
                                 SpreadsheetGear.Pattern pattern = cursor.GetCurrentCell().Fill().GetPattern();
-                                毫 newColor = (Fill.IsPatterned(pattern) ? 毫.쀉(value) : 毫.뽔(value));
-                                if (毫.뽔(cursor.GetCurrentCell().Fill().GetColor(), newColor) || !cursor.GetCurrentCell().ApplyFill() || pattern == 0)
+                                ColorSpec newColor = (Fill.IsPatterned(pattern) ? ColorSpec.FromForegroundColorIndex(value) : ColorSpec.FromBackgroundColorIndex(value));
+                                if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetColor(), newColor) || !cursor.GetCurrentCell().ApplyFill() || pattern == 0)
                                 {
                                     CellFormat format = cursor.GetEditableCell();
                                     Fill fill = workbook.풊().CreateCopy(format.Fill());

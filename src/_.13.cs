@@ -87,7 +87,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 	{
 		// Parts that are absent or have no set properties hash to fixed primes. A part with
 		// nothing set then hashes like a missing one, matching how the save paths skip such parts.
-		return 繍.뽔(this.fill != null && this.fill.AppliedFlags() != 0 ? this.fill.GetHashCode() : 7, this.font != null && this.font.GetExplicitFlags() != 0 ? this.font.GetHashCode() : 13, this.border != null && this.border.쎒() != 0 ? this.border.GetHashCode() : 17, this.numberFormat != null ? this.numberFormat.GetHashCode() : 19);
+		return HashHelper.Combine(this.fill != null && this.fill.AppliedFlags() != 0 ? this.fill.GetHashCode() : 7, this.font != null && this.font.GetExplicitFlags() != 0 ? this.font.GetHashCode() : 13, this.border != null && this.border.쎒() != 0 ? this.border.GetHashCode() : 17, this.numberFormat != null ? this.numberFormat.GetHashCode() : 19);
 	}
 
 	/// <summary>
@@ -191,10 +191,10 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 		if (res != null)
 		{
 			꼖 buffer = base.GetWorkbookSet();
-			buffer.formulaBuffer.셳(res);
+			buffer.formulaBuffer.SetTextIfNotNull(res);
 			// An empty format code is routed through a separate step before the pool lookup.
-			if (buffer.formulaBuffer.찎() == 0)
-				buffer.GetLocale().식(ref buffer.formulaBuffer);
+			if (buffer.formulaBuffer.CharCount() == 0)
+				buffer.GetLocale().AppendGeneralFormat(ref buffer.formulaBuffer);
 			this.numberFormat = base.GetWorkbook().Ớ().AddFormat(buffer.formulaBuffer, true);
 		}
 		else
@@ -280,7 +280,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 				// Color indexes outside 8..63 fall back to 64.
 				if (elem < 8 || elem > 63)
 					elem = 64;
-				font.SetColor(毫.삾(elem));
+				font.SetColor(ColorSpec.FromPaletteIndex(elem));
 				font.SetColorSet(true);
 			}
 		}
@@ -330,7 +330,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 			int elem = (flags & 16256) >> 7;
 			if (elem > 63)
 				elem = 65;
-			fill.SetColor(毫.삾(elem));
+			fill.SetColor(ColorSpec.FromPaletteIndex(elem));
 			fill.SetColorSet(true);
 		}
 		if ((num & ForeColorUnchangedFlag) != 0)
@@ -340,7 +340,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 		int elem1 = flags & 127;
 		if (elem1 > 63)
 			elem1 = 64;
-		fill.SetPatternColor(毫.삾(elem1));
+		fill.SetPatternColor(ColorSpec.FromPaletteIndex(elem1));
 		fill.SetPatternColorSet(true);
 	}
 
@@ -351,7 +351,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 		int color = colors >> colorShift & 127;
 		if (color < 8 || color >= 64)
 			color = 64;
-		return new BorderLine((BorderLineStyle)(styles >> styleShift & 15), 毫.삾(color));
+		return new BorderLine((BorderLineStyle)(styles >> styleShift & 15), ColorSpec.FromPaletteIndex(color));
 	}
 
 	/// <summary>
@@ -446,7 +446,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 			int color = -1;
 			if (font.IsColorSet())
 			{
-				color = font.GetColor().뽔(book, true);
+				color = font.GetColor().GetFilePaletteIndex(book, true);
 				// Colors outside the 8..63 palette range are written as 32767.
 				if (color < 8 || color > 63)
 					color = 32767;
@@ -496,13 +496,13 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 		{
 			if (fill.IsColorSet())
 			{
-				int color = fill.GetColor().뽔(book, false);
+				int color = fill.GetColor().GetFilePaletteIndex(book, false);
 				if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(color))
 					num1 = color;
 			}
 			if (fill.IsPatternColorSet())
 			{
-				int color = fill.GetPatternColor().뽔(book, true);
+				int color = fill.GetPatternColor().GetFilePaletteIndex(book, true);
 				if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(color))
 					num2 = color;
 			}
@@ -517,7 +517,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 			return;
 		BorderLine obj = borders[index];
 		styles |= (int)obj.Style << styleShift;
-		int num = obj.LineColor.뽔(((SharedItem<忦, 忦.BorderCollection>)borders).GetWorkbook(), true);
+		int num = obj.LineColor.GetFilePaletteIndex(((SharedItem<忦, 忦.BorderCollection>)borders).GetWorkbook(), true);
 		colors |= num << colorShift;
 	}
 

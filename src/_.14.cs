@@ -75,8 +75,8 @@ internal class BiffPropertySetSerializer
 			// Trailing NUL characters are trimmed, so a string stored as all zeros ends up empty.
 			while (length > 0 && bytes[length * 2 - 1] == 0 && bytes[length * 2 - 2] == 0)
 				length--;
-			context.Document.addressBuffer.윛(length);
-			char[] chars = context.Document.addressBuffer.컢();
+			context.Document.addressBuffer.Resize(length);
+			char[] chars = context.Document.addressBuffer.GetCharArray();
 			for (int i = 0; i < length; i++)
 				chars[i + 1] = (char)(bytes[i * 2] | (bytes[i * 2 + 1] << 8));
 			result = new string(chars, 1, length);

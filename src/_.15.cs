@@ -138,7 +138,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		get
 		{
 			VerifyLock();
-			return GetLocale().윛();
+			return GetLocale().GetCultureInfo();
 		}
 	}
 
@@ -155,7 +155,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		if (parsedCustomLists == null)
 		{
 			parsedCustomLists = new List<List<string>>(4);
-			GetLocale().뽔(this);
+			GetLocale().AddBuiltInCustomLists(this);
 			AddCustomLists(customLists);
 		}
 		return parsedCustomLists;
@@ -169,15 +169,15 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	internal void FindCustomList(ref EscapedNameBuffer text, out List<string> foundList, out int foundIndex)
 	{
 		List<List<string>> list = GetParsedCustomLists();
-		int num = text.찎();
-		while (text.찎() > 1)
+		int num = text.CharCount();
+		while (text.CharCount() > 1)
 		{
-			char c = text.짯(text.찎() - 1);
+			char c = text.GetChar(text.CharCount() - 1);
 			if (c != '.' && !char.IsWhiteSpace(c))
 			{
 				break;
 			}
-			text.윛(text.찎() - 1);
+			text.Resize(text.CharCount() - 1);
 		}
 		try
 		{
@@ -187,7 +187,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				for (int j = 0; j < list2.Count; j++)
 				{
 					string s = list2[j];
-					if (GetLocale().뽔(ref text, s))
+					if (GetLocale().EqualsIgnoreCase(ref text, s))
 					{
 						foundList = list2;
 						foundIndex = j;
@@ -200,7 +200,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 		finally
 		{
-			text.윛(num);
+			text.Resize(num);
 		}
 	}
 
@@ -776,16 +776,16 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			for (int j = 0; j < workbook.GetSheetCountInternal(); j++)
 			{
 				Worksheet sheet = workbook.식(j);
-				for (int k = 0; k < ((戅)sheet).식(); k++)
+				for (int k = 0; k < ((CellTable)sheet).GetColumnCount(); k++)
 				{
-					CellColumn obj = ((戅)sheet).삾(k);
+					CellColumn obj = ((CellTable)sheet).GetColumn(k);
 					action(obj);
 				}
 			}
 		}
 	}
 
-	internal void AddPendingItem(裨 item)
+	internal void AddPendingItem(IPendingItem item)
 	{
 		pendingItems.Add(item);
 	}
@@ -798,7 +798,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		{
 			for (int i = 0; i < count; i++)
 			{
-				pendingItems[i].뽔();
+				pendingItems[i].RunPendingWork();
 			}
 			pendingItems.Clear();
 		}
@@ -897,7 +897,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	public void GC()
 	{
 		VerifyLock();
-		sheetRegistry.삾();
+		sheetRegistry.Compact();
 		calcEngine.TrimCaches();
 		if (workbookCount < workbooks.Length)
 		{
@@ -916,7 +916,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	public string GetAddress(int row, int col)
 	{
 		VerifyLock();
-		addressBuffer.윛(0);
+		addressBuffer.Resize(0);
 		関.쑇(row, col);
 		AppendCellAddress(new 龈(row, col), 0, 0, false, false, false, false, ReferenceStyle.A1, ref addressBuffer);
 		return addressBuffer.ToString();
@@ -925,7 +925,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	string IWorkbookSet.GetAddress(int row1, int column1, int row2, int column2, int baseRow, int baseColumn, bool rowAbsolute1, bool columnAbsolute1, bool rowAbsolute2, bool columnAbsolute2, bool forceRange, ReferenceStyle referenceStyle)
 	{
 		VerifyLock();
-		addressBuffer.윛(0);
+		addressBuffer.Resize(0);
 		関.쀉(row1, column1, row2, column2);
 		関.쑇(baseRow, baseColumn);
 		AppendRangeAddress(row1, column1, row2, column2, baseRow, baseColumn, rowAbsolute1, columnAbsolute1, rowAbsolute2, columnAbsolute2, forceRange, false, referenceStyle, ref addressBuffer);
@@ -937,21 +937,21 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	/// </summary>
 	internal EscapedNameBuffer GetRangeAddress(int row1, int column1, int row2, int column2)
 	{
-		addressBuffer.윛(0);
+		addressBuffer.Resize(0);
 		AppendRangeAddress(row1, column1, row2, column2, 0, 0, false, false, false, false, false, true, ReferenceStyle.A1, ref addressBuffer);
 		return addressBuffer;
 	}
 
 	internal EscapedNameBuffer GetCellAddress(龈 cell)
 	{
-		addressBuffer.윛(0);
+		addressBuffer.Resize(0);
 		AppendCellReference(cell.삾(), cell.쑇(), 0, 0, false, false, false, false, ReferenceStyle.A1, ref addressBuffer);
 		return addressBuffer;
 	}
 
 	internal string GetSheetName(Worksheet sheet, bool includeWorkbook)
 	{
-		addressBuffer.윛(0);
+		addressBuffer.Resize(0);
 		AppendSheetName(sheet, includeWorkbook, ref addressBuffer);
 		return addressBuffer.ToString();
 	}
@@ -960,21 +960,21 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		int workbookStart = 0;
 		int workbookLength = 0;
-		int start = buffer.찎();
+		int start = buffer.CharCount();
 		if (includeWorkbook)
 		{
 			buffer.삾('[');
-			workbookStart = buffer.찎();
+			workbookStart = buffer.CharCount();
 			buffer.식(sheet.ckd.Name);
-			workbookLength = buffer.찎() - workbookStart;
+			workbookLength = buffer.CharCount() - workbookStart;
 			buffer.삾(']');
 		}
-		int sheetStart = buffer.찎();
+		int sheetStart = buffer.CharCount();
 		buffer.식(sheet.Name);
-		int sheetLength = buffer.찎() - sheetStart;
+		int sheetLength = buffer.CharCount() - sheetStart;
 		if (壔.뽔(GetLocale(), ref buffer, workbookStart, workbookLength, true) || 壔.뽔(GetLocale(), ref buffer, sheetStart, sheetLength, false))
 		{
-			buffer.뽔(start, buffer.찎() - start, '\'');
+			buffer.QuoteRange(start, buffer.CharCount() - start, '\'');
 		}
 		buffer.삾(GetLocale().eyz);
 	}
@@ -1513,21 +1513,21 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return 0;
 	}
 
-	internal 꼖() : this(霌.嫳)
+	internal 꼖() : this(WorkbookCulture.Default)
 	{
 	}
 
-	internal 꼖(CultureInfo culture) : this(霌.뽔(culture))
+	internal 꼖(CultureInfo culture) : this(WorkbookCulture.FromCultureInfo(culture))
 	{
 	}
 
-	internal 꼖(霌 locale)
+	internal 꼖(WorkbookCulture locale)
 	{
 		sheetRegistry = new CellColumn.ChainLink.FreeList(this);
 		deferredActions.쎒();
 		waiters.Initialize();
 		localeInfo = locale;
-		localeId = locale.쑇();
+		localeId = locale.GetLcid();
 		primaryFontName = tertiaryFontName = "Tahoma";
 		primaryFontSize = 180;
 		secondaryFontName = "Segoe UI";
@@ -1759,7 +1759,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		if (changeListener != null)
 		{
 			CellColumn.Probe probe = default(CellColumn.Probe);
-			((戅)sheet).뽔(ref probe, row, column);
+			((CellTable)sheet).뽔(ref probe, row, column);
 			changeListener.SaveHyperlink(sheet, row, column, ref probe);
 		}
 	}
@@ -1898,7 +1898,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				{
 					buffer.삾(GetLocale().AbsoluteMarker);
 				}
-				buffer.왦(row + 1);
+				buffer.AppendInteger(row + 1);
 			}
 		}
 		else
@@ -1908,12 +1908,12 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				buffer.삾(GetLocale().RowPrefix);
 				if (rowAbsolute)
 				{
-					buffer.왦(row + 1);
+					buffer.AppendInteger(row + 1);
 				}
 				else if (row != baseRow)
 				{
 					buffer.삾('[');
-					buffer.왦(row - baseRow);
+					buffer.AppendInteger(row - baseRow);
 					buffer.삾(']');
 				}
 			}
@@ -1922,13 +1922,13 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				buffer.삾(GetLocale().ColumnPrefix);
 				if (columnAbsolute)
 				{
-					buffer.왦(column + 1);
+					buffer.AppendInteger(column + 1);
 					return;
 				}
 				if (column != baseColumn)
 				{
 					buffer.삾('[');
-					buffer.왦(column - baseColumn);
+					buffer.AppendInteger(column - baseColumn);
 					buffer.삾(']');
 				}
 			}
@@ -1971,7 +1971,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal string GetColumnName(int column)
 	{
-		addressBuffer.윛(0);
+		addressBuffer.Resize(0);
 		AppendColumnName(column, ref addressBuffer);
 		return addressBuffer.ToString();
 	}
@@ -2007,20 +2007,20 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		DefaultHandler factory = DefaultHandler.Instance;
 		FontRecord styles = workbook.GetStylesInternal();
-		if (factory.뷯(current, option, level, styles))
+		if (factory.DeviceFits(current, option, level, styles))
 		{
 			return current;
 		}
-		if (factory.뷯(renderCache, option, level, styles))
+		if (factory.DeviceFits(renderCache, option, level, styles))
 		{
 			return renderCache;
 		}
-		renderCache = factory.봺();
+		renderCache = factory.CreateDevice();
 		renderCache.InitializeDevice(this, styles, option, level);
 		return renderCache;
 	}
 
-	internal 霌 GetLocale(int lcid)
+	internal WorkbookCulture GetLocale(int lcid)
 	{
 		if (lcid == localeId)
 		{
@@ -2028,7 +2028,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 		try
 		{
-			霌 locale = 霌.쓼(lcid);
+			WorkbookCulture locale = WorkbookCulture.FromLcid(lcid);
 			if (locale != null)
 			{
 				return locale;
@@ -2043,9 +2043,9 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	/// <summary>
 	/// Any EndCalculate handler exception is swallowed, so the command manager is always notified.
 	/// </summary>
-	internal void RaiseEndCalculate(账 reason)
+	internal void RaiseEndCalculate(CalculationEndReason reason)
 	{
-		if (reason == 账.숨)
+		if (reason == CalculationEndReason.숨)
 		{
 			isRecalcRequested = false;
 		}
@@ -2351,9 +2351,9 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		{
 			if (pendingUpdates == null)
 			{
-				pendingUpdates = new 咖<CellColumn.Navigator>();
+				pendingUpdates = new FastList<CellColumn.Navigator>();
 			}
-			pendingUpdates.식(context.ChainHead);
+			pendingUpdates.Add(context.ChainHead);
 		}
 	}
 
@@ -2401,12 +2401,12 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				morePending = IsCancelRequested() && (pendingUpdates != null || calcEngine.HasPendingRecalc());
 				if (pendingUpdates != null)
 				{
-					for (int i = 0; i < pendingUpdates.쓼(); i++)
+					for (int i = 0; i < pendingUpdates.GetCount(); i++)
 					{
-						CellColumn.Navigator navigator = pendingUpdates.셳(i);
+						CellColumn.Navigator navigator = pendingUpdates.GetItem(i);
 						if (calcEngine.Iteration > 1)
 						{
-							navigator.쎒().MarkColumnChanged(navigator.톶().Epoch, false);
+							navigator.GetWorksheet().MarkColumnChanged(navigator.GetColumn().Epoch, false);
 						}
 						else
 						{
@@ -2454,7 +2454,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return sheetRegistry.Nodes;
 	}
 
-	internal 霌 GetLocale()
+	internal WorkbookCulture GetLocale()
 	{
 		return localeInfo;
 	}
@@ -2502,7 +2502,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		CellColumn.ChainLink[] chains = GetChains();
 		for (int i = 1; i < chains.Length; i++)
 		{
-			壔.RangeFormula formula = chains[i].퉫() as 壔.RangeFormula;
+			壔.RangeFormula formula = chains[i].GetFormula() as 壔.RangeFormula;
 			if (formula != null)
 			{
 				formula.doo = 0;
@@ -2729,7 +2729,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal readonly bool isFrozen;
 
-	private List<裨> pendingItems = new List<裨>();
+	private List<IPendingItem> pendingItems = new List<IPendingItem>();
 
 	private static string getLockRequiredMessage;
 
@@ -2745,7 +2745,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal GoalSeeker pendingWork;
 
-	internal 咖<CellColumn.Navigator> pendingUpdates;
+	internal FastList<CellColumn.Navigator> pendingUpdates;
 
 	internal const string ProductName = "SpreadsheetGear";
 
@@ -2761,7 +2761,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal CellColumn.ChainLink.FreeList sheetRegistry;
 
-	private readonly 霌 localeInfo;
+	private readonly WorkbookCulture localeInfo;
 
 	internal readonly int localeId;
 
@@ -2825,7 +2825,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private RenderDevice renderCache;
 
-	private 쎗 auxiliaryState;
+	private RenderDeviceFactory auxiliaryState;
 
 	private ThemeFont defaultThemeFont;
 

@@ -72,55 +72,55 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 	}
 
 	[SpecialName]
-	int HeaderLayout.HeaderItem.삾()
+	int HeaderLayout.HeaderItem.GetItemOffsetY()
 	{
 		return 픿();
 	}
 
 	[SpecialName]
-	int HeaderLayout.HeaderItem.쎒()
+	int HeaderLayout.HeaderItem.GetItemOffsetX()
 	{
 		return 쟐();
 	}
 
 	[SpecialName]
-	int HeaderLayout.HeaderItem.쓼()
+	int HeaderLayout.HeaderItem.GetItemLeft()
 	{
 		return ((LayoutElement)this).쀉();
 	}
 
 	[SpecialName]
-	int HeaderLayout.HeaderItem.얱()
+	int HeaderLayout.HeaderItem.GetItemRight()
 	{
 		return ((LayoutElement)this).식();
 	}
 
 	[SpecialName]
-	int HeaderLayout.HeaderItem.왦()
+	int HeaderLayout.HeaderItem.GetItemTop()
 	{
 		return ((LayoutElement)this).뽔();
 	}
 
 	[SpecialName]
-	int HeaderLayout.HeaderItem.쵸()
+	int HeaderLayout.HeaderItem.GetItemBottom()
 	{
 		return ((LayoutElement)this).쪤();
 	}
 
 	[SpecialName]
-	헹 HeaderLayout.HeaderItem.쑇()
+	헹 HeaderLayout.HeaderItem.GetItemRect()
 	{
 		return ((LayoutElement)this).윛();
 	}
 
 	[SpecialName]
-	LayoutShape HeaderLayout.HeaderItem.츭()
+	LayoutShape HeaderLayout.HeaderItem.AsLayoutShape()
 	{
 		return null;
 	}
 
 	[SpecialName]
-	䪵 HeaderLayout.HeaderItem.컢()
+	䪵 HeaderLayout.HeaderItem.AsCellLayout()
 	{
 		return this;
 	}
@@ -153,7 +153,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		double lastHeight = 0.0;
 		int repeats = 0;
 		// Each pass appends one more copy, capped so the buffer never exceeds 65535 characters.
-		while (lineLayout.text.찎() + text.Length <= 65535)
+		while (lineLayout.text.CharCount() + text.Length <= 65535)
 		{
 			repeats++;
 			lineLayout.text.식(text);
@@ -163,7 +163,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 			// final text always fits.
 			if (vertical ? (TopValue() > AvailableHeight()) : (TopSpread() > AvailableWidth()))
 			{
-				lineLayout.text.윛(lineLayout.text.찎() - text.Length);
+				lineLayout.text.Resize(lineLayout.text.CharCount() - text.Length);
 				SetText(lineLayout.text.ToString(), false);
 				return;
 			}
@@ -181,7 +181,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 			{
 				double estimate = (rotated ? (AvailableHeight() - TopValue()) / (base.TextHeight() - lastHeight) : (AvailableWidth() - TopSpread()) / (base.TextWidth() - lastWidth));
 				int remaining = (int)estimate;
-				while (remaining > 0 && lineLayout.text.찎() + text.Length <= 65535)
+				while (remaining > 0 && lineLayout.text.CharCount() + text.Length <= 65535)
 				{
 					lineLayout.text.식(text);
 					remaining--;
@@ -478,7 +478,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 	}
 
 	[SpecialName]
-	internal override UIElementKind 숨()
+	internal override UIElementKind GetElementKind()
 	{
 		return kind;
 	}
@@ -587,12 +587,12 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		base.Draw(renderContext, target);
 	}
 
-	void 䑘.쪤(快 writer)
+	void 䑘.쪤(IGlyphStore writer)
 	{
 		base.ReleaseGlyphs(writer);
 	}
 
-	int 䑘.쪤(快 writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count)
+	int 䑘.쪤(IGlyphStore writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count)
 	{
 		return base.CopyGlyphs(writer, items, first, last, ref position, start, count);
 	}
@@ -638,7 +638,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		}
 		// For this kind, in areas 2 and 3, the top is pinned to zero unless the derived override
 		// reports otherwise.
-		if (숨() == UIElementKind.Cell && ((int)area == 2 || (int)area == 3) && !뛝())
+		if (GetElementKind() == UIElementKind.Cell && ((int)area == 2 || (int)area == 3) && !뛝())
 		{
 			top = 0;
 		}
@@ -903,7 +903,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 					lineLayout.Reset();
 					text = "#";
 					lineLayout.SetText(new EscapedNameBuffer(text));
-					lineLayout.AddFill(1, lineLayout.GetText().짯(0));
+					lineLayout.AddFill(1, lineLayout.GetText().GetChar(0));
 					SetText(text, removeLineBreaks);
 					뽔(context);
 				}
@@ -1185,12 +1185,12 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		EnsureLayout(context.GetSelection(), context.GetScan());
 	}
 
-	void HeaderLayout.HeaderItem.삾(헹 value)
+	void HeaderLayout.HeaderItem.SetItemRect(헹 value)
 	{
 		((LayoutElement)this).뽔(value);
 	}
 
-	internal class CellLayoutList : UIElement.UIList<䪵>, HeaderLayout.HeaderCollection, 䔍
+	internal class CellLayoutList : UIElement.UIList<䪵>, HeaderLayout.HeaderCollection, ICellBlock
 	{
 		[SpecialName]
 		internal int 삾()
@@ -1213,43 +1213,43 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		}
 
 		[SpecialName]
-		int HeaderLayout.HeaderCollection.종()
+		int HeaderLayout.HeaderCollection.GetItemCount()
 		{
 			return Count();
 		}
 
 		[SpecialName]
-		HeaderLayout.HeaderItem HeaderLayout.HeaderCollection.종(int index)
+		HeaderLayout.HeaderItem HeaderLayout.HeaderCollection.GetHeaderItem(int index)
 		{
 			return this[index];
 		}
 
 		[SpecialName]
-		int 䔍.줺()
+		int ICellBlock.GetFirstColumn()
 		{
 			return 삾();
 		}
 
 		[SpecialName]
-		int 䔍.짯()
+		int ICellBlock.GetLastColumn()
 		{
 			return 쀉();
 		}
 
 		[SpecialName]
-		䑘 䔍.쪤()
+		䑘 ICellBlock.GetLastElement()
 		{
 			return Last();
 		}
 
 		[SpecialName]
-		int 䔍.쭙()
+		int ICellBlock.GetCount()
 		{
 			return Count();
 		}
 
 		[SpecialName]
-		䑘 䔍.줺(int index)
+		䑘 ICellBlock.GetItem(int index)
 		{
 			return this[index];
 		}
@@ -1346,7 +1346,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		{
 			RenderContext selection = context.GetSelection();
 			ScanContext target = context.GetScan();
-			䢖 overflow = context.GetOwner().풊();
+			GridlinesAppearance overflow = context.GetOwner().풊();
 			AreaList region = context.InvalidRanges();
 			bool render = context.IsFullRedraw();
 			룼 kind = context.GetSelectionKind();
@@ -1384,61 +1384,61 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		}
 
 		[SpecialName]
-		LayoutShape.LayoutShapeList HeaderLayout.HeaderCollection.줺()
+		LayoutShape.LayoutShapeList HeaderLayout.HeaderCollection.AsShapeList()
 		{
 			return null;
 		}
 
 		[SpecialName]
-		CellLayoutList HeaderLayout.HeaderCollection.짯()
+		CellLayoutList HeaderLayout.HeaderCollection.AsCellLayoutList()
 		{
 			return this;
 		}
 
-		void 䔍.Reset(int count)
+		void ICellBlock.Reset(int count)
 		{
 			Trim(count);
 		}
 
-		void 䔍.줺(RenderPass context)
+		void ICellBlock.UpdateItems(RenderPass context)
 		{
 			뽔(context);
 		}
 
-		void 䔍.찎()
+		void ICellBlock.EndItems()
 		{
 			뽔();
 		}
 
-		䪵 䔍.줺(RenderPass context, int columnIndex)
+		䪵 ICellBlock.CreateItemLayout(RenderPass context, int columnIndex)
 		{
 			return 뽔(context, columnIndex);
 		}
 
 		[SpecialName]
-		CellLayoutList 䔍.쳃()
+		CellLayoutList ICellBlock.AsLayoutList()
 		{
 			return this;
 		}
 
 		[SpecialName]
-		䋮.CellBlockList 䔍.쵸()
+		䋮.CellBlockList ICellBlock.AsBlockList()
 		{
 			return null;
 		}
 
-		void 䔍.줺(int rowOffset, int columnOffset)
+		void ICellBlock.MoveItems(int rowOffset, int columnOffset)
 		{
 			// UIList.Remove(a, b) offsets every live element by (a, b).
 			Remove(rowOffset, columnOffset);
 		}
 
-		bool 䔍.줺(RenderPass context, int first, int last, int count)
+		bool ICellBlock.RefreshItems(RenderPass context, int first, int last, int count)
 		{
 			return 뽔(context, first, last, count);
 		}
 
-		void 䔍.줺(RenderPass context, int first, int last)
+		void ICellBlock.RenderItems(RenderPass context, int first, int last)
 		{
 			뽔(context, first, last);
 		}
@@ -1491,42 +1491,42 @@ internal interface 䑘
 
 	void 쪤(RenderContext renderContext, ScanContext target, int first, int last);
 
-	void 쪤(快 writer);
+	void 쪤(IGlyphStore writer);
 
-	int 쪤(快 writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count);
+	int 쪤(IGlyphStore writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count);
 }
 
 /// <summary>
 /// A row's list of cell items as the sheet's cell blocks reach it: its columns and count, its
 /// items, resetting, moving, refreshing and drawing (䪵.CellLayoutList's explicit members).
 /// </summary>
-internal interface 䔍
+internal interface ICellBlock
 {
-	int 줺();
+	int GetFirstColumn();
 
-	int 짯();
+	int GetLastColumn();
 
-	䑘 쪤();
+	䑘 GetLastElement();
 
-	int 쭙();
+	int GetCount();
 
-	䑘 줺(int index);
+	䑘 GetItem(int index);
 
 	void Reset(int count);
 
-	void 줺(RenderPass context);
+	void UpdateItems(RenderPass context);
 
-	void 찎();
+	void EndItems();
 
-	䪵 줺(RenderPass context, int columnIndex);
+	䪵 CreateItemLayout(RenderPass context, int columnIndex);
 
-	䪵.CellLayoutList 쳃();
+	䪵.CellLayoutList AsLayoutList();
 
-	䋮.CellBlockList 쵸();
+	䋮.CellBlockList AsBlockList();
 
-	void 줺(int rowOffset, int columnOffset);
+	void MoveItems(int rowOffset, int columnOffset);
 
-	bool 줺(RenderPass context, int first, int last, int count);
+	bool RefreshItems(RenderPass context, int first, int last, int count);
 
-	void 줺(RenderPass context, int first, int last);
+	void RenderItems(RenderPass context, int first, int last);
 }

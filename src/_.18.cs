@@ -203,7 +203,7 @@ internal class ChartImpl :
             labelFormat.DeactivateSeries();
         }
 
-        internal void CopyFrom(ChartAreaImpl source, 壔.䶄 context)
+        internal void CopyFrom(ChartAreaImpl source, 壔.CopyContext context)
         {
             formatHolder.쀉(source.formatHolder);
             labelFormat.CopyFrom(source.labelFormat, context);
@@ -615,7 +615,7 @@ internal class ChartImpl :
             secondaryAxes = new AxisUsage();
             for (int i = 0; i < count; i++)
             {
-                ChartGroup group = groups.GetList().셳(i);
+                ChartGroup group = groups.GetList().GetItem(i);
                 ChartType type = group.GetChartType();
                 ChartTypeInternal kind = group.GetChartFamily();
                 // Each group feeds either the primary or the secondary axis usage, chosen by its
@@ -768,7 +768,7 @@ internal class ChartImpl :
             legendHolder.DeactivateSeries();
         }
 
-        internal void CopyFrom(DataTableImpl source, 壔.䶄 context)
+        internal void CopyFrom(DataTableImpl source, 壔.CopyContext context)
         {
             legendHolder.CopyFrom(source.legendHolder, context);
             options = source.options;
@@ -1019,7 +1019,7 @@ internal class ChartImpl :
             return layout.ChartElementManualLayout;
         }
 
-        internal void CopyFrom(PlotAreaImpl source, 壔.䶄 context)
+        internal void CopyFrom(PlotAreaImpl source, 壔.CopyContext context)
         {
             formatHolder.쀉(source.formatHolder);
             layout.CopyFrom(source.layout);
@@ -1152,7 +1152,7 @@ internal class ChartImpl :
         /// The default fill colour depends on the wall kind. Kind 0 takes workbook palette entry
         /// 23, and the others use the system window colour.
         /// </summary>
-        void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color color, out 酩 fill)
+        void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color color, out ChartFillKind fill)
         {
             if ((int)GetKind() == 0)
             {
@@ -1162,7 +1162,7 @@ internal class ChartImpl :
             {
                 color = SpreadsheetGear.SystemColors.Window;
             }
-            fill = 酩.쀉;
+            fill = ChartFillKind.Solid;
         }
 
         void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color color, out ChartLinePattern line, out ChartLineWeight weight)
@@ -1172,10 +1172,10 @@ internal class ChartImpl :
             weight = ChartLineWeight.Hairline;
         }
 
-        void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor color, out 酩 fill)
+        void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor color, out ChartFillKind fill)
         {
             color = new ThemeColor((ThemeColor.SystemColorKind)0);
-            fill = 酩.뽔;
+            fill = ChartFillKind.None;
         }
 
         void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out ChartLinePattern line, out float weight)
@@ -1304,7 +1304,7 @@ internal class ChartImpl :
 
         private short gapDepth;
 
-        private 駥 flags;
+        private Chart3DFlags flags;
 
         internal short GetDepthPercent()
         {
@@ -1358,52 +1358,52 @@ internal class ChartImpl :
 
         internal bool IsAutoScaling()
         {
-            return (flags & 駥.삾) != 0;
+            return (flags & Chart3DFlags.AutoScaling) != 0;
         }
 
         internal void SetAutoScaling(bool value)
         {
             if (value)
             {
-                flags |= 駥.삾;
+                flags |= Chart3DFlags.AutoScaling;
             }
             else
             {
-                flags &= ~駥.삾;
+                flags &= ~Chart3DFlags.AutoScaling;
             }
         }
 
         internal bool IsClustered()
         {
-            return (flags & 駥.쀉) != 0;
+            return (flags & Chart3DFlags.Clustered) != 0;
         }
 
         internal void SetClustered(bool value)
         {
             if (value)
             {
-                flags |= 駥.쀉;
+                flags |= Chart3DFlags.Clustered;
             }
             else
             {
-                flags &= ~駥.쀉;
+                flags &= ~Chart3DFlags.Clustered;
             }
         }
 
         internal bool HasPerspective()
         {
-            return (flags & 駥.뽔) != 0;
+            return (flags & Chart3DFlags.Perspective) != 0;
         }
 
         internal void SetPerspectiveEnabled(bool value)
         {
             if (value)
             {
-                flags |= 駥.뽔;
+                flags |= Chart3DFlags.Perspective;
             }
             else
             {
-                flags &= ~駥.뽔;
+                flags &= ~Chart3DFlags.Perspective;
             }
         }
 
@@ -1460,7 +1460,7 @@ internal class ChartImpl :
             heightPercent = 100;
             depthPercent = 100;
             gapDepth = 150;
-            flags = 駥.뽔 | 駥.삾 | 駥.셳;
+            flags = Chart3DFlags.Perspective | Chart3DFlags.AutoScaling | Chart3DFlags.NotPie;
         }
 
         internal void ReadXml(StyleElementReader reader)
@@ -1562,7 +1562,7 @@ internal class ChartImpl :
             heightPercent = ((BiffStreamBase)reader).ReadInt16();
             depthPercent = ((BiffStreamBase)reader).ReadInt16();
             gapDepth = ((BiffStreamBase)reader).ReadInt16();
-            flags = (駥)((BiffStreamBase)reader).ReadUInt16();
+            flags = (Chart3DFlags)((BiffStreamBase)reader).ReadUInt16();
             switch (group.GetPlotKind())
             {
                 case ChartGroupType.Bar:
@@ -1648,30 +1648,30 @@ internal class ChartImpl :
             }
             // The record flags start from the stored flags, so bits not handled here pass through
             // unchanged.
-            駥 recordFlags = flags;
+            Chart3DFlags recordFlags = flags;
             if (usePerspective)
             {
-                recordFlags |= 駥.뽔;
+                recordFlags |= Chart3DFlags.Perspective;
             }
             else
             {
-                recordFlags &= ~駥.뽔;
+                recordFlags &= ~Chart3DFlags.Perspective;
             }
             if (autoScaling)
             {
-                recordFlags |= 駥.삾;
+                recordFlags |= Chart3DFlags.AutoScaling;
             }
             else
             {
-                recordFlags &= ~駥.삾;
+                recordFlags &= ~Chart3DFlags.AutoScaling;
             }
             if (flag3)
             {
-                recordFlags |= 駥.셳;
+                recordFlags |= Chart3DFlags.NotPie;
             }
             else
             {
-                recordFlags &= ~駥.셳;
+                recordFlags &= ~Chart3DFlags.NotPie;
             }
             writer.BeginRecord(BiffRecordStream.RecordType.Chart3d);
             writer.WriteInt16((int)rotationValue);
@@ -1710,13 +1710,13 @@ internal class ChartImpl :
         }
     }
 
-    internal class ChartTitleImpl : 龍, IChartTitle
+    internal class ChartTitleImpl : ChartTextLabel, IChartTitle
     {
         public IFont Font
         {
             get
             {
-                return 얱().Font;
+                return GetFormat().Font;
             }
         }
 
@@ -1724,7 +1724,7 @@ internal class ChartImpl :
         {
             get
             {
-                return 쵸();
+                return GetChartFormat();
             }
         }
 
@@ -1732,11 +1732,11 @@ internal class ChartImpl :
         {
             get
             {
-                return 윛().IsOverlay;
+                return GetLayout().IsOverlay;
             }
             set
             {
-                윛().IsOverlay = value;
+                GetLayout().IsOverlay = value;
             }
         }
 
@@ -1744,11 +1744,11 @@ internal class ChartImpl :
         {
             get
             {
-                return 윛().OffsetX;
+                return GetLayout().OffsetX;
             }
             set
             {
-                윛().OffsetX = value;
+                GetLayout().OffsetX = value;
             }
         }
 
@@ -1756,11 +1756,11 @@ internal class ChartImpl :
         {
             get
             {
-                return 왦();
+                return GetTextRotation();
             }
             set
             {
-                뽔(value);
+                SetTextRotation(value);
             }
         }
 
@@ -1768,11 +1768,11 @@ internal class ChartImpl :
         {
             get
             {
-                return 윛().Position;
+                return GetLayout().Position;
             }
             set
             {
-                윛().Position = value;
+                GetLayout().Position = value;
             }
         }
 
@@ -1780,7 +1780,7 @@ internal class ChartImpl :
         {
             get
             {
-                return 쀉(false);
+                return GetText(false);
             }
             // Setting null or empty text removes the whole title rather than storing an empty
             // string.
@@ -1788,11 +1788,11 @@ internal class ChartImpl :
             {
                 if (value != null && value.Length > 0)
                 {
-                    쀉(value);
+                    SetLabelText(value);
                 }
                 else
                 {
-                    쳃().HasTitle = false;
+                    GetModel().HasTitle = false;
                 }
             }
         }
@@ -1801,17 +1801,17 @@ internal class ChartImpl :
         {
             get
             {
-                return 윛().OffsetY;
+                return GetLayout().OffsetY;
             }
             set
             {
-                윛().OffsetY = value;
+                GetLayout().OffsetY = value;
             }
         }
 
         internal override FontRecord GetDefaultFont(bool value)
         {
-            return 쳃().ḥ();
+            return GetModel().ḥ();
         }
 
         internal override string GetDefaultText()
@@ -1831,7 +1831,7 @@ internal class ChartImpl :
 
         internal string 셳()
         {
-            return 쀉(true);
+            return GetText(true);
         }
 
         internal void SetText(string value)
@@ -1845,11 +1845,11 @@ internal class ChartImpl :
         /// </summary>
         internal bool ApplyDefaultFont()
         {
-            if (!얱().HasTextProperties)
+            if (!GetFormat().HasTextProperties)
             {
                 FontRecord font = CreateDefaultFont();
                 ((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
-                얱().GetOrCreateTextBody().SetFont(font);
+                GetFormat().GetOrCreateTextBody().SetFont(font);
                 return true;
             }
             return false;
@@ -1885,7 +1885,7 @@ internal class ChartImpl :
 
         private FontRecord CreateDefaultFont()
         {
-            ChartImpl chart = 쳃();
+            ChartImpl chart = GetModel();
             FontRecord.FontTable fonts = chart.GetWorkbook().ᾏ();
             FontRecord result = fonts.TakeSpare();
             result.CopyFrom(chart.ḥ());
@@ -2057,14 +2057,14 @@ internal class ChartImpl :
                 ChartType stockType = withOpen ? ChartType.StockOHLC : ChartType.StockHLC;
                 axes.SetCount(2);
                 chartGroups.SetCount(2);
-                ChartGroup volumeGroup = chartGroups.GetList().셳(0);
-                ChartGroup stockGroup = chartGroups.GetList().셳(1);
-                咖<ChartSeries2> series = seriesCollection.GetItems();
-                int count = series.쓼();
-                series.셳(0).SetGroupIndex(0);
+                ChartGroup volumeGroup = chartGroups.GetList().GetItem(0);
+                ChartGroup stockGroup = chartGroups.GetList().GetItem(1);
+                FastList<ChartSeries2> series = seriesCollection.GetItems();
+                int count = series.GetCount();
+                series.GetItem(0).SetGroupIndex(0);
                 for (int i = 1; i < count; i++)
                 {
-                    series.셳(i).SetGroupIndex(1);
+                    series.GetItem(i).SetGroupIndex(1);
                 }
                 chartGroups.Invalidate(InvalidateScope.Series);
                 volumeGroup.SetChartType(volumeType, 0);
@@ -2074,12 +2074,12 @@ internal class ChartImpl :
             {
                 axes.SetCount(1);
                 chartGroups.SetCount(1);
-                ChartGroup group = chartGroups.GetList().셳(0);
-                咖<ChartSeries2> series = seriesCollection.GetItems();
-                int count = series.쓼();
+                ChartGroup group = chartGroups.GetList().GetItem(0);
+                FastList<ChartSeries2> series = seriesCollection.GetItems();
+                int count = series.GetCount();
                 for (int j = 0; j < count; j++)
                 {
-                    series.셳(j).SetGroupIndex(0);
+                    series.GetItem(j).SetGroupIndex(0);
                 }
                 chartGroups.Invalidate(InvalidateScope.Series);
                 group.SetChartType(value, 0);
@@ -2648,7 +2648,7 @@ internal class ChartImpl :
         bool usesPairs = ᵰ().IsBubble();
         // New series go on axis set 0 when the group collection reports the state tested, and
         // otherwise on the last axis set.
-        int axisGroupIndex = GetChartGroups().IsExtended() ? 0 : GetChartGroups().GetList().쓼() - 1;
+        int axisGroupIndex = GetChartGroups().IsExtended() ? 0 : GetChartGroups().GetList().GetCount() - 1;
         if (plotBy == RowCol.Columns)
         {
             if (columnCount > 1 && (topLeftEmpty | bottomLeftIsLabel | groupNeedsCategories))
@@ -3137,7 +3137,7 @@ internal class ChartImpl :
         }
         if (chartTitle != null)
         {
-            chartTitle.뽔(font);
+            chartTitle.ApplyRunFormat(font);
         }
     }
 
@@ -3155,7 +3155,7 @@ internal class ChartImpl :
         }
         if (chartTitle != null)
         {
-            chartTitle.숨();
+            chartTitle.ResetLabelText();
             chartTitle.ApplyDefaultFont();
         }
     }
@@ -3272,7 +3272,7 @@ internal class ChartImpl :
         chartArea.Remap(context);
         if (chartTitle != null)
         {
-            chartTitle.뽔(context);
+            chartTitle.UpdateReferences(context);
         }
         if (legend != null)
         {
@@ -3294,7 +3294,7 @@ internal class ChartImpl :
         chartArea.ResetCache();
         if (chartTitle != null)
         {
-            chartTitle.쓼();
+            chartTitle.ActivateSeries();
         }
         if (legend != null)
         {
@@ -3314,7 +3314,7 @@ internal class ChartImpl :
         chartArea.CommitCache();
         if (chartTitle != null)
         {
-            chartTitle.쑇();
+            chartTitle.DeactivateSeries();
         }
         if (legend != null)
         {
@@ -3333,7 +3333,7 @@ internal class ChartImpl :
     /// </summary>
     internal ChartImpl Clone(Worksheet targetSheet, ShapeFactory.ShapeImpl targetShape)
     {
-        壔.䶄 context = new 壔.䶄(sheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
+        壔.CopyContext context = new 壔.CopyContext(sheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
         context.쬱();
         ChartImpl copy = new ChartImpl(targetSheet, targetShape);
         copy.seriesCollection.CopyFrom(seriesCollection, context);
@@ -3364,7 +3364,7 @@ internal class ChartImpl :
         copy.view3D.CopyFrom(view3D);
         if (chartTitle != null)
         {
-            copy.GetOrCreateTitle(false, false).뽔((龍)chartTitle, context);
+            copy.GetOrCreateTitle(false, false).CopyFrom((ChartTextLabel)chartTitle, context);
         }
         else
         {
@@ -3390,11 +3390,11 @@ internal class ChartImpl :
     /// default tick settings. With defaults, a legend is created and the value axis gets its line
     /// setting.
     /// </summary>
-    internal void Initialize(裭 options)
+    internal void Initialize(ChartResetOptions options)
     {
-        bool withDefaults = (options & 裭.뽔) != 0;
-        bool withFormats = (options & 裭.쀉) != 0;
-        bool hideVisibleOnly = (options & 裭.삾) != 0;
+        bool withDefaults = (options & ChartResetOptions.Defaults) != 0;
+        bool withFormats = (options & ChartResetOptions.DefaultFormats) != 0;
+        bool hideVisibleOnly = (options & ChartResetOptions.PlotHiddenCells) != 0;
         chartGroups.Clear();
         if (withDefaults | withFormats)
         {
@@ -3489,7 +3489,7 @@ internal class ChartImpl :
         {
             꼖 workbook = GetWorkbookSet();
             numberFormat.FormatValue(GetWorkbook(), value, ref workbook.formatOutput, 11, true);
-            result.식(ref workbook.formatOutput.text);
+            result.AppendText(ref workbook.formatOutput.text);
         }
     }
 
@@ -3503,7 +3503,7 @@ internal class ChartImpl :
         {
             꼖 workbook = GetWorkbookSet();
             numberFormat.FormatValue(GetWorkbook(), value, ref workbook.formatOutput, 11, true);
-            result.식(ref workbook.formatOutput.text);
+            result.AppendText(ref workbook.formatOutput.text);
             if (workbook.formatOutput.HasColor())
             {
                 color = workbook.formatOutput.GetColor();
@@ -3525,7 +3525,7 @@ internal class ChartImpl :
         number.SetValue(value);
         numberFormat.FormatValue(GetWorkbook(), number, ref workbook.formatOutput, width, true);
         compilerState.state.PopSlot();
-        result.식(ref workbook.formatOutput.text);
+        result.AppendText(ref workbook.formatOutput.text);
     }
 
     internal NumberFormat GetGeneralFormat()
@@ -3549,10 +3549,10 @@ internal class ChartImpl :
     internal NumberFormat FindFormat(string format, bool create)
     {
         꼖 workbook = GetWorkbookSet();
-        workbook.formulaBuffer.셳(format);
-        if (workbook.formulaBuffer.찎() == 0)
+        workbook.formulaBuffer.SetTextIfNotNull(format);
+        if (workbook.formulaBuffer.CharCount() == 0)
         {
-            workbook.GetLocale().식(ref workbook.formulaBuffer);
+            workbook.GetLocale().AppendGeneralFormat(ref workbook.formulaBuffer);
         }
         return GetWorkbook().Ớ().AddFormat(workbook.formulaBuffer, create);
     }
@@ -3574,7 +3574,7 @@ internal class ChartImpl :
     internal EscapedNameBuffer GetFormatCode(NumberFormat numberFormat, bool local)
     {
         꼖 workbook = GetWorkbookSet();
-        workbook.addressBuffer.윛(0);
+        workbook.addressBuffer.Resize(0);
         numberFormat.AppendFormatString(ref workbook.addressBuffer, local);
         return workbook.addressBuffer;
     }
@@ -3630,7 +3630,7 @@ internal class ChartImpl :
     {
         // XML reading starts from a reset that keeps visible-only plotting off until plotVisOnly
         // is read.
-        Initialize(裭.삾);
+        Initialize(ChartResetOptions.PlotHiddenCells);
         reader.GetChartConverter().Reset();
         reader.ReadDescendants("chartSpace", OpenXmlPackage.ChartNamespace, new SimpleCallback(() =>
         {
@@ -3722,7 +3722,7 @@ internal class ChartImpl :
             switch (name)
             {
                 case "title":
-                    GetOrCreateTitle(true, false).셳(reader);
+                    GetOrCreateTitle(true, false).ReadTitle(reader);
                     break;
                 // autoTitleDeleted set to true removes any title read before it, so element order
                 // matters.
@@ -3794,7 +3794,7 @@ internal class ChartImpl :
         writer.WriteStartElement("c", "chart");
         if (chartTitle != null)
         {
-            chartTitle.삾(writer);
+            chartTitle.WriteTitle(writer);
         }
         else
         {
@@ -4034,7 +4034,7 @@ internal class ChartImpl :
     internal void ReadBiff(BiffRecordStream reader)
     {
         reader.SetHandler(this);
-        Initialize(裭.쀉);
+        Initialize(ChartResetOptions.DefaultFormats);
         pageSetup.ApplyLegacyMargins();
         BiffRecordStream.RecordType previousType = reader.CurrentRecordType;
         List<ChartSeries2.SeriesData> seriesList = ((BiffStreamBase)reader).GetSeriesDataList();
@@ -5036,14 +5036,14 @@ internal class ChartImpl :
         }
         pageSetup.WriteHeader(ref writer.TextBuilder);
         writer.BeginRecord(BiffRecordStream.RecordType.Header);
-        if (writer.TextBuilder.찎() != 0)
+        if (writer.TextBuilder.CharCount() != 0)
         {
             writer.WriteString(ref writer.TextBuilder);
         }
         writer.EndRecord();
         pageSetup.WriteFooter(ref writer.TextBuilder);
         writer.BeginRecord((BiffRecordStream.RecordType)21);
-        if (writer.TextBuilder.찎() != 0)
+        if (writer.TextBuilder.CharCount() != 0)
         {
             writer.WriteString(ref writer.TextBuilder);
         }
@@ -5155,12 +5155,12 @@ internal class ChartImpl :
         writer.EndRecord();
         chartArea.GetLabelFormat().WriteBiff(writer);
         writer.BeginRecord(BiffRecordStream.RecordType.AxesUsed);
-        咖<ChartAxisGroup> axisGroups = axes.GetGroups();
-        ((BiffStreamBase)writer).WriteUInt16(axisGroups.쓼());
+        FastList<ChartAxisGroup> axisGroups = axes.GetGroups();
+        ((BiffStreamBase)writer).WriteUInt16(axisGroups.GetCount());
         writer.EndRecord();
-        for (int i = 0; i < axisGroups.쓼(); i++)
+        for (int i = 0; i < axisGroups.GetCount(); i++)
         {
-            ChartAxisGroup group = axisGroups.셳(i);
+            ChartAxisGroup group = axisGroups.GetItem(i);
             writer.BeginRecord(BiffRecordStream.RecordType.AxisParent);
             bool primary = i == 0;
             ((BiffStreamBase)writer).WriteUInt16(i);
@@ -5185,13 +5185,13 @@ internal class ChartImpl :
         if (chartTitle != null)
         {
             // The title is written as a linked label using link type 0,0.
-            chartTitle.얱().WriteBiff(writer, TextLinkTarget.ChartTitle, 0, 0);
+            chartTitle.GetFormat().WriteBiff(writer, TextLinkTarget.ChartTitle, 0, 0);
         }
         seriesCollection.WriteLabelRecords(writer);
         writer.WriteEnd();
         WriteWindowRecord(writer);
         WriteZoomRecord(writer);
-        if (chartSheet && sheet.codeName.찎() != 0)
+        if (chartSheet && sheet.codeName.CharCount() != 0)
         {
             writer.BeginRecord(BiffRecordStream.RecordType.CodeName);
             writer.WriteString(ref sheet.codeName);
@@ -5207,7 +5207,7 @@ internal class ChartImpl :
     internal void WriteBiffString(BiffRecordStream writer, ref EscapedNameBuffer text)
     {
         // The text is cut to 255 characters, the most a single length byte can hold.
-        int length = Math.Min(text.찎(), 255);
+        int length = Math.Min(text.CharCount(), 255);
         writer.WriteByte(length);
         int flags = 1;
         writer.WriteByte(flags);
@@ -5345,7 +5345,7 @@ internal class ChartImpl :
             reader.OnCorruptData();
         }
         // An empty result, or one made of a single NUL character, becomes an empty string.
-        if (reader.TextBuilder.찎() == 0 || (reader.TextBuilder.찎() == 1 && reader.TextBuilder.짯(0) == 0))
+        if (reader.TextBuilder.CharCount() == 0 || (reader.TextBuilder.CharCount() == 1 && reader.TextBuilder.GetChar(0) == 0))
         {
             text = "";
         }

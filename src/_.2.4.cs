@@ -1,4 +1,4 @@
-internal class ApiHelper : 셸
+internal class ApiHelper : RenderColors
 {
 	internal static string GetBareName(SpreadsheetGear.IName A_0)
 	{
@@ -179,8 +179,8 @@ internal class ApiHelper : 셸
 		int num = 1;
 		while (true)
 		{
-			buffer.숨(A_1 ? "SheetName" : "BookName");
-			buffer.왦(num);
+			buffer.SetText(A_1 ? "SheetName" : "BookName");
+			buffer.AppendInteger(num);
 			text = buffer.ToString();
 			if (A_0[text] == null)
 			{
@@ -198,12 +198,12 @@ internal class ApiHelper : 셸
 
 	internal static bool IsBuiltIn(SpreadsheetGear.IName A_0)
 	{
-		return ((壔.另)A_0).IsBuiltIn();
+		return ((壔.DefinedName)A_0).IsBuiltIn();
 	}
 
 	internal static bool 뽔(SpreadsheetGear.IName A_0, SpreadsheetGear.IWorksheet A_1)
 	{
-		return (object)((壔.另)A_0).쭙() == (object)A_1;
+		return (object)((壔.DefinedName)A_0).GetSheet() == (object)A_1;
 	}
 
 	internal static string GetRelativeAddress(SpreadsheetGear.IRange A_0)

@@ -80,7 +80,7 @@ internal partial class 壔
 				// Null or text over 32767 characters is stored as #VALUE! instead of throwing.
 				if (value != null && value.Length <= 32767)
 				{
-					dnp.숨(value);
+					dnp.SetText(value);
 					SetKind(匱.삾);
 				}
 				else
@@ -395,15 +395,15 @@ internal partial class 壔
 			switch (Kind())
 			{
 			case 匱.쀉:
-				return 繍.뽔((int)GetKind(), ref dno);
+				return HashHelper.Combine((int)GetKind(), ref dno);
 			case 匱.셳:
-				return 繍.뽔((int)GetKind(), dnn ? 1 : 0);
+				return HashHelper.Combine((int)GetKind(), dnn ? 1 : 0);
 			case 匱.삾:
-				return 繍.뽔((int)GetKind(), dnp.GetHashCode());
+				return HashHelper.Combine((int)GetKind(), dnp.GetHashCode());
 			case 匱.숨:
-				return 繍.뽔((int)GetKind(), (int)GetErrorCode());
+				return HashHelper.Combine((int)GetKind(), (int)GetErrorCode());
 			default:
-				return 繍.뽔(0, 7);
+				return HashHelper.Combine(0, 7);
 			}
 		}
 
@@ -532,16 +532,16 @@ internal partial class 壔
 				switch (Kind())
 				{
 				case 匱.삾:
-					text.쀉(ref dnp);
+					text.SetText(ref dnp);
 					break;
 				case 匱.숨:
 					state.ReportError(GetErrorCode());
-					text.윛(0);
+					text.Resize(0);
 					break;
 				case 匱.뽔:
 				case 匱.쀉:
 				case 匱.셳:
-					text.윛(0);
+					text.Resize(0);
 					FormatTo(ref state, ref text, false);
 					break;
 				default:
@@ -636,7 +636,7 @@ internal partial class 壔
 				SetKind(匱.셳);
 				return;
 			}
-			dnp.쀉(ref data.addressBuffer);
+			dnp.SetText(ref data.addressBuffer);
 			SetKind(匱.삾);
 		}
 
@@ -704,7 +704,7 @@ internal partial class 壔
 		internal void SetEmptyText()
 		{
 			SetKind(匱.삾);
-			dnp.윛(0);
+			dnp.Resize(0);
 		}
 
 		internal void SetErrorFrom(ref CalcEngine.CalcContext state)
@@ -758,7 +758,7 @@ internal partial class 壔
 
 		internal void SetValue(ref EscapedNameBuffer text)
 		{
-			dnp.쀉(ref text);
+			dnp.SetText(ref text);
 			SetKind(匱.삾);
 		}
 
@@ -773,7 +773,7 @@ internal partial class 壔
 			else if (text.Length <= 32767)
 			{
 				MarkText();
-				dnp.숨(text);
+				dnp.SetText(text);
 			}
 			else
 			{
@@ -904,7 +904,7 @@ internal partial class 壔
 			Parse(state.DefaultContext, state.IsDate1904, flags, state.DateDayCount());
 		}
 
-		internal void Parse(霌 format, bool option, ConvertFlags flags, int position = -1)
+		internal void Parse(WorkbookCulture format, bool option, ConvertFlags flags, int position = -1)
 		{
 			// The whole text is tried as a number first; only when that fails is it parsed again
 			// from the start under the flags.
@@ -954,7 +954,7 @@ internal partial class 壔
 			FormatTo(state.DefaultContext, ref text, shareText);
 		}
 
-		internal void FormatTo(霌 format, ref EscapedNameBuffer text, bool shareText)
+		internal void FormatTo(WorkbookCulture format, ref EscapedNameBuffer text, bool shareText)
 		{
 			switch (Kind())
 			{
@@ -963,7 +963,7 @@ internal partial class 壔
 				text.AppendDouble(dno, 15, format);
 				break;
 			case 匱.셳:
-				text.숨(format.뽔(GetBool()));
+				text.SetText(format.LogicalText(GetBool()));
 				break;
 			case 匱.삾:
 				// With shareText the existing text is reused; otherwise it is copied.
@@ -974,11 +974,11 @@ internal partial class 壔
 				}
 				else
 				{
-					text.쀉(ref dnp);
+					text.SetText(ref dnp);
 				}
 				break;
 			case 匱.숨:
-				text.숨(format.ErrorText(GetErrorCode()));
+				text.SetText(format.ErrorText(GetErrorCode()));
 				break;
 			}
 		}
@@ -1025,11 +1025,11 @@ internal partial class 壔
 	/// Holds one formula of a rule, validation or condition value: the formula it holds keeps a
 	/// use (啋) until another one takes its place.
 	/// </summary>
-	internal sealed class 凂
+	internal sealed class FormulaSlot
 	{
 		private Formula2 formula;
 
-		internal Formula2 뽔()
+		internal Formula2 GetFormula()
 		{
 			return formula;
 		}
@@ -1038,7 +1038,7 @@ internal partial class 壔
 		/// Taking a new formula adds a use to it before the old one is released, so holding the
 		/// same formula again keeps it alive.
 		/// </summary>
-		internal void 뽔(CalcEngine engine, Formula2 value)
+		internal void SetFormula(CalcEngine engine, Formula2 value)
 		{
 			if (!ReferenceEquals(formula, value))
 			{
@@ -1055,9 +1055,9 @@ internal partial class 壔
 		}
 
 		/// <summary>Lets go of the held formula (its use is released), as holding null does.</summary>
-		internal void 뽔(꼖 workbookSet)
+		internal void Release(꼖 workbookSet)
 		{
-			뽔(workbookSet.calcEngine, null);
+			SetFormula(workbookSet.calcEngine, null);
 		}
 	}
 

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal ProtectionPassword GetAutoFilter2(string text)
 	{
@@ -82,7 +82,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	}
 
 	/// <summary>The workbook set's locale (V0 sg__.7.cs 삋 reads it through the workbook).</summary>
-	internal 霌 cjn()
+	internal WorkbookCulture cjn()
 	{
 		return ckb.GetLocale();
 	}
@@ -233,7 +233,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		listeners.식(activeSelection = new ActiveCellState(this));
 		EnsureWindowStates();
 		SetActiveWindowState(workbook.windowInfo.Index);
-		tabColor = 毫.eeg;
+		tabColor = ColorSpec.eeg;
 		((ChainGroup)this).뽔(CalcChain.emptyNodes, 0);
 		cellRules = new 羷.ConditionalRules(this);
 		dirty = true;
@@ -385,7 +385,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return evalContext.HasAny(SheetProtectionFlags.ProtectionBits);
 	}
 
-	internal 霌 getWorkbookHost()
+	internal WorkbookCulture getWorkbookHost()
 	{
 		return ckb.GetLocale();
 	}
@@ -526,7 +526,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void CopyNameTo(ref EscapedNameBuffer buffer)
 	{
-		buffer.식(ref formatKey);
+		buffer.AppendText(ref formatKey);
 	}
 
 	internal void AutoFitRowsIfNeeded()
@@ -621,7 +621,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// evaluates both comparisons.
 		if (checkProtection && this.GetProtectContents() && !IsProtected(flags, check.lastColumn == 16383 & check.firstColumn == 0, check.lastRow == 1048575 & check.firstRow == 0) && HasLockedCells(check.firstRow, check.firstColumn, check.lastRow, check.lastColumn))
 		{
-			throw new InvalidOperationException(getWorkbookHost().쳃);
+			throw new InvalidOperationException(getWorkbookHost().RangeLockedOnProtectedSheet);
 		}
 		CopyFlags result = (CopyFlags)(collectFlags ? (int)cellStore.GetMergeFlags(check.firstRow, check.firstColumn, check.lastRow, check.lastColumn) : 0);
 		if ((notifyEdges | notifyAll) & (formatsChanged | fullRecalcPending))
@@ -787,7 +787,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		sheetAdapter = null;
 		pageSetupData = null;
 		sharedRangeBackup = null;
-		base.숨();
+		base.ReleaseCells();
 	}
 
 	internal void UpdateRowHeightFlag(int row, int column)
@@ -1005,7 +1005,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// from the target.
 					if (cellStyle != style)
 					{
-						this.쀉(column);
+						this.EnsureColumns(column);
 						cellBlocks[column].뽔(row, next - 1, style);
 					}
 					row = next;
@@ -1014,7 +1014,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			else if (!clearRows && columnStyles.왦(column) != style)
 			{
-				this.쀉(column);
+				this.EnsureColumns(column);
 				cellBlocks[column].뽔(firstRow, lastRow, style);
 			}
 		}
@@ -1054,7 +1054,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		// The columns are swapped for the shared empty array, so later clamps against ckf.Length
 		// skip every column.
-		ckf = 戅.emptyColumns;
+		ckf = CellTable.emptyColumns;
 		DisposeRangeNodes();
 		if (chartDrawing != null)
 		{
@@ -1073,7 +1073,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal int CompareName(EscapedNameBuffer name)
 	{
-		return ckb.GetLocale().삾(ref formatKey, ref name);
+		return ckb.GetLocale().CompareIgnoreCase(ref formatKey, ref name);
 	}
 
 	/// <summary>The sheet holds data tables (their maker calls it): PrepareRangeChange checks edits against them, a copy calculates first.</summary>
@@ -1104,7 +1104,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal bool AdvanceChain(ref CalcEngine.CalcContext context, CellColumn column)
 	{
 		CalcChain nodes;
-		if (context.ChainHead.톶() == column)
+		if (context.ChainHead.GetColumn() == column)
 		{
 			nodes = ((ChannelCollection)context.ActiveReferences).GetOrCreate(context.Engine, context.CurrentColumn());
 		}
@@ -1126,7 +1126,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			if ((int)nodes.GetKind() > (int)context.GetCursor().GetKind())
 			{
-				context.activeChain = nodes.FindCommon(context.GetCursor(), context.ChainHead.톶());
+				context.activeChain = nodes.FindCommon(context.GetCursor(), context.ChainHead.GetColumn());
 				context.pendingIndex = 0;
 				return true;
 			}
@@ -1226,7 +1226,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			SetHidden(source.GetHidden());
 			RegisterSheet();
 			EscapedNameBuffer name = ckb.addressBuffer;
-			name.쀉(ref source.formatKey);
+			name.SetText(ref source.formatKey);
 			// Copying within the same workbook always decorates the name. Copying into another
 			// workbook decorates it only when the source name is already taken there.
 			if (ckd == source.ckd || ckd.뽔(name) != null)
@@ -1234,38 +1234,38 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int suffix = 2;
 				while (true)
 				{
-					int length = name.찎();
+					int length = name.CharCount();
 					// A trailing " (digits)" is stripped before a new suffix is added, so a copy
 					// of "Data (2)" becomes "Data (3)" and not "Data (2) (2)". The scan stops at
 					// pos 1 because it reads pos - 1.
-					if (length >= 3 && name.짯(length - 1) == ')' && char.IsDigit(name.짯(length - 2)))
+					if (length >= 3 && name.GetChar(length - 1) == ')' && char.IsDigit(name.GetChar(length - 2)))
 					{
 						for (int pos = length - 3; pos > 0; pos--)
 						{
-							char c = name.짯(pos);
+							char c = name.GetChar(pos);
 							if (char.IsDigit(c))
 							{
 								continue;
 							}
-							if (c == '(' && name.짯(pos - 1) == ' ')
+							if (c == '(' && name.GetChar(pos - 1) == ' ')
 							{
-								name.윛(length = pos - 1);
+								name.Resize(length = pos - 1);
 								break;
 							}
 							break;
 						}
 					}
 					name.식(" (");
-					name.왦(suffix);
+					name.AppendInteger(suffix);
 					name.삾(')');
 					// Names are capped at 31 characters, and the cut comes from the end of the
 					// base, not the suffix. For example, a 30-character base plus " (2)" is 34
 					// characters, so excess is 3 and the result is a 27-character base plus "
 					// (2)".
-					int excess = name.찎() - 31;
+					int excess = name.CharCount() - 31;
 					if (excess > 0)
 					{
-						name.식(length - excess, excess);
+						name.RemoveRange(length - excess, excess);
 					}
 					if (ckd.뽔(name) == null)
 					{
@@ -1273,7 +1273,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					// Each retry restarts from the source name and the next suffix, so suffixes
 					// never stack.
-					name.쀉(ref source.formatKey);
+					name.SetText(ref source.formatKey);
 					suffix++;
 				}
 			}

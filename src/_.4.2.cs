@@ -53,7 +53,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		if (A_0.GetSelection().IsCompact())
 		{
 			segments = A_0.GetScan();
-			segments.UseSecondaryCollector((快)entries.GetSegments());
+			segments.UseSecondaryCollector((IGlyphStore)entries.GetSegments());
 		}
 		bool result = false;
 		for (int i = 0; i < entries.GetCount(); i++)
@@ -103,7 +103,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		this.SetSurface(context, false);
 		this.뽔(context.IsCompact());
 		CellTextSegment.SegmentCollection collection = entries.GetSegments();
-		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
+		IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(A_0));
 		if (A_0.GetLayout().Tracker().HasMoved())
 		{
 			this.ScrollEntries(A_0);
@@ -137,7 +137,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		{
 			A_0.GetSelection();
 			CellTextSegment.SegmentCollection collection = entries.GetSegments();
-			快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
+			IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(A_0));
 			SpreadsheetGear.Advanced.Cells.IValue value = A_0.GetValues()[A_2, A_3];
 			CellEntry entry = entries.AcquireEntry(A_0);
 			entry.뽔(A_2, A_3);
@@ -177,9 +177,9 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	{
 		RenderContext context = A_0.GetSelection();
 		ScanContext segments = A_0.GetScan();
-		䢖 painter = owner.풊();
+		GridlinesAppearance painter = owner.풊();
 		CellTextSegment.SegmentCollection collection = entries.GetSegments();
-		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
+		IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(A_0));
 		this.SetSurface(context, true);
 		for (int i = 0; i < entries.GetCount(); i++)
 		{
@@ -224,7 +224,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			{
 				if (context.IsCompact())
 				{
-					((䑘)entry).쪤((快)entries.GetSegments());
+					((䑘)entry).쪤((IGlyphStore)entries.GetSegments());
 				}
 				else
 				{
@@ -265,7 +265,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			{
 				if (context.IsCompact())
 				{
-					((䑘)entry).쪤((快)entries.GetSegments());
+					((䑘)entry).쪤((IGlyphStore)entries.GetSegments());
 				}
 				else
 				{

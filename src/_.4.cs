@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Scans forward along the row, wrapping to the next row after column 16383 and to row 0 after
@@ -637,7 +637,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		CopyRange(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, flags, operation, ref result);
 	}
 
-	internal bool CopyCellValues(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool adjustFormulas, 壔.䶄 context)
+	internal bool CopyCellValues(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool adjustFormulas, 壔.CopyContext context)
 	{
 		bool changed = false;
 		if (sourceRight - sourceLeft == targetRight - targetLeft)
@@ -662,7 +662,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (lastNeeded >= targetLeft)
 			{
-				base.쀉(lastNeeded);
+				base.EnsureColumns(lastNeeded);
 			}
 		}
 		// A target at or right of its source on this sheet is walked from its last column, so that
@@ -672,10 +672,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			int targetColumn = back ? targetLeft + targetRight - i : i;
 			// The source columns repeat cyclically when the target is wider than the source.
-			CellColumn sourceCells = ((戅)source).삾(sourceLeft + (targetColumn - targetLeft) % (sourceRight - sourceLeft + 1));
+			CellColumn sourceCells = ((CellTable)source).GetColumn(sourceLeft + (targetColumn - targetLeft) % (sourceRight - sourceLeft + 1));
 			if (sourceCells.HasAny(sourceTop, sourceBottom))
 			{
-				CellColumn targetCells = base.쀉(targetColumn)[targetColumn];
+				CellColumn targetCells = base.EnsureColumns(targetColumn)[targetColumn];
 				changed |= targetCells.CopyRange(sourceCells, sourceTop, targetTop, targetBottom - targetTop + 1, sourceBottom - sourceTop + 1, true, adjustFormulas, context, true, true, true);
 			}
 			else if (targetColumn < ckf.Length)
@@ -849,10 +849,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return;
 			}
 		}
-		壔.䶄 context = (flags & ItemFlags.AdjustFormulas) != 0 ? new 壔.䶄(source, this, (flags & ItemFlags.Transpose) != 0, new GridRect(sourceTop, sourceLeft, sourceBottom, sourceRight), new GridRect(targetTop, targetLeft, targetBottom, targetRight), (flags & ItemFlags.MoveCells) != 0, (flags & ItemFlags.ContextOption) != 0) : null;
+		壔.CopyContext context = (flags & ItemFlags.AdjustFormulas) != 0 ? new 壔.CopyContext(source, this, (flags & ItemFlags.Transpose) != 0, new GridRect(sourceTop, sourceLeft, sourceBottom, sourceRight), new GridRect(targetTop, targetLeft, targetBottom, targetRight), (flags & ItemFlags.MoveCells) != 0, (flags & ItemFlags.ContextOption) != 0) : null;
 		if ((flags & ItemFlags.MoveCells) != 0)
 		{
-			ckd.GetDefinedNamesInternal().뽔(source, this, context);
+			ckd.GetDefinedNamesInternal().CopySheetNames(source, this, context);
 		}
 		int sourceColumnCount = sourceRight - sourceLeft + 1;
 		int targetColumnCount = targetRight - targetLeft + 1;
@@ -1004,7 +1004,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						sourceColumn = sourceLeft + rowIndex % sourceColumnCount;
 					}
-					CellColumn sourceCells = ((戅)source).삾(sourceColumn);
+					CellColumn sourceCells = ((CellTable)source).GetColumn(sourceColumn);
 					hasSource = sourceCells.RunProbe(sourceRow, ref sourceCursor, ref sourceProbe);
 					if (!hasSource && (flags & ItemFlags.SkipBlanks) != 0)
 					{
@@ -1090,17 +1090,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							if (hasSource)
 							{
-								CellColumn targetCells = base.쀉(targetColumn)[targetColumn];
+								CellColumn targetCells = base.EnsureColumns(targetColumn)[targetColumn];
 								changed |= sourceProbe.CopyTo(sourceCells, sourceRow, targetCells, targetRow, (flags & ItemFlags.AdjustFormulas) != 0, context, true, copyFormats);
 							}
 							else
 							{
-								base.뽔(targetRow, targetColumn, 1, true);
+								base.ClearRows(targetRow, targetColumn, 1, true);
 							}
 						}
 						else if (pasteOperation)
 						{
-							CellColumn targetCells = base.삾(targetColumn);
+							CellColumn targetCells = base.GetColumn(targetColumn);
 							bool hasTarget = targetCells.RunProbe(targetRow, ref targetCursor, ref targetProbe);
 							壔.Formula2 sourceFormula = null;
 							壔.Formula2 targetFormula = null;
@@ -1108,7 +1108,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								if (hasSource && sourceProbe.IsFormula())
 								{
-									sourceFormula = sourceProbe.GetFormula(((戅)source).GetChainLinks()).GetOperand();
+									sourceFormula = sourceProbe.GetFormula(((CellTable)source).GetChainLinks()).GetOperand();
 								}
 								if (hasTarget && targetProbe.IsFormula())
 								{
@@ -1210,7 +1210,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									}
 									// Row -1 is passed together with the computed result, rather
 									// than a real source row.
-									resultProbe.CopyTo(sourceCells, -1, base.쀉(targetColumn)[targetColumn], targetRow, true, context, true, copyFormats);
+									resultProbe.CopyTo(sourceCells, -1, base.EnsureColumns(targetColumn)[targetColumn], targetRow, true, context, true, copyFormats);
 								}
 							}
 							else
@@ -1219,7 +1219,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									bool isShared;
 									矰 sourceFormulaInfo = sourceCells.Cells.Items[sourceCursor.Column].GetDependencyKind(GetWorkbookSet(), out isShared);
-									sourceFormula = new 壔.㵆(context.뽔(sourceFormula, sourceRow, sourceColumn, targetRow, targetColumn, sourceFormulaInfo, this, isShared));
+									sourceFormula = new 壔.㵆(context.CopyFormula(sourceFormula, sourceRow, sourceColumn, targetRow, targetColumn, sourceFormulaInfo, this, isShared));
 								}
 								else if (hasSource)
 								{
@@ -1227,9 +1227,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 								else
 								{
-									sourceFormula = base.뽔().blankValue;
+									sourceFormula = base.GetCalcEngine().blankValue;
 								}
-								sourceFormula = base.뽔().Intern(sourceFormula);
+								sourceFormula = base.GetCalcEngine().Intern(sourceFormula);
 								if (targetFormula != null)
 								{
 									targetFormula = new 壔.㵆(targetFormula);
@@ -1240,33 +1240,33 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 								else
 								{
-									targetFormula = base.뽔().blankValue;
+									targetFormula = base.GetCalcEngine().blankValue;
 								}
-								targetFormula = base.뽔().Intern(targetFormula);
+								targetFormula = base.GetCalcEngine().Intern(targetFormula);
 								// The shared operands array holds both formulas while the combined
 								// formula is built. It is cleared afterwards so it keeps no
 								// reference to them.
-								壔.Formula2[] operands = base.뽔().cells;
+								壔.Formula2[] operands = base.GetCalcEngine().cells;
 								operands[0] = targetFormula;
 								operands[1] = sourceFormula;
 								switch (operation)
 								{
 								case SpreadsheetGear.PasteOperation.Add:
-									targetFormula = base.뽔().BuildAddition(targetFormula, sourceFormula, 0);
+									targetFormula = base.GetCalcEngine().BuildAddition(targetFormula, sourceFormula, 0);
 									break;
 								case SpreadsheetGear.PasteOperation.Multiply:
-									targetFormula = base.뽔().CreateScaledOperation(targetFormula, sourceFormula, 0);
+									targetFormula = base.GetCalcEngine().CreateScaledOperation(targetFormula, sourceFormula, 0);
 									break;
 								case SpreadsheetGear.PasteOperation.Subtract:
-									targetFormula = base.뽔().CreateOrderedOperation(targetFormula, sourceFormula, 0);
+									targetFormula = base.GetCalcEngine().CreateOrderedOperation(targetFormula, sourceFormula, 0);
 									break;
 								default:
-									targetFormula = base.뽔().BuildDivision(targetFormula, sourceFormula, 0);
+									targetFormula = base.GetCalcEngine().BuildDivision(targetFormula, sourceFormula, 0);
 									break;
 								}
-								targetFormula = base.뽔().Intern(targetFormula);
+								targetFormula = base.GetCalcEngine().Intern(targetFormula);
 								operands[0] = operands[1] = null;
-								targetFormula = base.뽔().WrapResult(targetFormula, 矰.뽔, true);
+								targetFormula = base.GetCalcEngine().WrapResult(targetFormula, 矰.뽔, true);
 								this.SetFormulaCell(targetRow, targetColumn, targetFormula);
 								changed = true;
 							}
@@ -1296,7 +1296,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							// An empty span is measured on both sheets, so the run never crosses a
 							// cell that has content on either side.
-							int emptySpan = Math.Min(base.삾(targetColumn).NextOccupiedRow(targetRow) - targetRow, ((戅)source).삾(sourceColumn).NextOccupiedRow(sourceRow) - sourceRow);
+							int emptySpan = Math.Min(base.GetColumn(targetColumn).NextOccupiedRow(targetRow) - targetRow, ((CellTable)source).GetColumn(sourceColumn).NextOccupiedRow(sourceRow) - sourceRow);
 							if (emptySpan < runLength)
 							{
 								runLength = emptySpan;
@@ -1354,12 +1354,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void CopyConditionalFormats(壔.䶄 context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
+	internal void CopyConditionalFormats(壔.CopyContext context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
 		borderResolver.CopyRange(context, source.borderResolver, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 	}
 
-	internal void CopyComments(壔.䶄 context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
+	internal void CopyComments(壔.CopyContext context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
 		comments.CopyRange(context, source.comments, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 	}

@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
   [DefaultMemberAttribute("Item")]
   internal partial class CellStore : System.Collections.Generic.IComparer<GridRect>
@@ -657,7 +657,7 @@ internal partial class Worksheet
           writer.SetValue(0d);
           return;
         case Worksheet.CellAlignmentKind.Text:
-          writer.dnp.쀉(ref this.GetEngineFormulas(workbookSet)[this.GetStringIndex(ref value)]);
+          writer.dnp.SetText(ref this.GetEngineFormulas(workbookSet)[this.GetStringIndex(ref value)]);
           writer.MarkText();
           return;
         case Worksheet.CellAlignmentKind.EmptyText:
@@ -728,11 +728,11 @@ internal partial class Worksheet
       int slot = this.GetStringIndex(ref value);
       if (slot != 0)
       {
-        links[index].쭙().formulaQueue.Remove(slot);
+        links[index].GetWorksheet().formulaQueue.Remove(slot);
       }
       complexFlag = 0;
       cellIndex = 0;
-      links[index].삾(index, cell);
+      links[index].RemoveRow(index, cell);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -794,7 +794,7 @@ internal partial class Worksheet
 
     internal void 쀉(꼖 workbookSet, int cell)
     {
-      workbookSet.GetChains()[this.CellIndex].쎒(cell);
+      workbookSet.GetChains()[this.CellIndex].MarkRowUnevaluated(cell);
       this.ClearEvaluating();
     }
 
@@ -805,7 +805,7 @@ internal partial class Worksheet
 
     internal void 셳(꼖 workbookSet)
     {
-      workbookSet.GetChains()[this.CellIndex].횩();
+      workbookSet.GetChains()[this.CellIndex].RefreshFormula();
     }
 
     [Conditional("DEBUG")]
@@ -977,7 +977,7 @@ internal partial class Worksheet
       links[this.CellIndex].MarkDirty();
       if (this.GetValueKind() == Worksheet.CellAlignmentKind.Text)
       {
-        this.ReleaseTextSlot(links[this.CellIndex].쭙(), ref value);
+        this.ReleaseTextSlot(links[this.CellIndex].GetWorksheet(), ref value);
       }
       complexFlag = (byte)kind;
     }
@@ -1018,7 +1018,7 @@ internal partial class Worksheet
       }
       Worksheet sheet = this.GetWorksheet(workbookSet);
       int slot = this.GetTextSlot(sheet, length, ref value);
-      this.GetFormulas(sheet)[slot].숨(text);
+      this.GetFormulas(sheet)[slot].SetText(text);
     }
 
     /// <summary>
@@ -1049,7 +1049,7 @@ internal partial class Worksheet
         slot = buffers.Add(buffer);
         complexFlag = 2;
         value = slot;
-        ((戅)sheet).GetChainLinks()[this.CellIndex].MarkDirty();
+        ((CellTable)sheet).GetChainLinks()[this.CellIndex].MarkDirty();
       }
       return slot;
     }
@@ -1061,14 +1061,14 @@ internal partial class Worksheet
 
     internal void SetText(Worksheet sheet, ref EscapedNameBuffer text, ref double value)
     {
-      int length = text.찎();
+      int length = text.CharCount();
       if (length == 0)
       {
         this.SetValueKind(sheet.GetWorkbookSet(), Worksheet.CellAlignmentKind.EmptyText, ref value);
         return;
       }
       int slot = this.GetTextSlot(sheet, length, ref value);
-      this.GetFormulas(sheet)[slot].쀉(ref text);
+      this.GetFormulas(sheet)[slot].SetText(ref text);
     }
 
     internal void ClearToNone(꼖 workbookSet, ref double value)
@@ -1185,13 +1185,13 @@ internal partial class Worksheet
       if ((ushort)workbookSet.GetCalculation() != 0 && !workbookSet.NeverRecalc)
       {
         CalcEngine engine = workbookSet.calcEngine;
-        if (engine.GetFrame().state.ChainHead.흞())
+        if (engine.GetFrame().state.ChainHead.IsDetached())
         {
           // 식() was IsCalculating; the refresh 픿() ran before the check when not nested, and
           // CalculateCellAt refreshes itself when not nested.
           bool suspended = engine.IsCalculating();
           var links = workbookSet.GetChains();
-          if (links[this.CellIndex].쳃(cell) || this.셳())
+          if (links[this.CellIndex].IsCursorBefore(cell) || this.셳())
           {
             engine.CalculateCellAt(new CellColumn.Navigator(links[this.CellIndex].Owner, cell), suspended);
           }
@@ -1317,17 +1317,17 @@ internal partial class Worksheet
 
     internal Worksheet GetWorksheet(꼖 workbookSet)
     {
-      return workbookSet.GetChains()[cellIndex].쭙();
+      return workbookSet.GetChains()[cellIndex].GetWorksheet();
     }
 
     private 坪 GetWorkbook(꼖 workbookSet)
     {
-      return workbookSet.GetChains()[cellIndex].쵸();
+      return workbookSet.GetChains()[cellIndex].GetWorkbook();
     }
 
     private void 숨(ref CalcEngine.CalcContext context)
     {
-      context.CurrentCell.뽔(this.GetColumn(context.Engine), ref context.ParseCursor);
+      context.CurrentCell.MoveTo(this.GetColumn(context.Engine), ref context.ParseCursor);
     }
 
     [Conditional("DEBUG")]
@@ -1343,7 +1343,7 @@ internal partial class Worksheet
 
     internal void 쀉(ref CalcEngine.CalcContext context)
     {
-      context.CurrentCell.뽔(this.GetColumn(context.Engine), ref context.ParseCursor);
+      context.CurrentCell.MoveTo(this.GetColumn(context.Engine), ref context.ParseCursor);
       context.Advance();
     }
 
@@ -1360,7 +1360,7 @@ internal partial class Worksheet
     /// <summary>The cell's formula, held by its chain link (as CellStore.GetFormula reads it).</summary>
     internal 壔.Formula2 얱(꼖 workbookSet)
     {
-      return workbookSet.GetChains()[cellIndex].퉫();
+      return workbookSet.GetChains()[cellIndex].GetFormula();
     }
   }
 }

@@ -46,14 +46,14 @@ internal partial class Worksheet
                 {
                     if (fill.IsColorSet())
                     {
-                        毫 fillColor = fill.GetColor();
-                        if (!fillColor.쓼())
+                        ColorSpec fillColor = fill.GetColor();
+                        if (!fillColor.IsEmpty())
                         {
                             // A fill color with no pattern yet gives a solid pattern. An empty
                             // fill color removes the pattern.
                             if (patternWanted && pattern == 0)
                                 pattern = Pattern.Solid;
-                            color = fillColor.숨(this.GetSettings(), false);
+                            color = fillColor.GetDisplayColor(this.GetSettings(), false);
                         }
                         else if (patternWanted)
                             pattern = Pattern.None;
@@ -63,7 +63,7 @@ internal partial class Worksheet
                     {
                         // If the rule fills nothing and the cell has no color, the default fill
                         // falls back to the window color.
-                        if (fill.GetColor().윛())
+                        if (fill.GetColor().IsAutomatic())
                             color = SpreadsheetGear.SystemColors.Window;
                     }
                 }
@@ -71,7 +71,7 @@ internal partial class Worksheet
                 {
                     if (fill.IsPatternColorSet())
                     {
-                        patternColor = fill.GetPatternColor().숨(this.GetSettings(), true);
+                        patternColor = fill.GetPatternColor().GetDisplayColor(this.GetSettings(), true);
                         flags = flags & ~Fill.FillFlags.PatternColor;
                         return;
                     }
@@ -79,7 +79,7 @@ internal partial class Worksheet
                     {
                         // The pattern color falls back to the window text color under the same
                         // conditions.
-                        if (fill.GetPatternColor().윛())
+                        if (fill.GetPatternColor().IsAutomatic())
                             patternColor = SpreadsheetGear.SystemColors.WindowText;
                     }
                 }
@@ -143,7 +143,7 @@ internal partial class Worksheet
                 }
                 if (this.HasBackgroundColor())
                 {
-                    if (!this.GetBackgroundColor().쓼())
+                    if (!this.GetBackgroundColor().IsEmpty())
                     {
                         if (pattern == 0)
                             pattern = Pattern.Solid;
@@ -159,15 +159,15 @@ internal partial class Worksheet
             /// </summary>
             public override int GetHashCode()
             {
-                int code = 繍.뽔((int)conditionType, (int)formatOperator, (int)containsOperator, (int)timePeriod, (stopIfTrue ? 3 : 2));
+                int code = HashHelper.Combine((int)conditionType, (int)formatOperator, (int)containsOperator, (int)timePeriod, (stopIfTrue ? 3 : 2));
                 if (null != dxfStyle)
-                    code = 繍.뽔(code, dxfStyle.GetHashCode());
-                if (null != formula1.뽔())
-                    code = 繍.뽔(code, formula1.뽔().GetHashCode());
-                if (null != formula2.뽔())
-                    code = 繍.뽔(code, formula2.뽔().GetHashCode());
+                    code = HashHelper.Combine(code, dxfStyle.GetHashCode());
+                if (null != formula1.GetFormula())
+                    code = HashHelper.Combine(code, formula1.GetFormula().GetHashCode());
+                if (null != formula2.GetFormula())
+                    code = HashHelper.Combine(code, formula2.GetFormula().GetHashCode());
                 if (null != ruleHandler)
-                    code = 繍.뽔(code, ruleHandler.GetHashCode());
+                    code = HashHelper.Combine(code, ruleHandler.GetHashCode());
                 return code;
             }
 
@@ -180,8 +180,8 @@ internal partial class Worksheet
             {
                 return
                     object.ReferenceEquals(other.dxfStyle, dxfStyle) &&
-                    object.ReferenceEquals(other.formula1.뽔(), formula1.뽔()) &&
-                    object.ReferenceEquals(other.formula2.뽔(), formula2.뽔()) &&
+                    object.ReferenceEquals(other.formula1.GetFormula(), formula1.GetFormula()) &&
+                    object.ReferenceEquals(other.formula2.GetFormula(), formula2.GetFormula()) &&
                     (ignorePriority || other.priority == priority) &&
                     other.stopIfTrue == stopIfTrue &&
                     other.formatOperator == formatOperator &&
@@ -202,8 +202,8 @@ internal partial class Worksheet
                     this.formatOperator == formatOp &&
                     this.containsOperator == containsOp &&
                     this.timePeriod == period &&
-                    object.ReferenceEquals(this.formula1.뽔(), first) &&
-                    object.ReferenceEquals(this.formula2.뽔(), second);
+                    object.ReferenceEquals(this.formula1.GetFormula(), first) &&
+                    object.ReferenceEquals(this.formula2.GetFormula(), second);
             }
 
             /// <summary>
@@ -280,9 +280,9 @@ internal partial class Worksheet
                 finally
                 {
                     if (null != first)
-                        first.ReleaseUse(((戅)sheet).뽔());
+                        first.ReleaseUse(((CellTable)sheet).GetCalcEngine());
                     if (null != second)
-                        second.ReleaseUse(((戅)sheet).뽔());
+                        second.ReleaseUse(((CellTable)sheet).GetCalcEngine());
                 }
             }
 
@@ -290,13 +290,13 @@ internal partial class Worksheet
             {
                 // When both references are unchanged, it returns early so the owner is not
                 // notified.
-                if (object.ReferenceEquals(this.formula1.뽔(), first) && object.ReferenceEquals(this.formula2.뽔(), second))
+                if (object.ReferenceEquals(this.formula1.GetFormula(), first) && object.ReferenceEquals(this.formula2.GetFormula(), second))
                     return;
                 // The owner is notified before either formula slot changes.
                 this.owner.MarkDirty();
-                CalcEngine book = ((戅)this.owner.GetWorksheet()).뽔();
-                this.formula1.뽔(book, first);
-                this.formula2.뽔(book, second);
+                CalcEngine book = ((CellTable)this.owner.GetWorksheet()).GetCalcEngine();
+                this.formula1.SetFormula(book, first);
+                this.formula2.SetFormula(book, second);
             }
 
             internal void AssignPriority()
@@ -524,11 +524,11 @@ internal partial class Worksheet
             internal void ReadFormula(StyleElementReader reader, int index, int row, int column, string text)
             {
                 Worksheet sheet = this.owner.GetWorksheet();
-                CalcEngine book = ((戅)sheet).뽔();
+                CalcEngine book = ((CellTable)sheet).GetCalcEngine();
                 // An index of 1 selects the first formula, and any other value selects the second.
-                壔.凂 target = index == 1 ? this.formula1 : this.formula2;
-                target.뽔(book, sheet.borderResolver.ParseFormula(this.conditionType, this.formatOperator, text, index, row, column, true, false, reader.GetDefaultMode()));
-                target.뽔().ReleaseUse(book);
+                壔.FormulaSlot target = index == 1 ? this.formula1 : this.formula2;
+                target.SetFormula(book, sheet.borderResolver.ParseFormula(this.conditionType, this.formatOperator, text, index, row, column, true, false, reader.GetDefaultMode()));
+                target.GetFormula().ReleaseUse(book);
             }
 
             /// <summary>
@@ -540,10 +540,10 @@ internal partial class Worksheet
                 string text = ((XmlPartReader)reader).GetValue();
                 Worksheet sheet = this.owner.GetWorksheet();
                 꼖 engine = sheet.ckb;
-                CalcEngine book = ((戅)sheet).뽔();
-                engine.addressBuffer.숨(text);
+                CalcEngine book = ((CellTable)sheet).GetCalcEngine();
+                engine.addressBuffer.SetText(text);
                 壔.Formula2 formula = book.InternAlways(book.CreateText(ref engine.addressBuffer, sheet.ckd));
-                this.formula2.뽔(book, formula);
+                this.formula2.SetFormula(book, formula);
             }
 
             private void ReadExtensionList(StyleElementReader reader)
@@ -647,7 +647,7 @@ internal partial class Worksheet
                         if (flag)
                         {
                             // activePresent is emitted only when a first formula exists.
-                            if (this.formula1.뽔() != null)
+                            if (this.formula1.GetFormula() != null)
                                 writer.WriteBoolAttribute("activePresent", true);
                             this.WriteFormula(writer, this.formula1, "xm", "f", row, column);
                         }
@@ -831,9 +831,9 @@ internal partial class Worksheet
                 writer.WriteAttribute("timePeriod", Str);
             }
 
-            private void WriteFormula(XmlPartWriter writer, 壔.凂 holder, string prefix, string localName, int row, int column)
+            private void WriteFormula(XmlPartWriter writer, 壔.FormulaSlot holder, string prefix, string localName, int row, int column)
             {
-                壔.Formula2 formula = holder.뽔();
+                壔.Formula2 formula = holder.GetFormula();
                 // A null formula writes nothing.
                 if (null == formula)
                     return;
@@ -859,7 +859,7 @@ internal partial class Worksheet
                 int index = colors >> colorShift & 127;
                 if (index < 8 || index >= 64)
                     index = 64;
-                return new BorderLine((BorderLineStyle)(styles >> styleShift & 15), 毫.삾(index));
+                return new BorderLine((BorderLineStyle)(styles >> styleShift & 15), ColorSpec.FromPaletteIndex(index));
             }
 
             private void GetFormulaTokens(out 壔.儍.셳 tokens, 壔.Formula2 formula, BiffRecordStream writer)
@@ -869,7 +869,7 @@ internal partial class Worksheet
                 if (null != formula)
                 {
                     壔.儍.셳 unused;
-                    ((戅)this.owner.GetWorksheet()).뽔().Compile(writer.Mark, writer.Limit, formula, false, true, out tokens, out unused);
+                    ((CellTable)this.owner.GetWorksheet()).GetCalcEngine().Compile(writer.Mark, writer.Limit, formula, false, true, out tokens, out unused);
                 }
                 else
                     tokens = new 壔.儍.셳();
@@ -943,7 +943,7 @@ internal partial class Worksheet
                     {
                         if (colorIndex < 8 || colorIndex > 63)
                             colorIndex = 64;
-                        font.SetColor(毫.삾(colorIndex));
+                        font.SetColor(ColorSpec.FromPaletteIndex(colorIndex));
                         font.SetColorSet(true);
                     }
                 }
@@ -999,7 +999,7 @@ internal partial class Worksheet
                         int backColor = (colorBits & 16256) >> 7;
                         if (backColor > 63)
                             backColor = 65;
-                        fill.SetColor(毫.삾(backColor));
+                        fill.SetColor(ColorSpec.FromPaletteIndex(backColor));
                         fill.SetColorSet(true);
                     }
                     if ((options & 131072u) == 0)
@@ -1007,7 +1007,7 @@ internal partial class Worksheet
                         int foreColor = colorBits & 127;
                         if (foreColor > 63)
                             foreColor = 64;
-                        fill.SetPatternColor(毫.삾(foreColor));
+                        fill.SetPatternColor(ColorSpec.FromPaletteIndex(foreColor));
                         fill.SetPatternColorSet(true);
                     }
                 }
@@ -1015,10 +1015,10 @@ internal partial class Worksheet
                     this.InternStyle();
                 CalcEngine engine = record.Workbook.ḥ();
                 if (firstSize != 0)
-                    this.formula1.뽔(engine, engine.ParseFormula(firstSize, record, (壔.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
+                    this.formula1.SetFormula(engine, engine.ParseFormula(firstSize, record, (壔.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
                 if (secondSize == 0)
                     return;
-                this.formula2.뽔(engine, engine.ParseFormula(secondSize, record, (壔.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
+                this.formula2.SetFormula(engine, engine.ParseFormula(secondSize, record, (壔.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
             }
         }
     }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
     {
@@ -19,8 +19,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 坪 workbook = sheet.ckd;
                 writer.BeginRecord(BiffRecordStream.RecordType.Cf);
                 SpreadsheetGear.FormatConditionType type = conditionType;
-                壔.Formula2 first = formula1.뽔();
-                壔.Formula2 second = formula2.뽔();
+                壔.Formula2 first = formula1.GetFormula();
+                壔.Formula2 second = formula2.GetFormula();
                 bool ownsFirst = false;
                 // The legacy record knows only cell-value and expression rules. Text, blank, error
                 // and time-period rules are written as expressions with only their first formula.
@@ -55,7 +55,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     // The handler-built formula is released once its bytes are in the buffer. It
                     // is never stored on the rule.
-                    first.ReleaseUse(((戅)sheet).뽔());
+                    first.ReleaseUse(((CellTable)sheet).GetCalcEngine());
                 }
                 // The first formula's bytes are copied out now because the same buffer is reused
                 // for the second formula. Without the copy, writing the second formula would
@@ -174,7 +174,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     int color = -1;
                     if (font.IsColorSet())
                     {
-                        color = font.GetColor().뽔(workbook, true);
+                        color = font.GetColor().GetFilePaletteIndex(workbook, true);
                         // Only palette indexes 8 to 63 can be stored in this record. Any other
                         // resolved index is written as 32767.
                         if (color < 8 || color > 63)
@@ -238,7 +238,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         if (fill.IsColorSet())
                         {
-                            int index = fill.GetColor().뽔(workbook, false);
+                            int index = fill.GetColor().GetFilePaletteIndex(workbook, false);
                             if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(index))
                             {
                                 backgroundIndex = index;
@@ -246,7 +246,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         if (fill.IsPatternColorSet())
                         {
-                            int index = fill.GetPatternColor().뽔(workbook, true);
+                            int index = fill.GetPatternColor().GetFilePaletteIndex(workbook, true);
                             if (SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(index))
                             {
                                 patternIndex = index;
@@ -276,7 +276,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     BorderLine border = borders[index];
                     lineStyles = lineStyles | (int)border.Style << styleShift;
-                    int color = border.LineColor.뽔(owner.GetWorksheet().ckd, true);
+                    int color = border.LineColor.GetFilePaletteIndex(owner.GetWorksheet().ckd, true);
                     colors = colors | color << colorShift;
                 }
             }
@@ -287,9 +287,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// </summary>
             internal void Release()
             {
-                CalcEngine context = ((戅)owner.GetWorksheet()).뽔();
-                formula1.뽔(context, (壔.Formula2)null);
-                formula2.뽔(context, (壔.Formula2)null);
+                CalcEngine context = ((CellTable)owner.GetWorksheet()).GetCalcEngine();
+                formula1.SetFormula(context, (壔.Formula2)null);
+                formula2.SetFormula(context, (壔.Formula2)null);
                 if (dxfStyle != null)
                 {
                     ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)dxfStyle).Release();
@@ -312,21 +312,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 return this.GetWorksheet().ckd;
             }
 
-            private 毫 GetBorderColor(忦.BorderFlags flag, int index)
+            private ColorSpec GetBorderColor(忦.BorderFlags flag, int index)
             {
                 忦 borders = this.GetBorders();
                 if (borders != null && (borders.쑇() & flag) != 0)
                 {
                     return borders[index].LineColor;
                 }
-                return 毫.eeg;
+                return ColorSpec.eeg;
             }
 
             /// <summary>
             /// Setting a color on a side that has no style yet, or has style 0, gives that side the
             /// default style so the color stays visible. The side's presence flag is then set.
             /// </summary>
-            private void SetBorderColor(忦.BorderFlags flag, int index, 毫 color)
+            private void SetBorderColor(忦.BorderFlags flag, int index, ColorSpec color)
             {
                 忦 borders = this.GetOrCreateBorders();
                 BorderLineStyle style = BorderLineStyle.Thin;
@@ -360,7 +360,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             private void SetBorderStyle(忦.BorderFlags flag, int index, BorderLineStyle style)
             {
                 忦 borders = this.GetOrCreateBorders();
-                毫 color = 毫.eei;
+                ColorSpec color = ColorSpec.eei;
                 忦.BorderFlags present = borders.쑇();
                 if ((present & flag) != 0)
                 {
@@ -376,12 +376,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 return borders != null && borders.숨();
             }
 
-            internal 毫 GetLeftBorderColor()
+            internal ColorSpec GetLeftBorderColor()
             {
                 return this.GetBorderColor((忦.BorderFlags)8, 0);
             }
 
-            internal void SetLeftBorderColor(毫 color)
+            internal void SetLeftBorderColor(ColorSpec color)
             {
                 this.SetBorderColor((忦.BorderFlags)8, 0, color);
             }
@@ -402,12 +402,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 return borders != null && borders.쀉();
             }
 
-            internal 毫 GetRightBorderColor()
+            internal ColorSpec GetRightBorderColor()
             {
                 return this.GetBorderColor((忦.BorderFlags)32, 1);
             }
 
-            internal void SetRightBorderColor(毫 color)
+            internal void SetRightBorderColor(ColorSpec color)
             {
                 this.SetBorderColor((忦.BorderFlags)32, 1, color);
             }
@@ -428,12 +428,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 return borders != null && borders.식();
             }
 
-            internal 毫 GetTopBorderColor()
+            internal ColorSpec GetTopBorderColor()
             {
                 return this.GetBorderColor((忦.BorderFlags)16, 2);
             }
 
-            internal void SetTopBorderColor(毫 color)
+            internal void SetTopBorderColor(ColorSpec color)
             {
                 this.SetBorderColor((忦.BorderFlags)16, 2, color);
             }
@@ -454,12 +454,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 return borders != null && borders.셳();
             }
 
-            internal 毫 GetBottomBorderColor()
+            internal ColorSpec GetBottomBorderColor()
             {
                 return this.GetBorderColor((忦.BorderFlags)64, 3);
             }
 
-            internal void SetBottomBorderColor(毫 color)
+            internal void SetBottomBorderColor(ColorSpec color)
             {
                 this.SetBorderColor((忦.BorderFlags)64, 3, color);
             }
@@ -474,17 +474,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 this.SetBorderStyle((忦.BorderFlags)64, 3, style);
             }
 
-            internal 毫 GetFontColor()
+            internal ColorSpec GetFontColor()
             {
                 FontRecord font = this.GetFont();
                 if (font == null || !font.IsColorSet())
                 {
-                    return 毫.eeg;
+                    return ColorSpec.eeg;
                 }
                 return font.GetColor();
             }
 
-            internal void SetFontColor(毫 color)
+            internal void SetFontColor(ColorSpec color)
             {
                 FontRecord font = this.GetOrCreateFont();
                 font.SetColor(color);
@@ -810,17 +810,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 return fill != null && fill.IsPatternSet();
             }
 
-            internal 毫 GetPatternColor()
+            internal ColorSpec GetPatternColor()
             {
                 Fill fill = this.GetFill();
                 if (fill == null || !fill.IsPatternColorSet())
                 {
-                    return 毫.eeg;
+                    return ColorSpec.eeg;
                 }
                 return fill.GetPatternColor();
             }
 
-            internal void SetPatternColor(毫 color)
+            internal void SetPatternColor(ColorSpec color)
             {
                 Fill fill = this.GetOrCreateFill();
                 fill.ApplyPatternColor(color, true);
@@ -833,17 +833,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 return fill != null && fill.IsPatternColorSet();
             }
 
-            internal 毫 GetBackgroundColor()
+            internal ColorSpec GetBackgroundColor()
             {
                 Fill fill = this.GetFill();
                 if (fill == null || !fill.IsColorSet())
                 {
-                    return 毫.eeg;
+                    return ColorSpec.eeg;
                 }
                 return fill.GetColor();
             }
 
-            internal void SetBackgroundColor(毫 color)
+            internal void SetBackgroundColor(ColorSpec color)
             {
                 Fill fill = this.GetOrCreateFill();
                 fill.ApplyColor(color, true);
@@ -976,11 +976,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         if (first != null)
                         {
-                            first.ReleaseUse(((戅)sheet).뽔());
+                            first.ReleaseUse(((CellTable)sheet).GetCalcEngine());
                         }
                         if (second != null)
                         {
-                            second.ReleaseUse(((戅)sheet).뽔());
+                            second.ReleaseUse(((CellTable)sheet).GetCalcEngine());
                         }
                     }
                 }
@@ -1019,9 +1019,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     formats = grown;
                 }
 
-                internal void CopyFormatsTo(咖<ConditionalFormat> target)
+                internal void CopyFormatsTo(FastList<ConditionalFormat> target)
                 {
-                    target.뽔(formats, 0, formats.Length);
+                    target.AddRange(formats, 0, formats.Length);
                 }
 
                 internal void EnsureHasRange()
@@ -1090,7 +1090,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 /// The formats are deep-copied through the translator. The areas are copied only
                 /// when asked, so a caller can set the target areas separately.
                 /// </summary>
-                internal void CopyFrom(壔.䶄 translator, ConditionRule source, bool copyAreas)
+                internal void CopyFrom(壔.CopyContext translator, ConditionRule source, bool copyAreas)
                 {
                     hasBorders = source.hasBorders;
                     dirty = source.dirty;
@@ -1118,7 +1118,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     copy.formats = new ConditionalFormat[count];
                     for (int i = 0; i < count; i++)
                     {
-                        copy.formats[i] = formats[i].Clone(copy, (壔.䶄)null, deep);
+                        copy.formats[i] = formats[i].Clone(copy, (壔.CopyContext)null, deep);
                     }
                     copy.hasBorders = hasBorders;
                     copy.dirty = dirty;
@@ -1190,10 +1190,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 public override int GetHashCode()
                 {
-                    int hash = 繍.뽔(this.GetCount());
+                    int hash = HashHelper.Combine(this.GetCount());
                     for (int i = 0; i < this.GetCount(); i++)
                     {
-                        hash = 繍.뽔(hash, formats[i].GetHashCode());
+                        hash = HashHelper.Combine(hash, formats[i].GetHashCode());
                     }
                     return hash;
                 }
@@ -1221,7 +1221,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     isModified = true;
                     int count = this.GetCount();
                     bool hasVolatile = false;
-                    CalcEngine context = ((戅)owner).뽔();
+                    CalcEngine context = ((CellTable)owner).GetCalcEngine();
                     for (int i = 0; i < count; i++)
                     {
                         if (formats[i].HasVolatileFormula())
@@ -1235,15 +1235,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         for (int i = 0; i < count; i++)
                         {
                             ConditionalFormat format = formats[i];
-                            壔.Formula2 first = format.formula1.뽔();
-                            壔.Formula2 second = format.formula2.뽔();
+                            壔.Formula2 first = format.formula1.GetFormula();
+                            壔.Formula2 second = format.formula2.GetFormula();
                             壔.Formula2 newFirst = this.AdjustFormula(first, adjuster);
                             壔.Formula2 newSecond = this.AdjustFormula(second, adjuster);
                             if ((object)newFirst != (object)first || (object)newSecond != (object)second)
                             {
                                 this.SaveUndoCopy();
-                                format.formula1.뽔(context, newFirst);
-                                format.formula2.뽔(context, newSecond);
+                                format.formula1.SetFormula(context, newFirst);
+                                format.formula2.SetFormula(context, newSecond);
                             }
                         }
                         return;
@@ -1268,8 +1268,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 for (int i = 0; i < count; i++)
                                 {
                                     ConditionalFormat format = formats[i];
-                                    壔.Formula2 first = format.formula1.뽔();
-                                    壔.Formula2 second = format.formula2.뽔();
+                                    壔.Formula2 first = format.formula1.GetFormula();
+                                    壔.Formula2 second = format.formula2.GetFormula();
                                     壔.Formula2 newFirst = this.AdjustFormula(first, row, col, adjuster);
                                     壔.Formula2 newSecond = this.AdjustFormula(second, row, col, adjuster);
                                     if ((object)newFirst != (object)first || (object)newSecond != (object)second)
@@ -1289,8 +1289,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             copy.isModified = true;
                                         }
                                         ConditionalFormat target = copy.GetFormat(i);
-                                        target.formula1.뽔(context, newFirst);
-                                        target.formula2.뽔(context, newSecond);
+                                        target.formula1.SetFormula(context, newFirst);
+                                        target.formula2.SetFormula(context, newSecond);
                                     }
                                 }
                                 // The changed run is moved out of this rule into the clone. This
@@ -1311,7 +1311,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 /// the kinds found into found. A stop-if-true format with a lower priority than the
                 /// highest matching one is also included.
                 /// </summary>
-                internal void CollectFormats(int row1, int col1, int row2, int col2, ref 咖<ConditionalFormat> result, AreaOperation requested, ref AreaOperation found)
+                internal void CollectFormats(int row1, int col1, int row2, int col2, ref FastList<ConditionalFormat> result, AreaOperation requested, ref AreaOperation found)
                 {
                     if (this.뽔(row1, col1, row2, col2))
                     {
@@ -1339,9 +1339,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 {
                                     if (result == null)
                                     {
-                                        result = new 咖<ConditionalFormat>();
+                                        result = new FastList<ConditionalFormat>();
                                     }
-                                    result.식(format);
+                                    result.Add(format);
                                 }
                             }
                         }

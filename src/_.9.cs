@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CommentCollection
 	{
@@ -42,10 +42,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// using the workbook's reference style and separator. Returns "" when there is no
 			/// formula or nothing was written.
 			/// </summary>
-			internal string FormatFormula(霌 A_0, 壔.Formula2 A_1, int A_2, int A_3, bool A_4)
+			internal string FormatFormula(WorkbookCulture A_0, 壔.Formula2 A_1, int A_2, int A_3, bool A_4)
 			{
 				꼖 lu = this.Owner.ckb;
-				lu.formulaBuffer.윛(0);
+				lu.formulaBuffer.Resize(0);
 				bool flag = A_1 != null;
 				if (flag)
 				{
@@ -59,8 +59,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							lu.formulaBuffer.삾('"');
 						}
-						EscapedNameBuffer text = ((壔.TextConstant)A_1).뽔();
-						lu.formulaBuffer.식(ref text);
+						EscapedNameBuffer text = ((壔.TextConstant)A_1).GetTextBuffer();
+						lu.formulaBuffer.AppendText(ref text);
 						bool flag4 = validationType == SpreadsheetGear.ValidationType.List;
 						if (flag4)
 						{
@@ -68,19 +68,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// or the first character of an item, which is never a separator. Items
 							// are stored separated by NUL characters, which are replaced here by
 							// ',' in XML or by the separator from A_0 otherwise.
-							for (int i = 1; i < lu.formulaBuffer.찎(); i++)
+							for (int i = 1; i < lu.formulaBuffer.CharCount(); i++)
 							{
-								char c = lu.formulaBuffer.짯(i);
+								char c = lu.formulaBuffer.GetChar(i);
 								if (c == '\0')
 								{
-									lu.formulaBuffer.쀉(i, A_4 ? ',' : A_0.ListSeparator());
+									lu.formulaBuffer.SetChar(i, A_4 ? ',' : A_0.ListSeparator());
 								}
 								else if (c == '"')
 								{
 									// Doubles each embedded quote inside the quoted list. The
 									// pre-increment steps past the inserted quote so it is not
 									// doubled again; for example a"b becomes a""b.
-									lu.formulaBuffer.뽔(++i, '"');
+									lu.formulaBuffer.Insert(++i, '"');
 								}
 							}
 						}
@@ -117,7 +117,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								return dateText.ToString();
 							}
 						}
-						lu.formulaBuffer.삾(num, A_0);
+						lu.formulaBuffer.AppendRoundTripNumber(num, A_0);
 						A_1 = null;
 					}
 					else
@@ -135,7 +135,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						SpreadsheetGear.ReferenceStyle style = A_4 ? SpreadsheetGear.ReferenceStyle.A1 : lu.GetReferenceStyle();
 						lu.calcEngine.WriteFormula(ref lu.calcEngine.GetFrame().state, this.Owner, A_2, A_3, A_1, style, ref lu.formulaBuffer);
 					}
-					if (lu.formulaBuffer.찎() != 0)
+					if (lu.formulaBuffer.CharCount() != 0)
 					{
 						return lu.formulaBuffer.ToString();
 					}
@@ -195,9 +195,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.SetValidationType(A_0);
 				this.SetAlertStyle(A_1);
 				this.SetOperator(A_2);
-				CalcEngine fju = ((戅)this.Owner).뽔();
-				this.Formula12.뽔(fju, A_3);
-				this.Formula22.뽔(fju, A_4);
+				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
+				this.Formula12.SetFormula(fju, A_3);
+				this.Formula22.SetFormula(fju, A_4);
 				this.UpdateExplicitList();
 				this.NotifyListChanged();
 			}
@@ -223,13 +223,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool flag = num != 0;
 				if (flag)
 				{
-					this.Formula12.뽔(fju, fju.ParseFormula(num, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
+					this.Formula12.SetFormula(fju, fju.ParseFormula(num, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
 				}
 				A_0.Skip(4);
 				bool flag2 = num2 != 0;
 				if (flag2)
 				{
-					this.Formula22.뽔(fju, fju.ParseFormula(num2, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
+					this.Formula22.SetFormula(fju, fju.ParseFormula(num2, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
 				}
 				int num5 = ((BiffStreamBase)A_0).ReadUInt16();
 				for (int i = 0; i < num5; i++)
@@ -345,9 +345,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				A_0.WriteEndElement();
 			}
 
-			private void WriteFormula(XmlPartWriter A_0, string A_1, 壔.凂 A_2, int A_3, int A_4)
+			private void WriteFormula(XmlPartWriter A_0, string A_1, 壔.FormulaSlot A_2, int A_3, int A_4)
 			{
-				壔.Formula2 qu = A_2.뽔();
+				壔.Formula2 qu = A_2.GetFormula();
 				bool flag = qu != null;
 				if (flag)
 				{
@@ -618,7 +618,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				A_0.ReadString(ref A_0.TextBuilder);
 				// A string that holds only one NUL character reads back as empty, the same as a
 				// zero-length string.
-				bool flag = A_0.TextBuilder.찎() == 0 || (A_0.TextBuilder.찎() == 1 && A_0.TextBuilder.짯(0) == '\0');
+				bool flag = A_0.TextBuilder.CharCount() == 0 || (A_0.TextBuilder.CharCount() == 1 && A_0.TextBuilder.GetChar(0) == '\0');
 				if (flag)
 				{
 					A_1 = "";
@@ -675,19 +675,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					A_0.TryCopyAt(A_1, value, true);
 				}
 				double number;
-				CalcEngine fju = ((戅)this.Owner).뽔();
+				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
 				CalcEngine.CompilerState vm = fju.GetFrame();
 				int epoch = A_0.Epoch;
 				switch (this.GetValidationType())
 				{
 				case SpreadsheetGear.ValidationType.Custom:
 					{
-						bool flag10 = this.Formula12.뽔() != null;
+						bool flag10 = this.Formula12.GetFormula() != null;
 						if (!flag10)
 						{
 							return false;
 						}
-						value = fju.Evaluate(this.Owner, this.Formula12.뽔(), A_1, epoch, true);
+						value = fju.Evaluate(this.Owner, this.Formula12.GetFormula(), A_1, epoch, true);
 						bool flag11 = value.ToBoolOr(ref vm.state, false);
 						// A Custom rule passes only when its formula gives a true result that is
 						// not an error; a missing formula always fails.
@@ -749,7 +749,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						// Text length is the length of the value after it is turned into text; an
 						// error during that conversion fails the check.
-						number = this.Owner.ckb.addressBuffer.찎();
+						number = this.Owner.ckb.addressBuffer.CharCount();
 						break;
 					}
 				case SpreadsheetGear.ValidationType.List:
@@ -761,7 +761,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// A missing lower bound becomes double.MaxValue and a missing upper bound becomes
 				// double.MinValue, so a between test with a missing bound fails. Any error while
 				// evaluating a bound fails the check.
-				double lower = this.EvaluateBound(this.Formula12.뽔(), A_1, epoch, double.MaxValue, ref failed);
+				double lower = this.EvaluateBound(this.Formula12.GetFormula(), A_1, epoch, double.MaxValue, ref failed);
 				if (failed)
 				{
 					return false;
@@ -772,7 +772,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				case SpreadsheetGear.ValidationOperator.Default:
 				case SpreadsheetGear.ValidationOperator.NotBetween:
 					{
-						double upper = this.EvaluateBound(this.Formula22.뽔(), A_1, epoch, double.MinValue, ref failed);
+						double upper = this.EvaluateBound(this.Formula22.GetFormula(), A_1, epoch, double.MinValue, ref failed);
 						if (failed)
 						{
 							return false;
@@ -811,10 +811,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// </summary>
 			internal string[] GetListItems(int A_0, int A_1, out bool A_2)
 			{
-				CalcEngine fju = ((戅)this.Owner).뽔();
+				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
 				CalcEngine.CompilerState vm = fju.GetFrame();
 				A_2 = false;
-				壔.Formula2 qu = this.Formula12.뽔();
+				壔.Formula2 qu = this.Formula12.GetFormula();
 				bool flag = qu == null;
 				if (flag)
 				{
@@ -835,16 +835,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (flag4)
 					{
 						꼖 lu = this.Owner.ckb;
-						EscapedNameBuffer text = ((壔.TextConstant)qu).뽔();
+						EscapedNameBuffer text = ((壔.TextConstant)qu).GetTextBuffer();
 						int num = 0;
-						int num2 = text.찎();
+						int num2 = text.CharCount();
 						bool flag5 = false;
 						// The first pass only counts items so the array gets its final size.
 						// Spaces neither start nor end an item, so an item made only of spaces is
 						// not counted.
 						for (int i = 0; i < num2; i++)
 						{
-							char c = text.짯(i);
+							char c = text.GetChar(i);
 							bool flag6 = c == ' ';
 							if (!flag6)
 							{
@@ -869,10 +869,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						int j = 0;
 						while (j < num)
 						{
-							lu.addressBuffer.윛(0);
+							lu.addressBuffer.Resize(0);
 							do
 							{
-								char c2 = text.짯(num3++);
+								char c2 = text.GetChar(num3++);
 								bool flag9 = c2 == '\0';
 								if (flag9)
 								{
@@ -880,14 +880,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 								// Leading spaces are dropped, while spaces after the first other
 								// character are kept; for example "  a b " gives "a b ".
-								bool flag10 = c2 != ' ' || lu.addressBuffer.찎() != 0;
+								bool flag10 = c2 != ' ' || lu.addressBuffer.CharCount() != 0;
 								if (flag10)
 								{
 									lu.addressBuffer.삾(c2);
 								}
 							}
 							while (num3 < num2);
-							bool flag12 = lu.addressBuffer.찎() != 0;
+							bool flag12 = lu.addressBuffer.CharCount() != 0;
 							if (flag12)
 							{
 								this.ErrorMessages[j++] = lu.addressBuffer.ToString();
@@ -913,7 +913,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							int num5 = 0;
 							int num6 = 0;
 							int num7 = 0;
-							戅 source = null;
+							CellTable source = null;
 							Worksheet worksheet = null;
 							bool flag14 = !vm.state.HasError;
 							if (flag14)
@@ -958,11 +958,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										// The length is clipped to the source's used extent but
 										// kept at least 1, so references to whole columns do not
 										// produce long runs of trailing blanks.
-										num4 = ((reference.drb >= source.식()) ? 1 : System.Math.Max(1, System.Math.Min(num4, source.삾(num7).GetRowLimit() - num6)));
+										num4 = ((reference.drb >= source.GetColumnCount()) ? 1 : System.Math.Max(1, System.Math.Min(num4, source.GetColumn(num7).GetRowLimit() - num6)));
 									}
 									else
 									{
-										num5 = System.Math.Max(1, System.Math.Min(num5, source.식() - num7));
+										num5 = System.Math.Max(1, System.Math.Min(num5, source.GetColumnCount() - num7));
 									}
 								}
 								this.ErrorMessages = new string[System.Math.Max(num4, num5)];
@@ -978,7 +978,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										// a later cell is kept, the gap is filled with "" and
 										// HasBlankItems is set. Blanks at the end are never
 										// filled.
-										bool flag19 = source == null || source.셳(A_0 + num6, A_1 + num7);
+										bool flag19 = source == null || source.IsOccupied(A_0 + num6, A_1 + num7);
 										if (flag19)
 										{
 											vm.state.ResetStatus();
@@ -1032,7 +1032,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 													{
 														cell.ToText(ref vm.state, ref cell.dnp);
 													}
-													bool flag26 = cell.dnp.찎() == 0;
+													bool flag26 = cell.dnp.CharCount() == 0;
 													if (flag26)
 													{
 														this.HasBlankItems = true;
@@ -1067,7 +1067,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal bool IsInList(int A_0, int A_1)
 			{
-				CalcEngine fju = ((戅)this.Owner).뽔();
+				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
 				CalcEngine.CompilerState vm = fju.GetFrame();
 				bool flag;
 				string[] array = this.GetListItems(A_0, A_1, out flag);
@@ -1082,7 +1082,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (kind == 壔.匱.셳)
 					{
-						this.ValueCache.dnp.숨(fju.Host.GetLocale().뽔(this.ValueCache.GetBool()));
+						this.ValueCache.dnp.SetText(fju.Host.GetLocale().LogicalText(this.ValueCache.GetBool()));
 					}
 					for (int i = 0; i < array.Length; i++)
 					{
@@ -1092,7 +1092,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							// Literal items are compared directly, while items from cells are
 							// compared through the owner's comparer.
-							bool flag4 = this.ValueCache.dnp.뽔(item);
+							bool flag4 = this.ValueCache.dnp.TextEquals(item);
 							if (flag4)
 							{
 								return true;
@@ -1100,7 +1100,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						else
 						{
-							bool flag5 = this.Owner.cjn().뽔(ref this.ValueCache.dnp, item);
+							bool flag5 = this.Owner.cjn().EqualsIgnoreCase(ref this.ValueCache.dnp, item);
 							if (flag5)
 							{
 								return true;
@@ -1170,7 +1170,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else
 				{
-					CalcEngine fju = ((戅)this.Owner).뽔();
+					CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
 					CalcEngine.CompilerState vm = fju.GetFrame();
 					double result2 = fju.Evaluate(this.Owner, A_0, A_1, A_2, true).ToNumber(ref vm.state);
 					bool flag2 = vm.state.HasError;
@@ -1189,7 +1189,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool flag = A_1.Length != 0;
 				if (flag)
 				{
-					A_0.TextBuilder.숨(A_1);
+					A_0.TextBuilder.SetText(A_1);
 					A_0.WriteString(ref A_0.TextBuilder);
 				}
 				else
@@ -1206,9 +1206,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void Reset()
 			{
 				this.NotifyListChanged();
-				CalcEngine fju = ((戅)this.Owner).뽔();
-				this.Formula12.뽔(fju, (壔.Formula2)null);
-				this.Formula22.뽔(fju, (壔.Formula2)null);
+				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
+				this.Formula12.SetFormula(fju, (壔.Formula2)null);
+				this.Formula22.SetFormula(fju, (壔.Formula2)null);
 			}
 
 			internal int GetAreaCount()
@@ -1258,7 +1258,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					A_0.SetMark(rect.MinRow, rect.MinColumn);
 					for (int i = 0; i < 2; i++)
 					{
-						壔.Formula2 qu = (i == 0) ? this.Formula12.뽔() : this.Formula22.뽔();
+						壔.Formula2 qu = (i == 0) ? this.Formula12.GetFormula() : this.Formula22.GetFormula();
 						bool flag = qu != null;
 						if (flag)
 						{
@@ -1301,8 +1301,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void Register()
 			{
 				꼖 lu = this.Owner.ckb;
-				this.Formula12.뽔(lu);
-				this.Formula22.뽔(lu);
+				this.Formula12.Release(lu);
+				this.Formula22.Release(lu);
 			}
 
 			private sealed class DataValidationReader
@@ -1319,7 +1319,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				public int FormulaIndex;
 
-				public 壔.凂 Target;
+				public 壔.FormulaSlot Target;
 
 				public DataValidationReader()
 				{
@@ -1425,8 +1425,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (flag)
 					{
 						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.CreateFormula(this.Validation2.Owner, this.Row, this.Column, this.Validation2.GetValidationType(), this.Validation2.GetOperator(), text3, this.FormulaIndex, true, this.Reader.GetDefaultMode());
-						CalcEngine fju = ((戅)this.Validation2.Owner).뽔();
-						this.Target.뽔(fju, qu);
+						CalcEngine fju = ((CellTable)this.Validation2.Owner).GetCalcEngine();
+						this.Target.SetFormula(fju, qu);
 						qu.ReleaseUse(fju);
 					}
 				}
@@ -1545,7 +1545,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		[System.Runtime.CompilerServices.SpecialName]
 		internal Worksheet Lookup(EscapedNameBuffer A_0)
 		{
-			this.Sheet.formatKey.쀉(ref A_0);
+			this.Sheet.formatKey.SetText(ref A_0);
 			return this[this.Sheet];
 		}
 

@@ -31,7 +31,7 @@ internal partial class Worksheet
 				/// Lets a caller edit the gradient of every cell: each cell's format is cloned, the
 				/// clone's gradient is edited, and the cell is repointed at the pooled result.
 				/// </summary>
-				void 菵.쀉(蒪 target)
+				void 菵.쀉(IGradientFillEdit target)
 				{
 					this.CheckWorkbook();
 					this.Refresh();
@@ -46,7 +46,7 @@ internal partial class Worksheet
 						// Formats are shared between cells, so the cell's format is copied before
 						// mutation and re-interned on the next line rather than edited in place.
 						Fill format = this.workbook.풊().CreateCopy(cell.Fill());
-						target.뽔(format.Gradient());
+						target.Apply(format.Gradient());
 						cell.SetFill(this.workbook.풊().Intern(format));
 						cell.SetApplyFill(true);
 						changed = true;
@@ -126,20 +126,20 @@ internal partial class Worksheet
 					get
 					{
 						this.Refresh();
-						return PatternColorValue.숨(this.workbook, false);
+						return PatternColorValue.GetDisplayColor(this.workbook, false);
 					}
 					set
 					{
 						this.CheckWorkbook();
 						this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						bool changed = false;
-						毫 color = 毫.뽔(value, false);
+						ColorSpec color = ColorSpec.FromColor(value, false);
 						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
 						while (cursor.GetCurrentCell() != null)
 						{
 							// Unset-pattern cells are always rewritten so a color set on a blank
 							// fill is actually recorded.
-							if (毫.뽔(cursor.GetCurrentCell().Fill().GetPatternColor(), color) || cursor.GetCurrentCell().Fill().GetPattern() == UnsetPattern || !cursor.GetCurrentCell().ApplyFill())
+							if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetPatternColor(), color) || cursor.GetCurrentCell().Fill().GetPattern() == UnsetPattern || !cursor.GetCurrentCell().ApplyFill())
 							{
 								CellFormat cell = cursor.GetEditableCell();
 								Fill format = this.workbook.풊().CreateCopy(cell.Fill());
@@ -157,25 +157,25 @@ internal partial class Worksheet
 					}
 				}
 
-				public 毫 㐐()
+				public ColorSpec 㐐()
 				{
 					this.Refresh();
 					return PatternColorValue;
 				}
 
-				public void 㓅(毫 value)
+				public void 㓅(ColorSpec value)
 				{
 					this.CheckWorkbook();
 					// A color spec for which the check is true clears the fill by setting the
 					// pattern to None instead of storing it.
-					if (!value.쓼())
+					if (!value.IsEmpty())
 					{
 						this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 						bool changed = false;
 						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
 						while (cursor.GetCurrentCell() != null)
 						{
-							if (毫.뽔(cursor.GetCurrentCell().Fill().GetPatternColor(), value) || !cursor.GetCurrentCell().ApplyFill())
+							if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetPatternColor(), value) || !cursor.GetCurrentCell().ApplyFill())
 							{
 								CellFormat cell = cursor.GetEditableCell();
 								Fill format = this.workbook.풊().CreateCopy(cell.Fill());
@@ -211,7 +211,7 @@ internal partial class Worksheet
 					get
 					{
 						this.Refresh();
-						return PatternColorValue.셳(this.workbook, false);
+						return PatternColorValue.GetColorIndex(this.workbook, false);
 					}
 					set
 					{
@@ -222,11 +222,11 @@ internal partial class Worksheet
 						{
 							this.Owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
 							bool changed = false;
-							毫 color = 毫.뽔(value);
+							ColorSpec color = ColorSpec.FromBackgroundColorIndex(value);
 							CellCursor cursor = new CellCursor(this.Owner.dbn, false);
 							while (cursor.GetCurrentCell() != null)
 							{
-								if (毫.뽔(cursor.GetCurrentCell().Fill().GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill())
+								if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill())
 								{
 									CellFormat cell = cursor.GetEditableCell();
 									Fill format = this.workbook.풊().CreateCopy(cell.Fill());
@@ -254,7 +254,7 @@ internal partial class Worksheet
 					get
 					{
 						this.Refresh();
-						return PatternColorValue.식();
+						return PatternColorValue.GetSchemeIndex();
 					}
 					set
 					{
@@ -267,8 +267,8 @@ internal partial class Worksheet
 							Fill format = cursor.GetCurrentCell().Fill();
 							// The cell's existing tint is carried over, so changing the theme slot
 							// keeps each cell's own tint and shade.
-							毫 color = 毫.뽔(value, format.GetPatternColor().줺());
-							if (毫.뽔(format.GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
+							ColorSpec color = ColorSpec.FromTheme(value, format.GetPatternColor().GetScaledTint());
+							if (ColorSpec.AreDifferent(format.GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 							{
 								CellFormat cell = cursor.GetEditableCell();
 								format = this.workbook.풊().CreateCopy(format);
@@ -291,7 +291,7 @@ internal partial class Worksheet
 					get
 					{
 						this.Refresh();
-						return PatternColorValue.짯();
+						return PatternColorValue.GetTint();
 					}
 					set
 					{
@@ -304,13 +304,13 @@ internal partial class Worksheet
 							Fill format = cursor.GetCurrentCell().Fill();
 							// Tint applies only to theme-based colors; cells of any other color
 							// kind are left untouched.
-							if (format.GetPatternColor().쑇() == 毫.ColorKind.셳)
+							if (format.GetPatternColor().GetKind() == ColorSpec.ColorKind.Theme)
 							{
 								// The tint is converted to the stored integer form before building
 								// the color, so values that convert alike compare equal and cause
 								// no rewrite.
-								毫 color = 毫.뽔(format.GetPatternColor().식(), (int)毫.뽔(value));
-								if (毫.뽔(format.GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
+								ColorSpec color = ColorSpec.FromTheme(format.GetPatternColor().GetSchemeIndex(), (int)ColorSpec.ScaleTint(value));
+								if (ColorSpec.AreDifferent(format.GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 								{
 									CellFormat cell = cursor.GetEditableCell();
 									format = this.workbook.풊().CreateCopy(format);
@@ -340,7 +340,7 @@ internal partial class Worksheet
 					get
 					{
 						this.Refresh();
-						return CellColor.식();
+						return CellColor.GetSchemeIndex();
 					}
 					set
 					{
@@ -353,8 +353,8 @@ internal partial class Worksheet
 							Fill format = cursor.GetCurrentCell().Fill();
 							// Same as PatternThemeColor but for the cell color, keeping each
 							// cell's existing tint.
-							毫 color = 毫.뽔(value, format.GetColor().줺());
-							if (毫.뽔(format.GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
+							ColorSpec color = ColorSpec.FromTheme(value, format.GetColor().GetScaledTint());
+							if (ColorSpec.AreDifferent(format.GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 							{
 								CellFormat cell = cursor.GetEditableCell();
 								format = this.workbook.풊().CreateCopy(format);
@@ -377,7 +377,7 @@ internal partial class Worksheet
 					get
 					{
 						this.Refresh();
-						return CellColor.짯();
+						return CellColor.GetTint();
 					}
 					set
 					{
@@ -390,10 +390,10 @@ internal partial class Worksheet
 							Fill format = cursor.GetCurrentCell().Fill();
 							// Cells whose cell color is not theme-based are skipped, so their tint
 							// cannot be set here.
-							if (format.GetColor().쑇() == 毫.ColorKind.셳)
+							if (format.GetColor().GetKind() == ColorSpec.ColorKind.Theme)
 							{
-								毫 color = 毫.뽔(format.GetColor().식(), (int)毫.뽔(value));
-								if (毫.뽔(format.GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
+								ColorSpec color = ColorSpec.FromTheme(format.GetColor().GetSchemeIndex(), (int)ColorSpec.ScaleTint(value));
+								if (ColorSpec.AreDifferent(format.GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 								{
 									CellFormat cell = cursor.GetEditableCell();
 									format = this.workbook.풊().CreateCopy(format);
@@ -425,7 +425,7 @@ internal partial class Worksheet
 				internal void Merge(CellFormat cell)
 				{
 					Fill format = cell.Fill();
-					if (毫.뽔(CellColor, format.GetColor()))
+					if (ColorSpec.AreDifferent(CellColor, format.GetColor()))
 					{
 						CellColorDefined = false;
 					}
@@ -433,7 +433,7 @@ internal partial class Worksheet
 					{
 						PatternKindDefined = false;
 					}
-					if (毫.뽔(PatternColorValue, format.GetPatternColor()))
+					if (ColorSpec.AreDifferent(PatternColorValue, format.GetPatternColor()))
 					{
 						this.PatternColorValueDefined = false;
 					}
@@ -485,8 +485,8 @@ internal partial class Worksheet
 					// formats are never returned.
 					if (PatternKind == UnsetPattern)
 					{
-						CellColor = 毫.eeg;
-						PatternColorValue = 毫.eeg;
+						CellColor = ColorSpec.eeg;
+						PatternColorValue = ColorSpec.eeg;
 					}
 				}
 
@@ -668,7 +668,7 @@ internal partial class Worksheet
 										坪 workbook = this.Workbook;
 										CellFormat cell = cursor.GetEditableCell();
 										Fill format = workbook.풊().CreateCopy(cell.Fill());
-										format.Gradient().SetStopColor(index, 毫.뽔(value));
+										format.Gradient().SetStopColor(index, ColorSpec.FromColor(value));
 										cell.SetFill(workbook.풊().Intern(format));
 										cell.SetApplyFill(true);
 										changed = true;
@@ -728,7 +728,7 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return this.GetFill().GetStopColor(index).식();
+								return this.GetFill().GetStopColor(index).GetSchemeIndex();
 							}
 							set
 							{
@@ -742,14 +742,14 @@ internal partial class Worksheet
 									Fill.GradientFill fill = this.GetMatchingFill(cursor);
 									if (fill != null)
 									{
-										if (fill.GetStopColor(index).식() != value)
+										if (fill.GetStopColor(index).GetSchemeIndex() != value)
 										{
 											坪 workbook = this.Workbook;
 											CellFormat cell = cursor.GetEditableCell();
 											Fill format = workbook.풊().CreateCopy(cell.Fill());
 											// The new theme color takes its tint from the cell
 											// color, not from the stop's previous color.
-											format.Gradient().SetStopColor(index, 毫.뽔(value, format.GetColor().줺()));
+											format.Gradient().SetStopColor(index, ColorSpec.FromTheme(value, format.GetColor().GetScaledTint()));
 											cell.SetFill(workbook.풊().Intern(format));
 											cell.SetApplyFill(true);
 											changed = true;
@@ -768,14 +768,14 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return this.GetFill().GetStopColor(index).짯();
+								return this.GetFill().GetStopColor(index).GetTint();
 							}
 							set
 							{
 								// Tint is only settable on theme-based stops; for other stops the
 								// setter does nothing.
-								毫 color = this.GetFill().GetStopColor(index);
-								if (color.쑇() == 毫.ColorKind.셳)
+								ColorSpec color = this.GetFill().GetStopColor(index);
+								if (color.GetKind() == ColorSpec.ColorKind.Theme)
 								{
 									CellFormatAccess owner = gradient.interior.Owner;
 									owner.dbn.PrepareChange(false, false, false, true, SheetProtectionFlags.AllowFormatCells);
@@ -783,12 +783,12 @@ internal partial class Worksheet
 									CellCursor cursor = new CellCursor(owner.dbn, false);
 									while (cursor.GetCurrentCell() != null)
 									{
-										if (this.GetMatchingFill(cursor) != null && color.짯() != value)
+										if (this.GetMatchingFill(cursor) != null && color.GetTint() != value)
 										{
 											坪 workbook = this.Workbook;
 											CellFormat cell = cursor.GetEditableCell();
 											Fill format = workbook.풊().CreateCopy(cell.Fill());
-											format.Gradient().SetStopColor(index, 毫.뽔(color.식(), (int)毫.뽔(value)));
+											format.Gradient().SetStopColor(index, ColorSpec.FromTheme(color.GetSchemeIndex(), (int)ColorSpec.ScaleTint(value)));
 											cell.SetFill(workbook.풊().Intern(format));
 											cell.SetApplyFill(true);
 											changed = true;

@@ -224,7 +224,7 @@ internal partial class Worksheet
 				if (numberFormatText == null)
 				{
 					꼖 buffer = dbn.worksheet.ckb;
-					buffer.addressBuffer.윛(0);
+					buffer.addressBuffer.Resize(0);
 					numberFormat.AppendFormatString(ref buffer.addressBuffer, false);
 					numberFormatText = buffer.addressBuffer.ToString();
 				}
@@ -589,13 +589,13 @@ internal partial class Worksheet
 									// On the seeding cell a run starting at position 0 replaces
 									// the cell font; runs at later positions, or on any later
 									// cell, narrow the font summary.
-									if (wasInitialized || runs[j].뽔() > 0)
+									if (wasInitialized || runs[j].GetPosition() > 0)
 									{
-										font.Merge(runs[j].쀉());
+										font.Merge(runs[j].GetFont());
 									}
 									else
 									{
-										font.Load(runs[j].쀉());
+										font.Load(runs[j].GetFont());
 									}
 								}
 							}

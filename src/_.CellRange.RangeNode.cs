@@ -152,7 +152,7 @@ internal partial class Worksheet
 					}
 					if ((options & RestoreOptions.Values) != 0)
 					{
-						worksheet.뽔(area.MinRow, area.MinColumn, ref cellSlots, area.MinRow - this.baseRow, area.MinColumn - baseIndex, area.RowCount, area.ColumnCount);
+						worksheet.CopyCells(area.MinRow, area.MinColumn, ref cellSlots, area.MinRow - this.baseRow, area.MinColumn - baseIndex, area.RowCount, area.ColumnCount);
 					}
 					if ((options & RestoreOptions.Rows) != 0)
 					{

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
-internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
+internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 {
 	internal partial class CommentCollection
 	{
@@ -117,7 +117,7 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 				// The whole sheet as the source and target area, rows 0 to 1048575 and columns 0
 				// to 16383, so the copied formulas keep their references.
 				GridRect wholeSheet = new GridRect(0, 0, 1048575, 16383);
-				壔.䶄 translator = new 壔.䶄(source.worksheet, this.worksheet, false, wholeSheet, wholeSheet, true, false);
+				壔.CopyContext translator = new 壔.CopyContext(source.worksheet, this.worksheet, false, wholeSheet, wholeSheet, true, false);
 				for (int i = 0; i < source.entryCount; i++)
 				{
 					entries[i] = new ChartEntry(this.worksheet);
@@ -127,14 +127,14 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 			}
 		}
 
-		internal void CopyRange(壔.䶄 translator, CommentCollection source, int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn)
+		internal void CopyRange(壔.CopyContext translator, CommentCollection source, int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn)
 		{
 			int
 				count = source.entryCount;
 			if (count != 0)
 			{
 				if (translator == null)
-					translator = new 壔.䶄(source.worksheet, this.worksheet, false, new GridRect(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn), new GridRect(dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn), false, false);
+					translator = new 壔.CopyContext(source.worksheet, this.worksheet, false, new GridRect(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn), new GridRect(dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn), false, false);
 				for (int i = 0; i < count; ++i)
 				{
 					ChartEntry entry = source.entries[i];
@@ -568,8 +568,8 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 			private string ErrorTitle2;
 			private string Prompt;
 			private string ErrorMessage2;
-			private 壔.凂 Formula12;
-			private 壔.凂 Formula22;
+			private 壔.FormulaSlot Formula12;
+			private 壔.FormulaSlot Formula22;
 			private AreaGrid Ranges;
 			private Worksheet Owner;
 			private 壔.CalcValue ValueCache;
@@ -579,8 +579,8 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 				Owner = worksheet;
 				Ranges = new AreaGrid(16383, 1048575);
 				ErrorMessage2 = ErrorTitle2 = Prompt = PromptTitle = "";
-				Formula12 = new 壔.凂();
-				Formula22 = new 壔.凂();
+				Formula12 = new 壔.FormulaSlot();
+				Formula22 = new 壔.FormulaSlot();
 			}
 
 			internal ChartEntry(Worksheet worksheet, ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, 壔.Formula2 formula1, 壔.Formula2 formula2)
@@ -592,9 +592,9 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 				SetValidationType(type);
 				SetAlertStyle(alertStyle);
 				SetOperator(validationOperator);
-				CalcEngine formatNumberProvider = ((戅)worksheet).뽔();
-				Formula12.뽔(formatNumberProvider, formula1);
-				Formula22.뽔(formatNumberProvider, formula2);
+				CalcEngine formatNumberProvider = ((CellTable)worksheet).GetCalcEngine();
+				Formula12.SetFormula(formatNumberProvider, formula1);
+				Formula22.SetFormula(formatNumberProvider, formula2);
 				UpdateExplicitList();
 			}
 
@@ -654,12 +654,12 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 
 			internal string GetFormula1Text(int row, int column)
 			{
-				return FormatFormula(Owner.cjn(), Formula12.뽔(), row, column, false);
+				return FormatFormula(Owner.cjn(), Formula12.GetFormula(), row, column, false);
 			}
 
 			internal string GetFormula2Text(int row, int column)
 			{
-				return FormatFormula(Owner.cjn(), Formula22.뽔(), row, column, false);
+				return FormatFormula(Owner.cjn(), Formula22.GetFormula(), row, column, false);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
@@ -819,7 +819,7 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 			{
 				// The 윛 bit is set only for List validations whose first formula is of type 壔.TextConstant (a literal list).
 				SetExplicitList(GetValidationType() == ValidationType.List &&
-				   Formula12.뽔() is 壔.TextConstant);
+				   Formula12.GetFormula() is 壔.TextConstant);
 			}
 
 			internal void NotifyListChanged()
@@ -855,7 +855,7 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 				return Ranges.Contains(column, row);
 			}
 
-			internal void CopyFrom(壔.䶄 translator, ChartEntry source, bool copyRanges)
+			internal void CopyFrom(壔.CopyContext translator, ChartEntry source, bool copyRanges)
 			{
 				Flags = source.Flags;
 				PromptTitle = source.PromptTitle;
@@ -863,28 +863,28 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 				Prompt = source.Prompt;
 				ErrorMessage2 = source.ErrorMessage2;
 
-				CalcEngine formatNumberProvider = ((戅)Owner).뽔();
-				壔.Formula2 formula = source.Formula12.뽔();
+				CalcEngine formatNumberProvider = ((CellTable)Owner).GetCalcEngine();
+				壔.Formula2 formula = source.Formula12.GetFormula();
 				if (formula != null)
 				{
 					if (translator != null)
 					{
-						this.Formula12.뽔(formatNumberProvider, translator.뽔(formula, 0, 0, 0, 0, 矰.쀉, this.Owner, false));
+						this.Formula12.SetFormula(formatNumberProvider, translator.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, this.Owner, false));
 						translator.얱().EndParse();
 					}
 					else
-						this.Formula12.뽔(formatNumberProvider, formula);
+						this.Formula12.SetFormula(formatNumberProvider, formula);
 				}
-				formula = source.Formula22.뽔();
+				formula = source.Formula22.GetFormula();
 				if (formula != null)
 				{
 					if (translator != null)
 					{
-						Formula22.뽔(formatNumberProvider, translator.뽔(formula, 0, 0, 0, 0, 矰.쀉, Owner, false));
+						Formula22.SetFormula(formatNumberProvider, translator.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, Owner, false));
 						translator.얱().EndParse();
 					}
 					else
-						Formula22.뽔(formatNumberProvider, formula);
+						Formula22.SetFormula(formatNumberProvider, formula);
 				}
 
 				if (copyRanges)
@@ -902,9 +902,9 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 				clone.Prompt = Prompt;
 				clone.ErrorMessage2 = ErrorMessage2;
 
-				CalcEngine formatNumberProvider = ((戅)Owner).뽔();
-				clone.Formula12.뽔(formatNumberProvider, Formula12.뽔());
-				clone.Formula22.뽔(formatNumberProvider, Formula22.뽔());
+				CalcEngine formatNumberProvider = ((CellTable)Owner).GetCalcEngine();
+				clone.Formula12.SetFormula(formatNumberProvider, Formula12.GetFormula());
+				clone.Formula22.SetFormula(formatNumberProvider, Formula22.GetFormula());
 
 				clone.NotifyListChanged();
 
@@ -927,8 +927,8 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 			{
 				// If the validations are the same except for ranges then return true.
 				return (Flags == other.Flags &&
-						Formula12.뽔() == other.Formula12.뽔() &&
-						Formula22.뽔() == other.Formula22.뽔() &&
+						Formula12.GetFormula() == other.Formula12.GetFormula() &&
+						Formula22.GetFormula() == other.Formula22.GetFormula() &&
 						Prompt.Equals(other.Prompt) &&
 						PromptTitle.Equals(other.PromptTitle) &&
 						ErrorMessage2.Equals(other.ErrorMessage2) &&
@@ -941,16 +941,16 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 				return (this.GetValidationType() == type &&
 						this.GetAlertStyle() == alertStyle &&
 						this.GetOperator() == validationOperator &&
-						this.Formula12.뽔() == formula1 &&
-						this.Formula22.뽔() == formula2);
+						this.Formula12.GetFormula() == formula1 &&
+						this.Formula22.GetFormula() == formula2);
 			}
 
 			internal void AdjustFormulas(壔.䳏 context, ref AreaGrid processed)
 			{
 				壔.Formula2
-					first = Formula12.뽔(),
-					second = Formula22.뽔();
-				CalcEngine formatNumberProvider = ((戅)Owner).뽔();
+					first = Formula12.GetFormula(),
+					second = Formula22.GetFormula();
+				CalcEngine formatNumberProvider = ((CellTable)Owner).GetCalcEngine();
 				// Formulas that 퉫 marks (a relative reference) are adjusted one block of context.dld
 				// rows at a time, and each block whose result differs is split into its own entry.
 				if ((first != null && first.HasRelativeReferences()) || (second != null && second.HasRelativeReferences()))
@@ -990,8 +990,8 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 										changed = true;
 									}
 									ChartEntry copy = Clone();
-									copy.Formula12.뽔(formatNumberProvider, newFirst);
-									copy.Formula22.뽔(formatNumberProvider, newSecond);
+									copy.Formula12.SetFormula(formatNumberProvider, newFirst);
+									copy.Formula22.SetFormula(formatNumberProvider, newSecond);
 									RemoveArea(row, column, row + context.dld - 1, column);
 									validations.AddWithColumnArea(copy, row, column, context.dld);
 								}
@@ -1004,11 +1004,11 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 				{
 					first = AdjustFormula(first, context);
 					second = AdjustFormula(second, context);
-					if (!(first == Formula12.뽔() && second == Formula22.뽔()))
+					if (!(first == Formula12.GetFormula() && second == Formula22.GetFormula()))
 					{
 						NotifyChanged();
-						Formula12.뽔(formatNumberProvider, first);
-						Formula22.뽔(formatNumberProvider, second);
+						Formula12.SetFormula(formatNumberProvider, first);
+						Formula22.SetFormula(formatNumberProvider, second);
 					}
 				}
 			}

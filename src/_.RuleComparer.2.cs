@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
+internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 {
 	internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
 	{
@@ -102,7 +102,7 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 					if (reader.LocalName() == "id")
 					{
 						rule.identifier = ((global::XmlPartReader)reader).ReadText();
-						reader.GetContext().뽔(rule);
+						reader.GetContext().RegisterRule(rule);
 						return;
 					}
 					((global::XmlPartReader)reader).SkipIgnorable();
@@ -150,7 +150,7 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal 咖<ConditionalFormat> GetFormats()
+			internal FastList<ConditionalFormat> GetFormats()
 			{
 				return formats;
 			}
@@ -165,8 +165,8 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 			internal void AddFormat(ConditionalFormat rule)
 			{
 				if (formats == null)
-					formats = new 咖<ConditionalFormat>(1);
-				formats.식(rule);
+					formats = new FastList<ConditionalFormat>(1);
+				formats.Add(rule);
 			}
 
 			public override int GetHashCode()
@@ -193,7 +193,7 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 			internal bool 쎒;
 			internal bool IsNegative;
 			internal SpreadsheetGear.Icon Icon;
-			private 咖<ConditionalFormat> formats;
+			private FastList<ConditionalFormat> formats;
 
 			internal void SetCell(int row, int column)
 			{
@@ -238,7 +238,7 @@ internal partial class Worksheet : 戅, IWorksheet, ITabColorOwner
 				return (ushort)Operation != 0;
 			}
 
-			internal 咖<ConditionalFormat> entries;
+			internal FastList<ConditionalFormat> entries;
 			internal LendingSlot<CellContext.CellKeyTable> TableSlot;
 			internal CellContext.CellKeyTable Table;
 			internal AreaOperation Operation;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
     {
@@ -18,12 +18,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         get
                         {
                             CheckWorksheet();
-                            return EffectiveColor().식();
+                            return EffectiveColor().GetSchemeIndex();
                         }
                         set
                         {
                             CheckWorksheet();
-                            SetColor(毫.뽔(value, EffectiveColor().줺()));
+                            SetColor(ColorSpec.FromTheme(value, EffectiveColor().GetScaledTint()));
                         }
                     }
 
@@ -32,22 +32,22 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         get
                         {
                             CheckWorksheet();
-                            return EffectiveColor().짯();
+                            return EffectiveColor().GetTint();
                         }
                         set
                         {
                             CheckWorksheet();
                             // Tint is only applied for one kind of color. For other kinds the set
                             // is ignored.
-                            if (EffectiveColor().쑇() == 毫.ColorKind.셳)
-                                SetColor(毫.뽔(EffectiveColor().식(), (int)毫.뽔(value)));
+                            if (EffectiveColor().GetKind() == ColorSpec.ColorKind.Theme)
+                                SetColor(ColorSpec.FromTheme(EffectiveColor().GetSchemeIndex(), (int)ColorSpec.ScaleTint(value)));
                         }
                     }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    毫 IColorSlot.GetStoredColor() { return EffectiveColor(); }
+                    ColorSpec IColorSlot.GetStoredColor() { return EffectiveColor(); }
                     [System.Runtime.CompilerServices.SpecialName]
-                    void IColorSlot.SetStoredColor(毫 value)
+                    void IColorSlot.SetStoredColor(ColorSpec value)
                     {
                         CheckWorksheet();
                         SetColor(value);
@@ -81,7 +81,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     /// <summary>Internal use.</summary>
                     internal bool IsSameAs(ColorSlot other)
                     {
-                        return 毫.쀉(color, other.color);
+                        return ColorSpec.AreEqual(color, other.color);
                     }
 
                     /// <summary>Overrides GetHashCode()</summary>
@@ -89,13 +89,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         // Hashes only the slot's own color, to match IsSameAs. A shared slot
                         // therefore hashes its stored color, not the one it inherits.
-                        return 繍.뽔(color.GetHashCode());
+                        return HashHelper.Combine(color.GetHashCode());
                     }
 
                     /// <summary>Returns the Color.</summary>
                     internal Color GetColor()
                     {
-                        return EffectiveColor().숨(GetSettings(), false);
+                        return EffectiveColor().GetDisplayColor(GetSettings(), false);
                     }
 
                     /// <summary>Internal use.</summary>
@@ -113,7 +113,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    private 毫 EffectiveColor()
+                    private ColorSpec EffectiveColor()
                     {
                         if (!IsShared())
                             return color;
@@ -138,7 +138,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     private void CheckWorksheet() { GetWorksheet().cjl(); }
                     private void NotifyChanged() { GetFormat().RaiseChange(); }
 
-                    private void SetColor(毫 value)
+                    private void SetColor(ColorSpec value)
                     {
                         // A shared slot refuses writes. Callers must switch the negative color
                         // type to Color before setting a negative color.
@@ -146,7 +146,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             throw new InvalidOperationException("Cannot set color that is shared.");
                         // The owner is only notified when the value differs. The comparison helper
                         // here returns true for a change, unlike 쀉, which is used for equality.
-                        if (毫.뽔(color, value))
+                        if (ColorSpec.AreDifferent(color, value))
                         {
                             color = value;
                             NotifyChanged();
@@ -159,7 +159,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 internal class ColorScaleRule : ConditionRule2, IColorScale, IColorScaleCriteria
                 {
                     private int colorCount;
-                    private 咖<ColorScaleCriterion> criteria;
+                    private FastList<ColorScaleCriterion> criteria;
                     private bool hasDefaultOrder;
 
                     internal ColorScaleRule(ConditionalFormat format) : base(format)
@@ -228,7 +228,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     internal override bool IsActive()
                     {
                         for (int i = 0; i < CriteriaCount(); i++)
-                            if (criteria.셳(i).DependsOnCells())
+                            if (criteria.GetItem(i).DependsOnCells())
                                 return true;
                         return false;
                     }
@@ -238,18 +238,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     /// shared between the two rules. ResetColorCount runs first so that the old
                     /// criteria are detached.
                     /// </summary>
-                    internal override void CopyFrom(ConditionRule2 rule, 壔.䶄 context)
+                    internal override void CopyFrom(ConditionRule2 rule, 壔.CopyContext context)
                     {
                         var other = (ColorScaleRule)rule;
                         ResetColorCount(other.colorCount);
                         hasDefaultOrder = other.hasDefaultOrder;
                         var size = other.CriteriaCount();
-                        criteria = new 咖<ColorScaleCriterion>(size);
+                        criteria = new FastList<ColorScaleCriterion>(size);
                         for (int i = 0; i < size; i++)
                         {
                             var criterion = new ColorScaleCriterion(this, i, false);
                             criterion.CopyFrom(other.GetCriterion(i), context);
-                            criteria.식(criterion);
+                            criteria.Add(criterion);
                         }
                     }
 
@@ -268,7 +268,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             {
                                 for (int i = 0; i < size; i++)
                                 {
-                                    if (!criteria.셳(i).IsSameAs(other.criteria.셳(i)))
+                                    if (!criteria.GetItem(i).IsSameAs(other.criteria.GetItem(i)))
                                         return false;
                                 }
                                 return true;
@@ -282,10 +282,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         // The flag is mapped to 3 or 2 rather than 1 or 0. Each criterion's hash
                         // is then folded in, in order, which is consistent with IsSameAs.
-                        int result = 繍.뽔(CriteriaCount(), colorCount, hasDefaultOrder ? 3 : 2);
+                        int result = HashHelper.Combine(CriteriaCount(), colorCount, hasDefaultOrder ? 3 : 2);
                         int size = CriteriaCount();
                         for (int i = 0; i < size; i++)
-                            result = 繍.뽔(result, criteria.셳(i).GetHashCode());
+                            result = HashHelper.Combine(result, criteria.GetItem(i).GetHashCode());
                         return result;
                     }
 
@@ -403,7 +403,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
                     private bool GetPoint(int index, int row, int column, double value, out double pointValue, out Color pointColor)
                     {
-                        ColorScaleCriterion criterion = criteria.셳(index);
+                        ColorScaleCriterion criterion = criteria.GetItem(index);
                         pointColor = criterion.GetColor();
                         return criterion.TryResolve(this, row, column, value, out pointValue);
                     }
@@ -433,8 +433,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     private void DetachCriteria()
                     {
                         if (criteria != null)
-                            for (int size = criteria.쓼(), i = 0; i < size; i++)
-                                criteria.셳(i).ClearFormula();
+                            for (int size = criteria.GetCount(), i = 0; i < size; i++)
+                                criteria.GetItem(i).ClearFormula();
                     }
 
                     /// <summary>
@@ -460,7 +460,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         }));
                         // The criteria list is rebuilt from the XML alone, and cfvo elements and
                         // color elements are counted separately.
-                        criteria = new 咖<ColorScaleCriterion>();
+                        criteria = new FastList<ColorScaleCriterion>();
                         int minCriteriaCount = 2;
                         int maxCriteriaCount = 3;
                         int cfvoIndex = 0;
@@ -478,7 +478,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                                         // Criteria built from XML start with black. The matching
                                         // color element is expected to overwrite it.
                                         ColorScaleCriterion item = new ColorScaleCriterion(this, cfvoIndex, true);
-                                        criteria.식(item);
+                                        criteria.Add(item);
                                         item.ReadValue(reader);
                                         cfvoIndex++;
                                     }
@@ -490,7 +490,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                                     // a color that has no earlier cfvo is skipped.
                                     if (colorIndex < cfvoIndex)
                                     {
-                                        criteria.셳(colorIndex++).ReadColor(reader);
+                                        criteria.GetItem(colorIndex++).ReadColor(reader);
                                     }
                                     else
                                         reader.ThrowCorrupt();
@@ -521,23 +521,23 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         EnsureCriteria();
                         writer.WriteStartElement("colorScale");
-                        int size = criteria.쓼();
+                        int size = criteria.GetCount();
                         for (int i = 0; i < size; i++)
-                            criteria.셳(i).WriteCfvo(writer);
+                            criteria.GetItem(i).WriteCfvo(writer);
                         for (int j = 0; j < size; j++)
-                            criteria.셳(j).WriteColor(writer);
+                            criteria.GetItem(j).WriteColor(writer);
                         writer.WriteEndElement();
                     }
 
                     internal override void OnAfterSave(XmlPartWriter writer) { }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    private int CriteriaCount() { EnsureCriteria(); return criteria.쓼(); }
+                    private int CriteriaCount() { EnsureCriteria(); return criteria.GetCount(); }
                     [System.Runtime.CompilerServices.SpecialName]
                     private ColorScaleCriterion GetCriterion(int index)
                     {
                         EnsureCriteria();
-                        return criteria.셳(index);
+                        return criteria.GetItem(index);
                     }
 
                     /// <summary>
@@ -549,9 +549,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         if (criteria == null)
                         {
                             int size = colorCount;
-                            criteria = new 咖<ColorScaleCriterion>(size);
+                            criteria = new FastList<ColorScaleCriterion>(size);
                             for (int i = 0; i < size; i++)
-                                criteria.식(new ColorScaleCriterion(this, i, false));
+                                criteria.Add(new ColorScaleCriterion(this, i, false));
                             base.GetOwner().Owner().MarkDirty();
                         }
                     }
@@ -568,7 +568,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             this.scale = scale;
                             this.index = index;
                             if (fromXml)
-                                formatColor = new ColorSlot(scale, 毫.뽔(0, 0, 0));
+                                formatColor = new ColorSlot(scale, ColorSpec.FromRgb(0, 0, 0));
                             else
                             {
                                 SetValueTypeRaw(GetDefaultValueType());
@@ -594,7 +594,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         [System.Runtime.CompilerServices.SpecialName]
                         internal Color GetColor() { return formatColor.GetColor(); }
                         /// <summary>Internal use.</summary>
-                        internal void CopyFrom(ColorScaleCriterion other, 壔.䶄 context)
+                        internal void CopyFrom(ColorScaleCriterion other, 壔.CopyContext context)
                         {
                             // The index is copied as well, so a copied criterion keeps the
                             // position of its source.
@@ -614,7 +614,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         /// <summary>Overrides GetHashCode()</summary>
                         public override int GetHashCode()
                         {
-                            return 繍.뽔(base.GetHashCode(), index, formatColor.GetHashCode());
+                            return HashHelper.Combine(base.GetHashCode(), index, formatColor.GetHashCode());
                         }
 
                         /// <summary>Internal use.</summary>
@@ -694,21 +694,21 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         }
 
                         [System.Runtime.CompilerServices.SpecialName]
-                        private 毫 DefaultColor()
+                        private ColorSpec DefaultColor()
                         {
                             // Default colors depend on both the color count and the position, so
                             // they must be rebuilt whenever colorCount changes.
                             if (IsThreeColor())
                             {
                                 if (IsMaximum())
-                                    return 毫.뽔(0x63, 190, 0x7b);
+                                    return ColorSpec.FromRgb(0x63, 190, 0x7b);
                                 if (IsMinimum())
-                                    return 毫.뽔(0xf8, 0x69, 0x6b);
-                                return 毫.뽔(0xff, 0xeb, 0x84);
+                                    return ColorSpec.FromRgb(0xf8, 0x69, 0x6b);
+                                return ColorSpec.FromRgb(0xff, 0xeb, 0x84);
                             }
                             if (IsMaximum())
-                                return 毫.뽔(0xff, 0xef, 0x9c);
-                            return 毫.뽔(0xff, 0x71, 40);
+                                return ColorSpec.FromRgb(0xff, 0xef, 0x9c);
+                            return ColorSpec.FromRgb(0xff, 0x71, 40);
                         }
 
                         [System.Runtime.CompilerServices.SpecialName]
@@ -747,9 +747,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         minPoint = new BarConditionValue(this, false);
                         maxPoint = new BarConditionValue(this, true);
-                        axisColor = new ColorSlot(this, 毫.뽔(0, 0, 0));
-                        barColor = new ColorSlot(this, 毫.뽔(99, 142, 198));
-                        borderColor = new ColorSlot(this, 毫.뽔(0, 0, 0));
+                        axisColor = new ColorSlot(this, ColorSpec.FromRgb(0, 0, 0));
+                        barColor = new ColorSlot(this, ColorSpec.FromRgb(99, 142, 198));
+                        borderColor = new ColorSlot(this, ColorSpec.FromRgb(0, 0, 0));
                         // Negative colors start out shared with the bar and border colors, which
                         // matches both SameAsPositive flags starting true.
                         negativeColor = new ColorSlot(this, barColor);
@@ -932,7 +932,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     [System.Runtime.CompilerServices.SpecialName]
                     internal override bool IsActive() { return minPoint.DependsOnCells() || maxPoint.DependsOnCells(); }
 
-                    internal override void CopyFrom(ConditionRule2 rule, 壔.䶄 context)
+                    internal override void CopyFrom(ConditionRule2 rule, 壔.CopyContext context)
                     {
                         var other = (DataBarRule)rule;
                         axisPosition = other.axisPosition;
@@ -971,7 +971,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         // Each flag is mapped to its own pair of distinct odd or prime numbers so
                         // that their positions differ. The same fields are hashed as IsSameAs
                         // compares.
-                        return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(negativeBarColorSameAsPositive ? 3 : 2, negativeBorderColorSameAsPositive ? 7 : 5, showValue ? 13 : 11, border ? 19 : 17, gradient ? 29 : 23), (int)axisPosition, minLength, maxLength), minPoint.GetHashCode(), maxPoint.GetHashCode(), axisColor.GetHashCode(), barColor.GetHashCode()), borderColor.GetHashCode(), negativeColor.GetHashCode(), negativeBorderColor.GetHashCode());
+                        return HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(negativeBarColorSameAsPositive ? 3 : 2, negativeBorderColorSameAsPositive ? 7 : 5, showValue ? 13 : 11, border ? 19 : 17, gradient ? 29 : 23), (int)axisPosition, minLength, maxLength), minPoint.GetHashCode(), maxPoint.GetHashCode(), axisColor.GetHashCode(), barColor.GetHashCode()), borderColor.GetHashCode(), negativeColor.GetHashCode(), negativeBorderColor.GetHashCode());
                     }
                 }
             }

@@ -6,7 +6,7 @@ internal partial class CellColumn : IStorageRelocator {
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool 뽔() {
+        internal bool IsFormula() {
             // A cell counts as a formula only when the kind field is Formula exactly.
             return this.Kind == CellColumn.CellKind.Formula;
         }
@@ -22,66 +22,66 @@ internal partial class CellColumn : IStorageRelocator {
         private SharedStringTable owner;
         private int index;
         public override string ToString() {
-            SharedStringTable.StringBucket bucket = this.쑇();
-            return bucket.Records[this.식()].GetString(bucket);
+            SharedStringTable.StringBucket bucket = this.GetBucket();
+            return bucket.Records[this.GetLocalIndex()].GetString(bucket);
         }
         internal ItemRef(SharedStringTable table) {
             owner = table;
             index = 0;
         }
-        internal bool 뽔(ref EscapedNameBuffer buffer) {
-            SharedStringTable.StringBucket bucket = this.쑇();
-            return bucket.Records[this.식()].EqualsChars(bucket, this.숨(), ref buffer);
+        internal bool EqualsText(ref EscapedNameBuffer buffer) {
+            SharedStringTable.StringBucket bucket = this.GetBucket();
+            return bucket.Records[this.GetLocalIndex()].EqualsChars(bucket, this.GetIndex(), ref buffer);
         }
         internal ItemRef(SharedStringTable table, int itemIndex) {
             owner = table;
             index = itemIndex;
         }
-        internal void 뽔(ref CellColumn.ItemRef other) {
+        internal void Assign(ref CellColumn.ItemRef other) {
             owner = other.owner;
             index = other.index;
         }
-        internal void 뽔(SharedStringTable table, int itemIndex) {
+        internal void Set(SharedStringTable table, int itemIndex) {
             owner = table;
             index = itemIndex;
         }
-        internal void 뽔(int itemIndex) {
+        internal void SetIndex(int itemIndex) {
             index = itemIndex;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal SharedStringTable 쓼() {
+        internal SharedStringTable GetTable() {
             return owner;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal SharedStringTable.StringBucket 쑇() {
+        internal SharedStringTable.StringBucket GetBucket() {
             return owner[index];
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal Worksheet.CellRecord[] 쎒() {
+        internal Worksheet.CellRecord[] GetRecords() {
             return owner.GetRecords(index);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 식() {
+        internal int GetLocalIndex() {
             return SharedStringTable.GetLocalIndex(index);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 숨() {
+        internal int GetIndex() {
             return index;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal EscapedNameBuffer.NameEntry[] 셳() {
-            return this.쑇().Records[this.식()].GetEntries(owner, this.숨());
+        internal EscapedNameBuffer.NameEntry[] GetEntries() {
+            return this.GetBucket().Records[this.GetLocalIndex()].GetEntries(owner, this.GetIndex());
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 삾() {
-            SharedStringTable.StringBucket bucket = this.쑇();
-            return bucket.Records[this.식()].GetLength(bucket);
+        internal int GetLength() {
+            SharedStringTable.StringBucket bucket = this.GetBucket();
+            return bucket.Records[this.GetLocalIndex()].GetLength(bucket);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool 쀉() {
+        internal bool IsValid() {
             // Valid only with an owner and an entry position inside the bucket's record array.
-            return owner != null && this.식() < this.쎒().Length;
+            return owner != null && this.GetLocalIndex() < this.GetRecords().Length;
         }
 
         [System.Diagnostics.Conditional("DEBUG")]
@@ -111,16 +111,16 @@ internal partial class CellColumn : IStorageRelocator {
                 return "null";
             }
             string name = "???";
-            if (this.쎒() != null) {
-                name = this.쎒().Name.ToString();
+            if (this.GetWorksheet() != null) {
+                name = this.GetWorksheet().Name.ToString();
             }
 
             EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
             buffer.식(name);
             buffer.삾('!');
-            꼖.AppendColumnName(this.쾗(), ref buffer);
+            꼖.AppendColumnName(this.GetEpoch(), ref buffer);
             // Rows are stored zero-based but shown one-based.
-            buffer.왦(this.턁() + 1);
+            buffer.AppendInteger(this.GetRow() + 1);
             return buffer.ToString();
         }
         internal Navigator(CellColumn block, int row) {
@@ -134,27 +134,27 @@ internal partial class CellColumn : IStorageRelocator {
             current = slot;
         }
         internal void Write() {
-            this.폕()[this.퉫()].쀉(this.찎(), this.턁());
+            this.GetCells()[this.GetDataIndex()].쀉(this.GetDependencies(), this.GetRow());
         }
         internal bool 뽔(ref Worksheet.ArrayGuard guard, ref double number) {
-            return this.폕()[this.퉫()].IsIdentical(ref this.팠()[this.퉫()], ref guard, ref number);
+            return this.GetCells()[this.GetDataIndex()].IsIdentical(ref this.GetCellSlots()[this.GetDataIndex()], ref guard, ref number);
         }
-        internal void 셳(ref CellColumn.Navigator other) {
+        internal void Assign(ref CellColumn.Navigator other) {
             this = other;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal Worksheet.CellAlignmentKind GetKind() {
-            return this.폕()[this.퉫()].윛();
+            return this.GetCells()[this.GetDataIndex()].윛();
         }
         internal void 쀉(out EscapedNameBuffer buffer) {
-            this.폕()[this.퉫()].GetTextBuffer(this.찎(), ref this.팠()[this.퉫()], out buffer);
+            this.GetCells()[this.GetDataIndex()].GetTextBuffer(this.GetDependencies(), ref this.GetCellSlots()[this.GetDataIndex()], out buffer);
         }
-        internal void 뽔(CellColumn block, ref CellColumn.CellCursor cursor) {
+        internal void MoveTo(CellColumn block, ref CellColumn.CellCursor cursor) {
             owner = block;
             start = cursor.Row;
             current = cursor.Column;
         }
-        internal void 뽔(CellColumn block, int row) {
+        internal void MoveTo(CellColumn block, int row) {
             owner = block;
             start = row;
             current = block.GetDataIndex(row);
@@ -169,47 +169,47 @@ internal partial class CellColumn : IStorageRelocator {
         public override bool Equals(object obj) {
             if (obj is CellColumn.Navigator) {
                 CellColumn.Navigator other = (CellColumn.Navigator)obj;
-                return this.삾(in other);
+                return this.IsSamePosition(in other);
             }
             return false;
         }
         internal void Remove() {
-            this.폕()[this.퉫()].Release(this.찎());
+            this.GetCells()[this.GetDataIndex()].Release(this.GetDependencies());
         }
         public override int GetHashCode() {
-            return 繍.뽔(this.톶().GetHashCode(), this.턁());
+            return HashHelper.Combine(this.GetColumn().GetHashCode(), this.GetRow());
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-        internal bool 삾(in CellColumn.Navigator other) {
+        internal bool IsSamePosition(in CellColumn.Navigator other) {
             return start == other.start && (object)owner == (object)other.owner;
         }
         internal void Store() {
-            this.폕()[this.퉫()].SetEmptyText(this.찎(), ref this.팠()[this.퉫()]);
+            this.GetCells()[this.GetDataIndex()].SetEmptyText(this.GetDependencies(), ref this.GetCellSlots()[this.GetDataIndex()]);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal int GetNodeLink() {
-            return this.폕()[this.퉫()].CellIndex;
+            return this.GetCells()[this.GetDataIndex()].CellIndex;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CellColumn.ChainLink[] GetNodes() {
-            return this.찎().GetChains();
+            return this.GetDependencies().GetChains();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal 矰 GetState() {
             bool found;
-            return this.폕()[this.퉫()].GetDependencyKind(this.찎(), out found);
+            return this.GetCells()[this.GetDataIndex()].GetDependencyKind(this.GetDependencies(), out found);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal double GetNumber() {
-            return this.팠()[this.퉫()];
+            return this.GetCellSlots()[this.GetDataIndex()];
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal Worksheet.CellAlignmentKind GetValueKind() {
-            return this.폕()[this.퉫()].GetValueKind();
+            return this.GetCells()[this.GetDataIndex()].GetValueKind();
         }
         internal void MoveNext() {
-            this.셳(GetNodeLink());
+            this.Advance(GetNodeLink());
         }
         internal void 쀉(in CellColumn.Navigator other) {
             if ((object)owner == (object)other.owner && start == other.start) {
@@ -221,14 +221,14 @@ internal partial class CellColumn : IStorageRelocator {
         /// together. At the run's last row it follows the next link. A negative link is an encoded
         /// slot in the source tree's slot lists, and zero means no successor.
         /// </summary>
-        internal void 셳(int link) {
+        internal void Advance(int link) {
             CellColumn.ChainLink[] links = GetNodes();
-            if (this.턁() < links[link].End) {
+            if (this.GetRow() < links[link].End) {
                 start++;
                 current++;
                 return;
             }
-            int next = links[link].헴();
+            int next = links[link].GetChildLink();
 
             // A next link of zero or below is not a direct index into the link array. Zero ends
             // the walk. Negative values name a slot list entry, and that entry supplies the next
@@ -237,7 +237,7 @@ internal partial class CellColumn : IStorageRelocator {
                 if (next != 0) {
                     int generation = (int)links[link].Generation;
 
-                    CalcChain tree = links[link].폕();
+                    CalcChain tree = links[link].GetSource();
 
                     CalcChain.Slot.SlotList[] lists = tree.slots;
 
@@ -260,13 +260,13 @@ internal partial class CellColumn : IStorageRelocator {
                             next = tree.GetHead();
 
                             if (next == 0) {
-                                this.헴();
+                                this.Detach();
                                 return;
                             }
                         }
                     }
                 } else {
-                    this.헴();
+                    this.Detach();
                     return;
                 }
             }
@@ -283,8 +283,8 @@ internal partial class CellColumn : IStorageRelocator {
         /// </summary>
         internal void 삾(int link) {
             CellColumn.ChainLink[] links = GetNodes();
-            if (this.턁() >= links[link].End) {
-                while ((link = links[link].헴()) != 0) {
+            if (this.GetRow() >= links[link].End) {
+                while ((link = links[link].GetChildLink()) != 0) {
                     start = links[link].GetNextCursor();
 
                     if (start <= links[link].End) {
@@ -293,34 +293,34 @@ internal partial class CellColumn : IStorageRelocator {
                         return;
                     }
                 }
-                this.헴();
+                this.Detach();
                 return;
             }
             start++;
             current++;
         }
         internal void MovePrevious() {
-            this.쀉(GetNodeLink());
+            this.Retreat(GetNodeLink());
         }
         /// <summary>
         /// This mirrors 셳 backwards. Inside a run it steps down a row. At the run's Start it
         /// follows the parent link, where negative values are decoded through the slot lists and
         /// zero asks the tree for its last list.
         /// </summary>
-        internal void 쀉(int link) {
+        internal void Retreat(int link) {
             CellColumn.ChainLink[] links = GetNodes();
-            if (this.턁() > links[link].Start) {
+            if (this.GetRow() > links[link].Start) {
                 start--;
                 current--;
                 return;
             }
-            int previous = links[link].픿();
+            int previous = links[link].GetParentLink();
 
             if (previous <= 0) {
                 if (previous != 0) {
                     int generation = (int)links[link].Generation;
 
-                    CalcChain.Slot.SlotList[] lists = links[link].폕().slots;
+                    CalcChain.Slot.SlotList[] lists = links[link].GetSource().slots;
 
                     // The decoding mirrors the forward step. For example, previous = -3 reads slot
                     // 2. A slot index of 0 or less falls back to the last slot of the previous
@@ -331,11 +331,11 @@ internal partial class CellColumn : IStorageRelocator {
                     } else if ((generation = generation - 1) >= 0) {
                         previous = lists[generation].GetItems()[lists[generation].GetCount() - 1].last;
                     } else {
-                        this.헴();
+                        this.Detach();
                         return;
                     }
                 } else if (!links[link].IsActive()) {
-                    CalcChain tree = links[link].폕();
+                    CalcChain tree = links[link].GetSource();
 
                     int lastList = tree.GetLastUsedSlot();
 
@@ -344,11 +344,11 @@ internal partial class CellColumn : IStorageRelocator {
                     if (lastList >= 0) {
                         previous = lists[lastList].GetItems()[lists[lastList].GetCount() - 1].last;
                     } else {
-                        this.헴();
+                        this.Detach();
                         return;
                     }
                 } else {
-                    this.헴();
+                    this.Detach();
                     return;
                 }
             }
@@ -361,7 +361,7 @@ internal partial class CellColumn : IStorageRelocator {
         [System.Runtime.CompilerServices.SpecialName]
         internal CellColumn.Navigator Next() {
             CellColumn.Navigator next = this;
-            next.셳(GetNodeLink());
+            next.Advance(GetNodeLink());
             return next;
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -369,15 +369,15 @@ internal partial class CellColumn : IStorageRelocator {
             // Looks at the cell before this one, either in the same run or at the end of the
             // parent run. It reports whether that cell is not an end marker.
             int link = GetNodeLink();
-            Worksheet.ArrayGuard[] cells = this.폕();
-            int slot = this.퉫();
+            Worksheet.ArrayGuard[] cells = this.GetCells();
+            int slot = this.GetDataIndex();
             CellColumn.ChainLink[] links = GetNodes();
-            if (this.턁() > links[link].Start) {
+            if (this.GetRow() > links[link].Start) {
                 slot--;
-            } else if (links[link].픿() != 0) {
-                CellColumn.Navigator last = links[links[link].픿()].ToEndCursor();
-                cells = last.폕();
-                slot = last.퉫();
+            } else if (links[link].GetParentLink() != 0) {
+                CellColumn.Navigator last = links[links[link].GetParentLink()].ToEndCursor();
+                cells = last.GetCells();
+                slot = last.GetDataIndex();
             }
             return !cells[slot].종();
         }
@@ -387,65 +387,65 @@ internal partial class CellColumn : IStorageRelocator {
 
             CellColumn.ChainLink[] links = GetNodes();
 
-            return this.턁() > links[link].Start || links[link].픿() != 0;
+            return this.GetRow() > links[link].Start || links[link].GetParentLink() != 0;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CellColumn.Navigator ᾏ() {
             CellColumn.Navigator previous = this;
-            previous.쀉(GetNodeLink());
+            previous.Retreat(GetNodeLink());
             return previous;
         }
         /// <summary>CalcContext.AttachChain: the cell is not moved into another chain when this is true. ArrayGuard.쳃() is declared nowhere.</summary>
         [System.Runtime.CompilerServices.SpecialName]
         internal bool Ớ() {
-            return this.폕()[this.퉫()].IsEvaluating();
+            return this.GetCells()[this.GetDataIndex()].IsEvaluating();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal SpreadsheetGear.ValueError ḥ() {
             // Error codes are stored in the numeric slot as doubles and are read back through an
             // int cast.
-            return (SpreadsheetGear.ValueError)(int)this.팠()[this.퉫()];
+            return (SpreadsheetGear.ValueError)(int)this.GetCellSlots()[this.GetDataIndex()];
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal void 뽔(SpreadsheetGear.ValueError error) {
-            this.폕()[this.퉫()].SetError(this.찎(), ref this.팠()[this.퉫()], error);
+        internal void SetError(SpreadsheetGear.ValueError error) {
+            this.GetCells()[this.GetDataIndex()].SetError(this.GetDependencies(), ref this.GetCellSlots()[this.GetDataIndex()], error);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool ᵰ() {
-            return !(this.팠()[this.퉫()] == 0d);
+            return !(this.GetCellSlots()[this.GetDataIndex()] == 0d);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal void 뽔(bool value) {
-            this.폕()[this.퉫()].SetLogical(this.찎(), ref this.팠()[this.퉫()], value);
+            this.GetCells()[this.GetDataIndex()].SetLogical(this.GetDependencies(), ref this.GetCellSlots()[this.GetDataIndex()], value);
         }
         internal void 뽔(ref EscapedNameBuffer buffer) {
-            this.폕()[this.퉫()].SetText(this.쎒(), ref buffer, ref this.팠()[this.퉫()]);
+            this.GetCells()[this.GetDataIndex()].SetText(this.GetWorksheet(), ref buffer, ref this.GetCellSlots()[this.GetDataIndex()]);
         }
         internal void Clear() {
-            if (this.폕()[this.퉫()].윛() != Worksheet.CellAlignmentKind.Number) {
-                this.폕()[this.퉫()].SetNumberKind(this.찎(), ref this.팠()[this.퉫()]);
+            if (this.GetCells()[this.GetDataIndex()].윛() != Worksheet.CellAlignmentKind.Number) {
+                this.GetCells()[this.GetDataIndex()].SetNumberKind(this.GetDependencies(), ref this.GetCellSlots()[this.GetDataIndex()]);
             }
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool IsEmpty() {
-            return this.폕()[this.퉫()].IsPrecisionAsDisplayed();
+            return this.GetCells()[this.GetDataIndex()].IsPrecisionAsDisplayed();
         }
         internal void 삾(ref CalcEngine.CalcContext context) {
-            context.ParseCursor.SetRow(this.톶(), this.턁());
-            this.폕()[this.퉫()].RefreshValue(ref context);
+            context.ParseCursor.SetRow(this.GetColumn(), this.GetRow());
+            this.GetCells()[this.GetDataIndex()].RefreshValue(ref context);
         }
         internal void Reset() {
-            this.폕()[this.퉫()].쓼();
+            this.GetCells()[this.GetDataIndex()].쓼();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool IsEnd() {
-            return this.폕()[this.퉫()].종();
+            return this.GetCells()[this.GetDataIndex()].종();
         }
         internal int CountRun() {
-            return this.폕()[this.퉫()].EnsureOwnLink(this.찎(), this.턁());
+            return this.GetCells()[this.GetDataIndex()].EnsureOwnLink(this.GetDependencies(), this.GetRow());
         }
         internal int CountItems() {
-            return this.폕()[this.퉫()].SplitLinkAt(this.찎(), this.턁());
+            return this.GetCells()[this.GetDataIndex()].SplitLinkAt(this.GetDependencies(), this.GetRow());
         }
         /// <summary>
         /// Gives the cell its own chain link before it is evaluated out of turn (CalcContext.PrepareCurrent):
@@ -453,194 +453,194 @@ internal partial class CellColumn : IStorageRelocator {
         /// a shared link, which is what the evaluation needs (guess).
         /// </summary>
         internal void Collapse() {
-            this.폕()[this.퉫()].EnsureOwnLink(this.찎(), this.턁());
+            this.GetCells()[this.GetDataIndex()].EnsureOwnLink(this.GetDependencies(), this.GetRow());
         }
         internal int GetRunKind() {
-            return this.폕()[this.퉫()].SplitLinkAfter(this.찎(), this.턁());
+            return this.GetCells()[this.GetDataIndex()].SplitLinkAfter(this.GetDependencies(), this.GetRow());
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool HasNext() {
-            return this.폕()[this.퉫()].쎒(this.찎());
+            return this.GetCells()[this.GetDataIndex()].쎒(this.GetDependencies());
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool 흞() {
+        internal bool IsDetached() {
             return owner == null;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool 횩() {
-            return this.폕()[this.퉫()].IsVolatile(this.찎());
+            return this.GetCells()[this.GetDataIndex()].IsVolatile(this.GetDependencies());
         }
-        internal void 헴() {
+        internal void Detach() {
             owner = null;
         }
         internal void 픿() {
-            this.폕()[this.퉫()].RecalculateIfNeeded(this.찎(), this.턁());
+            this.GetCells()[this.GetDataIndex()].RecalculateIfNeeded(this.GetDependencies(), this.GetRow());
         }
         internal object 풊() {
-            return this.폕()[this.퉫()].GetBoxedValue(this.찎(), this.턁(), ref this.팠()[this.퉫()]);
+            return this.GetCells()[this.GetDataIndex()].GetBoxedValue(this.GetDependencies(), this.GetRow(), ref this.GetCellSlots()[this.GetDataIndex()]);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal Worksheet.ArrayGuard[] 폕() {
+        internal Worksheet.ArrayGuard[] GetCells() {
             return owner.Cells.Items;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal double[] 팠() {
+        internal double[] GetCellSlots() {
             return owner.CellSlots.Items;
         }
-        internal void 뽔(int offset) {
+        internal void MoveBy(int offset) {
             start += offset;
             current += offset;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 퉫() {
+        internal int GetDataIndex() {
             return current;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal CellColumn 톶() {
+        internal CellColumn GetColumn() {
             return owner;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 턁() {
+        internal int GetRow() {
             return start;
         }
         internal bool 쀉(ref CalcEngine.CalcContext context) {
-            return this.폕()[this.퉫()].쑇(ref context);
+            return this.GetCells()[this.GetDataIndex()].쑇(ref context);
         }
         /// <summary>
         /// Positions the navigator just after the run's evaluation Cursor. It returns true at once
         /// when the cursor already lies before this row. Otherwise it walks child runs until one
         /// has unevaluated rows. It clears the navigator and returns false when the chain runs out.
         /// </summary>
-        internal bool 큌() {
+        internal bool SeekUnevaluated() {
             CellColumn.ChainLink[] links = GetNodes();
             while (true) {
                 int cursor = links[GetNodeLink()].Cursor;
-                if (cursor < this.턁()) {
+                if (cursor < this.GetRow()) {
                     return true;
                 }
                 if (cursor < links[GetNodeLink()].End) {
                     // For example, with Cursor = 7 and start = 5, the offset is 3 and the
                     // navigator moves to row 8.
-                    this.뽔(cursor - this.턁() + 1);
+                    this.MoveBy(cursor - this.GetRow() + 1);
                     return true;
                 }
-                int next = links[GetNodeLink()].헴();
+                int next = links[GetNodeLink()].GetChildLink();
                 if (next == 0) {
                     break;
                 }
-                this.뽔(links[next].Owner, links[next].Start);
+                this.MoveTo(links[next].Owner, links[next].Start);
             }
-            this.헴();
+            this.Detach();
             return false;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 쾗() {
+        internal int GetEpoch() {
             return owner.Epoch;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool 컢() {
-            return this.폕()[this.퉫()].셳();
+            return this.GetCells()[this.GetDataIndex()].셳();
         }
         internal void 츭() {
-            this.폕()[this.퉫()].삾();
+            this.GetCells()[this.GetDataIndex()].삾();
         }
         internal void 쵸() {
-            this.폕()[this.퉫()].쀉();
+            this.GetCells()[this.GetDataIndex()].쀉();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 坪 쳃() {
+        internal 坪 GetWorkbook() {
             return owner.Workbook();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 꼖 찎() {
+        internal 꼖 GetDependencies() {
             return owner.Dependencies();
         }
         internal void 쭙() {
-            this.폕()[this.퉫()].MarkEvaluating();
+            this.GetCells()[this.GetDataIndex()].MarkEvaluating();
         }
         internal void 쪤() {
-            this.폕()[this.퉫()].ClearEvaluating();
+            this.GetCells()[this.GetDataIndex()].ClearEvaluating();
         }
         internal void 뽔(壔.CalcValue value) {
-            this.폕()[this.퉫()].StoreResult(this.찎(), value, this.턁(), ref this.팠()[this.퉫()]);
+            this.GetCells()[this.GetDataIndex()].StoreResult(this.GetDependencies(), value, this.GetRow(), ref this.GetCellSlots()[this.GetDataIndex()]);
         }
         internal void 짯() {
-            GetNodes()[GetNodeLink()].짯(this.턁());
+            GetNodes()[GetNodeLink()].짯(this.GetRow());
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool 줺() {
-            return GetNodes()[GetNodeLink()].쟐(this.턁());
+            return GetNodes()[GetNodeLink()].쟐(this.GetRow());
         }
         internal void 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool flag) {
-            this.폕()[this.퉫()].WriteFormulaText(this.찎(), ref context, this.턁(), ref buffer, style, flag);
+            this.GetCells()[this.GetDataIndex()].WriteFormulaText(this.GetDependencies(), ref context, this.GetRow(), ref buffer, style, flag);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
         internal bool 종() {
-            return this.폕()[this.퉫()].숨(this.찎(), this.턁());
+            return this.GetCells()[this.GetDataIndex()].숨(this.GetDependencies(), this.GetRow());
         }
         internal bool 쟐() {
-            return this.폕()[this.퉫()].셳(this.찎(), this.턁());
+            return this.GetCells()[this.GetDataIndex()].셳(this.GetDependencies(), this.GetRow());
         }
 
         internal bool 윛() {
-            return this.폕()[this.퉫()].셳(this.찎(), this.턁());
+            return this.GetCells()[this.GetDataIndex()].셳(this.GetDependencies(), this.GetRow());
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal static CellColumn.Navigator 왦() {
+        internal static CellColumn.Navigator GetEmpty() {
             return Empty;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal CalcChain 얱() {
-            return this.폕()[this.퉫()].GetCalcChain(this.찎());
+        internal CalcChain GetChain() {
+            return this.GetCells()[this.GetDataIndex()].GetCalcChain(this.GetDependencies());
         }
         internal void 쓼() {
-            this.폕()[this.퉫()].셳(this.찎());
+            this.GetCells()[this.GetDataIndex()].셳(this.GetDependencies());
         }
         internal void 쑇() {
-            this.폕()[this.퉫()].쑇();
+            this.GetCells()[this.GetDataIndex()].쑇();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal Worksheet 쎒() {
+        internal Worksheet GetWorksheet() {
             return owner.Context;
         }
         internal T 뽔<T>(Selector<T> selector) {
-            return selector.Invoke(this.찎(), ref this.폕()[this.퉫()]);
+            return selector.Invoke(this.GetDependencies(), ref this.GetCells()[this.GetDataIndex()]);
         }
         internal void 뽔(CellVisitor action) {
-            action.Invoke(this.찎(), ref this.폕()[this.퉫()]);
+            action.Invoke(this.GetDependencies(), ref this.GetCells()[this.GetDataIndex()]);
         }
-        internal void 뽔(ref CellColumn.Navigator other) {
+        internal void CopyPosition(ref CellColumn.Navigator other) {
             start = other.start;
             current = other.current;
         }
-        internal void 식() {
+        internal void StepForward() {
             start++;
             current++;
         }
-        internal void 숨() {
+        internal void StepBack() {
             start--;
             current--;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool 셳() {
+        internal bool IsFormula() {
             if (!owner.HasCells()) {
                 return false;
             }
-            return owner.Segments.Storage[this.톶().FindSegmentIndex(start)].IsFormulaAt(start, current);
+            return owner.Segments.Storage[this.GetColumn().FindSegmentIndex(start)].IsFormulaAt(start, current);
         }
-        internal void 뽔(ref CalcEngine.CalcContext context) {
-            this.폕()[this.퉫()].Evaluate(ref context);
+        internal void Evaluate(ref CalcEngine.CalcContext context) {
+            this.GetCells()[this.GetDataIndex()].Evaluate(ref context);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 壔.Formula2 삾() {
-            return this.폕()[this.퉫()].GetFormula(this.찎());
+        internal 壔.Formula2 GetFormula() {
+            return this.GetCells()[this.GetDataIndex()].GetFormula(this.GetDependencies());
         }
-        internal void 뽔(壔.Formula2 formula) {
-            this.폕()[this.퉫()].SetFormula(this.찎(), this.턁(), formula);
+        internal void SetFormula(壔.Formula2 formula) {
+            this.GetCells()[this.GetDataIndex()].SetFormula(this.GetDependencies(), this.GetRow(), formula);
         }
         internal void 쀉() {
-            this.폕()[this.퉫()].ClearToNone(this.찎(), ref this.팠()[this.퉫()]);
+            this.GetCells()[this.GetDataIndex()].ClearToNone(this.GetDependencies(), ref this.GetCellSlots()[this.GetDataIndex()]);
         }
 
         [System.Diagnostics.Conditional("DEBUG")]
@@ -672,21 +672,21 @@ internal partial class CellColumn : IStorageRelocator {
                 buffer.삾(']');
                 buffer.식(Owner.Context.Name.ToString());
                 buffer.삾('!');
-                this.찎().AppendAreaAddress(new GridRect(Start, this.큌(), End, this.큌()), 0, 0, false, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref buffer);
+                this.GetDependencies().AppendAreaAddress(new GridRect(Start, this.GetEpoch(), End, this.GetEpoch()), 0, 0, false, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref buffer);
                 return buffer.ToString();
             }
             return "NULL";
         }
-        internal void 뽔(CellColumn block, int first, int last, int cursor, 壔.Formula2 formula) {
+        internal void Initialize(CellColumn block, int first, int last, int cursor, 壔.Formula2 formula) {
             Owner = block;
             style = formula;
             Start = first;
             End = last;
             this.SetCursor(cursor);
             childLink = (parentLink = 0);
-            this.윛();
+            this.ResetState();
         }
-        internal void 뽔(ref CellColumn.ChainLink other, int link, int first, int last) {
+        internal void InitializeFrom(ref CellColumn.ChainLink other, int link, int first, int last) {
             Owner = other.Owner;
             this.SetTag(other.GetTag());
             this.SetMode(other.GetMode());
@@ -714,9 +714,9 @@ internal partial class CellColumn : IStorageRelocator {
             // This packs three signed differences into one OR. The result is negative when any of
             // them is negative, which means the cursor lags the parse row or the context is ahead
             // in either coordinate.
-            return (Cursor - context.ParseCursor.Row | (int)context.GetCursor().GetKind() - (int)this.폕().GetKind() | (int)context.GetCursor().GetKindClass() - (int)this.폕().GetKindClass()) < 0;
+            return (Cursor - context.ParseCursor.Row | (int)context.GetCursor().GetKind() - (int)this.GetSource().GetKind() | (int)context.GetCursor().GetKindClass() - (int)this.GetSource().GetKindClass()) < 0;
         }
-        internal bool 쳃(int row) {
+        internal bool IsCursorBefore(int row) {
             return Cursor < row;
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -726,7 +726,7 @@ internal partial class CellColumn : IStorageRelocator {
         internal void Flush() {
             this.SetLevel(5);
         }
-        internal bool 찎(int row) {
+        internal bool Contains(int row) {
             return row >= Start && row <= End;
         }
         internal bool 삾(CellColumn.Navigator position) {
@@ -735,24 +735,24 @@ internal partial class CellColumn : IStorageRelocator {
         internal void ResetCursor() {
             Cursor = End;
         }
-        internal void 삾(int link, int row) {
-            this.쀉(link, row, row);
+        internal void RemoveRow(int link, int row) {
+            this.RemoveRows(link, row, row);
         }
         /// <summary>
         /// Removes rows first..last from this run. If they cover the whole run, the link is
         /// unhooked, released and returned to the registry. If they cover one end, the run is
         /// trimmed. If they fall strictly inside, the run is split in two.
         /// </summary>
-        internal void 쀉(int link, int first, int last) {
+        internal void RemoveRows(int link, int first, int last) {
             if (first <= Start) {
                 if (last >= End) {
-                    if (this.폕() != null) {
-                        this.폕().Remove(link);
+                    if (this.GetSource() != null) {
+                        this.GetSource().Remove(link);
                     }
-                    꼖 engine = this.찎();
+                    꼖 engine = this.GetDependencies();
                     // The formula is released before Reset wipes the reference to it. Reversing
                     // this order would lose it.
-                    this.퉫().ReleaseUse(engine.calcEngine);
+                    this.GetFormula().ReleaseUse(engine.calcEngine);
                     Reset();
                     engine.sheetRegistry.Free(link);
                     return;
@@ -773,67 +773,67 @@ internal partial class CellColumn : IStorageRelocator {
             // takes the smaller half. For example, a run of 10..20 with rows 12..13 removed has 2
             // rows in front and 7 after, so a new link takes 14..20.
             if (first - Start >= End - last) {
-                this.쀉(link, last + 1, first - 1, Owner.FindSegmentIndex(last + 1));
+                this.SplitAfter(link, last + 1, first - 1, Owner.FindSegmentIndex(last + 1));
                 return;
             }
-            this.뽔(link, first - 1, last + 1, Owner.FindSegmentIndex(first));
+            this.SplitBefore(link, first - 1, last + 1, Owner.FindSegmentIndex(first));
         }
         /// <summary>
         /// Splits off rows splitStart..End into a new link that shares this run's formula. The
         /// reference count is raised through 啋 for the second holder. The original run is cut back
         /// to keepEnd.
         /// </summary>
-        internal void 쀉(int link, int splitStart, int keepEnd, int segment) {
-            int created = this.찎().sheetRegistry.Allocate();
-            CellColumn.ChainLink[] links = this.찎().GetChains();
-            links[created].뽔(Owner, splitStart, End, Cursor, this.퉫());
-            this.퉫().AddUse();
+        internal void SplitAfter(int link, int splitStart, int keepEnd, int segment) {
+            int created = this.GetDependencies().sheetRegistry.Allocate();
+            CellColumn.ChainLink[] links = this.GetDependencies().GetChains();
+            links[created].Initialize(Owner, splitStart, End, Cursor, this.GetFormula());
+            this.GetFormula().AddUse();
             links[link].SetEnd(keepEnd);
             links[created].DetachCells(created, segment);
-            if (this.폕() != null) {
-                this.폕().InsertAfter(created, link, false, false);
+            if (this.GetSource() != null) {
+                this.GetSource().InsertAfter(created, link, false, false);
             }
         }
-        internal void 뽔(int link, int splitEnd, int keepStart, int segment) {
-            int created = this.찎().sheetRegistry.Allocate();
-            CellColumn.ChainLink[] links = this.찎().GetChains();
+        internal void SplitBefore(int link, int splitEnd, int keepStart, int segment) {
+            int created = this.GetDependencies().sheetRegistry.Allocate();
+            CellColumn.ChainLink[] links = this.GetDependencies().GetChains();
             // The front piece ends at splitEnd, so its Cursor is capped there. This keeps Cursor
             // from pointing past the piece's End.
-            links[created].뽔(Owner, Start, splitEnd, System.Math.Min(Cursor, splitEnd), this.퉫());
-            this.퉫().AddUse();
+            links[created].Initialize(Owner, Start, splitEnd, System.Math.Min(Cursor, splitEnd), this.GetFormula());
+            this.GetFormula().AddUse();
             links[link].SetStart(keepStart);
             links[created].DetachCells(created, segment);
-            if (this.폕() != null) {
-                this.폕().InsertBefore(created, link, false, false);
+            if (this.GetSource() != null) {
+                this.GetSource().InsertBefore(created, link, false, false);
             }
         }
-        internal void 쭙(int offset) {
+        internal void ShiftUp(int offset) {
             Start -= offset;
             End -= offset;
             Cursor -= offset;
         }
-        internal void 쪤(int offset) {
+        internal void ShiftDown(int offset) {
             Start += offset;
             End += offset;
             Cursor += offset;
         }
         internal CellColumn.Navigator 쀉(CellColumn.Navigator position) {
-            if (position.턁() < End) {
-                position.식();
+            if (position.GetRow() < End) {
+                position.StepForward();
                 return position;
             }
-            if (this.헴() != 0) {
-                return this.쾗()[this.헴()].ToCursor();
+            if (this.GetChildLink() != 0) {
+                return this.GetChains()[this.GetChildLink()].ToCursor();
             }
-            return CellColumn.Navigator.왦();
+            return CellColumn.Navigator.GetEmpty();
         }
         internal CellColumn.Navigator 뽔(CellColumn.Navigator position) {
-            if (position.턁() > Start) {
-                position.숨();
+            if (position.GetRow() > Start) {
+                position.StepBack();
                 return position;
             }
-            if (this.픿() != 0) {
-                return this.쾗()[this.픿()].ToEndCursor();
+            if (this.GetParentLink() != 0) {
+                return this.GetChains()[this.GetParentLink()].ToEndCursor();
             }
             return default(CellColumn.Navigator);
         }
@@ -841,7 +841,7 @@ internal partial class CellColumn : IStorageRelocator {
             Cursor = row;
         }
         internal void Begin() {
-            if (this.퉫().IsMarked()) {
+            if (this.GetFormula().IsMarked()) {
                 this.SetLevel(0);
                 Cursor = Start - 1;
             }
@@ -852,30 +852,30 @@ internal partial class CellColumn : IStorageRelocator {
         }
         internal void Clean() {
             Rewind();
-            this.폕().MarkDirty();
+            this.GetSource().MarkDirty();
         }
         internal int 흞() {
             int next = childLink;
             Cursor = Start - 1;
             return next;
         }
-        internal void 횩() {
-            this.퉫().Refresh();
+        internal void RefreshFormula() {
+            this.GetFormula().Refresh();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 헴() {
+        internal int GetChildLink() {
             return childLink;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal void 줺(int link) {
+        internal void SetChildLink(int link) {
             childLink = link;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 픿() {
+        internal int GetParentLink() {
             return parentLink;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal void 종(int link) {
+        internal void SetParentLink(int link) {
             parentLink = link;
         }
         /// <summary>
@@ -883,21 +883,21 @@ internal partial class CellColumn : IStorageRelocator {
         /// with its parent and child neighbours, and returns the link that survives, which may not
         /// be the link passed in.
         /// </summary>
-        internal int 쀉(CalcChain tree, int link) {
+        internal int MoveToTree(CalcChain tree, int link) {
             this.SetLevel(0);
             source = tree;
             Generation = 255;
-            this.퉫().Refresh();
-            int merged = this.픿();
-            int next = this.헴();
-            CellColumn.ChainLink[] links = this.쾗();
-            if (merged > 0 && links[merged].얱(link)) {
-                merged = links[merged].쀉(merged, link);
+            this.GetFormula().Refresh();
+            int merged = this.GetParentLink();
+            int next = this.GetChildLink();
+            CellColumn.ChainLink[] links = this.GetChains();
+            if (merged > 0 && links[merged].CanMerge(link)) {
+                merged = links[merged].Merge(merged, link);
             } else {
                 merged = link;
             }
-            if (next > 0 && links[merged].얱(next)) {
-                merged = links[merged].쀉(merged, next);
+            if (next > 0 && links[merged].CanMerge(next)) {
+                merged = links[merged].Merge(merged, next);
             }
             return merged;
         }
@@ -908,10 +908,10 @@ internal partial class CellColumn : IStorageRelocator {
             Cursor = Start - 1;
             source = tree;
             Generation = 255;
-            this.퉫().Refresh();
-            this.쓼(link);
+            this.GetFormula().Refresh();
+            this.MergeWithNeighbours(link);
         }
-        internal void 뽔(CalcChain tree) {
+        internal void SetSource(CalcChain tree) {
             source = tree;
             Generation = 255;
         }
@@ -920,50 +920,50 @@ internal partial class CellColumn : IStorageRelocator {
         /// (CalcChain.Slot.Splice), where links carry Generation 255, and sets its pass count back
         /// to 0, as MergeSlots does for the links already there (every link ends at level 0).
         /// </summary>
-        internal void 쟐() {
+        internal void JoinMainList() {
             this.SetLevel(0);
             Generation = 255;
         }
         /// <summary>Clears the dirty bit once the run has been recorded in its chain's slots.</summary>
-        internal void 얱() {
+        internal void ClearDirty() {
             this.SetDirty(false);
         }
-        internal void 뽔(CalcChain tree, bool rewind, int generation) {
+        internal void SetSource(CalcChain tree, bool rewind, int generation) {
             if (rewind) {
                 Cursor = Start - 1;
             }
             source = tree;
             Generation = (byte)generation;
         }
-        internal void 뽔(CalcChain tree, int generation) {
+        internal void SetSource(CalcChain tree, int generation) {
             source = tree;
             Generation = (byte)generation;
         }
-        internal void 풊() {
+        internal void Detach() {
             source = null;
             ref CellColumn.ChainLink self = ref this;
 
-            this.줺(0);
-            self.종(0);
+            this.SetChildLink(0);
+            self.SetParentLink(0);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal CalcChain 폕() {
+        internal CalcChain GetSource() {
             return source;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 戅 팠() {
+        internal CellTable GetCellTable() {
             return Owner.Owner;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 壔.Formula2 퉫() {
+        internal 壔.Formula2 GetFormula() {
             return style;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal void 뽔(壔.Formula2 formula) {
+        internal void SetFormula(壔.Formula2 formula) {
             formula.AddUse();
-            style.ReleaseUse(this.쳃());
+            style.ReleaseUse(this.GetCalcEngine());
             style = formula;
-            this.윛();
+            this.ResetState();
         }
         internal bool 쟐(int row) {
             return Start == row || Cursor + 1 == row;
@@ -972,35 +972,35 @@ internal partial class CellColumn : IStorageRelocator {
         /// Rebinds the run to a block and clamps Cursor below the limit, so that evaluation never
         /// points past the valid rows, and no lower than Start - 1 (SetCursor), before the run.
         /// </summary>
-        internal void 뽔(CellColumn block, int limit, int last) {
+        internal void Rebind(CellColumn block, int limit, int last) {
             Owner = block;
             if (Cursor >= limit) {
                 this.SetCursor(limit - 1);
             }
-            if ((int)this.폕().GetKind() <= 4) {
-                if (this.폕().GetKind() == CalcChainKind.ColumnDeterminant) {
+            if ((int)this.GetSource().GetKind() <= 4) {
+                if (this.GetSource().GetKind() == CalcChainKind.ColumnDeterminant) {
                     ((ChannelCollection)block.Context).GetOrCreate(block.Dependencies(), block.Epoch).TakeItem(this.ToCursor());
                     return;
                 }
-                this.폕().SetBitSixAndNotify();
+                this.GetSource().SetBitSixAndNotify();
             }
         }
         /// <summary>
         /// Collapses the run to a single row when that row lies outside it. The Cursor is set
         /// before the row, so the row counts as not yet evaluated.
         /// </summary>
-        internal void 윛(int row) {
-            if (this.찎(row) == false) {
+        internal void CollapseTo(int row) {
+            if (this.Contains(row) == false) {
                 Start = row;
                 End = row;
                 Cursor = row - 1;
-                if (this.폕().IsRoot()) {
-                    this.폕().SetBitSixAndNotify();
+                if (this.GetSource().IsRoot()) {
+                    this.GetSource().SetBitSixAndNotify();
                 }
             }
         }
         internal void 톶() {
-            if (this.퉫() != null) {
+            if (this.GetFormula() != null) {
                 source = null;
                 Cursor = Start - 1;
                 childLink = (parentLink = 0);
@@ -1009,24 +1009,24 @@ internal partial class CellColumn : IStorageRelocator {
             }
         }
         internal void 왦(int link) {
-            if (this.폕() == null) {
-                this.쳃().QueueNewFormulaLink(link);
+            if (this.GetSource() == null) {
+                this.GetCalcEngine().QueueNewFormulaLink(link);
             }
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool 턁() {
+        internal bool IsSingleRow() {
             return Start == End;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 큌() {
+        internal int GetEpoch() {
             return Owner.Epoch;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal CellColumn.ChainLink[] 쾗() {
+        internal CellColumn.ChainLink[] GetChains() {
             return Owner.Dependencies().GetChains();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool 컢() {
+        internal bool IsFullyEvaluated() {
             return Cursor == End;
         }
         /// <summary>
@@ -1035,10 +1035,10 @@ internal partial class CellColumn : IStorageRelocator {
         /// must stay within one segment. The evaluation cursors must also line up, so that no gap
         /// of unevaluated rows is hidden.
         /// </summary>
-        internal bool 얱(int link) {
-            ref CellColumn.ChainLink other = ref this.쾗()[link];
-            if (other.Start - 1 == End && (object)other.Owner == (object)Owner && (object)other.퉫() == (object)this.퉫() && (object)other.폕() == (object)this.폕() && other.Generation == Generation) {
-                if (other.Cursor <= End || this.컢()) {
+        internal bool CanMerge(int link) {
+            ref CellColumn.ChainLink other = ref this.GetChains()[link];
+            if (other.Start - 1 == End && (object)other.Owner == (object)Owner && (object)other.GetFormula() == (object)this.GetFormula() && (object)other.GetSource() == (object)this.GetSource() && other.Generation == Generation) {
+                if (other.Cursor <= End || this.IsFullyEvaluated()) {
                     int segment = Owner.FindSegmentIndex(Start);
                     int segmentEnd = Owner.Segments.Storage[segment].GetLastIndex();
                     return other.End <= segmentEnd;
@@ -1051,10 +1051,10 @@ internal partial class CellColumn : IStorageRelocator {
         /// chain links. The shorter one is reset and its link is freed. The surviving link is
         /// returned.
         /// </summary>
-        internal int 쀉(int link, int otherLink) {
-            꼖 engine = this.찎();
+        internal int Merge(int link, int otherLink) {
+            꼖 engine = this.GetDependencies();
             CalcEngine calc = engine.calcEngine;
-            this.퉫().ReleaseUse(calc);
+            this.GetFormula().ReleaseUse(calc);
             CellColumn.ChainLink[] links = engine.GetChains();
             ref CellColumn.ChainLink other = ref links[otherLink];
             if (End - Start >= other.End - other.Start) {
@@ -1069,16 +1069,16 @@ internal partial class CellColumn : IStorageRelocator {
                     this.SetLevel(other.GetLevel());
                 }
                 other.쑇(link);
-                this.줺(other.헴());
-                if (this.헴() > 0) {
-                    links[this.헴()].종(link);
-                } else if (this.헴() == 0) {
-                    this.폕().SetTail(link);
+                this.SetChildLink(other.GetChildLink());
+                if (this.GetChildLink() > 0) {
+                    links[this.GetChildLink()].SetParentLink(link);
+                } else if (this.GetChildLink() == 0) {
+                    this.GetSource().SetTail(link);
                 } else {
                     // A negative child link points into a slot list. That slot's last entry must
                     // be redirected to the surviving link, or the walk in 셳 would reach a freed
                     // link.
-                    this.폕().slots[(int)Generation].GetItems()[-this.헴()].last = link;
+                    this.GetSource().slots[(int)Generation].GetItems()[-this.GetChildLink()].last = link;
                 }
                 other.Reset();
                 engine.sheetRegistry.Free(otherLink);
@@ -1092,53 +1092,53 @@ internal partial class CellColumn : IStorageRelocator {
                 other.SetLevel(this.GetLevel());
             }
             this.쑇(otherLink);
-            int parent = this.픿();
-            other.종(parent);
+            int parent = this.GetParentLink();
+            other.SetParentLink(parent);
             if (parent > 0) {
-                links[parent].줺(otherLink);
+                links[parent].SetChildLink(otherLink);
             } else if (parent == 0) {
-                this.폕().SetHead(otherLink);
+                this.GetSource().SetHead(otherLink);
             } else {
                 // In the same way, the parent's slot entry or tree head must name the surviving
                 // link.
-                this.폕().slots[(int)Generation].GetItems()[-parent].first = otherLink;
+                this.GetSource().slots[(int)Generation].GetItems()[-parent].first = otherLink;
             }
             Reset();
             engine.sheetRegistry.Free(link);
             return otherLink;
         }
-        internal int 쓼(int link) {
-            int merged = this.픿();
-            int next = this.헴();
-            CellColumn.ChainLink[] links = this.쾗();
-            if (merged > 0 && links[merged].얱(link)) {
-                merged = links[merged].쀉(merged, link);
+        internal int MergeWithNeighbours(int link) {
+            int merged = this.GetParentLink();
+            int next = this.GetChildLink();
+            CellColumn.ChainLink[] links = this.GetChains();
+            if (merged > 0 && links[merged].CanMerge(link)) {
+                merged = links[merged].Merge(merged, link);
             } else {
                 merged = link;
             }
-            if (next > 0 && links[merged].얱(next)) {
-                merged = links[merged].쀉(merged, next);
+            if (next > 0 && links[merged].CanMerge(next)) {
+                merged = links[merged].Merge(merged, next);
             }
             return merged;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 츭() {
+        internal int GetRowCount() {
             return End - Start + 1;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 坪 쵸() {
+        internal 坪 GetWorkbook() {
             return Owner.Workbook();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal CalcEngine 쳃() {
+        internal CalcEngine GetCalcEngine() {
             return Owner.Calculator();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 꼖 찎() {
+        internal 꼖 GetDependencies() {
             return Owner.Dependencies();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal Worksheet 쭙() {
+        internal Worksheet GetWorksheet() {
             return Owner.Context;
         }
         /// <summary>
@@ -1146,7 +1146,7 @@ internal partial class CellColumn : IStorageRelocator {
         /// the run is not marked by 종. It returns false otherwise, and the caller then needs a new
         /// run.
         /// </summary>
-        internal bool 뽔(int row, 壔.Formula2 formula) {
+        internal bool TryExtend(int row, 壔.Formula2 formula) {
             if ((object)style == (object)formula && this.IsActive() == false) {
                 if (row == Start - 1) {
                     Start = row;
@@ -1159,23 +1159,23 @@ internal partial class CellColumn : IStorageRelocator {
             }
             return false;
         }
-        internal void 뽔(CellVisitor action) {
-            this.뽔(Start, End, Owner.FindSegmentIndex(Start), action);
+        internal void ForEachCell(CellVisitor action) {
+            this.ForEachCell(Start, End, Owner.FindSegmentIndex(Start), action);
         }
-        internal void 뽔(int first, int last, CellVisitor action) {
-            this.뽔(first, last, Owner.FindSegmentIndex(first), action);
+        internal void ForEachCell(int first, int last, CellVisitor action) {
+            this.ForEachCell(first, last, Owner.FindSegmentIndex(first), action);
         }
         /// <summary>
         /// Applies the action to each cell from first to last, inclusive. The rows are converted to
         /// offsets within one segment, so the range must not cross a segment boundary.
         /// </summary>
-        internal void 뽔(int first, int last, int segmentIndex, CellVisitor action) {
+        internal void ForEachCell(int first, int last, int segmentIndex, CellVisitor action) {
             CellColumn.Segment segment = Owner.Segments.Storage[segmentIndex];
             int position = first - segment.FirstIndex;
             int end = last - segment.FirstIndex;
             Worksheet.ArrayGuard[] cells = Owner.Cells.Items;
             while (position <= end) {
-                action.Invoke(this.찎(), ref cells[segment.DataOffset + position++]);
+                action.Invoke(this.GetDependencies(), ref cells[segment.DataOffset + position++]);
             }
         }
         internal void 쑇(int link) {

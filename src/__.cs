@@ -31,7 +31,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// </summary>
 	internal FreeListArray<int, Block> IntValues;
 
-	internal readonly 戅 Owner;
+	internal readonly CellTable Owner;
 
 	internal readonly Worksheet Context;
 
@@ -41,7 +41,7 @@ internal partial class CellColumn : IStorageRelocator
 
 	private const int MaxCode = 255;
 
-	internal CellColumn(戅 owner, int epoch)
+	internal CellColumn(CellTable owner, int epoch)
 	{
 		Owner = owner;
 		Context = (object)owner as Worksheet;
@@ -161,7 +161,7 @@ internal partial class CellColumn : IStorageRelocator
 	[SpecialName]
 	internal CalcEngine Calculator()
 	{
-		return Owner.뽔();
+		return Owner.GetCalcEngine();
 	}
 
 	[SpecialName]
@@ -550,7 +550,7 @@ internal partial class CellColumn : IStorageRelocator
 		{
 			int linkIndex = Cells.Items[context.ParseCursor.Column].CellIndex;
 			ChainLink[] links = ChainLinks();
-			if ((context.Values.츭 && links[linkIndex].퉫().CallsSubtotal()) || (context.Values.컢 && links[linkIndex].퉫().HasNestedSubtotal()))
+			if ((context.Values.츭 && links[linkIndex].GetFormula().CallsSubtotal()) || (context.Values.컢 && links[linkIndex].GetFormula().HasNestedSubtotal()))
 			{
 				if (processed > flushed)
 				{
@@ -869,7 +869,7 @@ internal partial class CellColumn : IStorageRelocator
 			{
 				int linkIndex = Cells.Items[context.ParseCursor.Column].CellIndex;
 				ref ChainLink link = ref links[linkIndex];
-				CalcChain chain = link.폕();
+				CalcChain chain = link.GetSource();
 				int linkEnd = link.End;
 				int row = context.ParseCursor.Row;
 				// The cursor jumps to the last row the link covers, capped at EndRow; the 쀉() call
@@ -1066,7 +1066,7 @@ internal partial class CellColumn : IStorageRelocator
 					{
 						int linkIndex = Cells.Items[cursor.Column + j].CellIndex;
 						int limit = Math.Min(lastRow, links[linkIndex].End);
-						if (links[linkIndex].퉫().IsMarked()) // V1 줺(): guess, the formulas recalculated every time (ChainLink.Begin)
+						if (links[linkIndex].GetFormula().IsMarked()) // V1 줺(): guess, the formulas recalculated every time (ChainLink.Begin)
 						{
 							if (limit > links[linkIndex].Cursor)
 							{
@@ -1281,8 +1281,8 @@ internal partial class CellColumn : IStorageRelocator
 	/// </summary>
 	internal int FindMatch(ref CalcEngine.CalcContext context, ref EscapedNameBuffer pattern)
 	{
-		霌.ArgFlags flags = default(霌.ArgFlags);
-		霌.뽔(ref pattern, ref flags);
+		WorkbookCulture.ArgFlags flags = default(WorkbookCulture.ArgFlags);
+		WorkbookCulture.PrepareCriterion(ref pattern, ref flags);
 		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
 			switch (context.ParseCursor.Kind)
@@ -1323,7 +1323,7 @@ internal partial class CellColumn : IStorageRelocator
 				SharedStringTable table = StringTable();
 				// The flags decide which string matcher is used, and the loop is chosen once for
 				// the whole run.
-				if (霌.뽔(flags))
+				if (WorkbookCulture.IsExactMatch(flags))
 				{
 					for (int i = 0; i < count; i++)
 					{

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Loading
 
@@ -106,7 +106,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// The Excel2007 flag is passed so the cell loader can take that writer's
 					// output into account.
 					sheet.ReadSheetData(element, (options & 坪.AppVersionFlags.Excel2007) != 0);
-					((戅)sheet).FinishCellLoad();
+					((CellTable)sheet).FinishCellLoad();
 				}
 			}
 			else if (element.LocalName() == "sheetCalcPr")
@@ -274,7 +274,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (a == "codeName")
 				{
 					if (sheet.ckb.ReadVBA)
-						sheet.codeName.숨((element as XmlPartReader).GetValue());
+						sheet.codeName.SetText((element as XmlPartReader).GetValue());
 				}
 				else
 					(element as XmlPartReader).CheckAttribute();
@@ -305,7 +305,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					break;
 				case "codeName":
 					if (sheet.ckb.ReadVBA)
-						sheet.codeName.숨((element as XmlPartReader).GetValue());
+						sheet.codeName.SetText((element as XmlPartReader).GetValue());
 					break;
 				case "syncHorizontal":
 					break;

@@ -543,7 +543,7 @@ internal struct
     {
         if (typeof(T) == typeof(ulong))
 
-            A_1.뽔((ulong)(object)A_0, A_2);
+            A_1.AppendZeroPadded((ulong)(object)A_0, A_2);
 
         else
             A_1.식(A_0.ToString());
@@ -1007,12 +1007,12 @@ internal struct
         int
         shift =
 
-            bt.찎();
+            bt.CharCount();
 
         bt.식(result);
 
 
-        bt.얱(shift);
+        bt.InsertGroupSeparators(shift);
 
 
         if (A_1 != 0)

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellRange : SpreadsheetGear.IRange, IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
 	{
@@ -55,7 +55,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				internal ConditionalFormat(Worksheet sheet, int row, int column, int count, 壔.Formula2 formula)
 				{
 					this.sheet = sheet;
-					this.registry = ((戅)this.sheet).뽔();
+					this.registry = ((CellTable)this.sheet).GetCalcEngine();
 					area = new 龈(row, column);
 					this.count = count;
 					this.formula = formula;
@@ -73,14 +73,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// already matches, so each cell is visited once even when runs differ in
 					// length.
 					while (offset < count) {
-						CellColumn.Navigator navigator = ((戅)this.sheet).쑇(area.삾() + offset, area.쑇());
-						if ((object)navigator.삾() != this.formula) {
-							ArrayGuard[] guards = navigator.폕();
-							int position = navigator.퉫();
+						CellColumn.Navigator navigator = ((CellTable)this.sheet).GetNavigator(area.삾() + offset, area.쑇());
+						if ((object)navigator.GetFormula() != this.formula) {
+							ArrayGuard[] guards = navigator.GetCells();
+							int position = navigator.GetDataIndex();
 							// The run written is capped at the cells still left, count minus
 							// offset.
-							int length = guards[position].SetFormulas(this.sheet.ckb, guards, position, navigator.턁(), count - offset, this.formula);
-							navigator.얱().Remove(navigator.GetNodeLink());
+							int length = guards[position].SetFormulas(this.sheet.ckb, guards, position, navigator.GetRow(), count - offset, this.formula);
+							navigator.GetChain().Remove(navigator.GetNodeLink());
 
 							for (int k = 0; k < length; k++) {
 								guards[position + k].쑇();
@@ -91,7 +91,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						} else {
 							CellColumn.ChainLink[] links = navigator.GetNodes();
 							int link = navigator.GetNodeLink();
-							offset += links[link].End - navigator.턁() + 1;
+							offset += links[link].End - navigator.GetRow() + 1;
 						}
 					}
 				}
@@ -145,7 +145,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					this.sheet = sheet;
 					this.area = new 龈(row, column);
-					CellColumn cells = ((戅)sheet).삾(column);
+					CellColumn cells = ((CellTable)sheet).GetColumn(column);
 					CellColumn.CellKind cellKind = (this.kind = probe.Kind);
 					switch (cellKind) {
 						default:
@@ -174,10 +174,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					switch (this.kind) {
 						case CellColumn.CellKind.Formula:
-							this.valueTarget.ReleaseUse(((戅)this.sheet).뽔());
+							this.valueTarget.ReleaseUse(((CellTable)this.sheet).GetCalcEngine());
 							break;
 						case CellColumn.CellKind.Text:
-							((戅)this.sheet).삾(this.area.쑇()).StringTable().ReleaseReference(this.StringIndex);
+							((CellTable)this.sheet).GetColumn(this.area.쑇()).StringTable().ReleaseReference(this.StringIndex);
 							break;
 					}
 
@@ -192,7 +192,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					int column = this.area.쑇();
 					switch (this.kind) {
 						case CellColumn.CellKind.Number:
-							((戅)this.sheet).쀉(row, column, this.numericValue, false);
+							((CellTable)this.sheet).SetNumber(row, column, this.numericValue, false);
 							break;
 						case CellColumn.CellKind.Formula:
 							this.sheet.SetFormulaCell(row, column, this.valueTarget);
@@ -201,16 +201,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							int stringIndex = this.StringIndex;
 							// 戅's text setter that adds no reference (V1 삾 by the naming rule: the first of
 							// the three (int, int, int) members; declared there under its V0 name 빏).
-							((戅)this.sheet).빏(row, column, stringIndex);
-							this.sheet.ckc.AddReference(stringIndex, ((戅)this.sheet).삾(column), row);
+							((CellTable)this.sheet).빏(row, column, stringIndex);
+							this.sheet.ckc.AddReference(stringIndex, ((CellTable)this.sheet).GetColumn(column), row);
 							break;
 						case CellColumn.CellKind.LogicalOrError:
-							((戅)this.sheet).쀉(row, column, this.CodeValue);
+							((CellTable)this.sheet).SetCoded(row, column, this.CodeValue);
 							break;
 						// Any other kind, including one already released, writes a default value
 						// back into the cell.
 						default:
-							((戅)this.sheet).뽔(row, column, 1, true);
+							((CellTable)this.sheet).ClearRows(row, column, 1, true);
 							break;
 					}
 
@@ -407,20 +407,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							int column = j + baseIndex;
 							int count = sourceRow.GetRowLimit();
 							if (count != 0) {
-								CellColumn target = ((戅)sheet).쀉(column)[column];
+								CellColumn target = ((CellTable)sheet).EnsureColumns(column)[column];
 								target.CopyRange(sourceRow, 0, this.baseRow, count, count, false, true, null, true, false, false);
 								// After the saved cells are copied back, only the links still
 								// owned by the saved row are rebound to the target row and
 								// re-registered; links already owned elsewhere are left alone.
 								target.ForEachItem(this.baseRow, this.baseRow + count - 1, (ref CellColumn.Navigator navigator) => {
-									ArrayGuard[] guards = navigator.폕();
-									int position = navigator.퉫();
+									ArrayGuard[] guards = navigator.GetCells();
+									int position = navigator.GetDataIndex();
 									int link = guards[position].CellIndex;
 									if ((object)navigator.GetNodes()[link].Owner == (object)sourceRow) {
 										// The saved cells were copied from row 0 to baseRow, so the
 										// link moves down by baseRow (guess for the decompile's field).
 										guards[position].MoveLink(target, this.baseRow);
-										((戅)sheet).뽔().QueueNewFormulaLink(navigator.GetNodeLink());
+										((CellTable)sheet).GetCalcEngine().QueueNewFormulaLink(navigator.GetNodeLink());
 									}
 								});
 							}
@@ -681,7 +681,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal class FormatConditionCollection : IFormatConditions
 		{
-			private 咖<Worksheet.RuleComparer.ConditionalFormat> formatConditions;
+			private FastList<Worksheet.RuleComparer.ConditionalFormat> formatConditions;
 
 			private Worksheet.RuleComparer.ConditionalFormat.ConditionRule currentCondition;
 
@@ -700,7 +700,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				get {
 					this.Refresh(1);
 					this.CheckIndex(index);
-					Worksheet.RuleComparer.ConditionalFormat format = formatConditions.셳(index);
+					Worksheet.RuleComparer.ConditionalFormat format = formatConditions.GetItem(index);
 					Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
 					return new FormatCondition(this, rule, rule.IndexOf(format), index);
 				}
@@ -708,7 +708,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			private void CheckIndex(int index)
 			{
-				if (index < 0 || index >= formatConditions.쓼()) {
+				if (index < 0 || index >= formatConditions.GetCount()) {
 					throw new IndexOutOfRangeException("Invalid conditional format index.");
 				}
 			}
@@ -717,7 +717,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				get {
 					this.Refresh(1);
-					return formatConditions.쓼();
+					return formatConditions.GetCount();
 				}
 			}
 
@@ -807,7 +807,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				format.SetStopIfTrue(true);
 				this.range.OnChanged(RangeChangeKind.삾);
 				// The new condition's index in the rule is the last one, rule count minus 1.
-				return new FormatCondition(this, rule, rule.GetCount() - 1, formatConditions.쓼());
+				return new FormatCondition(this, rule, rule.GetCount() - 1, formatConditions.GetCount());
 			}
 
 			public void Delete()
@@ -833,10 +833,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet sheet = this.GetWorksheet();
 				if (lastVersion != sheet.cachedHash()) {
 					if (formatConditions == null) {
-						formatConditions = new 咖<Worksheet.RuleComparer.ConditionalFormat>();
+						formatConditions = new FastList<Worksheet.RuleComparer.ConditionalFormat>();
 					}
 
-					formatConditions.식();
+					formatConditions.RemoveAll();
 					sheet.borderResolver.뽔(this.range, formatConditions, out currentCondition, out isConsistent, limit);
 					lastVersion = sheet.cachedHash();
 				}
@@ -944,9 +944,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					꼖 buffer = this.collection.GetWorksheet().ckb;
-					buffer.formulaBuffer.셳(value);
-					if (buffer.formulaBuffer.찎() == 0) {
-						buffer.GetLocale().식(ref buffer.formulaBuffer);
+					buffer.formulaBuffer.SetTextIfNotNull(value);
+					if (buffer.formulaBuffer.CharCount() == 0) {
+						buffer.GetLocale().AppendGeneralFormat(ref buffer.formulaBuffer);
 					}
 
 					NumberFormat numberFormat = this.GetWorkbook().Ớ().AddFormat(buffer.formulaBuffer, false);
@@ -1037,8 +1037,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					edit.Commit(RangeChangeKind.삾);
 				} finally {
-					first?.ReleaseUse(((戅)sheet).뽔());
-					second?.ReleaseUse(((戅)sheet).뽔());
+					first?.ReleaseUse(((CellTable)sheet).GetCalcEngine());
+					second?.ReleaseUse(((CellTable)sheet).GetCalcEngine());
 				}
 			}
 

@@ -254,7 +254,7 @@ using SpreadsheetGear.Charts;
  if (source.Length != 0) {
  text.SetLength(0);
  坪 workbook = this.GetPrinter().GetWorkbookImpl();
- 霌 culture = workbook.GetWorkbookSetCulture();
+ WorkbookCulture culture = workbook.GetWorkbookSetCulture();
  FontRecord normalStyle = workbook.GetStylesInternal();
  // Font name, size and style restart from the Normal style for each part, so codes in one part do
  // not carry into the next.
@@ -294,7 +294,7 @@ using SpreadsheetGear.Charts;
  }
  }
  }
- text.왦(pageNumber);
+ text.AppendInteger(pageNumber);
  continue;
  case 'B':
  // Bold, italic and underline apply to the whole part, so they count only before any text; later
@@ -332,7 +332,7 @@ using SpreadsheetGear.Charts;
  text.Append(this.GetPrinter().GetWorksheet().Name);
  continue;
  case 'N':
- text.왦(this.GetPrinter().GetContext().GetPageCount());
+ text.AppendInteger(this.GetPrinter().GetContext().GetPageCount());
  continue;
  case 'G':
  // The text gathered so far marks where the picture splits the part. The graphic used is the one
@@ -821,7 +821,7 @@ using SpreadsheetGear.Charts;
  헹 IChartHost.GetBounds() {
  return 헹.fvz;
  }
- 헹 IChartHost.Transform(헹 bounds, 뛝 adjustment) {
+ 헹 IChartHost.Transform(헹 bounds, ShapeViewArea adjustment) {
  return bounds;
  }
  ShapeSelection2 IChartHost.GetSelection() {

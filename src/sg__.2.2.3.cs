@@ -14,7 +14,7 @@ internal class PasswordKey : System.IDisposable
 	private sealed class SingleByteAdapter
 	{
 		public PasswordKey.KeyDataCallback gbw;
-		internal void 裷(byte[] A_0)
+		internal void Invoke(byte[] A_0)
 		{
 			// Two bytes per UTF-16 code unit; an odd trailing byte is dropped.
 			int num = A_0.Length >> 1;
@@ -39,7 +39,7 @@ internal class PasswordKey : System.IDisposable
 	/// </summary>
 	private static byte[] gbu;
 	private byte[] gbv;
-	internal static System.Text.Encoding 詝;
+	internal static System.Text.Encoding PasswordEncoding;
 	/// <summary>
 	/// Cuts the string at its first NUL and gives null for an empty result. The caller's reference
 	/// is always set to null.
@@ -67,7 +67,7 @@ internal class PasswordKey : System.IDisposable
 	{
 		if (A_0 != null)
 		{
-			return !A_0.裷(A_1);
+			return !A_0.KeyEquals(A_1);
 		}
 		return A_1 != null;
 	}
@@ -76,30 +76,30 @@ internal class PasswordKey : System.IDisposable
 	{
 		if (A_0 != null)
 		{
-			return A_0.裷(A_1);
+			return A_0.KeyEquals(A_1);
 		}
 		return A_1 == null;
 	}
 	public override bool Equals(object obj)
 	{
-		return this.裷(obj as PasswordKey);
+		return this.KeyEquals(obj as PasswordKey);
 	}
 	public override int GetHashCode()
 	{
-		return 繍.Hash(this.gbv);
+		return HashHelper.Hash(this.gbv);
 	}
-	internal bool 裷(PasswordKey A_0)
+	internal bool KeyEquals(PasswordKey A_0)
 	{
 		return A_0 != null && System.MemoryExtensions.SequenceEqual<byte>(this.gbv, A_0.gbv);
 	}
 	static PasswordKey()
 	{
-		PasswordKey.詝 = Encoding.Unicode;
+		PasswordKey.PasswordEncoding = Encoding.Unicode;
 		// A fresh 16-byte key is made once per process, so scrambled bytes mean nothing across
 		// runs.
 		PasswordKey.gbu = MathUtil.WellRandom.Create().NextBytes(16, false);
 	}
-	private static StreamCipher 裷()
+	private static StreamCipher CreateCipher()
 	{
 		return new Rc4Cipher(PasswordKey.gbu);
 	}
@@ -109,8 +109,8 @@ internal class PasswordKey : System.IDisposable
 	/// </summary>
 	internal PasswordKey(string A_0)
 	{
-		byte[] bytes = PasswordKey.詝.GetBytes(A_0);
-		PasswordKey.裷().Encrypt(bytes, 0, bytes.Length);
+		byte[] bytes = PasswordKey.PasswordEncoding.GetBytes(A_0);
+		PasswordKey.CreateCipher().Encrypt(bytes, 0, bytes.Length);
 		this.gbv = bytes;
 	}
 	void System.IDisposable.Dispose()
@@ -126,7 +126,7 @@ internal class PasswordKey : System.IDisposable
 	/// </summary>
 	internal void GetKeyData(PasswordKey.KeyDataCallback A_0)
 	{
-		StreamCipher cipher = PasswordKey.裷();
+		StreamCipher cipher = PasswordKey.CreateCipher();
 		byte[] array = (byte[])this.gbv.Clone();
 		cipher.Decrypt(array, 0, array.Length);
 		try
@@ -142,6 +142,6 @@ internal class PasswordKey : System.IDisposable
 	{
 		PasswordKey.SingleByteAdapter anp = new PasswordKey.SingleByteAdapter();
 		anp.gbw = A_0;
-		this.GetKeyData(new PasswordKey.KeyDataCallback(anp.裷));
+		this.GetKeyData(new PasswordKey.KeyDataCallback(anp.Invoke));
 	}
 }

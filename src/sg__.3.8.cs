@@ -127,7 +127,7 @@ internal class RecordCipher
 	{
 		throw new System.NotImplementedException("Unsupported encryption method.");
 	}
-	internal RecordCipher(int A_0, byte[] A_1, int A_2, int A_3, PasswordKey A_4, 霌 A_5)
+	internal RecordCipher(int A_0, byte[] A_1, int A_2, int A_3, PasswordKey A_4, WorkbookCulture A_5)
 	{
 		// A length of 6 means a 2-byte prefix before the 4-byte XOR data, so that prefix is
 		// skipped.

@@ -39,12 +39,12 @@ internal class HitTester
 		if (this.current == null)
 			return ChartElementKind.None;
 
-		return this.current.쀉();
+		return this.current.GetSelectionKind();
 	}
 
 	internal bool HitTest(ISelectable presenter, int index1, int index2)
 	{
-		if (presenter.쀉(index1, index2))
+		if (presenter.HitTest(index1, index2))
 		{
 			this.SetFound(presenter);
 			return true;
@@ -54,7 +54,7 @@ internal class HitTester
 
 	internal bool HitTest(ISelectable presenter, ChartElementKind type)
 	{
-		if (presenter.쀉() == type)
+		if (presenter.GetSelectionKind() == type)
 		{
 			this.SetFound(presenter);
 			return true;
@@ -91,7 +91,7 @@ internal class HitTester
 	{
 		if (this.previous == null)
 			return ChartElementKind.None;
-		return this.previous.쀉();
+		return this.previous.GetSelectionKind();
 	}
 
 	/// <summary>Drops the found and the previously found presenter (the selection is cleared).</summary>

@@ -20,7 +20,7 @@ internal class ZipFactory
 		return null;
 	}
 
-	internal IPackageStore Open(Stream stream, FileMode mode, FileAccess access, 霌 settings)
+	internal IPackageStore Open(Stream stream, FileMode mode, FileAccess access, WorkbookCulture settings)
 	{
 		return new Package(stream, mode, access, settings);
 	}
@@ -34,7 +34,7 @@ internal class ZipFactory
 		/// types, and throws IOException if either index is missing or malformed.
 		/// relationshipSets[0] is always the package-level set, stored in "_rels/.rels".
 		/// </summary>
-		internal Package(Stream stream, FileMode mode, FileAccess access, 霌 settings)
+		internal Package(Stream stream, FileMode mode, FileAccess access, WorkbookCulture settings)
 		{
 			this.stream = stream;
 			this.mode = mode;
@@ -299,7 +299,7 @@ internal class ZipFactory
 
 		private ContentTypeCollection contentTypes;
 
-		private 霌 settings;
+		private WorkbookCulture settings;
 
 		internal class RelationshipCollection : Dictionary<string, Relationship>
 		{
@@ -802,7 +802,7 @@ internal class ZipFactory
 			{
 				if (ignoreCase)
 				{
-					return 霌.屝.삾(this.key, name) == 0;
+					return WorkbookCulture.Invariant.CompareIgnoreCase(this.key, name) == 0;
 				}
 				return this.key == name;
 			}

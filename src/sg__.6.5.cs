@@ -24,7 +24,7 @@ internal partial class 壔
         return DaysInMonthLeap[month];
     }
 
-    internal static bool TryParseCode(霌 charInfo, ref EscapedNameBuffer text, ref 儍.쀉 code)
+    internal static bool TryParseCode(WorkbookCulture charInfo, ref EscapedNameBuffer text, ref 儍.쀉 code)
     {
         TextCursor lexer = new TextCursor(charInfo, text);
         if (lexer.TryParseComparison(ref code))
@@ -122,7 +122,7 @@ internal partial class 壔
         return 1d / System.Math.Sqrt(2 * System.Math.PI * x * x * standardDeviation * standardDeviation) * System.Math.Exp(-0.5 * System.Math.Pow((System.Math.Log(x) - mean) / standardDeviation, 2));
     }
 
-    internal static bool 뽔(霌 charInfo, ref EscapedNameBuffer text, bool allowLeadingDigit)
+    internal static bool 뽔(WorkbookCulture charInfo, ref EscapedNameBuffer text, bool allowLeadingDigit)
     {
         return 뽔(charInfo, ref text, 0, text.GetLength(), allowLeadingDigit);
     }
@@ -132,16 +132,16 @@ internal partial class 壔
     /// happens when the first character is not accepted, when a later character is not accepted, or
     /// when the text would read as a cell reference. An empty range never needs quoting.
     /// </summary>
-    internal static bool 뽔(霌 charInfo, ref EscapedNameBuffer text, int start, int length, bool allowLeadingDigit)
+    internal static bool 뽔(WorkbookCulture charInfo, ref EscapedNameBuffer text, int start, int length, bool allowLeadingDigit)
     {
         if (length > 0)
         {
             char c = text.CharAt(start);
             // A leading character that is no name start is allowed only when allowLeadingDigit
             // is set and it is a digit. Otherwise quoting is required.
-            if (!霌.IsNameStart(c))
+            if (!WorkbookCulture.IsNameStart(c))
             {
-                if (!allowLeadingDigit || !霌.IsDigit(c))
+                if (!allowLeadingDigit || !WorkbookCulture.IsDigit(c))
                 {
                     return true;
                 }
@@ -155,7 +155,7 @@ internal partial class 壔
                 {
                     return true;
                 }
-                if (霌.IsDigit(text.CharAt(start + 1)))
+                if (WorkbookCulture.IsDigit(text.CharAt(start + 1)))
                 {
                     TextCursor lexer = new TextCursor(charInfo, text, start + 1, start + length);
                     int number;
@@ -178,7 +178,7 @@ internal partial class 壔
             {
                 char previous = c;
                 c = text.CharAt(start + j);
-                if (!霌.IsNameChar(c))
+                if (!WorkbookCulture.IsNameChar(c))
                 {
                     return true;
                 }
@@ -260,7 +260,7 @@ internal partial class 壔
         {
             navigator = null;
         }
-        result.dnp.쭙();
+        result.dnp.Clear();
         if (navigator != null)
         {
             result.dnp.식(navigator.Value);
@@ -281,7 +281,7 @@ internal partial class 壔
         }
         else
         {
-            TextCursor lexer = new TextCursor(霌.屝, result.dnp);
+            TextCursor lexer = new TextCursor(WorkbookCulture.Invariant, result.dnp);
             lexer.TrimEnd();
             // The parses are tried in order: plain number, then the forms that use state.IsDate1904,
             // then a boolean. The first one that succeeds wins, so text that reads as a number is
@@ -475,7 +475,7 @@ internal partial class 壔
         281474976710655L,
         281474976710655L
     };
-    internal partial class FunctionEntry : 侣
+    internal partial class FunctionEntry : FunctionInfo
     {
         /// <summary>
         /// This is indexed by the ATFuncNum value cast to a byte. It holds 234 slots, so every id
@@ -916,7 +916,7 @@ internal partial class 壔
             }
 
             /// <summary>Indexes every defined entry by its name (case-insensitive). The kernel table keeps the built-in functions only: an entry found there would skip the name node its id-255 call reads.</summary>
-            internal void Commit(ref 侣.KernelQueue kernels)
+            internal void Commit(ref FunctionInfo.KernelQueue kernels)
             {
                 byName = new System.Collections.Generic.Dictionary<string, FunctionEntry>(StringComparer.OrdinalIgnoreCase);
                 for (FunctionEntry entry = first; entry != null; entry = entry.next)
@@ -941,30 +941,30 @@ internal partial class 壔
         }
     }
 
-    internal partial class 侣
+    internal partial class FunctionInfo
     {
         /// <summary>The functions of the table that carry a name, found by name (case-insensitive).</summary>
         internal struct KernelQueue
         {
-            private System.Collections.Generic.Dictionary<string, 侣> byName;
+            private System.Collections.Generic.Dictionary<string, FunctionInfo> byName;
 
-            internal void Add(侣 kernel)
+            internal void Add(FunctionInfo kernel)
             {
-                string text = kernel.뽔();
+                string text = kernel.GetName();
                 if (text == null)
                 {
                     return;
                 }
                 if (byName == null)
                 {
-                    byName = new System.Collections.Generic.Dictionary<string, 侣>(StringComparer.OrdinalIgnoreCase);
+                    byName = new System.Collections.Generic.Dictionary<string, FunctionInfo>(StringComparer.OrdinalIgnoreCase);
                 }
                 byName[text] = kernel;
             }
 
-            internal 侣 Lookup(TextCursor name)
+            internal FunctionInfo Lookup(TextCursor name)
             {
-                侣 kernel;
+                FunctionInfo kernel;
                 if (byName != null && byName.TryGetValue(name.ToString(), out kernel))
                 {
                     return kernel;

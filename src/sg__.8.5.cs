@@ -114,28 +114,28 @@ internal partial class 壔
 		
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((CalcValue)result).SetValue(鳮(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state)));
+			((CalcValue)result).SetValue(BinomialDistribution(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state)));
 		}
 		
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			result.SetValue(鳮(ref state, state.SegmentArray[index].ToInt(ref state), state.SegmentArray[(index + 1)].ToInt(ref state), state.SegmentArray[(index + 2)].ToNumber(ref state), state.SegmentArray[(index + 3)].ToBool(ref state)));
+			result.SetValue(BinomialDistribution(ref state, state.SegmentArray[index].ToInt(ref state), state.SegmentArray[(index + 1)].ToInt(ref state), state.SegmentArray[(index + 2)].ToNumber(ref state), state.SegmentArray[(index + 3)].ToBool(ref state)));
 		}
 		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return 鳮(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state));
+			return BinomialDistribution(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state));
 		}
 		
 		internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
-			state.WriteNumber(鳮(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state)));
+			state.WriteNumber(BinomialDistribution(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state)));
 		}
 
 		
-		internal static double 鳮(ref CalcEngine.CalcContext state, int successes, int trials, double probability, bool cumulative)
+		internal static double BinomialDistribution(ref CalcEngine.CalcContext state, int successes, int trials, double probability, bool cumulative)
 		{
 			// When this state check fails, 0 is returned without setting an error.
 			if (state.IsSuccess())
@@ -451,7 +451,7 @@ internal partial class 壔
 			int index = infoTypeNames.Length;
 			while (index-- > 0)
 			{
-				if (state.DefaultContext.삾(ref infoType, ref infoTypeNames[index]) == 0)
+				if (state.DefaultContext.CompareIgnoreCase(ref infoType, ref infoTypeNames[index]) == 0)
 				{
 					break;
 				}
@@ -474,12 +474,12 @@ internal partial class 壔
 						// The prefix is quoted when either the workbook name or the sheet name
 						// needs quoting.
 						bool quote = global::壔.뽔(state.DefaultContext, ref prefix, true) || global::壔.뽔(state.DefaultContext, ref sheetName, false);
-						prefix.뽔(0, '[');
+						prefix.Insert(0, '[');
 						prefix.삾(']');
-						prefix.식(ref sheetName);
+						prefix.AppendText(ref sheetName);
 						if (quote)
 						{
-							prefix.뽔(0, prefix.Length(), '\'');
+							prefix.QuoteRange(0, prefix.Length(), '\'');
 						}
 						prefix.삾('!');
 						result.SetValue(ref prefix);
@@ -520,23 +520,23 @@ internal partial class 壔
 				}
 				case 5:
 				{
-					result.dnp.숨(sheet.ckd.FullName);
+					result.dnp.SetText(sheet.ckd.FullName);
 					// A trailing ']' is added, and a '[' is inserted just after the last '/', ':'
 					// or '\' separator. If no separator exists, the '[' goes at position 0. This
 					// step is skipped when the text is empty or already ends in ']'.
-					if ((result.dnp.찎() > 0) && (result.dnp.짯((result.dnp.찎() - 1)) != ']'))
+					if ((result.dnp.CharCount() > 0) && (result.dnp.GetChar((result.dnp.CharCount() - 1)) != ']'))
 					{
 						result.dnp.삾(']');
 						int position;
-						for (position = result.dnp.찎(); (--position) >= 0;)
+						for (position = result.dnp.CharCount(); (--position) >= 0;)
 						{
-							char character = result.dnp.짯(position);
+							char character = result.dnp.GetChar(position);
 							if ((((character == '/') || (character == ':')) || (character == '\\')))
 							{
 								break;
 							}
 						}
-						result.dnp.뽔(position + 1, '[');
+						result.dnp.Insert(position + 1, '[');
 					}
 					result.dnp.식(sheet.Name);
 					result.MarkText();
@@ -1115,7 +1115,7 @@ internal partial class 壔
 					GridRect range;
 					// V3 asked the chain's current formula for its array-formula node (嶳, V1 忦) and
 					// its range; V1's Formula2 gives the range (嫳) and says what the formula is (屝).
-					Formula2 source = !state.ChainHead.흞() ? state.ChainHead.삾() : null;
+					Formula2 source = !state.ChainHead.IsDetached() ? state.ChainHead.GetFormula() : null;
 					if (source != null && (source.GetArrayFormulaFlags() & Formula2.ArrayFormulaFlags.ArrayFormula) != 0)
 					{
 						range = source.GetRange();

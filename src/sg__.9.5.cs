@@ -268,7 +268,7 @@ internal partial class 壔 {
 			꼖 workbooks = state.Engine;
 			Worksheet currentSheet = state.ActiveReferences;
 			坪 currentBook = currentSheet.ckd;
-			霌 settings = workbooks.GetLocale();
+			WorkbookCulture settings = workbooks.GetLocale();
 			TextCursor empty = new TextCursor(settings, EscapedNameBuffer.SharedScratch);
 			TextCursor text = new TextCursor(settings, result.dnp);
 			TextCursor sheetName = empty;
@@ -349,22 +349,22 @@ internal partial class 壔 {
 					text.SkipSpaces();
 					if (text.AtEnd) {
 						if (!range.IsRange) {
-							result.SetReference((戅)sheet, range.MinRow, range.MinColumn);
+							result.SetReference((CellTable)sheet, range.MinRow, range.MinColumn);
 							return;
 						}
-						result.SetReference((戅)sheet, ref range);
+						result.SetReference((CellTable)sheet, ref range);
 						return;
 					}
 				}
 				else {
 					// V3 꺫 (guess: TrimEnd; the range path allows trailing spaces, TryParseRange restores the cursor when it fails).
 					text.TrimEnd();
-					另 definedName = book.GetDefinedNamesInternal().뽔(ref text, sheet, true);
+					DefinedName definedName = book.GetDefinedNamesInternal().Find(ref text, sheet, true);
 					if (definedName == null) {
-						definedName = book.GetDefinedNamesInternal().뽔(ref text, (Worksheet)null, true);
+						definedName = book.GetDefinedNamesInternal().Find(ref text, (Worksheet)null, true);
 					}
 					if (definedName != null) {
-						Formula2 formula = definedName.쪤();
+						Formula2 formula = definedName.GetFormula();
 						if (formula is SheetAreaReference || formula is SheetCellReference) {
 							if (asArray) {
 								formula.CalcArray(ref state, result);
@@ -413,7 +413,7 @@ internal partial class 壔 {
 			while (!state.HasError) {
 				int index = 12;
 				while (index-- > 0) {
-					if (state.DefaultContext.삾(ref key, ref InfoFunction.InfoKeys[index]) == 0) {
+					if (state.DefaultContext.CompareIgnoreCase(ref key, ref InfoFunction.InfoKeys[index]) == 0) {
 						break;
 					}
 				}

@@ -13,17 +13,17 @@ internal partial class Worksheet
 		{
 			int current = this.CellIndex;
 			CellColumn.ChainLink[] links = book.GetChains();
-			if (!links[current].턁())
+			if (!links[current].IsSingleRow())
 			{
 				// Allocating a link can grow the link array, so the array must be fetched again
 				// before any index is used; holding the old reference would write into a stale
 				// copy.
 				int created = book.sheetRegistry.Allocate();
 				links = book.GetChains();
-				links[created].뽔(ref links[current], created, position, position);
+				links[created].InitializeFrom(ref links[current], created, position, position);
 				// The old link gives up the row now owned by the new one, so the two links never
 				// cover the same row.
-				links[current].삾(current, position);
+				links[current].RemoveRow(current, position);
 				links = book.GetChains();
 				this.NotifyMoved(links, created, current, false, false);
 			}
@@ -50,21 +50,21 @@ internal partial class Worksheet
 			// new link and the current link keeps 10..15.
 			if (position - links[current].Start >= links[current].End - position)
 			{
-				links[created].뽔(ref links[current], created, position, links[current].End);
+				links[created].InitializeFrom(ref links[current], created, position, links[current].End);
 				links[current].SetEnd(position - 1);
-				if (links[current].폕() != null)
+				if (links[current].GetSource() != null)
 				{
-					links[current].폕().InsertAfter(created, current, false, false);
+					links[current].GetSource().InsertAfter(created, current, false, false);
 				}
 				return created;
 			}
 			// In the other branch the head Start..position-1 goes to the new link and the current
 			// link is narrowed to begin at position, so the current link is the one returned.
-			links[created].뽔(ref links[current], created, links[current].Start, position - 1);
+			links[created].InitializeFrom(ref links[current], created, links[current].Start, position - 1);
 			links[current].SetStart(position);
-			if (links[current].폕() != null)
+			if (links[current].GetSource() != null)
 			{
-				links[current].폕().InsertBefore(created, current, false, false);
+				links[current].GetSource().InsertBefore(created, current, false, false);
 			}
 			return current;
 		}
@@ -88,28 +88,28 @@ internal partial class Worksheet
 			{
 				int created = book.sheetRegistry.Allocate();
 				links = book.GetChains();
-				links[created].뽔(ref links[current], created, position + 1, links[current].End);
+				links[created].InitializeFrom(ref links[current], created, position + 1, links[current].End);
 				links[current].SetEnd(position);
-				if (links[current].폕() != null)
+				if (links[current].GetSource() != null)
 				{
-					links[current].폕().InsertAfter(created, current, false, false);
+					links[current].GetSource().InsertAfter(created, current, false, false);
 				}
 				return current;
 			}
 			int split = book.sheetRegistry.Allocate();
 			links = book.GetChains();
-			links[split].뽔(ref links[current], split, links[current].Start, position);
+			links[split].InitializeFrom(ref links[current], split, links[current].Start, position);
 			links[current].SetStart(position + 1);
-			if (links[current].폕() != null)
+			if (links[current].GetSource() != null)
 			{
-				links[current].폕().InsertBefore(split, current, false, false);
+				links[current].GetSource().InsertBefore(split, current, false, false);
 			}
 			return split;
 		}
 
 		internal bool 쎒(꼖 book)
 		{
-			return book.GetChains()[this.CellIndex].턁();
+			return book.GetChains()[this.CellIndex].IsSingleRow();
 		}
 
 		internal bool 종()
@@ -153,12 +153,12 @@ internal partial class Worksheet
 
 		internal bool 숨(꼖 book, int position)
 		{
-			return book.GetChains()[this.CellIndex].쳃(position);
+			return book.GetChains()[this.CellIndex].IsCursorBefore(position);
 		}
 
 		internal bool 셳(꼖 book, int position)
 		{
-			return book.GetChains()[this.CellIndex].쳃(position) || this.셳();
+			return book.GetChains()[this.CellIndex].IsCursorBefore(position) || this.셳();
 		}
 
 		/// <summary>
@@ -225,7 +225,7 @@ internal partial class Worksheet
 
 		internal CalcChain GetCalcChain(꼖 book)
 		{
-			return book.GetChains()[this.cellIndex].폕();
+			return book.GetChains()[this.cellIndex].GetSource();
 		}
 
 		internal Worksheet.CellAlignmentKind 윛()
@@ -240,12 +240,12 @@ internal partial class Worksheet
 		/// </summary>
 		internal void WriteFormulaText(꼖 book, ref CalcEngine.CalcContext context, int row, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle referenceStyle, bool asArray)
 		{
-			buffer.윛(0);
+			buffer.Resize(0);
 			if (asArray)
 			{
 				if (this.GetFormula(book).IsArrayOrDataTable())
 				{
-					buffer.쀉('{');
+					buffer.SetText('{');
 				}
 				else
 				{
@@ -410,10 +410,10 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Number:
 				return -1;
 			case Worksheet.CellAlignmentKind.Text:
-				return context.DefaultContext.삾(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], ref text);
+				return context.DefaultContext.CompareIgnoreCase(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], ref text);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				// Empty text against text: equal to empty text, below any other.
-				return (text.찎() != 0) ? -1 : 0;
+				return (text.CharCount() != 0) ? -1 : 0;
 			case Worksheet.CellAlignmentKind.Logical:
 				return 1;
 			case Worksheet.CellAlignmentKind.Error:
@@ -809,7 +809,7 @@ internal partial class Worksheet
 
 		internal void WriteFormulaToBuffer(꼖 book, int row, bool asArray, out EscapedNameBuffer text)
 		{
-			book.addressBuffer.윛(0);
+			book.addressBuffer.Resize(0);
 			this.WriteFormulaText(book, ref book.calcEngine.GetFrame().state, row, ref book.addressBuffer, book.GetReferenceStyle(), asArray);
 			text = book.addressBuffer;
 		}
@@ -895,23 +895,23 @@ internal partial class Worksheet
 			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				text.윛(0);
-				text.삾(value, context.DefaultContext);
+				text.Resize(0);
+				text.AppendRoundTripNumber(value, context.DefaultContext);
 				return;
 			case Worksheet.CellAlignmentKind.None:
-				text.쀉('0');
+				text.SetText('0');
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				text.숨(context.DefaultContext.뽔(this.ToLogical(ref value)));
+				text.SetText(context.DefaultContext.LogicalText(this.ToLogical(ref value)));
 				return;
 			case Worksheet.CellAlignmentKind.Text:
-				text.쀉(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
+				text.SetText(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 				return;
 			case Worksheet.CellAlignmentKind.EmptyText:
-				text.윛(0);
+				text.Resize(0);
 				return;
 			case Worksheet.CellAlignmentKind.Error:
-				text.윛(0);
+				text.Resize(0);
 				context.ReportError(this.GetErrorValue(ref value));
 				return;
 			default:
@@ -1114,14 +1114,14 @@ internal partial class Worksheet
 			}
 		}
 
-		internal bool 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, 霌.ArgFlags flags, ref double value)
+		internal bool 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, WorkbookCulture.ArgFlags flags, ref double value)
 		{
 			if (this.GetValueKind() == Worksheet.CellAlignmentKind.Text)
 			{
-				return context.DefaultContext.뽔(ref text, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], flags);
+				return context.DefaultContext.MatchesCriterion(ref text, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], flags);
 			}
 			EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
-			return this.GetValueKind() == Worksheet.CellAlignmentKind.EmptyText && context.DefaultContext.뽔(ref text, ref empty, flags);
+			return this.GetValueKind() == Worksheet.CellAlignmentKind.EmptyText && context.DefaultContext.MatchesCriterion(ref text, ref empty, flags);
 		}
 
 		internal EscapedNameBuffer GetTextOrEmpty(꼖 book, ref double value)
@@ -1154,7 +1154,7 @@ internal partial class Worksheet
 
 		internal void 뽔(CellColumn cells, int offset)
 		{
-			cells.Dependencies().GetChains()[this.CellIndex].윛(offset);
+			cells.Dependencies().GetChains()[this.CellIndex].CollapseTo(offset);
 		}
 
 		/// <summary>
@@ -1189,7 +1189,7 @@ internal partial class Worksheet
 					}
 					int created = book.sheetRegistry.Allocate();
 					links = book.GetChains();
-					links[created].뽔(cells, first, last, first - 1, links[current].퉫());
+					links[created].Initialize(cells, first, last, first - 1, links[current].GetFormula());
 					// guardIndex must move forward once for each row so that the guards stay
 					// aligned with the rows first..last.
 					for (int i = first; i <= last; i++)
@@ -1201,8 +1201,8 @@ internal partial class Worksheet
 						}
 						guardIndex++;
 					}
-					links[created].퉫().AddUse();
-					links[current].쀉(current, first, last);
+					links[created].GetFormula().AddUse();
+					links[current].RemoveRows(current, first, last);
 					links = book.GetChains();
 					this.NotifyMoved(links, created, current, false, true);
 				}
@@ -1210,7 +1210,7 @@ internal partial class Worksheet
 			return end + 1;
 		}
 
-		internal int 뽔(CellColumn source, int sourceRow, ref double value, CellColumn target, int targetRow, 壔.䶄 copier, ref Worksheet.ArrayGuard destination, int slot, bool keepLinks)
+		internal int 뽔(CellColumn source, int sourceRow, ref double value, CellColumn target, int targetRow, 壔.CopyContext copier, ref Worksheet.ArrayGuard destination, int slot, bool keepLinks)
 		{
 			꼖 targetBook = target.Dependencies();
 			// A destination that already holds a link detaches it before the new formula is
@@ -1225,7 +1225,7 @@ internal partial class Worksheet
 				Worksheet sheet = target.Context;
 				bool shared;
 				矰 table = this.GetDependencyKind(source.Dependencies(), out shared);
-				壔.Formula2 adjusted = copier.뽔(formula, sourceRow, source.Epoch, targetRow, target.Epoch, table, sheet, shared);
+				壔.Formula2 adjusted = copier.CopyFormula(formula, sourceRow, source.Epoch, targetRow, target.Epoch, table, sheet, shared);
 				if (adjusted == null)
 				{
 					// A copy that cannot be adjusted, which the message ties to TABLE(...), is
@@ -1242,7 +1242,7 @@ internal partial class Worksheet
 			if (keepLinks)
 			{
 				int linkIndex = destination.CellIndex;
-				if (targetBook.GetChains()[linkIndex].폕() == null)
+				if (targetBook.GetChains()[linkIndex].GetSource() == null)
 				{
 					target.Calculator().QueueNewFormulaLink(linkIndex);
 				}
@@ -1309,13 +1309,13 @@ internal partial class Worksheet
 			switch (this.윛())
 			{
 			case Worksheet.CellAlignmentKind.Text:
-				sink.聬(ref this.GetEngineFormulas(book)[this.GetStringIndex(ref value)]);
+				sink.VisitFormulaText(ref this.GetEngineFormulas(book)[this.GetStringIndex(ref value)]);
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				sink.缂(CellColumn.EncodeBoolean(this.ToLogical(ref value)));
+				sink.VisitCode(CellColumn.EncodeBoolean(this.ToLogical(ref value)));
 				return;
 			case Worksheet.CellAlignmentKind.Error:
-				sink.缂(CellColumn.EncodeError(this.GetErrorValue(ref value)));
+				sink.VisitCode(CellColumn.EncodeError(this.GetErrorValue(ref value)));
 				return;
 			default:
 				return;

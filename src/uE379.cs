@@ -28,10 +28,10 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 	/// hash the same, matching 쀉(忦).
 	/// </summary>
 	public override int GetHashCode() {
-		int hash = 繍.뽔((int)this.ComparableFlags(), borders.Length);
+		int hash = HashHelper.Combine((int)this.ComparableFlags(), borders.Length);
 		for (int i = 0; i < borders.Length; i++)
 		{
-			hash = 繍.뽔(borders[i].GetHashCode());
+			hash = HashHelper.Combine(borders[i].GetHashCode());
 		}
 		return hash;
 	}
@@ -230,19 +230,19 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 	{
 		if (borders.Length != 0)
 		{
-			毫 first = borders[0].LineColor;
+			ColorSpec first = borders[0].LineColor;
 			// With fewer than seven slots at least one side is implicitly default, so the first
 			// side must also match the default value.
 			if (borders.Length <= 6)
 			{
-				if (毫.뽔(first, BorderLine.Empty.LineColor))
+				if (ColorSpec.AreDifferent(first, BorderLine.Empty.LineColor))
 				{
 					return false;
 				}
 			}
 			for (int i = 1; i < borders.Length; i++)
 			{
-				if (毫.뽔(first, borders[i].LineColor))
+				if (ColorSpec.AreDifferent(first, borders[i].LineColor))
 				{
 					return false;
 				}
@@ -449,7 +449,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 			BorderLine border = source.borders[i];
 			// Colours are re-resolved from the source's context into this instance's context,
 			// because the two may belong to different workbooks.
-			this.borders[i] = new BorderLine(border.Style, 毫.뽔(border.LineColor, base.GetWorkbook(), ((SharedItem<忦, 忦.BorderCollection>)source).GetWorkbook()));
+			this.borders[i] = new BorderLine(border.Style, ColorSpec.ConvertToWorkbook(border.LineColor, base.GetWorkbook(), ((SharedItem<忦, 忦.BorderCollection>)source).GetWorkbook()));
 		}
 		base.MarkModified();
 	}

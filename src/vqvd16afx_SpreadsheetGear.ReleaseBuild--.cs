@@ -868,13 +868,13 @@ internal static class MathUtil
         // For near neighbours, both values are brought to a common scale by BigDecimal before they are
         // compared.
         BigDecimal<ulong> leftValue;
-        BigDecimal<ulong>.뽔(leftBits, out leftValue);
+        BigDecimal<ulong>.FromDouble(leftBits, out leftValue);
         BigDecimal<ulong> rightValue;
-        BigDecimal<ulong>.뽔(rightBits, out rightValue);
-        leftValue.뽔(ref rightValue, true);
-        int result = ((leftValue.헴() < rightValue.헴()) ? (-1) : ((leftValue.헴() <= rightValue.헴()) ? 0 : 1));
+        BigDecimal<ulong>.FromDouble(rightBits, out rightValue);
+        leftValue.AlignExponents(ref rightValue, true);
+        int result = ((leftValue.GetMantissa() < rightValue.GetMantissa()) ? (-1) : ((leftValue.GetMantissa() <= rightValue.GetMantissa()) ? 0 : 1));
         // The comparison is made on magnitudes, so the result is negated for negative values.
-        if (!leftValue.컢())
+        if (!leftValue.IsPositive())
         {
             return -result;
         }
@@ -2040,11 +2040,11 @@ internal static class MathUtil
     internal static void RoundToDecimalPlaces(ref double value, int decimals)
     {
         BigDecimal<ulong> number;
-        BigDecimal<ulong>.뽔(value, out number);
+        BigDecimal<ulong>.FromDouble(value, out number);
         // The scale is shifted by decimals, rounded to an integer by 윛(), then shifted back, so
         // the rounding happens in decimal rather than binary.
         number.ShiftScale(decimals);
-        number.윛();
+        number.RoundToInteger();
         number.ShiftScale(-decimals);
         value = number.ToDouble();
     }
@@ -2192,19 +2192,19 @@ internal static class MathUtil
     internal static void NormalizeInPlace(ref double value)
     {
         BigDecimal<ulong> number;
-        BigDecimal<ulong>.뽔(value, out number);
+        BigDecimal<ulong>.FromDouble(value, out number);
         value = number.ToDouble();
     }
 
     internal static void RoundSignificant(ref double value, int digits)
     {
         BigDecimal<ulong> number;
-        BigDecimal<ulong>.뽔(value, out number);
+        BigDecimal<ulong>.FromDouble(value, out number);
         // 15 digits is treated as the natural precision of a double, so only the normalizing round
         // trip through BigDecimal is applied.
         if (digits != 15)
         {
-            number.뽔(digits, RoundingMode.HalfAwayFromZero);
+            number.RoundToSignificantDigits(digits, RoundingMode.HalfAwayFromZero);
         }
         value = number.ToDouble();
     }
@@ -2629,8 +2629,8 @@ internal static class MathUtil
         internal static WellRandom Create(int seed)
         {
             WellRandom random = new WellRandom();
-            int second = 繍.뽔(seed);
-            int third = 繍.뽔(second);
+            int second = HashHelper.Combine(seed);
+            int third = HashHelper.Combine(second);
             random.Seed(seed, second, third);
             return random;
         }
@@ -2743,9 +2743,9 @@ internal static class MathUtil
 
         private void Seed(int first, int second, int third)
         {
-            int mixed1 = 繍.뽔(first, second, third);
-            int mixed2 = 繍.뽔(second, third, mixed1);
-            int mixed3 = 繍.뽔(third, mixed1, mixed2);
+            int mixed1 = HashHelper.Combine(first, second, third);
+            int mixed2 = HashHelper.Combine(second, third, mixed1);
+            int mixed3 = HashHelper.Combine(third, mixed1, mixed2);
             // Masking to 31 bits keeps the LCG input non-negative.
             mixed1 &= Modulus1;
             mixed2 &= Modulus1;

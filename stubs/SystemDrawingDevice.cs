@@ -9,7 +9,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Printing;
 using SpreadsheetGear.Shapes;
 
-internal class SystemDrawingDevice : 曽
+internal class SystemDrawingDevice : MeasuringRenderDevice
 {
 	/// <summary>
 	/// The renderer of one picture or graphic; the render context draws the picture's element.

@@ -229,7 +229,7 @@ public class FilesTests
 		string text = "a\u0001b_x0041_c";
 		string escaped = EscapedNameBuffer.EscapeText(text);
 		Assert.Equal("a_x0001_b_x005f_x0041_c", escaped);
-		Assert.Equal(text, EscapedNameBuffer.쓼(escaped));
+		Assert.Equal(text, EscapedNameBuffer.UnescapeText(escaped));
 		string plain = "tab\tand line\nfeed";
 		Assert.Same(plain, EscapedNameBuffer.EscapeText(plain));
 	}

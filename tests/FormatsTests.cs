@@ -44,18 +44,18 @@ public class FormatsTests
 	public void DigitsAreRoundedHalfAwayAfterFifteenSignificantDigits()
 	{
 		BigDecimal<ulong> value;
-		BigDecimal<ulong>.뽔(2.675, out value);
+		BigDecimal<ulong>.FromDouble(2.675, out value);
 		EscapedNameBuffer digits = default(EscapedNameBuffer);
-		digits.뽔(value, 霌.屝, 2);
+		digits.AppendRoundedDigits(value, WorkbookCulture.Invariant, 2);
 		Assert.Equal("268", digits.ToString());
-		BigDecimal<ulong>.뽔(1234.5678, out value);
-		digits.쭙();
-		digits.뽔(value, 霌.屝, -2);
+		BigDecimal<ulong>.FromDouble(1234.5678, out value);
+		digits.Clear();
+		digits.AppendRoundedDigits(value, WorkbookCulture.Invariant, -2);
 		Assert.Equal("12", digits.ToString());
-		BigDecimal<ulong>.뽔(0.004, out value);
-		digits.쭙();
-		digits.뽔(value, 霌.屝, 2);
-		Assert.False(digits.쪤());
+		BigDecimal<ulong>.FromDouble(0.004, out value);
+		digits.Clear();
+		digits.AppendRoundedDigits(value, WorkbookCulture.Invariant, 2);
+		Assert.False(digits.HasText());
 	}
 
 	[Fact]
@@ -64,39 +64,39 @@ public class FormatsTests
 		BigDecimal<ulong> value = new BigDecimal<ulong>(0.07, true);
 		value.ShiftScale(2);
 		Assert.Equal(7.0, value.ToDouble());
-		Assert.Equal(-3, new BigDecimal<ulong>(0.00123, true).톶());
-		Assert.Equal(2, new BigDecimal<ulong>(123.4, true).톶());
-		Assert.False(new BigDecimal<ulong>(0.0, true).컢());
+		Assert.Equal(-3, new BigDecimal<ulong>(0.00123, true).GetLeadingDigitExponent());
+		Assert.Equal(2, new BigDecimal<ulong>(123.4, true).GetLeadingDigitExponent());
+		Assert.False(new BigDecimal<ulong>(0.0, true).IsPositive());
 	}
 
 	[Fact]
 	public void BuiltInFormatCodesUseTheCultureSeparators()
 	{
-		霌 german = 霌.뽔(new CultureInfo("de-DE"));
+		WorkbookCulture german = WorkbookCulture.FromCultureInfo(new CultureInfo("de-DE"));
 		EscapedNameBuffer code = default(EscapedNameBuffer);
-		german.쀉(ref code, 4);
+		german.GetBuiltInFormat(ref code, 4);
 		Assert.Equal("#.##0,00", code.ToString());
-		german.쀉(ref code, 23);
-		Assert.Equal(0, code.찎());
-		Assert.True(霌.뽔(new CultureInfo("fr-FR")).IsGroupSeparator(' '));
-		Assert.False(霌.屝.IsGroupSeparator(' '));
+		german.GetBuiltInFormat(ref code, 23);
+		Assert.Equal(0, code.CharCount());
+		Assert.True(WorkbookCulture.FromCultureInfo(new CultureInfo("fr-FR")).IsGroupSeparator(' '));
+		Assert.False(WorkbookCulture.Invariant.IsGroupSeparator(' '));
 	}
 
 	[Fact]
 	public void TextBufferInsertsRemovesAndAppends()
 	{
 		EscapedNameBuffer text = new EscapedNameBuffer("abc");
-		text.뽔(1, 'x', 2);
-		text.쎒(0);
-		text.쀉('-', 2);
-		text.왦(-12);
-		text.쓼(0x409);
+		text.Insert(1, 'x', 2);
+		text.RemoveAt(0);
+		text.AppendRepeated('-', 2);
+		text.AppendInteger(-12);
+		text.AppendHex(0x409);
 		Assert.Equal("xxbc---12409", text.ToString());
 		// Slot 0 holds the length and the characters sit at 1..length, as the callers that write
 		// the array directly expect.
-		Assert.Equal((char)12, text.컢()[0]);
-		text.윛(13);
-		text.컢()[13] = '!';
+		Assert.Equal((char)12, text.GetCharArray()[0]);
+		text.Resize(13);
+		text.GetCharArray()[13] = '!';
 		Assert.Equal("xxbc---12409!", text.ToString());
 	}
 
@@ -104,45 +104,45 @@ public class FormatsTests
 	public void TypedDatePartsAreReorderedToMonthDayYear()
 	{
 		int first = 13, second = 5, third = 2024, firstLength = 2, secondLength = 1, thirdLength = 4;
-		霌.뽔(new CultureInfo("de-DE")).ReorderDateParts(ref first, ref second, ref third, ref firstLength, ref secondLength, ref thirdLength);
+		WorkbookCulture.FromCultureInfo(new CultureInfo("de-DE")).ReorderDateParts(ref first, ref second, ref third, ref firstLength, ref secondLength, ref thirdLength);
 		Assert.Equal((5, 13, 2024, 1, 2, 4), (first, second, third, firstLength, secondLength, thirdLength));
 		first = 2024;
 		second = 5;
 		third = 13;
-		霌.뽔(new CultureInfo("ja-JP")).ReorderDateParts(ref first, ref second, ref third, ref firstLength, ref secondLength, ref thirdLength);
+		WorkbookCulture.FromCultureInfo(new CultureInfo("ja-JP")).ReorderDateParts(ref first, ref second, ref third, ref firstLength, ref secondLength, ref thirdLength);
 		Assert.Equal((5, 13, 2024), (first, second, third));
-		Assert.Equal(';', 霌.뽔(new CultureInfo("de-DE")).ListSeparator());
+		Assert.Equal(';', WorkbookCulture.FromCultureInfo(new CultureInfo("de-DE")).ListSeparator());
 	}
 
 	[Fact]
 	public void FileTextEscapesAreDecoded()
 	{
-		Assert.Equal("a\tb_x00zz_", EscapedNameBuffer.쓼("a_x0009_b_x00zz_"));
-		Assert.Equal("plain", EscapedNameBuffer.쓼("plain"));
+		Assert.Equal("a\tb_x00zz_", EscapedNameBuffer.UnescapeText("a_x0009_b_x00zz_"));
+		Assert.Equal("plain", EscapedNameBuffer.UnescapeText("plain"));
 	}
 
 	[Fact]
 	public void ColorTintsScaleAsymmetricallyAndEmptyDiffersFromAutomatic()
 	{
-		Assert.Equal((short)32767, 毫.뽔(1.0));
-		Assert.Equal((short)-32768, 毫.뽔(-1.0));
-		毫 theme = 毫.뽔(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1, 毫.뽔(-0.25));
-		Assert.Equal(-0.25, theme.짯());
-		Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.None, 毫.삾(10).식());
-		Assert.True(毫.뽔(毫.eeg, 毫.eef));
-		Assert.True(毫.eeg.쓼() && !毫.eef.쓼() && 毫.eef.윛());
-		Assert.True(毫.쀉(毫.쀉(-1), 毫.eei));
-		Assert.True(毫.쀉(毫.뽔(-1), 毫.eeh));
+		Assert.Equal((short)32767, ColorSpec.ScaleTint(1.0));
+		Assert.Equal((short)-32768, ColorSpec.ScaleTint(-1.0));
+		ColorSpec theme = ColorSpec.FromTheme(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1, ColorSpec.ScaleTint(-0.25));
+		Assert.Equal(-0.25, theme.GetTint());
+		Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.None, ColorSpec.FromPaletteIndex(10).GetSchemeIndex());
+		Assert.True(ColorSpec.AreDifferent(ColorSpec.eeg, ColorSpec.eef));
+		Assert.True(ColorSpec.eeg.IsEmpty() && !ColorSpec.eef.IsEmpty() && ColorSpec.eef.IsAutomatic());
+		Assert.True(ColorSpec.AreEqual(ColorSpec.FromForegroundColorIndex(-1), ColorSpec.eei));
+		Assert.True(ColorSpec.AreEqual(ColorSpec.FromBackgroundColorIndex(-1), ColorSpec.eeh));
 	}
 
 	[Fact]
 	public void RgbColorsAreMadeOpaqueUnlessTransparencyIsAllowed()
 	{
 		SpreadsheetGear.Color clear = SpreadsheetGear.Colors.Transparent;
-		Assert.Equal(255, 毫.뽔(clear, false).셳().A);
-		Assert.Equal(0, 毫.뽔(clear, true).셳().A);
-		Assert.Equal(unchecked((int)0xFF336699), 毫.뽔("336699").셳().ToArgb());
-		Assert.Equal(0x00336699, 毫.뽔("00336699").셳().ToArgb());
+		Assert.Equal(255, ColorSpec.FromColor(clear, false).GetColor().A);
+		Assert.Equal(0, ColorSpec.FromColor(clear, true).GetColor().A);
+		Assert.Equal(unchecked((int)0xFF336699), ColorSpec.FromHex("336699").GetColor().ToArgb());
+		Assert.Equal(0x00336699, ColorSpec.FromHex("00336699").GetColor().ToArgb());
 	}
 
 	[Fact]
@@ -164,26 +164,26 @@ public class FormatsTests
 	[Fact]
 	public void OnlyAnAutomaticColourResolvesToASystemPaletteIndex()
 	{
-		毫 solid = 毫.eef;
+		ColorSpec solid = ColorSpec.eef;
 		solid.ResolveAutomaticAsForeground();
-		Assert.True(毫.쀉(solid, 毫.eeh));
-		毫 font = 毫.eef;
+		Assert.True(ColorSpec.AreEqual(solid, ColorSpec.eeh));
+		ColorSpec font = ColorSpec.eef;
 		font.ResolveAutomaticAsBackground();
-		Assert.True(毫.쀉(font, 毫.eei));
-		毫 rgb = 毫.뽔(1, 2, 3);
+		Assert.True(ColorSpec.AreEqual(font, ColorSpec.eei));
+		ColorSpec rgb = ColorSpec.FromRgb(1, 2, 3);
 		rgb.ResolveAutomaticAsForeground();
-		Assert.True(毫.쀉(rgb, 毫.뽔(1, 2, 3)));
-		毫 empty = 毫.eeg;
+		Assert.True(ColorSpec.AreEqual(rgb, ColorSpec.FromRgb(1, 2, 3)));
+		ColorSpec empty = ColorSpec.eeg;
 		empty.ResolveAutomaticAsBackground();
-		Assert.True(empty.쓼());
+		Assert.True(empty.IsEmpty());
 	}
 
 	[Fact]
 	public void ColumnLettersAndNameCharactersFollowReferenceSyntax()
 	{
-		Assert.Equal((0, 25, 2, -1), (霌.ColumnLetterIndex('A'), 霌.ColumnLetterIndex('z'), 霌.ColumnLetterIndex('c'), 霌.ColumnLetterIndex('1')));
-		Assert.True(霌.IsNameStart('_') && 霌.IsNameStart('\\') && !霌.IsNameStart('1'));
-		Assert.True(霌.IsNameChar('1') && 霌.IsNameChar('.') && 霌.IsNameChar('?') && !霌.IsNameChar('!'));
+		Assert.Equal((0, 25, 2, -1), (WorkbookCulture.ColumnLetterIndex('A'), WorkbookCulture.ColumnLetterIndex('z'), WorkbookCulture.ColumnLetterIndex('c'), WorkbookCulture.ColumnLetterIndex('1')));
+		Assert.True(WorkbookCulture.IsNameStart('_') && WorkbookCulture.IsNameStart('\\') && !WorkbookCulture.IsNameStart('1'));
+		Assert.True(WorkbookCulture.IsNameChar('1') && WorkbookCulture.IsNameChar('.') && WorkbookCulture.IsNameChar('?') && !WorkbookCulture.IsNameChar('!'));
 	}
 
 	[Fact]
@@ -191,12 +191,12 @@ public class FormatsTests
 	{
 		EscapedNameBuffer source = new EscapedNameBuffer("abcdef");
 		EscapedNameBuffer target = new EscapedNameBuffer("xyz");
-		target.쀉(ref source, 1, 3);
+		target.SetText(ref source, 1, 3);
 		Assert.Equal("bcd", target.ToString());
-		target.삾(ref source, 4, 2);
+		target.AppendText(ref source, 4, 2);
 		Assert.Equal("bcdef", target.ToString());
-		target.셳(null);
+		target.SetTextIfNotNull(null);
 		Assert.Equal("bcdef", target.ToString());
-		Assert.Throws<ArgumentException>(() => target.셳(new string('a', 70000)));
+		Assert.Throws<ArgumentException>(() => target.SetTextIfNotNull(new string('a', 70000)));
 	}
 }

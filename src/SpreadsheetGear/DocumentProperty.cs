@@ -130,7 +130,7 @@ namespace SpreadsheetGear
 
 		internal static bool TryParseRevisionNumber(string text, out int revisionNumber)
 		{
-			return TryParseRevisionNumber(new TextCursor(霌.屝, text), out revisionNumber);
+			return TryParseRevisionNumber(new TextCursor(WorkbookCulture.Invariant, text), out revisionNumber);
 		}
 
 		internal static bool TryParseRevisionNumber(TextCursor cursor, out int revisionNumber)
@@ -343,7 +343,7 @@ namespace SpreadsheetGear
 
 		private void MarkChanged()
 		{
-			this.owner.쀉(邯.DocumentProperties);
+			this.owner.쀉(WorkbookChangeKind.DocumentProperties);
 		}
 	}
 }

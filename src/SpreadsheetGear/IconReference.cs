@@ -33,7 +33,7 @@ class 脡 : IIcon
 
 	public override int GetHashCode()
 	{
-		return 繍.뽔((int)쀉(), 뽔());
+		return HashHelper.Combine((int)쀉(), 뽔());
 	}
 
 	/// <summary>The file names of the built-in icon sets ("3Arrows", "4Rating", ...): 뽔(IconSet) gives the name

@@ -336,9 +336,9 @@ using SpreadsheetGear;
                     do
                     {
                         sheetName = sheet.ckd.workbookSet.addressBuffer;
-                        sheetName.쀉(ref worksheet.formatKey);
+                        sheetName.SetText(ref worksheet.formatKey);
                         sheetName.식(" (");
-                        sheetName.왦(sheetNumber++);
+                        sheetName.AppendInteger(sheetNumber++);
                         sheetName.삾(')');
                     } while (sheet.ckd.뽔(sheetName) != null);
 
@@ -739,9 +739,9 @@ using SpreadsheetGear;
 
                         int searchFrom = 0;
                         int countBefore = replaceCount;
-                        CellColumn column = ((戅)worksheet).삾(col);
+                        CellColumn column = ((CellTable)worksheet).GetColumn(col);
                         int segment = column.FindSegmentIndex(row);
-                        CellColumn.CellKind kind = ((戅)worksheet).삾(col).GetKind(row, segment);
+                        CellColumn.CellKind kind = ((CellTable)worksheet).GetColumn(col).GetKind(row, segment);
                         if (kind != CellColumn.CellKind.Empty)
                         {
                             EscapedNameBuffer text = EscapedNameBuffer.SharedScratch;
@@ -770,10 +770,10 @@ using SpreadsheetGear;
                                 }
 
                                 int matchEnd;
-                                int matchStart = worksheet.cjn().뽔(ref text, searchFrom, out matchEnd, ref pattern.dnp, 0, caseSensitive, true);
+                                int matchStart = worksheet.cjn().FindMatch(ref text, searchFrom, out matchEnd, ref pattern.dnp, 0, caseSensitive, true);
                                 // For a whole-cell match the match must start at 0 and end exactly
                                 // at the end of the text.
-                                bool matched = (lookAt == LookAt.Part) ? (matchStart >= 0) : (matchStart == 0 && matchEnd == text.찎());
+                                bool matched = (lookAt == LookAt.Part) ? (matchStart >= 0) : (matchStart == 0 && matchEnd == text.CharCount());
                                 if (!matched)
                                     break;
 
@@ -811,14 +811,14 @@ using SpreadsheetGear;
 
                                 // A replacement that would make the text longer than 65535
                                 // characters is not made.
-                                if (text.찎() - (matchEnd - matchStart) + replacement.Length > 65535)
+                                if (text.CharCount() - (matchEnd - matchStart) + replacement.Length > 65535)
                                     break;
 
-                                output.dnp.쀉(ref text, 0, matchStart);
+                                output.dnp.SetText(ref text, 0, matchStart);
                                 output.dnp.식(replacement);
-                                output.dnp.삾(ref text, matchEnd, text.찎() - matchEnd);
+                                output.dnp.AppendText(ref text, matchEnd, text.CharCount() - matchEnd);
                                 replaceCount++;
-                                if (matchEnd >= text.찎())
+                                if (matchEnd >= text.CharCount())
                                     break;
 
                                 // The next search starts right after the inserted text, in the new
@@ -826,7 +826,7 @@ using SpreadsheetGear;
                                 // continues at 2 + (3 - 2) = 3, so the inserted text is never
                                 // searched again.
                                 searchFrom = matchEnd + (replacement.Length - (matchEnd - matchStart));
-                                workbook.addressBuffer.쀉(ref output.dnp);
+                                workbook.addressBuffer.SetText(ref output.dnp);
                                 text = workbook.addressBuffer;
                                 firstPass = false;
                             }
@@ -907,13 +907,13 @@ using SpreadsheetGear;
             internal double GetTopLeftNumber()
             {
                 double Value = 0.0;
-                ((戅)worksheet).삾(area.MinColumn).TryGetNumberAt(area.MinRow, ref Value, false);
+                ((CellTable)worksheet).GetColumn(area.MinColumn).TryGetNumberAt(area.MinRow, ref Value, false);
                 return (Value);
             }
 
             internal bool IsTopLeftCellSet()
             {
-                return (((戅)worksheet).삾(area.MinColumn).IsOccupied(area.MinRow));
+                return (((CellTable)worksheet).GetColumn(area.MinColumn).IsOccupied(area.MinRow));
             }
 
             /// <summary>
@@ -930,7 +930,7 @@ using SpreadsheetGear;
                     return ("#InvalidIRange!");
 
                 EscapedNameBuffer buffer = workbook.addressBuffer;
-                buffer.윛(0);
+                buffer.Resize(0);
                 int baseRow = 0;
                 int baseCol = 0;
                 if (relativeTo != null)
@@ -953,9 +953,9 @@ using SpreadsheetGear;
                 {
                     if (external)
                     {
-                        int oBufferLength = buffer.찎();
+                        int oBufferLength = buffer.CharCount();
                         workbook.AppendSheetName(worksheet, true, ref buffer);
-                        reserve = buffer.찎() - oBufferLength + 30 + 1;
+                        reserve = buffer.CharCount() - oBufferLength + 30 + 1;
                     }
 
                     workbook.AppendAreaAddress((i == 0) ? area : areas[i], baseRow, baseCol, rowAbsolute, colAbsolute, rowAbsolute, colAbsolute, false, referenceStyle, ref buffer);
@@ -963,22 +963,22 @@ using SpreadsheetGear;
                         break;
 
                     buffer.삾(workbook.GetLocale().ListSeparator());
-                    if (buffer.찎() >= 65535 - reserve)
+                    if (buffer.CharCount() >= 65535 - reserve)
                     {
                         if (stringBuilder == null)
                             stringBuilder = new StringBuilder();
-                        buffer.쀉(stringBuilder);
-                        buffer.윛(0);
+                        buffer.AppendTo(stringBuilder);
+                        buffer.Resize(0);
                     }
                     else
-                        buffer.EnsureCapacity(buffer.찎() + reserve);
+                        buffer.EnsureCapacity(buffer.CharCount() + reserve);
                 }
 
                 // The buffer may have grown, so it is stored back on the workbook for later reuse.
                 workbook.addressBuffer = buffer;
                 if (stringBuilder != null)
                 {
-                    buffer.쀉(stringBuilder);
+                    buffer.AppendTo(stringBuilder);
                     return (stringBuilder.ToString());
                 }
 

@@ -6,9 +6,9 @@ using SpreadsheetGear.Advanced.Cells;
 
 #region 戅
 ///<exclude/>
-internal partial class 戅 : ChannelCollection
+internal partial class CellTable : ChannelCollection
 {
-	internal static readonly 戅 bvf;
+	internal static readonly CellTable bvf;
 	#region 변수
 	///<exclude/>
 	internal 꼖 ckb;
@@ -21,7 +21,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal CellColumn[] ckf;
 	///<exclude/>
-	internal CellColumn 뺑;
+	internal CellColumn FallbackColumn;
 	///<exclude/>
 	protected static CellColumn[] emptyColumns;
 	#endregion
@@ -46,20 +46,20 @@ internal partial class 戅 : ChannelCollection
 	#endregion
 	#region Constructors
 	///<exclude/>
-	protected 戅(꼖 book)
+	protected CellTable(꼖 book)
 	{
 		// 뺑 is the fallback column returned by the indexer for columns past the table, so reads
 		// beyond ckf never index out of range.
-		뺑 = new CellColumn(this, 16384);
+		FallbackColumn = new CellColumn(this, 16384);
 		ckb = book;
 		// Starts on the shared empty array. The first write through 쀉(column) replaces it with a
 		// fresh array, so emptyColumns itself is never filled.
 		ckf = emptyColumns;
 	}//戅()
 	///<exclude/>
-	internal 戅(坪 sheet, ChainGroup parent) : base(sheet.workbookSet, parent, CalcChainKind.WorksheetDeterminant, CalcChainKind.ColumnDeterminant)
+	internal CellTable(坪 sheet, ChainGroup parent) : base(sheet.workbookSet, parent, CalcChainKind.WorksheetDeterminant, CalcChainKind.ColumnDeterminant)
 	{
-		뺑 = new CellColumn(this, 16384);
+		FallbackColumn = new CellColumn(this, 16384);
 		ckb = sheet.workbookSet;
 		ckd = sheet;
 		// cke is set only when this object is also a Worksheet. Methods that dereference cke without a
@@ -74,25 +74,25 @@ internal partial class 戅 : ChannelCollection
 	#endregion//Constructors
 	#region Item
 	///<exclude/>
-	internal CellColumn 삾(int column)
+	internal CellColumn GetColumn(int column)
 	{
 		CellColumn[] columns = ckf;
 		if (column < columns.Length)
 			return columns[column];
-		return 뺑;
+		return FallbackColumn;
 	}//삾
 	#endregion
 	#region 빰
 	///<exclude/>
-	internal CellColumn.Navigator 쑇(int row, int column)
+	internal CellColumn.Navigator GetNavigator(int row, int column)
 	{
 		CellColumn[] columns = ckf;
 		if (column < columns.Length)
 			return columns[column].GetNavigator(row);
-		return CellColumn.Navigator.왦();
+		return CellColumn.Navigator.GetEmpty();
 	}//빰
 	///<exclude/>
-	internal bool 븹(int row, int column, ref CellColumn.ItemRef result)
+	internal bool TryGetItem(int row, int column, ref CellColumn.ItemRef result)
 	{
 		CellColumn[] columns = ckf;
 		return
@@ -102,7 +102,7 @@ internal partial class 戅 : ChannelCollection
 		);
 	}
 	///<exclude/>
-	internal 壔.Formula2 쎒(int row, int column)
+	internal 壔.Formula2 GetFormula(int row, int column)
 	{
 		壔.Formula2 r;
 		CellColumn[] columns = ckf;
@@ -114,14 +114,14 @@ internal partial class 戅 : ChannelCollection
 	}//쎒
 	///<exclude/>
 	/// Whether the cell holds a formula (IRange.HasFormula of one cell; V0 HasFormula(row, column)).
-	internal bool 얱(int row, int column)
+	internal bool HasFormula(int row, int column)
 	{
-		return 쎒(row, column) != null;
+		return GetFormula(row, column) != null;
 	}
 	#endregion
 	#region 비
 	///<exclude/>
-	internal bool 뽔(int row, int column, 壔.CalcValue value, bool option)
+	internal bool TryCopyAt(int row, int column, 壔.CalcValue value, bool option)
 	{
 		if (column < this.ckf.Length)
 			return this.ckf[column].TryCopyAt(row, value, option);
@@ -129,18 +129,18 @@ internal partial class 戅 : ChannelCollection
 		return false;
 	}//戅.븹(壔.匬)
 	///<exclude/>
-	internal void 뽔(int row, int column, 壔.CalcValue value)
+	internal void CopyAt(int row, int column, 壔.CalcValue value)
 	{
 		if (column < this.ckf.Length)
 			this.ckf[column].CopyAt(row, value);
 	}//戅.븹(壔.匬,)
 	///<exclude/>
-	internal bool 뽔(int row, int column, ref double value, bool option)
+	internal bool TryGetNumber(int row, int column, ref double value, bool option)
 	{
 		return column < this.ckf.Length && this.ckf[column].TryGetNumberAt(row, ref value, option);
 	}
 	///<exclude/>
-	internal void 뽔(int row, int column, ref CellColumn[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
+	internal void CopyCells(int row, int column, ref CellColumn[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
 	{
 		// Recalculating (V0 btc: row auto-fit notices are skipped) is raised for the whole copy and cleared afterwards. If a copy throws, it stays set.
 		cke.Recalculating = true;
@@ -173,7 +173,7 @@ internal partial class 戅 : ChannelCollection
 		cke.Recalculating = false;
 	}//void 븹(int,int,慐[],int,int,int,int)
 	///<exclude/>
-	internal void 븹(ref CellColumn.Probe state, int row, int column, bool option1, bool option2, bool option3)
+	internal void SetFromProbe(ref CellColumn.Probe state, int row, int column, bool option1, bool option2, bool option3)
 	{
 		CellColumn[] columns = ckf;
 		if (column >= columns.Length)
@@ -186,7 +186,7 @@ internal partial class 戅 : ChannelCollection
 		columns[column].SetFromProbe(row, ref state, option1, option2, option3);
 	}//void 븹(ref 慐.qx,int,int,bool,bool,bool)
 	///<exclude/>
-	internal bool 븹(ref CellColumn.Probe state, int row, int column)
+	internal bool ProbeCell(ref CellColumn.Probe state, int row, int column)
 	{
 		CellColumn[] columns = ckf;
 		if (column < columns.Length)
@@ -198,13 +198,13 @@ internal partial class 戅 : ChannelCollection
 	/// <summary>V1 name of 븹(ref Probe, int, int), as the set's change notice (_.15.cs) calls it.</summary>
 	internal bool 뽔(ref CellColumn.Probe state, int row, int column)
 	{
-		return 븹(ref state, row, column);
+		return ProbeCell(ref state, row, column);
 	}
 	#endregion//비
 	#region 빤
 	///<exclude/>
 	[SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-	internal IValue 식(int row, int column)
+	internal IValue GetValue(int row, int column)
 	{
 		IValue r;
 		CellColumn[] columns = ckf;
@@ -215,7 +215,7 @@ internal partial class 戅 : ChannelCollection
 		return r;
 	}//식
 	///<exclude/>
-	internal int 비(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	internal int CountTrailingEmptyColumns(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
 		CellColumn[] columns = ckf;
 		int length = columns.Length;
@@ -231,11 +231,11 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	[SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
 	[SpecialName]
-	internal int 식() { return ckf.Length; }
+	internal int GetColumnCount() { return ckf.Length; }
 	#endregion//븶
 	#region 븺
 	///<exclude/>
-	internal void 숨()
+	internal void ReleaseCells()
 	{
 		base.뽔(CalcChain.emptyNodes, 0);
 		ckf = null;
@@ -246,13 +246,13 @@ internal partial class 戅 : ChannelCollection
 	}
 	#endregion//븺
 	///<exclude/>
-	internal int 빏(int row, int column) { return (column < ckf.Length)?ckf[column].NextOccupied(row):1048576; }
+	internal int NextOccupied(int row, int column) { return (column < ckf.Length)?ckf[column].NextOccupied(row):1048576; }
 	///<exclude/>
-	internal bool 셳(int row, int column) { return column < ckf.Length && ckf[column].IsOccupied(row); }
+	internal bool IsOccupied(int row, int column) { return column < ckf.Length && ckf[column].IsOccupied(row); }
 	///<exclude/>
-	internal void 쀉(int row, int column, double value, bool notify)
+	internal void SetNumber(int row, int column, double value, bool notify)
 	{
-		CellColumn cells = 쀉(column)[column];
+		CellColumn cells = EnsureColumns(column)[column];
 		// V0 after the set: if (notify && sheet.쁪()) sheet.뼶(row, column).븹(ref stored value): with
 		// precision as displayed on (V1 Worksheet.getSuspended()/setSuspended, V0 쁪/빰, which round
 		// every number cell through ResetCells) the cell's number format rounds the value to what it
@@ -264,9 +264,9 @@ internal partial class 戅 : ChannelCollection
 	}//쀉
 	#region 븹
 	///<exclude/>
-	internal void 뽔(int row, int column, double value, bool notify)
+	internal void SetNumberNormalized(int row, int column, double value, bool notify)
 	{
-		CellColumn cells = 쀉(column)[column];
+		CellColumn cells = EnsureColumns(column)[column];
 		// Values that don't fit are normalized. NaN and infinities fail the MaxValue test and are
 		// stored as #NUM!. Nonzero magnitudes below the smallest normal double,
 		// 2.2250738585072014E-308, are stored as 0. Neither case sends a notification.
@@ -296,33 +296,33 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 빏(int row, int column, int value)
 	{
-		쀉(column)[column].SetText(row, value, true);
+		EnsureColumns(column)[column].SetText(row, value, true);
 	}//빏
 	///<exclude/>
-	internal void 쀉(int row, int column, int value)
+	internal void SetCoded(int row, int column, int value)
 	{
-		쀉(column)[column].SetCoded(row, value, true);
+		EnsureColumns(column)[column].SetCoded(row, value, true);
 	}//쀉
 	///<exclude/>
-	internal void 뽔(int row,int column,int value)
+	internal void SetSharedText(int row,int column,int value)
 	{
-		CellColumn cells = 쀉(column)[column];
+		CellColumn cells = EnsureColumns(column)[column];
 		ckc.AddReference(value, cells, row);
 		cells.SetText(row, value, true);
 		return;
 	}//void 븹(int,int,int)
 	///<exclude/>
-	internal void 뽔(int row,int column,ValueError error)
+	internal void SetError(int row,int column,ValueError error)
 	{
-		쀉(column)[column].SetError(row, error, true);
+		EnsureColumns(column)[column].SetError(row, error, true);
 	}//void 븹(int,int,ValueError)
 	///<exclude/>
-	internal void 뽔(int row,int column,bool value)
+	internal void SetLogical(int row,int column,bool value)
 	{
-		쀉(column)[column].SetLogical(row, value, true);
+		EnsureColumns(column)[column].SetLogical(row, value, true);
 	}//void 븹(int,int,bool)
 	///<exclude/>
-	internal double 빰(ref CalcEngine.CalcContext range)
+	internal double CountEntries(ref CalcEngine.CalcContext range)
 	{
 		double r = 0;
 		if (range.EndCol >= ckf.Length)
@@ -456,7 +456,7 @@ internal partial class 戅 : ChannelCollection
 #endif
 	///<exclude/>
 	/// Clears count rows from row in the column (V0 sg_쏏.븹(row, count, notify) = V1 ClearRows).
-	internal void 뽔(int row, int column, int count, bool notify)
+	internal void ClearRows(int row, int column, int count, bool notify)
 	{
 		if (column < this.ckf.Length)
 			this.ckf[column].ClearRows(row, count, notify);
@@ -638,7 +638,7 @@ internal partial class 戅 : ChannelCollection
 	#endregion//비
 	#region 윾
 	///<exclude/>
-	internal int 븹(BiffRecordStream writer)
+	internal int WriteCells(BiffRecordStream writer)
 	{
 		int start, end, r = 0, maxRows = 0, lastRun = 0;
 		CellColumn[] columns = ckf;
@@ -722,7 +722,7 @@ internal partial class 戅 : ChannelCollection
 	}//int 븹(屝)
 	#endregion
 	///<exclude/>
-	internal void 삾(XmlPartWriter writer)
+	internal void WriteCells(XmlPartWriter writer)
 	{
 		int maxRows = 0, i, end, length;
 		壔.凇 value = new 壔.凇();
@@ -789,11 +789,11 @@ internal partial class 戅 : ChannelCollection
 	internal CellColumn.ChainLink[] GetChainLinks() { return ckb.GetChains(); }
 	///<exclude/>
 	[SpecialName]
-	internal CalcEngine 뽔() { return ckb.calcEngine; }
+	internal CalcEngine GetCalcEngine() { return ckb.calcEngine; }
 	#endregion//븶
 	#region 븹
 	///<exclude/>
-	internal static int 뽔(int required, int current, int preferred, int maximum)
+	internal static int GetGrownLength(int required, int current, int preferred, int maximum)
 	{
 		// Growth rule. The table grows by 1.75x with the low bit forced on, so the new length is
 		// odd. The jump is capped at preferred the first time the table crosses it, then held
@@ -809,13 +809,13 @@ internal partial class 戅 : ChannelCollection
 		return r;
 	}//static int 뽔(int,int,int,int)
 	///<exclude/>
-	protected CellColumn[] 븹(CellColumn[] current, int required)
+	protected CellColumn[] AllocateColumns(CellColumn[] current, int required)
 	{
 		関.비(required, 関.dwa);
-		return new CellColumn[뽔(required, current.Length, ckh, 関.dwa)];
+		return new CellColumn[GetGrownLength(required, current.Length, ckh, 関.dwa)];
 	}//慐[] 븹(慐[],int)
 	///<exclude/>
-	internal CellColumn[] 쀉(int column)
+	internal CellColumn[] EnsureColumns(int column)
 	{
 		return (column < ckf.Length) ? ckf : GrowColumns(column);
 	}
@@ -826,7 +826,7 @@ internal partial class 戅 : ChannelCollection
 		// writes don't trigger a chain of resizes.
 		if (column < 6) column = 6;
 		CellColumn[] columns = ckf;
-		CellColumn[] r = 븹(columns, column);
+		CellColumn[] r = AllocateColumns(columns, column);
 		// Existing columns are carried over and every new slot gets its own 慐 holding its
 		// index, so no entry in ckf is ever null after this.
 		if (columns.Length != 0)
@@ -839,14 +839,14 @@ internal partial class 戅 : ChannelCollection
 	#endregion//븹
 	#region 빏
 	///<exclude/>
-	private static void 븹(ValueError error)
+	private static void StoreError(ValueError error)
 	{
 		// Stores each error at row (code - 1) in column 0. Error codes start at 1, so the first
 		// lands at row 0.
-		bvf.뽔((int)error - 1, 0, error);
+		bvf.SetError((int)error - 1, 0, error);
 	}
 	///<exclude/>
-	internal static CellColumn 븹(ref CalcEngine.CalcContext range, ValueError error)
+	internal static CellColumn MoveToErrorCell(ref CalcEngine.CalcContext range, ValueError error)
 	{
 		return range.ParseCursor.MoveTo(bvf, (int)error - 1, 0);
 	}
@@ -857,21 +857,21 @@ internal partial class 戅 : ChannelCollection
 	/// on that layout, so the order of these calls matters only in that every entry must exist
 	/// before lookups run.
 	/// </summary>
-	static 戅()
+	static CellTable()
 	{
 		// emptyColumns must be set before bvf is built, because the constructor copies it into ckf; built the
 		// other way round, ckf would be null.
 		emptyColumns = new CellColumn[0];
-		bvf = new 戅(new 꼖());
-		븹(ValueError.Null);
-		븹(ValueError.Div0);
-		븹(ValueError.Value);
-		븹(ValueError.Ref);
-		븹(ValueError.Name);
-		븹(ValueError.Num);
-		븹(ValueError.NA);
-		bvf.뽔(0, 1, false);
-		bvf.뽔(1, 1, true);
+		bvf = new CellTable(new 꼖());
+		StoreError(ValueError.Null);
+		StoreError(ValueError.Div0);
+		StoreError(ValueError.Value);
+		StoreError(ValueError.Ref);
+		StoreError(ValueError.Name);
+		StoreError(ValueError.Num);
+		StoreError(ValueError.NA);
+		bvf.SetLogical(0, 1, false);
+		bvf.SetLogical(1, 1, true);
 	}//static 戅()
 }//class 戅
 #endregion

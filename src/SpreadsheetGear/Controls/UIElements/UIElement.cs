@@ -10,7 +10,7 @@ using System.Threading.Tasks;
     private object tag;
     private UIElementFlags flags;
 
-    internal abstract UIElementKind 숨();
+    internal abstract UIElementKind GetElementKind();
 
     internal UIElement()
     {
@@ -92,7 +92,7 @@ using System.Threading.Tasks;
     [SpecialName]
     internal void SetTag(object value) => this.tag = value;
 
-    internal virtual UIElementKind UIElementTypeFont => this.숨();
+    internal virtual UIElementKind UIElementTypeFont => this.GetElementKind();
 
     internal virtual void ClearUIElements()
     {
@@ -141,7 +141,7 @@ using System.Threading.Tasks;
 
     internal abstract class Appearance : UIElement
     {
-      internal override UIElementKind 숨() => UIElementKind.Surface;
+      internal override UIElementKind GetElementKind() => UIElementKind.Surface;
 
       internal virtual void AddUIElement(RenderContext g) => g.BeginRender(this);
 
@@ -162,7 +162,7 @@ using System.Threading.Tasks;
 
       internal abstract class AppearanceVariant : UIElement.Appearance
       {
-        internal override UIElementKind 숨() => UIElementKind.NestedSurface;
+        internal override UIElementKind GetElementKind() => UIElementKind.NestedSurface;
       }
     }
 
