@@ -50,23 +50,23 @@ internal static class AngleMath
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 팥 Point()
+		internal PixelPoint Point()
 		{
 			// Adding 0.5 before the int cast rounds non-negative coordinates to nearest but only
 			// truncates negative ones toward zero: -2.7 becomes -2.
-			return new 팥((int)(System.Math.Cos(angle) * length + 0.5), (int)(System.Math.Sin(angle) * length + 0.5));
+			return new PixelPoint((int)(System.Math.Cos(angle) * length + 0.5), (int)(System.Math.Sin(angle) * length + 0.5));
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void SetPoint(팥 point)
+		internal void SetPoint(PixelPoint point)
 		{
 			this = new PolarVector(point);
 		}
 
-		internal PolarVector(팥 point)
+		internal PolarVector(PixelPoint point)
 		{
-			length = System.Math.Sqrt(point.삾() * point.삾() + point.쀉() * point.쀉());
-			angle = System.Math.Atan2(point.쀉(), point.삾());
+			length = System.Math.Sqrt(point.GetX() * point.GetX() + point.GetY() * point.GetY());
+			angle = System.Math.Atan2(point.GetY(), point.GetX());
 		}
 	}
 

@@ -326,13 +326,13 @@ internal static class 関
 		return sheet;
 	}
 
-	internal static 坪 뽔(IWorkbook workbook)
+	internal static Workbook 뽔(IWorkbook workbook)
 	{
 		if (workbook == null)
 		{
 			throw new ArgumentNullException("workbook");
 		}
-		坪 book = workbook as 坪;
+		Workbook book = workbook as Workbook;
 		if (book == null)
 		{
 			throw new ArgumentException("workbook");

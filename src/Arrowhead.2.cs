@@ -18,13 +18,13 @@ internal partial class Arrowhead
 
 		private bool flipVertical;
 
-		private 팥 topLeftCorner;
+		private PixelPoint topLeftCorner;
 
-		private 팥 topRightCorner;
+		private PixelPoint topRightCorner;
 
-		private 팥 bottomLeftCorner;
+		private PixelPoint bottomLeftCorner;
 
-		private 팥 bottomRightCorner;
+		private PixelPoint bottomRightCorner;
 
 		private 헹 bounds;
 
@@ -53,49 +53,49 @@ internal partial class Arrowhead
 		}
 
 		[SpecialName]
-		private 팥 GetTopLeft()
+		private PixelPoint GetTopLeft()
 		{
 			return topLeftCorner;
 		}
 
 		[SpecialName]
-		private void SetTopLeft(팥 value)
+		private void SetTopLeft(PixelPoint value)
 		{
 			topLeftCorner = value;
 		}
 
 		[SpecialName]
-		private 팥 GetTopRight()
+		private PixelPoint GetTopRight()
 		{
 			return topRightCorner;
 		}
 
 		[SpecialName]
-		private void SetTopRight(팥 value)
+		private void SetTopRight(PixelPoint value)
 		{
 			topRightCorner = value;
 		}
 
 		[SpecialName]
-		private 팥 GetBottomLeft()
+		private PixelPoint GetBottomLeft()
 		{
 			return bottomLeftCorner;
 		}
 
 		[SpecialName]
-		private void SetBottomLeft(팥 value)
+		private void SetBottomLeft(PixelPoint value)
 		{
 			bottomLeftCorner = value;
 		}
 
 		[SpecialName]
-		private 팥 GetBottomRight()
+		private PixelPoint GetBottomRight()
 		{
 			return bottomRightCorner;
 		}
 
 		[SpecialName]
-		private void SetBottomRight(팥 value)
+		private void SetBottomRight(PixelPoint value)
 		{
 			bottomRightCorner = value;
 		}
@@ -140,10 +140,10 @@ internal partial class Arrowhead
 			SetFlipVertical(renderer.IsFlippedVertically());
 			SetBounds(renderer.GetBounds());
 			// Corners are relative to the bounds origin, not absolute positions.
-			SetTopLeft(new 팥(0, 0));
-			SetTopRight(new 팥(GetBounds().쎒(), 0));
-			SetBottomLeft(new 팥(0, GetBounds().식()));
-			SetBottomRight(new 팥(GetBounds().쎒(), GetBounds().식()));
+			SetTopLeft(new PixelPoint(0, 0));
+			SetTopRight(new PixelPoint(GetBounds().쎒(), 0));
+			SetBottomLeft(new PixelPoint(0, GetBounds().식()));
+			SetBottomRight(new PixelPoint(GetBounds().쎒(), GetBounds().식()));
 		}
 
 		/// <summary>
@@ -174,8 +174,8 @@ internal partial class Arrowhead
 			{
 				arrowhead = new Arrowhead(ArrowheadStyle.Triangle, ArrowheadWidth.Medium, ArrowheadLength.Short, drawLine: true, enforceMinimumSize: true);
 			}
-			팥 anchor = GetAnchorPoint(renderer);
-			팥 corner = GetNearestCorner(renderer, anchor);
+			PixelPoint anchor = GetAnchorPoint(renderer);
+			PixelPoint corner = GetNearestCorner(renderer, anchor);
 			// The anchor is the tip and the nearest corner is the tail, so the head points away
 			// from the shape.
 			arrowhead.SetPoints(anchor, corner);
@@ -184,13 +184,13 @@ internal partial class Arrowhead
 			return arrowhead;
 		}
 
-		private static 팥 GetNearestCorner(ShapeRenderer renderer, 팥 point)
+		private static PixelPoint GetNearestCorner(ShapeRenderer renderer, PixelPoint point)
 		{
 			헹 shapeBounds = renderer.GetBounds();
 			int x;
 			int y;
-			int pointX = point.삾();
-			int pointY = point.쀉();
+			int pointX = point.GetX();
+			int pointY = point.GetY();
 			// A point to the right picks the right edge, upper or lower by its height; otherwise
 			// the left edge is used.
 			if (shapeBounds.쓼() < pointX)
@@ -211,7 +211,7 @@ internal partial class Arrowhead
 				x = shapeBounds.쓼();
 				y = shapeBounds.쑇();
 			}
-			return new 팥(x, y);
+			return new PixelPoint(x, y);
 		}
 
 		/// <summary>
@@ -220,10 +220,10 @@ internal partial class Arrowhead
 		/// </summary>
 		internal 헹 GetShortenedBounds(double lineWidth)
 		{
-			팥 topLeft = GetTopLeft();
-			팥 topRight = GetTopRight();
-			팥 bottomRight = GetBottomRight();
-			팥 bottomLeft = GetBottomLeft();
+			PixelPoint topLeft = GetTopLeft();
+			PixelPoint topRight = GetTopRight();
+			PixelPoint bottomRight = GetBottomRight();
+			PixelPoint bottomLeft = GetBottomLeft();
 			bool shortenBegin = beginArrowhead != null && beginArrowhead.GetStyle() != ArrowheadStyle.Oval && !(beginArrowhead.GetStyle() == ArrowheadStyle.Diamond);
 			bool shortenEnd = endArrowhead != null && endArrowhead.GetStyle() != ArrowheadStyle.Oval && !(endArrowhead.GetStyle() == ArrowheadStyle.Diamond);
 			if (GetFlipHorizontal() && GetFlipVertical())
@@ -273,18 +273,18 @@ internal partial class Arrowhead
 			// The four corners are then squared back into a rectangle, keeping the inner value of
 			// each edge so the result never reaches past a moved corner.
 			int value;
-			bottomLeft.쀉(value = Math.Max(topLeft.삾(), bottomLeft.삾()));
-			topLeft.쀉(value);
-			topRight.뽔(value = Math.Max(topLeft.쀉(), topRight.쀉()));
-			topLeft.뽔(value);
-			bottomRight.쀉(value = Math.Min(topRight.삾(), bottomRight.삾()));
-			topRight.쀉(value);
-			bottomRight.뽔(value = Math.Min(bottomLeft.쀉(), bottomRight.쀉()));
-			bottomLeft.뽔(value);
-			return new 헹(topLeft.삾(), topLeft.쀉(), topRight.삾() - topLeft.삾(), bottomLeft.쀉() - topLeft.쀉());
+			bottomLeft.SetX(value = Math.Max(topLeft.GetX(), bottomLeft.GetX()));
+			topLeft.SetX(value);
+			topRight.SetY(value = Math.Max(topLeft.GetY(), topRight.GetY()));
+			topLeft.SetY(value);
+			bottomRight.SetX(value = Math.Min(topRight.GetX(), bottomRight.GetX()));
+			topRight.SetX(value);
+			bottomRight.SetY(value = Math.Min(bottomLeft.GetY(), bottomRight.GetY()));
+			bottomLeft.SetY(value);
+			return new 헹(topLeft.GetX(), topLeft.GetY(), topRight.GetX() - topLeft.GetX(), bottomLeft.GetY() - topLeft.GetY());
 		}
 
-		internal static 팥 MoveTowards(팥 from, 팥 to, double distance, Arrowhead arrowhead)
+		internal static PixelPoint MoveTowards(PixelPoint from, PixelPoint to, double distance, Arrowhead arrowhead)
 		{
 			ArrowheadLength arrowheadLength = arrowhead.GetLength();
 			ArrowheadStyle arrowheadStyle = arrowhead.GetStyle();
@@ -307,8 +307,8 @@ internal partial class Arrowhead
 						break;
 					}
 				}
-				double dx = (double)(to.삾() - from.삾());
-				double dy = (double)(to.쀉() - from.쀉());
+				double dx = (double)(to.GetX() - from.GetX());
+				double dy = (double)(to.GetY() - from.GetY());
 				double lineLength = Math.Sqrt(dx * dx + dy * dy);
 				// A zero-length line gives no direction, so the point stays put.
 				if (lineLength > 0.0)
@@ -318,25 +318,25 @@ internal partial class Arrowhead
 					moveY = dy * scale;
 				}
 			}
-			return new 팥(from.삾() + (int)moveX, from.쀉() + (int)moveY);
+			return new PixelPoint(from.GetX() + (int)moveX, from.GetY() + (int)moveY);
 		}
 
 		internal static bool HasCalloutPointer(ShapeRenderer renderer)
 		{
 			if (renderer.Layer != null)
 			{
-				팥 anchor = GetAnchorPoint(renderer);
+				PixelPoint anchor = GetAnchorPoint(renderer);
 				// A pointer exists only when the anchor lies outside the shape bounds.
-				return !renderer.GetBounds().삾(anchor.삾(), anchor.쀉());
+				return !renderer.GetBounds().삾(anchor.GetX(), anchor.GetY());
 			}
 			return false;
 		}
 
-		private static 팥 GetAnchorPoint(ShapeRenderer renderer)
+		private static PixelPoint GetAnchorPoint(ShapeRenderer renderer)
 		{
-			팥 point = renderer.Layer.뽔();
+			PixelPoint point = renderer.Layer.뽔();
 			// The anchor sits 2 units below the stored point.
-			return new 팥(point.삾(), point.쀉() + 2);
+			return new PixelPoint(point.GetX(), point.GetY() + 2);
 		}
 
 		internal void InflateBounds(RenderContext context, RenderPen pen, ref 헹 shapeBounds)
@@ -370,22 +370,22 @@ internal partial class Arrowhead
 			{
 				if (beginArrowhead != null)
 				{
-					팥 beginPoint = GetEndPoint(begin: true);
-					팥 beginOpposite = GetOppositeCorner(beginPoint);
+					PixelPoint beginPoint = GetEndPoint(begin: true);
+					PixelPoint beginOpposite = GetOppositeCorner(beginPoint);
 					beginArrowhead.SetPoints(beginPoint, beginOpposite);
 					beginArrowhead.Draw(context, fill, pen);
 				}
 				if (endArrowhead != null)
 				{
-					팥 endPoint = GetEndPoint(begin: false);
-					팥 endOpposite = GetOppositeCorner(endPoint);
+					PixelPoint endPoint = GetEndPoint(begin: false);
+					PixelPoint endOpposite = GetOppositeCorner(endPoint);
 					endArrowhead.SetPoints(endPoint, endOpposite);
 					endArrowhead.Draw(context, fill, pen);
 				}
 			}
 		}
 
-		private 팥 GetEndPoint(bool begin)
+		private PixelPoint GetEndPoint(bool begin)
 		{
 			if (GetFlipHorizontal() && GetFlipVertical())
 			{
@@ -418,17 +418,17 @@ internal partial class Arrowhead
 			return GetTopLeft();
 		}
 
-		private 팥 GetOppositeCorner(팥 corner)
+		private PixelPoint GetOppositeCorner(PixelPoint corner)
 		{
-			if (팥.쀉(corner, GetTopRight()))
+			if (PixelPoint.AreEqual(corner, GetTopRight()))
 			{
 				return GetBottomLeft();
 			}
-			if (팥.쀉(corner, GetBottomLeft()))
+			if (PixelPoint.AreEqual(corner, GetBottomLeft()))
 			{
 				return GetTopRight();
 			}
-			if (팥.쀉(corner, GetBottomRight()))
+			if (PixelPoint.AreEqual(corner, GetBottomRight()))
 			{
 				return GetTopLeft();
 			}

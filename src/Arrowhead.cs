@@ -10,8 +10,8 @@ internal partial class Arrowhead {
 	private ArrowheadStyle style;
 	private ArrowheadWidth width;
 	private ArrowheadLength length;
-	private 팥 tail;
-	private 팥 tip;
+	private PixelPoint tail;
+	private PixelPoint tip;
 	private double angle;
 	private bool drawLine;
 	/// <summary>
@@ -53,22 +53,22 @@ internal partial class Arrowhead {
 	}
 
 	[SpecialName]
-	private 팥 GetTail() {
+	private PixelPoint GetTail() {
 		return tail;
 	}
 
 	[SpecialName]
-	private void SetTail(팥 value) {
+	private void SetTail(PixelPoint value) {
 		tail = value;
 	}
 
 	[SpecialName]
-	private 팥 GetTip() {
+	private PixelPoint GetTip() {
 		return tip;
 	}
 
 	[SpecialName]
-	private void SetTip(팥 value) {
+	private void SetTip(PixelPoint value) {
 		tip = value;
 	}
 
@@ -143,7 +143,7 @@ internal partial class Arrowhead {
 	/// The angle is recomputed from the new points, so tip and tail should only be changed through
 	/// this method.
 	/// </summary>
-	internal void SetPoints(팥 tip, 팥 tail)
+	internal void SetPoints(PixelPoint tip, PixelPoint tail)
 	{
 		SetTip(tip);
 		SetTail(tail);
@@ -160,7 +160,7 @@ internal partial class Arrowhead {
 			try
 			{
 				context.PushState();
-				팥 lineEnd;
+				PixelPoint lineEnd;
 				switch (GetStyle())
 				{
 				default:
@@ -192,7 +192,7 @@ internal partial class Arrowhead {
 		try
 		{
 			context.PushState();
-			팥[] points = GetPoints(context, pen, out var arrowWidth, out var arrowLength);
+			PixelPoint[] points = GetPoints(context, pen, out var arrowWidth, out var arrowLength);
 			switch (GetStyle())
 			{
 			default:
@@ -201,8 +201,8 @@ internal partial class Arrowhead {
 				return;
 			case ArrowheadStyle.Oval:
 			{
-				int x = GetTip().삾();
-				int y = GetTip().쀉();
+				int x = GetTip().GetX();
+				int y = GetTip().GetY();
 				int halfWidth = arrowWidth / 2;
 				int halfLength = arrowLength / 2;
 				// The oval is centred on the tip with the arrow width across and the arrow length
@@ -293,12 +293,12 @@ internal partial class Arrowhead {
 	/// Points are built with the tip at the top and the body below it, then turned about the tip by
 	/// the stored angle.
 	/// </summary>
-	private 팥[] GetPoints(RenderContext context, RenderPen pen, out int arrowWidth, out int arrowLength)
+	private PixelPoint[] GetPoints(RenderContext context, RenderPen pen, out int arrowWidth, out int arrowLength)
 	{
 		GetSize(context, pen, out arrowWidth, out arrowLength);
-		int x = GetTip().삾();
-		int y = GetTip().쀉();
-		팥[] points;
+		int x = GetTip().GetX();
+		int y = GetTip().GetY();
+		PixelPoint[] points;
 		switch (GetStyle())
 		{
 		default:
@@ -307,11 +307,11 @@ internal partial class Arrowhead {
 		case ArrowheadStyle.Triangle:
 		{
 			int halfWidth = arrowWidth / 2;
-			points = new 팥[3]
+			points = new PixelPoint[3]
 			{
-				new 팥(x - halfWidth, y + arrowLength),
+				new PixelPoint(x - halfWidth, y + arrowLength),
 				GetTip(),
-				new 팥(x + halfWidth, y + arrowLength)
+				new PixelPoint(x + halfWidth, y + arrowLength)
 			};
 			break;
 		}
@@ -320,11 +320,11 @@ internal partial class Arrowhead {
 			// Open heads spread wider than triangles: a width of 14 gives a half width of 8 rather
 			// than 7.
 			int halfWidth = (int)((double)arrowWidth / 1.75);
-			points = new 팥[3]
+			points = new PixelPoint[3]
 			{
-				new 팥(x - halfWidth, y + arrowLength),
+				new PixelPoint(x - halfWidth, y + arrowLength),
 				GetTip(),
-				new 팥(x + halfWidth, y + arrowLength)
+				new PixelPoint(x + halfWidth, y + arrowLength)
 			};
 			int penWidth = (int)pen.GetWidth();
 			// For pens wider than 2, every point moves down by the pen width less one so the
@@ -333,7 +333,7 @@ internal partial class Arrowhead {
 			{
 				for (int i = 0; i < points.Length; i++)
 				{
-					points[i].뽔(points[i].쀉() + penWidth - 1);
+					points[i].SetY(points[i].GetY() + penWidth - 1);
 				}
 			}
 			break;
@@ -341,12 +341,12 @@ internal partial class Arrowhead {
 		case ArrowheadStyle.Stealth:
 		{
 			int halfWidth = arrowWidth / 2;
-			points = new 팥[4]
+			points = new PixelPoint[4]
 			{
-				new 팥(x - halfWidth, y + arrowLength),
+				new PixelPoint(x - halfWidth, y + arrowLength),
 				GetTip(),
-				new 팥(x + halfWidth, y + arrowLength),
-				new 팥(x, y + (int)((double)arrowLength * 0.67))
+				new PixelPoint(x + halfWidth, y + arrowLength),
+				new PixelPoint(x, y + (int)((double)arrowLength * 0.67))
 			};
 			break;
 		}
@@ -354,12 +354,12 @@ internal partial class Arrowhead {
 		{
 			int halfWidth = arrowWidth / 2;
 			int halfLength = arrowLength / 2;
-			points = new 팥[4]
+			points = new PixelPoint[4]
 			{
-				new 팥(x, y + halfLength),
-				new 팥(x - halfWidth, y),
-				new 팥(x, y - halfLength),
-				new 팥(x + halfWidth, y)
+				new PixelPoint(x, y + halfLength),
+				new PixelPoint(x - halfWidth, y),
+				new PixelPoint(x, y - halfLength),
+				new PixelPoint(x + halfWidth, y)
 			};
 			break;
 		}
@@ -371,7 +371,7 @@ internal partial class Arrowhead {
 		return points;
 	}
 
-	private static void Rotate(팥[] points, 팥 center, double degrees)
+	private static void Rotate(PixelPoint[] points, PixelPoint center, double degrees)
 	{
 		// Angles of 0 and 360 leave the points as they are.
 		if (degrees != 0.0 && !(degrees == 360.0))
@@ -381,56 +381,56 @@ internal partial class Arrowhead {
 			double sin = Math.Sin(radians);
 			for (int i = 0; i < points.Length; i++)
 			{
-				팥 point = points[i];
+				PixelPoint point = points[i];
 				// The centre itself is skipped since turning it would only add rounding error.
 				if (!center.Equals((object)point))
 				{
-					int pointX = point.삾();
-					int pointY = point.쀉();
-					int centerX = center.삾();
-					int centerY = center.쀉();
+					int pointX = point.GetX();
+					int pointY = point.GetY();
+					int centerX = center.GetX();
+					int centerY = center.GetY();
 					// Results are truncated to whole units, so a turned point may be off by one.
-					point.쀉((int)(cos * (double)(pointX - centerX) - sin * (double)(pointY - centerY) + (double)centerX));
-					point.뽔((int)(sin * (double)(pointX - centerX) + cos * (double)(pointY - centerY) + (double)centerY));
+					point.SetX((int)(cos * (double)(pointX - centerX) - sin * (double)(pointY - centerY) + (double)centerX));
+					point.SetY((int)(sin * (double)(pointX - centerX) + cos * (double)(pointY - centerY) + (double)centerY));
 					points[i] = point;
 				}
 			}
 		}
 	}
 
-	private double ComputeAngle(팥 tip, 팥 tail)
+	private double ComputeAngle(PixelPoint tip, PixelPoint tail)
 	{
 		// Absolute deltas give an angle in the first quadrant; the branches below turn it into a
 		// full-circle angle with 0 when the tip is above the tail.
-		float dx = MathUtil.Abs(tip.삾() - tail.삾());
-		float dy = MathUtil.Abs(tip.쀉() - tail.쀉());
+		float dx = MathUtil.Abs(tip.GetX() - tail.GetX());
+		float dy = MathUtil.Abs(tip.GetY() - tail.GetY());
 		double result;
 		if (dx == 0.0)
 		{
 			// Tip above or level with tail on the same column gives 0, tip below gives 180.
-			result = ((!(tip.쀉() > tail.쀉())) ? 0.0 : 180.0);
+			result = ((!(tip.GetY() > tail.GetY())) ? 0.0 : 180.0);
 		}
 		else if (dy == 0.0)
 		{
 			// Tip to the right gives 90, to the left or on the same point gives 270.
-			result = ((!(tip.삾() > tail.삾())) ? 270.0 : 90.0);
+			result = ((!(tip.GetX() > tail.GetX())) ? 270.0 : 90.0);
 		}
 		else
 		{
 			result = Math.Atan2(dy, dx) * 180.0 / Math.PI;
-			if (tip.삾() < tail.삾() && tip.쀉() < tail.쀉())
+			if (tip.GetX() < tail.GetX() && tip.GetY() < tail.GetY())
 			{
 				result = 270.0 + result;
 			}
-			else if (tip.삾() > tail.삾() && tip.쀉() > tail.쀉())
+			else if (tip.GetX() > tail.GetX() && tip.GetY() > tail.GetY())
 			{
 				result = 90.0 + result;
 			}
-			else if (tip.삾() < tail.삾() && tip.쀉() > tail.쀉())
+			else if (tip.GetX() < tail.GetX() && tip.GetY() > tail.GetY())
 			{
 				result = 270.0 - result;
 			}
-			else if (tip.삾() > tail.삾() && tip.쀉() < tail.쀉())
+			else if (tip.GetX() > tail.GetX() && tip.GetY() < tail.GetY())
 			{
 				result = 90.0 - result;
 			}

@@ -175,7 +175,7 @@ internal abstract partial class AxisLayout
                 {
                     return 0;
                 }
-                return item.짯();
+                return item.GetHeight();
             }
 
             internal int GetFirstWidth()
@@ -185,7 +185,7 @@ internal abstract partial class AxisLayout
                 {
                     return 0;
                 }
-                return item.삾();
+                return item.GetWidth();
             }
 
             internal AxisLabelItem GetLast()
@@ -204,7 +204,7 @@ internal abstract partial class AxisLayout
                 {
                     return 0;
                 }
-                return item.짯();
+                return item.GetHeight();
             }
 
             internal int GetLastWidth()
@@ -214,7 +214,7 @@ internal abstract partial class AxisLayout
                 {
                     return 0;
                 }
-                return item.삾();
+                return item.GetWidth();
             }
 
             internal int GetMaxHeight()

@@ -132,8 +132,8 @@ internal abstract partial class AxisLayout
             sample.SetText("000000");
             sample.SetOptionM(false);
             sample.FitToElement(renderer, style);
-            sampleWidth = sample.삾();
-            sampleHeight = sample.짯();
+            sampleWidth = sample.GetWidth();
+            sampleHeight = sample.GetHeight();
             int textRotation = tickLabels.GetOrientation();
             // int.MinValue marks automatic rotation. It is treated as 0 degrees so the fitting
             // loop can later rotate in 45 degree steps.

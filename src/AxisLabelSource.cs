@@ -8,9 +8,9 @@ internal abstract partial class AxisLayout
     /// </summary>
     internal class AxisLabelSource
     {
-        private 壔.CalcValue defaultValue;
+        private FormulaCore.CalcValue defaultValue;
 
-        private 壔.CalcValue indexValue;
+        private FormulaCore.CalcValue indexValue;
 
         private ChartSeries.ChartCache cache;
 
@@ -22,7 +22,7 @@ internal abstract partial class AxisLayout
 
         internal AxisLabelSource()
         {
-            defaultValue = new 壔.CalcValue(false);
+            defaultValue = new FormulaCore.CalcValue(false);
             // The default value is returned for missing or empty cells.
             defaultValue.SetEmpty();
         }
@@ -58,7 +58,7 @@ internal abstract partial class AxisLayout
                 {
                     // Series of this kind label categories by index, giving 1, 2, 3 and so on, in
                     // place of cached values.
-                    indexValue = new 壔.CalcValue(false);
+                    indexValue = new FormulaCore.CalcValue(false);
                 }
             }
             format = tickLabels.GetNumberFormat();
@@ -69,7 +69,7 @@ internal abstract partial class AxisLayout
         /// A_0 is the label level and is used only for multi-level data. A_1 is the category index.
         /// When there is no cache, the default value and the tick label format are returned.
         /// </summary>
-        internal void GetLabel(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
+        internal void GetLabel(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
         {
             A_2 = defaultValue;
             A_3 = format;
@@ -85,7 +85,7 @@ internal abstract partial class AxisLayout
                 indexValue.SetValue((double)(A_1 + 1));
                 return;
             }
-            壔.CalcValue value = (multiLevel ? cache.GetValue(A_0, A_1) : cache.GetValue(A_1));
+            FormulaCore.CalcValue value = (multiLevel ? cache.GetValue(A_0, A_1) : cache.GetValue(A_1));
             if (value != null && !value.IsEmpty())
             {
                 A_2 = value;

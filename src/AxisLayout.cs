@@ -344,7 +344,7 @@ internal abstract partial class AxisLayout
         {
         case AxisStyleOptions.MeasureLabels:
             labelMetrics.Measure(A_0, GetAxis(), IsVertical(), LabelsOnFarSide());
-            scale.RunPhase(A_0, 㛩.쀉);
+            scale.RunPhase(A_0, AxisScalePhase.LoadOptions);
             break;
         case AxisStyleOptions.ArrangeTitle:
             if (HasTitle())
@@ -364,15 +364,15 @@ internal abstract partial class AxisLayout
                 // Each false return has already changed the rotation or the step, so the loop
                 // moves toward a stop.
                 scale.AdjustForLabels(A_0, AxisFitStep.ResetTicks);
-                scale.RunPhase(A_0, 㛩.삾);
+                scale.RunPhase(A_0, AxisScalePhase.LayoutLabels);
                 while (!scale.AdjustForLabels(A_0, AxisFitStep.AdjustToFit))
                 {
-                    scale.RunPhase(A_0, 㛩.삾);
+                    scale.RunPhase(A_0, AxisScalePhase.LayoutLabels);
                 }
             }
             break;
         case AxisStyleOptions.PlaceTicksAndLabels:
-            scale.RunPhase(A_0, 㛩.뽔);
+            scale.RunPhase(A_0, AxisScalePhase.PlaceLabels);
             labelLines.ComputeBounds(A_0);
             if (HasTitle())
             {

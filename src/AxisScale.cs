@@ -367,9 +367,9 @@ internal abstract partial class AxisLayout
                     return A_0;
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
                 {
-                    A_2 = new 壔.CalcValue(false);
+                    A_2 = new FormulaCore.CalcValue(false);
                     A_2.SetValue((double)(A_1 + 1));
                     A_3 = labelFormat;
                 }
@@ -492,7 +492,7 @@ internal abstract partial class AxisLayout
                     return A_0;
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
                 {
                     labelSource.GetLabel(A_0, A_1, out A_2, out A_3);
                 }
@@ -537,7 +537,7 @@ internal abstract partial class AxisLayout
             /// </summary>
             internal class DateScale : AxisScaleBase
             {
-                private readonly FastList<壔.CalcValue> dateValues;
+                private readonly FastList<FormulaCore.CalcValue> dateValues;
 
                 private DateAxisScale dateRange;
 
@@ -556,7 +556,7 @@ internal abstract partial class AxisLayout
                 internal DateScale(AxisLayout A_0)
                     : base(A_0)
                 {
-                    dateValues = new FastList<壔.CalcValue>();
+                    dateValues = new FastList<FormulaCore.CalcValue>();
                 }
 
                 protected override int GetBaseItemCount()
@@ -677,7 +677,7 @@ internal abstract partial class AxisLayout
                     return ToDateIndex(dateValues.GetItem(A_0).GetNumber());
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
                 {
                     A_2 = dateValues.GetItem(A_1);
                     A_3 = labelFormat;
@@ -733,7 +733,7 @@ internal abstract partial class AxisLayout
         /// </summary>
         internal abstract class NumericScaleBase : AxisScale
         {
-            private readonly FastList<壔.CalcValue> tickValues;
+            private readonly FastList<FormulaCore.CalcValue> tickValues;
 
             private readonly FastList<double> minorValues;
 
@@ -782,7 +782,7 @@ internal abstract partial class AxisLayout
             internal NumericScaleBase(AxisLayout A_0)
                 : base(A_0)
             {
-                tickValues = new FastList<壔.CalcValue>();
+                tickValues = new FastList<FormulaCore.CalcValue>();
                 minorValues = new FastList<double>();
             }
 
@@ -966,7 +966,7 @@ internal abstract partial class AxisLayout
                 return IsWithinScale(A_0, A_1, A_2);
             }
 
-            protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
+            protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
             {
                 A_2 = tickValues.GetItem(A_1);
                 A_3 = labelFormat;
@@ -1025,7 +1025,7 @@ internal abstract partial class AxisLayout
 
             private void AddTickValue(double A_0)
             {
-                壔.CalcValue value = new 壔.CalcValue(false);
+                FormulaCore.CalcValue value = new FormulaCore.CalcValue(false);
                 value.SetValue(A_0);
                 tickValues.Add(value);
             }
@@ -1460,14 +1460,14 @@ internal abstract partial class AxisLayout
             /// </summary>
             internal class LogarithmicScale : NumericScaleBase
             {
-                private readonly 壔.CalcValue labelValue;
+                private readonly FormulaCore.CalcValue labelValue;
 
                 private double logBase;
 
                 internal LogarithmicScale(AxisLayout A_0)
                     : base(A_0)
                 {
-                    labelValue = new 壔.CalcValue(false);
+                    labelValue = new FormulaCore.CalcValue(false);
                 }
 
                 protected override int GetNumericMaxTicks()
@@ -1501,7 +1501,7 @@ internal abstract partial class AxisLayout
                     return IsWithinScale(ToScaleValue(A_0), A_1, A_2);
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
                 {
                     base.GetLabelSource(A_0, A_1, out A_2, out A_3);
                     labelValue.SetValue(FromScaleValue(A_2.GetNumber()));
@@ -1690,7 +1690,7 @@ internal abstract partial class AxisLayout
 
         internal abstract double GetItemValue(int A_0);
 
-        protected abstract void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3);
+        protected abstract void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3);
 
         protected abstract void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1);
 
@@ -1736,14 +1736,14 @@ internal abstract partial class AxisLayout
             scaleKind = A_1;
         }
 
-        internal void RunPhase(ChartRenderState A_0, 㛩 A_1)
+        internal void RunPhase(ChartRenderState A_0, AxisScalePhase A_1)
         {
             switch (A_1)
             {
-            case 㛩.쀉:
+            case AxisScalePhase.LoadOptions:
                 LoadOptions(GetUsage(), GetAxisGroup());
                 break;
-            case 㛩.삾:
+            case AxisScalePhase.LayoutLabels:
             {
                 AxisLabelItem.AxisLabelLine.AxisLabelLineCollection lines = GetOwner().GetLabelLines();
                 if (!GetOwner().HasTickLabels())
@@ -1751,7 +1751,7 @@ internal abstract partial class AxisLayout
                     lines.Clear();
                     break;
                 }
-                坪 state = GetChartState().GetWorkbook();
+                Workbook state = GetChartState().GetWorkbook();
                 RenderContext renderer = A_0.Renderer;
                 ScanContext style = A_0.Target;
                 RenderDevice units = A_0.DataIsEmpty;
@@ -1782,8 +1782,8 @@ internal abstract partial class AxisLayout
                         {
                             label.SetFillColor(label.lineLayout.GetColor());
                         }
-                        maxWidth = System.Math.Max(label.삾(), maxWidth);
-                        maxHeight = System.Math.Max(label.짯(), maxHeight);
+                        maxWidth = System.Math.Max(label.GetWidth(), maxWidth);
+                        maxHeight = System.Math.Max(label.GetHeight(), maxHeight);
                     }
                     int thickness = gap + (vertical ? maxWidth : maxHeight);
                     line.SetMetrics(offset, thickness, gap, maxWidth, maxHeight);
@@ -1791,7 +1791,7 @@ internal abstract partial class AxisLayout
                 }
                 break;
             }
-            case 㛩.뽔:
+            case AxisScalePhase.PlaceLabels:
             {
                 AxisLabelItem.AxisLabelLine.AxisLabelLineCollection lines = GetOwner().GetLabelLines();
                 bool vertical = IsVertical();
@@ -1840,8 +1840,8 @@ internal abstract partial class AxisLayout
                             {
                                 GetOwner().GetLabelAnchor(ValueToCenterFraction(value), out var anchorX, out var anchorY);
                                 LayoutElement label = line.GetItem(labelIndex);
-                                int width = label.삾();
-                                int height = label.짯();
+                                int width = label.GetWidth();
+                                int height = label.GetHeight();
                                 int x;
                                 int y;
                                 if (vertical)
@@ -1870,8 +1870,8 @@ internal abstract partial class AxisLayout
                                     GetLabelMetrics().SplitExtent(width, out var before, out _);
                                     x = anchorX - before;
                                 }
-                                label.쀉(x);
-                                label.뽔(y);
+                                label.SetX(x);
+                                label.SetY(y);
                                 labelIndex++;
                             }
                         }
@@ -2360,7 +2360,7 @@ internal abstract partial class AxisLayout
             int offset = GetLabelOffset(A_0);
             if (IsVertical())
             {
-                int size = offset + 삾();
+                int size = offset + GetWidth();
                 if (CrossesAtFarSide())
                 {
                     A_0.EnsureRightMargin(size);
@@ -2371,7 +2371,7 @@ internal abstract partial class AxisLayout
                 }
                 return;
             }
-            int height = offset + 짯();
+            int height = offset + GetHeight();
             if (CrossesAtFarSide())
             {
                 A_0.EnsureTopMargin(height);
@@ -2395,8 +2395,8 @@ internal abstract partial class AxisLayout
                 ChartAxis.AxisTitleElement title = GetTitle();
                 ElementLayout layout = title.GetLayout();
                 layout.CheckLayout();
-                float width = 삾();
-                float height = 짯();
+                float width = GetWidth();
+                float height = GetHeight();
                 횮 rect;
                 if (layout.IsSpecialCustom)
                 {
@@ -2467,7 +2467,7 @@ internal abstract partial class AxisLayout
                     rect.뽔(height);
                 }
                 renderer.ClampToBounds(ref rect);
-                뽔(헹.뽔(rect));
+                SetPixelBox(헹.뽔(rect));
                 break;
             }
             case AxisTitleLayoutStep.Measure:

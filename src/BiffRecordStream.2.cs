@@ -380,7 +380,7 @@ internal class BiffRecordStream : BiffStreamBase
 
 	internal int ReadMappedUInt16()
 	{
-		return 壔.AreaReferencePtg.AreaEndPtg.쐲(base.ReadUInt16());
+		return FormulaCore.AreaReferencePtg.AreaEndPtg.쐲(base.ReadUInt16());
 	}
 
 	internal EscapedNameBuffer.NameEntry[] ReadRuns(ref int count, int maxPosition)
@@ -433,7 +433,7 @@ internal class BiffRecordStream : BiffStreamBase
 		// default, so callers always get a usable cell format.
 		if (settings.IsCellStyleXf() || settings.NumberFormat() == null || settings.Font() == null)
 		{
-			settings = Workbook.뽔();
+			settings = Workbook.GetDefaultFormat();
 		}
 	}
 

@@ -12,7 +12,7 @@ internal abstract class BiffStreamBase {
 	internal const int MaxByteValue = 255;
 	internal EscapedNameBuffer TextBuilder;
 	internal bool IsFinished;
-	internal 壔.凇 RecordBuffer;
+	internal FormulaCore.凇 RecordBuffer;
 	private List<ChartSeries2.SeriesData> seriesDataList;
 	protected byte[] Buffer;
 	protected int SavedLimit;
@@ -28,7 +28,7 @@ internal abstract class BiffStreamBase {
 	protected 叡<int> Offsets;
 	protected byte[] ScratchBuffer;
 	protected Worksheet Context;
-	protected 坪 workbook;
+	protected Workbook workbook;
 	protected 꼖 document;
 	protected CellFormat settings;
 	protected ChartImpl handler;
@@ -88,7 +88,7 @@ internal abstract class BiffStreamBase {
 			return Context;
 		}
 	}
-	internal 坪 Workbook {
+	internal Workbook Workbook {
 		get {
 			return workbook;
 		}
@@ -163,7 +163,7 @@ internal abstract class BiffStreamBase {
 	/// With read-ahead, Buffer is shared with the BlockStreamReader. Without it, a private 16 KB
 	/// buffer is used and output goes to stream through Flush.
 	/// </summary>
-	internal void Initialize(꼖 document, 坪 workbook, System.IO.Stream stream, bool useReadAhead) {
+	internal void Initialize(꼖 document, Workbook workbook, System.IO.Stream stream, bool useReadAhead) {
 		this.document = document;
 		this.workbook = workbook;
 		BlockIndex = -1;
@@ -176,7 +176,7 @@ internal abstract class BiffStreamBase {
 		} else {
 			BaseStream = stream;
 			Buffer = new byte[DefaultBufferSize];
-			RecordBuffer = new 壔.凇();
+			RecordBuffer = new FormulaCore.凇();
 		}
 		ScratchBuffer = new byte[8];
 	}
@@ -216,11 +216,11 @@ internal abstract class BiffStreamBase {
 		this.Read(result, 0, count);
 		return result;
 	}
-	internal void ReadBlock(int length, out 壔.儍.삾 block, 壔.䭥 kind) {
+	internal void ReadBlock(int length, out FormulaCore.FormulaTokens.TokenReader block, FormulaCore.䭥 kind) {
 		if (length > Remaining) {
 			this.OnCorruptData();
 		}
-		block = new 壔.儍.삾(Buffer, length, Position, kind);
+		block = new FormulaCore.FormulaTokens.TokenReader(Buffer, length, Position, kind);
 		Position += length;
 	}
 	internal byte ReadByte() {
@@ -330,7 +330,7 @@ internal abstract class BiffStreamBase {
 		return ((Buffer[offset + 3] << 8 | Buffer[offset + 2]) << 8 | Buffer[offset + 1]) << 8 | Buffer[offset];
 	}
 	internal SpreadsheetGear.Color ReadColor() {
-		return workbook.삾(ReadUInt16());
+		return workbook.GetPaletteColor(ReadUInt16());
 	}
 	/// <summary>
 	/// Same decoding as RkNumber.Decode, reading 4 bytes at Position+offset without advancing. The

@@ -21,17 +21,17 @@ internal struct BlockSet
 			this.value = value;
 		}
 
-		internal int 삾()
+		internal int GetStart()
 		{
 			return start;
 		}
 
-		internal int 쀉()
+		internal int GetEnd()
 		{
 			return end;
 		}
 
-		internal int 뽔()
+		internal int GetValue()
 		{
 			return value;
 		}
@@ -44,7 +44,7 @@ internal struct BlockSet
 	internal bool bjw;
 
 	/// <summary>Starts the store with a default value, the last index and the runs (or null).</summary>
-	internal void 뽔(int value, int max, FormatBlockEntry[] runs)
+	internal void Initialize(int value, int max, FormatBlockEntry[] runs)
 	{
 		defaultValue = value;
 		maxIndex = max;
@@ -54,7 +54,7 @@ internal struct BlockSet
 
 	internal void Set(int value, int max, FormatBlockEntry[] runs)
 	{
-		뽔(value, max, runs);
+		Initialize(value, max, runs);
 	}
 
 	/// <summary>The index of the run holding index, or the complement of where it would go.</summary>
@@ -65,11 +65,11 @@ internal struct BlockSet
 		while (low <= high)
 		{
 			int middle = (low + high) >> 1;
-			if (entries[middle].쀉() < index)
+			if (entries[middle].GetEnd() < index)
 			{
 				low = middle + 1;
 			}
-			else if (entries[middle].삾() > index)
+			else if (entries[middle].GetStart() > index)
 			{
 				high = middle - 1;
 			}
@@ -81,38 +81,38 @@ internal struct BlockSet
 		return ~low;
 	}
 
-	internal int 쭙(int index)
+	internal int GetValueAt(int index)
 	{
 		int i = Find(index);
-		return i >= 0 ? entries[i].뽔() : defaultValue;
+		return i >= 0 ? entries[i].GetValue() : defaultValue;
 	}
 
 	internal int GetValue(int index)
 	{
-		return 쭙(index);
+		return GetValueAt(index);
 	}
 
 	internal int Get(int index)
 	{
-		return 쭙(index);
+		return GetValueAt(index);
 	}
 
 	internal int GetEntry(int index)
 	{
-		return 쭙(index);
+		return GetValueAt(index);
 	}
 
 	internal int 찎(int index)
 	{
-		return 쭙(index);
+		return GetValueAt(index);
 	}
 
 	internal int ꊈ(int index)
 	{
-		return 쭙(index);
+		return GetValueAt(index);
 	}
 
-	internal int 줺()
+	internal int GetDefaultValue()
 	{
 		return defaultValue;
 	}
@@ -132,7 +132,7 @@ internal struct BlockSet
 		return defaultValue;
 	}
 
-	internal void 쪤(int value)
+	internal void SetDefaultValue(int value)
 	{
 		defaultValue = value;
 		Update(0, maxIndex, -1, 0);
@@ -140,16 +140,16 @@ internal struct BlockSet
 
 	internal void SetDefault(int value)
 	{
-		쪤(value);
+		SetDefaultValue(value);
 	}
 
 	internal void ꍷ(int value)
 	{
-		쪤(value);
+		SetDefaultValue(value);
 	}
 
 	/// <summary>The last index.</summary>
-	internal int 쟐()
+	internal int GetMaxIndex()
 	{
 		return maxIndex;
 	}
@@ -160,48 +160,48 @@ internal struct BlockSet
 	}
 
 	/// <summary>The number of runs.</summary>
-	internal int 짯()
+	internal int GetRunCount()
 	{
 		return count;
 	}
 
 	/// <summary>The runs; the first 짯() are in use.</summary>
-	internal FormatBlockEntry[] 쑇()
+	internal FormatBlockEntry[] GetRuns()
 	{
 		return entries;
 	}
 
 	/// <summary>The run (or stretch of default) holding index.</summary>
-	internal void 뽔(int index, out int start, out int end, out int value)
+	internal void FindRun(int index, out int start, out int end, out int value)
 	{
 		int i = Find(index);
 		if (i >= 0)
 		{
-			start = entries[i].삾();
-			end = entries[i].쀉();
-			value = entries[i].뽔();
+			start = entries[i].GetStart();
+			end = entries[i].GetEnd();
+			value = entries[i].GetValue();
 			return;
 		}
 		i = ~i;
-		start = i > 0 ? entries[i - 1].쀉() + 1 : 0;
-		end = i < count ? entries[i].삾() - 1 : maxIndex;
+		start = i > 0 ? entries[i - 1].GetEnd() + 1 : 0;
+		end = i < count ? entries[i].GetStart() - 1 : maxIndex;
 		value = defaultValue;
 	}
 
 	internal void GetRun(int index, out int start, out int end, out int value)
 	{
-		뽔(index, out start, out end, out value);
+		FindRun(index, out start, out end, out value);
 	}
 
 	internal void 븹(int index, out int start, out int end, out int value)
 	{
-		뽔(index, out start, out end, out value);
+		FindRun(index, out start, out end, out value);
 	}
 
 	/// <summary>Reads the run holding index into entry; position is the caller's cursor.</summary>
-	internal void 쀉(int index, ref int position, ref FormatBlockEntry entry)
+	internal void ReadRun(int index, ref int position, ref FormatBlockEntry entry)
 	{
-		뽔(index, out int start, out int end, out int value);
+		FindRun(index, out int start, out int end, out int value);
 		entry = new FormatBlockEntry(start, end, value);
 		int i = Find(index);
 		position = i >= 0 ? i : ~i;
@@ -210,11 +210,11 @@ internal struct BlockSet
 	/// <summary>The first index after the run holding index (maxIndex + 1 at the end).</summary>
 	internal int GetNextChange(int index)
 	{
-		뽔(index, out int _, out int end, out int _);
+		FindRun(index, out int _, out int end, out int _);
 		return end + 1;
 	}
 
-	internal int 종(int index)
+	internal int FindNextChange(int index)
 	{
 		return GetNextChange(index);
 	}
@@ -246,40 +246,40 @@ internal struct BlockSet
 	{
 		for (int i = 0; i < count; i++)
 		{
-			if ((entries[i].뽔() & mask) != 0)
+			if ((entries[i].GetValue() & mask) != 0)
 			{
-				if (entries[i].삾() < first)
+				if (entries[i].GetStart() < first)
 				{
-					first = entries[i].삾();
+					first = entries[i].GetStart();
 				}
-				if (entries[i].쀉() > last)
+				if (entries[i].GetEnd() > last)
 				{
-					last = entries[i].쀉();
+					last = entries[i].GetEnd();
 				}
 			}
 		}
 	}
 
 	/// <summary>Sets each value in first..last to (value &amp; andMask) | orMask.</summary>
-	internal void 쀉(int first, int last, int andMask, int orMask)
+	internal void UpdateRange(int first, int last, int andMask, int orMask)
 	{
 		List<FormatBlockEntry> result = new List<FormatBlockEntry>(count + 2);
-		for (int i = 0; i < count && entries[i].삾() < first; i++)
+		for (int i = 0; i < count && entries[i].GetStart() < first; i++)
 		{
-			result.Add(new FormatBlockEntry(entries[i].삾(), Math.Min(entries[i].쀉(), first - 1), entries[i].뽔()));
+			result.Add(new FormatBlockEntry(entries[i].GetStart(), Math.Min(entries[i].GetEnd(), first - 1), entries[i].GetValue()));
 		}
 		for (int index = first; index <= last; )
 		{
-			뽔(index, out int _, out int end, out int value);
+			FindRun(index, out int _, out int end, out int value);
 			end = Math.Min(end, last);
 			Add(result, index, end, (value & andMask) | orMask);
 			index = end + 1;
 		}
 		for (int i = 0; i < count; i++)
 		{
-			if (entries[i].쀉() > last)
+			if (entries[i].GetEnd() > last)
 			{
-				Add(result, Math.Max(entries[i].삾(), last + 1), entries[i].쀉(), entries[i].뽔());
+				Add(result, Math.Max(entries[i].GetStart(), last + 1), entries[i].GetEnd(), entries[i].GetValue());
 			}
 		}
 		entries = result.ToArray();
@@ -294,9 +294,9 @@ internal struct BlockSet
 			return;
 		}
 		int last = result.Count - 1;
-		if (last >= 0 && result[last].쀉() + 1 == start && result[last].뽔() == value)
+		if (last >= 0 && result[last].GetEnd() + 1 == start && result[last].GetValue() == value)
 		{
-			result[last] = new FormatBlockEntry(result[last].삾(), end, value);
+			result[last] = new FormatBlockEntry(result[last].GetStart(), end, value);
 		}
 		else
 		{
@@ -306,23 +306,23 @@ internal struct BlockSet
 
 	internal void 鷝(int first, int last, int andMask, int orMask)
 	{
-		쀉(first, last, andMask, orMask);
+		UpdateRange(first, last, andMask, orMask);
 	}
 
 	internal void Update(int first, int last, int andMask, int orMask)
 	{
-		쀉(first, last, andMask, orMask);
+		UpdateRange(first, last, andMask, orMask);
 	}
 
 	/// <summary>Sets (set true) or clears the bits in first..last.</summary>
-	internal void 뽔(int first, int last, int bits, bool set)
+	internal void SetOrClearBits(int first, int last, int bits, bool set)
 	{
-		쀉(first, last, set ? -1 : ~bits, set ? bits : 0);
+		UpdateRange(first, last, set ? -1 : ~bits, set ? bits : 0);
 	}
 
 	internal void SetBits(int first, int last, int bits, bool set)
 	{
-		뽔(first, last, bits, set);
+		SetOrClearBits(first, last, bits, set);
 	}
 
 	/// <summary>
@@ -331,46 +331,46 @@ internal struct BlockSet
 	/// </summary>
 	internal void SetBits(int first, int last, int mask, int bits)
 	{
-		쀉(first, last, mask, bits);
+		UpdateRange(first, last, mask, bits);
 	}
 
 	internal void SetRange(int first, int last, int value)
 	{
-		쀉(first, last, 0, value);
+		UpdateRange(first, last, 0, value);
 	}
 
-	internal void 뽔(int first, int last, int value)
+	internal void FillRange(int first, int last, int value)
 	{
-		쀉(first, last, 0, value);
+		UpdateRange(first, last, 0, value);
 	}
 
 	internal void Set(int index, int value)
 	{
-		쀉(index, index, 0, value);
+		UpdateRange(index, index, 0, value);
 	}
 
 	internal void SetRun(int first, int last, int value)
 	{
-		쀉(first, last, 0, value);
+		UpdateRange(first, last, 0, value);
 	}
 
 	internal void 븹(int first, int last, int value)
 	{
-		쀉(first, last, 0, value);
+		UpdateRange(first, last, 0, value);
 	}
 
-	internal void 윛(int index, int value)
+	internal void SetValueAt(int index, int value)
 	{
-		쀉(index, index, 0, value);
+		UpdateRange(index, index, 0, value);
 	}
 
-	internal void 삾(int index, int value)
+	internal void SetValue(int index, int value)
 	{
-		쀉(index, index, 0, value);
+		UpdateRange(index, index, 0, value);
 	}
 
 	/// <summary>Drops every run: all indices take the default.</summary>
-	internal void 윛()
+	internal void ClearRuns()
 	{
 		entries = new FormatBlockEntry[0];
 		count = 0;
@@ -378,30 +378,30 @@ internal struct BlockSet
 
 	internal void Clear()
 	{
-		윛();
+		ClearRuns();
 	}
 
 	internal void Reset(int value, int max)
 	{
-		뽔(value, max, null);
+		Initialize(value, max, null);
 	}
 
 	/// <summary>Copies the values of source's first..last onto targetFirst..targetLast, repeating them.</summary>
-	internal void 뽔(ref BlockSet source, int first, int last, int targetFirst, int targetLast)
+	internal void CopyFrom(ref BlockSet source, int first, int last, int targetFirst, int targetLast)
 	{
-		뽔(ref source, first, last, targetFirst, targetLast, -1);
+		CopyFrom(ref source, first, last, targetFirst, targetLast, -1);
 	}
 
 	/// <summary>As the copy above, but only the bits of mask are copied; the others stay.</summary>
-	internal void 뽔(ref BlockSet source, int first, int last, int targetFirst, int targetLast, int mask)
+	internal void CopyFrom(ref BlockSet source, int first, int last, int targetFirst, int targetLast, int mask)
 	{
 		int length = last - first + 1;
 		for (int index = targetFirst; index <= targetLast; )
 		{
 			int from = first + (index - targetFirst) % length;
-			source.뽔(from, out int _, out int end, out int value);
+			source.FindRun(from, out int _, out int end, out int value);
 			int stop = Math.Min(targetLast, index + Math.Min(end, last) - from);
-			쀉(index, stop, ~mask, value & mask);
+			UpdateRange(index, stop, ~mask, value & mask);
 			index = stop + 1;
 		}
 	}
@@ -409,15 +409,15 @@ internal struct BlockSet
 	/// <summary>Inserts count indices at first, holding the value first had; the last ones fall off.</summary>
 	internal void InsertRange(int first, int count)
 	{
-		int value = 쭙(first);
+		int value = GetValueAt(first);
 		Shift(first, count);
-		쀉(first, Math.Min(first + count - 1, maxIndex), 0, value);
+		UpdateRange(first, Math.Min(first + count - 1, maxIndex), 0, value);
 	}
 
 	/// <summary>Deletes the indices first..first+count-1; the ones after move down and the end takes the default.</summary>
-	internal void 얱(int first, int count)
+	internal void DeleteRange(int first, int count)
 	{
-		쀉(first, Math.Min(first + count - 1, maxIndex), 0, defaultValue);
+		UpdateRange(first, Math.Min(first + count - 1, maxIndex), 0, defaultValue);
 		Shift(first, -count);
 	}
 
@@ -427,8 +427,8 @@ internal struct BlockSet
 		List<FormatBlockEntry> result = new List<FormatBlockEntry>(count + 1);
 		for (int i = 0; i < count; i++)
 		{
-			int start = entries[i].삾();
-			int end = entries[i].쀉();
+			int start = entries[i].GetStart();
+			int end = entries[i].GetEnd();
 			if (end < first)
 			{
 				result.Add(entries[i]);
@@ -436,12 +436,12 @@ internal struct BlockSet
 			}
 			if (start < first)
 			{
-				result.Add(new FormatBlockEntry(start, first - 1, entries[i].뽔()));
+				result.Add(new FormatBlockEntry(start, first - 1, entries[i].GetValue()));
 				start = first;
 			}
 			start = Math.Max(start + delta, first);
 			end = Math.Min(end + delta, maxIndex);
-			Add(result, start, end, entries[i].뽔());
+			Add(result, start, end, entries[i].GetValue());
 		}
 		entries = result.ToArray();
 		this.count = entries.Length;

@@ -121,17 +121,17 @@ internal struct BorderLine
         }
     }
 
-    internal SpreadsheetGear.Color GetColor(坪 palette)
+    internal SpreadsheetGear.Color GetColor(Workbook palette)
     {
         return color.GetDisplayColor(palette, true);
     }
 
-    internal int GetMappedColorCode(坪 palette)
+    internal int GetMappedColorCode(Workbook palette)
     {
         return SpreadsheetGear.ColorIndexConverter.ToIndexWithZeroAsNone(this.GetColorCode(palette));
     }
 
-    internal int GetColorCode(坪 palette)
+    internal int GetColorCode(Workbook palette)
     {
         return color.GetFilePaletteIndex(palette, true);
     }
@@ -202,7 +202,7 @@ internal struct BorderLine
         }
     }
 
-    internal int Compare(bool present, BorderLine other, bool otherPresent, 坪 palette)
+    internal int Compare(bool present, BorderLine other, bool otherPresent, Workbook palette)
     {
         int num = 0;
         // A line that is present always beats one that is absent, whatever the styles of the two.

@@ -48,9 +48,9 @@ internal class BorderRun
 			pointIndex++;
 		}
 
-		internal void Flush(FastList<팥> points)
+		internal void Flush(FastList<PixelPoint> points)
 		{
-			팥[] cachedPoints = null;
+			PixelPoint[] cachedPoints = null;
 			// Only runs added since the last Flush receive points; they all share one array, built
 			// once and only if there is such a run.
 			for (int index = flushedCount; index < Count; index++)
@@ -86,7 +86,7 @@ internal class BorderRun
 
 	private RenderPen pen;
 
-	private 팥[] points;
+	private PixelPoint[] points;
 
 	private int count;
 
@@ -132,7 +132,7 @@ internal class BorderRun
 		}
 	}
 
-	internal 팥[] Points
+	internal PixelPoint[] Points
 	{
 		get
 		{

@@ -6,11 +6,11 @@ internal class BuiltinDocumentProperties
   : SpreadsheetGear.IBuiltinDocumentProperties
   , SpreadsheetGear.IDocumentProperties
 {
-  private 坪 workbook;
+  private Workbook workbook;
   private 叡<DocumentProperty> items;
   private int activeCount;
 
-  internal BuiltinDocumentProperties(坪 A_0)
+  internal BuiltinDocumentProperties(Workbook A_0)
   {
     workbook = A_0;
     items.쎒();
@@ -384,12 +384,12 @@ internal class BuiltinDocumentProperties
 
   internal void MarkChanged()
   {
-    workbook.쀉(WorkbookChangeKind.DocumentProperties);
+    workbook.NotifyEdited(WorkbookChangeKind.DocumentProperties);
   }
 
   internal void NotifyChanged()
   {
-    workbook.뽔(WorkbookChangeKind.DocumentProperties);
+    workbook.NotifyChanged(WorkbookChangeKind.DocumentProperties);
   }
 
   SpreadsheetGear.IDocumentProperty SpreadsheetGear.IDocumentProperties.Add(string A_0, object A_1)

@@ -624,12 +624,12 @@ internal class CalcChain
 		return result;
 	}
 
-	internal void Visit(壔.䳏 visitor)
+	internal void Visit(FormulaCore.FormulaAdjuster visitor)
 	{
 		CellColumn.Navigator cursor = GetFirstCursor();
 		while (!cursor.IsDetached())
 		{
-			visitor.䧻(ref cursor);
+			visitor.VisitCell(ref cursor);
 		}
 	}
 
@@ -967,7 +967,7 @@ internal class CalcChain
 		}
 	}
 
-	internal void RemoveAll(坪 source)
+	internal void RemoveAll(Workbook source)
 	{
 		if (!IsRoot())
 		{
@@ -1344,19 +1344,19 @@ internal class CalcChain
 		int index = GetHead();
 		while (index != 0)
 		{
-			壔.Formula2 formula = links[index].GetFormula();
+			FormulaCore.Formula2 formula = links[index].GetFormula();
 			bool refresh = false;
 			if (formula.DependsOnContext())
 			{
-				壔.NodeFlags oldState = formula.GetFlags();
+				FormulaCore.NodeFlags oldState = formula.GetFlags();
 				formula.Rebind(engine);
 				// Bit 4096 of the state changed during the refresh, so the formula is replaced
 				// with the wrapped or rebuilt form and stored back in its link.
-				if ((((ushort)oldState ^ (ushort)formula.GetFlags()) & 4096) != 0 && !壔.Formula2.IsArrayOrDataTable(formula.GetArrayFormulaFlags()))
+				if ((((ushort)oldState ^ (ushort)formula.GetFlags()) & 4096) != 0 && !FormulaCore.Formula2.IsArrayOrDataTable(formula.GetArrayFormulaFlags()))
 				{
-					if ((oldState & 壔.NodeFlags.종) == 0)
+					if ((oldState & FormulaCore.NodeFlags.종) == 0)
 					{
-						formula = engine.InternAlways((壔.Formula2)new 壔.SingleValueNode(formula));
+						formula = engine.InternAlways((FormulaCore.Formula2)new FormulaCore.SingleValueNode(formula));
 					}
 					else
 					{

@@ -10,8 +10,8 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// both paths, allowsFullReference is folded into hasError. This relies on the TokenKind
     /// ordering, so reordering the enum changes which operators count as references.
     /// </summary>
-    private void SetOperandClass(壔.儍.쀉 op) {
-      if (op < 壔.儍.쀉.짯 || op > 壔.儍.쀉.쭙) {
+    private void SetOperandClass(FormulaCore.FormulaTokens.FormulaTokenCode op) {
+      if (op < FormulaCore.FormulaTokens.FormulaTokenCode.Isect || op > FormulaCore.FormulaTokens.FormulaTokenCode.Range) {
         if (operatorState != OperandClass.Array) {
           hasError |= allowsFullReference;
           operatorState = OperandClass.Value;
@@ -42,8 +42,8 @@ internal sealed partial class CalcEngine : ChainGroup {
           inArgumentList = false;
           // Percent is postfix and has no right operand. It wraps the current node and then reads
           // the next operator in place.
-          if (currentOp != 壔.儍.쀉.쵸) {
-            壔.儍.쀉 op = currentOp;
+          if (currentOp != FormulaCore.FormulaTokens.FormulaTokenCode.Percent) {
+            FormulaCore.FormulaTokens.FormulaTokenCode op = currentOp;
             // The count of spaces read before the operator is kept for AddLeadingSpace, which
             // wraps the finished operation in a space attribute.
             int startCount = operandCount;
@@ -80,10 +80,10 @@ internal sealed partial class CalcEngine : ChainGroup {
       this.SetOperandClass(currentOp);
       // The operand must be resolved under the percent's operand class before it is wrapped. After
       // wrapping, the class can no longer be applied to the inner node.
-      壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
+      FormulaCore.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
       hasError = savedError;
       operatorState = savedClass;
-      this.formulas[kernelIndex] = new 壔.PercentNode(this.formulas[kernelIndex]);
+      this.formulas[kernelIndex] = new FormulaCore.PercentNode(this.formulas[kernelIndex]);
       this.AddLeadingSpace();
     }
 
@@ -96,8 +96,8 @@ internal sealed partial class CalcEngine : ChainGroup {
       return IsReferenceOperand(this.formulas[kernelIndex]) && IsReferenceOperand(this.formulas[kernelIndex + 1]);
     }
 
-    private static bool IsReferenceOperand(壔.Formula2 node) {
-      while (node.GetCode() == 壔.儍.쀉.츭) {
+    private static bool IsReferenceOperand(FormulaCore.Formula2 node) {
+      while (node.GetCode() == FormulaCore.FormulaTokens.FormulaTokenCode.Paren) {
         node = node.GetChild(0);
       }
       return ((int)node.GetCode() & 96) == 32;
@@ -108,79 +108,79 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// Returns false for an unknown operator, or for a reference operator whose operands cannot be
     /// combined.
     /// </summary>
-    private bool ApplyBinary(壔.儍.쀉 op) {
+    private bool ApplyBinary(FormulaCore.FormulaTokens.FormulaTokenCode op) {
       OperandClass savedClass = operatorState;
       bool savedError = hasError;
       this.SetOperandClass(op);
       // The right operand sits at the top slot and is resolved first. kernelIndex then drops to
       // the left operand, and kernelIndex + 1 still addresses the right operand in the switch
       // below.
-      壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
+      FormulaCore.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
       kernelIndex--;
-      壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
+      FormulaCore.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
       hasError = savedError;
       operatorState = savedClass;
       switch (op) {
-        case 壔.儍.쀉.셳:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Add:
           this.formulas[kernelIndex] = compiler.BuildAddition(this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case 壔.儍.쀉.숨:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Sub:
           this.formulas[kernelIndex] = compiler.CreateOrderedOperation(this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case 壔.儍.쀉.식:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Mul:
           this.formulas[kernelIndex] = compiler.CreateScaledOperation(this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case 壔.儍.쀉.쎒:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Div:
           this.formulas[kernelIndex] = compiler.BuildDivision(this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case 壔.儍.쀉.쑇:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Power:
           this.formulas[kernelIndex] = compiler.CreatePower(this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case 壔.儍.쀉.쓼:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Concat:
           // Concat builds its node directly instead of going through a compiler helper, so the
           // operand check is done here.
           compiler.OptimizeCells(kernelIndex, 2);
-          this.formulas[kernelIndex] = new 壔.ConcatNode(this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
+          this.formulas[kernelIndex] = new FormulaCore.ConcatNode(this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
           break;
         // Each comparison passes its own array node type, which keeps array evaluation distinct
         // per operator.
-        case 壔.儍.쀉.얱:
-          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode>(壔.儍.쀉.얱, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
+        case FormulaCore.FormulaTokens.FormulaTokenCode.LT:
+          this.formulas[kernelIndex] = compiler.CreateOperation<FormulaCore.ArrayNode>(FormulaCore.FormulaTokens.FormulaTokenCode.LT, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case 壔.儍.쀉.왦:
-          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode2>(壔.儍.쀉.왦, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
+        case FormulaCore.FormulaTokens.FormulaTokenCode.LE:
+          this.formulas[kernelIndex] = compiler.CreateOperation<FormulaCore.ArrayNode2>(FormulaCore.FormulaTokens.FormulaTokenCode.LE, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case 壔.儍.쀉.윛:
-          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode3>(壔.儍.쀉.윛, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
+        case FormulaCore.FormulaTokens.FormulaTokenCode.EQ:
+          this.formulas[kernelIndex] = compiler.CreateOperation<FormulaCore.ArrayNode3>(FormulaCore.FormulaTokens.FormulaTokenCode.EQ, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case 壔.儍.쀉.쟐:
-          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode4>(壔.儍.쀉.쟐, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
+        case FormulaCore.FormulaTokens.FormulaTokenCode.GE:
+          this.formulas[kernelIndex] = compiler.CreateOperation<FormulaCore.ArrayNode4>(FormulaCore.FormulaTokens.FormulaTokenCode.GE, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case 壔.儍.쀉.종:
-          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode5>(壔.儍.쀉.종, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
+        case FormulaCore.FormulaTokens.FormulaTokenCode.GT:
+          this.formulas[kernelIndex] = compiler.CreateOperation<FormulaCore.ArrayNode5>(FormulaCore.FormulaTokens.FormulaTokenCode.GT, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
-        case 壔.儍.쀉.줺:
-          this.formulas[kernelIndex] = compiler.CreateOperation<壔.ArrayNode6>(壔.儍.쀉.줺, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
+        case FormulaCore.FormulaTokens.FormulaTokenCode.NE:
+          this.formulas[kernelIndex] = compiler.CreateOperation<FormulaCore.ArrayNode6>(FormulaCore.FormulaTokens.FormulaTokenCode.NE, this.formulas[kernelIndex], this.formulas[kernelIndex + 1], kernelIndex);
           break;
         // Intersect, union and range accept only operands that can be combined as references. Any
         // other operand fails the parse here instead of producing a node.
-        case 壔.儍.쀉.짯:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Isect:
           if (!this.CanCombineReferences()) {
             return false;
           }
-          this.formulas[kernelIndex] = new 壔.OffsetNode(壔.儍.쀉.MemFunc, this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
+          this.formulas[kernelIndex] = new FormulaCore.OffsetNode(FormulaCore.FormulaTokens.FormulaTokenCode.MemFunc, this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
           break;
-        case 壔.儍.쀉.쪤:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Union:
           if (!this.CanCombineReferences()) {
             return false;
           }
-          this.formulas[kernelIndex] = new 壔.UnionNode(壔.儍.쀉.MemFunc, this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
+          this.formulas[kernelIndex] = new FormulaCore.UnionNode(FormulaCore.FormulaTokens.FormulaTokenCode.MemFunc, this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
           break;
-        case 壔.儍.쀉.쭙:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Range:
           if (!this.CanCombineReferences()) {
             return false;
           }
-          this.formulas[kernelIndex] = new 壔.RangeNode(壔.儍.쀉.MemFunc, this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
+          this.formulas[kernelIndex] = new FormulaCore.RangeNode(FormulaCore.FormulaTokens.FormulaTokenCode.MemFunc, this.formulas[kernelIndex], this.formulas[kernelIndex + 1]);
           break;
         default:
           return false;
@@ -193,48 +193,48 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// Missing operand, such as a skipped argument, makes the whole unary fail.
     /// </summary>
     private bool ParseUnary(int level) {
-      壔.儍.쀉 op = currentOp;
+      FormulaCore.FormulaTokens.FormulaTokenCode op = currentOp;
       int startCount = operandCount;
       if (this.ParseOperand() && this.ParseLevel(level)) {
         OperandClass savedClass = operatorState;
         bool savedError = hasError;
         this.SetOperandClass(op);
-        壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
+        FormulaCore.Formula2.ApplyOperandClass(ref this, ref this.formulas[kernelIndex]);
         hasError = savedError;
         operatorState = savedClass;
-        壔.Formula2 node = this.formulas[kernelIndex];
-        if (node.GetCode() != 壔.儍.쀉.컢) {
-          if (op == 壔.儍.쀉.쳃) {
+        FormulaCore.Formula2 node = this.formulas[kernelIndex];
+        if (node.GetCode() != FormulaCore.FormulaTokens.FormulaTokenCode.MissArg) {
+          if (op == FormulaCore.FormulaTokens.FormulaTokenCode.Uminus) {
             bool folded = false;
             // A startCount of 0 means the literal is the first operand parsed. Only then is a
             // positive number negated in place. This folds -5 into the literal -5 instead of a
             // negation node.
-            if (startCount == 0 && node is 壔.NumberLiteral number) {
+            if (startCount == 0 && node is FormulaCore.NumberLiteral number) {
               if (number.Value() > 0d) {
                 number.Value(-number.Value());
                 folded = true;
               }
-            } else if (node is 壔.IntegerLiteral integer) {
+            } else if (node is FormulaCore.IntegerLiteral integer) {
               if (integer.Value() == 0) {
                 folded = true;
               } else if (startCount == 0) {
-                node = new 壔.NumberLiteral(-integer.Value());
+                node = new FormulaCore.NumberLiteral(-integer.Value());
                 folded = true;
               }
             }
             if (!folded) {
               // Negating a negation collapses into one DoubleNegationNode over the inner operand,
               // so -(-x) does not stack two nodes.
-              壔.NegationNode negation = node as 壔.NegationNode;
+              FormulaCore.NegationNode negation = node as FormulaCore.NegationNode;
               if (negation != null) {
-                node = new 壔.DoubleNegationNode(negation.GetOperand(0));
+                node = new FormulaCore.DoubleNegationNode(negation.GetOperand(0));
               } else {
-                node = new 壔.NegationNode(node);
+                node = new FormulaCore.NegationNode(node);
               }
             }
           } else {
             // Unary plus is kept as its own node instead of being dropped.
-            node = new 壔.UnaryPlusNode(node);
+            node = new FormulaCore.UnaryPlusNode(node);
           }
           this.formulas[kernelIndex] = node;
           this.AddLeadingSpace(startCount);
@@ -250,10 +250,10 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// finds it. The sheet reference and the name are both tracked on the compiler position.
     /// </summary>
     private void PushExternalName() {
-      壔.AreaReferencePtg book;
-      壔.䰚 sheetRef;
-      壔.䭥.NameTable2 names;
-      壔.䭥 name;
+      FormulaCore.AreaReferencePtg book;
+      FormulaCore.䰚 sheetRef;
+      FormulaCore.䭥.NameTable2 names;
+      FormulaCore.䭥 name;
       // The readable copy finds the book of an internal name (FindExternalBook) or adds a link keyed by
       // path and book name (ExternalBookKey, GetOrAdd): V1's link pool does both through
       // xa.FindBook(name, create), given the path and book name joined as ParsedReference joins them.
@@ -265,17 +265,17 @@ internal sealed partial class CalcEngine : ChainGroup {
         bookName = new TextCursor(cursor.ObjectName.Locale, joined);
       }
       book = this.workbook.GetExternalReferencesInternal().FindBook(bookName, true);
-      sheetRef = this.workbook.GetPivotCachesInternal().뽔(book, (壔.AreaReferencePtg.AreaEndPtg)null, (壔.AreaReferencePtg.AreaEndPtg)null, false);
-      compiler.Position.뽔((IReferenceCounted)sheetRef);
+      sheetRef = this.workbook.GetPivotCachesInternal().뽔(book, (FormulaCore.AreaReferencePtg.AreaEndPtg)null, (FormulaCore.AreaReferencePtg.AreaEndPtg)null, false);
+      compiler.Position.Add((IReferenceCounted)sheetRef);
       names = book.셳();
       name = names.뽔(0, cursor.Name);
       if (name == null) {
         // Added with no flags, as a copied formula's external name is (Formula.CopyContext.cs).
-        name = names.뽔(0, cursor.Name, (string)null, (壔.Formula2)null, (壔.DefinedName)null, default(壔.䭥.NameFlags));
+        name = names.뽔(0, cursor.Name, (string)null, (FormulaCore.Formula2)null, (FormulaCore.DefinedName)null, default(FormulaCore.䭥.NameFlags));
       }
-      compiler.Position.뽔((IReferenceCounted)name);
+      compiler.Position.Add((IReferenceCounted)name);
       kernelIndex++;
-      this.formulas[kernelIndex] = new 壔.ExternalNameNode(壔.儍.쀉.Ớ, sheetRef, name, null);
+      this.formulas[kernelIndex] = new FormulaCore.ExternalNameNode(FormulaCore.FormulaTokens.FormulaTokenCode.Ớ, sheetRef, name, null);
     }
 
     /// <summary>
@@ -283,12 +283,12 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// for the caller to treat as a non-function name.
     /// </summary>
     private bool TryFunction() {
-      壔.FunctionInfo function = CalcEngine.FormatKind.Lookup(cursor.Name);
+      FormulaCore.FunctionInfo function = CalcEngine.FormatKind.Lookup(cursor.Name);
       if (function != null && function.Index <= 379) {
         currentFunction = function;
         // A function whose minimum and maximum argument counts are equal is a fixed-argument call.
         // All other functions are variable-argument calls.
-        currentOp = function.MinArgs == function.MaxArgs ? 壔.儍.쀉.픿 : 壔.儍.쀉.헴;
+        currentOp = function.MinArgs == function.MaxArgs ? FormulaCore.FormulaTokens.FormulaTokenCode.Func : FormulaCore.FormulaTokens.FormulaTokenCode.FuncVar;
         return true;
       }
       return false;
@@ -311,17 +311,17 @@ internal sealed partial class CalcEngine : ChainGroup {
     private bool ReadReference() {
       cursor = default(ParsedReference);
       currentOp = cursor.Parse(this.workbook, ref lexer, rowOffset, columnOffset, referenceStyle, allowsFullReference);
-      if (currentOp != 壔.儍.쀉.뽔) {
+      if (currentOp != FormulaCore.FormulaTokens.FormulaTokenCode.뽔) {
         // In normal parse mode, an unresolved sheet-level reference is bound, and its token is
         // promoted to the sheet-qualified cell or area kind; so is a cell or area of a name's formula
         // (allowsFullReference, where ParseName takes a name as the sheet's 3-D one): the name holds
         // Sheet1!$A$1, as the filter database name (=$A$1:$C$5, read back as a 宨) shows.
-        if ((this.contextKind == 矰.뽔 && IsSheetLevel(ref cursor) || this.allowsFullReference && (currentOp == 壔.儍.쀉.흞 || currentOp == 壔.儍.쀉.Area)) && !cursor.Resolved && !this.isComplete) {
+        if ((this.contextKind == 矰.뽔 && IsSheetLevel(ref cursor) || this.allowsFullReference && (currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Ref || currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Area)) && !cursor.Resolved && !this.isComplete) {
           cursor.SetSheet(this.sheet);
-          if (currentOp == 壔.儍.쀉.흞) {
-            currentOp = 壔.儍.쀉.ᾏ;
+          if (currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Ref) {
+            currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.ᾏ;
           } else {
-            currentOp = 壔.儍.쀉.Area3d;
+            currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Area3d;
           }
         }
         return true;
@@ -370,7 +370,7 @@ internal sealed partial class CalcEngine : ChainGroup {
           if (this.savedLexer.Remaining > 255) {
             return false;
           }
-          currentOp = 壔.儍.쀉.쾗;
+          currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Str;
           return true;
         }
         if (current == '\0') {
@@ -381,17 +381,17 @@ internal sealed partial class CalcEngine : ChainGroup {
     }
 
     internal sealed class OperatorInfo {
-      private 壔.儍.쀉 opCode;
+      private FormulaCore.FormulaTokens.FormulaTokenCode opCode;
       private string symbol;
       private OperatorInfo.OperatorCategory category;
 
-      internal OperatorInfo(string symbol, OperatorInfo.OperatorCategory category, 壔.儍.쀉 opCode) {
+      internal OperatorInfo(string symbol, OperatorInfo.OperatorCategory category, FormulaCore.FormulaTokens.FormulaTokenCode opCode) {
         this.symbol = symbol;
         this.category = category;
         this.opCode = opCode;
       }
 
-      internal 壔.儍.쀉 OpCode {
+      internal FormulaCore.FormulaTokens.FormulaTokenCode OpCode {
         get { return opCode; }
       }
 
@@ -407,8 +407,8 @@ internal sealed partial class CalcEngine : ChainGroup {
       /// Union has no entry in the table, so it is taken from the engine instead. For every other
       /// operator, the table index must equal (int)TokenKind.
       /// </summary>
-      internal static OperatorInfo Get(CalcEngine engine, 壔.儍.쀉 op) {
-        if (op != 壔.儍.쀉.쪤) {
+      internal static OperatorInfo Get(CalcEngine engine, FormulaCore.FormulaTokens.FormulaTokenCode op) {
+        if (op != FormulaCore.FormulaTokens.FormulaTokenCode.Union) {
           return operators[(int)op];
         }
         return engine.Context;
@@ -419,26 +419,26 @@ internal sealed partial class CalcEngine : ChainGroup {
       /// </summary>
       private static readonly OperatorInfo[] operators = new OperatorInfo[] {
         null,
-        new OperatorInfo(null, OperatorCategory.Bracket, 壔.儍.쀉.䀕),
-        new OperatorInfo(null, OperatorCategory.Bracket, 壔.儍.쀉.䃊),
-        new OperatorInfo("+", OperatorCategory.Binary, 壔.儍.쀉.셳),
-        new OperatorInfo("-", OperatorCategory.Binary, 壔.儍.쀉.숨),
-        new OperatorInfo("*", OperatorCategory.Binary, 壔.儍.쀉.식),
-        new OperatorInfo("/", OperatorCategory.Binary, 壔.儍.쀉.쎒),
-        new OperatorInfo("^", OperatorCategory.Binary, 壔.儍.쀉.쑇),
-        new OperatorInfo("&", OperatorCategory.Binary, 壔.儍.쀉.쓼),
-        new OperatorInfo("<", OperatorCategory.Binary, 壔.儍.쀉.얱),
-        new OperatorInfo("<=", OperatorCategory.Binary, 壔.儍.쀉.왦),
-        new OperatorInfo("=", OperatorCategory.Binary, 壔.儍.쀉.윛),
-        new OperatorInfo(">=", OperatorCategory.Binary, 壔.儍.쀉.쟐),
-        new OperatorInfo(">", OperatorCategory.Binary, 壔.儍.쀉.종),
-        new OperatorInfo("<>", OperatorCategory.Binary, 壔.儍.쀉.줺),
-        new OperatorInfo(" ", OperatorCategory.Binary, 壔.儍.쀉.짯),
+        new OperatorInfo(null, OperatorCategory.Bracket, FormulaCore.FormulaTokens.FormulaTokenCode.OpenParen),
+        new OperatorInfo(null, OperatorCategory.Bracket, FormulaCore.FormulaTokens.FormulaTokenCode.CloseParen),
+        new OperatorInfo("+", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.Add),
+        new OperatorInfo("-", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.Sub),
+        new OperatorInfo("*", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.Mul),
+        new OperatorInfo("/", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.Div),
+        new OperatorInfo("^", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.Power),
+        new OperatorInfo("&", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.Concat),
+        new OperatorInfo("<", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.LT),
+        new OperatorInfo("<=", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.LE),
+        new OperatorInfo("=", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.EQ),
+        new OperatorInfo(">=", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.GE),
+        new OperatorInfo(">", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.GT),
+        new OperatorInfo("<>", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.NE),
+        new OperatorInfo(" ", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.Isect),
         null,
-        new OperatorInfo(":", OperatorCategory.Binary, 壔.儍.쀉.쭙),
-        new OperatorInfo("+", OperatorCategory.Prefix, 壔.儍.쀉.찎),
-        new OperatorInfo("-", OperatorCategory.Prefix, 壔.儍.쀉.쳃),
-        new OperatorInfo("%", OperatorCategory.Postfix, 壔.儍.쀉.쵸)
+        new OperatorInfo(":", OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.Range),
+        new OperatorInfo("+", OperatorCategory.Prefix, FormulaCore.FormulaTokens.FormulaTokenCode.Uplus),
+        new OperatorInfo("-", OperatorCategory.Prefix, FormulaCore.FormulaTokens.FormulaTokenCode.Uminus),
+        new OperatorInfo("%", OperatorCategory.Postfix, FormulaCore.FormulaTokens.FormulaTokenCode.Percent)
       };
 
       internal enum OperatorCategory : int {
@@ -546,8 +546,8 @@ internal sealed partial class CalcEngine : ChainGroup {
     internal bool InSingleCell;
     internal readonly CalcEngine Owner;
     internal readonly CompilerState FunctionContext;
-    internal 壔.ValueList Values;
-    internal 壔.儍.셳 opState;
+    internal FormulaCore.ValueList Values;
+    internal FormulaCore.FormulaTokens.TokenWriter opState;
     internal NumberFormat.FormatOutput textBuffer;
     internal int iterationsLeft;
     internal bool hasSpill;
@@ -558,8 +558,8 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// The name entry of the add-in or custom function being calculated (V0 쇫; IArguments.CurrentFunctionName
     /// gives its full name). Was the readable copy's functionResult, reset to null with the frame.
     /// </summary>
-    internal 壔.䭥 FunctionEntry;
-    internal 壔.StatsContext Stats;
+    internal FormulaCore.䭥 FunctionEntry;
+    internal FormulaCore.StatsContext Stats;
     internal double Accumulator;
     internal double lastValue;
     internal double tempValue;
@@ -567,12 +567,12 @@ internal sealed partial class CalcEngine : ChainGroup {
     internal SpreadsheetGear.ReferenceStyle referenceMode;
     internal EscapedNameBuffer formulaText;
     internal bool hasEnded;
-    internal 壔.凇 currentSegment;
+    internal FormulaCore.凇 currentSegment;
 #if CALC_UNCALLED_READABLE // unused field of a type only the readable copy names
     internal 壔.SegmentLink pendingSegment;
 #endif
-    internal 壔.凇 spareSegment;
-    internal 壔.儍.셳 emitter;
+    internal FormulaCore.凇 spareSegment;
+    internal FormulaCore.FormulaTokens.TokenWriter emitter;
     internal bool isSeparated;
     internal bool isMerged;
     internal const int MaxNestingDepth = 509;
@@ -585,20 +585,20 @@ internal sealed partial class CalcEngine : ChainGroup {
     private StatementNode[] operandStack;
     private int iterationCount;
     private int operatorIndex;
-    private 坪 workbook;
+    private Workbook workbook;
     private ArgumentBuffer argumentSpec;
 #if CALC_UNCALLED_READABLE // unused field of a type only the readable copy names
     private 壔.FunctionResult pendingResult;
 #endif
     private bool hasPendingResult;
     private NumberFormat alternateFormat;
-    private 坪 linkedWorkbook;
+    private Workbook linkedWorkbook;
     internal global::MathUtil.WellRandom random;
-    private 壔.Formula2[] nodes;
+    private FormulaCore.Formula2[] nodes;
     private int nodeCount;
     private int nodeStart;
     private NumberFormat spareFormat;
-    private 壔.凇[] segments;
+    private FormulaCore.凇[] segments;
     private int segmentIndex;
     private int segmentCount;
 
@@ -667,10 +667,10 @@ internal sealed partial class CalcEngine : ChainGroup {
       cellValue = default(GridRect);
       activeSheet = null;
       hasPendingResult = false;
-      Values = default(壔.ValueList);
+      Values = default(FormulaCore.ValueList);
       lastError = SpreadsheetGear.ValueError.None;
       evaluationCount = 0;
-      opState = default(壔.儍.셳);
+      opState = default(FormulaCore.FormulaTokens.TokenWriter);
       alternateFormat = null;
       textBuffer = default(NumberFormat.FormatOutput);
       textBuffer.Reset();
@@ -685,7 +685,7 @@ internal sealed partial class CalcEngine : ChainGroup {
       Accumulator = lastValue = tempValue = 0d;
       Results = default(ResultSlot);
       FunctionEntry = null;
-      Stats = new 壔.StatsContext();
+      Stats = new FormulaCore.StatsContext();
 #if CALC_UNCALLED_READABLE
       localScope = default(LocalScope);
 #endif
@@ -712,13 +712,13 @@ internal sealed partial class CalcEngine : ChainGroup {
       segmentCount = 0;
       formulaText = EscapedNameBuffer.SharedScratch;
       hasEnded = false;
-      currentSegment = new 壔.凇();
+      currentSegment = new FormulaCore.凇();
 #if CALC_UNCALLED_READABLE
       pendingSegment = null;
 #endif
-      spareSegment = new 壔.凇();
+      spareSegment = new FormulaCore.凇();
       linkedWorkbook = null;
-      emitter = default(壔.儍.셳);
+      emitter = default(FormulaCore.FormulaTokens.TokenWriter);
       isSeparated = false;
       isMerged = false;
     }
@@ -877,7 +877,7 @@ internal sealed partial class CalcEngine : ChainGroup {
       set { columnIndex = value; }
     }
 
-    internal 壔.凇 ActiveSegment {
+    internal FormulaCore.凇 ActiveSegment {
       get { return SegmentArray[SegmentIndex]; }
     }
 
@@ -885,7 +885,7 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// The slot just above the top, a scratch value that leaves every pushed slot (a result still
     /// read among them) as it is; usable before anything is pushed.
     /// </summary>
-    internal 壔.凇 NextSegment {
+    internal FormulaCore.凇 NextSegment {
       get {
         if (segmentIndex + 1 >= segmentCount) {
           EnsureValueCapacity(segmentIndex + 2);
@@ -907,12 +907,12 @@ internal sealed partial class CalcEngine : ChainGroup {
       }
     }
 
-    internal 坪 WorkbookOptions {
+    internal Workbook WorkbookOptions {
       get { return workbook; }
       set { workbook = value; }
     }
 
-    internal 坪 ActiveOptions {
+    internal Workbook ActiveOptions {
       get { return this.ActiveReferences.ckd; }
     }
 
@@ -1106,11 +1106,11 @@ internal sealed partial class CalcEngine : ChainGroup {
       }
     }
 
-    internal 壔.凇[] SegmentArray {
+    internal FormulaCore.凇[] SegmentArray {
       get { return segments; }
     }
 
-    internal 壔.Formula2[] NodeArray {
+    internal FormulaCore.Formula2[] NodeArray {
       get { return nodes; }
     }
 
@@ -1122,7 +1122,7 @@ internal sealed partial class CalcEngine : ChainGroup {
       get { return segmentIndex; }
     }
 
-    internal 坪 LinkedWorkbook {
+    internal Workbook LinkedWorkbook {
       get { return linkedWorkbook; }
     }
 

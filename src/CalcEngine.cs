@@ -62,7 +62,7 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 	private static void RegisterKernel(int id, int minCount, int maxCount, OperandClass resultType, OperandClass argumentType, OperandClass[] argumentTypes)
 	{
-		壔.FunctionInfo kernel = new 壔.FunctionInfo(id, minCount, maxCount, resultType, argumentType, argumentTypes);
+		FormulaCore.FunctionInfo kernel = new FormulaCore.FunctionInfo(id, minCount, maxCount, resultType, argumentType, argumentTypes);
 		FormatTables[id] = kernel;
 		if (id == 255)
 		{
@@ -75,9 +75,9 @@ internal sealed partial class CalcEngine : ChainGroup
 	/// Runs last in the static constructor: adds the functions given by argument counts alone, then
 	/// makes every defined function findable by name.
 	/// </summary>
-	private static void Commit(ref 壔.FunctionEntry.ResultFactory factory)
+	private static void Commit(ref FormulaCore.FunctionEntry.ResultFactory factory)
 	{
-		壔.RegisterArgumentCounts(ref factory);
+		FormulaCore.RegisterArgumentCounts(ref factory);
 		factory.Commit(ref FormatKind);
 	}
 	[SpecialName]
@@ -555,11 +555,11 @@ internal sealed partial class CalcEngine : ChainGroup
 		Host.EndSuspend();
 		hasPendingCalc = false;
 	}
-	private 壔.FunctionEntry ParseResult(ref TextCursor cursor, bool unused)
+	private FormulaCore.FunctionEntry ParseResult(ref TextCursor cursor, bool unused)
 	{
 		int position = cursor.Position;
 		cursor.SkipSpaces();
-		壔.FunctionEntry result = NumberStyle.Create(cursor);
+		FormulaCore.FunctionEntry result = NumberStyle.Create(cursor);
 		// Parses a number without consuming input: the cursor position is restored whatever Create
 		// read.
 		cursor.Position = position;
@@ -632,13 +632,13 @@ internal sealed partial class CalcEngine : ChainGroup
 	internal struct FrameSlot
 	{
 		internal CellRule Rule;
-		internal 壔.凇 Source;
-		internal 壔.凇 Target;
+		internal FormulaCore.凇 Source;
+		internal FormulaCore.凇 Target;
 		internal double Count;
 		internal short Column;
 		internal bool CollectValues;
 		internal bool CollectAndCount;
-		internal void Init(壔.凇 source, 壔.凇 target, bool collectValues, bool collectAndCount)
+		internal void Init(FormulaCore.凇 source, FormulaCore.凇 target, bool collectValues, bool collectAndCount)
 		{
 			Source = source;
 			Target = target;
@@ -952,8 +952,8 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 	internal struct CellRule
 	{
-		internal 壔.凇 Cell;
-		internal 壔.凇 Scratch;
+		internal FormulaCore.凇 Cell;
+		internal FormulaCore.凇 Scratch;
 		internal bool IsActive;
 		internal bool IsZero;
 		internal bool IsTerminal;
@@ -967,37 +967,37 @@ internal sealed partial class CalcEngine : ChainGroup
 		private const byte GreaterBit = 4;
 		internal void Restore()
 		{
-			if (IsActive && !((壔.CalcValue)Cell).IsTextValue())
+			if (IsActive && !((FormulaCore.CalcValue)Cell).IsTextValue())
 			{
-				((壔.CalcValue)Cell).MarkText();
+				((FormulaCore.CalcValue)Cell).MarkText();
 				if (IsZero)
 				{
 					// Puts the parsed operator symbol back in front of the text so the operand
 					// reads as it did before Init stripped it.
-					Cell.dnp.Insert(0, 壔.SymbolFor(GetComparison()));
+					Cell.dnp.Insert(0, FormulaCore.SymbolFor(GetComparison()));
 				}
 			}
 		}
-		internal void Init(ref CalcContext context, 壔.凇 operand, bool strict, WorkbookCulture.ArgFlags argumentFlags)
+		internal void Init(ref CalcContext context, FormulaCore.凇 operand, bool strict, WorkbookCulture.ArgFlags argumentFlags)
 		{
 			Cell = operand;
 			isStrict = strict;
 			flags = argumentFlags;
-			SetComparison(壔.儍.쀉.윛);
+			SetComparison(FormulaCore.FormulaTokens.FormulaTokenCode.EQ);
 			operand.쟐(ref context);
-			IsActive = ((壔.CalcValue)operand).IsTextValue();
+			IsActive = ((FormulaCore.CalcValue)operand).IsTextValue();
 			IsZero = false;
 			IsTerminal = false;
 			Scratch = null;
 			if (IsActive)
 			{
-				SetComparison(壔.ParseComparison(context.DefaultContext, ref operand.dnp, GetComparison(), out IsZero));
-				((壔.CalcValue)operand).Parse(ref context, 壔.CalcValue.ConvertFlags.AllowAny);
-				if (((壔.CalcValue)operand).IsTextValue())
+				SetComparison(FormulaCore.ParseComparison(context.DefaultContext, ref operand.dnp, GetComparison(), out IsZero));
+				((FormulaCore.CalcValue)operand).Parse(ref context, FormulaCore.CalcValue.ConvertFlags.AllowAny);
+				if (((FormulaCore.CalcValue)operand).IsTextValue())
 				{
 					// A strict equality test on text becomes an exact match when the criterion
 					// text is empty or has no operator marker.
-					if (strict && GetComparison() == 壔.儍.쀉.윛 && (Cell.dnp.Length() == 0 || !IsZero))
+					if (strict && GetComparison() == FormulaCore.FormulaTokens.FormulaTokenCode.EQ && (Cell.dnp.Length() == 0 || !IsZero))
 					{
 						flags |= WorkbookCulture.ArgFlags.ExactMatch;
 					}
@@ -1015,9 +1015,9 @@ internal sealed partial class CalcEngine : ChainGroup
 				operand.dnp.SetLength(0);
 				// The readable copy's IsPending/Resolve (declared nowhere): an empty criterion counts
 				// as 0, as a blank criterion cell does in the sheet functions (guess).
-				if (((壔.CalcValue)operand).IsEmpty())
+				if (((FormulaCore.CalcValue)operand).IsEmpty())
 				{
-					((壔.CalcValue)operand).ZeroIfEmpty();
+					((FormulaCore.CalcValue)operand).ZeroIfEmpty();
 				}
 			}
 			mask = MaskFor(GetComparison());
@@ -1028,15 +1028,15 @@ internal sealed partial class CalcEngine : ChainGroup
 		/// greater. For example, LessOrEqual is 1|2 = 3 and NotEqual is 1|4 = 5. Any unlisted
 		/// operator is treated as Greater (4).
 		/// </summary>
-		internal static byte MaskFor(壔.儍.쀉 op)
+		internal static byte MaskFor(FormulaCore.FormulaTokens.FormulaTokenCode op)
 		{
 			return op switch
 			{
-				壔.儍.쀉.얱 => 1, 
-				壔.儍.쀉.왦 => 3, 
-				壔.儍.쀉.줺 => 5, 
-				壔.儍.쀉.윛 => 2, 
-				壔.儍.쀉.쟐 => 6, 
+				FormulaCore.FormulaTokens.FormulaTokenCode.LT => 1, 
+				FormulaCore.FormulaTokens.FormulaTokenCode.LE => 3, 
+				FormulaCore.FormulaTokens.FormulaTokenCode.NE => 5, 
+				FormulaCore.FormulaTokens.FormulaTokenCode.EQ => 2, 
+				FormulaCore.FormulaTokens.FormulaTokenCode.GE => 6, 
 				_ => 4, 
 			};
 		}
@@ -1049,7 +1049,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			if (this.IsTextOperand())
 			{
-				return GetComparison() != 壔.儍.쀉.줺;
+				return GetComparison() != FormulaCore.FormulaTokens.FormulaTokenCode.NE;
 			}
 			return false;
 		}
@@ -1057,7 +1057,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			if (this.IsTextOperand())
 			{
-				if (GetComparison() == 壔.儍.쀉.윛)
+				if (GetComparison() == FormulaCore.FormulaTokens.FormulaTokenCode.EQ)
 				{
 					if (Cell.dnp.Length() == 0)
 					{
@@ -1075,7 +1075,7 @@ internal sealed partial class CalcEngine : ChainGroup
 					}
 					return record.MatchesPattern(ref context, bucket, ref Cell.dnp, flags);
 				}
-				if (GetComparison() == 壔.儍.쀉.줺)
+				if (GetComparison() == FormulaCore.FormulaTokens.FormulaTokenCode.NE)
 				{
 					if (record.GetLength(bucket) == 0 && Cell.dnp.Length() == 0)
 					{
@@ -1098,23 +1098,23 @@ internal sealed partial class CalcEngine : ChainGroup
 			}
 			else if (Cell != null)
 			{
-				if (!IsActive && Cell.GetKind() == 壔.匱.숨)
+				if (!IsActive && Cell.GetKind() == FormulaCore.FormulaValueKind.Error)
 				{
 					return false;
 				}
-				if (GetComparison() == 壔.儍.쀉.윛)
+				if (GetComparison() == FormulaCore.FormulaTokens.FormulaTokenCode.EQ)
 				{
 					if (Scratch == null)
 					{
-						Scratch = new 壔.凇();
+						Scratch = new FormulaCore.凇();
 					}
 					record.CopyTo(bucket, ref context.formulaText);
 					Scratch.dnp = context.formulaText;
-					((壔.CalcValue)Scratch).MarkText();
+					((FormulaCore.CalcValue)Scratch).MarkText();
 					// Parsing the cell text as an expression may set an error in the context, so
 					// the previous error is restored and the comparison leaves no side effect.
 					ValueError saved = context.Error;
-					((壔.CalcValue)Scratch).Parse(ref context, 壔.CalcValue.ConvertFlags.AllowNonEmpty);
+					((FormulaCore.CalcValue)Scratch).Parse(ref context, FormulaCore.CalcValue.ConvertFlags.AllowNonEmpty);
 					int result = Scratch.숨(ref context, Cell);
 					context.SetLastError(saved);
 					// A terminal criterion never matches under Equal, even when the comparison
@@ -1124,7 +1124,7 @@ internal sealed partial class CalcEngine : ChainGroup
 						return false;
 					}
 				}
-				else if (GetComparison() != 壔.儍.쀉.줺)
+				else if (GetComparison() != FormulaCore.FormulaTokens.FormulaTokenCode.NE)
 				{
 					return false;
 				}
@@ -1135,7 +1135,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			if (this.IsTextOperand())
 			{
-				if (GetComparison() == 壔.儍.쀉.윛)
+				if (GetComparison() == FormulaCore.FormulaTokens.FormulaTokenCode.EQ)
 				{
 					if (Cell.dnp.Length() == 0)
 					{
@@ -1150,7 +1150,7 @@ internal sealed partial class CalcEngine : ChainGroup
 					}
 					return context.DefaultContext.MatchesCriterion(ref Cell.dnp, ref text, flags);
 				}
-				if (GetComparison() == 壔.儍.쀉.줺)
+				if (GetComparison() == FormulaCore.FormulaTokens.FormulaTokenCode.NE)
 				{
 					if (text.Length() == 0 && Cell.dnp.Length() == 0)
 					{
@@ -1170,20 +1170,20 @@ internal sealed partial class CalcEngine : ChainGroup
 			}
 			else if (Cell != null)
 			{
-				if (!IsActive && Cell.GetKind() == 壔.匱.숨)
+				if (!IsActive && Cell.GetKind() == FormulaCore.FormulaValueKind.Error)
 				{
 					return false;
 				}
-				if (GetComparison() == 壔.儍.쀉.윛)
+				if (GetComparison() == FormulaCore.FormulaTokens.FormulaTokenCode.EQ)
 				{
 					if (Scratch == null)
 					{
-						Scratch = new 壔.凇();
+						Scratch = new FormulaCore.凇();
 					}
 					Scratch.dnp = text;
-					((壔.CalcValue)Scratch).MarkText();
+					((FormulaCore.CalcValue)Scratch).MarkText();
 					ValueError saved = context.Error;
-					((壔.CalcValue)Scratch).Parse(ref context, 壔.CalcValue.ConvertFlags.AllowNonEmpty);
+					((FormulaCore.CalcValue)Scratch).Parse(ref context, FormulaCore.CalcValue.ConvertFlags.AllowNonEmpty);
 					int result = Scratch.숨(ref context, Cell);
 					context.SetLastError(saved);
 					if (result != 0 || IsTerminal)
@@ -1191,7 +1191,7 @@ internal sealed partial class CalcEngine : ChainGroup
 						return false;
 					}
 				}
-				else if (GetComparison() != 壔.儍.쀉.줺)
+				else if (GetComparison() != FormulaCore.FormulaTokens.FormulaTokenCode.NE)
 				{
 					return false;
 				}
@@ -1276,7 +1276,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			}
 			// A non-number criterion can match numbers only through NotEqual. A literal error
 			// criterion that did not come from text parsing matches nothing.
-			if ((IsActive || !((壔.CalcValue)Cell).IsError()) && this.GetComparison() == 壔.儍.쀉.줺)
+			if ((IsActive || !((FormulaCore.CalcValue)Cell).IsError()) && this.GetComparison() == FormulaCore.FormulaTokens.FormulaTokenCode.NE)
 			{
 				if (slot.Target != null)
 				{
@@ -1328,7 +1328,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			}
 			if (Cell != null)
 			{
-				if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.CalcValue)Cell).IsError()))
+				if (GetComparison() != FormulaCore.FormulaTokens.FormulaTokenCode.NE || (!IsActive && ((FormulaCore.CalcValue)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1347,7 +1347,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			}
 			if (Cell != null)
 			{
-				if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.CalcValue)Cell).IsError()))
+				if (GetComparison() != FormulaCore.FormulaTokens.FormulaTokenCode.NE || (!IsActive && ((FormulaCore.CalcValue)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1358,7 +1358,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			if (Cell != null)
 			{
-				if (((壔.CalcValue)Cell).IsBool())
+				if (((FormulaCore.CalcValue)Cell).IsBool())
 				{
 					ValueError saved = context.Error;
 					int order = -Cell.셳(ref context, value);
@@ -1368,7 +1368,7 @@ internal sealed partial class CalcEngine : ChainGroup
 						return false;
 					}
 				}
-				else if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.CalcValue)Cell).IsError()))
+				else if (GetComparison() != FormulaCore.FormulaTokens.FormulaTokenCode.NE || (!IsActive && ((FormulaCore.CalcValue)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1379,7 +1379,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			if (Cell != null)
 			{
-				if (((壔.CalcValue)Cell).IsError())
+				if (((FormulaCore.CalcValue)Cell).IsError())
 				{
 					ValueError saved = context.Error;
 					int order = -Cell.뽔(ref context, value);
@@ -1389,7 +1389,7 @@ internal sealed partial class CalcEngine : ChainGroup
 						return false;
 					}
 				}
-				else if (GetComparison() != 壔.儍.쀉.줺)
+				else if (GetComparison() != FormulaCore.FormulaTokens.FormulaTokenCode.NE)
 				{
 					return false;
 				}
@@ -1400,29 +1400,29 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			if (Cell != null)
 			{
-				壔.匱 kind = Cell.GetKind();
-				if (kind == 壔.匱.삾)
+				FormulaCore.FormulaValueKind kind = Cell.GetKind();
+				if (kind == FormulaCore.FormulaValueKind.Text)
 				{
 					switch (GetComparison())
 					{
-					case 壔.儍.쀉.윛:
+					case FormulaCore.FormulaTokens.FormulaTokenCode.EQ:
 						// An empty Equal criterion is eligible unless strict mode requires the
 						// operator marker. A non-empty NotEqual criterion is also eligible.
 						// Ordered text comparisons never are.
 						return Cell.dnp.Length() == 0 && (!isStrict || IsZero);
-					case 壔.儍.쀉.줺:
+					case FormulaCore.FormulaTokens.FormulaTokenCode.NE:
 						return Cell.dnp.Length() != 0;
 					default:
 						return false;
 					}
 				}
-				if (kind == 壔.匱.숨)
+				if (kind == FormulaCore.FormulaValueKind.Error)
 				{
-					return IsActive && GetComparison() == 壔.儍.쀉.줺;
+					return IsActive && GetComparison() == FormulaCore.FormulaTokens.FormulaTokenCode.NE;
 				}
 				// Kind 0 and NotEqual stay eligible. Every other kind with another operator does
 				// not.
-				if (kind != 0 && GetComparison() != 壔.儍.쀉.줺)
+				if (kind != 0 && GetComparison() != FormulaCore.FormulaTokens.FormulaTokenCode.NE)
 				{
 					return false;
 				}
@@ -1450,31 +1450,31 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			switch (GetComparison())
 			{
-			case 壔.儍.쀉.얱:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.LT:
 				if (order >= 0)
 				{
 					return false;
 				}
 				break;
-			case 壔.儍.쀉.왦:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.LE:
 				if (order > 0)
 				{
 					return false;
 				}
 				break;
-			case 壔.儍.쀉.줺:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.NE:
 				if (order == 0 && !IsTerminal)
 				{
 					return false;
 				}
 				break;
-			case 壔.儍.쀉.윛:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.EQ:
 				if (order != 0 || IsTerminal)
 				{
 					return false;
 				}
 				break;
-			case 壔.儍.쀉.쟐:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.GE:
 				if (order < 0)
 				{
 					return false;
@@ -1490,12 +1490,12 @@ internal sealed partial class CalcEngine : ChainGroup
 			return true;
 		}
 		[SpecialName]
-		internal 壔.儍.쀉 GetComparison()
+		internal FormulaCore.FormulaTokens.FormulaTokenCode GetComparison()
 		{
-			return (壔.儍.쀉)comparison;
+			return (FormulaCore.FormulaTokens.FormulaTokenCode)comparison;
 		}
 		[SpecialName]
-		internal void SetComparison(壔.儍.쀉 op)
+		internal void SetComparison(FormulaCore.FormulaTokens.FormulaTokenCode op)
 		{
 			comparison = (byte)op;
 		}
@@ -1504,7 +1504,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			if (Cell != null)
 			{
-				return ((壔.CalcValue)Cell).IsTextValue();
+				return ((FormulaCore.CalcValue)Cell).IsTextValue();
 			}
 			return false;
 		}
@@ -1513,7 +1513,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			if (Cell != null)
 			{
-				return ((壔.CalcValue)Cell).IsNumberValue();
+				return ((FormulaCore.CalcValue)Cell).IsNumberValue();
 			}
 			return false;
 		}
@@ -1531,9 +1531,9 @@ internal sealed partial class CalcEngine : ChainGroup
 		private bool hasError;
 		private 矰 contextKind;
 		private bool allowsExternal;
-		private 壔.FunctionInfo currentFunction;
+		private FormulaCore.FunctionInfo currentFunction;
 		private int kernelIndex;
-		private 壔.儍.쀉 currentOp;
+		private FormulaCore.FormulaTokens.FormulaTokenCode currentOp;
 		private bool inArgumentList;
 		private bool boolValue;
 		private double numberValue;
@@ -1548,9 +1548,9 @@ internal sealed partial class CalcEngine : ChainGroup
 		private byte mode;
 		private ExecState execState;
 		private bool isComplete;
-		private 壔.Formula2[] formulas;
+		private FormulaCore.Formula2[] formulas;
 		private TextCursor savedLexer;
-		private 坪 workbook;
+		private Workbook workbook;
 		private Worksheet sheet;
 	}
 }

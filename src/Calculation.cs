@@ -6,78 +6,78 @@ internal sealed partial class CalcEngine : ChainGroup
 {
 	#region Node factories
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, 坪 book)
+	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, int start, int count, Workbook book)
 	{
 		// Arguments are prepared only when there are two or more; a single argument is read from
 		// cells as it stands.
 		if (count > 1)
 			OptimizeCells(start, count);
-		壔.Formula2 node;
+		FormulaCore.Formula2 node;
 		// args is the shared cells buffer, not a copy. Fixed-arity cases index from start without
 		// checking count, so the caller must have placed at least as many argument nodes as the
 		// function takes.
-		壔.Formula2[] args = cells;
+		FormulaCore.Formula2[] args = cells;
 		switch (functionId)
 		{
 			case 24:
-				node = new 壔.AbsFunction(kind, args[start]);
+				node = new FormulaCore.AbsFunction(kind, args[start]);
 				break;
 			case 99:
-				node = new 壔.AcosFunction(kind, args[start]);
+				node = new FormulaCore.AcosFunction(kind, args[start]);
 				break;
 			case 233:
-				node = new 壔.AcoshFunction(kind, args[start]);
+				node = new FormulaCore.AcoshFunction(kind, args[start]);
 				break;
 			case 75:
-				node = new 壔.AreasFunction(kind, args[start]);
+				node = new FormulaCore.AreasFunction(kind, args[start]);
 				break;
 			case 98:
-				node = new 壔.AsinFunction(kind, args[start]);
+				node = new FormulaCore.AsinFunction(kind, args[start]);
 				break;
 			case 232:
-				node = new 壔.AsinhFunction(kind, args[start]);
+				node = new FormulaCore.AsinhFunction(kind, args[start]);
 				break;
 			case 18:
-				node = new 壔.AtanFunction(kind, args[start]);
+				node = new FormulaCore.AtanFunction(kind, args[start]);
 				break;
 			case 97:
-				node = new 壔.Atan2Function(kind, args[start], args[start + 1]);
+				node = new FormulaCore.Atan2Function(kind, args[start], args[start + 1]);
 				break;
 			case 234:
-				node = new 壔.AtanhFunction(kind, args[start]);
+				node = new FormulaCore.AtanhFunction(kind, args[start]);
 				break;
 			case 273:
-				node = new 壔.BinomDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new FormulaCore.BinomDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 288:
-				node = new 壔.CeilingFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.CeilingFunction(kind, args[start], args[start + 1]);
 				break;
 			case 111:
-				node = new 壔.CharFunction(kind, args[start]);
+				node = new FormulaCore.CharFunction(kind, args[start]);
 				break;
 			case 274:
-				node = new 壔.ChiDistFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.ChiDistFunction(kind, args[start], args[start + 1]);
 				break;
 			case 275:
-				node = new 壔.ChiInvFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.ChiInvFunction(kind, args[start], args[start + 1]);
 				break;
 			case 306:
-				node = new 壔.ChiTestFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.ChiTestFunction(kind, args[start], args[start + 1]);
 				break;
 			case 162:
-				node = new 壔.CleanFunction(kind, args[start]);
+				node = new FormulaCore.CleanFunction(kind, args[start]);
 				break;
 			case 121:
-				node = new 壔.CodeFunction(kind, args[start]);
+				node = new FormulaCore.CodeFunction(kind, args[start]);
 				break;
 			case 77:
-				node = new 壔.ColumnsFunction(kind, args[start]);
+				node = new FormulaCore.ColumnsFunction(kind, args[start]);
 				break;
 			case 276:
-				node = new 壔.CombinFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.CombinFunction(kind, args[start], args[start + 1]);
 				break;
 			case 277:
-				node = new 壔.ConfidenceFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.ConfidenceFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 307:
 			case 308:
@@ -88,35 +88,35 @@ internal sealed partial class CalcEngine : ChainGroup
 			case 315:
 				// One node type serves several ids; functionId is passed so it can tell them
 				// apart.
-				node = new 壔.PairedStatisticFunction(kind, args[start], args[start + 1], functionId);
+				node = new FormulaCore.PairedStatisticFunction(kind, args[start], args[start + 1], functionId);
 				break;
 			case 16:
-				node = new 壔.CosFunction(kind, args[start]);
+				node = new FormulaCore.CosFunction(kind, args[start]);
 				break;
 			case 230:
-				node = new 壔.CoshFunction(kind, args[start]);
+				node = new FormulaCore.CoshFunction(kind, args[start]);
 				break;
 			case 347:
 				// These node types take an argument array, so the fixed arguments are wrapped in a
 				// new array of exactly that length.
-				node = new 壔.CountBlankFunction(kind, new 壔.Formula2[] { args[start] });
+				node = new FormulaCore.CountBlankFunction(kind, new FormulaCore.Formula2[] { args[start] });
 				break;
 			case 346:
-				node = new 壔.ConditionalAggregateFunction(kind, new 壔.Formula2[] { args[start], args[start + 1] }, functionId);
+				node = new FormulaCore.ConditionalAggregateFunction(kind, new FormulaCore.Formula2[] { args[start], args[start + 1] }, functionId);
 				break;
 			case 278:
-				node = new 壔.CritBinomFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.CritBinomFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 65:
 				// The book's 1904 date setting is passed as a bool value when the node is built,
 				// so the node holds the setting current at that time.
-				node = new 壔.DateFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
+				node = new FormulaCore.DateFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
 				break;
 			case 351:
-				node = new 壔.DateDifFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
+				node = new FormulaCore.DateDifFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
 				break;
 			case 140:
-				node = new 壔.DateValueFunction(kind, args[start]);
+				node = new FormulaCore.DateValueFunction(kind, args[start]);
 				break;
 			case 67:
 			case 68:
@@ -124,7 +124,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			case 71:
 			case 72:
 			case 73:
-				node = new 壔.DatePartFunction(kind, args[start], functionId, book.Date1904);
+				node = new FormulaCore.DatePartFunction(kind, args[start], functionId, book.Date1904);
 				break;
 			case 40:
 			case 41:
@@ -138,71 +138,71 @@ internal sealed partial class CalcEngine : ChainGroup
 			case 196:
 			case 199:
 			case 235:
-				node = new 壔.DatabaseFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
+				node = new FormulaCore.DatabaseFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
 				break;
 			case 343:
-				node = new 壔.DegreesFunction(kind, args[start]);
+				node = new FormulaCore.DegreesFunction(kind, args[start]);
 				break;
 			case 261:
-				node = new 壔.ErrorTypeFunction(kind, args[start]);
+				node = new FormulaCore.ErrorTypeFunction(kind, args[start]);
 				break;
 			case 279:
-				node = new 壔.EvenFunction(kind, args[start]);
+				node = new FormulaCore.EvenFunction(kind, args[start]);
 				break;
 			case 117:
-				node = new 壔.ExactFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.ExactFunction(kind, args[start], args[start + 1]);
 				break;
 			case 21:
-				node = new 壔.ExpFunction(kind, args[start]);
+				node = new FormulaCore.ExpFunction(kind, args[start]);
 				break;
 			case 280:
-				node = new 壔.ExponDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.ExponDistFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 184:
-				node = new 壔.FactFunction(kind, args[start]);
+				node = new FormulaCore.FactFunction(kind, args[start]);
 				break;
 			case 35:
-				node = new 壔.FalseFunction(kind);
+				node = new FormulaCore.FalseFunction(kind);
 				break;
 			case 281:
 			case 282:
-				node = new 壔.FDistributionFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
+				node = new FormulaCore.FDistributionFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
 				break;
 			case 283:
-				node = new 壔.FisherFunction(kind, args[start]);
+				node = new FormulaCore.FisherFunction(kind, args[start]);
 				break;
 			case 284:
-				node = new 壔.FisherInvFunction(kind, args[start]);
+				node = new FormulaCore.FisherInvFunction(kind, args[start]);
 				break;
 			case 285:
-				node = new 壔.FloorFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.FloorFunction(kind, args[start], args[start + 1]);
 				break;
 			case 309:
-				node = new 壔.ForecastFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.ForecastFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 252:
-				node = new 壔.FrequencyFunction(kind, new 壔.Formula2[] { args[start], args[start + 1] });
+				node = new FormulaCore.FrequencyFunction(kind, new FormulaCore.Formula2[] { args[start], args[start + 1] });
 				break;
 			case 310:
-				node = new 壔.FTestFunction(kind, new 壔.Formula2[] { args[start], args[start + 1] });
+				node = new FormulaCore.FTestFunction(kind, new FormulaCore.Formula2[] { args[start], args[start + 1] });
 				break;
 			case 286:
-				node = new 壔.GammaDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new FormulaCore.GammaDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 287:
-				node = new 壔.GammaInvFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.GammaInvFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 271:
-				node = new 壔.GammaLnFunction(kind, args[start]);
+				node = new FormulaCore.GammaLnFunction(kind, args[start]);
 				break;
 			case 289:
-				node = new 壔.HypGeomDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new FormulaCore.HypGeomDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 244:
-				node = new 壔.InfoFunction(kind, args[start]);
+				node = new FormulaCore.InfoFunction(kind, args[start]);
 				break;
 			case 25:
-				node = new 壔.IntFunction(kind, args[start]);
+				node = new FormulaCore.IntFunction(kind, args[start]);
 				break;
 			case 2:
 			case 3:
@@ -212,283 +212,283 @@ internal sealed partial class CalcEngine : ChainGroup
 			case 129:
 			case 190:
 			case 198:
-				node = new 壔.IsTypeFunction(kind, args[start], functionId);
+				node = new FormulaCore.IsTypeFunction(kind, args[start], functionId);
 				break;
 			case 350:
-				node = new 壔.IspmtFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new FormulaCore.IspmtFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 105:
-				node = new 壔.IsRefFunction(kind, args[start]);
+				node = new FormulaCore.IsRefFunction(kind, args[start]);
 				break;
 			case 32:
 			case 211:
-				node = new 壔.LenFunction(kind, args[start], functionId);
+				node = new FormulaCore.LenFunction(kind, args[start], functionId);
 				break;
 			case 22:
-				node = new 壔.LnFunction(kind, args[start]);
+				node = new FormulaCore.LnFunction(kind, args[start]);
 				break;
 			case 23:
-				node = new 壔.Log10Function(kind, args[start]);
+				node = new FormulaCore.Log10Function(kind, args[start]);
 				break;
 			case 291:
-				node = new 壔.LogInvFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.LogInvFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 290:
-				node = new 壔.LogNormDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.LogNormDistFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 112:
-				node = new 壔.LowerFunction(kind, args[start]);
+				node = new FormulaCore.LowerFunction(kind, args[start]);
 				break;
 			case 163:
-				node = new 壔.MDetermFunction(kind, args[start]);
+				node = new FormulaCore.MDetermFunction(kind, args[start]);
 				break;
 			case 31:
 			case 210:
-				node = new 壔.MidFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
+				node = new FormulaCore.MidFunction(kind, args[start], args[start + 1], args[start + 2], functionId);
 				break;
 			case 164:
-				node = new 壔.MInverseFunction(kind, args[start]);
+				node = new FormulaCore.MInverseFunction(kind, args[start]);
 				break;
 			case 61:
-				node = new 壔.MirrFunction(kind, new 壔.Formula2[] { args[start], args[start + 1], args[start + 2] });
+				node = new FormulaCore.MirrFunction(kind, new FormulaCore.Formula2[] { args[start], args[start + 1], args[start + 2] });
 				break;
 			case 165:
-				node = new 壔.MMultFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.MMultFunction(kind, args[start], args[start + 1]);
 				break;
 			case 39:
-				node = new 壔.ModFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.ModFunction(kind, args[start], args[start + 1]);
 				break;
 			case 131:
-				node = new 壔.NFunction(kind, args[start]);
+				node = new FormulaCore.NFunction(kind, args[start]);
 				break;
 			case 10:
-				node = new 壔.NaFunction(kind);
+				node = new FormulaCore.NaFunction(kind);
 				break;
 			case 292:
-				node = new 壔.NegBinomDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.NegBinomDistFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 293:
-				node = new 壔.NormDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new FormulaCore.NormDistFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 295:
-				node = new 壔.NormInvFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.NormInvFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 294:
-				node = new 壔.NormSDistFunction(kind, args[start]);
+				node = new FormulaCore.NormSDistFunction(kind, args[start]);
 				break;
 			case 296:
-				node = new 壔.NormSInvFunction(kind, args[start]);
+				node = new FormulaCore.NormSInvFunction(kind, args[start]);
 				break;
 			case 38:
-				node = new 壔.NotFunction(kind, args[start]);
+				node = new FormulaCore.NotFunction(kind, args[start]);
 				break;
 			case 74:
-				node = new 壔.NowFunction(kind);
+				node = new FormulaCore.NowFunction(kind);
 				break;
 			case 298:
-				node = new 壔.OddFunction(kind, args[start]);
+				node = new FormulaCore.OddFunction(kind, args[start]);
 				break;
 			case 299:
-				node = new 壔.PermutFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.PermutFunction(kind, args[start], args[start + 1]);
 				break;
 			case 19:
-				node = new 壔.PiFunction(kind);
+				node = new FormulaCore.PiFunction(kind);
 				break;
 			case 300:
-				node = new 壔.PoissonFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.PoissonFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 337:
-				node = new 壔.PowerFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.PowerFunction(kind, args[start], args[start + 1]);
 				break;
 			case 114:
-				node = new 壔.ProperFunction(kind, args[start]);
+				node = new FormulaCore.ProperFunction(kind, args[start]);
 				break;
 			case 342:
-				node = new 壔.RadiansFunction(kind, args[start]);
+				node = new FormulaCore.RadiansFunction(kind, args[start]);
 				break;
 			case 63:
-				node = new 壔.RandFunction(kind);
+				node = new FormulaCore.RandFunction(kind);
 				break;
 			case 119:
 			case 207:
-				node = new 壔.ReplaceFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3], functionId);
+				node = new FormulaCore.ReplaceFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3], functionId);
 				break;
 			case 30:
-				node = new 壔.ReptFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.ReptFunction(kind, args[start], args[start + 1]);
 				break;
 			case 27:
-				node = new 壔.RoundFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.RoundFunction(kind, args[start], args[start + 1]);
 				break;
 			case 212:
 			case 213:
-				node = new 壔.RoundDirectionFunction(kind, args[start], args[start + 1], functionId);
+				node = new FormulaCore.RoundDirectionFunction(kind, args[start], args[start + 1], functionId);
 				break;
 			case 76:
-				node = new 壔.RowsFunction(kind, args[start]);
+				node = new FormulaCore.RowsFunction(kind, args[start]);
 				break;
 			case 26:
-				node = new 壔.SignFunction(kind, args[start]);
+				node = new FormulaCore.SignFunction(kind, args[start]);
 				break;
 			case 15:
-				node = new 壔.SinFunction(kind, args[start]);
+				node = new FormulaCore.SinFunction(kind, args[start]);
 				break;
 			case 229:
-				node = new 壔.SinhFunction(kind, args[start]);
+				node = new FormulaCore.SinhFunction(kind, args[start]);
 				break;
 			case 142:
-				node = new 壔.SlnFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.SlnFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 325:
 			case 326:
 			case 327:
 			case 328:
 			case 331:
-				node = new 壔.RankedStatisticFunction(kind, new 壔.Formula2[] { args[start], args[start + 1] }, functionId);
+				node = new FormulaCore.RankedStatisticFunction(kind, new FormulaCore.Formula2[] { args[start], args[start + 1] }, functionId);
 				break;
 			case 20:
-				node = new 壔.SqrtFunction(kind, args[start]);
+				node = new FormulaCore.SqrtFunction(kind, args[start]);
 				break;
 			case 297:
-				node = new 壔.StandardizeFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.StandardizeFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 303:
 			case 304:
 			case 305:
-				node = new 壔.SumOfSquaresFunction(kind, args[start], args[start + 1], functionId);
+				node = new FormulaCore.SumOfSquaresFunction(kind, args[start], args[start + 1], functionId);
 				break;
 			case 143:
-				node = new 壔.SydFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new FormulaCore.SydFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			case 130:
-				node = new 壔.TFunction(kind, args[start]);
+				node = new FormulaCore.TFunction(kind, args[start]);
 				break;
 			case 17:
-				node = new 壔.TanFunction(kind, args[start]);
+				node = new FormulaCore.TanFunction(kind, args[start]);
 				break;
 			case 231:
-				node = new 壔.TanhFunction(kind, args[start]);
+				node = new FormulaCore.TanhFunction(kind, args[start]);
 				break;
 			case 48:
-				node = new 壔.TextFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.TextFunction(kind, args[start], args[start + 1]);
 				break;
 			case 66:
-				node = new 壔.TimeFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
+				node = new FormulaCore.TimeFunction(kind, args[start], args[start + 1], args[start + 2], book.Date1904);
 				break;
 			case 141:
-				node = new 壔.TimeValueFunction(kind, args[start]);
+				node = new FormulaCore.TimeValueFunction(kind, args[start]);
 				break;
 			case 301:
-				node = new 壔.TDistFunction(kind, args[start], args[start + 1], args[start + 2]);
+				node = new FormulaCore.TDistFunction(kind, args[start], args[start + 1], args[start + 2]);
 				break;
 			case 332:
-				node = new 壔.TInvFunction(kind, args[start], args[start + 1]);
+				node = new FormulaCore.TInvFunction(kind, args[start], args[start + 1]);
 				break;
 			case 221:
-				node = new 壔.TodayFunction(kind);
+				node = new FormulaCore.TodayFunction(kind);
 				break;
 			case 83:
-				node = new 壔.TransposeFunction(kind, args[start]);
+				node = new FormulaCore.TransposeFunction(kind, args[start]);
 				break;
 			case 118:
-				node = new 壔.TrimFunction(kind, args[start]);
+				node = new FormulaCore.TrimFunction(kind, args[start]);
 				break;
 			case 34:
-				node = new 壔.TrueFunction(kind);
+				node = new FormulaCore.TrueFunction(kind);
 				break;
 			case 316:
-				node = new 壔.TTestFunction(kind, new 壔.Formula2[] { args[start], args[start + 1], args[start + 2], args[start + 3] });
+				node = new FormulaCore.TTestFunction(kind, new FormulaCore.Formula2[] { args[start], args[start + 1], args[start + 2], args[start + 3] });
 				break;
 			case 86:
-				node = new 壔.TypeFunction(kind, args[start]);
+				node = new FormulaCore.TypeFunction(kind, args[start]);
 				break;
 			case 113:
-				node = new 壔.UpperFunction(kind, args[start]);
+				node = new FormulaCore.UpperFunction(kind, args[start]);
 				break;
 			case 33:
-				node = new 壔.ValueFunction(kind, args[start]);
+				node = new FormulaCore.ValueFunction(kind, args[start]);
 				break;
 			case 302:
-				node = new 壔.WeibullFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
+				node = new FormulaCore.WeibullFunction(kind, args[start], args[start + 1], args[start + 2], args[start + 3]);
 				break;
 			default:
 				// The default case copies the count arguments into a fresh array so the node does
 				// not keep the shared cells buffer. When count is 0 the array is empty and no copy
 				// is made.
-				壔.Formula2[] arguments = new 壔.Formula2[count];
+				FormulaCore.Formula2[] arguments = new FormulaCore.Formula2[count];
 				if (count > 0)
-					ArrayHelper<壔.Formula2>.Copy(args, start, arguments, 0, count);
-				node = new 壔.GenericFunction(kind, arguments, functionId);
+					ArrayHelper<FormulaCore.Formula2>.Copy(args, start, arguments, 0, count);
+				node = new FormulaCore.GenericFunction(kind, arguments, functionId);
 				break;
 		}
 		return node;
 	}
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2 argument, 坪 book)
+	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, FormulaCore.Formula2 argument, Workbook book)
 	{
 		// These overloads place their arguments in the shared operand array, build the call node,
 		// and then null the used slots, so no references stay behind in the array.
-		壔.Formula2[] operands = cells;
+		FormulaCore.Formula2[] operands = cells;
 		operands[0] = argument;
-		壔.Formula2 result = CreateFunction(kind, functionId, 0, 1, book);
+		FormulaCore.Formula2 result = CreateFunction(kind, functionId, 0, 1, book);
 		operands[0] = null;
 		return result;
 	}
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2 first, 壔.Formula2 second, 坪 book)
+	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, FormulaCore.Formula2 first, FormulaCore.Formula2 second, Workbook book)
 	{
-		壔.Formula2[] operands = cells;
+		FormulaCore.Formula2[] operands = cells;
 		operands[0] = first;
 		operands[1] = second;
-		壔.Formula2 result = CreateFunction(kind, functionId, 0, 2, book);
+		FormulaCore.Formula2 result = CreateFunction(kind, functionId, 0, 2, book);
 		operands[0] = operands[1] = null;
 		return result;
 	}
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2 first, 壔.Formula2 second, 壔.Formula2 third, 矰 valueType, 坪 book)
+	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, FormulaCore.Formula2 first, FormulaCore.Formula2 second, FormulaCore.Formula2 third, 矰 valueType, Workbook book)
 	{
-		壔.Formula2[] operands = cells;
+		FormulaCore.Formula2[] operands = cells;
 		operands[0] = first;
 		operands[1] = second;
 		operands[2] = third;
-		壔.Formula2 result = CreateFunction(kind, functionId, 0, 3, book);
+		FormulaCore.Formula2 result = CreateFunction(kind, functionId, 0, 3, book);
 		operands[0] = operands[1] = operands[2] = null;
 		return result;
 	}
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2 first, 壔.Formula2 second, 壔.Formula2 third, 壔.Formula2 fourth, 坪 book)
+	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, FormulaCore.Formula2 first, FormulaCore.Formula2 second, FormulaCore.Formula2 third, FormulaCore.Formula2 fourth, Workbook book)
 	{
-		壔.Formula2[] operands = cells;
+		FormulaCore.Formula2[] operands = cells;
 		operands[0] = first;
 		operands[1] = second;
 		operands[2] = third;
 		operands[3] = fourth;
-		壔.Formula2 result = CreateFunction(kind, functionId, 0, 4, book);
+		FormulaCore.Formula2 result = CreateFunction(kind, functionId, 0, 4, book);
 		operands[0] = operands[1] = operands[2] = operands[3] = null;
 		return result;
 	}
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, 矰 templateFunction, 坪 book)
+	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, int start, int count, 矰 templateFunction, Workbook book)
 	{
 		if (count > 1)
 			OptimizeCells(start, count);
-		壔.Formula2 node;
-		壔.Formula2[] args = cells;
+		FormulaCore.Formula2 node;
+		FormulaCore.Formula2[] args = cells;
 		// SUM with exactly one argument gets its own node type. SUM with any other count goes to
 		// the array overload as case 4.
 		if (functionId == 4 && count == 1)
 		{
-			node = new 壔.SingleSumFunction(kind, args[start]);
+			node = new FormulaCore.SingleSumFunction(kind, args[start]);
 		}
 		else if (functionId == 1)
 		{
 			// With two arguments the third IF branch is null.
-			node = new 壔.IfFunction(kind, args[start], args[start + 1], count == 3 ? args[start + 2] : null);
+			node = new FormulaCore.IfFunction(kind, args[start], args[start + 1], count == 3 ? args[start + 2] : null);
 		}
 		else
 		{
-			壔.Formula2[] arguments = new 壔.Formula2[count];
+			FormulaCore.Formula2[] arguments = new FormulaCore.Formula2[count];
 			if (count > 0)
-				ArrayHelper<壔.Formula2>.Copy(args, start, arguments, 0, count);
+				ArrayHelper<FormulaCore.Formula2>.Copy(args, start, arguments, 0, count);
 			if (functionId != 255)
 			{
 				// All other ids go to the array overload, which falls back to GenericFunction for
@@ -500,60 +500,60 @@ internal sealed partial class CalcEngine : ChainGroup
 				// For id 255 the function-name node sits in cells one slot before the first
 				// argument. Pre-decrementing start reads that slot. The argument copy above was
 				// taken before the decrement, so the name is not part of arguments.
-				壔.Formula2 nameNode = args[--start];
+				FormulaCore.Formula2 nameNode = args[--start];
 				// A name that resolves to a known function gets that node; otherwise the call is
 				// kept as a CustomFunctionCall on this calculation.
-				node = 壔.ResolveNamedFunction(book, kind, arguments, nameNode);
+				node = FormulaCore.ResolveNamedFunction(book, kind, arguments, nameNode);
 				if (node == null)
-					node = new 壔.CustomFunctionCall(this, kind, arguments, nameNode);
+					node = new FormulaCore.CustomFunctionCall(this, kind, arguments, nameNode);
 			}
 		}
 		return node;
 	}
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2[] arguments, 矰 templateFunction, 坪 book)
+	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, FormulaCore.Formula2[] arguments, 矰 templateFunction, Workbook book)
 	{
-		壔.Formula2 node;
+		FormulaCore.Formula2 node;
 		switch (functionId)
 		{
 			case 219:
-				node = new 壔.AddressFunction(kind, arguments);
+				node = new FormulaCore.AddressFunction(kind, arguments);
 				break;
 			case 36:
-				node = new 壔.AndFunction(kind, arguments);
+				node = new FormulaCore.AndFunction(kind, arguments);
 				break;
 			case 269:
-				node = new 壔.AveDevFunction(kind, arguments);
+				node = new FormulaCore.AveDevFunction(kind, arguments);
 				break;
 			case 5:
 			case 361:
-				node = new 壔.AverageFunction(kind, arguments, functionId);
+				node = new FormulaCore.AverageFunction(kind, arguments, functionId);
 				break;
 			case 270:
 			case 272:
-				node = new 壔.BetaFunction(kind, arguments, functionId);
+				node = new FormulaCore.BetaFunction(kind, arguments, functionId);
 				break;
 			case 125:
-				node = new 壔.CellFunction(kind, arguments);
+				node = new FormulaCore.CellFunction(kind, arguments);
 				break;
 			case 100:
-				node = new 壔.ChooseFunction(kind, arguments);
+				node = new FormulaCore.ChooseFunction(kind, arguments);
 				break;
 			case 9:
-				node = new 壔.ColumnFunction(kind, arguments);
+				node = new FormulaCore.ColumnFunction(kind, arguments);
 				break;
 			case 336:
-				node = new 壔.ConcatenateFunction(kind, arguments);
+				node = new FormulaCore.ConcatenateFunction(kind, arguments);
 				break;
 			case 0:
 			case 169:
-				node = new 壔.CountFunction(kind, arguments, functionId);
+				node = new FormulaCore.CountFunction(kind, arguments, functionId);
 				break;
 			case 347:
-				node = new 壔.CountBlankFunction(kind, arguments);
+				node = new FormulaCore.CountBlankFunction(kind, arguments);
 				break;
 			case 346:
-				node = new 壔.ConditionalAggregateFunction(kind, arguments, functionId);
+				node = new FormulaCore.ConditionalAggregateFunction(kind, arguments, functionId);
 				break;
 			case 40:
 			case 41:
@@ -569,143 +569,143 @@ internal sealed partial class CalcEngine : ChainGroup
 			case 235:
 				// Database functions read arguments 0 to 2 directly, so this path needs at least
 				// three arguments.
-				node = new 壔.DatabaseFunction(kind, arguments[0], arguments[1], arguments[2], functionId);
+				node = new FormulaCore.DatabaseFunction(kind, arguments[0], arguments[1], arguments[2], functionId);
 				break;
 			case 220:
-				node = new 壔.Days360Function(kind, arguments, book.Date1904);
+				node = new FormulaCore.Days360Function(kind, arguments, book.Date1904);
 				break;
 			case 247:
-				node = new 壔.DbFunction(kind, arguments);
+				node = new FormulaCore.DbFunction(kind, arguments);
 				break;
 			case 144:
-				node = new 壔.DdbFunction(kind, arguments);
+				node = new FormulaCore.DdbFunction(kind, arguments);
 				break;
 			case 13:
 			case 14:
 			case 204:
-				node = new 壔.DollarFormatFunction(kind, arguments, functionId);
+				node = new FormulaCore.DollarFormatFunction(kind, arguments, functionId);
 				break;
 			case 252:
-				node = new 壔.FrequencyFunction(kind, arguments);
+				node = new FormulaCore.FrequencyFunction(kind, arguments);
 				break;
 			case 310:
-				node = new 壔.FTestFunction(kind, arguments);
+				node = new FormulaCore.FTestFunction(kind, arguments);
 				break;
 			case 82:
 			case 124:
 			case 205:
 			case 206:
-				node = new 壔.FindFunction(kind, arguments, functionId);
+				node = new FormulaCore.FindFunction(kind, arguments, functionId);
 				break;
 			case 57:
-				node = new 壔.FvFunction(kind, arguments);
+				node = new FormulaCore.FvFunction(kind, arguments);
 				break;
 			case 319:
-				node = new 壔.GeoMeanFunction(kind, arguments);
+				node = new FormulaCore.GeoMeanFunction(kind, arguments);
 				break;
 			case 49:
 			case 50:
 			case 51:
 			case 52:
-				node = new 壔.RegressionFunction(kind, arguments, functionId);
+				node = new FormulaCore.RegressionFunction(kind, arguments, functionId);
 				break;
 			case 320:
-				node = new 壔.HarMeanFunction(kind, arguments);
+				node = new FormulaCore.HarMeanFunction(kind, arguments);
 				break;
 			case 101:
 			case 102:
-				node = new 壔.LookupTableFunction(kind, arguments, functionId);
+				node = new FormulaCore.LookupTableFunction(kind, arguments, functionId);
 				break;
 			case 359:
-				node = new 壔.HyperlinkFunction(kind, arguments);
+				node = new FormulaCore.HyperlinkFunction(kind, arguments);
 				break;
 			case 29:
-				node = new 壔.IndexFunction(kind, arguments);
+				node = new FormulaCore.IndexFunction(kind, arguments);
 				break;
 			case 148:
-				node = new 壔.IndirectFunction(kind, arguments);
+				node = new FormulaCore.IndirectFunction(kind, arguments);
 				break;
 			case 167:
 			case 168:
-				node = new 壔.PaymentPartFunction(kind, arguments, functionId);
+				node = new FormulaCore.PaymentPartFunction(kind, arguments, functionId);
 				break;
 			case 62:
-				node = new 壔.IrrFunction(kind, arguments);
+				node = new FormulaCore.IrrFunction(kind, arguments);
 				break;
 			case 322:
 			case 323:
-				node = new 壔.MomentFunction(kind, arguments, functionId);
+				node = new FormulaCore.MomentFunction(kind, arguments, functionId);
 				break;
 			case 115:
 			case 116:
 			case 208:
 			case 209:
-				node = new 壔.SubstringFunction(kind, arguments, functionId);
+				node = new FormulaCore.SubstringFunction(kind, arguments, functionId);
 				break;
 			case 109:
-				node = new 壔.LogFunction(kind, arguments);
+				node = new FormulaCore.LogFunction(kind, arguments);
 				break;
 			case 28:
-				node = new 壔.LookupFunction(kind, arguments);
+				node = new FormulaCore.LookupFunction(kind, arguments);
 				break;
 			case 64:
-				node = new 壔.MatchFunction(kind, arguments);
+				node = new FormulaCore.MatchFunction(kind, arguments);
 				break;
 			case 7:
 			case 362:
-				node = new 壔.MaxFunction(kind, arguments, functionId);
+				node = new FormulaCore.MaxFunction(kind, arguments, functionId);
 				break;
 			case 227:
-				node = new 壔.MedianFunction(kind, arguments);
+				node = new FormulaCore.MedianFunction(kind, arguments);
 				break;
 			case 6:
 			case 363:
-				node = new 壔.MinFunction(kind, arguments, functionId);
+				node = new FormulaCore.MinFunction(kind, arguments, functionId);
 				break;
 			case 61:
-				node = new 壔.MirrFunction(kind, arguments);
+				node = new FormulaCore.MirrFunction(kind, arguments);
 				break;
 			case 330:
-				node = new 壔.ModeFunction(kind, arguments);
+				node = new FormulaCore.ModeFunction(kind, arguments);
 				break;
 			case 58:
-				node = new 壔.NperFunction(kind, arguments);
+				node = new FormulaCore.NperFunction(kind, arguments);
 				break;
 			case 11:
-				node = new 壔.NpvFunction(kind, arguments);
+				node = new FormulaCore.NpvFunction(kind, arguments);
 				break;
 			case 78:
-				node = new 壔.OffsetFunction(kind, arguments, templateFunction);
+				node = new FormulaCore.OffsetFunction(kind, arguments, templateFunction);
 				break;
 			case 37:
-				node = new 壔.OrFunction(kind, arguments);
+				node = new FormulaCore.OrFunction(kind, arguments);
 				break;
 			case 329:
-				node = new 壔.PercentRankFunction(kind, arguments, (int)ATFuncNum.PERCENTRANK_INC);
+				node = new FormulaCore.PercentRankFunction(kind, arguments, (int)ATFuncNum.PERCENTRANK_INC);
 				break;
 			case 59:
-				node = new 壔.PmtFunction(kind, arguments);
+				node = new FormulaCore.PmtFunction(kind, arguments);
 				break;
 			case 317:
-				node = new 壔.ProbFunction(kind, arguments);
+				node = new FormulaCore.ProbFunction(kind, arguments);
 				break;
 			case 183:
-				node = new 壔.ProductFunction(kind, arguments);
+				node = new FormulaCore.ProductFunction(kind, arguments);
 				break;
 			case 56:
-				node = new 壔.PvFunction(kind, arguments);
+				node = new FormulaCore.PvFunction(kind, arguments);
 				break;
 			case 216:
-				node = new 壔.RankFunction(kind, arguments, (int)ATFuncNum.RANK_EQ);
+				node = new FormulaCore.RankFunction(kind, arguments, (int)ATFuncNum.RANK_EQ);
 				break;
 			case 60:
-				node = new 壔.RateFunction(kind, arguments);
+				node = new FormulaCore.RateFunction(kind, arguments);
 				break;
 			case 354:
-				node = new 壔.RomanFunction(kind, arguments);
+				node = new FormulaCore.RomanFunction(kind, arguments);
 				break;
 			case 8:
-				node = new 壔.RowFunction(kind, arguments);
+				node = new FormulaCore.RowFunction(kind, arguments);
 				break;
 			case 12:
 			case 46:
@@ -714,62 +714,62 @@ internal sealed partial class CalcEngine : ChainGroup
 			case 318:
 				// The final flag separates this id group from the one below, which shares
 				// DeviationFunction but passes true.
-				node = new 壔.DeviationFunction(kind, arguments, functionId, false);
+				node = new FormulaCore.DeviationFunction(kind, arguments, functionId, false);
 				break;
 			case 325:
 			case 326:
 			case 327:
 			case 328:
 			case 331:
-				node = new 壔.RankedStatisticFunction(kind, arguments, functionId);
+				node = new FormulaCore.RankedStatisticFunction(kind, arguments, functionId);
 				break;
 			case 364:
 			case 365:
 			case 366:
 			case 367:
-				node = new 壔.DeviationFunction(kind, arguments, functionId, true);
+				node = new FormulaCore.DeviationFunction(kind, arguments, functionId, true);
 				break;
 			case 120:
-				node = new 壔.SubstituteFunction(kind, arguments);
+				node = new FormulaCore.SubstituteFunction(kind, arguments);
 				break;
 			case 344:
-				node = new 壔.SubtotalFunction(Host, kind, arguments);
+				node = new FormulaCore.SubtotalFunction(Host, kind, arguments);
 				break;
 			case 4:
-				node = new 壔.SumFunction(kind, arguments);
+				node = new FormulaCore.SumFunction(kind, arguments);
 				break;
 			case 345:
-				node = new 壔.ConditionalAggregateFunction(kind, arguments, functionId);
+				node = new FormulaCore.ConditionalAggregateFunction(kind, arguments, functionId);
 				break;
 			case 228:
-				node = new 壔.SumProductFunction(kind, arguments);
+				node = new FormulaCore.SumProductFunction(kind, arguments);
 				break;
 			case 321:
-				node = new 壔.SumSqFunction(kind, arguments);
+				node = new FormulaCore.SumSqFunction(kind, arguments);
 				break;
 			case 197:
-				node = new 壔.TruncFunction(kind, arguments);
+				node = new FormulaCore.TruncFunction(kind, arguments);
 				break;
 			case 316:
-				node = new 壔.TTestFunction(kind, arguments);
+				node = new FormulaCore.TTestFunction(kind, arguments);
 				break;
 			case 222:
-				node = new 壔.VdbFunction(kind, arguments);
+				node = new FormulaCore.VdbFunction(kind, arguments);
 				break;
 			case 70:
-				node = new 壔.WeekdayFunction(kind, arguments, book.Date1904);
+				node = new FormulaCore.WeekdayFunction(kind, arguments, book.Date1904);
 				break;
 			case 324:
-				node = new 壔.ZTestFunction(kind, arguments);
+				node = new FormulaCore.ZTestFunction(kind, arguments);
 				break;
 			default:
-				node = new 壔.GenericFunction(kind, arguments, functionId);
+				node = new FormulaCore.GenericFunction(kind, arguments, functionId);
 				break;
 		}
 		return node;
 	}
 
-	internal 壔.Formula2 CreateOperation<TOperator>(壔.儍.쀉 kind, 壔.Formula2 left, 壔.Formula2 right, int start) where TOperator : 壔.OperatorStrategy
+	internal FormulaCore.Formula2 CreateOperation<TOperator>(FormulaCore.FormulaTokens.FormulaTokenCode kind, FormulaCore.Formula2 left, FormulaCore.Formula2 right, int start) where TOperator : FormulaCore.OperatorStrategy
 	{
 		bool reversed, unused;
 		double constant = 0d;
@@ -782,17 +782,17 @@ internal sealed partial class CalcEngine : ChainGroup
 				// A folded constant of exactly 0 selects the variant without a constant, both here
 				// and in the non-reversed branch.
 				if (constant != 0d)
-					return new 壔.ReversedConstantOperation<TOperator>(kind, left, right, constant);
-				return new 壔.ReversedOperation<TOperator>(kind, left, right);
+					return new FormulaCore.ReversedConstantOperation<TOperator>(kind, left, right, constant);
+				return new FormulaCore.ReversedOperation<TOperator>(kind, left, right);
 			}
 			if (constant != 0d)
-				return new 壔.ConstantOperation<TOperator>(kind, left, right, constant);
-			return new 壔.FoldedOperation<TOperator>(kind, left, right);
+				return new FormulaCore.ConstantOperation<TOperator>(kind, left, right, constant);
+			return new FormulaCore.FoldedOperation<TOperator>(kind, left, right);
 		}
-		return new 壔.Operation<TOperator>(kind, left, right);
+		return new FormulaCore.Operation<TOperator>(kind, left, right);
 	}
 
-	internal 壔.Formula2 CreateOrderedOperation(壔.Formula2 left, 壔.Formula2 right, int start)
+	internal FormulaCore.Formula2 CreateOrderedOperation(FormulaCore.Formula2 left, FormulaCore.Formula2 right, int start)
 	{
 		bool reversed, unused;
 		double constant = 0d;
@@ -800,13 +800,13 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			// Unlike CreateOperation, the constant is passed even when it is 0.
 			if (!reversed)
-				return new 壔.OrderedConstantOperation(left, right, constant);
-			return new 壔.OrderedReversedOperation(left, right, constant);
+				return new FormulaCore.OrderedConstantOperation(left, right, constant);
+			return new FormulaCore.OrderedReversedOperation(left, right, constant);
 		}
-		return new 壔.OrderedOperation(left, right);
+		return new FormulaCore.OrderedOperation(left, right);
 	}
 
-	internal 壔.Formula2 CreatePower(壔.Formula2 left, 壔.Formula2 right, int start)
+	internal FormulaCore.Formula2 CreatePower(FormulaCore.Formula2 left, FormulaCore.Formula2 right, int start)
 	{
 		if (right.IsConstant() && !left.IsConstant())
 		{
@@ -823,94 +823,94 @@ internal sealed partial class CalcEngine : ChainGroup
 				if (exponent >= 2d)
 				{
 					if (exponent == 2d)
-						return new 壔.SquareNode(left, right);
+						return new FormulaCore.SquareNode(left, right);
 					if (exponent == 3d)
-						return new 壔.CubeNode(left, right);
+						return new FormulaCore.CubeNode(left, right);
 				}
 				else if (exponent == 0.5)
 				{
-					return new 壔.SquareRootNode(left, right);
+					return new FormulaCore.SquareRootNode(left, right);
 				}
-				return new 壔.ConstantPowerNode(left, right, exponent);
+				return new FormulaCore.ConstantPowerNode(left, right, exponent);
 			}
 		}
 		// Reached when the exponent is not constant, when both sides are constant, or when the
 		// exponent fails to evaluate. The node is built from cells[start] and cells[start + 1],
 		// not from left and right, so the caller must already have both operands in those slots.
 		OptimizeCells(start, 2);
-		return new 壔.PowerNode(cells[start], cells[start + 1]);
+		return new FormulaCore.PowerNode(cells[start], cells[start + 1]);
 	}
 
-	internal 壔.Formula2 CreateReference(壔.儍.쀉 kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+	internal FormulaCore.Formula2 CreateReference(FormulaCore.FormulaTokens.FormulaTokenCode kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 	{
 		// With no sheet the reference is built without a sheet and option is not used.
 		if (sheet == null)
 		{
 			// RefValue selects the value variant of each reference node; every other kind keeps
 			// the reference form.
-			if (kind != 壔.儍.쀉.RefV)
-				return new 壔.CellReference(kind, row, rowRelative, column, columnRelative);
-			return new 壔.CellReferenceValue(row, rowRelative, column, columnRelative);
+			if (kind != FormulaCore.FormulaTokens.FormulaTokenCode.RefV)
+				return new FormulaCore.CellReference(kind, row, rowRelative, column, columnRelative);
+			return new FormulaCore.CellReferenceValue(row, rowRelative, column, columnRelative);
 		}
 		// When both row and column are relative, the relative-reference node is used and the two
 		// flags are not passed.
 		if (rowRelative & columnRelative)
 		{
-			if (kind != 壔.儍.쀉.RefV)
-				return new 壔.SheetRelativeReference(kind, sheet, row, column, option);
-			return new 壔.SheetRelativeReferenceValue(sheet, row, column, option);
+			if (kind != FormulaCore.FormulaTokens.FormulaTokenCode.RefV)
+				return new FormulaCore.SheetRelativeReference(kind, sheet, row, column, option);
+			return new FormulaCore.SheetRelativeReferenceValue(sheet, row, column, option);
 		}
-		if (kind != 壔.儍.쀉.RefV)
-			return new 壔.SheetReference(kind, sheet, row, rowRelative, column, columnRelative, option);
-		return new 壔.SheetReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
+		if (kind != FormulaCore.FormulaTokens.FormulaTokenCode.RefV)
+			return new FormulaCore.SheetReference(kind, sheet, row, rowRelative, column, columnRelative, option);
+		return new FormulaCore.SheetReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
 	}
 
-	internal 壔.Formula2 CreateReference(壔.儍.쀉 kind, 壔.䰚 sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+	internal FormulaCore.Formula2 CreateReference(FormulaCore.FormulaTokens.FormulaTokenCode kind, FormulaCore.䰚 sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 	{
 		// For external sheets, Ref3dValue is the kind that selects the value variant.
-		if (kind != 壔.儍.쀉.Ref3dV)
-			return new 壔.ExternalReference(kind, sheet, row, rowRelative, column, columnRelative, option);
-		return new 壔.ExternalReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
+		if (kind != FormulaCore.FormulaTokens.FormulaTokenCode.Ref3dV)
+			return new FormulaCore.ExternalReference(kind, sheet, row, rowRelative, column, columnRelative, option);
+		return new FormulaCore.ExternalReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
 	}
 
 	/// <summary>The one node of empty text, which CreateText gives for every empty text.</summary>
-	internal readonly 壔.Formula2 emptyValue = new 壔.TextConstant(default(EscapedNameBuffer));
+	internal readonly FormulaCore.Formula2 emptyValue = new FormulaCore.TextConstant(default(EscapedNameBuffer));
 
-	internal 壔.Formula2 CreateText(ref EscapedNameBuffer buffer, 坪 book)
+	internal FormulaCore.Formula2 CreateText(ref EscapedNameBuffer buffer, Workbook book)
 	{
 		// Empty text returns the shared emptyValue node instead of a new constant. Non-empty text
 		// uses the 1904 variant when the book uses the 1904 date system.
 		if (buffer.GetLength() != 0)
 		{
 			if (!book.Date1904)
-				return new 壔.TextConstant(buffer);
-			return new 壔.TextConstant.Date1904Variant(buffer);
+				return new FormulaCore.TextConstant(buffer);
+			return new FormulaCore.TextConstant.Date1904Variant(buffer);
 		}
 		return emptyValue;
 	}
 
-	internal 壔.Formula2 CreateText(ref TextCursor cursor, 坪 book)
+	internal FormulaCore.Formula2 CreateText(ref TextCursor cursor, Workbook book)
 	{
 		if (!cursor.AtEnd)
 		{
 			if (!book.Date1904)
-				return new 壔.TextConstant(ref cursor);
-			return new 壔.TextConstant.Date1904Variant(ref cursor);
+				return new FormulaCore.TextConstant(ref cursor);
+			return new FormulaCore.TextConstant.Date1904Variant(ref cursor);
 		}
 		return emptyValue;
 	}
 
-	internal 壔.Formula2 CreateScaledOperation(壔.Formula2 left, 壔.Formula2 right, int start)
+	internal FormulaCore.Formula2 CreateScaledOperation(FormulaCore.Formula2 left, FormulaCore.Formula2 right, int start)
 	{
 		bool reversed, unused;
 		double constant = 0d;
 		if (TryFoldPair(ref left, ref right, start, out reversed, out unused, ref constant))
 		{
 			if (reversed)
-				return new 壔.ScaledReversedOperation(left, right, constant);
-			return new 壔.ScaledConstantOperation(left, right, constant);
+				return new FormulaCore.ScaledReversedOperation(left, right, constant);
+			return new FormulaCore.ScaledConstantOperation(left, right, constant);
 		}
-		return new 壔.ScaledOperation(left, right);
+		return new FormulaCore.ScaledOperation(left, right);
 	}
 
 	#endregion
@@ -966,7 +966,7 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 #endif
 
-	internal 壔.Formula2 Parse(WorkbookCulture _context, string name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal FormulaCore.Formula2 Parse(WorkbookCulture _context, string name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// The text is placed in the host's shared formula buffer, so this overwrites whatever text
 		// that buffer held.
@@ -976,7 +976,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		return Parse(ref p, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _suppressUnknownNameError, _mayReplaceDefinedNames);
 	}
 
-	internal 壔.Formula2 Parse(ref TextCursor name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal FormulaCore.Formula2 Parse(ref TextCursor name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// isSuspended stays true only while the scope parses. It is cleared on both the normal path
 		// and the exception path. The readable copy's BeginParse/Bind/Parse(formula, template, bool)
@@ -990,7 +990,7 @@ internal sealed partial class CalcEngine : ChainGroup
 
 		try
 		{
-			壔.Formula2 rv = Scope.Parse(this, ref name, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _mayReplaceDefinedNames);
+			FormulaCore.Formula2 rv = Scope.Parse(this, ref name, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _mayReplaceDefinedNames);
 			pState.state.WorkbookOptions = null;
 			isSuspended = false;
 			if (rv != null)
@@ -1059,7 +1059,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		}
 	}
 
-	internal void RemoveDirtyCell(壔.Formula2 cell)
+	internal void RemoveDirtyCell(FormulaCore.Formula2 cell)
 	{
 		dirtyCells.Remove(cell);
 	}
@@ -1073,7 +1073,7 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 #endif
 
-	internal void Clear(坪 book)
+	internal void Clear(Workbook book)
 	{
 		ColumnRange.RemoveAll(book);
 		RootUnit.RemoveAll(book);
@@ -1171,7 +1171,7 @@ internal sealed partial class CalcEngine : ChainGroup
 
 	#region Formula text and token output
 
-	internal void WriteFormula(ref CalcContext context, CellColumn.Navigator navigator, 壔.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
+	internal void WriteFormula(ref CalcContext context, CellColumn.Navigator navigator, FormulaCore.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
 	{
 		context.SetNavigator(in navigator);
 		context.referenceMode = referenceStyle;
@@ -1180,7 +1180,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		context.ResetCellState();
 	}
 
-	internal void WriteFormula(ref CalcContext context, Worksheet sheet, int row, int column, 壔.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
+	internal void WriteFormula(ref CalcContext context, Worksheet sheet, int row, int column, FormulaCore.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
 	{
 		context.SetSheet(sheet);
 		context.SetBaseRow(row);
@@ -1193,7 +1193,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		context.SetSheet(null);
 	}
 
-	internal void Compile(CellColumn.Navigator navigator, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
+	internal void Compile(CellColumn.Navigator navigator, bool separated, out FormulaCore.FormulaTokens.TokenWriter tokens, out FormulaCore.FormulaTokens.TokenWriter operands)
 	{
 		CompilerState compiler = GetFrame();
 		compiler.state.SetNavigator(in navigator);
@@ -1202,7 +1202,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		compiler.state.ResetCellState();
 	}
 
-	internal void Compile(int row, int column, 壔.Formula2 formula, bool option, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
+	internal void Compile(int row, int column, FormulaCore.Formula2 formula, bool option, bool separated, out FormulaCore.FormulaTokens.TokenWriter tokens, out FormulaCore.FormulaTokens.TokenWriter operands)
 	{
 		CompilerState compiler = GetFrame();
 		compiler.state.SetRow(row);
@@ -1210,7 +1210,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		Compile(formula, option, separated, false, out tokens, out operands);
 	}
 
-	internal void Compile(壔.Formula2 formula, bool option, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
+	internal void Compile(FormulaCore.Formula2 formula, bool option, bool separated, out FormulaCore.FormulaTokens.TokenWriter tokens, out FormulaCore.FormulaTokens.TokenWriter operands)
 	{
 		CompilerState compiler = GetFrame();
 		compiler.state.SetColumn(0);
@@ -1219,7 +1219,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		Compile(formula, option, separated, true, out tokens, out operands);
 	}
 
-	private void Compile(壔.Formula2 formula, bool option, bool separated, bool legacyLimits, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
+	private void Compile(FormulaCore.Formula2 formula, bool option, bool separated, bool legacyLimits, out FormulaCore.FormulaTokens.TokenWriter tokens, out FormulaCore.FormulaTokens.TokenWriter operands)
 	{
 		CompilerState compiler = GetFrame();
 		compiler.state.isSeparated = separated;
@@ -1245,7 +1245,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		// come before Emit.
 		if (formula.IsVolatile())
 		{
-			compiler.state.emitter.WriteToken(壔.儍.쀉.턁);
+			compiler.state.emitter.WriteToken(FormulaCore.FormulaTokens.FormulaTokenCode.Attr);
 			compiler.state.emitter.WriteByte(1);
 			compiler.state.emitter.WriteUInt16(2);
 		}

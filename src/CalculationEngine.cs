@@ -1,21 +1,21 @@
 internal sealed partial class CalcEngine : ChainGroup
 {
-	internal readonly 壔.Formula2 EmptyArgument = new 壔.BlankNode();
+	internal readonly FormulaCore.Formula2 EmptyArgument = new FormulaCore.BlankNode();
 
-	internal readonly 壔.ErrorValue[] ErrorValues = new 壔.ErrorValue[7]
+	internal readonly FormulaCore.ErrorValue[] ErrorValues = new FormulaCore.ErrorValue[7]
 	{
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Null),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Div0),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Value),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Ref),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Name),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Num),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.NA)
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Null),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Div0),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Value),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Ref),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Name),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Num),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.NA)
 	};
 
-	internal readonly 壔.BoolValue FalseValue = new 壔.BoolValue(false);
+	internal readonly FormulaCore.BoolValue FalseValue = new FormulaCore.BoolValue(false);
 
-	internal readonly 壔.BoolValue TrueValue = new 壔.BoolValue(true);
+	internal readonly FormulaCore.BoolValue TrueValue = new FormulaCore.BoolValue(true);
 
 	internal const bool NoFlag = false;
 
@@ -31,23 +31,23 @@ internal sealed partial class CalcEngine : ChainGroup
 
 	internal readonly 꼖 Host;
 
-	internal readonly 壔.IntegerLiteral ZeroValue = new 壔.IntegerLiteral.Zero();
+	internal readonly FormulaCore.IntegerLiteral ZeroValue = new FormulaCore.IntegerLiteral.Zero();
 
-	internal readonly 壔.BlankNode blankValue = new 壔.BlankNode();
+	internal readonly FormulaCore.BlankNode blankValue = new FormulaCore.BlankNode();
 
 	internal CalcChain ColumnRange;
 
 	internal CalcChain RootUnit;
 
-	internal static 壔.FunctionInfo[] FormatTables;
+	internal static FormulaCore.FunctionInfo[] FormatTables;
 
-	internal static 壔.FunctionInfo DefaultFormat;
+	internal static FormulaCore.FunctionInfo DefaultFormat;
 
-	internal static 壔.FunctionInfo.KernelQueue FormatKind;
+	internal static FormulaCore.FunctionInfo.KernelQueue FormatKind;
 
-	internal static 壔.FunctionEntry.ResultFactory NumberStyle;
+	internal static FormulaCore.FunctionEntry.ResultFactory NumberStyle;
 
-	internal readonly 壔.Formula2[] cells;
+	internal readonly FormulaCore.Formula2[] cells;
 
 	internal readonly CalcEngine.FormulaParser.OperatorInfo Context;
 
@@ -115,11 +115,11 @@ internal sealed partial class CalcEngine : ChainGroup
 
 	private bool needsFullRecalc;
 
-	private 綘<壔.Formula2>.뽔 dirtyCells;
+	private 綘<FormulaCore.Formula2>.뽔 dirtyCells;
 
 	/// <summary>The defined names interned by InternName (V1 names the type 偘 there; the readable copy's NameNode, and the
 	/// other readable copy's Formula.Definition: the defined name, 另, the only 糣 class of its kind).</summary>
-	private 綘<壔.DefinedName>.뽔 definedNameCache;
+	private 綘<FormulaCore.DefinedName>.뽔 definedNameCache;
 
 	private CalcEngine.CalcPhase phase;
 
@@ -160,15 +160,15 @@ internal sealed partial class CalcEngine : ChainGroup
 		: base(workbook, (ChainGroup)null, CalcChainKind.EngineDeterminant)
 	{
 		Host = workbook;
-		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().ListSeparator().ToString(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Binary, 壔.儍.쀉.쪤);
+		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().ListSeparator().ToString(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.Union);
 		functionsByName = new System.Collections.Generic.Dictionary<string, SpreadsheetGear.CustomFunctions.Function>();
 		frameStack = new ThreadSlot<CalcEngine.CompilerState>(null);
 		// The recalculation depth starts at 1.
 		recalcDepth = 1;
 		autoRecalc = true;
-		cells = new 壔.Formula2[512];
-		dirtyCells = new 綘<壔.Formula2>.뽔(7);
-		definedNameCache = new 綘<壔.DefinedName>.뽔(7);
+		cells = new FormulaCore.Formula2[512];
+		dirtyCells = new 綘<FormulaCore.Formula2>.뽔(7);
+		definedNameCache = new 綘<FormulaCore.DefinedName>.뽔(7);
 		ColumnRange = new CalcChain(workbook, this, CalcChainKind.New, ChainFlags.None, 0);
 		RootUnit = new CalcChain(workbook, this, CalcChainKind.Constant, ChainFlags.None, 0);
 		Position = default(PendingWork);
@@ -218,7 +218,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		ColumnRange.Append(link, true);
 	}
 
-	internal void AddDirtyCell(壔.Formula2 formula)
+	internal void AddDirtyCell(FormulaCore.Formula2 formula)
 	{
 		dirtyCells.Add(formula);
 	}
@@ -249,7 +249,7 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 #endif
 
-	internal void AddDefinedName(壔.DefinedName name)
+	internal void AddDefinedName(FormulaCore.DefinedName name)
 	{
 		definedNameCache.Add(name);
 	}
@@ -385,14 +385,14 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 #endif
 
-	internal string EvaluateToText(Worksheet sheet, 壔.Formula2 formula, int row, int column)
+	internal string EvaluateToText(Worksheet sheet, FormulaCore.Formula2 formula, int row, int column)
 	{
 		// The flag makes IsRecalcActive report true while the text is produced. It is always
 		// cleared, even when evaluation throws.
 		isEvaluating = true;
 		try
 		{
-			壔.凇 result = this.Evaluate(sheet, formula, row, column, true);
+			FormulaCore.凇 result = this.Evaluate(sheet, formula, row, column, true);
 			CalcEngine.CompilerState frame = this.GetFrame();
 			ref CalcEngine.CalcContext context = ref frame.state;
 			// The result was resolved to a single value by Evaluate (resolve: true); its text is read
@@ -411,7 +411,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		}
 	}
 
-	internal 壔.凇 Evaluate(Worksheet sheet, 壔.Formula2 formula, int row, int column, bool resolve = false)
+	internal FormulaCore.凇 Evaluate(Worksheet sheet, FormulaCore.Formula2 formula, int row, int column, bool resolve = false)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -436,7 +436,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			frame.state.SetColumn(value = column);
 			columnContext.SetBaseColumn(value);
 			frame.state.PushSlot();
-			壔.凇 result = frame.state.ActiveSegment;
+			FormulaCore.凇 result = frame.state.ActiveSegment;
 			frame.state.ResetStatus();
 			formula.Calc(ref frame.state, result);
 			// An error recorded in the context is copied onto the result, so callers see it as the
@@ -461,7 +461,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		}
 	}
 
-	internal void EvaluateForChart(Worksheet sheet, 壔.Formula2 formula, ChartSeries.ChartCache cache, bool flag, int index)
+	internal void EvaluateForChart(Worksheet sheet, FormulaCore.Formula2 formula, ChartSeries.ChartCache cache, bool flag, int index)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -491,7 +491,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			rowContext.SetRow(row = baseColumn);
 			baseRowContext.SetBaseRow(row);
 			frame.state.PushSlot();
-			壔.凇 result = frame.state.ActiveSegment;
+			FormulaCore.凇 result = frame.state.ActiveSegment;
 			frame.state.ResetStatus();
 			formula.Calc(ref frame.state, result);
 			if (frame.state.HasError)
@@ -520,16 +520,16 @@ internal sealed partial class CalcEngine : ChainGroup
 		int wrapCount = 0;
 		for (int index = start; index < start + count; index++)
 		{
-			壔.NodeFlags flags = cells[index].GetFlags();
-			if (壔.HasConstantFlag(flags))
+			FormulaCore.NodeFlags flags = cells[index].GetFlags();
+			if (FormulaCore.HasConstantFlag(flags))
 			{
 				constantCount++;
 			}
-			if (壔.HasFoldFlag(flags))
+			if (FormulaCore.HasFoldFlag(flags))
 			{
 				foldableCount++;
 			}
-			if (壔.HasWrapFlag(flags))
+			if (FormulaCore.HasWrapFlag(flags))
 			{
 				wrapCount++;
 			}
@@ -546,10 +546,10 @@ internal sealed partial class CalcEngine : ChainGroup
 		}
 		for (int position = start; position < start + count; position++)
 		{
-			壔.Formula2 formula = cells[position];
+			FormulaCore.Formula2 formula = cells[position];
 			// Only the first successful fold is applied; the break below also ends wrapping for
 			// the cells after it.
-			if ((formula.GetFlags() & 壔.FoldableFlags) != 0 && 壔.HasFoldFlag(formula.GetFlags()))
+			if ((formula.GetFlags() & FormulaCore.FoldableFlags) != 0 && FormulaCore.HasFoldFlag(formula.GetFlags()))
 			{
 				CalcEngine.CompilerState frame = this.GetFrame();
 				frame.state.ResetStatus();
@@ -560,18 +560,18 @@ internal sealed partial class CalcEngine : ChainGroup
 					// carries 0.0.
 					if (value != 0.0)
 					{
-						cells[position] = this.Intern(new 壔.ScaledNode(formula, value));
+						cells[position] = this.Intern(new FormulaCore.ScaledNode(formula, value));
 					}
 					else
 					{
-						cells[position] = this.Intern(new 壔.ScaledNode.Zero(formula));
+						cells[position] = this.Intern(new FormulaCore.ScaledNode.Zero(formula));
 					}
 					break;
 				}
 			}
-			if (壔.HasWrapFlag(formula.GetFlags()))
+			if (FormulaCore.HasWrapFlag(formula.GetFlags()))
 			{
-				cells[position] = this.Intern(new 壔.WrappedNode(formula));
+				cells[position] = this.Intern(new FormulaCore.WrappedNode(formula));
 			}
 		}
 	}
@@ -592,7 +592,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			int sheetCount = Host.GetWorksheetCount();
 			for (int sheetIndex = 0; sheetIndex < sheetCount; sheetIndex++)
 			{
-				坪 sheet = Host.GetWorkbook(sheetIndex);
+				Workbook sheet = Host.GetWorkbook(sheetIndex);
 				// isRebinding is true only while defined names are rebuilt, and it is reset before
 				// the per-sheet ResetCalc loop runs.
 				this.isRebinding = true;
@@ -602,7 +602,7 @@ internal sealed partial class CalcEngine : ChainGroup
 				int innerCount = sheet.GetSheetCountInternal();
 				for (int innerIndex = 0; innerIndex < innerCount; innerIndex++)
 				{
-					sheet.식(innerIndex).ResetCells();
+					sheet.GetSheet(innerIndex).ResetCells();
 				}
 			}
 			RootUnit.Clear();
@@ -648,7 +648,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		}
 	}
 
-	internal bool IsDirtyCell(壔.Formula2 formula)
+	internal bool IsDirtyCell(FormulaCore.Formula2 formula)
 	{
 		// While suspended, no cell counts as dirty and no name as cached.
 		if (!isSuspended)
@@ -658,7 +658,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		return false;
 	}
 
-	internal bool IsCachedName(壔.DefinedName name)
+	internal bool IsCachedName(FormulaCore.DefinedName name)
 	{
 		if (!isSuspended)
 		{
@@ -669,26 +669,26 @@ internal sealed partial class CalcEngine : ChainGroup
 		return false;
 	}
 
-	internal bool TryFoldPair(ref 壔.Formula2 left, ref 壔.Formula2 right, int index, out bool leftConstant, out bool rightConstant, ref double value)
+	internal bool TryFoldPair(ref FormulaCore.Formula2 left, ref FormulaCore.Formula2 right, int index, out bool leftConstant, out bool rightConstant, ref double value)
 	{
 		if (SuppressAdjust)
 		{
 			leftConstant = (rightConstant = false);
 			return false;
 		}
-		bool rightWraps = 壔.HasWrapFlag(right.GetFlags());
-		if (壔.HasWrapFlag(left.GetFlags()))
+		bool rightWraps = FormulaCore.HasWrapFlag(right.GetFlags());
+		if (FormulaCore.HasWrapFlag(left.GetFlags()))
 		{
 			// Only the side that wraps is wrapped and written back to cells[index]; when both
 			// sides wrap, neither is changed.
 			if (!rightWraps)
 			{
-				left = (cells[index] = this.Intern(new 壔.WrappedNode(left)));
+				left = (cells[index] = this.Intern(new FormulaCore.WrappedNode(left)));
 			}
 		}
 		else if (rightWraps)
 		{
-			right = (cells[index] = this.Intern(new 壔.WrappedNode(right)));
+			right = (cells[index] = this.Intern(new FormulaCore.WrappedNode(right)));
 		}
 		leftConstant = left.IsConstant();
 		rightConstant = right.IsConstant();
@@ -700,7 +700,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		}
 		CalcEngine.CompilerState frame = this.GetFrame();
 		ref CalcEngine.CalcContext context = ref frame.state;
-		壔.Formula2 formula = (leftConstant ? left : right);
+		FormulaCore.Formula2 formula = (leftConstant ? left : right);
 		context.ResetStatus();
 		value = formula.EvaluateNumber(ref context);
 		return frame.state.IsSuccess();
@@ -717,7 +717,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		return wildcardFunction;
 	}
 
-	internal 壔.BoolValue GetBoolValue(bool value)
+	internal FormulaCore.BoolValue GetBoolValue(bool value)
 	{
 		if (!value)
 		{
@@ -726,7 +726,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		return TrueValue;
 	}
 
-	internal 壔.ErrorValue GetErrorValue(SpreadsheetGear.ValueError error)
+	internal FormulaCore.ErrorValue GetErrorValue(SpreadsheetGear.ValueError error)
 	{
 		// ErrorValues is ordered Null, Div0, Value, Ref, Name, Num, NA, so the error's numeric
 		// value minus one is its index. An error value of zero or above seven throws
@@ -734,16 +734,16 @@ internal sealed partial class CalcEngine : ChainGroup
 		return ErrorValues[(int)(error - 1)];
 	}
 
-	internal 壔.Formula2 GetIntValue(int value)
+	internal FormulaCore.Formula2 GetIntValue(int value)
 	{
 		if (value == 0)
 		{
 			return ZeroValue;
 		}
-		return new 壔.IntegerLiteral(value);
+		return new FormulaCore.IntegerLiteral(value);
 	}
 
-	internal 壔.Formula2 GetNumberValue(double value)
+	internal FormulaCore.Formula2 GetNumberValue(double value)
 	{
 		// The cast truncates toward zero, so only whole numbers from 0 through 65535 compare equal
 		// and become shared integer nodes. For example, 3.0 gives GetIntValue(3), while 3.5 and -2
@@ -753,7 +753,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		{
 			return this.GetIntValue((int)small);
 		}
-		return new 壔.NumberLiteral(value);
+		return new FormulaCore.NumberLiteral(value);
 	}
 
 #if CALC_UNCALLED_READABLE
@@ -776,19 +776,19 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 #endif
 
-	internal 壔.Formula2 ParseFormula(ref TextCursor cursor, Worksheet sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
+	internal FormulaCore.Formula2 ParseFormula(ref TextCursor cursor, Worksheet sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
 	{
 		return this.Parse(ref cursor, sheet, row, column, 矰.뽔, style, sheet, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
 	}
 
-	internal 壔.Formula2 ParseSharedFormula(ref TextCursor cursor, Worksheet sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
+	internal FormulaCore.Formula2 ParseSharedFormula(ref TextCursor cursor, Worksheet sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
 	{
-		壔.Formula2 formula = this.Parse(ref cursor, sheet, range.MinRow, range.MinColumn, 矰.삾, style, sheet, CalcEngine.FormulaParser.ExecState.Suspended, false, false, true, !range.IsSingleCell);
+		FormulaCore.Formula2 formula = this.Parse(ref cursor, sheet, range.MinRow, range.MinColumn, 矰.삾, style, sheet, CalcEngine.FormulaParser.ExecState.Suspended, false, false, true, !range.IsSingleCell);
 		if (formula == null)
 		{
 			return null;
 		}
-		return new 壔.RangeFormula(sheet, range, formula);
+		return new FormulaCore.RangeFormula(sheet, range, formula);
 	}
 
 #if CALC_UNCALLED_READABLE

@@ -210,7 +210,7 @@ internal partial class CellColumn : IStorageRelocator
 		switch (kind)
 		{
 			case CellKind.Number:
-				return 壔.凇.뽔(ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return FormulaCore.凇.뽔(ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].GetTypeCode(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
@@ -218,19 +218,19 @@ internal partial class CellColumn : IStorageRelocator
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
 					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, ref cx.formulaText);
-					return 壔.凇.뽔(ref cx.formulaText);
+					return FormulaCore.凇.뽔(ref cx.formulaText);
 				}
 			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
 					if (IsBooleanCode(num))
 					{
-						return 壔.凇.뽔(ToBoolean(num));
+						return FormulaCore.凇.뽔(ToBoolean(num));
 					}
 					// Hashing an error value also records that error on the context.
 					SpreadsheetGear.ValueError value = ToValueError(num);
 					cx.SetLastError(value);
-					return 壔.凇.뽔(value);
+					return FormulaCore.凇.뽔(value);
 				}
 			default:
 				return 0;
@@ -342,7 +342,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// Delegated comparisons are negated because the other side performs them, which reverses the
 	/// sense of the result.
 	/// </summary>
-	internal int CompareFormula(ref CalcEngine.CalcContext cx, 壔.Formula2 obj)
+	internal int CompareFormula(ref CalcEngine.CalcContext cx, FormulaCore.Formula2 obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -371,7 +371,7 @@ internal partial class CellColumn : IStorageRelocator
 		}
 	}
 
-	internal int CompareWith(ref CalcEngine.CalcContext cx, 壔.凇 comparer)
+	internal int CompareWith(ref CalcEngine.CalcContext cx, FormulaCore.凇 comparer)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -392,7 +392,7 @@ internal partial class CellColumn : IStorageRelocator
 		}
 	}
 
-	internal int MatchWith(ref CalcEngine.CalcContext cx, 壔.凇 obj)
+	internal int MatchWith(ref CalcEngine.CalcContext cx, FormulaCore.凇 obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -416,7 +416,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// <summary>
 	/// A logical or error code compared by the value, as ArrayGuard does: an error is also recorded.
 	/// </summary>
-	private static int CompareCoded(ref CalcEngine.CalcContext cx, 壔.凇 comparer, int code)
+	private static int CompareCoded(ref CalcEngine.CalcContext cx, FormulaCore.凇 comparer, int code)
 	{
 		if (IsBooleanCode(code))
 		{
@@ -529,24 +529,24 @@ internal partial class CellColumn : IStorageRelocator
 		}
 	}
 
-	internal 壔.匱 GetValueType(ref CalcEngine.CalcContext cx)
+	internal FormulaCore.FormulaValueKind GetValueType(ref CalcEngine.CalcContext cx)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return 壔.匱.쀉;
+				return FormulaCore.FormulaValueKind.Number;
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].쓼(ref cx);
 			case CellKind.Text:
-				return 壔.匱.삾;
+				return FormulaCore.FormulaValueKind.Text;
 			case CellKind.LogicalOrError:
 				if (!IsBooleanCode(IntValues.Items[cx.ParseCursor.Column]))
 				{
-					return 壔.匱.숨;
+					return FormulaCore.FormulaValueKind.Error;
 				}
-				return 壔.匱.셳;
+				return FormulaCore.FormulaValueKind.Logical;
 			default:
-				return 壔.匱.뽔;
+				return FormulaCore.FormulaValueKind.Empty;
 		}
 	}
 
@@ -560,13 +560,13 @@ internal partial class CellColumn : IStorageRelocator
 		{
 			case CellKind.Number:
 				cx.PushSlot();
-				((壔.CalcValue)cx.ActiveSegment).SetValue(DoubleValues.Items[cx.ParseCursor.Column]);
+				((FormulaCore.CalcValue)cx.ActiveSegment).SetValue(DoubleValues.Items[cx.ParseCursor.Column]);
 				return;
 			case CellKind.Formula:
 				if (Cells.Items[cx.ParseCursor.Column].쑇(ref cx))
 				{
 						cx.PushSlot();
-					Cells.Items[cx.ParseCursor.Column].삾(ref cx, (壔.CalcValue)cx.ActiveSegment, ref CellSlots.Items[cx.ParseCursor.Column]);
+					Cells.Items[cx.ParseCursor.Column].삾(ref cx, (FormulaCore.CalcValue)cx.ActiveSegment, ref CellSlots.Items[cx.ParseCursor.Column]);
 					return;
 				}
 				break;
@@ -575,12 +575,12 @@ internal partial class CellColumn : IStorageRelocator
 						cx.PushSlot();
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					bucket.Records[SharedStringTable.GetLocalIndex(index)].LoadInto(bucket, (壔.CalcValue)cx.ActiveSegment);
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].LoadInto(bucket, (FormulaCore.CalcValue)cx.ActiveSegment);
 					return;
 				}
 			case CellKind.LogicalOrError:
 				cx.PushSlot();
-				((壔.CalcValue)cx.ActiveSegment).SetFromCode(IntValues.Items[cx.ParseCursor.Column]);
+				((FormulaCore.CalcValue)cx.ActiveSegment).SetFromCode(IntValues.Items[cx.ParseCursor.Column]);
 				return;
 			default:
 				cx.PushSlot();
@@ -589,7 +589,7 @@ internal partial class CellColumn : IStorageRelocator
 		}
 	}
 
-	internal bool TryCopyTo(ref CalcEngine.CalcContext cx, 壔.CalcValue obj)
+	internal bool TryCopyTo(ref CalcEngine.CalcContext cx, FormulaCore.CalcValue obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -661,7 +661,7 @@ internal partial class CellColumn : IStorageRelocator
 		}
 	}
 
-	internal void CopyTo(ref CalcEngine.CalcContext cx, 壔.CalcValue obj)
+	internal void CopyTo(ref CalcEngine.CalcContext cx, FormulaCore.CalcValue obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -687,7 +687,7 @@ internal partial class CellColumn : IStorageRelocator
 		}
 	}
 
-	internal void CopyValueTo(ref CalcEngine.CalcContext cx, 壔.CalcValue obj)
+	internal void CopyValueTo(ref CalcEngine.CalcContext cx, FormulaCore.CalcValue obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -713,12 +713,12 @@ internal partial class CellColumn : IStorageRelocator
 		}
 	}
 
-	internal bool TryCopyAt(int row, 壔.CalcValue sink, bool skip_nulls)
+	internal bool TryCopyAt(int row, FormulaCore.CalcValue sink, bool skip_nulls)
 	{
 		return Segments.Storage[FindSegmentIndex(row)].WriteValue(this, row, sink, skip_nulls);
 	}
 
-	internal void CopyAt(int row, 壔.CalcValue sink)
+	internal void CopyAt(int row, FormulaCore.CalcValue sink)
 	{
 		Segments.Storage[FindSegmentIndex(row)].WriteFormula(this, row, sink);
 	}
@@ -774,7 +774,7 @@ internal partial class CellColumn : IStorageRelocator
 		return owner.MatchError(ref cx, ToValueError(index));
 	}
 
-	internal bool Test(ref CalcEngine.CalcContext cx, int skip_mask, 壔.凇 comparer)
+	internal bool Test(ref CalcEngine.CalcContext cx, int skip_mask, FormulaCore.凇 comparer)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -873,7 +873,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// array or the cell array no longer matches the lookup, and returns null once the column has
 	/// no owner.
 	/// </summary>
-	internal 壔.Formula2 FindFormula(int row)
+	internal FormulaCore.Formula2 FindFormula(int row)
 	{
 		while (true)
 		{
@@ -912,7 +912,7 @@ internal partial class CellColumn : IStorageRelocator
 			// link must still cover this row before its formula is trusted.
 			if (link < links.Length && links[link].Contains(row))
 			{
-				壔.Formula2 formula = links[link].GetFormula();
+				FormulaCore.Formula2 formula = links[link].GetFormula();
 				if (formula != null)
 				{
 					return formula;
@@ -922,7 +922,7 @@ internal partial class CellColumn : IStorageRelocator
 		}
 	}
 
-	internal 壔.Formula2 GetFormula(int row)
+	internal FormulaCore.Formula2 GetFormula(int row)
 	{
 		return Segments.Storage[FindSegmentIndex(row)].GetFormula(this, row);
 	}
@@ -1011,7 +1011,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// Extends the link of the row directly above when that link accepts this row and formula.
 	/// Otherwise it allocates a new single-row link and takes a reference on the formula for it.
 	/// </summary>
-	internal int LinkFormula(int row, 壔.Formula2 formula)
+	internal int LinkFormula(int row, FormulaCore.Formula2 formula)
 	{
 		int result = 0;
 		int segment = FindSegmentIndex(row);
@@ -1031,7 +1031,7 @@ internal partial class CellColumn : IStorageRelocator
 		return result;
 	}
 
-	internal void SetFormula(int row, 壔.Formula2 formula, bool track)
+	internal void SetFormula(int row, FormulaCore.Formula2 formula, bool track)
 	{
 		// The reference taken here is balanced by releasing the link when nothing ended up owning
 		// it.
@@ -1049,7 +1049,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// <summary>
 	/// With retain, an extra reference is taken first and the link is released after assignment.
 	/// </summary>
-	internal void SetFormula(int row, 壔.Formula2 formula, bool track, bool retain)
+	internal void SetFormula(int row, FormulaCore.Formula2 formula, bool track, bool retain)
 	{
 		if (retain)
 		{

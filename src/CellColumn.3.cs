@@ -315,7 +315,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// position wraps at period, so the source strings repeat every period target rows. Each id
 	/// comes back from the string table and is registered for its new row before it is stored.
 	/// </summary>
-	private void CopyStringsRepeated(ref FreeListArray<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, int period, bool includeFormulas, 壔.CopyContext context)
+	private void CopyStringsRepeated(ref FreeListArray<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, int period, bool includeFormulas, FormulaCore.CopyContext context)
 	{
 		int offset = this.AllocateSlots<int, CellColumn.Block>(ref target, row, count, kind, notify, notify);
 		if (sourceOffset < 0)
@@ -341,7 +341,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// Deep copy of formula cells. Runs of rows that share one chain in the source are rebuilt as
 	/// one shared link in the target, so the formula is not re-created for every row.
 	/// </summary>
-	private void CopyCells(int row, int count, bool notify, CellColumn source, int sourceRow, int sourceOffset, int period, 壔.CopyContext context, bool adjust)
+	private void CopyCells(int row, int count, bool notify, CellColumn source, int sourceRow, int sourceOffset, int period, FormulaCore.CopyContext context, bool adjust)
 	{
 		int offset = this.AllocateSlots<Worksheet.ArrayGuard, CellColumn.Block>(ref this.Cells, row, count, CellColumn.CellKind.Formula, notify, false);
 		if (sourceOffset < 0)
@@ -399,7 +399,7 @@ internal partial class CellColumn : IStorageRelocator
 			}
 		}
 	}
-	private void CopyStrings(ref FreeListArray<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, bool includeFormulas, 壔.CopyContext context)
+	private void CopyStrings(ref FreeListArray<int, CellColumn.Block> target, int row, int count, CellColumn.CellKind kind, bool notify, CellColumn source, ref FreeListArray<int, CellColumn.Block> sourceValues, int sourceRow, int sourceOffset, bool includeFormulas, FormulaCore.CopyContext context)
 	{
 		int offset = this.AllocateSlots<int, CellColumn.Block>(ref target, row, count, kind, notify, notify);
 		if (sourceOffset < 0)
@@ -585,7 +585,7 @@ internal partial class CellColumn : IStorageRelocator
 	{
 		return this.Locate(ref context.ParseCursor) != CellColumn.CellKind.Formula || this.Cells.Items[context.ParseCursor.Column].쑇(ref context);
 	}
-	internal bool CheckRange(ref CalcEngine.CalcContext context, 壔.凇 failure)
+	internal bool CheckRange(ref CalcEngine.CalcContext context, FormulaCore.凇 failure)
 	{
 		for (int count = this.FirstRun(ref context); count != 0; count = this.NextRun(ref context))
 		{
@@ -707,7 +707,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// Copies count rows from source into this column, repeating the source pattern every period
 	/// rows. Returns true when formula cells were copied as formulas.
 	/// </summary>
-	internal bool CopyRange(CellColumn source, int sourceRow, int row, int count, int period, bool deepCopy, bool includeFormulas, 壔.CopyContext context, bool notify, bool adjust, bool clearTarget = true)
+	internal bool CopyRange(CellColumn source, int sourceRow, int row, int count, int period, bool deepCopy, bool includeFormulas, FormulaCore.CopyContext context, bool notify, bool adjust, bool clearTarget = true)
 	{
 		bool result = false;
 		// A target that starts inside its source, below its first row, in this same column would

@@ -2,7 +2,7 @@ using System;
 
 internal partial class CellColumn : IStorageRelocator
 {
-    internal int FindMatch(ref CalcEngine.CalcContext ctx, 壔.凇 criterion)
+    internal int FindMatch(ref CalcEngine.CalcContext ctx, FormulaCore.凇 criterion)
     {
         for (int count = FirstRun(ref ctx); count != 0; count = NextRun(ref ctx))
         {
@@ -60,7 +60,7 @@ internal partial class CellColumn : IStorageRelocator
                     break;
                 case CellKind.Text:
                     // A criterion that is not text skips string cells entirely.
-                    if (criterion.쎒() == 壔.匱.삾)
+                    if (criterion.쎒() == FormulaCore.FormulaValueKind.Text)
                     {
                         for (int i = 0; i < count; i++)
                         {
@@ -77,10 +77,10 @@ internal partial class CellColumn : IStorageRelocator
                     break;
                 default:
                     {
-                        壔.匱 type = criterion.쎒();
+                        FormulaCore.FormulaValueKind type = criterion.쎒();
                         // Coded cells are only tested against logical or error criteria. Any
                         // other criterion type never matches a coded cell.
-                        if (type == 壔.匱.숨 || type == 壔.匱.셳)
+                        if (type == FormulaCore.FormulaValueKind.Error || type == FormulaCore.FormulaValueKind.Logical)
                         {
                             for (int i = 0; i < count; i++)
                             {
@@ -373,7 +373,7 @@ internal partial class CellColumn : IStorageRelocator
     /// overwrite, rows that are already occupied are skipped. The anchor cell itself is never
     /// overwritten.
     /// </summary>
-    internal void AttachFormula(壔.Formula2 formula, int anchorRow, int anchorColumn, bool overwrite, int firstRow, int lastRow)
+    internal void AttachFormula(FormulaCore.Formula2 formula, int anchorRow, int anchorColumn, bool overwrite, int firstRow, int lastRow)
     {
         int column = Epoch;
         while (firstRow <= lastRow)
@@ -452,7 +452,7 @@ internal partial class CellColumn : IStorageRelocator
         } while (segment < Segments.Storage.Length);
     }
 
-    internal void Visit(int firstRow, int lastRow, 捯 sink)
+    internal void Visit(int firstRow, int lastRow, INonNumericValueVisitor sink)
     {
         int segment = FindSegmentIndex(firstRow);
         do

@@ -129,15 +129,15 @@ internal partial class CellDecoration : UIElement.Appearance
     internal void DrawIcon(RenderContext context, Icon icon, int level)
     {
         // Draws only an icon. The empty bar style leaves any existing data bar untouched.
-        뒾 style = 뒾.Default;
+        CellDataBar style = CellDataBar.Default;
         CellIconState state = CellIconState.Default;
         state.icon = icon;
         state.width = level;
         DrawStyle(context, ref style, ref state);
     }
-    internal void DrawStyle(RenderContext context, ref 뒾 style, ref CellIconState state)
+    internal void DrawStyle(RenderContext context, ref CellDataBar style, ref CellIconState state)
     {
-        if (style.쀉())
+        if (style.IsShown())
         {
             EnsureDataBar().SetStyle(style);
         }
@@ -164,18 +164,18 @@ internal partial class CellDecoration : UIElement.Appearance
         // inside its own BeginRender/EndRender scope.
         switch (context.GetGraphicsState(this))
         {
-            case 룼.삾:
+            case RenderPassState.삾:
                 offsetX = CellBounds().숨();
                 if ((RenderFlags() & AlignmentFlags.VerticalOffset) != 0)
                 {
                     offsetY = CellBounds().삾();
                 }
                 break;
-            case 룼.Skip:
+            case RenderPassState.Skip:
                 offsetX = CellBounds().숨();
                 offsetY = CellBounds().삾();
                 break;
-            case 룼.셳:
+            case RenderPassState.셳:
                 isolated = true;
                 break;
         }
@@ -203,7 +203,7 @@ internal partial class CellDecoration : UIElement.Appearance
     /// A bar whose start lies past its end grows from the right (V0 sg_좔.빏(), a method of the bar
     /// settings beside its fields; read as start &gt; end, guess).
     /// </summary>
-    internal static bool IsReversed(뒾 style)
+    internal static bool IsReversed(CellDataBar style)
     {
         return style.min > style.max;
     }
@@ -232,7 +232,7 @@ internal partial class CellDecoration : UIElement.Appearance
         private CellDecoration owner;
         private 헹 barBounds;
         private IntBounds barBorder;
-        private 뒾 barStyle;
+        private CellDataBar barStyle;
 
         internal DataBarRenderer(CellDecoration decoration)
         {
@@ -252,20 +252,20 @@ internal partial class CellDecoration : UIElement.Appearance
         }
         internal bool HasStyle()
         {
-            return barStyle.쀉();
+            return barStyle.IsShown();
         }
         internal void ResetState()
         {
             barBounds = default(헹);
             barBorder = IntBounds.Empty;
-            barStyle = 뒾.Default;
+            barStyle = CellDataBar.Default;
         }
         internal void CopyFrom(DataBarRenderer source)
         {
             ResetState();
             barStyle = source.barStyle;
         }
-        internal void SetStyle(뒾 style)
+        internal void SetStyle(CellDataBar style)
         {
             ResetState();
             barStyle = style;
@@ -288,7 +288,7 @@ internal partial class CellDecoration : UIElement.Appearance
             if (HasBarBounds() && barBounds.쎒() > 0 && barBounds.식() > 0)
             {
                 context.FillArea(CreateFillBrush(context), barBounds);
-                if (barStyle.숨)
+                if (barStyle.hasBorder)
                 {
                     헹 outline = barBounds;
                     int length = outline.쎒();
@@ -311,16 +311,16 @@ internal partial class CellDecoration : UIElement.Appearance
         }
         private RenderPen CreateAxisPen(RenderContext context)
         {
-            return context.CreateStyledPen(barStyle.얱, 1d, PenLineCap.Round, (꿐)0, LineDashStyle.SysDash);
+            return context.CreateStyledPen(barStyle.axisColor, 1d, PenLineCap.Round, (LineJoinStyle)0, LineDashStyle.SysDash);
         }
         private RenderPen CreateBorderPen(RenderContext context)
         {
-            return context.CreatePen(barStyle.쓼);
+            return context.CreatePen(barStyle.borderColor);
         }
         private 더 CreateFillBrush(RenderContext context)
         {
-            Color fill = barStyle.쑇;
-            if (barStyle.식)
+            Color fill = barStyle.barColor;
+            if (barStyle.gradient)
             {
                 // The white stop at 1.25 lies past the end of the bar, so the bar fades only part
                 // of the way toward white.
@@ -329,9 +329,9 @@ internal partial class CellDecoration : UIElement.Appearance
                 // side.
                 int angle = IsReversed(barStyle) ? 180 : 0;
                 // V0: new sg_즧(unit rect, sg_풑.aob.빥 (pad, 4), degrees, sg_즧.xx.비 (absolute angle, 1)).
-                유 gradient = new 유(new 횮(0f, 0f, 1f, 1f), 4, angle, 1);
+                GradientGeometry gradient = new GradientGeometry(new 횮(0f, 0f, 1f, 1f), 4, angle, 1);
                 횮 region = ToRectF(barBounds);
-                bool fitToShape = context.GetGraphicsState(Owner()) != 룼.삾;
+                bool fitToShape = context.GetGraphicsState(Owner()) != RenderPassState.삾;
                 ShapeGeometry.Data area = new ShapeGeometry.Data(region, region, fitToShape);
                 return context.CreateGradientBrush(ShapeFill.GradientPathKind.LINEAR, stops, gradient, area);
             }
@@ -360,7 +360,7 @@ internal partial class CellDecoration : UIElement.Appearance
                 // Example: 17 × 0.5 gives 8.5.
                 double start = barWidth * barStyle.min;
                 double end = barWidth * barStyle.max;
-                bool showAxis = barStyle.셳;
+                bool showAxis = barStyle.hasAxis;
                 bool reversed = IsReversed(barStyle);
                 // A reversed bar swaps start and end so that it grows from the right. The axis
                 // then sits on the right edge.
@@ -878,7 +878,7 @@ internal partial class CellDecoration : UIElement.Appearance
                 // to 1.
                 points[i] = new UnitPoint((float)(x * 0.5 + 0.5), (float)(y * 0.5 + 0.5));
             }
-            AddPolygon(points, fill, gradient, stroke).SetLineStyle(꿐.삾);
+            AddPolygon(points, fill, gradient, stroke).SetLineStyle(LineJoinStyle.Round);
         }
         private void AddTrafficLight(Color? fill, Color? gradient, Color? stroke)
         {
@@ -982,48 +982,48 @@ internal partial class CellDecoration : UIElement.Appearance
             private Color? secondaryColor;
             private Color? tertiaryColor;
             private float angle;
-            private 꿐 lineStyle;
+            private LineJoinStyle lineStyle;
 
             internal abstract void Offset(int dx, int dy);
             internal abstract void Draw(RenderContext context);
             /// <summary>
             /// The bounding box of a point list (V0 sg_쥚.븹&lt;sg_쩢&gt;), for the polygon's gradient.
             /// </summary>
-            protected static 헹 PointBounds(팥[] points)
+            protected static 헹 PointBounds(PixelPoint[] points)
             {
                 if (points.Length == 0)
                 {
                     return default(헹);
                 }
-                int left = points[0].삾();
-                int top = points[0].쀉();
+                int left = points[0].GetX();
+                int top = points[0].GetY();
                 int right = left;
                 int bottom = top;
                 for (int i = 1; i < points.Length; i++)
                 {
-                    left = Math.Min(left, points[i].삾());
-                    top = Math.Min(top, points[i].쀉());
-                    right = Math.Max(right, points[i].삾());
-                    bottom = Math.Max(bottom, points[i].쀉());
+                    left = Math.Min(left, points[i].GetX());
+                    top = Math.Min(top, points[i].GetY());
+                    right = Math.Max(right, points[i].GetX());
+                    bottom = Math.Max(bottom, points[i].GetY());
                 }
                 return 헹.뽔(left, top, right, bottom);
             }
             /// <summary>
             /// A pie as GDI draws it: angles in degrees, clockwise from the x axis (y down).
             /// </summary>
-            protected static 팥[] PiePoints(헹 rect, float startAngle, float sweepAngle)
+            protected static PixelPoint[] PiePoints(헹 rect, float startAngle, float sweepAngle)
             {
                 double rx = rect.쎒() / 2d;
                 double ry = rect.식() / 2d;
                 double cx = rect.숨() + rx;
                 double cy = rect.삾() + ry;
                 int steps = Math.Max(1, (int)Math.Ceiling(Math.Abs(sweepAngle) / 5d));
-                팥[] points = new 팥[steps + 2];
-                points[0] = new 팥((int)Math.Round(cx), (int)Math.Round(cy));
+                PixelPoint[] points = new PixelPoint[steps + 2];
+                points[0] = new PixelPoint((int)Math.Round(cx), (int)Math.Round(cy));
                 for (int i = 0; i <= steps; i++)
                 {
                     double a = (startAngle + sweepAngle * i / steps) * Math.PI / 180d;
-                    points[i + 1] = new 팥((int)Math.Round(cx + rx * Math.Cos(a)), (int)Math.Round(cy + ry * Math.Sin(a)));
+                    points[i + 1] = new PixelPoint((int)Math.Round(cx + rx * Math.Cos(a)), (int)Math.Round(cy + ry * Math.Sin(a)));
                 }
                 return points;
             }
@@ -1036,7 +1036,7 @@ internal partial class CellDecoration : UIElement.Appearance
                 // The default gradient angle of 45 applies unless a factory calls SetAngle. Bars
                 // and boxes use 90, and the flag uses 0.
                 angle = 45f;
-                lineStyle = (꿐)0;
+                lineStyle = (LineJoinStyle)0;
             }
             internal float Angle()
             {
@@ -1046,11 +1046,11 @@ internal partial class CellDecoration : UIElement.Appearance
             {
                 angle = value;
             }
-            internal 꿐 LineStyle()
+            internal LineJoinStyle LineStyle()
             {
                 return lineStyle;
             }
-            internal void SetLineStyle(꿐 value)
+            internal void SetLineStyle(LineJoinStyle value)
             {
                 lineStyle = value;
             }
@@ -1078,7 +1078,7 @@ internal partial class CellDecoration : UIElement.Appearance
             {
                 // Outside Export mode the brush area is fitted to the shape. In Export mode it is
                 // not.
-                bool fitToShape = context.GetGraphicsState(Owner().Owner()) != 룼.삾;
+                bool fitToShape = context.GetGraphicsState(Owner().Owner()) != RenderPassState.삾;
                 return CreateGradientFill(context, new ShapeGeometry.Data(region, region, fitToShape));
             }
             protected 더 CreateGradientFill(RenderContext context, ShapeGeometry.Data area)
@@ -1095,7 +1095,7 @@ internal partial class CellDecoration : UIElement.Appearance
                         {
                             GradientBrushStop[] stops = new GradientBrushStop[] { new GradientBrushStop(start, 0f), new GradientBrushStop(end, 1f) };
                             // V0: the same gradient with the angle mode (sg_즧.xx)5 (scaled with the shape).
-                            유 gradient = new 유(new 횮(0f, 0f, 1f, 1f), 4, Angle(), 5);
+                            GradientGeometry gradient = new GradientGeometry(new 횮(0f, 0f, 1f, 1f), 4, Angle(), 5);
                             return context.CreateGradientBrush(ShapeFill.GradientPathKind.LINEAR, stops, gradient, area);
                         }
                     }
@@ -1158,14 +1158,14 @@ internal partial class CellDecoration : UIElement.Appearance
             }
             internal class LineShape : IconShape
             {
-                private 팥 startPoint;
-                private 팥 endPoint;
+                private PixelPoint startPoint;
+                private PixelPoint endPoint;
 
                 internal LineShape(IconSetRenderer renderer, UnitPoint start, UnitPoint end, Color? stroke, 헹 area) : base(renderer, null, null, stroke)
                 {
                     int size = area.쎒();
-                    startPoint = new 팥(area.숨() + (int)Math.Round(start.X() * size), area.삾() + (int)Math.Round(start.Y() * size));
-                    endPoint = new 팥(area.숨() + (int)Math.Round(end.X() * size), area.삾() + (int)Math.Round(end.Y() * size));
+                    startPoint = new PixelPoint(area.숨() + (int)Math.Round(start.X() * size), area.삾() + (int)Math.Round(start.Y() * size));
+                    endPoint = new PixelPoint(area.숨() + (int)Math.Round(end.X() * size), area.삾() + (int)Math.Round(end.Y() * size));
                 }
                 internal override void Offset(int dx, int dy)
                 {
@@ -1174,7 +1174,7 @@ internal partial class CellDecoration : UIElement.Appearance
                 }
                 internal override void Draw(RenderContext context)
                 {
-                    context.DrawLine(CreateStroke(context), startPoint.삾(), startPoint.쀉(), endPoint.삾(), endPoint.쀉());
+                    context.DrawLine(CreateStroke(context), startPoint.GetX(), startPoint.GetY(), endPoint.GetX(), endPoint.GetY());
                 }
             }
             internal class RectangleShape : IconShape
@@ -1198,7 +1198,7 @@ internal partial class CellDecoration : UIElement.Appearance
                 {
                     // V0 fills and outlines a pie path (AddPie); V1's path has no pie, so the pie is
                     // drawn as a polygon: the centre, then the arc in steps of at most 5 degrees.
-                    팥[] points = PiePoints(bounds, roundX, roundY);
+                    PixelPoint[] points = PiePoints(bounds, roundX, roundY);
                     try
                     {
                         context.PushState();
@@ -1212,15 +1212,15 @@ internal partial class CellDecoration : UIElement.Appearance
             }
             internal class PolygonShape : IconShape
             {
-                private 팥[] points;
+                private PixelPoint[] points;
 
                 internal PolygonShape(IconSetRenderer renderer, UnitPoint[] shapePoints, Color? fill, Color? gradient, Color? stroke, 헹 area) : base(renderer, fill, gradient, stroke)
                 {
                     int size = area.쎒();
-                    points = new 팥[shapePoints.Length];
+                    points = new PixelPoint[shapePoints.Length];
                     for (int i = 0; i < shapePoints.Length; i++)
                     {
-                        points[i] = new 팥(area.숨() + (int)Math.Round(shapePoints[i].X() * size), area.삾() + (int)Math.Round(shapePoints[i].Y() * size));
+                        points[i] = new PixelPoint(area.숨() + (int)Math.Round(shapePoints[i].X() * size), area.삾() + (int)Math.Round(shapePoints[i].Y() * size));
                     }
                 }
                 internal override void Offset(int dx, int dy)

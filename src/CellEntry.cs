@@ -5,7 +5,7 @@
 /// The span's first and last columns hide LayoutElement's X/width accessors (V1 callers cast to
 /// LayoutElement for those: ThisFileGetsRenamed.cs SegmentCollection.뽔(另, CellEntry)).
 /// </summary>
-internal class CellEntry : 䪵, ILayoutBlock, 䑘
+internal class CellEntry : 䪵, ILayoutBlock, ICellLayoutItem
 {
 	private int firstColumn;
 	private int lastColumn;
@@ -52,7 +52,7 @@ internal class CellEntry : 䪵, ILayoutBlock, 䑘
 	/// </summary>
 	internal 헹 GetEntryBounds()
 	{
-		return ((LayoutElement)this).윛();
+		return ((LayoutElement)this).GetPixelBox();
 	}
 
 	/// <summary>A cell entry is a layout entry (V0 죖() override).</summary>

@@ -20,7 +20,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 
 	private FontRecord font;
 	private NumberFormat numberFormat;
-	private 忦 borders;
+	private CellBorderSet borders;
 	private Fill fill;
 	private CellFormat cellStyleXf;
 	private CellStyleRecord cellStyle;
@@ -35,7 +35,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 
 	internal bool HasBorderOrFillOverride()
 	{
-		return borders.쓼() || fill.HasPattern();
+		return borders.HasAnyLine() || fill.HasPattern();
 	}
 
 	bool IBaseEquatable<CellFormat>.BaseEquals(CellFormat other)
@@ -173,19 +173,19 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		indent = (byte)value;
 	}
 
-	internal 忦 Borders()
+	internal CellBorderSet Borders()
 	{
 		return borders;
 	}
 
-	internal void SetBorders(忦 value)
+	internal void SetBorders(CellBorderSet value)
 	{
 		if (base.GetRefCount() != 0u)
 		{
 			if (value != null)
-				((SharedItem<忦, 忦.BorderCollection>)value).AddReference();
+				((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)value).AddReference();
 			if (borders != null)
-				((SharedItem<忦, 忦.BorderCollection>)borders).Release();
+				((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)borders).Release();
 		}
 		borders = value;
 	}
@@ -470,11 +470,11 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 
 	internal override void OnFirstReference()
 	{
-		base.GetWorkbook().쎒(global::MathUtil.Abs(TextRotation()));
+		base.GetWorkbook().RegisterTextRotation(global::MathUtil.Abs(TextRotation()));
 		if (font != null)
 			((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
 		if (borders != null)
-			((SharedItem<忦, 忦.BorderCollection>)borders).AddReference();
+			((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)borders).AddReference();
 		if (fill != null)
 			((SharedItem<Fill, Fill.FillCollection>)fill).AddReference();
 		if (cellStyleXf != null)
@@ -500,8 +500,8 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	{
 		font = base.GetWorkbook().ᾏ().Share(source.font);
 		numberFormat = (object)base.GetWorkbook() == (object)((SharedItem<CellFormat, CellFormatCollection>)source).GetWorkbook() ? source.numberFormat : base.GetWorkbook().Ớ().Intern(source.numberFormat);
-		borders = base.GetWorkbook().픿().Share(source.borders);
-		fill = base.GetWorkbook().풊().Share(source.fill);
+		borders = base.GetWorkbook().GetBorders().Share(source.borders);
+		fill = base.GetWorkbook().GetFills().Share(source.fill);
 		flags = source.flags;
 		horizontalAlignment = source.horizontalAlignment;
 		verticalAlignment = source.verticalAlignment;
@@ -528,20 +528,20 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			// Built-in styles are found by the two values read from the style record. Any other
 			// style is matched as a whole and added with one reference if it is not already in the
 			// list.
-			if (style.짯())
+			if (style.IsBuiltIn())
 			{
-				CellStyleRecord builtIn = styles.뽔(style.종(), style.쟐());
-				cellStyleXf = builtIn.쑇();
+				CellStyleRecord builtIn = styles.GetBuiltInStyle(style.GetBuiltInId(), style.GetOutlineLevel());
+				cellStyleXf = builtIn.GetStyleFormat();
 			}
 			else
 			{
 				CellStyleRecord existing = styles[style];
 				if (existing == null)
 				{
-					existing = styles.식(style);
+					existing = styles.CopyStyle(style);
 					((SharedItem<CellStyleRecord, CellStyleRecord.CellStyleCollection>)existing).AddReference();
 				}
-				cellStyleXf = existing.쑇();
+				cellStyleXf = existing.GetStyleFormat();
 			}
 		}
 		base.MarkModified();
@@ -563,7 +563,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	/// </summary>
 	internal CellFormat WithBorders(BorderLine[] newBorders)
 	{
-		忦 updated = borders.뽔(newBorders);
+		CellBorderSet updated = borders.WithBorders(newBorders);
 		if ((object)updated != (object)borders)
 		{
 			CellFormatCollection owner = base.GetPool();
@@ -576,7 +576,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 
 	internal CellFormat WithBordersOf(CellFormat other)
 	{
-		忦 updated = borders.뽔(other.borders);
+		CellBorderSet updated = borders.Intersect(other.borders);
 		if ((object)updated != (object)borders)
 		{
 			CellFormatCollection owner = base.GetPool();
@@ -632,11 +632,11 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		}
 		if (NeitherApplies(Flags(), parent.Flags(), CellFlags.ApplyBorder))
 		{
-			忦 parentBorders = parent.borders;
+			CellBorderSet parentBorders = parent.borders;
 			if (updateReferences)
 			{
-				((SharedItem<忦, 忦.BorderCollection>)parentBorders).AddReference();
-				((SharedItem<忦, 忦.BorderCollection>)borders).Release();
+				((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)parentBorders).AddReference();
+				((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)borders).Release();
 			}
 			borders = parentBorders;
 		}
@@ -676,14 +676,14 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	internal Fill EnsureFill(ref Fill newFill)
 	{
 		if (newFill == null)
-			newFill = base.GetWorkbook().풊().CreateCopy(fill);
+			newFill = base.GetWorkbook().GetFills().CreateCopy(fill);
 		return newFill;
 	}
 
-	internal void ReadBorderColor(BiffRecordStream reader, ref 忦 newBorders, SpreadsheetGear.BordersIndex index)
+	internal void ReadBorderColor(BiffRecordStream reader, ref CellBorderSet newBorders, SpreadsheetGear.BordersIndex index)
 	{
 		if (newBorders == null)
-			newBorders = base.GetWorkbook().픿().CreateCopy(borders);
+			newBorders = base.GetWorkbook().GetBorders().CreateCopy(borders);
 		BorderLine border = newBorders[index];
 		border.LineColor = ReadColor(reader);
 		newBorders[index] = border;
@@ -693,7 +693,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	{
 		FontRecord newFont = null;
 		Fill newFill = null;
-		忦 newBorders = null;
+		CellBorderSet newBorders = null;
 		for (int i = 0; i < count; i++)
 		{
 			// Every extension starts with a one-byte kind followed by a second value that is read
@@ -744,12 +744,12 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 					break;
 				case AttributeKind.DiagonalBorderColor:
 					if (newBorders == null)
-						newBorders = base.GetWorkbook().픿().CreateCopy(borders);
+						newBorders = base.GetWorkbook().GetBorders().CreateCopy(borders);
 					// The diagonal colour goes to the down-diagonal edge when 종 is true, otherwise
 					// to the up-diagonal edge when 쟐 is true; if neither is set it is skipped.
-					if (newBorders.종())
+					if (newBorders.IsDiagonalDown())
 						ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.DiagonalDown);
-					else if (newBorders.쟐())
+					else if (newBorders.IsDiagonalUp())
 						ReadBorderColor(reader, ref newBorders, SpreadsheetGear.BordersIndex.DiagonalUp);
 					break;
 				case AttributeKind.Indent:
@@ -767,9 +767,9 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		if (newFont != null)
 			SetFont(base.GetWorkbook().ᾏ().Intern(newFont));
 		if (newFill != null)
-			SetFill(base.GetWorkbook().풊().Intern(newFill));
+			SetFill(base.GetWorkbook().GetFills().Intern(newFill));
 		if (newBorders != null)
-			SetBorders(base.GetWorkbook().픿().Intern(newBorders));
+			SetBorders(base.GetWorkbook().GetBorders().Intern(newBorders));
 	}
 
 	internal ColorSpec ReadColor(BiffRecordStream reader)
@@ -837,12 +837,12 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		BorderLine left = BorderLine.Create((BorderLineStyle)(borderStyles & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone(borderColors & 127));
 		BorderLine right = BorderLine.Create((BorderLineStyle)(borderStyles >> 4 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone(borderColors >> 7 & 127));
 		BorderLine top = BorderLine.Create((BorderLineStyle)(borderStyles >> 8 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone((int)extra & 127));
-		忦.BorderFlags borderFlags = 忦.BorderFlags.뽔;
+		CellBorderSet.BorderFlags borderFlags = CellBorderSet.BorderFlags.None;
 		if ((borderColors & 16384) != 0)
-			borderFlags |= 忦.BorderFlags.삾;
+			borderFlags |= CellBorderSet.BorderFlags.DiagonalDown;
 		if ((borderColors & 32768) != 0)
-			borderFlags |= 忦.BorderFlags.쀉;
-		borders = base.GetWorkbook().픿().뽔(top, left, bottom, right, diagonal, borderFlags);
+			borderFlags |= CellBorderSet.BorderFlags.DiagonalUp;
+		borders = base.GetWorkbook().GetBorders().Create(top, left, bottom, right, diagonal, borderFlags);
 		// The fill pattern is held in the top six bits of extra.
 		SpreadsheetGear.Pattern pattern = (SpreadsheetGear.Pattern)(int)(extra >> 26);
 		int foregroundIndex = fillColors & 127;
@@ -864,19 +864,19 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		}
 		ColorSpec foreground = ColorSpec.FromPaletteIndex(foregroundIndex);
 		ColorSpec background = ColorSpec.FromPaletteIndex(backgroundIndex);
-		fill = base.GetWorkbook().풊().Create(pattern, foreground, background);
+		fill = base.GetWorkbook().GetFills().Create(pattern, foreground, background);
 		base.MarkModified();
 	}
 
 	internal void InitializeDefault()
 	{
-		CellFormat defaults = base.GetWorkbook().쀉().쑇();
+		CellFormat defaults = base.GetWorkbook().GetNormalStyle().GetStyleFormat();
 		Initialize(defaults.font, defaults.numberFormat, defaults.borders, defaults.fill);
 	}
 
-	internal void Initialize(FontRecord initialFont, NumberFormat initialNumberFormat, 忦 initialBorders, Fill initialFill)
+	internal void Initialize(FontRecord initialFont, NumberFormat initialNumberFormat, CellBorderSet initialBorders, Fill initialFill)
 	{
-		坪 workbook = base.GetWorkbook();
+		Workbook workbook = base.GetWorkbook();
 		font = initialFont;
 		numberFormat = initialNumberFormat;
 		borders = initialBorders;
@@ -892,7 +892,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		if (base.GetPool().IsCellStyleXfs())
 			flags |= CellFlags.IsCellStyleXf;
 		else
-			cellStyleXf = workbook.쀉().쑇();
+			cellStyleXf = workbook.GetNormalStyle().GetStyleFormat();
 		base.MarkModified();
 	}
 
@@ -1043,7 +1043,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 				tables.CellFormatList.AddWithoutReference(this);
 			((SharedItem<CellFormat, CellFormatCollection>.Pool)base.GetPool()).AssignIndex(this);
 			fill.CollectUnindexed((System.Collections.Generic.List<Fill>)tables.FillList);
-			((SharedItem<忦, 忦.BorderCollection>)borders).CollectUnindexed((System.Collections.Generic.List<忦>)tables.BorderList);
+			((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)borders).CollectUnindexed((System.Collections.Generic.List<CellBorderSet>)tables.BorderList);
 			font.CollectUnindexed((System.Collections.Generic.List<FontRecord>)tables.FontList);
 		}
 	}
@@ -1207,7 +1207,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			}
 		}));
 		numberFormat = base.GetWorkbook().Ớ().GetOrDefault(numFmtId);
-		WorkbookPools tables = reader.GetPackage().폕;
+		WorkbookPools tables = reader.GetPackage().StyleTables;
 		font = tables.FontList[fontId];
 		fill = tables.FillList[fillId];
 		borders = tables.BorderList[borderId];
@@ -1219,8 +1219,8 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			cellStyleXf = tables.StyleFormatList[xfId];
 		else
 		{
-			base.GetWorkbook().쀉(tables);
-			cellStyleXf = base.GetWorkbook().쀉().쑇();
+			base.GetWorkbook().InitializeNormalStyle(tables);
+			cellStyleXf = base.GetWorkbook().GetNormalStyle().GetStyleFormat();
 		}
 		reader.ReadChildren(new SimpleCallback(() =>
 		{
@@ -1249,7 +1249,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		writer.WriteIntAttribute("numFmtId", numberFormat.GetFormatId());
 		writer.WriteIntAttribute("fontId", ((SharedItem<FontRecord, FontRecord.FontTable>)font).GetIndex());
 		writer.WriteIntAttribute("fillId", ((SharedItem<Fill, Fill.FillCollection>)fill).GetIndex());
-		writer.WriteIntAttribute("borderId", ((SharedItem<忦, 忦.BorderCollection>)borders).GetIndex());
+		writer.WriteIntAttribute("borderId", ((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)borders).GetIndex());
 		bool applyValue = !IsCellStyleXf();
 		if (!IsCellStyleXf())
 			writer.WriteIntAttribute("xfId", ((SharedItem<CellFormat, CellFormatCollection>)cellStyleXf).GetIndex());
@@ -1279,7 +1279,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		if (font != null)
 			((SharedItem<FontRecord, FontRecord.FontTable>)font).Release();
 		if (borders != null)
-			((SharedItem<忦, 忦.BorderCollection>)borders).Release();
+			((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)borders).Release();
 		if (fill != null)
 			((SharedItem<Fill, Fill.FillCollection>)fill).Release();
 		if (cellStyleXf != null)
@@ -1297,8 +1297,8 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	/// </summary>
 	internal void SetBorder(SpreadsheetGear.BordersIndex index, BorderLine border)
 	{
-		忦.BorderCollection collection = base.GetWorkbook().픿();
-		忦 copy = collection.CreateCopy(borders);
+		CellBorderSet.BorderCollection collection = base.GetWorkbook().GetBorders();
+		CellBorderSet copy = collection.CreateCopy(borders);
 		copy[index] = border;
 		borders = collection.Intern(copy);
 	}
@@ -1313,7 +1313,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		int groupCount = groups.GroupCount();
 		font.ApplyAttributes(this, ref groups, index);
 		fill.AddAttributes(this, ref groups, index);
-		borders.뽔(this, ref groups, index);
+		borders.AddColorsTo(this, ref groups, index);
 		writer.BeginRecord(BiffRecordStream.RecordType.Xf);
 		writer.WriteFontIndex(font);
 		((BiffStreamBase)writer).WriteUInt16(numberFormat.GetFormatId());
@@ -1371,7 +1371,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			options |= 32768;
 		if ((flags & CellFlags.PivotButton) != 0)
 			fillColors |= 16384;
-		borders.뽔(ref borderStyles, ref borderColors, ref extra);
+		borders.Pack(ref borderStyles, ref borderColors, ref extra);
 		SpreadsheetGear.Pattern pattern = fill.GetPattern();
 		int foregroundIndex;
 		int backgroundIndex;
@@ -1464,7 +1464,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		CellFormat existing = base.GetPool()[this];
 		if (existing != null)
 		{
-			base.GetPool().GetWorkbook().뽔(new StyleVisitor((ref CellFormat item) =>
+			base.GetPool().GetWorkbook().VisitFormats(new StyleVisitor((ref CellFormat item) =>
 			{
 				if ((object)item == (object)this)
 				{
@@ -1493,7 +1493,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	{
 		private readonly bool isCellStyleXfs;
 
-		internal CellFormatCollection(坪 workbook, bool isCellStyleXfs) : base(workbook, isCellStyleXfs ? 59 : 1)
+		internal CellFormatCollection(Workbook workbook, bool isCellStyleXfs) : base(workbook, isCellStyleXfs ? 59 : 1)
 		{
 			this.isCellStyleXfs = isCellStyleXfs;
 		}
@@ -1525,9 +1525,9 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		{
 			if (((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared() != null)
 				return ((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared();
-			CellFormat copy = this.GetWorkbook().헴().CreateCopy(xf);
+			CellFormat copy = this.GetWorkbook().GetCellFormats().CreateCopy(xf);
 			copy.SetLocked(false);
-			copy = this.GetWorkbook().헴().Intern(copy);
+			copy = this.GetWorkbook().GetCellFormats().Intern(copy);
 			((SharedItem<CellFormat, CellFormatCollection>)xf).SetShared(copy);
 			return copy;
 		}
@@ -1572,7 +1572,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			}
 			else
 			{
-				target = this.GetWorkbook().흞();
+				target = this.GetWorkbook().GetStyleFormats();
 				xf = target.TakeSpare();
 			}
 			ushort alignment = ((BiffStreamBase)reader).ReadUInt16();
@@ -1588,7 +1588,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			// The record read when 15 records were already cached, that is the sixteenth, is
 			// passed to the workbook if it is a cell record.
 			if (countBefore == 15 && !xf.IsCellStyleXf())
-				this.GetWorkbook().뽔(xf);
+				this.GetWorkbook().SetDefaultFormat(xf);
 			return xf;
 		}
 
@@ -1620,13 +1620,13 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 
 		internal void ReadXf(StyleElementReader reader)
 		{
-			PooledList<CellFormat, CellFormatCollection> list = IsCellStyleXfs() ? reader.GetPackage().폕.StyleFormatList : reader.GetPackage().폕.CellFormatList;
+			PooledList<CellFormat, CellFormatCollection> list = IsCellStyleXfs() ? reader.GetPackage().StyleTables.StyleFormatList : reader.GetPackage().StyleTables.CellFormatList;
 			CellFormat xf = this.TakeSpare();
 			xf.Read(reader);
 			xf = this.Intern(xf);
 			// The first cell record read from XML is passed to the workbook.
 			if (list.Count == 0 && !IsCellStyleXfs())
-				this.GetWorkbook().뽔(xf);
+				this.GetWorkbook().SetDefaultFormat(xf);
 			list.AddAndReference(xf);
 		}
 
@@ -1638,15 +1638,15 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		/// </summary>
 		internal void WriteRecords(BiffRecordStream writer)
 		{
-			CellFormat defaultXf = this.GetWorkbook().뽔();
+			CellFormat defaultXf = this.GetWorkbook().GetDefaultFormat();
 			((IndexedItem<CellFormat>)defaultXf).SetSlotIndex(15);
 			int idCounter = SlotCount;
 			CellFormat[] formatSlots = new CellFormat[SlotCount];
 			formatSlots[15] = defaultXf;
 			AttributeGroupList groups = default(AttributeGroupList);
-			this.GetWorkbook().흞().ForEachOrdered(new System.Action<CellFormat>(styleXf =>
+			this.GetWorkbook().GetStyleFormats().ForEachOrdered(new System.Action<CellFormat>(styleXf =>
 			{
-				int id = styleXf.CellStyle().뽔(ref idCounter);
+				int id = styleXf.CellStyle().GetRecordId(ref idCounter);
 				if (id >= 0)
 				{
 					((IndexedItem<CellFormat>)styleXf).SetSlotIndex(id);
@@ -1666,7 +1666,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 				{
 					if (filler == null)
 					{
-						filler = this.GetWorkbook().흞().CreateItem();
+						filler = this.GetWorkbook().GetStyleFormats().CreateItem();
 						filler.InitializeDefault();
 						filler.flags |= CellFlags.ApplyNumberFormat | CellFlags.ApplyFont | CellFlags.ApplyAlignment | CellFlags.ApplyBorder | CellFlags.ApplyFill | CellFlags.ApplyProtection;
 						((SharedItem<CellFormat, CellFormatCollection>)filler).MarkModified();
@@ -1676,7 +1676,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 				}
 				resultSize = xf.WriteRecord(writer, resultSize, ref groups, index++);
 			}
-			this.GetWorkbook().흞().ForEachOrdered(new System.Action<CellFormat>(styleXf =>
+			this.GetWorkbook().GetStyleFormats().ForEachOrdered(new System.Action<CellFormat>(styleXf =>
 			{
 				if (((IndexedItem<CellFormat>)styleXf).GetSlotIndex() >= SlotCount)
 					resultSize = styleXf.WriteRecord(writer, resultSize, ref groups, index++);

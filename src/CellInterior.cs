@@ -27,7 +27,7 @@ partial class Worksheet
                     if (filterOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
                     { Initialize(filterOperator, source.Color); return; }
                     colorOperator = filterOperator;
-                    var formats = column.owner.owner.ckd.횩();
+                    var formats = column.owner.owner.ckd.GetDifferentialFormats();
                     var format = formats.TakeSpare();
                     format.쓼();
                     var fill = format.GetOrCreateFill();
@@ -66,7 +66,7 @@ partial class Worksheet
                 private void Initialize(SpreadsheetGear.AutoFilterOperator filterOperator, SpreadsheetGear.Color color)
                 {
                     colorOperator = filterOperator;
-                    var formats = cmy.owner.owner.ckd.횩();
+                    var formats = cmy.owner.owner.ckd.GetDifferentialFormats();
                     var format = formats.TakeSpare();
                     format.쓼();
                     var fill = format.GetOrCreateFill();
@@ -127,7 +127,7 @@ partial class Worksheet
                 {
                     var copy = new CellInterior(column);
                     copy.colorOperator = colorOperator;
-                    var formats = column.owner.owner.ckd.횩();
+                    var formats = column.owner.owner.ckd.GetDifferentialFormats();
                     var format = formats.CreateCopy(cellFormat);
                     copy.cellFormat = formats.Intern(format);
                     return copy;
@@ -147,7 +147,7 @@ partial class Worksheet
                 /// </summary>
                 internal void ReadBinary(BiffRecordStream reader, bool fontColor)
                 {
-                    var formats = reader.Workbook.횩();
+                    var formats = reader.Workbook.GetDifferentialFormats();
                     var format = formats.TakeSpare();
                     format.삾(reader);
                     cellFormat = formats.Intern(format);

@@ -3,7 +3,7 @@
 /// one corner of an area (GridRect.IsRange), a mark that its cell was deleted (#REF!), and the
 /// byte in which a range keeps its kind.
 /// </summary>
-internal struct 龈
+internal struct CellAddress
 {
 	private const byte RowRelative = 1;
 
@@ -26,7 +26,7 @@ internal struct 龈
 	/// </summary>
 	internal byte OutlineLevel;
 
-	internal 龈(int row, int column)
+	internal CellAddress(int row, int column)
 	{
 		this.row = row;
 		this.column = column;
@@ -35,94 +35,94 @@ internal struct 龈
 	}
 
 	/// <summary>The row.</summary>
-	internal int 삾()
+	internal int GetRow()
 	{
 		return row;
 	}
 
 	/// <summary>Sets the row.</summary>
-	internal void 뽔(int row)
+	internal void SetRow(int row)
 	{
 		this.row = row;
 	}
 
 	/// <summary>The column.</summary>
-	internal int 쑇()
+	internal int GetColumn()
 	{
 		return column;
 	}
 
 	/// <summary>Sets the column.</summary>
-	internal void 쀉(int column)
+	internal void SetColumn(int column)
 	{
 		this.column = column;
 	}
 
 	/// <summary>Whether this is the cell at row, column.</summary>
-	internal bool 삾(int row, int column)
+	internal bool IsAt(int row, int column)
 	{
 		return this.row == row && this.column == column;
 	}
 
 	/// <summary>Moves the reference by rowOffset rows and columnOffset columns.</summary>
-	internal void 쀉(int rowOffset, int columnOffset)
+	internal void Offset(int rowOffset, int columnOffset)
 	{
 		row += rowOffset;
 		column += columnOffset;
 	}
 
 	/// <summary>Whether the row is relative.</summary>
-	internal bool 셳()
+	internal bool IsRowRelative()
 	{
 		return (flags & RowRelative) != 0;
 	}
 
-	internal void 뽔(bool relative)
+	internal void SetRowRelative(bool relative)
 	{
 		SetFlag(RowRelative, relative);
 	}
 
 	/// <summary>Whether the column is relative.</summary>
-	internal bool 쎒()
+	internal bool IsColumnRelative()
 	{
 		return (flags & ColumnRelative) != 0;
 	}
 
-	internal void 셳(bool relative)
+	internal void SetColumnRelative(bool relative)
 	{
 		SetFlag(ColumnRelative, relative);
 	}
 
 	/// <summary>Whether the reference is marked as a corner of an area.</summary>
-	internal bool 식()
+	internal bool IsRangeCorner()
 	{
 		return (flags & RangeMark) != 0;
 	}
 
-	internal void 삾(bool isRange)
+	internal void SetRangeCorner(bool isRange)
 	{
 		SetFlag(RangeMark, isRange);
 	}
 
 	/// <summary>Whether the referenced cell was deleted, so the reference reads #REF!.</summary>
-	internal bool 숨()
+	internal bool IsDeleted()
 	{
 		return (flags & Deleted) != 0;
 	}
 
 	/// <summary>Marks the referenced cell as deleted.</summary>
-	internal void 쀉()
+	internal void MarkDeleted()
 	{
 		flags |= Deleted;
 	}
 
 	/// <summary>Whether other is the same cell.</summary>
-	internal bool 뽔(ref 龈 other)
+	internal bool IsSameCell(ref CellAddress other)
 	{
 		return row == other.row && column == other.column;
 	}
 
-	internal int 쓼()
+	internal int GetCellHash()
 	{
 		return (row << 14) ^ column;
 	}

@@ -272,7 +272,7 @@ internal partial class CellColumn {
 		/// Writes this value into the target row. Returns true only for a formula copied with
 		/// copyFormulas set.
 		/// </summary>
-		internal bool CopyTo(CellColumn source, int sourceRow, CellColumn target, int targetRow, bool copyFormulas, 壔.CopyContext mode, bool notify, bool reserved) {
+		internal bool CopyTo(CellColumn source, int sourceRow, CellColumn target, int targetRow, bool copyFormulas, FormulaCore.CopyContext mode, bool notify, bool reserved) {
 			switch (Kind) {
 				case CellKind.Number:
 					target.SetNumber(targetRow, Number, notify);
@@ -295,11 +295,11 @@ internal partial class CellColumn {
 			}
 		}
 
-		internal 壔.Formula2 GetFormula(ChainLink[] links) {
+		internal FormulaCore.Formula2 GetFormula(ChainLink[] links) {
 			return links[Cell.CellIndex].GetFormula();
 		}
 
-		internal 壔.Formula2 ToFormula(CellColumn store, 坪 workbook) {
+		internal FormulaCore.Formula2 ToFormula(CellColumn store, Workbook workbook) {
 			CalcEngine engine = workbook.ḥ();
 			switch (Kind) {
 				case CellKind.Number:
@@ -881,7 +881,7 @@ internal partial class CellColumn {
 			return true;
 		}
 
-		internal bool Visit(CellColumn store, int from, int to, 捯 visitor) {
+		internal bool Visit(CellColumn store, int from, int to, INonNumericValueVisitor visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;

@@ -42,25 +42,25 @@ internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.Cel
 	}
 
 	/// <summary>Whether the style is built in (found by 종 and 쟐).</summary>
-	internal bool 짯()
+	internal bool IsBuiltIn()
 	{
 		return builtIn;
 	}
 
 	/// <summary>The built-in style id.</summary>
-	internal int 종()
+	internal int GetBuiltInId()
 	{
 		return builtInId;
 	}
 
 	/// <summary>The outline level of a RowLevel or ColLevel style (0 for level 1).</summary>
-	internal int 쟐()
+	internal int GetOutlineLevel()
 	{
 		return outlineLevel;
 	}
 
 	/// <summary>The style's cell format: the record of the cell style formats it names.</summary>
-	internal CellFormat 쑇()
+	internal CellFormat GetStyleFormat()
 	{
 		return styleXf;
 	}
@@ -70,7 +70,7 @@ internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.Cel
 	/// slots 1 to 14 (RowLevel and ColLevel of each level in turn); every other style takes the
 	/// next id from nextId, which starts at 16.
 	/// </summary>
-	internal int 뽔(ref int nextId)
+	internal int GetRecordId(ref int nextId)
 	{
 		if (builtIn && builtInId == 0)
 			return 0;
@@ -110,13 +110,13 @@ internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.Cel
 		builtIn = source.builtIn;
 		builtInId = source.builtInId;
 		outlineLevel = source.outlineLevel;
-		styleXf = base.GetWorkbook().흞().CreateCopy(source.styleXf);
+		styleXf = base.GetWorkbook().GetStyleFormats().CreateCopy(source.styleXf);
 		styleXf.SetCellStyle(this);
 	}
 
 	internal class CellStyleCollection : SharedItem<CellStyleRecord, CellStyleCollection>.Pool
 	{
-		internal CellStyleCollection(坪 workbook) : base(workbook, 7)
+		internal CellStyleCollection(Workbook workbook) : base(workbook, 7)
 		{
 		}
 
@@ -129,7 +129,7 @@ internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.Cel
 		/// The built-in style with this id and outline level. One the workbook lacks is added with
 		/// one reference, on a new style cell format with the workbook's defaults.
 		/// </summary>
-		internal CellStyleRecord 뽔(int builtInId, int outlineLevel)
+		internal CellStyleRecord GetBuiltInStyle(int builtInId, int outlineLevel)
 		{
 			CellStyleRecord style = this.TakeSpare();
 			style.builtIn = true;
@@ -141,7 +141,7 @@ internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.Cel
 				this.ReturnSpare(style);
 				return existing;
 			}
-			CellFormat xf = this.GetWorkbook().흞().TakeSpare();
+			CellFormat xf = this.GetWorkbook().GetStyleFormats().TakeSpare();
 			xf.InitializeDefault();
 			xf.SetCellStyle(style);
 			style.styleXf = xf;
@@ -150,7 +150,7 @@ internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.Cel
 		}
 
 		/// <summary>A copy of a style of another workbook, added to this one without a reference.</summary>
-		internal CellStyleRecord 식(CellStyleRecord style)
+		internal CellStyleRecord CopyStyle(CellStyleRecord style)
 		{
 			return this.CreateCopy(style);
 		}
@@ -159,7 +159,7 @@ internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.Cel
 		/// Makes a style for a style cell format that no style names (the built-in Normal, id 0,
 		/// when normal is set; else not built in), and adds it with one reference.
 		/// </summary>
-		internal void 뽔(CellFormat styleXf, bool normal = false)
+		internal void AddForFormat(CellFormat styleXf, bool normal = false)
 		{
 			CellStyleRecord style = this.TakeSpare();
 			style.builtIn = normal;

@@ -1,12 +1,12 @@
 using System;
 
-class 䋮 : 䑘, TextCollector
+class 䋮 : ICellLayoutItem, TextCollector
 {
     /// <summary>
     /// Per-row list of cell elements, kept sorted by column; it also owns the glyph storage those
     /// elements' text segments point into.
     /// </summary>
-    internal class CellBlockList : FastList<䑘>, IGlyphStore, IStorageRelocator, ICellBlock
+    internal class CellBlockList : FastList<ICellLayoutItem>, IGlyphStore, IStorageRelocator, ICellBlock
     {
         FreeListArray<CharacterInfo, GlyphStoreLimits> glyphs;
         ScanContext cache;
@@ -18,10 +18,10 @@ class 䋮 : 䑘, TextCollector
         /// Returns -1 when the row holds no elements, so callers must treat a negative column as
         /// empty rather than as a real column.
         /// </summary>
-        internal int FirstColumn { get { return this.GetCount() <= 0 ? -1 : this.GetItem(0).쪤(); } }
-        internal int LastColumn { get { return this.GetCount() <= 0 ? -1 : this.GetItem(this.GetCount() - 1).쪤(); } }
-        internal 䑘 FirstElement { get { return this.GetCount() <= 0 ? null : this.GetItem(0); } }
-        internal 䑘 LastElement { get { return this.GetCount() <= 0 ? null : this.GetItem(this.GetCount() - 1); } }
+        internal int FirstColumn { get { return this.GetCount() <= 0 ? -1 : this.GetItem(0).GetItemColumn(); } }
+        internal int LastColumn { get { return this.GetCount() <= 0 ? -1 : this.GetItem(this.GetCount() - 1).GetItemColumn(); } }
+        internal ICellLayoutItem FirstElement { get { return this.GetCount() <= 0 ? null : this.GetItem(0); } }
+        internal ICellLayoutItem LastElement { get { return this.GetCount() <= 0 ? null : this.GetItem(this.GetCount() - 1); } }
 
         ScanContext Cache { get { return this.cache; } set { this.cache = value; } }
 
@@ -50,13 +50,13 @@ class 䋮 : 䑘, TextCollector
                 kept = 0;
                 for (index = 0; index < this.GetCount(); index++)
                 {
-                    䑘 element = this.GetItem(index);
-                    if (element.쪤() >= first)
+                    ICellLayoutItem element = this.GetItem(index);
+                    if (element.GetItemColumn() >= first)
                     {
                         // kept never exceeds index, so the write target is always a slot that was
                         // already visited or is the current one.
                         int target = kept++;
-                        䑘 moved = this.GetItem(target);
+                        ICellLayoutItem moved = this.GetItem(target);
                         if (!object.ReferenceEquals(moved, element))
                         {
                             moved = element;
@@ -68,13 +68,13 @@ class 䋮 : 䑘, TextCollector
                         }
                         // Survivors shift by delta whether or not they moved, so every kept
                         // element ends up with the same horizontal offset.
-                        moved.랒(delta, 0);
+                        moved.MoveItem(delta, 0);
                     }
                     else
                     {
                         // Glyphs are released into this list before the reference is dropped, so
                         // their shared slots can be reused.
-                        element.쪤((IGlyphStore)this);
+                        element.ReleaseItemGlyphs((IGlyphStore)this);
                         this.SetItem(index, null);
                     }
                 }
@@ -86,12 +86,12 @@ class 䋮 : 䑘, TextCollector
                 int removed = 0;
                 for (; index >= 0; index--)
                 {
-                    䑘 element = this.GetItem(index);
-                    if (element.쪤() <= last)
-                        element.랒(delta, 0);
+                    ICellLayoutItem element = this.GetItem(index);
+                    if (element.GetItemColumn() <= last)
+                        element.MoveItem(delta, 0);
                     else
                     {
-                        element.쪤((IGlyphStore)this);
+                        element.ReleaseItemGlyphs((IGlyphStore)this);
                         this.SetItem(index, null);
                         removed++;
                     }
@@ -108,7 +108,7 @@ class 䋮 : 䑘, TextCollector
                 {
                     for (int i = limit; i < this.GetCount(); i++)
                     {
-                        this.GetItem(i).쪤((IGlyphStore)this);
+                        this.GetItem(i).ReleaseItemGlyphs((IGlyphStore)this);
                         this.SetItem(i, null);
                     }
                     this.RemoveRange(limit, this.GetCount() - limit);
@@ -139,7 +139,7 @@ class 䋮 : 䑘, TextCollector
             // are tracked by this list. This requires that Begin has already been called.
             this.Cache.UseSource(layout);
             layout.뽔(renderer);
-            䑘 element;
+            ICellLayoutItem element;
             if (layout.윛())
             {
                 renderer.ReleaseSecondaryElement();
@@ -151,14 +151,14 @@ class 䋮 : 䑘, TextCollector
                 䋮 text = new 䋮();
                 text.Column = layout.픿();
                 text.Left = ((LayoutElement)layout).GetLeft();
-                text.Width = ((LayoutElement)layout).삾();
+                text.Width = ((LayoutElement)layout).GetWidth();
                 text.Flags = layout.팠();
                 layout.CollectText(context, this.Cache, text);
                 element = text;
             }
             // Inserting at the renderer's index keeps the column order that Update depends on.
             // Elements at or past the insert limit are appended instead.
-            if (insert && element.쪤() < renderer.CurrentColumn())
+            if (insert && element.GetItemColumn() < renderer.CurrentColumn())
                 this.Insert(renderer.NextSequence(), element);
             else
                 this.Add(element);
@@ -167,10 +167,10 @@ class 䋮 : 䑘, TextCollector
         /// <summary>
         /// Puts the element at index and moves the later ones up by one.
         /// </summary>
-        void Insert(int index, 䑘 element)
+        void Insert(int index, ICellLayoutItem element)
         {
             this.Add(element);
-            䑘[] items = this.GetItems();
+            ICellLayoutItem[] items = this.GetItems();
             Array.Copy(items, index, items, index + 1, this.GetCount() - 1 - index);
             items[index] = element;
         }
@@ -197,7 +197,7 @@ class 䋮 : 䑘, TextCollector
             glyphCache.UseSecondaryCollector(this);
             for (int i = 0; i < this.GetCount(); i++)
             {
-                if (this.GetItem(i).쪤(renderer, row, top, height))
+                if (this.GetItem(i).RefreshItem(renderer, row, top, height))
                 {
                     changed = true;
                     break;
@@ -211,7 +211,7 @@ class 䋮 : 䑘, TextCollector
         internal void Move(int dx, int dy)
         {
             for (int i = 0; i < this.GetCount(); i++)
-                this.GetItem(i).랒(dx, dy);
+                this.GetItem(i).MoveItem(dx, dy);
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ class 䋮 : 䑘, TextCollector
             this.Begin(renderer);
 
             RenderContext context = renderer.GetSelection();
-            GridlinesAppearance clip = renderer.GetOwner().풊();
+            GridlinesAppearance clip = renderer.GetOwner().GetGridlines();
             AreaList visible = renderer.InvalidRanges();
 
             bool draw = renderer.IsFullRedraw();
@@ -233,8 +233,8 @@ class 䋮 : 䑘, TextCollector
             // draw only visible columns at the row's own top.
             switch(renderer.GetSelectionKind())
             {
-            case (룼)2:
-            case (룼)3:
+            case (RenderPassState)2:
+            case (RenderPassState)3:
                 drawAll = true;
                 drawTop = 0;
                 break;
@@ -246,21 +246,21 @@ class 䋮 : 䑘, TextCollector
 
             for (int i =0; i < this.GetCount(); i++)
             {
-                䑘 element = this.GetItem(i);
-                if (element.찎())
+                ICellLayoutItem element = this.GetItem(i);
+                if (element.ItemSpills())
                 {
                     if (draw)
                     {
-                        element.쪤(context, this.Cache, drawTop, height);
+                        element.DrawItem(context, this.Cache, drawTop, height);
                     }
                     // The clip region is added even when drawing is off, because later cells still
                     // need to know about the overflow area.
-                    clip.뽔(renderer, element.쪤(top, height));
+                    clip.뽔(renderer, element.GetItemBounds(top, height));
                 }
                 else if (draw)
                 {
-                    if (drawAll || visible.Contains(renderer.CurrentRow(), element.쪤()))
-                        element.쪤(context, this.Cache, drawTop, height);
+                    if (drawAll || visible.Contains(renderer.CurrentRow(), element.GetItemColumn()))
+                        element.DrawItem(context, this.Cache, drawTop, height);
                 }
             }
 
@@ -276,9 +276,9 @@ class 䋮 : 䑘, TextCollector
         bool IGlyphStore.KeepsGlyphs() { return true; }
         int ICellBlock.GetFirstColumn() { return this.FirstColumn; }
         int ICellBlock.GetLastColumn() { return this.LastColumn; }
-        䑘 ICellBlock.GetLastElement() { return this.LastElement; }
+        ICellLayoutItem ICellBlock.GetLastElement() { return this.LastElement; }
         int ICellBlock.GetCount() { return this.GetCount(); }
-        䑘 ICellBlock.GetItem(int index) { return this.GetItem(index); }
+        ICellLayoutItem ICellBlock.GetItem(int index) { return this.GetItem(index); }
 
         /// <summary>
         /// Reserves room in the shared array and returns the base slot. The entry is written at
@@ -336,9 +336,9 @@ class 䋮 : 䑘, TextCollector
         {
             CharacterInfo[] entries = (CharacterInfo[])(object)items;
             for (int i = 0; i < this.GetCount(); i++)
-                start = this.GetItem(i).쪤((IGlyphStore)this, entries, start, count, ref position, first, last);
+                start = this.GetItem(i).CopyItemGlyphs((IGlyphStore)this, entries, start, count, ref position, first, last);
 
-            start = this.Cache.GetSource().쪤((IGlyphStore)this, entries, start, count, ref position, first, last);
+            start = this.Cache.GetSource().CopyItemGlyphs((IGlyphStore)this, entries, start, count, ref position, first, last);
         }
 
         void ICellBlock.Reset(int row) { this.Reset(row); }
@@ -431,15 +431,15 @@ class 䋮 : 䑘, TextCollector
         }
     }
 
-    int 䑘.쪤() { return this.Column; }
-    bool 䑘.쭙() { return this.HasOverflow; }
-    bool 䑘.찎() { return this.Spills; }
-    헹 䑘.쪤(int top, int height) { return this.GetBounds(top, height); }
-    bool 䑘.쪤(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
-    void 䑘.랒(int dx, int dy) { this.Move(dx, dy); }
-    void 䑘.쪤(RenderContext context, ScanContext cache, int top, int height) { this.Draw(context, cache, top, height); }
-    void 䑘.쪤(IGlyphStore store) { evaluator.ReleaseGlyphs(store); }
-    int 䑘.쪤(IGlyphStore store, CharacterInfo[] items, int start, int count, ref int position, int first, int last) { return evaluator.CopyGlyphs(store, items, start, count, ref position, first, last); }
+    int ICellLayoutItem.GetItemColumn() { return this.Column; }
+    bool ICellLayoutItem.HasItemOverflow() { return this.HasOverflow; }
+    bool ICellLayoutItem.ItemSpills() { return this.Spills; }
+    헹 ICellLayoutItem.GetItemBounds(int top, int height) { return this.GetBounds(top, height); }
+    bool ICellLayoutItem.RefreshItem(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+    void ICellLayoutItem.MoveItem(int dx, int dy) { this.Move(dx, dy); }
+    void ICellLayoutItem.DrawItem(RenderContext context, ScanContext cache, int top, int height) { this.Draw(context, cache, top, height); }
+    void ICellLayoutItem.ReleaseItemGlyphs(IGlyphStore store) { evaluator.ReleaseGlyphs(store); }
+    int ICellLayoutItem.CopyItemGlyphs(IGlyphStore store, CharacterInfo[] items, int start, int count, ref int position, int first, int last) { return evaluator.CopyGlyphs(store, items, start, count, ref position, first, last); }
 
     void TextCollector.Add(TextBlock.TextSegment segment, double offsetX, double offsetY, bool clip)
     {

@@ -9,7 +9,7 @@ internal sealed class CharacterRange : ICharacters
 {
 
 readonly Cell m_bi;
-readonly 새 m_Guard;
+readonly ShapeTextFrame m_Guard;
 readonly CharacterFont m_Font;
 readonly int m_Start;
 readonly int m_Length;
@@ -208,7 +208,7 @@ public void Insert(string text) { Text = text; }
 /// <param name="start">The start of the characters.</param>
 /// <param name="length">The length of the characters.</param>
 /// <param name="guard">Guards access to the workbook set.</param>
-internal CharacterRange(Cell bi, int start, int length, 새 guard)
+internal CharacterRange(Cell bi, int start, int length, ShapeTextFrame guard)
 {
     m_bi = bi;
     m_Start = start;
@@ -520,7 +520,7 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
 {
     #region Implementation
 
-    internal CharacterFont(坪 workbook, CharacterRange ch)
+    internal CharacterFont(Workbook workbook, CharacterRange ch)
     { m_Workbook = workbook; m_Ch = ch; }
 
     public IWorkbookSet WorkbookSet { get { return m_Workbook.WorkbookSet; } }
@@ -970,7 +970,7 @@ internal sealed class CharacterFont : IStoredFontColor, IFont
     }
 
     internal readonly CharacterRange m_Ch;
-    private readonly 坪 m_Workbook;
+    private readonly Workbook m_Workbook;
 
     #endregion
 }

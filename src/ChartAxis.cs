@@ -608,7 +608,7 @@ internal abstract class ChartAxis : IAxis
         tickLabels = null;
     }
 
-    internal void Apply(壔.䳏 source)
+    internal void Apply(FormulaCore.FormulaAdjuster source)
     {
         tickLabels.Apply(source);
         if (axisTitle != null)
@@ -709,7 +709,7 @@ internal abstract class ChartAxis : IAxis
     /// Gridlines and title are created or removed to mirror the source exactly. Passing false
     /// leaves their defaults unapplied, because the source format overwrites them.
     /// </summary>
-    internal void CopyFrom(ChartAxis source, 壔.CopyContext context)
+    internal void CopyFrom(ChartAxis source, FormulaCore.CopyContext context)
     {
         format.CopyFrom(source.format);
         if (source.majorGridlines != null)
@@ -1245,7 +1245,7 @@ internal abstract class ChartAxis : IAxis
     {
         this.GetChart().CheckReadable();
         if (isAuto)
-            this.GetChart().FireChanged(竉.뽔);
+            this.GetChart().FireChanged(ChartRefreshReason.뽔);
     }
 
     private void CheckWrite()
@@ -1334,7 +1334,7 @@ internal abstract class ChartAxis : IAxis
             this.ReleaseValueOptions();
         }
 
-        internal void CopyFrom(ChartAxis.CategoryAxis source, 壔.CopyContext context)
+        internal void CopyFrom(ChartAxis.CategoryAxis source, FormulaCore.CopyContext context)
         {
             base.CopyFrom(source, context);
             if (source.valueOptions != null)
@@ -1434,7 +1434,7 @@ internal abstract class ChartAxis : IAxis
             this.ReleaseOptions();
         }
 
-        internal void CopyFrom(ChartAxis.ValueAxis source, 壔.CopyContext context)
+        internal void CopyFrom(ChartAxis.ValueAxis source, FormulaCore.CopyContext context)
         {
             base.CopyFrom(source, context);
             options.CopyFrom(source.options);
@@ -1487,7 +1487,7 @@ internal abstract class ChartAxis : IAxis
             this.ReleaseOptions();
         }
 
-        internal void CopyFrom(ChartAxis.SeriesAxis source, 壔.CopyContext context)
+        internal void CopyFrom(ChartAxis.SeriesAxis source, FormulaCore.CopyContext context)
         {
             base.CopyFrom(source, context);
             options.CopyFrom(source.options);
@@ -2828,7 +2828,7 @@ internal abstract class ChartAxis : IAxis
         private TickMark majorTickMark;
         private TickMark minorTickMark;
         private TickLabelPosition position;
-        private 餰 flags;
+        private TickLabelFlags flags;
 
         public IFont Font { get { return format.Font; } }
 
@@ -2922,14 +2922,14 @@ internal abstract class ChartAxis : IAxis
         void DataLabelFormat.IDataLabelOptions.OnTextChanged() { this.OnChanged(ChartChangeKind.Axis, 着.쀉); }
         void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord font) { }
 
-        internal bool IsAutoOrientation() { return (flags & 餰.셳) != 0; }
+        internal bool IsAutoOrientation() { return (flags & TickLabelFlags.AutoRotation) != 0; }
 
         internal void SetAutoOrientation(bool value)
         {
             if (value)
-                flags |= 餰.셳;
+                flags |= TickLabelFlags.AutoRotation;
             else
-                flags &= ~餰.셳;
+                flags &= ~TickLabelFlags.AutoRotation;
         }
 
         internal ChartImpl GetChart() { return axis.GetChart(); }
@@ -2962,7 +2962,7 @@ internal abstract class ChartAxis : IAxis
             format = null;
         }
 
-        internal void Apply(壔.䳏 source)
+        internal void Apply(FormulaCore.FormulaAdjuster source)
         {
             format.UpdateReferences(source);
         }
@@ -2977,7 +2977,7 @@ internal abstract class ChartAxis : IAxis
             format.DeactivateSeries();
         }
 
-        internal void CopyFrom(ChartAxis.TickLabelSet source, 壔.CopyContext context)
+        internal void CopyFrom(ChartAxis.TickLabelSet source, FormulaCore.CopyContext context)
         {
             flags = source.flags;
             majorTickMark = source.majorTickMark;
@@ -2991,7 +2991,7 @@ internal abstract class ChartAxis : IAxis
             majorTickMark = TickMark.Cross;
             minorTickMark = TickMark.None;
             position = TickLabelPosition.NextToAxis;
-            flags = 餰.셳;
+            flags = TickLabelFlags.AutoRotation;
             format.SetDefaults(false);
         }
 
@@ -3020,9 +3020,9 @@ internal abstract class ChartAxis : IAxis
             format.SetStyleIndex((ushort)((BiffStreamBase)reader).ReadByte());
             reader.Skip(4);
             reader.Skip(16);
-            flags = (餰)((BiffStreamBase)reader).ReadUInt16();
-            format.SetVisible((flags & 餰.뽔) != 0);
-            format.SetOverlay((flags & 餰.쀉) != 0);
+            flags = (TickLabelFlags)((BiffStreamBase)reader).ReadUInt16();
+            format.SetVisible((flags & TickLabelFlags.AutoColor) != 0);
+            format.SetOverlay((flags & TickLabelFlags.AutoMode) != 0);
             format.TextColor = ((BiffStreamBase)reader).ReadColor().ToArgb();
             format.RawRotation = ((BiffStreamBase)reader).ReadUInt16();
             if (format.IsVisible())
@@ -3043,9 +3043,9 @@ internal abstract class ChartAxis : IAxis
 
             // The two colour-auto bits are computed by the format writer, so they are cleared from
             // the saved flags.
-            餰 savedFlags = flags;
-            savedFlags &= ~餰.뽔;
-            savedFlags &= ~餰.쀉;
+            TickLabelFlags savedFlags = flags;
+            savedFlags &= ~TickLabelFlags.AutoColor;
+            savedFlags &= ~TickLabelFlags.AutoMode;
 
             writer.WriteByte((int)(byte)majorTickMark);
             writer.WriteByte((int)(byte)minorTickMark);

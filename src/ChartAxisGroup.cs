@@ -75,7 +75,7 @@ internal class ChartAxisGroup
         _owner = null;
     }
 
-    internal void Relocate(壔.䳏 relocator)
+    internal void Relocate(FormulaCore.FormulaAdjuster relocator)
     {
         _categoryAxis.Apply(relocator);
         _valueAxis.Apply(relocator);
@@ -96,7 +96,7 @@ internal class ChartAxisGroup
         _seriesAxis.Update();
     }
 
-    internal void CopyFrom(ChartAxisGroup source, 壔.CopyContext map)
+    internal void CopyFrom(ChartAxisGroup source, FormulaCore.CopyContext map)
     {
         // The index is copied before the axes so they see the right group while copying.
         _index = source._index;
@@ -410,7 +410,7 @@ internal class ChartAxisGroup
             _chart = null;
         }
 
-        internal void Relocate(壔.䳏 relocator)
+        internal void Relocate(FormulaCore.FormulaAdjuster relocator)
         {
             for (int i = 0; i < _groups.GetCount(); ++i)
             {
@@ -444,7 +444,7 @@ internal class ChartAxisGroup
             return null;
         }
 
-        internal void CopyFrom(AxisGroups source, 壔.CopyContext map)
+        internal void CopyFrom(AxisGroups source, FormulaCore.CopyContext map)
         {
             // Groups are rebuilt rather than copied in place, so the count always matches the
             // source.

@@ -119,10 +119,10 @@ internal enum DataTableFlags : ushort
 /// <summary>
 /// Base shape of a 3-D bar as the binary bar-shape record stores it: 뽔 box, 쀉 cylinder.
 /// </summary>
-internal enum 熘 : byte
+internal enum BarBaseShape : byte
 {
-	뽔 = 0,
-	쀉 = 1
+	Box = 0,
+	Cylinder = 1
 }
 
 /// <summary>
@@ -172,12 +172,12 @@ internal enum ChartElementKind
 /// as zero when blanks are drawn as zero and not at all otherwise, 삾 is never plotted and 뽔 is
 /// a value that is plotted.
 /// </summary>
-internal enum 鈞
+internal enum PointValueState
 {
-	쀉 = 0,
-	셳 = 1,
-	삾 = 2,
-	뽔 = 3
+	Blank = 0,
+	NonNumeric = 1,
+	Excluded = 2,
+	Plotted = 3
 }
 
 /// <summary>
@@ -298,7 +298,7 @@ internal enum ChartRefreshFlags
 /// <summary>
 /// Why a chart asks for a refresh (沥.뽔(reason)); 삾 checks the plot-area layout.
 /// </summary>
-internal enum 竉
+internal enum ChartRefreshReason
 {
 	뽔,
 	쀉,

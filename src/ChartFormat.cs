@@ -183,7 +183,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		坪 IShapePropertySource.GetWorkbook()
+		Workbook IShapePropertySource.GetWorkbook()
 		{
 			return GetColorContext();
 		}
@@ -205,7 +205,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		private 坪 GetColorContext()
+		private Workbook GetColorContext()
 		{
 			return GetChart().GetWorkbook();
 		}
@@ -1043,7 +1043,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	坪 IDrawingNode.GetWorkbook()
+	Workbook IDrawingNode.GetWorkbook()
 	{
 		return GetColorContext();
 	}
@@ -1085,7 +1085,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	坪 IShapePropertySource.GetWorkbook()
+	Workbook IShapePropertySource.GetWorkbook()
 	{
 		return GetColorContext();
 	}
@@ -1144,7 +1144,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	private 坪 GetColorContext()
+	private Workbook GetColorContext()
 	{
 		return GetChart().GetWorkbook();
 	}

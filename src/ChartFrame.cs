@@ -144,12 +144,12 @@ internal abstract class ChartFrame : ISelectable
 			// Groups are prepared after the bounds are stored because their preparation reads the
 			// plot bounds.
 			groupRenderers.Prepare(args);
-			state.Clear(ㇶ.쓼);
+			state.Clear(PendingParts.PlotAreaLayout);
 		}
 	}
 	internal void Invalidate()
 	{
-		this.GetChartRenderer().Dirty.Add(ㇶ.쀉 | ㇶ.숨 | ㇶ.쓼 | ㇶ.왦);
+		this.GetChartRenderer().Dirty.Add(PendingParts.Frame | PendingParts.숨 | PendingParts.PlotAreaLayout | PendingParts.왦);
 	}
 	/// <summary>
 	/// Nothing is drawn when the bounds have zero or negative size. Fill, axis layer, outline and
@@ -199,7 +199,7 @@ internal abstract class ChartFrame : ISelectable
 		if (!clientBounds.Equals((object)value))
 		{
 			clientBounds = value;
-			this.GetChartRenderer().Dirty.Add(ㇶ.쓼);
+			this.GetChartRenderer().Dirty.Add(PendingParts.PlotAreaLayout);
 		}
 	}
 

@@ -51,7 +51,7 @@ internal partial class ChartGroup
 			model = null;
 		}
 
-		internal void UpdateReferences(壔.䳏 update)
+		internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
 		{
 			int num = items.GetCount();
 			for (int i = 0; i < num; i++)
@@ -121,7 +121,7 @@ internal partial class ChartGroup
 			return num;
 		}
 
-		internal void CopyFrom(ChartGroupCollection source, 壔.CopyContext context)
+		internal void CopyFrom(ChartGroupCollection source, FormulaCore.CopyContext context)
 		{
 			items.RemoveAll();
 			FastList<ChartGroup> sourceItems = source.items;

@@ -1084,7 +1084,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		groupLabels = null;
 	}
 
-	internal void UpdateReferences(壔.䳏 update)
+	internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
 	{
 		seriesLabels.UpdateReferences(update);
 		groupLabels.UpdateReferences(update);
@@ -2713,7 +2713,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// Copies every field and optional part; parts absent in the source are removed here so nothing
 	/// stale remains.
 	/// </summary>
-	private void CopyFrom(ChartGroup source, 壔.CopyContext context)
+	private void CopyFrom(ChartGroup source, FormulaCore.CopyContext context)
 	{
 		shading = source.shading;
 		axisGroup = source.axisGroup;

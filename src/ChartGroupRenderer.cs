@@ -120,7 +120,7 @@ internal abstract class ChartGroupRenderer
 			TextBlock.GlyphBlock text = new TextBlock.GlyphBlock();
 			text.SetFont("Calibri", 10d, FontStyleFlags.None, SpreadsheetGear.SystemColors.WindowText);
 			((TextElement)text).SetText(message);
-			((LayoutElement)text).뽔(bounds);
+			((LayoutElement)text).SetPixelBox(bounds);
 			text.PerformLayout(context, clip);
 			text.Draw(context, clip);
 		}

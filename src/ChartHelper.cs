@@ -496,8 +496,8 @@ internal class ChartHelper {
 	/// <summary>
 	/// True if either the NewerVersion or the NewestVersion flag is set on the item.
 	/// </summary>
-	internal static bool UsesNewerVersionFeatures(坪 item) {
-		return (item.GetVersionFlags() & (坪.AppVersionFlags.Excel2007 | 坪.AppVersionFlags.Excel2010)) != 0;
+	internal static bool UsesNewerVersionFeatures(Workbook item) {
+		return (item.GetVersionFlags() & (Workbook.AppVersionFlags.Excel2007 | Workbook.AppVersionFlags.Excel2010)) != 0;
 	}
 	/// <summary>
 	/// Removes floating-point noise from a division. If the quotient rounds to an integer n and

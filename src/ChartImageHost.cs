@@ -36,7 +36,7 @@ internal abstract class ChartImageHost : IChartHost
       int width = device.PointsToPixelsX(chartArea.GetWidth());
       int height = device.PointsToPixelsY(chartArea.GetHeight());
       renderer.SetSize(width, height);
-      renderer.Dirty.Add((ㇶ)InvalidateFlags.All, ChangeFlags.All);
+      renderer.Dirty.Add((PendingParts)InvalidateFlags.All, ChangeFlags.All);
       renderer.Render(context);
     }
   }

@@ -175,13 +175,13 @@ internal class ChartLayout
         internal void FormatCategoryLabel(int level, int pointIndex, ref EscapedNameBuffer text)
         {
             ChartSeries.ChartCache cache = GetCategoryData().GetCache();
-            壔.CalcValue value = cache.GetValue(level, pointIndex);
+            FormulaCore.CalcValue value = cache.GetValue(level, pointIndex);
             NumberFormat format = cache.GetNumberFormat(pointIndex);
             text.Resize(0);
             GetChart().AppendFormattedValue(value, format, ref text);
         }
 
-        internal void GetCategoryPosition(int pointIndex, out double start, out double end, out 鈞 state)
+        internal void GetCategoryPosition(int pointIndex, out double start, out double end, out PointValueState state)
         {
             if (HasCategoryScale())
             {
@@ -190,7 +190,7 @@ internal class ChartLayout
                 return;
             }
             start = end = pointIndex;
-            state = 鈞.뽔;
+            state = PointValueState.Plotted;
         }
 
         internal void GetCategoryRange(int pointCount, out double min, out double max)
@@ -630,7 +630,7 @@ internal class ChartLayout
                             for (int p = 0; p < pointCount; p++)
                             {
                                 SortKey2 key = keys.TryGetItem(p);
-                                鈞 state;
+                                PointValueState state;
                                 double value;
                                 if (key != null)
                                 {
@@ -639,14 +639,14 @@ internal class ChartLayout
                                 }
                                 else
                                 {
-                                    state = 鈞.쀉;
+                                    state = PointValueState.Blank;
                                     value = 0.0;
                                 }
                                 bool plotted;
                                 switch (state)
                                 {
-                                    case 鈞.쀉:
-                                    case 鈞.셳:
+                                    case PointValueState.Blank:
+                                    case PointValueState.NonNumeric:
                                         if (blanksAsZero)
                                         {
                                             plotted = true;
@@ -657,7 +657,7 @@ internal class ChartLayout
                                             value = double.NaN;
                                         }
                                         break;
-                                    case 鈞.삾:
+                                    case PointValueState.Excluded:
                                         plotted = false;
                                         value = double.NaN;
                                         break;
@@ -715,7 +715,7 @@ internal class ChartLayout
                                     {
                                         if (key != null)
                                             hiLoKey.CopyPrimaryFrom(key);
-                                        if (hiLoKey.GetSecondaryKind() == 鈞.뽔)
+                                        if (hiLoKey.GetSecondaryKind() == PointValueState.Plotted)
                                         {
                                             if (value < hiLoKey.GetSecondaryC())
                                                 hiLoKey.SetSecondaryC(value);
@@ -726,23 +726,23 @@ internal class ChartLayout
                                         {
                                             hiLoKey.SetSecondaryC(value);
                                             hiLoKey.SetSecondaryA(value);
-                                            hiLoKey.SetSecondaryKind(鈞.뽔);
+                                            hiLoKey.SetSecondaryKind(PointValueState.Plotted);
                                         }
                                     }
                                 }
                                 if (needsUpDown)
                                 {
                                     SortKey2 upDownKey = upDownKeys.GetOrAdd(p);
-                                    if (state == 鈞.셳)
+                                    if (state == PointValueState.NonNumeric)
                                         plotted = false;
                                     if (isFirst && plotted)
                                     {
                                         if (key != null)
                                             upDownKey.CopyPrimaryFrom(key);
                                         upDownKey.SetSecondaryA(value);
-                                        upDownKey.SetSecondaryKind(鈞.뽔);
+                                        upDownKey.SetSecondaryKind(PointValueState.Plotted);
                                     }
-                                    if (isLast && upDownKey.GetSecondaryKind() == 鈞.뽔)
+                                    if (isLast && upDownKey.GetSecondaryKind() == PointValueState.Plotted)
                                     {
                                         if (plotted)
                                         {
@@ -970,7 +970,7 @@ internal class ChartLayout
                                 if (group.VaryByCategories)
                                     entryPerPoint = !onlySeries.HasTrendlines();
                                 else
-                                    entryPerPoint = !onlySeries.GetChartSeries().GetPoints().쪤();
+                                    entryPerPoint = !onlySeries.GetChartSeries().GetPoints().HasNoPointLabels();
                                 break;
                             }
                             case ChartGroupType.Pie:
@@ -1175,19 +1175,19 @@ internal class ChartLayout
 
         internal Matrix GetStackedMatrix() => stackedMatrix;
 
-        internal void GetPoint(int pointIndex, out double x, out double y, out 鈞 state)
+        internal void GetPoint(int pointIndex, out double x, out double y, out PointValueState state)
         {
             x = ValueMatrix()[pointIndex, 0];
             y = GetYMatrix()[pointIndex, 0];
             if (double.IsNaN(x) || double.IsNaN(y))
             {
-                state = 鈞.쀉;
+                state = PointValueState.Blank;
                 return;
             }
-            state = 鈞.뽔;
+            state = PointValueState.Plotted;
         }
 
-        internal void GetPoint(int pointIndex, out double x, out double y, out double stacked, out 鈞 state)
+        internal void GetPoint(int pointIndex, out double x, out double y, out double stacked, out PointValueState state)
         {
             GetPoint(pointIndex, out x, out y, out state);
             stacked = GetStackedMatrix()[pointIndex, 0];
@@ -1230,8 +1230,8 @@ internal class ChartLayout
                     int row = 0;
                     for (int i = 0; i < count; i++)
                     {
-                        GetPoint(i, out double x, out double y, out 鈞 state);
-                        if (state != 鈞.뽔)
+                        GetPoint(i, out double x, out double y, out PointValueState state);
+                        if (state != PointValueState.Plotted)
                             continue;
                         if (offsetX)
                             x++;
@@ -1312,8 +1312,8 @@ internal class ChartLayout
                 for (int i = 0; i < pointCount; i++)
                 {
                     SortKey2 key = keys.Add();
-                    鈞 xState;
-                    鈞 yState;
+                    PointValueState xState;
+                    PointValueState yState;
                     double x;
                     double xEnd;
                     double position = i;
@@ -1404,14 +1404,14 @@ internal class ChartLayout
                     bool breaksLine;
                     switch (key.GetEffectiveKind())
                     {
-                        case 鈞.쀉:
+                        case PointValueState.Blank:
                             plotted = blanks == DisplayBlanksAs.Zero;
                             breaksLine = blanks == DisplayBlanksAs.NotPlotted;
                             break;
-                        case 鈞.셳:
+                        case PointValueState.NonNumeric:
                             plotted = breaksLine = false;
                             break;
-                        case 鈞.삾:
+                        case PointValueState.Excluded:
                             plotted = true;
                             breaksLine = blanks == DisplayBlanksAs.NotPlotted;
                             break;
@@ -1433,9 +1433,9 @@ internal class ChartLayout
                         }
                         else
                         {
-                            if (key.GetPrimaryKind() != 鈞.뽔)
+                            if (key.GetPrimaryKind() != PointValueState.Plotted)
                                 matrixX = double.NaN;
-                            if (key.GetSecondaryKind() != 鈞.뽔)
+                            if (key.GetSecondaryKind() != PointValueState.Plotted)
                             {
                                 matrixY = double.NaN;
                                 matrixStacked = double.NaN;
@@ -1615,17 +1615,17 @@ internal class ChartLayout
 
             internal DataSeries GetSeries() => list.GetSeries();
 
-            internal void GetPoint(int pointIndex, out double start, out double end, out 鈞 state)
+            internal void GetPoint(int pointIndex, out double start, out double end, out PointValueState state)
             {
                 start = points[pointIndex, 0];
                 if (double.IsNaN(start))
                 {
                     start = end = 0.0;
-                    state = 鈞.쀉;
+                    state = PointValueState.Blank;
                     return;
                 }
                 end = points[pointIndex, 1];
-                state = 鈞.뽔;
+                state = PointValueState.Plotted;
             }
 
             internal void SetErrorBar(ChartSeries2.ErrorBar2 errorBar) => this.errorBar = errorBar;
@@ -1670,10 +1670,10 @@ internal class ChartLayout
                 {
                     double start = double.NaN;
                     double end = double.NaN;
-                    series.GetPoint(i, out double x, out double y, out double stacked, out 鈞 state);
-                    if (state == 鈞.뽔)
+                    series.GetPoint(i, out double x, out double y, out double stacked, out PointValueState state);
+                    if (state == PointValueState.Plotted)
                     {
-                        鈞 valid = 鈞.쀉;
+                        PointValueState valid = PointValueState.Blank;
                         double origin = 0.0;
                         double delta = 0.0;
                         switch (type)
@@ -1689,7 +1689,7 @@ internal class ChartLayout
                                     origin = x;
                                     delta = x * amount / 100.0;
                                 }
-                                valid = 鈞.뽔;
+                                valid = PointValueState.Plotted;
                                 break;
                             case ErrorBarType.StDev:
                                 if (!hasStatistics)
@@ -1705,7 +1705,7 @@ internal class ChartLayout
                                     delta = stdDevX;
                                 }
                                 delta *= amount;
-                                valid = 鈞.뽔;
+                                valid = PointValueState.Plotted;
                                 break;
                             case ErrorBarType.StError:
                                 if (!hasStatistics)
@@ -1720,13 +1720,13 @@ internal class ChartLayout
                                     origin = x;
                                     delta = stdErrX;
                                 }
-                                valid = 鈞.뽔;
+                                valid = PointValueState.Plotted;
                                 break;
                             case ErrorBarType.Custom:
                                 if (customValues != null)
                                 {
                                     double customValue = customValues.GetNumber(i, out valid);
-                                    if (valid == 鈞.뽔)
+                                    if (valid == PointValueState.Plotted)
                                     {
                                         origin = alongY ? stacked : x;
                                         delta = customValue;
@@ -1736,12 +1736,12 @@ internal class ChartLayout
                             default:
                                 origin = alongY ? stacked : x;
                                 delta = amount;
-                                valid = 鈞.뽔;
+                                valid = PointValueState.Plotted;
                                 break;
                         }
                         if (scaleToPercent && !seriesLayout.ScaleToPercent(i, ref delta))
-                            valid = 鈞.쀉;
-                        if (valid == 鈞.뽔)
+                            valid = PointValueState.Blank;
+                        if (valid == PointValueState.Plotted)
                         {
                             if (!positive)
                                 delta = -delta;
@@ -1839,8 +1839,8 @@ internal class ChartLayout
                             double sumY = 0.0;
                             for (int index = 0; index < count; index++)
                             {
-                                series.GetPoint(index, out double x, out double _, out double stacked, out 鈞 state);
-                                if (state == 鈞.뽔)
+                                series.GetPoint(index, out double x, out double _, out double stacked, out PointValueState state);
+                                if (state == PointValueState.Plotted)
                                 {
                                     double deltaX = x - meanX;
                                     double deltaY = stacked - meanY;
@@ -2118,7 +2118,7 @@ internal class ChartLayout
                     int produced = 0;
                     for (int i = 0; i < pointCount; i++)
                     {
-                        series.GetPoint(i, out double x, out double y, out 鈞 _);
+                        series.GetPoint(i, out double x, out double y, out PointValueState _);
                         if (!double.IsNaN(y))
                             sum += y;
                         else

@@ -39,11 +39,11 @@ internal struct PlotMargins
 /// A phase of an axis scale's layout (AxisScaleBase.RunPhase): 쀉 loads the axis options,
 /// 삾 lays out the tick labels, 뽔 places them.
 /// </summary>
-internal enum 㛩
+internal enum AxisScalePhase
 {
-	뽔,
-	쀉,
-	삾
+	PlaceLabels,
+	LoadOptions,
+	LayoutLabels
 }
 
 /// <summary>

@@ -11,8 +11,8 @@ internal class ChartRenderState
 	private readonly ChartRenderer _host;
 	private readonly PendingChanges _labelCache;
 	private readonly HitTester _hitTester;
-	private readonly FastList<팥> _pointList1;
-	private readonly FastList<팥> _pointList2;
+	private readonly FastList<PixelPoint> _pointList1;
+	private readonly FastList<PixelPoint> _pointList2;
 	private readonly BorderRun.BorderRunBuilder _borderRunBuilder;
 	private readonly AxisLayout.AxisLabelItem _labelItem;
 	private readonly Matrix.MatrixPool _matrixPool;
@@ -24,7 +24,7 @@ internal class ChartRenderState
 	private 헹 _chartBounds;
 	private 헹 _plotBounds;
 	private 횮 _plotArea;
-	private 팥 _hitPoint;
+	private PixelPoint _hitPoint;
 	private PlotMargins _margins;
 	private HitTestMode _hitTestMode;
 	private ChartElementKind _hitTestElement;
@@ -34,7 +34,7 @@ internal class ChartRenderState
 	private LegendStyleOptions _legendStyle;
 	private ChartGroupLayer _chartTheme;
 	private SeriesDrawLayer _pass;
-	private 룼 _transformKind;
+	private RenderPassState _transformKind;
 	private int _smallGap;
 	private int _mediumGap;
 	private int _largeGap;
@@ -45,12 +45,12 @@ internal class ChartRenderState
 	{
 		_host = host;
 		_phase = RenderPhase.None;
-		_transformKind = 룼.뽔;
+		_transformKind = RenderPassState.뽔;
 		_labelCache = new PendingChanges();
 		_hitTester = new HitTester();
 		_labelItem = new AxisLayout.AxisLabelItem(null);
-		_pointList1 = new FastList<팥>();
-		_pointList2 = new FastList<팥>();
+		_pointList1 = new FastList<PixelPoint>();
+		_pointList2 = new FastList<PixelPoint>();
 		_borderRunBuilder = new BorderRun.BorderRunBuilder();
 		_matrixPool = new Matrix.MatrixPool();
 		_resources = new ScanContext();
@@ -90,13 +90,13 @@ internal class ChartRenderState
 
 	internal RenderContext Renderer => _renderer;
 
-	internal 룼 TransformKind => _transformKind;
+	internal RenderPassState TransformKind => _transformKind;
 
-	internal bool IsKindA => TransformKind == 룼.삾;
+	internal bool IsKindA => TransformKind == RenderPassState.삾;
 
-	internal bool IsKindB => TransformKind == 룼.Skip;
+	internal bool IsKindB => TransformKind == RenderPassState.Skip;
 
-	internal bool IsKindC => TransformKind == 룼.셳;
+	internal bool IsKindC => TransformKind == RenderPassState.셳;
 
 	internal bool IsRendererPhase => this.Phase == RenderPhase.Rendering;
 
@@ -261,7 +261,7 @@ internal class ChartRenderState
 		switch (_hitTestMode)
 		{
 			case HitTestMode.Point:
-				return this.HitTester.HitTest(request, _hitPoint.삾(), _hitPoint.쀉());
+				return this.HitTester.HitTest(request, _hitPoint.GetX(), _hitPoint.GetY());
 			case HitTestMode.Element:
 				return this.HitTester.HitTest(request, _hitTestElement);
 			case HitTestMode.None:
@@ -371,7 +371,7 @@ internal class ChartRenderState
 	{
 		_renderer = null;
 		_phase = RenderPhase.None;
-		_transformKind = 룼.뽔;
+		_transformKind = RenderPassState.뽔;
 	}
 
 	internal bool EndHitTest()
@@ -380,7 +380,7 @@ internal class ChartRenderState
 		_hitTestMode = HitTestMode.None;
 		_hitTestElement = ChartElementKind.None;
 		_phase = RenderPhase.None;
-		_transformKind = 룼.뽔;
+		_transformKind = RenderPassState.뽔;
 		return result;
 	}
 
@@ -437,7 +437,7 @@ internal class ChartRenderState
 		return _renderer.CreateRectangleFill(fill, bounds, fitToBounds, rotateWithShape, invertIfNegative, invert);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, 팥[] points, bool fitToBounds, bool invert = false)
+	internal 더 CreateBrush(IFillFormat fill, PixelPoint[] points, bool fitToBounds, bool invert = false)
 	{
 		return _renderer.CreatePolygonFill(fill, points, fitToBounds, invert);
 	}
@@ -452,16 +452,16 @@ internal class ChartRenderState
 		return _renderer.CreateLinePen(line);
 	}
 
-	internal RenderPen CreatePen(ILineFormat line, float width, PenLineCap lineCap, 꿐 lineJoin)
+	internal RenderPen CreatePen(ILineFormat line, float width, PenLineCap lineCap, LineJoinStyle lineJoin)
 	{
 		return _renderer.CreateLinePen(line, width, lineCap, lineJoin);
 	}
 
-	internal FastList<팥> GetPointList(int listIndex, int capacity)
+	internal FastList<PixelPoint> GetPointList(int listIndex, int capacity)
 	{
 		// Two reusable scratch lists; any index other than 1 selects the first list. Each call
 		// clears the list, so a caller must not hold it across another call for the same index.
-		FastList<팥> list = listIndex == 1 ? _pointList2 : _pointList1;
+		FastList<PixelPoint> list = listIndex == 1 ? _pointList2 : _pointList1;
 		list.RemoveAll();
 		list.EnsureCapacity(capacity);
 		return list;
@@ -506,11 +506,11 @@ internal class ChartRenderState
 	{
 		_hitTestMode = mode;
 		_hitTestElement = element;
-		_hitPoint.쀉(x);
-		_hitPoint.뽔(y);
+		_hitPoint.SetX(x);
+		_hitPoint.SetY(y);
 		_hitTester.Reset();
 		_phase = RenderPhase.HitTesting;
-		_transformKind = 룼.뽔;
+		_transformKind = RenderPassState.뽔;
 	}
 
 	internal void ResetMargins()

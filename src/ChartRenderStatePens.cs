@@ -10,6 +10,6 @@ internal static class ChartRenderStatePens
 {
 	internal static RenderPen CreatePen(this ChartRenderState state, ILineFormat line, float width)
 	{
-		return state.CreatePen(line, width, PenLineCap.Round, (꿐)0);
+		return state.CreatePen(line, width, PenLineCap.Round, (LineJoinStyle)0);
 	}
 }

@@ -29,7 +29,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// <summary>
     /// Returns the bottom edge of the layout. The clamp methods use it as the lower limit.
     /// </summary>
-    internal int GetModelWidth() => _layout.쪤();
+    internal int GetModelWidth() => _layout.GetBottom();
 
     internal IChart Chart => Container.GetChart();
 
@@ -57,7 +57,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal bool HasTitle => Title != null;
 
-    internal int Height => _layout.짯();
+    internal int Height => _layout.GetHeight();
 
     internal PendingChanges Dirty => _pass.GetDirtyState();
 
@@ -77,9 +77,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal ChartFrame Frame => _frame;
 
-    internal 헹 Bounds => _layout.윛();
+    internal 헹 Bounds => _layout.GetPixelBox();
 
-    internal int Right => _layout.식();
+    internal int Right => _layout.GetRight();
 
     internal HitTester Selection => _pass.HitTester;
 
@@ -89,13 +89,13 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal int Top => _layout.GetTop();
 
-    internal int Width => _layout.삾();
+    internal int Width => _layout.GetWidth();
 
     internal void ClampToBounds(DataLabelDrawObject element)
     {
-        헹 bounds = element.윛();
+        헹 bounds = element.GetPixelBox();
         ClampToBounds(ref bounds);
-        element.뽔(bounds);
+        element.SetPixelBox(bounds);
     }
 
     /// <summary>
@@ -237,10 +237,10 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         헹 bounds = new 헹(0, 0, width, height);
         if (!Bounds.Equals(bounds))
         {
-            _layout.뽔(bounds);
+            _layout.SetPixelBox(bounds);
             // A size change raises the bit the chart's shapes (ShapeBase) read as Layout: Value4
             // (from the V0 twin's member order; Value8 = Rebuild).
-            Dirty.Add(ㇶ.얱 | ㇶ.쓼 | ㇶ.쑇 | ㇶ.쎒, ChangeFlags.Value4);
+            Dirty.Add(PendingParts.얱 | PendingParts.PlotAreaLayout | PendingParts.Title | PendingParts.LegendLayout, ChangeFlags.Value4);
         }
     }
 
@@ -252,7 +252,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     private void PerformLayout(ChartRenderState pass)
     {
         RenderContext context = pass.Renderer;
-        坪 workbook = ChartInternal.GetWorkbook();
+        Workbook workbook = ChartInternal.GetWorkbook();
         // Captured here and set back at the end of layout.
         Calculation calculation = workbook.workbookSet.SuspendCalculation();
         PendingChanges dirty = pass.GetDirtyState();
@@ -269,38 +269,38 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             else
                 _frame = new ChartFrame.PlotAreaFrame(this);
             _frame.Invalidate();
-            dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.쀉);
+            dirty.Add(PendingParts.PlotAreaLayout);
+            dirty.Clear(PendingParts.Frame);
         }
         if (dirty.HasFlag2())
         {
             _frame.GetAxes().Rebuild(chart.Axes);
-            dirty.Clear(ㇶ.삾);
+            dirty.Clear(PendingParts.Axes);
         }
         if (dirty.HasFlag3())
         {
             _frame.GetGroupRenderers().Build(chart.ChartGroups);
-            dirty.Clear(ㇶ.셳);
+            dirty.Clear(PendingParts.ChartGroups);
         }
         if (dirty.HasFlag4())
         {
             _frame.GetGroupRenderers().Reset();
-            dirty.Clear(ㇶ.숨);
+            dirty.Clear(PendingParts.숨);
         }
         if (dirty.HasFlag5())
         {
             EnsureLegend(pass);
             if (HasLegend)
                 LegendView.Load(Chart.Legend);
-            dirty.Clear(ㇶ.식);
+            dirty.Clear(PendingParts.Legend);
         }
         if (dirty.HasFlag6())
         {
             EnsureLegend(pass);
             if (HasLegend)
                 LegendView.Update(pass, 㐕.뽔);
-            dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.쎒);
+            dirty.Add(PendingParts.PlotAreaLayout);
+            dirty.Clear(PendingParts.LegendLayout);
         }
         // SetSurface and ResetSurface bracket the title, axis, positioning and frame layout steps.
         SetSurface(context, false);
@@ -309,14 +309,14 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             EnsureTitle();
             if (HasTitle)
                 Title.Layout(pass);
-            dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.쑇);
+            dirty.Add(PendingParts.PlotAreaLayout);
+            dirty.Clear(PendingParts.Title);
         }
         if (dirty.HasFlag9())
         {
             _frame.GetAxes().Draw(pass, AxisStyleOptions.MeasureLabels);
-            dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.얱);
+            dirty.Add(PendingParts.PlotAreaLayout);
+            dirty.Clear(PendingParts.얱);
         }
         // The plot starts inset by the margin on every side. The title and legend then take space
         // from it only when they are included in layout.
@@ -341,8 +341,8 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 ElementLayout titleLayout = ChartTitleInternal.GetLayout();
                 titleLayout.CheckLayout();
                 titleInLayout = titleLayout.IsOverlay;
-                int titleWidth = Title.삾();
-                int titleHeight = Title.짯();
+                int titleWidth = Title.GetWidth();
+                int titleHeight = Title.GetHeight();
                 // The title is centred horizontally. Example: width 400 and title width 100 give
                 // left 150.
                 int titleLeft = (width - titleWidth) / 2;
@@ -364,7 +364,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                     titleRect.뽔(titleHeight);
                 }
                 ClampToBounds(ref titleRect);
-                Title.뽔(헹.뽔(titleRect));
+                Title.SetPixelBox(헹.뽔(titleRect));
                 // A title left out of layout does not push the plot down, so the two may overlap.
                 if (titleInLayout)
                     plotTop = titleBottom + margin;
@@ -473,7 +473,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
         // The frame lays itself out while ㇶ.쓼 is pending and clears it (ChartFrame.Layout).
         _frame.Layout(pass);
-        dirty.Clear(ㇶ.윛);
+        dirty.Clear(PendingParts.윛);
         ResetSurface(context, false);
         // Shapes are laid out after Leave, synchronously, over the whole chart. When there are no
         // shapes, the pending change bits are validated so they do not stay pending. Any change
@@ -652,7 +652,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     bool ISelectable.HitTest(int x, int y) => Contains(x, y);
 
-    void IViewHost.Invalidate(InvalidateFlags parts) => Dirty.Clear((ㇶ)parts);
+    void IViewHost.Invalidate(InvalidateFlags parts) => Dirty.Clear((PendingParts)parts);
 
     void IViewHost.Invalidate(ChangeFlags changes) => Dirty.Clear(changes);
 

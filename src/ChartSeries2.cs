@@ -617,7 +617,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         chartGroup = null;
     }
 
-    internal void UpdateReferences(壔.䳏 update)
+    internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
     {
         data.UpdateReferences(update);
         if (errorBars != null)
@@ -692,7 +692,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         return GetChartGroup().GetAxis(axisType);
     }
 
-    internal void CopyFrom(ChartSeries2 source, 壔.CopyContext context)
+    internal void CopyFrom(ChartSeries2 source, FormulaCore.CopyContext context)
     {
         chartGroup = null;
         groupIndex = source.groupIndex;
@@ -1154,7 +1154,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             groups.Reorder(false);
         }
 
-        internal void UpdateReferences(壔.䳏 update)
+        internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
         {
             for (int count = items.GetCount(), i = 0; i < count; i++)
             {
@@ -1186,7 +1186,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             }
         }
 
-        internal void CopyFrom(SeriesCollection2 source, 壔.CopyContext context)
+        internal void CopyFrom(SeriesCollection2 source, FormulaCore.CopyContext context)
         {
             items.RemoveAll();
             FastList<ChartSeries2> sourceItems = source.items;
@@ -1581,7 +1581,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             chart = null;
         }
 
-        internal void UpdateReferences(壔.䳏 update)
+        internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
         {
             nameRef.Remap(update);
             valuesRef.Remap(update);
@@ -1702,7 +1702,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             nameRef.ClearCache();
         }
 
-        internal void CopyFrom(SeriesData source, 壔.CopyContext context)
+        internal void CopyFrom(SeriesData source, FormulaCore.CopyContext context)
         {
             bubbleSizesRef.CopyFrom(source.bubbleSizesRef, context);
             categoriesRef.CopyFrom(source.categoriesRef, context);
@@ -2242,7 +2242,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return legendEntry;
             }
 
-            internal 坪 GetSettings()
+            internal Workbook GetSettings()
             {
                 return GetChart().GetWorkbook();
             }
@@ -2314,7 +2314,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 points = null;
             }
 
-            internal void UpdateReferences(壔.䳏 update)
+            internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
             {
                 if (label != null)
                 {
@@ -2539,7 +2539,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
 
-            private void CopyFrom(SeriesData.DataPoint source, 壔.CopyContext context)
+            private void CopyFrom(SeriesData.DataPoint source, FormulaCore.CopyContext context)
             {
                 ChartImpl chart = GetChart();
                 Worksheet disposeContext = chart.GetSheet();
@@ -3163,7 +3163,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 /// points past the end do not count (the legend gives a single-series chart an entry
                 /// per point only when one has).
                 /// </summary>
-                internal bool 쪤()
+                internal bool HasNoPointLabels()
                 {
                     int count = System.Math.Min(GetCheckedPointCount(), items.GetCount());
                     for (int i = 0; i < count; i++)
@@ -3284,7 +3284,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return varies;
                 }
 
-                internal 坪 GetSettings()
+                internal Workbook GetSettings()
                 {
                     return GetChart().GetWorkbook();
                 }
@@ -3302,7 +3302,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 string ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetText(int index)
                 {
                     ChartSeries.ChartCache cache = data.GetCategoriesRef().GetCache();
-                    壔.CalcValue value = null;
+                    FormulaCore.CalcValue value = null;
                     NumberFormat format = null;
                     if (cache != null)
                     {
@@ -3441,7 +3441,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     sharedStyle = null;
                 }
 
-                internal void UpdateReferences(壔.䳏 update)
+                internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
                 {
                     if (labels != null)
                     {
@@ -3501,7 +3501,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                 }
 
-                internal void CopyFrom(SeriesData.DataPoint.DataPointCollection source, 壔.CopyContext context)
+                internal void CopyFrom(SeriesData.DataPoint.DataPointCollection source, FormulaCore.CopyContext context)
                 {
                     items.RemoveAll();
                     FastList<SeriesData.DataPoint> sourceItems = source.items;
@@ -3835,7 +3835,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         ChartSeries categories = data.GetCategoriesRef();
                         ChartSeries.ChartCache categoryCache = categories.GetCache();
-                        壔.CalcValue categoryValue = categoryCache.GetValue(index);
+                        FormulaCore.CalcValue categoryValue = categoryCache.GetValue(index);
                         bool isText = categories.GetDataMode() == ChartSeries.SeriesValueType.String;
                         if (useSourceFormat && categoryValue != null)
                         {
@@ -3851,7 +3851,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             buffer.Append(separator);
                         }
                         ChartSeries.ChartCache valueCache = data.GetValuesRef().GetCache();
-                        壔.CalcValue value = valueCache.GetValue(index);
+                        FormulaCore.CalcValue value = valueCache.GetValue(index);
                         bool isText = true;
                         if (useSourceFormat && value != null)
                         {
@@ -3867,7 +3867,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             buffer.Append(separator);
                         }
                         ChartSeries.ChartCache bubbleCache = data.GetBubbleSizesRef().GetCache();
-                        壔.CalcValue bubbleSize = bubbleCache.GetValue(index);
+                        FormulaCore.CalcValue bubbleSize = bubbleCache.GetValue(index);
                         if (useSourceFormat && bubbleSize != null)
                         {
                             numberFormat = bubbleCache.GetNumberFormat(index);
@@ -3885,7 +3885,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         double total = valueCache.GetSum();
                         if (total > 0d)
                         {
-                            鈞 kind;
+                            PointValueState kind;
                             double percentage = Math.Abs(valueCache.GetNumber(index, out kind)) / total;
                             if (useSourceFormat)
                             {
@@ -4863,7 +4863,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             amount = value;
         }
 
-        internal void UpdateReferences(壔.䳏 update)
+        internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
         {
             data.UpdateReferences(update);
         }
@@ -4948,7 +4948,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return collection.GetSeries().GetChartGroup();
         }
 
-        private void CopyFrom(ErrorBar2 source, 壔.CopyContext context)
+        private void CopyFrom(ErrorBar2 source, FormulaCore.CopyContext context)
         {
             data.CopyFrom(source.data, context);
             endStyle = source.endStyle;
@@ -5167,7 +5167,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
 
-            internal void UpdateReferences(壔.䳏 update)
+            internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
             {
                 for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
@@ -5203,7 +5203,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
 
-            internal void CopyFrom(ErrorBar2.ErrorBarCollection source, 壔.CopyContext context)
+            internal void CopyFrom(ErrorBar2.ErrorBarCollection source, FormulaCore.CopyContext context)
             {
                 bars.RemoveAll();
                 FastList<ErrorBar2> sourceBars = source.bars;
@@ -6436,7 +6436,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             collection = null;
         }
 
-        internal void UpdateReferences(壔.䳏 update)
+        internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
         {
             data.UpdateReferences(update);
         }
@@ -6644,7 +6644,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChart().NotifyChanged(kind, flags);
         }
 
-        private void CopyFrom(Trendline source, 壔.CopyContext context)
+        private void CopyFrom(Trendline source, FormulaCore.CopyContext context)
         {
             data.CopyFrom(source.data, context);
             backward = source.backward;
@@ -6771,7 +6771,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 series = null;
             }
 
-            internal void UpdateReferences(壔.䳏 update)
+            internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
             {
                 for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
@@ -6795,7 +6795,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
 
-            internal void CopyFrom(Trendline.TrendlineCollection source, 壔.CopyContext context)
+            internal void CopyFrom(Trendline.TrendlineCollection source, FormulaCore.CopyContext context)
             {
                 items.RemoveAll();
                 FastList<Trendline> sourceItems = source.items;

@@ -71,7 +71,7 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
 
     internal DataLabelFormat GetFormat() => format;
 
-    internal virtual void CopyFrom(ChartTextLabel source, 壔.CopyContext context)
+    internal virtual void CopyFrom(ChartTextLabel source, FormulaCore.CopyContext context)
     {
         format.CopyFrom(source.format, context);
     }
@@ -86,7 +86,7 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
         format = null;
     }
 
-    internal void UpdateReferences(壔.䳏 fixup)
+    internal void UpdateReferences(FormulaCore.FormulaAdjuster fixup)
     {
         format.UpdateReferences(fixup);
     }

@@ -588,53 +588,53 @@ internal class ChartUtil
     }
   }
 
-  internal static 깦 GetHatchPattern(SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color foreColor, ref SpreadsheetGear.Color backColor)
+  internal static PresetHatchPattern GetHatchPattern(SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color foreColor, ref SpreadsheetGear.Color backColor)
   {
     switch (pattern)
     {
       // Automatic takes preset 9 (pct75), as DrawingUtil.GetHatchStyle does; the preset values
       // follow 깦's order, so the two the enum does not name are cast.
       case SpreadsheetGear.Pattern.Automatic:
-        return 깦.얱;
+        return PresetHatchPattern.Percent75;
       case SpreadsheetGear.Pattern.Gray50:
-        return 깦.쎒;
+        return PresetHatchPattern.Percent50;
       case SpreadsheetGear.Pattern.Gray25:
-        return 깦.셳;
+        return PresetHatchPattern.Percent25;
       case SpreadsheetGear.Pattern.Gray16:
-        return 깦.삾;
+        return PresetHatchPattern.Percent20;
       case SpreadsheetGear.Pattern.Gray8:
-        return 깦.쀉;
+        return PresetHatchPattern.Percent10;
       case SpreadsheetGear.Pattern.Horizontal:
-        return 깦.쪤;
+        return PresetHatchPattern.DarkHorizontal;
       case SpreadsheetGear.Pattern.Vertical:
-        return 깦.쭙;
+        return PresetHatchPattern.DarkVertical;
       case SpreadsheetGear.Pattern.Down:
-        return 깦.퉫;
+        return PresetHatchPattern.DarkDownwardDiagonal;
       case SpreadsheetGear.Pattern.Up:
-        return 깦.팠;
+        return PresetHatchPattern.DarkUpwardDiagonal;
       case SpreadsheetGear.Pattern.Checker:
-        return 깦.흞;
+        return PresetHatchPattern.SmallCheck;
       case SpreadsheetGear.Pattern.SemiGray75:
-        return (깦)52 /* trellis */;
+        return (PresetHatchPattern)52 /* trellis */;
       case SpreadsheetGear.Pattern.LightHorizontal:
-        return 깦.줺;
+        return PresetHatchPattern.LightHorizontal;
       case SpreadsheetGear.Pattern.LightVertical:
-        return 깦.짯;
+        return PresetHatchPattern.LightVertical;
       case SpreadsheetGear.Pattern.LightDown:
-        return 깦.턁;
+        return PresetHatchPattern.LightDownwardDiagonal;
       case SpreadsheetGear.Pattern.LightUp:
-        return 깦.톶;
+        return PresetHatchPattern.LightUpwardDiagonal;
       case SpreadsheetGear.Pattern.Grid:
-        return (깦)36 /* smGrid */;
+        return (PresetHatchPattern)36 /* smGrid */;
       case SpreadsheetGear.Pattern.CrissCross:
-        return 깦.ᵰ;
+        return PresetHatchPattern.ᵰ;
       // Any pattern not listed swaps the fore and back colours and draws Gray25. Callers must pass
       // colours they expect to be swapped.
       default:
         SpreadsheetGear.Color swap = foreColor;
         foreColor = backColor;
         backColor = swap;
-        return 깦.셳;
+        return PresetHatchPattern.Percent25;
     }
   }
 
@@ -714,7 +714,7 @@ internal class ChartUtil
     out EscapedNameBuffer text,
     out EscapedNameBuffer.NameEntry[] runs)
   {
-    (textFrame as 새).GetTextBody(0).GetRichText(out text, out runs);
+    (textFrame as ShapeTextFrame).GetTextBody(0).GetRichText(out text, out runs);
   }
 
   /// <summary>

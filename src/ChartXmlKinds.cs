@@ -251,9 +251,9 @@ internal enum DataLabelFlags
 /// mode and automatic rotation.
 /// </summary>
 [Flags]
-internal enum 餰
+internal enum TickLabelFlags
 {
-	뽔 = 0x1,
-	쀉 = 0x2,
-	셳 = 0x20
+	AutoColor = 0x1,
+	AutoMode = 0x2,
+	AutoRotation = 0x20
 }

@@ -194,10 +194,10 @@ internal partial class CellColumn : IStorageRelocator
 			return result;
 		}
 
-		internal 壔.Formula2 GetFormula(CellColumn store, int index)
+		internal FormulaCore.Formula2 GetFormula(CellColumn store, int index)
 		{
 			int offset = index - this.FirstIndex;
-			壔.Formula2 result;
+			FormulaCore.Formula2 result;
 			if (offset < this.Length && this.Kind == CellColumn.CellKind.Formula)
 			{
 				result = store.Cells.Items[this.DataOffset + offset].GetFormula(store.Dependencies());
@@ -213,7 +213,7 @@ internal partial class CellColumn : IStorageRelocator
 		/// Searches from startIndex toward endIndex in steps of +1 or -1 and reports the first cell
 		/// whose value class equals target.
 		/// </summary>
-		internal bool FindMatch(ref CalcEngine.CalcContext context, CellColumn store, int startIndex, int endIndex, 壔.匱 target, ref int matchIndex, int step)
+		internal bool FindMatch(ref CalcEngine.CalcContext context, CellColumn store, int startIndex, int endIndex, FormulaCore.FormulaValueKind target, ref int matchIndex, int step)
 		{
 			int i = startIndex - this.FirstIndex;
 			int end = endIndex - this.FirstIndex;
@@ -251,7 +251,7 @@ internal partial class CellColumn : IStorageRelocator
 				{
 				case CellColumn.CellKind.Number:
 				{
-					bool flag = target == 壔.匱.쀉;
+					bool flag = target == FormulaCore.FormulaValueKind.Number;
 					if (flag)
 					{
 						// Every cell of a Number or Text segment has the same class, so a match is
@@ -286,7 +286,7 @@ internal partial class CellColumn : IStorageRelocator
 				}
 				case CellColumn.CellKind.Text:
 				{
-					bool flag = target == 壔.匱.삾;
+					bool flag = target == FormulaCore.FormulaValueKind.Text;
 					if (flag)
 					{
 						matchIndex = startIndex;
@@ -296,7 +296,7 @@ internal partial class CellColumn : IStorageRelocator
 				}
 				default:
 				{
-					bool flag = target == 壔.匱.숨 || target == 壔.匱.셳;
+					bool flag = target == FormulaCore.FormulaValueKind.Error || target == FormulaCore.FormulaValueKind.Logical;
 					if (flag)
 					{
 						int[] packedValues = store.IntValues.Items;
@@ -331,7 +331,7 @@ internal partial class CellColumn : IStorageRelocator
 		/// Streams the stored value into writer; past the end the writer receives its empty call
 		/// and false is returned.
 		/// </summary>
-		internal bool WriteValue(CellColumn store, int index, 壔.CalcValue writer, bool evaluate)
+		internal bool WriteValue(CellColumn store, int index, FormulaCore.CalcValue writer, bool evaluate)
 		{
 			int offset = index - this.FirstIndex;
 			bool result;
@@ -363,7 +363,7 @@ internal partial class CellColumn : IStorageRelocator
 			return result;
 		}
 
-		internal void WriteFormula(CellColumn store, int index, 壔.CalcValue writer)
+		internal void WriteFormula(CellColumn store, int index, FormulaCore.CalcValue writer)
 		{
 			int offset = index - this.FirstIndex;
 			bool flag = offset < this.Length && this.Kind == CellColumn.CellKind.Formula;

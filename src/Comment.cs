@@ -136,10 +136,10 @@ internal class Comment : TextBody, IComment, IBaseEquatable<Comment>
     }
 
     /// <summary>Moves this comment along with its cell when the sheet is edited.</summary>
-    internal override void AdjustReferences(壔.䳏 change, Worksheet sheet)
+    internal override void AdjustReferences(FormulaCore.FormulaAdjuster change, Worksheet sheet)
     {
         GridRect rect = new GridRect(position.GetRow(), position.GetColumn());
-        壔.CellMoveChange move = change as 壔.CellMoveChange;
+        FormulaCore.CellMoveChange move = change as FormulaCore.CellMoveChange;
         // Reference comparison: only edits on this very sheet move the comment. The move returns
         // false when the cell is not moved.
         if (move != null && (object)move.GetSheet() == (object)sheet && move.MoveRect(ref rect))

@@ -22,7 +22,7 @@ internal sealed partial class CalcEngine : ChainGroup
 
     internal int FunctionId => this.currentFunction.Index;
 
-    internal 壔.儍.쀉 CurrentOp => this.currentOp;
+    internal FormulaCore.FormulaTokens.FormulaTokenCode CurrentOp => this.currentOp;
 
     internal Worksheet Sheet => this.sheet;
 
@@ -34,7 +34,7 @@ internal sealed partial class CalcEngine : ChainGroup
     {
       if (count == 0)
         return;
-      this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8 | 4), this.formulas[this.kernelIndex]);
+      this.formulas[this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.SpacingNode((ushort) (count << 8 | 4), this.formulas[this.kernelIndex]);
     }
 
     internal void AddLeadingSpace() => this.AddLeadingSpace(this.operandCount);
@@ -43,7 +43,7 @@ internal sealed partial class CalcEngine : ChainGroup
     {
       if (count == 0)
         return;
-      this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8), this.formulas[this.kernelIndex]);
+      this.formulas[this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.SpacingNode((ushort) (count << 8), this.formulas[this.kernelIndex]);
     }
 
     internal void AddOpeningSpace() => this.AddLeadingSpace(this.operandCount);
@@ -52,7 +52,7 @@ internal sealed partial class CalcEngine : ChainGroup
     {
       if (count == 0)
         return;
-      this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.悛((ushort) (count << 8), this.formulas[this.kernelIndex]);
+      this.formulas[this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.SpacingNode((ushort) (count << 8), this.formulas[this.kernelIndex]);
     }
 
     internal bool ParseOperand()
@@ -69,24 +69,24 @@ internal sealed partial class CalcEngine : ChainGroup
           int nameEnd = this.lexer.Position;
           if (!hasPlus)
           {
-            if (this.currentOp != (壔.儍.쀉) 60)
+            if (this.currentOp != (FormulaCore.FormulaTokens.FormulaTokenCode) 60)
             {
               if (this.lexer.Skip('('))
               {
                 switch (this.currentOp)
                 {
-                  case 壔.儍.쀉.횩:
+                  case FormulaCore.FormulaTokens.FormulaTokenCode.Name:
                     if (this.TryFunction())
                       return true;
                     if (!this.cursor.IsResolved() && this.ParseName(true))
                       break;
                     return false;
-                  case 壔.儍.쀉.흞:
+                  case FormulaCore.FormulaTokens.FormulaTokenCode.Ref:
                     this.cursor.Name = new TextCursor(ref this.lexer, nameStart, nameEnd);
                     if (this.TryFunction())
                       return true;
                     return false;
-                  case 壔.儍.쀉.Ớ:
+                  case FormulaCore.FormulaTokens.FormulaTokenCode.Ớ:
                     if (this.ParseName(true))
                       break;
                     return false;
@@ -96,18 +96,18 @@ internal sealed partial class CalcEngine : ChainGroup
                 this.currentFunction = this.Compiler.ParseResult(ref this.cursor.Name, CalcEngine.IsLoading);
                 if (this.currentFunction == null)
                   this.currentFunction = CalcEngine.DefaultFormat;
-                this.currentOp = 壔.儍.쀉.헴;
+                this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.FuncVar;
               }
               else if (this.cursor.HasName())
               {
                 if (this.cursor.Name.TryParseBoolean(out this.boolValue))
                 {
-                  this.currentOp = 壔.儍.쀉.퉫;
+                  this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Bool;
                   return true;
                 }
                 if (this.HasExternalHost && this.lexer.SkipBracketed())
                 {
-                  this.currentOp = 壔.儍.쀉.톶;
+                  this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Err;
                   this.error = SpreadsheetGear.ValueError.Ref;
                   return true;
                 }
@@ -118,9 +118,9 @@ internal sealed partial class CalcEngine : ChainGroup
         }
         else if (this.lexer.TryParseNumber(ref this.numberValue))
         {
-          this.currentOp = 壔.儍.쀉.폕;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Num;
           if ((double) (ushort) this.numberValue == this.numberValue)
-            this.currentOp = 壔.儍.쀉.팠;
+            this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Int;
           return true;
         }
       }
@@ -128,7 +128,7 @@ internal sealed partial class CalcEngine : ChainGroup
       {
         this.lexer.Position = plusPosition;
         this.depth = 3;
-        this.currentOp = 壔.儍.쀉.찎;
+        this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Uplus;
         return true;
       }
       char ch = this.lexer.Current;
@@ -139,51 +139,51 @@ internal sealed partial class CalcEngine : ChainGroup
         case '#':
           if (this.lexer.TryParseError(out this.error))
           {
-            this.currentOp = 壔.儍.쀉.톶;
+            this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Err;
             return true;
           }
           return false;
         case '(':
           this.lexer.Advance();
-          this.currentOp = 壔.儍.쀉.䀕;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.OpenParen;
           return true;
         case ')':
           this.lexer.Advance();
-          this.currentOp = 壔.儍.쀉.䃊;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.CloseParen;
           return true;
         case '-':
           this.lexer.Advance();
           this.depth = 3;
-          this.currentOp = 壔.儍.쀉.쳃;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Uminus;
           return true;
         case '[':
           if (this.HasExternalHost && this.lexer.SkipBracketed())
           {
-            this.currentOp = 壔.儍.쀉.톶;
+            this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Err;
             this.error = SpreadsheetGear.ValueError.Ref;
             return true;
           }
           return false;
         case '{':
           this.lexer.Advance();
-          this.currentOp = 壔.儍.쀉.䅿;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.OpenBrace;
           return true;
         case '}':
           this.lexer.Advance();
-          this.currentOp = 壔.儍.쀉.䈴;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.CloseBrace;
           return true;
         default:
           WorkbookCulture separators = this.lexer.Locale;
           if (ch == separators.ListSeparator())
           {
             this.lexer.Advance();
-            this.currentOp = 壔.儍.쀉.䋩;
+            this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.ListSeparator;
             return true;
           }
           if (ch == separators.쎒())
           {
             this.lexer.Advance();
-            this.currentOp = 壔.儍.쀉.䎞;
+            this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.RowSeparator;
             return true;
           }
           return false;
@@ -194,7 +194,7 @@ internal sealed partial class CalcEngine : ChainGroup
     {
       this.operandCount = this.lexer.SkipSpaces();
       this.depth = -1;
-      this.currentOp = 壔.儍.쀉.뽔;
+      this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.뽔;
       char ch = this.lexer.Current;
       if (ch == char.MinValue)
         return true;
@@ -203,77 +203,77 @@ internal sealed partial class CalcEngine : ChainGroup
         case '%':
           this.lexer.Advance();
           this.depth = 3;
-          this.currentOp = 壔.儍.쀉.쵸;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Percent;
           return true;
         case '&':
           this.lexer.Advance();
           this.depth = 8;
-          this.currentOp = 壔.儍.쀉.쓼;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Concat;
           return true;
         case ')':
           this.lexer.Advance();
-          this.currentOp = 壔.儍.쀉.䃊;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.CloseParen;
           return true;
         case '*':
           this.lexer.Advance();
           this.depth = 6;
-          this.currentOp = 壔.儍.쀉.식;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Mul;
           return true;
         case '+':
           this.lexer.Advance();
           this.depth = 7;
-          this.currentOp = 壔.儍.쀉.셳;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Add;
           return true;
         case '-':
           this.lexer.Advance();
           this.depth = 7;
-          this.currentOp = 壔.儍.쀉.숨;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Sub;
           return true;
         case '/':
           this.lexer.Advance();
           this.depth = 6;
-          this.currentOp = 壔.儍.쀉.쎒;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Div;
           return true;
         case ':':
           this.lexer.Advance();
           this.depth = 0;
-          this.currentOp = 壔.儍.쀉.쭙;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Range;
           return true;
         case '<':
           this.lexer.Advance();
           this.depth = 9;
-          this.currentOp = 壔.儍.쀉.얱;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.LT;
           char next = this.lexer.Current;
           if (next == '=')
           {
-            this.currentOp = 壔.儍.쀉.왦;
+            this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.LE;
             this.lexer.Advance();
             return true;
           }
           if (next != '>')
             return true;
-          this.currentOp = 壔.儍.쀉.줺;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.NE;
           this.lexer.Advance();
           return true;
         case '=':
           this.lexer.Advance();
           this.depth = 9;
-          this.currentOp = 壔.儍.쀉.윛;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.EQ;
           return true;
         case '>':
           this.lexer.Advance();
           this.depth = 9;
-          this.currentOp = 壔.儍.쀉.종;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.GT;
           if (this.lexer.Current == '=')
           {
-            this.currentOp = 壔.儍.쀉.쟐;
+            this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.GE;
             this.lexer.Advance();
           }
           return true;
         case '^':
           this.lexer.Advance();
           this.depth = 5;
-          this.currentOp = 壔.儍.쀉.쑇;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Power;
           return true;
         default:
           if (ch == this.lexer.Locale.ListSeparator())
@@ -285,12 +285,12 @@ internal sealed partial class CalcEngine : ChainGroup
               case ExecState.Ready:
                 return false;
               case ExecState.Finished:
-                this.currentOp = 壔.儍.쀉.䋩;
+                this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.ListSeparator;
                 this.lexer.Advance();
                 return true;
               default:
                 this.depth = 2;
-                this.currentOp = 壔.儍.쀉.쪤;
+                this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Union;
                 this.lexer.Advance();
                 return true;
             }
@@ -299,14 +299,14 @@ internal sealed partial class CalcEngine : ChainGroup
           {
             --this.operandCount;
             this.depth = 1;
-            this.currentOp = 壔.儍.쀉.짯;
+            this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Isect;
             return true;
           }
           return false;
       }
     }
 
-    internal 祚 AdjustValueClass(祚 valueClass, 壔.Formula2 operand)
+    internal OperandValueClass AdjustValueClass(OperandValueClass valueClass, FormulaCore.Formula2 operand)
     {
       switch (this.operatorState)
       {
@@ -315,98 +315,98 @@ internal sealed partial class CalcEngine : ChainGroup
         case OperandClass.ReferenceValue:
           if (this.hasError || this.hasRangeContext)
           {
-            valueClass = 祚.셳;
+            valueClass = OperandValueClass.Array;
             break;
           }
           if (this.isBusy)
           {
-            if (valueClass != 祚.셳)
+            if (valueClass != OperandValueClass.Array)
             {
-              valueClass = 祚.삾;
+              valueClass = OperandValueClass.Value;
               break;
             }
             break;
           }
-          valueClass = 祚.삾;
+          valueClass = OperandValueClass.Value;
           break;
         case OperandClass.Reference:
-          if (valueClass == 祚.삾 && (this.hasError || this.hasRangeContext))
+          if (valueClass == OperandValueClass.Value && (this.hasError || this.hasRangeContext))
           {
-            valueClass = 祚.셳;
+            valueClass = OperandValueClass.Array;
             break;
           }
           break;
         case OperandClass.RepeatedReference:
-          if (valueClass == 祚.삾 && (this.hasError || this.hasRangeContext))
+          if (valueClass == OperandValueClass.Value && (this.hasError || this.hasRangeContext))
           {
-            valueClass = 祚.셳;
+            valueClass = OperandValueClass.Array;
             break;
           }
           break;
         case OperandClass.Array:
-          valueClass = 祚.셳;
+          valueClass = OperandValueClass.Array;
           break;
         case OperandClass.Range:
-          if (valueClass != 祚.쀉)
+          if (valueClass != OperandValueClass.Reference)
           {
-            valueClass = 祚.셳;
+            valueClass = OperandValueClass.Array;
             break;
           }
           break;
         case OperandClass.ArrayValue:
-          if (valueClass == 祚.셳)
+          if (valueClass == OperandValueClass.Array)
           {
-            valueClass = 祚.삾;
+            valueClass = OperandValueClass.Value;
             break;
           }
           break;
         case OperandClass.뽔:
         case OperandClass.삾:
           // The whole formula; in an array formula (hasError, see Parse) it keeps its items.
-          valueClass = this.hasError ? 祚.셳 : 祚.삾;
+          valueClass = this.hasError ? OperandValueClass.Array : OperandValueClass.Value;
           break;
         case OperandClass.Condition:
           if (this.hasError || this.hasRangeContext)
           {
-            valueClass = 祚.셳;
+            valueClass = OperandValueClass.Array;
             break;
           }
-          if (valueClass == 祚.쀉 || !operand.HasLowerCaseFlag())
+          if (valueClass == OperandValueClass.Reference || !operand.HasLowerCaseFlag())
           {
-            valueClass = 祚.삾;
+            valueClass = OperandValueClass.Value;
             break;
           }
           break;
         case OperandClass.Any:
           if (this.hasError || this.hasRangeContext || this.contextKind == 矰.삾)
           {
-            valueClass = 祚.셳;
+            valueClass = OperandValueClass.Array;
             break;
           }
-          if (valueClass != 祚.셳)
+          if (valueClass != OperandValueClass.Array)
           {
-            valueClass = 祚.삾;
+            valueClass = OperandValueClass.Value;
             break;
           }
           break;
         case OperandClass.ArrayInput:
-          if (valueClass != 祚.셳)
+          if (valueClass != OperandValueClass.Array)
           {
-            valueClass = this.contextKind == 0 ? 祚.삾 : 祚.셳;
+            valueClass = this.contextKind == 0 ? OperandValueClass.Value : OperandValueClass.Array;
             break;
           }
           break;
         case OperandClass.LookupValue:
-          if (valueClass != 祚.쀉)
+          if (valueClass != OperandValueClass.Reference)
           {
             if (this.hasError || this.hasRangeContext)
             {
-              valueClass = 祚.셳;
+              valueClass = OperandValueClass.Array;
               break;
             }
             if (!this.isBusy)
             {
-              valueClass = 祚.삾;
+              valueClass = OperandValueClass.Value;
               break;
             }
             break;
@@ -416,13 +416,13 @@ internal sealed partial class CalcEngine : ChainGroup
       return valueClass;
     }
 
-    internal 壔.儍.쀉 TranslateOperator(壔.儍.쀉 op) => op;
+    internal FormulaCore.FormulaTokens.FormulaTokenCode TranslateOperator(FormulaCore.FormulaTokens.FormulaTokenCode op) => op;
 
-    internal 壔.儍.쀉 TranslatePrefixOperator(壔.儍.쀉 op) => op;
+    internal FormulaCore.FormulaTokens.FormulaTokenCode TranslatePrefixOperator(FormulaCore.FormulaTokens.FormulaTokenCode op) => op;
 
-    internal bool TryResolveRange(out 壔.䰚 range)
+    internal bool TryResolveRange(out FormulaCore.䰚 range)
     {
-      range = (壔.䰚) null;
+      range = (FormulaCore.䰚) null;
       if (!this.cursor.IsResolved())
         return true;
       if (!this.cursor.TryResolveBook(this.workbook))
@@ -430,11 +430,11 @@ internal sealed partial class CalcEngine : ChainGroup
       if (this.cursor.FirstSheetRef == null)
         this.cursor.FirstSheetRef = this.cursor.LastSheetRef = this.cursor.Book.뽔(0);
       range = this.workbook.GetPivotCachesInternal().뽔(this.cursor.Book, this.cursor.FirstSheetRef, this.cursor.LastSheetRef, false);
-      this.compiler.Position.뽔((IReferenceCounted) range);
+      this.compiler.Position.Add((IReferenceCounted) range);
       return true;
     }
 
-    internal 壔.Formula2 Parse(
+    internal FormulaCore.Formula2 Parse(
       CalcEngine owner,
       ref TextCursor text,
       Worksheet sheet,
@@ -471,20 +471,20 @@ internal sealed partial class CalcEngine : ChainGroup
       this.hasRangeContext = this.isBusy = false;
       this.kernelIndex = -1;
       this.formulas = owner.cells;
-      壔.Formula2 formula = (壔.Formula2) null;
+      FormulaCore.Formula2 formula = (FormulaCore.Formula2) null;
       if (this.ParseOperand() && this.ParseLevel(9) && this.currentOp == 0)
       {
         formula = this.formulas[0];
         switch (formula.GetCode())
         {
-          case 壔.儍.쀉.셳:
-            this.formulas[0] = (壔.Formula2) new 壔.嚵(formula.GetChild(0), formula.GetChild(1));
+          case FormulaCore.FormulaTokens.FormulaTokenCode.Add:
+            this.formulas[0] = (FormulaCore.Formula2) new FormulaCore.嚵(formula.GetChild(0), formula.GetChild(1));
             break;
-          case 壔.儍.쀉.숨:
-            this.formulas[0] = (壔.Formula2) new 壔.FinalSubtractionNode(formula.GetChild(0), formula.GetChild(1));
+          case FormulaCore.FormulaTokens.FormulaTokenCode.Sub:
+            this.formulas[0] = (FormulaCore.Formula2) new FormulaCore.FinalSubtractionNode(formula.GetChild(0), formula.GetChild(1));
             break;
           default:
-            壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[0]);
+            FormulaCore.Formula2.ApplyOperandClass(ref this, ref this.formulas[0]);
             break;
         }
         owner.OptimizeCells(0, 1);
@@ -492,8 +492,8 @@ internal sealed partial class CalcEngine : ChainGroup
       }
       this.compiler = (CalcEngine) null;
       for (int index = 0; index < this.formulas.Length && this.formulas[index] != null; ++index)
-        this.formulas[index] = (壔.Formula2) null;
-      this.formulas = (壔.Formula2[]) null;
+        this.formulas[index] = (FormulaCore.Formula2) null;
+      this.formulas = (FormulaCore.Formula2[]) null;
       if (formula == null)
         owner.EndParse();
       else
@@ -506,7 +506,7 @@ internal sealed partial class CalcEngine : ChainGroup
     internal bool ParseArrayLiteral()
     {
       this.compilerState.state.PushSlot();
-      壔.ValueTable table = this.compilerState.state.ActiveSegment.삾(1, 1);
+      FormulaCore.ValueTable table = this.compilerState.state.ActiveSegment.삾(1, 1);
       this.compilerState.state.PopSlot();
       int leadingSpaces = this.operandCount;
       int columns = 1;
@@ -515,31 +515,31 @@ internal sealed partial class CalcEngine : ChainGroup
       char next;
       while (true)
       {
-        壔.CalcValue element = table.GetItemAt(column, row);
+        FormulaCore.CalcValue element = table.GetItemAt(column, row);
         if (!this.ParseOperand())
           return false;
         switch (this.currentOp)
         {
-          case 壔.儍.쀉.팠:
-          case 壔.儍.쀉.폕:
+          case FormulaCore.FormulaTokens.FormulaTokenCode.Int:
+          case FormulaCore.FormulaTokens.FormulaTokenCode.Num:
             element.SetValue(this.numberValue);
             break;
-          case 壔.儍.쀉.쾗:
+          case FormulaCore.FormulaTokens.FormulaTokenCode.Str:
             this.savedLexer.CopyTo(ref element.dnp);
             element.MarkText();
             break;
-          case 壔.儍.쀉.퉫:
+          case FormulaCore.FormulaTokens.FormulaTokenCode.Bool:
             element.SetValue(this.boolValue);
             break;
-          case 壔.儍.쀉.톶:
+          case FormulaCore.FormulaTokens.FormulaTokenCode.Err:
             element.SetValue(this.error);
             break;
-          case 壔.儍.쀉.찎:
+          case FormulaCore.FormulaTokens.FormulaTokenCode.Uplus:
             if (!this.lexer.TryParseNumber(ref element.dno))
               return false;
             element.MarkNumber();
             break;
-          case 壔.儍.쀉.쳃:
+          case FormulaCore.FormulaTokens.FormulaTokenCode.Uminus:
             if (!this.lexer.TryParseNumber(ref element.dno))
               return false;
             element.dno = -element.dno;
@@ -574,24 +574,24 @@ internal sealed partial class CalcEngine : ChainGroup
       if (next != '}' || column != columns)
         return false;
       this.lexer.Advance();
-      壔.ValueTable array = new 壔.ValueTable(row + 1, columns);
+      FormulaCore.ValueTable array = new FormulaCore.ValueTable(row + 1, columns);
       array.CopyFrom(table);
       array.drv = true;
-      this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.ArrayLiteral(壔.儍.쀉.ㄼ, array);
+      this.formulas[++this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.ArrayLiteral(FormulaCore.FormulaTokens.FormulaTokenCode.ArrayA, array);
       this.AddLeadingSpace(leadingSpaces);
       return true;
     }
 
     internal bool ParseName(bool allowFunctions)
     {
-      壔.䰚 range = (壔.䰚) null;
-      壔.DefinedName definedName = (壔.DefinedName) null;
-      壔.䭥 addedName = (壔.䭥) null;
+      FormulaCore.䰚 range = (FormulaCore.䰚) null;
+      FormulaCore.DefinedName definedName = (FormulaCore.DefinedName) null;
+      FormulaCore.䭥 addedName = (FormulaCore.䭥) null;
       bool isExternal = this.Host.GetOpenXmlPackage() != null;
-      if (this.currentOp == 壔.儍.쀉.횩)
+      if (this.currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Name)
       {
         Worksheet sheet = this.sheet;
-        壔.DefinedName.CellReferenceState names = sheet.ckd.GetDefinedNamesInternal();
+        FormulaCore.DefinedName.CellReferenceState names = sheet.ckd.GetDefinedNamesInternal();
         if (this.filter != null)
           definedName = names.Find(ref this.cursor.Name, this.filter, true);
         if (definedName == null)
@@ -601,16 +601,16 @@ internal sealed partial class CalcEngine : ChainGroup
           {
             if (!this.cursor.Name.LooksLikeName(this.Host))
               return false;
-            壔.FunctionEntry result = (壔.FunctionEntry) null;
+            FormulaCore.FunctionEntry result = (FormulaCore.FunctionEntry) null;
             if (allowFunctions && !this.cursor.IsResolved() && (result = this.Compiler.ParseResult(ref this.cursor.Name, false)) != null)
             {
               if (!result.IsFutureFunction)
               {
-                this.CreateUnresolvedName(ref range, ref addedName, new TextCursor(), ((壔.FunctionInfo) result).GetName());
+                this.CreateUnresolvedName(ref range, ref addedName, new TextCursor(), ((FormulaCore.FunctionInfo) result).GetName());
               }
               else
               {
-                string text = ((壔.FunctionInfo) result).GetName();
+                string text = ((FormulaCore.FunctionInfo) result).GetName();
                 EscapedNameBuffer escaped = new EscapedNameBuffer(6 + text.Length);
                 escaped.SetText("");
                 escaped.식(text);
@@ -618,11 +618,11 @@ internal sealed partial class CalcEngine : ChainGroup
                 definedName = names.Find(ref this.cursor.Name, (Worksheet) null, false);
                 if (definedName == null)
                 {
-                  definedName = ((SharedItem<壔.DefinedName, 壔.DefinedName.CellReferenceState>.Pool) names).TakeSpare();
-                  壔.Formula2 errorValue = this.compiler.Intern((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Name));
+                  definedName = ((SharedItem<FormulaCore.DefinedName, FormulaCore.DefinedName.CellReferenceState>.Pool) names).TakeSpare();
+                  FormulaCore.Formula2 errorValue = this.compiler.Intern((FormulaCore.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Name));
                   definedName.Initialize(escaped, (Worksheet) null, errorValue, false, false, (string) null, 0);
                   definedName.SetFunctionAndProcedure();
-                  this.compiler.Position.뽔((IReferenceCounted) definedName);
+                  this.compiler.Position.Add((IReferenceCounted) definedName);
                 }
               }
             }
@@ -632,27 +632,27 @@ internal sealed partial class CalcEngine : ChainGroup
             }
             else
             {
-              definedName = ((SharedItem<壔.DefinedName, 壔.DefinedName.CellReferenceState>.Pool) names).TakeSpare();
+              definedName = ((SharedItem<FormulaCore.DefinedName, FormulaCore.DefinedName.CellReferenceState>.Pool) names).TakeSpare();
               definedName.Initialize(ref this.cursor.Name, this.cursor.IsResolved() ? sheet : (Worksheet) null, true, true, (string) null, 0);
-              this.compiler.Position.뽔((IReferenceCounted) definedName);
+              this.compiler.Position.Add((IReferenceCounted) definedName);
             }
           }
         }
         else if (this.allowsFullReference && !isExternal)
         {
           range = sheet.ckd.GetPivotCachesInternal().뽔(sheet);
-          this.currentOp = 壔.儍.쀉.Ớ;
+          this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Ớ;
         }
       }
       else
       {
         if (!this.cursor.TryResolveBook(this.workbook))
           return false;
-        壔.AreaReferencePtg area = this.cursor.Book;
-        壔.AreaReferencePtg.AreaEndPtg areaEnd = this.cursor.FirstSheetRef;
+        FormulaCore.AreaReferencePtg area = this.cursor.Book;
+        FormulaCore.AreaReferencePtg.AreaEndPtg areaEnd = this.cursor.FirstSheetRef;
         if ((object) areaEnd != (object) this.cursor.LastSheetRef)
           return false;
-        坪 book = area.쑇();
+        Workbook book = area.쑇();
         if (book != null)
         {
           Worksheet targetSheet = areaEnd != null ? areaEnd.셳() : (Worksheet) null;
@@ -662,12 +662,12 @@ internal sealed partial class CalcEngine : ChainGroup
             if (targetSheet != null && (object) targetSheet.ckd != (object) book)
               targetSheet = (Worksheet) null;
           }
-          壔.DefinedName.CellReferenceState names = book.GetDefinedNamesInternal();
+          FormulaCore.DefinedName.CellReferenceState names = book.GetDefinedNamesInternal();
           if (targetSheet != null)
           {
             definedName = names.Find(ref this.cursor.Name, targetSheet, false);
             if (definedName != null && definedName.GetFormula() == null && !isExternal && !area.왦())
-              definedName = (壔.DefinedName) null;
+              definedName = (FormulaCore.DefinedName) null;
           }
           if (definedName == null)
           {
@@ -678,7 +678,7 @@ internal sealed partial class CalcEngine : ChainGroup
               if (area.왦())
               {
                 definedName = names.CreateName(this.cursor.Name, areaEnd?.셳(), true);
-                this.compiler.Position.뽔((IReferenceCounted) definedName);
+                this.compiler.Position.Add((IReferenceCounted) definedName);
               }
               else if (areaEnd == null)
               {
@@ -687,7 +687,7 @@ internal sealed partial class CalcEngine : ChainGroup
                 {
                   definedName = names.Find(ref this.cursor.Name, areaEnd.셳(), false);
                   if (definedName == null)
-                    areaEnd = (壔.AreaReferencePtg.AreaEndPtg) null;
+                    areaEnd = (FormulaCore.AreaReferencePtg.AreaEndPtg) null;
                 }
               }
             }
@@ -696,65 +696,65 @@ internal sealed partial class CalcEngine : ChainGroup
         if (definedName != null)
         {
           Worksheet nameSheet = definedName.GetSheet();
-          areaEnd = nameSheet != null ? area.뽔(nameSheet.Index) : (壔.AreaReferencePtg.AreaEndPtg) null;
-          if ((object) ((SharedItem<壔.DefinedName, 壔.DefinedName.CellReferenceState>) definedName).GetWorkbook() == (object) this.workbook)
+          areaEnd = nameSheet != null ? area.뽔(nameSheet.Index) : (FormulaCore.AreaReferencePtg.AreaEndPtg) null;
+          if ((object) ((SharedItem<FormulaCore.DefinedName, FormulaCore.DefinedName.CellReferenceState>) definedName).GetWorkbook() == (object) this.workbook)
           {
             range = this.workbook.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
-            this.compiler.Position.뽔((IReferenceCounted) range);
+            this.compiler.Position.Add((IReferenceCounted) range);
           }
           else
           {
-            range = this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
-            this.compiler.Position.뽔((IReferenceCounted) range);
+            range = this.workbook.GetPivotCachesInternal().뽔(area, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, false);
+            this.compiler.Position.Add((IReferenceCounted) range);
             TextCursor localName = new TextCursor(this.lexer.Locale, definedName.GetNameText());
-            addedName = range.얱().셳().뽔(nameSheet != null ? nameSheet.Index : -1, localName, (string) null, (壔.Formula2) null, definedName, default(壔.䭥.NameFlags));
-            this.compiler.Position.뽔((IReferenceCounted) addedName);
-            definedName = (壔.DefinedName) null;
+            addedName = range.얱().셳().뽔(nameSheet != null ? nameSheet.Index : -1, localName, (string) null, (FormulaCore.Formula2) null, definedName, default(FormulaCore.䭥.NameFlags));
+            this.compiler.Position.Add((IReferenceCounted) addedName);
+            definedName = (FormulaCore.DefinedName) null;
           }
         }
         else
         {
           if (!this.cursor.Name.LooksLikeName(this.Host))
             return false;
-          range = this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
-          addedName = area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.Name, (string) null, (壔.Formula2) null, (壔.DefinedName) null, default(壔.䭥.NameFlags));
-          this.compiler.Position.뽔((IReferenceCounted) addedName);
+          range = this.workbook.GetPivotCachesInternal().뽔(area, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, false);
+          addedName = area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.Name, (string) null, (FormulaCore.Formula2) null, (FormulaCore.DefinedName) null, default(FormulaCore.䭥.NameFlags));
+          this.compiler.Position.Add((IReferenceCounted) addedName);
         }
       }
       if (range == null)
-        this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.㩲(this.currentOp, definedName, this.filter);
+        this.formulas[++this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.DefinedNameNode(this.currentOp, definedName, this.filter);
       else
-        this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.ExternalNameNode(this.currentOp, range, addedName, definedName);
+        this.formulas[++this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.ExternalNameNode(this.currentOp, range, addedName, definedName);
       return true;
     }
 
     private void CreateUnresolvedName(
-      ref 壔.䰚 range,
-      ref 壔.䭥 name,
+      ref FormulaCore.䰚 range,
+      ref FormulaCore.䭥 name,
       TextCursor text,
       string formula)
     {
       CalcEngine owner = this.Compiler;
       range = this.workbook.GetPivotCachesInternal().뽔(true);
-      owner.Position.뽔((IReferenceCounted) range);
-      壔.䭥.NameTable2 names = range.얱().셳();
+      owner.Position.Add((IReferenceCounted) range);
+      FormulaCore.䭥.NameTable2 names = range.얱().셳();
       name = names.뽔(-1, this.cursor.Name);
       if (name == null)
       {
-        壔.Formula2 errorValue = owner.Intern((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Ref));
-        name = names.뽔(-1, text, formula, errorValue, (壔.DefinedName) null, default(壔.䭥.NameFlags));
+        FormulaCore.Formula2 errorValue = owner.Intern((FormulaCore.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Ref));
+        name = names.뽔(-1, text, formula, errorValue, (FormulaCore.DefinedName) null, default(FormulaCore.䭥.NameFlags));
       }
-      owner.Position.뽔((IReferenceCounted) name);
-      this.currentOp = 壔.儍.쀉.Ớ;
+      owner.Position.Add((IReferenceCounted) name);
+      this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Ớ;
     }
 
     internal bool ParseFunctionCall()
     {
-      壔.FunctionInfo function = this.currentFunction;
+      FormulaCore.FunctionInfo function = this.currentFunction;
       bool savedHasError = this.hasError;
       bool savedHasRangeContext = this.hasRangeContext;
       bool savedIsBusy = this.isBusy;
-      壔.儍.쀉 op = this.currentOp;
+      FormulaCore.FormulaTokens.FormulaTokenCode op = this.currentOp;
       bool savedInArgumentList = this.inArgumentList;
       ExecState savedExecState = this.execState;
       int leadingSpaces = this.operandCount;
@@ -764,10 +764,10 @@ internal sealed partial class CalcEngine : ChainGroup
         op += 32;
       else if (function.ResultClass == OperandClass.Array)
         op += 64;
-      壔.Formula2 call;
+      FormulaCore.Formula2 call;
       if (function.MaxArgs == 0)
       {
-        if (!this.ParseOperator() || this.currentOp != 壔.儍.쀉.䃊)
+        if (!this.ParseOperator() || this.currentOp != FormulaCore.FormulaTokens.FormulaTokenCode.CloseParen)
         {
           this.inArgumentList = savedInArgumentList;
           this.execState = savedExecState;
@@ -787,19 +787,19 @@ internal sealed partial class CalcEngine : ChainGroup
         int argumentCount = 0;
         while (true)
         {
-          if (this.currentOp == 壔.儍.쀉.䃊)
+          if (this.currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.CloseParen)
           {
             if (argumentCount < function.MinArgs)
               return false;
             this.kernelIndex -= argumentCount - 1;
-            if ((op & 壔.儍.쀉.쀉) != 0)
+            if ((op & FormulaCore.FormulaTokens.FormulaTokenCode.Exp) != 0)
             {
               call = this.compiler.CreateFunction(op, function.Index, this.kernelIndex, argumentCount, this.workbook);
             }
             else
             {
               if (function.Index == 1 || function.Index == 100 || (object) function == (object) CalcEngine.DefaultFormat)
-                op = 壔.儍.쀉.헴;
+                op = FormulaCore.FormulaTokens.FormulaTokenCode.FuncVar;
               call = this.compiler.CreateFunction(op, function.Index, this.kernelIndex, argumentCount, this.contextKind, this.workbook);
               if (function.Index == 255)
                 --this.kernelIndex;
@@ -867,23 +867,23 @@ internal sealed partial class CalcEngine : ChainGroup
           }
           if (!this.ParseLevel(9))
             return false;
-          壔.Formula2.ApplyOperandClass(ref this, ref this.formulas[this.kernelIndex]);
+          FormulaCore.Formula2.ApplyOperandClass(ref this, ref this.formulas[this.kernelIndex]);
           this.operatorState = outerState;
           this.hasError = savedHasError;
           this.hasRangeContext = savedHasRangeContext;
           this.isBusy = savedIsBusy;
           ++argumentCount;
-          if (this.currentOp == 壔.儍.쀉.䋩)
+          if (this.currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.ListSeparator)
           {
             if (argumentCount == function.MaxArgs || !this.ParseOperand())
               return false;
-            if (this.currentOp == 壔.儍.쀉.䃊)
+            if (this.currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.CloseParen)
             {
-              this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.blankValue;
+              this.formulas[++this.kernelIndex] = (FormulaCore.Formula2) this.compiler.blankValue;
               ++argumentCount;
             }
           }
-          else if (this.currentOp != 壔.儍.쀉.䃊)
+          else if (this.currentOp != FormulaCore.FormulaTokens.FormulaTokenCode.CloseParen)
             return false;
         }
       }
@@ -899,22 +899,22 @@ internal sealed partial class CalcEngine : ChainGroup
     {
       switch (this.currentOp)
       {
-        case 壔.儍.쀉.䅿:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.OpenBrace:
           return this.ParseArrayLiteral() && this.ParseOperator();
-        case 壔.儍.쀉.퉫:
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.GetBoolValue(this.boolValue);
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Bool:
+          this.formulas[++this.kernelIndex] = (FormulaCore.Formula2) this.compiler.GetBoolValue(this.boolValue);
           this.AddLeadingSpace();
           return this.ParseOperator();
-        case 壔.儍.쀉.톶:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Err:
           ++this.kernelIndex;
           if (this.error != SpreadsheetGear.ValueError.Ref)
-            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.GetErrorValue(this.error);
+            this.formulas[this.kernelIndex] = (FormulaCore.Formula2) this.compiler.GetErrorValue(this.error);
           else
-            this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.DeletedCellNode((壔.儍.쀉) 42);
+            this.formulas[this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.DeletedCellNode((FormulaCore.FormulaTokens.FormulaTokenCode) 42);
           this.AddLeadingSpace();
           return this.ParseOperator();
-        case 壔.儍.쀉.픿:
-        case 壔.儍.쀉.헴:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Func:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.FuncVar:
           bool parsed = false;
           if (this.mode < (byte) 65)
           {
@@ -923,34 +923,34 @@ internal sealed partial class CalcEngine : ChainGroup
             --this.mode;
           }
           return parsed;
-        case 壔.儍.쀉.팠:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Int:
           this.formulas[++this.kernelIndex] = this.compiler.GetIntValue((int) this.numberValue);
           this.AddLeadingSpace();
           return this.ParseOperator();
-        case 壔.儍.쀉.폕:
-          this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.NumberLiteral(this.numberValue);
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Num:
+          this.formulas[++this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.NumberLiteral(this.numberValue);
           this.AddLeadingSpace();
           return this.ParseOperator();
-        case 壔.儍.쀉.흞:
-        case (壔.儍.쀉) 37:
-        case 壔.儍.쀉.ᾏ:
-        case (壔.儍.쀉) 59:
-        case (壔.儍.쀉) 60:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Ref:
+        case (FormulaCore.FormulaTokens.FormulaTokenCode) 37:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.ᾏ:
+        case (FormulaCore.FormulaTokens.FormulaTokenCode) 59:
+        case (FormulaCore.FormulaTokens.FormulaTokenCode) 60:
           if (!this.ParseReference())
             return false;
           this.AddLeadingSpace();
           return this.ParseOperator();
-        case 壔.儍.쀉.횩:
-        case 壔.儍.쀉.Ớ:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Name:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Ớ:
           if (!this.ParseName(false))
             return false;
           this.AddLeadingSpace();
           return this.ParseOperator();
-        case 壔.儍.쀉.쾗:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.Str:
           this.formulas[++this.kernelIndex] = this.compiler.CreateText(ref this.savedLexer, this.workbook);
           this.AddLeadingSpace();
           return this.ParseOperator();
-        case 壔.儍.쀉.䀕:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.OpenParen:
           bool outerInArgumentList = this.inArgumentList;
           ExecState outerExecState = this.execState;
           int leadingSpaces = this.operandCount;
@@ -959,27 +959,27 @@ internal sealed partial class CalcEngine : ChainGroup
           if (this.parenDepth < (ushort) 256)
           {
             ++this.parenDepth;
-            bool closed = this.ParseOperand() && this.ParseLevel(9) && this.currentOp == 壔.儍.쀉.䃊;
+            bool closed = this.ParseOperand() && this.ParseLevel(9) && this.currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.CloseParen;
             --this.parenDepth;
             this.inArgumentList = outerInArgumentList;
             this.execState = outerExecState;
             if (closed)
             {
-              this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.㵆(this.formulas[this.kernelIndex]);
+              this.formulas[this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.㵆(this.formulas[this.kernelIndex]);
               this.AddOpeningSpace(leadingSpaces);
               this.AddTrailingSpace();
               return this.ParseOperator();
             }
           }
           return false;
-        case 壔.儍.쀉.䃊:
-        case 壔.儍.쀉.䋩:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.CloseParen:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.ListSeparator:
           if (!this.inArgumentList)
             return false;
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.blankValue;
+          this.formulas[++this.kernelIndex] = (FormulaCore.Formula2) this.compiler.blankValue;
           this.AddLeadingSpace();
           return true;
-        case 壔.儍.쀉.䑓:
+        case FormulaCore.FormulaTokens.FormulaTokenCode.䑓:
           this.PushExternalName();
           this.AddLeadingSpace();
           return this.ParseOperator();
@@ -990,42 +990,42 @@ internal sealed partial class CalcEngine : ChainGroup
 
     internal bool ParseReference()
     {
-      壔.䰚 range;
+      FormulaCore.䰚 range;
       if (!this.TryResolveRange(out range))
         return false;
-      if (this.currentOp != (壔.儍.쀉) 60)
+      if (this.currentOp != (FormulaCore.FormulaTokens.FormulaTokenCode) 60)
       {
         int row = this.cursor.Range.MinRow;
         int column = this.cursor.Range.MinColumn;
-        if (this.cursor.Range.Min.셳())
+        if (this.cursor.Range.Min.IsRowRelative())
           row = (row - this.rowOffset) & 1048575;
-        if (this.cursor.Range.Min.쎒())
+        if (this.cursor.Range.Min.IsColumnRelative())
           column = (column - this.columnOffset) & 16383;
-        if (this.currentOp == 壔.儍.쀉.흞)
+        if (this.currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Ref)
         {
-          this.formulas[++this.kernelIndex] = this.compiler.CreateReference(壔.儍.쀉.흞, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
+          this.formulas[++this.kernelIndex] = this.compiler.CreateReference(FormulaCore.FormulaTokens.FormulaTokenCode.Ref, this.sheet, row, this.cursor.Range.Min.IsRowRelative(), column, this.cursor.Range.Min.IsColumnRelative(), this.allowsExternal);
         }
-        else if (this.currentOp == 壔.儍.쀉.ᾏ)
+        else if (this.currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.ᾏ)
         {
-          this.formulas[++this.kernelIndex] = this.compiler.CreateReference(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
+          this.formulas[++this.kernelIndex] = this.compiler.CreateReference(this.currentOp, range, row, this.cursor.Range.Min.IsRowRelative(), column, this.cursor.Range.Min.IsColumnRelative(), this.allowsExternal);
         }
         else
         {
           int lastRow = this.cursor.Range.MaxRow;
           int lastColumn = this.cursor.Range.MaxColumn;
-          if (this.cursor.Range.Max.셳())
+          if (this.cursor.Range.Max.IsRowRelative())
             lastRow = (lastRow - this.rowOffset) & 1048575;
-          if (this.cursor.Range.Max.쎒())
+          if (this.cursor.Range.Max.IsColumnRelative())
             lastColumn = (lastColumn - this.columnOffset) & 16383;
           ++this.kernelIndex;
-          if (this.currentOp == (壔.儍.쀉) 37)
-            this.formulas[this.kernelIndex] = this.compiler.CreateAreaReference(this.currentOp, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
+          if (this.currentOp == (FormulaCore.FormulaTokens.FormulaTokenCode) 37)
+            this.formulas[this.kernelIndex] = this.compiler.CreateAreaReference(this.currentOp, this.sheet, row, this.cursor.Range.Min.IsRowRelative(), column, this.cursor.Range.Min.IsColumnRelative(), lastRow, this.cursor.Range.Max.IsRowRelative(), lastColumn, this.cursor.Range.Max.IsColumnRelative(), this.contextKind);
           else
-            this.formulas[this.kernelIndex] = this.compiler.CreateExternalAreaReference(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
+            this.formulas[this.kernelIndex] = this.compiler.CreateExternalAreaReference(this.currentOp, range, row, this.cursor.Range.Min.IsRowRelative(), column, this.cursor.Range.Min.IsColumnRelative(), lastRow, this.cursor.Range.Max.IsRowRelative(), lastColumn, this.cursor.Range.Max.IsColumnRelative(), this.contextKind);
         }
         return true;
       }
-      this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.DeletedExternalCellReference(this.currentOp, range);
+      this.formulas[++this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.DeletedExternalCellReference(this.currentOp, range);
       return true;
     }
 

@@ -10,32 +10,32 @@
 /// The data bar of a cell (V1 뒾): min/max are the bar's start and end as the data bar rule
 /// computed them (rounded to 4 places), the flags and colours are the rule's settings.
 /// </summary>
-internal struct 뒾
+internal struct CellDataBar
 {
-	internal static readonly 뒾 Default = default(뒾);
+	internal static readonly CellDataBar Default = default(CellDataBar);
 
 	internal double min;
 	internal double max;
 	/// <summary>The bar has an axis (Worksheet.10.cs: context.쎒 = hasAxis).</summary>
-	internal bool 셳;
+	internal bool hasAxis;
 	/// <summary>The bar has a border.</summary>
-	internal bool 숨;
+	internal bool hasBorder;
 	/// <summary>The bar is a gradient fill.</summary>
-	internal bool 식;
+	internal bool gradient;
 	/// <summary>Axis colour.</summary>
-	internal SpreadsheetGear.Color 얱;
+	internal SpreadsheetGear.Color axisColor;
 	/// <summary>Bar colour (the negative bar colour for a negative value).</summary>
-	internal SpreadsheetGear.Color 쑇;
+	internal SpreadsheetGear.Color barColor;
 	/// <summary>Border colour (the negative border colour for a negative value).</summary>
-	internal SpreadsheetGear.Color 쓼;
+	internal SpreadsheetGear.Color borderColor;
 
 	/// <summary>
 	/// True when a bar is shown (_.16.cs: style.쀉()). A bar with no length draws nothing, which is
 	/// also what Default holds.
 	/// </summary>
-	internal bool 쀉()
+	internal bool IsShown()
 	{
-		return 뽔(셳, min, max);
+		return IsDrawn(hasAxis, min, max);
 	}
 
 	/// <summary>
@@ -43,7 +43,7 @@ internal struct 뒾
 	/// accepts the geometry). Guess from the caller: a bar of some length; hasAxis is passed along
 	/// by the caller and left unused here.
 	/// </summary>
-	internal static bool 뽔(bool hasAxis, double start, double end)
+	internal static bool IsDrawn(bool hasAxis, double start, double end)
 	{
 		return start != end;
 	}

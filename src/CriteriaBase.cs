@@ -142,15 +142,15 @@ partial class Worksheet
                 /// logical or error. The worksheet, null when reading a file, gives the date system.
                 /// An empty list entry gives null.
                 /// </summary>
-                internal static 壔.CalcValue ReadValue(꼖 workbookSet, ref TextCursor cursor, bool equal, bool listEntry, Worksheet worksheet)
+                internal static FormulaCore.CalcValue ReadValue(꼖 workbookSet, ref TextCursor cursor, bool equal, bool listEntry, Worksheet worksheet)
                 {
-                    壔.凇 value = new 壔.凇();
+                    FormulaCore.凇 value = new FormulaCore.凇();
                     value.MarkText();
                     cursor.CopyTo(ref value.dnp);
                     if (listEntry && value.dnp.IsEmpty())
                         return null;
                     if (!equal && !listEntry)
-                        value.Parse(cursor.Locale, worksheet != null && worksheet.ckd.Date1904, 壔.CalcValue.ConvertFlags.AllowAny);
+                        value.Parse(cursor.Locale, worksheet != null && worksheet.ckd.Date1904, FormulaCore.CalcValue.ConvertFlags.AllowAny);
                     return value;
                 }
             }

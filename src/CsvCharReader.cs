@@ -4,11 +4,11 @@ using System.IO;
 /// The characters of a csv or text file, one at a time, with one character of look-ahead, as
 /// Worksheet.CsvExporter.Import reads them.
 /// </summary>
-internal class 䟜
+internal class CsvCharReader
 {
 	private readonly TextReader reader;
 
-	internal 䟜(TextReader reader)
+	internal CsvCharReader(TextReader reader)
 	{
 		this.reader = reader;
 	}
@@ -20,7 +20,7 @@ internal class 䟜
 	}
 
 	/// <summary>The next character without taking it, or -1 at the end.</summary>
-	internal int 삾()
+	internal int Peek()
 	{
 		return reader.Peek();
 	}

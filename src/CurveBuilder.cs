@@ -1,6 +1,6 @@
 internal class CurveBuilder
 {
-    internal static void AddCurve(ref 叡<팥> output, 팥[] points, int offset, int count, double tension, bool closed, 헹 clip)
+    internal static void AddCurve(ref 叡<PixelPoint> output, PixelPoint[] points, int offset, int count, double tension, bool closed, 헹 clip)
     {
         // The output is cleared first, so it holds only this curve.
         output.식();
@@ -49,35 +49,35 @@ internal class CurveBuilder
     /// Adds one cubic Hermite span from start to end, with tangents set by tension times the
     /// neighbour chord. It is sampled and only the parts touching clip are kept.
     /// </summary>
-    private static void AddSegment(ref 叡<팥> output, 팥 previous, 팥 start, 팥 end, 팥 next, double tension, 헹 clip)
+    private static void AddSegment(ref 叡<PixelPoint> output, PixelPoint previous, PixelPoint start, PixelPoint end, PixelPoint next, double tension, 헹 clip)
     {
-        double startTangentX = tension * (double)(end.삾() - previous.삾());
-        double startTangentY = tension * (double)(end.쀉() - previous.쀉());
-        double endTangentX = tension * (double)(next.삾() - start.삾());
-        double endTangentY = tension * (double)(next.쀉() - start.쀉());
-        double cubicX = startTangentX + endTangentX + 2.0 * (double)start.삾() - 2.0 * (double)end.삾();
-        double cubicY = startTangentY + endTangentY + 2.0 * (double)start.쀉() - 2.0 * (double)end.쀉();
-        double quadraticX = -2.0 * startTangentX - endTangentX - 3.0 * (double)start.삾() + 3.0 * (double)end.삾();
-        double quadraticY = -2.0 * startTangentY - endTangentY - 3.0 * (double)start.쀉() + 3.0 * (double)end.쀉();
+        double startTangentX = tension * (double)(end.GetX() - previous.GetX());
+        double startTangentY = tension * (double)(end.GetY() - previous.GetY());
+        double endTangentX = tension * (double)(next.GetX() - start.GetX());
+        double endTangentY = tension * (double)(next.GetY() - start.GetY());
+        double cubicX = startTangentX + endTangentX + 2.0 * (double)start.GetX() - 2.0 * (double)end.GetX();
+        double cubicY = startTangentY + endTangentY + 2.0 * (double)start.GetY() - 2.0 * (double)end.GetY();
+        double quadraticX = -2.0 * startTangentX - endTangentX - 3.0 * (double)start.GetX() + 3.0 * (double)end.GetX();
+        double quadraticY = -2.0 * startTangentY - endTangentY - 3.0 * (double)start.GetY() + 3.0 * (double)end.GetY();
         double linearX = startTangentX;
         double linearY = startTangentY;
-        double constantX = (double)start.삾();
-        double constantY = (double)start.쀉();
+        double constantX = (double)start.GetX();
+        double constantY = (double)start.GetY();
         // About four samples per unit of Manhattan distance between the ends. Spans shorter than
         // half a unit give at most one step and add nothing.
-        int steps = (int)System.Math.Round((double)(MathUtil.Abs(start.삾() - end.삾()) + MathUtil.Abs(start.쀉() - end.쀉())) * 4.0);
+        int steps = (int)System.Math.Round((double)(MathUtil.Abs(start.GetX() - end.GetX()) + MathUtil.Abs(start.GetY() - end.GetY())) * 4.0);
         if (steps > 1)
         {
             double stepSize = 1.0 / (double)(steps - 1);
-            팥 lastPoint = default(팥);
+            PixelPoint lastPoint = default(PixelPoint);
             bool startNewRun = true;
             for (int i = 1; i < steps; i++)
             {
                 double t = (double)i * stepSize;
-                팥 point = new 팥((int)System.Math.Round(cubicX * t * t * t + quadraticX * t * t + linearX * t + constantX), (int)System.Math.Round(cubicY * t * t * t + quadraticY * t * t + linearY * t + constantY));
+                PixelPoint point = new PixelPoint((int)System.Math.Round(cubicX * t * t * t + quadraticX * t * t + linearX * t + constantX), (int)System.Math.Round(cubicY * t * t * t + quadraticY * t * t + linearY * t + constantY));
                 if (i > 1)
                 {
-                    헹 segmentBounds = 헹.뽔(System.Math.Min(lastPoint.삾(), point.삾()), System.Math.Min(lastPoint.쀉(), point.쀉()), System.Math.Max(lastPoint.삾(), point.삾()), System.Math.Max(lastPoint.쀉(), point.쀉()));
+                    헹 segmentBounds = 헹.뽔(System.Math.Min(lastPoint.GetX(), point.GetX()), System.Math.Min(lastPoint.GetY(), point.GetY()), System.Math.Max(lastPoint.GetX(), point.GetX()), System.Math.Max(lastPoint.GetY(), point.GetY()));
                     if (clip.뽔(segmentBounds))
                     {
                         // When a sample pair re-enters the clip area, its first point is emitted

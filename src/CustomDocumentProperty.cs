@@ -27,7 +27,7 @@ internal class CustomDocumentProperty
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-  internal 坪 GetWorkbook() { return collection.Workbook; }
+  internal Workbook GetWorkbook() { return collection.Workbook; }
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]

@@ -28,7 +28,7 @@ partial class Worksheet
                     isAnd = filterOperator == SpreadsheetGear.AutoFilterOperator.And && secondCriterion != null;
                 }
 
-                internal CustomFilter(AutoFilterColumn column, bool and, 壔.CalcValue value1, CriteriaSide side1, 壔.CalcValue value2, CriteriaSide side2)
+                internal CustomFilter(AutoFilterColumn column, bool and, FormulaCore.CalcValue value1, CriteriaSide side1, FormulaCore.CalcValue value2, CriteriaSide side2)
                     : base(column)
                 {
                     firstCriterion = CreateCriterion(value1, side1);
@@ -43,7 +43,7 @@ partial class Worksheet
                     return null;
                 }
 
-                private static FilterCriterion CreateCriterion(壔.CalcValue value, CriteriaSide side)
+                private static FilterCriterion CreateCriterion(FormulaCore.CalcValue value, CriteriaSide side)
                 {
                     if (value != null)
                         return new FilterCriterion(value, side);
@@ -81,7 +81,7 @@ partial class Worksheet
                     {
                         var values = firstCriterion.GetEqualValues();
                         if (values != null)
-                            return new DateTimeGroupFilter(cmy, false, new System.Collections.Generic.List<壔.CalcValue> { firstCriterion.GetValue() }, (System.Collections.Generic.List<DateTimeGroupFilter.DateGroupItemWriter>)null);
+                            return new DateTimeGroupFilter(cmy, false, new System.Collections.Generic.List<FormulaCore.CalcValue> { firstCriterion.GetValue() }, (System.Collections.Generic.List<DateTimeGroupFilter.DateGroupItemWriter>)null);
                     }
                     return this;
                 }

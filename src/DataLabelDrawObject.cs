@@ -147,7 +147,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
     {
         RenderContext surface = pass.Renderer;
         ScanContext matrix = pass.Target;
-        더 drawFill = pass.CreateBrush(fill, 윛(), false);
+        더 drawFill = pass.CreateBrush(fill, GetPixelBox(), false);
         RenderPen drawLine = pass.CreatePen(defaultLine);
         Draw(surface, matrix, drawFill, drawLine);
     }
@@ -170,7 +170,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 
     ChartElementKind ISelectable.GetSelectionKind() => SelectionKind;
 
-    void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles) => handles.Add(context, 윛(), 묛.얱, false);
+    void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles) => handles.Add(context, GetPixelBox(), 묛.얱, false);
 
     bool ISelectable.HitTest(int x, int y) => GetBounds().Contains(x, y);
 }

@@ -516,7 +516,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		set { options = value; }
 	}
 
-	internal 坪 Palette
+	internal Workbook Palette
 	{
 		get { return this.Model.GetWorkbook(); }
 	}
@@ -543,7 +543,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		layout = null;
 	}
 
-	internal void UpdateReferences(壔.䳏 update)
+	internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
 	{
 		series.Remap(update);
 	}
@@ -583,7 +583,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// This copies all state. An existing text body is disposed first, and the source body is
 	/// cloned with this instance as its host so that the two never share one.
 	/// </summary>
-	internal void CopyFrom(DataLabelFormat source, 壔.CopyContext context)
+	internal void CopyFrom(DataLabelFormat source, FormulaCore.CopyContext context)
 	{
 		styleIndex = source.styleIndex;
 		textColor = source.textColor;
@@ -676,9 +676,9 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		}
 	}
 
-	internal 새 CreateDataLabels()
+	internal ShapeTextFrame CreateDataLabels()
 	{
-		return new 새(this);
+		return new ShapeTextFrame(this);
 	}
 
 	internal TextBody GetOrCreateTextBody()
@@ -1043,7 +1043,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal void GetBiffTextColor(BiffStreamBase stream, out int argb, out int colorIndex)
 	{
-		坪 palette = stream.Workbook;
+		Workbook palette = stream.Workbook;
 		SpreadsheetGear.Color color;
 		if (this.HasTextProperties)
 		{
@@ -1053,8 +1053,8 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		{
 			color = SpreadsheetGear.SystemColors.WindowText;
 		}
-		colorIndex = palette.뽔(color);
-		argb = palette.삾(colorIndex).ToArgb();
+		colorIndex = palette.GetNearestPaletteIndex(color);
+		argb = palette.GetPaletteColor(colorIndex).ToArgb();
 	}
 
 	private void NotifyChanged()

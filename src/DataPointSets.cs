@@ -40,7 +40,7 @@ internal class DataPointSets {
                 ILineFormat line = ((IChartFormat)format).Line;
                 RenderPen lineStyle = painter.CreatePen(line);
                 for (int i = 0; i < count; i++) {
-                    팥[] points = sets.GetItem(i).Points();
+                    PixelPoint[] points = sets.GetItem(i).Points();
                     더 fillStyle = painter.CreateBrush(fill, points, false, true);
                     context.FillAndDrawPolygon(fillStyle, lineStyle, points, 0, points.Length);
                 }
@@ -50,7 +50,7 @@ internal class DataPointSets {
         /// <summary>
         /// The array is stored as given, not copied.
         /// </summary>
-        internal void Add(팥[] points) {
+        internal void Add(PixelPoint[] points) {
             DataPointSets set = new DataPointSets();
             set.points = points;
             sets.Add(set);
@@ -59,9 +59,9 @@ internal class DataPointSets {
         /// <summary>
         /// Lists with fewer than two points are dropped, as they cannot outline an area.
         /// </summary>
-        internal void Add(FastList<팥> list) {
+        internal void Add(FastList<PixelPoint> list) {
             if (list.GetCount() > 1) {
-                팥[] arr = list.ToArray();
+                PixelPoint[] arr = list.ToArray();
                 Add(arr);
             }
         }
@@ -71,10 +71,10 @@ internal class DataPointSets {
         /// and back along the bottom. For three points each: U0 U1 U2 L2 L1 L0. The lower list must
         /// hold at least as many points as the upper.
         /// </summary>
-        internal void AddBand(FastList<팥> upper, FastList<팥> lower) {
+        internal void AddBand(FastList<PixelPoint> upper, FastList<PixelPoint> lower) {
             int count = upper.GetCount();
             if (count > 1) {
-                팥[] array = new 팥[count * 2];
+                PixelPoint[] array = new PixelPoint[count * 2];
                 int back = count * 2 - 1;
                 for (int i = 0; i < count; i++) {
                     array[i] = upper.GetItem(i);
@@ -90,9 +90,9 @@ internal class DataPointSets {
         }
     }
 
-    private 팥[] points;
+    private PixelPoint[] points;
 
-    internal 팥[] Points() {
+    internal PixelPoint[] Points() {
         return points;
     }
 

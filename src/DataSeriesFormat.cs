@@ -454,7 +454,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         return _host.GetPalette();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    private 坪 GetColorScheme()
+    private Workbook GetColorScheme()
     {
         return this.GetPalette().GetWorkbook();
     }
@@ -479,7 +479,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         else
             argb = (themeColor + 24) % 55;
         argb += 8;
-        return this.GetColorScheme().삾(argb);
+        return this.GetColorScheme().GetPaletteColor(argb);
     }
 
     private void ApplyFillFormat(PropertyCategory pattern)
@@ -489,7 +489,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     internal class BarShapeState
     {
-        private 熘 _shape;
+        private BarBaseShape _shape;
         private BarTaper _direction;
 
         /// <summary>
@@ -501,7 +501,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         {
             switch (_shape)
             {
-                case 熘.쀉:
+                case BarBaseShape.Cylinder:
                     switch (_direction) {
                         case BarTaper.ToPoint: return BarShape.ConeToPoint;
                         case BarTaper.ToMaximum: return BarShape.ConeToMax;
@@ -524,12 +524,12 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             switch (value)
             {
                 default: break;
-                case BarShape.Box: _shape = 熘.뽔; _direction = BarTaper.None; break;
-                case BarShape.PyramidToPoint: _shape = 熘.뽔; _direction = BarTaper.ToPoint; break;
-                case BarShape.PyramidToMax: _shape = 熘.뽔; _direction = BarTaper.ToMaximum; break;
-                case BarShape.Cylinder: _shape = 熘.쀉; _direction = BarTaper.None; break;
-                case BarShape.ConeToPoint: _shape = 熘.쀉; _direction = BarTaper.ToPoint; break;
-                case BarShape.ConeToMax: _shape = 熘.쀉; _direction = BarTaper.ToMaximum; break;
+                case BarShape.Box: _shape = BarBaseShape.Box; _direction = BarTaper.None; break;
+                case BarShape.PyramidToPoint: _shape = BarBaseShape.Box; _direction = BarTaper.ToPoint; break;
+                case BarShape.PyramidToMax: _shape = BarBaseShape.Box; _direction = BarTaper.ToMaximum; break;
+                case BarShape.Cylinder: _shape = BarBaseShape.Cylinder; _direction = BarTaper.None; break;
+                case BarShape.ConeToPoint: _shape = BarBaseShape.Cylinder; _direction = BarTaper.ToPoint; break;
+                case BarShape.ConeToMax: _shape = BarBaseShape.Cylinder; _direction = BarTaper.ToMaximum; break;
             }
         }
         internal void CopyFrom(DataSeriesFormat.BarShapeState other)
@@ -541,7 +541,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         {
             return (_shape == other._shape) && (_direction == other._direction);
         }
-        internal void Reset() { _shape = 熘.뽔; _direction = BarTaper.None; }
+        internal void Reset() { _shape = BarBaseShape.Box; _direction = BarTaper.None; }
 
         /// <summary>
         /// An unknown name is reported through element.쭙() and stored as Box. A missing value
@@ -580,7 +580,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         internal void ReadRecord(BiffRecordStream reader)
         {
-            _shape = (熘)((BiffStreamBase)reader).ReadByte();
+            _shape = (BarBaseShape)((BiffStreamBase)reader).ReadByte();
             _direction = (BarTaper)((BiffStreamBase)reader).ReadByte();
         }
         /// <summary>
@@ -588,11 +588,11 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         /// </summary>
         internal void WriteRecord(BiffRecordStream writer, bool alwaysWriteLongPart)
         {
-            熘 shape;
+            BarBaseShape shape;
             BarTaper direction;
             if (alwaysWriteLongPart)
             {
-                shape = 熘.뽔;
+                shape = BarBaseShape.Box;
                 direction = BarTaper.None;
             }
             else
@@ -1119,7 +1119,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             return _size / 20;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        private 坪 GetColorScheme()
+        private Workbook GetColorScheme()
         {
             return _dataSeries.GetColorScheme();
         }

@@ -10,7 +10,7 @@ partial class Worksheet
                 internal bool cnc;
 
                 /// <summary>The listed values, or null.</summary>
-                private System.Collections.Generic.List<壔.CalcValue> values;
+                private System.Collections.Generic.List<FormulaCore.CalcValue> values;
 
                 /// <summary>The date groups, or null.</summary>
                 private System.Collections.Generic.List<DateGroupItemWriter> dates;
@@ -19,7 +19,7 @@ partial class Worksheet
                 {
                 }
 
-                internal DateTimeGroupFilter(AutoFilterColumn column, bool hasBlanks, System.Collections.Generic.List<壔.CalcValue> values, System.Collections.Generic.List<DateGroupItemWriter> dates) : base(column)
+                internal DateTimeGroupFilter(AutoFilterColumn column, bool hasBlanks, System.Collections.Generic.List<FormulaCore.CalcValue> values, System.Collections.Generic.List<DateGroupItemWriter> dates) : base(column)
                 {
                     cnc = hasBlanks;
                     this.values = values;
@@ -48,7 +48,7 @@ partial class Worksheet
                     if (loader.Value != null)
                     {
                         if (values == null)
-                            values = new System.Collections.Generic.List<壔.CalcValue>();
+                            values = new System.Collections.Generic.List<FormulaCore.CalcValue>();
                         values.Add(loader.Value);
                     }
                 }
@@ -114,7 +114,7 @@ partial class Worksheet
                 }
 
                 /// <summary>"=value", the value in the workbook set's locale.</summary>
-                private string ToCriteria(壔.CalcValue value)
+                private string ToCriteria(FormulaCore.CalcValue value)
                 {
                     EscapedNameBuffer text = new EscapedNameBuffer(0);
                     value.FormatTo(cmy.owner.owner.ckb.GetLocale(), ref text, false);
@@ -175,11 +175,11 @@ partial class Worksheet
                 }
 
                 /// <summary>The value at index, or past the values the blank entry as an empty text.</summary>
-                private 壔.CalcValue Entry(int index)
+                private FormulaCore.CalcValue Entry(int index)
                 {
                     if (values != null && index < values.Count)
                         return values[index];
-                    壔.CalcValue blank = new 壔.CalcValue(false);
+                    FormulaCore.CalcValue blank = new FormulaCore.CalcValue(false);
                     blank.SetEmptyText();
                     return blank;
                 }
@@ -432,7 +432,7 @@ partial class Worksheet
                 private sealed class ValueLoader
                 {
                     public StyleElementReader Reader;
-                    public 壔.CalcValue Value;
+                    public FormulaCore.CalcValue Value;
                     public DateTimeGroupFilter Filter;
 
                     internal void OnAttribute()

@@ -30,7 +30,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		// IsDirty is held true while loading and reset only at the very end, so the setters called
 		// during the load see one state throughout; an exception thrown mid-load leaves it true.
 		IsDirty = true;
-		columnStyles.뽔(ckd.헴(), ckd.뽔(), 16383);
+		columnStyles.뽔(ckd.GetCellFormats(), ckd.GetDefaultFormat(), 16383);
 		GetPageSetup().ApplyLegacyMargins();
 		꼖.CalcSettings calcSettings = null;
 		// Calculation records are applied only when this is the first sheet read into a workbook
@@ -45,13 +45,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			calcSettings = ckb.GetCalcSettings();
 		}
 		bool hyperlinksLoaded = false;
-		ckd.헴();
+		ckd.GetCellFormats();
 		CalcEngine formulaParser = base.GetCalcEngine();
 		if (reader.IsStreaming)
 		{
 			formulaParser.RebindBlock(reader);
 		}
-		壔.CalcValue cellValue = new 壔.CalcValue(false);
+		FormulaCore.CalcValue cellValue = new FormulaCore.CalcValue(false);
 		reader.SetContext(this);
 		BiffRecordStream.RecordType previousType = reader.CurrentRecordType;
 		List<ShapeFactory.ShapeImpl> selectedShapes = null;
@@ -249,7 +249,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							sharedArea.Set(tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn);
 							// Min is set to -1 for table ranges, so sharedArea.IsValid() accepts the
 							// area that is then checked with 関.뽔 instead.
-							sharedArea.Min.쀉(-1, -1);
+							sharedArea.Min.Offset(-1, -1);
 							if (!関.뽔(tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn))
 							{
 								reader.OnCorruptData();
@@ -263,26 +263,26 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							int firstInputColumn = reader.PeekUInt16(10);
 							int secondInputRow = reader.PeekUInt16(12);
 							int secondInputColumn = reader.PeekUInt16(14);
-							龈 firstInput;
+							CellAddress firstInput;
 							// A column of 65535 marks an input cell that is absent; it is then
 							// treated exactly as one flagged as deleted.
 							if (firstInputColumn != 65535)
 							{
-								firstInput = new 龈(firstInputRow, firstInputColumn);
+								firstInput = new CellAddress(firstInputRow, firstInputColumn);
 							}
 							else
 							{
-								firstInput = default(龈);
+								firstInput = default(CellAddress);
 								firstInputDeleted = true;
 							}
-							龈 secondInput;
+							CellAddress secondInput;
 							if (secondInputColumn != 65535)
 							{
-								secondInput = new 龈(secondInputRow, secondInputColumn);
+								secondInput = new CellAddress(secondInputRow, secondInputColumn);
 							}
 							else
 							{
-								secondInput = default(龈);
+								secondInput = default(CellAddress);
 								secondInputDeleted = true;
 							}
 							this.SetFormulaCell(reader.Mark, reader.Limit, formulaParser.CreateTableFormula(this, reader.Mark, reader.Limit, tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn, firstInput, secondInput, hasInputMode, notSingleColumnInput, firstInputDeleted, secondInputDeleted));
@@ -293,7 +293,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						}
 						if (!isTable)
 						{
-							壔.Formula2 formula;
+							FormulaCore.Formula2 formula;
 							if (isShared)
 							{
 								formula = formulaParser.ParseArrayFormula(formulaLength, reader, sharedArea);
@@ -364,11 +364,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				if (rowHeight == 0)
 				{
-					rowHeight = columnHeights.줺();
+					rowHeight = columnHeights.GetDefaultValue();
 					rowFlagValue |= RowFlags.Hidden;
 				}
-				rowFlags.삾(rowIndex, (int)(ushort)rowFlagValue);
-				columnHeights.삾(rowIndex, rowHeight);
+				rowFlags.SetValue(rowIndex, (int)(ushort)rowFlagValue);
+				columnHeights.SetValue(rowIndex, rowHeight);
 				// A row format is applied only when bit 0x80 is set, and then the format index is
 				// the low 12 bits of the high options word (0 to 4095); when 헴() reports on the
 				// looked-up format it is not stored.
@@ -670,8 +670,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					defaultRowHeight = 255;
 					defaultRowFlags |= RowFlags.Hidden;
 				}
-				rowFlags.쪤((ushort)defaultRowFlags);
-				columnHeights.쪤(defaultRowHeight);
+				rowFlags.SetDefaultValue((ushort)defaultRowFlags);
+				columnHeights.SetDefaultValue(defaultRowHeight);
 				continue;
 			case 38:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.LeftMargin)
@@ -789,7 +789,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				// The default column width is stored in 1/256 character units with a fixed 365
 				// added; for example 8 becomes 8 * 256 + 365 = 2413.
-				columnWidths.쪤(defaultWidth * 256 + 365);
+				columnWidths.SetDefaultValue(defaultWidth * 256 + 365);
 				hasCustomColumnWidth = true;
 				continue;
 			case 93:
@@ -937,13 +937,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				// width.
 				if (columnWidth != 0)
 				{
-					columnWidths.뽔(firstColumn, lastColumn, columnWidth);
+					columnWidths.FillRange(firstColumn, lastColumn, columnWidth);
 				}
 				else
 				{
 					columnFlagValue |= ColumnFlags.Hidden;
 				}
-				columnFlags.뽔(firstColumn, lastColumn, (int)(ushort)columnFlagValue);
+				columnFlags.FillRange(firstColumn, lastColumn, (int)(ushort)columnFlagValue);
 				nextColumn = lastColumn + 1;
 				continue;
 			case 126:
@@ -1021,13 +1021,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				ushort standardWidth = ((BiffStreamBase)reader).ReadUInt16();
 				if (standardWidth != 0)
 				{
-					columnWidths.쪤(standardWidth);
+					columnWidths.SetDefaultValue(standardWidth);
 					hasCustomColumnWidth = true;
 				}
 				else
 				{
 					ref BlockSet flagsRef = ref columnFlags;
-					flagsRef.쪤(flagsRef.줺() | 8);
+					flagsRef.SetDefaultValue(flagsRef.GetDefaultValue() | 8);
 				}
 				continue;
 			case 155:
@@ -1044,7 +1044,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				int filterColumnCount = ((BiffStreamBase)reader).ReadUInt16();
 				GridRect filterArea;
-				壔.DefinedName filterName;
+				FormulaCore.DefinedName filterName;
 				// The filter is created only when the sheet's filter database name exists and its
 				// area spans exactly the stored column count; otherwise filtering is switched off
 				// and that name is removed.
@@ -1346,12 +1346,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		}
 		// Columns whose width differs from the default width get flag 32 set, and columns at the
 		// default width keep their flags.
-		for (int index = 0; index < columnWidths.짯(); index++)
+		for (int index = 0; index < columnWidths.GetRunCount(); index++)
 		{
-			BlockSet.FormatBlockEntry widthEntry = columnWidths.쑇()[index];
-			if (widthEntry.뽔() != columnWidths.줺())
+			BlockSet.FormatBlockEntry widthEntry = columnWidths.GetRuns()[index];
+			if (widthEntry.GetValue() != columnWidths.GetDefaultValue())
 			{
-				columnFlags.쀉(widthEntry.삾(), widthEntry.쀉(), 0xFFDF, 32);
+				columnFlags.UpdateRange(widthEntry.GetStart(), widthEntry.GetEnd(), 0xFFDF, 32);
 			}
 		}
 		IsDirty = false;

@@ -1,4 +1,4 @@
-using static 壔;
+using static FormulaCore;
 using static CellColumn;
 
 internal sealed partial class CalcEngine : ChainGroup {
@@ -38,7 +38,7 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// </summary>
     internal Formula2 ParseArrayFormula(int length, BiffRecordStream record, GridRect area) {
         Formula2 formula = ParseFormula(length, record, (䭥)null, false, false, 矰.삾, record.CurrentContext, false, false, true, !area.IsSingleCell);
-        return new 壔.RangeFormula(record.CurrentContext, area, formula);
+        return new FormulaCore.RangeFormula(record.CurrentContext, area, formula);
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         }
 
         this.isRebinding = true;
-        PooledList<壔.DefinedName, 壔.DefinedName.CellReferenceState> names = record.Cache.CellReferenceList;
+        PooledList<FormulaCore.DefinedName, FormulaCore.DefinedName.CellReferenceState> names = record.Cache.CellReferenceList;
         for (int index = 0; index < record.BlockLength && index < names.Count; index++) {
             Formula2 formula = names[index].GetFormula();
             if (formula != null && formula.DependsOnContext()) {
@@ -80,127 +80,127 @@ internal sealed partial class CalcEngine : ChainGroup {
             if (resetPosition) {
                 ((BiffStreamBase)record).ClearMark();
             }
-            global::壔.儍.삾 reader;
+            global::FormulaCore.FormulaTokens.TokenReader reader;
             record.ReadBlock(length, out reader, arrayData);
             // 65535 marks that there is no pending whitespace.
             ushort spaceBefore = 65535, spaceAfter = 65535;
-            global::壔.儍.쀉 memToken = global::壔.儍.쀉.MemFunc;
+            global::FormulaCore.FormulaTokens.FormulaTokenCode memToken = global::FormulaCore.FormulaTokens.FormulaTokenCode.MemFunc;
             Formula2 result;
             do {
-                global::壔.儍.쀉 token = reader.쀉();
+                global::FormulaCore.FormulaTokens.FormulaTokenCode token = reader.ReadToken();
                 Formula2 node = null;
                 switch (token) {
-                    case global::壔.儍.쀉.찎:
-                        node = new global::壔.UnaryPlusNode(stack[top]);
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Uplus:
+                        node = new global::FormulaCore.UnaryPlusNode(stack[top]);
                         break;
-                    case global::壔.儍.쀉.쳃: {
-                            global::壔.NegationNode negation = stack[top] as global::壔.NegationNode;
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Uminus: {
+                            global::FormulaCore.NegationNode negation = stack[top] as global::FormulaCore.NegationNode;
                             if (negation != null) {
-                                node = new global::壔.DoubleNegationNode(negation.GetChild(0));
+                                node = new global::FormulaCore.DoubleNegationNode(negation.GetChild(0));
                                 if (negation.VisitCount() == 0) {
                                     this.RemoveDirtyCell(negation);
                                 }
                             } else {
-                                node = new global::壔.NegationNode(stack[top]);
+                                node = new global::FormulaCore.NegationNode(stack[top]);
                             }
 
                             break;
                         }
-                    case global::壔.儍.쀉.쵸:
-                        node = new global::壔.PercentNode(stack[top]);
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Percent:
+                        node = new global::FormulaCore.PercentNode(stack[top]);
                         break;
-                    case global::壔.儍.쀉.셳: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Add: {
                             // A binary operator pops two operands and replaces the left one with
                             // the combined node.
                             top--;
                             this.OptimizeCells(top, 2);
-                            node = reader.식() > 0 ? this.BuildAddition(stack[top], stack[top + 1], top) : new global::壔.嚵(stack[top], stack[top + 1]);
+                            node = reader.GetRemaining() > 0 ? this.BuildAddition(stack[top], stack[top + 1], top) : new global::FormulaCore.嚵(stack[top], stack[top + 1]);
                             break;
                         }
-                    case global::壔.儍.쀉.숨: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Sub: {
                             top--;
                             this.OptimizeCells(top, 2);
-                            node = reader.식() > 0 ? this.CreateOrderedOperation(stack[top], stack[top + 1], top) : new global::壔.FinalSubtractionNode(stack[top], stack[top + 1]);
+                            node = reader.GetRemaining() > 0 ? this.CreateOrderedOperation(stack[top], stack[top + 1], top) : new global::FormulaCore.FinalSubtractionNode(stack[top], stack[top + 1]);
                             break;
                         }
-                    case global::壔.儍.쀉.식: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Mul: {
                             top--;
                             node = this.CreateScaledOperation(stack[top], stack[top + 1], top);
                             break;
                         }
-                    case global::壔.儍.쀉.쎒: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Div: {
                             top--;
                             node = this.BuildDivision(stack[top], stack[top + 1], top);
                             break;
                         }
-                    case global::壔.儍.쀉.쑇: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Power: {
                             top--;
                             node = this.CreatePower(stack[top], stack[top + 1], top);
                             break;
                         }
-                    case global::壔.儍.쀉.쓼: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Concat: {
                             top--;
                             this.OptimizeCells(top, 2);
-                            node = new global::壔.ConcatNode(stack[top], stack[top + 1]);
+                            node = new global::FormulaCore.ConcatNode(stack[top], stack[top + 1]);
                             break;
                         }
-                    case global::壔.儍.쀉.얱: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.LT: {
                             top--;
-                            node = this.CreateOperation<global::壔.ArrayNode>(global::壔.儍.쀉.얱, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::FormulaCore.ArrayNode>(global::FormulaCore.FormulaTokens.FormulaTokenCode.LT, stack[top], stack[top + 1], top);
                             break;
                         }
-                    case global::壔.儍.쀉.왦: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.LE: {
                             top--;
-                            node = this.CreateOperation<global::壔.ArrayNode2>(global::壔.儍.쀉.왦, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::FormulaCore.ArrayNode2>(global::FormulaCore.FormulaTokens.FormulaTokenCode.LE, stack[top], stack[top + 1], top);
                             break;
                         }
-                    case global::壔.儍.쀉.윛: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.EQ: {
                             top--;
-                            node = this.CreateOperation<global::壔.ArrayNode3>(global::壔.儍.쀉.윛, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::FormulaCore.ArrayNode3>(global::FormulaCore.FormulaTokens.FormulaTokenCode.EQ, stack[top], stack[top + 1], top);
                             break;
                         }
-                    case global::壔.儍.쀉.쟐: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.GE: {
                             top--;
-                            node = this.CreateOperation<global::壔.ArrayNode4>(global::壔.儍.쀉.쟐, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::FormulaCore.ArrayNode4>(global::FormulaCore.FormulaTokens.FormulaTokenCode.GE, stack[top], stack[top + 1], top);
                             break;
                         }
-                    case global::壔.儍.쀉.종: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.GT: {
                             top--;
-                            node = this.CreateOperation<global::壔.ArrayNode5>(global::壔.儍.쀉.종, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::FormulaCore.ArrayNode5>(global::FormulaCore.FormulaTokens.FormulaTokenCode.GT, stack[top], stack[top + 1], top);
                             break;
                         }
-                    case global::壔.儍.쀉.줺: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.NE: {
                             top--;
-                            node = this.CreateOperation<global::壔.ArrayNode6>(global::壔.儍.쀉.줺, stack[top], stack[top + 1], top);
+                            node = this.CreateOperation<global::FormulaCore.ArrayNode6>(global::FormulaCore.FormulaTokens.FormulaTokenCode.NE, stack[top], stack[top + 1], top);
                             break;
                         }
-                    case global::壔.儍.쀉.짯: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Isect: {
                             top--;
-                            node = new global::壔.OffsetNode(memToken, stack[top], stack[top + 1]);
+                            node = new global::FormulaCore.OffsetNode(memToken, stack[top], stack[top + 1]);
                             break;
                         }
-                    case global::壔.儍.쀉.쪤: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Union: {
                             top--;
-                            node = new global::壔.UnionNode(memToken, stack[top], stack[top + 1]);
+                            node = new global::FormulaCore.UnionNode(memToken, stack[top], stack[top + 1]);
                             break;
                         }
-                    case global::壔.儍.쀉.쭙: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Range: {
                             top--;
-                            node = new global::壔.RangeNode(memToken, stack[top], stack[top + 1]);
+                            node = new global::FormulaCore.RangeNode(memToken, stack[top], stack[top + 1]);
                             break;
                         }
-                    case global::壔.儍.쀉.컢: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MissArg: {
                             top++;
                             node = blankValue;
                             break;
                         }
-                    case global::壔.儍.쀉.쾗: {
-                            reader.뽔(Host, ref Host.addressBuffer);
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Str: {
+                            reader.ReadString(Host, ref Host.addressBuffer);
                             top++;
                             node = this.CreateText(ref Host.addressBuffer, record.Workbook);
                             break;
                         }
-                    case global::壔.儍.쀉.큌: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Extended: {
                             // The switch reads a one-byte tag. Tags 1, 2, 3, 6 and 7 carry 4 more
                             // bytes and tag 10 carries 13. Any other tag gives its own length and
                             // also clears the stack, so this formula is reported as #NAME? in
@@ -208,7 +208,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                             record.IsFinished = true;
                             top++;
                             int skipCount;
-                            switch (reader.숨()) {
+                            switch (reader.ReadByte()) {
                                 case 1:
                                 case 2:
                                 case 3:
@@ -221,43 +221,43 @@ internal sealed partial class CalcEngine : ChainGroup {
                                     break;
                                 default:
                                     top = 0;
-                                    skipCount = reader.식();
+                                    skipCount = reader.GetRemaining();
                                     break;
                             }
 
-                            reader.뽔(skipCount);
+                            reader.Skip(skipCount);
                             node = this.GetErrorValue(global::SpreadsheetGear.ValueError.Name);
                             break;
                         }
-                    case global::壔.儍.쀉.톶: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Err: {
                             top++;
-                            node = this.GetErrorValue(Worksheet.ToValueError((CellErrorCode)(int)reader.숨()));
+                            node = this.GetErrorValue(Worksheet.ToValueError((CellErrorCode)(int)reader.ReadByte()));
                             break;
                         }
-                    case global::壔.儍.쀉.퉫: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Bool: {
                             top++;
-                            node = this.GetBoolValue(reader.숨() != 0);
+                            node = this.GetBoolValue(reader.ReadByte() != 0);
                             break;
                         }
-                    case global::壔.儍.쀉.팠: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Int: {
                             top++;
-                            int intValue = reader.뽔();
+                            int intValue = reader.ReadUInt16();
                             node = this.GetIntValue(intValue);
                             break;
                         }
-                    case global::壔.儍.쀉.폕: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Num: {
                             top++;
-                            node = reader.뽔(this);
+                            node = reader.ReadNumber(this);
                             break;
                         }
-                    case global::壔.儍.쀉.풊:
-                    case global::壔.儍.쀉.ArrayV:
-                    case global::壔.儍.쀉.ㄼ: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Array:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.ArrayV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.ArrayA: {
                             // The array's size is stored as the last column and last row indices,
                             // so 1 is added to each to get the counts.
                             int columnCount = ((BiffStreamBase)record).ReadByte() + 1;
                             int rowCount = ((BiffStreamBase)record).ReadUInt16() + 1;
-                            global::壔.ValueTable array = new global::壔.ValueTable(rowCount, columnCount);
+                            global::FormulaCore.ValueTable array = new global::FormulaCore.ValueTable(rowCount, columnCount);
                             for (int row = 0; row < rowCount; row++) {
                                 for (int column = 0; column < columnCount; column++) {
                                     array.ReadItem(row, column, record);
@@ -266,25 +266,25 @@ internal sealed partial class CalcEngine : ChainGroup {
 
                             array.drv = true;
                             top++;
-                            node = new global::壔.ArrayLiteral(token, array);
+                            node = new global::FormulaCore.ArrayLiteral(token, array);
                             // The 7 placeholder bytes are skipped because the array values come
                             // from the record's trailing data, not from the token stream.
-                            reader.뽔(7);
+                            reader.Skip(7);
                             break;
                         }
-                    case global::壔.儍.쀉.횩:
-                    case global::壔.儍.쀉.NameV:
-                    case global::壔.儍.쀉.NameA: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Name:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.NameV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.NameA: {
                             top++;
                             node = CreateNameReference(record, localNames, sheet, ref reader, token);
-                            reader.뽔(2);
+                            reader.Skip(2);
                             break;
                         }
-                    case global::壔.儍.쀉.흞:
-                    case global::壔.儍.쀉.RefV:
-                    case global::壔.儍.쀉.㐐: {
-                            int row = reader.뽔();
-                            int column = reader.뽔();
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Ref:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefA: {
+                            int row = reader.ReadUInt16();
+                            int column = reader.ReadUInt16();
                             // The high two bits of the column word are the relative flags for the
                             // row and the column. Only the low 8 bits hold the column, so the
                             // flags have to be read before the mask is applied.
@@ -303,13 +303,13 @@ internal sealed partial class CalcEngine : ChainGroup {
                             node = this.CreateReference(token, record.CurrentContext, row, rowRelative, column, columnRelative, refFlag);
                             break;
                         }
-                    case global::壔.儍.쀉.Area:
-                    case global::壔.儍.쀉.AreaV:
-                    case global::壔.儍.쀉.㓅: {
-                            int firstRow = reader.뽔();
-                            int lastRow = reader.뽔();
-                            int firstColumn = reader.뽔();
-                            int lastColumn = reader.뽔();
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Area:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaA: {
+                            int firstRow = reader.ReadUInt16();
+                            int lastRow = reader.ReadUInt16();
+                            int firstColumn = reader.ReadUInt16();
+                            int lastColumn = reader.ReadUInt16();
                             bool firstRowRelative = (firstColumn & 32768) != 0;
                             bool firstColumnRelative = (firstColumn & 16384) != 0;
                             firstColumn &= 255;
@@ -358,14 +358,14 @@ internal sealed partial class CalcEngine : ChainGroup {
                             node = this.CreateAreaReference(token, record.CurrentContext, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
                             break;
                         }
-                    case global::壔.儍.쀉.MemArea:
-                    case global::壔.儍.쀉.MemAreaV:
-                    case global::壔.儍.쀉.㕺: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemArea:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemAreaV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemAreaA: {
                             // Each Mem* area token has its matching function token three codes
                             // further on. The binary operators below use memToken to say which
                             // kind of subexpression they close.
                             memToken = token + 3;
-                            reader.뽔(6);
+                            reader.Skip(6);
                             if (!skipMemData) {
                                 // The area list that follows the formula stores each range in 8
                                 // bytes. It is skipped here unless the caller has already consumed
@@ -376,33 +376,33 @@ internal sealed partial class CalcEngine : ChainGroup {
 
                             break;
                         }
-                    case global::壔.儍.쀉.MemErr:
-                    case global::壔.儍.쀉.MemErrV:
-                    case global::壔.儍.쀉.㘯: {
-                            reader.뽔(6);
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemErr:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemErrV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemErrA: {
+                            reader.Skip(6);
                             break;
                         }
-                    case global::壔.儍.쀉.RefErr:
-                    case global::壔.儍.쀉.RefErrV:
-                    case global::壔.儍.쀉.㡎: {
-                            reader.뽔(4);
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefErr:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefErrV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefErrA: {
+                            reader.Skip(4);
                             top++;
-                            node = new global::壔.DeletedCellNode(token);
+                            node = new global::FormulaCore.DeletedCellNode(token);
                             break;
                         }
-                    case global::壔.儍.쀉.AreaErr:
-                    case global::壔.儍.쀉.AreaErrV:
-                    case global::壔.儍.쀉.㤃: {
-                            reader.뽔(8);
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaErr:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaErrV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaErrA: {
+                            reader.Skip(8);
                             top++;
-                            node = new global::壔.崒(token);
+                            node = new global::FormulaCore.崒(token);
                             break;
                         }
-                    case global::壔.儍.쀉.ᰆ:
-                    case global::壔.儍.쀉.RefNV:
-                    case global::壔.儍.쀉.㦸: {
-                            int row = reader.뽔();
-                            int column = reader.뽔();
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.ᰆ:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefNV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefNA: {
+                            int row = reader.ReadUInt16();
+                            int column = reader.ReadUInt16();
                             bool rowRelative = (column & 32768) != 0;
                             bool columnRelative = (column & 16384) != 0;
                             column &= 255;
@@ -429,13 +429,13 @@ internal sealed partial class CalcEngine : ChainGroup {
                             node = this.CreateReference(token - 8, record.CurrentContext, row, rowRelative, column, columnRelative, refFlag);
                             break;
                         }
-                    case global::壔.儍.쀉.AreaN:
-                    case global::壔.儍.쀉.AreaNV:
-                    case global::壔.儍.쀉.㩭: {
-                            int firstRow = reader.뽔();
-                            int lastRow = reader.뽔();
-                            int firstColumn = reader.뽔();
-                            int lastColumn = reader.뽔();
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaN:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaNV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaNA: {
+                            int firstRow = reader.ReadUInt16();
+                            int lastRow = reader.ReadUInt16();
+                            int firstColumn = reader.ReadUInt16();
+                            int lastColumn = reader.ReadUInt16();
                             bool firstRowRelative = (firstColumn & 32768) != 0;
                             bool firstColumnRelative = (firstColumn & 16384) != 0;
                             firstColumn &= 255;
@@ -496,19 +496,19 @@ internal sealed partial class CalcEngine : ChainGroup {
                             node = this.CreateAreaReference(token - 8, record.CurrentContext, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
                             break;
                         }
-                    case global::壔.儍.쀉.Ớ:
-                    case global::壔.儍.쀉.ⶳ:
-                    case global::壔.儍.쀉.㲌: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Ớ:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.ⶳ:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.NameXA: {
                             // An external name resolves through the sheet's name list when it has
                             // one, and otherwise through the workbook's defined names. A null
                             // sheet gives #N/A.
-                            global::壔.䰚 externalSheet = reader.뽔(record);
+                            global::FormulaCore.䰚 externalSheet = reader.ReadSheetEntry(record);
                             // The stored name index is 1-based, so 1 is subtracted to index the
                             // list.
-                            int nameIndex = reader.뽔() - 1;
-                            reader.뽔(2);
-                            global::壔.䭥 externalName = null;
-                            global::壔.DefinedName definedName = null;
+                            int nameIndex = reader.ReadUInt16() - 1;
+                            reader.Skip(2);
+                            global::FormulaCore.䭥 externalName = null;
+                            global::FormulaCore.DefinedName definedName = null;
                             top++;
                             if (externalSheet == null) {
                                 node = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
@@ -523,17 +523,17 @@ internal sealed partial class CalcEngine : ChainGroup {
                                     definedName = record.Workbook.GetDefinedNamesInternal().GetOrCreateAt(record.Cache.CellReferenceList, nameIndex, localNames);
                                 }
 
-                                node = new global::壔.ExternalNameNode(token, externalSheet, externalName, definedName);
+                                node = new global::FormulaCore.ExternalNameNode(token, externalSheet, externalName, definedName);
                             }
 
                             break;
                         }
-                    case global::壔.儍.쀉.ᾏ:
-                    case global::壔.儍.쀉.Ref3dV:
-                    case global::壔.儍.쀉.㵁: {
-                            global::壔.䰚 externalSheet = reader.뽔(record);
-                            int row = reader.뽔();
-                            int column = reader.뽔();
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.ᾏ:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Ref3dV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Ref3dA: {
+                            global::FormulaCore.䰚 externalSheet = reader.ReadSheetEntry(record);
+                            int row = reader.ReadUInt16();
+                            int column = reader.ReadUInt16();
                             bool rowRelative = (column & 32768) != 0;
                             bool columnRelative = (column & 16384) != 0;
                             column &= 255;
@@ -549,14 +549,14 @@ internal sealed partial class CalcEngine : ChainGroup {
                             node = externalSheet != null ? this.CreateReference(token, externalSheet, row, rowRelative, column, columnRelative, refFlag) : this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             break;
                         }
-                    case global::壔.儍.쀉.Area3d:
-                    case global::壔.儍.쀉.Area3dV:
-                    case global::壔.儍.쀉.㷶: {
-                            global::壔.䰚 externalSheet = reader.뽔(record);
-                            int firstRow = reader.뽔();
-                            int lastRow = reader.뽔();
-                            int firstColumn = reader.뽔();
-                            int lastColumn = reader.뽔();
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Area3d:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Area3dV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Area3dA: {
+                            global::FormulaCore.䰚 externalSheet = reader.ReadSheetEntry(record);
+                            int firstRow = reader.ReadUInt16();
+                            int lastRow = reader.ReadUInt16();
+                            int firstColumn = reader.ReadUInt16();
+                            int lastColumn = reader.ReadUInt16();
                             bool firstRowRelative = (firstColumn & 32768) != 0;
                             bool firstColumnRelative = (firstColumn & 16384) != 0;
                             firstColumn &= 255;
@@ -599,62 +599,62 @@ internal sealed partial class CalcEngine : ChainGroup {
                             node = externalSheet != null ? this.CreateExternalAreaReference(token, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode) : this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             break;
                         }
-                    case global::壔.儍.쀉.RefErr3d:
-                    case global::壔.儍.쀉.RefErr3dV:
-                    case global::壔.儍.쀉.㺫: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefErr3d:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefErr3dV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefErr3dA: {
                             top++;
-                            global::壔.䰚 externalSheet = reader.뽔(record);
+                            global::FormulaCore.䰚 externalSheet = reader.ReadSheetEntry(record);
                             Formula2 errorNode;
                             if (externalSheet == null) {
                                 errorNode = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             } else {
-                                errorNode = new global::壔.DeletedExternalCellReference(token, externalSheet);
+                                errorNode = new global::FormulaCore.DeletedExternalCellReference(token, externalSheet);
                             }
 
                             node = errorNode;
-                            reader.뽔(4);
+                            reader.Skip(4);
                             break;
                         }
-                    case global::壔.儍.쀉.AreaErr3d:
-                    case global::壔.儍.쀉.ょ:
-                    case global::壔.儍.쀉.㽠: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaErr3d:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaErr3dV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaErr3dA: {
                             top++;
-                            global::壔.䰚 externalSheet = reader.뽔(record);
+                            global::FormulaCore.䰚 externalSheet = reader.ReadSheetEntry(record);
                             Formula2 errorNode;
                             if (externalSheet == null) {
                                 errorNode = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             } else {
-                                errorNode = new global::壔.NumericLiteralNode(token, externalSheet);
+                                errorNode = new global::FormulaCore.NumericLiteralNode(token, externalSheet);
                             }
 
                             node = errorNode;
-                            reader.뽔(8);
+                            reader.Skip(8);
                             break;
                         }
-                    case global::壔.儍.쀉.쀉: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Exp: {
                             record.OnCorruptData();
                             break;
                         }
-                    case global::壔.儍.쀉.삾: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Tbl: {
                             record.OnCorruptData();
                             break;
                         }
-                    case global::壔.儍.쀉.츭: {
-                            node = new global::壔.㵆(stack[top]);
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Paren: {
+                            node = new global::FormulaCore.㵆(stack[top]);
                             break;
                         }
-                    case global::壔.儍.쀉.턁: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Attr: {
                             // This attribute token never pushes anything on the stack. It either
                             // skips a jump table of (attrData + 1) two-byte entries, wraps the top
                             // of the stack as a one-argument sum, or records spacing for the next
                             // node.
-                            global::壔.儍.뽔 attrFlags = (global::壔.儍.뽔)reader.숨();
-                            ushort attrData = reader.뽔();
-                            if ((attrFlags & global::壔.儍.뽔.쀉) != 0) {
-                                reader.뽔((attrData + 1) * 2);
-                            } else if ((attrFlags & global::壔.儍.뽔.셳) != 0) {
-                                node = new global::壔.SingleSumFunction(global::壔.儍.쀉.FuncVarV, stack[top]);
-                            } else if ((attrFlags & global::壔.儍.뽔.숨) != 0) {
+                            global::FormulaCore.FormulaTokens.AttributeFlags attrFlags = (global::FormulaCore.FormulaTokens.AttributeFlags)reader.ReadByte();
+                            ushort attrData = reader.ReadUInt16();
+                            if ((attrFlags & global::FormulaCore.FormulaTokens.AttributeFlags.Choose) != 0) {
+                                reader.Skip((attrData + 1) * 2);
+                            } else if ((attrFlags & global::FormulaCore.FormulaTokens.AttributeFlags.Sum) != 0) {
+                                node = new global::FormulaCore.SingleSumFunction(global::FormulaCore.FormulaTokens.FormulaTokenCode.FuncVarV, stack[top]);
+                            } else if ((attrFlags & global::FormulaCore.FormulaTokens.AttributeFlags.Space) != 0) {
                                 // Bit 4 of the spacing data decides whether the whitespace comes
                                 // before the next operand or after it.
                                 if ((attrData & 4) == 0) {
@@ -666,35 +666,35 @@ internal sealed partial class CalcEngine : ChainGroup {
 
                             break;
                         }
-                    case global::壔.儍.쀉.MemNoMem:
-                    case global::壔.儍.쀉.MemNoMemV:
-                    case global::壔.儍.쀉.㛤: {
-                            reader.뽔(6);
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemNoMem:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemNoMemV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemNoMemA: {
+                            reader.Skip(6);
                             break;
                         }
-                    case global::壔.儍.쀉.MemFunc:
-                    case global::壔.儍.쀉.MemFuncV:
-                    case global::壔.儍.쀉.㞙: {
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemFunc:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemFuncV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemFuncA: {
                             memToken = token;
-                            reader.뽔(2);
+                            reader.Skip(2);
                             break;
                         }
-                    case global::壔.儍.쀉.ᵰ:
-                    case global::壔.儍.쀉.ⱉ:
-                    case global::壔.儍.쀉.㬢: {
-                            reader.뽔(2);
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.ᵰ:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.ⱉ:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemAreaNA: {
+                            reader.Skip(2);
                             break;
                         }
-                    case global::壔.儍.쀉.ḥ:
-                    case global::壔.儍.쀉.MemNoMemNV:
-                    case global::壔.儍.쀉.㯗: {
-                            reader.뽔(2);
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.ḥ:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemNoMemNV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.MemNoMemNA: {
+                            reader.Skip(2);
                             break;
                         }
-                    case global::壔.儍.쀉.픿:
-                    case global::壔.儍.쀉.FuncV:
-                    case global::壔.儍.쀉.ㇱ: {
-                            int functionIndex = reader.뽔();
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.Func:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.FuncV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.FuncA: {
+                            int functionIndex = reader.ReadUInt16();
                             FunctionInfo function = this.GetFunctionInfo(record, functionIndex);
                             int argumentCount = function.MinArgs;
                             // A function with a fixed token form must have equal minimum and
@@ -710,11 +710,11 @@ internal sealed partial class CalcEngine : ChainGroup {
                             node = this.CreateFunction(token, functionIndex, top, argumentCount, record.Workbook);
                             break;
                         }
-                    case global::壔.儍.쀉.헴:
-                    case global::壔.儍.쀉.FuncVarV:
-                    case global::壔.儍.쀉.FuncVarA: {
-                            int argumentCount = reader.숨();
-                            int functionIndex = reader.뽔();
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.FuncVar:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.FuncVarV:
+                    case global::FormulaCore.FormulaTokens.FormulaTokenCode.FuncVarA: {
+                            int argumentCount = reader.ReadByte();
+                            int functionIndex = reader.ReadUInt16();
                             // Function index 255 is a user-defined call whose first stacked
                             // argument is the function name. It is left out of the arity check,
                             // and after the call is built the extra slot is dropped.
@@ -746,7 +746,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                 if (node != null) {
                     node = this.Intern(node);
                     if (spaceBefore != 65535) {
-                        node = this.Intern(new global::壔.悛(spaceBefore, node));
+                        node = this.Intern(new global::FormulaCore.SpacingNode(spaceBefore, node));
                         spaceBefore = 65535;
                     }
 
@@ -755,14 +755,14 @@ internal sealed partial class CalcEngine : ChainGroup {
                     // kept for a later node.
                     if (spaceAfter != 65535) {
                         Formula2 inner = node;
-                        if (inner is 壔.悛) {
+                        if (inner is FormulaCore.SpacingNode) {
                             inner = inner.GetChild(0);
                         }
 
                         // V1 tests 'inner is 壔.痑 && !inner.쀉()' (a function call; 痑 and its 쀉() are declared
                         // nowhere): the three function bases stand for it.
-                        if (inner is 壔.櫅 || inner is 壔.FixedArgumentFunction || inner is 壔.䒿 || inner is 壔.㵆) {
-                            node = this.Intern(new 壔.悛(spaceAfter, node));
+                        if (inner is FormulaCore.VariableArgumentFunction || inner is FormulaCore.FixedArgumentFunction || inner is FormulaCore.䒿 || inner is FormulaCore.㵆) {
+                            node = this.Intern(new FormulaCore.SpacingNode(spaceAfter, node));
                             spaceAfter = 65535;
                         }
                     }
@@ -770,10 +770,10 @@ internal sealed partial class CalcEngine : ChainGroup {
                     stack[top] = node;
                     filled = top;
                 }
-            } while (reader.식() > 0);
+            } while (reader.GetRemaining() > 0);
             // A well-formed formula uses up all its bytes and leaves exactly one value on the
             // stack.
-            if (reader.식() != 0 || top != 0) {
+            if (reader.GetRemaining() != 0 || top != 0) {
                 record.OnCorruptData();
             }
 
@@ -802,15 +802,15 @@ internal sealed partial class CalcEngine : ChainGroup {
         }
     }
 
-    private static Formula2 CreateNameReference(BiffRecordStream record, bool localNames, Worksheet sheet, ref global::壔.儍.삾 reader, global::壔.儍.쀉 token) {
-        壔.DefinedName definedName = record.Workbook.GetDefinedNamesInternal().GetOrCreateAt(record.Cache.CellReferenceList, reader.뽔() - 1, localNames);
+    private static Formula2 CreateNameReference(BiffRecordStream record, bool localNames, Worksheet sheet, ref global::FormulaCore.FormulaTokens.TokenReader reader, global::FormulaCore.FormulaTokens.FormulaTokenCode token) {
+        FormulaCore.DefinedName definedName = record.Workbook.GetDefinedNamesInternal().GetOrCreateAt(record.Cache.CellReferenceList, reader.ReadUInt16() - 1, localNames);
         // A name that belongs to another sheet is encoded as an external name token. The offset 57
         // + (token - 35) keeps the class variant, that is reference, value or array.
         if (definedName.GetSheet() != null && definedName.GetSheet() != sheet) {
-            return new global::壔.ExternalNameNode(57 + (token - 35), record.Workbook.GetPivotCachesInternal().뽔(definedName.GetSheet()), null, definedName);
+            return new global::FormulaCore.ExternalNameNode(57 + (token - 35), record.Workbook.GetPivotCachesInternal().뽔(definedName.GetSheet()), null, definedName);
         }
 
-        return new global::壔.㩲(token, definedName, sheet);
+        return new global::FormulaCore.DefinedNameNode(token, definedName, sheet);
     }
 
     internal Formula2 WrapResult(Formula2 formula, 矰 referenceMode, bool wrapImplicit) {
@@ -827,7 +827,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         // The outer wrapper is added only when the formula reports this property and the reference
         // mode is not 삾.
         if (formula.HasLowerCaseFlag() && referenceMode != 矰.삾) {
-            formula = this.Intern(new 壔.SingleValueNode(formula));
+            formula = this.Intern(new FormulaCore.SingleValueNode(formula));
         }
 
         return formula;
@@ -862,7 +862,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         return dirtyCells.AddIfNeeded(formula);
     }
 
-    internal 壔.DefinedName InternName(壔.DefinedName name) {
+    internal FormulaCore.DefinedName InternName(FormulaCore.DefinedName name) {
         return definedNameCache.AddIfNeeded(name);
     }
 
@@ -875,37 +875,37 @@ internal sealed partial class CalcEngine : ChainGroup {
         {
             if (!leftConstant)
             {
-                return new 壔.堟(left, right, constant);
+                return new FormulaCore.AddConstantNode(left, right, constant);
             }
 
-            return new 壔.ConstantPlusNode(left, right, constant);
+            return new FormulaCore.ConstantPlusNode(left, right, constant);
         }
 
-        return new 壔.AdditionNode(left, right);
+        return new FormulaCore.AdditionNode(left, right);
     }
 
-    internal Formula2 CreateAreaReference(global::壔.儍.쀉 token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
+    internal Formula2 CreateAreaReference(global::FormulaCore.FormulaTokens.FormulaTokenCode token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
         if (sheet == null) {
-            if (token != global::壔.儍.쀉.AreaV) {
-                return new global::壔.PairArgument(token, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
+            if (token != global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaV) {
+                return new global::FormulaCore.PairArgument(token, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
             }
 
-            return new global::壔.PairArgumentValue(firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
+            return new global::FormulaCore.PairArgumentValue(firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
         }
 
-        if (token != global::壔.儍.쀉.AreaV) {
-            return new 壔.SheetAreaReference(token, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+        if (token != global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaV) {
+            return new FormulaCore.SheetAreaReference(token, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
         }
 
-        return new 壔.AreaReferenceValue(sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+        return new FormulaCore.AreaReferenceValue(sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
     }
 
-    internal Formula2 CreateExternalAreaReference(global::壔.儍.쀉 token, 壔.䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
-        if (token != global::壔.儍.쀉.Area3dV) {
-            return new global::壔.宨(token, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+    internal Formula2 CreateExternalAreaReference(global::FormulaCore.FormulaTokens.FormulaTokenCode token, FormulaCore.䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
+        if (token != global::FormulaCore.FormulaTokens.FormulaTokenCode.Area3dV) {
+            return new global::FormulaCore.宨(token, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
         }
 
-        return new 壔.ExternalAreaReferenceValue(externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+        return new FormulaCore.ExternalAreaReferenceValue(externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
     }
 
     internal Formula2 BuildDivision(Formula2 left, Formula2 right, int position) {
@@ -914,21 +914,21 @@ internal sealed partial class CalcEngine : ChainGroup {
         if (this.TryFoldPair(ref left, ref right, position, out leftConstant, out rightConstant, ref constant)) {
             if (leftConstant)
             {
-                return new 壔.ConstantLeftDivision(left, right, constant);
+                return new FormulaCore.ConstantLeftDivision(left, right, constant);
             }
 
             // A constant divisor of zero is not turned into a specialized node, so dividing by it
             // still goes through the general division node.
             if (constant != 0)
             {
-                return new 壔.DivideByConstantNode(left, right, constant);
+                return new FormulaCore.DivideByConstantNode(left, right, constant);
             }
         }
 
-        return new 壔.搤(left, right);
+        return new FormulaCore.搤(left, right);
     }
 
-    internal Formula2 CreateFunctionCall(global::壔.儍.쀉 token, int functionIndex, Formula2 argument1, 坪 workbook) {
+    internal Formula2 CreateFunctionCall(global::FormulaCore.FormulaTokens.FormulaTokenCode token, int functionIndex, Formula2 argument1, Workbook workbook) {
         // These overloads place their arguments in the shared stack at slot 0 and clear those
         // slots afterwards, so they must not be called while a parse is still using the stack.
         Formula2[] arguments = cells;
@@ -938,7 +938,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         return call;
     }
 
-    internal Formula2 CreateFunctionCall(global::壔.儍.쀉 token, int functionIndex, Formula2 argument1, Formula2 argument2, 坪 workbook) {
+    internal Formula2 CreateFunctionCall(global::FormulaCore.FormulaTokens.FormulaTokenCode token, int functionIndex, Formula2 argument1, Formula2 argument2, Workbook workbook) {
         Formula2[] arguments = cells;
         arguments[0] = argument1;
         arguments[1] = argument2;
@@ -947,7 +947,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         return call;
     }
 
-    internal Formula2 CreateFunctionCall(global::壔.儍.쀉 token, int functionIndex, Formula2 argument1, Formula2 argument2, Formula2 argument3, 矰 referenceMode, 坪 workbook) {
+    internal Formula2 CreateFunctionCall(global::FormulaCore.FormulaTokens.FormulaTokenCode token, int functionIndex, Formula2 argument1, Formula2 argument2, Formula2 argument3, 矰 referenceMode, Workbook workbook) {
         Formula2[] arguments = cells;
         arguments[0] = argument1;
         arguments[1] = argument2;
@@ -958,7 +958,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         return call;
     }
 
-    internal Formula2 CreateFunctionCall(global::壔.儍.쀉 token, int functionIndex, Formula2 argument1, Formula2 argument2, Formula2 argument3, Formula2 argument4, 坪 workbook) {
+    internal Formula2 CreateFunctionCall(global::FormulaCore.FormulaTokens.FormulaTokenCode token, int functionIndex, Formula2 argument1, Formula2 argument2, Formula2 argument3, Formula2 argument4, Workbook workbook) {
         Formula2[] arguments = cells;
         arguments[0] = argument1;
         arguments[1] = argument2;

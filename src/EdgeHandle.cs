@@ -6,21 +6,21 @@ internal struct EdgeHandle
 {
 	private readonly 헹 bounds;
 
-	private readonly 멦 position;
+	private readonly HandlePosition position;
 
 	private readonly bool maintainScale;
 
-	internal bool IsUnset => bounds.뽔() && position == 멦.뽔;
+	internal bool IsUnset => bounds.뽔() && position == HandlePosition.None;
 
 	internal bool MaintainScale => maintainScale;
 
 	internal 헹 Bounds => bounds;
 
-	internal 멦 Position => position;
+	internal HandlePosition Position => position;
 
-	internal static readonly EdgeHandle Unset = new EdgeHandle(헹.fvz, 멦.뽔, maintainScale: false);
+	internal static readonly EdgeHandle Unset = new EdgeHandle(헹.fvz, HandlePosition.None, maintainScale: false);
 
-	internal EdgeHandle(헹 bounds, 멦 position, bool maintainScale)
+	internal EdgeHandle(헹 bounds, HandlePosition position, bool maintainScale)
 	{
 		this.bounds = bounds;
 		this.position = position;

@@ -221,8 +221,8 @@ internal abstract class Element
 				double horizontalIntercept = valueAxis.GetScaleBound(stacked);
 				int seriesCount = keys.GetCount();
 				seriesCount = categoryAxis.ClampScaleIndex(seriesCount);
-				FastList<팥> topPoints = par.GetPointList(0, seriesCount);
-				FastList<팥> basePoints = par.GetPointList(1, seriesCount);
+				FastList<PixelPoint> topPoints = par.GetPointList(0, seriesCount);
+				FastList<PixelPoint> basePoints = par.GetPointList(1, seriesCount);
 
 				pointSets.Reset(1);
 				dataLabels.Reset(seriesCount);
@@ -240,7 +240,7 @@ internal abstract class Element
 
 					// On a date axis only number keys are plotted. A key that is not plotted
 					// closes the current run, so the area splits into separate polygons around it.
-					if ((!dateAxis || key.GetPrimaryKind() == 鈞.뽔) && (key.IsKindD() || renderZeros))
+					if ((!dateAxis || key.GetPrimaryKind() == PointValueState.Plotted) && (key.IsKindD() || renderZeros))
 					{
 						double x = key.GetPrimaryA();
 						double value = key.GetSecondaryA();
@@ -259,8 +259,8 @@ internal abstract class Element
 							continue;
 						}
 
-						topPoints.Add(new 팥(ptX, ptY));
-						basePoints.Add(new 팥(ptX, ptStartY));
+						topPoints.Add(new PixelPoint(ptX, ptY));
+						basePoints.Add(new PixelPoint(ptX, ptStartY));
 
 						lastOppositePtX = ptX;
 						lastOppositePtY = ptY;
@@ -285,8 +285,8 @@ internal abstract class Element
 							continue;
 						}
 
-						int dataLabelWidth = dataLabel.삾();
-						int dataLabelHeight = dataLabel.짯();
+						int dataLabelWidth = dataLabel.GetWidth();
+						int dataLabelHeight = dataLabel.GetHeight();
 						int markX = ptX;
 						// The label is centred halfway between the area's top edge and its base; a
 						// top at y 40 and a base at y 200 put the mark at y 120.
@@ -460,8 +460,8 @@ internal abstract class Element
 						if (dataLabel != null)
 						{
 							DataLabelPosition position = dataLabel.Position;
-							int dataLabelWidth = dataLabel.삾();
-							int dataLabelHeight = dataLabel.짯();
+							int dataLabelWidth = dataLabel.GetWidth();
+							int dataLabelHeight = dataLabel.GetHeight();
 
 							int markX = left + width / 2;
 							int markY = top + height / 2;
@@ -826,8 +826,8 @@ internal abstract class Element
 								if (dataLabel != null)
 								{
 									DataLabelPosition position = dataLabel.Position;
-									int dataLabelWidth = dataLabel.삾();
-									int dataLabelHeight = dataLabel.짯();
+									int dataLabelWidth = dataLabel.GetWidth();
+									int dataLabelHeight = dataLabel.GetHeight();
 									int dataLabelX = x - dataLabelWidth / 2;
 									int dataLabelY = y - dataLabelHeight / 2;
 									// Labels beside the marker clear half its width plus the label
@@ -1000,8 +1000,8 @@ internal abstract class Element
 						DataLabel dataLabel = dataLabels.Create(par, key);
 						if (dataLabel != null)
 						{
-							int dataLabelWidth = dataLabel.삾();
-							int dataLabelHeight = dataLabel.짯();
+							int dataLabelWidth = dataLabel.GetWidth();
+							int dataLabelHeight = dataLabel.GetHeight();
 							// The label sits half the pie radius out from the slice's own centre
 							// along its middle angle, so it moves with an exploded slice.
 							double labelDistance = 0.5 * factor;
@@ -1066,8 +1066,8 @@ internal abstract class Element
 				DataLabel dataLabel = dataLabels.Create(par, key);
 				if (dataLabel != null)
 				{
-					int dataLabelWidth = dataLabel.삾();
-					int dataLabelHeight = dataLabel.짯();
+					int dataLabelWidth = dataLabel.GetWidth();
+					int dataLabelHeight = dataLabel.GetHeight();
 					int dataLabelX = x - dataLabelWidth / 2;
 					int dataLabelY = y - dataLabelHeight / 2;
 					dataLabels.Add(dataLabel, dataLabelX, dataLabelY);
@@ -1093,7 +1093,7 @@ internal abstract class Element
 					SortKey2.KeyCollection2 keys = this.PointKeys;
 					bool renderZeros = this.RenderZeros;
 					int count = keys.GetCount();
-					FastList<팥> points = par.GetPointList(0, count);
+					FastList<PixelPoint> points = par.GetPointList(0, count);
 					pointSets.Reset(1);
 					dataLabels.Reset(count);
 					for (int i = 0; i < count; i++)
@@ -1106,7 +1106,7 @@ internal abstract class Element
 							int x, y, labelX, labelY;
 							double value = key.GetSecondaryA();
 							axis.GetSpokeSegment(context, i, value, out x, out y, out labelX, out labelY);
-							points.Add(new 팥(x, y));
+							points.Add(new PixelPoint(x, y));
 							this.AddDataLabel(par, key, labelX, labelY);
 						}
 					}
@@ -1495,8 +1495,8 @@ internal abstract class Element
 				x += (int)(left * renderer.Width);
 				y += (int)(top * renderer.Height);
 			}
-			this.쀉(x);
-			this.뽔(y);
+			this.SetX(x);
+			this.SetY(y);
 			renderer.ClampToBounds(this);
 		}
 
@@ -1709,11 +1709,11 @@ internal abstract class Element
 		private void AddPoint(ChartRenderState par, int index, int x, int y)
 		{
 			double low, high;
-			鈞 status;
+			PointValueState status;
 			// Points whose error value is not valid add no segment and do not update the duplicate
 			// check.
 			errorBarSet.GetPoint(index, out low, out high, out status);
-			if (status == 鈞.뽔)
+			if (status == PointValueState.Plotted)
 			{
 				int x2 = x;
 				int y2 = y;
@@ -1863,7 +1863,7 @@ internal abstract class Element
 		private AxisLayout categoryAxis;
 		private AxisLayout valueAxis;
 		private Matrix curve;
-		private 팥[] points;
+		private PixelPoint[] points;
 		private double lastX;
 		private bool swapAxes;
 		private bool useCategoryCenter;
@@ -1946,7 +1946,7 @@ internal abstract class Element
 				double fromX = minX;
 				double toX = maxX;
 				int count;
-				FastList<팥> list;
+				FastList<PixelPoint> list;
 				int lastPixelX, lastPixelY;
 				// A straight trend line needs only its two end points. A curved one gets one point
 				// per pixel across its visible span, or that span converted to logical units above
@@ -1988,7 +1988,7 @@ internal abstract class Element
 						// Neighbouring curve points on the same pixel are merged.
 						if (lastPixelX != x || lastPixelY != y)
 						{
-							list.Add(new 팥(x, y));
+							list.Add(new PixelPoint(x, y));
 						}
 						lastPixelX = x;
 						lastPixelY = y;
@@ -2054,8 +2054,8 @@ internal abstract class Element
 									this.TryGetPoint(1, out endX, out endY);
 								}
 								int gap = par.LargeGap;
-								int labelWidth = label.삾();
-								int labelHeight = label.짯();
+								int labelWidth = label.GetWidth();
+								int labelHeight = label.GetHeight();
 								// The label goes left of the end point by the gap, vertically
 								// centred on it, then kept inside the plot area. endY 100 with
 								// height 20 gives y 90, which is held no higher than top + gap and
@@ -2067,16 +2067,16 @@ internal abstract class Element
 								{
 									labelY = bottom - labelHeight;
 								}
-								label.쀉(labelX);
-								label.뽔(labelY);
+								label.SetX(labelX);
+								label.SetY(labelY);
 								renderer.ClampToBounds(label);
 								ElementLayout manualLayout = source.GetLayout();
 								if (manualLayout.Position != ChartElementPosition.Automatic)
 								{
 									double offsetLeft = manualLayout.XFactor;
 									double offsetTop = manualLayout.YFactor;
-									label.쀉(label.쀉() + (int)(offsetLeft * renderer.Width));
-									label.뽔(label.뽔() + (int)(offsetTop * renderer.Height));
+									label.SetX(label.GetX() + (int)(offsetLeft * renderer.Width));
+									label.SetY(label.GetY() + (int)(offsetTop * renderer.Height));
 									renderer.ClampToBounds(label);
 								}
 							}
@@ -2108,7 +2108,7 @@ internal abstract class Element
 			if (this.HasPoints)
 			{
 				RenderContext context = par.Renderer;
-				RenderPen pen = par.CreatePen(this.Trendline.Format.Line, 1584f, PenLineCap.Flat, 꿐.삾);
+				RenderPen pen = par.CreatePen(this.Trendline.Format.Line, 1584f, PenLineCap.Flat, LineJoinStyle.Round);
 				context.DrawPointRange(pen, this.points, 0, this.points.Length);
 			}
 		}

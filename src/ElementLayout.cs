@@ -940,13 +940,13 @@ internal class ElementLayout
     {
         // Reads mark the chart dirty and then update, so the getters see a freshly laid-out area.
         this.RealArea.CheckReadable();
-        this.RealArea.FireChanged(竉.쀉);
+        this.RealArea.FireChanged(ChartRefreshReason.쀉);
     }
 
     private void CheckFactorsIf()
     {
         this.RealArea.CheckWritable();
-        this.RealArea.FireChanged(竉.쀉);
+        this.RealArea.FireChanged(ChartRefreshReason.쀉);
     }
 
     /// <summary>

@@ -194,8 +194,8 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 		{
 			gradient = null;
 		}
-		坪 target = base.GetWorkbook();
-		坪 origin = ((SharedItem<Fill, Fill.FillCollection>)source).GetWorkbook();
+		Workbook target = base.GetWorkbook();
+		Workbook origin = ((SharedItem<Fill, Fill.FillCollection>)source).GetWorkbook();
 		color = ColorSpec.ConvertToWorkbook(source.color, target, origin);
 		patternColor = ColorSpec.ConvertToWorkbook(source.patternColor, target, origin);
 		flags = source.flags;
@@ -708,7 +708,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 	}
 	internal class FillCollection : SharedItem<Fill, Fill.FillCollection>.Pool
 	{
-		internal FillCollection(坪 context)
+		internal FillCollection(Workbook context)
 			: base(context, 41)
 		{
 		}
@@ -781,7 +781,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 					Fill value = this.collection.TakeSpare();
 					value.Read(reader, false);
 					value = this.collection.Intern(value);
-					reader.GetPackage().폕.FillList.AddAndReference(value);
+					reader.GetPackage().StyleTables.FillList.AddAndReference(value);
 				}
 				else
 				{
@@ -1191,7 +1191,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 			if (base.GetCount() > 0)
 			{
 				SpreadsheetGear.Color first = this.GetStopRgb(0);
-				return ((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook().뽔(first);
+				return ((SharedItem<Fill, Fill.FillCollection>)fill).GetWorkbook().GetNearestPaletteIndex(first);
 			}
 			return 8;
 		}
@@ -1338,7 +1338,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 
 			private double position;
 
-			internal void NormalizeColor(坪 context)
+			internal void NormalizeColor(Workbook context)
 			{
 				ColorSpec.Normalize(context, false, ref color);
 			}
@@ -1358,7 +1358,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 				return false;
 			}
 
-			internal bool IsEquivalent(Fill.GradientFill.GradientStop other, 坪 context)
+			internal bool IsEquivalent(Fill.GradientFill.GradientStop other, Workbook context)
 			{
 				if (position == other.position)
 				{

@@ -11,11 +11,11 @@ partial class Worksheet
             internal class FilterCriterion
             {
                 private CriteriaSide criterionOperator;
-                private 壔.CalcValue valueSet;
+                private FormulaCore.CalcValue valueSet;
 
                 internal FilterCriterion() { }
 
-                internal FilterCriterion(壔.CalcValue value, CriteriaSide side)
+                internal FilterCriterion(FormulaCore.CalcValue value, CriteriaSide side)
                 {
                     criterionOperator = side;
                     valueSet = value;
@@ -39,7 +39,7 @@ partial class Worksheet
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                internal 壔.CalcValue GetValue() { return valueSet; }
+                internal FormulaCore.CalcValue GetValue() { return valueSet; }
 
                 [System.Runtime.CompilerServices.SpecialName]
                 internal CriteriaOperator GetCriteriaOperator()
@@ -61,7 +61,7 @@ partial class Worksheet
                 internal void SetEqualBlank()
                 {
                     criterionOperator = CriteriaSide.Equal;
-                    valueSet = new 壔.凇();
+                    valueSet = new FormulaCore.凇();
                     valueSet.MarkText();
                     valueSet.dnp = EscapedNameBuffer.SharedScratch;
                 }

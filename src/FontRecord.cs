@@ -792,7 +792,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
         this.flags &= ~FontFlags.ExplicitMask;
     }
     internal class FontTable : SharedItem<FontRecord, FontRecord.FontTable>.Pool {
-        internal FontTable(坪 workbook) : base(workbook, 23) {
+        internal FontTable(Workbook workbook) : base(workbook, 23) {
         }
         internal void ReleaseFont(FontRecord font) {
             font.OnLastRelease();
@@ -804,7 +804,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
         /// Each run font is imported into this table; with retain set, every imported font gets one
         /// more reference, which its owner must later release.
         /// </summary>
-        internal EscapedNameBuffer.NameEntry[] CopyRuns(EscapedNameBuffer.NameEntry[] runs, 坪 source, bool retain) {
+        internal EscapedNameBuffer.NameEntry[] CopyRuns(EscapedNameBuffer.NameEntry[] runs, Workbook source, bool retain) {
             EscapedNameBuffer.NameEntry[] newRuns = new EscapedNameBuffer.NameEntry[runs.Length];
             for (int i = 0; i < runs.Length; i++) {
                 int cch = runs[i].GetPosition();
@@ -1008,7 +1008,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
             font.Initialize(this.GetWorkbookSet().GetDefaultFontSizeTwips(), FontFlags.None, FontRecord.DefaultTextColor, SpreadsheetGear.UnderlineStyle.None, SpreadsheetGear.Themes.ThemeFont.None, 0, 0, this.GetWorkbookSet().DefaultFontName);
             font.ReadXml(reader, false);
             font = this.Intern(font);
-            reader.GetPackage().폕.FontList.AddAndReference(font);
+            reader.GetPackage().StyleTables.FontList.AddAndReference(font);
         }
         internal void WriteBiff(BiffRecordStream stream) {
             FontRecord target = this.GetWorkbook().GetStylesInternal();

@@ -4,12 +4,12 @@ using SpreadsheetGear;
 internal class FormatWin : IDocumentProperties
 {
     private const int FirstPropertyId = 2;
-    private 坪 workbook;
+    private Workbook workbook;
     private GapBuffer<CustomDocumentProperty> properties;
     private 綘<CustomDocumentProperty>.뽔 propertyTable;
     private CustomDocumentProperty probe;
 
-    internal FormatWin(坪 owner) {
+    internal FormatWin(Workbook owner) {
         workbook = owner;
         properties.Clear();
     }
@@ -32,7 +32,7 @@ internal class FormatWin : IDocumentProperties
         }
     }
 
-    internal 坪 Workbook {
+    internal Workbook Workbook {
         get {
             return workbook;
         }
@@ -116,7 +116,7 @@ internal class FormatWin : IDocumentProperties
     }
 
     internal void MarkChanged() {
-        workbook.쀉(WorkbookChangeKind.DocumentProperties);
+        workbook.NotifyEdited(WorkbookChangeKind.DocumentProperties);
     }
 
     internal bool Owns(CustomDocumentProperty property) {

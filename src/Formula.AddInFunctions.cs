@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A call of an add-in or newer function (function code 255, its name node before the
@@ -25,7 +25,7 @@ internal partial class 壔
 		/// <summary>WORKDAY, NETWORKDAYS: the .INTL node that calculates the call; PERCENTRANK.EXC and .INC, RANK.AVG and .EQ, MODE.SNGL, T.TEST: the node of the function they vary.</summary>
 		private Formula2 intl;
 
-		internal AddInFunctionCall(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
+		internal AddInFunctionCall(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
 			: base(engine, kind, arguments, nameNode)
 		{
 			this.function = function;
@@ -37,7 +37,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The node of an add-in function the engine calculates, or null (the call stays a call by name).</summary>
-		internal static Formula2 Create(坪 book, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
+		internal static Formula2 Create(Workbook book, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
 		{
 			CalcEngine engine = book.ḥ();
 			switch (function)
@@ -362,7 +362,7 @@ internal partial class 壔
 			for (int i = 0; i < dji.Length && !state.HasError; i++)
 			{
 				dji[i].CalcArray(ref state, argument);
-				bool many = argument.IsReference() || argument.GetKind() == 匱.윛;
+				bool many = argument.IsReference() || argument.GetKind() == FormulaValueKind.Array;
 				int rows = 1;
 				int columns = 1;
 				argument.뽔(ref rows, ref columns);
@@ -372,16 +372,16 @@ internal partial class 壔
 					for (int row = 0; row < used && !state.HasError; row++)
 					{
 						argument.쀉(ref state, row, column, item);
-						匱 kind = item.GetKind();
-						if (kind == 匱.숨)
+						FormulaValueKind kind = item.GetKind();
+						if (kind == FormulaValueKind.Error)
 						{
 							state.Error = item.GetErrorCode();
 						}
-						else if (kind == 匱.셳 && !logical)
+						else if (kind == FormulaValueKind.Logical && !logical)
 						{
 							state.Error = ValueError.Value;
 						}
-						else if (kind != 匱.뽔 && (kind != 匱.삾 || !many || !logical))
+						else if (kind != FormulaValueKind.Empty && (kind != FormulaValueKind.Text || !many || !logical))
 						{
 							values.Add(logical ? (item.ToBool(ref state) ? 1.0 : 0.0) : Math.Truncate(item.ToNumber(ref state)));
 						}

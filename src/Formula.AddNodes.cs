@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// Addition (CalcEngine.BuildAddition): the sum of the operands djn and djo taken as numbers,
@@ -11,7 +11,7 @@ internal partial class 壔
 		protected Formula2 djo;
 
 		internal AdditionNode(Formula2 left, Formula2 right)
-			: base(儍.쀉.셳, (NodeFlags)16512, left.GetFlags() | right.GetFlags(), 2)
+			: base(FormulaTokens.FormulaTokenCode.Add, (NodeFlags)16512, left.GetFlags() | right.GetFlags(), 2)
 		{
 			djn = left;
 			djo = right;
@@ -72,15 +72,15 @@ internal partial class 壔
 			result.SetNumber(ref state, Add(left, right));
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 left = djn;
 			Formula2 right = djo;
-			if (!context.쐲(ref left, ref right))
+			if (!context.CloneBoth(ref left, ref right))
 			{
 				return this;
 			}
-			return context.쓹(Create(left, right));
+			return context.Intern(Create(left, right));
 		}
 
 		protected virtual Formula2 Create(Formula2 left, Formula2 right)
@@ -96,11 +96,11 @@ internal partial class 壔
 	}
 
 	/// <summary>Addition whose right operand is a number constant, folded into constant when the formula was compiled.</summary>
-	internal partial class 堟 : AdditionNode
+	internal partial class AddConstantNode : AdditionNode
 	{
 		protected readonly double constant;
 
-		internal 堟(Formula2 left, Formula2 right, double constant)
+		internal AddConstantNode(Formula2 left, Formula2 right, double constant)
 			: base(left, right)
 		{
 			this.constant = constant;
@@ -108,7 +108,7 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			return base.BaseEquals(other) && ((堟)other).constant == constant;
+			return base.BaseEquals(other) && ((AddConstantNode)other).constant == constant;
 		}
 
 		/// <summary>The operand that is not the constant as 嘀's; the constant's slot holds the number.</summary>
@@ -131,7 +131,7 @@ internal partial class 壔
 
 		protected override Formula2 Create(Formula2 left, Formula2 right)
 		{
-			return new 堟(left, right, constant);
+			return new AddConstantNode(left, right, constant);
 		}
 	}
 
@@ -139,7 +139,7 @@ internal partial class 壔
 	/// Addition whose left operand is a number constant (V1 壔.坪, renamed: a nested 坪 would hide
 	/// the workbook class 坪 inside 壔).
 	/// </summary>
-	internal sealed class ConstantPlusNode : 堟
+	internal sealed class ConstantPlusNode : AddConstantNode
 	{
 		internal ConstantPlusNode(Formula2 left, Formula2 right, double constant)
 			: base(left, right, constant)

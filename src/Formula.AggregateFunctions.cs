@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A function over the values of its arguments (SUM, AVERAGE, COUNT, MIN, MAX): each argument
@@ -8,9 +8,9 @@ internal partial class 壔
 	/// them in the state's StatsContext (EvaluateSum, EvaluateSum2, EvaluateCount, the evaluation
 	/// stack); the caller's counters are restored afterwards, so the functions nest. Compute gives the result.
 	/// </summary>
-	internal abstract class AggregateFunction : 櫅
+	internal abstract class AggregateFunction : VariableArgumentFunction
 	{
-		internal AggregateFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal AggregateFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}
@@ -97,7 +97,7 @@ internal partial class 壔
 	/// <summary>SUM (4).</summary>
 	internal sealed class SumFunction : AggregateFunction
 	{
-		internal SumFunction(儍.쀉 kind, Formula2[] arguments)
+		internal SumFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 4)
 		{
 		}
@@ -111,7 +111,7 @@ internal partial class 壔
 	/// <summary>SUM of one argument, the form the factory gives SUM with exactly one argument.</summary>
 	internal sealed class SingleSumFunction : AggregateFunction
 	{
-		internal SingleSumFunction(儍.쀉 kind, Formula2 argument)
+		internal SingleSumFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument)
 			: base(kind, new Formula2[] { argument }, 4)
 		{
 		}
@@ -122,25 +122,25 @@ internal partial class 壔
 		}
 
 		/// <summary>A changed argument makes the node again through the factory overload that makes it (SUM of one argument).</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			Formula2[] arguments = context.쐲(dji);
+			Formula2[] arguments = context.CloneArray(dji);
 			if (arguments == dji)
 			{
 				return this;
 			}
-			CalcEngine engine = context.얱();
+			CalcEngine engine = context.GetTargetEngine();
 			engine.cells[0] = arguments[0];
-			Formula2 node = engine.CreateFunction(GetCode(), 蓩(), 0, 1, global::矰.뽔, context.욇());
+			Formula2 node = engine.CreateFunction(GetCode(), GetFunctionNumber(), 0, 1, global::矰.뽔, context.GetTargetWorkbook());
 			engine.cells[0] = null;
-			return context.쓹(node);
+			return context.Intern(node);
 		}
 	}
 
 	/// <summary>AVERAGE (5) and AVERAGEA (361): text in AVERAGEA counts as 0; no values give #DIV/0!.</summary>
 	internal sealed class AverageFunction : AggregateFunction
 	{
-		internal AverageFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal AverageFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, arguments, functionId)
 		{
 		}
@@ -167,7 +167,7 @@ internal partial class 壔
 	/// <summary>COUNT (0) counts numbers; COUNTA (169) counts every value that is not empty, errors too.</summary>
 	internal sealed class CountFunction : AggregateFunction
 	{
-		internal CountFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal CountFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, arguments, functionId)
 		{
 		}
@@ -201,7 +201,7 @@ internal partial class 壔
 	{
 		private readonly bool largest;
 
-		internal ExtremeFunction(儍.쀉 kind, Formula2[] arguments, int functionId, bool largest)
+		internal ExtremeFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId, bool largest)
 			: base(kind, arguments, functionId)
 		{
 			this.largest = largest;
@@ -234,7 +234,7 @@ internal partial class 壔
 	/// <summary>MAX (7) and MAXA (362).</summary>
 	internal sealed class MaxFunction : ExtremeFunction
 	{
-		internal MaxFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal MaxFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, arguments, functionId, true)
 		{
 		}
@@ -243,7 +243,7 @@ internal partial class 壔
 	/// <summary>MIN (6) and MINA (363).</summary>
 	internal sealed class MinFunction : ExtremeFunction
 	{
-		internal MinFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal MinFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, arguments, functionId, false)
 		{
 		}
@@ -256,7 +256,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class MedianFunction : AggregateFunction
 	{
-		internal MedianFunction(儍.쀉 kind, Formula2[] arguments)
+		internal MedianFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 227)
 		{
 		}
@@ -287,7 +287,7 @@ internal partial class 壔
 	/// <summary>PRODUCT (183): no values give 0; the product is kept in EvaluateSum2.</summary>
 	internal sealed class ProductFunction : AggregateFunction
 	{
-		internal ProductFunction(儍.쀉 kind, Formula2[] arguments)
+		internal ProductFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 183)
 		{
 		}
@@ -308,7 +308,7 @@ internal partial class 壔
 	/// <summary>SUMSQ (321): the sum of the squares.</summary>
 	internal sealed class SumSqFunction : AggregateFunction
 	{
-		internal SumSqFunction(儍.쀉 kind, Formula2[] arguments)
+		internal SumSqFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 321)
 		{
 		}
@@ -327,7 +327,7 @@ internal partial class 壔
 	/// <summary>GEOMEAN (319): the sum of the logarithms is kept; a value not above 0, or none, gives #NUM!.</summary>
 	internal sealed class GeoMeanFunction : AggregateFunction
 	{
-		internal GeoMeanFunction(儍.쀉 kind, Formula2[] arguments)
+		internal GeoMeanFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 319)
 		{
 		}
@@ -356,7 +356,7 @@ internal partial class 壔
 	/// <summary>HARMEAN (320): the sum of the reciprocals is kept; a value not above 0, or none, gives #NUM!.</summary>
 	internal sealed class HarMeanFunction : AggregateFunction
 	{
-		internal HarMeanFunction(儍.쀉 kind, Formula2[] arguments)
+		internal HarMeanFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 320)
 		{
 		}
@@ -389,7 +389,7 @@ internal partial class 壔
 	/// </summary>
 	internal abstract class LogicalFunction : AggregateFunction
 	{
-		internal LogicalFunction(儍.쀉 kind, Formula2[] arguments, int id)
+		internal LogicalFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int id)
 			: base(kind, arguments, id)
 		{
 		}
@@ -420,7 +420,7 @@ internal partial class 壔
 	/// <summary>AND (36): TRUE when every value is TRUE.</summary>
 	internal sealed class AndFunction : LogicalFunction
 	{
-		internal AndFunction(儍.쀉 kind, Formula2[] arguments)
+		internal AndFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 36)
 		{
 		}
@@ -434,7 +434,7 @@ internal partial class 壔
 	/// <summary>OR (37): TRUE when any value is TRUE.</summary>
 	internal sealed class OrFunction : LogicalFunction
 	{
-		internal OrFunction(儍.쀉 kind, Formula2[] arguments)
+		internal OrFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 37)
 		{
 		}
@@ -454,7 +454,7 @@ internal partial class 壔
 	{
 		private readonly bool countsText;
 
-		internal CollectingAggregateFunction(儍.쀉 kind, Formula2[] arguments, int functionId, bool countsText)
+		internal CollectingAggregateFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId, bool countsText)
 			: base(kind, arguments, functionId)
 		{
 			this.countsText = countsText;
@@ -493,7 +493,7 @@ internal partial class 壔
 	/// <summary>AVEDEV (269): the mean of the absolute deviations from the mean; no values give #NUM!.</summary>
 	internal sealed class AveDevFunction : CollectingAggregateFunction
 	{
-		internal AveDevFunction(儍.쀉 kind, Formula2[] arguments)
+		internal AveDevFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 269, false)
 		{
 		}
@@ -516,7 +516,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class DeviationFunction : CollectingAggregateFunction
 	{
-		internal DeviationFunction(儍.쀉 kind, Formula2[] arguments, int functionId, bool countsText)
+		internal DeviationFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId, bool countsText)
 			: base(kind, arguments, functionId, countsText)
 		{
 		}
@@ -556,7 +556,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class MomentFunction : CollectingAggregateFunction
 	{
-		internal MomentFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal MomentFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, arguments, functionId, false)
 		{
 		}
@@ -591,7 +591,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class NpvFunction : AggregateFunction
 	{
-		internal NpvFunction(儍.쀉 kind, Formula2[] arguments)
+		internal NpvFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 11)
 		{
 		}
@@ -627,9 +627,9 @@ internal partial class 壔
 	/// The arguments stand in slots (Formula2.CalcFromArguments): the collected ones whole
 	/// (SupportsOperator), the others spread over in an array context.
 	/// </summary>
-	internal abstract class SampleFunction : 櫅
+	internal abstract class SampleFunction : VariableArgumentFunction
 	{
-		internal SampleFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal SampleFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}
@@ -738,7 +738,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class RankedStatisticFunction : SampleFunction
 	{
-		internal RankedStatisticFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal RankedStatisticFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, arguments, functionId)
 		{
 		}
@@ -803,7 +803,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class MirrFunction : SampleFunction
 	{
-		internal MirrFunction(儍.쀉 kind, Formula2[] arguments)
+		internal MirrFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 61)
 		{
 		}
@@ -848,7 +848,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class ZTestFunction : SampleFunction
 	{
-		internal ZTestFunction(儍.쀉 kind, Formula2[] arguments)
+		internal ZTestFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 324)
 		{
 		}
@@ -888,7 +888,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class FTestFunction : SampleFunction
 	{
-		internal FTestFunction(儍.쀉 kind, Formula2[] arguments)
+		internal FTestFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, arguments, 310)
 		{
 		}

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The value form (AreaV) of an area reference on a sheet (CalcEngine.CreateAreaReference; V1 壔.嫳,
@@ -7,7 +7,7 @@ internal partial class 壔
 	internal sealed class AreaReferenceValue : SheetAreaReference
 	{
 		internal AreaReferenceValue(Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
-			: base(儍.쀉.AreaV, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
+			: base(FormulaTokens.FormulaTokenCode.AreaV, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
 		{
 		}
 	}
@@ -19,7 +19,7 @@ internal partial class 壔
 	internal sealed class ExternalAreaReferenceValue : 宨
 	{
 		internal ExternalAreaReferenceValue(䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
-			: base(儍.쀉.Area3dV, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
+			: base(FormulaTokens.FormulaTokenCode.Area3dV, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
 		{
 		}
 	}
@@ -30,7 +30,7 @@ internal partial class 壔
 	/// </summary>
 	internal class PairArgument : SheetAreaReference
 	{
-		internal PairArgument(儍.쀉 token, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
+		internal PairArgument(FormulaTokens.FormulaTokenCode token, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
 			: base(token, null, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, global::矰.뽔)
 		{
 		}
@@ -72,7 +72,7 @@ internal partial class 壔
 	internal sealed class PairArgumentValue : PairArgument
 	{
 		internal PairArgumentValue(int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
-			: base(儍.쀉.AreaV, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative)
+			: base(FormulaTokens.FormulaTokenCode.AreaV, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative)
 		{
 		}
 	}

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The flag tests of CalcEngine.OptimizeCells (the argument preparation of a function call).
@@ -79,7 +79,7 @@ internal partial class 壔
 			return value;
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}

@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// Subtraction, multiplication and division (CalcEngine.CreateOrderedOperation,
@@ -16,7 +16,7 @@ internal partial class 壔
 
 		protected readonly double constant;
 
-		internal ArithmeticNode(儍.쀉 code, Formula2 left, Formula2 right, bool folded, bool constantLeft, double constant)
+		internal ArithmeticNode(FormulaTokens.FormulaTokenCode code, Formula2 left, Formula2 right, bool folded, bool constantLeft, double constant)
 			: base(code, (NodeFlags)16512, left, right)
 		{
 			this.folded = folded;
@@ -64,7 +64,7 @@ internal partial class 壔
 			{
 				operand.Calc(ref state, value);
 			}
-			return 櫅.IsArrayResult(ref state, operand, value);
+			return VariableArgumentFunction.IsArrayResult(ref state, operand, value);
 		}
 
 		/// <summary>The operator applied to the operands' values in the slots index and index + 1, taken as numbers.</summary>
@@ -85,15 +85,15 @@ internal partial class 壔
 			result.SetNumber(ref state, value);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mappedLeft = left;
 			Formula2 mappedRight = right;
-			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			if (!context.CloneBoth(ref mappedLeft, ref mappedRight))
 			{
 				return this;
 			}
-			return context.쓹(Create(mappedLeft, mappedRight));
+			return context.Intern(Create(mappedLeft, mappedRight));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -138,7 +138,7 @@ internal partial class 壔
 	/// <summary>Subtraction.</summary>
 	internal sealed class OrderedOperation : ArithmeticNode
 	{
-		internal OrderedOperation(Formula2 left, Formula2 right) : base(儍.쀉.숨, left, right, false, false, 0.0) { }
+		internal OrderedOperation(Formula2 left, Formula2 right) : base(FormulaTokens.FormulaTokenCode.Sub, left, right, false, false, 0.0) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Subtract(a, b); }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new OrderedOperation(l, r); }
 	}
@@ -146,7 +146,7 @@ internal partial class 壔
 	/// <summary>Subtraction of a constant right operand.</summary>
 	internal sealed class OrderedConstantOperation : ArithmeticNode
 	{
-		internal OrderedConstantOperation(Formula2 left, Formula2 right, double constant) : base(儍.쀉.숨, left, right, true, false, constant) { }
+		internal OrderedConstantOperation(Formula2 left, Formula2 right, double constant) : base(FormulaTokens.FormulaTokenCode.Sub, left, right, true, false, constant) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Subtract(a, b); }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new OrderedConstantOperation(l, r, constant); }
 	}
@@ -154,7 +154,7 @@ internal partial class 壔
 	/// <summary>Subtraction from a constant left operand.</summary>
 	internal sealed class OrderedReversedOperation : ArithmeticNode
 	{
-		internal OrderedReversedOperation(Formula2 left, Formula2 right, double constant) : base(儍.쀉.숨, left, right, true, true, constant) { }
+		internal OrderedReversedOperation(Formula2 left, Formula2 right, double constant) : base(FormulaTokens.FormulaTokenCode.Sub, left, right, true, true, constant) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Subtract(a, b); }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new OrderedReversedOperation(l, r, constant); }
 	}
@@ -162,7 +162,7 @@ internal partial class 壔
 	/// <summary>Multiplication.</summary>
 	internal sealed class ScaledOperation : ArithmeticNode
 	{
-		internal ScaledOperation(Formula2 left, Formula2 right) : base(儍.쀉.식, left, right, false, false, 0.0) { }
+		internal ScaledOperation(Formula2 left, Formula2 right) : base(FormulaTokens.FormulaTokenCode.Mul, left, right, false, false, 0.0) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return a * b; }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new ScaledOperation(l, r); }
 	}
@@ -170,7 +170,7 @@ internal partial class 壔
 	/// <summary>Multiplication by a constant right operand.</summary>
 	internal sealed class ScaledConstantOperation : ArithmeticNode
 	{
-		internal ScaledConstantOperation(Formula2 left, Formula2 right, double constant) : base(儍.쀉.식, left, right, true, false, constant) { }
+		internal ScaledConstantOperation(Formula2 left, Formula2 right, double constant) : base(FormulaTokens.FormulaTokenCode.Mul, left, right, true, false, constant) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return a * b; }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new ScaledConstantOperation(l, r, constant); }
 	}
@@ -178,7 +178,7 @@ internal partial class 壔
 	/// <summary>Multiplication of a constant left operand.</summary>
 	internal sealed class ScaledReversedOperation : ArithmeticNode
 	{
-		internal ScaledReversedOperation(Formula2 left, Formula2 right, double constant) : base(儍.쀉.식, left, right, true, true, constant) { }
+		internal ScaledReversedOperation(Formula2 left, Formula2 right, double constant) : base(FormulaTokens.FormulaTokenCode.Mul, left, right, true, true, constant) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return a * b; }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new ScaledReversedOperation(l, r, constant); }
 	}
@@ -186,7 +186,7 @@ internal partial class 壔
 	/// <summary>Division; a divisor of 0 gives #DIV/0!.</summary>
 	internal sealed class 搤 : ArithmeticNode
 	{
-		internal 搤(Formula2 left, Formula2 right) : base(儍.쀉.쎒, left, right, false, false, 0.0) { }
+		internal 搤(Formula2 left, Formula2 right) : base(FormulaTokens.FormulaTokenCode.Div, left, right, false, false, 0.0) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Divide(ref state, a, b); }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new 搤(l, r); }
 	}
@@ -194,7 +194,7 @@ internal partial class 壔
 	/// <summary>Division by a constant right operand other than 0.</summary>
 	internal sealed class DivideByConstantNode : ArithmeticNode
 	{
-		internal DivideByConstantNode(Formula2 left, Formula2 right, double constant) : base(儍.쀉.쎒, left, right, true, false, constant) { }
+		internal DivideByConstantNode(Formula2 left, Formula2 right, double constant) : base(FormulaTokens.FormulaTokenCode.Div, left, right, true, false, constant) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Divide(ref state, a, b); }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new DivideByConstantNode(l, r, constant); }
 	}
@@ -202,7 +202,7 @@ internal partial class 壔
 	/// <summary>Division of a constant left operand.</summary>
 	internal sealed class ConstantLeftDivision : ArithmeticNode
 	{
-		internal ConstantLeftDivision(Formula2 left, Formula2 right, double constant) : base(儍.쀉.쎒, left, right, true, true, constant) { }
+		internal ConstantLeftDivision(Formula2 left, Formula2 right, double constant) : base(FormulaTokens.FormulaTokenCode.Div, left, right, true, true, constant) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Divide(ref state, a, b); }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new ConstantLeftDivision(l, r, constant); }
 	}
@@ -210,7 +210,7 @@ internal partial class 壔
 	/// <summary>^ (CalcEngine.CreatePower).</summary>
 	internal sealed class PowerNode : ArithmeticNode
 	{
-		internal PowerNode(Formula2 left, Formula2 right) : base(儍.쀉.쑇, left, right, false, false, 0.0) { }
+		internal PowerNode(Formula2 left, Formula2 right) : base(FormulaTokens.FormulaTokenCode.Power, left, right, false, false, 0.0) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Power(ref state, a, b); }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new PowerNode(l, r); }
 	}
@@ -218,7 +218,7 @@ internal partial class 壔
 	/// <summary>^ with a constant exponent, evaluated when the formula was compiled.</summary>
 	internal sealed class ConstantPowerNode : ArithmeticNode
 	{
-		internal ConstantPowerNode(Formula2 left, Formula2 right, double exponent) : base(儍.쀉.쑇, left, right, true, false, exponent) { }
+		internal ConstantPowerNode(Formula2 left, Formula2 right, double exponent) : base(FormulaTokens.FormulaTokenCode.Power, left, right, true, false, exponent) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Power(ref state, a, b); }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new ConstantPowerNode(l, r, constant); }
 	}
@@ -226,7 +226,7 @@ internal partial class 壔
 	/// <summary>^2.</summary>
 	internal sealed class SquareNode : ArithmeticNode
 	{
-		internal SquareNode(Formula2 left, Formula2 right) : base(儍.쀉.쑇, left, right, true, false, 2.0) { }
+		internal SquareNode(Formula2 left, Formula2 right) : base(FormulaTokens.FormulaTokenCode.Power, left, right, true, false, 2.0) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return a * a; }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new SquareNode(l, r); }
 	}
@@ -234,7 +234,7 @@ internal partial class 壔
 	/// <summary>^3.</summary>
 	internal sealed class CubeNode : ArithmeticNode
 	{
-		internal CubeNode(Formula2 left, Formula2 right) : base(儍.쀉.쑇, left, right, true, false, 3.0) { }
+		internal CubeNode(Formula2 left, Formula2 right) : base(FormulaTokens.FormulaTokenCode.Power, left, right, true, false, 3.0) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return a * a * a; }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new CubeNode(l, r); }
 	}
@@ -242,7 +242,7 @@ internal partial class 壔
 	/// <summary>^0.5: the square root; of a negative number #NUM!.</summary>
 	internal sealed class SquareRootNode : ArithmeticNode
 	{
-		internal SquareRootNode(Formula2 left, Formula2 right) : base(儍.쀉.쑇, left, right, true, false, 0.5) { }
+		internal SquareRootNode(Formula2 left, Formula2 right) : base(FormulaTokens.FormulaTokenCode.Power, left, right, true, false, 0.5) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Power(ref state, a, b); }
 		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new SquareRootNode(l, r); }
 	}

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The formula of an array formula's cells (<f t="array">; the readable copy names it
@@ -19,7 +19,7 @@ internal partial class 壔
 		internal int doo;
 
 		internal RangeFormula(Worksheet sheet, GridRect range, Formula2 formula)
-			: base(儍.쀉.쀉, 0, formula.GetFlags(), 1)
+			: base(FormulaTokens.FormulaTokenCode.Exp, 0, formula.GetFlags(), 1)
 		{
 			this.sheet = sheet;
 			this.range = range;
@@ -93,7 +93,7 @@ internal partial class 壔
 		/// (丹) moves the range with the cells and the formula from its first cell; a cell copy (䶄)
 		/// places the range over the copied cells on its target sheet (CopyArray).
 		/// </summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			CellMoveChange move = context as CellMoveChange;
 			if (move != null)
@@ -106,7 +106,7 @@ internal partial class 壔
 				return copy.CopyArray(range, formula);
 			}
 			Formula2 mapped = formula.Clone(context);
-			return mapped == formula ? this : context.쓹(new RangeFormula(sheet, range, mapped));
+			return mapped == formula ? this : context.Intern(new RangeFormula(sheet, range, mapped));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -154,7 +154,7 @@ internal partial class 壔
 		private readonly Formula2 next;
 
 		internal ChainedFormula(Formula2 next)
-			: base(儍.쀉.뽔, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.뽔, 0, 0)
 		{
 			this.next = next;
 		}
@@ -176,7 +176,7 @@ internal partial class 壔
 			target.SetEmpty();
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// An array constant of a formula ({1,2;3,4}: the Compiler's array operand, the tArray token of
@@ -10,7 +10,7 @@ internal partial class 壔
 	{
 		private readonly ValueTable array;
 
-		internal ArrayLiteral(儍.쀉 code, ValueTable array)
+		internal ArrayLiteral(FormulaTokens.FormulaTokenCode code, ValueTable array)
 			: base(code, 0, 0)
 		{
 			this.array = array;
@@ -28,7 +28,7 @@ internal partial class 壔
 			target.SetTable(array);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
@@ -61,18 +61,18 @@ internal partial class 壔
 					CalcValue item = array.GetItemAt(column, row);
 					switch (item.GetKind())
 					{
-					case 匱.쀉:
+					case FormulaValueKind.Number:
 						text.AppendDouble(item.dno, 15, state.DefaultContext);
 						break;
-					case 匱.삾:
+					case FormulaValueKind.Text:
 						text.삾('"');
 						text.식(item.dnp.ToString().Replace("\"", "\"\""));
 						text.삾('"');
 						break;
-					case 匱.셳:
+					case FormulaValueKind.Logical:
 						text.식(state.DefaultContext.LogicalText(item.dnn));
 						break;
-					case 匱.숨:
+					case FormulaValueKind.Error:
 						text.식(state.DefaultContext.ErrorText(item.GetErrorCode()));
 						break;
 					}
@@ -106,19 +106,19 @@ internal partial class 壔
 					int first = 0;
 					switch (item.GetKind())
 					{
-					case 匱.쀉:
+					case FormulaValueKind.Number:
 						state.opState.WriteByte(0x01);
-						state.opState.鳮(ref item.dno);
+						state.opState.WriteDouble(ref item.dno);
 						continue;
-					case 匱.삾:
+					case FormulaValueKind.Text:
 						state.opState.WriteByte(0x02);
-						state.opState.鳮(ref item.dnp, false);
+						state.opState.WriteString(ref item.dnp, false);
 						continue;
-					case 匱.셳:
+					case FormulaValueKind.Logical:
 						type = 0x04;
 						first = item.dnn ? 1 : 0;
 						break;
-					case 匱.숨:
+					case FormulaValueKind.Error:
 						type = 0x10;
 						first = (int)Worksheet.ToErrorCode(item.GetErrorCode());
 						break;

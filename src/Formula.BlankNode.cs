@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A missing argument (Missing token, F(1,,2)) or an empty cell's value (CalcEngine.blankValue):
@@ -7,7 +7,7 @@ internal partial class 壔
 	internal sealed class BlankNode : Formula2
 	{
 		internal BlankNode()
-			: base(儍.쀉.컢, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.MissArg, 0, 0)
 		{
 		}
 
@@ -21,7 +21,7 @@ internal partial class 壔
 			target.SetEmpty();
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}

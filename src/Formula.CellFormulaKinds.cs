@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal abstract partial class Formula2
 	{
@@ -42,7 +42,7 @@ internal partial class 壔
 			{
 				return false;
 			}
-			if ((node is 櫅 list && list.蓩() == code) || (node is FixedArgumentFunction fixedFunction && fixedFunction.GetFunctionNumber() == code))
+			if ((node is VariableArgumentFunction list && list.GetFunctionNumber() == code) || (node is FixedArgumentFunction fixedFunction && fixedFunction.GetFunctionNumber() == code))
 			{
 				return true;
 			}

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The change of a cell move (insert/delete cells, rows or columns; V0 sg_썋.쌉): the cells of
@@ -10,7 +10,7 @@ internal partial class 壔
 	/// (MoveArray) on the sheet moved; not done yet: the name overrides (湸/漿 of 䳏, as 䶄 has them
 	/// for copies).
 	/// </summary>
-	internal class CellMoveChange : 䳏
+	internal class CellMoveChange : FormulaAdjuster
 	{
 		private const int MaxRow = 1048575;
 
@@ -70,15 +70,15 @@ internal partial class 壔
 		/// </summary>
 		internal void Apply()
 		{
-			죜().ColumnRange.Visit(this);
-			죜().RootUnit.Visit(this);
-			죜().isMoving = true;
-			죜().Host.BroadcastFormulaUpdate(this);
+			GetSourceEngine().ColumnRange.Visit(this);
+			GetSourceEngine().RootUnit.Visit(this);
+			GetSourceEngine().isMoving = true;
+			GetSourceEngine().Host.BroadcastFormulaUpdate(this);
 			for (int i = 0; i < changedCells.Count; i++)
 			{
 				changedCells[i].SetFormula(changedFormulas[i]);
 			}
-			죜().isMoving = false;
+			GetSourceEngine().isMoving = false;
 		}
 
 		/// <summary>
@@ -86,7 +86,7 @@ internal partial class 壔
 		/// cell had before the move and cloned through this change; a changed one is set once the
 		/// walk is done. The cursor steps to the next cell.
 		/// </summary>
-		internal override void 䧻(ref CellColumn.Navigator cursor)
+		internal override void VisitCell(ref CellColumn.Navigator cursor)
 		{
 			CellColumn.Navigator cell = cursor;
 			cursor = cursor.Next();
@@ -106,7 +106,7 @@ internal partial class 壔
 		/// this change as a cell's formula there, with the given scope. A relative place stands where
 		/// the move put it.
 		/// </summary>
-		internal override Formula2 䪰(Worksheet target, int row, int column, int count, bool relative, 矰 scope, Formula2 formula)
+		internal override Formula2 AdjustFormulaAt(Worksheet target, int row, int column, int count, bool relative, 矰 scope, Formula2 formula)
 		{
 			Place(target, row, column, relative);
 			矰 cellScope = djb;
@@ -152,7 +152,7 @@ internal partial class 壔
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
 			if ((target ?? cellSheet) == sheet && MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
-				return 쓹(new DeletedCellNode(Formula2.GetBaseHashCode((儍.쀉)42, reference.GetCategory())));
+				return Intern(new DeletedCellNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)42, reference.GetCategory())));
 			}
 			int newCellRow = rowRelative ? (rect.MinRow - newRow) & MaxRow : rect.MinRow;
 			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & MaxColumn : rect.MinColumn;
@@ -160,7 +160,7 @@ internal partial class 壔
 			{
 				return reference;
 			}
-			return 쓹(얱().CreateReference(reference.GetCode(), target, newCellRow, rowRelative, newCellColumn, columnRelative, option));
+			return Intern(GetTargetEngine().CreateReference(reference.GetCode(), target, newCellRow, rowRelative, newCellColumn, columnRelative, option));
 		}
 
 		/// <summary>
@@ -174,7 +174,7 @@ internal partial class 壔
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
 			if (entry.쯸() == sheet && entry.첿() == sheet && MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
-				return 쓹(new NumericLiteralNode(Formula2.GetBaseHashCode((儍.쀉)60, reference.GetCategory()), entry));
+				return Intern(new NumericLiteralNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)60, reference.GetCategory()), entry));
 			}
 			int newCellRow = rowRelative ? (rect.MinRow - newRow) & MaxRow : rect.MinRow;
 			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & MaxColumn : rect.MinColumn;
@@ -182,7 +182,7 @@ internal partial class 壔
 			{
 				return reference;
 			}
-			return 쓹(얱().CreateReference(reference.GetCode(), entry, newCellRow, rowRelative, newCellColumn, columnRelative, option));
+			return Intern(GetTargetEngine().CreateReference(reference.GetCode(), entry, newCellRow, rowRelative, newCellColumn, columnRelative, option));
 		}
 
 		/// <summary>
@@ -211,44 +211,44 @@ internal partial class 壔
 			{
 				return array;
 			}
-			return 쓹(new RangeFormula(target, moved, mapped));
+			return Intern(new RangeFormula(target, moved, mapped));
 		}
 
 		/// <summary>
 		/// An area on the formula's own sheet: its edges move with the cells (MoveArea); an area
 		/// whose cells were all deleted becomes #REF!.
 		/// </summary>
-		internal override Formula2 氣(SheetAreaReference area)
+		internal override Formula2 AdjustArea(SheetAreaReference area)
 		{
 			int firstRow = area.GetFirstRow(), firstColumn = area.GetFirstColumn(), lastRow = area.GetLastRow(), lastColumn = area.GetLastColumn();
 			if (!MoveArea(cellSheet, area.IsFirstRowRelative(), ref firstRow, area.IsFirstColumnRelative(), ref firstColumn, area.IsLastRowRelative(), ref lastRow, area.IsLastColumnRelative(), ref lastColumn))
 			{
-				return 쓹(new 崒(Formula2.GetBaseHashCode((儍.쀉)43, area.GetCategory())));
+				return Intern(new 崒(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)43, area.GetCategory())));
 			}
 			if (firstRow == area.GetFirstRow() && firstColumn == area.GetFirstColumn() && lastRow == area.GetLastRow() && lastColumn == area.GetLastColumn())
 			{
 				return area;
 			}
-			return 쓹(얱().CreateAreaReference(area.GetCode(), cellSheet, firstRow, area.IsFirstRowRelative(), firstColumn, area.IsFirstColumnRelative(), lastRow, area.IsLastRowRelative(), lastColumn, area.IsLastColumnRelative(), djb));
+			return Intern(GetTargetEngine().CreateAreaReference(area.GetCode(), cellSheet, firstRow, area.IsFirstRowRelative(), firstColumn, area.IsFirstColumnRelative(), lastRow, area.IsLastRowRelative(), lastColumn, area.IsLastColumnRelative(), djb));
 		}
 
 		/// <summary>
 		/// An area through a sheet entry: as 氣 on the entry's sheet when it names one sheet (a span
 		/// of sheets keeps its cells); a deleted one keeps its entry (#REF!).
 		/// </summary>
-		internal override Formula2 泪(宨 area)
+		internal override Formula2 AdjustExternalArea(宨 area)
 		{
 			䰚 entry = area.엀();
 			int firstRow = area.쬱(), firstColumn = area.욇(), lastRow = area.춆(), lastColumn = area.정();
 			if (!MoveArea(entry.쯸() == entry.첿() ? entry.쯸() : null, area.첿(), ref firstRow, area.읎(), ref firstColumn, area.칍(), ref lastRow, area.죜(), ref lastColumn))
 			{
-				return 쓹(new NumericLiteralNode(Formula2.GetBaseHashCode((儍.쀉)61, area.GetCategory()), entry));
+				return Intern(new NumericLiteralNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)61, area.GetCategory()), entry));
 			}
 			if (firstRow == area.쬱() && firstColumn == area.욇() && lastRow == area.춆() && lastColumn == area.정())
 			{
 				return area;
 			}
-			return 쓹(얱().CreateExternalAreaReference(area.GetCode(), entry, firstRow, area.첿(), firstColumn, area.읎(), lastRow, area.칍(), lastColumn, area.죜(), djb));
+			return Intern(GetTargetEngine().CreateExternalAreaReference(area.GetCode(), entry, firstRow, area.첿(), firstColumn, area.읎(), lastRow, area.칍(), lastColumn, area.죜(), djb));
 		}
 
 		/// <summary>

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A reference to one cell of a sheet of this workbook (CalcEngine.CreateReference): a relative
@@ -19,7 +19,7 @@ internal partial class 壔
 
 		private readonly bool option;
 
-		internal SheetCellReference(儍.쀉 kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal SheetCellReference(FormulaTokens.FormulaTokenCode kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 			: base(kind, 0, 0)
 		{
 			this.sheet = sheet;
@@ -118,16 +118,16 @@ internal partial class 壔
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				function.PostProcess(ref state, value.GetNumber());
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				function.AddBool(ref state, value.GetBool());
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				state.Error = value.GetErrorCode();
 				break;
-			case 匱.뽔:
+			case FormulaValueKind.Empty:
 				break;
 			default:
 				function.PostProcess(ref state);
@@ -141,7 +141,7 @@ internal partial class 壔
 		/// the target sheet where this names the source one (䶄.瀆); one through a sheet entry maps
 		/// the entry too (䶄.烍).
 		/// </summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			CellMoveChange move = context as CellMoveChange;
 			if (move != null)
@@ -169,7 +169,7 @@ internal partial class 壔
 
 	internal sealed class SheetReference : SheetCellReference
 	{
-		internal SheetReference(儍.쀉 kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal SheetReference(FormulaTokens.FormulaTokenCode kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 			: base(kind, sheet, row, rowRelative, column, columnRelative, option)
 		{
 		}
@@ -179,7 +179,7 @@ internal partial class 壔
 	internal sealed class SheetReferenceValue : SheetCellReference
 	{
 		internal SheetReferenceValue(Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
-			: base(儍.쀉.RefV, sheet, row, rowRelative, column, columnRelative, option)
+			: base(FormulaTokens.FormulaTokenCode.RefV, sheet, row, rowRelative, column, columnRelative, option)
 		{
 		}
 	}
@@ -187,7 +187,7 @@ internal partial class 壔
 	/// <summary>A reference whose row and column are both relative.</summary>
 	internal sealed class SheetRelativeReference : SheetCellReference
 	{
-		internal SheetRelativeReference(儍.쀉 kind, Worksheet sheet, int row, int column, bool option)
+		internal SheetRelativeReference(FormulaTokens.FormulaTokenCode kind, Worksheet sheet, int row, int column, bool option)
 			: base(kind, sheet, row, true, column, true, option)
 		{
 		}
@@ -197,7 +197,7 @@ internal partial class 壔
 	internal sealed class SheetRelativeReferenceValue : SheetCellReference
 	{
 		internal SheetRelativeReferenceValue(Worksheet sheet, int row, int column, bool option)
-			: base(儍.쀉.RefV, sheet, row, true, column, true, option)
+			: base(FormulaTokens.FormulaTokenCode.RefV, sheet, row, true, column, true, option)
 		{
 		}
 	}
@@ -208,7 +208,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class CellReference : SheetCellReference
 	{
-		internal CellReference(儍.쀉 kind, int row, bool rowRelative, int column, bool columnRelative)
+		internal CellReference(FormulaTokens.FormulaTokenCode kind, int row, bool rowRelative, int column, bool columnRelative)
 			: base(kind, null, row, rowRelative, column, columnRelative, false)
 		{
 		}
@@ -218,7 +218,7 @@ internal partial class 壔
 	internal sealed class CellReferenceValue : SheetCellReference
 	{
 		internal CellReferenceValue(int row, bool rowRelative, int column, bool columnRelative)
-			: base(儍.쀉.RefV, null, row, rowRelative, column, columnRelative, false)
+			: base(FormulaTokens.FormulaTokenCode.RefV, null, row, rowRelative, column, columnRelative, false)
 		{
 		}
 	}
@@ -231,7 +231,7 @@ internal partial class 壔
 	{
 		internal readonly 䰚 externalSheet;
 
-		internal ExternalReference(儍.쀉 kind, 䰚 externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal ExternalReference(FormulaTokens.FormulaTokenCode kind, 䰚 externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 			: base(kind, null, row, rowRelative, column, columnRelative, option)
 		{
 			this.externalSheet = externalSheet;
@@ -310,7 +310,7 @@ internal partial class 壔
 	internal sealed class ExternalReferenceValue : ExternalReference
 	{
 		internal ExternalReferenceValue(䰚 externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
-			: base(儍.쀉.Ref3dV, externalSheet, row, rowRelative, column, columnRelative, option)
+			: base(FormulaTokens.FormulaTokenCode.Ref3dV, externalSheet, row, rowRelative, column, columnRelative, option)
 		{
 		}
 	}

@@ -4,7 +4,7 @@ using SpreadsheetGear;
 // not name (Z.TEST's statistic, MODE.MULT, the PERCENTILE/QUARTILE .INC/.EXC variants), moved here: functions
 // made by name (AddInFunctionCall.Create). The readable QuartileFunction (plain QUARTILE, whose node V1's
 // factory makes as RankedStatisticFunction) stays out.
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// Z.TEST: the standard normal distribution of the one-sample statistic sqrt(n)*(x - mean)/sigma
@@ -13,7 +13,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class TStatisticFunction : CustomFunctionCall
 	{
-		internal TStatisticFunction(CalcEngine A_0, 儍.쀉 A_1, Formula2[] A_2, Formula2 A_3) : base(A_0, A_1, A_2, A_3)
+		internal TStatisticFunction(CalcEngine A_0, FormulaTokens.FormulaTokenCode A_1, Formula2[] A_2, Formula2 A_3) : base(A_0, A_1, A_2, A_3)
 		{
 		}
 		/// <summary>
@@ -216,7 +216,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class ModeListFunction : CustomFunctionCall
 	{
-		internal ModeListFunction(CalcEngine A_0, 儍.쀉 A_1, Formula2[] A_2, Formula2 A_3) : base(A_0, A_1, A_2, A_3)
+		internal ModeListFunction(CalcEngine A_0, FormulaTokens.FormulaTokenCode A_1, Formula2[] A_2, Formula2 A_3) : base(A_0, A_1, A_2, A_3)
 		{
 		}
 		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
@@ -342,7 +342,7 @@ internal partial class 壔
 	internal sealed class PercentileFunction : CustomFunctionCall
 	{
 		private int variantCode;
-		internal PercentileFunction(CalcEngine A_0, 儍.쀉 A_1, Formula2[] A_2, Formula2 A_3, int A_4) : base(A_0, A_1, A_2, A_3)
+		internal PercentileFunction(CalcEngine A_0, FormulaTokens.FormulaTokenCode A_1, Formula2[] A_2, Formula2 A_3, int A_4) : base(A_0, A_1, A_2, A_3)
 		{
 			this.variantCode = A_4;
 		}

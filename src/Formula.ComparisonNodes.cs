@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// What a comparison operator makes of the order of its operands (CalcEngine.CreateOperation's
@@ -62,12 +62,12 @@ internal partial class 壔
 
 		protected readonly double constant;
 
-		internal Operation(儍.쀉 kind, Formula2 left, Formula2 right)
+		internal Operation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right)
 			: this(kind, left, right, false, false, 0.0)
 		{
 		}
 
-		protected Operation(儍.쀉 kind, Formula2 left, Formula2 right, bool folded, bool constantLeft, double constant)
+		protected Operation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right, bool folded, bool constantLeft, double constant)
 			: base(kind, 0, left, right)
 		{
 			this.folded = folded;
@@ -119,17 +119,17 @@ internal partial class 壔
 
 		private static int Order(ref CalcEngine.CalcContext state, 凇 a, 凇 b)
 		{
-			匱 kindA = a.GetKind();
-			匱 kindB = b.GetKind();
-			if (kindA == 匱.뽔 && kindB == 匱.뽔)
+			FormulaValueKind kindA = a.GetKind();
+			FormulaValueKind kindB = b.GetKind();
+			if (kindA == FormulaValueKind.Empty && kindB == FormulaValueKind.Empty)
 			{
 				return 0;
 			}
-			if (kindA == 匱.뽔)
+			if (kindA == FormulaValueKind.Empty)
 			{
 				kindA = kindB;
 			}
-			else if (kindB == 匱.뽔)
+			else if (kindB == FormulaValueKind.Empty)
 			{
 				kindB = kindA;
 			}
@@ -139,9 +139,9 @@ internal partial class 壔
 			}
 			switch (kindA)
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				return a.IsEmpty() ? 0.0.CompareTo(b.GetNumber()) : b.IsEmpty() ? a.GetNumber().CompareTo(0.0) : a.GetNumber().CompareTo(b.GetNumber());
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				return (a.IsEmpty() ? false : a.GetBool()).CompareTo(b.IsEmpty() ? false : b.GetBool());
 			default:
 				{
@@ -152,20 +152,20 @@ internal partial class 壔
 			}
 		}
 
-		private static int Rank(匱 kind)
+		private static int Rank(FormulaValueKind kind)
 		{
-			return kind == 匱.쀉 ? 0 : kind == 匱.셳 ? 2 : 1;
+			return kind == FormulaValueKind.Number ? 0 : kind == FormulaValueKind.Logical ? 2 : 1;
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mappedLeft = left;
 			Formula2 mappedRight = right;
-			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			if (!context.CloneBoth(ref mappedLeft, ref mappedRight))
 			{
 				return this;
 			}
-			return context.쓹(Create(mappedLeft, mappedRight));
+			return context.Intern(Create(mappedLeft, mappedRight));
 		}
 
 		protected virtual Formula2 Create(Formula2 l, Formula2 r)
@@ -183,28 +183,28 @@ internal partial class 壔
 	/// <summary>A comparison with 0 as the right operand, folded in.</summary>
 	internal sealed class FoldedOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
-		internal FoldedOperation(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, left, right, true, false, 0.0) { }
+		internal FoldedOperation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right) : base(kind, left, right, true, false, 0.0) { }
 		protected override Formula2 Create(Formula2 l, Formula2 r) { return new FoldedOperation<TOperator>(GetCode(), l, r); }
 	}
 
 	/// <summary>A comparison with a number other than 0 as the right operand, folded in.</summary>
 	internal sealed class ConstantOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
-		internal ConstantOperation(儍.쀉 kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, false, constant) { }
+		internal ConstantOperation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, false, constant) { }
 		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ConstantOperation<TOperator>(GetCode(), l, r, constant); }
 	}
 
 	/// <summary>A comparison with 0 as the left operand, folded in.</summary>
 	internal sealed class ReversedOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
-		internal ReversedOperation(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, left, right, true, true, 0.0) { }
+		internal ReversedOperation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right) : base(kind, left, right, true, true, 0.0) { }
 		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedOperation<TOperator>(GetCode(), l, r); }
 	}
 
 	/// <summary>A comparison with a number other than 0 as the left operand, folded in.</summary>
 	internal sealed class ReversedConstantOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
-		internal ReversedConstantOperation(儍.쀉 kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, true, constant) { }
+		internal ReversedConstantOperation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, true, constant) { }
 		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedConstantOperation<TOperator>(GetCode(), l, r, constant); }
 	}
 }

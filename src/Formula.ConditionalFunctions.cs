@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// SUMIF (345) and COUNTIF (346): the cells of range that meet the criterion, summed from the
@@ -12,9 +12,9 @@ internal partial class 壔
 	/// none matches empty cells. An error in a summed cell is the result. The ranges are taken
 	/// whole; the function is spread over an array of criteria.
 	/// </summary>
-	internal sealed class ConditionalAggregateFunction : 櫅
+	internal sealed class ConditionalAggregateFunction : VariableArgumentFunction
 	{
-		internal ConditionalAggregateFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal ConditionalAggregateFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}
@@ -45,7 +45,7 @@ internal partial class 壔
 				state.ResetStatus();
 			}
 			凇 sumRange = range;
-			bool summing = 蓩() == 345;
+			bool summing = GetFunctionNumber() == 345;
 			int rows = 1;
 			int columns = 1;
 			range.뽔(ref rows, ref columns);
@@ -136,7 +136,7 @@ internal partial class 壔
 			/// <summary>0 =, 1 &lt;&gt;, 2 &lt;, 3 &lt;=, 4 &gt;, 5 &gt;=.</summary>
 			private int operation;
 
-			private 匱 kind;
+			private FormulaValueKind kind;
 
 			private double number;
 
@@ -160,19 +160,19 @@ internal partial class 壔
 				kind = criterion.GetKind();
 				switch (kind)
 				{
-				case 匱.쀉:
+				case FormulaValueKind.Number:
 					number = criterion.GetNumber();
 					return;
-				case 匱.셳:
+				case FormulaValueKind.Logical:
 					logical = criterion.GetBool();
 					return;
-				case 匱.숨:
+				case FormulaValueKind.Error:
 					error = criterion.GetErrorCode();
 					return;
-				case 匱.삾:
+				case FormulaValueKind.Text:
 					break;
 				default:
-					kind = 匱.삾;
+					kind = FormulaValueKind.Text;
 					matchesEmpty = true;
 					return;
 				}
@@ -209,19 +209,19 @@ internal partial class 壔
 				reader.TrimEnd();
 				if (reader.ParseNumber(ref value, false, false) != TextCursor.NumberFlags.Invalid)
 				{
-					kind = 匱.쀉;
+					kind = FormulaValueKind.Number;
 					number = value;
 					return;
 				}
 				if (state.DefaultContext.EqualsIgnoreCase(ref text, "TRUE") || state.DefaultContext.EqualsIgnoreCase(ref text, "FALSE"))
 				{
-					kind = 匱.셳;
+					kind = FormulaValueKind.Logical;
 					logical = state.DefaultContext.EqualsIgnoreCase(ref text, "TRUE");
 					return;
 				}
 				if (reader.TryParseError(out error) && reader.IsAtEndAfterSpaces())
 				{
-					kind = 匱.숨;
+					kind = FormulaValueKind.Error;
 					return;
 				}
 				WorkbookCulture.PrepareCriterion(ref text, ref flags);
@@ -229,14 +229,14 @@ internal partial class 壔
 
 			internal bool Matches(ref CalcEngine.CalcContext state, CalcValue item)
 			{
-				匱 itemKind = item.GetKind();
+				FormulaValueKind itemKind = item.GetKind();
 				int comparison;
-				if (itemKind == 匱.뽔 || (itemKind == 匱.삾 && item.dnp.CharCount() == 0))
+				if (itemKind == FormulaValueKind.Empty || (itemKind == FormulaValueKind.Text && item.dnp.CharCount() == 0))
 				{
-					if (kind == 匱.삾 && text.CharCount() == 0)
+					if (kind == FormulaValueKind.Text && text.CharCount() == 0)
 					{
 						// "" and "=" take empty cells (only "" takes empty texts too); "<>" takes the others.
-						return matchesEmpty && (!strictEmpty || itemKind == 匱.뽔);
+						return matchesEmpty && (!strictEmpty || itemKind == FormulaValueKind.Empty);
 					}
 					return operation == 1;
 				}
@@ -246,13 +246,13 @@ internal partial class 壔
 				}
 				switch (kind)
 				{
-				case 匱.쀉:
+				case FormulaValueKind.Number:
 					comparison = item.GetNumber().CompareTo(number);
 					break;
-				case 匱.셳:
+				case FormulaValueKind.Logical:
 					comparison = item.GetBool() == logical ? 0 : (item.GetBool() ? 1 : -1);
 					break;
-				case 匱.숨:
+				case FormulaValueKind.Error:
 					comparison = item.GetErrorCode() == error ? 0 : 1;
 					break;
 				default:
@@ -293,14 +293,14 @@ internal partial class 壔
 	/// numbers only, but DCOUNTA counts the non-empty ones; DGET wants exactly one row (none:
 	/// #VALUE!, more: #NUM!).
 	/// </summary>
-	internal sealed class DatabaseFunction : 櫅
+	internal sealed class DatabaseFunction : VariableArgumentFunction
 	{
-		internal DatabaseFunction(儍.쀉 kind, Formula2 database, Formula2 field, Formula2 criteria, int functionId)
+		internal DatabaseFunction(FormulaTokens.FormulaTokenCode kind, Formula2 database, Formula2 field, Formula2 criteria, int functionId)
 			: base(kind, (NodeFlags)16512, new Formula2[] { database, field, criteria }, functionId)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
@@ -352,7 +352,7 @@ internal partial class 壔
 					}
 				}
 			}
-			int id = 蓩();
+			int id = GetFunctionNumber();
 			int count = 0;
 			double sum = 0.0;
 			System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
@@ -499,9 +499,9 @@ internal partial class 壔
 	/// values is the result. The references are taken whole (a union or a name of several areas
 	/// area by area); in an array context the function is spread over an array of function_num.
 	/// </summary>
-	internal sealed class SubtotalFunction : 櫅
+	internal sealed class SubtotalFunction : VariableArgumentFunction
 	{
-		internal SubtotalFunction(꼖 workbookSet, 儍.쀉 kind, Formula2[] arguments)
+		internal SubtotalFunction(꼖 workbookSet, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 344)
 		{
 		}

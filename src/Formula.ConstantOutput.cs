@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	// The token and text writers of the constant nodes (no build holds the
 	// nodes' writers): the token is the code and the value as the file format stores it (Num: 8 IEEE
@@ -14,7 +14,7 @@ internal partial class 壔
 		{
 			state.emitter.WriteToken(GetCode());
 			double number = value;
-			state.emitter.鳮(ref number);
+			state.emitter.WriteDouble(ref number);
 		}
 
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
@@ -71,7 +71,7 @@ internal partial class 壔
 		{
 			state.emitter.WriteToken(GetCode());
 			EscapedNameBuffer buffer = new EscapedNameBuffer(text);
-			state.emitter.鳮(ref buffer, true);
+			state.emitter.WriteString(ref buffer, true);
 		}
 
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 // The rest of the copy context 䶄 (Wwf_fdh.cs), moved whole out of the V4 file sg__.6.6.cs (class 嬉 : 䳏 there):
 // the rewriting of the other reference nodes, defined names and external sheet entries.
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal partial class CopyContext
 	{
@@ -13,7 +13,7 @@ internal partial class 壔
 			return sheet == sourceSheet ? targetSheet : sheet;
 		}
 
-		internal override Formula2 漿(ExternalNameNode A_0)
+		internal override Formula2 AdjustExternalName(ExternalNameNode A_0)
 		{
 			// When source and destination sheets are the same object, a defined-name token needs
 			// no rewriting.
@@ -21,7 +21,7 @@ internal partial class 壔
 			{
 				return A_0;
 			}
-			坪 ckl = targetSheet.ckd;
+			Workbook ckl = targetSheet.ckd;
 			DefinedName name = A_0.GetDefinedName();
 			䰚 area = A_0.GetExternalSheet();
 			䭥 entry = A_0.GetExternalName();
@@ -31,7 +31,7 @@ internal partial class 壔
 				Worksheet owner = name.GetSheet();
 				int index = ((owner != null) ? owner.Index : -1);
 				area = ckl.GetPivotCachesInternal().쐲(name.千(), null, null, false, area.죜());
-				얱().Position.뽔((IReferenceCounted)area);
+				GetTargetEngine().Position.Add((IReferenceCounted)area);
 				// A name resolved in another workbook cannot be referenced directly, so it becomes
 				// an external-name entry and the local name is cleared.
 				if (name.千() != targetSheet.ckd)
@@ -41,13 +41,13 @@ internal partial class 壔
 					// Worksheet lacks; guess: the entry is bound to the live name when
 					// the name is the source workbook's own (always so for a 㬧 holding a defined name).
 					entry = area.얱().셳().뽔(index, key, null, null, (name.千() == sourceSheet.ckd) ? name : null, default(䭥.NameFlags));
-					얱().Position.뽔((IReferenceCounted)entry);
+					GetTargetEngine().Position.Add((IReferenceCounted)entry);
 					name = null;
 				}
 			}
 			else
 			{
-				area = 牛(area);
+				area = AdjustSheetEntry(area);
 				AreaReferencePtg source = area.얱();
 				if (source.쑇() != targetSheet.ckd)
 				{
@@ -75,7 +75,7 @@ internal partial class 壔
 						sheet = A_0.GetExternalSheet().얱().뽔(entry.쩪()).셳();
 						if (sheet == null)
 						{
-							sheet = ckl.뽔(A_0.GetExternalSheet().얱().뽔(entry.쩪()).즣());
+							sheet = ckl.FindSheetByName(A_0.GetExternalSheet().얱().뽔(entry.쩪()).즣());
 						}
 						else if (sheet.ckd != targetSheet.ckd)
 						{
@@ -84,7 +84,7 @@ internal partial class 壔
 						if (sheet != null)
 						{
 							area = ckl.GetPivotCachesInternal().쐲(ckl, sheet, sheet, false, false);
-							얱().Position.뽔((IReferenceCounted)area);
+							GetTargetEngine().Position.Add((IReferenceCounted)area);
 						}
 					}
 					name = ckl.GetDefinedNamesInternal().Find(entry.즣(), sheet, false);
@@ -93,7 +93,7 @@ internal partial class 壔
 					if (name == null)
 					{
 						name = ckl.GetDefinedNamesInternal().Create(entry.즣(), sheet, true);
-						얱().Position.뽔((IReferenceCounted)name);
+						GetTargetEngine().Position.Add((IReferenceCounted)name);
 					}
 					entry = null;
 				}
@@ -102,7 +102,7 @@ internal partial class 壔
 			// returned so callers can test for change by reference equality.
 			if (area != A_0.GetExternalSheet() || name != A_0.GetDefinedName() || entry != A_0.GetExternalName())
 			{
-				return 쓹(new ExternalNameNode(A_0.GetCode(), area, entry, name));
+				return Intern(new ExternalNameNode(A_0.GetCode(), area, entry, name));
 			}
 			return A_0;
 		}
@@ -119,13 +119,13 @@ internal partial class 壔
 			{
 				// Even unchanged coordinates need a new token when the sheet changes or 읎()
 				// requests a copy.
-				if (읎() || MapSheet(sheet) != sheet || num != row || num2 != column)
+				if (IsCrossWorkbook() || MapSheet(sheet) != sheet || num != row || num2 != column)
 				{
-					return 쓹(얱().CreateReference(A_0.GetCode(), MapSheet(sheet), num, rowRelative, num2, columnRelative, option));
+					return Intern(GetTargetEngine().CreateReference(A_0.GetCode(), MapSheet(sheet), num, rowRelative, num2, columnRelative, option));
 				}
 				return A_0;
 			}
-			return 쓹(new DeletedCellNode(Formula2.GetBaseHashCode((儍.쀉)42, A_0.GetCategory())));
+			return Intern(new DeletedCellNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)42, A_0.GetCategory())));
 		}
 
 		/// <summary>
@@ -135,18 +135,18 @@ internal partial class 壔
 		/// </summary>
 		internal Formula2 CopyExternalCellReference(ExternalReference A_0, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
-			䰚 area = 牛(A_0.externalSheet);
+			䰚 area = AdjustSheetEntry(A_0.externalSheet);
 			int num = row;
 			int num2 = column;
 			if (MoveCell(ref num, ref num2, rowRelative, columnRelative))
 			{
-				if (읎() || area != A_0.externalSheet || num != row || num2 != column)
+				if (IsCrossWorkbook() || area != A_0.externalSheet || num != row || num2 != column)
 				{
-					return 쓹(얱().CreateReference(A_0.GetCode(), area, num, rowRelative, num2, columnRelative, option));
+					return Intern(GetTargetEngine().CreateReference(A_0.GetCode(), area, num, rowRelative, num2, columnRelative, option));
 				}
 				return A_0;
 			}
-			return 쓹(new DeletedExternalCellReference(Formula2.GetBaseHashCode((儍.쀉)60, A_0.GetCategory()), area));
+			return Intern(new DeletedExternalCellReference(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)60, A_0.GetCategory()), area));
 		}
 
 		/// <summary>
@@ -186,7 +186,7 @@ internal partial class 壔
 			sourceColumn = column;
 			djl = newRow;
 			targetColumn = newColumn;
-			return 쓹(new RangeFormula(targetSheet, target, mapped));
+			return Intern(new RangeFormula(targetSheet, target, mapped));
 		}
 
 #if V4_REFERENCE_NODES // V4 reference node 湀 has no V1 type
@@ -218,8 +218,8 @@ internal partial class 壔
 
 		internal DefinedName MapName(DefinedName A_0, bool A_1)
 		{
-			坪 ckl = sourceSheet.ckd;
-			坪 ckl2 = targetSheet.ckd;
+			Workbook ckl = sourceSheet.ckd;
+			Workbook ckl2 = targetSheet.ckd;
 			// A name already mapped during this operation is reused, so each source name is copied
 			// at most once.
 			DefinedName result = A_0.GetShared();
@@ -262,7 +262,7 @@ internal partial class 壔
 								{
 									// Across workbooks the owner sheet is matched by name; if no
 									// such sheet exists the name is left unchanged.
-									target = ckl2.뽔(owner.getDefaultStyle());
+									target = ckl2.FindSheetByName(owner.getDefaultStyle());
 									if (target == null)
 									{
 										skip = true;
@@ -321,7 +321,7 @@ internal partial class 壔
 				if (formula != null)
 				{
 					formula.AddUse();
-					formula.ReleaseUse(얱());
+					formula.ReleaseUse(GetTargetEngine());
 				}
 			}
 			return result;
@@ -331,7 +331,7 @@ internal partial class 壔
 		{
 			DefinedName created = targetSheet.ckd.GetDefinedNamesInternal().TakeSpare();
 			created.Initialize(A_0.GetNameText(), A_1, null, A_0.IsShown, false, null, 0);
-			얱().Position.뽔((IReferenceCounted)created);
+			GetTargetEngine().Position.Add((IReferenceCounted)created);
 			return created;
 		}
 
@@ -360,21 +360,21 @@ internal partial class 壔
 			// extraOption makes 牛 use the alternate area factory while the external entry's formula is
 			// rewritten, and is cleared afterward.
 			extraOption = true;
-			TextCursor key = new TextCursor(얱().Host.GetLocale(), A_1.즣());
+			TextCursor key = new TextCursor(GetTargetEngine().Host.GetLocale(), A_1.즣());
 			Formula2 formula = A_1.쯸();
 			if (formula != null)
 			{
 				formula = formula.Clone(this);
 			}
-			A_1 = A_0.셳().뽔(A_1.쩪(), key, null, formula, (죜() != 얱()) ? null : A_1.정(), A_1.쿛());
-			얱().Position.뽔((IReferenceCounted)A_1);
+			A_1 = A_0.셳().뽔(A_1.쩪(), key, null, formula, (GetSourceEngine() != GetTargetEngine()) ? null : A_1.정(), A_1.쿛());
+			GetTargetEngine().Position.Add((IReferenceCounted)A_1);
 			extraOption = false;
 			return A_1;
 		}
 
-		internal override 䰚 牛(䰚 A_0)
+		internal override 䰚 AdjustSheetEntry(䰚 A_0)
 		{
-			坪 ckl = targetSheet.ckd;
+			Workbook ckl = targetSheet.ckd;
 			// V4 took a second sheet-reference table (ᦽ()) while an external name's formula is
 			// copied (extraOption); V1's workbook holds one table, so both use it (guess).
 			䰚.QuoteEntry uj = ckl.GetPivotCachesInternal();
@@ -422,11 +422,11 @@ internal partial class 壔
 					AreaReferencePtg mapped = null;
 					if (first != null)
 					{
-						if (firstSheet != null && 얱() == 죜())
+						if (firstSheet != null && GetTargetEngine() == GetSourceEngine())
 						{
 							if (dji && !firstOption)
 							{
-								Worksheet mappedFirst = ckl.뽔(firstSheet.getDefaultStyle());
+								Worksheet mappedFirst = ckl.FindSheetByName(firstSheet.getDefaultStyle());
 								if (mappedFirst != null)
 								{
 									// A single-sheet reference maps both ends to the same matched
@@ -437,7 +437,7 @@ internal partial class 壔
 									}
 									else
 									{
-										Worksheet mappedLast = ckl.뽔(lastSheet.getDefaultStyle());
+										Worksheet mappedLast = ckl.FindSheetByName(lastSheet.getDefaultStyle());
 										if (mappedLast != null)
 										{
 											// Sheet order in the destination may differ, so the
@@ -509,7 +509,7 @@ internal partial class 壔
 					}
 				}
 			}
-			얱().Position.뽔((IReferenceCounted)result);
+			GetTargetEngine().Position.Add((IReferenceCounted)result);
 			return result;
 		}
 

@@ -23,7 +23,7 @@ internal sealed partial class CalcEngine
 	}
 }
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A date of a bond's coupon schedule: its calendar parts and serial, and the schedule rules

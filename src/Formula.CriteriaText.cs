@@ -1,18 +1,18 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The text of a comparison operator code (CalcEngine.CellRule.Restore puts it back in front
 	/// of a criterion's text): the six comparison codes, "=" for any other.
 	/// </summary>
-	internal static string SymbolFor(儍.쀉 op)
+	internal static string SymbolFor(FormulaTokens.FormulaTokenCode op)
 	{
 		switch (op)
 		{
-		case 儍.쀉.얱: return "<";
-		case 儍.쀉.왦: return "<=";
-		case 儍.쀉.쟐: return ">=";
-		case 儍.쀉.종: return ">";
-		case 儍.쀉.줺: return "<>";
+		case FormulaTokens.FormulaTokenCode.LT: return "<";
+		case FormulaTokens.FormulaTokenCode.LE: return "<=";
+		case FormulaTokens.FormulaTokenCode.GE: return ">=";
+		case FormulaTokens.FormulaTokenCode.GT: return ">";
+		case FormulaTokens.FormulaTokenCode.NE: return "<>";
 		default: return "=";
 		}
 	}
@@ -23,10 +23,10 @@ internal partial class 壔
 	/// marked = true; a text with no operator is left as it is, current is given and marked is
 	/// false. As V3's uncalled TryParseCode (sg__.6.5.cs), through TextCursor.TryParseComparison.
 	/// </summary>
-	internal static 儍.쀉 ParseComparison(WorkbookCulture culture, ref EscapedNameBuffer text, 儍.쀉 current, out bool marked)
+	internal static FormulaTokens.FormulaTokenCode ParseComparison(WorkbookCulture culture, ref EscapedNameBuffer text, FormulaTokens.FormulaTokenCode current, out bool marked)
 	{
 		TextCursor cursor = new TextCursor(culture, text);
-		儍.쀉 op = current;
+		FormulaTokens.FormulaTokenCode op = current;
 		if (text.Length() != 0 && cursor.TryParseComparison(ref op))
 		{
 			text.RemoveRange(0, cursor.Position);

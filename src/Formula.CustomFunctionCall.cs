@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The built-in function an add-in call (function code 255) names, when it names one: a
@@ -10,7 +10,7 @@ internal partial class 壔
 	/// add-in name, 㬧 over its 䭥 entry, gives one), names no such function, or the argument count
 	/// does not fit it. No build declares it; written from its caller.
 	/// </summary>
-	internal static Formula2 ResolveNamedFunction(坪 book, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode)
+	internal static Formula2 ResolveNamedFunction(Workbook book, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 nameNode)
 	{
 		ExternalNameNode external = nameNode as ExternalNameNode;
 		string name = external != null && external.GetExternalName() != null ? external.GetExternalName().쐲(true) : CustomFunctionCall.NameOf(nameNode);
@@ -114,13 +114,13 @@ internal partial class 壔
 	/// name's text (㩲) asks CalcEngine.FindFunction; FindFunction falls back to the function
 	/// registered as "*". #NAME? when none is registered (or the name node gives no name).
 	/// </summary>
-	internal class CustomFunctionCall : 櫅
+	internal class CustomFunctionCall : VariableArgumentFunction
 	{
 		private readonly CalcEngine engine;
 
 		private Formula2 nameNode;
 
-		internal CustomFunctionCall(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode)
+		internal CustomFunctionCall(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 nameNode)
 			: base(kind, (NodeFlags)16512, arguments, 255)
 		{
 			this.engine = engine;
@@ -161,7 +161,7 @@ internal partial class 壔
 					int rows = 1;
 					int columns = 1;
 					value.뽔(ref rows, ref columns);
-					spread |= value.GetKind() == 匱.윛 || (value.IsReference() && rows * columns > 1);
+					spread |= value.GetKind() == FormulaValueKind.Array || (value.IsReference() && rows * columns > 1);
 				}
 			}
 			CalcFromSlots(ref state, first, dji.Length, spread, target);
@@ -170,12 +170,12 @@ internal partial class 壔
 		/// <summary>The name a name node gives (a defined name's text), or null.</summary>
 		internal static string NameOf(Formula2 nameNode)
 		{
-			㩲 name = nameNode as 㩲;
-			if (name == null || name.욇() == null)
+			DefinedNameNode name = nameNode as DefinedNameNode;
+			if (name == null || name.GetDefinedName() == null)
 			{
 				return null;
 			}
-			return name.욇().GetNameText().ToString();
+			return name.GetDefinedName().GetNameText().ToString();
 		}
 
 		/// <summary>The function's name node.</summary>
@@ -273,15 +273,15 @@ internal partial class 壔
 		}
 
 		/// <summary>The name node and the arguments are mapped; unchanged ones keep this node.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			Formula2[] arguments = context.쐲(dji);
+			Formula2[] arguments = context.CloneArray(dji);
 			Formula2 name = nameNode.Clone(context);
 			if (arguments == dji && name == nameNode)
 			{
 				return this;
 			}
-			return context.쓹(ResolveNamedFunction(context.욇(), GetCode(), arguments, name) ?? new CustomFunctionCall(engine, GetCode(), arguments, name));
+			return context.Intern(ResolveNamedFunction(context.GetTargetWorkbook(), GetCode(), arguments, name) ?? new CustomFunctionCall(engine, GetCode(), arguments, name));
 		}
 
 		internal override void Rebind(CalcEngine owner)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The formula of a data table's result cells (Excel's TABLE(r1, r2), <f t="dataTable">, BIFF
@@ -19,9 +19,9 @@ internal partial class 壔
 
 		private readonly GridRect range;
 
-		private readonly 龈 firstInput;
+		private readonly CellAddress firstInput;
 
-		private readonly 龈 secondInput;
+		private readonly CellAddress secondInput;
 
 		private readonly bool usesFirstInput;
 
@@ -36,8 +36,8 @@ internal partial class 壔
 		/// <summary>The results of the last what-if pass, row by row over the block (null: none yet).</summary>
 		private CalcValue[] results;
 
-		internal DataTableFormula(Worksheet sheet, GridRect range, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
-			: base(儍.쀉.삾, NodeFlags.삾, 0)
+		internal DataTableFormula(Worksheet sheet, GridRect range, CellAddress firstInput, CellAddress secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
+			: base(FormulaTokens.FormulaTokenCode.Tbl, NodeFlags.삾, 0)
 		{
 			this.sheet = sheet;
 			this.range = range;
@@ -66,13 +66,13 @@ internal partial class 壔
 		}
 
 		/// <summary>The first input cell (r1).</summary>
-		internal 龈 GetFirstInput()
+		internal CellAddress GetFirstInput()
 		{
 			return firstInput;
 		}
 
 		/// <summary>The second input cell (r2, two-dimensional tables).</summary>
-		internal 龈 GetSecondInput()
+		internal CellAddress GetSecondInput()
 		{
 			return secondInput;
 		}
@@ -138,7 +138,7 @@ internal partial class 壔
 			}
 			int top = range.MinRow - 1;
 			int left = range.MinColumn - 1;
-			龈 columnInput = usesFirstInput ? secondInput : firstInput;
+			CellAddress columnInput = usesFirstInput ? secondInput : firstInput;
 			CellColumn savedRow = usesFirstInput ? Save(firstInput) : null;
 			CellColumn savedColumn = usesSecondInput ? Save(columnInput) : null;
 			CalcValue[] values = new CalcValue[range.RowCount * range.ColumnCount];
@@ -162,13 +162,13 @@ internal partial class 壔
 			}
 			if (usesFirstInput)
 			{
-				Put(firstInput, savedRow, firstInput.삾(), true);
-				savedRow.ClearRows(firstInput.삾(), 1, false);
+				Put(firstInput, savedRow, firstInput.GetRow(), true);
+				savedRow.ClearRows(firstInput.GetRow(), 1, false);
 			}
 			if (usesSecondInput)
 			{
-				Put(columnInput, savedColumn, columnInput.삾(), true);
-				savedColumn.ClearRows(columnInput.삾(), 1, false);
+				Put(columnInput, savedColumn, columnInput.GetRow(), true);
+				savedColumn.ClearRows(columnInput.GetRow(), 1, false);
 			}
 			if (!cancelled)
 			{
@@ -178,11 +178,11 @@ internal partial class 壔
 		}
 
 		/// <summary>A copy of the input cell, value or formula, in a column of its own.</summary>
-		private CellColumn Save(龈 cell)
+		private CellColumn Save(CellAddress cell)
 		{
-			int column = cell.쑇();
+			int column = cell.GetColumn();
 			CellColumn saved = new CellColumn(sheet, column);
-			saved.CopyRange(((CellTable)sheet).EnsureColumns(column)[column], cell.삾(), cell.삾(), 1, 1, true, true, null, false, false);
+			saved.CopyRange(((CellTable)sheet).EnsureColumns(column)[column], cell.GetRow(), cell.GetRow(), 1, 1, true, true, null, false, false);
 			return saved;
 		}
 
@@ -192,15 +192,15 @@ internal partial class 壔
 		/// Goal Seek sets its input (as holding a formula when one is put back, as the formula
 		/// setter marks it).
 		/// </summary>
-		private void Put(龈 cell, CellColumn source, int sourceRow, bool formulas)
+		private void Put(CellAddress cell, CellColumn source, int sourceRow, bool formulas)
 		{
-			int column = cell.쑇();
-			((CellTable)sheet).EnsureColumns(column)[column].CopyRange(source, sourceRow, cell.삾(), 1, 1, true, formulas, null, true, formulas);
+			int column = cell.GetColumn();
+			((CellTable)sheet).EnsureColumns(column)[column].CopyRange(source, sourceRow, cell.GetRow(), 1, 1, true, formulas, null, true, formulas);
 			sheet.MarkColumnChanged(column, formulas && source.GetFormula(sourceRow) != null);
 		}
 
 		/// <summary>A copy keeps the node (its references are not moved by a copy context yet).</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
@@ -230,10 +230,10 @@ internal partial class 壔
 			text.삾(')');
 		}
 
-		private static void AppendInput(ref CalcEngine.CalcContext state, 龈 cell, ref EscapedNameBuffer text)
+		private static void AppendInput(ref CalcEngine.CalcContext state, CellAddress cell, ref EscapedNameBuffer text)
 		{
 			bool absolute = state.referenceMode != SpreadsheetGear.ReferenceStyle.A1;
-			state.Engine.AppendCellReference(cell.삾(), cell.쑇(), state.currentRow, state.currentCol, absolute, absolute, false, false, state.referenceMode, ref text);
+			state.Engine.AppendCellReference(cell.GetRow(), cell.GetColumn(), state.currentRow, state.currentCol, absolute, absolute, false, false, state.referenceMode, ref text);
 		}
 	}
 }
@@ -246,20 +246,20 @@ internal sealed partial class CalcEngine
 	/// block's first cell), firstInput/secondInput the input cells, usesFirstInput/usesSecondInput
 	/// which are used, firstDeleted/secondDeleted their deleted flags.
 	/// </summary>
-	internal 壔.Formula2 CreateTableFormula(Worksheet sheet, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
+	internal FormulaCore.Formula2 CreateTableFormula(Worksheet sheet, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, CellAddress firstInput, CellAddress secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
 	{
 		sheet.markDirty();
-		return Intern(new 壔.DataTableFormula(sheet, new GridRect(firstRow, firstColumn, lastRow, lastColumn), firstInput, secondInput, usesFirstInput, usesSecondInput, firstDeleted, secondDeleted));
+		return Intern(new FormulaCore.DataTableFormula(sheet, new GridRect(firstRow, firstColumn, lastRow, lastColumn), firstInput, secondInput, usesFirstInput, usesSecondInput, firstDeleted, secondDeleted));
 	}
 
 	/// <summary>The data tables whose cells were calculated since the last what-if pass.</summary>
-	private List<壔.DataTableFormula> dataTables;
+	private List<FormulaCore.DataTableFormula> dataTables;
 
 	/// <summary>A what-if pass runs: the table cells it calculates ask for no other.</summary>
 	private bool dataTablePass;
 
 	/// <summary>Asks for the table's what-if pass after this calculation (cells calculate in parallel).</summary>
-	internal void RequestDataTable(壔.DataTableFormula table)
+	internal void RequestDataTable(FormulaCore.DataTableFormula table)
 	{
 		if (dataTablePass)
 		{
@@ -267,7 +267,7 @@ internal sealed partial class CalcEngine
 		}
 		lock (this)
 		{
-			dataTables = dataTables ?? new List<壔.DataTableFormula>();
+			dataTables = dataTables ?? new List<FormulaCore.DataTableFormula>();
 			if (!dataTables.Contains(table))
 			{
 				dataTables.Add(table);
@@ -293,7 +293,7 @@ internal sealed partial class CalcEngine
 	/// </summary>
 	private bool RunDataTables()
 	{
-		List<壔.DataTableFormula> tables = dataTables;
+		List<FormulaCore.DataTableFormula> tables = dataTables;
 		if (tables == null)
 		{
 			return false;
@@ -302,7 +302,7 @@ internal sealed partial class CalcEngine
 		dataTablePass = true;
 		try
 		{
-			foreach (壔.DataTableFormula table in tables)
+			foreach (FormulaCore.DataTableFormula table in tables)
 			{
 				if (table.Fill(this))
 				{

@@ -1,13 +1,13 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// DATE(year, month, day) in the book's date system: years below 1900 count from 1900, months
 	/// and days past their range carry over; a date outside the system is #NUM!.
 	/// </summary>
-	internal sealed class DateFunction : 櫅
+	internal sealed class DateFunction : VariableArgumentFunction
 	{
 		private readonly bool date1904;
 
@@ -17,7 +17,7 @@ internal partial class 壔
 			return base.BaseEquals(other) && ((DateFunction)other).date1904 == date1904;
 		}
 
-		internal DateFunction(儍.쀉 kind, Formula2 year, Formula2 month, Formula2 day, bool date1904)
+		internal DateFunction(FormulaTokens.FormulaTokenCode kind, Formula2 year, Formula2 month, Formula2 day, bool date1904)
 			: base(kind, (NodeFlags)16512, new Formula2[] { year, month, day }, 65)
 		{
 			this.date1904 = date1904;
@@ -60,14 +60,14 @@ internal partial class 壔
 		}
 
 		/// <summary>The operands are mapped; a changed one makes a new DATE in the target book.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			Formula2[] arguments = context.쐲(dji);
+			Formula2[] arguments = context.CloneArray(dji);
 			if (arguments == dji)
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(GetCode(), 65, arguments[0], arguments[1], arguments[2], default(矰), context.욇()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), 65, arguments[0], arguments[1], arguments[2], default(矰), context.GetTargetWorkbook()));
 		}
 	}
 
@@ -75,9 +75,9 @@ internal partial class 壔
 	/// TIME(hour, minute, second): the fraction of a day of the whole parts, past 24 hours
 	/// wrapped; a negative time or a part past 32767 is #NUM!.
 	/// </summary>
-	internal sealed class TimeFunction : 櫅
+	internal sealed class TimeFunction : VariableArgumentFunction
 	{
-		internal TimeFunction(儍.쀉 kind, Formula2 hour, Formula2 minute, Formula2 second, bool date1904)
+		internal TimeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 hour, Formula2 minute, Formula2 second, bool date1904)
 			: base(kind, (NodeFlags)16512, new Formula2[] { hour, minute, second }, 66)
 		{
 		}
@@ -114,14 +114,14 @@ internal partial class 壔
 			target.SetErrorFrom(ref state);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			Formula2[] arguments = context.쐲(dji);
+			Formula2[] arguments = context.CloneArray(dji);
 			if (arguments == dji)
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(GetCode(), 66, arguments[0], arguments[1], arguments[2], default(矰), context.욇()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), 66, arguments[0], arguments[1], arguments[2], default(矰), context.GetTargetWorkbook()));
 		}
 	}
 
@@ -141,7 +141,7 @@ internal partial class 壔
 			return base.BaseEquals(other) && ((DatePartFunction)other).date1904 == date1904;
 		}
 
-		internal DatePartFunction(儍.쀉 kind, Formula2 serial, int functionId, bool date1904)
+		internal DatePartFunction(FormulaTokens.FormulaTokenCode kind, Formula2 serial, int functionId, bool date1904)
 			: base(kind, (NodeFlags)16512, serial)
 		{
 			this.functionId = functionId;
@@ -220,7 +220,7 @@ internal partial class 壔
 	/// Monday 1 to Sunday 7, type 3 Monday 0 to Sunday 6, types 11 to 17 from 1 on Monday to
 	/// Sunday in turn (as WEEKNUM's); another type or a serial outside the date system is #NUM!.
 	/// </summary>
-	internal sealed class WeekdayFunction : 櫅
+	internal sealed class WeekdayFunction : VariableArgumentFunction
 	{
 		private readonly bool date1904;
 
@@ -230,7 +230,7 @@ internal partial class 壔
 			return base.BaseEquals(other) && ((WeekdayFunction)other).date1904 == date1904;
 		}
 
-		internal WeekdayFunction(儍.쀉 kind, Formula2[] arguments, bool date1904)
+		internal WeekdayFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, bool date1904)
 			: base(kind, (NodeFlags)16512, arguments, 70)
 		{
 			this.date1904 = date1904;
@@ -286,7 +286,7 @@ internal partial class 壔
 	/// or the days ("MD") or months ("YM") past whole months or years, or the days past whole
 	/// years ("YD"); an end before the start or another unit is #NUM!.
 	/// </summary>
-	internal sealed class DateDifFunction : 櫅
+	internal sealed class DateDifFunction : VariableArgumentFunction
 	{
 		private readonly bool date1904;
 
@@ -296,7 +296,7 @@ internal partial class 壔
 			return base.BaseEquals(other) && ((DateDifFunction)other).date1904 == date1904;
 		}
 
-		internal DateDifFunction(儍.쀉 kind, Formula2 start, Formula2 end, Formula2 unit, bool date1904)
+		internal DateDifFunction(FormulaTokens.FormulaTokenCode kind, Formula2 start, Formula2 end, Formula2 unit, bool date1904)
 			: base(kind, (NodeFlags)16512, new Formula2[] { start, end, unit }, 351)
 		{
 			this.date1904 = date1904;
@@ -378,7 +378,7 @@ internal partial class 壔
 			target.SetErrorFrom(ref state);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
@@ -390,12 +390,12 @@ internal partial class 壔
 	/// </summary>
 	internal abstract class VolatileFunction : FixedArgumentFunction
 	{
-		internal VolatileFunction(儍.쀉 kind)
+		internal VolatileFunction(FormulaTokens.FormulaTokenCode kind)
 			: base(kind, (NodeFlags)16512 | NodeFlags.삾, 0, 0)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
@@ -404,7 +404,7 @@ internal partial class 壔
 	/// <summary>NOW (74): the date and time serial of the calculation's clock.</summary>
 	internal sealed class NowFunction : VolatileFunction
 	{
-		internal NowFunction(儍.쀉 kind) : base(kind) { }
+		internal NowFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 74; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, state.DateSerial); }
 	}
@@ -412,7 +412,7 @@ internal partial class 壔
 	/// <summary>TODAY (221): the date serial of the calculation's clock, without the time.</summary>
 	internal sealed class TodayFunction : VolatileFunction
 	{
-		internal TodayFunction(儍.쀉 kind) : base(kind) { }
+		internal TodayFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 221; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, Math.Floor(state.DateSerial)); }
 	}
@@ -422,7 +422,7 @@ internal partial class 壔
 	{
 		private static readonly Random random = new Random();
 
-		internal RandFunction(儍.쀉 kind) : base(kind) { }
+		internal RandFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 63; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, random.NextDouble()); }
 	}

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	#region class 另
 
@@ -99,7 +99,7 @@ internal partial class 壔
 			return drq;
 		}
 
-		internal 坪 千()
+		internal Workbook 千()
 		{
 			return this.GetWorkbook();
 		}
@@ -235,14 +235,14 @@ internal partial class 壔
 			((CalcValue)stack.ActiveSegment).SetError(ref stack, SpreadsheetGear.ValueError.Name);
 		}
 
-		internal void Adjust(䳏 adjuster)
+		internal void Adjust(FormulaAdjuster adjuster)
 		{
 			if (drr != null && this.BeginEvaluation())
 			{
 				adjuster.쬱(); // V1 삾(): begin (djj on)
 				// Placed at A1 of the name's sheet (none for a workbook name), as other placed formulas are,
 				// so that its references without a sheet move on that sheet; 矰.삾 as the name's parse.
-				Formula2 moved = adjuster.䪰(drs, 0, 0, 1, false, 矰.삾, drr);
+				Formula2 moved = adjuster.AdjustFormulaAt(drs, 0, 0, 1, false, 矰.삾, drr);
 				EndEvaluation();
 				SetFormula(moved, true);
 				adjuster.쯸(); // V1 쀉(): end
@@ -271,12 +271,12 @@ internal partial class 壔
 			{
 				text.SetLength(0);
 				text.Append('=');
-				坪 context = this.GetPool().GetWorkbook();
+				Workbook context = this.GetPool().GetWorkbook();
 				Worksheet sheet;
 				if (IsLocal)
 					sheet = drs;
 				else if (absolute)
-					sheet = this.GetWorkbook().식(0);
+					sheet = this.GetWorkbook().GetSheet(0);
 				else
 					sheet = (this.GetWorkbook().ActiveSheet as Worksheet);
 				int row = 0;
@@ -402,7 +402,7 @@ internal partial class 壔
 					drn = reader.GetValue();
 					break;
 				case "localSheetId":
-					drs = this.GetWorkbook().식(reader.ReadInt());
+					drs = this.GetWorkbook().GetSheet(reader.ReadInt());
 					IsLocal = drs != null;
 					break;
 				case "hidden":
@@ -455,7 +455,7 @@ internal partial class 壔
 				result.drs = drs;
 				result.RestoreReferences(references);
 			}
-			坪 context = this.GetWorkbook();
+			Workbook context = this.GetWorkbook();
 			context.workbookSet.formulaBuffer.SetText(reader.ReadText());
 			if (context.workbookSet.formulaBuffer.Length() != 0)
 			{
@@ -475,7 +475,7 @@ internal partial class 壔
 		internal void Save(XmlPartWriter writer)
 		{
 			Flags flags = dro;
-			坪 context = this.GetWorkbook();
+			Workbook context = this.GetWorkbook();
 			writer.WriteStartElement("definedName");
 			EscapedNameBuffer text;
 			if ((flags & Flags.BuiltIn) != 0)
@@ -527,7 +527,7 @@ internal partial class 壔
 
 		internal void SetFormula(EscapedNameBuffer text, WorkbookCulture strings, bool absolute, SpreadsheetGear.ReferenceStyle style)
 		{
-			坪 context = this.GetPool().GetWorkbook();
+			Workbook context = this.GetPool().GetWorkbook();
 			try
 			{
 				TextCursor source = new TextCursor(strings, text);
@@ -536,7 +536,7 @@ internal partial class 壔
 				{
 					Worksheet sheet = drs;
 					if (sheet == null)
-						sheet = absolute ? this.GetWorkbook().식(0) : (this.GetWorkbook().ActiveSheet as Worksheet);
+						sheet = absolute ? this.GetWorkbook().GetSheet(0) : (this.GetWorkbook().ActiveSheet as Worksheet);
 					int row = 0;
 					int column = 0;
 					if (!absolute)
@@ -631,7 +631,7 @@ internal partial class 壔
 					if (wasVolatile || (drr != null && drr.IsVolatile()))
 						parser.MarkDirty();
 					for (int i = 0; i < this.GetWorkbook().GetSheetCountInternal(); i++)
-						this.GetWorkbook().식(i).Primary.Invalidate(true);
+						this.GetWorkbook().GetSheet(i).Primary.Invalidate(true);
 					if (!parser.isMoving)
 						parser.CalculatePending(false);
 				}
@@ -669,8 +669,8 @@ internal partial class 壔
 			EscapedNameBuffer text = drq;
 			int length;
 			int encoding;
-			儍.셳 tokens;
-			儍.셳 extra;
+			FormulaTokens.TokenWriter tokens;
+			FormulaTokens.TokenWriter extra;
 			if (this.IsBuiltIn())
 			{
 				options |= 32;
@@ -686,12 +686,12 @@ internal partial class 壔
 			length = text.Length();
 			encoding = text.IsCompressible() ? 0 : 1;
 			stream.WriteByte(length);
-			tokens = default(儍.셳);
-			extra = default(儍.셳);
+			tokens = default(FormulaTokens.TokenWriter);
+			extra = default(FormulaTokens.TokenWriter);
 			if (drr != null)
 			{
 				stream.Document.calcEngine.Compile(drr, false, false, out tokens, out extra);
-				stream.WriteUInt16(tokens.뽔());
+				stream.WriteUInt16(tokens.GetLength());
 			}
 			else
 				stream.WriteUInt16(0);
@@ -703,11 +703,11 @@ internal partial class 壔
 			stream.WriteByte(0);
 			stream.WriteByte(encoding);
 			stream.WriteStringChars(ref text, length, encoding);
-			if (tokens.뽔() != 0)
+			if (tokens.GetLength() != 0)
 			{
-				stream.Write(tokens.쀉(), 0, tokens.뽔());
-				if (extra.뽔() != 0)
-					stream.Write(extra.쀉(), 0, extra.뽔());
+				stream.Write(tokens.GetBuffer(), 0, tokens.GetLength());
+				if (extra.GetLength() != 0)
+					stream.Write(extra.GetBuffer(), 0, extra.GetLength());
 			}
 			stream.EndRecord();
 		}
@@ -876,7 +876,7 @@ internal partial class 壔
 			{
 				this.EnsureWorkbookOpen();
 				DefinedName defined = Define(name, formula, this.GetWorkbookSet().GetReferenceStyle(), null);
-				this.GetWorkbook().쀉(WorkbookChangeKind.뽔);
+				this.GetWorkbook().NotifyEdited(WorkbookChangeKind.뽔);
 				return defined;
 			}
 
@@ -884,7 +884,7 @@ internal partial class 壔
 			{
 				this.EnsureWorkbookOpen();
 				DefinedName defined = Define(name, formula, referenceStyle, null);
-				this.GetWorkbook().쀉(WorkbookChangeKind.뽔);
+				this.GetWorkbook().NotifyEdited(WorkbookChangeKind.뽔);
 				return defined;
 			}
 
@@ -915,7 +915,7 @@ internal partial class 壔
 
 			#endregion
 
-			internal CellReferenceState(坪 workbook)
+			internal CellReferenceState(Workbook workbook)
 				: base(workbook, 3)
 			{
 			}
@@ -945,7 +945,7 @@ internal partial class 壔
 			{
 				if (name == null || formula == null)
 					throw new ArgumentNullException();
-				坪 context = this.GetWorkbook();
+				Workbook context = this.GetWorkbook();
 				context.workbookSet.addressBuffer.SetText(name);
 				Worksheet sheet;
 				TextCursor key;
@@ -1004,7 +1004,7 @@ internal partial class 壔
 					DefinedName[] names = this.ValuesUnordered;
 					sorted = names;
 					if (names.Length > 1)
-						SortHelper.뽔(names, 0, names.Length, this, true);
+						SortHelper.Sort(names, 0, names.Length, this, true);
 					sortedCount = 0;
 					while (sortedCount < names.Length)
 					{
@@ -1058,7 +1058,7 @@ internal partial class 壔
 					{
 						for (int count = this.GetWorkbook().GetSheetCountInternal(), index = 0; index < count; index++)
 						{
-							NameStore view = this.GetWorkbook().식(index).chartLink;
+							NameStore view = this.GetWorkbook().GetSheet(index).chartLink;
 							if (view != null)
 								view.Clear();
 						}
@@ -1171,7 +1171,7 @@ internal partial class 壔
 				return result;
 			}
 
-			internal void Adjust(䳏 adjuster)
+			internal void Adjust(FormulaAdjuster adjuster)
 			{
 				ForEachUnordered(name => name.Adjust(adjuster));
 			}
@@ -1250,7 +1250,7 @@ internal partial class 壔
 				// reference reader): a plain name gives the Name code (횩), a name after a sheet prefix
 				// NameX (Ớ); Name is the name's text, FindWorksheet the prefix's sheet.
 				ParsedReference tokenizer = default(ParsedReference);
-				壔.儍.쀉 kind = tokenizer.Parse(this.GetWorkbook(), ref key, 0, 0, style, false);
+				FormulaCore.FormulaTokens.FormulaTokenCode kind = tokenizer.Parse(this.GetWorkbook(), ref key, 0, 0, style, false);
 				if (key.AtEnd)
 				{
 					key = tokenizer.Name;
@@ -1258,10 +1258,10 @@ internal partial class 壔
 					{
 						switch (kind)
 						{
-							case 壔.儍.쀉.횩:
+							case FormulaCore.FormulaTokens.FormulaTokenCode.Name:
 								sheet = tokenizer.FindWorksheet(this.GetWorkbook());
 								return true;
-							case 壔.儍.쀉.Ớ:
+							case FormulaCore.FormulaTokens.FormulaTokenCode.Ớ:
 								sheet = tokenizer.FindWorksheet(this.GetWorkbook());
 								return sheet != null;
 						}
@@ -1338,7 +1338,7 @@ internal partial class 壔
 				int formulaLength = stream.ReadUInt16();
 				stream.Skip(2);
 				int sheetIndex = stream.ReadUInt16() - 1;
-				Worksheet sheet = sheetIndex >= 0 ? stream.Workbook.식(sheetIndex) : null;
+				Worksheet sheet = sheetIndex >= 0 ? stream.Workbook.GetSheet(sheetIndex) : null;
 				stream.ReadByte();
 				int descriptionLength = stream.ReadByte();
 				int helpTopicLength = stream.ReadByte();
@@ -1348,7 +1348,7 @@ internal partial class 壔
 				uint references = name.DetachReferences();
 				stream.ReadStringChars(length, encoding, ref name.drq);
 				TextCursor key;
-				龈 reference;
+				CellAddress reference;
 				bool visible;
 				if (length == 1)
 				{
@@ -1457,7 +1457,7 @@ internal partial class 壔
 				{
 					CheckValid();
 					DefinedName defined = Owner().Define(name, formula, Context().workbookSet.GetReferenceStyle(), sheet);
-					Owner().GetWorkbook().쀉(WorkbookChangeKind.뽔);
+					Owner().GetWorkbook().NotifyEdited(WorkbookChangeKind.뽔);
 					return defined;
 				}
 
@@ -1465,7 +1465,7 @@ internal partial class 壔
 				{
 					CheckValid();
 					DefinedName defined = Owner().Define(name, formula, referenceStyle, sheet);
-					Owner().GetWorkbook().쀉(WorkbookChangeKind.뽔);
+					Owner().GetWorkbook().NotifyEdited(WorkbookChangeKind.뽔);
 					return defined;
 				}
 
@@ -1504,7 +1504,7 @@ internal partial class 壔
 					return sheet.ckd.GetDefinedNamesInternal();
 				}
 
-				private 坪 Context()
+				private Workbook Context()
 				{
 					return sheet.ckd;
 				}

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal abstract partial class Formula2
 	{

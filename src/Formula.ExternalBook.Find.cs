@@ -7,7 +7,7 @@ using SpreadsheetGear;
 /// GetSelfBook and CreateSelfBook on the workbook). No build holds their V1 bodies: written from
 /// those callers.
 /// </summary>
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal sealed partial class AreaReferencePtg
 	{
@@ -30,11 +30,11 @@ internal partial class 壔
 					return true;
 				}
 			}
-			return book != null && (book.쀉(name, true) || book.쀉(name, false));
+			return book != null && (book.MatchesName(name, true) || book.MatchesName(name, false));
 		}
 
 		/// <summary>Makes this (a spare) the link of an open workbook, its sheets bound.</summary>
-		private void BindBook(坪 workbook, bool own)
+		private void BindBook(Workbook workbook, bool own)
 		{
 			book = workbook;
 			isInternal = own;
@@ -46,7 +46,7 @@ internal partial class 壔
 			sheets = new AreaEndPtg[workbook.GetSheetCountInternal()];
 			for (int i = 0; i < sheets.Length; i++)
 			{
-				sheets[i] = new AreaEndPtg(this, workbook.식(i), i);
+				sheets[i] = new AreaEndPtg(this, workbook.GetSheet(i), i);
 			}
 		}
 
@@ -61,7 +61,7 @@ internal partial class 壔
 			Array.Copy(sheets, first, entries, first + count, sheets.Length - first);
 			for (int i = first; i < first + count; i++)
 			{
-				entries[i] = new AreaEndPtg(this, book.식(i), i);
+				entries[i] = new AreaEndPtg(this, book.GetSheet(i), i);
 			}
 			for (int i = first + count; i < entries.Length; i++)
 			{
@@ -97,7 +97,7 @@ internal partial class 壔
 			AreaEndPtg[] entries = new AreaEndPtg[sheets.Length];
 			for (int i = 0; i < entries.Length; i++)
 			{
-				entries[i] = 뽔(book.식(i));
+				entries[i] = 뽔(book.GetSheet(i));
 				entries[i].쐲(i);
 			}
 			sheets = entries;
@@ -110,7 +110,7 @@ internal partial class 壔
 			/// removal broadcast, after the sheet references were pulled in): the links to that open
 			/// workbook drop their entries.
 			/// </summary>
-			internal void RemoveSheets(坪 workbook, int first, int last)
+			internal void RemoveSheets(Workbook workbook, int first, int last)
 			{
 				AreaReferencePtg[] links = GetValuesOrdered();
 				for (int i = 0; i < links.Length; i++)
@@ -126,7 +126,7 @@ internal partial class 壔
 			/// A sheet of workbook moved (坪.뽔(workbook, index), the set's change broadcast, before
 			/// the sheet references put their ends in order): the links to that open workbook follow.
 			/// </summary>
-			internal void OrderSheets(坪 workbook)
+			internal void OrderSheets(Workbook workbook)
 			{
 				AreaReferencePtg[] links = GetValuesOrdered();
 				for (int i = 0; i < links.Length; i++)
@@ -143,7 +143,7 @@ internal partial class 壔
 			/// insertion broadcast): the links to that open workbook take entries for them, so that a
 			/// formula can name a sheet added after the link was made.
 			/// </summary>
-			internal void InsertSheets(坪 workbook, int first, int count)
+			internal void InsertSheets(Workbook workbook, int first, int count)
 			{
 				AreaReferencePtg[] links = GetValuesOrdered();
 				for (int i = 0; i < links.Length; i++)
@@ -166,9 +166,9 @@ internal partial class 壔
 				OpenXmlPackage package = GetWorkbookSet().GetOpenXmlPackage();
 				TextCursor number = name;
 				int index;
-				if (package != null && package.폕 != null && number.TryReadInteger(out index) && number.AtEnd)
+				if (package != null && package.StyleTables != null && number.TryReadInteger(out index) && number.AtEnd)
 				{
-					return (index >= 1 && index <= package.폕.AreaReferenceList.Count) ? package.폕.AreaReferenceList[index - 1] : null;
+					return (index >= 1 && index <= package.StyleTables.AreaReferenceList.Count) ? package.StyleTables.AreaReferenceList[index - 1] : null;
 				}
 				AreaReferencePtg[] links = GetValuesOrdered();
 				for (int i = 0; i < links.Length; i++)
@@ -179,13 +179,13 @@ internal partial class 壔
 					}
 				}
 				꼖 set = GetWorkbookSet();
-				坪 open = null;
+				Workbook open = null;
 				for (int pass = 0; pass < 2 && open == null; pass++)
 				{
 					for (int i = 0; i < set.GetWorksheetCount(); i++)
 					{
-						坪 candidate = set.GetWorkbook(i);
-						if (candidate.쀉(name, pass == 0))
+						Workbook candidate = set.GetWorkbook(i);
+						if (candidate.MatchesName(name, pass == 0))
 						{
 							open = candidate;
 							break;

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
-	internal sealed partial class AreaReferencePtg : SharedItem<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>, IBaseEquatable<壔.AreaReferencePtg>
+	internal sealed partial class AreaReferencePtg : SharedItem<FormulaCore.AreaReferencePtg, FormulaCore.AreaReferencePtg.xa>, IBaseEquatable<FormulaCore.AreaReferencePtg>
 	{
-		private 坪 book;
+		private Workbook book;
 
 		private AreaEndPtg[] sheets = new AreaEndPtg[0];
 
-		private 壔.䭥.NameTable2 names;
+		private FormulaCore.䭥.NameTable2 names;
 
 		private EscapedNameBuffer path;
 
@@ -20,19 +20,19 @@ internal partial class 壔
 
 		private int linkIndex;
 
-		internal AreaReferencePtg(壔.AreaReferencePtg.xa pool)
+		internal AreaReferencePtg(FormulaCore.AreaReferencePtg.xa pool)
 			: base(pool)
 		{
 			path = EscapedNameBuffer.EmptyValue;
 		}
 
-		internal override 壔.AreaReferencePtg GetSelf()
+		internal override FormulaCore.AreaReferencePtg GetSelf()
 		{
 			return this;
 		}
 
 		/// <summary>The open workbook the link points at, or null while that book is closed.</summary>
-		internal 坪 쑇()
+		internal Workbook 쑇()
 		{
 			return book;
 		}
@@ -86,17 +86,17 @@ internal partial class 壔
 		}
 
 		/// <summary>The link's external names, made on first use.</summary>
-		internal 壔.䭥.NameTable2 셳()
+		internal FormulaCore.䭥.NameTable2 셳()
 		{
 			if (names == null)
 			{
-				names = new 壔.䭥.NameTable2(this);
+				names = new FormulaCore.䭥.NameTable2(this);
 			}
 			return names;
 		}
 
 		/// <summary>The link's external names, or null while it has none.</summary>
-		internal 壔.䭥.NameTable2 찎()
+		internal FormulaCore.䭥.NameTable2 찎()
 		{
 			return names;
 		}
@@ -244,7 +244,7 @@ internal partial class 壔
 			linkIndex = 0;
 		}
 
-		internal override void CopyFrom(壔.AreaReferencePtg other)
+		internal override void CopyFrom(FormulaCore.AreaReferencePtg other)
 		{
 			book = other.book;
 			isInternal = other.isInternal;
@@ -261,7 +261,7 @@ internal partial class 壔
 			}
 		}
 
-		bool IBaseEquatable<壔.AreaReferencePtg>.BaseEquals(壔.AreaReferencePtg other)
+		bool IBaseEquatable<FormulaCore.AreaReferencePtg>.BaseEquals(FormulaCore.AreaReferencePtg other)
 		{
 			return isInternal == other.isInternal && isAddIn == other.isAddIn && (object)book == (object)other.book && this.GetCulture().NameBuffersEqual(ref path, ref other.path);
 		}
@@ -276,16 +276,16 @@ internal partial class 壔
 			return base.Equals(obj);
 		}
 
-		internal sealed partial class xa : SharedItem<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>.Pool
+		internal sealed partial class xa : SharedItem<FormulaCore.AreaReferencePtg, FormulaCore.AreaReferencePtg.xa>.Pool
 		{
-			internal xa(坪 workbook)
+			internal xa(Workbook workbook)
 				: base(workbook, 0)
 			{
 			}
 
-			internal override 壔.AreaReferencePtg CreateItem()
+			internal override FormulaCore.AreaReferencePtg CreateItem()
 			{
-				return new 壔.AreaReferencePtg(this);
+				return new FormulaCore.AreaReferencePtg(this);
 			}
 
 			/// <summary>
@@ -297,7 +297,7 @@ internal partial class 壔
 			{
 				KeepLinkValues();
 				int index = 1;
-				foreach (壔.AreaReferencePtg link in GetValuesOrdered())
+				foreach (FormulaCore.AreaReferencePtg link in GetValuesOrdered())
 				{
 					if (link.왦())
 					{
@@ -353,8 +353,8 @@ internal partial class 壔
 							path = fullName.Substring(0, 2) + path.Replace('/', '\\');
 						}
 					}
-					壔.AreaReferencePtg link = FindBook(new TextCursor(GetCulture(), path), true);
-					reader.GetPackage().폕.AreaReferenceList.AddAndReference(link);
+					FormulaCore.AreaReferencePtg link = FindBook(new TextCursor(GetCulture(), path), true);
+					reader.GetPackage().StyleTables.AreaReferenceList.AddAndReference(link);
 					link.ReadContent(reader);
 				});
 			}
@@ -373,7 +373,7 @@ internal partial class 壔
 					return;
 				}
 				bool open = false;
-				foreach (壔.AreaReferencePtg link in GetValuesOrdered())
+				foreach (FormulaCore.AreaReferencePtg link in GetValuesOrdered())
 				{
 					if (!link.왦() && link.쑇() != null)
 					{
@@ -391,12 +391,12 @@ internal partial class 壔
 				CalcEngine.CalcContext state = default(CalcEngine.CalcContext);
 				for (int sheet = 0; sheet < GetWorkbook().GetSheetCountInternal(); sheet++)
 				{
-					CellColumn[] columns = GetWorkbook().식(sheet).ckf;
+					CellColumn[] columns = GetWorkbook().GetSheet(sheet).ckf;
 					for (int column = 0; column < columns.Length; column++)
 					{
 						for (int row = 0; row < columns[column].GetRowLimit(); row++)
 						{
-							壔.Formula2 formula = columns[column].GetFormula(row);
+							FormulaCore.Formula2 formula = columns[column].GetFormula(row);
 							if (formula != null)
 							{
 								state.currentRow = row;
@@ -419,7 +419,7 @@ internal partial class 壔
 				state.쓹 = writer;
 				state.dua = 0;
 				state.엀 = this;
-				this.ForEachOrdered(new Action<壔.AreaReferencePtg>(state.쐲));
+				this.ForEachOrdered(new Action<FormulaCore.AreaReferencePtg>(state.쐲));
 			}
 
 			private sealed partial class xo
@@ -431,13 +431,13 @@ internal partial class 壔
 				internal int dua;
 
 				/// <summary>The pool whose links are written.</summary>
-				internal 壔.AreaReferencePtg.xa 엀;
+				internal FormulaCore.AreaReferencePtg.xa 엀;
 
 				/// <summary>
 				/// The link's SupBook record (xa.WriteBiff, the binary workbook's globals), then its
 				/// external names and the cached values of its sheets.
 				/// </summary>
-				internal void 쐲(壔.AreaReferencePtg link)
+				internal void 쐲(FormulaCore.AreaReferencePtg link)
 				{
 					BiffRecordStream writer = this.쓹;
 					// The link takes its index before any bytes are written, so indices follow
@@ -550,14 +550,14 @@ internal partial class 壔
 					// This ends the link record. Defined names and cached values follow as
 					// separate records.
 					writer.EndRecord();
-					壔.䭥.NameTable2 names = link.찎();
+					FormulaCore.䭥.NameTable2 names = link.찎();
 					if (names != null)
 					{
 						// Names are numbered from zero in index order.
 						NameWriter nameWriter = new NameWriter();
 						nameWriter.parent = this;
 						nameWriter.index = 0;
-						names.ForEachOrdered(new Action<壔.䭥>(nameWriter.Write));
+						names.ForEachOrdered(new Action<FormulaCore.䭥>(nameWriter.Write));
 					}
 					// The cached values of the link's sheets: an Xct record each, then its Crn
 					// records (戅.븹).
@@ -591,7 +591,7 @@ internal partial class 壔
 
 				public xo parent;
 
-				internal void Write(壔.䭥 name)
+				internal void Write(FormulaCore.䭥 name)
 				{
 					BiffRecordStream writer = this.parent.쓹;
 					int current = this.index;
@@ -613,7 +613,7 @@ internal partial class 壔
 
 			private Worksheet sheet;
 
-			private 壔.AreaReferencePtg owner;
+			private FormulaCore.AreaReferencePtg owner;
 
 			private EscapedNameBuffer name;
 
@@ -639,21 +639,21 @@ internal partial class 壔
 				return base.GetHashCode();
 			}
 
-			internal AreaEndPtg(壔.AreaReferencePtg owner, EscapedNameBuffer name, int index)
+			internal AreaEndPtg(FormulaCore.AreaReferencePtg owner, EscapedNameBuffer name, int index)
 			{
 				this.owner = owner;
 				this.name = new EscapedNameBuffer(ref name);
 				this.index = index;
 			}
 
-			internal AreaEndPtg(壔.AreaReferencePtg owner, string name, int index)
+			internal AreaEndPtg(FormulaCore.AreaReferencePtg owner, string name, int index)
 			{
 				this.owner = owner;
 				this.name = new EscapedNameBuffer(name);
 				this.index = index;
 			}
 
-			internal AreaEndPtg(壔.AreaReferencePtg owner, Worksheet sheet, int index)
+			internal AreaEndPtg(FormulaCore.AreaReferencePtg owner, Worksheet sheet, int index)
 			{
 				this.owner = owner;
 				this.sheet = sheet;
@@ -717,7 +717,7 @@ internal partial class 壔
 				return this.sheet.getDefaultStyle();
 			}
 
-			internal 壔.AreaReferencePtg 쩪()
+			internal FormulaCore.AreaReferencePtg 쩪()
 			{
 				return this.owner;
 			}
@@ -789,7 +789,7 @@ internal partial class 壔
 			}
 #endif
 
-			internal void 쐲(ref CalcEngine.CalcContext context, 壔.凇 target)
+			internal void 쐲(ref CalcEngine.CalcContext context, FormulaCore.凇 target)
 			{
 				if (this.Values() != null)
 				{
@@ -797,7 +797,7 @@ internal partial class 壔
 					target.SetReference(this.Values(), ref area);
 					return;
 				}
-				((壔.CalcValue)target).SetError(ref context, ValueError.Ref);
+				((FormulaCore.CalcValue)target).SetError(ref context, ValueError.Ref);
 			}
 
 			internal void 쐲(Worksheet sheet)
@@ -907,7 +907,7 @@ internal partial class 壔
 				sheetDataReader.reader.ReadChildren(new SimpleCallback(sheetDataReader.ReadRow));
 			}
 
-			internal bool 쓹(ref CalcEngine.CalcContext context, 壔.凇 target)
+			internal bool 쓹(ref CalcEngine.CalcContext context, FormulaCore.凇 target)
 			{
 				return this.sheet == null || CheckSheet(ref context, this.sheet, target);
 			}
@@ -918,7 +918,7 @@ internal partial class 壔
 			/// columns, cursor) walks the columns the same way): each column's CellColumn.CheckRange, which
 			/// records the first cell not calculated yet in target (its row; the column here) and stops.
 			/// </summary>
-			private static bool CheckSheet(ref CalcEngine.CalcContext context, Worksheet sheet, 壔.凇 target)
+			private static bool CheckSheet(ref CalcEngine.CalcContext context, Worksheet sheet, FormulaCore.凇 target)
 			{
 				CellColumn[] columns = sheet.ckf;
 				int last = Math.Min(context.EndCol, columns.Length - 1);
@@ -992,7 +992,7 @@ internal partial class 壔
 
 				public GridRect cellReference;
 
-				public 壔.AreaReferencePtg.AreaEndPtg owner;
+				public FormulaCore.AreaReferencePtg.AreaEndPtg owner;
 
 				internal void ReadAttribute()
 				{
@@ -1140,9 +1140,9 @@ internal partial class 壔
 		{
 			public StyleElementReader dul;
 
-			public 壔.AreaReferencePtg 쓹;
+			public FormulaCore.AreaReferencePtg 쓹;
 
-			public List<壔.AreaReferencePtg.AreaEndPtg> 엀;
+			public List<FormulaCore.AreaReferencePtg.AreaEndPtg> 엀;
 
 			internal void 쐲()
 			{
@@ -1150,7 +1150,7 @@ internal partial class 壔
 				{
 					// The index is the list count, so it always matches the position in the
 					// list.
-					壔.AreaReferencePtg.AreaEndPtg item = new 壔.AreaReferencePtg.AreaEndPtg(this.쓹, this.dul.ReadAttribute("val"), this.엀.Count);
+					FormulaCore.AreaReferencePtg.AreaEndPtg item = new FormulaCore.AreaReferencePtg.AreaEndPtg(this.쓹, this.dul.ReadAttribute("val"), this.엀.Count);
 					this.엀.Add(item);
 					return;
 				}
@@ -1162,7 +1162,7 @@ internal partial class 壔
 		{
 			public StyleElementReader dum;
 
-			public 壔.AreaReferencePtg 쓹;
+			public FormulaCore.AreaReferencePtg 쓹;
 
 			internal void 쐲()
 			{

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The sheet-span forms of an external link's evaluation operations (a 3-D reference
@@ -17,7 +17,7 @@ internal partial class 壔
 		/// a path (internal), another open book is linked by its full name; with bindSheets every
 		/// sheet of the book gets its entry, bound to the live sheet.
 		/// </summary>
-		private void SetTarget(坪 target, bool internalLink, bool addIn, bool bindSheets)
+		private void SetTarget(Workbook target, bool internalLink, bool addIn, bool bindSheets)
 		{
 			isInternal = internalLink || addIn;
 			isAddIn = addIn;
@@ -29,7 +29,7 @@ internal partial class 壔
 				sheets = new AreaEndPtg[count];
 				for (int i = 0; i < count; i++)
 				{
-					sheets[i] = new AreaEndPtg(this, book.식(i), i);
+					sheets[i] = new AreaEndPtg(this, book.GetSheet(i), i);
 				}
 			}
 		}
@@ -42,9 +42,9 @@ internal partial class 壔
 			/// (SetTarget) and interned, so an equal link already pooled is given instead. The fourth
 			/// argument (false at every call) is not used.
 			/// </summary>
-			internal 壔.AreaReferencePtg 쐲(坪 target, bool internalLink, bool addIn, bool unused, bool bindSheets)
+			internal FormulaCore.AreaReferencePtg 쐲(Workbook target, bool internalLink, bool addIn, bool unused, bool bindSheets)
 			{
-				壔.AreaReferencePtg link = TakeSpare();
+				FormulaCore.AreaReferencePtg link = TakeSpare();
 				link.SetTarget(target, internalLink, addIn, bindSheets);
 				return Intern(link);
 			}

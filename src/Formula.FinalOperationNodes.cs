@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// + as the last operation of a formula (the parser's top-level sum, the reader's last token):
@@ -8,7 +8,7 @@ internal partial class 壔
 	internal sealed class 嚵 : ArithmeticNode
 	{
 		internal 嚵(Formula2 left, Formula2 right)
-			: base(儍.쀉.셳, left, right, false, false, 0.0)
+			: base(FormulaTokens.FormulaTokenCode.Add, left, right, false, false, 0.0)
 		{
 		}
 
@@ -30,7 +30,7 @@ internal partial class 壔
 	internal sealed class FinalSubtractionNode : ArithmeticNode
 	{
 		internal FinalSubtractionNode(Formula2 left, Formula2 right)
-			: base(儍.쀉.숨, left, right, false, false, 0.0)
+			: base(FormulaTokens.FormulaTokenCode.Sub, left, right, false, false, 0.0)
 		{
 		}
 

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// An owner of a formula (a defined name, a chart series) whose formula the engine may replace.

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A built-in function of the table that CalcEngine's static constructor fills: its id, the

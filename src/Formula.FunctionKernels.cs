@@ -57,7 +57,7 @@ internal sealed partial class CalcEngine {
         Error = SpreadsheetGear.ValueError.Num;
         return 0d;
       }
-      return 1d - 壔.IncompleteGamma(degrees * 0.5, x * 0.5);
+      return 1d - FormulaCore.IncompleteGamma(degrees * 0.5, x * 0.5);
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ internal sealed partial class CalcEngine {
       double lower = 1d - probability;
       double low = 0d;
       double high = Math.Max(alpha, 1d);
-      while (壔.IncompleteGamma(alpha, high) < lower) {
+      while (FormulaCore.IncompleteGamma(alpha, high) < lower) {
         low = high;
         high *= 2d;
         if (high > 1E300) {
@@ -83,7 +83,7 @@ internal sealed partial class CalcEngine {
       }
       for (int i = 0; i < 200 && high - low > high * 1E-16; i++) {
         double middle = (low + high) * 0.5;
-        if (壔.IncompleteGamma(alpha, middle) < lower)
+        if (FormulaCore.IncompleteGamma(alpha, middle) < lower)
           low = middle;
         else
           high = middle;

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal abstract partial class Formula2
 	{
@@ -83,7 +83,7 @@ internal partial class 壔
 		/// </summary>
 		internal bool NeedsArrayCalc()
 		{
-			if (this is 㵆 || this is 悛)
+			if (this is 㵆 || this is SpacingNode)
 			{
 				return GetChild(0).NeedsArrayCalc();
 			}
@@ -174,27 +174,27 @@ internal partial class 壔
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				function.PostProcess(ref state, value.GetNumber());
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				function.PostProcess(ref state, value.GetBool() ? 1.0 : 0.0);
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				state.Error = value.GetErrorCode();
 				break;
-			case 匱.뽔:
+			case FormulaValueKind.Empty:
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				double number = value.ToNumber(ref state);
 				if (!state.HasError)
 				{
 					function.PostProcess(ref state, number);
 				}
 				break;
-			case 匱.식:
-			case 匱.쑇:
-			case 匱.윛:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
+			case FormulaValueKind.Array:
 				// A reference (a name, OFFSET, INDEX, CHOOSE) hands its cells' values, an array its items.
 				value.CalcArrayValue(ref state);
 				break;
@@ -251,16 +251,16 @@ internal partial class 壔
 			value.쟐(ref state);
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				state.WriteNumber(value.GetNumber());
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				state.WriteBoolean(value.GetBool());
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				state.WriteText(ref value.dnp);
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				state.WriteErrorValue(value.GetErrorCode());
 				break;
 			default:
@@ -517,13 +517,13 @@ internal partial class 壔
 	/// A function over an argument array (INDEX, CHOOSE, CELL...): dji the arguments, djj the
 	/// function's code.
 	/// </summary>
-	internal abstract partial class 櫅 : Formula2
+	internal abstract partial class VariableArgumentFunction : Formula2
 	{
 		protected readonly Formula2[] dji;
 
 		protected readonly int djj;
 
-		internal 櫅(儍.쀉 kind, NodeFlags flags, Formula2[] arguments, int functionId)
+		internal VariableArgumentFunction(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, Formula2[] arguments, int functionId)
 			: base(kind, flags, ArgumentFlags(arguments), arguments.Length)
 		{
 			dji = arguments;
@@ -546,7 +546,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The function's code (its BIFF function number).</summary>
-		internal virtual int 蓩()
+		internal virtual int GetFunctionNumber()
 		{
 			return djj;
 		}
@@ -563,8 +563,8 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			櫅 function = other as 櫅;
-			if (function == null || function.GetType() != GetType() || function.GetCode() != GetCode() || function.蓩() != 蓩() || function.dji.Length != dji.Length)
+			VariableArgumentFunction function = other as VariableArgumentFunction;
+			if (function == null || function.GetType() != GetType() || function.GetCode() != GetCode() || function.GetFunctionNumber() != GetFunctionNumber() || function.dji.Length != dji.Length)
 			{
 				return false;
 			}
@@ -579,14 +579,14 @@ internal partial class 壔
 		}
 
 		/// <summary>The arguments are mapped; unchanged arguments keep this node, others make a new call of the function.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			Formula2[] arguments = context.쐲(dji);
+			Formula2[] arguments = context.CloneArray(dji);
 			if (arguments == dji)
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(GetCode(), 蓩(), arguments, global::矰.뽔, context.욇()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), GetFunctionNumber(), arguments, global::矰.뽔, context.GetTargetWorkbook()));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -602,18 +602,18 @@ internal partial class 壔
 		/// them): changed arguments go through the engine's operand slots, as its CreateFunction
 		/// overloads do.
 		/// </summary>
-		protected Formula2 CloneFixedArity(䳏 context)
+		protected Formula2 CloneFixedArity(FormulaAdjuster context)
 		{
-			Formula2[] arguments = context.쐲(dji);
+			Formula2[] arguments = context.CloneArray(dji);
 			if (arguments == dji)
 			{
 				return this;
 			}
-			CalcEngine engine = context.얱();
+			CalcEngine engine = context.GetTargetEngine();
 			ArrayHelper<Formula2>.Copy(arguments, 0, engine.cells, 0, arguments.Length);
-			Formula2 node = engine.CreateFunction(GetCode(), 蓩(), 0, arguments.Length, context.욇());
+			Formula2 node = engine.CreateFunction(GetCode(), GetFunctionNumber(), 0, arguments.Length, context.GetTargetWorkbook());
 			ArrayHelper<Formula2>.Clear(engine.cells, 0, arguments.Length);
-			return context.쓹(node);
+			return context.Intern(node);
 		}
 
 		/// <summary>
@@ -656,7 +656,7 @@ internal partial class 壔
 		/// </summary>
 		internal static bool IsArrayResult(ref CalcEngine.CalcContext state, Formula2 argument, 凇 value)
 		{
-			if (value.GetKind() == 匱.윛)
+			if (value.GetKind() == FormulaValueKind.Array)
 			{
 				return true;
 			}
@@ -714,9 +714,9 @@ internal partial class 壔
 	}
 
 	/// <summary>A function over an argument array whose values it collects as numbers (IRR).</summary>
-	internal abstract partial class NumberArrayFunction : 櫅
+	internal abstract partial class NumberArrayFunction : VariableArgumentFunction
 	{
-		internal NumberArrayFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal NumberArrayFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}
@@ -728,7 +728,7 @@ internal partial class 壔
 	/// </summary>
 	internal abstract partial class FixedArgumentFunction : Formula2
 	{
-		internal FixedArgumentFunction(儍.쀉 kind, NodeFlags flags, NodeFlags operandFlags, int count)
+		internal FixedArgumentFunction(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, NodeFlags operandFlags, int count)
 			: base(kind, flags, operandFlags, count)
 		{
 		}
@@ -767,7 +767,7 @@ internal partial class 壔
 	{
 		protected Formula2 djk;
 
-		internal uw(儍.쀉 kind, NodeFlags flags, Formula2 operand)
+		internal uw(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, Formula2 operand)
 			: base(kind, flags, operand.GetFlags(), 1)
 		{
 			djk = operand;
@@ -783,14 +783,14 @@ internal partial class 壔
 			djk = child;
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 operand = djk.Clone(context);
 			if (operand == djk)
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(GetCode(), GetFunctionNumber(), operand, context.욇()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), GetFunctionNumber(), operand, context.GetTargetWorkbook()));
 		}
 
 		/// <summary>Evaluates the function from its operand's slot (index) on the state's stack, through 柸.</summary>
@@ -820,7 +820,7 @@ internal partial class 壔
 
 		protected Formula2 right;
 
-		internal BinaryNode(儍.쀉 code, NodeFlags flags, Formula2 left, Formula2 right)
+		internal BinaryNode(FormulaTokens.FormulaTokenCode code, NodeFlags flags, Formula2 left, Formula2 right)
 			: base(code, flags, left.GetFlags() | right.GetFlags(), 2)
 		{
 			this.left = left;
@@ -851,7 +851,7 @@ internal partial class 壔
 
 		protected Formula2 djo;
 
-		internal BinaryFunction(儍.쀉 kind, NodeFlags flags, Formula2 left, Formula2 right)
+		internal BinaryFunction(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, Formula2 left, Formula2 right)
 			: base(kind, flags, left.GetFlags() | right.GetFlags(), 2)
 		{
 			djn = left;
@@ -875,15 +875,15 @@ internal partial class 壔
 			}
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 left = djn;
 			Formula2 right = djo;
-			if (!context.쐲(ref left, ref right))
+			if (!context.CloneBoth(ref left, ref right))
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(GetCode(), GetFunctionNumber(), left, right, context.욇()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), GetFunctionNumber(), left, right, context.GetTargetWorkbook()));
 		}
 
 		/// <summary>Evaluates the function from its operands' slots (index, index + 1) on the state's stack, through 搼.</summary>
@@ -913,7 +913,7 @@ internal partial class 壔
 
 		protected Formula2 djt;
 
-		internal 䒿(儍.쀉 kind, NodeFlags flags, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse)
+		internal 䒿(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse)
 			: base(kind, flags, condition.GetFlags() | whenTrue.GetFlags() | (whenFalse != null ? whenFalse.GetFlags() : 0), whenFalse == null ? 2 : 3)
 		{
 			djr = condition;

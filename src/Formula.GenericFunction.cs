@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A call of a function the engine has no node of its own for (CalcEngine.CreateFunction's
@@ -10,9 +10,9 @@ internal partial class 壔
 	/// know the function, so the wildcard serves it as it serves unknown names. #NAME? when none
 	/// is registered or the code has no name.
 	/// </summary>
-	internal sealed class GenericFunction : 櫅
+	internal sealed class GenericFunction : VariableArgumentFunction
 	{
-		internal GenericFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal GenericFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}

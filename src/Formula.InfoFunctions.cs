@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A function that tells what its argument's value is (IS*, TYPE, ERROR.TYPE, N, T): the
@@ -9,7 +9,7 @@ internal partial class 壔
 	/// </summary>
 	internal abstract class InfoTypeFunction : uw
 	{
-		internal InfoTypeFunction(儍.쀉 kind, Formula2 argument)
+		internal InfoTypeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument)
 			: base(kind, (NodeFlags)16512, argument)
 		{
 		}
@@ -62,7 +62,7 @@ internal partial class 壔
 	{
 		private readonly int functionId;
 
-		internal IsTypeFunction(儍.쀉 kind, Formula2 argument, int functionId)
+		internal IsTypeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument, int functionId)
 			: base(kind, argument)
 		{
 			this.functionId = functionId;
@@ -86,33 +86,33 @@ internal partial class 壔
 
 		private bool Test(凇 value)
 		{
-			匱 kind = value.GetKind();
+			FormulaValueKind kind = value.GetKind();
 			bool result;
 			switch (functionId)
 			{
 			case 2:
-				result = kind == 匱.숨 && value.GetErrorCode() == ValueError.NA;
+				result = kind == FormulaValueKind.Error && value.GetErrorCode() == ValueError.NA;
 				break;
 			case 3:
-				result = kind == 匱.숨;
+				result = kind == FormulaValueKind.Error;
 				break;
 			case 126:
-				result = kind == 匱.숨 && value.GetErrorCode() != ValueError.NA;
+				result = kind == FormulaValueKind.Error && value.GetErrorCode() != ValueError.NA;
 				break;
 			case 127:
-				result = kind == 匱.삾;
+				result = kind == FormulaValueKind.Text;
 				break;
 			case 128:
-				result = kind == 匱.쀉;
+				result = kind == FormulaValueKind.Number;
 				break;
 			case 129:
-				result = kind == 匱.뽔;
+				result = kind == FormulaValueKind.Empty;
 				break;
 			case 190:
-				result = kind != 匱.삾;
+				result = kind != FormulaValueKind.Text;
 				break;
 			default:
-				result = kind == 匱.셳;
+				result = kind == FormulaValueKind.Logical;
 				break;
 			}
 			return result;
@@ -122,7 +122,7 @@ internal partial class 壔
 	/// <summary>TYPE (86): 1 number (and blank), 2 text, 4 logical, 16 error, 64 array.</summary>
 	internal sealed class TypeFunction : InfoTypeFunction
 	{
-		internal TypeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal TypeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 
 		internal override int GetFunctionNumber() { return 86; }
 
@@ -131,17 +131,17 @@ internal partial class 壔
 			double type;
 			switch (value.GetKind())
 			{
-			case 匱.뽔:
-			case 匱.쀉:
+			case FormulaValueKind.Empty:
+			case FormulaValueKind.Number:
 				type = 1.0;
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				type = 2.0;
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				type = 4.0;
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				type = 16.0;
 				break;
 			default:
@@ -155,7 +155,7 @@ internal partial class 壔
 	/// <summary>ERROR.TYPE (261): 1 #NULL! ... 7 #N/A (the order of ValueError); #N/A for a value that is no error.</summary>
 	internal sealed class ErrorTypeFunction : InfoTypeFunction
 	{
-		internal ErrorTypeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal ErrorTypeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 
 		internal override int GetFunctionNumber() { return 261; }
 
@@ -202,7 +202,7 @@ internal partial class 壔
 	/// <summary>N (131): a number as it is, TRUE 1, an error stays; anything else 0.</summary>
 	internal sealed class NFunction : InfoTypeFunction
 	{
-		internal NFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal NFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 
 		internal override int GetFunctionNumber() { return 131; }
 
@@ -210,13 +210,13 @@ internal partial class 壔
 		{
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				target.SetNumber(ref state, value.GetNumber());
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				target.SetNumber(ref state, value.GetBool() ? 1.0 : 0.0);
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				target.SetError(ref state, value.GetErrorCode());
 				break;
 			default:
@@ -229,7 +229,7 @@ internal partial class 壔
 	/// <summary>T (130): text as it is, an error stays; anything else empty text.</summary>
 	internal sealed class TFunction : InfoTypeFunction
 	{
-		internal TFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal TFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 
 		internal override int GetFunctionNumber() { return 130; }
 
@@ -237,10 +237,10 @@ internal partial class 壔
 		{
 			switch (value.GetKind())
 			{
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				target.CopyFrom(value);
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				target.SetError(ref state, value.GetErrorCode());
 				break;
 			default:
@@ -258,7 +258,7 @@ internal partial class 壔
 	{
 		private readonly bool columns;
 
-		internal AreaSizeFunction(儍.쀉 kind, Formula2 argument, bool columns)
+		internal AreaSizeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument, bool columns)
 			: base(kind, (NodeFlags)16512, argument)
 		{
 			this.columns = columns;
@@ -308,20 +308,20 @@ internal partial class 壔
 
 	internal sealed class RowsFunction : AreaSizeFunction
 	{
-		internal RowsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument, false) { }
+		internal RowsFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument, false) { }
 		internal override int GetFunctionNumber() { return 76; }
 	}
 
 	internal sealed class ColumnsFunction : AreaSizeFunction
 	{
-		internal ColumnsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument, true) { }
+		internal ColumnsFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument, true) { }
 		internal override int GetFunctionNumber() { return 77; }
 	}
 
 	/// <summary>ISREF (105): TRUE when the argument is a reference to cells (an area or a cell of a sheet).</summary>
 	internal sealed class IsRefFunction : uw
 	{
-		internal IsRefFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+		internal IsRefFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
 
 		internal override int GetFunctionNumber() { return 105; }
 

@@ -1,13 +1,13 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// MATCH(value, array[, type]) (64): the one-based position of value in a one-row or
 	/// one-column array or reference, by CalcContext.Match (type 0 exact, 1 the default, -1).
 	/// The array is taken whole; in an array context the function is spread over an array of values.
 	/// </summary>
-	internal sealed class MatchFunction : 櫅
+	internal sealed class MatchFunction : VariableArgumentFunction
 	{
-		internal MatchFunction(儍.쀉 kind, Formula2[] arguments)
+		internal MatchFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 64)
 		{
 		}
@@ -48,9 +48,9 @@ internal partial class 壔
 	/// column (row) is the result; index below 1 gives #VALUE!, past the table #REF!. The table is
 	/// taken whole; in an array context the function is spread over an array of values (or indexes).
 	/// </summary>
-	internal sealed class LookupTableFunction : 櫅
+	internal sealed class LookupTableFunction : VariableArgumentFunction
 	{
-		internal LookupTableFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal LookupTableFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}
@@ -74,7 +74,7 @@ internal partial class 壔
 		/// <summary>The item form: the value, the table, the index and the match kind in the slots from first on.</summary>
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, CalcValue result)
 		{
-			bool vertical = 蓩() == 102;
+			bool vertical = GetFunctionNumber() == 102;
 			凇 table = state.SegmentArray[first + 1];
 			int index = state.TruncateToInt(state.SegmentArray[first + 2].ToNumber(ref state));
 			bool approximate = ChildCount() <= 3 || state.SegmentArray[first + 3].ToBoolOr(ref state, GetChild(3) is BlankNode);
@@ -98,7 +98,7 @@ internal partial class 壔
 			凇 keys = state.ActiveSegment;
 			keys.SetOperator(ref state, table, false);
 			keys.Index(ref state, vertical ? 0 : 1, vertical ? 1 : 0, 1, 3);
-			int position = LookupFunctions.Find(ref state, state.SegmentArray[first], keys, approximate ? 1 : 0, 蓩());
+			int position = LookupFunctions.Find(ref state, state.SegmentArray[first], keys, approximate ? 1 : 0, GetFunctionNumber());
 			state.PopSlot();
 			if (position < 0)
 			{
@@ -116,9 +116,9 @@ internal partial class 壔
 	/// The vector and result are taken whole; in an array context the function is spread over an
 	/// array of values.
 	/// </summary>
-	internal sealed class LookupFunction : 櫅
+	internal sealed class LookupFunction : VariableArgumentFunction
 	{
-		internal LookupFunction(儍.쀉 kind, Formula2[] arguments)
+		internal LookupFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 28)
 		{
 		}
@@ -175,9 +175,9 @@ internal partial class 壔
 	}
 
 	/// <summary>ROW([reference]) (8): the one-based row of the reference (each row for an array formula), or of the calculated cell.</summary>
-	internal sealed class RowFunction : 櫅
+	internal sealed class RowFunction : VariableArgumentFunction
 	{
-		internal RowFunction(儍.쀉 kind, Formula2[] arguments)
+		internal RowFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16 | (arguments.Length == 0 ? NodeFlags.쓼 : (NodeFlags)0) | (NodeFlags)16384, arguments, 8)
 		{
 		}
@@ -195,14 +195,14 @@ internal partial class 壔
 	}
 
 	/// <summary>TRANSPOSE(array) (83): the array with its rows made columns.</summary>
-	internal sealed class TransposeFunction : 櫅
+	internal sealed class TransposeFunction : VariableArgumentFunction
 	{
-		internal TransposeFunction(儍.쀉 kind, Formula2 argument)
+		internal TransposeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument)
 			: base(kind, (NodeFlags)16384, new Formula2[] { argument }, 83)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
@@ -233,7 +233,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class AreasFunction : uw
 	{
-		internal AreasFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+		internal AreasFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
 
 		internal override int GetFunctionNumber() { return 75; }
 
@@ -261,9 +261,9 @@ internal partial class 壔
 	}
 
 	/// <summary>COUNTBLANK(range) (347): the number of empty items of the range, empty texts included.</summary>
-	internal sealed class CountBlankFunction : 櫅
+	internal sealed class CountBlankFunction : VariableArgumentFunction
 	{
-		internal CountBlankFunction(儍.쀉 kind, Formula2[] arguments)
+		internal CountBlankFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 347)
 		{
 		}
@@ -308,9 +308,9 @@ internal partial class 壔
 	/// SUMPRODUCT(array, ...) (228): the sum of the products of the arrays' items place by place;
 	/// arrays of different sizes give #VALUE!, an error item its error, an item that is no number 0.
 	/// </summary>
-	internal sealed class SumProductFunction : 櫅
+	internal sealed class SumProductFunction : VariableArgumentFunction
 	{
-		internal SumProductFunction(儍.쀉 kind, Formula2[] arguments)
+		internal SumProductFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 228)
 		{
 		}
@@ -369,14 +369,14 @@ internal partial class 壔
 	/// MMULT(a, b) (165): the matrix product; a's columns must be b's rows, and every item a
 	/// number, else #VALUE!.
 	/// </summary>
-	internal sealed class MMultFunction : 櫅
+	internal sealed class MMultFunction : VariableArgumentFunction
 	{
-		internal MMultFunction(儍.쀉 kind, Formula2 left, Formula2 right)
+		internal MMultFunction(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right)
 			: base(kind, (NodeFlags)16384, new Formula2[] { left, right }, 165)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
@@ -450,9 +450,9 @@ internal partial class 壔
 	/// right columns and sized height by width (the reference's own size when left out; a negative
 	/// size reaches up or left). Not a reference: #VALUE!; a size of 0 or off the sheet: #REF!.
 	/// </summary>
-	internal sealed class OffsetFunction : 櫅
+	internal sealed class OffsetFunction : VariableArgumentFunction
 	{
-		internal OffsetFunction(儍.쀉 kind, Formula2[] arguments, 矰 scope)
+		internal OffsetFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, 矰 scope)
 			: base(kind, (NodeFlags)57367, arguments, 78)
 		{
 		}

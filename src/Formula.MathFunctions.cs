@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A function of one number: the argument is taken as a number, Compute gives the result; an
@@ -10,7 +10,7 @@ internal partial class 壔
 	/// </summary>
 	internal abstract class UnaryMathFunction : uw
 	{
-		internal UnaryMathFunction(儍.쀉 kind, Formula2 argument)
+		internal UnaryMathFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument)
 			: base(kind, (NodeFlags)16512, argument)
 		{
 		}
@@ -38,7 +38,7 @@ internal partial class 壔
 			{
 				target.SetErrorFrom(ref state);
 			}
-			else if (櫅.IsArrayResult(ref state, djk, operand))
+			else if (VariableArgumentFunction.IsArrayResult(ref state, djk, operand))
 			{
 				UpdateJumpOperators(ref state, first, false);
 				target.SetOperator(ref state, state.SegmentArray[first], false);
@@ -70,7 +70,7 @@ internal partial class 壔
 	/// <summary>A function of two numbers, as UnaryMathFunction.</summary>
 	internal abstract class BinaryMathFunction : BinaryFunction
 	{
-		internal BinaryMathFunction(儍.쀉 kind, Formula2 left, Formula2 right)
+		internal BinaryMathFunction(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right)
 			: base(kind, (NodeFlags)16512, left, right)
 		{
 		}
@@ -108,12 +108,12 @@ internal partial class 壔
 	/// <summary>A function of no arguments whose value never changes (PI, TRUE, FALSE, NA).</summary>
 	internal abstract class ConstantFunction : FixedArgumentFunction
 	{
-		internal ConstantFunction(儍.쀉 kind)
+		internal ConstantFunction(FormulaTokens.FormulaTokenCode kind)
 			: base(kind, (NodeFlags)16512, 0, 0)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
@@ -121,56 +121,56 @@ internal partial class 壔
 
 	internal sealed class AbsFunction : UnaryMathFunction
 	{
-		internal AbsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal AbsFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 24; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Abs(value); }
 	}
 
 	internal sealed class AcosFunction : UnaryMathFunction
 	{
-		internal AcosFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal AcosFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 99; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAcos(value); }
 	}
 
 	internal sealed class AcoshFunction : UnaryMathFunction
 	{
-		internal AcoshFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal AcoshFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 233; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAcosh(value); }
 	}
 
 	internal sealed class AsinFunction : UnaryMathFunction
 	{
-		internal AsinFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal AsinFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 98; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAsin(value); }
 	}
 
 	internal sealed class AsinhFunction : UnaryMathFunction
 	{
-		internal AsinhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal AsinhFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 232; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAsinh(value); }
 	}
 
 	internal sealed class AtanFunction : UnaryMathFunction
 	{
-		internal AtanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal AtanFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 18; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAtan(value); }
 	}
 
 	internal sealed class AtanhFunction : UnaryMathFunction
 	{
-		internal AtanhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal AtanhFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 234; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Atanh(value); }
 	}
 
 	internal sealed class CosFunction : UnaryMathFunction
 	{
-		internal CosFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal CosFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 16; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value)
 		{
@@ -186,14 +186,14 @@ internal partial class 壔
 
 	internal sealed class CoshFunction : UnaryMathFunction
 	{
-		internal CoshFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal CoshFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 230; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Cosh(value); }
 	}
 
 	internal sealed class DegreesFunction : UnaryMathFunction
 	{
-		internal DegreesFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal DegreesFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 343; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return value * (180.0 / Math.PI); }
 	}
@@ -201,7 +201,7 @@ internal partial class 壔
 	/// <summary>EVEN: away from zero to the next even whole number (EVEN(1.5) = 2, EVEN(-1) = -2).</summary>
 	internal sealed class EvenFunction : UnaryMathFunction
 	{
-		internal EvenFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal EvenFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 279; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value)
 		{
@@ -212,7 +212,7 @@ internal partial class 壔
 
 	internal sealed class ExpFunction : UnaryMathFunction
 	{
-		internal ExpFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal ExpFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 21; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Exp(value); }
 	}
@@ -220,7 +220,7 @@ internal partial class 壔
 	/// <summary>FACT: the factorial of the whole part; a negative number is #NUM!, past 170 it overflows to #NUM!.</summary>
 	internal sealed class FactFunction : UnaryMathFunction
 	{
-		internal FactFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal FactFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 184; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value)
 		{
@@ -232,7 +232,7 @@ internal partial class 壔
 	/// <summary>FISHER: 0.5 * ln((1 + x) / (1 - x)); outside -1 &lt; x &lt; 1 the result is #NUM!.</summary>
 	internal sealed class FisherFunction : UnaryMathFunction
 	{
-		internal FisherFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal FisherFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 283; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value)
 		{
@@ -248,21 +248,21 @@ internal partial class 壔
 	/// <summary>FISHERINV: the inverse of FISHER, tanh(y).</summary>
 	internal sealed class FisherInvFunction : UnaryMathFunction
 	{
-		internal FisherInvFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal FisherInvFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 284; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Tanh(value); }
 	}
 
 	internal sealed class LnFunction : UnaryMathFunction
 	{
-		internal LnFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal LnFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 22; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Log(value); }
 	}
 
 	internal sealed class Log10Function : UnaryMathFunction
 	{
-		internal Log10Function(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal Log10Function(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 23; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Log10(value); }
 	}
@@ -270,56 +270,56 @@ internal partial class 壔
 	/// <summary>ODD: away from zero to the next odd whole number (ODD(0) = 1, ODD(2) = 3, ODD(-2) = -3).</summary>
 	internal sealed class OddFunction : UnaryMathFunction
 	{
-		internal OddFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal OddFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 298; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.RoundToOdd(value); }
 	}
 
 	internal sealed class RadiansFunction : UnaryMathFunction
 	{
-		internal RadiansFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal RadiansFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 342; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.ToRadians(value); }
 	}
 
 	internal sealed class SignFunction : UnaryMathFunction
 	{
-		internal SignFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal SignFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 26; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Sign(value); }
 	}
 
 	internal sealed class SinFunction : UnaryMathFunction
 	{
-		internal SinFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal SinFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 15; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Sin(value); }
 	}
 
 	internal sealed class SinhFunction : UnaryMathFunction
 	{
-		internal SinhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal SinhFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 229; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Sinh(value); }
 	}
 
 	internal sealed class SqrtFunction : UnaryMathFunction
 	{
-		internal SqrtFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal SqrtFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 20; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Sqrt(value); }
 	}
 
 	internal sealed class TanFunction : UnaryMathFunction
 	{
-		internal TanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal TanFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 17; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Tan(value); }
 	}
 
 	internal sealed class TanhFunction : UnaryMathFunction
 	{
-		internal TanhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal TanhFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 231; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Tanh(value); }
 	}
@@ -327,7 +327,7 @@ internal partial class 壔
 	/// <summary>ATAN2(x, y): the angle of the point (x, y); at the origin #DIV/0!.</summary>
 	internal sealed class Atan2Function : BinaryMathFunction
 	{
-		internal Atan2Function(儍.쀉 kind, Formula2 x, Formula2 y) : base(kind, x, y) { }
+		internal Atan2Function(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 y) : base(kind, x, y) { }
 		internal override int GetFunctionNumber() { return 97; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double x, double y)
 		{
@@ -343,7 +343,7 @@ internal partial class 壔
 	/// <summary>MOD(n, d): the remainder with the sign of the divisor (CalcContext.Mod).</summary>
 	internal sealed class ModFunction : BinaryMathFunction
 	{
-		internal ModFunction(儍.쀉 kind, Formula2 number, Formula2 divisor) : base(kind, number, divisor) { }
+		internal ModFunction(FormulaTokens.FormulaTokenCode kind, Formula2 number, Formula2 divisor) : base(kind, number, divisor) { }
 		internal override int GetFunctionNumber() { return 39; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double divisor)
 		{
@@ -354,7 +354,7 @@ internal partial class 壔
 	/// <summary>POWER(b, e): CalcContext.Power (0^0 is #NUM!, 0 to a negative power #DIV/0!).</summary>
 	internal sealed class PowerFunction : BinaryMathFunction
 	{
-		internal PowerFunction(儍.쀉 kind, Formula2 number, Formula2 power) : base(kind, number, power) { }
+		internal PowerFunction(FormulaTokens.FormulaTokenCode kind, Formula2 number, Formula2 power) : base(kind, number, power) { }
 		internal override int GetFunctionNumber() { return 337; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double power)
 		{
@@ -365,7 +365,7 @@ internal partial class 壔
 	/// <summary>COMBIN(n, k) of the whole parts (DiscreteDistributions.Combinations): #NUM! unless 0 &lt;= k &lt;= n.</summary>
 	internal sealed class CombinFunction : BinaryMathFunction
 	{
-		internal CombinFunction(儍.쀉 kind, Formula2 number, Formula2 chosen) : base(kind, number, chosen) { }
+		internal CombinFunction(FormulaTokens.FormulaTokenCode kind, Formula2 number, Formula2 chosen) : base(kind, number, chosen) { }
 		internal override int GetFunctionNumber() { return 276; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double chosen)
 		{
@@ -383,7 +383,7 @@ internal partial class 壔
 	/// <summary>PERMUT(n, k) of the whole parts (CalcContext.Permut).</summary>
 	internal sealed class PermutFunction : BinaryMathFunction
 	{
-		internal PermutFunction(儍.쀉 kind, Formula2 number, Formula2 chosen) : base(kind, number, chosen) { }
+		internal PermutFunction(FormulaTokens.FormulaTokenCode kind, Formula2 number, Formula2 chosen) : base(kind, number, chosen) { }
 		internal override int GetFunctionNumber() { return 299; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double chosen)
 		{
@@ -393,35 +393,35 @@ internal partial class 壔
 
 	internal sealed class PiFunction : ConstantFunction
 	{
-		internal PiFunction(儍.쀉 kind) : base(kind) { }
+		internal PiFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 19; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, Math.PI); }
 	}
 
 	internal sealed class TrueFunction : ConstantFunction
 	{
-		internal TrueFunction(儍.쀉 kind) : base(kind) { }
+		internal TrueFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 34; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetValue(true); }
 	}
 
 	internal sealed class FalseFunction : ConstantFunction
 	{
-		internal FalseFunction(儍.쀉 kind) : base(kind) { }
+		internal FalseFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 35; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetValue(false); }
 	}
 
 	internal sealed class NaFunction : ConstantFunction
 	{
-		internal NaFunction(儍.쀉 kind) : base(kind) { }
+		internal NaFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 10; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetError(ref state, ValueError.NA); }
 	}
 	/// <summary>ROUND(x, digits) (CalcContext.Round).</summary>
 	internal sealed class RoundFunction : BinaryMathFunction
 	{
-		internal RoundFunction(儍.쀉 kind, Formula2 number, Formula2 digits) : base(kind, number, digits) { }
+		internal RoundFunction(FormulaTokens.FormulaTokenCode kind, Formula2 number, Formula2 digits) : base(kind, number, digits) { }
 		internal override int GetFunctionNumber() { return 27; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double digits)
 		{
@@ -434,7 +434,7 @@ internal partial class 壔
 	{
 		private readonly int functionId;
 
-		internal RoundDirectionFunction(儍.쀉 kind, Formula2 number, Formula2 digits, int functionId) : base(kind, number, digits)
+		internal RoundDirectionFunction(FormulaTokens.FormulaTokenCode kind, Formula2 number, Formula2 digits, int functionId) : base(kind, number, digits)
 		{
 			this.functionId = functionId;
 		}
@@ -448,9 +448,9 @@ internal partial class 壔
 	}
 
 	/// <summary>TRUNC(x [, digits]): toward zero, to no decimal places unless given.</summary>
-	internal sealed class TruncFunction : 櫅
+	internal sealed class TruncFunction : VariableArgumentFunction
 	{
-		internal TruncFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 197) { }
+		internal TruncFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 197) { }
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -482,7 +482,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class FloorFunction : BinaryMathFunction
 	{
-		internal FloorFunction(儍.쀉 kind, Formula2 number, Formula2 significance) : base(kind, number, significance) { }
+		internal FloorFunction(FormulaTokens.FormulaTokenCode kind, Formula2 number, Formula2 significance) : base(kind, number, significance) { }
 		internal override int GetFunctionNumber() { return 285; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double significance)
 		{
@@ -511,7 +511,7 @@ internal partial class 壔
 	/// <summary>NOT(logical).</summary>
 	internal sealed class NotFunction : uw
 	{
-		internal NotFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+		internal NotFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
 		internal override int GetFunctionNumber() { return 38; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{

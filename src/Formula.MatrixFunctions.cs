@@ -1,17 +1,17 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// MDETERM(array) (163): the determinant of a square array of numbers (#VALUE! for another
 	/// shape or an item that is no number), from its LU factors.
 	/// </summary>
-	internal sealed class MDetermFunction : 櫅
+	internal sealed class MDetermFunction : VariableArgumentFunction
 	{
-		internal MDetermFunction(儍.쀉 kind, Formula2 array)
+		internal MDetermFunction(FormulaTokens.FormulaTokenCode kind, Formula2 array)
 			: base(kind, (NodeFlags)16384, new Formula2[] { array }, 163)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
@@ -33,14 +33,14 @@ internal partial class 壔
 	/// MINVERSE(array) (164): the inverse of a square array of numbers: #VALUE! for another shape
 	/// or an item that is no number, #NUM! when the array is singular.
 	/// </summary>
-	internal sealed class MInverseFunction : 櫅
+	internal sealed class MInverseFunction : VariableArgumentFunction
 	{
-		internal MInverseFunction(儍.쀉 kind, Formula2 array)
+		internal MInverseFunction(FormulaTokens.FormulaTokenCode kind, Formula2 array)
 			: base(kind, (NodeFlags)16384, new Formula2[] { array }, 164)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}

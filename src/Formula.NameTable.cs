@@ -3,25 +3,25 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
-	internal sealed partial class 䭥 : SharedItem<壔.䭥, 壔.䭥.NameTable2>, IBaseEquatable<壔.䭥>
+	internal sealed partial class 䭥 : SharedItem<FormulaCore.䭥, FormulaCore.䭥.NameTable2>, IBaseEquatable<FormulaCore.䭥>
 	{
 		[DefaultMember("Item")]
-		internal sealed partial class NameTable2 : SharedItem<壔.䭥, 壔.䭥.NameTable2>.Pool
+		internal sealed partial class NameTable2 : SharedItem<FormulaCore.䭥, FormulaCore.䭥.NameTable2>.Pool
 		{
 			private int dhy;
 
-			internal readonly 壔.AreaReferencePtg dhz;
+			internal readonly FormulaCore.AreaReferencePtg dhz;
 
-			internal NameTable2(壔.AreaReferencePtg A_0)
+			internal NameTable2(FormulaCore.AreaReferencePtg A_0)
 				: base(A_0.GetWorkbook(), 0)
 			{
 				dhz = A_0;
 				this.AllowDuplicates = true;
 			}
 
-			internal 壔.䭥 뽔(BiffStreamBase A_0, int A_1)
+			internal FormulaCore.䭥 뽔(BiffStreamBase A_0, int A_1)
 			{
 				// An out-of-range index goes through A_0.OnCorruptData() before the lookup. The collection's
 				// items start at offset dhy in the shared list.
@@ -32,14 +32,14 @@ internal partial class 壔
 				return A_0.Cache.NameList[dhy + A_1];
 			}
 
-			internal 壔.䭥 뽔(int A_0, TextCursor A_1)
+			internal FormulaCore.䭥 뽔(int A_0, TextCursor A_1)
 			{
-				壔.䭥 A_2 = this.TakeSpare();
+				FormulaCore.䭥 A_2 = this.TakeSpare();
 				A_1.CopyTo(ref A_2.dht);
 				A_2.dhu = A_0;
 				// First try the name scoped to the given sheet, then fall back to the unscoped
 				// (-1) entry. The probe item is released afterwards in either case.
-				壔.䭥 item = this[A_2];
+				FormulaCore.䭥 item = this[A_2];
 				if (item == null && A_0 != -1)
 				{
 					A_2.dhu = -1;
@@ -49,9 +49,9 @@ internal partial class 壔
 				return item;
 			}
 
-			internal override 壔.䭥 CreateItem()
+			internal override FormulaCore.䭥 CreateItem()
 			{
-				return new 壔.䭥(this);
+				return new FormulaCore.䭥(this);
 			}
 
 			/// <summary>
@@ -66,15 +66,15 @@ internal partial class 壔
 				{
 					dhy = A_0.Cache.NameList.Count;
 				}
-				壔.䭥.NameFlags uf = (壔.䭥.NameFlags) A_0.ReadUInt16();
+				FormulaCore.䭥.NameFlags uf = (FormulaCore.䭥.NameFlags) A_0.ReadUInt16();
 				// The file stores the sheet 1-based, with 0 for none. Subtracting 1 gives the -1
 				// "no sheet" value.
 				int sheetIndex = A_0.ReadUInt16() - 1;
 				A_0.Skip(2);
 				int nameLength = A_0.ReadByte();
 				int nameOptions = A_0.ReadByte();
-				壔.Formula2 ur = null;
-				壔.䭥 item = this.TakeSpare();
+				FormulaCore.Formula2 ur = null;
+				FormulaCore.䭥 item = this.TakeSpare();
 				A_0.ReadStringChars(nameLength, nameOptions, ref item.dht);
 				this.GetCulture().ExpandBuiltInName(ref item.dht);
 				byte[] bytes = null;
@@ -108,7 +108,7 @@ internal partial class 壔
 				if (!this.dhz.쬱())
 				{
 					TextCursor parser = new TextCursor(this.GetWorkbookSet().GetLocale(), item.dht);
-					龈 reference;
+					CellAddress reference;
 					// A name that reads as an A1 reference would be confused with a cell address.
 					// A '_' is put at index 0 to prevent this.
 					if (parser.TryParseCell(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
@@ -130,10 +130,10 @@ internal partial class 壔
 						{
 							if (A_0.LocalName() == "ddeItem")
 							{
-								壔.䭥 item = this.TakeSpare();
+								FormulaCore.䭥 item = this.TakeSpare();
 								item.쐲(A_0);
 								item = this.Intern(item);
-								A_0.GetPackage().폕.NameList.AddAndReference(item);
+								A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
 								this.GetContext().EndParse();
 								return;
 							}
@@ -148,7 +148,7 @@ internal partial class 壔
 			internal void 쐲(XmlPartWriter A_0)
 			{
 				A_0.WriteStartElement("ddeItems");
-				this.ForEachOrdered(delegate(壔.䭥 xk)
+				this.ForEachOrdered(delegate(FormulaCore.䭥 xk)
 				{
 					xk.쐲(A_0);
 				});
@@ -165,10 +165,10 @@ internal partial class 壔
 						{
 							if (A_0.LocalName() == "oleItem")
 							{
-								壔.䭥 item = this.TakeSpare();
+								FormulaCore.䭥 item = this.TakeSpare();
 								item.쓹(A_0);
 								item = this.Intern(item);
-								A_0.GetPackage().폕.NameList.AddAndReference(item);
+								A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
 								this.GetContext().EndParse();
 								return;
 							}
@@ -183,7 +183,7 @@ internal partial class 壔
 			internal void 쓹(XmlPartWriter A_0)
 			{
 				A_0.WriteStartElement("oleItems");
-				this.ForEachOrdered(delegate(壔.䭥 xk)
+				this.ForEachOrdered(delegate(FormulaCore.䭥 xk)
 				{
 					xk.쓹(A_0);
 				});
@@ -199,16 +199,16 @@ internal partial class 壔
 				{
 					if (A_0.LocalName() == "definedName")
 					{
-						壔.䭥 item = this.TakeSpare();
+						FormulaCore.䭥 item = this.TakeSpare();
 						item.엀(A_0);
 						item = this.Intern(item);
-						A_0.GetPackage().폕.NameList.AddAndReference(item);
+						A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
 						this.GetContext().EndParse();
 						return;
 					}
 					((XmlPartReader)A_0).SkipIgnorable();
 				}));
-				this.GetWorkbookSet().SetCurrentAreaReference((壔.AreaReferencePtg) null);
+				this.GetWorkbookSet().SetCurrentAreaReference((FormulaCore.AreaReferencePtg) null);
 			}
 
 			internal void 엀(XmlPartWriter A_0)
@@ -217,34 +217,34 @@ internal partial class 壔
 				{
 					this.GetWorkbookSet().SetCurrentAreaReference(dhz);
 					A_0.WriteStartElement("definedNames");
-					this.ForEachOrdered(delegate(壔.䭥 xk)
+					this.ForEachOrdered(delegate(FormulaCore.䭥 xk)
 					{
 						xk.엀(A_0);
 					});
 					A_0.WriteEndElement();
-					this.GetWorkbookSet().SetCurrentAreaReference((壔.AreaReferencePtg) null);
+					this.GetWorkbookSet().SetCurrentAreaReference((FormulaCore.AreaReferencePtg) null);
 				}
 			}
 
 			internal void 쐲()
 			{
-				this.ForEachUnordered(delegate(壔.䭥 xk)
+				this.ForEachUnordered(delegate(FormulaCore.䭥 xk)
 				{
 					xk.쓹(true);
 				});
 			}
 
-			internal void 쐲(坪 A_0)
+			internal void 쐲(Workbook A_0)
 			{
-				this.ForEachUnordered(delegate(壔.䭥 xk)
+				this.ForEachUnordered(delegate(FormulaCore.䭥 xk)
 				{
 					xk.쐲(A_0);
 				});
 			}
 
-			internal 壔.䭥 뽔(int A_0, TextCursor A_1, string A_2, 壔.Formula2 A_3, 壔.DefinedName A_4, 壔.䭥.NameFlags A_5)
+			internal FormulaCore.䭥 뽔(int A_0, TextCursor A_1, string A_2, FormulaCore.Formula2 A_3, FormulaCore.DefinedName A_4, FormulaCore.䭥.NameFlags A_5)
 			{
-				壔.䭥 item = this.TakeSpare();
+				FormulaCore.䭥 item = this.TakeSpare();
 				if (A_2 != null)
 				{
 					item.dht.식(A_2);
@@ -263,11 +263,11 @@ internal partial class 壔
 			}
 		}
 
-		private 壔.䭥.NameFlags dhp;
+		private FormulaCore.䭥.NameFlags dhp;
 
 		private bool dhq;
 
-		private 壔.DefinedName dhr;
+		private FormulaCore.DefinedName dhr;
 
 		private int dhs;
 
@@ -275,18 +275,18 @@ internal partial class 壔
 
 		private int dhu;
 
-		private 壔.Formula2 dhv;
+		private FormulaCore.Formula2 dhv;
 
 		private int dhw;
 
 		private byte[] dhx;
 
-		bool IBaseEquatable<壔.䭥>.BaseEquals(壔.䭥 A_0)
+		bool IBaseEquatable<FormulaCore.䭥>.BaseEquals(FormulaCore.䭥 A_0)
 		{
 			return 쐲(A_0);
 		}
 
-		internal 䭥(壔.䭥.NameTable2 A_0)
+		internal 䭥(FormulaCore.䭥.NameTable2 A_0)
 			: base(A_0)
 		{
 			dhs = -1;
@@ -311,12 +311,12 @@ internal partial class 壔
 			return dht.Substring(offset, dht.GetLength() - offset);
 		}
 
-		internal 壔.DefinedName 정()
+		internal FormulaCore.DefinedName 정()
 		{
 			return dhr;
 		}
 
-		internal 壔.AreaReferencePtg 쬱()
+		internal FormulaCore.AreaReferencePtg 쬱()
 		{
 			return this.GetPool().dhz;
 		}
@@ -326,12 +326,12 @@ internal partial class 壔
 			return this.쬱().쬱();
 		}
 
-		internal 壔.Formula2 쯸()
+		internal FormulaCore.Formula2 쯸()
 		{
 			return dhv;
 		}
 
-		internal 壔.矌 첿()
+		internal FormulaCore.矌 첿()
 		{
 			if (dhr != null)
 			{
@@ -341,12 +341,12 @@ internal partial class 壔
 			{
 				// 矌 is V4's name of NodeFlags (same bits: V4's flag tests in sg__.4.9.cs and its function
 				// nodes' 쩪 | 쿛 = V1's 16512), 쿛() its GetFlags(); the two high V1 bits do not fit in 矌.
-				return (壔.矌)(ushort)dhv.GetFlags();
+				return (FormulaCore.矌)(ushort)dhv.GetFlags();
 			}
-			return 壔.矌.쐲;
+			return FormulaCore.矌.쐲;
 		}
 
-		internal override 壔.䭥 GetSelf()
+		internal override FormulaCore.䭥 GetSelf()
 		{
 			return this;
 		}
@@ -382,7 +382,7 @@ internal partial class 壔
 			return dhu;
 		}
 
-		internal 壔.Formula2.qw 쐲(ref CalcEngine.CalcContext A_0, int A_1, 壔.PrepareMode A_2, bool A_3)
+		internal FormulaCore.Formula2.qw 쐲(ref CalcEngine.CalcContext A_0, int A_1, FormulaCore.PrepareMode A_2, bool A_3)
 		{
 			if (dhr != null)
 			{
@@ -390,11 +390,11 @@ internal partial class 壔
 			}
 			if (dhv != null && A_0.EnterVisit((object) dhv))
 			{
-				壔.Formula2.qw result = dhv.Prepare(ref A_0, A_1, A_2, A_3);
+				FormulaCore.Formula2.qw result = dhv.Prepare(ref A_0, A_1, A_2, A_3);
 				A_0.ExitVisit((object) dhv);
 				return result;
 			}
-			return 壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾;
+			return FormulaCore.Formula2.qw.쀉 | FormulaCore.Formula2.qw.삾;
 		}
 
 		internal override void Reset()
@@ -403,23 +403,23 @@ internal partial class 壔
 			dhr = null;
 			dht = EscapedNameBuffer.EmptyValue;
 			dhv = null;
-			dhp = 壔.䭥.NameFlags.쐲;
+			dhp = FormulaCore.䭥.NameFlags.쐲;
 			dhq = false;
 			dhu = 0;
 		}
 
-		internal override void CopyFrom(壔.䭥 A_0)
+		internal override void CopyFrom(FormulaCore.䭥 A_0)
 		{
 			this.쐲(ref A_0.dht, A_0.dhu, A_0.dhv, A_0.dhp, (A_0.dhx == null ? null : (byte[])A_0.dhx.Clone()) /* V4 sg_㣕.쐲: a copy of the kept record bytes (guess) */);
 		}
 
-		internal void 쐲(ref EscapedNameBuffer A_0, int A_1, 壔.Formula2 A_2, 壔.䭥.NameFlags A_3, byte[] A_4)
+		internal void 쐲(ref EscapedNameBuffer A_0, int A_1, FormulaCore.Formula2 A_2, FormulaCore.䭥.NameFlags A_3, byte[] A_4)
 		{
 			dht = new EscapedNameBuffer(ref A_0);
 			this.쐲(A_1, A_2, A_3, A_4);
 		}
 
-		internal void 쐲(int A_0, 壔.Formula2 A_1, 壔.䭥.NameFlags A_2, byte[] A_3)
+		internal void 쐲(int A_0, FormulaCore.Formula2 A_1, FormulaCore.䭥.NameFlags A_2, byte[] A_3)
 		{
 			dhp = A_2;
 			dhu = A_0;
@@ -428,17 +428,17 @@ internal partial class 壔
 			this.MarkModified();
 		}
 
-		internal 壔.矌 춆()
+		internal FormulaCore.矌 춆()
 		{
 			쓹(false);
 			return this.첿();
 		}
 
-		internal 壔.䰚 쐲(坪 A_0, int A_1, int A_2)
+		internal FormulaCore.䰚 쐲(Workbook A_0, int A_1, int A_2)
 		{
-			壔.AreaReferencePtg owner = this.쬱();
-			壔.AreaReferencePtg.AreaEndPtg first = null;
-			壔.AreaReferencePtg.AreaEndPtg last = null;
+			FormulaCore.AreaReferencePtg owner = this.쬱();
+			FormulaCore.AreaReferencePtg.AreaEndPtg first = null;
+			FormulaCore.AreaReferencePtg.AreaEndPtg last = null;
 			if (A_1 >= 0 && A_2 >= 0)
 			{
 				first = owner.뽔(A_1);
@@ -457,7 +457,7 @@ internal partial class 壔
 			this.쬱().Release();
 		}
 
-		internal void 쐲(坪 A_0)
+		internal void 쐲(Workbook A_0)
 		{
 			if (dhr != null && (object) dhr.千() == (object) A_0)
 			{
@@ -467,20 +467,20 @@ internal partial class 壔
 
 		internal void 쓹(bool A_0)
 		{
-			壔.䭥.NameTable2 collection = this.GetPool();
+			FormulaCore.䭥.NameTable2 collection = this.GetPool();
 			CalcEngine calc = collection.GetWorkbookSet().calcEngine;
-			壔.AreaReferencePtg link = collection.dhz;
-			坪 source = link.쑇();
-			壔.DefinedName target = null;
+			FormulaCore.AreaReferencePtg link = collection.dhz;
+			Workbook source = link.쑇();
+			FormulaCore.DefinedName target = null;
 			int sheet = dhu;
-			壔.Formula2 formula = dhv;
+			FormulaCore.Formula2 formula = dhv;
 			// Rebinding first tries a name on the recorded sheet, then a workbook-level name. On
 			// the fallback the sheet becomes -1.
 			if (source != null && !link.쪤())
 			{
 				if (sheet >= 0 && sheet < source.GetSheetCountInternal())
 				{
-					target = source.GetDefinedNamesInternal().Find(dht, source.식(sheet), true);
+					target = source.GetDefinedNamesInternal().Find(dht, source.GetSheet(sheet), true);
 				}
 				else
 				{
@@ -505,7 +505,7 @@ internal partial class 壔
 			if ((object) target != (object) dhr || sheet != dhu || (object) formula != (object) dhv)
 			{
 				bool recalculate = false;
-				壔.矌 previousKind = this.첿();
+				FormulaCore.矌 previousKind = this.첿();
 				uint state = this.DetachReferences();
 				if ((object) target != (object) dhr)
 				{
@@ -513,19 +513,19 @@ internal partial class 壔
 					{
 						bool savedFlag = calc.ExitSuppressingStaleRepairNow();
 						formula = null;
-						壔.Formula2 sourceFormula = target.ᝨ();
+						FormulaCore.Formula2 sourceFormula = target.ᝨ();
 						if (sourceFormula != null)
 						{
 							// The source name's formula is copied into this workbook's context.
 							// When no copy results, a #REF! formula is used instead.
-							壔.CopyContext copier = new 壔.CopyContext(source.식(0), collection.dhz.GetWorkbook().식(0), false, default(GridRect), default(GridRect), false, false);
+							FormulaCore.CopyContext copier = new FormulaCore.CopyContext(source.GetSheet(0), collection.dhz.GetWorkbook().GetSheet(0), false, default(GridRect), default(GridRect), false, false);
 							recalculate = calc.Position.Count() == 0 && state != 0u;
 							copier.SetExtraOption(true);
 							formula = copier.CopyFormula(sourceFormula, 0, 0, 0, 0, 矰.쀉, (Worksheet) null, false);
 						}
 						if (formula == null)
 						{
-							formula = calc.Intern((壔.Formula2) calc.GetErrorValue(SpreadsheetGear.ValueError.Ref));
+							formula = calc.Intern((FormulaCore.Formula2) calc.GetErrorValue(SpreadsheetGear.ValueError.Ref));
 						}
 						// This restores the calc flag that was saved before the copy.
 						calc.EnterSuppressingStaleRepairNow(savedFlag);
@@ -556,7 +556,7 @@ internal partial class 壔
 					// when a name's formula changes (guess): a formula that was volatile (the flag test of
 					// Formula2.IsVolatile, 矌 being NodeFlags) marks the engine dirty, then what is pending is
 					// calculated (CalculatePending: formulas entered since the last calculation too).
-					if (((壔.NodeFlags)previousKind & (壔.NodeFlags.쀉 | 壔.NodeFlags.삾 | 壔.NodeFlags.셳 | 壔.NodeFlags.쪤)) != 0)
+					if (((FormulaCore.NodeFlags)previousKind & (FormulaCore.NodeFlags.쀉 | FormulaCore.NodeFlags.삾 | FormulaCore.NodeFlags.셳 | FormulaCore.NodeFlags.쪤)) != 0)
 					{
 						calc.MarkDirty();
 					}
@@ -577,7 +577,7 @@ internal partial class 壔
 			return HashHelper.Combine(HashHelper.HashFolded(dht.GetChars(), 1, dht.GetLength()), dhu);
 		}
 
-		internal bool 쐲(壔.䭥 A_0)
+		internal bool 쐲(FormulaCore.䭥 A_0)
 		{
 			return this.GetCulture().NameBuffersEqual(ref dht, ref A_0.dht) && dhu == A_0.dhu;
 		}
@@ -597,7 +597,7 @@ internal partial class 壔
 			return false;
 		}
 
-		internal void 쐲(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal void 쐲(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
 		{
 			if (dhr != null)
 			{
@@ -615,7 +615,7 @@ internal partial class 壔
 				A_0.UnmarkVisited((object) this, ref dhs, flag, num2);
 				return;
 			}
-			((壔.CalcValue) A_1).SetError(ref A_0, this.엀());
+			((FormulaCore.CalcValue) A_1).SetError(ref A_0, this.엀());
 		}
 
 		/// <summary>
@@ -674,7 +674,7 @@ internal partial class 壔
 			{
 				A_0.PopToken();
 				A_0.PushSlot();
-				((壔.CalcValue) A_0.ActiveSegment).SetError(ref A_0, this.엀());
+				((FormulaCore.CalcValue) A_0.ActiveSegment).SetError(ref A_0, this.엀());
 			}
 		}
 
@@ -716,10 +716,10 @@ internal partial class 壔
 
 		internal void 쐲(StyleElementReader A_0)
 		{
-			壔.䭥.ug ug = new 壔.䭥.ug();
+			FormulaCore.䭥.ug ug = new FormulaCore.䭥.ug();
 			ug.dil = A_0;
 			ug.dim = this;
-			dhp = 壔.䭥.NameFlags.죜;
+			dhp = FormulaCore.䭥.NameFlags.죜;
 			ug.dil.ForEachAttribute(new SimpleCallback(ug.쐲));
 			ug.dil.ReadChildren(new SimpleCallback(ug.쓹));
 			this.MarkModified();
@@ -727,10 +727,10 @@ internal partial class 壔
 
 		internal void 쓹(StyleElementReader A_0)
 		{
-			壔.䭥.uh uh = new 壔.䭥.uh();
+			FormulaCore.䭥.uh uh = new FormulaCore.䭥.uh();
 			uh.din = A_0;
 			uh.쓹 = this;
-			dhp = 壔.䭥.NameFlags.정;
+			dhp = FormulaCore.䭥.NameFlags.정;
 			uh.din.ForEachAttribute(new SimpleCallback(uh.쐲));
 			uh.din.ReadNoChildren();
 			this.MarkModified();
@@ -738,37 +738,37 @@ internal partial class 壔
 
 		internal void 엀(StyleElementReader A_0)
 		{
-			壔.䭥.ui ui = new 壔.䭥.ui();
+			FormulaCore.䭥.ui ui = new FormulaCore.䭥.ui();
 			ui.dio = A_0;
 			ui.쓹 = this;
 			ui.욇 = this.GetWorkbookSet();
 			ui.욇.formulaBuffer.SetLength(0);
 			ui.엀 = -1;
 			ui.dio.ForEachAttribute(new SimpleCallback(ui.쐲));
-			壔.Formula2 ur = null;
+			FormulaCore.Formula2 ur = null;
 			if (ui.욇.formulaBuffer.Length() != 0)
 			{
 				TextCursor parser = new TextCursor(ui.dio.GetDefaultMode(), ui.욇.formulaBuffer);
 				CalcEngine fab = ui.욇.calcEngine;
 				parser.Skip('=');
-				ur = fab.Parse(ref parser, this.GetWorkbook().식(0), 0, 0, 矰.쀉, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
+				ur = fab.Parse(ref parser, this.GetWorkbook().GetSheet(0), 0, 0, 矰.쀉, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
 			}
-			this.쐲(ui.엀, ur, (壔.䭥.NameFlags) 0, null);
+			this.쐲(ui.엀, ur, (FormulaCore.䭥.NameFlags) 0, null);
 		}
 
 		internal void 쐲(XmlPartWriter A_0)
 		{
 			A_0.WriteStartElement("ddeItem");
 			A_0.WriteTextAttribute("name", ref dht);
-			if ((dhp & 壔.䭥.NameFlags.읎) != 0)
+			if ((dhp & FormulaCore.䭥.NameFlags.읎) != 0)
 			{
 				A_0.WriteBoolAttribute("ole", true);
 			}
-			if ((dhp & 壔.䭥.NameFlags.엀) != 0)
+			if ((dhp & FormulaCore.䭥.NameFlags.엀) != 0)
 			{
 				A_0.WriteBoolAttribute("advise", true);
 			}
-			if ((dhp & 壔.䭥.NameFlags.욇) != 0)
+			if ((dhp & FormulaCore.䭥.NameFlags.욇) != 0)
 			{
 				A_0.WriteBoolAttribute("preferPic", true);
 			}
@@ -783,11 +783,11 @@ internal partial class 壔
 			{
 				A_0.WriteBoolAttribute("icon", true);
 			}
-			if ((dhp & 壔.䭥.NameFlags.엀) != 0)
+			if ((dhp & FormulaCore.䭥.NameFlags.엀) != 0)
 			{
 				A_0.WriteBoolAttribute("advise", true);
 			}
-			if ((dhp & 壔.䭥.NameFlags.욇) != 0)
+			if ((dhp & FormulaCore.䭥.NameFlags.욇) != 0)
 			{
 				A_0.WriteBoolAttribute("preferPic", true);
 			}
@@ -798,14 +798,14 @@ internal partial class 壔
 		{
 			A_0.WriteStartElement("definedName");
 			A_0.WriteTextAttribute("name", ref dht);
-			if (dhv is 壔.ExternalReference || dhv is 壔.宨)
+			if (dhv is FormulaCore.ExternalReference || dhv is FormulaCore.宨)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{
 					꼖 book = this.GetWorkbookSet();
 					book.formulaBuffer.SetLength(0);
 					book.formulaBuffer.Append('=');
-					book.calcEngine.WriteFormula(ref book.calcEngine.GetFrame().state, this.GetWorkbook().식(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.formulaBuffer);
+					book.calcEngine.WriteFormula(ref book.calcEngine.GetFrame().state, this.GetWorkbook().GetSheet(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.formulaBuffer);
 					A_0.WriteTextAttribute("refersTo", ref book.formulaBuffer);
 				}
 			}
@@ -818,7 +818,7 @@ internal partial class 壔
 
 		internal void 쐲(BiffRecordStream A_0, int A_1)
 		{
-			((IndexedItem<壔.䭥>)this).SetSlotIndex(A_1);
+			((IndexedItem<FormulaCore.䭥>)this).SetSlotIndex(A_1);
 			A_0.BeginRecord(BiffRecordStream.RecordType.ExternName);
 			A_0.WriteUInt16((int) dhp);
 			// This writes the sheet 1-based, with 0 meaning no sheet or out of range, mirroring
@@ -839,19 +839,19 @@ internal partial class 壔
 			A_0.WriteByte(length);
 			A_0.WriteByte(wide);
 			A_0.WriteStringChars(ref A_0.TextBuilder, length, wide);
-			if (dhv is 壔.ExternalReference || dhv is 壔.宨)
+			if (dhv is FormulaCore.ExternalReference || dhv is FormulaCore.宨)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{
 					CalcEngine fab = A_0.Document.calcEngine;
-					壔.儍.셳 head;
-					壔.儍.셳 tail;
+					FormulaCore.FormulaTokens.TokenWriter head;
+					FormulaCore.FormulaTokens.TokenWriter tail;
 					A_0.Document.calcEngine.Compile(dhv, true, false, out head, out tail);
-					A_0.WriteUInt16(head.뽔());
-					A_0.Write(head.쀉(), 0, head.뽔());
-					if (tail.뽔() != 0)
+					A_0.WriteUInt16(head.GetLength());
+					A_0.Write(head.GetBuffer(), 0, head.GetLength());
+					if (tail.GetLength() != 0)
 					{
-						A_0.Write(tail.쀉(), 0, tail.뽔());
+						A_0.Write(tail.GetBuffer(), 0, tail.GetLength());
 					}
 				}
 			}
@@ -867,7 +867,7 @@ internal partial class 壔
 		}
 
 		[SpecialName]
-		internal 壔.䭥.NameFlags 쿛()
+		internal FormulaCore.䭥.NameFlags 쿛()
 		{
 			return dhp;
 		}

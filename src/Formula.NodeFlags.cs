@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// Options of a formula node (Formula2.GetFlags; V1 also names the type 枭). No build declares

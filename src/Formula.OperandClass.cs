@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal abstract partial class Formula2
 	{
@@ -12,7 +12,7 @@ internal partial class 壔
 		internal static void ApplyOperandClass(ref CalcEngine.FormulaParser parser, ref Formula2 node)
 		{
 			Formula2 operand = node;
-			while (operand.code == 儍.쀉.츭 || operand.code == 儍.쀉.턁)
+			while (operand.code == FormulaTokens.FormulaTokenCode.Paren || operand.code == FormulaTokens.FormulaTokenCode.Attr)
 			{
 				operand = operand.GetChild(0);
 				if (operand == null)
@@ -25,11 +25,11 @@ internal partial class 壔
 			{
 				return;
 			}
-			祚 current = (code & 96) == 32 ? 祚.쀉 : ((code & 96) == 64 ? 祚.삾 : 祚.셳);
-			祚 applied = parser.AdjustValueClass(current, operand);
+			OperandValueClass current = (code & 96) == 32 ? OperandValueClass.Reference : ((code & 96) == 64 ? OperandValueClass.Value : OperandValueClass.Array);
+			OperandValueClass applied = parser.AdjustValueClass(current, operand);
 			if (applied != current)
 			{
-				operand.code = (儍.쀉)((code & 31) | (applied == 祚.쀉 ? 32 : (applied == 祚.삾 ? 64 : 96)));
+				operand.code = (FormulaTokens.FormulaTokenCode)((code & 31) | (applied == OperandValueClass.Reference ? 32 : (applied == OperandValueClass.Value ? 64 : 96)));
 				if (IsLowerCaseCode(operand.code))
 				{
 					operand.options |= NodeFlags.종;

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// An operand evaluated into a new slot (CalcArray where it asks for it), as the arithmetic
@@ -16,7 +16,7 @@ internal partial class 壔
 		{
 			operand.Calc(ref state, value);
 		}
-		return 櫅.IsArrayResult(ref state, operand, value);
+		return VariableArgumentFunction.IsArrayResult(ref state, operand, value);
 	}
 
 	/// <summary>
@@ -27,7 +27,7 @@ internal partial class 壔
 	{
 		protected Formula2 operand;
 
-		internal UnaryNode(儍.쀉 code, Formula2 operand)
+		internal UnaryNode(FormulaTokens.FormulaTokenCode code, Formula2 operand)
 			: base(code, (NodeFlags)16512, operand.GetFlags(), 1)
 		{
 			this.operand = operand;
@@ -77,14 +77,14 @@ internal partial class 壔
 			result.SetNumber(ref state, Apply(value));
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mapped = operand.Clone(context);
 			if (mapped == operand)
 			{
 				return this;
 			}
-			return context.쓹(Create(mapped));
+			return context.Intern(Create(mapped));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -96,7 +96,7 @@ internal partial class 壔
 	/// <summary>Unary minus.</summary>
 	internal sealed class NegationNode : UnaryNode
 	{
-		internal NegationNode(Formula2 operand) : base(儍.쀉.쳃, operand) { }
+		internal NegationNode(Formula2 operand) : base(FormulaTokens.FormulaTokenCode.Uminus, operand) { }
 		protected override double Apply(double value) { return -value; }
 		protected override UnaryNode Create(Formula2 operand) { return new NegationNode(operand); }
 	}
@@ -104,7 +104,7 @@ internal partial class 壔
 	/// <summary>-(-x), collapsed by the parser into one node over x: x taken as a number; its text and tokens are both minus signs.</summary>
 	internal sealed class DoubleNegationNode : UnaryNode
 	{
-		internal DoubleNegationNode(Formula2 operand) : base(儍.쀉.쳃, operand) { }
+		internal DoubleNegationNode(Formula2 operand) : base(FormulaTokens.FormulaTokenCode.Uminus, operand) { }
 		protected override double Apply(double value) { return value; }
 		protected override UnaryNode Create(Formula2 operand) { return new DoubleNegationNode(operand); }
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text) { text.삾('-'); base.AppendText(ref state, tail, ref text); }
@@ -114,7 +114,7 @@ internal partial class 壔
 	/// <summary>Unary plus: x's value unchanged (text and logicals stay as they are).</summary>
 	internal sealed class UnaryPlusNode : UnaryNode
 	{
-		internal UnaryPlusNode(Formula2 operand) : base(儍.쀉.찎, operand) { }
+		internal UnaryPlusNode(Formula2 operand) : base(FormulaTokens.FormulaTokenCode.Uplus, operand) { }
 		protected override double Apply(double value) { return value; }
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) { state.SegmentArray[index].CopyTo(ref state, result); }
 		protected override UnaryNode Create(Formula2 operand) { return new UnaryPlusNode(operand); }
@@ -123,7 +123,7 @@ internal partial class 壔
 	/// <summary>Percent: x / 100.</summary>
 	internal sealed class PercentNode : UnaryNode
 	{
-		internal PercentNode(Formula2 operand) : base(儍.쀉.쵸, operand) { }
+		internal PercentNode(Formula2 operand) : base(FormulaTokens.FormulaTokenCode.Percent, operand) { }
 		protected override double Apply(double value) { return value / 100.0; }
 		protected override UnaryNode Create(Formula2 operand) { return new PercentNode(operand); }
 	}
@@ -132,7 +132,7 @@ internal partial class 壔
 	internal sealed class ConcatNode : BinaryNode
 	{
 		internal ConcatNode(Formula2 left, Formula2 right)
-			: base(儍.쀉.쓼, 0, left, right)
+			: base(FormulaTokens.FormulaTokenCode.Concat, 0, left, right)
 		{
 		}
 
@@ -165,15 +165,15 @@ internal partial class 壔
 			result.SetValue(left.ToString() + right.ToString());
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mappedLeft = left;
 			Formula2 mappedRight = right;
-			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			if (!context.CloneBoth(ref mappedLeft, ref mappedRight))
 			{
 				return this;
 			}
-			return context.쓹(new ConcatNode(mappedLeft, mappedRight));
+			return context.Intern(new ConcatNode(mappedLeft, mappedRight));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -189,13 +189,13 @@ internal partial class 壔
 		private readonly string text;
 
 		internal TextConstant(EscapedNameBuffer text)
-			: base(儍.쀉.쾗, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Str, 0, 0)
 		{
 			this.text = text.ToString();
 		}
 
 		internal TextConstant(ref TextCursor cursor)
-			: base(儍.쀉.쾗, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Str, 0, 0)
 		{
 			EscapedNameBuffer buffer = default(EscapedNameBuffer);
 			cursor.CopyTo(ref buffer);
@@ -219,7 +219,7 @@ internal partial class 壔
 			target.SetValue(text);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A node over one inner formula (parentheses 㵆, the single-value wrapper 弱, a text argument
@@ -12,7 +12,7 @@ internal partial class 壔
 	{
 		protected Formula2 inner;
 
-		protected InnerNode(儍.쀉 code, Formula2 inner)
+		protected InnerNode(FormulaTokens.FormulaTokenCode code, Formula2 inner)
 			: base(code, 0, inner.GetFlags(), 1)
 		{
 			this.inner = inner;
@@ -37,14 +37,14 @@ internal partial class 壔
 		/// <summary>This kind of node over mapped, the copy of the inner formula.</summary>
 		protected abstract Formula2 Wrap(Formula2 mapped);
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mapped = inner.Clone(context);
 			if (mapped == inner)
 			{
 				return this;
 			}
-			return context.쓹(Wrap(mapped));
+			return context.Intern(Wrap(mapped));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -61,7 +61,7 @@ internal partial class 壔
 	internal sealed class 㵆 : InnerNode
 	{
 		internal 㵆(Formula2 inner)
-			: base(儍.쀉.츭, inner)
+			: base(FormulaTokens.FormulaTokenCode.Paren, inner)
 		{
 		}
 

@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A reference operator (FormulaParser.ApplyBinary, the BIFF reader's tIsect, tUnion and tRange):
@@ -9,7 +9,7 @@ internal partial class 壔
 	/// </summary>
 	internal abstract class ReferenceOperatorNode : BinaryNode
 	{
-		internal ReferenceOperatorNode(儍.쀉 code, Formula2 left, Formula2 right)
+		internal ReferenceOperatorNode(FormulaTokens.FormulaTokenCode code, Formula2 left, Formula2 right)
 			: base(code, 0, left, right)
 		{
 		}
@@ -29,7 +29,7 @@ internal partial class 壔
 		/// The operator's token (tIsect, tUnion or tRange), from which the token reader makes the
 		/// node; the node's own code is the Mem token of its subexpression.
 		/// </summary>
-		protected abstract 儍.쀉 OperatorToken();
+		protected abstract FormulaTokens.FormulaTokenCode OperatorToken();
 
 		/// <summary>The operands with the operator's symbol between them, as a binary operator is written.</summary>
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
@@ -59,8 +59,8 @@ internal partial class 壔
 			bool found = false;
 			switch (value.GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
 				if (cells == null || cells == value.퉫())
 				{
 					cells = value.퉫();
@@ -72,7 +72,7 @@ internal partial class 壔
 					target.SetError(ref state, ValueError.Value);
 				}
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				target.SetError(ref state, value.GetErrorCode());
 				break;
 			default:
@@ -111,7 +111,7 @@ internal partial class 壔
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
 			Calc(ref state, value);
-			if (value.GetKind() == 匱.숨)
+			if (value.GetKind() == FormulaValueKind.Error)
 			{
 				state.Error = value.GetErrorCode();
 			}
@@ -126,15 +126,15 @@ internal partial class 壔
 			state.PopSlot();
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mappedLeft = left;
 			Formula2 mappedRight = right;
-			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			if (!context.CloneBoth(ref mappedLeft, ref mappedRight))
 			{
 				return this;
 			}
-			return context.쓹(Create(mappedLeft, mappedRight));
+			return context.Intern(Create(mappedLeft, mappedRight));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -147,7 +147,7 @@ internal partial class 壔
 	/// <summary>The intersection operator (a space): the cells both areas hold.</summary>
 	internal sealed class OffsetNode : ReferenceOperatorNode
 	{
-		internal OffsetNode(儍.쀉 code, Formula2 left, Formula2 right)
+		internal OffsetNode(FormulaTokens.FormulaTokenCode code, Formula2 left, Formula2 right)
 			: base(code, left, right)
 		{
 		}
@@ -163,16 +163,16 @@ internal partial class 壔
 			return new OffsetNode(GetCode(), left, right);
 		}
 
-		protected override 儍.쀉 OperatorToken()
+		protected override FormulaTokens.FormulaTokenCode OperatorToken()
 		{
-			return 儍.쀉.짯;
+			return FormulaTokens.FormulaTokenCode.Isect;
 		}
 	}
 
 	/// <summary>The range operator (:): the smallest area that holds both.</summary>
 	internal sealed class RangeNode : ReferenceOperatorNode
 	{
-		internal RangeNode(儍.쀉 code, Formula2 left, Formula2 right)
+		internal RangeNode(FormulaTokens.FormulaTokenCode code, Formula2 left, Formula2 right)
 			: base(code, left, right)
 		{
 		}
@@ -188,9 +188,9 @@ internal partial class 壔
 			return new RangeNode(GetCode(), left, right);
 		}
 
-		protected override 儍.쀉 OperatorToken()
+		protected override FormulaTokens.FormulaTokenCode OperatorToken()
 		{
-			return 儍.쀉.쭙;
+			return FormulaTokens.FormulaTokenCode.Range;
 		}
 	}
 
@@ -201,7 +201,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class UnionNode : ReferenceOperatorNode
 	{
-		internal UnionNode(儍.쀉 code, Formula2 left, Formula2 right)
+		internal UnionNode(FormulaTokens.FormulaTokenCode code, Formula2 left, Formula2 right)
 			: base(code, left, right)
 		{
 		}
@@ -237,9 +237,9 @@ internal partial class 壔
 			return new UnionNode(GetCode(), left, right);
 		}
 
-		protected override 儍.쀉 OperatorToken()
+		protected override FormulaTokens.FormulaTokenCode OperatorToken()
 		{
-			return 儍.쀉.쪤;
+			return FormulaTokens.FormulaTokenCode.Union;
 		}
 	}
 }

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	// The formula text of the reference nodes of this workbook (no build
 	// holds the nodes' text writers): the cell or area placed from the cell the text is written for
@@ -51,7 +51,7 @@ internal partial class 壔
 		}
 
 		/// <summary>Whether a reference token is a 3-D one (Ref3d, Area3d, RefErr3d, AreaErr3d of any class).</summary>
-		internal static bool IsThreeDToken(儍.쀉 token)
+		internal static bool IsThreeDToken(FormulaTokens.FormulaTokenCode token)
 		{
 			int code = (int)token & 0x1F;
 			return code >= 0x1A && code <= 0x1D;
@@ -71,7 +71,7 @@ internal partial class 壔
 
 		protected override void EmitSheet(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.뽔(externalSheet);
+			state.emitter.WriteSheetEntry(externalSheet);
 		}
 	}
 
@@ -136,7 +136,7 @@ internal partial class 壔
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
 			state.emitter.WriteToken(GetCode());
-			state.emitter.뽔(externalSheet);
+			state.emitter.WriteSheetEntry(externalSheet);
 			SheetAreaReference.EmitArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
 		}
 	}
@@ -192,7 +192,7 @@ internal partial class 壔
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
 			state.emitter.WriteToken(GetCode());
-			state.emitter.뽔(externalSheet);
+			state.emitter.WriteSheetEntry(externalSheet);
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
 		}
@@ -213,7 +213,7 @@ internal partial class 壔
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
 			state.emitter.WriteToken(GetCode());
-			state.emitter.뽔(externalSheet);
+			state.emitter.WriteSheetEntry(externalSheet);
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
@@ -222,7 +222,7 @@ internal partial class 壔
 	}
 
 	/// <summary>A defined name of this workbook: its name.</summary>
-	internal partial class 㩲
+	internal partial class DefinedNameNode
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
@@ -281,7 +281,7 @@ internal partial class 壔
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
 			state.emitter.WriteToken(GetCode());
-			state.emitter.뽔(externalSheet);
+			state.emitter.WriteSheetEntry(externalSheet);
 			state.emitter.WriteUInt16((externalName != null ? ((IndexedItem<䭥>)externalName).GetSlotIndex() : System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName)) + 1);
 			state.emitter.WriteUInt16(0);
 		}
@@ -298,7 +298,7 @@ internal partial class 壔
 	/// own operands (as the operand's tail, 庢), or for kinds 4/5 after the whole operand, as the
 	/// token reader (DependencyNode.ParseFormula) attaches it.
 	/// </summary>
-	internal partial class 悛 : ITokenTail
+	internal partial class SpacingNode : ITokenTail
 	{
 		private int Kind => spacing & 0xFF;
 

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal abstract partial class SheetCellReference
 	{
@@ -68,7 +68,7 @@ internal partial class 壔
 		}
 	}
 
-	internal partial class 㩲
+	internal partial class DefinedNameNode
 	{
 		/// <summary>
 		/// The name's dependency check, as SheetCellReference.枭 does for its cell: the name's formula

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// An area reference on a sheet of this workbook (CalcEngine.CreateAreaReference): relative
@@ -26,7 +26,7 @@ internal partial class 壔
 
 		private readonly 矰 referenceMode;
 
-		internal SheetAreaReference(儍.쀉 token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+		internal SheetAreaReference(FormulaTokens.FormulaTokenCode token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
 			: base(token, 0, 0)
 		{
 			this.sheet = sheet;
@@ -105,9 +105,9 @@ internal partial class 壔
 			sheet.CollectValues(ref state);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			return context.氣(this);
+			return context.AdjustArea(this);
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
@@ -142,7 +142,7 @@ internal partial class 壔
 
 		private readonly 矰 referenceMode;
 
-		internal 宨(儍.쀉 token, 䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+		internal 宨(FormulaTokens.FormulaTokenCode token, 䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -261,9 +261,9 @@ internal partial class 壔
 				externalSheet.Release();
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			return context.泪(this);
+			return context.AdjustExternalArea(this);
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
@@ -275,7 +275,7 @@ internal partial class 壔
 	/// <summary>A deleted area (AreaErr token): it evaluates to #REF!.</summary>
 	internal partial class 崒 : Formula2
 	{
-		internal 崒(儍.쀉 token)
+		internal 崒(FormulaTokens.FormulaTokenCode token)
 			: base(token, 0, 0)
 		{
 		}
@@ -291,7 +291,7 @@ internal partial class 壔
 			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
@@ -303,22 +303,22 @@ internal partial class 壔
 	}
 
 	/// <summary>A defined name of this workbook, used on a sheet (Name token).</summary>
-	internal partial class 㩲 : Formula2
+	internal partial class DefinedNameNode : Formula2
 	{
 		private readonly DefinedName definedName;
 
 		private readonly Worksheet sheet;
 
-		internal 㩲(儍.쀉 token, DefinedName definedName, Worksheet sheet)
+		internal DefinedNameNode(FormulaTokens.FormulaTokenCode token, DefinedName definedName, Worksheet sheet)
 			: base(token, 0, 0)
 		{
 			this.definedName = definedName;
 			this.sheet = sheet;
 		}
 
-		internal DefinedName 욇() => definedName;
+		internal DefinedName GetDefinedName() => definedName;
 
-		internal Worksheet 읎() => sheet;
+		internal Worksheet GetSheet() => sheet;
 
 		/// <summary>
 		/// The name evaluated: the parse's entry or, while that is only used (no formula, the
@@ -332,7 +332,7 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			㩲 name = other as 㩲;
+			DefinedNameNode name = other as DefinedNameNode;
 			return name != null && name.GetCode() == GetCode() && (object)name.definedName == definedName && name.sheet == sheet;
 		}
 
@@ -352,9 +352,9 @@ internal partial class 壔
 			Name().CalcArea(ref state, target, ref area, asArray);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			return context.湸(this);
+			return context.AdjustDefinedName(this);
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
@@ -390,7 +390,7 @@ internal partial class 壔
 
 		private readonly DefinedName definedName;
 
-		internal ExternalNameNode(儍.쀉 token, 䰚 externalSheet, 䭥 externalName, DefinedName definedName)
+		internal ExternalNameNode(FormulaTokens.FormulaTokenCode token, 䰚 externalSheet, 䭥 externalName, DefinedName definedName)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -438,9 +438,9 @@ internal partial class 壔
 			definedName.CalcArea(ref state, target, ref area, asArray);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			return context.漿(this);
+			return context.AdjustExternalName(this);
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
@@ -475,7 +475,7 @@ internal partial class 壔
 	/// <summary>A deleted cell (RefErr token): it evaluates to #REF!.</summary>
 	internal partial class DeletedCellNode : Formula2
 	{
-		internal DeletedCellNode(儍.쀉 token)
+		internal DeletedCellNode(FormulaTokens.FormulaTokenCode token)
 			: base(token, 0, 0)
 		{
 		}
@@ -491,7 +491,7 @@ internal partial class 壔
 			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
@@ -509,7 +509,7 @@ internal partial class 壔
 	{
 		private readonly 䰚 externalSheet;
 
-		internal DeletedExternalCellReference(儍.쀉 token, 䰚 externalSheet)
+		internal DeletedExternalCellReference(FormulaTokens.FormulaTokenCode token, 䰚 externalSheet)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -528,10 +528,10 @@ internal partial class 壔
 		}
 
 		/// <summary>The sheet entry is mapped as the adjuster maps it for 宨.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			䰚 sheet = context.牛(externalSheet);
-			return sheet == externalSheet ? this : context.쓹(new DeletedExternalCellReference(GetCode(), sheet));
+			䰚 sheet = context.AdjustSheetEntry(externalSheet);
+			return sheet == externalSheet ? this : context.Intern(new DeletedExternalCellReference(GetCode(), sheet));
 		}
 
 		/// <summary>As 宨: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
@@ -563,7 +563,7 @@ internal partial class 壔
 	{
 		private readonly 䰚 externalSheet;
 
-		internal NumericLiteralNode(儍.쀉 token, 䰚 externalSheet)
+		internal NumericLiteralNode(FormulaTokens.FormulaTokenCode token, 䰚 externalSheet)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -582,10 +582,10 @@ internal partial class 壔
 		}
 
 		/// <summary>The sheet entry is mapped as the adjuster maps it for 宨.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			䰚 sheet = context.牛(externalSheet);
-			return sheet == externalSheet ? this : context.쓹(new NumericLiteralNode(GetCode(), sheet));
+			䰚 sheet = context.AdjustSheetEntry(externalSheet);
+			return sheet == externalSheet ? this : context.Intern(new NumericLiteralNode(GetCode(), sheet));
 		}
 
 		/// <summary>As 宨: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
@@ -618,7 +618,7 @@ internal partial class 壔
 		private double value;
 
 		internal NumberLiteral(double value)
-			: base(儍.쀉.폕, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Num, 0, 0)
 		{
 			this.value = value;
 		}
@@ -642,7 +642,7 @@ internal partial class 壔
 			target.SetNumber(ref state, value);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
@@ -659,7 +659,7 @@ internal partial class 壔
 		private readonly SpreadsheetGear.ValueError error;
 
 		internal ErrorValue(SpreadsheetGear.ValueError error)
-			: base(儍.쀉.톶, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Err, 0, 0)
 		{
 			this.error = error;
 		}
@@ -676,7 +676,7 @@ internal partial class 壔
 			target.SetError(ref state, error);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
@@ -693,7 +693,7 @@ internal partial class 壔
 		private readonly bool value;
 
 		internal BoolValue(bool value)
-			: base(儍.쀉.퉫, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Bool, 0, 0)
 		{
 			this.value = value;
 		}
@@ -710,7 +710,7 @@ internal partial class 壔
 			target.SetValue(value);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
@@ -727,7 +727,7 @@ internal partial class 壔
 		private readonly int value;
 
 		internal IntegerLiteral(int value)
-			: base(儍.쀉.팠, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Int, 0, 0)
 		{
 			this.value = value;
 		}
@@ -746,7 +746,7 @@ internal partial class 壔
 			target.SetNumber(ref state, value);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
@@ -769,14 +769,14 @@ internal partial class 壔
 	/// Spaces written around an operand (space attribute token): the count in the high byte, the
 	/// kind in the low byte. It evaluates to its operand.
 	/// </summary>
-	internal partial class 悛 : Formula2
+	internal partial class SpacingNode : Formula2
 	{
 		private readonly ushort spacing;
 
 		private Formula2 operand;
 
-		internal 悛(ushort spacing, Formula2 operand)
-			: base(儍.쀉.턁, 0, operand.GetFlags(), 1)
+		internal SpacingNode(ushort spacing, Formula2 operand)
+			: base(FormulaTokens.FormulaTokenCode.Attr, 0, operand.GetFlags(), 1)
 		{
 			this.spacing = spacing;
 			this.operand = operand;
@@ -794,7 +794,7 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			悛 space = other as 悛;
+			SpacingNode space = other as SpacingNode;
 			return space != null && space.spacing == spacing && space.operand == operand;
 		}
 
@@ -804,10 +804,10 @@ internal partial class 壔
 		}
 
 		/// <summary>The operand is mapped; an unchanged operand keeps this node.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mapped = operand.Clone(context);
-			return mapped == operand ? this : context.쓹(new 悛(spacing, mapped));
+			return mapped == operand ? this : context.Intern(new SpacingNode(spacing, mapped));
 		}
 
 		internal override void Rebind(CalcEngine owner)

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// LINEST (49), TREND (50), LOGEST (51), GROWTH (52): the least-squares fit of known_y's on
@@ -12,16 +12,16 @@ internal partial class 壔
 	/// values at new_x's (known_x's when left out). Arguments that are no numbers: #VALUE!; sizes
 	/// that do not match: #REF!.
 	/// </summary>
-	internal sealed class RegressionFunction : 櫅
+	internal sealed class RegressionFunction : VariableArgumentFunction
 	{
-		internal RegressionFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal RegressionFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16384, arguments, functionId)
 		{
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			int id = 蓩();
+			int id = GetFunctionNumber();
 			bool logarithmic = id == 51 || id == 52;
 			bool estimate = id == 49 || id == 51;
 			double[,] y = MMultFunction.ReadNumbers(ref state, dji[0]);

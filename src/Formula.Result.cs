@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The value a formula node is evaluated into (Formula2.Calc): a 匬 whose kinds past error
@@ -50,7 +50,7 @@ internal partial class 壔
 			return columnCount;
 		}
 
-		internal 匱 쎒()
+		internal FormulaValueKind 쎒()
 		{
 			return GetKind();
 		}
@@ -62,7 +62,7 @@ internal partial class 壔
 			dre = drf = row;
 			dra = drb = column;
 			rowCount = columnCount = 1;
-			SetKind(匱.식);
+			SetKind(FormulaValueKind.CellReference);
 		}
 
 		/// <summary>Makes the value a reference to an area.</summary>
@@ -73,7 +73,7 @@ internal partial class 壔
 			dra = drb = range.MinColumn;
 			rowCount = range.MaxRow - range.MinRow + 1;
 			columnCount = range.MaxColumn - range.MinColumn + 1;
-			SetKind(匱.쑇);
+			SetKind(FormulaValueKind.AreaReference);
 		}
 
 		/// <summary>Makes the value an array of rows by columns (its items empty) and gives it.</summary>
@@ -89,7 +89,7 @@ internal partial class 壔
 			array = new ValueTable(rows, columns);
 			rowCount = rows;
 			columnCount = columns;
-			SetKind(匱.윛);
+			SetKind(FormulaValueKind.Array);
 		}
 
 		/// <summary>Makes the value the array values (results of a function spread over an array, 櫅.UpdateJumpOperators).</summary>
@@ -98,7 +98,7 @@ internal partial class 壔
 			array = values;
 			rowCount = values.Rows;
 			columnCount = values.Columns;
-			SetKind(匱.윛);
+			SetKind(FormulaValueKind.Array);
 		}
 
 		/// <summary>The array the value holds.</summary>
@@ -124,9 +124,9 @@ internal partial class 壔
 		{
 			switch (GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
-			case 匱.윛:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
+			case FormulaValueKind.Array:
 				rows = rowCount;
 				columns = columnCount;
 				break;
@@ -138,11 +138,11 @@ internal partial class 壔
 		{
 			switch (GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
 				ReadCell(ref state, drf + row, drb + column, item);
 				break;
-			case 匱.윛:
+			case FormulaValueKind.Array:
 				if (row >= rowCount || column >= columnCount)
 				{
 					item.SetValue(SpreadsheetGear.ValueError.NA);
@@ -176,8 +176,8 @@ internal partial class 壔
 		{
 			switch (GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
 				int row = drf;
 				int column = drb;
 				if (rowCount > 1)
@@ -200,7 +200,7 @@ internal partial class 壔
 				}
 				ReadCell(ref state, row, column, this);
 				break;
-			case 匱.윛:
+			case FormulaValueKind.Array:
 				CopyFrom(array.GetItem(0));
 				break;
 			}
@@ -211,9 +211,9 @@ internal partial class 壔
 		{
 			switch (other.GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
-			case 匱.윛:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
+			case FormulaValueKind.Array:
 				source = other.source;
 				array = other.array;
 				dra = other.dra;
@@ -251,31 +251,31 @@ internal partial class 壔
 		/// <summary>The hash of a number, as 匬.ComputeHash gives it for a number value.</summary>
 		internal static int 뽔(ref double value)
 		{
-			return HashHelper.Combine((int)匱.쀉, ref value);
+			return HashHelper.Combine((int)FormulaValueKind.Number, ref value);
 		}
 
 		/// <summary>The hash of a text, as 匬.ComputeHash gives it.</summary>
 		internal static int 뽔(ref EscapedNameBuffer text)
 		{
-			return HashHelper.Combine((int)匱.삾, text.GetHashCode());
+			return HashHelper.Combine((int)FormulaValueKind.Text, text.GetHashCode());
 		}
 
 		/// <summary>The hash of a logical, as 匬.ComputeHash gives it.</summary>
 		internal static int 뽔(bool value)
 		{
-			return HashHelper.Combine((int)匱.셳, value ? 1 : 0);
+			return HashHelper.Combine((int)FormulaValueKind.Logical, value ? 1 : 0);
 		}
 
 		/// <summary>The hash of an error, as 匬.ComputeHash gives it.</summary>
 		internal static int 뽔(SpreadsheetGear.ValueError error)
 		{
-			return HashHelper.Combine((int)匱.숨, (int)error);
+			return HashHelper.Combine((int)FormulaValueKind.Error, (int)error);
 		}
 
 		/// <summary>Compares the value with a number (a cell's, for sorting and lookups): as 숨 does.</summary>
 		internal int 쀉(ref CalcEngine.CalcContext state, ref double value)
 		{
-			return GetKind() != 匱.쀉 ? (GetKind() < 匱.쀉 ? -1 : 1) : dno.CompareTo(value);
+			return GetKind() != FormulaValueKind.Number ? (GetKind() < FormulaValueKind.Number ? -1 : 1) : dno.CompareTo(value);
 		}
 
 		/// <summary>Compares the value with a number for MATCH (the cell walk's match form): as 쀉.</summary>
@@ -287,15 +287,15 @@ internal partial class 壔
 		/// <summary>Compares the value with an empty cell: 0 when the value is empty too.</summary>
 		internal int 톶(ref CalcEngine.CalcContext state)
 		{
-			return GetKind() == 匱.뽔 ? 0 : 1;
+			return GetKind() == FormulaValueKind.Empty ? 0 : 1;
 		}
 
 		/// <summary>Compares the value with a text, ignoring case.</summary>
 		internal int 셳(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
-			if (GetKind() != 匱.삾)
+			if (GetKind() != FormulaValueKind.Text)
 			{
-				return GetKind() < 匱.삾 ? -1 : 1;
+				return GetKind() < FormulaValueKind.Text ? -1 : 1;
 			}
 			return System.Math.Sign(string.Compare(dnp.ToString(), text.ToString(), System.StringComparison.CurrentCultureIgnoreCase));
 		}
@@ -309,13 +309,13 @@ internal partial class 壔
 		/// <summary>Compares the value with a logical.</summary>
 		internal int 셳(ref CalcEngine.CalcContext state, bool value)
 		{
-			return GetKind() != 匱.셳 ? (GetKind() < 匱.셳 ? -1 : 1) : dnn.CompareTo(value);
+			return GetKind() != FormulaValueKind.Logical ? (GetKind() < FormulaValueKind.Logical ? -1 : 1) : dnn.CompareTo(value);
 		}
 
 		/// <summary>Compares the value with an error.</summary>
 		internal int 뽔(ref CalcEngine.CalcContext state, SpreadsheetGear.ValueError error)
 		{
-			return GetKind() != 匱.숨 ? (GetKind() < 匱.숨 ? -1 : 1) : ((int)GetErrorCode()).CompareTo((int)error);
+			return GetKind() != FormulaValueKind.Error ? (GetKind() < FormulaValueKind.Error ? -1 : 1) : ((int)GetErrorCode()).CompareTo((int)error);
 		}
 
 		private static int Compare(CalcValue value, CalcValue other)
@@ -326,13 +326,13 @@ internal partial class 壔
 			}
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				return value.dno.CompareTo(other.dno);
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				return System.Math.Sign(string.Compare(value.dnp.ToString(), other.dnp.ToString(), System.StringComparison.CurrentCultureIgnoreCase));
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				return value.dnn.CompareTo(other.dnn);
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				return ((int)value.GetErrorCode()).CompareTo((int)other.GetErrorCode());
 			default:
 				return 0;
@@ -347,8 +347,8 @@ internal partial class 壔
 		{
 			switch (GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
 				if (source == null)
 				{
 					return;
@@ -359,7 +359,7 @@ internal partial class 壔
 				state.EndCol = drb + columnCount - 1;
 				source.CollectValues(ref state);
 				break;
-			case 匱.윛:
+			case FormulaValueKind.Array:
 				for (int i = 0; i < rowCount * columnCount; i++)
 				{
 					Hand(ref state, array.GetItem(i));
@@ -375,7 +375,7 @@ internal partial class 壔
 		internal void 셳(ref CalcEngine.CalcContext state)
 		{
 			쟐(ref state);
-			if (GetKind() != 匱.삾 && GetKind() != 匱.숨)
+			if (GetKind() != FormulaValueKind.Text && GetKind() != FormulaValueKind.Error)
 			{
 				ToText(ref state, ref dnp);
 				MarkText();
@@ -544,8 +544,8 @@ internal partial class 壔
 
 		internal bool IsReference()
 		{
-			匱 kind = GetKind();
-			return kind >= 匱.식 && kind <= (匱)8;
+			FormulaValueKind kind = GetKind();
+			return kind >= FormulaValueKind.CellReference && kind <= (FormulaValueKind)8;
 		}
 
 		/// <summary>
@@ -581,17 +581,17 @@ internal partial class 壔
 			int width = c == 0 ? columns : 1;
 			switch (GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
 				drf += firstRow;
 				drb += firstColumn;
 				dre = drf;
 				dra = drb;
 				rowCount = height;
 				columnCount = width;
-				SetKind(height == 1 && width == 1 ? 匱.식 : 匱.쑇);
+				SetKind(height == 1 && width == 1 ? FormulaValueKind.CellReference : FormulaValueKind.AreaReference);
 				break;
-			case 匱.윛:
+			case FormulaValueKind.Array:
 				ValueTable whole = array;
 				if (r != 0 && c != 0)
 				{
@@ -650,16 +650,16 @@ internal partial class 壔
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				function.PostProcess(ref state, value.GetNumber());
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				function.AddBool(ref state, value.GetBool());
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				state.Error = value.GetErrorCode();
 				break;
-			case 匱.뽔:
+			case FormulaValueKind.Empty:
 				break;
 			default:
 				function.PostProcess(ref state);

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal abstract partial class SheetCellReference
 	{

@@ -1,19 +1,19 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A function whose arguments are all taken as numbers: Compute gives the result from their
 	/// values; an error of the state (an argument's, or one Compute reports) becomes the result,
 	/// and a result that is not a finite number becomes #NUM!.
 	/// </summary>
-	internal abstract class NumericFunction : 櫅
+	internal abstract class NumericFunction : VariableArgumentFunction
 	{
 		/// <summary>True where the factory makes the function from its operands one by one (a fixed number of them).</summary>
 		private readonly bool fixedArity;
 
-		internal NumericFunction(儍.쀉 kind, Formula2[] arguments, int functionId, bool fixedArity)
+		internal NumericFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId, bool fixedArity)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 			this.fixedArity = fixedArity;
@@ -60,7 +60,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The arguments are mapped; changed ones make a new call of the function.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return fixedArity ? CloneFixedArity(context) : base.Clone(context);
 		}
@@ -69,7 +69,7 @@ internal partial class 壔
 	/// <summary>SLN(cost, salvage, life): straight-line depreciation; a zero life is #DIV/0!.</summary>
 	internal sealed class SlnFunction : NumericFunction
 	{
-		internal SlnFunction(儍.쀉 kind, Formula2 cost, Formula2 salvage, Formula2 life) : base(kind, new Formula2[] { cost, salvage, life }, 142, true) { }
+		internal SlnFunction(FormulaTokens.FormulaTokenCode kind, Formula2 cost, Formula2 salvage, Formula2 life) : base(kind, new Formula2[] { cost, salvage, life }, 142, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			return v[2] == 0.0 ? Fail(ref state, ValueError.Div0) : (v[0] - v[1]) / v[2];
@@ -79,7 +79,7 @@ internal partial class 壔
 	/// <summary>SYD(cost, salvage, life, period): sum-of-years' digits; #NUM! unless 0 &lt; period &lt;= life.</summary>
 	internal sealed class SydFunction : NumericFunction
 	{
-		internal SydFunction(儍.쀉 kind, Formula2 cost, Formula2 salvage, Formula2 life, Formula2 period) : base(kind, new Formula2[] { cost, salvage, life, period }, 143, true) { }
+		internal SydFunction(FormulaTokens.FormulaTokenCode kind, Formula2 cost, Formula2 salvage, Formula2 life, Formula2 period) : base(kind, new Formula2[] { cost, salvage, life, period }, 143, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double life = v[2];
@@ -95,7 +95,7 @@ internal partial class 壔
 	/// <summary>ISPMT(rate, period, periods, pv): the interest of a period of an even-principal loan.</summary>
 	internal sealed class IspmtFunction : NumericFunction
 	{
-		internal IspmtFunction(儍.쀉 kind, Formula2 rate, Formula2 period, Formula2 periods, Formula2 presentValue) : base(kind, new Formula2[] { rate, period, periods, presentValue }, 350, true) { }
+		internal IspmtFunction(FormulaTokens.FormulaTokenCode kind, Formula2 rate, Formula2 period, Formula2 periods, Formula2 presentValue) : base(kind, new Formula2[] { rate, period, periods, presentValue }, 350, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			return v[2] == 0.0 ? Fail(ref state, ValueError.Div0) : v[3] * v[0] * (v[1] / v[2] - 1.0);
@@ -105,7 +105,7 @@ internal partial class 壔
 	/// <summary>EXPONDIST(x, lambda, cumulative): #NUM! for x &lt; 0 or lambda &lt;= 0.</summary>
 	internal sealed class ExponDistFunction : NumericFunction
 	{
-		internal ExponDistFunction(儍.쀉 kind, Formula2 x, Formula2 lambda, Formula2 cumulative) : base(kind, new Formula2[] { x, lambda, cumulative }, 280, true) { }
+		internal ExponDistFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 lambda, Formula2 cumulative) : base(kind, new Formula2[] { x, lambda, cumulative }, 280, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double x = v[0];
@@ -121,7 +121,7 @@ internal partial class 壔
 	/// <summary>WEIBULL(x, alpha, beta, cumulative): #NUM! for x &lt; 0 or a shape or scale &lt;= 0.</summary>
 	internal sealed class WeibullFunction : NumericFunction
 	{
-		internal WeibullFunction(儍.쀉 kind, Formula2 x, Formula2 alpha, Formula2 beta, Formula2 cumulative) : base(kind, new Formula2[] { x, alpha, beta, cumulative }, 302, true) { }
+		internal WeibullFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 alpha, Formula2 beta, Formula2 cumulative) : base(kind, new Formula2[] { x, alpha, beta, cumulative }, 302, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double x = v[0];
@@ -143,7 +143,7 @@ internal partial class 壔
 	/// <summary>POISSON(x, mean, cumulative) of the whole part of x: #NUM! for x &lt; 0 or mean &lt; 0.</summary>
 	internal sealed class PoissonFunction : NumericFunction
 	{
-		internal PoissonFunction(儍.쀉 kind, Formula2 x, Formula2 mean, Formula2 cumulative) : base(kind, new Formula2[] { x, mean, cumulative }, 300, true) { }
+		internal PoissonFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 mean, Formula2 cumulative) : base(kind, new Formula2[] { x, mean, cumulative }, 300, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double count = Math.Floor(v[0]);
@@ -179,7 +179,7 @@ internal partial class 壔
 	/// <summary>STANDARDIZE(x, mean, sd): #NUM! for sd &lt;= 0.</summary>
 	internal sealed class StandardizeFunction : NumericFunction
 	{
-		internal StandardizeFunction(儍.쀉 kind, Formula2 x, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { x, mean, deviation }, 297, true) { }
+		internal StandardizeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { x, mean, deviation }, 297, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			return v[2] <= 0.0 ? Fail(ref state, ValueError.Num) : (v[0] - v[1]) / v[2];
@@ -189,7 +189,7 @@ internal partial class 壔
 	/// <summary>TDIST(x, degrees, tails) with whole degrees: #NUM! for x &lt; 0, degrees &lt; 1 or tails not 1 or 2.</summary>
 	internal sealed class TDistFunction : NumericFunction
 	{
-		internal TDistFunction(儍.쀉 kind, Formula2 x, Formula2 degrees, Formula2 tails) : base(kind, new Formula2[] { x, degrees, tails }, 301, true) { }
+		internal TDistFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 degrees, Formula2 tails) : base(kind, new Formula2[] { x, degrees, tails }, 301, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double degrees = Math.Floor(v[1]);
@@ -205,7 +205,7 @@ internal partial class 壔
 	/// <summary>TINV(probability, degrees): the two-tailed inverse of whole degrees (CalcContext.TInv).</summary>
 	internal sealed class TInvFunction : NumericFunction
 	{
-		internal TInvFunction(儍.쀉 kind, Formula2 probability, Formula2 degrees) : base(kind, new Formula2[] { probability, degrees }, 332, true) { }
+		internal TInvFunction(FormulaTokens.FormulaTokenCode kind, Formula2 probability, Formula2 degrees) : base(kind, new Formula2[] { probability, degrees }, 332, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double degrees = Math.Floor(v[1]);
@@ -219,7 +219,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class FDistributionFunction : NumericFunction
 	{
-		internal FDistributionFunction(儍.쀉 kind, Formula2 x, Formula2 degrees1, Formula2 degrees2, int functionId) : base(kind, new Formula2[] { x, degrees1, degrees2 }, functionId, true) { }
+		internal FDistributionFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 degrees1, Formula2 degrees2, int functionId) : base(kind, new Formula2[] { x, degrees1, degrees2 }, functionId, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double degrees1 = Math.Floor(v[1]);
@@ -241,7 +241,7 @@ internal partial class 壔
 	/// <summary>HYPGEOMDIST(successes, sample, population successes, population) of whole numbers.</summary>
 	internal sealed class HypGeomDistFunction : NumericFunction
 	{
-		internal HypGeomDistFunction(儍.쀉 kind, Formula2 successes, Formula2 sample, Formula2 populationSuccesses, Formula2 population) : base(kind, new Formula2[] { successes, sample, populationSuccesses, population }, 289, true) { }
+		internal HypGeomDistFunction(FormulaTokens.FormulaTokenCode kind, Formula2 successes, Formula2 sample, Formula2 populationSuccesses, Formula2 population) : base(kind, new Formula2[] { successes, sample, populationSuccesses, population }, 289, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double successes = Math.Floor(v[0]);
@@ -261,7 +261,7 @@ internal partial class 壔
 	/// <summary>NEGBINOMDIST(failures, successes, probability): C(f + s - 1, s - 1) p^s (1 - p)^f.</summary>
 	internal sealed class NegBinomDistFunction : NumericFunction
 	{
-		internal NegBinomDistFunction(儍.쀉 kind, Formula2 failures, Formula2 successes, Formula2 probability) : base(kind, new Formula2[] { failures, successes, probability }, 292, true) { }
+		internal NegBinomDistFunction(FormulaTokens.FormulaTokenCode kind, Formula2 failures, Formula2 successes, Formula2 probability) : base(kind, new Formula2[] { failures, successes, probability }, 292, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double failures = Math.Floor(v[0]);
@@ -278,7 +278,7 @@ internal partial class 壔
 	/// <summary>CRITBINOM(trials, probability, alpha): the least count whose cumulative binomial reaches alpha.</summary>
 	internal sealed class CritBinomFunction : NumericFunction
 	{
-		internal CritBinomFunction(儍.쀉 kind, Formula2 trials, Formula2 probability, Formula2 alpha) : base(kind, new Formula2[] { trials, probability, alpha }, 278, true) { }
+		internal CritBinomFunction(FormulaTokens.FormulaTokenCode kind, Formula2 trials, Formula2 probability, Formula2 alpha) : base(kind, new Formula2[] { trials, probability, alpha }, 278, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double trials = Math.Floor(v[0]);
@@ -293,7 +293,7 @@ internal partial class 壔
 	/// <summary>NORMDIST(x, mean, sd, cumulative): #NUM! for sd &lt;= 0.</summary>
 	internal sealed class NormDistFunction : NumericFunction
 	{
-		internal NormDistFunction(儍.쀉 kind, Formula2 x, Formula2 mean, Formula2 deviation, Formula2 cumulative) : base(kind, new Formula2[] { x, mean, deviation, cumulative }, 293, true) { }
+		internal NormDistFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 mean, Formula2 deviation, Formula2 cumulative) : base(kind, new Formula2[] { x, mean, deviation, cumulative }, 293, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			if (v[2] <= 0.0)
@@ -306,7 +306,7 @@ internal partial class 壔
 
 	internal sealed class NormSDistFunction : NumericFunction
 	{
-		internal NormSDistFunction(儍.쀉 kind, Formula2 z) : base(kind, new Formula2[] { z }, 294, true) { }
+		internal NormSDistFunction(FormulaTokens.FormulaTokenCode kind, Formula2 z) : base(kind, new Formula2[] { z }, 294, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			return StandardNormalDistribution(v[0]);
@@ -316,7 +316,7 @@ internal partial class 壔
 	/// <summary>NORMINV(probability, mean, sd): #NUM! for a probability outside (0, 1) or sd &lt;= 0.</summary>
 	internal sealed class NormInvFunction : NumericFunction
 	{
-		internal NormInvFunction(儍.쀉 kind, Formula2 probability, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { probability, mean, deviation }, 295, true) { }
+		internal NormInvFunction(FormulaTokens.FormulaTokenCode kind, Formula2 probability, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { probability, mean, deviation }, 295, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			if (v[0] <= 0.0 || v[0] >= 1.0 || v[2] <= 0.0)
@@ -330,7 +330,7 @@ internal partial class 壔
 	/// <summary>NORMSINV(probability): #NUM! for a probability outside (0, 1).</summary>
 	internal sealed class NormSInvFunction : NumericFunction
 	{
-		internal NormSInvFunction(儍.쀉 kind, Formula2 probability) : base(kind, new Formula2[] { probability }, 296, true) { }
+		internal NormSInvFunction(FormulaTokens.FormulaTokenCode kind, Formula2 probability) : base(kind, new Formula2[] { probability }, 296, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			return v[0] <= 0.0 || v[0] >= 1.0 ? Fail(ref state, ValueError.Num) : StandardNormalInverse(v[0]);
@@ -340,7 +340,7 @@ internal partial class 壔
 	/// <summary>LOGNORMDIST(x, mean, sd): the cumulative log-normal; #NUM! for x &lt;= 0 or sd &lt;= 0.</summary>
 	internal sealed class LogNormDistFunction : NumericFunction
 	{
-		internal LogNormDistFunction(儍.쀉 kind, Formula2 x, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { x, mean, deviation }, 290, true) { }
+		internal LogNormDistFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { x, mean, deviation }, 290, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			return v[0] <= 0.0 || v[2] <= 0.0 ? Fail(ref state, ValueError.Num) : NormalDistribution(Math.Log(v[0]), v[1], v[2]);
@@ -350,7 +350,7 @@ internal partial class 壔
 	/// <summary>LOGINV(probability, mean, sd): #NUM! for a probability outside (0, 1) or sd &lt;= 0.</summary>
 	internal sealed class LogInvFunction : NumericFunction
 	{
-		internal LogInvFunction(儍.쀉 kind, Formula2 probability, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { probability, mean, deviation }, 291, true) { }
+		internal LogInvFunction(FormulaTokens.FormulaTokenCode kind, Formula2 probability, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { probability, mean, deviation }, 291, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			if (v[0] <= 0.0 || v[0] >= 1.0 || v[2] <= 0.0)
@@ -364,7 +364,7 @@ internal partial class 壔
 	/// <summary>CONFIDENCE(alpha, sd, size): the half width of the normal confidence interval.</summary>
 	internal sealed class ConfidenceFunction : NumericFunction
 	{
-		internal ConfidenceFunction(儍.쀉 kind, Formula2 alpha, Formula2 deviation, Formula2 size) : base(kind, new Formula2[] { alpha, deviation, size }, 277, true) { }
+		internal ConfidenceFunction(FormulaTokens.FormulaTokenCode kind, Formula2 alpha, Formula2 deviation, Formula2 size) : base(kind, new Formula2[] { alpha, deviation, size }, 277, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double size = Math.Floor(v[2]);
@@ -379,7 +379,7 @@ internal partial class 壔
 	/// <summary>GAMMALN(x): #NUM! for x &lt;= 0.</summary>
 	internal sealed class GammaLnFunction : NumericFunction
 	{
-		internal GammaLnFunction(儍.쀉 kind, Formula2 x) : base(kind, new Formula2[] { x }, 271, true) { }
+		internal GammaLnFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x) : base(kind, new Formula2[] { x }, 271, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			return v[0] <= 0.0 ? Fail(ref state, ValueError.Num) : GammaFunctions.LogGamma(v[0]);
@@ -393,7 +393,7 @@ internal partial class 壔
 	/// </summary>
 	internal abstract class AnnuityFunction : NumericFunction
 	{
-		internal AnnuityFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
+		internal AnnuityFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
 
 		protected static double Optional(double[] values, int index)
 		{
@@ -442,7 +442,7 @@ internal partial class 壔
 	/// <summary>PV(rate, periods, payment [, fv [, type]]).</summary>
 	internal sealed class PvFunction : AnnuityFunction
 	{
-		internal PvFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 56) { }
+		internal PvFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 56) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double rate = v[0];
@@ -461,7 +461,7 @@ internal partial class 壔
 	/// <summary>FV(rate, periods, payment [, pv [, type]]).</summary>
 	internal sealed class FvFunction : AnnuityFunction
 	{
-		internal FvFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 57) { }
+		internal FvFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 57) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double rate = v[0];
@@ -480,7 +480,7 @@ internal partial class 壔
 	/// <summary>PMT(rate, periods, pv [, fv [, type]]): no periods is #NUM!.</summary>
 	internal sealed class PmtFunction : AnnuityFunction
 	{
-		internal PmtFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 59) { }
+		internal PmtFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 59) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double rate = v[0];
@@ -503,7 +503,7 @@ internal partial class 壔
 	/// <summary>NPER(rate, payment, pv [, fv [, type]]): a zero payment at rate 0 is #NUM!.</summary>
 	internal sealed class NperFunction : AnnuityFunction
 	{
-		internal NperFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 58) { }
+		internal NperFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 58) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double rate = v[0];
@@ -521,7 +521,7 @@ internal partial class 壔
 	/// <summary>LOG(x [, base]): base 10 unless given; #NUM! for x or base &lt;= 0, #DIV/0! for base 1.</summary>
 	internal sealed class LogFunction : NumericFunction
 	{
-		internal LogFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 109, false) { }
+		internal LogFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 109, false) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double number = v[0];
@@ -541,7 +541,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class DdbFunction : NumericFunction
 	{
-		internal DdbFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 144, false) { }
+		internal DdbFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 144, false) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double cost = v[0];
@@ -578,7 +578,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class VdbFunction : NumericFunction
 	{
-		internal VdbFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 222, false) { }
+		internal VdbFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 222, false) { }
 
 		/// <summary>The declining balance depreciation of one period, as DDB.</summary>
 		private static double Period(double cost, double salvage, double life, double period, double factor)
@@ -694,7 +694,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class DbFunction : NumericFunction
 	{
-		internal DbFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 247, false) { }
+		internal DbFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 247, false) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double cost = v[0];
@@ -737,7 +737,7 @@ internal partial class 壔
 			return base.BaseEquals(other) && ((Days360Function)other).date1904 == date1904;
 		}
 
-		internal Days360Function(儍.쀉 kind, Formula2[] arguments, bool date1904) : base(kind, arguments, 220, false)
+		internal Days360Function(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, bool date1904) : base(kind, arguments, 220, false)
 		{
 			this.date1904 = date1904;
 		}
@@ -780,7 +780,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class RateFunction : AnnuityFunction
 	{
-		internal RateFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 60) { }
+		internal RateFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 60) { }
 
 		private static double Balance(double rate, double periods, double payment, double present, double future, double type)
 		{
@@ -877,7 +877,7 @@ internal partial class 壔
 	/// <summary>GAMMADIST(x, alpha, beta, cumulative): #NUM! for x &lt; 0 or alpha or beta &lt;= 0.</summary>
 	internal sealed class GammaDistFunction : NumericFunction
 	{
-		internal GammaDistFunction(儍.쀉 kind, Formula2 x, Formula2 alpha, Formula2 beta, Formula2 cumulative) : base(kind, new Formula2[] { x, alpha, beta, cumulative }, 286, true) { }
+		internal GammaDistFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 alpha, Formula2 beta, Formula2 cumulative) : base(kind, new Formula2[] { x, alpha, beta, cumulative }, 286, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double x = v[0];
@@ -905,7 +905,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class GammaInvFunction : NumericFunction
 	{
-		internal GammaInvFunction(儍.쀉 kind, Formula2 probability, Formula2 alpha, Formula2 beta) : base(kind, new Formula2[] { probability, alpha, beta }, 287, true) { }
+		internal GammaInvFunction(FormulaTokens.FormulaTokenCode kind, Formula2 probability, Formula2 alpha, Formula2 beta) : base(kind, new Formula2[] { probability, alpha, beta }, 287, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
 			double probability = v[0];
@@ -1040,7 +1040,7 @@ internal partial class 壔
 	{
 		private readonly int functionId;
 
-		internal PairedStatisticFunction(儍.쀉 kind, Formula2 left, Formula2 right, int functionId)
+		internal PairedStatisticFunction(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right, int functionId)
 			: base(kind, (NodeFlags)16512, left, right)
 		{
 			this.functionId = functionId;
@@ -1102,14 +1102,14 @@ internal partial class 壔
 	}
 
 	/// <summary>FORECAST(x, known_y, known_x) (309): the value at x of the least-squares line through the pairs.</summary>
-	internal sealed class ForecastFunction : 櫅
+	internal sealed class ForecastFunction : VariableArgumentFunction
 	{
-		internal ForecastFunction(儍.쀉 kind, Formula2 x, Formula2 knownY, Formula2 knownX)
+		internal ForecastFunction(FormulaTokens.FormulaTokenCode kind, Formula2 x, Formula2 knownY, Formula2 knownX)
 			: base(kind, (NodeFlags)16512, new Formula2[] { x, knownY, knownX }, 309)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
@@ -1156,7 +1156,7 @@ internal partial class 壔
 	{
 		private readonly int functionId;
 
-		internal SumOfSquaresFunction(儍.쀉 kind, Formula2 left, Formula2 right, int functionId)
+		internal SumOfSquaresFunction(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right, int functionId)
 			: base(kind, (NodeFlags)16512, left, right)
 		{
 			this.functionId = functionId;
@@ -1215,9 +1215,9 @@ internal partial class 壔
 	/// outside 0..1, or probabilities whose sum is not 1, #NUM!. The ranges are taken whole; in an
 	/// array context the function is spread over an array of limits.
 	/// </summary>
-	internal sealed class ProbFunction : 櫅
+	internal sealed class ProbFunction : VariableArgumentFunction
 	{
-		internal ProbFunction(儍.쀉 kind, Formula2[] arguments)
+		internal ProbFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 317)
 		{
 		}
@@ -1301,9 +1301,9 @@ internal partial class 壔
 	/// (above the next lower bin, up to this one), in the bins' order, and last the count above the
 	/// highest bin. An error item gives its error.
 	/// </summary>
-	internal sealed class FrequencyFunction : 櫅
+	internal sealed class FrequencyFunction : VariableArgumentFunction
 	{
-		internal FrequencyFunction(儍.쀉 kind, Formula2[] arguments)
+		internal FrequencyFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16384, arguments, 252)
 		{
 		}

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The statistics accumulator of a calculation (CalcEngine.CalcContext.Stats): the function

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>The value of an argument as text (a number in its General form), evaluated into a scratch slot.</summary>
 	internal static string EvaluateText(ref CalcEngine.CalcContext state, Formula2 argument)
@@ -19,7 +19,7 @@ internal partial class 壔
 	/// <summary>A function of one text: the argument is taken as text, an error of the state becomes the result.</summary>
 	internal abstract class UnaryTextFunction : uw
 	{
-		internal UnaryTextFunction(儍.쀉 kind, Formula2 argument)
+		internal UnaryTextFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument)
 			: base(kind, (NodeFlags)16512, argument)
 		{
 		}
@@ -56,7 +56,7 @@ internal partial class 壔
 	{
 		private readonly int functionId;
 
-		internal LenFunction(儍.쀉 kind, Formula2 argument, int functionId) : base(kind, argument)
+		internal LenFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument, int functionId) : base(kind, argument)
 		{
 			this.functionId = functionId;
 		}
@@ -72,7 +72,7 @@ internal partial class 壔
 	/// <summary>CODE (121): the code of the first character; empty text gives #VALUE!.</summary>
 	internal sealed class CodeFunction : UnaryTextFunction
 	{
-		internal CodeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal CodeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 121; }
 		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
@@ -88,7 +88,7 @@ internal partial class 壔
 	/// <summary>CHAR (111): the character of a code from 1 to 255 (a fraction is cut off); other codes give #VALUE!.</summary>
 	internal sealed class CharFunction : uw
 	{
-		internal CharFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+		internal CharFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
 		internal override int GetFunctionNumber() { return 111; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -119,14 +119,14 @@ internal partial class 壔
 
 	internal sealed class LowerFunction : UnaryTextFunction
 	{
-		internal LowerFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal LowerFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 112; }
 		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target) { target.SetValue(text.ToLowerInvariant()); }
 	}
 
 	internal sealed class UpperFunction : UnaryTextFunction
 	{
-		internal UpperFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal UpperFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 113; }
 		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target) { target.SetValue(text.ToUpperInvariant()); }
 	}
@@ -134,7 +134,7 @@ internal partial class 壔
 	/// <summary>PROPER: a letter after a non-letter upper case, every other letter lower case.</summary>
 	internal sealed class ProperFunction : UnaryTextFunction
 	{
-		internal ProperFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal ProperFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 114; }
 		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
@@ -152,7 +152,7 @@ internal partial class 壔
 	/// <summary>TRIM: spaces at either end dropped, runs of spaces inside cut to one.</summary>
 	internal sealed class TrimFunction : UnaryTextFunction
 	{
-		internal TrimFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal TrimFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 118; }
 		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
@@ -175,7 +175,7 @@ internal partial class 壔
 	/// <summary>CLEAN: the control characters 0 to 31 dropped.</summary>
 	internal sealed class CleanFunction : UnaryTextFunction
 	{
-		internal CleanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal CleanFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 162; }
 		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
@@ -194,7 +194,7 @@ internal partial class 壔
 	/// <summary>EXACT(text1, text2): equal texts, case counting.</summary>
 	internal sealed class ExactFunction : BinaryFunction
 	{
-		internal ExactFunction(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, (NodeFlags)16512, left, right) { }
+		internal ExactFunction(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right) : base(kind, (NodeFlags)16512, left, right) { }
 		internal override int GetFunctionNumber() { return 117; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -226,7 +226,7 @@ internal partial class 壔
 	/// <summary>REPT(text, count): the text repeated (CalcContext.RepeatText).</summary>
 	internal sealed class ReptFunction : BinaryFunction
 	{
-		internal ReptFunction(儍.쀉 kind, Formula2 text, Formula2 count) : base(kind, (NodeFlags)16512, text, count) { }
+		internal ReptFunction(FormulaTokens.FormulaTokenCode kind, Formula2 text, Formula2 count) : base(kind, (NodeFlags)16512, text, count) { }
 		internal override int GetFunctionNumber() { return 30; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -258,11 +258,11 @@ internal partial class 壔
 	}
 
 	/// <summary>A function of an argument array whose values it takes as text or numbers, one by one.</summary>
-	internal abstract class TextArgumentsFunction : 櫅
+	internal abstract class TextArgumentsFunction : VariableArgumentFunction
 	{
 		private readonly bool fixedArity;
 
-		internal TextArgumentsFunction(儍.쀉 kind, Formula2[] arguments, int functionId, bool fixedArity)
+		internal TextArgumentsFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId, bool fixedArity)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 			this.fixedArity = fixedArity;
@@ -305,7 +305,7 @@ internal partial class 壔
 			}
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return fixedArity ? CloneFixedArity(context) : base.Clone(context);
 		}
@@ -314,7 +314,7 @@ internal partial class 壔
 	/// <summary>LEFT (115), RIGHT (116), LEFTB (208), RIGHTB (209): the first or last count characters (default 1).</summary>
 	internal sealed class SubstringFunction : TextArgumentsFunction
 	{
-		internal SubstringFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
+		internal SubstringFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
 
 		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
@@ -338,7 +338,7 @@ internal partial class 壔
 	/// <summary>MID (31) and MIDB (210): count characters from a one-based start; a start below 1 or a negative count is #VALUE!.</summary>
 	internal sealed class MidFunction : TextArgumentsFunction
 	{
-		internal MidFunction(儍.쀉 kind, Formula2 text, Formula2 start, Formula2 count, int functionId) : base(kind, new Formula2[] { text, start, count }, functionId, true) { }
+		internal MidFunction(FormulaTokens.FormulaTokenCode kind, Formula2 text, Formula2 start, Formula2 count, int functionId) : base(kind, new Formula2[] { text, start, count }, functionId, true) { }
 
 		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
@@ -367,7 +367,7 @@ internal partial class 壔
 	/// <summary>REPLACE (119) and REPLACEB (207): count characters from a one-based start replaced by the new text.</summary>
 	internal sealed class ReplaceFunction : TextArgumentsFunction
 	{
-		internal ReplaceFunction(儍.쀉 kind, Formula2 text, Formula2 start, Formula2 count, Formula2 newText, int functionId) : base(kind, new Formula2[] { text, start, count, newText }, functionId, true) { }
+		internal ReplaceFunction(FormulaTokens.FormulaTokenCode kind, Formula2 text, Formula2 start, Formula2 count, Formula2 newText, int functionId) : base(kind, new Formula2[] { text, start, count, newText }, functionId, true) { }
 
 		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
@@ -396,7 +396,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class SubstituteFunction : TextArgumentsFunction
 	{
-		internal SubstituteFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 120, false) { }
+		internal SubstituteFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 120, false) { }
 
 		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
@@ -445,7 +445,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class FindFunction : TextArgumentsFunction
 	{
-		internal FindFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
+		internal FindFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
 
 		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
@@ -510,7 +510,7 @@ internal partial class 壔
 	/// <summary>CONCATENATE(text, ...): the texts joined.</summary>
 	internal sealed class ConcatenateFunction : TextArgumentsFunction
 	{
-		internal ConcatenateFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 336, false) { }
+		internal ConcatenateFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 336, false) { }
 
 		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
@@ -531,7 +531,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class RomanFunction : TextArgumentsFunction
 	{
-		internal RomanFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 354, false) { }
+		internal RomanFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 354, false) { }
 
 		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
@@ -566,7 +566,7 @@ internal partial class 壔
 	/// </summary>
 	internal abstract class ParseTextFunction : uw
 	{
-		internal ParseTextFunction(儍.쀉 kind, Formula2 argument)
+		internal ParseTextFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument)
 			: base(kind, (NodeFlags)16512, argument)
 		{
 		}
@@ -613,14 +613,14 @@ internal partial class 壔
 
 	internal sealed class ValueFunction : ParseTextFunction
 	{
-		internal ValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal ValueFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 33; }
 		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text) { return state.ParseNumber(ref text); }
 	}
 
 	internal sealed class DateValueFunction : ParseTextFunction
 	{
-		internal DateValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal DateValueFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 140; }
 		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
@@ -635,7 +635,7 @@ internal partial class 壔
 
 	internal sealed class TimeValueFunction : ParseTextFunction
 	{
-		internal TimeValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal TimeValueFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 		internal override int GetFunctionNumber() { return 141; }
 		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
@@ -648,9 +648,9 @@ internal partial class 壔
 		}
 	}
 	/// <summary>HYPERLINK(link [, friendly name]): the cell shows the friendly name where given, else the link.</summary>
-	internal sealed class HyperlinkFunction : 櫅
+	internal sealed class HyperlinkFunction : VariableArgumentFunction
 	{
-		internal HyperlinkFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 359) { }
+		internal HyperlinkFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 359) { }
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -666,7 +666,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class TextFunction : BinaryFunction
 	{
-		internal TextFunction(儍.쀉 kind, Formula2 value, Formula2 format) : base(kind, (NodeFlags)16512, value, format) { }
+		internal TextFunction(FormulaTokens.FormulaTokenCode kind, Formula2 value, Formula2 format) : base(kind, (NodeFlags)16512, value, format) { }
 
 		internal override int GetFunctionNumber() { return 48; }
 
@@ -716,9 +716,9 @@ internal partial class 壔
 	/// parentheses (USDOLLAR: "$"). Decimals above 127: #VALUE!. The text comes from a number format
 	/// made for it and applied as TEXT applies one.
 	/// </summary>
-	internal sealed class DollarFormatFunction : 櫅
+	internal sealed class DollarFormatFunction : VariableArgumentFunction
 	{
-		internal DollarFormatFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, (NodeFlags)16512, arguments, functionId) { }
+		internal DollarFormatFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId) : base(kind, (NodeFlags)16512, arguments, functionId) { }
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -743,7 +743,7 @@ internal partial class 壔
 					decimals = Math.Truncate(argument.ToNumber(ref state));
 				}
 			}
-			bool fixedFormat = 蓩() == 14;
+			bool fixedFormat = GetFunctionNumber() == 14;
 			bool noCommas = fixedFormat && ChildCount() > 2 && state.SegmentArray[index + 2].ToBoolOr(ref state, false);
 			if (!state.HasError && decimals > 127.0)
 			{
@@ -758,7 +758,7 @@ internal partial class 壔
 			string format = body;
 			if (!fixedFormat)
 			{
-				string symbol = "\"" + (蓩() == 204 ? "$" : state.DefaultContext.CurrencySymbol()) + "\"";
+				string symbol = "\"" + (GetFunctionNumber() == 204 ? "$" : state.DefaultContext.CurrencySymbol()) + "\"";
 				format = symbol + body + ";(" + symbol + body + ")";
 			}
 			target.SetValue(state.Round(number, decimals));
@@ -783,9 +783,9 @@ internal partial class 壔
 	/// relative parts are offsets R[row]C[column]), after the sheet text and '!' when given
 	/// (quoted where the name needs it); anything out of range is #VALUE!.
 	/// </summary>
-	internal sealed class AddressFunction : 櫅
+	internal sealed class AddressFunction : VariableArgumentFunction
 	{
-		internal AddressFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 219) { }
+		internal AddressFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 219) { }
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -829,7 +829,7 @@ internal partial class 壔
 			target.SetValue("");
 			if (sheet.dnp.CharCount() != 0)
 			{
-				bool quote = global::壔.뽔(state.DefaultContext, ref sheet.dnp, false);
+				bool quote = global::FormulaCore.NeedsQuoting(state.DefaultContext, ref sheet.dnp, false);
 				if (quote)
 				{
 					target.dnp.삾('\'');

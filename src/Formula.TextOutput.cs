@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal abstract partial class Formula2
 	{
@@ -101,11 +101,11 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract partial class 櫅
+	internal abstract partial class VariableArgumentFunction
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			AppendFunctionText(ref state, 蓩(), tail, ref text);
+			AppendFunctionText(ref state, GetFunctionNumber(), tail, ref text);
 		}
 	}
 

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// What a node's emitter writes after the last operand of a function that jumps (IF, CHOOSE),
@@ -66,15 +66,15 @@ internal partial class 壔
 		/// code when it is one (FuncVar, of any class), else the FuncVar code of the node's class
 		/// (the value class when it has none).
 		/// </summary>
-		internal 儍.쀉 GetFuncVarCode()
+		internal FormulaTokens.FormulaTokenCode GetFuncVarCode()
 		{
 			int code = (int)GetCode();
-			if ((code & 0x1F) == (int)儍.쀉.헴 - 0x20)
+			if ((code & 0x1F) == (int)FormulaTokens.FormulaTokenCode.FuncVar - 0x20)
 			{
-				return (儍.쀉)code;
+				return (FormulaTokens.FormulaTokenCode)code;
 			}
 			int tokenClass = code & 0x60;
-			return (儍.쀉)((tokenClass == 0 ? 0x40 : tokenClass) | ((int)儍.쀉.헴 - 0x20));
+			return (FormulaTokens.FormulaTokenCode)((tokenClass == 0 ? 0x40 : tokenClass) | ((int)FormulaTokens.FormulaTokenCode.FuncVar - 0x20));
 		}
 
 		/// <summary>
@@ -82,9 +82,9 @@ internal partial class 壔
 		/// be moved becomes the #REF! token 43 or 61 of the reference's class): code's base (its low
 		/// five bits) with the class bits of category (GetCategory: 0, 0x20, 0x40 or 0x60).
 		/// </summary>
-		internal static 儍.쀉 GetBaseHashCode(儍.쀉 code, 儍.쀉 category)
+		internal static FormulaTokens.FormulaTokenCode GetBaseHashCode(FormulaTokens.FormulaTokenCode code, FormulaTokens.FormulaTokenCode category)
 		{
-			return (儍.쀉)(((int)code & 0x1F) | ((int)category & 0x60));
+			return (FormulaTokens.FormulaTokenCode)(((int)code & 0x1F) | ((int)category & 0x60));
 		}
 
 		/// <summary>
@@ -94,9 +94,9 @@ internal partial class 壔
 		internal void EmitFunctionToken(ref CalcEngine.CalcContext state, int functionId)
 		{
 			int code = (int)GetCode();
-			if ((code & 0x1F) == (int)儍.쀉.픿 - 0x20)
+			if ((code & 0x1F) == (int)FormulaTokens.FormulaTokenCode.Func - 0x20)
 			{
-				state.emitter.WriteToken((儍.쀉)code);
+				state.emitter.WriteToken((FormulaTokens.FormulaTokenCode)code);
 				state.emitter.WriteUInt16(functionId);
 				return;
 			}
@@ -106,11 +106,11 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract partial class 櫅
+	internal abstract partial class VariableArgumentFunction
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			EmitFunctionToken(ref state, 蓩());
+			EmitFunctionToken(ref state, GetFunctionNumber());
 		}
 	}
 

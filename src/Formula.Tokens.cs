@@ -1,104 +1,104 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The stored form of a formula: the token codes, the flags of the attribute token, and the
 	/// reader and writer of the token bytes.
 	/// </summary>
-	internal sealed class 儍
+	internal sealed class FormulaTokens
 	{
 		/// <summary>Flags of the attribute token (쀉.턁).</summary>
 		[Flags]
-		internal enum 뽔
+		internal enum AttributeFlags
 		{
 			/// <summary>Jump of an IF.</summary>
-			뽔 = 2,
+			If = 2,
 			/// <summary>Jump table of a CHOOSE.</summary>
-			쀉 = 4,
+			Choose = 4,
 			/// <summary>Jump to the end.</summary>
-			삾 = 8,
+			Goto = 8,
 			/// <summary>SUM of one argument.</summary>
-			셳 = 0x10,
+			Sum = 0x10,
 			/// <summary>Spacing before the next operand or after it.</summary>
-			숨 = 0x40
+			Space = 0x40
 		}
 
 		/// <summary>
 		/// Token codes. A reference-like token has three codes: the reference class (0x20 to 0x3F),
 		/// the value class (+0x20) and the array class (+0x40). Codes 128 and above are not stored.
 		/// </summary>
-		internal enum 쀉
+		internal enum FormulaTokenCode
 		{
 			뽔,
 			/// <summary>Shared or array formula.</summary>
-			쀉,
+			Exp,
 			/// <summary>Data table.</summary>
-			삾,
+			Tbl,
 			/// <summary>+</summary>
-			셳,
+			Add,
 			/// <summary>-</summary>
-			숨,
+			Sub,
 			/// <summary>*</summary>
-			식,
+			Mul,
 			/// <summary>/</summary>
-			쎒,
+			Div,
 			/// <summary>^</summary>
-			쑇,
+			Power,
 			/// <summary>&amp;</summary>
-			쓼,
+			Concat,
 			/// <summary>&lt;</summary>
-			얱,
+			LT,
 			/// <summary>&lt;=</summary>
-			왦,
+			LE,
 			/// <summary>=</summary>
-			윛,
+			EQ,
 			/// <summary>&gt;=</summary>
-			쟐,
+			GE,
 			/// <summary>&gt;</summary>
-			종,
+			GT,
 			/// <summary>&lt;&gt;</summary>
-			줺,
+			NE,
 			/// <summary>Intersection (space).</summary>
-			짯,
+			Isect,
 			/// <summary>Union (,).</summary>
-			쪤,
+			Union,
 			/// <summary>Range (:).</summary>
-			쭙,
+			Range,
 			/// <summary>Unary plus.</summary>
-			찎,
+			Uplus,
 			/// <summary>Unary minus.</summary>
-			쳃,
+			Uminus,
 			/// <summary>%</summary>
-			쵸,
+			Percent,
 			/// <summary>Parentheses.</summary>
-			츭,
+			Paren,
 			/// <summary>Missing argument.</summary>
-			컢,
+			MissArg,
 			/// <summary>Text constant.</summary>
-			쾗,
+			Str,
 			/// <summary>Extended token with a one-byte tag.</summary>
-			큌,
+			Extended,
 			/// <summary>Attribute (see 뽔).</summary>
-			턁,
+			Attr,
 			/// <summary>Error constant.</summary>
-			톶 = 28,
+			Err = 28,
 			/// <summary>Logical constant.</summary>
-			퉫,
+			Bool,
 			/// <summary>Integer constant.</summary>
-			팠,
+			Int,
 			/// <summary>Number constant.</summary>
-			폕,
+			Num,
 			/// <summary>Array constant.</summary>
-			풊,
+			Array,
 			/// <summary>Function with a fixed argument count.</summary>
-			픿,
+			Func,
 			/// <summary>Function with a variable argument count.</summary>
-			헴,
+			FuncVar,
 			/// <summary>Defined name.</summary>
-			횩,
+			Name,
 			/// <summary>Cell reference.</summary>
-			흞,
+			Ref,
 			Area,
 			MemArea,
 			MemErr,
@@ -143,58 +143,58 @@ internal partial class 壔
 			Area3dV,
 			RefErr3dV,
 			/// <summary>AreaErr3dV.</summary>
-			ょ,
+			AreaErr3dV,
 			/// <summary>ArrayA.</summary>
-			ㄼ = 96,
+			ArrayA = 96,
 			/// <summary>FuncA.</summary>
-			ㇱ,
+			FuncA,
 			FuncVarA,
 			NameA,
 			/// <summary>RefA.</summary>
-			㐐,
+			RefA,
 			/// <summary>AreaA.</summary>
-			㓅,
+			AreaA,
 			/// <summary>MemAreaA.</summary>
-			㕺,
+			MemAreaA,
 			/// <summary>MemErrA.</summary>
-			㘯,
+			MemErrA,
 			/// <summary>MemNoMemA.</summary>
-			㛤,
+			MemNoMemA,
 			/// <summary>MemFuncA.</summary>
-			㞙,
+			MemFuncA,
 			/// <summary>RefErrA.</summary>
-			㡎,
+			RefErrA,
 			/// <summary>AreaErrA.</summary>
-			㤃,
+			AreaErrA,
 			/// <summary>RefNA.</summary>
-			㦸,
+			RefNA,
 			/// <summary>AreaNA.</summary>
-			㩭,
+			AreaNA,
 			/// <summary>MemAreaNA.</summary>
-			㬢,
+			MemAreaNA,
 			/// <summary>MemNoMemNA.</summary>
-			㯗,
+			MemNoMemNA,
 			/// <summary>NameXA.</summary>
-			㲌 = 121,
+			NameXA = 121,
 			/// <summary>Ref3dA.</summary>
-			㵁,
+			Ref3dA,
 			/// <summary>Area3dA.</summary>
-			㷶,
+			Area3dA,
 			/// <summary>RefErr3dA.</summary>
-			㺫,
+			RefErr3dA,
 			/// <summary>AreaErr3dA.</summary>
-			㽠,
-			䀕 = 128,
-			䃊,
-			䅿,
-			䈴,
-			䋩,
-			䎞,
+			AreaErr3dA,
+			OpenParen = 128,
+			CloseParen,
+			OpenBrace,
+			CloseBrace,
+			ListSeparator,
+			RowSeparator,
 			䑓
 		}
 
 		/// <summary>Reads the token bytes of one stored formula.</summary>
-		internal struct 삾
+		internal struct TokenReader
 		{
 			private readonly byte[] data;
 
@@ -204,7 +204,7 @@ internal partial class 壔
 
 			private int position;
 
-			internal 삾(byte[] data, int length, int position, 䭥 kind)
+			internal TokenReader(byte[] data, int length, int position, 䭥 kind)
 			{
 				this.data = data;
 				// end is the end position of the read, that is the start plus the length. 식()
@@ -214,25 +214,25 @@ internal partial class 壔
 				this.kind = kind;
 			}
 
-			internal int 식()
+			internal int GetRemaining()
 			{
 				return end - position;
 			}
 
-			internal 䰚 뽔(BiffRecordStream record)
+			internal 䰚 ReadSheetEntry(BiffRecordStream record)
 			{
 				// With no 䭥 the sheet reference is a single 16-bit index. Otherwise it is two
 				// values given to 䭥.
 				if (kind == null)
 				{
-					return record.Cache.QuoteList[this.뽔()];
+					return record.Cache.QuoteList[this.ReadUInt16()];
 				}
-				int first = SheetIndex(this.뽔());
-				int second = SheetIndex(this.뽔());
+				int first = SheetIndex(this.ReadUInt16());
+				int second = SheetIndex(this.ReadUInt16());
 				return kind.쐲(record.Workbook, first, second);
 			}
 
-			internal byte 숨()
+			internal byte ReadByte()
 			{
 				return data[position++];
 			}
@@ -251,7 +251,7 @@ internal partial class 壔
 				return value;
 			}
 
-			internal Formula2 뽔(CalcEngine engine)
+			internal Formula2 ReadNumber(CalcEngine engine)
 			{
 				double value = BitConverter.ToDouble(data, position);
 				position += 8;
@@ -269,7 +269,7 @@ internal partial class 壔
 				return engine.GetErrorValue(SpreadsheetGear.ValueError.Num);
 			}
 
-			internal void 뽔(꼖 host, ref EscapedNameBuffer text)
+			internal void ReadString(꼖 host, ref EscapedNameBuffer text)
 			{
 				// The string header is a length byte and then a flag. 0 means one byte per
 				// character, otherwise two bytes (UTF-16LE).
@@ -286,26 +286,26 @@ internal partial class 壔
 				}
 			}
 
-			internal 쀉 쀉()
+			internal FormulaTokenCode ReadToken()
 			{
-				return (쀉)data[position++];
+				return (FormulaTokenCode)data[position++];
 			}
 
-			internal ushort 뽔()
+			internal ushort ReadUInt16()
 			{
 				ushort result = (ushort)(data[position] | (data[position + 1] << 8));
 				position += 2;
 				return result;
 			}
 
-			internal void 뽔(int count)
+			internal void Skip(int count)
 			{
 				position += count;
 			}
 		}
 
 		/// <summary>Writes the token bytes of one formula into a growing buffer.</summary>
-		internal struct 셳
+		internal struct TokenWriter
 		{
 			private byte[] buffer;
 
@@ -318,12 +318,12 @@ internal partial class 壔
 
 			internal int MaxColumn;
 
-			internal byte[] 쀉()
+			internal byte[] GetBuffer()
 			{
 				return buffer;
 			}
 
-			internal int 뽔()
+			internal int GetLength()
 			{
 				return length;
 			}
@@ -344,7 +344,7 @@ internal partial class 壔
 				buffer[length++] = (byte)value;
 			}
 
-			internal void 뽔(䰚 sheet)
+			internal void WriteSheetEntry(䰚 sheet)
 			{
 				// In one format a sheet reference is written as one 16-bit index, in the other as
 				// two 16-bit values.
@@ -367,7 +367,7 @@ internal partial class 壔
 			}
 
 			/// <summary>Writes a number as its 8 IEEE bytes, low byte first (a tArray number value).</summary>
-			internal void 鳮(ref double value)
+			internal void WriteDouble(ref double value)
 			{
 				long bits = BitConverter.DoubleToInt64Bits(value);
 				Grow(8);
@@ -382,7 +382,7 @@ internal partial class 壔
 			/// shortCount, else 16 bits), the option byte (1 = UTF-16 characters, 0 = one byte each)
 			/// and the characters, as BiffRecordStream writes its strings.
 			/// </summary>
-			internal void 鳮(ref EscapedNameBuffer text, bool shortCount)
+			internal void WriteString(ref EscapedNameBuffer text, bool shortCount)
 			{
 				int count = text.Length();
 				if (shortCount)
@@ -415,13 +415,13 @@ internal partial class 壔
 				buffer[position + 1] = (byte)(value >> 8);
 			}
 
-			internal void WriteToken(쀉 token)
+			internal void WriteToken(FormulaTokenCode token)
 			{
 				Grow(1);
 				buffer[length++] = (byte)token;
 			}
 
-			internal void 쀉(int count)
+			internal void WriteZeros(int count)
 			{
 				Grow(count);
 				int stop = length + count;

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A table of values, rows by columns (an array constant, or an array a formula value holds):

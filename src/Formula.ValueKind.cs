@@ -1,29 +1,29 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// Kind of a formula value (匬): the plain kinds empty, number, text, logical and error come
 	/// first; the later kinds are the array and reference forms that lookups walk.
 	/// </summary>
-	internal enum 匱
+	internal enum FormulaValueKind
 	{
 		/// <summary>Empty.</summary>
-		뽔 = 0,
+		Empty = 0,
 		/// <summary>Number.</summary>
-		쀉 = 1,
+		Number = 1,
 		/// <summary>Text.</summary>
-		삾 = 2,
+		Text = 2,
 		/// <summary>Logical.</summary>
-		셳 = 3,
+		Logical = 3,
 		/// <summary>Error.</summary>
-		숨 = 4,
+		Error = 4,
 		/// <summary>A one-cell reference (V3 code reads its row and column for kinds 5 and 6).</summary>
-		식 = 5,
+		CellReference = 5,
 		/// <summary>An area reference (V3: kinds 7 and 8, first row and column, rows and columns; MATCH searches its column cache).</summary>
-		쑇 = 7,
+		AreaReference = 7,
 		얱 = 9,
 		왦 = 10,
 		/// <summary>Area (V0 OperandKind.Area, by the order of V0's MATCH switch; unchecked).</summary>
-		윛 = 11,
+		Array = 11,
 		/// <summary>Union (V0 OperandKind.Union, by the same order; unchecked).</summary>
 		쟐 = 12,
 		/// <summary>External area (V0 OperandKind.ExternalArea, by the same order; unchecked).</summary>

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The value buffer of a collecting evaluation (CalcContext.Values): a stack of numbers that
@@ -26,25 +26,25 @@ internal partial class 壔
 		internal bool numericMode;
 
 		/// <summary>SUBTOTAL's option: cells whose formula calls SUBTOTAL are skipped (Formula2.헴).</summary>
-		internal bool 츭;
+		internal bool SkipSubtotalCells;
 
 		/// <summary>AGGREGATE's option: cells with nested subtotals are skipped (Formula2.픿).</summary>
-		internal bool 컢;
+		internal bool SkipNestedAggregates;
 
 		/// <summary>The numeric mode (see numericMode).</summary>
-		internal bool 쭙()
+		internal bool IsNumericMode()
 		{
 			return numericMode;
 		}
 
 		/// <summary>The number of values on the buffer.</summary>
-		internal int 쀉()
+		internal int GetCount()
 		{
 			return count;
 		}
 
 		/// <summary>Starts a new collection at the top of the buffer.</summary>
-		internal void 종()
+		internal void BeginCollection()
 		{
 			start = count;
 			otherCount = 0;
@@ -52,13 +52,13 @@ internal partial class 壔
 		}
 
 		/// <summary>Sets the start of the current collection back (a saved 쀉()).</summary>
-		internal void 삾(int savedStart)
+		internal void RestoreStart(int savedStart)
 		{
 			start = savedStart <= count ? savedStart : count;
 		}
 
 		/// <summary>Cuts the buffer back to a saved 쀉() (Worksheet.RestoreValues).</summary>
-		internal void 뽔(int savedCount)
+		internal void RestoreCount(int savedCount)
 		{
 			if (savedCount < count)
 			{
@@ -71,7 +71,7 @@ internal partial class 壔
 		}
 
 		/// <summary>Adds a number.</summary>
-		internal void 뽔(double value)
+		internal void AddNumber(double value)
 		{
 			Reserve(1);
 			items[count++] = value;
@@ -80,11 +80,11 @@ internal partial class 壔
 		/// <summary>Adds a number (the numbers-only push of a formula cell, ArrayGuard.얱).</summary>
 		internal void 삾(double value)
 		{
-			뽔(value);
+			AddNumber(value);
 		}
 
 		/// <summary>Adds a run of numbers, values[first..first+length).</summary>
-		internal void 뽔(double[] values, int first, int length)
+		internal void AddNumbers(double[] values, int first, int length)
 		{
 			if (length <= 0)
 			{
@@ -98,14 +98,14 @@ internal partial class 壔
 		/// <summary>Adds a run of numbers (the readable name CellColumn.cs uses).</summary>
 		internal void Add(double[] values, int first, int length)
 		{
-			뽔(values, first, length);
+			AddNumbers(values, first, length);
 		}
 
 		/// <summary>
 		/// Adds a run of logical/error cell codes: a logical is an entry that adds no number, an
 		/// error is reported to the context (only the first is kept).
 		/// </summary>
-		internal void 뽔(ref CalcEngine.CalcContext context, int[] codes, int first, int length)
+		internal void AddCodes(ref CalcEngine.CalcContext context, int[] codes, int first, int length)
 		{
 			for (int i = first; i < first + length; i++)
 			{
@@ -121,37 +121,37 @@ internal partial class 壔
 		}
 
 		/// <summary>Reports an error entry to the context.</summary>
-		internal void 뽔(ref CalcEngine.CalcContext context, SpreadsheetGear.ValueError error)
+		internal void AddError(ref CalcEngine.CalcContext context, SpreadsheetGear.ValueError error)
 		{
 			context.ReportError(error);
 		}
 
 		/// <summary>Counts entries that are text.</summary>
-		internal void 셳(int length)
+		internal void CountText(int length)
 		{
 			otherCount += length;
 		}
 
 		/// <summary>Counts a logical entry (a formula cell's logical value).</summary>
-		internal void 얱()
+		internal void CountLogical()
 		{
 			otherCount++;
 		}
 
 		/// <summary>Counts an empty entry (a formula cell with no value).</summary>
-		internal void 줺()
+		internal void CountBlank()
 		{
 			blankCount++;
 		}
 
 		/// <summary>Pushes an int (EvaluateNested's saved state).</summary>
-		internal void 쑇(int value)
+		internal void PushInt(int value)
 		{
-			뽔((double)value);
+			AddNumber((double)value);
 		}
 
 		/// <summary>Pops an int pushed by 쑇.</summary>
-		internal int 짯()
+		internal int PopInt()
 		{
 			return count > 0 ? (int)items[--count] : 0;
 		}

@@ -6,13 +6,13 @@ using double_ = System.Double;
 // NETWORKDAYS.INTL, FLOOR.PRECISE, CEILING.PRECISE), moved here whole: add-in functions called by
 // name, made by AddInFunctionCall.Create; V3's base 똣 (DayCountBase, the call by name with its name
 // node) is V1's CustomFunctionCall; its date system (V3 黌()) is DateBasedFunction's.
-internal partial class 壔 {
+internal partial class FormulaCore {
 /// <summary>
 /// This is the shared base for working-day functions. It holds the weekend pattern tables and the
 /// per-value filter used while collecting holidays.
 /// </summary>
 internal class WorkdayBase : DateBasedFunction {
-internal WorkdayBase(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
+internal WorkdayBase(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
 /// <summary>
 /// This is called once for each holiday value that is pushed during collection. Serials outside
@@ -49,9 +49,9 @@ state.Error = ValueError.Value;
 /// </summary>
 internal int ReadWeekend(ref CalcEngine.CalcContext state, 凇 argument) {
 argument.쟐(ref state);
-匱 valueKind = argument.GetKind();
+FormulaValueKind valueKind = argument.GetKind();
 switch (valueKind) {
-case 匱.뽔:
+case FormulaValueKind.Empty:
 // An omitted or empty weekend argument falls back to pattern 1, "0000011", which gives 5 working
 // days.
 if (argument.IsEmpty()) {
@@ -60,7 +60,7 @@ return (int)WorkdaysPerWeek[1];
 }
 ((CalcValue)argument).SetError(ref state, ValueError.Num);
 return 0;
-case 匱.삾: {
+case FormulaValueKind.Text: {
 EscapedNameBuffer mask = argument.GetText();
 // A string mask must be exactly 7 characters, each '0' or '1'. Any other character yields #VALUE!.
 if (mask.GetLength() != 7) {
@@ -81,10 +81,10 @@ return 0;
 }
 return workdays;
 }
-case 匱.셳:
+case FormulaValueKind.Logical:
 ((CalcValue)argument).SetError(ref state, ValueError.Num);
 return 0;
-case 匱.쀉: {
+case FormulaValueKind.Number: {
 int code = (int)argument.GetNumber();
 if (code > 0 && code < 18 && !string.IsNullOrEmpty(WeekendMasks[code])) {
 argument.SetValue(WeekendMasks[code]);
@@ -157,8 +157,8 @@ internal static byte[] DayIndexMap = new byte[]{
 };
 internal static EscapedNameBuffer DefaultWeekend = new EscapedNameBuffer("0000011");
 }
-internal class WorkdayFunction : 壔.WorkdayBase {
-internal WorkdayFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
+internal class WorkdayFunction : FormulaCore.WorkdayBase {
+internal WorkdayFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 int workdaysPerWeek = 5;
@@ -452,8 +452,8 @@ state.Error = ValueError.Num;
 return 0.0;
 }
 }
-internal class NetworkDaysFunction : 壔.WorkdayBase {
-internal NetworkDaysFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
+internal class NetworkDaysFunction : FormulaCore.WorkdayBase {
+internal NetworkDaysFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 int workdaysPerWeek = 5;
@@ -653,7 +653,7 @@ return (double)count;
 }
 }
 internal class FloorPreciseFunction : CustomFunctionCall {
-internal FloorPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
+internal FloorPreciseFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
@@ -696,7 +696,7 @@ return 0.0;
 }
 }
 internal partial class CeilingPreciseFunction : CustomFunctionCall {
-internal CeilingPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
+internal CeilingPreciseFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));

@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
     /// <summary>
     /// A function called by name whose arguments are dates of the book: the constructor's option
@@ -11,7 +11,7 @@ internal partial class 壔
     {
         private readonly bool date1904;
 
-        internal DateBasedFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent)
+        internal DateBasedFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent)
         {
             this.date1904 = option;
         }
@@ -35,7 +35,7 @@ internal partial class 壔
     }
     internal partial class AccruedInterestFunction : DateBasedFunction
     {
-        internal AccruedInterestFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
+        internal AccruedInterestFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
@@ -329,7 +329,7 @@ internal partial class 壔
     /// </summary>
     internal class AccruedInterestMaturityFunction : DateBasedFunction
     {
-        internal AccruedInterestMaturityFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
+        internal AccruedInterestMaturityFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
@@ -385,7 +385,7 @@ internal partial class 壔
     /// </summary>
     internal class CumulativeInterestFunction : CustomFunctionCall
     {
-        internal CumulativeInterestFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(engine, kind, arguments, parent)
+        internal CumulativeInterestFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent) : base(engine, kind, arguments, parent)
         {
         }
 
@@ -479,7 +479,7 @@ internal partial class 壔
     /// </summary>
     internal class CumulativePrincipalFunction : CustomFunctionCall
     {
-        internal CumulativePrincipalFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(engine, kind, arguments, parent)
+        internal CumulativePrincipalFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent) : base(engine, kind, arguments, parent)
         {
         }
 
@@ -514,7 +514,7 @@ internal partial class 壔
     /// </summary>
     internal class CouponDaysFromStartFunction : DateBasedFunction
     {
-        internal CouponDaysFromStartFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
+        internal CouponDaysFromStartFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
@@ -576,7 +576,7 @@ internal partial class 壔
     /// </summary>
     internal class CouponPeriodDaysFunction : DateBasedFunction
     {
-        internal CouponPeriodDaysFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
+        internal CouponPeriodDaysFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
@@ -634,7 +634,7 @@ internal partial class 壔
     /// </summary>
     internal class CouponDaysToNextFunction : DateBasedFunction
     {
-        internal CouponDaysToNextFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
+        internal CouponDaysToNextFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
@@ -693,7 +693,7 @@ internal partial class 壔
     /// </summary>
     internal class NextCouponDateFunction : DateBasedFunction
     {
-        internal NextCouponDateFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
+        internal NextCouponDateFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
@@ -744,7 +744,7 @@ internal partial class 壔
     /// </summary>
     internal class CouponCountFunction : DateBasedFunction
     {
-        internal CouponCountFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
+        internal CouponCountFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
@@ -814,7 +814,7 @@ internal partial class 壔
     /// </summary>
     internal class PreviousCouponDateFunction : DateBasedFunction
     {
-        internal PreviousCouponDateFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
+        internal PreviousCouponDateFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
@@ -862,7 +862,7 @@ internal partial class 壔
     }
     internal abstract partial class NumericFunctionBase : CustomFunctionCall
     {
-        internal NumericFunctionBase(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(engine, kind, arguments, parent)
+        internal NumericFunctionBase(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent) : base(engine, kind, arguments, parent)
         {
         }
 

@@ -1,11 +1,11 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// Registers the minimum and maximum argument counts for each listed function through the
 	/// caller's writer, one Add call per function. The writer is passed by ref, so whatever state
 	/// it advances during these calls is visible to the caller afterwards.
 	/// </summary>
-	internal static void RegisterArgumentCounts(ref 壔.FunctionEntry.ResultFactory writer)
+	internal static void RegisterArgumentCounts(ref FormulaCore.FunctionEntry.ResultFactory writer)
 	{
 		// Argument kinds for the leading positions of Aggregate: the first two take values and the
 		// third takes a reference. Only Aggregate is given such a list here; every other function

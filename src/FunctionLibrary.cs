@@ -2,7 +2,7 @@ using System;
 
 using static SpreadsheetGear.ValueError;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal partial class BasisHolder
 	{
@@ -123,7 +123,7 @@ internal partial class 壔
 
 	internal abstract class OddBondBase : DateBasedFunction
 	{
-		internal OddBondBase(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddBondBase(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
@@ -512,7 +512,7 @@ internal partial class 壔
 
 	internal class PriceFunction : OddBondBase
 	{
-		internal PriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal PriceFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
@@ -601,7 +601,7 @@ internal partial class 壔
 
 	internal class YieldFunction : OddBondBase
 	{
-		internal YieldFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal YieldFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
@@ -682,7 +682,7 @@ internal partial class 壔
 
 	internal class OddFirstPriceFunction : OddBondBase
 	{
-		internal OddFirstPriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddFirstPriceFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
@@ -755,7 +755,7 @@ internal partial class 壔
 
 	internal class OddFirstYieldFunction : OddBondBase
 	{
-		internal OddFirstYieldFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddFirstYieldFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
@@ -813,7 +813,7 @@ internal partial class 壔
 
 	internal partial class OddLastPriceFunction : OddBondBase
 	{
-		internal OddLastPriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddLastPriceFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 

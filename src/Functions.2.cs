@@ -1,10 +1,10 @@
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
-	internal sealed partial class TTestFunction : 櫅
+	internal sealed partial class TTestFunction : VariableArgumentFunction
 	{
-		internal TTestFunction(儍.쀉 kind, 壔.Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 316)
+		internal TTestFunction(FormulaTokens.FormulaTokenCode kind, FormulaCore.Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 316)
 		{
 		}
 
@@ -23,19 +23,19 @@ internal partial class 壔
 		}
 
 		/// <summary>The arguments into slots of their own (Formula2.CalcFromArguments), then the item form.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaCore.凇 result)
 		{
 			CalcFromArguments(ref state, false, result);
 		}
 
 		/// <summary>The array form: spread over an array of tails or types (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaCore.凇 result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
 		/// <summary>The item form: the two ranges in the slots from index on, tails and type as whole numbers, then Process.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 壔.CalcValue result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, FormulaCore.CalcValue result)
 		{
 			double tails = System.Math.Floor(state.SegmentArray[index + 2].ToNumber(ref state));
 			double type = System.Math.Floor(state.SegmentArray[index + 3].ToNumber(ref state));
@@ -49,7 +49,7 @@ internal partial class 壔
 			}
 		}
 
-		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, int A_4, 壔.CalcValue A_5)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1, FormulaCore.凇 A_2, int A_3, int A_4, FormulaCore.CalcValue A_5)
 		{
 			// Only tails 1 and 2 and types 1 to 3 are accepted. Anything else is #NUM! before
 			// either range is read.
@@ -71,7 +71,7 @@ internal partial class 壔
 		/// Paired t-test over the element-wise differences. A single-cell first range never reaches
 		/// the loop and gives #DIV/0!.
 		/// </summary>
-		private static void ProcessPaired(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, 壔.CalcValue A_4)
+		private static void ProcessPaired(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1, FormulaCore.凇 A_2, int A_3, FormulaCore.CalcValue A_4)
 		{
 			int num = 1;
 			int num2 = 1;
@@ -92,8 +92,8 @@ internal partial class 壔
 				// Two scratch results are pushed so each cell read has its own target. They must
 				// be popped before returning.
 				A_0.PushPair();
-				壔.凇 a_ = A_0.SegmentArray[A_0.SegmentIndex - 1];
-				壔.凇 a_2 = A_0.ActiveSegment;
+				FormulaCore.凇 a_ = A_0.SegmentArray[A_0.SegmentIndex - 1];
+				FormulaCore.凇 a_2 = A_0.ActiveSegment;
 				bool num5 = num == num3 && num2 == num4;
 				num6 = 0;
 				double num7 = 0.0;
@@ -103,10 +103,10 @@ internal partial class 壔
 				{
 					for (int j = 0; j < num; j++)
 					{
-						A_1.쀉(ref A_0, j, i, (壔.CalcValue)a_);
+						A_1.쀉(ref A_0, j, i, (FormulaCore.CalcValue)a_);
 						if (num5)
 						{
-							A_2.쀉(ref A_0, j, i, (壔.CalcValue)a_2);
+							A_2.쀉(ref A_0, j, i, (FormulaCore.CalcValue)a_2);
 						}
 						else
 						{
@@ -116,7 +116,7 @@ internal partial class 壔
 							// second of 3 by 2, j=1 and i=2 give k=5. That reads row 2, column 1
 							// of the second range.
 							int num15 = j * num2 + i;
-							A_2.쀉(ref A_0, num15 / num4, num15 % num4, (壔.CalcValue)a_2);
+							A_2.쀉(ref A_0, num15 / num4, num15 % num4, (FormulaCore.CalcValue)a_2);
 						}
 						// A pair is dropped unless both sides are numbers. Only kept pairs count
 						// toward n.
@@ -150,9 +150,9 @@ internal partial class 壔
 		/// fields are saved here and restored at the end, so a nested or enclosing statistical
 		/// function keeps its running totals.
 		/// </summary>
-		private void ProcessTwoSample(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, int A_4, 壔.CalcValue A_5)
+		private void ProcessTwoSample(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1, FormulaCore.凇 A_2, int A_3, int A_4, FormulaCore.CalcValue A_5)
 		{
-			壔.Formula2 currentFunction = A_0.Stats.CurrentFunction;
+			FormulaCore.Formula2 currentFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			double num = A_0.Stats.EvaluateSum;
 			double num2 = A_0.Stats.EvaluateSum2;
@@ -242,9 +242,9 @@ internal partial class 壔
 	/// Most frequent value. Frequencies and collected values live on shared stacks, so each call
 	/// works inside its own scope and restores the counters afterwards.
 	/// </summary>
-	internal sealed class ModeFunction : 櫅
+	internal sealed class ModeFunction : VariableArgumentFunction
 	{
-		internal ModeFunction(儍.쀉 kind, 壔.Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 330)
+		internal ModeFunction(FormulaTokens.FormulaTokenCode kind, FormulaCore.Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 330)
 		{
 		}
 		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
@@ -256,15 +256,15 @@ internal partial class 壔
 			// Non-numeric entries that reach here are counted as 0.
 			this.PostProcess(ref A_0, 0.0);
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
 		{
 			this.Process(ref A_0, false);
-			((壔.CalcValue)A_1).SetValue(A_0.Accumulator);
+			((FormulaCore.CalcValue)A_1).SetValue(A_0.Accumulator);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
 		{
 			this.Process(ref A_0, true);
-			((壔.CalcValue)A_1).SetValue(A_0.Accumulator);
+			((FormulaCore.CalcValue)A_1).SetValue(A_0.Accumulator);
 		}
 		// No CalcCell override: an ArrayGuard holds no number of its own (V1 stores it in the cell's
 		// value slot), so Formula2's default (Calc into a scratch slot, then StoreTo) gives the same.
@@ -278,7 +278,7 @@ internal partial class 壔
 			if (this.IsJumpAble(ref A_0, true))
 			{
 				A_0.Stats.BeginScope();
-				壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
+				FormulaCore.Formula2 previousFunction = A_0.Stats.CurrentFunction;
 				StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 				int frequencyCount = A_0.Stats.FrequencyCount();
 				int evaluations = A_0.Stats.Evaluations();
@@ -287,7 +287,7 @@ internal partial class 壔
 				A_0.Stats.CurrentFunction = this;
 				A_0.Stats.EvaluateCount = 0;
 				this.EvaluateJumpArguments(ref A_0, 1);
-				((壔.CalcValue)A_0.ActiveSegment).SetValue(this.FindMode(ref A_0, evaluations));
+				((FormulaCore.CalcValue)A_0.ActiveSegment).SetValue(this.FindMode(ref A_0, evaluations));
 				A_0.Stats.EvaluateCount = evaluateCount;
 				A_0.Stats.SetFrequencyCount(frequencyCount);
 				A_0.Stats.SetEvaluations(evaluations);
@@ -299,7 +299,7 @@ internal partial class 壔
 		private void Process(ref CalcEngine.CalcContext A_0, bool A_1)
 		{
 			A_0.Stats.BeginScope();
-			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
+			FormulaCore.Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			int frequencyCount = A_0.Stats.FrequencyCount();
 			int evaluations = A_0.Stats.Evaluations();
@@ -362,11 +362,11 @@ internal partial class 壔
 	/// Percent rank of x within the collected values. The optional third argument is the
 	/// significance and defaults to 3.
 	/// </summary>
-	internal sealed class PercentRankFunction : 櫅
+	internal sealed class PercentRankFunction : VariableArgumentFunction
 	{
 		private int rankMode;
 		/// <summary>The rank variant as its CalcEngine.ATFuncNum: PERCENTRANK ranks as PERCENTRANK.INC (i/(n-1)), PERCENTRANK.EXC as (i+1)/(n+1).</summary>
-		internal PercentRankFunction(儍.쀉 kind, 壔.Formula2[] arguments, int A_2) : base(kind, (NodeFlags)16512, arguments, 329)
+		internal PercentRankFunction(FormulaTokens.FormulaTokenCode kind, FormulaCore.Formula2[] arguments, int A_2) : base(kind, (NodeFlags)16512, arguments, 329)
 		{
 			this.rankMode = A_2;
 		}
@@ -386,18 +386,18 @@ internal partial class 壔
 		{
 			A_0.Stats.NextStatistical();
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
 		{
 			this.Process(ref A_0, A_1);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
 		{
 			if (this.HasArrayArguments() || A_0.InJumpMode())
 			{
 				bool wasJumping = A_0.IsJumping();
 				int calcStackIndex = A_0.SegmentIndex;
 				A_0.PushSlot();
-				壔.凇 a_ = A_0.ActiveSegment;
+				FormulaCore.凇 a_ = A_0.ActiveSegment;
 				dji[0].Calc(ref A_0, a_);
 				if (A_0.HasError)
 				{
@@ -407,8 +407,8 @@ internal partial class 壔
 					return;
 				}
 				A_0.PushSlot();
-				壔.凇 a_2 = A_0.ActiveSegment;
-				壔.Formula2 function = dji[1];
+				FormulaCore.凇 a_2 = A_0.ActiveSegment;
+				FormulaCore.Formula2 function = dji[1];
 				if (function.NeedsArrayCalc())
 				{
 					function.CalcArray(ref A_0, a_2);
@@ -418,7 +418,7 @@ internal partial class 壔
 					function.Calc(ref A_0, a_2);
 				}
 				bool flag = IsArrayResult(ref A_0, function, a_2);
-				壔.凇 a_3 = null;
+				FormulaCore.凇 a_3 = null;
 				if (this.ChildCount() == 3)
 				{
 					A_0.PushSlot();
@@ -459,7 +459,7 @@ internal partial class 壔
 			}
 			this.Calc(ref A_0, A_1);
 		}
-		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.CalcValue A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, FormulaCore.CalcValue A_2)
 		{
 			this.Process(ref A_0, A_2, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_1 + 2] : null);
 		}
@@ -467,7 +467,7 @@ internal partial class 壔
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
-				this.Process(ref A_0, (壔.CalcValue)A_0.ActiveSegment, A_0.ActiveSegment, A_0.SegmentArray[A_0.SegmentIndex + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_0.SegmentIndex + 2] : null);
+				this.Process(ref A_0, (FormulaCore.CalcValue)A_0.ActiveSegment, A_0.ActiveSegment, A_0.SegmentArray[A_0.SegmentIndex + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_0.SegmentIndex + 2] : null);
 			}
 		}
 		/// <summary>The array of numbers is taken whole; x and the significance are spread over (UpdateJumpOperators).</summary>
@@ -475,30 +475,30 @@ internal partial class 壔
 		{
 			return A_0 == 0;
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
 		{
 			dji[0].Calc(ref A_0, A_1);
 			A_0.PushSlot();
-			壔.凇 value = A_0.ActiveSegment;
+			FormulaCore.凇 value = A_0.ActiveSegment;
 			dji[1].Calc(ref A_0, value);
-			壔.凇 a_ = null;
+			FormulaCore.凇 a_ = null;
 			if (this.ChildCount() == 3)
 			{
 				A_0.PushSlot();
 				a_ = A_0.ActiveSegment;
 				dji[2].Calc(ref A_0, a_);
 			}
-			this.Process(ref A_0, (壔.CalcValue)A_1, A_1, value, a_);
+			this.Process(ref A_0, (FormulaCore.CalcValue)A_1, A_1, value, a_);
 			A_0.PopSlots(this.ChildCount() - 1);
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, 壔.CalcValue A_1, 壔.凇 A_2, 壔.凇 A_3, 壔.凇 A_4)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.CalcValue A_1, FormulaCore.凇 A_2, FormulaCore.凇 A_3, FormulaCore.凇 A_4)
 		{
 			if (A_0.HasError)
 			{
 				A_2.SetValue(A_0.Error);
 				return;
 			}
-			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
+			FormulaCore.Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			int evaluations = A_0.Stats.Evaluations();
 			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;

@@ -23,8 +23,8 @@ using ATFuncNum = CalcEngine.ATFuncNum;
 			IsLoading = false;
 
 			// Make new list for all the function declarations themselves.
-			FormatTables = new 壔.FunctionInfo[383];
-			FormatKind = default(壔.FunctionInfo.KernelQueue);
+			FormatTables = new FormulaCore.FunctionInfo[383];
+			FormatKind = default(FormulaCore.FunctionInfo.KernelQueue);
 
 			#region Short hand aliases for the things we need.
 			OperandClass value = OperandClass.Value;
@@ -59,7 +59,7 @@ using ATFuncNum = CalcEngine.ATFuncNum;
 
 			// This is assigned before the named definitions call Define on it and before it is
 			// passed by ref to Commit.
-			NumberStyle = default(壔.FunctionEntry.ResultFactory);
+			NumberStyle = default(FormulaCore.FunctionEntry.ResultFactory);
 
 			// A leading range followed by (criteria range, criteria) pairs.
 			List<OperandClass> pairs = new List<OperandClass>(256);

@@ -1,7 +1,7 @@
 internal struct GridRect {
-	internal 龈 Min;
+	internal CellAddress Min;
 
-	internal 龈 Max;
+	internal CellAddress Max;
 
 	internal static GridRect CreateOrdered(int firstRow, int firstColumn, int lastRow, int lastColumn) {
 		if (firstRow > lastRow) {
@@ -17,12 +17,12 @@ internal struct GridRect {
 	/// A single-cell block leaves IsRange at its default of false.
 	/// </summary>
 	internal GridRect(int row, int column) {
-		this.Max = (this.Min = new 龈(row, column));
+		this.Max = (this.Min = new CellAddress(row, column));
 	}
 
 	internal GridRect(int firstRow, int firstColumn, int lastRow, int lastColumn) {
-		this.Min = new 龈(firstRow, firstColumn);
-		this.Max = new 龈(lastRow, lastColumn);
+		this.Min = new CellAddress(firstRow, firstColumn);
+		this.Max = new CellAddress(lastRow, lastColumn);
 		// IsRange is set only when the corners differ. A single cell stays false unless it is set
 		// explicitly.
 		if (lastRow != firstRow || lastColumn != firstColumn) {
@@ -31,47 +31,47 @@ internal struct GridRect {
 	}
 
 	internal void SetAllColumns() {
-		this.Min.쀉(0);
+		this.Min.SetColumn(0);
 		// 16383 is the last column index of the grid, and 1048575 is the last row index.
-		this.Max.쀉(16383);
+		this.Max.SetColumn(16383);
 	}
 
 	internal void SetAllRows() {
-		this.Min.뽔(0);
-		this.Max.뽔(1048575);
+		this.Min.SetRow(0);
+		this.Max.SetRow(1048575);
 	}
 
 	internal void SetColumns(int firstColumn, int lastColumn) {
-		this.Min.쀉(firstColumn);
-		this.Max.쀉(lastColumn);
+		this.Min.SetColumn(firstColumn);
+		this.Max.SetColumn(lastColumn);
 	}
 
 	internal void SetRows(int firstRow, int lastRow) {
-		this.Min.뽔(firstRow);
-		this.Max.뽔(lastRow);
+		this.Min.SetRow(firstRow);
+		this.Max.SetRow(lastRow);
 	}
 
 	internal int MinColumn {
 		get {
-			return this.Min.쑇();
+			return this.Min.GetColumn();
 		}
 		set {
-			this.Min.쀉(value);
+			this.Min.SetColumn(value);
 		}
 	}
 
 	internal int MaxColumn {
 		get {
-			return this.Max.쑇();
+			return this.Max.GetColumn();
 		}
 		set {
-			this.Max.쀉(value);
+			this.Max.SetColumn(value);
 		}
 	}
 
 	internal int ColumnCount {
 		get {
-			return this.Max.쑇() - this.Min.쑇() + 1;
+			return this.Max.GetColumn() - this.Min.GetColumn() + 1;
 		}
 	}
 
@@ -88,53 +88,53 @@ internal struct GridRect {
 		get {
 			// This is also true for a single cell if Min carries the flag stored through the
 			// IsRange setter.
-			return this.MinRow != this.MaxRow || this.MinColumn != this.MaxColumn || this.Min.식();
+			return this.MinRow != this.MaxRow || this.MinColumn != this.MaxColumn || this.Min.IsRangeCorner();
 		}
 		set {
-			this.Max.삾(value);
-			this.Min.삾(value);
+			this.Max.SetRangeCorner(value);
+			this.Min.SetRangeCorner(value);
 		}
 	}
 
 	internal bool IsSingleCell {
 		get {
-			return this.Min.삾() == this.Max.삾() && this.Min.쑇() == this.Max.쑇();
+			return this.Min.GetRow() == this.Max.GetRow() && this.Min.GetColumn() == this.Max.GetColumn();
 		}
 	}
 
 	internal bool SpansAllRows {
 		get {
-			return this.Max.삾() == 1048575 && this.Min.삾() == 0;
+			return this.Max.GetRow() == 1048575 && this.Min.GetRow() == 0;
 		}
 	}
 
 	internal bool SpansAllColumns {
 		get {
-			return this.Max.쑇() == 16383 && this.Min.쑇() == 0;
+			return this.Max.GetColumn() == 16383 && this.Min.GetColumn() == 0;
 		}
 	}
 
 	internal int MinRow {
 		get {
-			return this.Min.삾();
+			return this.Min.GetRow();
 		}
 		set {
-			this.Min.뽔(value);
+			this.Min.SetRow(value);
 		}
 	}
 
 	internal int MaxRow {
 		get {
-			return this.Max.삾();
+			return this.Max.GetRow();
 		}
 		set {
-			this.Max.뽔(value);
+			this.Max.SetRow(value);
 		}
 	}
 
 	internal int RowCount {
 		get {
-			return this.Max.삾() - this.Min.삾() + 1;
+			return this.Max.GetRow() - this.Min.GetRow() + 1;
 		}
 	}
 
@@ -149,8 +149,8 @@ internal struct GridRect {
 		if (this.SpansAllColumns) {
 			columnOffset = 0;
 		}
-		this.Min.쀉(rowOffset, columnOffset);
-		this.Max.쀉(rowOffset, columnOffset);
+		this.Min.Offset(rowOffset, columnOffset);
+		this.Max.Offset(rowOffset, columnOffset);
 	}
 
 	internal int CompareTo(GridRect other) {
@@ -385,11 +385,11 @@ internal struct GridRect {
 	}
 
 	internal bool IsSameAs(GridRect other) {
-		return this.Min.뽔(ref other.Min) && this.Max.뽔(ref other.Max);
+		return this.Min.IsSameCell(ref other.Min) && this.Max.IsSameCell(ref other.Max);
 	}
 
 	internal bool IsSameAs(ref GridRect other) {
-		return this.Min.뽔(ref other.Min) && this.Max.뽔(ref other.Max);
+		return this.Min.IsSameCell(ref other.Min) && this.Max.IsSameCell(ref other.Max);
 	}
 
 	/// <summary>
@@ -415,7 +415,7 @@ internal struct GridRect {
 	/// differently.
 	/// </summary>
 	internal int ComputeHash() {
-		return this.Min.쓼() * 31 + this.Max.쓼();
+		return this.Min.GetCellHash() * 31 + this.Max.GetCellHash();
 	}
 
 	internal void Set(int minRow, int minColumn, int maxRow, int maxColumn) {
@@ -516,17 +516,17 @@ internal struct GridRect {
 			int row = this.MinRow;
 			this.MinRow = this.MaxRow;
 			this.MaxRow = row;
-			bool rowFlag = this.Min.셳();
-			this.Min.뽔(this.Max.셳());
-			this.Max.뽔(rowFlag);
+			bool rowFlag = this.Min.IsRowRelative();
+			this.Min.SetRowRelative(this.Max.IsRowRelative());
+			this.Max.SetRowRelative(rowFlag);
 		}
 		if (this.MinColumn > this.MaxColumn) {
 			int column = this.MinColumn;
 			this.MinColumn = this.MaxColumn;
 			this.MaxColumn = column;
-			bool columnFlag = this.Min.쎒();
-			this.Min.셳(this.Max.쎒());
-			this.Max.셳(columnFlag);
+			bool columnFlag = this.Min.IsColumnRelative();
+			this.Min.SetColumnRelative(this.Max.IsColumnRelative());
+			this.Max.SetColumnRelative(columnFlag);
 		}
 	}
 
@@ -647,8 +647,8 @@ internal struct GridRect {
 	}
 
 	internal void RefreshCorners() {
-		this.Min.쀉();
-		this.Max.쀉();
+		this.Min.MarkDeleted();
+		this.Max.MarkDeleted();
 	}
 
 	internal void Union(GridRect other) {

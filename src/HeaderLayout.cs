@@ -1,6 +1,6 @@
 internal partial class HeaderLayout : UIElement.Appearance
 {
-	private 啐 qgc;
+	private GridView qgc;
 
 	private HeaderCollection qgd;
 
@@ -64,7 +64,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		䪵.CellLayoutList AsCellLayoutList();
 	}
 
-	internal HeaderLayout(啐 A_0)
+	internal HeaderLayout(GridView A_0)
 	{
 		qgc = A_0;
 	}
@@ -96,7 +96,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int RowHeaderExtent()
 	{
-		return qgc.식() + WindowInfo().ViewRightEdge();
+		return qgc.GetOriginX() + WindowInfo().ViewRightEdge();
 	}
 
 	internal bool HasRowHeaders()
@@ -111,7 +111,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int RowHeaderScreenLeft()
 	{
-		return qgc.숨() + qgl;
+		return qgc.GetOriginY() + qgl;
 	}
 
 	internal int SheetHeight()
@@ -121,7 +121,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int SheetBottom()
 	{
-		return qgc.숨() + WindowInfo().ViewBottomEdge();
+		return qgc.GetOriginY() + WindowInfo().ViewBottomEdge();
 	}
 
 	internal 헹 ViewBounds()
@@ -152,7 +152,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int ColumnHeaderScreenLeft()
 	{
-		return qgc.식() + qgj;
+		return qgc.GetOriginX() + qgj;
 	}
 
 	internal 헹 HeaderBounds()
@@ -215,7 +215,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 	{
 		// Layout is redone only when the flag checked here is set; it is then reset with the call
 		// at the end.
-		if (qgc.팠().츭())
+		if (qgc.GetScroller().츭())
 		{
 			UpdateLayoutMode(A_0);
 			SetSurface(A_0, false);
@@ -231,7 +231,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			LayoutColumnHeaders(A_0);
 			LayoutRowHeaders(A_0);
 			ResetSurface(A_0, false);
-			qgc.팠().ClearInvalidateFlags(䶉.셳);
+			qgc.GetScroller().ClearInvalidateFlags(InvalidatedViewParts.Headers);
 		}
 	}
 
@@ -247,7 +247,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 				헹 result = item.GetItemRect();
 				// Stored bounds are relative to the view; the origin offset turns them into
 				// absolute coordinates.
-				result.뽔(qgc.식(), qgc.숨());
+				result.뽔(qgc.GetOriginX(), qgc.GetOriginY());
 				return result;
 			}
 		}
@@ -263,7 +263,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			if (item.GetItemOffsetX() == A_0)
 			{
 				헹 result = item.GetItemRect();
-				result.뽔(qgc.식(), qgc.숨());
+				result.뽔(qgc.GetOriginX(), qgc.GetOriginY());
 				return result;
 			}
 		}
@@ -278,7 +278,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		// V6 qgc.qxy().qwq() = V0 owner.뼠().뺧(): the areas waiting to be drawn (the view's
 		// invalidation tracker, 咛.InvalidRanges(); V6 reads its neighbour qwr() = SecondaryRanges()):
 		// only the headers of rows and columns in them are drawn, the corner always.
-		Render(A_0, hs, hs2, rgn, qgc.큌().InvalidRanges(), true, false);
+		Render(A_0, hs, hs2, rgn, qgc.GetPendingAreas().InvalidRanges(), true, false);
 	}
 
 	internal void RenderSelection(RenderContext A_0)
@@ -429,7 +429,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 	{
 		䪵 layout = A_1.AsCellLayout();
 		// Computed once, before any visibility change, and reused by both branches.
-		bool flag = A_0.GetGraphicsState(layout) == (룼)3;
+		bool flag = A_0.GetGraphicsState(layout) == (RenderPassState)3;
 		if (A_4)
 		{
 			if (A_5)
@@ -459,7 +459,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 	{
 		if (HasRowHeaders())
 		{
-			SpreadsheetGear.IWorkbookSet workbookSet = qgc.줺().bmj().Workbook.WorkbookSet;
+			SpreadsheetGear.IWorkbookSet workbookSet = qgc.GetWindow().bmj().Workbook.WorkbookSet;
 			Interval.IntervalList axis = RowAxis();
 			// Row headers stack downward from the first visible row's top; each advances the
 			// position by its height.
@@ -589,14 +589,14 @@ internal partial class HeaderLayout : UIElement.Appearance
 		// The writer is pointed at this list before the layout is serialized into the shape.
 		qgh.SetPrimaryCollector((IGlyphStore)shapes);
 		shape.SetOffset(A_2.쟐(), A_2.픿());
-		shape.SetRect(((LayoutElement)A_2).윛());
+		shape.SetRect(((LayoutElement)A_2).GetPixelBox());
 		A_2.CollectText(A_0, qgh, shape);
 		shapes.Add(shape);
 	}
 
 	private void GetHeaderFont(RenderContext A_0, out string A_1, out float A_2, out SpreadsheetGear.Color A_3)
 	{
-		SpreadsheetGear.IWorkbook workbook = qgc.줺().bmj().Workbook;
+		SpreadsheetGear.IWorkbook workbook = qgc.GetWindow().bmj().Workbook;
 		A_1 = ChartUtil.GetDefaultFontName(workbook);
 		A_2 = ChartUtil.GetDefaultFontSize(workbook);
 		A_3 = ChartUtil.DefaultFontColor;
@@ -645,7 +645,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal Worksheet Worksheet()
 	{
-		return qgc.쓼();
+		return qgc.GetWorksheet();
 	}
 
 	private Interval.IntervalList ColumnAxis()
@@ -656,7 +656,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 	internal SheetViewLayout WindowInfo()
 	{
 		// V6 owner.qye() = V0 owner.뺧() = V1 啐.종(): the view's layout (V6 냼 = V1 SheetViewLayout).
-		return qgc.종();
+		return qgc.GetLayout();
 	}
 
 	private string GetHeaderText(int A_0)

@@ -683,7 +683,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
         void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(bool value) {
         }
         ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.GetFactory(bool create) {
-            return this.worksheet.ckd.뽔(WorkbookFormat.OpenXml, create);
+            return this.worksheet.ckd.GetShapeFactory(WorkbookFormat.OpenXml, create);
         }
         void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, bool value, ObjRecord.ValueSourceKind source) {
         }

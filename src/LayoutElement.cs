@@ -141,16 +141,16 @@ internal class LayoutElement : UIElement
 	/// The V1 pixel box over the same bounds: X is the column, Y the row, width the column count and
 	/// height the row count.
 	/// </summary>
-	internal int 쀉() => bounds.GetColumn();
+	internal int GetX() => bounds.GetColumn();
 
-	internal void 쀉(int value)
+	internal void SetX(int value)
 	{
 		bounds.SetColumn(value);
 	}
 
-	internal int 뽔() => bounds.GetRow();
+	internal int GetY() => bounds.GetRow();
 
-	internal void 뽔(int value)
+	internal void SetY(int value)
 	{
 		bounds.SetRow(value);
 	}
@@ -158,26 +158,26 @@ internal class LayoutElement : UIElement
 	/// <summary>
 	/// Width.
 	/// </summary>
-	internal int 삾() => bounds.GetColumnCount();
+	internal int GetWidth() => bounds.GetColumnCount();
 
 	/// <summary>
 	/// Height.
 	/// </summary>
-	internal int 짯() => bounds.GetRowCount();
+	internal int GetHeight() => bounds.GetRowCount();
 
 	/// <summary>
 	/// Right: X plus width.
 	/// </summary>
-	internal int 식() => bounds.GetColumn() + bounds.GetColumnCount();
+	internal int GetRight() => bounds.GetColumn() + bounds.GetColumnCount();
 
 	/// <summary>
 	/// Bottom: Y plus height.
 	/// </summary>
-	internal int 쪤() => bounds.GetRow() + bounds.GetRowCount();
+	internal int GetBottom() => bounds.GetRow() + bounds.GetRowCount();
 
-	internal 헹 윛() => new 헹(bounds.GetColumn(), bounds.GetRow(), bounds.GetColumnCount(), bounds.GetRowCount());
+	internal 헹 GetPixelBox() => new 헹(bounds.GetColumn(), bounds.GetRow(), bounds.GetColumnCount(), bounds.GetRowCount());
 
-	internal void 뽔(헹 value)
+	internal void SetPixelBox(헹 value)
 	{
 		SetBounds(value.쑇(), value.쓼(), value.식(), value.쎒());
 	}

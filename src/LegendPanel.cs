@@ -244,7 +244,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				{
 					SeriesLabelLayout label = items.GetItem(j).label;
 					label.Init(renderContext, measure, availableWidth, availableHeight);
-					int textHeight = ((LayoutElement)label).짯();
+					int textHeight = ((LayoutElement)label).GetHeight();
 					int lineCount = label.LineCount();
 					// When a label wraps to no lines its per-line height counts as 0, which avoids
 					// dividing by zero.
@@ -305,8 +305,8 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					SeriesItem item = items.GetItem(k);
 					SeriesLabelLayout label = item.label;
 					SeriesMarkerPainter painter = item.markerPainter;
-					int textWidth = ((LayoutElement)label).삾();
-					int textHeight = ((LayoutElement)label).짯();
+					int textWidth = ((LayoutElement)label).GetWidth();
+					int textHeight = ((LayoutElement)label).GetHeight();
 					int width = symbolWidth + textWidth + doublePadding;
 					int right = left + width;
 					헹 itemBounds = 헹.뽔(left, top, right, bottom);
@@ -321,8 +321,8 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					{
 						textTop = symbolTop + (symbolAreaHeight - textHeight) / 2;
 					}
-					((LayoutElement)label).쀉(textLeft);
-					((LayoutElement)label).뽔(textTop);
+					((LayoutElement)label).SetX(textLeft);
+					((LayoutElement)label).SetY(textTop);
 					itemWidth = Math.Max(itemWidth, width);
 					// Total width is the width a single row would need; Update compares it with
 					// the space available to decide whether to wrap.

@@ -327,7 +327,7 @@ internal class LineFormatImpl
 		writer.WriteEndElement();
 	}
 
-	internal SpreadsheetGear.Color GetColor(坪 context)
+	internal SpreadsheetGear.Color GetColor(Workbook context)
 	{
 		return fill.ResolveForeColor(context);
 	}

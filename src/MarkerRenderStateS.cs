@@ -61,7 +61,7 @@ internal struct MarkerRenderStateS
 	/// </summary>
 	internal bool HasFillOrLine => HasSize && IsFilled;
 
-	internal 팥 BitmapPoint => new 팥(CenterX, CenterY);
+	internal PixelPoint BitmapPoint => new PixelPoint(CenterX, CenterY);
 
 	internal int BitmapIndex => _bitmapIndex;
 
@@ -88,12 +88,12 @@ internal struct MarkerRenderStateS
 				int top = CenterY - halfSize;
 				int right = CenterX + halfSize;
 				int bottom = CenterY + halfSize;
-				팥[] points = new 팥[4]
+				PixelPoint[] points = new PixelPoint[4]
 				{
-					new 팥(left, CenterY),
-					new 팥(CenterX, top),
-					new 팥(right, CenterY),
-					new 팥(CenterX, bottom)
+					new PixelPoint(left, CenterY),
+					new PixelPoint(CenterX, top),
+					new PixelPoint(right, CenterY),
+					new PixelPoint(CenterX, bottom)
 				};
 				g.FillAndDrawPolygon(brush, pen, points, 0, points.Length);
 				return;
@@ -106,11 +106,11 @@ internal struct MarkerRenderStateS
 				int top = CenterY - halfSize;
 				int right = CenterX + halfSize;
 				int bottom = CenterY + halfSize;
-				팥[] points = new 팥[3]
+				PixelPoint[] points = new PixelPoint[3]
 				{
-					new 팥(left, bottom),
-					new 팥(CenterX, top),
-					new 팥(right, bottom)
+					new PixelPoint(left, bottom),
+					new PixelPoint(CenterX, top),
+					new PixelPoint(right, bottom)
 				};
 				g.FillAndDrawPolygon(brush, pen, points, 0, points.Length);
 				return;
@@ -313,12 +313,12 @@ internal struct MarkerRenderStateS
 			DataSeriesFormat seriesNode = points.GetData().GetStyle();
 			IChartFormat seriesFormat = seriesNode.GetFormat();
 			ILineFormat seriesLine = seriesFormat.Line;
-			RenderPen seriesPen = state.CreatePen(seriesLine, 1584f, PenLineCap.Flat, 꿐.삾);
+			RenderPen seriesPen = state.CreatePen(seriesLine, 1584f, PenLineCap.Flat, LineJoinStyle.Round);
 
 			// At least two points are needed to form a segment.
 			if (HasConnectedPoints & isPrimaryPass && count > 1)
 			{
-				FastList<팥> runPoints = state.GetPointList(0, count);
+				FastList<PixelPoint> runPoints = state.GetPointList(0, count);
 				BorderRun.BorderRunBuilder builder = state.GetBorderRunBuilder();
 				// A half-pixel offset is applied to the lines only when the collection has the
 				// HasLine flag.
@@ -335,7 +335,7 @@ internal struct MarkerRenderStateS
 						if (pointFormat != null)
 						{
 							ILineFormat pointLine = pointFormat.Line;
-							linePen = state.CreatePen(pointLine, 1584f, PenLineCap.Flat, 꿐.삾);
+							linePen = state.CreatePen(pointLine, 1584f, PenLineCap.Flat, LineJoinStyle.Round);
 						}
 						else
 						{

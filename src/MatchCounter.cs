@@ -1,7 +1,7 @@
 /// <summary>
 /// Counts cells in a range that equal the value read from one reference cell.
 /// </summary>
-internal class MatchCounter : 壔.CalcValue, 捯
+internal class MatchCounter : FormulaCore.CalcValue, INonNumericValueVisitor
 {
 	private int matchCount;
 

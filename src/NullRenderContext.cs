@@ -54,7 +54,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override 더 CreatePolygonFill(IFillFormat fillFormat, 팥[] points, bool closed, bool forTextFill = false)
+	internal override 더 CreatePolygonFill(IFillFormat fillFormat, PixelPoint[] points, bool closed, bool forTextFill = false)
 	{
 		return null;
 	}
@@ -64,7 +64,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind pathKind, GradientBrushStop[] stops, 유 origin, ShapeGeometry.Data options)
+	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind pathKind, GradientBrushStop[] stops, GradientGeometry origin, ShapeGeometry.Data options)
 	{
 		return null;
 	}
@@ -82,12 +82,12 @@ class NullRenderContext : RenderContext
 	/// Skip tells callers not to render any item, which keeps them from using the null pens and
 	/// brushes below.
 	/// </summary>
-	internal override 룼 GetGraphicsState(UIElement item)
+	internal override RenderPassState GetGraphicsState(UIElement item)
 	{
-		return 룼.Skip;
+		return RenderPassState.Skip;
 	}
 
-	internal override 더 CreatePatternBrush(깦 span, Color color1, Color color2)
+	internal override 더 CreatePatternBrush(PresetHatchPattern span, Color color1, Color color2)
 	{
 		return null;
 	}
@@ -107,7 +107,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override RenderPen CreateStyledPen(Color color, double width, PenLineCap cap, 꿐 join, LineDashStyle dash)
+	internal override RenderPen CreateStyledPen(Color color, double width, PenLineCap cap, LineJoinStyle join, LineDashStyle dash)
 	{
 		return null;
 	}
@@ -117,7 +117,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override RenderPen CreateLinePen(ILineFormat lineFormat, double defaultWidth, PenLineCap cap, 꿐 join)
+	internal override RenderPen CreateLinePen(ILineFormat lineFormat, double defaultWidth, PenLineCap cap, LineJoinStyle join)
 	{
 		return null;
 	}
@@ -164,7 +164,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void DrawPointRange(RenderPen pen, 팥[] points, int startIndex, int count)
+	internal override void DrawPointRange(RenderPen pen, PixelPoint[] points, int startIndex, int count)
 	{
 	}
 
@@ -184,15 +184,15 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillPolygon(더 brush, 팥[] points, int startIndex, int count)
+	internal override void FillPolygon(더 brush, PixelPoint[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void FillAndDrawPolygon(더 brush, RenderPen pen, 팥[] points, int startIndex, int count)
+	internal override void FillAndDrawPolygon(더 brush, RenderPen pen, PixelPoint[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void DrawPolygon(RenderPen pen, 팥[] points, int startIndex, int count)
+	internal override void DrawPolygon(RenderPen pen, PixelPoint[] points, int startIndex, int count)
 	{
 	}
 

@@ -796,7 +796,7 @@ internal class NumberFormat : IPendingItem
 			text.Resize(0);
 			CalcEngine.CompilerState compiler = ((CellTable)worksheet).GetCalcEngine().GetFrame();
 			compiler.state.PushSlot();
-			壔.CalcValue value = compiler.state.ActiveSegment;
+			FormulaCore.CalcValue value = compiler.state.ActiveSegment;
 			bool result = true;
 			if (worksheet.TryCopyAt(row, column, value, true))
 			{
@@ -973,7 +973,7 @@ internal class NumberFormat : IPendingItem
 
 		private double conditionValue;
 
-		private 壔.儍.쀉 conditionOperator;
+		private FormulaCore.FormulaTokens.FormulaTokenCode conditionOperator;
 
 		private int fixedDenominator;
 
@@ -1676,7 +1676,7 @@ internal class NumberFormat : IPendingItem
 			return remainder + 1;
 		}
 
-		internal bool FormatNumber(坪 workbook, double value, ref FormatOutput output, FormatContext context, bool showSign, int sectionIndex, bool showZeros, int generalDigits)
+		internal bool FormatNumber(Workbook workbook, double value, ref FormatOutput output, FormatContext context, bool showSign, int sectionIndex, bool showZeros, int generalDigits)
 		{
 			꼖 workbookSet = workbook.workbookSet;
 			ApplyColor(ref output, workbook);
@@ -2397,7 +2397,7 @@ internal class NumberFormat : IPendingItem
 			return true;
 		}
 
-		internal bool FormatText(坪 workbook, ref EscapedNameBuffer value, ref FormatOutput output, FormatContext context)
+		internal bool FormatText(Workbook workbook, ref EscapedNameBuffer value, ref FormatOutput output, FormatContext context)
 		{
 			ApplyColor(ref output, workbook);
 			EscapedNameBuffer text = output.GetText();
@@ -2455,7 +2455,7 @@ internal class NumberFormat : IPendingItem
 			return true;
 		}
 
-		internal void ApplyColor(ref FormatOutput output, 坪 workbook)
+		internal void ApplyColor(ref FormatOutput output, Workbook workbook)
 		{
 			if (color == FormatColor2.None)
 			{
@@ -2492,7 +2492,7 @@ internal class NumberFormat : IPendingItem
 			default:
 				if (workbook != null)
 				{
-					output.SetColor(workbook.삾((int)color - 1));
+					output.SetColor(workbook.GetPaletteColor((int)color - 1));
 				}
 				else
 				{
@@ -2506,31 +2506,31 @@ internal class NumberFormat : IPendingItem
 		{
 			switch (conditionOperator)
 			{
-			case 壔.儍.쀉.윛:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.EQ:
 				showSign = false;
 				return value == conditionValue;
-			case 壔.儍.쀉.종:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.GT:
 				showSign = true;
 				if (conditionValue <= 0.0)
 				{
 					firstSection = false;
 				}
 				return value > conditionValue;
-			case 壔.儍.쀉.쟐:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.GE:
 				showSign = true;
 				if (conditionValue <= 0.0)
 				{
 					firstSection = false;
 				}
 				return value >= conditionValue;
-			case 壔.儍.쀉.줺:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.NE:
 				showSign = true;
 				if (conditionValue < 0.0)
 				{
 					firstSection = false;
 				}
 				return value != conditionValue;
-			case 壔.儍.쀉.얱:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.LT:
 				if (conditionValue > 0.0)
 				{
 					showSign = true;
@@ -2540,7 +2540,7 @@ internal class NumberFormat : IPendingItem
 					showSign = (firstSection = false);
 				}
 				return value < conditionValue;
-			case 壔.儍.쀉.왦:
+			case FormulaCore.FormulaTokens.FormulaTokenCode.LE:
 				if (conditionValue >= 0.0)
 				{
 					showSign = true;
@@ -2601,7 +2601,7 @@ internal class NumberFormat : IPendingItem
 					{
 						cursor.Advance();
 						bool recognized = false;
-						壔.儍.쀉 comparison = 壔.儍.쀉.뽔;
+						FormulaCore.FormulaTokens.FormulaTokenCode comparison = FormulaCore.FormulaTokens.FormulaTokenCode.뽔;
 						if (cursor.Current == '$')
 						{
 							cursor.Advance();
@@ -3269,19 +3269,19 @@ internal class NumberFormat : IPendingItem
 				output.삾('[');
 				switch (conditionOperator)
 				{
-				case 壔.儍.쀉.얱:
+				case FormulaCore.FormulaTokens.FormulaTokenCode.LT:
 					output.삾('<');
 					break;
-				case 壔.儍.쀉.왦:
+				case FormulaCore.FormulaTokens.FormulaTokenCode.LE:
 					output.식("<=");
 					break;
-				case 壔.儍.쀉.윛:
+				case FormulaCore.FormulaTokens.FormulaTokenCode.EQ:
 					output.삾('=');
 					break;
-				case 壔.儍.쀉.쟐:
+				case FormulaCore.FormulaTokens.FormulaTokenCode.GE:
 					output.식(">=");
 					break;
-				case 壔.儍.쀉.종:
+				case FormulaCore.FormulaTokens.FormulaTokenCode.GT:
 					output.삾('>');
 					break;
 				default:
@@ -3785,7 +3785,7 @@ internal class NumberFormat : IPendingItem
 		return sections[0].GetFlags();
 	}
 
-	internal int NegativeSectionHasColor(ref FormatOutput output, 坪 workbook)
+	internal int NegativeSectionHasColor(ref FormatOutput output, Workbook workbook)
 	{
 		if (sectionCount > 1)
 		{
@@ -3796,7 +3796,7 @@ internal class NumberFormat : IPendingItem
 		return 0;
 	}
 
-	internal bool AppendCellFormatCode(ref EscapedNameBuffer buffer, ref FormatOutput output, 坪 workbook)
+	internal bool AppendCellFormatCode(ref EscapedNameBuffer buffer, ref FormatOutput output, Workbook workbook)
 	{
 		if (sectionCount == 0)
 		{
@@ -3846,12 +3846,12 @@ internal class NumberFormat : IPendingItem
 		return 0;
 	}
 
-	internal bool FormatValue(坪 workbook, 壔.CalcValue value, ref FormatOutput output, int generalDigits, bool showZeros)
+	internal bool FormatValue(Workbook workbook, FormulaCore.CalcValue value, ref FormatOutput output, int generalDigits, bool showZeros)
 	{
 		return FormatValue(workbook, value, ref output, workbook.Date1904 ? FormatContext.Date1904 : default(FormatContext), generalDigits, showZeros);
 	}
 
-	internal bool FormatValue(坪 workbook, 壔.CalcValue value, ref FormatOutput output, FormatContext context, int generalDigits, bool showZeros)
+	internal bool FormatValue(Workbook workbook, FormulaCore.CalcValue value, ref FormatOutput output, FormatContext context, int generalDigits, bool showZeros)
 	{
 		꼖 workbookSet = workbook.workbookSet;
 		output.text.Resize(0);

@@ -529,12 +529,12 @@ internal class ObjRecord
 					{
 						if (this.IsInternal())
 						{
-							壔.CalcValue[] itemValues = this.GetItemValues();
+							FormulaCore.CalcValue[] itemValues = this.GetItemValues();
 							if (itemValues != null)
 							{
 								// Internal lists write the item's stored value when it has one,
 								// and the item text otherwise.
-								壔.CalcValue itemValue = itemValues[current];
+								FormulaCore.CalcValue itemValue = itemValues[current];
 								cellValue = itemValue;
 								if (itemValue != null)
 								{
@@ -635,7 +635,7 @@ internal class ObjRecord
 			return;
 		}
 		CalcEngine.CompilerState compiler = ((CellTable)this.worksheet).GetCalcEngine().GetFrame();
-		壔.凇 reference = this.GetLinkReference(forWrite);
+		FormulaCore.凇 reference = this.GetLinkReference(forWrite);
 		if (reference != null)
 		{
 			reference.쟐(ref compiler.state);
@@ -648,7 +648,7 @@ internal class ObjRecord
 				if (this.objType == ObjType.ComboBox)
 				{
 					EscapedNameBuffer cellText;
-					if (((壔.CalcValue)reference).IsTextValue())
+					if (((FormulaCore.CalcValue)reference).IsTextValue())
 					{
 						cellText = reference.dnp;
 					}
@@ -660,12 +660,12 @@ internal class ObjRecord
 					string[] items = this.GetItems();
 					if (items != null)
 					{
-						壔.CalcValue[] itemValues = this.GetItemValues();
+						FormulaCore.CalcValue[] itemValues = this.GetItemValues();
 						for (int i = 0; i < items.Length; i++)
 						{
 							// (Guess: the hidden compare/tests here (쀉 of a 凇 with an item, 컢(), 쳃()) have no
 							// twin; taken as: a non-empty cell value equal to the item's value.)
-							if ((itemValues != null && itemValues[i] != null && !((壔.CalcValue)reference).IsEmpty() && reference.ValueEquals(itemValues[i])) || (items[i] != null && cellText.TextEquals(items[i])))
+							if ((itemValues != null && itemValues[i] != null && !((FormulaCore.CalcValue)reference).IsEmpty() && reference.ValueEquals(itemValues[i])) || (items[i] != null && cellText.TextEquals(items[i])))
 							{
 								newValue = (double)i;
 								break;
@@ -741,7 +741,7 @@ internal class ObjRecord
 		ControlRecord.FormulaRecord link = this.GetLinkRecord(false);
 		if (link != null)
 		{
-			壔.凇 reference = link.GetReference();
+			FormulaCore.凇 reference = link.GetReference();
 			if (reference != null)
 			{
 				return reference.뽔(out linkedSheet, out row, out column);
@@ -786,7 +786,7 @@ internal class ObjRecord
 		}
 		return result;
 	}
-	internal 壔.凇 GetLinkReference(bool ownLink)
+	internal FormulaCore.凇 GetLinkReference(bool ownLink)
 	{
 		ControlRecord.FormulaRecord link = null;
 		switch (objType)
@@ -816,11 +816,11 @@ internal class ObjRecord
 	{
 		this.GetListRecord().SetItems(items);
 	}
-	internal 壔.CalcValue[] GetItemValues()
+	internal FormulaCore.CalcValue[] GetItemValues()
 	{
 		return this.GetListRecord().GetItemValues();
 	}
-	internal void SetItemValues(壔.CalcValue[] values)
+	internal void SetItemValues(FormulaCore.CalcValue[] values)
 	{
 		this.GetListRecord().SetItemValues(values);
 	}
@@ -841,7 +841,7 @@ internal class ObjRecord
 		this.ClearRefreshStamp();
 		RecordKind kind = RecordKind.CheckBoxFormula;
 		꼖 workbookSet;
-		壔.Formula2 parsed;
+		FormulaCore.Formula2 parsed;
 		switch (this.objType)
 		{
 		case ObjType.OptionButton:
@@ -902,7 +902,7 @@ internal class ObjRecord
 	{
 		this.ClearRefreshStamp();
 		RecordKind kind = RecordKind.CheckBoxFormula;
-		壔.Formula2 formula;
+		FormulaCore.Formula2 formula;
 		ControlRecord.FormulaRecord record;
 		switch (this.objType)
 		{
@@ -933,7 +933,7 @@ internal class ObjRecord
 		// CreateReference builds the same cell node, its bools meaning "relative", so false/false
 		// gives the absolute link the comment asks for.)
 		CalcEngine engine = this.worksheet.GetWorkbookSet().calcEngine;
-		formula = engine.Intern(engine.CreateReference(壔.儍.쀉.흞, this.worksheet, row, false, column, false, false));
+		formula = engine.Intern(engine.CreateReference(FormulaCore.FormulaTokens.FormulaTokenCode.Ref, this.worksheet, row, false, column, false, false));
 		formula.AddUse();
 		record = new ControlRecord.FormulaRecord(kind, formula, this.worksheet);
 		this.ReplaceRecord(record, kind);
@@ -1000,7 +1000,7 @@ internal class ObjRecord
 	{
 		this.ClearRefreshStamp();
 		ControlRecord.ListRecord list = this.GetListRecord();
-		壔.Formula2 parsed = this.ParseFormula(formula, fileFormat);
+		FormulaCore.Formula2 parsed = this.ParseFormula(formula, fileFormat);
 		list.SetFormula(parsed);
 		this.worksheet.ckb.calcEngine.EndParse();
 	}
@@ -1408,7 +1408,7 @@ internal class ObjRecord
 	internal ObjRecord Clone(ShapeFactory.ShapeImpl targetShape, int newId)
 	{
 		Worksheet targetSheet = targetShape.Worksheet;
-		壔.CopyContext copier = new 壔.CopyContext(this.worksheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
+		FormulaCore.CopyContext copier = new FormulaCore.CopyContext(this.worksheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
 		ObjRecord copy = new ObjRecord(targetShape);
 		copy.objType = this.objType;
 		if (newId == 0)
@@ -1448,7 +1448,7 @@ internal class ObjRecord
 			this.records[i].Release();
 		}
 	}
-	internal void UpdateReferences(壔.䳏 updater)
+	internal void UpdateReferences(FormulaCore.FormulaAdjuster updater)
 	{
 		for (int i = 0; i < this.records.Count; i++)
 		{
@@ -1491,7 +1491,7 @@ internal class ObjRecord
 			this.objectId = owner.ParentShapes.NextObjectNumber();
 		}
 	}
-	private 壔.Formula2 ParseFormula(string formula, bool fileFormat)
+	private FormulaCore.Formula2 ParseFormula(string formula, bool fileFormat)
 	{
 		if (formula == null || formula.Length == 0)
 		{
@@ -1503,7 +1503,7 @@ internal class ObjRecord
 		// instead of the user's.
 		TextCursor cursor = new TextCursor(fileFormat ? WorkbookCulture.Invariant : workbookSet.GetLocale(), workbookSet.formulaBuffer);
 		cursor.Skip('=');
-		壔.Formula2 result = workbookSet.calcEngine.Parse(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
+		FormulaCore.Formula2 result = workbookSet.calcEngine.Parse(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
 		if (result != null)
 		{
 			return result;
@@ -1516,7 +1516,7 @@ internal class ObjRecord
 		workbookSet.addressBuffer.Resize(0);
 		if (record != null)
 		{
-			壔.Formula2 formula = record.GetFormula();
+			FormulaCore.Formula2 formula = record.GetFormula();
 			if (formula != null)
 			{
 				workbookSet.calcEngine.WriteFormula(ref workbookSet.calcEngine.GetFrame().state, this.worksheet, 0, 0, formula, workbookSet.GetReferenceStyle(), ref workbookSet.addressBuffer);
@@ -1868,7 +1868,7 @@ internal class ObjRecord
 		{
 			return this.kind;
 		}
-		internal virtual 壔.Formula2 GetFormula()
+		internal virtual FormulaCore.Formula2 GetFormula()
 		{
 			return null;
 		}
@@ -2038,14 +2038,14 @@ internal class ObjRecord
 		{
 			this.WriteUInt16(10, value);
 		}
-		internal virtual ObjRecord.ControlRecord CloneFor(壔.CopyContext copier, Worksheet targetSheet)
+		internal virtual ObjRecord.ControlRecord CloneFor(FormulaCore.CopyContext copier, Worksheet targetSheet)
 		{
 			return new ObjRecord.ControlRecord(this.kind, (byte[])this.data.Clone());
 		}
 		internal virtual void Release()
 		{
 		}
-		internal virtual void UpdateReferences(壔.䳏 updater)
+		internal virtual void UpdateReferences(FormulaCore.FormulaAdjuster updater)
 		{
 		}
 		internal virtual void Revalidate()
@@ -2096,7 +2096,7 @@ internal class ObjRecord
 			writer.WriteTrueElement("x", "Horiz", this.IsHorizontal(), false);
 			((XmlPartWriter)writer).WriteIntTextElement("x", "Dx", (int)this.GetDx());
 		}
-		internal static int ReadFormula(BiffRecordStream reader, out 壔.Formula2 formula)
+		internal static int ReadFormula(BiffRecordStream reader, out FormulaCore.Formula2 formula)
 		{
 			// The top bit of the size word is masked off; the 6 counts the size word and 4
 			// reserved bytes.
@@ -2104,7 +2104,7 @@ internal class ObjRecord
 			reader.Skip(4);
 			if (size != 0)
 			{
-				formula = reader.Document.calcEngine.ParseFormula(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
+				formula = reader.Document.calcEngine.ParseFormula(size, reader, (FormulaCore.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
 				formula.AddUse();
 			}
 			else
@@ -2115,30 +2115,30 @@ internal class ObjRecord
 		}
 		internal struct FormulaHeader
 		{
-			private System.Nullable<壔.儍.셳> info;
+			private System.Nullable<FormulaCore.FormulaTokens.TokenWriter> info;
 			internal ushort GetFormulaSize()
 			{
 				if (!this.info.HasValue)
 				{
 					return 0;
 				}
-				return (ushort)this.info.Value.뽔();
+				return (ushort)this.info.Value.GetLength();
 			}
 			internal int GetSize()
 			{
 				return 6 + (int)this.GetFormulaSize();
 			}
-			internal FormulaHeader(BiffRecordStream writer, 壔.Formula2 formula)
+			internal FormulaHeader(BiffRecordStream writer, FormulaCore.Formula2 formula)
 			{
 				if (formula != null)
 				{
-					壔.儍.셳 encoded;
-					壔.儍.셳 extra;
+					FormulaCore.FormulaTokens.TokenWriter encoded;
+					FormulaCore.FormulaTokens.TokenWriter extra;
 					writer.Document.calcEngine.Compile(formula, false, false, out encoded, out extra);
-					this.info = new System.Nullable<壔.儍.셳>(encoded);
+					this.info = new System.Nullable<FormulaCore.FormulaTokens.TokenWriter>(encoded);
 					return;
 				}
-				this.info = default(System.Nullable<壔.儍.셳>);
+				this.info = default(System.Nullable<FormulaCore.FormulaTokens.TokenWriter>);
 			}
 			internal void Write(BiffRecordStream writer)
 			{
@@ -2146,14 +2146,14 @@ internal class ObjRecord
 				((BiffStreamBase)writer).WriteZeros(4);
 				if (this.info.HasValue)
 				{
-					writer.Write(this.info.Value.쀉(), 0, this.info.Value.뽔());
+					writer.Write(this.info.Value.GetBuffer(), 0, this.info.Value.GetLength());
 				}
 			}
 		}
 		internal struct FormulaHolder
 		{
-			internal 壔.Formula2 formula;
-			internal FormulaHolder(壔.Formula2 formula)
+			internal FormulaCore.Formula2 formula;
+			internal FormulaHolder(FormulaCore.Formula2 formula)
 			{
 				this.formula = formula;
 			}
@@ -2180,22 +2180,22 @@ internal class ObjRecord
 				}
 				this.formula = null;
 			}
-			internal ObjRecord.ControlRecord.FormulaHolder Clone(壔.CopyContext copier, Worksheet targetSheet)
+			internal ObjRecord.ControlRecord.FormulaHolder Clone(FormulaCore.CopyContext copier, Worksheet targetSheet)
 			{
-				壔.Formula2 copy = null;
+				FormulaCore.Formula2 copy = null;
 				if (this.formula != null)
 				{
 					copy = copier.CopyFormula(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
 					copy.AddUse();
-					copier.얱().EndParse();
+					copier.GetTargetEngine().EndParse();
 				}
 				return new ObjRecord.ControlRecord.FormulaHolder(copy);
 			}
-			internal void UpdateReferences(壔.䳏 updater, Worksheet sheet)
+			internal void UpdateReferences(FormulaCore.FormulaAdjuster updater, Worksheet sheet)
 			{
 				if (this.formula != null)
 				{
-					this.SetFormula(updater.䪰(sheet, 0, 0, 1, false, 矰.쀉, this.formula), ((CellTable)sheet).GetCalcEngine());
+					this.SetFormula(updater.AdjustFormulaAt(sheet, 0, 0, 1, false, 矰.쀉, this.formula), ((CellTable)sheet).GetCalcEngine());
 				}
 			}
 			internal void Revalidate(Worksheet sheet)
@@ -2209,7 +2209,7 @@ internal class ObjRecord
 			/// Taking a new formula adds a use to it before the old one is released; the same
 			/// instance is ignored.
 			/// </summary>
-			internal void SetFormula(壔.Formula2 value, CalcEngine recalc)
+			internal void SetFormula(FormulaCore.Formula2 value, CalcEngine recalc)
 			{
 				if (!ReferenceEquals(this.formula, value))
 				{
@@ -2262,7 +2262,7 @@ internal class ObjRecord
 		}
 		internal class FormulaRecord : ObjRecord.ControlRecord
 		{
-			private 壔.Formula2 formula;
+			private FormulaCore.Formula2 formula;
 			private Worksheet worksheet;
 			internal FormulaRecord(ObjRecord.RecordKind kind, int length, BiffRecordStream reader) : this(reader.CurrentContext, kind)
 			{
@@ -2270,16 +2270,16 @@ internal class ObjRecord
 				{
 					int size = ((BiffStreamBase)reader).ReadUInt16();
 					reader.Skip(4);
-					this.formula = reader.Document.calcEngine.ParseFormula(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
+					this.formula = reader.Document.calcEngine.ParseFormula(size, reader, (FormulaCore.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
 					this.formula.AddUse();
 					reader.Skip(1);
 				}
 			}
-			internal FormulaRecord(ObjRecord.RecordKind kind, 壔.Formula2 formula, Worksheet sheet) : this(sheet, kind)
+			internal FormulaRecord(ObjRecord.RecordKind kind, FormulaCore.Formula2 formula, Worksheet sheet) : this(sheet, kind)
 			{
 				this.formula = formula;
 			}
-			internal override 壔.Formula2 GetFormula()
+			internal override FormulaCore.Formula2 GetFormula()
 			{
 				return this.formula;
 			}
@@ -2291,22 +2291,22 @@ internal class ObjRecord
 					this.formula = null;
 				}
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.CopyContext copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(FormulaCore.CopyContext copier, Worksheet targetSheet)
 			{
-				壔.Formula2 copy = null;
+				FormulaCore.Formula2 copy = null;
 				if (this.formula != null)
 				{
 					copy = copier.CopyFormula(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
 					copy.AddUse();
-					copier.얱().EndParse();
+					copier.GetTargetEngine().EndParse();
 				}
 				return new ObjRecord.ControlRecord.FormulaRecord(this.GetKind(), copy, targetSheet);
 			}
-			internal override void UpdateReferences(壔.䳏 updater)
+			internal override void UpdateReferences(FormulaCore.FormulaAdjuster updater)
 			{
 				if (this.formula != null)
 				{
-					this.SetFormula(updater.䪰(this.worksheet, 0, 0, 1, false, 矰.쀉, this.formula));
+					this.SetFormula(updater.AdjustFormulaAt(this.worksheet, 0, 0, 1, false, 矰.쀉, this.formula));
 				}
 			}
 			internal override void Revalidate()
@@ -2316,7 +2316,7 @@ internal class ObjRecord
 					this.formula.Rebind(((CellTable)this.worksheet).GetCalcEngine());
 				}
 			}
-			internal 壔.凇 GetReference()
+			internal FormulaCore.凇 GetReference()
 			{
 				if (this.formula != null)
 				{
@@ -2324,7 +2324,7 @@ internal class ObjRecord
 				}
 				return null;
 			}
-			internal void SetFormula(壔.Formula2 value)
+			internal void SetFormula(FormulaCore.Formula2 value)
 			{
 				if (!ReferenceEquals(this.formula, value))
 				{
@@ -2346,13 +2346,13 @@ internal class ObjRecord
 				if (this.formula != null && !owner.IsInternal())
 				{
 					((BiffStreamBase)writer).WriteUInt16((int)this.GetKind());
-					壔.儍.셳 encoded;
-					壔.儍.셳 extra;
+					FormulaCore.FormulaTokens.TokenWriter encoded;
+					FormulaCore.FormulaTokens.TokenWriter extra;
 					writer.Document.calcEngine.Compile(this.formula, false, false, out encoded, out extra);
-					((BiffStreamBase)writer).WriteUInt16(encoded.뽔() + 7);
-					((BiffStreamBase)writer).WriteUInt16(encoded.뽔());
+					((BiffStreamBase)writer).WriteUInt16(encoded.GetLength() + 7);
+					((BiffStreamBase)writer).WriteUInt16(encoded.GetLength());
 					((BiffStreamBase)writer).WriteZeros(4);
-					writer.Write(encoded.쀉(), 0, encoded.뽔());
+					writer.Write(encoded.GetBuffer(), 0, encoded.GetLength());
 					((BiffStreamBase)writer).WriteZeros(1);
 				}
 				return false;
@@ -2377,7 +2377,7 @@ internal class ObjRecord
 			private ushort selection;
 			private int count;
 			private string[] items;
-			private 壔.CalcValue[] itemValues;
+			private FormulaCore.CalcValue[] itemValues;
 			private ObjRecord.ControlRecord.ListRecord.SelectionMode selectionMode;
 			private byte[] selectedFlags;
 			private bool noThreeD;
@@ -2493,7 +2493,7 @@ internal class ObjRecord
 				}
 				this.dropLines = (ushort)lines;
 			}
-			internal override 壔.Formula2 GetFormula()
+			internal override FormulaCore.Formula2 GetFormula()
 			{
 				return this.holder.formula;
 			}
@@ -2539,11 +2539,11 @@ internal class ObjRecord
 				}
 				this.selectedFlags = null;
 			}
-			internal 壔.CalcValue[] GetItemValues()
+			internal FormulaCore.CalcValue[] GetItemValues()
 			{
 				return this.itemValues;
 			}
-			internal void SetItemValues(壔.CalcValue[] values)
+			internal void SetItemValues(FormulaCore.CalcValue[] values)
 			{
 				this.itemValues = values;
 			}
@@ -2671,11 +2671,11 @@ internal class ObjRecord
 			{
 				this.holder.Release(((CellTable)this.worksheet).GetCalcEngine());
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.CopyContext copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(FormulaCore.CopyContext copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.ListRecord(targetSheet, this.holder.Clone(copier, targetSheet), (int)this.dropLines, this.count, (int)this.selection, this.items, this.selectionMode, this.selectedFlags, this.valueSource);
 			}
-			internal override void UpdateReferences(壔.䳏 updater)
+			internal override void UpdateReferences(FormulaCore.FormulaAdjuster updater)
 			{
 				this.holder.UpdateReferences(updater, this.worksheet);
 			}
@@ -2683,7 +2683,7 @@ internal class ObjRecord
 			{
 				this.holder.Revalidate(this.worksheet);
 			}
-			internal 壔.凇 GetReference()
+			internal FormulaCore.凇 GetReference()
 			{
 				if (this.holder.formula != null)
 				{
@@ -2708,8 +2708,8 @@ internal class ObjRecord
 				}
 				int rows = 0;
 				int columns = 0;
-				壔.凇 reference = null;
-				壔.CalcValue cellValue = null;
+				FormulaCore.凇 reference = null;
+				FormulaCore.CalcValue cellValue = null;
 				꼖 workbookSet = this.worksheet.ckb;
 				CalcEngine engine = workbookSet.calcEngine;
 				CalcEngine.CompilerState compiler = engine.GetFrame();
@@ -2725,7 +2725,7 @@ internal class ObjRecord
 					{
 						reference.뽔(ref rows, ref columns);
 					}
-					cellValue = new 壔.CalcValue(false);
+					cellValue = new FormulaCore.CalcValue(false);
 				}
 				if (this.items == null || this.items.Length != rows)
 				{
@@ -2775,7 +2775,7 @@ internal class ObjRecord
 				}
 				return this.items;
 			}
-			internal void SetFormula(壔.Formula2 formula)
+			internal void SetFormula(FormulaCore.Formula2 formula)
 			{
 				this.holder.SetFormula(formula, ((CellTable)this.worksheet).GetCalcEngine());
 			}
@@ -3015,7 +3015,7 @@ internal class ObjRecord
 					this.group.SetActiveIndex(position);
 				}
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.CopyContext copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(FormulaCore.CopyContext copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.ObjectLinkRecord((byte[])this.data.Clone());
 			}
@@ -3031,7 +3031,7 @@ internal class ObjRecord
 			{
 				return this.text;
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.CopyContext copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(FormulaCore.CopyContext copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.TextRecord(this.GetKind(), this.text);
 			}

@@ -17,7 +17,7 @@ internal class OpenXmlPackage : IDisposable
 	private Stream packageStream;
 	private 꼖 workbookSet;
 	private CalcEngine.CompilerState compilerState;
-	private 坪 workbook;
+	private Workbook workbook;
 	private SharedStringTable.TableSummary sharedStringSummary;
 	private WorkerQueue workerQueue;
 	private Uri workbookUri;
@@ -38,7 +38,7 @@ internal class OpenXmlPackage : IDisposable
 	private 叡<int> sheetIndexMap;
 	internal WriteState writeState;
 	/// <summary>The style tables read so far, by file index (cellXfs, fonts, fills, ...).</summary>
-	internal WorkbookPools 폕;
+	internal WorkbookPools StyleTables;
 
 	internal const string ChartClassId = "{78C0D931-6437-407d-A8EE-F0AAD7539E65}";
 	internal const string ImageClassId = "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}";
@@ -116,7 +116,7 @@ internal class OpenXmlPackage : IDisposable
 
 	internal WorkbookFormat Kind => WorkbookFormat.OpenXml;
 
-	internal 坪 Workbook
+	internal Workbook Workbook
 	{
 		get => workbook;
 		set => workbook = value;
@@ -132,7 +132,7 @@ internal class OpenXmlPackage : IDisposable
 	/// If opening fails, the worker queue and zip are released before the exception is rethrown, so
 	/// nothing is left open.
 	/// </summary>
-	internal static OpenXmlPackage CreateForWrite(Stream newStream, 坪 workbook, FileFormat fileFormat)
+	internal static OpenXmlPackage CreateForWrite(Stream newStream, Workbook workbook, FileFormat fileFormat)
 	{
 		IPackageStore newZip = null;
 		WorkerQueue queue = null;
@@ -449,7 +449,7 @@ internal class OpenXmlPackage : IDisposable
 		}
 	}
 
-	internal static StyleElementReader CreateReader(string xml, 坪 workbook)
+	internal static StyleElementReader CreateReader(string xml, Workbook workbook)
 	{
 		// This package has no zip, queue or stream; only calls that avoid the zip are valid on it.
 		return new StyleElementReader(new OpenXmlPackage(null, workbook.workbookSet, null, null) { workbook = workbook }, xml);
@@ -474,7 +474,7 @@ internal class OpenXmlPackage : IDisposable
 		}
 	}
 
-	internal 坪 ReadWorkbook(꼖 workbookSet, string fileName, bool readMacros)
+	internal Workbook ReadWorkbook(꼖 workbookSet, string fileName, bool readMacros)
 	{
 		Init();
 		if (workbookPart != null)
@@ -505,7 +505,7 @@ internal class OpenXmlPackage : IDisposable
 				workbookSet.SetCurrentPackage(this);
 				try
 				{
-					return new 坪(workbookSet, fileName, readMacros, workbookReader, theme, styles, sharedStrings, core, custom, vbaProject, isMacroEnabled);
+					return new Workbook(workbookSet, fileName, readMacros, workbookReader, theme, styles, sharedStrings, core, custom, vbaProject, isMacroEnabled);
 				}
 				finally
 				{
@@ -620,7 +620,7 @@ internal class OpenXmlPackage : IDisposable
 	/// Notes that the reader met content it drops (a chart part with no chart, a picture with no
 	/// object); the load goes on.
 	/// </summary>
-	internal void 쳃() { hasDroppedContent = true; }
+	internal void NoteDroppedContent() { hasDroppedContent = true; }
 	private bool hasDroppedContent;
 	internal void UnsupportedPart(string msg) { throw new IOException(msg); }
 	internal void UnsupportedDocumentType() { throw new IOException("Unsupported OpenXML document."); }
@@ -650,7 +650,7 @@ internal class OpenXmlPackage : IDisposable
 			workbookPart = zip.CreatePart(workbookUri, IsMacroEnabled ? MacroWorkbookContentType : WorkbookContentType);
 			if (workbook.HasCoreProperties(true, false))
 				AddPartWriteJob(AddRootPart("docProps/core.xml", CorePropertiesRelationshipType, CorePropertiesContentType, ref count), new Action<XmlPartWriter>(WriteCoreProperties));
-			if (workbook.ㄼ().LoadedCount > 0)
+			if (workbook.GetCustomDocumentProperties().LoadedCount > 0)
 				AddPartWriteJob(AddRootPart("docProps/custom.xml", CustomPropertiesRelationshipType, CustomPropertiesContentType, ref count), new Action<XmlPartWriter>(WriteCustomProperties));
 			AddPartWriteJob(workbookPart, new Action<XmlPartWriter>(WriteWorkbook));
 
@@ -998,7 +998,7 @@ internal class OpenXmlPackage : IDisposable
 			int number;
 			string relationshipType, contentType;
 			Action<XmlPartWriter> write;
-			switch (workbook.식(i).Type)
+			switch (workbook.GetSheet(i).Type)
 			{
 			// VBA module sheets get no part, yet their index still takes a relationship id, since
 			// the id comes from i.
@@ -1009,14 +1009,14 @@ internal class OpenXmlPackage : IDisposable
 				number = ++chartSheetCount;
 				relationshipType = ChartsheetRelationshipType;
 				contentType = ChartsheetContentType;
-				write = new Action<XmlPartWriter>(workbook.식(i).writeChartsheet);
+				write = new Action<XmlPartWriter>(workbook.GetSheet(i).writeChartsheet);
 				break;
 			default:
 				folder = "worksheets/sheet";
 				number = ++worksheetCount;
 				relationshipType = WorksheetRelationshipType;
 				contentType = WorksheetContentType;
-				write = new Action<XmlPartWriter>(workbook.식(i).writeWorksheet);
+				write = new Action<XmlPartWriter>(workbook.GetSheet(i).writeWorksheet);
 				break;
 			}
 			AddPartWriteJob(workbookPart, xlDir + folder + number.ToString() + ".xml", relationshipType, contentType, FormatRelationshipId(i), write);

@@ -25,14 +25,14 @@ internal enum OperandClass
 /// Class in which an operand's value is taken once its argument class is applied (see
 /// 狽.FormulaParser.AdjustValueClass): a reference, a single value or an array.
 /// </summary>
-internal enum 祚
+internal enum OperandValueClass
 {
 	/// <summary>Reference.</summary>
-	쀉 = 1,
+	Reference = 1,
 	/// <summary>Value.</summary>
-	삾 = 2,
+	Value = 2,
 	/// <summary>Array.</summary>
-	셳 = 3
+	Array = 3
 }
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
-	readonly 啐 owner;
+	readonly GridView owner;
 	readonly OutlineAxis rowAxis, columnAxis;
 	int left, width, top, height;
 	RenderPen backgroundBrush;
@@ -8,7 +8,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	RenderPen buttonBrush;
 	bool paintPending;
 	RenderPen symbolBrush, lineBrush;
-	internal OutlineRenderer(啐 owner) {
+	internal OutlineRenderer(GridView owner) {
 		this.owner = owner;
 		this.rowAxis = new OutlineRenderer.OutlineAxis(this, true);
 		this.columnAxis = new OutlineRenderer.OutlineAxis(this, false);
@@ -29,10 +29,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		return new 헹(this.Metrics().ColumnHeaderRight(), this.Top(), this.Metrics().SheetRowCount() - this.Metrics().ColumnHeaderRight(), this.Height());
 	}
 	internal int ScreenLeft() {
-		return this.Owner().식() + this.Left();
+		return this.Owner().GetOriginX() + this.Left();
 	}
 	internal int ScreenTop() {
-		return this.Owner().숨() + this.Top();
+		return this.Owner().GetOriginY() + this.Top();
 	}
 	internal bool HasHeight() {
 		return this.height > 0;
@@ -93,10 +93,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		this.buttonBrush = value;
 	}
 	private SheetViewLayout View() {
-		return this.owner.종();
+		return this.owner.GetLayout();
 	}
 	private HeaderLayout Metrics() {
-		return this.owner.폕();
+		return this.owner.GetHeader();
 	}
 	private bool IsPaintPending() {
 		return this.paintPending;
@@ -104,7 +104,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	private void SetPaintPending(bool value) {
 		this.paintPending = value;
 	}
-	private 啐 Owner() {
+	private GridView Owner() {
 		return this.owner;
 	}
 	private RenderPen SymbolBrush() {
@@ -174,7 +174,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	/// is cleared instead of laid out.
 	/// </summary>
 	internal void Layout(RenderPass view) {
-		if (this.owner.팠().쵸()) {
+		if (this.owner.GetScroller().쵸()) {
 			var context = view.GetSelection();
 			this.SetPaintPending(true);
 			this.SetSurface(context, false);
@@ -189,7 +189,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				this.columnAxis.Clear(context);
 			}
 			this.ResetSurface(context, false);
-			this.owner.팠().ClearInvalidateFlags(䶉.숨);
+			this.owner.GetScroller().ClearInvalidateFlags(InvalidatedViewParts.Outline);
 		}
 	}
 	/// <summary>
@@ -308,7 +308,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		internal OutlineLevel FindLevel(int x, int y) {
 			for (int count = this.LevelCount(), i = 0; i < count; i++) {
 				OutlineLevel level = this.levels[i];
-				헹 bounds = ((LayoutElement)level.Button()).윛();
+				헹 bounds = ((LayoutElement)level.Button()).GetPixelBox();
 				// Each level button's hit box is grown by 20% of its width, rounded down, so a
 				// click just outside the drawn button still counts. For a width of 15 that is 3.
 				int inflate = bounds.쎒() * 20 / 100;
@@ -322,8 +322,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		}
 		internal void Layout(RenderContext context) {
 			var host = this.Owner().Owner();
-			var view = host.종();
-			var sheet = host.쓼();
+			var view = host.GetLayout();
+			var sheet = host.GetWorksheet();
 			bool summaryBefore;
 			int levelCount;
 			Interval.IntervalList intervals;
@@ -362,7 +362,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 						// The button is centred across the button strip. For a strip 20 high and
 						// buttonSize 14, it starts 3 below the strip top.
 						int y = this.buttonBounds.쑇() + (this.buttonBounds.식() - buttonSize) / 2;
-						button.뽔(new 헹(x, y, buttonSize, buttonSize));
+						button.SetPixelBox(new 헹(x, y, buttonSize, buttonSize));
 						((TextElement)button).SetFillColor(ChartUtil.DefaultFontColor);
 					}
 				}
@@ -381,7 +381,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					if (this.HasButtonArea()) {
 						TextBlock button = level.Button();
 						int x = this.buttonBounds.쓼() + (this.buttonBounds.쎒() - buttonSize) / 2;
-						button.뽔(new 헹(x, y, buttonSize, buttonSize));
+						button.SetPixelBox(new 헹(x, y, buttonSize, buttonSize));
 						((TextElement)button).SetFillColor(ChartUtil.DefaultFontColor);
 					}
 				}
@@ -552,7 +552,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		#region Private Methods
 		#region ProcessLine
 		bool ProcessLine(int lineLevel, int previousLevel, int position, int previousPosition, int index, int extent, bool isRows, bool summaryBefore, bool visible, bool canStart) {
-			Worksheet sheet = this.Owner().Owner().쓼();
+			Worksheet sheet = this.Owner().Owner().GetWorksheet();
 			bool open = false;
 			for (int count = this.LevelCount(), i = 0; i < count; i++) {
 				open |= this.levels[i].ProcessLine(sheet, lineLevel, previousLevel, position, previousPosition, index, extent, isRows, summaryBefore, visible, canStart);
@@ -694,7 +694,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		#region Methods
 		[System.Diagnostics.Conditional("DEBUG")]
 		internal void Validate() {
-			var view = this.axis.Owner().Owner().종();
+			var view = this.axis.Owner().Owner().GetLayout();
 			if (this.IsRows()) {
 				view.RowIntervals();
 			} else {

@@ -16,9 +16,9 @@ internal struct ParsedReference
   internal GridRect Range;
   internal TextCursor FirstSheet;
   internal TextCursor LastSheet;
-  internal 壔.AreaReferencePtg Book;
-  internal 壔.AreaReferencePtg.AreaEndPtg FirstSheetRef;
-  internal 壔.AreaReferencePtg.AreaEndPtg LastSheetRef;
+  internal FormulaCore.AreaReferencePtg Book;
+  internal FormulaCore.AreaReferencePtg.AreaEndPtg FirstSheetRef;
+  internal FormulaCore.AreaReferencePtg.AreaEndPtg LastSheetRef;
 
   [System.Runtime.CompilerServices.SpecialName]
   internal bool IsResolved() => this.Resolved;
@@ -43,7 +43,7 @@ internal struct ParsedReference
   /// On every false return the cursor goes back to where it started, so a caller can try another
   /// form of reference. Some fields may already have been cleared.
   /// </summary>
-  internal bool TryParsePrefix(坪 workbook, ref TextCursor text, ReferenceStyle style)
+  internal bool TryParsePrefix(Workbook workbook, ref TextCursor text, ReferenceStyle style)
   {
     int start = text.Position;
     this.Path.Reset();
@@ -155,7 +155,7 @@ internal struct ParsedReference
           --index;
           // The file's links are the workbook's link pool in file order (read before the formulas);
           // an add-in link is not a book (guess: the pool order is the file order).
-          壔.AreaReferencePtg[] links = workbook.GetExternalReferencesInternal().GetValuesOrdered();
+          FormulaCore.AreaReferencePtg[] links = workbook.GetExternalReferencesInternal().GetValuesOrdered();
           if (index >= 0 && index < links.Length && !links[index].쪤() && this.TryParseItem(ref text))
             return true;
         }
@@ -166,7 +166,7 @@ internal struct ParsedReference
       part.Clone(out this.FirstSheet);
       if (text.Skip(':'))
       {
-        龈 cell;
+        CellAddress cell;
         // A first part that parses as a cell means the colon belongs to a range such as A1:B2 and
         // not a sheet span, so the prefix is dropped.
         if (this.FirstSheet.TryParseCell(0, 0, out cell, style) || !text.TryReadName(out part))
@@ -214,8 +214,8 @@ internal struct ParsedReference
     return false;
   }
 
-  internal 壔.儍.쀉 Parse(
-    坪 workbook,
+  internal FormulaCore.FormulaTokens.FormulaTokenCode Parse(
+    Workbook workbook,
     ref TextCursor text,
     int row,
     int column,
@@ -227,7 +227,7 @@ internal struct ParsedReference
     {
       // External references return at once, and the name read by TryParseItem is kept.
       if (this.IsExternal)
-        return 壔.儍.쀉.Ớ;
+        return FormulaCore.FormulaTokens.FormulaTokenCode.Ớ;
       this.Resolved = true;
     }
     this.Name.Reset();
@@ -235,24 +235,24 @@ internal struct ParsedReference
     {
       // The other build clamped the range here under a set option; V1's set holds no such option
       // and TryParseRange already keeps the range on the grid (guess: dropped).
-      return this.Range.IsRange ? (this.Resolved ? 壔.儍.쀉.Area3d : 壔.儍.쀉.Area) : (this.Resolved ? 壔.儍.쀉.ᾏ : 壔.儍.쀉.흞);
+      return this.Range.IsRange ? (this.Resolved ? FormulaCore.FormulaTokens.FormulaTokenCode.Area3d : FormulaCore.FormulaTokens.FormulaTokenCode.Area) : (this.Resolved ? FormulaCore.FormulaTokens.FormulaTokenCode.ᾏ : FormulaCore.FormulaTokens.FormulaTokenCode.Ref);
     }
     if (text.TryReadName(out this.Name))
     {
       if (text.Current == '|')
       {
         this.Path = this.Name;
-        return !this.TryParseTopic(ref text) ? 壔.儍.쀉.뽔 : 壔.儍.쀉.Ớ;
+        return !this.TryParseTopic(ref text) ? FormulaCore.FormulaTokens.FormulaTokenCode.뽔 : FormulaCore.FormulaTokens.FormulaTokenCode.Ớ;
       }
       // A name with a sheet span is invalid, since a span of sheets cannot qualify a name.
-      return !this.LastSheet.AtEnd ? 壔.儍.쀉.뽔 : (this.Resolved ? 壔.儍.쀉.Ớ : 壔.儍.쀉.횩);
+      return !this.LastSheet.AtEnd ? FormulaCore.FormulaTokens.FormulaTokenCode.뽔 : (this.Resolved ? FormulaCore.FormulaTokens.FormulaTokenCode.Ớ : FormulaCore.FormulaTokens.FormulaTokenCode.Name);
     }
     ValueError error;
     // A #REF! error counts only after a prefix, which gives a 3D error reference.
     if (this.Resolved && text.TryParseError(out error) && error == ValueError.Ref)
-      return 壔.儍.쀉.RefErr3d;
+      return FormulaCore.FormulaTokens.FormulaTokenCode.RefErr3d;
     text.Position = start;
-    return 壔.儍.쀉.뽔;
+    return FormulaCore.FormulaTokens.FormulaTokenCode.뽔;
   }
 
   internal void AppendName(ref EscapedNameBuffer buffer) => this.Name.CopyTo(ref buffer);
@@ -260,7 +260,7 @@ internal struct ParsedReference
   /// <summary>
   /// Returns null for any reference to another book, to no sheet, or to a span of sheets.
   /// </summary>
-  internal Worksheet FindWorksheet(坪 workbook)
+  internal Worksheet FindWorksheet(Workbook workbook)
   {
     return !this.ObjectName.AtEnd || this.FirstSheet.AtEnd || !this.LastSheet.AtEnd ? (Worksheet) null : workbook.FindWorksheet(this.FirstSheet);
   }
@@ -270,7 +270,7 @@ internal struct ParsedReference
   /// book found to a 'used links' list of the set; V1 holds none: the formula that interns the
   /// reference holds the link.)
   /// </summary>
-  internal bool TryResolveBook(坪 workbook)
+  internal bool TryResolveBook(Workbook workbook)
   {
     if (this.Book == null)
     {
@@ -294,7 +294,7 @@ internal struct ParsedReference
           this.FirstSheetRef = this.Book.FindSheet(this.FirstSheet);
           if (this.FirstSheetRef == null)
           {
-            this.Book = (壔.AreaReferencePtg) null;
+            this.Book = (FormulaCore.AreaReferencePtg) null;
             return false;
           }
           if (!this.LastSheet.AtEnd)
@@ -302,8 +302,8 @@ internal struct ParsedReference
             this.LastSheetRef = this.Book.FindSheet(this.LastSheet);
             if (this.LastSheetRef == null)
             {
-              this.Book = (壔.AreaReferencePtg) null;
-              this.FirstSheetRef = (壔.AreaReferencePtg.AreaEndPtg) null;
+              this.Book = (FormulaCore.AreaReferencePtg) null;
+              this.FirstSheetRef = (FormulaCore.AreaReferencePtg.AreaEndPtg) null;
               return false;
             }
           }
@@ -321,8 +321,8 @@ internal struct ParsedReference
           this.LastSheetRef = this.LastSheet.Remaining != 0 ? this.Book.FindSheet(this.LastSheet) : this.FirstSheetRef;
           if (this.LastSheetRef == null)
           {
-            this.Book = (壔.AreaReferencePtg) null;
-            this.FirstSheetRef = (壔.AreaReferencePtg.AreaEndPtg) null;
+            this.Book = (FormulaCore.AreaReferencePtg) null;
+            this.FirstSheetRef = (FormulaCore.AreaReferencePtg.AreaEndPtg) null;
             return false;
           }
         }
@@ -330,7 +330,7 @@ internal struct ParsedReference
         {
           if (this.LastSheet.Remaining != 0)
           {
-            this.Book = (壔.AreaReferencePtg) null;
+            this.Book = (FormulaCore.AreaReferencePtg) null;
             return false;
           }
           // When a sheet name matches no sheet in the current book, it is tried as a book name

@@ -3,7 +3,7 @@
 /// </summary>
 internal class PendingChanges
 {
-	private ㇶ state;
+	private PendingParts state;
 
 	private ChangeFlags changeFlags;
 
@@ -29,65 +29,65 @@ internal class PendingChanges
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFlag1()
 	{
-		return (state & ㇶ.쀉) != 0;
+		return (state & PendingParts.Frame) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFlag2()
 	{
-		return (state & ㇶ.삾) != 0;
+		return (state & PendingParts.Axes) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFlag3()
 	{
-		return (state & ㇶ.셳) != 0;
+		return (state & PendingParts.ChartGroups) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFlag4()
 	{
-		return (state & ㇶ.숨) != 0;
+		return (state & PendingParts.숨) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFlag5()
 	{
-		return (state & ㇶ.식) != 0;
+		return (state & PendingParts.Legend) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFlag6()
 	{
-		return (state & ㇶ.쎒) != 0;
+		return (state & PendingParts.LegendLayout) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFlag7()
 	{
-		return (state & ㇶ.쑇) != 0;
+		return (state & PendingParts.Title) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFlag8()
 	{
-		return (state & ㇶ.쓼) != 0;
+		return (state & PendingParts.PlotAreaLayout) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFlag9()
 	{
-		return (state & ㇶ.얱) != 0;
+		return (state & PendingParts.얱) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasFlag10()
 	{
-		return (state & ㇶ.왦) != 0;
+		return (state & PendingParts.왦) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ㇶ GetState()
+	internal PendingParts GetState()
 	{
 		return state;
 	}
@@ -106,7 +106,7 @@ internal class PendingChanges
 	/// <summary>
 	/// Clear drops only the given bits; other pending bits stay set.
 	/// </summary>
-	internal void Clear(ㇶ flags)
+	internal void Clear(PendingParts flags)
 	{
 		state &= ~flags;
 	}
@@ -119,7 +119,7 @@ internal class PendingChanges
 	/// <summary>
 	/// Add only ORs bits in, so adding the same flag twice has no further effect.
 	/// </summary>
-	internal void Add(ㇶ flags)
+	internal void Add(PendingParts flags)
 	{
 		state |= flags;
 	}
@@ -129,7 +129,7 @@ internal class PendingChanges
 		changeFlags |= flags;
 	}
 
-	internal void Add(ㇶ stateFlags, ChangeFlags flags)
+	internal void Add(PendingParts stateFlags, ChangeFlags flags)
 	{
 		Add(stateFlags);
 		Add(flags);

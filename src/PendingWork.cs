@@ -12,7 +12,7 @@ internal struct PendingWork
 	private int count;
 
 	/// <summary>Holds the item (覝.뽔) until Reset.</summary>
-	internal void 뽔(IReferenceCounted item)
+	internal void Add(IReferenceCounted item)
 	{
 		if (items == null)
 		{

@@ -83,7 +83,7 @@ internal class PictureRenderer : LayoutElement
 	/// <summary>The element's place in the shape (its local bounds).</summary>
 	internal void SetBounds(헹 bounds)
 	{
-		뽔(bounds);
+		SetPixelBox(bounds);
 	}
 
 	/// <summary>V6 梬(context, brush, pen): fill, image and outline are drawn by the context.</summary>

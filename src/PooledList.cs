@@ -65,7 +65,7 @@ internal class PooledList<TItem, TPool> : List<TItem> where TItem : SharedItem<T
       // Formats still referenced after release that have no parent style are handed to the cell
       // style collection.
       if (((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).GetRefCount() != 0u && format.CellStyle() == null)
-        cellStyles.뽔(format);
+        cellStyles.AddForFormat(format);
     }
   }
 }

@@ -322,7 +322,7 @@ internal abstract partial class AxisLayout
                     RenderContext renderer = A_0.Renderer;
                     ScanContext style = A_0.Target;
                     RenderDevice units = A_0.DataIsEmpty;
-                    坪 state = GetChartState().GetWorkbook();
+                    Workbook state = GetChartState().GetWorkbook();
                     SpreadsheetGear.IFont font = radarLabelMetrics.GetFont();
                     int rotation = radarLabelMetrics.GetRotation();
                     int maxWidth = 0;
@@ -343,8 +343,8 @@ internal abstract partial class AxisLayout
                         {
                             label.SetFillColor(label.lineLayout.GetColor());
                         }
-                        int labelWidth = label.삾();
-                        int labelHeight = label.짯();
+                        int labelWidth = label.GetWidth();
+                        int labelHeight = label.GetHeight();
                         maxWidth = System.Math.Max(labelWidth, maxWidth);
                         maxHeight = System.Math.Max(labelHeight, maxHeight);
                     }
@@ -599,8 +599,8 @@ internal abstract partial class AxisLayout
             endX = GetEndX();
             endY = GetEndY();
             LayoutElement label = radarLabels.GetItem(index);
-            int width = label.삾();
-            int height = label.짯();
+            int width = label.GetWidth();
+            int height = label.GetHeight();
             int x = startX - width / 2;
             int y = startY - height / 2;
             // The label is placed on the side away from the centre. To the right of centre it
@@ -622,8 +622,8 @@ internal abstract partial class AxisLayout
             {
                 y = startY - height;
             }
-            label.쀉(x);
-            label.뽔(y);
+            label.SetX(x);
+            label.SetY(y);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ internal partial class RenderColors
 	/// </summary>
 	internal static void GetTextRuns(SpreadsheetGear.Shapes.ITextFrame textFrame, out EscapedNameBuffer text, out EscapedNameBuffer.NameEntry[] runs)
 	{
-		((새)textFrame).GetTextBody(0).GetRichText(out text, out runs);
+		((ShapeTextFrame)textFrame).GetTextBody(0).GetRichText(out text, out runs);
 	}
 
 	/// <summary>

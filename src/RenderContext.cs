@@ -31,7 +31,7 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract void Prepare(UIElement item, 더 brush, RenderPen pen);
     
-    internal abstract 룼 GetGraphicsState(UIElement item);
+    internal abstract RenderPassState GetGraphicsState(UIElement item);
     
     internal abstract int SaveState();
     
@@ -57,13 +57,13 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract 더 CreateOutlineFill(IFillFormat fill, ShapeGeometry outline, bool isOutline = false);
     
-    internal abstract 더 CreatePolygonFill(IFillFormat fill, 팥[] points, bool closed, bool isOutline = false);
+    internal abstract 더 CreatePolygonFill(IFillFormat fill, PixelPoint[] points, bool closed, bool isOutline = false);
     
     internal abstract 더 CreateRectangleFill(IFillFormat fill, 헹 bounds, bool flipHorizontal, bool flipVertical, bool rotateWithShape, bool isOutline = false);
     
-    internal abstract 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, GradientBrushStop[] stops, 유 geometry, ShapeGeometry.Data options);
+    internal abstract 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, GradientBrushStop[] stops, GradientGeometry geometry, ShapeGeometry.Data options);
     
-    internal abstract 더 CreatePatternBrush(깦 pattern, Color foreColor, Color backColor);
+    internal abstract 더 CreatePatternBrush(PresetHatchPattern pattern, Color foreColor, Color backColor);
     
     internal abstract 더 CreateSolidBrush(Color color, bool isOutline = false);
     
@@ -73,11 +73,11 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract RenderPen CreatePen(Color color, double width);
     
-    internal abstract RenderPen CreateStyledPen(Color color, double width, PenLineCap lineStart, 꿐 lineEnd, LineDashStyle dashStyle);
+    internal abstract RenderPen CreateStyledPen(Color color, double width, PenLineCap lineStart, LineJoinStyle lineEnd, LineDashStyle dashStyle);
     
     internal abstract RenderPen CreateLinePen(ILineFormat line);
     
-    internal abstract RenderPen CreateLinePen(ILineFormat line, double scale, PenLineCap lineStart, 꿐 lineEnd);
+    internal abstract RenderPen CreateLinePen(ILineFormat line, double scale, PenLineCap lineStart, LineJoinStyle lineEnd);
     
     internal abstract void FillEllipse(더 brush, 헹 bounds);
     
@@ -95,7 +95,7 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract void DrawLine(RenderPen pen, IntBounds line);
     
-    internal abstract void DrawPointRange(RenderPen pen, 팥[] points, int start, int count);
+    internal abstract void DrawPointRange(RenderPen pen, PixelPoint[] points, int start, int count);
     
     internal abstract void FillPath(더 brush, ShapeCanvas path);
     
@@ -103,11 +103,11 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract void DrawPath(RenderPen pen, ShapeCanvas path);
     
-    internal abstract void FillPolygon(더 brush, 팥[] points, int start, int count);
+    internal abstract void FillPolygon(더 brush, PixelPoint[] points, int start, int count);
     
-    internal abstract void FillAndDrawPolygon(더 brush, RenderPen pen, 팥[] points, int start, int count);
+    internal abstract void FillAndDrawPolygon(더 brush, RenderPen pen, PixelPoint[] points, int start, int count);
     
-    internal abstract void DrawPolygon(RenderPen pen, 팥[] points, int start, int count);
+    internal abstract void DrawPolygon(RenderPen pen, PixelPoint[] points, int start, int count);
     
     internal abstract void FillArea(더 brush, 헹 bounds);
     
@@ -241,12 +241,12 @@ internal abstract class RenderContext : IDisposable
     /// A null pen draws nothing. Bounds grow by half the pen's 셽 value, rounded up, plus one. The
     /// result is drawn only when it has more than one point.
     /// </summary>
-    internal virtual void DrawCurve(RenderPen pen, 팥[] points, int start, int count, float tension, 헹 bounds)
+    internal virtual void DrawCurve(RenderPen pen, PixelPoint[] points, int start, int count, float tension, 헹 bounds)
     {
         if (pen != null)
         {
-            叡<팥> curve;
-            curve = default(叡<팥>);
+            叡<PixelPoint> curve;
+            curve = default(叡<PixelPoint>);
             curve.쎒();
             int inflate = (int)Math.Ceiling(pen.GetWidth() * 50f / 100f) + 1;
             bounds.쀉(inflate, inflate);
@@ -345,17 +345,17 @@ internal abstract class RenderContext : IDisposable
         this.lineScale = Math.Max((int)Math.Round(this.dpiX * 0.013888888888888888), 1);
     }
     
-    internal void FillPolygon(더 brush, FastList<팥> points)
+    internal void FillPolygon(더 brush, FastList<PixelPoint> points)
     {
         this.FillPolygon(brush, points.GetItems(), 0, points.GetCount());
     }
     
-    internal void FillAndDrawPolygon(더 brush, RenderPen pen, FastList<팥> points)
+    internal void FillAndDrawPolygon(더 brush, RenderPen pen, FastList<PixelPoint> points)
     {
         this.FillAndDrawPolygon(brush, pen, points.GetItems(), 0, points.GetCount());
     }
     
-    internal void DrawPolygon(RenderPen pen, FastList<팥> points)
+    internal void DrawPolygon(RenderPen pen, FastList<PixelPoint> points)
     {
         this.DrawPolygon(pen, points.GetItems(), 0, points.GetCount());
     }

@@ -430,16 +430,16 @@ internal abstract class RenderDevice
         CalcEngine.CompilerState compilerState = area.Calculator().GetFrame();
         // PushSlot and PopSlot bracket the measurement around the value taken from the compiler state.
         compilerState.state.PushSlot();
-        壔.CalcValue value = (壔.CalcValue)compilerState.state.ActiveSegment;
+        FormulaCore.CalcValue value = (FormulaCore.CalcValue)compilerState.state.ActiveSegment;
         this.MeasureCell(area, ref cursor, format, formatter, value, wrapWidth, out width, out height, forDisplay);
         compilerState.state.PopSlot();
     }
     
-    internal virtual void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, CellFormat format, NumberFormat formatter, 壔.CalcValue value, int wrapWidth, out double width, out double height, bool forDisplay)
+    internal virtual void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, CellFormat format, NumberFormat formatter, FormulaCore.CalcValue value, int wrapWidth, out double width, out double height, bool forDisplay)
     {
         FontRecord font = format.Font();
         Worksheet sheet = area.Context;
-        坪 workbook = sheet.GetWorkbook();
+        Workbook workbook = sheet.GetWorkbook();
         꼖 workbookSet = workbook.workbookSet;
         workbookSet.formatOutput.text.Resize(0);
         EscapedNameBuffer.NameEntry[] runs = null;

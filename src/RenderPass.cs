@@ -11,7 +11,7 @@ using SpreadsheetGear.Advanced.Cells;
 /// </summary>
 internal class RenderPass
 {
-	private readonly 啐 owner;
+	private readonly GridView owner;
 
 	private readonly ViewChangeState state;
 
@@ -33,7 +33,7 @@ internal class RenderPass
 
 	private UIElement.Appearance activeItem;
 
-	private 룼 graphicsState;
+	private RenderPassState graphicsState;
 
 	private bool fullRedraw;
 
@@ -69,7 +69,7 @@ internal class RenderPass
 
 	private int sequence;
 
-	internal RenderPass(啐 owner)
+	internal RenderPass(GridView owner)
 	{
 		this.owner = owner;
 		state = new ViewChangeState();
@@ -95,7 +95,7 @@ internal class RenderPass
 	}
 
 	/// <summary>The surface's state for the item being drawn (areas 2 and 3 draw every cell).</summary>
-	internal 룼 GetSelectionKind()
+	internal RenderPassState GetSelectionKind()
 	{
 		return graphicsState;
 	}
@@ -162,7 +162,7 @@ internal class RenderPass
 	}
 
 	/// <summary>The sheet host the pass draws for.</summary>
-	internal 啐 GetOwner()
+	internal GridView GetOwner()
 	{
 		return owner;
 	}
@@ -176,7 +176,7 @@ internal class RenderPass
 	/// <summary>The layout of the view drawn.</summary>
 	internal SheetViewLayout GetLayout()
 	{
-		return owner.종();
+		return owner.GetLayout();
 	}
 
 	/// <summary>The column of the cell being drawn (set by BeginCell).</summary>
@@ -374,9 +374,9 @@ internal class RenderPass
 		else
 		{
 			restricted = false;
-			graphicsState = 룼.뽔;
+			graphicsState = RenderPassState.뽔;
 		}
-		worksheet = owner.쓼();
+		worksheet = owner.GetWorksheet();
 		cells = worksheet.Cells;
 		values = worksheet;
 		this.showFormulas = showFormulas;
@@ -427,7 +427,7 @@ internal class RenderPass
 		scan.SetMode(graphicsState);
 		// V0 also tests the item's bounds against the invalid areas; the caller passes that test.
 		fullRedraw = GetInvalidationTracker().IsFullyFlagged() || invalid;
-		itemOpened = fullRedraw || graphicsState == 룼.셳;
+		itemOpened = fullRedraw || graphicsState == RenderPassState.셳;
 		if (itemOpened)
 		{
 			activeItem.SetSurface(GetSelection(), true);
@@ -441,7 +441,7 @@ internal class RenderPass
 			activeItem.ResetSurface(GetSelection(), true);
 		}
 		activeItem = null;
-		graphicsState = 룼.뽔;
+		graphicsState = RenderPassState.뽔;
 		fullRedraw = false;
 		itemOpened = false;
 	}

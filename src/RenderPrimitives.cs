@@ -186,13 +186,13 @@ internal struct 헹
 /// <summary>
 /// Integer point.
 /// </summary>
-internal struct 팥
+internal struct PixelPoint
 {
 	private int x;
 
 	private int y;
 
-	internal 팥(int x, int y)
+	internal PixelPoint(int x, int y)
 	{
 		this.x = x;
 		this.y = y;
@@ -201,17 +201,17 @@ internal struct 팥
 	/// <summary>
 	/// X.
 	/// </summary>
-	internal int 삾() => x;
+	internal int GetX() => x;
 
 	/// <summary>
 	/// Y.
 	/// </summary>
-	internal int 쀉() => y;
+	internal int GetY() => y;
 
 	/// <summary>
 	/// Sets X.
 	/// </summary>
-	internal void 쀉(int value)
+	internal void SetX(int value)
 	{
 		x = value;
 	}
@@ -219,7 +219,7 @@ internal struct 팥
 	/// <summary>
 	/// Sets Y.
 	/// </summary>
-	internal void 뽔(int value)
+	internal void SetY(int value)
 	{
 		y = value;
 	}
@@ -236,7 +236,7 @@ internal struct 팥
 	/// <summary>
 	/// True when both coordinates match.
 	/// </summary>
-	internal static bool 쀉(팥 a, 팥 b) => a.x == b.x && a.y == b.y;
+	internal static bool AreEqual(PixelPoint a, PixelPoint b) => a.x == b.x && a.y == b.y;
 }
 
 /// <summary>
@@ -330,10 +330,10 @@ internal enum PenLineCap
 /// <summary>
 /// How a line's segments join.
 /// </summary>
-internal enum 꿐
+internal enum LineJoinStyle
 {
-	쀉 = 1,
-	삾 = 2
+	Bevel = 1,
+	Round = 2
 }
 
 /// <summary>
@@ -341,19 +341,19 @@ internal enum 꿐
 /// cleared once the part is done (PendingChanges, 凇). 쓼 is the layout of the plot area.
 /// </summary>
 [System.Flags]
-internal enum ㇶ
+internal enum PendingParts
 {
-	쀉 = 1,
-	삾 = 2,
-	셳 = 4,
+	Frame = 1,
+	Axes = 2,
+	ChartGroups = 4,
 	윛 = 8,
 	숨 = 0x10,
-	쎒 = 0x20,
-	쑇 = 0x40,
-	쓼 = 0x80,
+	LegendLayout = 0x20,
+	Title = 0x40,
+	PlotAreaLayout = 0x80,
 	얱 = 0x100,
 	왦 = 0x200,
-	식 = 0x400
+	Legend = 0x400
 }
 
 /// <summary>
@@ -437,7 +437,7 @@ internal enum UIElementKind
 /// draw nothing, and areas 2 and 3 draw every cell. Chart render states read 1 as KindB, 2 as KindA
 /// and 3 as KindC.
 /// </summary>
-internal enum 룼
+internal enum RenderPassState
 {
 	뽔,
 	Skip,
@@ -464,7 +464,7 @@ internal struct GradientBrushStop
 /// <summary>
 /// The geometry of a gradient brush, passed with its stops to CreateGradientBrush.
 /// </summary>
-internal class 유
+internal class GradientGeometry
 {
 	// The linear gradient geometry a brush is made from (V0 sg_즧(rect, spread mode, degrees,
 	// angle mode)); written from CellDecoration's two callers. Spread 4 = pad (V0 aob.빥); angle
@@ -477,7 +477,7 @@ internal class 유
 
 	private readonly int angleMode;
 
-	internal 유(횮 bounds, int spread, double angle, int angleMode)
+	internal GradientGeometry(횮 bounds, int spread, double angle, int angleMode)
 	{
 		this.bounds = bounds;
 		this.spread = spread;

@@ -39,7 +39,7 @@ internal class RowElement : UIElement.Appearance
 		pass.BeginCell(column, row, height);
 		䪵 cell = cells.뽔(pass, column);
 		cell.뽔(row, column);
-		cell.뽔(bounds);
+		cell.SetPixelBox(bounds);
 		cell.뽔(pass, range, value);
 		cell.뽔(pass, range);
 		cell.뽔(pass);

@@ -4,8 +4,8 @@
 /// </summary>
 internal class ScanContext
 {
-	private 룼 mode;
-	private 䑘 source;
+	private RenderPassState mode;
+	private ICellLayoutItem source;
 	private IGlyphStore primaryCollector;
 	private IGlyphStore secondaryCollector;
 	private bool enabled;
@@ -18,22 +18,22 @@ internal class ScanContext
 	private double endValue;
 	private bool active;
 
-	internal 룼 GetMode()
+	internal RenderPassState GetMode()
 	{
 		return this.mode;
 	}
 
-	internal void SetMode(룼 value)
+	internal void SetMode(RenderPassState value)
 	{
 		this.mode = value;
 	}
 
-	internal 䑘 GetSource()
+	internal ICellLayoutItem GetSource()
 	{
 		return this.source;
 	}
 
-	internal void SetSource(䑘 value)
+	internal void SetSource(ICellLayoutItem value)
 	{
 		this.source = value;
 	}
@@ -159,7 +159,7 @@ internal class ScanContext
 	/// </summary>
 	internal void Reset()
 	{
-		this.SetMode(룼.뽔);
+		this.SetMode(RenderPassState.뽔);
 		this.SetSource(null);
 		this.SetPrimaryCollector(null);
 		this.SetSecondaryCollector(null);
@@ -192,7 +192,7 @@ internal class ScanContext
 		this.SetSecondaryCollector(collector);
 	}
 
-	internal void UseSource(䑘 value)
+	internal void UseSource(ICellLayoutItem value)
 	{
 		this.SetSource(value);
 	}

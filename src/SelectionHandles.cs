@@ -46,35 +46,35 @@ internal class SelectionHandles
 		}
 		if ((pointTypes & 묛.쀉) != 0)
 		{
-			points.Add(CreateHandle(graphics, bounds, 멦.쀉, maintainScale));
+			points.Add(CreateHandle(graphics, bounds, HandlePosition.TopLeft, maintainScale));
 		}
 		if ((pointTypes & 묛.삾) != 0)
 		{
-			points.Add(CreateHandle(graphics, bounds, 멦.삾, maintainScale));
+			points.Add(CreateHandle(graphics, bounds, HandlePosition.Top, maintainScale));
 		}
 		if ((pointTypes & 묛.셳) != 0)
 		{
-			points.Add(CreateHandle(graphics, bounds, 멦.셳, maintainScale));
+			points.Add(CreateHandle(graphics, bounds, HandlePosition.TopRight, maintainScale));
 		}
 		if ((pointTypes & 묛.숨) != 0)
 		{
-			points.Add(CreateHandle(graphics, bounds, 멦.숨, maintainScale));
+			points.Add(CreateHandle(graphics, bounds, HandlePosition.Left, maintainScale));
 		}
 		if ((pointTypes & 묛.식) != 0)
 		{
-			points.Add(CreateHandle(graphics, bounds, 멦.식, maintainScale));
+			points.Add(CreateHandle(graphics, bounds, HandlePosition.Right, maintainScale));
 		}
 		if ((pointTypes & 묛.쎒) != 0)
 		{
-			points.Add(CreateHandle(graphics, bounds, 멦.쎒, maintainScale));
+			points.Add(CreateHandle(graphics, bounds, HandlePosition.BottomLeft, maintainScale));
 		}
 		if ((pointTypes & 묛.쑇) != 0)
 		{
-			points.Add(CreateHandle(graphics, bounds, 멦.쑇, maintainScale));
+			points.Add(CreateHandle(graphics, bounds, HandlePosition.Bottom, maintainScale));
 		}
 		if ((pointTypes & 묛.쓼) != 0)
 		{
-			points.Add(CreateHandle(graphics, bounds, 멦.쓼, maintainScale));
+			points.Add(CreateHandle(graphics, bounds, HandlePosition.BottomRight, maintainScale));
 		}
 	}
 
@@ -154,25 +154,25 @@ internal class SelectionHandles
 		{
 		case HandleMode.Framed:
 		{
-			깦 style;
+			PresetHatchPattern style;
 			// The hatch style follows the same value that sets the pen width in Draw and the
 			// Dashed pen.
 			switch (graphics.GetLineScale())
 			{
 			case 1:
-				style = 깦.쎒;
+				style = PresetHatchPattern.Percent50;
 				break;
 			case 2:
-				style = 깦.쓼;
+				style = PresetHatchPattern.Percent70;
 				break;
 			case 3:
-				style = 깦.얱;
+				style = PresetHatchPattern.Percent75;
 				break;
 			case 4:
-				style = 깦.왦;
+				style = PresetHatchPattern.Percent80;
 				break;
 			default:
-				style = 깦.윛;
+				style = PresetHatchPattern.Percent90;
 				break;
 			}
 			더 brush = graphics.CreatePatternBrush(style, SpreadsheetGear.SystemColors.Window, SpreadsheetGear.SystemColors.WindowText);
@@ -184,7 +184,7 @@ internal class SelectionHandles
 		}
 		case HandleMode.Dashed:
 		{
-			RenderPen pen = graphics.CreateStyledPen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale(), PenLineCap.Round, 꿐.쀉, SpreadsheetGear.Shapes.LineDashStyle.Dash);
+			RenderPen pen = graphics.CreateStyledPen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale(), PenLineCap.Round, LineJoinStyle.Bevel, SpreadsheetGear.Shapes.LineDashStyle.Dash);
 			헹 outline = 헹.fvz;
 			for (int i = 0; i < bounds.Count; i++)
 			{
@@ -220,7 +220,7 @@ internal class SelectionHandles
 		this.bounds[3] = new 헹(left, bottom + 1 - size, width, size);
 	}
 
-	private EdgeHandle CreateHandle(RenderContext graphics, 헹 bounds, 멦 position, bool maintainScale)
+	private EdgeHandle CreateHandle(RenderContext graphics, 헹 bounds, HandlePosition position, bool maintainScale)
 	{
 		int x = bounds.쓼();
 		int y = bounds.쑇();
@@ -231,31 +231,31 @@ internal class SelectionHandles
 		int centerY = (y + bottom) / 2;
 		switch (position)
 		{
-		case 멦.삾:
+		case HandlePosition.Top:
 			x = centerX;
 			break;
-		case 멦.셳:
+		case HandlePosition.TopRight:
 			x = right;
 			break;
-		case 멦.숨:
+		case HandlePosition.Left:
 			y = centerY;
 			break;
-		case 멦.식:
+		case HandlePosition.Right:
 			x = right;
 			y = centerY;
 			break;
-		case 멦.쎒:
+		case HandlePosition.BottomLeft:
 			y = bottom;
 			break;
-		case 멦.쑇:
+		case HandlePosition.Bottom:
 			x = centerX;
 			y = bottom;
 			break;
-		case 멦.쓼:
+		case HandlePosition.BottomRight:
 			x = right;
 			y = bottom;
 			break;
-		case 멦.쀉:
+		case HandlePosition.TopLeft:
 			break;
 		}
 		int halfSize = graphics.GetDevice().TwipsToDeviceX(150) / 2;
@@ -290,15 +290,15 @@ internal enum 묛
 /// Where a handle sits: 뽔 is unset, then the corners and edge midpoints from top left to bottom
 /// right.
 /// </summary>
-internal enum 멦
+internal enum HandlePosition
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨,
-	식,
-	쎒,
-	쑇,
-	쓼
+	None,
+	TopLeft,
+	Top,
+	TopRight,
+	Left,
+	Right,
+	BottomLeft,
+	Bottom,
+	BottomRight
 }

@@ -803,11 +803,11 @@ internal class ChartShape : ShapeBase, IChartHost {
 
 	internal override void Initialize( IShape shape ) {
 		base.Initialize( shape );
-		this.GetChartUpdater().Add( (ㇶ)InvalidateFlags.All, ChangeFlags.All );
+		this.GetChartUpdater().Add( (PendingParts)InvalidateFlags.All, ChangeFlags.All );
 	}
 
 	internal override void ApplyFormatChanges( InvalidateFlags formatChanges, ChangeFlags changes ) {
-		this.GetChartUpdater().Add( (ㇶ)formatChanges, changes );
+		this.GetChartUpdater().Add( (PendingParts)formatChanges, changes );
 	}
 
 	internal override void DrawContent( RenderContext context ) {

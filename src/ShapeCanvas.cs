@@ -6,13 +6,13 @@ internal abstract class ShapeCanvas
 {
     internal abstract void DrawRectangle(int x, int y, int width, int height, float radiusX, float radiusY);
     
-    internal abstract void DrawPoints(팥[] points);
+    internal abstract void DrawPoints(PixelPoint[] points);
     
-    internal abstract void DrawLine(팥 start, 팥 end);
+    internal abstract void DrawLine(PixelPoint start, PixelPoint end);
     
-    internal abstract void DrawPolygon(팥[] points);
+    internal abstract void DrawPolygon(PixelPoint[] points);
     
-    internal abstract void DrawCurve(팥[] points, bool closed);
+    internal abstract void DrawCurve(PixelPoint[] points, bool closed);
     
     internal abstract void AddRectangle(헹 bounds);
     

@@ -7,7 +7,7 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
     private readonly IShapePropertySource context;
     private readonly IColorTarget target;
     [System.Runtime.CompilerServices.SpecialName]
-    private 坪 GetColorContext() {
+    private Workbook GetColorContext() {
       return this.context.GetWorkbook();
     }
     SpreadsheetGear.Color SpreadsheetGear.Shapes.IColorFormat.RGB {

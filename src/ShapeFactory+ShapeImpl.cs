@@ -737,7 +737,7 @@ internal partial class ShapeFactory : IDrawingNode
 			private void Initialize()
 			{
 				ObjRecord first = null;
-				壔.Formula2 formula = null;
+				FormulaCore.Formula2 formula = null;
 				ObjRecord.ControlRecord.ObjectLinkRecord previousLink = null;
 				for (int i = 0; i < this.GetCount(); i++)
 				{

@@ -192,10 +192,10 @@ internal partial class ShapeFactory : IDrawingNode
 
 	internal Blip.BlipCollection GetBlipStore() { return blipStore; }
 
-	internal 坪 GetWorkbook() { return this.context.GetSerializerContext(); }
+	internal Workbook GetWorkbook() { return this.context.GetSerializerContext(); }
 
 	ShapeStyle IDrawingNode.GetStyle() { return null; }
-	坪 IDrawingNode.GetWorkbook() { return this.GetWorkbook(); }
+	Workbook IDrawingNode.GetWorkbook() { return this.GetWorkbook(); }
 	/// <summary>
 	/// The factory cannot carry this operation for itself. Reaching it through the interface always
 	/// throws.
@@ -439,7 +439,7 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 				// The blip is created in the blip store for the given kind, and that store is
 				// created on demand.
-				Blip.BlipCollection blips = package.Workbook.뽔(kind, true).blipStore;
+				Blip.BlipCollection blips = package.Workbook.GetShapeFactory(kind, true).blipStore;
 				blip = blips.TakeSpare();
 				byte[] data;
 				using (Stream stream = part.GetStreamReader())
@@ -497,7 +497,7 @@ internal partial class ShapeFactory : IDrawingNode
 		bool IShapeList.IsShape { get { return true; } }
 		ShapeStyle IShapePropertySource.GetStyle() { return _style; }
 		ShapeStyle IDrawingNode.GetStyle() { return _style; }
-		坪 IShapePropertySource.GetWorkbook() { return Workbook; }
-		坪 IDrawingNode.GetWorkbook() { return Workbook; }
+		Workbook IShapePropertySource.GetWorkbook() { return Workbook; }
+		Workbook IDrawingNode.GetWorkbook() { return Workbook; }
 	}
 }

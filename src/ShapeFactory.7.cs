@@ -555,9 +555,9 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 			}
 
-			internal void ApplyRangeChange(壔.䳏 change) 
+			internal void ApplyRangeChange(FormulaCore.FormulaAdjuster change) 
 			{ 
-				if (change is 壔.CellMoveChange move && move.GetSheet() == Worksheet)
+				if (change is FormulaCore.CellMoveChange move && move.GetSheet() == Worksheet)
 				{
 					GridRect rect;
 					Comment note = shape.Note;
@@ -638,7 +638,7 @@ internal partial class ShapeFactory : IDrawingNode
 								rect = new GridRect(RowIndex, ColumnIndex, RowIndex, ColumnIndex);
 								if (move.MoveRect(ref rect))
 								{
-									if (!rect.Min.삾(RowIndex, ColumnIndex))
+									if (!rect.Min.IsAt(RowIndex, ColumnIndex))
 									{
 										RowIndex = rect.MinRow;
 										ColumnIndex = (short)rect.MinColumn;

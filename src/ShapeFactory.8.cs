@@ -636,7 +636,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// </summary>
         internal class BlipCollection : SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>.Pool {
             private WorkbookFormat childKey;
-            internal BlipCollection(坪 owner, int initialSize, WorkbookFormat key) : base(owner, initialSize) {
+            internal BlipCollection(Workbook owner, int initialSize, WorkbookFormat key) : base(owner, initialSize) {
                 childKey = key;
             }
 
@@ -858,9 +858,9 @@ internal partial class ShapeFactory : IDrawingNode {
 
     [System.Reflection.DefaultMember("Item")]
     internal class DocumentContext : FastList<ShapeFactory> {
-        private readonly 坪 serializerContext;
+        private readonly Workbook serializerContext;
 
-        internal DocumentContext(坪 context) {
+        internal DocumentContext(Workbook context) {
             this.serializerContext = context;
         }
 
@@ -880,7 +880,7 @@ internal partial class ShapeFactory : IDrawingNode {
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal 坪 GetSerializerContext() {
+        internal Workbook GetSerializerContext() {
             return this.serializerContext;
         }
 

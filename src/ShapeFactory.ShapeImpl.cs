@@ -1006,7 +1006,7 @@ internal partial class ShapeFactory : IDrawingNode
 
         public ITextFrame TextFrame
         {
-            get { return new 새(this); }
+            get { return new ShapeTextFrame(this); }
         }
 
         internal double GetChildTop(bool flipped)

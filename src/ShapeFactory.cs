@@ -138,10 +138,10 @@ internal partial class ShapeFactory : IDrawingNode
   {
     if (this.format == WorkbookFormat.OpenXml)
     {
-      坪 workbook = this.GetWorkbook();
+      Workbook workbook = this.GetWorkbook();
       for (int index = 0; index < workbook.GetSheetCountInternal(); ++index)
       {
-        Worksheet sheet = workbook.식(index);
+        Worksheet sheet = workbook.GetSheet(index);
         ShapeFactory.ShapeImpl.ShapeCollection shapes = sheet.getChartShapes();
         if (shapes != null)
         {
@@ -378,7 +378,7 @@ internal interface IDrawingNode
 {
   ShapeStyle GetStyle();
 
-  坪 GetWorkbook();
+  Workbook GetWorkbook();
 
   void MarkUnsupported();
 
@@ -411,7 +411,7 @@ internal interface IShapePropertySource
 
   ShapeStyle GetStyle();
 
-  坪 GetWorkbook();
+  Workbook GetWorkbook();
 
   void CheckRead();
 

@@ -108,7 +108,7 @@ internal class ShapeFill
 		return result;
 	}
 
-	internal bool TryGetPaletteColor(坪 palette, ref SpreadsheetGear.Color color, ref int colorIndex, out bool isNone)
+	internal bool TryGetPaletteColor(Workbook palette, ref SpreadsheetGear.Color color, ref int colorIndex, out bool isNone)
 	{
 		return fill.TryGetPaletteColor(palette, ref color, ref colorIndex, out isNone);
 	}
@@ -183,12 +183,12 @@ internal class ShapeFill
 		return fill.GetBackColor();
 	}
 
-	internal SpreadsheetGear.Color ResolveForeColor(坪 palette)
+	internal SpreadsheetGear.Color ResolveForeColor(Workbook palette)
 	{
 		return fill.ResolveForeColor(palette);
 	}
 
-	internal SpreadsheetGear.Color ResolveBackColor(坪 palette)
+	internal SpreadsheetGear.Color ResolveBackColor(Workbook palette)
 	{
 		return fill.ResolveBackColor(palette);
 	}
@@ -522,14 +522,14 @@ internal class ShapeFill
 			return new ShapeFill.GradientFillStrategy(owner, this);
 		}
 
-		internal bool TryGetPaletteColor(坪 palette, ref SpreadsheetGear.Color color, ref int colorIndex, out bool isNone)
+		internal bool TryGetPaletteColor(Workbook palette, ref SpreadsheetGear.Color color, ref int colorIndex, out bool isNone)
 		{
 			// Only solid fills whose resolved color exactly matches a palette entry, and no fill
 			// at all, report success.
 			isNone = false;
 			ThemeColor nativeColor = this.GetForeColor();
 			color = nativeColor.GetColor(palette);
-			colorIndex = palette.뽔(color);
+			colorIndex = palette.GetNearestPaletteIndex(color);
 			switch (this.GetKind())
 			{
 				case (ShapeFill.FillKind.None):
@@ -537,12 +537,12 @@ internal class ShapeFill
 					return true;
 
 				case (ShapeFill.FillKind.Solid):
-					return color == palette.삾(colorIndex);
+					return color == palette.GetPaletteColor(colorIndex);
 			}
 			return false;
 		}
 
-		internal SpreadsheetGear.Color ResolveForeColor(坪 palette)
+		internal SpreadsheetGear.Color ResolveForeColor(Workbook palette)
 		{
 			return this.GetForeColor().GetColor(palette);
 		}
@@ -557,7 +557,7 @@ internal class ShapeFill
 			foreColor = color;
 		}
 
-		internal SpreadsheetGear.Color ResolveBackColor(坪 palette)
+		internal SpreadsheetGear.Color ResolveBackColor(Workbook palette)
 		{
 			return (GetBackColor().GetColor(palette));
 		}
@@ -1493,13 +1493,13 @@ internal class ShapeFill
 
 	internal class PatternFillStrategy : ShapeFill.FillStrategy
 	{
-		private 깦 pattern;
+		private PresetHatchPattern pattern;
 
 		internal PatternFillStrategy(ShapeFill owner) : base(owner)
 		{
 		}
 
-		internal PatternFillStrategy(ShapeFill owner, ThemeColor foreColor, ThemeColor backColor, 깦 pattern) : base(owner, foreColor, backColor)
+		internal PatternFillStrategy(ShapeFill owner, ThemeColor foreColor, ThemeColor backColor, PresetHatchPattern pattern) : base(owner, foreColor, backColor)
 		{
 			this.pattern = pattern;
 		}
@@ -1597,128 +1597,128 @@ internal class ShapeFill
 			return this;
 		}
 
-		private static 깦 ParsePattern(StyleElementReader reader, string value)
+		private static PresetHatchPattern ParsePattern(StyleElementReader reader, string value)
 		{
 			switch (value)
 			{
-				case "pct5": return 깦.뽔;
-				case "pct10": return 깦.쀉;
-				case "pct20": return 깦.삾;
-				case "pct25": return 깦.셳;
-				case "pct30": return 깦.숨;
-				case "pct40": return 깦.식;
-				case "pct50": return 깦.쎒;
-				case "pct60": return 깦.쑇;
-				case "pct70": return 깦.쓼;
-				case "pct75": return (깦.얱);
-				case "pct80": return (깦.왦);
-				case "pct90": return (깦.윛);
-				case "horz": return (깦.쟐);
-				case "vert": return (깦.종);
-				case "ltHorz": return (깦.줺);
-				case "ltVert": return (깦.짯);
-				case "dkHorz": return (깦.쪤);
-				case "dkVert": return (깦.쭙);
-				case "narHorz": return (깦.찎);
-				case "narVert": return (깦.쳃);
-				case "dashHorz": return (깦.쵸);
-				case "dashVert": return (깦.츭);
-				case "cross": return (깦.컢);
-				case "dnDiag": return (깦.쾗);
-				case "upDiag": return (깦.큌);
-				case "ltDnDiag": return (깦.턁);
-				case "ltUpDiag": return (깦.톶);
-				case "dkDnDiag": return (깦.퉫);
-				case "dkUpDiag": return (깦.팠);
-				case "wdDnDiag": return (깦.폕);
-				case "wdUpDiag": return (깦.풊);
-				case "dashDnDiag": return (깦.픿);
-				case "dashUpDiag": return (깦.헴);
-				case "diagCross": return (깦.횩);
-				case "smCheck": return (깦.흞);
-				case "lgCheck": return ((깦)35);
-				case "smGrid": return ((깦)36);
-				case "lgGrid": return ((깦)37);
-				case "dotGrid": return ((깦)38);
-				case "smConfetti": return ((깦)39);
-				case "lgConfetti": return ((깦)40);
-				case "horzBrick": return ((깦)41);
-				case "diagBrick": return (깦.ᰆ);
-				case "solidDmnd": return ((깦)43);
-				case "openDmnd": return (깦.ᵰ);
-				case "dotDmnd": return (깦.ḥ);
-				case "plaid": return (깦.Ớ);
-				case "sphere": return (깦.ᾏ);
-				case "weave": return ((깦)48);
-				case "divot": return ((깦)49);
-				case "shingle": return ((깦)50);
-				case "wave": return ((깦)51);
-				case "trellis": return ((깦)52);
-				case "zigZag": return ((깦)53);
+				case "pct5": return PresetHatchPattern.Percent5;
+				case "pct10": return PresetHatchPattern.Percent10;
+				case "pct20": return PresetHatchPattern.Percent20;
+				case "pct25": return PresetHatchPattern.Percent25;
+				case "pct30": return PresetHatchPattern.Percent30;
+				case "pct40": return PresetHatchPattern.Percent40;
+				case "pct50": return PresetHatchPattern.Percent50;
+				case "pct60": return PresetHatchPattern.Percent60;
+				case "pct70": return PresetHatchPattern.Percent70;
+				case "pct75": return (PresetHatchPattern.Percent75);
+				case "pct80": return (PresetHatchPattern.Percent80);
+				case "pct90": return (PresetHatchPattern.Percent90);
+				case "horz": return (PresetHatchPattern.Horizontal);
+				case "vert": return (PresetHatchPattern.Vertical);
+				case "ltHorz": return (PresetHatchPattern.LightHorizontal);
+				case "ltVert": return (PresetHatchPattern.LightVertical);
+				case "dkHorz": return (PresetHatchPattern.DarkHorizontal);
+				case "dkVert": return (PresetHatchPattern.DarkVertical);
+				case "narHorz": return (PresetHatchPattern.NarrowHorizontal);
+				case "narVert": return (PresetHatchPattern.NarrowVertical);
+				case "dashHorz": return (PresetHatchPattern.DashedHorizontal);
+				case "dashVert": return (PresetHatchPattern.DashedVertical);
+				case "cross": return (PresetHatchPattern.Cross);
+				case "dnDiag": return (PresetHatchPattern.DownwardDiagonal);
+				case "upDiag": return (PresetHatchPattern.UpwardDiagonal);
+				case "ltDnDiag": return (PresetHatchPattern.LightDownwardDiagonal);
+				case "ltUpDiag": return (PresetHatchPattern.LightUpwardDiagonal);
+				case "dkDnDiag": return (PresetHatchPattern.DarkDownwardDiagonal);
+				case "dkUpDiag": return (PresetHatchPattern.DarkUpwardDiagonal);
+				case "wdDnDiag": return (PresetHatchPattern.WideDownwardDiagonal);
+				case "wdUpDiag": return (PresetHatchPattern.WideUpwardDiagonal);
+				case "dashDnDiag": return (PresetHatchPattern.DashedDownwardDiagonal);
+				case "dashUpDiag": return (PresetHatchPattern.DashedUpwardDiagonal);
+				case "diagCross": return (PresetHatchPattern.DiagonalCross);
+				case "smCheck": return (PresetHatchPattern.SmallCheck);
+				case "lgCheck": return ((PresetHatchPattern)35);
+				case "smGrid": return ((PresetHatchPattern)36);
+				case "lgGrid": return ((PresetHatchPattern)37);
+				case "dotGrid": return ((PresetHatchPattern)38);
+				case "smConfetti": return ((PresetHatchPattern)39);
+				case "lgConfetti": return ((PresetHatchPattern)40);
+				case "horzBrick": return ((PresetHatchPattern)41);
+				case "diagBrick": return (PresetHatchPattern.ᰆ);
+				case "solidDmnd": return ((PresetHatchPattern)43);
+				case "openDmnd": return (PresetHatchPattern.ᵰ);
+				case "dotDmnd": return (PresetHatchPattern.ḥ);
+				case "plaid": return (PresetHatchPattern.Ớ);
+				case "sphere": return (PresetHatchPattern.ᾏ);
+				case "weave": return ((PresetHatchPattern)48);
+				case "divot": return ((PresetHatchPattern)49);
+				case "shingle": return ((PresetHatchPattern)50);
+				case "wave": return ((PresetHatchPattern)51);
+				case "trellis": return ((PresetHatchPattern)52);
+				case "zigZag": return ((PresetHatchPattern)53);
 			}
 			// Unknown preset names fall back to pct90 after the reader's handling call.
 			reader.ThrowCorrupt();
-			return (깦.윛);
+			return (PresetHatchPattern.Percent90);
 		}
 
-		private static string PatternToString(깦 pattern)
+		private static string PatternToString(PresetHatchPattern pattern)
 		{
 			switch (pattern)
 			{
-				case 깦.뽔: return "pct5";
-				case 깦.쀉: return "pct10";
-				case 깦.삾: return "pct20";
-				case 깦.셳: return "pct25";
-				case 깦.숨: return "pct30";
-				case 깦.식: return "pct40";
-				case 깦.쎒: return "pct50";
-				case 깦.쑇: return "pct60";
-				case 깦.쓼: return "pct70";
-				case 깦.얱: return "pct75";
-				case 깦.왦: return "pct80";
-				case 깦.윛: return "pct90";
-				case 깦.쟐: return "horz";
-				case 깦.종: return "vert";
-				case 깦.줺: return "ltHorz";
-				case 깦.짯: return "ltVert";
-				case 깦.쪤: return "dkHorz";
-				case 깦.쭙: return "dkVert";
-				case 깦.찎: return "narHorz";
-				case 깦.쳃: return "narVert";
-				case 깦.쵸: return "dashHorz";
-				case 깦.츭: return "dashVert";
-				case 깦.컢: return "cross";
-				case 깦.쾗: return "dnDiag";
-				case 깦.큌: return "upDiag";
-				case 깦.턁: return "ltDnDiag";
-				case 깦.톶: return "ltUpDiag";
-				case 깦.퉫: return "dkDnDiag";
-				case 깦.팠: return "dkUpDiag";
-				case 깦.폕: return "wdDnDiag";
-				case 깦.풊: return "wdUpDiag";
-				case 깦.픿: return "dashDnDiag";
-				case 깦.헴: return "dashUpDiag";
-				case 깦.횩: return "diagCross";
-				case 깦.흞: return "smCheck";
-				case (깦)35: return "lgCheck";
-				case (깦)36: return "smGrid";
-				case (깦)37: return "lgGrid";
-				case (깦)38: return "dotGrid";
-				case (깦)39: return "smConfetti";
-				case (깦)40: return "lgConfetti";
-				case (깦)41: return "horzBrick";
-				case 깦.ᰆ: return "diagBrick";
-				case (깦)43: return "solidDmnd";
-				case 깦.ᵰ: return "openDmnd";
-				case 깦.ḥ: return "dotDmnd";
-				case 깦.Ớ: return "plaid";
-				case 깦.ᾏ: return "sphere";
-				case (깦)48: return "weave";
-				case (깦)49: return "divot";
-				case (깦)50: return "shingle";
-				case (깦)51: return "wave";
-				case (깦)52: return "trellis";
-				case (깦)53: return "zigZag";
+				case PresetHatchPattern.Percent5: return "pct5";
+				case PresetHatchPattern.Percent10: return "pct10";
+				case PresetHatchPattern.Percent20: return "pct20";
+				case PresetHatchPattern.Percent25: return "pct25";
+				case PresetHatchPattern.Percent30: return "pct30";
+				case PresetHatchPattern.Percent40: return "pct40";
+				case PresetHatchPattern.Percent50: return "pct50";
+				case PresetHatchPattern.Percent60: return "pct60";
+				case PresetHatchPattern.Percent70: return "pct70";
+				case PresetHatchPattern.Percent75: return "pct75";
+				case PresetHatchPattern.Percent80: return "pct80";
+				case PresetHatchPattern.Percent90: return "pct90";
+				case PresetHatchPattern.Horizontal: return "horz";
+				case PresetHatchPattern.Vertical: return "vert";
+				case PresetHatchPattern.LightHorizontal: return "ltHorz";
+				case PresetHatchPattern.LightVertical: return "ltVert";
+				case PresetHatchPattern.DarkHorizontal: return "dkHorz";
+				case PresetHatchPattern.DarkVertical: return "dkVert";
+				case PresetHatchPattern.NarrowHorizontal: return "narHorz";
+				case PresetHatchPattern.NarrowVertical: return "narVert";
+				case PresetHatchPattern.DashedHorizontal: return "dashHorz";
+				case PresetHatchPattern.DashedVertical: return "dashVert";
+				case PresetHatchPattern.Cross: return "cross";
+				case PresetHatchPattern.DownwardDiagonal: return "dnDiag";
+				case PresetHatchPattern.UpwardDiagonal: return "upDiag";
+				case PresetHatchPattern.LightDownwardDiagonal: return "ltDnDiag";
+				case PresetHatchPattern.LightUpwardDiagonal: return "ltUpDiag";
+				case PresetHatchPattern.DarkDownwardDiagonal: return "dkDnDiag";
+				case PresetHatchPattern.DarkUpwardDiagonal: return "dkUpDiag";
+				case PresetHatchPattern.WideDownwardDiagonal: return "wdDnDiag";
+				case PresetHatchPattern.WideUpwardDiagonal: return "wdUpDiag";
+				case PresetHatchPattern.DashedDownwardDiagonal: return "dashDnDiag";
+				case PresetHatchPattern.DashedUpwardDiagonal: return "dashUpDiag";
+				case PresetHatchPattern.DiagonalCross: return "diagCross";
+				case PresetHatchPattern.SmallCheck: return "smCheck";
+				case (PresetHatchPattern)35: return "lgCheck";
+				case (PresetHatchPattern)36: return "smGrid";
+				case (PresetHatchPattern)37: return "lgGrid";
+				case (PresetHatchPattern)38: return "dotGrid";
+				case (PresetHatchPattern)39: return "smConfetti";
+				case (PresetHatchPattern)40: return "lgConfetti";
+				case (PresetHatchPattern)41: return "horzBrick";
+				case PresetHatchPattern.ᰆ: return "diagBrick";
+				case (PresetHatchPattern)43: return "solidDmnd";
+				case PresetHatchPattern.ᵰ: return "openDmnd";
+				case PresetHatchPattern.ḥ: return "dotDmnd";
+				case PresetHatchPattern.Ớ: return "plaid";
+				case PresetHatchPattern.ᾏ: return "sphere";
+				case (PresetHatchPattern)48: return "weave";
+				case (PresetHatchPattern)49: return "divot";
+				case (PresetHatchPattern)50: return "shingle";
+				case (PresetHatchPattern)51: return "wave";
+				case (PresetHatchPattern)52: return "trellis";
+				case (PresetHatchPattern)53: return "zigZag";
 			}
 			// Unmapped values are written as trellis.
 			return ("trellis");
@@ -1851,43 +1851,43 @@ internal enum GradientStyleFlags
 	Extended = 0x10000000
 }
 
-internal enum 깦
+internal enum PresetHatchPattern
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3,
-	숨 = 4,
-	식 = 5,
-	쎒 = 6,
-	쑇 = 7,
-	쓼 = 8,
-	얱 = 9,
-	왦 = 10,
-	윛 = 11,
-	쟐 = 12,
-	종 = 13,
-	줺 = 14,
-	짯 = 15,
-	쪤 = 16,
-	쭙 = 17,
-	찎 = 18,
-	쳃 = 19,
-	쵸 = 20,
-	츭 = 21,
-	컢 = 22,
-	쾗 = 23,
-	큌 = 24,
-	턁 = 25,
-	톶 = 26,
-	퉫 = 27,
-	팠 = 28,
-	폕 = 29,
-	풊 = 30,
-	픿 = 31,
-	헴 = 32,
-	횩 = 33,
-	흞 = 34,
+	Percent5 = 0,
+	Percent10 = 1,
+	Percent20 = 2,
+	Percent25 = 3,
+	Percent30 = 4,
+	Percent40 = 5,
+	Percent50 = 6,
+	Percent60 = 7,
+	Percent70 = 8,
+	Percent75 = 9,
+	Percent80 = 10,
+	Percent90 = 11,
+	Horizontal = 12,
+	Vertical = 13,
+	LightHorizontal = 14,
+	LightVertical = 15,
+	DarkHorizontal = 16,
+	DarkVertical = 17,
+	NarrowHorizontal = 18,
+	NarrowVertical = 19,
+	DashedHorizontal = 20,
+	DashedVertical = 21,
+	Cross = 22,
+	DownwardDiagonal = 23,
+	UpwardDiagonal = 24,
+	LightDownwardDiagonal = 25,
+	LightUpwardDiagonal = 26,
+	DarkDownwardDiagonal = 27,
+	DarkUpwardDiagonal = 28,
+	WideDownwardDiagonal = 29,
+	WideUpwardDiagonal = 30,
+	DashedDownwardDiagonal = 31,
+	DashedUpwardDiagonal = 32,
+	DiagonalCross = 33,
+	SmallCheck = 34,
 	ᰆ = 42,
 	ᵰ = 44,
 	ḥ = 45,

@@ -21,8 +21,8 @@ internal class ShapeGeometry : System.IDisposable
 	{
 		private readonly GeometryKind kind;
 		private readonly ShapeGeometry source;
-		private readonly 팥[] points;
-		private readonly 팥[] secondaryPoints;
+		private readonly PixelPoint[] points;
+		private readonly PixelPoint[] secondaryPoints;
 		private readonly 횮 rectangle;
 		private readonly 횮? secondaryRectangle;
 		private readonly bool hasSecondary;
@@ -64,14 +64,14 @@ internal class ShapeGeometry : System.IDisposable
 			this.rectangle = default(횮);
 			this.secondaryRectangle = null;
 		}
-		internal Data(팥[] points, bool useAsSecondary) : this(points, useAsSecondary ? points : null)
+		internal Data(PixelPoint[] points, bool useAsSecondary) : this(points, useAsSecondary ? points : null)
 		{
 		}
 		/// <summary>
 		/// Point and rectangle forms mark ownership so paths built later from them are disposed on
 		/// release.
 		/// </summary>
-		internal Data(팥[] points, 팥[] secondaryPoints)
+		internal Data(PixelPoint[] points, PixelPoint[] secondaryPoints)
 		{
 			this.kind = GeometryKind.Points;
 			this.source = null;
@@ -158,15 +158,15 @@ internal class ShapeGeometry : System.IDisposable
 		/// <summary>
 		/// The smallest rectangle holding every point.
 		/// </summary>
-		private static 횮 GetBounds(팥[] points)
+		private static 횮 GetBounds(PixelPoint[] points)
 		{
 			int left = int.MaxValue, top = int.MaxValue, right = int.MinValue, bottom = int.MinValue;
-			foreach (팥 point in points)
+			foreach (PixelPoint point in points)
 			{
-				left = Math.Min(left, point.삾());
-				top = Math.Min(top, point.쀉());
-				right = Math.Max(right, point.삾());
-				bottom = Math.Max(bottom, point.쀉());
+				left = Math.Min(left, point.GetX());
+				top = Math.Min(top, point.GetY());
+				right = Math.Max(right, point.GetX());
+				bottom = Math.Max(bottom, point.GetY());
 			}
 			return new 횮(left, top, right - left, bottom - top);
 		}

@@ -26,7 +26,7 @@ internal partial class ShapeFactory
             }
 
             /// <summary>Workbook of the sheet that holds this layer.</summary>
-            internal 坪 OwnerWorkbook()
+            internal Workbook OwnerWorkbook()
             {
                 return GetWorksheet().GetWorkbook();
             }
@@ -431,7 +431,7 @@ internal partial class ShapeFactory
                 return null;
             }
 
-            internal void AdjustReferences(壔.䳏 callback)
+            internal void AdjustReferences(FormulaCore.FormulaAdjuster callback)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.AdjustReferences(callback);
@@ -961,7 +961,7 @@ internal partial class ShapeFactory
                 /// Gathers comments in the range keyed by cell; visible ones get their anchors
                 /// adjusted for print or screen.
                 /// </summary>
-                internal void Collect(ref GridRect range, ref Dictionary<龈, Comment> founds, bool isPrint)
+                internal void Collect(ref GridRect range, ref Dictionary<CellAddress, Comment> founds, bool isPrint)
                 {
                     int firstRow = range.MinRow;
                     int firstCol = range.MinColumn;
@@ -979,7 +979,7 @@ internal partial class ShapeFactory
                     else
                     {
                         // Handle multiple shapes in the range
-                        Dictionary<龈, Comment> localFounds = founds;
+                        Dictionary<CellAddress, Comment> localFounds = founds;
                         // The lambda cannot capture a ref parameter, so a local copy is used and
                         // written back.
                         ForEachUnordered(delegate(Comment note)
@@ -991,12 +991,12 @@ internal partial class ShapeFactory
                     }
                 }
 
-                private void AddFound(Comment note, ref Dictionary<龈, Comment> founds, bool isPrint)
+                private void AddFound(Comment note, ref Dictionary<CellAddress, Comment> founds, bool isPrint)
                 {
                     if (founds == null)
-                        founds = new Dictionary<龈, Comment>();
+                        founds = new Dictionary<CellAddress, Comment>();
                     // Add throws if the same cell is already in founds.
-                    founds.Add(new 龈(note.Row, note.Column), note);
+                    founds.Add(new CellAddress(note.Row, note.Column), note);
 
                     if (note.Visible)
                     {
@@ -1150,7 +1150,7 @@ internal partial class ShapeFactory
                     {
                         sortedComments = ValuesUnordered;
                         if (sortedComments.Length > 1)
-                            SortHelper.뽔(sortedComments, 0, sortedComments.Length, this, true);
+                            SortHelper.Sort(sortedComments, 0, sortedComments.Length, this, true);
                     }
                 }
 
@@ -1579,13 +1579,13 @@ internal partial class ShapeFactory
                 get
                 {
                     this.CheckRead();
-                    坪 palette = shape.Workbook;
+                    Workbook palette = shape.Workbook;
                     return shape._properties.GetColor(palette, (global::ShapeProperty.PropertyId)263).GetColor(palette);
                 }
                 set
                 {
                     this.BeginChange();
-                    坪 palette = shape.Workbook;
+                    Workbook palette = shape.Workbook;
                     shape._properties.SetColor(palette, (global::ShapeProperty.PropertyId)263, new ThemeColor(value), (ThemeColor)null);
                 }
             }

@@ -413,7 +413,7 @@ internal partial class ShapeFactory
         return (ShapeImpl) null;
       }
 
-      internal void Visit(壔.䳏 visitor)
+      internal void Visit(FormulaCore.FormulaAdjuster visitor)
       {
         if (this.RootShape == null)
           return;

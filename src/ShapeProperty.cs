@@ -438,7 +438,7 @@ internal class ShapeProperty
 	/// When the target is another workbook, the blip is imported into the target's drawing group.
 	/// In both cases the returned copy takes its own reference, which ReleaseBlip later balances.
 	/// </summary>
-	internal ShapeProperty Clone(坪 source, 坪 target)
+	internal ShapeProperty Clone(Workbook source, Workbook target)
 	{
 		object clonedData = data;
 		ShapeFactory.Blip blip = clonedData as ShapeFactory.Blip;
@@ -446,7 +446,7 @@ internal class ShapeProperty
 		{
 			if ((object)target != (object)source)
 			{
-				blip = target.뽔(blip.GetPool().GetFormat(), true).GetBlipStore().Share(blip);
+				blip = target.GetShapeFactory(blip.GetPool().GetFormat(), true).GetBlipStore().Share(blip);
 				clonedData = blip;
 			}
 			((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).AddReference();
@@ -1868,7 +1868,7 @@ internal class ShapeProperty
 			return null;
 		}
 
-		internal void SetColor(坪 workbook, PropertyGroup group, ThemeColor color, ThemeColor fallback, bool withOpacity = false)
+		internal void SetColor(Workbook workbook, PropertyGroup group, ThemeColor color, ThemeColor fallback, bool withOpacity = false)
 		{
 			// All four ids of the group are removed first, so a new colour never inherits an old
 			// opacity or extended colour.
@@ -1886,7 +1886,7 @@ internal class ShapeProperty
 			}
 		}
 
-		internal void SetColor(坪 workbook, PropertyId id, ThemeColor color, ThemeColor fallback)
+		internal void SetColor(Workbook workbook, PropertyId id, ThemeColor color, ThemeColor fallback)
 		{
 			uint raw;
 			if (color.Kind == ThemeColor.ColorKind.Indexed)
@@ -1902,17 +1902,17 @@ internal class ShapeProperty
 			SetUInt(id, raw);
 		}
 
-		internal ThemeColor GetColor(坪 workbook, PropertyId id)
+		internal ThemeColor GetColor(Workbook workbook, PropertyId id)
 		{
 			return GetColorBuilder(workbook, id).Build();
 		}
 
-		internal ThemeColor GetColor(坪 workbook, PropertyGroup group)
+		internal ThemeColor GetColor(Workbook workbook, PropertyGroup group)
 		{
 			return GetColorBuilder(workbook, group).Build();
 		}
 
-		private ThemeColor.ColorBuilder GetColorBuilder(坪 workbook, PropertyGroup group)
+		private ThemeColor.ColorBuilder GetColorBuilder(Workbook workbook, PropertyGroup group)
 		{
 			ThemeColor.ColorBuilder builder = GetColorBuilder(workbook, group.ColorId);
 			if (group.OpacityId != PropertyId.None)
@@ -1928,7 +1928,7 @@ internal class ShapeProperty
 			return builder;
 		}
 
-		private ThemeColor.ColorBuilder GetColorBuilder(坪 workbook, PropertyId id)
+		private ThemeColor.ColorBuilder GetColorBuilder(Workbook workbook, PropertyId id)
 		{
 			return ((ColorRef)this[id].rawValue).GetColorBuilder(this, workbook, 0);
 		}
@@ -2026,7 +2026,7 @@ internal class ShapeProperty
 		/// The fill of a colour group other than the shape fill (the line's, for LineFormatImpl):
 		/// the binary list keeps such a fill as the group's colour, so it reads back as solid.
 		/// </summary>
-		internal ShapeFill ReadFill(坪 workbook, PropertyGroup group)
+		internal ShapeFill ReadFill(Workbook workbook, PropertyGroup group)
 		{
 			ShapeFill result = new ShapeFill();
 			result.SetSolid(GetColor(workbook, group));
@@ -2037,7 +2037,7 @@ internal class ShapeProperty
 		/// Stores the fore colour of fill as the group's colour (ReadFill's inverse); baseColor is the
 		/// fallback a scheme colour resolves against, null for none.
 		/// </summary>
-		internal void WriteFill(坪 workbook, PropertyGroup group, ShapeFill fill, ThemeColor baseColor, bool withOpacity)
+		internal void WriteFill(Workbook workbook, PropertyGroup group, ShapeFill fill, ThemeColor baseColor, bool withOpacity)
 		{
 			SetColor(workbook, group, fill.GetForeColor(), baseColor, withOpacity);
 		}
@@ -2707,7 +2707,7 @@ internal class ShapeProperty
 
 		internal bool GetLegacyFill(ref SpreadsheetGear.Color color, ref int colorIndex, out bool isNone)
 		{
-			坪 workbook = owner.GetWorkbook();
+			Workbook workbook = owner.GetWorkbook();
 			if (fill != null)
 			{
 				return fill.TryGetPaletteColor(workbook, ref color, ref colorIndex, out isNone);
@@ -2762,9 +2762,9 @@ internal class ShapeProperty
 			}
 			if (lineFormat.GetFill().GetVisible())
 			{
-				坪 workbook = Workbook;
+				Workbook workbook = Workbook;
 				color = lineFormat.GetColor(workbook);
-				colorIndex = workbook.뽔(color);
+				colorIndex = workbook.GetNearestPaletteIndex(color);
 				// Any dash style not listed maps to Solid.
 				switch (lineFormat.GetDashStyle())
 				{
@@ -2832,7 +2832,7 @@ internal class ShapeProperty
 			lineState = ListState.Modified;
 		}
 
-		internal 坪 Workbook
+		internal Workbook Workbook
 		{
 			get
 			{
@@ -3164,7 +3164,7 @@ internal class ShapeProperty
 			raw = (uint)color;
 		}
 
-		internal RgbColorValue(坪 workbook, ThemeColor color, ThemeColor fallback)
+		internal RgbColorValue(Workbook workbook, ThemeColor color, ThemeColor fallback)
 		{
 			SpreadsheetGear.Color resolved = color.GetColor(workbook, fallback);
 			Red = resolved.R;
@@ -3572,7 +3572,7 @@ internal class ShapeProperty
 			this.raw = raw;
 		}
 
-		internal ColorRef(坪 workbook, ThemeColor color, ThemeColor fallback)
+		internal ColorRef(Workbook workbook, ThemeColor color, ThemeColor fallback)
 		{
 			raw = (uint)new RgbColorValue(workbook, color, fallback);
 		}
@@ -3631,22 +3631,22 @@ internal class ShapeProperty
 			}
 		}
 
-		internal ThemeColor GetColor(ShapePropertyList list, 坪 workbook)
+		internal ThemeColor GetColor(ShapePropertyList list, Workbook workbook)
 		{
 			return GetColor(list, workbook, 0);
 		}
 
-		internal ThemeColor.ColorBuilder GetColorBuilder(ShapePropertyList list, 坪 workbook)
+		internal ThemeColor.ColorBuilder GetColorBuilder(ShapePropertyList list, Workbook workbook)
 		{
 			return GetColorBuilder(list, workbook, 0);
 		}
 
-		internal ThemeColor GetColor(ShapePropertyList list, 坪 workbook, int visited)
+		internal ThemeColor GetColor(ShapePropertyList list, Workbook workbook, int visited)
 		{
 			return GetColorBuilder(list, workbook, visited).Build();
 		}
 
-		internal ThemeColor.ColorBuilder GetColorBuilder(ShapePropertyList list, 坪 workbook, int visited)
+		internal ThemeColor.ColorBuilder GetColorBuilder(ShapePropertyList list, Workbook workbook, int visited)
 		{
 			ThemeColor.ColorBuilder builder = default(ThemeColor.ColorBuilder);
 			switch (Kind)

@@ -397,7 +397,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
 
     public SpreadsheetGear.Shapes.ITextFrame TextFrame
     {
-        get { return new 새(this); }
+        get { return new ShapeTextFrame(this); }
     }
 
     public double Top
@@ -470,7 +470,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         GetClient().Update(this, change);
     }
 
-    public 坪 GetWorkbook()
+    public Workbook GetWorkbook()
     {
         return GetHost().GetWorkbook();
     }

@@ -134,7 +134,7 @@ internal class ShapeRenderer : ShapeBase {
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetColor(lineFormat, false);
 							더 arrowBrush = context.CreateSolidBrush(color, true);
-							RenderPen arrowPen = context.CreateStyledPen(color, width, PenLineCap.Round, 꿐.삾, LineDashStyle.Solid);
+							RenderPen arrowPen = context.CreateStyledPen(color, width, PenLineCap.Round, LineJoinStyle.Round, LineDashStyle.Solid);
 							arrowheads.Draw(context, arrowBrush, arrowPen);
 							return;
 						} finally {
@@ -337,11 +337,11 @@ internal class ShapeRenderer : ShapeBase {
 			// and CellDecoration read it), the pointer is shifted back by the shape's origin; else it
 			// keeps sheet coordinates (guess: readable GetLayoutDirection(this) == RightToLeft with
 			// the horizontal/vertical shifts = the shape's X/Y).
-			bool ownSurface = context.GetGraphicsState(this) == 룼.셳;
+			bool ownSurface = context.GetGraphicsState(this) == RenderPassState.셳;
 			commentConnector = Arrowhead.ArrowheadPair.UpdateCalloutArrowhead(this, commentConnector, ownSurface ? -GetX() : 0, ownSurface ? -GetY() : 0);
 			Color color = ShapeUtilities.GetColor(GetShape().Line, true);
 			더 brush = context.CreateSolidBrush(color, true);
-			RenderPen pen = context.CreateStyledPen(color, 1d, PenLineCap.Round, 꿐.삾, LineDashStyle.Solid);
+			RenderPen pen = context.CreateStyledPen(color, 1d, PenLineCap.Round, LineJoinStyle.Round, LineDashStyle.Solid);
 			commentConnector.Draw(context, brush, pen);
 		} else {
 			// The cached connector is dropped once the comment has no pointer, so a stale one is
@@ -373,12 +373,12 @@ internal class ShapeRenderer : ShapeBase {
 		internal void Layout(RenderContext context) {
 			ResetLayout();
 			헹 bounds = owner.GetLocalBounds();
-			frame.뽔(bounds);
+			frame.SetPixelBox(bounds);
 			double lineWeight = owner.GetShape().Line.Weight;
 			int insetX = context.GetDevice().PointsToPixelsX(lineWeight) / 2;
 			int insetY = context.GetDevice().PointsToPixelsY(lineWeight) / 2;
 			bounds.쀉(-insetX, -insetY);
-			뽔(bounds);
+			SetPixelBox(bounds);
 			if (Rotation() != 0) {
 				float width;
 				float height;

@@ -84,7 +84,7 @@ where TRow : SharedItem<TV, TRow>.Pool
     {
         return pool;
     }
-    internal 坪 GetWorkbook()
+    internal Workbook GetWorkbook()
     {
         return pool.GetWorkbook();
     }
@@ -196,11 +196,11 @@ where TRow : SharedItem<TV, TRow>.Pool
 
         private TV spare;
 
-        private readonly 坪 workbook;
+        private readonly Workbook workbook;
 
         internal abstract TV CreateItem();
 
-        internal Pool(坪 A_0, int A_1)
+        internal Pool(Workbook A_0, int A_1)
             : base(A_1)
         {
             workbook = A_0;
@@ -216,7 +216,7 @@ where TRow : SharedItem<TV, TRow>.Pool
             return workbook.GetWorkbookSetCulture();
         }
 
-        internal 坪 GetWorkbook()
+        internal Workbook GetWorkbook()
         {
             return workbook;
         }
@@ -246,7 +246,7 @@ where TRow : SharedItem<TV, TRow>.Pool
             TV[] valuesUnordered = ValuesUnordered;
             if (valuesUnordered.Length > 1)
             {
-                SortHelper.뽔(valuesUnordered, 0, valuesUnordered.Length, comparer, true);
+                SortHelper.Sort(valuesUnordered, 0, valuesUnordered.Length, comparer, true);
             }
             return valuesUnordered;
         }

@@ -120,7 +120,7 @@ internal class SharedStringTable
     /// <summary>
     /// Copy string from one string table to another.
     /// </summary>
-    internal int Copy(坪 target, 坪 source, int index)
+    internal int Copy(Workbook target, Workbook source, int index)
     {
         var table = source.GetExternalLinksInternal();
         // Copying within the same table needs no new entry, so the index is returned unchanged.
@@ -175,7 +175,7 @@ internal class SharedStringTable
     /// <param name="record">The record of the source string.</param>
     /// <param name="sourceTable">The source string table.</param>
     /// <param name="sourceIndex">The source string index.</param>
-    internal int Copy(坪 target, 坪 source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex)
+    internal int Copy(Workbook target, Workbook source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex)
     {
         var hashcode = record.GetHash(sourceTable[sourceIndex], sourceIndex);
         return this.GetShardForHash(hashcode).Copy(target, source, ref record, sourceTable, sourceIndex, hashcode);
@@ -277,7 +277,7 @@ internal class SharedStringTable
         for (var shard = 0; shard < shards.Length; shard++)
             shards[shard].Dump(ref uniqueStringCount, ref allStringCount, ref unusedStringCount, ref totalLength, ref totalHeapSize);
 
-        㷶.뽔($"unique={uniqueStringCount} total={allStringCount} unusedCells={unusedStringCount} totalLength={totalLength} totalHeapSize={totalHeapSize}");
+        StatsLog.WriteLine($"unique={uniqueStringCount} total={allStringCount} unusedCells={unusedStringCount} totalLength={totalLength} totalHeapSize={totalHeapSize}");
     }
 
     /// <summary>
@@ -411,7 +411,7 @@ internal class SharedStringTable
     /// <summary>
     /// Set the computed value for the formula at the specified index.
     /// </summary>
-    internal void SetComputedValue(int index, 壔.CalcValue value)
+    internal void SetComputedValue(int index, FormulaCore.CalcValue value)
     {
         var table = this[index];
         table.Records[GetLocalIndex(index)].LoadInto(table, value);
@@ -419,7 +419,7 @@ internal class SharedStringTable
     /// <summary>
     /// Evaluate the formula at the specified index.
     /// </summary>
-    internal int Evaluate(int index, ref CalcEngine.CalcContext context, 壔.凇 options)
+    internal int Evaluate(int index, ref CalcEngine.CalcContext context, FormulaCore.凇 options)
     {
         var table = this[index];
         return table.Records[GetLocalIndex(index)].CompareWithValue(table, ref context, options);
@@ -427,7 +427,7 @@ internal class SharedStringTable
     /// <summary>
     /// Set the computed value for the formula at the specified index but don't store the value to the string-table, just attach it to a cell.
     /// </summary>
-    internal void AttachComputedValue(int index, 壔.CalcValue value)
+    internal void AttachComputedValue(int index, FormulaCore.CalcValue value)
     {
         var table = this[index];
         table.Records[GetLocalIndex(index)].CopyInto(table, value);
@@ -814,7 +814,7 @@ internal class SharedStringTable
                 }
             }
 
-            㷶.뽔($"    [{this.BucketIndex}] unique={uniqueStringCount} ({(double)uniqueStringCount / (double)this.records.Length}%) length={stringLength} buckets: empty={(double)emptyBuckets / (double)this.buckets.Length}% max={longestList}");
+            StatsLog.WriteLine($"    [{this.BucketIndex}] unique={uniqueStringCount} ({(double)uniqueStringCount / (double)this.records.Length}%) length={stringLength} buckets: empty={(double)emptyBuckets / (double)this.buckets.Length}% max={longestList}");
         }
 
         /// <summary>
@@ -933,7 +933,7 @@ internal class SharedStringTable
         /// <param name="sourceTable">The string table being copied from.</param>
         /// <param name="sourceIndex">The source string index.</param>
         /// <param name="hashCode">The hash code.</param>
-        internal int Copy(坪 target, 坪 source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex, int hashCode)
+        internal int Copy(Workbook target, Workbook source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex, int hashCode)
         {
             // Find string if it already exists.
             int index;
@@ -1170,7 +1170,7 @@ internal class SharedStringTable
         public StyleElementReader Reader;
         public SharedStringTable Table;
         public 叡<int> Indices;
-        public 坪 Workbook;
+        public Workbook Workbook;
         public EscapedNameBuffer Value;
 
         internal void OnElement()

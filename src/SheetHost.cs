@@ -9,7 +9,7 @@ using SpreadsheetGear;
 /// readable copy (WorksheetRenderer.cs) is, it is the host of the sheet's shapes layer and the sink
 /// the sheet places its shapes into.
 /// </summary>
-internal class 啐 : ShapeBoundsSink, IViewHost
+internal class GridView : ShapeBoundsSink, IViewHost
 {
 	private readonly Worksheet worksheet;
 
@@ -51,7 +51,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 
 	private int selectionOffsetY;
 
-	internal 啐(Worksheet worksheet, IWorksheetViewHost window)
+	internal GridView(Worksheet worksheet, IWorksheetViewHost window)
 	{
 		this.worksheet = worksheet;
 		this.window = window;
@@ -65,107 +65,107 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 		fills = new LayoutElement.GridCellList();
 		// A new view has everything to do: layout, shapes and parts (V0's pass state is made so,
 		// CellRenderContext's constructor).
-		scroller.AddFlags(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
+		scroller.AddFlags(InvalidatedViewParts.Layout, ChangeFlags.All, (PendingParts)InvalidateFlags.All);
 	}
 
 	/// <summary>The worksheet shown.</summary>
-	internal Worksheet 쓼()
+	internal Worksheet GetWorksheet()
 	{
 		return worksheet;
 	}
 
 	/// <summary>The window settings of the view (top row, left column, limits, gridlines).</summary>
-	internal IWorksheetViewHost 줺()
+	internal IWorksheetViewHost GetWindow()
 	{
 		return window;
 	}
 
 	/// <summary>The scroll and invalidation state of the view.</summary>
-	internal ViewChangeState 팠()
+	internal ViewChangeState GetScroller()
 	{
 		return scroller;
 	}
 
 	/// <summary>The cell areas that wait to be drawn again (the scroll state's).</summary>
-	internal InvalidationTracker 큌()
+	internal InvalidationTracker GetPendingAreas()
 	{
 		return scroller.GetState();
 	}
 
 	/// <summary>The layout of the visible rows and columns.</summary>
-	internal SheetViewLayout 종()
+	internal SheetViewLayout GetLayout()
 	{
 		return layout;
 	}
 
 	/// <summary>The header metrics of the view.</summary>
-	internal HeaderLayout 폕()
+	internal HeaderLayout GetHeader()
 	{
 		return header;
 	}
 
 	/// <summary>The gridline painter of the view.</summary>
-	internal GridlinesAppearance 풊()
+	internal GridlinesAppearance GetGridlines()
 	{
 		return gridlines;
 	}
 
 	/// <summary>The left of the view on its surface.</summary>
-	internal int 식()
+	internal int GetOriginX()
 	{
 		return originX;
 	}
 
 	/// <summary>A view x turned into a surface x.</summary>
-	internal int 식(int x)
+	internal int ToSurfaceX(int x)
 	{
 		return x + originX;
 	}
 
 	/// <summary>The top of the view on its surface.</summary>
-	internal int 숨()
+	internal int GetOriginY()
 	{
 		return originY;
 	}
 
 	/// <summary>A view y turned into a surface y.</summary>
-	internal int 숨(int y)
+	internal int ToSurfaceY(int y)
 	{
 		return y + originY;
 	}
 
 	/// <summary>The left of the cell area (past the row headers).</summary>
-	internal int 컢()
+	internal int GetContentLeft()
 	{
 		return contentLeft;
 	}
 
 	/// <summary>The top of the cell area (below the column headers).</summary>
-	internal int 츭()
+	internal int GetContentTop()
 	{
 		return contentTop;
 	}
 
 	/// <summary>The height available to rows.</summary>
-	internal int 찎()
+	internal int GetAvailableHeight()
 	{
 		return availableHeight;
 	}
 
 	/// <summary>The width available to columns.</summary>
-	internal int 쭙()
+	internal int GetAvailableWidth()
 	{
 		return availableWidth;
 	}
 
 	/// <summary>The height kept free below the rows (a full row must end above it).</summary>
-	internal int 쵸()
+	internal int GetBottomReserve()
 	{
 		return bottomReserve;
 	}
 
 	/// <summary>The width kept free right of the columns.</summary>
-	internal int 쳃()
+	internal int GetRightReserve()
 	{
 		return rightReserve;
 	}
@@ -337,7 +337,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 	// state is the scroll state's, as the printer raises it.
 	void IViewHost.Invalidate(InvalidateFlags flags)
 	{
-		scroller.ClearUpdateFlags((ㇶ)flags);
+		scroller.ClearUpdateFlags((PendingParts)flags);
 	}
 
 	void IViewHost.Invalidate(ChangeFlags flags)

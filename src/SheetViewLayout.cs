@@ -9,11 +9,11 @@ internal class SheetViewLayout
 	private Interval.IntervalList rowIntervals;
 	private Interval.IntervalList columnIntervals;
 	private ViewTracker tracker;
-	internal readonly 啐 SheetHost;
+	internal readonly GridView SheetHost;
 	private 헹 visibleBounds = 헹.fvz;
 
 	#region Constructor
-	internal SheetViewLayout(啐 host)
+	internal SheetViewLayout(GridView host)
 	{
 		SheetHost = host;
 		rowIntervals = new Interval.IntervalList(this, 0, true);
@@ -85,12 +85,12 @@ internal class SheetViewLayout
 
 	internal int ContentLeft()
 	{
-		return SheetHost.컢();
+		return SheetHost.GetContentLeft();
 	}
 
 	internal int ContentTop()
 	{
-		return SheetHost.츭();
+		return SheetHost.GetContentTop();
 	}
 
 	internal int HeaderWidth()
@@ -317,7 +317,7 @@ internal class SheetViewLayout
 		// The walk counts down from the last interval. Full-row tests skip the partly clipped
 		// trailing row, and shown-row tests keep it. All of them return -1 when the list is empty
 		// or nothing fits.
-		int remaining = BottomWithHeader() - SheetHost.쵸();
+		int remaining = BottomWithHeader() - SheetHost.GetBottomReserve();
 		int i = rowIntervals.GetCount();
 		while (i-- != 0)
 		{
@@ -335,7 +335,7 @@ internal class SheetViewLayout
 	internal int LastShownRow()
 	{
 		int result = -1;
-		int remaining = BottomWithHeader() - SheetHost.쵸();
+		int remaining = BottomWithHeader() - SheetHost.GetBottomReserve();
 		int i = rowIntervals.GetCount();
 		while (i-- != 0)
 		{
@@ -387,7 +387,7 @@ internal class SheetViewLayout
 	internal int LastFullColumn()
 	{
 		int result = -1;
-		int remaining = RightWithHeader() - SheetHost.쳃();
+		int remaining = RightWithHeader() - SheetHost.GetRightReserve();
 		int i = columnIntervals.GetCount();
 		while (i-- != 0)
 		{
@@ -405,7 +405,7 @@ internal class SheetViewLayout
 	internal int LastShownColumn()
 	{
 		int result = -1;
-		int remaining = RightWithHeader() - SheetHost.쳃();
+		int remaining = RightWithHeader() - SheetHost.GetRightReserve();
 		int i = columnIntervals.GetCount();
 		while (i-- != 0)
 		{
@@ -440,7 +440,7 @@ internal class SheetViewLayout
 	#region Collaborators
 	internal ViewChangeState Scroller()
 	{
-		return SheetHost.팠();
+		return SheetHost.GetScroller();
 	}
 
 	internal ViewTracker Tracker()
@@ -450,7 +450,7 @@ internal class SheetViewLayout
 
 	internal IWorksheetViewHost SheetWindow()
 	{
-		return SheetHost.줺();
+		return SheetHost.GetWindow();
 	}
 
 	internal SpreadsheetGear.IWorksheet Worksheet()
@@ -500,9 +500,9 @@ internal class SheetViewLayout
 		return this.GetBounds(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn, exact, axis);
 	}
 
-	internal 헹 GetBounds(龈 cell, bool exact, SheetViewLayout.Axis axis)
+	internal 헹 GetBounds(CellAddress cell, bool exact, SheetViewLayout.Axis axis)
 	{
-		return this.GetBounds(cell.삾(), cell.쑇(), cell.삾(), cell.쑇(), exact, axis);
+		return this.GetBounds(cell.GetRow(), cell.GetColumn(), cell.GetRow(), cell.GetColumn(), exact, axis);
 	}
 
 	internal 헹 GetBounds(int firstRowIndex, int firstColumnIndex, int lastRowIndex, int lastColumnIndex, bool exact, SheetViewLayout.Axis axis)
@@ -731,17 +731,17 @@ internal class SheetViewLayout
 	#endregion Intersection
 
 	#region Hit testing
-	internal 龈 HitTest(int x, int y)
+	internal CellAddress HitTest(int x, int y)
 	{
 		헹 cellBounds;
 		return this.HitTest(x, y, out cellBounds);
 	}
 
-	internal 龈 HitTestClient(int x, int y, out 헹 cellBounds)
+	internal CellAddress HitTestClient(int x, int y, out 헹 cellBounds)
 	{
-		int hostX = SheetHost.식(x);
-		int hostY = SheetHost.숨(y);
-		龈 cell = this.HitTest(hostX, hostY, out cellBounds);
+		int hostX = SheetHost.ToSurfaceX(x);
+		int hostY = SheetHost.ToSurfaceY(y);
+		CellAddress cell = this.HitTest(hostX, hostY, out cellBounds);
 		// The hit test works in host coordinates, so the returned bounds are shifted back by the
 		// same offset to match the caller's client coordinates.
 		cellBounds.식(cellBounds.쓼() - (hostX - x));
@@ -749,13 +749,13 @@ internal class SheetViewLayout
 		return cell;
 	}
 
-	internal 龈 HitTestClient(int x, int y)
+	internal CellAddress HitTestClient(int x, int y)
 	{
 		헹 cellBounds;
 		return this.HitTestClient(x, y, out cellBounds);
 	}
 
-	internal 龈 HitTest(int x, int y, out 헹 cellBounds)
+	internal CellAddress HitTest(int x, int y, out 헹 cellBounds)
 	{
 		cellBounds = 헹.fvz;
 		int top = ContentTop();
@@ -812,7 +812,7 @@ internal class SheetViewLayout
 				left += size;
 			}
 		}
-		return new 龈(row, column);
+		return new CellAddress(row, column);
 	}
 	#endregion Hit testing
 
@@ -824,7 +824,7 @@ internal class SheetViewLayout
 		{
 			// Scrolling is allowed with an empty interval list only if the host still has space on
 			// this axis.
-			if (!rowIntervals.IsEmpty() || SheetHost.찎() > 0)
+			if (!rowIntervals.IsEmpty() || SheetHost.GetAvailableHeight() > 0)
 			{
 				int first = fullLines ? this.FirstFullRowOrDefault() : this.FirstRowOrDefault();
 				int last = this.LastRowOrDefault();
@@ -913,7 +913,7 @@ internal class SheetViewLayout
 		}
 		else
 		{
-			if (!columnIntervals.IsEmpty() || SheetHost.쭙() > 0)
+			if (!columnIntervals.IsEmpty() || SheetHost.GetAvailableWidth() > 0)
 			{
 				int first = fullLines ? this.FirstFullColumnOrDefault() : this.FirstColumnOrDefault();
 				int last = this.LastColumnOrDefault();
@@ -1006,7 +1006,7 @@ internal class SheetViewLayout
 	{
 		this.UpdateRows(access);
 		this.UpdateColumns(access);
-		this.Scroller().ClearInvalidateFlags(䶉.삾 | 䶉.식);
+		this.Scroller().ClearInvalidateFlags(InvalidatedViewParts.Layout | InvalidatedViewParts.식);
 	}
 
 	internal void UpdateRows(RenderDevice access)
@@ -1018,8 +1018,8 @@ internal class SheetViewLayout
 				// Before rebuilding, the bounds are reset from the host and the window's own first
 				// row is fed back to the scroller. The offset is zeroed so no stale extent carries
 				// over into the relayout.
-				visibleBounds.숨(SheetHost.폕().RowHeaderRight());
-				visibleBounds.삾(SheetHost.찎());
+				visibleBounds.숨(SheetHost.GetHeader().RowHeaderRight());
+				visibleBounds.삾(SheetHost.GetAvailableHeight());
 				columnScrollOffset = 0;
 				this.Scroller().SetSecondAxisIndex(this.SheetWindow().GetTopRow());
 			}
@@ -1038,8 +1038,8 @@ internal class SheetViewLayout
 		{
 			if (this.Scroller().GetFirstAxisMode() == 举.쎒)
 			{
-				visibleBounds.식(SheetHost.폕().ColumnHeaderRight());
-				visibleBounds.셳(SheetHost.쭙());
+				visibleBounds.식(SheetHost.GetHeader().ColumnHeaderRight());
+				visibleBounds.셳(SheetHost.GetAvailableWidth());
 				rowScrollOffset = 0;
 				this.Scroller().SetFirstAxisIndex(this.SheetWindow().GetLeftColumn());
 			}
@@ -1066,7 +1066,7 @@ internal class SheetViewLayout
 			if (this.Scroller().GetSecondAxisFlag())
 				this.SheetWindow().ᰆ();
 			last = this.SheetWindow().GetLastRowLimit();
-			available = SheetHost.찎();
+			available = SheetHost.GetAvailableHeight();
 			list = rowIntervals;
 			axisTracker = tracker.GetRowTracker();
 		}
@@ -1077,7 +1077,7 @@ internal class SheetViewLayout
 			if (this.Scroller().GetFirstAxisFlag())
 				this.SheetWindow().bmi();
 			last = this.SheetWindow().GetLastColumnLimit();
-			available = SheetHost.쭙();
+			available = SheetHost.GetAvailableWidth();
 			list = columnIntervals;
 			axisTracker = tracker.GetColumnTracker();
 		}
@@ -1090,9 +1090,9 @@ internal class SheetViewLayout
 			list.RemoveBefore(index, out shiftExtent, out shiftIndex, out changeCount, out extent);
 			if (vertical)
 			{
-				int left = SheetHost.폕().ColumnHeaderLeft();
-				int limit = SheetHost.폕().RowHeaderRight() + 1;
-				int width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
+				int left = SheetHost.GetHeader().ColumnHeaderLeft();
+				int limit = SheetHost.GetHeader().RowHeaderRight() + 1;
+				int width = SheetHost.GetHeader().ColumnHeaderHeight() + RowScrollOffset();
 				int scrolledTop = ScrolledTop();
 				// The top is clamped to the scrolled edge, so a shift larger than the strip gives
 				// a zero height rather than a negative one.
@@ -1102,10 +1102,10 @@ internal class SheetViewLayout
 			}
 			else
 			{
-				int limit = SheetHost.폕().ColumnHeaderRight() + 1;
-				int top = SheetHost.폕().RowHeaderLeft();
+				int limit = SheetHost.GetHeader().ColumnHeaderRight() + 1;
+				int top = SheetHost.GetHeader().RowHeaderLeft();
 				int scrolledLeft = ScrolledLeft();
-				int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
+				int height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
 				int left = Math.Min(scrolledLeft, limit - shiftExtent);
 				int width = scrolledLeft - left;
 				tracker.SetPosition(new 헹(left, top, width, height));
@@ -1130,10 +1130,10 @@ internal class SheetViewLayout
 			// A full relayout keeps the current extent and marks the whole pane dirty, counting
 			// every existing interval as changed.
 			extent = vertical ? ViewBottom() : ViewRight();
-			int left = SheetHost.폕().ColumnHeaderLeft();
-			int top = SheetHost.폕().RowHeaderLeft();
-			int width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
-			int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
+			int left = SheetHost.GetHeader().ColumnHeaderLeft();
+			int top = SheetHost.GetHeader().RowHeaderLeft();
+			int width = SheetHost.GetHeader().ColumnHeaderHeight() + RowScrollOffset();
+			int height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
 			tracker.SetPosition(new 헹(left, top, width, height));
 			axisTracker.ChangeCount = list.GetCount();
 			index = list.GetEnd();
@@ -1180,18 +1180,18 @@ internal class SheetViewLayout
 			axisTracker.ChangeCount = list.GetCount() - startCount;
 			if (vertical)
 			{
-				int left = SheetHost.폕().ColumnHeaderLeft();
-				int width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
+				int left = SheetHost.GetHeader().ColumnHeaderLeft();
+				int width = SheetHost.GetHeader().ColumnHeaderHeight() + RowScrollOffset();
 				int top, height;
 				if (action == 举.셳)
 				{
-					top = SheetHost.폕().RowHeaderRight() + 1;
+					top = SheetHost.GetHeader().RowHeaderRight() + 1;
 					height = edge;
 				}
 				else
 				{
-					top = SheetHost.폕().RowHeaderLeft();
-					height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
+					top = SheetHost.GetHeader().RowHeaderLeft();
+					height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
 				}
 				tracker.SetPosition(new 헹(left, top, width, height));
 			}
@@ -1200,16 +1200,16 @@ internal class SheetViewLayout
 				int left, width;
 				if (action == 举.셳)
 				{
-					left = SheetHost.폕().ColumnHeaderRight() + 1;
+					left = SheetHost.GetHeader().ColumnHeaderRight() + 1;
 					width = edge;
 				}
 				else
 				{
-					left = SheetHost.폕().ColumnHeaderLeft();
-					width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
+					left = SheetHost.GetHeader().ColumnHeaderLeft();
+					width = SheetHost.GetHeader().ColumnHeaderHeight() + RowScrollOffset();
 				}
-				int top = SheetHost.폕().RowHeaderLeft();
-				int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
+				int top = SheetHost.GetHeader().RowHeaderLeft();
+				int height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
 				tracker.SetPosition(new 헹(left, top, width, height));
 			}
 			index = list.GetEnd();
@@ -1338,7 +1338,7 @@ internal class SheetViewLayout
 
 	internal int FirstColumnFitting(RenderDevice access, int column)
 	{
-		return this.FirstColumnFitting(access, column, SheetHost.쭙());
+		return this.FirstColumnFitting(access, column, SheetHost.GetAvailableWidth());
 	}
 
 	internal int FirstColumnFitting(RenderDevice access, int column, int available)
@@ -1368,7 +1368,7 @@ internal class SheetViewLayout
 
 	internal int FirstRowFitting(RenderDevice access, int row)
 	{
-		return this.FirstRowFitting(access, row, SheetHost.찎());
+		return this.FirstRowFitting(access, row, SheetHost.GetAvailableHeight());
 	}
 
 	internal int FirstRowFitting(RenderDevice access, int row, int available)

@@ -10,7 +10,7 @@ internal static class SortHelper
     /// <summary>
     /// Sorts count items from index with comparer; when stable, equal items keep their order.
     /// </summary>
-    internal static void 뽔<T>(T[] items, int index, int count, IComparer<T> comparer, bool stable)
+    internal static void Sort<T>(T[] items, int index, int count, IComparer<T> comparer, bool stable)
     {
         if (!stable)
         {
@@ -24,7 +24,7 @@ internal static class SortHelper
     /// <summary>
     /// Sorts the list's numbers in ascending order.
     /// </summary>
-    internal static void 뽔(FastList<double> values)
+    internal static void Sort(FastList<double> values)
     {
         Array.Sort(values.GetItems(), 0, values.GetCount());
     }

@@ -27,14 +27,14 @@ internal class SortKey2
     /// Kinds are compared by their underlying enum value, so the declaration order of 鈞 decides
     /// which kind wins.
     /// </summary>
-    private 鈞 primaryKind;
+    private PointValueState primaryKind;
 
-    private 鈞 secondaryKind;
+    private PointValueState secondaryKind;
 
     internal SortKey2()
     {
-        primaryKind = 鈞.쀉;
-        secondaryKind = 鈞.쀉;
+        primaryKind = PointValueState.Blank;
+        secondaryKind = PointValueState.Blank;
     }
 
     /// <summary>
@@ -43,22 +43,22 @@ internal class SortKey2
     /// </summary>
     internal bool IsDefaultKind()
     {
-        return GetEffectiveKind() == 鈞.쀉;
+        return GetEffectiveKind() == PointValueState.Blank;
     }
 
     internal bool IsKindB()
     {
-        return GetEffectiveKind() == 鈞.셳;
+        return GetEffectiveKind() == PointValueState.NonNumeric;
     }
 
     internal bool IsKindC()
     {
-        return GetEffectiveKind() == 鈞.삾;
+        return GetEffectiveKind() == PointValueState.Excluded;
     }
 
     internal bool IsKindD()
     {
-        return GetEffectiveKind() == 鈞.뽔;
+        return GetEffectiveKind() == PointValueState.Plotted;
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ internal class SortKey2
     /// Returns whichever of the two kinds has the higher enum value; on a tie the secondary one is
     /// returned, which is the same value.
     /// </summary>
-    internal 鈞 GetEffectiveKind()
+    internal PointValueState GetEffectiveKind()
     {
         if (primaryKind <= secondaryKind)
         {
@@ -82,22 +82,22 @@ internal class SortKey2
         return primaryKind;
     }
 
-    internal 鈞 GetPrimaryKind()
+    internal PointValueState GetPrimaryKind()
     {
         return primaryKind;
     }
 
-    internal void SetPrimaryKind(鈞 value)
+    internal void SetPrimaryKind(PointValueState value)
     {
         primaryKind = value;
     }
 
-    internal 鈞 GetSecondaryKind()
+    internal PointValueState GetSecondaryKind()
     {
         return secondaryKind;
     }
 
-    internal void SetSecondaryKind(鈞 value)
+    internal void SetSecondaryKind(PointValueState value)
     {
         secondaryKind = value;
     }
@@ -185,7 +185,7 @@ internal class SortKey2
         primaryKind = source.primaryKind;
     }
 
-    internal void Set(double a, double b, double c, double d, double e, double f, double g, 鈞 kind, 鈞 otherKind)
+    internal void Set(double a, double b, double c, double d, double e, double f, double g, PointValueState kind, PointValueState otherKind)
     {
         primaryA = a;
         primaryB = b;
@@ -204,7 +204,7 @@ internal class SortKey2
     internal void ResetSecondary()
     {
         secondaryA = (secondaryB = (secondaryC = 0.0));
-        secondaryKind = 鈞.쀉;
+        secondaryKind = PointValueState.Blank;
     }
 
     /// <summary>
@@ -213,7 +213,7 @@ internal class SortKey2
     /// </summary>
     internal int CompareTo(SortKey2 other)
     {
-        鈞 otherKind = other.GetPrimaryKind();
+        PointValueState otherKind = other.GetPrimaryKind();
         if (GetPrimaryKind() < otherKind)
         {
             return -1;

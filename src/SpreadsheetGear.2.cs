@@ -100,7 +100,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					{
 						// Sorting is optional and runs before the priorities are given out, so
 						// they follow the new order.
-						SortHelper.뽔<Worksheet.RuleComparer.ConditionalFormat>(formats, 0, count, owner.borderResolver, true);
+						SortHelper.Sort<Worksheet.RuleComparer.ConditionalFormat>(formats, 0, count, owner.borderResolver, true);
 					}
 
 					for (int i = 0; i < count; i++)
@@ -123,21 +123,21 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					}
 				}
 
-				internal 壔.Formula2 AdjustFormula(壔.Formula2 formula, 壔.䳏 adjuster)
+				internal FormulaCore.Formula2 AdjustFormula(FormulaCore.Formula2 formula, FormulaCore.FormulaAdjuster adjuster)
 				{
 					if (formula != null)
 					{
-						formula = adjuster.䪰(owner, 0, 0, 1, false, 矰.쀉, formula);
+						formula = adjuster.AdjustFormulaAt(owner, 0, 0, 1, false, 矰.쀉, formula);
 					}
 
 					return formula;
 				}
 
-				internal 壔.Formula2 AdjustFormula(壔.Formula2 formula, int row, int column, 壔.䳏 adjuster)
+				internal FormulaCore.Formula2 AdjustFormula(FormulaCore.Formula2 formula, int row, int column, FormulaCore.FormulaAdjuster adjuster)
 				{
 					if (formula != null)
 					{
-						formula = adjuster.䪰(owner, row, column, adjuster.dld, true, 矰.쀉, formula);
+						formula = adjuster.AdjustFormulaAt(owner, row, column, adjuster.dld, true, 矰.쀉, formula);
 					}
 
 					return formula;
@@ -708,7 +708,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				[SpecialName]
 				internal abstract bool IsActive();
 
-				internal abstract void CopyFrom(ConditionRule2 source, 壔.CopyContext context);
+				internal abstract void CopyFrom(ConditionRule2 source, FormulaCore.CopyContext context);
 
 				internal abstract bool IsSameAs(ConditionRule2 other);
 
@@ -809,7 +809,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 				}
 
-				internal 壔.Formula2 ParseComputedFormula()
+				internal FormulaCore.Formula2 ParseComputedFormula()
 				{
 					Worksheet sheet = this.owner.GetWorksheet();
 					Worksheet.CellRange cellRange = this.owner.Range();
@@ -836,7 +836,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 					private SpreadsheetGear.ConditionValueTypes valueType;
 
-					private 壔.FormulaSlot formula;
+					private FormulaCore.FormulaSlot formula;
 
 					[SpecialName]
 					protected abstract Worksheet.RuleComparer.ConditionalFormat GetRuleOwner();
@@ -852,7 +852,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					internal ConditionValue()
 					{
 						this.greaterEqual = true;
-						this.formula = new 壔.FormulaSlot();
+						this.formula = new FormulaCore.FormulaSlot();
 					}
 
 					[SpecialName]
@@ -899,17 +899,17 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						this.valueType = type;
 					}
 
-					internal void CopyValueFrom(ConditionValue source, 壔.CopyContext context)
+					internal void CopyValueFrom(ConditionValue source, FormulaCore.CopyContext context)
 					{
 						this.valueType = source.valueType;
 						this.greaterEqual = source.greaterEqual;
 						this.threshold = source.threshold;
-						壔.Formula2 sourceFormula = source.formula.GetFormula();
+						FormulaCore.Formula2 sourceFormula = source.formula.GetFormula();
 
 						if (sourceFormula != null)
 						{
 							this.formula.SetFormula(((CellTable)this.GetSheet()).GetCalcEngine(), context.CopyFormula(sourceFormula, 0, 0, 0, 0, 矰.쀉, this.GetSheet(), false));
-							context.얱().EndParse();
+							context.GetTargetEngine().EndParse();
 						}
 					}
 
@@ -1018,8 +1018,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							Worksheet sheet = this.GetSheet();
 							CalcEngine calculator = ((CellTable)sheet).GetCalcEngine();
 							CalcEngine.CompilerState compilerState = calculator.GetFrame();
-							壔.凇 evaluated = calculator.Evaluate(sheet, this.formula.GetFormula(), row, column, true);
-							壔.匱 kind = evaluated.GetKind();
+							FormulaCore.凇 evaluated = calculator.Evaluate(sheet, this.formula.GetFormula(), row, column, true);
+							FormulaCore.FormulaValueKind kind = evaluated.GetKind();
 
 							// Only the first two result kinds are read as numbers; any other kind
 							// fails the resolution and leaves the result at the stored threshold.
@@ -1038,7 +1038,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 					internal virtual void ClearFormula()
 					{
-						this.formula.SetFormula(((CellTable)this.GetSheet()).GetCalcEngine(), (壔.Formula2)null);
+						this.formula.SetFormula(((CellTable)this.GetSheet()).GetCalcEngine(), (FormulaCore.Formula2)null);
 					}
 
 					internal virtual void ReadValue(StyleElementReader reader)
@@ -1304,7 +1304,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						if (value is string)
 						{
 							string text = (string)value;
-							壔.Formula2 previous = this.formula.GetFormula();
+							FormulaCore.Formula2 previous = this.formula.GetFormula();
 
 							this.SetFormulaText(text, false, null);
 
@@ -1397,7 +1397,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 					private void SetFormulaText(string text, bool fromFile, WorkbookCulture context)
 					{
-						壔.Formula2 parsed = null;
+						FormulaCore.Formula2 parsed = null;
 						Worksheet sheet = this.GetSheet();
 						꼖 workbookSet = sheet.GetWorkbookSet();
 						// The workbook set is marked dirty only while the text is parsed, and its
@@ -1429,7 +1429,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						}
 					}
 
-					private void SetFormula(壔.Formula2 value)
+					private void SetFormula(FormulaCore.Formula2 value)
 					{
 						// Reference equality is used, so assigning the same formula instance again
 						// causes no change notification.

@@ -448,7 +448,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                     }
                 }
 
-                private 坪 GetWorkbook()
+                private Workbook GetWorkbook()
                 {
                     return formatCondition.GetWorkbook();
                 }
@@ -623,7 +623,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                         gradient = null;
                     }
 
-                    internal 坪 GetWorkbook()
+                    internal Workbook GetWorkbook()
                     {
                         return gradient.formatCondition.GetWorkbook();
                     }
@@ -1219,7 +1219,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 return collection.GetWorksheet();
             }
 
-            private 坪 GetWorkbook()
+            private Workbook GetWorkbook()
             {
                 return GetWorksheet().GetWorkbook();
             }

@@ -14,13 +14,13 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// compare with a 'comparable' flag, move to an entry of a kind); this reads the cells with
         /// CellColumn.CopyValueTo and compares with 凇.숨 instead.
         /// </summary>
-        private int ApproximateMatch(壔.凇 lookupValue, CellColumn cache, int matchType) {
+        private int ApproximateMatch(FormulaCore.凇 lookupValue, CellColumn cache, int matchType) {
             int start = StartRow;
             int low = StartRow;
             int high = EndRow;
-            壔.匱 kind = lookupValue.쎒();
+            FormulaCore.FormulaValueKind kind = lookupValue.쎒();
             this.PushSlot();
-            壔.凇 cell = this.ActiveSegment;
+            FormulaCore.凇 cell = this.ActiveSegment;
             int found = -1;
             while (low <= high) {
                 lastError = SpreadsheetGear.ValueError.None;
@@ -68,11 +68,11 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// The first row from 'from' toward 'to' (step 1 or -1) whose cell holds a value of the
         /// given kind, its value left in cell; -1 when there is none.
         /// </summary>
-        private int FindEntryOfKind(CellColumn cache, 壔.凇 cell, int from, int to, int step, 壔.匱 kind) {
+        private int FindEntryOfKind(CellColumn cache, FormulaCore.凇 cell, int from, int to, int step, FormulaCore.FormulaValueKind kind) {
             for (int row = from; step > 0 ? row <= to : row >= to; row += step) {
                 ParseCursor.Row = row;
-                cache.CopyValueTo(ref this, (壔.CalcValue)cell);
-                if (((壔.CalcValue)cell).GetKind() == kind) {
+                cache.CopyValueTo(ref this, (FormulaCore.CalcValue)cell);
+                if (((FormulaCore.CalcValue)cell).GetKind() == kind) {
                     return row;
                 }
             }
@@ -84,7 +84,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// zero-based position or -1 with NA. One scratch slot is pushed for the candidate, and
         /// every exit pops it so the slot stack stays balanced.
         /// </summary>
-        private int ExactMatch(壔.凇 lookupValue, 壔.凇 lookupArray, bool vertical) {
+        private int ExactMatch(FormulaCore.凇 lookupValue, FormulaCore.凇 lookupArray, bool vertical) {
             int rows = 1;
             int columns = 1;
             lookupArray.뽔(ref rows, ref columns);
@@ -92,16 +92,16 @@ internal sealed partial class CalcEngine : ChainGroup {
             WorkbookCulture.ArgFlags flags = 0;
             // Text lookup values get their comparison flags worked out once here, so they are not
             // recomputed for each candidate.
-            if (((壔.CalcValue)lookupValue).IsTextValue()) {
+            if (((FormulaCore.CalcValue)lookupValue).IsTextValue()) {
                 WorkbookCulture.PrepareCriterion(ref lookupValue.dnp, ref flags);
             }
-            壔.凇 candidate = this.ActiveSegment;
+            FormulaCore.凇 candidate = this.ActiveSegment;
             if (vertical) {
                 for (int row = 0; row < rows; row++) {
-                    lookupArray.쀉(ref this, row, 0, (壔.CalcValue)candidate);
+                    lookupArray.쀉(ref this, row, 0, (FormulaCore.CalcValue)candidate);
                     // Text is compared to text through the default context using those flags; a
                     // text candidate that differs is skipped without the general comparison.
-                    if (((壔.CalcValue)candidate).IsTextValue() && ((壔.CalcValue)lookupValue).IsTextValue()) {
+                    if (((FormulaCore.CalcValue)candidate).IsTextValue() && ((FormulaCore.CalcValue)lookupValue).IsTextValue()) {
                         if (DefaultContext.MatchesCriterion(ref lookupValue.dnp, ref candidate.dnp, flags)) {
                             lastError = SpreadsheetGear.ValueError.None;
                             this.PopSlot();
@@ -111,7 +111,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                     }
                     // General comparison for the other kinds; a candidate that reports 컢 is never
                     // treated as a match, even when it compares equal.
-                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.CalcValue)candidate).IsEmpty()) {
+                    if (candidate.숨(ref this, lookupValue) == 0 && !((FormulaCore.CalcValue)candidate).IsEmpty()) {
                         lastError = SpreadsheetGear.ValueError.None;
                         this.PopSlot();
                         return row;
@@ -120,15 +120,15 @@ internal sealed partial class CalcEngine : ChainGroup {
             } else {
                 // For this array kind the reported column count is reduced by 삾(0) - 1 when that
                 // is positive. Example: 10 columns and 삾(0) of 3 leaves 8 columns to scan.
-                if (((壔.CalcValue)lookupArray).GetKind() == 壔.匱.쑇) {
+                if (((FormulaCore.CalcValue)lookupArray).GetKind() == FormulaCore.FormulaValueKind.AreaReference) {
                     int excess = lookupArray.삾(0) - 1;
                     if (excess > 0) {
                         columns -= excess;
                     }
                 }
                 for (int column = 0; column < columns; column++) {
-                    lookupArray.쀉(ref this, 0, column, (壔.CalcValue)candidate);
-                    if (((壔.CalcValue)candidate).IsTextValue() && ((壔.CalcValue)lookupValue).IsTextValue()) {
+                    lookupArray.쀉(ref this, 0, column, (FormulaCore.CalcValue)candidate);
+                    if (((FormulaCore.CalcValue)candidate).IsTextValue() && ((FormulaCore.CalcValue)lookupValue).IsTextValue()) {
                         if (DefaultContext.MatchesCriterion(ref lookupValue.dnp, ref candidate.dnp, flags)) {
                             lastError = SpreadsheetGear.ValueError.None;
                             this.PopSlot();
@@ -136,7 +136,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                         }
                         continue;
                     }
-                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.CalcValue)candidate).IsEmpty()) {
+                    if (candidate.숨(ref this, lookupValue) == 0 && !((FormulaCore.CalcValue)candidate).IsEmpty()) {
                         lastError = SpreadsheetGear.ValueError.None;
                         this.PopSlot();
                         return column;
@@ -153,17 +153,17 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// item not above the lookup value (ascending data), with -1 the last item not below it
         /// (descending data); items of another kind are passed over. -1 with NA when none.
         /// </summary>
-        private int ApproximateMatchLine(壔.凇 lookupValue, 壔.凇 lookupArray, bool vertical, int matchType) {
+        private int ApproximateMatchLine(FormulaCore.凇 lookupValue, FormulaCore.凇 lookupArray, bool vertical, int matchType) {
             int rows = 1;
             int columns = 1;
             lookupArray.뽔(ref rows, ref columns);
             int count = vertical ? rows : columns;
             this.PushSlot();
-            壔.凇 candidate = this.ActiveSegment;
+            FormulaCore.凇 candidate = this.ActiveSegment;
             int found = -1;
             for (int i = 0; i < count; i++) {
-                lookupArray.쀉(ref this, vertical ? i : 0, vertical ? 0 : i, (壔.CalcValue)candidate);
-                if (((壔.CalcValue)candidate).GetKind() != ((壔.CalcValue)lookupValue).GetKind()) {
+                lookupArray.쀉(ref this, vertical ? i : 0, vertical ? 0 : i, (FormulaCore.CalcValue)candidate);
+                if (((FormulaCore.CalcValue)candidate).GetKind() != ((FormulaCore.CalcValue)lookupValue).GetKind()) {
                     continue;
                 }
                 if (candidate.숨(ref this, lookupValue) * matchType > 0) {
@@ -180,8 +180,8 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// Exact lookup through the column cache, choosing the index by value kind. A negative
         /// index from the cache means no match; otherwise the result is relative to StartRow.
         /// </summary>
-        private int CachedMatch(壔.凇 lookupValue, CellColumn cache) {
-            int index = ((壔.CalcValue)lookupValue).IsTextValue() ? cache.FindMatch(ref this, ref lookupValue.dnp) : ((壔.CalcValue)lookupValue).IsNumberValue() ? cache.FindValue(ref this, lookupValue.dno) : cache.FindMatch(ref this, lookupValue);
+        private int CachedMatch(FormulaCore.凇 lookupValue, CellColumn cache) {
+            int index = ((FormulaCore.CalcValue)lookupValue).IsTextValue() ? cache.FindMatch(ref this, ref lookupValue.dnp) : ((FormulaCore.CalcValue)lookupValue).IsNumberValue() ? cache.FindValue(ref this, lookupValue.dno) : cache.FindMatch(ref this, lookupValue);
             if (index >= 0) {
                 lastError = SpreadsheetGear.ValueError.None;
                 return index - StartRow;
@@ -194,12 +194,12 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// Returns a zero-based position in lookupArray or -1. On -1 the error is already recorded,
         /// so callers only need to check the sign.
         /// </summary>
-        internal int Match(壔.凇 lookupValue, 壔.凇 lookupArray, bool vertical, int matchType, int functionId) {
+        internal int Match(FormulaCore.凇 lookupValue, FormulaCore.凇 lookupArray, bool vertical, int matchType, int functionId) {
             lookupValue.쟐(ref this);
             // When the lookup value is itself an error, that error is propagated instead of
             // searching.
-            if (((壔.CalcValue)lookupValue).IsError()) {
-                this.Error = ((壔.CalcValue)lookupValue).GetErrorCode();
+            if (((FormulaCore.CalcValue)lookupValue).IsError()) {
+                this.Error = ((FormulaCore.CalcValue)lookupValue).GetErrorCode();
                 return -1;
             }
             if (!IsSuccess()) {
@@ -207,13 +207,13 @@ internal sealed partial class CalcEngine : ChainGroup {
             }
             // A lookup value reporting 컢 is converted before comparing, so it can match like an
             // ordinary value.
-            if (((壔.CalcValue)lookupValue).IsEmpty()) {
-                ((壔.CalcValue)lookupValue).SetZero();
+            if (((FormulaCore.CalcValue)lookupValue).IsEmpty()) {
+                ((FormulaCore.CalcValue)lookupValue).SetZero();
             }
-            壔.匱 kind = lookupArray.쎒();
+            FormulaCore.FormulaValueKind kind = lookupArray.쎒();
             // Vertical lookups on this array kind go through a per-column cache. EndRow is clamped
             // to the cache size first, so neither search reads past the cached rows.
-            if (kind == 壔.匱.쑇 && vertical) {
+            if (kind == FormulaCore.FormulaValueKind.AreaReference && vertical) {
                 CellTable source;
                 lookupArray.뽔(ref this, out source);
                 CellColumn cache = source.GetColumn(StartCol);
@@ -230,12 +230,12 @@ internal sealed partial class CalcEngine : ChainGroup {
                 return this.CachedMatch(lookupValue, cache);
             }
             switch (kind) {
-            case 壔.匱.쑇:
-            case 壔.匱.식:
-            case 壔.匱.윛:
-            case 壔.匱.쟐:
-            case 壔.匱.종:
-            case 壔.匱.줺:
+            case FormulaCore.FormulaValueKind.AreaReference:
+            case FormulaCore.FormulaValueKind.CellReference:
+            case FormulaCore.FormulaValueKind.Array:
+            case FormulaCore.FormulaValueKind.쟐:
+            case FormulaCore.FormulaValueKind.종:
+            case FormulaCore.FormulaValueKind.줺:
                 if (matchType == 0) {
                     return this.ExactMatch(lookupValue, lookupArray, vertical);
                 }
@@ -247,7 +247,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                 if (functionId == 28 && lookupValue.식(ref this, lookupArray) == 0) {
                     return 0;
                 }
-                this.Error = ((壔.CalcValue)lookupValue).IsTextValue() ? SpreadsheetGear.ValueError.Value : SpreadsheetGear.ValueError.NA;
+                this.Error = ((FormulaCore.CalcValue)lookupValue).IsTextValue() ? SpreadsheetGear.ValueError.Value : SpreadsheetGear.ValueError.NA;
                 return -1;
             }
         }
@@ -496,9 +496,9 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// Token stack growth doubles capacity, with at least 256 entries. Existing tokens are
         /// copied before the array is swapped.
         /// </summary>
-        internal void PushToken(壔.Formula2 token) {
+        internal void PushToken(FormulaCore.Formula2 token) {
             if (this.nodeCount == this.nodeStart) {
-                壔.Formula2[] grown = new 壔.Formula2[System.Math.Max(this.nodeStart * 2, 256)];
+                FormulaCore.Formula2[] grown = new FormulaCore.Formula2[System.Math.Max(this.nodeStart * 2, 256)];
                 if (this.nodeCount > 0) {
                     global::ArrayUtil.Copy(this.nodes, grown, this.nodeCount);
                 }
@@ -513,7 +513,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// throws.
         /// </summary>
         internal void ConvertTopToken() {
-            壔.ChainedFormula top = (壔.ChainedFormula)this.nodes[this.nodeCount - 1];
+            FormulaCore.ChainedFormula top = (FormulaCore.ChainedFormula)this.nodes[this.nodeCount - 1];
             this.nodes[this.nodeCount - 1] = top.GetNext();
         }
 
@@ -734,12 +734,12 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// and evaluates formula. When the node count shows the nested evaluation has finished,
         /// these are popped in reverse order. In any other case the result is replaced with error.
         /// </summary>
-        internal void EvaluateNested(壔.Formula2 formula, ref int depth, ref int nodeCount, SpreadsheetGear.ValueError error) {
+        internal void EvaluateNested(FormulaCore.Formula2 formula, ref int depth, ref int nodeCount, SpreadsheetGear.ValueError error) {
             if (formula != null && depth != iterationCount) {
-                Values.종();
-                Values.쑇(depth);
-                Values.쑇(nodeCount);
-                Values.쑇(this.IsLogical() ? 1 : 0);
+                Values.BeginCollection();
+                Values.PushInt(depth);
+                Values.PushInt(nodeCount);
+                Values.PushInt(this.IsLogical() ? 1 : 0);
                 depth = iterationCount;
                 nodeCount = NodeCount();
                 keepValue = true;
@@ -747,15 +747,15 @@ internal sealed partial class CalcEngine : ChainGroup {
                 return;
             }
             if (nodeCount > 0 && nodeCount == NodeCount()) {
-                keepValue = Values.짯() != 0;
-                nodeCount = Values.짯();
-                depth = Values.짯();
+                keepValue = Values.PopInt() != 0;
+                nodeCount = Values.PopInt();
+                depth = Values.PopInt();
                 this.PopToken();
                 return;
             }
             this.PopToken();
             this.PushSlot();
-            ((壔.CalcValue)this.ActiveSegment).SetError(ref this, error);
+            ((FormulaCore.CalcValue)this.ActiveSegment).SetError(ref this, error);
         }
 
         internal bool ExchangeDateFlag() {
@@ -1139,14 +1139,14 @@ internal sealed partial class CalcEngine : ChainGroup {
         internal int MaxRecursions => Engine.maxRecursions;
 
         internal void EmitEmpty() {
-            emitter.WriteToken((壔.儍.쀉)42);
-            emitter.쀉(4);
+            emitter.WriteToken((FormulaCore.FormulaTokens.FormulaTokenCode)42);
+            emitter.WriteZeros(4);
         }
 
-        internal void EmitMemArea(壔.䰚 area) {
-            emitter.WriteToken((壔.儍.쀉)60);
-            emitter.뽔(area);
-            emitter.쀉(4);
+        internal void EmitMemArea(FormulaCore.䰚 area) {
+            emitter.WriteToken((FormulaCore.FormulaTokens.FormulaTokenCode)60);
+            emitter.WriteSheetEntry(area);
+            emitter.WriteZeros(4);
         }
 
         /// <summary>

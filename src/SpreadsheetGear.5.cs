@@ -375,14 +375,14 @@ internal class Validation
 		return CastChecked<SpreadsheetGear.IWorksheet, Worksheet>(worksheet, name);
 	}
 
-	internal static 坪 ToImpl(SpreadsheetGear.IWorkbook workbook)
+	internal static Workbook ToImpl(SpreadsheetGear.IWorkbook workbook)
 	{
-		return Cast<SpreadsheetGear.IWorkbook, 坪>(workbook);
+		return Cast<SpreadsheetGear.IWorkbook, Workbook>(workbook);
 	}
 
-	internal static 坪 ToImpl(SpreadsheetGear.IWorkbook workbook, string name)
+	internal static Workbook ToImpl(SpreadsheetGear.IWorkbook workbook, string name)
 	{
-		return CastChecked<SpreadsheetGear.IWorkbook, 坪>(workbook, name);
+		return CastChecked<SpreadsheetGear.IWorkbook, Workbook>(workbook, name);
 	}
 
 	internal static 꼖 ToImpl(SpreadsheetGear.IWorkbookSet workbookSet)
@@ -501,21 +501,21 @@ internal class Validation
 		return error >= ValueError.Null && error <= ValueError.NA;
 	}
 
-	internal static bool IsSupportedKind(壔.匱 kind)
+	internal static bool IsSupportedKind(FormulaCore.FormulaValueKind kind)
 	{
 		switch (kind)
 		{
-		case 壔.匱.뽔:
-		case 壔.匱.쀉:
-		case 壔.匱.삾:
-		case 壔.匱.셳:
-		case 壔.匱.숨:
-		case 壔.匱.식:
-		case 壔.匱.쑇:
-		case 壔.匱.얱:
-		case 壔.匱.왦:
-		case 壔.匱.윛:
-		case 壔.匱.쟐:
+		case FormulaCore.FormulaValueKind.Empty:
+		case FormulaCore.FormulaValueKind.Number:
+		case FormulaCore.FormulaValueKind.Text:
+		case FormulaCore.FormulaValueKind.Logical:
+		case FormulaCore.FormulaValueKind.Error:
+		case FormulaCore.FormulaValueKind.CellReference:
+		case FormulaCore.FormulaValueKind.AreaReference:
+		case FormulaCore.FormulaValueKind.얱:
+		case FormulaCore.FormulaValueKind.왦:
+		case FormulaCore.FormulaValueKind.Array:
+		case FormulaCore.FormulaValueKind.쟐:
 			return true;
 		default:
 			return false;

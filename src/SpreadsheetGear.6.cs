@@ -74,7 +74,7 @@ internal interface Cell {
     /// SpecialName only sets a metadata flag. Callers still invoke these as ordinary methods.
     /// </summary>
     [SpecialName]
-    坪 GetWorkbook();
+    Workbook GetWorkbook();
     [SpecialName]
     long GetChangeIndex();
     void GetText(out EscapedNameBuffer buffer, out EscapedNameBuffer.NameEntry[] entries);
@@ -82,7 +82,7 @@ internal interface Cell {
 }
 internal interface LayerInfo {
     /// <summary>The layer's anchor point (V1 name 뽔: _.17.cs ShapeElement, Arrowhead.2.cs call it so).</summary>
-    팥 뽔();
+    PixelPoint 뽔();
 }
 internal interface IViewHost {
     /// <summary>
@@ -312,7 +312,7 @@ internal delegate void RefAction<T>(ref T value);
 /// A block of a row's cell items: its anchor, first and last column (쳃/쵸/츭), itself as a segment
 /// (쾗), its underlying entry if any (컢), its outer box (큌), measuring and drawing.
 /// </summary>
-internal interface ILayoutBlock : 䑘 {
+internal interface ILayoutBlock : ICellLayoutItem {
     [SpecialName]
     int GetAnchorRow();
     [SpecialName]

@@ -48,7 +48,7 @@ internal sealed partial class CalcEngine : ChainGroup
         links[mark].SetState(玲.뽔);
         mark = links[mark].GetChildLink();
       } while (mark != 0);
-      壔.PrepareMode mode = (壔.PrepareMode)(trackDepth ? 0 : 1);
+      FormulaCore.PrepareMode mode = (FormulaCore.PrepareMode)(trackDepth ? 0 : 1);
       while (true)
       {
         if (links[link].GetLevel() < threshold)
@@ -59,18 +59,18 @@ internal sealed partial class CalcEngine : ChainGroup
           int count = links[link].End - first + 1;
           matchIndex = links[link].GetParentLink();
           this.ResetPosition(links[link].Owner, first);
-          壔.Formula2 formula = links[link].GetFormula();
+          FormulaCore.Formula2 formula = links[link].GetFormula();
           // Only the combined flag value means the whole range was evaluated. Any other result
           // means evaluation was diverted to another chain or deferred. When the formula requires
           // it, the sheet chain is checked first, using a non-short-circuit &, so the formula is
           // always evaluated.
-          壔.Formula2.qw prepared = formula.IsVolatile() ? CheckChain(this.ActiveReferences.Shadowed) & formula.Prepare(ref this, count, mode, false) : formula.Prepare(ref this, count, mode, false);
+          FormulaCore.Formula2.qw prepared = formula.IsVolatile() ? CheckChain(this.ActiveReferences.Shadowed) & formula.Prepare(ref this, count, mode, false) : formula.Prepare(ref this, count, mode, false);
           // A formula that reads no cell is diverted from nothing on the root chain, which is
           // emptied after each calculation; it goes to the chain of its column, as one reading its
           // own column does (Worksheet.AdvanceChain), where a full calculation reaches it.
-          if (prepared == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾) && root.IsRoot())
+          if (prepared == (FormulaCore.Formula2.qw.쀉 | FormulaCore.Formula2.qw.삾) && root.IsRoot())
             prepared = CheckChain(((ChannelCollection)this.ActiveReferences).GetOrCreate(this.Engine, this.CurrentColumn()));
-          if (prepared == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾))
+          if (prepared == (FormulaCore.Formula2.qw.쀉 | FormulaCore.Formula2.qw.삾))
           {
             links[link].SetState(玲.셳);
             links[link].SetLevel(links[link].GetLevel() + 1);
@@ -412,22 +412,22 @@ internal sealed partial class CalcEngine : ChainGroup
     /// level or is a different chain at the same or a lower position. The combined flags mean
     /// evaluation may continue on the current chain.
     /// </summary>
-    internal 壔.Formula2.qw CheckChain(CalcChain chain)
+    internal FormulaCore.Formula2.qw CheckChain(CalcChain chain)
     {
       if (chain.GetKind() < this.GetCursor().GetKind())
       {
         if (chain.GetKindClass() > this.GetCursor().GetKindClass())
         {
           SetActiveChain(chain, 0);
-          return 壔.Formula2.qw.Prepared;
+          return FormulaCore.Formula2.qw.Prepared;
         }
       }
       else if (!ReferenceEquals(chain, this.GetCursor()))
       {
         SetActiveChain(chain, 0);
-        return 壔.Formula2.qw.Prepared;
+        return FormulaCore.Formula2.qw.Prepared;
       }
-      return 壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾;
+      return FormulaCore.Formula2.qw.쀉 | FormulaCore.Formula2.qw.삾;
     }
 
     /// <summary>
@@ -572,7 +572,7 @@ internal sealed partial class CalcEngine : ChainGroup
     {
       PrepareCurrent();
       int count = NodeCount();
-      this.PushToken((壔.Formula2)壔.ChainedFormula.EvaluationMarker);
+      this.PushToken((FormulaCore.Formula2)FormulaCore.ChainedFormula.EvaluationMarker);
       CurrentCell.GetFormula().ScheduleEvaluation(ref this);
       if (CurrentCell.GetChain().HasBitEight())
         CurrentCell.GetChain().SetBitSeven();
@@ -612,10 +612,10 @@ internal sealed partial class CalcEngine : ChainGroup
         size = 4;
       if (size < minimum)
         size = minimum;
-      global::ArrayUtil.Resize<壔.凇>(ref this.segments, size);
+      global::ArrayUtil.Resize<FormulaCore.凇>(ref this.segments, size);
       while (this.segmentCount < this.segments.Length)
       {
-        this.segments[this.segmentCount] = new 壔.凇();
+        this.segments[this.segmentCount] = new FormulaCore.凇();
         this.segmentCount++;
       }
     }
@@ -664,7 +664,7 @@ internal sealed partial class CalcEngine : ChainGroup
       }
 
       [SpecialName]
-      private 壔.凇[] GetValues()
+      private FormulaCore.凇[] GetValues()
       {
         return compiler.state.SegmentArray;
       }
@@ -679,7 +679,7 @@ internal sealed partial class CalcEngine : ChainGroup
         {
           if (index >= 0 && index < count)
           {
-            壔.凇 value = GetValues()[offset + index];
+            FormulaCore.凇 value = GetValues()[offset + index];
             value.쟐(ref compiler.state);
             return value;
           }
@@ -757,7 +757,7 @@ internal sealed partial class CalcEngine : ChainGroup
       {
         if (!compiler.state.ChainHead.IsDetached())
         {
-          壔.RangeFormula arrayFormula = compiler.state.ChainHead.GetFormula() as 壔.RangeFormula;
+          FormulaCore.RangeFormula arrayFormula = compiler.state.ChainHead.GetFormula() as FormulaCore.RangeFormula;
           if (arrayFormula != null)
           {
             GridRect range = arrayFormula.GetRange();
@@ -777,13 +777,13 @@ internal sealed partial class CalcEngine : ChainGroup
         {
           int rows = 1;
           int columns = 1;
-          壔.凇 value = GetValues()[offset + index];
+          FormulaCore.凇 value = GetValues()[offset + index];
           value.뽔(ref rows, ref columns);
           if (row >= 0 && row < rows && column >= 0 && column < columns)
           {
             compiler.state.PushSlot();
-            壔.凇 result = compiler.state.ActiveSegment;
-            value.쀉(ref compiler.state, row, column, (壔.CalcValue)result);
+            FormulaCore.凇 result = compiler.state.ActiveSegment;
+            value.쀉(ref compiler.state, row, column, (FormulaCore.CalcValue)result);
             compiler.state.PopSlot();
             return result;
           }
@@ -810,12 +810,12 @@ internal sealed partial class CalcEngine : ChainGroup
         if (index >= 0 && index < count)
         {
           compiler.state.PushSlot();
-          壔.凇 value = compiler.state.ActiveSegment;
+          FormulaCore.凇 value = compiler.state.ActiveSegment;
           value.SetOperator(ref compiler.state, GetValues()[offset + index], false);
           value.셳(ref compiler.state);
           compiler.state.PopSlot();
           // A value that is not text after conversion is returned as an empty string.
-          if (!((壔.CalcValue)value).IsTextValue())
+          if (!((FormulaCore.CalcValue)value).IsTextValue())
             return "";
           return value.dnp.ToString();
         }

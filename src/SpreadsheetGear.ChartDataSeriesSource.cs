@@ -1,7 +1,7 @@
 using System;
-using static 壔;
+using static FormulaCore;
 
-internal class ChartSeries : 壔.IFormulaOwner
+internal class ChartSeries : FormulaCore.IFormulaOwner
 {
 	internal interface IChartHost
 	{
@@ -79,7 +79,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 
 	private Formula2 formula;
 
-	private 壔.CalcValue extraValue;
+	private FormulaCore.CalcValue extraValue;
 
 	private ChartCache cache;
 
@@ -126,12 +126,12 @@ internal class ChartSeries : 壔.IFormulaOwner
 	/// </summary>
 	private static bool IsReferenceFormula(Formula2 node)
 	{
-		while (node != null && (node.GetCode() == 儍.쀉.츭 || node.GetCode() == 儍.쀉.턁))
+		while (node != null && (node.GetCode() == FormulaTokens.FormulaTokenCode.Paren || node.GetCode() == FormulaTokens.FormulaTokenCode.Attr))
 			node = node.GetChild(0);
 		if (node == null)
 			return false;
 		int code = (int)node.GetCode();
-		if (code == (int)儍.쀉.짯 || code == (int)儍.쀉.쪤 || code == (int)儍.쀉.쭙)
+		if (code == (int)FormulaTokens.FormulaTokenCode.Isect || code == (int)FormulaTokens.FormulaTokenCode.Union || code == (int)FormulaTokens.FormulaTokenCode.Range)
 			return true;
 		if (code < 32 || code >= 128)
 			return false;
@@ -160,11 +160,11 @@ internal class ChartSeries : 壔.IFormulaOwner
 	/// no build holds the body): several areas (a union) and a text result. Guess from the result
 	/// kinds of 凇 (匱.쟐 union, 匱.삾 text).
 	/// </summary>
-	private static void Classify(壔.凇 value, out bool isMultiArea, out bool hasText)
+	private static void Classify(FormulaCore.凇 value, out bool isMultiArea, out bool hasText)
 	{
-		壔.匱 kind = value != null ? value.GetKind() : 壔.匱.뽔;
-		isMultiArea = kind == 壔.匱.쟐;
-		hasText = kind == 壔.匱.삾;
+		FormulaCore.FormulaValueKind kind = value != null ? value.GetKind() : FormulaCore.FormulaValueKind.Empty;
+		isMultiArea = kind == FormulaCore.FormulaValueKind.쟐;
+		hasText = kind == FormulaCore.FormulaValueKind.Text;
 	}
 
 	internal CalcEngine GetFormulaContext()
@@ -293,7 +293,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 坪 GetWorkbookModel()
+	internal Workbook GetWorkbookModel()
 	{
 		return GetWorkbookCalc().GetWorkbook();
 	}
@@ -359,11 +359,11 @@ internal class ChartSeries : 壔.IFormulaOwner
 		ClearCache();
 	}
 
-	internal void Remap(壔.䳏 remapper)
+	internal void Remap(FormulaCore.FormulaAdjuster remapper)
 	{
 		if (formula != null)
 		{
-			ChangeFormula(remapper.䪰(GetSheet(), 0, 0, 1, false, 矰.쀉, formula));
+			ChangeFormula(remapper.AdjustFormulaAt(GetSheet(), 0, 0, 1, false, 矰.쀉, formula));
 		}
 	}
 
@@ -399,7 +399,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			// The change is reported while the old formula is still attached, so listeners can see
 			// what is being replaced.
-			GetWorkbookState().OnFormulaChanged((壔.IFormulaOwner)this, formula);
+			GetWorkbookState().OnFormulaChanged((FormulaCore.IFormulaOwner)this, formula);
 			if (newFormula != null)
 			{
 				// The new formula takes its reference before the old one is released. This order
@@ -411,12 +411,12 @@ internal class ChartSeries : 壔.IFormulaOwner
 		}
 	}
 
-	void 壔.IFormulaOwner.ReplaceFormula(CalcEngine engine, Formula2 newFormula)
+	void FormulaCore.IFormulaOwner.ReplaceFormula(CalcEngine engine, Formula2 newFormula)
 	{
 		ChangeFormula(newFormula);
 	}
 
-	internal void CopyFrom(ChartSeries source, 壔.CopyContext copier)
+	internal void CopyFrom(ChartSeries source, FormulaCore.CopyContext copier)
 	{
 		sourceMode = source.sourceMode;
 		dataMode = source.dataMode;
@@ -428,12 +428,12 @@ internal class ChartSeries : 壔.IFormulaOwner
 			// nothing from this copy carries into the next one (as ObjRecord's formula clone).
 			formula = copier.CopyFormula(source.formula, 0, 0, 0, 0, 矰.쀉, GetSheet(), false);
 			formula.AddUse();
-			copier.얱().EndParse();
+			copier.GetTargetEngine().EndParse();
 		}
 		if (source.numberFormat != null)
 		{
-			坪 model = GetWorkbookModel();
-			坪 sourceModel = source.GetWorkbookModel();
+			Workbook model = GetWorkbookModel();
+			Workbook sourceModel = source.GetWorkbookModel();
 			if ((object)model != (object)sourceModel)
 			{
 				// A number format coming from another workbook is imported into this one. Within
@@ -792,7 +792,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			SpreadsheetGear.ReferenceStyle referenceStyle;
 			// 坪.셳(): the workbook's formulas are in R1C1 (the set's reference style), a V1 member (V0 twin: workbook.빚()).
-			if (GetWorkbookModel().셳())
+			if (GetWorkbookModel().IsR1C1())
 			{
 				referenceStyle = engine.Host.GetReferenceStyle();
 			}
@@ -884,7 +884,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		int length = ((BiffStreamBase)stream).ReadUInt16();
 		if (length != 0)
 		{
-			formula = stream.Document.calcEngine.ParseFormula(length, stream, (壔.䭥)null, false, false, 矰.쀉, stream.CurrentContext, true, false, false, false);
+			formula = stream.Document.calcEngine.ParseFormula(length, stream, (FormulaCore.䭥)null, false, false, 矰.쀉, stream.CurrentContext, true, false, false, false);
 			formula.AddUse();
 		}
 		else
@@ -910,14 +910,14 @@ internal class ChartSeries : 壔.IFormulaOwner
 		((BiffStreamBase)stream).WriteUInt16((numberFormat != null) ? numberFormat.GetFormatId() : 0);
 		if (formula != null)
 		{
-			壔.儍.셳 main = default(壔.儍.셳);
-			壔.儍.셳 extra = default(壔.儍.셳);
+			FormulaCore.FormulaTokens.TokenWriter main = default(FormulaCore.FormulaTokens.TokenWriter);
+			FormulaCore.FormulaTokens.TokenWriter extra = default(FormulaCore.FormulaTokens.TokenWriter);
 			stream.Document.calcEngine.Compile(formula, false, false, out main, out extra);
-			((BiffStreamBase)stream).WriteUInt16(main.뽔());
-			stream.Write(main.쀉(), 0, main.뽔());
-			if (extra.뽔() != 0)
+			((BiffStreamBase)stream).WriteUInt16(main.GetLength());
+			stream.Write(main.GetBuffer(), 0, main.GetLength());
+			if (extra.GetLength() != 0)
 			{
-				stream.Write(extra.쀉(), 0, extra.뽔());
+				stream.Write(extra.GetBuffer(), 0, extra.GetLength());
 			}
 		}
 		else
@@ -956,7 +956,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		((BiffStreamBase)stream).ReadUInt16();
 		// The point index comes from the caller. Values that GetValue returns as null are skipped
 		// rather than set.
-		壔.CalcValue value = cache.GetValue(index);
+		FormulaCore.CalcValue value = cache.GetValue(index);
 		if (value != null)
 		{
 			value.SetEmpty();
@@ -970,7 +970,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		// flag means bool, where 1 is true.
 		byte code = ((BiffStreamBase)stream).ReadByte();
 		byte isError = ((BiffStreamBase)stream).ReadByte();
-		壔.CalcValue value = cache.GetValue(index);
+		FormulaCore.CalcValue value = cache.GetValue(index);
 		if (value != null)
 		{
 			if (isError == 0)
@@ -988,7 +988,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		((BiffStreamBase)stream).ReadUInt16();
 		stream.ReadString(ref stream.TextBuilder);
-		壔.CalcValue value = cache.GetValue(index);
+		FormulaCore.CalcValue value = cache.GetValue(index);
 		if (value != null)
 		{
 			value.SetValue(ref stream.TextBuilder);
@@ -998,7 +998,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	internal void ReadNumberPoint(BiffRecordStream stream, int index)
 	{
 		((BiffStreamBase)stream).ReadUInt16();
-		壔.CalcValue value = cache.GetValue(index);
+		FormulaCore.CalcValue value = cache.GetValue(index);
 		if (value != null)
 		{
 			value.ReadNumberFrom(stream, 0);
@@ -1082,7 +1082,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			int count = cache.Count();
 			for (int i = 0; i < count; i++)
 			{
-				壔.CalcValue value = cache.GetValue(i);
+				FormulaCore.CalcValue value = cache.GetValue(i);
 				NumberFormat format = cache.GetNumberFormat(i);
 				chart.AppendFormattedValue(value, format, ref buffer);
 				if (i < count - 1)
@@ -1558,7 +1558,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		if (extraValue == null)
 		{
-			extraValue = new 壔.CalcValue(false);
+			extraValue = new FormulaCore.CalcValue(false);
 		}
 	}
 
@@ -1969,19 +1969,19 @@ internal class ChartSeries : 壔.IFormulaOwner
 	/// </summary>
 	internal sealed class ChartCache
 	{
-		private readonly 坪 workbook;
+		private readonly Workbook workbook;
 
 		private int levels;
 
 		private int count;
 
-		private 壔.CalcValue[] values = new 壔.CalcValue[0];
+		private FormulaCore.CalcValue[] values = new FormulaCore.CalcValue[0];
 
 		private NumberFormat[] formats = new NumberFormat[0];
 
 		private double[] numbers = new double[0];
 
-		private 鈞[] states = new 鈞[0];
+		private PointValueState[] states = new PointValueState[0];
 
 		private bool sequence;
 
@@ -1991,7 +1991,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		/// a file's cache) or across its columns; see SetVertical, 줺 and 쀉.</summary>
 		private bool vertical = true;
 
-		internal ChartCache(坪 workbook)
+		internal ChartCache(Workbook workbook)
 		{
 			this.workbook = workbook;
 		}
@@ -2034,14 +2034,14 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			this.levels = levels;
 			this.count = count;
-			values = new 壔.CalcValue[levels * count];
+			values = new FormulaCore.CalcValue[levels * count];
 			for (int i = 0; i < values.Length; i++)
 			{
-				values[i] = new 壔.CalcValue(false);
+				values[i] = new FormulaCore.CalcValue(false);
 			}
 			formats = new NumberFormat[count];
 			numbers = new double[count];
-			states = new 鈞[count];
+			states = new PointValueState[count];
 			sequence = false;
 			current = true;
 			vertical = true;
@@ -2083,10 +2083,10 @@ internal class ChartSeries : 壔.IFormulaOwner
 			}
 			int oldLevels = levels;
 			int oldCount = count;
-			壔.CalcValue[] old = values;
+			FormulaCore.CalcValue[] old = values;
 			levels = oldCount;
 			count = oldLevels;
-			values = new 壔.CalcValue[levels * count];
+			values = new FormulaCore.CalcValue[levels * count];
 			for (int level = 0; level < levels; level++)
 			{
 				for (int point = 0; point < count; point++)
@@ -2097,21 +2097,21 @@ internal class ChartSeries : 壔.IFormulaOwner
 			}
 			formats = new NumberFormat[count];
 			numbers = new double[count];
-			states = new 鈞[count];
+			states = new PointValueState[count];
 			for (int i = 0; i < count; i++)
 			{
-				壔.CalcValue value = values[i];
+				FormulaCore.CalcValue value = values[i];
 				switch (value.GetKind())
 				{
-				case 匱.쀉:
+				case FormulaValueKind.Number:
 					numbers[i] = value.GetNumber();
-					states[i] = 鈞.뽔;
+					states[i] = PointValueState.Plotted;
 					break;
-				case 匱.뽔:
-					states[i] = 鈞.쀉;
+				case FormulaValueKind.Empty:
+					states[i] = PointValueState.Blank;
 					break;
 				default:
-					states[i] = 鈞.셳;
+					states[i] = PointValueState.NonNumeric;
 					break;
 				}
 			}
@@ -2120,12 +2120,12 @@ internal class ChartSeries : 壔.IFormulaOwner
 		}
 
 		/// <summary>The slot of point index on level 0, or null outside the cache.</summary>
-		internal 壔.CalcValue GetValue(int index)
+		internal FormulaCore.CalcValue GetValue(int index)
 		{
 			return GetValue(0, index);
 		}
 
-		internal 壔.CalcValue GetValue(int level, int index)
+		internal FormulaCore.CalcValue GetValue(int level, int index)
 		{
 			if (level < 0 || level >= levels || index < 0 || index >= count)
 			{
@@ -2152,11 +2152,11 @@ internal class ChartSeries : 壔.IFormulaOwner
 		}
 
 		/// <summary>The number of a point and how it plots (鈞.뽔: a plotted value); 0 for points outside the cache.</summary>
-		internal double GetNumber(int index, out 鈞 state)
+		internal double GetNumber(int index, out PointValueState state)
 		{
 			if (index < 0 || index >= count)
 			{
-				state = 鈞.쀉;
+				state = PointValueState.Blank;
 				return 0.0;
 			}
 			state = states[index];
@@ -2168,7 +2168,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			ValueKinds kinds = (ValueKinds)0;
 			for (int i = 0; i < count; i++)
 			{
-				if (values[i].GetKind() == 匱.쀉)
+				if (values[i].GetKind() == FormulaValueKind.Number)
 				{
 					kinds |= ValueKinds.Number;
 				}
@@ -2185,26 +2185,26 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			for (int i = 0; i < count; i++)
 			{
-				壔.CalcValue value = values[i];
-				if (!fromFormula && value.GetKind() == 匱.삾)
+				FormulaCore.CalcValue value = values[i];
+				if (!fromFormula && value.GetKind() == FormulaValueKind.Text)
 				{
-					value.Parse(ref state, 壔.CalcValue.ConvertFlags.Number);
+					value.Parse(ref state, FormulaCore.CalcValue.ConvertFlags.Number);
 				}
 				numbers[i] = 0.0;
 				switch (value.GetKind())
 				{
-				case 匱.쀉:
+				case FormulaValueKind.Number:
 					numbers[i] = value.GetNumber();
-					states[i] = (options & CacheOptions.Logarithmic) != 0 && numbers[i] <= 0.0 ? 鈞.삾 : 鈞.뽔;
+					states[i] = (options & CacheOptions.Logarithmic) != 0 && numbers[i] <= 0.0 ? PointValueState.Excluded : PointValueState.Plotted;
 					break;
-				case 匱.뽔:
-					states[i] = (options & CacheOptions.BlanksAsZero) != 0 ? 鈞.뽔 : 鈞.쀉;
+				case FormulaValueKind.Empty:
+					states[i] = (options & CacheOptions.BlanksAsZero) != 0 ? PointValueState.Plotted : PointValueState.Blank;
 					break;
-				case 匱.숨:
-					states[i] = 鈞.삾;
+				case FormulaValueKind.Error:
+					states[i] = PointValueState.Excluded;
 					break;
 				default:
-					states[i] = 鈞.셳;
+					states[i] = PointValueState.NonNumeric;
 					break;
 				}
 			}
@@ -2222,7 +2222,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 				values[i].SetValue((double)(i + 1));
 				formats[i] = null;
 				numbers[i] = i + 1;
-				states[i] = 鈞.뽔;
+				states[i] = PointValueState.Plotted;
 			}
 			sequence = true;
 		}
@@ -2270,7 +2270,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			double result = 0.0;
 			for (int i = 0; i < count; i++)
 			{
-				if (states[i] == 鈞.뽔)
+				if (states[i] == PointValueState.Plotted)
 				{
 					result = Math.Max(result, Math.Abs(numbers[i]));
 				}
@@ -2284,7 +2284,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			double sum = 0.0;
 			for (int i = 0; i < count; i++)
 			{
-				if (states[i] == 鈞.뽔)
+				if (states[i] == PointValueState.Plotted)
 				{
 					sum += Math.Abs(numbers[i]);
 				}
@@ -2299,7 +2299,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			int n = 0;
 			for (int i = 0; i < count; i++)
 			{
-				if (states[i] == 鈞.뽔)
+				if (states[i] == PointValueState.Plotted)
 				{
 					sorted[n++] = numbers[i];
 				}
@@ -2324,7 +2324,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			bool found = false;
 			for (int i = 0; i < count; i++)
 			{
-				if (states[i] == 鈞.뽔)
+				if (states[i] == PointValueState.Plotted)
 				{
 					double number = numbers[i];
 					if (!found || number < minimum)

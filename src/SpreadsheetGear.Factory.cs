@@ -302,7 +302,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     return _worksheet;
                 }
             }
-        public 坪 Workbook {
+        public Workbook Workbook {
                 get {
                     return _worksheet.GetWorkbook();
                 }
@@ -586,7 +586,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 }
                 return null;
             }
-        internal void AdjustReferences(壔.䳏 request) {
+        internal void AdjustReferences(FormulaCore.FormulaAdjuster request) {
                 if (_childShapes != null) {
                     _childShapes.AdjustReferences(request);
                 }

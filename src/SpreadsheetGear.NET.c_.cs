@@ -738,7 +738,7 @@ internal partial class ShapeFactory : IDrawingNode
 					comments.Check(row1, column1, row2, column2, ref first, ref second);
 			}
 
-			internal void CollectComments(ref GridRect rect, ref Dictionary<龈, Comment> map, bool flag)
+			internal void CollectComments(ref GridRect rect, ref Dictionary<CellAddress, Comment> map, bool flag)
 			{
 				ChildShapeCollection.CommentCollection comments = GetComments();
 				if (comments != null)

@@ -92,7 +92,7 @@ internal class DateAxisScale
     return num * (double) this.unitCount;
   }
 
-  internal double GetNumber(int A_0, out 鈞 A_1) => this.categoryData.GetNumber(A_0, out A_1);
+  internal double GetNumber(int A_0, out PointValueState A_1) => this.categoryData.GetNumber(A_0, out A_1);
 
   internal void GetRange(int A_0, out double A_1, out double A_2)
   {
@@ -114,14 +114,14 @@ internal class DateAxisScale
   /// Fills the list with one tick per step from minimum up to maximum inclusive. The loop stops
   /// when the next value does not grow, which ends it once the clamped maximum serial repeats.
   /// </summary>
-  internal void FillTicks(FastList<壔.CalcValue> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
+  internal void FillTicks(FastList<FormulaCore.CalcValue> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
   {
     A_0.RemoveAll();
     this.BeginSteps(A_1, this.minimum, A_2);
     double value = this.minimum;
     while (value <= this.maximum)
     {
-      壔.CalcValue tick = new 壔.CalcValue(false);
+      FormulaCore.CalcValue tick = new FormulaCore.CalcValue(false);
       tick.SetValue(value);
       A_0.Add(tick);
       double next = this.NextStep();
@@ -244,7 +244,7 @@ internal class DateAxisScale
       bool found = false;
       for (int index = 0; index < this.pointCount; ++index)
       {
-        double value = this.GetNumber(index, out 鈞 status);
+        double value = this.GetNumber(index, out PointValueState status);
         if (this.IsValidPoint(status))
         {
           if (found)
@@ -338,7 +338,7 @@ internal class DateAxisScale
     return true;
   }
 
-  private bool IsValidPoint(鈞 A_0) => A_0 == 鈞.뽔;
+  private bool IsValidPoint(PointValueState A_0) => A_0 == PointValueState.Plotted;
 }
 internal class 默 : ChartFormat.IFormatSource
 {
@@ -642,13 +642,13 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.layout = (ElementLayout) null;
   }
 
-  internal void UpdateReferences(壔.䳏 A_0) => this.text.UpdateReferences(A_0);
+  internal void UpdateReferences(FormulaCore.FormulaAdjuster A_0) => this.text.UpdateReferences(A_0);
 
   internal void ActivateSeries() => this.text.ActivateSeries();
 
   internal void DeactivateSeries() => this.text.DeactivateSeries();
 
-  internal void CopyFrom(ChartLegend A_0, 壔.CopyContext A_1)
+  internal void CopyFrom(ChartLegend A_0, FormulaCore.CopyContext A_1)
   {
     this.position = A_0.position;
     this.extraFlag = A_0.extraFlag;
@@ -905,7 +905,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       this.chart = (ChartImpl) null;
     }
 
-    internal void UpdateReferences(壔.䳏 A_0)
+    internal void UpdateReferences(FormulaCore.FormulaAdjuster A_0)
     {
       if (this.text == null)
         return;
@@ -929,7 +929,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// <summary>
     /// Copies the source text, creating one if needed, or releases ours when the source has none.
     /// </summary>
-    internal void CopyFrom(ChartLegend.akv A_0, 壔.CopyContext A_1)
+    internal void CopyFrom(ChartLegend.akv A_0, FormulaCore.CopyContext A_1)
     {
       DataLabelFormat source = A_0.text;
       if (source != null)

@@ -297,19 +297,19 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					CellTable sheet = owner.owner;
 					// A shared scratch value from the sheet is filled with the cell value. It is
 					// dispatched by kind; when no value is read, the blank-cell rule applies.
-					壔.凇 value = sheet.GetCalcEngine().GetFrame().state.ActiveSegment;
-					if (sheet.TryCopyAt(row, column, (壔.CalcValue)value, true))
+					FormulaCore.凇 value = sheet.GetCalcEngine().GetFrame().state.ActiveSegment;
+					if (sheet.TryCopyAt(row, column, (FormulaCore.CalcValue)value, true))
 					{
 						switch (value.GetKind())
 						{
-						case 壔.匱.쀉:
+						case FormulaCore.FormulaValueKind.Number:
 							return criteria.bme(row, column, value.dno);
-						case 壔.匱.삾:
+						case FormulaCore.FormulaValueKind.Text:
 							return criteria.ᵰ(row, column, value.dnp);
-						case 壔.匱.셳:
+						case FormulaCore.FormulaValueKind.Logical:
 							return criteria.ḥ(row, column, value.dnn);
 						default:
-							return criteria.Ớ(row, column, ((壔.CalcValue)value).GetErrorCode());
+							return criteria.Ớ(row, column, ((FormulaCore.CalcValue)value).GetErrorCode());
 						}
 					}
 					return criteria.bmj(row, column);
@@ -369,10 +369,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				int firstLength;
 				bool hasBlanks = false;
 				CriteriaSide firstSide;
-				壔.CalcValue first = ReadCriterion(reader, false, out firstLength, ref hasBlanks, out firstSide, true);
+				FormulaCore.CalcValue first = ReadCriterion(reader, false, out firstLength, ref hasBlanks, out firstSide, true);
 				int secondLength;
 				CriteriaSide secondSide;
-				壔.CalcValue second = ReadCriterion(reader, false, out secondLength, ref hasBlanks, out secondSide, true);
+				FormulaCore.CalcValue second = ReadCriterion(reader, false, out secondLength, ref hasBlanks, out secondSide, true);
 				// Criterion strings follow both fixed 10-byte criterion blocks, so both headers
 				// must be read before either string.
 				ReadCriterionString(reader, first, firstLength);
@@ -383,14 +383,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				// becomes a custom filter with And as the inverse of joinWithOr.
 				if (firstSide == CriteriaSide.Equal && secondSide == CriteriaSide.Equal)
 				{
-					System.Collections.Generic.List<壔.CalcValue> list = null;
+					System.Collections.Generic.List<FormulaCore.CalcValue> list = null;
 					// An equal blank, read as an empty text for a custom filter, is the list's blank entry.
-					if (second != null && second.GetKind() == 壔.匱.삾 && second.dnp.CharCount() == 0)
+					if (second != null && second.GetKind() == FormulaCore.FormulaValueKind.Text && second.dnp.CharCount() == 0)
 					{
 						hasBlanks = true;
 						second = null;
 					}
-					if (first != null && first.GetKind() == 壔.匱.삾 && first.dnp.CharCount() == 0)
+					if (first != null && first.GetKind() == FormulaCore.FormulaValueKind.Text && first.dnp.CharCount() == 0)
 					{
 						hasBlanks = true;
 						first = second;
@@ -398,7 +398,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					}
 					if (first != null)
 					{
-						list = new System.Collections.Generic.List<壔.CalcValue>();
+						list = new System.Collections.Generic.List<FormulaCore.CalcValue>();
 						list.Add(first);
 						if (second != null)
 						{
@@ -414,11 +414,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				criteria = result;
 			}
 
-			private static void WriteCriterionString(BiffRecordStream writer, 壔.CalcValue criterion)
+			private static void WriteCriterionString(BiffRecordStream writer, FormulaCore.CalcValue criterion)
 			{
 				// Only non-empty strings are written, each preceded by a flag byte that is 1 when
 				// the text cannot be stored compressed (one byte a character).
-				if (criterion.GetKind() == 壔.匱.삾 && criterion.dnp.CharCount() > 0)
+				if (criterion.GetKind() == FormulaCore.FormulaValueKind.Text && criterion.dnp.CharCount() > 0)
 				{
 					int num = (!criterion.dnp.IsCompressible() ? 1 : 0);
 					writer.WriteByte(num);
@@ -426,7 +426,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 
-			private static void ReadCriterionString(BiffRecordStream reader, 壔.CalcValue criterion, int length)
+			private static void ReadCriterionString(BiffRecordStream reader, FormulaCore.CalcValue criterion, int length)
 			{
 				if (length > 0)
 				{
@@ -435,13 +435,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 
-			private static 壔.CalcValue ReadCriterion(BiffRecordStream reader, bool continued, out int stringLength, ref bool hasBlanks, out CriteriaSide side, bool blankAsCriterion)
+			private static FormulaCore.CalcValue ReadCriterion(BiffRecordStream reader, bool continued, out int stringLength, ref bool hasBlanks, out CriteriaSide side, bool blankAsCriterion)
 			{
 				stringLength = 0;
 				CriteriaType type = (CriteriaType)((BiffStreamBase)reader).ReadByte();
 				CriteriaOperator comparison = (CriteriaOperator)((BiffStreamBase)reader).ReadByte();
 				side = CriteriaSide.Equal;
-				壔.CalcValue criterion = null;
+				FormulaCore.CalcValue criterion = null;
 				switch (type)
 				{
 				case CriteriaType.None:
@@ -451,12 +451,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					uint rk = ((BiffStreamBase)reader).ReadUInt32();
 					reader.Skip(4);
-					criterion = new 壔.CalcValue(false);
+					criterion = new FormulaCore.CalcValue(false);
 					criterion.SetValue(BiffStreamBase.RkNumber.Decode(rk));
 					break;
 				}
 				case CriteriaType.Double:
-					criterion = new 壔.CalcValue(false);
+					criterion = new FormulaCore.CalcValue(false);
 					if (((BiffStreamBase)reader).TryReadDouble())
 					{
 						criterion.SetValue(reader.DoubleValue);
@@ -470,7 +470,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						reader.Skip(4);
 					}
 					stringLength = ((BiffStreamBase)reader).ReadByte();
-					criterion = new 壔.CalcValue(false);
+					criterion = new FormulaCore.CalcValue(false);
 					reader.Skip(1);
 					reader.Skip(2);
 					if (continued)
@@ -482,7 +482,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					int num = ((BiffStreamBase)reader).ReadByte();
 					bool flag = ((BiffStreamBase)reader).ReadByte() != 0;
-					criterion = new 壔.CalcValue(false);
+					criterion = new FormulaCore.CalcValue(false);
 					reader.Skip(6);
 					if (flag)
 					{
@@ -503,13 +503,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						reader.Skip(8);
 						break;
 					}
-					criterion = new 壔.CalcValue(false);
+					criterion = new FormulaCore.CalcValue(false);
 					criterion.SetEmptyText();
 					reader.Skip(8);
 					break;
 				case CriteriaType.식:
 				case CriteriaType.NonBlanks:
-					criterion = new 壔.CalcValue(false);
+					criterion = new FormulaCore.CalcValue(false);
 					criterion.SetEmptyText();
 					reader.Skip(8);
 					break;
@@ -541,16 +541,16 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return criterion;
 			}
 
-			private static bool WriteCriterion(BiffRecordStream writer, 壔.CalcValue criterion, CriteriaOperator comparison, bool extended)
+			private static bool WriteCriterion(BiffRecordStream writer, FormulaCore.CalcValue criterion, CriteriaOperator comparison, bool extended)
 			{
 				switch (criterion.Kind())
 				{
-				case 壔.匱.쀉:
+				case FormulaCore.FormulaValueKind.Number:
 					writer.WriteByte(4);
 					writer.WriteByte((int)comparison);
 					((BiffStreamBase)writer).WriteDouble(criterion.dno);
 					break;
-				case 壔.匱.삾:
+				case FormulaCore.FormulaValueKind.Text:
 					if (criterion.dnp.CharCount() == 0)
 					{
 						// An empty string is written as a special type: 14 for operator 숨, 12 for
@@ -579,7 +579,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						((BiffStreamBase)writer).WriteZeros(4);
 					}
 					return !flag2;
-				case 壔.匱.셳:
+				case FormulaCore.FormulaValueKind.Logical:
 				{
 					bool num = criterion.GetBool();
 					writer.WriteByte(8);
@@ -589,7 +589,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					((BiffStreamBase)writer).WriteZeros(6);
 					break;
 				}
-				case 壔.匱.숨:
+				case FormulaCore.FormulaValueKind.Error:
 					writer.WriteByte(8);
 					writer.WriteByte((int)comparison);
 					writer.WriteByte((int)Worksheet.ToErrorCode(criterion.GetErrorCode()));
@@ -612,7 +612,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				CompleteCriteria();
 			}
 
-			internal 壔.CalcValue ReadContinueCriterion(BiffRecordStream reader, out CriteriaSide side, ref bool hasBlanks, bool blankAsCriterion)
+			internal FormulaCore.CalcValue ReadContinueCriterion(BiffRecordStream reader, out CriteriaSide side, ref bool hasBlanks, bool blankAsCriterion)
 			{
 				reader.ReadRecordHeader();
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ContinueFrt12)
@@ -629,7 +629,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					reader.OnCorruptData();
 				}
 				int stringLength;
-				壔.CalcValue criterion = ReadCriterion(reader, true, out stringLength, ref hasBlanks, out side, blankAsCriterion);
+				FormulaCore.CalcValue criterion = ReadCriterion(reader, true, out stringLength, ref hasBlanks, out side, blankAsCriterion);
 				ReadCriterionString(reader, criterion, stringLength);
 				return criterion;
 			}
@@ -672,16 +672,16 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			internal void ReadValuesFilter(BiffRecordStream reader, bool hidden, int criteriaCount, int dateGroupCount)
 			{
 				hiddenButton = hidden;
-				System.Collections.Generic.List<壔.CalcValue> values = null;
+				System.Collections.Generic.List<FormulaCore.CalcValue> values = null;
 				System.Collections.Generic.List<DateTimeGroupFilter.DateGroupItemWriter> dates = null;
 				bool hasBlanks = false;
 				if (criteriaCount != 0)
 				{
-					values = new System.Collections.Generic.List<壔.CalcValue>(criteriaCount);
+					values = new System.Collections.Generic.List<FormulaCore.CalcValue>(criteriaCount);
 					for (int i = 0; i < criteriaCount; i++)
 					{
 						CriteriaSide side;
-						壔.CalcValue value = ReadContinueCriterion(reader, out side, ref hasBlanks, false);
+						FormulaCore.CalcValue value = ReadContinueCriterion(reader, out side, ref hasBlanks, false);
 						if (value != null)
 						{
 							values.Add(value);
@@ -708,8 +708,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				hiddenButton = hidden;
 				bool hasBlanks = false;
-				壔.CalcValue from = null;
-				壔.CalcValue to = null;
+				FormulaCore.CalcValue from = null;
+				FormulaCore.CalcValue to = null;
 				if (criteriaCount != 0)
 				{
 					CriteriaSide side;
@@ -774,14 +774,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					// criteria2 (AutoFilterDateTimeGroupItem) carry no members yet, so none pass.
 					// An empty text or "=" is the blank entry (as Criteria1 gives it back).
 					object[] items = criteria1 as object[];
-					System.Collections.Generic.List<壔.CalcValue> values = null;
+					System.Collections.Generic.List<FormulaCore.CalcValue> values = null;
 					bool blanks = false;
 					if (items != null)
 					{
-						values = new System.Collections.Generic.List<壔.CalcValue>(items.Length);
+						values = new System.Collections.Generic.List<FormulaCore.CalcValue>(items.Length);
 						for (int i = 0; i < items.Length; i++)
 						{
-							壔.CalcValue value = new 壔.CalcValue(false);
+							FormulaCore.CalcValue value = new FormulaCore.CalcValue(false);
 							if (items[i] as string == "" || items[i] as string == "=")
 							{
 								blanks = true;
@@ -812,7 +812,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				case SpreadsheetGear.AutoFilterOperator.Icon:
 				case SpreadsheetGear.AutoFilterOperator.NoIcon:
 					// A null icon means the no-icon case.
-					脡 icon = criteria1 as 脡;
+					IconReference icon = criteria1 as IconReference;
 					if (criteria1 != null && icon == null)
 					{
 						throw new ArgumentException("Expected criteria1 to be an IIcon or null for no icon.");
@@ -966,10 +966,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
 					CalcEngine.CompilerState compiler = ((CellTable)sheet).GetCalcEngine().GetFrame();
 					compiler.state.PushSlot();
-					壔.凇 value = compiler.state.ActiveSegment;
+					FormulaCore.凇 value = compiler.state.ActiveSegment;
 					for (int row = autoFilter.filterRange.MinRow + 1; row <= autoFilter.filterRange.MaxRow; row++)
 					{
-						if (((CellTable)sheet).TryCopyAt(row, column, (壔.CalcValue)value, true) && value.GetKind() == 壔.匱.쀉)
+						if (((CellTable)sheet).TryCopyAt(row, column, (FormulaCore.CalcValue)value, true) && value.GetKind() == FormulaCore.FormulaValueKind.Number)
 						{
 							numbers.Add(value.dno);
 						}

@@ -312,12 +312,12 @@ internal struct ListBuffer<T>
 
 	internal void Sort()
 	{
-		SortHelper.뽔<T>(items, 0, count, Comparer<T>.Default, true);
+		SortHelper.Sort<T>(items, 0, count, Comparer<T>.Default, true);
 	}
 
 	internal void Sort(IComparer<T> comparer)
 	{
-		SortHelper.뽔<T>(items, 0, count, comparer, true);
+		SortHelper.Sort<T>(items, 0, count, comparer, true);
 	}
 
 	internal T[] ToArray()

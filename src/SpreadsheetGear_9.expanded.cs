@@ -21,10 +21,10 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
       string formula2,
       string textValue,
       CellRange range,
-      out 壔.Formula2 formula1Result,
-      out 壔.Formula2 formula2Result)
+      out FormulaCore.Formula2 formula1Result,
+      out FormulaCore.Formula2 formula2Result)
     {
-      formula2Result = (壔.Formula2) null;
+      formula2Result = (FormulaCore.Formula2) null;
       int row = range.Row;
       int column = range.Column;
       WorkbookCulture context = this.sheet.cjn();
@@ -142,7 +142,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
     /// or flagged as formula is parsed as a formula; other text becomes a number, date, logical or
     /// string constant.
     /// </summary>
-    internal 壔.Formula2 ParseFormula(
+    internal FormulaCore.Formula2 ParseFormula(
       FormatConditionType type,
       FormatConditionOperator conditionOperator,
       string formulaText,
@@ -188,11 +188,11 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
             context = WorkbookCulture.Invariant;
             style = ReferenceStyle.A1;
           }
-          else if (isFormula && !sheet.ckd.셳())
+          else if (isFormula && !sheet.ckd.IsR1C1())
             style = ReferenceStyle.A1;
           else
             style = workbook.GetReferenceStyle();
-          壔.Formula2 formula = engine.Parse(context, formulaText, sheet, row, column, 矰.뽔, style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
+          FormulaCore.Formula2 formula = engine.Parse(context, formulaText, sheet, row, column, 矰.뽔, style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
           if (formula == null)
             throw new ArgumentException("Invalid conditional format formula.");
           formula.AddUse();
@@ -200,7 +200,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           return formula;
         }
         workbook.addressBuffer.SetText(formulaText);
-        壔.Formula2 result = (壔.Formula2) null;
+        FormulaCore.Formula2 result = (FormulaCore.Formula2) null;
         TextCursor cursor = new TextCursor(context, workbook.addressBuffer);
         cursor.TrimEnd();
         bool parsed = false;
@@ -241,7 +241,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
         result.AddUse();
         return result;
       }
-      return (壔.Formula2) null;
+      return (FormulaCore.Formula2) null;
     }
 
     /// <summary>
@@ -367,8 +367,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
       private bool stopIfTrue;
       private AreaOperation flags;
       private FormatConditionType conditionType;
-      private 壔.FormulaSlot formula1;
-      private 壔.FormulaSlot formula2;
+      private FormulaCore.FormulaSlot formula1;
+      private FormulaCore.FormulaSlot formula2;
       private ConditionRule owner;
       private ConditionRule2 ruleHandler;
 
@@ -376,7 +376,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
       /// Copies the rule's settings to a new owner. If an adjuster is given, formulas are rewritten
       /// through it; otherwise they are copied as they are.
       /// </summary>
-      internal ConditionalFormat Clone(ConditionRule newOwner, 壔.CopyContext adjuster, bool shareFormat)
+      internal ConditionalFormat Clone(ConditionRule newOwner, FormulaCore.CopyContext adjuster, bool shareFormat)
       {
         ConditionalFormat copy = new ConditionalFormat(newOwner);
         copy.SetConditionType(this.conditionType);
@@ -399,7 +399,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           }
           else
           {
-            copy.dxfStyle = newOwner.GetWorksheet().ckd.횩().CreateCopy(this.dxfStyle);
+            copy.dxfStyle = newOwner.GetWorksheet().ckd.GetDifferentialFormats().CreateCopy(this.dxfStyle);
             if (shareFormat)
               copy.InternStyle();
             else
@@ -414,19 +414,19 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
         }
         else
         {
-          壔.Formula2 formula = this.formula1.GetFormula();
+          FormulaCore.Formula2 formula = this.formula1.GetFormula();
           if (formula != null)
           {
             copy.formula1.SetFormula(engine, adjuster.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, copy.GetWorksheet(), false));
             // Reset after each adjust call, since the adjuster's engine state is reused for the
             // second formula.
-            adjuster.얱().EndParse();
+            adjuster.GetTargetEngine().EndParse();
           }
           formula = this.formula2.GetFormula();
           if (formula != null)
           {
             copy.formula2.SetFormula(engine, adjuster.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, copy.GetWorksheet(), false));
-            adjuster.얱().EndParse();
+            adjuster.GetTargetEngine().EndParse();
           }
         }
         return copy;
@@ -435,8 +435,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
       internal ConditionalFormat(ConditionRule owner)
       {
         this.owner = owner;
-        this.formula1 = new 壔.FormulaSlot();
-        this.formula2 = new 壔.FormulaSlot();
+        this.formula1 = new FormulaCore.FormulaSlot();
+        this.formula2 = new FormulaCore.FormulaSlot();
       }
 
       internal ConditionalFormat(
@@ -445,8 +445,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
         FormatConditionOperator conditionOperator,
         ContainsOperator containsOperator,
         TimePeriods timePeriod,
-        壔.Formula2 formula1,
-        壔.Formula2 formula2)
+        FormulaCore.Formula2 formula1,
+        FormulaCore.Formula2 formula2)
         : this(owner)
       {
         this.SetConditionType(type);
@@ -530,10 +530,10 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
         switch (this.conditionType)
         {
           case FormatConditionType.TextString:
-            壔.Formula2 formula = this.formula2.GetFormula();
+            FormulaCore.Formula2 formula = this.formula2.GetFormula();
             // Text rules whose second formula is not of the plain text kind are flagged, which
             // IsSupported then rejects.
-            if (formula != null && formula.GetCode() != 壔.儍.쀉.쾗)
+            if (formula != null && formula.GetCode() != FormulaCore.FormulaTokens.FormulaTokenCode.Str)
               return ConditionFlags.Extension;
             break;
           case FormatConditionType.ColorScale:
@@ -631,7 +631,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           case FormatConditionType.NoErrorsCondition:
             if (this.formula1.GetFormula() != null)
             {
-              壔.CalcValue condition = (壔.CalcValue) engine.Evaluate(worksheet, this.formula1.GetFormula(), column, row, true);
+              FormulaCore.CalcValue condition = (FormulaCore.CalcValue) engine.Evaluate(worksheet, this.formula1.GetFormula(), column, row, true);
               bool passed = condition.ToBoolOr(ref compiler.state, false);
               flag = !condition.IsError() & passed;
             }
@@ -641,7 +641,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           case FormatConditionType.IconSets:
             if (this.formula1.GetFormula() != null)
             {
-              壔.CalcValue test = (壔.CalcValue) engine.Evaluate(worksheet, this.formula1.GetFormula(), column, row, true);
+              FormulaCore.CalcValue test = (FormulaCore.CalcValue) engine.Evaluate(worksheet, this.formula1.GetFormula(), column, row, true);
               bool met = test.ToBoolOr(ref compiler.state, false);
               // A guard formula that errors or is false stops the check, and the result stays
               // false.
@@ -659,13 +659,13 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           // released at the end.
           default:
             compiler.state.PushSlot();
-            壔.凇 cellValue = compiler.state.ActiveSegment;
-            ((CellTable) worksheet).GetColumn(row).TryCopyAt(column, (壔.CalcValue) cellValue, false);
+            FormulaCore.凇 cellValue = compiler.state.ActiveSegment;
+            ((CellTable) worksheet).GetColumn(row).TryCopyAt(column, (FormulaCore.CalcValue) cellValue, false);
             // An error in the cell never matches.
-            if (!((壔.CalcValue) cellValue).IsError())
+            if (!((FormulaCore.CalcValue) cellValue).IsError())
             {
               bool hasError = false;
-              壔.凇 limit = this.EvaluateFormula(this.formula1.GetFormula(), column, row, ref hasError);
+              FormulaCore.凇 limit = this.EvaluateFormula(this.formula1.GetFormula(), column, row, ref hasError);
               int comparison = cellValue.식(ref compiler.state, limit);
               if (!hasError)
               {
@@ -713,9 +713,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
       /// <summary>
       /// With no formula the value is a cleared scratch value and hasError stays unchanged.
       /// </summary>
-      internal 壔.凇 EvaluateFormula(壔.Formula2 formula, int column, int row, ref bool hasError)
+      internal FormulaCore.凇 EvaluateFormula(FormulaCore.Formula2 formula, int column, int row, ref bool hasError)
       {
-        壔.凇 value;
+        FormulaCore.凇 value;
         Worksheet sheet = this.owner.GetWorksheet();
         CalcEngine engine = ((CellTable) sheet).GetCalcEngine();
         CalcEngine.CompilerState compiler = engine.GetFrame();
@@ -770,7 +770,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
       /// Returns the shared workbook buffer, which is overwritten by the next call; read or copy it
       /// at once. Empty output returns the shared scratch buffer.
       /// </summary>
-      internal EscapedNameBuffer FormatFormula(壔.Formula2 formula, int row, int column, bool a1Style)
+      internal EscapedNameBuffer FormatFormula(FormulaCore.Formula2 formula, int row, int column, bool a1Style)
       {
         Worksheet worksheet = this.owner.GetWorksheet();
         꼖 workbook = worksheet.ckb;
@@ -792,9 +792,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
       {
         if (this.conditionType == FormatConditionType.TextString)
         {
-          壔.Formula2 formula = this.formula2.GetFormula();
-          if (formula != null && formula.GetCode() == 壔.儍.쀉.쾗)
-            return ((壔.TextConstant) (object) formula).GetTextBuffer();
+          FormulaCore.Formula2 formula = this.formula2.GetFormula();
+          if (formula != null && formula.GetCode() == FormulaCore.FormulaTokens.FormulaTokenCode.Str)
+            return ((FormulaCore.TextConstant) (object) formula).GetTextBuffer();
         }
         return EscapedNameBuffer.SharedScratch;
       }

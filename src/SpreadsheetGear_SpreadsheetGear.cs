@@ -1094,7 +1094,7 @@ internal struct GapBuffer<T>
 	internal void Sort(IComparer<T> comparer)
 	{
 		this.MoveGap(this.Count, 0);
-		SortHelper.뽔<T>(Storage, 0, this.Count, comparer, true);
+		SortHelper.Sort<T>(Storage, 0, this.Count, comparer, true);
 	}
 
 	private void MoveGap(int index, int required)

@@ -83,7 +83,7 @@ internal class StatisticsCache
 		bool flag2 = sorted & this.unsorted;
 		if (flag2)
 		{
-			SortHelper.뽔(result);
+			SortHelper.Sort(result);
 			this.unsorted = false;
 		}
 		return result;

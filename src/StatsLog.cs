@@ -1,9 +1,9 @@
 /// <summary>
 /// Writes diagnostic statistics lines (such as SharedStringTable.Dump's) to the debug output.
 /// </summary>
-internal static class 㷶
+internal static class StatsLog
 {
-	internal static void 뽔(string message)
+	internal static void WriteLine(string message)
 	{
 		System.Diagnostics.Debug.WriteLine(message);
 	}

@@ -525,7 +525,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal void MarkUnsupported()
 	{
-		package.쳃();
+		package.NoteDroppedContent();
 	}
 
 	internal double ReadAutoDouble(out bool isAuto)
@@ -658,7 +658,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		}
 	}
 
-	internal void ReadReference(out 龈 reference)
+	internal void ReadReference(out CellAddress reference)
 	{
 		valueParser.SetText(GetReader().Value);
 		if (!valueParser.TryParseCell(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))

@@ -54,7 +54,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							// The name is looked up in the worksheet's scope first, then again
 							// from the raw buffer with no sheet. A name with nothing to refer to
 							// ends the loop and throws.
-							壔.DefinedName name =worksheet .ckd .GetDefinedNamesInternal ().Find (ref cursor, worksheet ,true ) ;
+							FormulaCore.DefinedName name =worksheet .ckd .GetDefinedNamesInternal ().Find (ref cursor, worksheet ,true ) ;
 							if (name ==null )
 								name =worksheet .ckd .GetDefinedNamesInternal ().Find (scratch .addressBuffer, (Worksheet )null, true ) ;
 							if (name ==null ||name .GetFormula () ==null )
@@ -278,8 +278,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		public SpreadsheetGear.IRange CurrentArray {
 			get {
 				CheckAccess ();
-				壔.Formula2 formula =((CellTable )worksheet ).GetFormula (area .MinRow ,area .MinColumn );
-				if (formula !=null &&壔.Formula2 .IsArrayOrDataTable (formula .GetArrayFormulaFlags () ))
+				FormulaCore.Formula2 formula =((CellTable )worksheet ).GetFormula (area .MinRow ,area .MinColumn );
+				if (formula !=null &&FormulaCore.Formula2 .IsArrayOrDataTable (formula .GetArrayFormulaFlags () ))
 					return new CellRange (worksheet ,formula .GetRange () );
 				return null ;
 			}
@@ -297,25 +297,25 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		public SpreadsheetGear.IRange EndDown {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,worksheet .FindRowEdge (area .Min .삾 () ,area .Min .쑇 () ,1 ),area .Min .쑇 () );
+				return new CellRange (worksheet ,worksheet .FindRowEdge (area .Min .GetRow () ,area .Min .GetColumn () ,1 ),area .Min .GetColumn () );
 			}
 		}
 		public SpreadsheetGear.IRange EndLeft {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,area .Min .삾 (),worksheet .FindEdgeInRow (area .Min .삾 () ,area .Min .쑇 () ,-1 ));
+				return new CellRange (worksheet ,area .Min .GetRow (),worksheet .FindEdgeInRow (area .Min .GetRow () ,area .Min .GetColumn () ,-1 ));
 			}
 		}
 		public SpreadsheetGear.IRange EndRight {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,area .Min .삾 (),worksheet .FindEdgeInRow (area .Min .삾 () ,area .Min .쑇 () ,1 ));
+				return new CellRange (worksheet ,area .Min .GetRow (),worksheet .FindEdgeInRow (area .Min .GetRow () ,area .Min .GetColumn () ,1 ));
 			}
 		}
 		public SpreadsheetGear.IRange EndUp {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,worksheet .FindRowEdge (area .Min .삾 () ,area .Min .쑇 () ,-1 ),area .Min .쑇 () );
+				return new CellRange (worksheet ,worksheet .FindRowEdge (area .Min .GetRow () ,area .Min .GetColumn () ,-1 ),area .Min .GetColumn () );
 			}
 		}
 		public SpreadsheetGear.IRange EntireColumn {
@@ -738,7 +738,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			get {
 				CheckAccess ();
 				if (GetAreaCount () ==1 ) {
-					foreach (壔.DefinedName name in worksheet .ckd .GetDefinedNamesInternal ().GetSorted ()) {
+					foreach (FormulaCore.DefinedName name in worksheet .ckd .GetDefinedNamesInternal ().GetSorted ()) {
 						if (name .RefersToArea (worksheet ,ref area ))
 							return name ;
 					}
@@ -757,10 +757,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		public SpreadsheetGear.IRange FindUnlockedAndVisible(bool vertical ,bool previous ) {
 			CheckAccess ();
 			EnsureSingleArea ();
-			龈 cell =worksheet .FindNextCell (area .MinRow ,area .MinColumn ,vertical ,previous );
-			if (cell .삾 () !=area .MinRow ||cell .쑇 () !=area .MinColumn )
+			CellAddress cell =worksheet .FindNextCell (area .MinRow ,area .MinColumn ,vertical ,previous );
+			if (cell .GetRow () !=area .MinRow ||cell .GetColumn () !=area .MinColumn )
 				return new CellRange (worksheet ,cell );
-			if ((worksheet .GetProtectContents () &&worksheet .GetFormat (cell .삾 () ,cell .쑇 () ).Locked ())||worksheet .IsRowHidden (cell .삾 () )||worksheet .IsColumnHidden (cell .쑇 () ))
+			if ((worksheet .GetProtectContents () &&worksheet .GetFormat (cell .GetRow () ,cell .GetColumn () ).Locked ())||worksheet .IsRowHidden (cell .GetRow () )||worksheet .IsColumnHidden (cell .GetColumn () ))
 				return null ;
 			return this ;
 		}
@@ -1109,7 +1109,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			set {
 				CheckAccess ();
 				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
-				if (ApplyStyle (((CellStyleRecord )value ).쑇 ()))
+				if (ApplyStyle (((CellStyleRecord )value ).GetStyleFormat ()))
 					OnChanged (RangeChangeKind .셳 );
 			}
 		}
@@ -1175,7 +1175,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				GridRect other =GetAreaRect (i );
 				if (other .MinRow !=row ||other .MaxRow !=row ||other .MinColumn !=col ||other .MaxColumn !=col ) {
 					// This call is always balanced by the one in the outer finally.
-					worksheet .ckd .쪤 ();
+					worksheet .ckd .BeginCopy ();
 					try {
 						// Under an active filter, only the row runs reported by the worksheet are
 						// pasted, so the rows between those runs get no copy.
@@ -1200,7 +1200,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							}
 						}
 					}finally {
-						worksheet .ckd .짯 ();
+						worksheet .ckd .EndCopy ();
 					}
 				}
 			} while (++i <GetAreaCount ());

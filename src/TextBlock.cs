@@ -493,7 +493,7 @@ internal class TextBlock : TextElement
 		}
 	}
 
-	protected void GetPixelBounds(룼 bounds, out int x, out int y, out int width, out int height)
+	protected void GetPixelBounds(RenderPassState bounds, out int x, out int y, out int width, out int height)
 	{
 		GetMargins(bounds, out x, out y, out width, out height);
 		UIElementKind kind = GetElementKind();
@@ -506,7 +506,7 @@ internal class TextBlock : TextElement
 		}
 	}
 
-	protected void GetPixelBounds(룼 bounds, out double x, out double y, out double width, out double height)
+	protected void GetPixelBounds(RenderPassState bounds, out double x, out double y, out double width, out double height)
 	{
 		int left, top, pixelWidth, pixelHeight;
 		GetPixelBounds(bounds, out left, out top, out pixelWidth, out pixelHeight);

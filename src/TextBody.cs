@@ -489,7 +489,7 @@ internal class TextBody : Cell
 		return false;
 	}
 
-	internal virtual void AdjustReferences(壔.䳏 change, Worksheet sheet)
+	internal virtual void AdjustReferences(FormulaCore.FormulaAdjuster change, Worksheet sheet)
 	{
 	}
 
@@ -802,7 +802,7 @@ internal class TextBody : Cell
 			string value;
 			// Either version flag keeps the text exactly as stored instead of the reader's normal
 			// text handling.
-			if ((Sheet.GetWorkbook().GetVersionFlags() & (坪.AppVersionFlags.Excel2007 | 坪.AppVersionFlags.Excel2010)) != 0)
+			if ((Sheet.GetWorkbook().GetVersionFlags() & (Workbook.AppVersionFlags.Excel2007 | Workbook.AppVersionFlags.Excel2010)) != 0)
 			{
 				value = reader.ReadTextWithWhitespace();
 			}
@@ -1516,7 +1516,7 @@ internal class TextBody : Cell
 
 	#region Cell
 
-	坪 Cell.GetWorkbook()
+	Workbook Cell.GetWorkbook()
 	{
 		return host.GetSheet().GetWorkbook();
 	}

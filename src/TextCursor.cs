@@ -344,7 +344,7 @@ internal struct TextCursor
 					if (style == ReferenceStyle.R1C1 && this.TryParseR1C1Part(this.locale.ColumnPrefix, out column, out columnRelative, out hasNumber, baseColumn))
 					{
 						range.MaxColumn = column;
-						range.Max.셳(columnRelative);
+						range.Max.SetColumnRelative(columnRelative);
 						range.IsRange = true;
 						if (!keepOrder)
 						{
@@ -401,10 +401,10 @@ internal struct TextCursor
 					// A whole-row range spans columns 0 to 16383 and has absolute columns. A
 					// whole-column range spans rows 0 to 1048575 and has absolute rows.
 					range = new GridRect(first, 0, last, 16383);
-					range.Min.뽔(!firstAbsolute);
-					range.Max.뽔(!lastAbsolute);
-					range.Max.셳(false);
-					range.Min.셳(false);
+					range.Min.SetRowRelative(!firstAbsolute);
+					range.Max.SetRowRelative(!lastAbsolute);
+					range.Max.SetColumnRelative(false);
+					range.Min.SetColumnRelative(false);
 					return true;
 				}
 			}
@@ -422,10 +422,10 @@ internal struct TextCursor
 					if (Validation.IsValidColumns(first, last) && !WorkbookCulture.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
 					{
 						range = new GridRect(0, first, 1048575, last);
-						range.Min.셳(!firstAbsolute);
-						range.Max.셳(!lastAbsolute);
-						range.Max.뽔(false);
-						range.Min.뽔(false);
+						range.Min.SetColumnRelative(!firstAbsolute);
+						range.Max.SetColumnRelative(!lastAbsolute);
+						range.Max.SetRowRelative(false);
+						range.Min.SetRowRelative(false);
 						return true;
 					}
 				}
@@ -471,10 +471,10 @@ internal struct TextCursor
 						if (!WorkbookCulture.IsNameChar(this.Current))
 						{
 							range = new GridRect(first, 0, last, 16383);
-							range.Min.뽔(firstRelative);
-							range.Max.뽔(lastRelative);
-							range.Max.셳(false);
-							range.Min.셳(false);
+							range.Min.SetRowRelative(firstRelative);
+							range.Max.SetRowRelative(lastRelative);
+							range.Max.SetColumnRelative(false);
+							range.Min.SetColumnRelative(false);
 							return true;
 						}
 						// A row range followed by a single column part, e.g. R1:R3C2, becomes a
@@ -485,10 +485,10 @@ internal struct TextCursor
 						if (this.TryParseR1C1Part(this.locale.ColumnPrefix, out column, out columnRelative, out columnHasNumber, baseColumn) && !WorkbookCulture.IsNameChar(this.Current))
 						{
 							range = new GridRect(first, column, last, column);
-							range.Min.뽔(firstRelative);
-							range.Max.뽔(lastRelative);
-							range.Max.셳(columnRelative);
-							range.Min.셳(columnRelative);
+							range.Min.SetRowRelative(firstRelative);
+							range.Max.SetRowRelative(lastRelative);
+							range.Max.SetColumnRelative(columnRelative);
+							range.Min.SetColumnRelative(columnRelative);
 							return true;
 						}
 					}
@@ -504,10 +504,10 @@ internal struct TextCursor
 					if (!WorkbookCulture.IsNameChar(this.Current))
 					{
 						range = new GridRect(first, 0, first, 16383);
-						range.Min.뽔(firstRelative);
-						range.Max.뽔(firstRelative);
-						range.Max.셳(false);
-						range.Min.셳(false);
+						range.Min.SetRowRelative(firstRelative);
+						range.Max.SetRowRelative(firstRelative);
+						range.Max.SetColumnRelative(false);
+						range.Min.SetColumnRelative(false);
 						return true;
 					}
 					this.Position = afterFirst;
@@ -542,10 +542,10 @@ internal struct TextCursor
 					if (Validation.IsValidColumns(first, last) && !WorkbookCulture.IsNameChar(this.Current))
 					{
 						range = new GridRect(0, first, 1048575, last);
-						range.Min.셳(firstRelative);
-						range.Max.셳(lastRelative);
-						range.Max.뽔(false);
-						range.Min.뽔(false);
+						range.Min.SetColumnRelative(firstRelative);
+						range.Max.SetColumnRelative(lastRelative);
+						range.Max.SetRowRelative(false);
+						range.Min.SetRowRelative(false);
 						return true;
 					}
 				}
@@ -558,10 +558,10 @@ internal struct TextCursor
 					if (!WorkbookCulture.IsNameChar(this.Current))
 					{
 						range = new GridRect(0, first, 1048575, first);
-						range.Min.셳(firstRelative);
-						range.Max.셳(firstRelative);
-						range.Max.뽔(false);
-						range.Min.뽔(false);
+						range.Min.SetColumnRelative(firstRelative);
+						range.Max.SetColumnRelative(firstRelative);
+						range.Max.SetRowRelative(false);
+						range.Min.SetRowRelative(false);
 						return true;
 					}
 				}
@@ -1135,36 +1135,36 @@ internal struct TextCursor
 		return this.TrySkipWord(this.locale.FalseText);
 	}
 
-	internal bool TryParseComparison(ref 壔.儍.쀉 op)
+	internal bool TryParseComparison(ref FormulaCore.FormulaTokens.FormulaTokenCode op)
 	{
 		char c = this.Current;
 		switch (c)
 		{
 		case '<':
-			op = 壔.儍.쀉.얱;
+			op = FormulaCore.FormulaTokens.FormulaTokenCode.LT;
 			this.Advance();
 			switch (this.Current)
 			{
 			case '=':
-				op = 壔.儍.쀉.왦;
+				op = FormulaCore.FormulaTokens.FormulaTokenCode.LE;
 				this.Advance();
 				break;
 			case '>':
-				op = 壔.儍.쀉.줺;
+				op = FormulaCore.FormulaTokens.FormulaTokenCode.NE;
 				this.Advance();
 				break;
 			}
 			return true;
 		case '=':
-			op = 壔.儍.쀉.윛;
+			op = FormulaCore.FormulaTokens.FormulaTokenCode.EQ;
 			this.Advance();
 			return true;
 		case '>':
-			op = 壔.儍.쀉.종;
+			op = FormulaCore.FormulaTokens.FormulaTokenCode.GT;
 			this.Advance();
 			if (this.Current == '=')
 			{
-				op = 壔.儍.쀉.쟐;
+				op = FormulaCore.FormulaTokens.FormulaTokenCode.GE;
 				this.Advance();
 			}
 			return true;
@@ -2771,10 +2771,10 @@ internal struct TextCursor
 	/// Parses a single cell in the given style. It rejects a cell that runs into name characters or
 	/// is followed by '!', so "A1B" and "A1!" are not cells.
 	/// </summary>
-	internal bool TryParseCell(int baseRow, int baseColumn, out 龈 cell, ReferenceStyle style)
+	internal bool TryParseCell(int baseRow, int baseColumn, out CellAddress cell, ReferenceStyle style)
 	{
 		ushort saved = this.start;
-		cell = default(龈);
+		cell = default(CellAddress);
 		int column;
 		int row;
 		bool columnRelative;
@@ -2797,10 +2797,10 @@ internal struct TextCursor
 		}
 		if (row >= 0 && row <= 1048575 && column >= 0 && column <= 16383 && !WorkbookCulture.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
 		{
-			cell.셳(columnRelative);
-			cell.뽔(rowRelative);
-			cell.쀉(column);
-			cell.뽔(row);
+			cell.SetColumnRelative(columnRelative);
+			cell.SetRowRelative(rowRelative);
+			cell.SetColumn(column);
+			cell.SetRow(row);
 			return true;
 		}
 		this.start = saved;

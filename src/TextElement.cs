@@ -543,12 +543,12 @@ internal abstract class TextElement : LayoutElement {
 		textSize.Y = value;
 	}
 
-	internal virtual void GetMargins(룼 context, out int left, out int top, out int right, out int bottom)
+	internal virtual void GetMargins(RenderPassState context, out int left, out int top, out int right, out int bottom)
 	{
-		left = base.쀉();
-		top = base.뽔();
-		right = base.삾();
-		bottom = base.짯();
+		left = base.GetX();
+		top = base.GetY();
+		right = base.GetWidth();
+		bottom = base.GetHeight();
 	}
 
 	/// <summary>

@@ -108,7 +108,7 @@ internal sealed class TextElementRun
 			fontStyle |= FontStyleFlags.Strikeout;
 		if (format.GetUnderline() == SpreadsheetGear.UnderlineStyle.Single)
 			fontStyle |= FontStyleFlags.Underline;
-		坪 workbook = format.GetWorkbook();
+		Workbook workbook = format.GetWorkbook();
 		color = format.GetColor().GetColorIndex(workbook, true) == -1 ? SpreadsheetGear.SystemColors.WindowText : format.GetColor().GetDisplayColor(workbook, true);
 	}
 

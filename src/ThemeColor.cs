@@ -307,7 +307,7 @@ internal partial class ThemeColor
     /// Maps to the compact reference used by cell formatting. Scheme colors keep their index and
     /// tint, while Rgb, Hsl, ScRgb and Preset colors are resolved and stored as opaque RGB.
     /// </summary>
-    internal ColorSpec ToColorRef(坪 context)
+    internal ColorSpec ToColorRef(Workbook context)
     {
         float tint;
         switch (_kind)
@@ -378,7 +378,7 @@ internal partial class ThemeColor
     /// Drops alpha from the resolved color. Empty is kept as is, so an empty color stays empty
     /// rather than turning black.
     /// </summary>
-    internal SpreadsheetGear.Color GetOpaqueColor(坪 context)
+    internal SpreadsheetGear.Color GetOpaqueColor(Workbook context)
     {
         SpreadsheetGear.Color color = GetColor(context);
         if (color.A == 255 || _kind == ColorKind.Empty)
@@ -386,7 +386,7 @@ internal partial class ThemeColor
         return SpreadsheetGear.Color.FromArgb(color.R, color.G, color.B);
     }
 
-    internal SpreadsheetGear.Color GetColor(坪 context)
+    internal SpreadsheetGear.Color GetColor(Workbook context)
     {
         return GetColor(context, null);
     }
@@ -395,7 +395,7 @@ internal partial class ThemeColor
     /// The placeholder is used only when this color is a phClr scheme color. Without one that color
     /// resolves to Empty.
     /// </summary>
-    internal SpreadsheetGear.Color GetColor(坪 context, ThemeColor placeholder)
+    internal SpreadsheetGear.Color GetColor(Workbook context, ThemeColor placeholder)
     {
         ColorAccumulator accumulator = default(ColorAccumulator);
         bool hasModifiers = HasModifiers;
@@ -406,7 +406,7 @@ internal partial class ThemeColor
                 break;
             case ColorKind.Indexed:
                 {
-                    SpreadsheetGear.Color indexed = context.삾(IndexValue);
+                    SpreadsheetGear.Color indexed = context.GetPaletteColor(IndexValue);
                     // Unmodified colors return the source color directly and skip the accumulator
                     // round trip.
                     if (!hasModifiers)
@@ -476,11 +476,11 @@ internal partial class ThemeColor
     /// Indexed colors keep their own index; other colors map to the nearest palette entry of the
     /// resolved color.
     /// </summary>
-    internal int GetColorIndex(坪 context)
+    internal int GetColorIndex(Workbook context)
     {
         if (_kind == ColorKind.Indexed)
             return IndexValue;
-        return context.뽔(GetColor(context));
+        return context.GetNearestPaletteIndex(GetColor(context));
     }
     #endregion
 

@@ -1,4 +1,4 @@
-internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
+internal class CellTextSegment : 䋮, ILayoutBlock, ICellLayoutItem
 {
 	private int anchor;
 
@@ -140,7 +140,7 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 䑘 GetFirstElement()
+		internal ICellLayoutItem GetFirstElement()
 		{
 			// An empty collection returns null rather than throwing, for both the first and the
 			// last segment.
@@ -152,7 +152,7 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 䑘 GetLastElement()
+		internal ICellLayoutItem GetLastElement()
 		{
 			if (GetCount() <= 0)
 			{
@@ -208,10 +208,10 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 				((䋮)segment).Column = entry.픿();
 				segment.SetFirst(entry.삾());
 				segment.SetLast(entry.쀉());
-				((䋮)segment).Left = ((LayoutElement)entry).쀉();
-				segment.SetTop(((LayoutElement)entry).뽔());
-				((䋮)segment).Width = ((LayoutElement)entry).삾();
-				segment.SetHeight(((LayoutElement)entry).짯());
+				((䋮)segment).Left = ((LayoutElement)entry).GetX();
+				segment.SetTop(((LayoutElement)entry).GetY());
+				((䋮)segment).Width = ((LayoutElement)entry).GetWidth();
+				segment.SetHeight(((LayoutElement)entry).GetHeight());
 				((䋮)segment).Flags = entry.팠();
 				entry.CollectText(context, Owner(), (TextCollector)segment);
 				item = segment;
@@ -222,7 +222,7 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 		internal CellEntry 뽔(RenderPass state)
 		{
 			CellEntry entry = state.GetSecondaryElement();
-			Owner().UseSource((䑘)entry);
+			Owner().UseSource((ICellLayoutItem)entry);
 			return entry;
 		}
 
@@ -230,7 +230,7 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 		{
 			for (int i = 0; i < this.GetCount(); i++)
 			{
-				this.GetItem(i).랒(start, delta);
+				this.GetItem(i).MoveItem(start, delta);
 			}
 		}
 
@@ -329,11 +329,11 @@ internal class CellTextSegment : 䋮, ILayoutBlock, 䑘
 			CharacterInfo[] items = (CharacterInfo[])(object)buffer;
 			for (int i = 0; i < this.GetCount(); i++)
 			{
-				position = ((䑘)this.GetItem(i)).쪤((IGlyphStore)this, items, position, count, ref written, first, last);
+				position = ((ICellLayoutItem)this.GetItem(i)).CopyItemGlyphs((IGlyphStore)this, items, position, count, ref written, first, last);
 			}
 			// After every segment has written into the buffer in order, the owner writes last,
 			// continuing from the position the segments left.
-			Owner().GetSource().쪤((IGlyphStore)this, items, position, count, ref written, first, last);
+			Owner().GetSource().CopyItemGlyphs((IGlyphStore)this, items, position, count, ref written, first, last);
 		}
 
 		CellEntry ILayoutBlockList.AcquireEntry(RenderPass state)

@@ -266,12 +266,12 @@ internal struct ValueList<Type>
 
   internal void Sort()
     {
-    SortHelper.뽔<Type>( m_all_items, 0, m_top, Comparer<Type>.Default, true );
+    SortHelper.Sort<Type>( m_all_items, 0, m_top, Comparer<Type>.Default, true );
     }
 
   internal void Sort( IComparer<Type> comparer )
     {
-    SortHelper.뽔<Type>( m_all_items, 0, m_top, comparer, true );
+    SortHelper.Sort<Type>( m_all_items, 0, m_top, comparer, true );
     }
 
   internal Type[] ToArray()

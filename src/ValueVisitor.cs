@@ -3,7 +3,7 @@
 /// the packed logical or error codes; a visitor says which of the two it wants (MatchCounter
 /// implements it; column visits feed it).
 /// </summary>
-internal interface 捯
+internal interface INonNumericValueVisitor
 {
 	/// <summary>Whether the logical and error codes are wanted.</summary>
 	bool WantsCodes();

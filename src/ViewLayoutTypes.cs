@@ -19,12 +19,12 @@ internal enum 举
 /// marks them to keep their lines whole.
 /// </summary>
 [System.Flags]
-internal enum 䶉
+internal enum InvalidatedViewParts
 {
 	쀉 = 1,
-	삾 = 2,
-	셳 = 4,
-	숨 = 8,
+	Layout = 2,
+	Headers = 4,
+	Outline = 8,
 	식 = 0x10
 }
 

@@ -54,7 +54,7 @@ class VmlShapeWriter : XmlPartWriter
         return drawing;
     }
 
-    internal 坪 GetWorkbook()
+    internal Workbook GetWorkbook()
     {
         return this.GetDrawing().GetWorkbook().GetWorkbook();
     }
@@ -172,7 +172,7 @@ class VmlShapeWriter : XmlPartWriter
                 // For indexed colors the low 24 bits are the palette index looked up in the
                 // workbook. The masked value is kept for the " [n]" suffix below.
                 colorValue = colorValue & 0x00FFFFFFu;
-                color = this.GetWorkbook().삾((int)colorValue);
+                color = this.GetWorkbook().GetPaletteColor((int)colorValue);
             }
             else
             {

@@ -2,13 +2,13 @@ using System;
 
 internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 {
-	private 啐 owner;
+	private GridView owner;
 
 	private LayoutElement.GridCellList rectangles;
 
 	private EdgePair[] edges;
 
-	internal GridlinesAppearance(啐 owner)
+	internal GridlinesAppearance(GridView owner)
 	{
 		this.owner = owner;
 		rectangles = new LayoutElement.GridCellList();
@@ -93,7 +93,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 		SheetViewLayout view = state.GetLayout();
 		Interval.IntervalList rows = view.RowIntervals();
 		Interval.IntervalList columns = view.ColumnIntervals();
-		IWorksheetViewHost settings = owner.줺();
+		IWorksheetViewHost settings = owner.GetWindow();
 		settings.GetGridlineSettings(out var gridColor, out var colorIndex, out var showGrid);
 		// A colour index of -1 means the grid colour comes from the context fill; with no fill,
 		// the grid is hidden and gets an empty colour.
@@ -190,7 +190,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 					// A change reported for a cell marks its row in the owner.
 					if (changed)
 					{
-						owner.큌().ExtendBand(row);
+						owner.GetPendingAreas().ExtendBand(row);
 					}
 					edges[index++] = pair;
 					previousColumn = column;
@@ -204,7 +204,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 	{
 		base.SetSurface(context, true);
 		rectangles.Trim(0);
-		SheetViewLayout view = owner.종();
+		SheetViewLayout view = owner.GetLayout();
 		Interval.IntervalList rows = view.RowIntervals();
 		Interval.IntervalList columns = view.ColumnIntervals();
 		int rowCount = rows.GetCount() + 1;
@@ -540,7 +540,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 		// colour.
 		if (edge.Style == BorderLineStyle.Hair && (context.GetDpiX() < 600.0 || context.GetDpiY() < 600.0))
 		{
-			return context.CreatePatternBrush(깦.쎒, ChartUtil.DefaultInteriorColor, color);
+			return context.CreatePatternBrush(PresetHatchPattern.Percent50, ChartUtil.DefaultInteriorColor, color);
 		}
 		return context.CreateSolidBrush(color, true);
 	}
@@ -605,13 +605,13 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 
 	private void GetVertical(int row, int column, out BorderEdge edge)
 	{
-		int index = row * (owner.종().ColumnIntervals().GetCount() + 1) + column;
+		int index = row * (owner.GetLayout().ColumnIntervals().GetCount() + 1) + column;
 		edge = edges[index].vertical;
 	}
 
 	private void GetHorizontal(int row, int column, out BorderEdge edge)
 	{
-		int index = row * (owner.종().ColumnIntervals().GetCount() + 1) + column;
+		int index = row * (owner.GetLayout().ColumnIntervals().GetCount() + 1) + column;
 		edge = edges[index].horizontal;
 	}
 

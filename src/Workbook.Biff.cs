@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class 坪
+internal partial class Workbook
 {
 	/// <summary>
 	/// A workbook read from the Workbook stream of a compound file (BIFF8, WorkbookCollection's
@@ -12,7 +12,7 @@ internal partial class 坪
 	/// order. The store's other streams (the summary information, the macro project) are not read:
 	/// no class reads them yet. The set adds the workbook, then calls CompleteOpen.
 	/// </summary>
-	internal 坪(꼖 workbookSet, string fileName, bool displayWaitScreen, CompoundFile store, CompoundFileStream workbookStream)
+	internal Workbook(꼖 workbookSet, string fileName, bool displayWaitScreen, CompoundFile store, CompoundFileStream workbookStream)
 		: this(workbookSet, fileName, displayWaitScreen)
 	{
 		newlyCreated = false;
@@ -62,7 +62,7 @@ internal partial class 坪
 		int activeTab = 0;
 		bool otherBooks = false;
 		// The sheet of the last SupBook's link that an Xct record gives its Crn records' values.
-		壔.AreaReferencePtg.AreaEndPtg cachedSheet = null;
+		FormulaCore.AreaReferencePtg.AreaEndPtg cachedSheet = null;
 		// The shared string table may end early on a record that is not a Continue: that record's
 		// header is then read already and is handled on the next pass.
 		bool headerRead = false;
@@ -83,7 +83,7 @@ internal partial class 坪
 				{
 					if (normal.CellStyle() == null)
 					{
-						cellStyles.뽔(normal, true);
+						cellStyles.AddForFormat(normal, true);
 					}
 					normalStyle = normal.CellStyle();
 				}
@@ -125,7 +125,7 @@ internal partial class 坪
 				copy = cellFormats.Intern(copy);
 				if ((object)extended == (object)defaultFormat)
 				{
-					뽔(copy);
+					SetDefaultFormat(copy);
 					((SharedItem<CellFormat, CellFormat.CellFormatCollection>)extended).Release();
 				}
 				reader.Cache.CellFormatList[xfIndex] = copy;
@@ -153,7 +153,7 @@ internal partial class 坪
 				{
 					reader.Skip(2);
 					int sheetIndex = reader.ReadUInt16();
-					壔.AreaReferencePtg link = reader.Cache.AreaReferenceList[reader.Cache.AreaReferenceList.Count - 1];
+					FormulaCore.AreaReferencePtg link = reader.Cache.AreaReferenceList[reader.Cache.AreaReferenceList.Count - 1];
 					// As the package reader (xu): a place past the link's sheets is corrupt.
 					if (sheetIndex >= link.GetSheetCount())
 					{
@@ -219,7 +219,7 @@ internal partial class 坪
 	{
 		int sheetCount = reader.ReadUInt16();
 		int marker = reader.ReadUInt16();
-		壔.AreaReferencePtg link;
+		FormulaCore.AreaReferencePtg link;
 		if (marker == 1025)
 		{
 			link = GetExternalReferencesInternal().GetSelfBook(true);
@@ -279,7 +279,7 @@ internal partial class 坪
 	private void ReadBiffDrawingGroup(BiffRecordStream reader)
 	{
 		DrawingRecords.DrawingStream drawing = reader.GetSheetDrawing();
-		ShapeFactory.Blip.BlipCollection blips = 뽔(WorkbookFormat.Biff, true).GetBlipStore();
+		ShapeFactory.Blip.BlipCollection blips = GetShapeFactory(WorkbookFormat.Biff, true).GetBlipStore();
 		do
 		{
 			drawing.ReadHeader();
@@ -293,7 +293,7 @@ internal partial class 坪
 				ShapeFactory.Blip.BlipCollection.SectionSerializer.Read(blips, drawing);
 				break;
 			case DrawingRecords.RecordType.Dgg:
-				뽔(WorkbookFormat.Biff, true).ReadDrawingGroupIds(drawing);
+				GetShapeFactory(WorkbookFormat.Biff, true).ReadDrawingGroupIds(drawing);
 				break;
 			default:
 				drawing.SkipBytes(drawing.RecordLength);

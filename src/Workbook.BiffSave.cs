@@ -1,6 +1,6 @@
 using System.IO;
 
-internal partial class 坪
+internal partial class Workbook
 {
 	/// <summary>
 	/// The workbook written as BIFF8 into the Workbook stream of a new compound file, in the order
@@ -56,12 +56,12 @@ internal partial class 坪
 			// A built-in style's record names its style cell format, its built-in id and the
 			// outline level of RowLevel_n and ColLevel_n. (The style records hold no name for
 			// another style, so only the built-in ones are written.)
-			if (style.짯())
+			if (style.IsBuiltIn())
 			{
 				writer.BeginRecord(BiffRecordStream.RecordType.Style);
-				writer.WriteUInt16(((IndexedItem<CellFormat>)style.쑇()).GetSlotIndex() | 32768);
-				writer.WriteByte(style.종());
-				writer.WriteByte(style.종() == 1 || style.종() == 2 ? style.쟐() : 255);
+				writer.WriteUInt16(((IndexedItem<CellFormat>)style.GetStyleFormat()).GetSlotIndex() | 32768);
+				writer.WriteByte(style.GetBuiltInId());
+				writer.WriteByte(style.GetBuiltInId() == 1 || style.GetBuiltInId() == 2 ? style.GetOutlineLevel() : 255);
 				writer.EndRecord();
 			}
 		});

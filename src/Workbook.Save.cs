@@ -11,16 +11,16 @@ using SpreadsheetGear;
 /// workbook), through the package writer (OpenXmlPackage), or for Excel8 through the binary writer
 /// (SaveBiff).
 /// </summary>
-internal partial class 坪
+internal partial class Workbook
 {
-	public void SaveAs(string filename, FileFormat fileFormat) => 뽔(null, null, filename, fileFormat);
+	public void SaveAs(string filename, FileFormat fileFormat) => SaveTo(null, null, filename, fileFormat);
 
-	public byte[] SaveToMemory(FileFormat fileFormat) => 뽔(null, null, fileFormat);
+	public byte[] SaveToMemory(FileFormat fileFormat) => SaveTo(null, null, fileFormat);
 
-	public void SaveToStream(Stream stream, FileFormat fileFormat) => 뽔(null, null, stream, fileFormat);
+	public void SaveToStream(Stream stream, FileFormat fileFormat) => SaveTo(null, null, stream, fileFormat);
 
 	/// <summary>The file at path is created (or replaced) and written as the stream overload writes.</summary>
-	internal void 뽔(Worksheet sheet, Worksheet.CellRange range, string path, FileFormat fileFormat)
+	internal void SaveTo(Worksheet sheet, Worksheet.CellRange range, string path, FileFormat fileFormat)
 	{
 		if (path == null)
 		{
@@ -30,16 +30,16 @@ internal partial class 坪
 		CheckSaveFormat(fileFormat);
 		using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
 		{
-			뽔(sheet, range, stream, fileFormat);
+			SaveTo(sheet, range, stream, fileFormat);
 		}
 	}
 
 	/// <summary>The bytes that the stream overload writes.</summary>
-	internal byte[] 뽔(Worksheet sheet, Worksheet.CellRange range, FileFormat fileFormat)
+	internal byte[] SaveTo(Worksheet sheet, Worksheet.CellRange range, FileFormat fileFormat)
 	{
 		using (MemoryStream stream = new MemoryStream())
 		{
-			뽔(sheet, range, stream, fileFormat);
+			SaveTo(sheet, range, stream, fileFormat);
 			return stream.ToArray();
 		}
 	}
@@ -50,7 +50,7 @@ internal partial class 坪
 	/// comma-separated text in the single-byte code page; UnicodeText is tab-separated UTF-8 text
 	/// behind its byte order mark (the csv writer writes that mark when told unicode).
 	/// </summary>
-	internal void 뽔(Worksheet sheet, Worksheet.CellRange range, Stream stream, FileFormat fileFormat)
+	internal void SaveTo(Worksheet sheet, Worksheet.CellRange range, Stream stream, FileFormat fileFormat)
 	{
 		if (stream == null)
 		{
@@ -105,13 +105,13 @@ internal partial class 坪
 	/// </summary>
 	private void SaveSheetCopy(Worksheet sheet, Worksheet.CellRange range, Stream stream, FileFormat fileFormat)
 	{
-		坪 workbook = new 坪(workbookSet, workbookSet.GetWorkbooks().GetUniqueName(), false);
+		Workbook workbook = new Workbook(workbookSet, workbookSet.GetWorkbooks().GetUniqueName(), false);
 		workbook.Date1904 = Date1904;
 		workbookSet.AddWorkbook(workbook);
 		bool copied = false;
 		try
 		{
-			Worksheet copy = workbook.뽔(0, sheet.Type);
+			Worksheet copy = workbook.InsertNewSheet(0, sheet.Type);
 			copy.CopyFrom(sheet);
 			copied = true;
 			if (copy.Visible != SheetVisibility.Visible)
@@ -130,7 +130,7 @@ internal partial class 坪
 			{
 				if (copied)
 				{
-					workbook.뽔(0, workbook.sheetCount - 1);
+					workbook.RemoveSheets(0, workbook.sheetCount - 1);
 				}
 			}
 			finally

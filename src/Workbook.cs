@@ -7,7 +7,7 @@ using SpreadsheetGear.Data.Core.Icons;
 /// A workbook: its worksheets in tab order, and its place in the workbook set. It is the calculation
 /// parent of its sheets (戅 passes it as their 鲴), below the set's engine.
 /// </summary>
-internal partial class 坪 : ChainGroup, IWorkbook
+internal partial class Workbook : ChainGroup, IWorkbook
 {
 	/// <summary>
 	/// Workbooks open in the process; the licence reset refuses while any is open.
@@ -63,7 +63,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 
 	private readonly FontRecord.FontTable fonts;
 
-	private readonly 忦.BorderCollection borders;
+	private readonly CellBorderSet.BorderCollection borders;
 
 	private readonly DifferentialFormat.DifferentialFormatCollection differentialFormats;
 
@@ -71,7 +71,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 
 	private readonly SharedStringTable sharedStrings;
 
-	private readonly 壔.䰚.QuoteEntry sheetReferences;
+	private readonly FormulaCore.䰚.QuoteEntry sheetReferences;
 
 	private FontRecord defaultFont;
 
@@ -85,7 +85,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 
 	private ColorSchemeMapper theme;
 
-	private 壔.DefinedName.CellReferenceState definedNames;
+	private FormulaCore.DefinedName.CellReferenceState definedNames;
 
 	private BuiltinDocumentProperties builtinProperties;
 
@@ -127,7 +127,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// <summary>
 	/// A workbook of the set, named name; the set adds it, then calls CompleteOpen.
 	/// </summary>
-	internal 坪(꼖 workbookSet, string name, bool displayWaitScreen)
+	internal Workbook(꼖 workbookSet, string name, bool displayWaitScreen)
 		: base(workbookSet, (ChainGroup)workbookSet.calcEngine, CalcChainKind.WorkbookDeterminant)
 	{
 		this.workbookSet = workbookSet;
@@ -141,11 +141,11 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		styleFormats = new CellFormat.CellFormatCollection(this, true);
 		cellStyles = new CellStyleRecord.CellStyleCollection(this);
 		fonts = new FontRecord.FontTable(this);
-		borders = new 忦.BorderCollection(this);
+		borders = new CellBorderSet.BorderCollection(this);
 		differentialFormats = new DifferentialFormat.DifferentialFormatCollection(this);
 		numberFormats = new NumberFormat.NumberFormatCollection(workbookSet);
 		sharedStrings = new SharedStringTable(workbookSet);
-		sheetReferences = new 壔.䰚.QuoteEntry(this);
+		sheetReferences = new FormulaCore.䰚.QuoteEntry(this);
 		windowInfo = new WindowInfo(this, 0);
 		windowInfos.Add(windowInfo);
 		drawings = new ShapeFactory.DocumentContext(this);
@@ -158,7 +158,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// properties, then the sheets and the defined names the workbook part lists, each sheet read
 	/// from its own part. The theme part is not read here.
 	/// </summary>
-	internal 坪(꼖 workbookSet, string fileName, bool readMacros, StyleElementReader workbook, StyleElementReader theme, StyleElementReader styles, StyleElementReader sharedStrings, StyleElementReader core, StyleElementReader custom, System.IO.Stream vbaProject, bool isMacroEnabled)
+	internal Workbook(꼖 workbookSet, string fileName, bool readMacros, StyleElementReader workbook, StyleElementReader theme, StyleElementReader styles, StyleElementReader sharedStrings, StyleElementReader core, StyleElementReader custom, System.IO.Stream vbaProject, bool isMacroEnabled)
 		: this(workbookSet, fileName, false)
 	{
 		newlyCreated = false;
@@ -169,11 +169,11 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		core?.ReopenStream();
 		custom?.ReopenStream();
 		package.Workbook = this;
-		package.폕 = new WorkbookPools(this);
+		package.StyleTables = new WorkbookPools(this);
 		if (styles != null)
 		{
 			ReadStyles(styles);
-			쀉(package.폕);
+			InitializeNormalStyle(package.StyleTables);
 		}
 		if (sharedStrings != null)
 		{
@@ -181,11 +181,11 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		}
 		if (core != null)
 		{
-			ㇱ().Read(core);
+			GetBuiltinDocumentProperties().Read(core);
 		}
 		if (custom != null)
 		{
-			ㄼ().Read(custom);
+			GetCustomDocumentProperties().Read(custom);
 		}
 		if (vbaProject != null)
 		{
@@ -204,7 +204,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		{
 			this.sharedStrings.Load(package);
 		}
-		package.폕.ReleaseAll();
+		package.StyleTables.ReleaseAll();
 	}
 
 	/// <summary>The styleSheet element: each list goes to its pool and to the package's read tables.</summary>
@@ -224,7 +224,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 				fills.Read(reader);
 				break;
 			case "borders":
-				borders.뽔(reader);
+				borders.Read(reader);
 				break;
 			case "cellStyleXfs":
 				styleFormats.ReadAll(reader);
@@ -350,7 +350,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// The shape factory of the drawing format (a sheet's ClientHandle.GetFactory): made, with its
 	/// default properties, when create asks for it; else null while the workbook has none.
 	/// </summary>
-	internal ShapeFactory 뽔(WorkbookFormat format, bool create)
+	internal ShapeFactory GetShapeFactory(WorkbookFormat format, bool create)
 	{
 		return create ? drawings.GetOrCreateFactory(format, true) : drawings.GetFactory(format);
 	}
@@ -359,19 +359,19 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	internal System.Collections.Generic.List<WindowInfo> WindowInfos => windowInfos;
 
 	/// <summary>The workbook's cell formats.</summary>
-	internal CellFormat.CellFormatCollection 헴()
+	internal CellFormat.CellFormatCollection GetCellFormats()
 	{
 		return cellFormats;
 	}
 
 	/// <summary>The workbook's fills.</summary>
-	internal Fill.FillCollection 풊()
+	internal Fill.FillCollection GetFills()
 	{
 		return fills;
 	}
 
 	/// <summary>The workbook's cell style formats.</summary>
-	internal CellFormat.CellFormatCollection 흞()
+	internal CellFormat.CellFormatCollection GetStyleFormats()
 	{
 		return styleFormats;
 	}
@@ -395,31 +395,31 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	}
 
 	/// <summary>The workbook's defined names, made on first use.</summary>
-	internal 壔.DefinedName.CellReferenceState GetDefinedNamesInternal()
+	internal FormulaCore.DefinedName.CellReferenceState GetDefinedNamesInternal()
 	{
-		return definedNames ?? (definedNames = new 壔.DefinedName.CellReferenceState(this));
+		return definedNames ?? (definedNames = new FormulaCore.DefinedName.CellReferenceState(this));
 	}
 
 	/// <summary>The workbook's built-in document properties, made on first use.</summary>
-	internal BuiltinDocumentProperties ㇱ()
+	internal BuiltinDocumentProperties GetBuiltinDocumentProperties()
 	{
 		return builtinProperties ?? (builtinProperties = new BuiltinDocumentProperties(this));
 	}
 
 	/// <summary>The workbook's custom document properties, made on first use.</summary>
-	internal FormatWin ㄼ()
+	internal FormatWin GetCustomDocumentProperties()
 	{
 		return customProperties ?? (customProperties = new FormatWin(this));
 	}
 
 	/// <summary>The workbook's borders.</summary>
-	internal 忦.BorderCollection 픿()
+	internal CellBorderSet.BorderCollection GetBorders()
 	{
 		return borders;
 	}
 
 	/// <summary>The workbook's differential formats (conditional formats, table styles).</summary>
-	internal DifferentialFormat.DifferentialFormatCollection 횩()
+	internal DifferentialFormat.DifferentialFormatCollection GetDifferentialFormats()
 	{
 		return differentialFormats;
 	}
@@ -432,7 +432,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 
 	/// <summary>The workbook's shared strings: the text of its cells.</summary>
 	/// <summary>The workbook's pool of external-book references (made on first use).</summary>
-	private 壔.AreaReferencePtg.xa externalReferences;
+	private FormulaCore.AreaReferencePtg.xa externalReferences;
 
 	/// <summary>The largest text rotation that a cell format in use holds (see 쎒(int)).</summary>
 	private int maxTextRotation;
@@ -441,7 +441,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// A cell format taking its first reference registers the absolute value of its text rotation
 	/// (CellFormat.OnFirstReference): the workbook keeps the largest one in use.
 	/// </summary>
-	internal void 쎒(int rotation)
+	internal void RegisterTextRotation(int rotation)
 	{
 		if (rotation > maxTextRotation)
 		{
@@ -453,11 +453,11 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// The workbook's external-link pool (V4 callers: cep()): formulas that name another book
 	/// share its entries (Formula.CopyContext Share, CalcEngine GetOrAdd, Rebuild on recalc).
 	/// </summary>
-	internal 壔.AreaReferencePtg.xa GetExternalReferencesInternal()
+	internal FormulaCore.AreaReferencePtg.xa GetExternalReferencesInternal()
 	{
 		if (externalReferences == null)
 		{
-			externalReferences = new 壔.AreaReferencePtg.xa(this);
+			externalReferences = new FormulaCore.AreaReferencePtg.xa(this);
 		}
 		return externalReferences;
 	}
@@ -473,7 +473,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// entries, and the chains of the formulas over other sheets (this workbook's and the set's)
 	/// are marked.
 	/// </summary>
-	internal void 쀉(坪 workbook, int first, int last)
+	internal void OnSheetsRemoved(Workbook workbook, int first, int last)
 	{
 		sheetReferences.쓹(workbook, first, last);
 		GetExternalReferencesInternal().RemoveSheets(workbook, first, last);
@@ -485,7 +485,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// order, the sheet references into it keep their first sheet no later than their last, and
 	/// the chains of the formulas over other sheets are marked.
 	/// </summary>
-	internal void 뽔(坪 workbook, int index)
+	internal void OnSheetMoved(Workbook workbook, int index)
 	{
 		GetExternalReferencesInternal().OrderSheets(workbook);
 		sheetReferences.쐲(workbook, index, index);
@@ -496,14 +496,14 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// count sheets were inserted at first in workbook (꼖.BroadcastInsertion): the sheet references
 	/// into that workbook keep their first sheet no later than their last.
 	/// </summary>
-	internal void 뽔(坪 workbook, int first, int count)
+	internal void OnSheetsInserted(Workbook workbook, int first, int count)
 	{
 		GetExternalReferencesInternal().InsertSheets(workbook, first, count);
 		sheetReferences.쐲(workbook, first, first + count - 1);
 	}
 
 	/// <summary>Trims the workbook's tables to their items (꼖.GC).</summary>
-	internal void 쾗()
+	internal void TrimTables()
 	{
 		cellFormats.GC();
 		fills.GC();
@@ -516,7 +516,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	}
 
 	/// <summary>The sheet references (own and external) that the workbook's formulas use.</summary>
-	internal 壔.䰚.QuoteEntry GetPivotCachesInternal()
+	internal FormulaCore.䰚.QuoteEntry GetPivotCachesInternal()
 	{
 		return sheetReferences;
 	}
@@ -565,7 +565,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// The workbook's default cell format: the Normal style's font, number format, borders and
 	/// fill, with the Normal style's format as its parent (CellFormat.InitializeDefault).
 	/// </summary>
-	internal CellFormat 뽔()
+	internal CellFormat GetDefaultFormat()
 	{
 		if (defaultFormat == null)
 		{
@@ -581,7 +581,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// The default cell format a file gives (the first cell format of a package, the sixteenth
 	/// record of a binary file).
 	/// </summary>
-	internal void 뽔(CellFormat format)
+	internal void SetDefaultFormat(CellFormat format)
 	{
 		defaultFormat = format;
 		((SharedItem<CellFormat, CellFormat.CellFormatCollection>)defaultFormat).AddReference();
@@ -592,14 +592,14 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// workbook already has its Normal style, the first style format the package gave (which files
 	/// keep for Normal) becomes it; with none read, 쀉() makes the default one.
 	/// </summary>
-	internal void 쀉(WorkbookPools tables)
+	internal void InitializeNormalStyle(WorkbookPools tables)
 	{
 		if (normalStyle == null && tables.StyleFormatList.Count != 0)
 		{
 			CellFormat xf = tables.StyleFormatList[0];
 			if (xf.CellStyle() == null)
 			{
-				cellStyles.뽔(xf, true);
+				cellStyles.AddForFormat(xf, true);
 			}
 			normalStyle = xf.CellStyle();
 		}
@@ -609,7 +609,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// Lets visitor see, and replace, every cell format reference of the workbook's sheets and the
 	/// workbook's default format (a merged duplicate is pointed at its twin).
 	/// </summary>
-	internal void 뽔(StyleVisitor visitor)
+	internal void VisitFormats(StyleVisitor visitor)
 	{
 		for (int i = 0; i < sheetCount; i++)
 		{
@@ -627,16 +627,16 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// and no fill. Made on first use, on a style format built here, since
 	/// CellStyleCollection.뽔(0, 0) would start from this style itself.
 	/// </summary>
-	internal CellStyleRecord 쀉()
+	internal CellStyleRecord GetNormalStyle()
 	{
 		if (normalStyle == null)
 		{
 			CellFormat xf = styleFormats.TakeSpare();
-			xf.Initialize(GetStylesInternal(), numberFormats.GetItem(0), borders.뽔(), fills.CreateEmpty());
+			xf.Initialize(GetStylesInternal(), numberFormats.GetItem(0), borders.CreateEmpty(), fills.CreateEmpty());
 			xf = styleFormats.Intern(xf);
 			if (xf.CellStyle() == null)
 			{
-				cellStyles.뽔(xf, true);
+				cellStyles.AddForFormat(xf, true);
 			}
 			normalStyle = xf.CellStyle();
 		}
@@ -654,7 +654,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// of the file's indexes: 64 automatic foreground, 65 automatic background, 80 and 81 the
 	/// comment (tooltip) background and text, 82 none; any other past 63 is automatic foreground.
 	/// </summary>
-	internal Color 삾(int paletteIndex)
+	internal Color GetPaletteColor(int paletteIndex)
 	{
 		if (paletteIndex < 64)
 		{
@@ -679,7 +679,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// The file palette index (8 to 63) of the palette colour nearest to color: the first exact
 	/// match, else the least sum of squared red, green and blue differences.
 	/// </summary>
-	internal int 뽔(Color color)
+	internal int GetNearestPaletteIndex(Color color)
 	{
 		int best = 8;
 		int bestDistance = int.MaxValue;
@@ -727,7 +727,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		{
 			for (int i = 0; i < workbookSet.SheetsInNewWorkbook; i++)
 			{
-				뽔(i, SheetType.Worksheet);
+				InsertNewSheet(i, SheetType.Worksheet);
 			}
 		}
 		if (!isOpen)
@@ -741,7 +741,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// Inserts a new sheet of the given type at index, named with the first free "SheetN"; the
 	/// sheets after it move up one place.
 	/// </summary>
-	internal Worksheet 뽔(int index, SheetType type)
+	internal Worksheet InsertNewSheet(int index, SheetType type)
 	{
 		return InsertSheet(index, GetUniqueSheetName(), SpreadsheetGear.SheetVisibility.Visible, type);
 	}
@@ -775,12 +775,12 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// name is written by its sheet's index) and it is torn down, every workbook of the set pulls in
 	/// its references to them, and the sheets after them move down.
 	/// </summary>
-	internal void 뽔(int first, int last)
+	internal void RemoveSheets(int first, int last)
 	{
 		for (int i = first; i <= last; i++)
 		{
-			GetDefinedNamesInternal().GetSheetNames(sheets[i], out 壔.DefinedName[] names);
-			foreach (壔.DefinedName name in names)
+			GetDefinedNamesInternal().GetSheetNames(sheets[i], out FormulaCore.DefinedName[] names);
+			foreach (FormulaCore.DefinedName name in names)
 			{
 				name.ClearFormula();
 			}
@@ -802,7 +802,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// Moves sheet to index, its place once taken out (Worksheet.MoveAfter/MoveBefore); the sheets
 	/// between move one place, and every workbook of the set is told (꼖.BroadcastChange).
 	/// </summary>
-	internal void 뽔(Worksheet sheet, int index)
+	internal void MoveSheet(Worksheet sheet, int index)
 	{
 		int from = sheet.Index;
 		if (from < index)
@@ -845,19 +845,19 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// </summary>
 	internal bool HasCoreProperties(bool notify, bool saving)
 	{
-		BuiltinDocumentProperties properties = ㇱ();
+		BuiltinDocumentProperties properties = GetBuiltinDocumentProperties();
 		properties.SetDefaults(notify, saving);
 		return !properties.IsEmpty();
 	}
 
 	internal void WriteCoreProperties(XmlPartWriter writer)
 	{
-		ㇱ().Write(writer);
+		GetBuiltinDocumentProperties().Write(writer);
 	}
 
 	internal void WriteCustomProperties(XmlPartWriter writer)
 	{
-		ㄼ().Write(writer);
+		GetCustomDocumentProperties().Write(writer);
 	}
 
 	/// <summary>
@@ -953,12 +953,12 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		differentialFormats.ResetIndexes();
 		System.Collections.Generic.List<CellFormat> styleList = new System.Collections.Generic.List<CellFormat>();
 		System.Collections.Generic.List<CellFormat> cellList = new System.Collections.Generic.List<CellFormat>();
-		((SharedItem<CellFormat, CellFormat.CellFormatCollection>)쀉().쑇()).CollectUnindexed(styleList);
+		((SharedItem<CellFormat, CellFormat.CellFormatCollection>)GetNormalStyle().GetStyleFormat()).CollectUnindexed(styleList);
 		styleFormats.ForEachUnordered(delegate (CellFormat xf)
 		{
 			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)xf).CollectUnindexed(styleList);
 		});
-		((SharedItem<CellFormat, CellFormat.CellFormatCollection>)뽔()).CollectUnindexed(cellList);
+		((SharedItem<CellFormat, CellFormat.CellFormatCollection>)GetDefaultFormat()).CollectUnindexed(cellList);
 		cellFormats.ForEachUnordered(delegate (CellFormat xf)
 		{
 			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)xf).CollectUnindexed(cellList);
@@ -969,7 +969,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		}
 		System.Collections.Generic.List<FontRecord> fontList = new System.Collections.Generic.List<FontRecord>();
 		System.Collections.Generic.List<Fill> fillList = new System.Collections.Generic.List<Fill>();
-		System.Collections.Generic.List<忦> borderList = new System.Collections.Generic.List<忦>();
+		System.Collections.Generic.List<CellBorderSet> borderList = new System.Collections.Generic.List<CellBorderSet>();
 		((SharedItem<Fill, Fill.FillCollection>)fills.CreateEmpty()).CollectUnindexed(fillList);
 		((SharedItem<Fill, Fill.FillCollection>)fills.Create(Pattern.Gray16, default(ColorSpec), default(ColorSpec))).CollectUnindexed(fillList);
 		foreach (System.Collections.Generic.List<CellFormat> list in new[] { styleList, cellList })
@@ -978,7 +978,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 			{
 				((SharedItem<FontRecord, FontRecord.FontTable>)xf.Font()).CollectUnindexed(fontList);
 				((SharedItem<Fill, Fill.FillCollection>)xf.Fill()).CollectUnindexed(fillList);
-				((SharedItem<忦, 忦.BorderCollection>)xf.Borders()).CollectUnindexed(borderList);
+				((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)xf.Borders()).CollectUnindexed(borderList);
 			}
 		}
 		System.Collections.Generic.List<DifferentialFormat> differentialList = new System.Collections.Generic.List<DifferentialFormat>();
@@ -991,7 +991,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		numberFormats.WriteXml(writer);
 		fonts.WriteFontTable(writer, fontList);
 		fills.Write(writer, fillList);
-		borders.뽔(writer, borderList);
+		borders.Write(writer, borderList);
 		styleFormats.Write(writer, styleList);
 		cellFormats.Write(writer, cellList);
 		differentialFormats.WriteXml(writer, differentialList);
@@ -1016,9 +1016,9 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		}
 		writer.WriteStartElement("bookViews");
 		writer.WriteStartElement("workbookView");
-		if (windowInfo.종() != 0)
+		if (windowInfo.GetActiveSheetIndex() != 0)
 		{
-			writer.WriteIntAttribute("activeTab", windowInfo.종());
+			writer.WriteIntAttribute("activeTab", windowInfo.GetActiveSheetIndex());
 		}
 		writer.WriteEndElement();
 		writer.WriteEndElement();
@@ -1061,7 +1061,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// The sheet named name (case is ignored, as Sheets[name]); null when the workbook has none. A
 	/// sheet taking a new name (between 삾(Worksheet) and 셳(Worksheet)) is not found.
 	/// </summary>
-	internal Worksheet 뽔(EscapedNameBuffer name)
+	internal Worksheet FindSheetByName(EscapedNameBuffer name)
 	{
 		Worksheet sheet = (Worksheet)sheetCollection[name.ToString()];
 		return sheet == renamingSheet ? null : sheet;
@@ -1074,7 +1074,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	}
 
 	/// <summary>Selects sheet (Worksheet.Select): it becomes the active sheet of the workbook's window.</summary>
-	internal void 뽔(Worksheet sheet)
+	internal void SetActiveSheet(Worksheet sheet)
 	{
 		windowInfo.ActiveSheet = sheet;
 	}
@@ -1082,7 +1082,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// <summary>
 	/// Once sheets are deleted or hidden, each window's active sheet is again a visible sheet.
 	/// </summary>
-	internal void 톶()
+	internal void EnsureVisibleActiveSheets()
 	{
 		foreach (WindowInfo window in windowInfos)
 		{
@@ -1095,7 +1095,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// the place where a protected structure refuses it. The workbook holds no structure
 	/// protection (IWorkbook has no ProtectStructure), so no edit is refused.
 	/// </summary>
-	internal void 팠()
+	internal void CheckStructureProtection()
 	{
 	}
 
@@ -1104,13 +1104,13 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// it lasts, the set lets formats and other pooled items remember their translated copies
 	/// (SharedItem.SetShared).
 	/// </summary>
-	internal void 쪤()
+	internal void BeginCopy()
 	{
 		workbookSet.SetFlag();
 	}
 
 	/// <summary>Closes the copy that 쪤() opened: the remembered translations are dropped.</summary>
-	internal void 짯()
+	internal void EndCopy()
 	{
 		workbookSet.ProcessPendingItems();
 	}
@@ -1123,19 +1123,19 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// it has it. Until then the sheet is out of the lookup by name (뽔(EscapedNameBuffer)), so a
 	/// copy's check for its source's name does not find the copy's own first name.
 	/// </summary>
-	internal void 삾(Worksheet sheet)
+	internal void BeginSheetRename(Worksheet sheet)
 	{
 		renamingSheet = sheet;
 	}
 
 	/// <summary>Called once sheet has its new name (see 삾(Worksheet)).</summary>
-	internal void 셳(Worksheet sheet)
+	internal void EndSheetRename(Worksheet sheet)
 	{
 		renamingSheet = null;
 	}
 
 	/// <summary>Whether the workbook's formulas are written in R1C1 style (the set's reference style).</summary>
-	internal bool 셳()
+	internal bool IsR1C1()
 	{
 		return workbookSet.GetReferenceStyle() == ReferenceStyle.R1C1;
 	}
@@ -1144,7 +1144,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// A sheet was hidden, before 톶(): the windows hold only their active sheet, which 톶() moves,
 	/// and no selection of several sheets, so nothing more is dropped here.
 	/// </summary>
-	internal void 퉫()
+	internal void OnSheetHidden()
 	{
 	}
 
@@ -1152,28 +1152,28 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// The workbook is about to change (its sheets copied, deleted or moved): the set's command
 	/// manager, if one is attached, is told.
 	/// </summary>
-	internal void 뽔(酤 change)
+	internal void NotifyChanging(酤 change)
 	{
 		workbookSet.GetActiveCommandManager()?.OnWorkbookChanging(this, change);
 	}
 
 	/// <summary>The workbook was changed by an edit (its sheets, its document properties): told as 뽔(邯).</summary>
-	internal void 쀉(WorkbookChangeKind change)
+	internal void NotifyEdited(WorkbookChangeKind change)
 	{
-		뽔(change);
+		NotifyChanged(change);
 	}
 
 	/// <summary>
 	/// The workbook has changed, also where a save or a print brings its document properties up to
 	/// date: the set's command manager, if one is attached, is told.
 	/// </summary>
-	internal void 뽔(WorkbookChangeKind change)
+	internal void NotifyChanged(WorkbookChangeKind change)
 	{
 		workbookSet.GetActiveCommandManager()?.OnWorkbookChanged(this, change);
 	}
 
 	/// <summary>A sheet's settings changed (Worksheet.뽔(迺)); the command manager is told.</summary>
-	internal void 뽔(Worksheet sheet, SheetChangeKind change)
+	internal void NotifySheetChanged(Worksheet sheet, SheetChangeKind change)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnSheetChanged(sheet, change);
@@ -1183,40 +1183,40 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// A range changed: the set takes a new unique id, so a sheet whose change stamp was reset
 	/// takes a new one (Worksheet.cachedHash), as every change below does; the command manager is told.
 	/// </summary>
-	internal void 뽔(IRange range, RangeChangeKind change)
+	internal void NotifyRangeChanged(IRange range, RangeChangeKind change)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnRangeChanged(range, change);
 	}
 
-	internal void 뽔(SpreadsheetGear.Charts.IChart chart, ChartChangeKind change)
+	internal void NotifyChartChanged(SpreadsheetGear.Charts.IChart chart, ChartChangeKind change)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnChartChanged(chart, change);
 	}
 
-	internal void 뽔(IShapeList shapes, ShapeChange change)
+	internal void NotifyShapeChanged(IShapeList shapes, ShapeChange change)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnShapeChanged(shapes, change);
 	}
 
 	/// <summary>The value of a cell of sheet changed (Worksheet.OnCellChanged).</summary>
-	internal void 뽔(Worksheet sheet, int row, int column, bool fireRangeChanged)
+	internal void NotifyValueChanged(Worksheet sheet, int row, int column, bool fireRangeChanged)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnValueChanged(sheet, row, column, fireRangeChanged);
 	}
 
 	/// <summary>The values of an area of sheet changed (Worksheet.OnAreaChanged).</summary>
-	internal void 뽔(Worksheet sheet, int row1, int column1, int row2, int column2, bool fireRangeChanged)
+	internal void NotifyValueChanged(Worksheet sheet, int row1, int column1, int row2, int column2, bool fireRangeChanged)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnValueChanged(sheet, row1, column1, row2, column2, fireRangeChanged);
 	}
 
 	/// <summary>A sheet window's state changed (Worksheet.OnActiveCellChanged).</summary>
-	internal void 뽔(Worksheet.ActiveCellState window, WindowChangeKind change)
+	internal void NotifyWindowInfoChanged(Worksheet.ActiveCellState window, WindowChangeKind change)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnWorksheetWindowInfoChanged(window, change);
@@ -1266,13 +1266,13 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// </summary>
 	internal static class CsvLoader
 	{
-		internal static 坪 Load(꼖 workbookSet, string name, bool displayWaitScreen, System.IO.Stream stream)
+		internal static Workbook Load(꼖 workbookSet, string name, bool displayWaitScreen, System.IO.Stream stream)
 		{
-			坪 workbook = new 坪(workbookSet, name, displayWaitScreen);
-			Worksheet sheet = workbook.뽔(0, SheetType.Worksheet);
+			Workbook workbook = new Workbook(workbookSet, name, displayWaitScreen);
+			Worksheet sheet = workbook.InsertNewSheet(0, SheetType.Worksheet);
 			System.IO.StreamReader text = new System.IO.StreamReader(stream, System.Text.CodePagesEncodingProvider.Instance.GetEncoding(1252));
 			text.Peek();
-			Worksheet.CsvExporter.Import(sheet, new 䟜(text), name.EndsWith(".csv", StringComparison.OrdinalIgnoreCase) || text.CurrentEncoding.CodePage == 1252 ? ',' : '\t');
+			Worksheet.CsvExporter.Import(sheet, new CsvCharReader(text), name.EndsWith(".csv", StringComparison.OrdinalIgnoreCase) || text.CurrentEncoding.CodePage == 1252 ? ',' : '\t');
 			return workbook;
 		}
 	}
@@ -1295,28 +1295,28 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// Whether name is this workbook's full name (useFullName) or its short name; case is ignored.
 	/// The set tries full names first, then short names.
 	/// </summary>
-	internal bool 뽔(string name, bool useFullName)
+	internal bool MatchesName(string name, bool useFullName)
 	{
 		return string.Equals(useFullName ? fullName : this.name, name, StringComparison.OrdinalIgnoreCase);
 	}
 
-	internal bool 뽔(EscapedNameBuffer name, bool useFullName)
+	internal bool MatchesName(EscapedNameBuffer name, bool useFullName)
 	{
-		return 뽔(name.ToString(), useFullName);
+		return MatchesName(name.ToString(), useFullName);
 	}
 
 	/// <summary>
 	/// Whether two workbook names are the same: in the locale without regard to case (ignoreCase),
 	/// or exactly.
 	/// </summary>
-	internal static bool 뽔(WorkbookCulture locale, string first, string second, bool ignoreCase)
+	internal static bool NamesEqual(WorkbookCulture locale, string first, string second, bool ignoreCase)
 	{
 		return ignoreCase ? locale.NamesEqual(first, second) : WorkbookCulture.EqualsOrdinal(first, second);
 	}
 
-	internal bool 쀉(TextCursor name, bool useFullName)
+	internal bool MatchesName(TextCursor name, bool useFullName)
 	{
-		return 뽔(name.ToString(), useFullName);
+		return MatchesName(name.ToString(), useFullName);
 	}
 
 	/// <summary>The workbook's short name.</summary>
@@ -1327,7 +1327,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// its defined names and to each sheet's drawings, conditional formats and validations
 	/// (Worksheet.ApplyToDrawings).
 	/// </summary>
-	internal void 뽔(壔.䳏 update)
+	internal void ApplyFormulaUpdate(FormulaCore.FormulaAdjuster update)
 	{
 		VisitAll(update);
 		GetDefinedNamesInternal().Adjust(update);
@@ -1338,7 +1338,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	}
 
 	/// <summary>Adds up the statistics of every cell column of every sheet (꼖.CollectStatistics).</summary>
-	internal void 뽔(ref long stat0, ref long stat1, ref long stat2, ref long stat3, ref long stat4, ref long stat5, ref long stat6, ref long stat7, ref long stat8, ref long stat9, ref long stat10, ref double ratio0, ref double ratio1)
+	internal void CollectStatistics(ref long stat0, ref long stat1, ref long stat2, ref long stat3, ref long stat4, ref long stat5, ref long stat6, ref long stat7, ref long stat8, ref long stat9, ref long stat10, ref double ratio0, ref double ratio1)
 	{
 		for (int i = 0; i < sheetCount; i++)
 		{
@@ -1402,14 +1402,14 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// <summary>The active sheet of the workbook's window.</summary>
 	internal ISheet ActiveSheet => windowInfo.ActiveSheet;
 
-	public IIconSets IconSets => iconSets ?? (iconSets = new 脡.IconSetEntry.IconSetCollection());
+	public IIconSets IconSets => iconSets ?? (iconSets = new IconReference.IconSetEntry.IconSetCollection());
 
 	internal int GetSheetCountInternal()
 	{
 		return sheetCount;
 	}
 
-	internal Worksheet 식(int index)
+	internal Worksheet GetSheet(int index)
 	{
 		return sheets[index];
 	}
@@ -1436,13 +1436,13 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// </summary>
 	internal class WindowInfo : IWorkbookWindowInfo
 	{
-		private readonly 坪 workbook;
+		private readonly Workbook workbook;
 
 		private readonly int index;
 
 		private int activeSheet;
 
-		internal WindowInfo(坪 workbook, int index)
+		internal WindowInfo(Workbook workbook, int index)
 		{
 			this.workbook = workbook;
 			this.index = index;
@@ -1451,7 +1451,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		public int Index => index;
 
 		/// <summary>The index of the active sheet.</summary>
-		internal int 종()
+		internal int GetActiveSheetIndex()
 		{
 			return activeSheet;
 		}
@@ -1500,9 +1500,9 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// </summary>
 	internal class SheetCollection : ISheets, IWorksheets
 	{
-		private readonly 坪 workbook;
+		private readonly Workbook workbook;
 
-		internal SheetCollection(坪 workbook)
+		internal SheetCollection(Workbook workbook)
 		{
 			this.workbook = workbook;
 		}
@@ -1510,21 +1510,21 @@ internal partial class 坪 : ChainGroup, IWorkbook
 		/// <summary>
 		/// The sheet as callers of ISheet see it.
 		/// </summary>
-		internal static ISheet 뽔(Worksheet sheet)
+		internal static ISheet GetSheetInterface(Worksheet sheet)
 		{
 			return sheet.getSheetImpl();
 		}
 
 		public int Count => workbook.sheetCount;
 
-		public ISheet this[int index] => 뽔(workbook.sheets[index]);
+		public ISheet this[int index] => GetSheetInterface(workbook.sheets[index]);
 
 		IWorksheet IWorksheets.this[int index] => workbook.sheets[index];
 
 		/// <summary>A new worksheet right after sheet.</summary>
 		public IWorksheet AddAfter(ISheet sheet)
 		{
-			return workbook.뽔(sheet.Index + 1, SheetType.Worksheet);
+			return workbook.InsertNewSheet(sheet.Index + 1, SheetType.Worksheet);
 		}
 
 		internal ISheet this[string name]
@@ -1556,9 +1556,9 @@ internal partial class 坪 : ChainGroup, IWorkbook
 	/// </summary>
 	internal class ChartSheetCollection : IChartSheets
 	{
-		private readonly 坪 workbook;
+		private readonly Workbook workbook;
 
-		internal ChartSheetCollection(坪 workbook)
+		internal ChartSheetCollection(Workbook workbook)
 		{
 			this.workbook = workbook;
 		}
@@ -1598,7 +1598,7 @@ internal partial class 坪 : ChainGroup, IWorkbook
 
 		private IChartSheet Insert(int index)
 		{
-			return (IChartSheet)workbook.뽔(index, SheetType.Chart).getSheetImpl();
+			return (IChartSheet)workbook.InsertNewSheet(index, SheetType.Chart).getSheetImpl();
 		}
 
 		public bool Contains(IChartSheet chartSheet)

@@ -88,11 +88,11 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		return name;
 	}
 	
-	internal 坪 CreateInternal()
+	internal Workbook CreateInternal()
 	{
 		// The name is chosen before AddWorkbook, so it stays unique only if nothing else is added
 		// in between.
-		坪 result = new 坪(WorkbookSet, GetUniqueName(), false);
+		Workbook result = new Workbook(WorkbookSet, GetUniqueName(), false);
 		
 		WorkbookSet.AddWorkbook(result);
 		
@@ -108,7 +108,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		return CreateInternal();
 	}
 
-	internal bool ContainsInternal(坪 wb)
+	internal bool ContainsInternal(Workbook wb)
 	{
 		// Membership means belonging to the same set, not identity in a list. Null, or a workbook
 		// after Detach, yields false.
@@ -119,7 +119,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 	{
 		VerifyAccess();
 		
-		return ContainsInternal(wb as 坪);
+		return ContainsInternal(wb as Workbook);
 	}
 
 	// IEnumerable overrides.
@@ -129,7 +129,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 
 		// Takes a snapshot, so closing workbooks while enumerating does not disturb the
 		// enumeration.
-		坪[] wbs = new 坪[WorkbookSet.GetWorksheetCount()];
+		Workbook[] wbs = new Workbook[WorkbookSet.GetWorksheetCount()];
 		
 		for (int i = 0; i < wbs.Length; i++) 
 		{
@@ -179,7 +179,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		CloseAll();
 	}
 
-	internal 坪 OpenWorkbookInternal( string name, string password )
+	internal Workbook OpenWorkbookInternal( string name, string password )
 	{
 		try
 		{
@@ -201,7 +201,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		return OpenWorkbookInternal( name, password );
 	}
 
-	internal 坪 OpenWorkbookInternal( string name )
+	internal Workbook OpenWorkbookInternal( string name )
 	{
 		using (Stream stream = File.OpenRead(name))
 		{
@@ -229,7 +229,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		return OpenWorkbookInternal(name);
 	}
 
-	internal 坪 OpenWorkbookInternal(byte[] buffer)
+	internal Workbook OpenWorkbookInternal(byte[] buffer)
 	{
 		// Memory and stream sources have no file name, so they get a fresh "BookN" name and no
 		// wait screen.
@@ -243,7 +243,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		return OpenWorkbookInternal(buffer);
 	}
 
-	internal 坪 OpenWorkbookInternal(byte[] buffer, string password)
+	internal Workbook OpenWorkbookInternal(byte[] buffer, string password)
 	{
 		try
 		{
@@ -263,7 +263,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		return OpenWorkbookInternal(buffer, password);
 	}
 
-	internal 坪 OpenWorkbookInternal(Stream stream)
+	internal Workbook OpenWorkbookInternal(Stream stream)
 	{
 		return OpenWorkbookInternal( GetUniqueName(), false, stream );
 	}
@@ -275,7 +275,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		return OpenWorkbookInternal(stream);
 	}
 
-	internal 坪 OpenWorkbookInternal(Stream stream, string password)
+	internal Workbook OpenWorkbookInternal(Stream stream, string password)
 	{
 		try
 		{
@@ -318,7 +318,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 	/// the stream from offset 0. Non-seekable input is wrapped first because both seeks need it.
 	/// The set counts as busy while it runs; every path, including throws, ends that.
 	/// </summary>
-	internal 坪 OpenWorkbookInternal(string name, bool displayWaitScreen, Stream stream)
+	internal Workbook OpenWorkbookInternal(string name, bool displayWaitScreen, Stream stream)
 	{
 		WorkbookSet.IncrementBusy();
 		
@@ -351,7 +351,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 
 					if (workbookEntry != null)
 					{
-						var wb = new 坪(WorkbookSet, name, displayWaitScreen, store, workbookEntry);
+						var wb = new Workbook(WorkbookSet, name, displayWaitScreen, store, workbookEntry);
 						
 						WorkbookSet.AddWorkbook(wb);
 						
@@ -373,7 +373,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 									OpenXmlPackage.CreateFrom(
 										store, workbookEntry, WorkbookSet);
 
-							坪 wb = OpenWorkbook(decryptedPackage, name, displayWaitScreen);
+							Workbook wb = OpenWorkbook(decryptedPackage, name, displayWaitScreen);
 
 							if (wb != null)
 							{
@@ -423,7 +423,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 			{
 				// Open up the package and see if there is a workbook in it.  If there is, we open that
 				// up, otherwise the file type is unknown...
-				坪 wb = OpenWorkbook(OpenXmlPackage.CreateFrom(stream, WorkbookSet), name, displayWaitScreen);
+				Workbook wb = OpenWorkbook(OpenXmlPackage.CreateFrom(stream, WorkbookSet), name, displayWaitScreen);
 
 				if (wb != null) 
 				{
@@ -433,7 +433,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 			else
 			{
 				// Otherwise, try loading the stream as a text file.
-				坪 wbss = 坪.CsvLoader.Load(WorkbookSet, name, displayWaitScreen, stream);
+				Workbook wbss = Workbook.CsvLoader.Load(WorkbookSet, name, displayWaitScreen, stream);
 
 				if (wbss != null)
 				{
@@ -462,14 +462,14 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		throw new IOException("Unrecognized file type.");
 	}
 
-	private 坪 OpenWorkbook(OpenXmlPackage spreadsheetStream, string name, bool displayWaitScreen)
+	private Workbook OpenWorkbook(OpenXmlPackage spreadsheetStream, string name, bool displayWaitScreen)
 	{
 		// A null package returns null, and the caller then reports an unrecognized file type.
 		if (spreadsheetStream != null) 
 		{
 			using (spreadsheetStream)
 			{
-				坪 wb = spreadsheetStream.ReadWorkbook(WorkbookSet, name, displayWaitScreen);
+				Workbook wb = spreadsheetStream.ReadWorkbook(WorkbookSet, name, displayWaitScreen);
 				WorkbookSet.AddWorkbook(wb);
 				wb.CompleteOpen();
 				return wb;

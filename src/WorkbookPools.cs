@@ -2,36 +2,36 @@ internal class WorkbookPools
 {
   internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> AmkPrimaryList;
   internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> AmkSecondaryList;
-  internal PooledList<忦, 忦.BorderCollection> BorderList;
+  internal PooledList<CellBorderSet, CellBorderSet.BorderCollection> BorderList;
   internal PooledList<Fill, Fill.FillCollection> FillList;
-  internal PooledList<壔.DefinedName, 壔.DefinedName.CellReferenceState> CellReferenceList;
-  internal PooledList<壔.䭥, 壔.䭥.NameTable2> NameList;
-  internal PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa> AreaReferenceList;
+  internal PooledList<FormulaCore.DefinedName, FormulaCore.DefinedName.CellReferenceState> CellReferenceList;
+  internal PooledList<FormulaCore.䭥, FormulaCore.䭥.NameTable2> NameList;
+  internal PooledList<FormulaCore.AreaReferencePtg, FormulaCore.AreaReferencePtg.xa> AreaReferenceList;
   internal PooledList<FontRecord, FontRecord.FontTable> FontList;
   internal PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection> CellStyleList;
   internal PooledList<CellFormat, CellFormat.CellFormatCollection> CellFormatList;
   internal PooledList<CellFormat, CellFormat.CellFormatCollection> StyleFormatList;
   internal PooledList<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection> DifferentialFormatList;
-  internal PooledList<壔.䰚, 壔.䰚.QuoteEntry> QuoteList;
-  private 坪 workbook;
+  internal PooledList<FormulaCore.䰚, FormulaCore.䰚.QuoteEntry> QuoteList;
+  private Workbook workbook;
 
-  internal WorkbookPools(坪 workbook)
+  internal WorkbookPools(Workbook workbook)
   {
     this.workbook = workbook;
     꼖 thrower = workbook.workbookSet;
     AmkPrimaryList = new PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>(thrower);
     AmkSecondaryList = new PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>(thrower);
-    BorderList = new PooledList<忦, 忦.BorderCollection>(thrower);
+    BorderList = new PooledList<CellBorderSet, CellBorderSet.BorderCollection>(thrower);
     FillList = new PooledList<Fill, Fill.FillCollection>(thrower);
-    CellReferenceList = new PooledList<壔.DefinedName, 壔.DefinedName.CellReferenceState>(thrower);
-    NameList = new PooledList<壔.䭥, 壔.䭥.NameTable2>(thrower);
-    AreaReferenceList = new PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>(thrower);
+    CellReferenceList = new PooledList<FormulaCore.DefinedName, FormulaCore.DefinedName.CellReferenceState>(thrower);
+    NameList = new PooledList<FormulaCore.䭥, FormulaCore.䭥.NameTable2>(thrower);
+    AreaReferenceList = new PooledList<FormulaCore.AreaReferencePtg, FormulaCore.AreaReferencePtg.xa>(thrower);
     FontList = new PooledList<FontRecord, FontRecord.FontTable>(thrower);
     CellStyleList = new PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection>(thrower);
     CellFormatList = new PooledList<CellFormat, CellFormat.CellFormatCollection>(thrower);
     StyleFormatList = new PooledList<CellFormat, CellFormat.CellFormatCollection>(thrower);
     DifferentialFormatList = new PooledList<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>(thrower);
-    QuoteList = new PooledList<壔.䰚, 壔.䰚.QuoteEntry>(thrower);
+    QuoteList = new PooledList<FormulaCore.䰚, FormulaCore.䰚.QuoteEntry>(thrower);
   }
 
   internal void ReleaseAll()

@@ -109,10 +109,10 @@ internal interface ICommandManager
 	void SetupImageHandler();
 
 	/// <summary>A workbook is about to change (坪.뽔(酤)).</summary>
-	void OnWorkbookChanging(坪 workbook, 酤 change);
+	void OnWorkbookChanging(Workbook workbook, 酤 change);
 
 	/// <summary>A workbook has changed (坪.쀉(邯), 坪.뽔(邯)).</summary>
-	void OnWorkbookChanged(坪 workbook, WorkbookChangeKind change);
+	void OnWorkbookChanged(Workbook workbook, WorkbookChangeKind change);
 
 	/// <summary>A sheet's settings have changed.</summary>
 	void OnSheetChanged(Worksheet sheet, SheetChangeKind change);
@@ -146,7 +146,7 @@ internal interface IWorkbookSetLink
 /// </summary>
 internal interface WorkbookCloseHandler
 {
-	void BeforeClose(坪 workbook, ref bool cancel);
+	void BeforeClose(Workbook workbook, ref bool cancel);
 }
 
 /// <summary>

@@ -244,27 +244,27 @@ internal partial class Worksheet {
 						context.IsNegative = isNegative;
 						// The rule applies when 뒾.뽔 accepts the bar geometry, or when the value is
 						// hidden, so a hidden-value cell still applies.
-						return (뒾.뽔(hasAxis, start, end) || !showValue);
+						return (CellDataBar.IsDrawn(hasAxis, start, end) || !showValue);
 					}
 
 					/// <summary>
 					/// This reads the geometry stored in the context by AppliesTo2, so AppliesTo2
 					/// must run first for the same context.
 					/// </summary>
-					internal void FillBarInfo(CellContext context, ref 뒾 info, ref bool showText) {
+					internal void FillBarInfo(CellContext context, ref CellDataBar info, ref bool showText) {
 						info.min = context.BarMinimum;
 						info.max = context.BarMaximum;
-						info.셳 = context.쎒;
-						info.숨 = border;
-						info.식 = gradient;
-						info.얱 = ((IFormatColor)axisColor).Color;
+						info.hasAxis = context.쎒;
+						info.hasBorder = border;
+						info.gradient = gradient;
+						info.axisColor = ((IFormatColor)axisColor).Color;
 						if (context.IsNegative) {
-							info.쑇 = ((IFormatColor)negativeColor).Color;
-							info.쓼 = ((IFormatColor)negativeBorderColor).Color;
+							info.barColor = ((IFormatColor)negativeColor).Color;
+							info.borderColor = ((IFormatColor)negativeBorderColor).Color;
 						}
 						else {
-							info.쑇 = ((IFormatColor)barColor).Color;
-							info.쓼 = ((IFormatColor)borderColor).Color;
+							info.barColor = ((IFormatColor)barColor).Color;
+							info.borderColor = ((IFormatColor)borderColor).Color;
 						}
 						// Text is shown only if the caller already allows it and this rule does
 						// not hide values.
@@ -503,7 +503,7 @@ internal partial class Worksheet {
 							}
 						}
 
-						internal void CopyFrom(BarConditionValue source, 壔.CopyContext context) {
+						internal void CopyFrom(BarConditionValue source, FormulaCore.CopyContext context) {
 							isHighest = source.isHighest;
 							base.CopyValueFrom(source, context);
 						}
@@ -641,7 +641,7 @@ internal partial class Worksheet {
 				[DefaultMember("Item")]
 				internal partial class IconSetRule : ConditionRule2, IIconSetCondition, IIconCriteria, IIconSet {
 					private IIconSet iconSetSource;
-					private FastList<脡> customIcons;
+					private FastList<IconReference> customIcons;
 					private FastList<IconCriterion> criteria;
 					private bool isReversed;
 					private bool showValue;
@@ -802,15 +802,15 @@ internal partial class Worksheet {
 					/// Criteria are rebuilt as new objects owned by this rule, so they never point
 					/// back at the source rule.
 					/// </summary>
-					internal override void CopyFrom(ConditionRule2 source, 壔.CopyContext context) {
+					internal override void CopyFrom(ConditionRule2 source, FormulaCore.CopyContext context) {
 						IconSetRule other = source as IconSetRule;
 						this.SetIconSet(other.GetIconSetId());
 						isReversed = other.isReversed;
 						showValue = other.showValue;
-						FastList<脡> icons = other.customIcons;
+						FastList<IconReference> icons = other.customIcons;
 						if (icons != null) {
 							int count = icons.GetCount();
-							customIcons = new FastList<脡>(count);
+							customIcons = new FastList<IconReference>(count);
 							for (int i = 0; i < count; i++) {
 								customIcons.Add(other.customIcons.GetItem(i));
 							}
@@ -847,7 +847,7 @@ internal partial class Worksheet {
 									// otherCount is not checked here.
 									otherCount = other.customIcons.GetCount();
 									for (int i = 0; i < count; i++) {
-										if (!customIcons.GetItem(i).뽔(other.customIcons.GetItem(i))) {
+										if (!customIcons.GetItem(i).IsSameIcon(other.customIcons.GetItem(i))) {
 											return false;
 										}
 									}
@@ -946,8 +946,8 @@ internal partial class Worksheet {
 						if (match != null) {
 							// The matched criterion's icon (its 셳() = IconCriterion.GetIconInfo = this rule's icon at its index).
 							// 脡.삾() gives the icon; a missing entry (no custom icon) shows none (G).
-							脡 matched = GetIcon(((SpreadsheetGear.IIconCriterion)match).Index);
-							context.Icon = (matched != null) ? matched.삾() : Icon.NoCellIcon;
+							IconReference matched = GetIcon(((SpreadsheetGear.IIconCriterion)match).Index);
+							context.Icon = (matched != null) ? matched.GetIcon() : Icon.NoCellIcon;
 						}
 						return match != null;
 					}
@@ -1025,7 +1025,7 @@ internal partial class Worksheet {
 					}
 
 					private void ReadIconSetName(StyleElementReader element) {
-						IconSet id = 脡.IconSetNames.뽔(((XmlPartReader)element).GetValue());
+						IconSet id = IconReference.IconSetNames.FromName(((XmlPartReader)element).GetValue());
 						iconSetSource = this.GetSettings().IconSets[id];
 					}
 
@@ -1064,11 +1064,11 @@ internal partial class Worksheet {
 						}
 						if (this.HasCustomIcons()) {
 							for (int j = 0; j < count; j++) {
-								脡 icon = customIcons.GetItem(j);
+								IconReference icon = customIcons.GetItem(j);
 								writer.WriteStartElement("x14", "cfIcon");
-								string value = (icon.삾() == Icon.NoCellIcon) ? "NoIcons" : 脡.IconSetNames.뽔(icon.쀉());
+								string value = (icon.GetIcon() == Icon.NoCellIcon) ? "NoIcons" : IconReference.IconSetNames.ToName(icon.GetIconSet());
 								writer.WriteAttribute("iconSet", value);
-								writer.WriteIntAttribute("iconId", icon.뽔());
+								writer.WriteIntAttribute("iconId", icon.GetIndex());
 								writer.WriteEndElement();
 							}
 						}
@@ -1079,7 +1079,7 @@ internal partial class Worksheet {
 						// The default set is not written; EnsureCriteria falls back to it when the
 						// name is missing.
 						if (this.GetIconSetId() != IconSet.ThreeTrafficLights1) {
-							string value = 脡.IconSetNames.뽔(this.GetIconSetId());
+							string value = IconReference.IconSetNames.ToName(this.GetIconSetId());
 							writer.WriteAttribute("iconSet", value);
 						}
 					}
@@ -1099,7 +1099,7 @@ internal partial class Worksheet {
 						return iconSetSource.ID;
 					}
 
-					private 坪 GetSettings()
+					private Workbook GetSettings()
 						=> base.GetOwner().GetSettings();
 
 					/// <summary>
@@ -1119,7 +1119,7 @@ internal partial class Worksheet {
 						}
 					}
 
-					private 脡 GetIcon(int index) {
+					private IconReference GetIcon(int index) {
 						if (customIcons != null) {
 							return customIcons.GetItem(index);
 						}
@@ -1128,7 +1128,7 @@ internal partial class Worksheet {
 							// 3-icon set index 0 becomes 2.
 							index = iconSetSource.Count - index - 1;
 						}
-						return iconSetSource[index] as 脡;
+						return iconSetSource[index] as IconReference;
 					}
 				}
 			}

@@ -106,15 +106,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         [SpecialName]
                         internal SpreadsheetGear.Icon GetIcon()
                         {
-                            return GetIconInfo().삾();
+                            return GetIconInfo().GetIcon();
                         }
 
-                        private 脡 GetIconInfo()
+                        private IconReference GetIconInfo()
                         {
                             return owner.GetIcon(criterionIndex);
                         }
 
-                        internal void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion A_0, 壔.CopyContext A_1)
+                        internal void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion A_0, FormulaCore.CopyContext A_1)
                         {
                             // The criterion index is copied as well, so the copy refers to the
                             // same icon slot as its source.
@@ -358,7 +358,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                         noIcons = true;
                                         return;
                                     }
-                                    iconSet = 脡.IconSetNames.뽔(iconSetName);
+                                    iconSet = IconReference.IconSetNames.FromName(iconSetName);
                                     return;
                                 case "iconId":
                                     iconId = ((XmlPartReader)parent.element).ReadInt();
@@ -373,7 +373,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     /// <summary>Reads the iconSet attribute (the set's name) and takes that set.</summary>
                     internal void ReadIconSetAttribute(StyleElementReader element)
                     {
-                        SetIconSet(脡.IconSetNames.뽔(((XmlPartReader)element).GetValue()));
+                        SetIconSet(IconReference.IconSetNames.FromName(((XmlPartReader)element).GetValue()));
                     }
 
                     private void EnsureCustomIcons()
@@ -388,10 +388,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             // original icons. Later calls reuse the list and only replace one
                             // slot.
                             int count = this.GetCriteriaCount();
-                            customIcons = new FastList<脡>(count);
+                            customIcons = new FastList<IconReference>(count);
                             for (int i = 0; i < count; i++)
                             {
-                                customIcons.Add(iconSetSource[i] as 脡);
+                                customIcons.Add(iconSetSource[i] as IconReference);
                             }
                         }
                     }
@@ -400,7 +400,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     {
                         EnsureCustomIcons();
                         // V1 坪.ょ() is the workbook's icon-set table (IconSets).
-                        customIcons.SetItem(A_0, ((脡.IconSetEntry.IconSetCollection)this.GetSettings().IconSets).Find(A_1));
+                        customIcons.SetItem(A_0, ((IconReference.IconSetEntry.IconSetCollection)this.GetSettings().IconSets).Find(A_1));
                     }
 
                     private void SetIcon(int A_0, SpreadsheetGear.IconSet A_1, int A_2, bool A_3)
@@ -413,7 +413,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             SetIcon(A_0, SpreadsheetGear.Icon.NoCellIcon);
                             return;
                         }
-                        customIcons.SetItem(A_0, this.GetSettings().IconSets[A_1][A_2] as 脡);
+                        customIcons.SetItem(A_0, this.GetSettings().IconSets[A_1][A_2] as IconReference);
                     }
                 }
 
@@ -596,7 +596,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         return true;
                     }
 
-                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.CopyContext A_1)
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, FormulaCore.CopyContext A_1)
                     {
                         // The cast assumes the source is the same rule type. Any other type gives
                         // a null and an exception on the first field read. The other CopyFrom and
@@ -857,7 +857,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         return true;
                     }
 
-                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.CopyContext A_1)
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, FormulaCore.CopyContext A_1)
                     {
                         Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule rule = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule;
                         isPercent = rule.isPercent;
@@ -993,7 +993,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         return true;
                     }
 
-                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, 壔.CopyContext A_1)
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, FormulaCore.CopyContext A_1)
                     {
                         Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings rule = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings;
                         dupeUnique = rule.dupeUnique;
@@ -1059,7 +1059,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         {
                             return false;
                         }
-                        this.GetWorksheet().VisitAreas(je.GetAreas(), (捯)uniqueSet);
+                        this.GetWorksheet().VisitAreas(je.GetAreas(), (INonNumericValueVisitor)uniqueSet);
                         // The XOR picks the test. For Duplicate the result is true when the count
                         // is not 1. For Unique it is true when the count is exactly 1.
                         return (dupeUnique == SpreadsheetGear.DupeUnique.Duplicate) ^ (uniqueSet.GetMatchCount() == 1);
@@ -1095,7 +1095,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             isRuleValid &= rule.ReadType(element);
                             return;
                         case "dxfId":
-                            rule.dxfStyle = element.GetPackage().폕.DifferentialFormatList[((XmlPartReader)element).ReadInt()];
+                            rule.dxfStyle = element.GetPackage().StyleTables.DifferentialFormatList[((XmlPartReader)element).ReadInt()];
                             ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)rule.dxfStyle).AddReference();
                             rule.UpdateFlags();
                             return;

@@ -566,7 +566,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			// is pushed for the whole loop and popped afterwards (the GetFrame/PushSlot pattern of
 			// Worksheet.3.cs GetCellText). An exception thrown inside the loop skips the PopSlot.
 			compiler.state.PushSlot();
-			壔.CalcValue value = (壔.CalcValue)compiler.state.ActiveSegment;
+			FormulaCore.CalcValue value = (FormulaCore.CalcValue)compiler.state.ActiveSegment;
 			RenderDevice metrics = worksheet.getZoomState();
 			// The readable copies reset their measurer here. The device's ClearCache is not that
 			// reset: it nulls the shared device's measurer and fitted text (DrawingDevice.cs), so
@@ -662,7 +662,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 									}
 									else
 									{
-										뒾 display = 뒾.Default;
+										CellDataBar display = CellDataBar.Default;
 										CellIconState icon = CellIconState.Default;
 										bool visible = true;
 										bool fontChanged = false;
@@ -945,7 +945,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 			RangeChangeKind changes = RangeChangeKind.뽔;
 			// The batch scope is always ended, even when a copy throws.
-			worksheet.ckd.쪤();
+			worksheet.ckd.BeginCopy();
 			try
 			{
 				int count = target.GetAreaCount();
@@ -977,7 +977,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 			finally
 			{
-				worksheet.ckd.짯();
+				worksheet.ckd.EndCopy();
 			}
 			target.OnChanged(changes);
 		}

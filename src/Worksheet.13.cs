@@ -74,15 +74,15 @@ internal partial class Worksheet
         }
 
         public void SaveAs(string filename, FileFormat fileFormat) {
-            worksheet.ckd.뽔(worksheet, this, filename, fileFormat);
+            worksheet.ckd.SaveTo(worksheet, this, filename, fileFormat);
         }
 
         public byte[] SaveToMemory(FileFormat fileFormat) {
-            return worksheet.ckd.뽔(worksheet, this, fileFormat);
+            return worksheet.ckd.SaveTo(worksheet, this, fileFormat);
         }
 
         public void SaveToStream(Stream stream, FileFormat fileFormat) {
-            worksheet.ckd.뽔(worksheet, this, stream, fileFormat);
+            worksheet.ckd.SaveTo(worksheet, this, stream, fileFormat);
         }
 
         public void Select() {
@@ -156,25 +156,25 @@ internal partial class Worksheet
                 throw new ArgumentException("Data table requires at least two rows and two columns.");
             int firstRow = area.MinRow + 1, firstColumn = area.MinColumn + 1;
             worksheet.PrepareRangeChange(true, false, true, true, SheetProtectionFlags.None, firstRow, firstColumn, area.MaxRow, area.MaxColumn);
-            龈 rowCell = default(龈), columnCell = default(龈);
+            CellAddress rowCell = default(CellAddress), columnCell = default(CellAddress);
             bool hasRowInput = false, hasColumnInput = false;
             CellRange rowRange = rowInput != null ? 関.뽔(rowInput, "rowInput") : null;
             CellRange columnRange = columnInput != null ? 関.뽔(columnInput, "columnInput") : null;
             if (rowRange != null) {
                 hasRowInput = true;
-                rowCell = new 龈(rowRange.area.MinRow, rowRange.area.MinColumn);
+                rowCell = new CellAddress(rowRange.area.MinRow, rowRange.area.MinColumn);
                 // The corner cell is read before RequireSingleCell runs, but a range that is not a
                 // single cell still throws before anything is cleared.
                 rowRange.RequireSingleCell();
                 if (columnRange != null) {
                     hasColumnInput = true;
-                    columnCell = new 龈(columnRange.area.MinRow, columnRange.area.MinColumn);
+                    columnCell = new CellAddress(columnRange.area.MinRow, columnRange.area.MinColumn);
                     columnRange.RequireSingleCell();
                 }
             }
             else if (columnRange != null) {
                 hasColumnInput = true;
-                rowCell = new 龈(columnRange.area.MinRow, columnRange.area.MinColumn);
+                rowCell = new CellAddress(columnRange.area.MinRow, columnRange.area.MinColumn);
                 columnRange.RequireSingleCell();
             }
             else
@@ -184,7 +184,7 @@ internal partial class Worksheet
             // remain inside the result block.
             worksheet.ClearRangeContents(firstRow, firstColumn, lastRow, lastColumn, false);
             worksheet.MarkColumnsChanged(firstColumn, lastColumn, true);
-            壔.Formula2 formula = ((CellTable)worksheet).GetCalcEngine().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
+            FormulaCore.Formula2 formula = ((CellTable)worksheet).GetCalcEngine().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
             worksheet.SetFormulaRange(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
             OnChanged(RangeChangeKind.Values);
         }
@@ -212,7 +212,7 @@ internal partial class Worksheet
             SetMergeCells(false);
         }
 
-        internal CellRange(Worksheet worksheet, 龈 cell) {
+        internal CellRange(Worksheet worksheet, CellAddress cell) {
             // The range kind is stored in the outline-level byte of the first corner of the area,
             // so changing that field changes whether the range counts as entire rows or columns.
             this.worksheet = worksheet;
@@ -226,10 +226,10 @@ internal partial class Worksheet
 
         internal CellRange(Worksheet worksheet, int row, int column)
         {
-            this.area.Min.뽔(row);
-            this.area.Max.뽔(row);
-            this.area.Min.쀉(column);
-            this.area.Max.쀉(column);
+            this.area.Min.SetRow(row);
+            this.area.Max.SetRow(row);
+            this.area.Min.SetColumn(column);
+            this.area.Max.SetColumn(column);
             this.worksheet = worksheet;
         }
 
@@ -343,7 +343,7 @@ internal partial class Worksheet
         internal bool IsSingleCell {
             get { return area.IsSingleCell && GetAreas() == null; }
         }
-        internal 坪 Context {
+        internal Workbook Context {
             get { return worksheet.ckd; }
         }
         internal virtual int GetAreaCount() { return 1; }

@@ -319,7 +319,7 @@ internal partial class Worksheet
 			/// </summary>
 			private void CollectCell(CellFormat format, GridRect area, int row, int column)
 			{
-				忦 borders = format.Borders();
+				CellBorderSet borders = format.Borders();
 				BorderLine top = borders[BordersIndex.EdgeTop];
 				BorderLine left = borders[BordersIndex.EdgeLeft];
 				BorderLine bottom = borders[BordersIndex.EdgeBottom];
@@ -398,7 +398,7 @@ internal partial class Worksheet
 				{
 					edges[i].hasValue = false;
 				}
-				sheet.ckd.헴();
+				sheet.ckd.GetCellFormats();
 				int areaCount = range.GetAreaCount();
 				for (int i = 0; i < areaCount; i++)
 				{
@@ -1188,7 +1188,7 @@ internal partial class Worksheet
 				formatCache = null;
 				cellCache = null;
 				currentCell = null;
-				cellFactory = range.worksheet.ckd.헴();
+				cellFactory = range.worksheet.ckd.GetCellFormats();
 				Start();
 			}
 

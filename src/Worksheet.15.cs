@@ -261,8 +261,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 CommentCollection.ChartEntry validation = range.worksheet.comments.FindIntersecting(range, out consistent);
                 if (validation != null)
                     throw new System.InvalidOperationException("Data validation already exists.");
-                壔.Formula2 first = null;
-                壔.Formula2 second = null;
+                FormulaCore.Formula2 first = null;
+                FormulaCore.Formula2 second = null;
                 Worksheet sheet = range.worksheet;
                 try
                 {
@@ -291,8 +291,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 // This call only makes sure the range holds consistent validation. It throws
                 // otherwise.
                 GetValidation();
-                壔.Formula2 first = null;
-                壔.Formula2 second = null;
+                FormulaCore.Formula2 first = null;
+                FormulaCore.Formula2 second = null;
                 Worksheet sheet = range.worksheet;
                 try
                 {
@@ -323,7 +323,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             /// tried as a formula first. The argument checks are skipped, and text that fails to
             /// parse falls back to the literal path instead of throwing.
             /// </summary>
-            internal static 壔.Formula2 CreateFormula(Worksheet sheet, int row, int column, ValidationType type, ValidationOperator op, string text, int formulaIndex, bool loading, WorkbookCulture locale)
+            internal static FormulaCore.Formula2 CreateFormula(Worksheet sheet, int row, int column, ValidationType type, ValidationOperator op, string text, int formulaIndex, bool loading, WorkbookCulture locale)
             {
                 bool isList = false;
                 bool allowsFormula = true;
@@ -349,13 +349,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     }
                     꼖 context = sheet.ckb;
                     CalcEngine engine = context.calcEngine;
-                    壔.Formula2 formula = null;
+                    FormulaCore.Formula2 formula = null;
                     // The loop body runs at most once. It returns, throws, or breaks to the
                     // literal path when loading.
                     while (text[0] == '=' || loading)
                     {
                         ReferenceStyle style;
-                        if (loading && !sheet.ckd.셳()) style = ReferenceStyle.A1; else style = context.GetReferenceStyle();
+                        if (loading && !sheet.ckd.IsR1C1()) style = ReferenceStyle.A1; else style = context.GetReferenceStyle();
                         formula = engine.Parse(locale, text, sheet, row, column, (矰)(isList ? 1 : 0), style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
                         if (formula == null)
                         {
@@ -368,7 +368,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         // The locale's list separator is replaced by '\0' between items.
                         if (isList)
                         {
-                            壔.TextConstant listText = formula as 壔.TextConstant;
+                            FormulaCore.TextConstant listText = formula as FormulaCore.TextConstant;
                             if (listText != null)
                             {
                                 context.addressBuffer.CopyFrom(listText.GetTextBuffer());
@@ -643,22 +643,22 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             // scratch state.
                             if (state == null)
                                 state = GetState();
-                            columnA.Segments.Storage[cursorA.SegmentIndex].WriteValue(columnA, cursorA.Row, (壔.CalcValue)state.LeftKey, false);
-                            columnB.Segments.Storage[cursorB.SegmentIndex].WriteValue(columnB, cursorB.Row, (壔.CalcValue)state.RightKey, false);
+                            columnA.Segments.Storage[cursorA.SegmentIndex].WriteValue(columnA, cursorA.Row, (FormulaCore.CalcValue)state.LeftKey, false);
+                            columnB.Segments.Storage[cursorB.SegmentIndex].WriteValue(columnB, cursorB.Row, (FormulaCore.CalcValue)state.RightKey, false);
                             // With the Normal data option, each value that passes the check above
                             // is evaluated in the locale with the workbook's 1904 date setting
                             // before the two are compared.
                             if (sortKey.DataOption == SpreadsheetGear.SortDataOption.Normal)
                             {
-                                if (((壔.CalcValue)state.LeftKey).IsTextValue())
-                                    state.LeftKey.Parse(ws.cjn(), ws.ckd.Date1904, 壔.CalcValue.ConvertFlags.Number, -1);
-                                if (((壔.CalcValue)state.RightKey).IsTextValue())
-                                    state.RightKey.Parse(ws.cjn(), ws.ckd.Date1904, 壔.CalcValue.ConvertFlags.Number, -1);
+                                if (((FormulaCore.CalcValue)state.LeftKey).IsTextValue())
+                                    state.LeftKey.Parse(ws.cjn(), ws.ckd.Date1904, FormulaCore.CalcValue.ConvertFlags.Number, -1);
+                                if (((FormulaCore.CalcValue)state.RightKey).IsTextValue())
+                                    state.RightKey.Parse(ws.cjn(), ws.ckd.Date1904, FormulaCore.CalcValue.ConvertFlags.Number, -1);
                             }
                             // The case-sensitive locale comparison is used only when matchCase is
                             // set and both values pass that check. Every other pair uses the
                             // general value comparison.
-                            if (!matchCase || !((壔.CalcValue)state.LeftKey).IsTextValue() || !((壔.CalcValue)state.RightKey).IsTextValue())
+                            if (!matchCase || !((FormulaCore.CalcValue)state.LeftKey).IsTextValue() || !((FormulaCore.CalcValue)state.RightKey).IsTextValue())
                                 result = state.LeftKey.식(ref engine.GetFrame().state, state.RightKey);
                             else
                                 result = ws.cjn().CompareCaseSensitive(ref state.LeftKey.dnp, ref state.RightKey.dnp);
@@ -676,7 +676,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             internal bool Reorder(ref bool shapesDetached)
             {
                 SortItem[] indexes = items;
-                System.Collections.Generic.Dictionary<龈, Comment> shapes;
+                System.Collections.Generic.Dictionary<CellAddress, Comment> shapes;
 
                 // The plain path sorts every row or column. The other path only applies to row
                 // sorts when the sheet check succeeds.
@@ -684,7 +684,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 {
                     for (int i = 0; i < indexes.Length; i++)
                         indexes[i].index = i;
-                    SortHelper.뽔(indexes, 0, indexes.Length, this, true);
+                    SortHelper.Sort(indexes, 0, indexes.Length, this, true);
                 }
                 else
                 {
@@ -700,7 +700,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             indexes[count++].index = first++ - range.MinRow;
                     }
 
-                    SortHelper.뽔(indexes, 0, count, this, true);
+                    SortHelper.Sort(indexes, 0, count, this, true);
                     // This walks backward. A row that passes the check keeps its own index. Every
                     // other slot takes the next sorted entry from the end of the sorted prefix.
                     // Because count never exceeds the number of remaining slots, an entry is read
@@ -809,7 +809,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                         if (maxRow < range.MaxRow || !ws.cellFormats.식(top + i, range.MaxRow))
                                         {
                                             CellBlock block = default(CellBlock);
-                                            block.뽔(ws.ckd.헴(), ws.cellBlocks[column].줺(), 1048575);
+                                            block.뽔(ws.ckd.GetCellFormats(), ws.cellBlocks[column].줺(), 1048575);
                                             for (int r = top + i; r <= range.MaxRow; r++)
                                             {
                                                 format = ws.GetFormat(top + indexes[r - top].Index, column);
@@ -890,7 +890,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                     for (int c = 0; c < columnCount; c++)
                                     {
                                         Comment shape;
-                                        if (shapes.TryGetValue(new 龈(source, left + c), out shape))
+                                        if (shapes.TryGetValue(new CellAddress(source, left + c), out shape))
                                         {
                                             if (shape.Visible)
                                                 shape.OwnerShape.GetClientAnchor().OffsetRow(target - shape.Row);
@@ -990,7 +990,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                     for (int r = 0; r < rowCount; r++)
                                     {
                                         Comment shape;
-                                        if (shapes.TryGetValue(new 龈(top + r, source), out shape))
+                                        if (shapes.TryGetValue(new CellAddress(top + r, source), out shape))
                                         {
                                             if (shape.Visible)
                                                 shape.OwnerShape.GetClientAnchor().OffsetColumn(target - shape.Column);
@@ -1016,7 +1016,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                 // the target column. moved records whether anything was copied.
                                 CellColumn targetColumn = ((CellTable)ws).EnsureColumns(target)[target];
 
-                                if (targetColumn.CopyRange(((CellTable)ws).GetColumn(source), top, top, rowCount, rowCount, false, true, (壔.CopyContext)null, false, false, true))
+                                if (targetColumn.CopyRange(((CellTable)ws).GetColumn(source), top, top, rowCount, rowCount, false, true, (FormulaCore.CopyContext)null, false, false, true))
                                 {
                                     moved = true;
                                     targetColumn.InvalidateRange(top, range.MaxRow);
@@ -1080,10 +1080,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             {
                 if (format.SharesBorders(existing))
                     return null;
-                坪 owner = ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).GetWorkbook();
-                CellFormat copy = owner.헴().CreateCopy(format);
+                Workbook owner = ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).GetWorkbook();
+                CellFormat copy = owner.GetCellFormats().CreateCopy(format);
                 copy.CopyBordersFrom(existing);
-                CellFormat result = owner.헴().Intern(copy);
+                CellFormat result = owner.GetCellFormats().Intern(copy);
                 ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)result).AddReference();
                 format = result;
                 return result;

@@ -135,8 +135,8 @@ internal partial class Worksheet
 				SpreadsheetGear.IRange cell = OwnerSheet.GetWindowInfo().ActiveCell;
 				if (cell.Locked)
 				{
-					龈 area = OwnerSheet.NextCellInRow(cell.Row, cell.Column);
-					if (area.삾() != cell.Row || area.쑇() != cell.Column)
+					CellAddress area = OwnerSheet.NextCellInRow(cell.Row, cell.Column);
+					if (area.GetRow() != cell.Row || area.GetColumn() != cell.Column)
 						activeCell = new CellRange(OwnerSheet, area);
 				}
 			}

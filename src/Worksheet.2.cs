@@ -160,7 +160,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			do
 			{
 				cell = GetFormat(top, left);
-				cell.Borders().왦();
+				cell.Borders().GetSideCount();
 				int runEnd;
 				CellFormat existing = GetFormatRun(current, bottom, col, out runEnd);
 				// Mirrors the row stepping of the edge scan: the top row is written alone and the
@@ -176,7 +176,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				CellFormat updated = cell;
 				// When every outline side is empty and the cell has no borders to clear, the write
 				// is skipped.
-				if (!allEmpty || existing.Borders().왦() != 0)
+				if (!allEmpty || existing.Borders().GetSideCount() != 0)
 				{
 					if (borders == null)
 					{
@@ -260,8 +260,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			// given.
 			if (rowCount == 1048576)
 			{
-				columnWidths.얱(left, columnCount);
-				columnFlags.얱(left, columnCount);
+				columnWidths.DeleteRange(left, columnCount);
+				columnFlags.DeleteRange(left, columnCount);
 				dirtyState.MarkColumnsChanged(false);
 				columnStyles.쑇(left, columnCount);
 				for (int i = 0; i < listeners.얱(); i++)
@@ -311,7 +311,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				while (col < cellBlocks.Length)
 				{
 					cellBlocks[col] = default(CellBlock);
-					cellBlocks[col].뽔(ckd.헴(), null, 1048575);
+					cellBlocks[col].뽔(ckd.GetCellFormats(), null, 1048575);
 					col++;
 				}
 			}
@@ -368,8 +368,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			// active auto filter covers the deleted area.
 			if (columnCount == 16384 || (autoFilterApplied && autoFilter.IsShiftAllowed(top, left, bottom, right)))
 			{
-				columnHeights.얱(top, rowCount);
-				rowFlags.얱(top, rowCount);
+				columnHeights.DeleteRange(top, rowCount);
+				rowFlags.DeleteRange(top, rowCount);
 				dirtyState.MarkRowsChanged(false);
 				cellFormats.쑇(top, rowCount);
 			}
@@ -464,7 +464,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		{
 			autoFilter.DeleteCells(top, left, top + rowCount - 1, left + columnCount - 1, rowOffset, columnOffset);
 		}
-		new 壔.CellMoveChange(this, top, left, bottom, right, rowOffset, columnOffset).Apply();
+		new FormulaCore.CellMoveChange(this, top, left, bottom, right, rowOffset, columnOffset).Apply();
 		this.ClearRowHeightFlags(top, bottom);
 		MarkColumnsChanged(left, right, true);
 	}
@@ -503,7 +503,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		};
 	}
 
-	internal void ApplyToDrawings(壔.䳏 context)
+	internal void ApplyToDrawings(FormulaCore.FormulaAdjuster context)
 	{
 		if (chartDrawing != null)
 		{
@@ -624,7 +624,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	internal int GetColumnOutlineLevel(int column)
 	{
 		// The low three flag bits hold the outline level, shown one-based.
-		return (columnFlags.쭙(column) & 7) + 1;
+		return (columnFlags.GetValueAt(column) & 7) + 1;
 	}
 
 	internal int GetOutlineColumnLevelCount()
@@ -673,14 +673,14 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 	internal int GetColumnWidthRaw(int column)
 	{
-		return columnWidths.쭙(column);
+		return columnWidths.GetValueAt(column);
 	}
 
 	internal int GetColumnWidthPixels(RenderDevice metrics, int column)
 	{
 		if (column != 16384 && !this.IsColumnHidden(column))
 		{
-			return metrics.ColumnUnitsToPixels(columnWidths.쭙(column));
+			return metrics.ColumnUnitsToPixels(columnWidths.GetValueAt(column));
 		}
 		return 0;
 	}
@@ -691,12 +691,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		while (true)
 		{
 			int next = last + 1;
-			columnWidths.뽔(first, out var _, out var blockEnd, out var width);
+			columnWidths.FindRun(first, out var _, out var blockEnd, out var width);
 			if (blockEnd + 1 < next)
 			{
 				next = blockEnd + 1;
 			}
-			columnFlags.뽔(first, out var _, out blockEnd, out var flags);
+			columnFlags.FindRun(first, out var _, out blockEnd, out var flags);
 			if (blockEnd + 1 < next)
 			{
 				next = blockEnd + 1;
@@ -718,7 +718,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	{
 		if (column != 16384 && !this.IsColumnHidden(column))
 		{
-			return metrics.ColumnUnitsToPoints(columnWidths.쭙(column));
+			return metrics.ColumnUnitsToPoints(columnWidths.GetValueAt(column));
 		}
 		return 0.0;
 	}
@@ -727,7 +727,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	{
 		if (column != 16384)
 		{
-			return metrics.ColumnUnitsToPoints(columnWidths.쭙(column));
+			return metrics.ColumnUnitsToPoints(columnWidths.GetValueAt(column));
 		}
 		return 0.0;
 	}
@@ -738,12 +738,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		while (true)
 		{
 			int next = last + 1;
-			columnWidths.뽔(first, out var _, out var blockEnd, out var width);
+			columnWidths.FindRun(first, out var _, out var blockEnd, out var width);
 			if (blockEnd + 1 < next)
 			{
 				next = blockEnd + 1;
 			}
-			columnFlags.뽔(first, out var _, out blockEnd, out var flags);
+			columnFlags.FindRun(first, out var _, out blockEnd, out var flags);
 			if (blockEnd + 1 < next)
 			{
 				next = blockEnd + 1;
@@ -826,7 +826,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		}
 		CalcEngine.CompilerState compiler = base.GetCalcEngine().GetFrame();
 		compiler.state.PushSlot();
-		壔.CalcValue operand = compiler.state.ActiveSegment;
+		FormulaCore.CalcValue operand = compiler.state.ActiveSegment;
 		operand.SetValue(value);
 		format.FormatValue(ckd, operand, ref ckb.formatOutput, 11, true);
 		// For date and time together, the date text is saved, two spaces are appended, then the
@@ -869,7 +869,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		}
 	}
 
-	internal void VisitColumns(int top, int left, int bottom, int right, 捯 visitor)
+	internal void VisitColumns(int top, int left, int bottom, int right, INonNumericValueVisitor visitor)
 	{
 		if (right >= ckf.Length)
 		{
@@ -892,7 +892,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		}
 	}
 
-	internal void VisitAreas(AreaGrid areas, 捯 visitor)
+	internal void VisitAreas(AreaGrid areas, INonNumericValueVisitor visitor)
 	{
 		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(areas);
 		while (cursor.MoveNext())
@@ -911,7 +911,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		int count = 0;
 		do
 		{
-			flags.뽔(first, out var blockStart, out var blockEnd, out var blockFlags);
+			flags.FindRun(first, out var blockStart, out var blockEnd, out var blockFlags);
 			if (blockStart < first)
 			{
 				blockStart = first;
@@ -930,7 +930,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		return count;
 	}
 
-	internal void EvaluateVisible(ref CalcEngine.CalcContext context, 壔.凇 target)
+	internal void EvaluateVisible(ref CalcEngine.CalcContext context, FormulaCore.凇 target)
 	{
 		int startRow = context.StartRow;
 		int endRow = context.EndRow;
@@ -952,7 +952,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			int rowIndex = 0;
 			do
 			{
-				rowFlags.뽔(row, out var rowStart, out var rowEnd, out var rowBlockFlags);
+				rowFlags.FindRun(row, out var rowStart, out var rowEnd, out var rowBlockFlags);
 				if (rowStart < row)
 				{
 					rowStart = row;
@@ -967,7 +967,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 					int colIndex = 0;
 					do
 					{
-						columnFlags.뽔(col, out var colStart, out var colEnd, out var colBlockFlags);
+						columnFlags.FindRun(col, out var colStart, out var colEnd, out var colBlockFlags);
 						if (colStart < col)
 						{
 							colStart = col;
@@ -1037,8 +1037,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 	internal 羷 GetHyperlink(int row, int column)
 	{
-		壔.Formula2 formula = base.GetColumn(column).GetFormula(row);
-		if (formula is 壔.HyperlinkFunction)
+		FormulaCore.Formula2 formula = base.GetColumn(column).GetFormula(row);
+		if (formula is FormulaCore.HyperlinkFunction)
 		{
 			string text = base.GetCalcEngine().EvaluateToText(this, formula, row, column);
 			string subAddress = null;
@@ -1134,7 +1134,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 	internal int GetRowOutlineLevel(int row)
 	{
-		return (rowFlags.쭙(row) & 7) + 1;
+		return (rowFlags.GetValueAt(row) & 7) + 1;
 	}
 
 	internal int GetOutlineRowLevelCount()
@@ -1148,7 +1148,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		AutoFitRows(row, row);
 		if (!this.IsRowHidden(row))
 		{
-			return columnHeights.쭙(row);
+			return columnHeights.GetValueAt(row);
 		}
 		return 0;
 	}
@@ -1160,7 +1160,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			AutoFitRows(row, row);
 			if (!this.IsRowHidden(row))
 			{
-				return metrics.TwipsToPixelsY(columnHeights.쭙(row));
+				return metrics.TwipsToPixelsY(columnHeights.GetValueAt(row));
 			}
 		}
 		return 0;
@@ -1173,12 +1173,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		while (true)
 		{
 			int next = last + 1;
-			columnHeights.뽔(first, out var _, out var blockEnd, out var height);
+			columnHeights.FindRun(first, out var _, out var blockEnd, out var height);
 			if (blockEnd + 1 < next)
 			{
 				next = blockEnd + 1;
 			}
-			rowFlags.뽔(first, out var _, out blockEnd, out var flags);
+			rowFlags.FindRun(first, out var _, out blockEnd, out var flags);
 			if (blockEnd + 1 < next)
 			{
 				next = blockEnd + 1;
@@ -1204,7 +1204,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			if (!this.IsRowHidden(row))
 			{
 				// Raw heights are stored in twentieths of a point, so 300 becomes 15 points.
-				return (double)columnHeights.쭙(row) / 20.0;
+				return (double)columnHeights.GetValueAt(row) / 20.0;
 			}
 		}
 		return 0.0;
@@ -1215,7 +1215,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		if (row != 1048576)
 		{
 			AutoFitRows(row, row);
-			return (double)columnHeights.쭙(row) / 20.0;
+			return (double)columnHeights.GetValueAt(row) / 20.0;
 		}
 		return 0.0;
 	}
@@ -1232,9 +1232,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		{
 			// Walks column runs from column 0, subtracting each visible run's pixel span from
 			// offset until the offset falls inside a run.
-			columnWidths.뽔(column, out var _, out var blockEnd, out var width);
+			columnWidths.FindRun(column, out var _, out var blockEnd, out var width);
 			int next = blockEnd + 1;
-			columnFlags.뽔(column, out var _, out blockEnd, out var flags);
+			columnFlags.FindRun(column, out var _, out blockEnd, out var flags);
 			// Widths and flags are stored as separate block runs, so a step may only go as far as
 			// the shorter of the two runs; otherwise a width could be applied across a flag
 			// change.
@@ -1290,9 +1290,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		int lastVisible = 0;
 		while (true)
 		{
-			columnWidths.뽔(column, out var _, out var blockEnd, out var width);
+			columnWidths.FindRun(column, out var _, out var blockEnd, out var width);
 			int next = blockEnd + 1;
-			columnFlags.뽔(column, out var _, out blockEnd, out var flags);
+			columnFlags.FindRun(column, out var _, out blockEnd, out var flags);
 			if (next > blockEnd + 1)
 			{
 				next = blockEnd + 1;

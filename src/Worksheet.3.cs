@@ -224,7 +224,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 		CalcEngine.CompilerState compiler = base.GetCalcEngine().GetFrame();
 		compiler.state.PushSlot();
-		壔.凇 value = compiler.state.ActiveSegment;
+		FormulaCore.凇 value = compiler.state.ActiveSegment;
 		bool found = base.TryCopyAt(row, column, value, true);
 		if (found)
 		{
@@ -252,7 +252,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		ApplyAreaOperation(firstRow, firstColumn, lastRow, lastColumn, RuleComparer.AreaOperation.식);
 		try
 		{
-			壔.凇 value = compiler.state.ActiveSegment;
+			FormulaCore.凇 value = compiler.state.ActiveSegment;
 			int row = firstRow;
 			while (true)
 			{
@@ -1159,7 +1159,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				columnFlags.InsertRange(firstColumn, columnCount);
 				columnFlags.SetBits(firstColumn, lastColumn, 8, false);
 				dirtyState.MarkColumnsChanged(false);
-				columnStyles.Insert(firstColumn, columnCount, ckd.헴(), columnStyles.GetValue(firstColumn));
+				columnStyles.Insert(firstColumn, columnCount, ckd.GetCellFormats(), columnStyles.GetValue(firstColumn));
 				for (int i = 0; i < listeners.얱(); i++)
 				{
 					listeners.식(i).OnColumnsInserted(firstColumn, columnCount);
@@ -1249,7 +1249,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					}
 					else
 					{
-						cellBlocks[column].Initialize(ckd.헴(), null, 1048575);
+						cellBlocks[column].Initialize(ckd.GetCellFormats(), null, 1048575);
 					}
 				}
 			}
@@ -1348,13 +1348,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			// column to their left.
 			borderResolver.OffsetAreas(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
 			comments.OffsetAreas(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
-			new 壔.CellMoveChange(this, firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset).Apply();
+			new FormulaCore.CellMoveChange(this, firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset).Apply();
 			if (firstColumn > 0)
 			{
 				borderResolver.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
-				borderResolver.CopyRange((壔.CopyContext)null, borderResolver, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.CopyRange((FormulaCore.CopyContext)null, borderResolver, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
 				comments.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
-				comments.CopyRange((壔.CopyContext)null, comments, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
+				comments.CopyRange((FormulaCore.CopyContext)null, comments, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
 			}
 			// From here on lastColumn marks the end of the affected area, no longer the inserted
 			// block.
@@ -1371,7 +1371,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				rowFlags.SetBits(firstRow, lastRow, 8, false);
 				dirtyState.MarkRowsChanged(false);
 				CellFormat fill = cellFormats.GetValue(firstRow) ?? columnStyles.DefaultValue();
-				cellFormats.Insert(firstRow, rowCount, ckd.헴(), fill);
+				cellFormats.Insert(firstRow, rowCount, ckd.GetCellFormats(), fill);
 				for (int i = 0; i < listeners.얱(); i++)
 				{
 					listeners.식(i).OnRowsInserted(firstRow, rowCount);
@@ -1389,7 +1389,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					if (column < cellBlocks.Length)
 					{
-						cellBlocks[column].Insert(firstRow, rowCount, ckd.헴(), GetFormat(firstRow, column));
+						cellBlocks[column].Insert(firstRow, rowCount, ckd.GetCellFormats(), GetFormat(firstRow, column));
 					}
 				}
 				else
@@ -1448,13 +1448,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 			borderResolver.OffsetAreas(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
 			comments.OffsetAreas(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
-			new 壔.CellMoveChange(this, firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset).Apply();
+			new FormulaCore.CellMoveChange(this, firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset).Apply();
 			if (firstRow > 0)
 			{
 				borderResolver.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
-				borderResolver.CopyRange((壔.CopyContext)null, borderResolver, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.CopyRange((FormulaCore.CopyContext)null, borderResolver, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
 				comments.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
-				comments.CopyRange((壔.CopyContext)null, comments, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
+				comments.CopyRange((FormulaCore.CopyContext)null, comments, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
 			}
 			lastRow = 1048575;
 		}

@@ -12,7 +12,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 		do
 		{
-			rowSet.뽔(first, out var cur, out  var end, out  var flags);
+			rowSet.FindRun(first, out var cur, out  var end, out  var flags);
 			int num = first;
 			// Taken from the row run's end before the inner loop reuses end, so the outer walk
 			// resumes after this row run.
@@ -24,7 +24,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				int num2 = Math.Min(last, end);
 				do
 				{
-					flagSet.뽔(num, out cur, out end, out flags);
+					flagSet.FindRun(num, out cur, out end, out flags);
 					if (flags != 0)
 					{
 						return true;
@@ -67,18 +67,18 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	internal bool IsRowHidden(int row)
 	{
 		// Bit 8 of the row flags marks a hidden row; IsRowVisible is its exact negation.
-		return (rowFlags.쭙(row) & 8) != 0;
+		return (rowFlags.GetValueAt(row) & 8) != 0;
 	}
 
 	internal bool IsRowVisible(int row)
 	{
-		return (rowFlags.쭙(row) & 8) == 0;
+		return (rowFlags.GetValueAt(row) & 8) == 0;
 	}
 
 	internal void OnChartChanged(SpreadsheetGear.Charts.IChart chart, ChartChangeKind change)
 	{
 		changeStamp = 0L;
-		ckd.뽔(chart, change);
+		ckd.NotifyChartChanged(chart, change);
 	}
 
 	internal void OnShapeChanged(IShapeList shape, ShapeChange change)
@@ -94,7 +94,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		{
 			shape[0].ParentShapes.InvalidateGroups(shape);
 		}
-		ckd.뽔(shape, change);
+		ckd.NotifyShapeChanged(shape, change);
 	}
 
 	internal void Invalidate(bool recalculate)
@@ -128,7 +128,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 		changeStamp = 0L;
 		dirty = true;
-		ckd.뽔(range, change);
+		ckd.NotifyRangeChanged(range, change);
 	}
 
 	internal void OnRangeChanged(SpreadsheetGear.IRange range)
@@ -150,34 +150,34 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 		changeStamp = 0L;
 		dirty = true;
-		ckd.뽔(this, change);
+		ckd.NotifySheetChanged(this, change);
 	}
 
 	internal void OnCellChanged(int row, int column, bool flag)
 	{
 		changeStamp = 0L;
 		dirty = true;
-		ckd.뽔(this, row, column, flag);
+		ckd.NotifyValueChanged(this, row, column, flag);
 	}
 
 	internal void OnAreaChanged(int row1, int column1, int row2, int column2, bool inserted)
 	{
 		changeStamp = 0L;
 		dirty = true;
-		ckd.뽔(this, row1, column1, row2, column2, inserted);
+		ckd.NotifyValueChanged(this, row1, column1, row2, column2, inserted);
 	}
 
 	internal void OnAreaChanged(ref GridRect area, bool inserted)
 	{
 		changeStamp = 0L;
 		dirty = true;
-		ckd.뽔(this, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, inserted);
+		ckd.NotifyValueChanged(this, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, inserted);
 	}
 
 	internal void OnActiveCellChanged(ActiveCellState state, WindowChangeKind change)
 	{
 		changeStamp = 0L;
 		dirty = true;
-		ckd.뽔(state, change);
+		ckd.NotifyWindowInfoChanged(state, change);
 	}
 }

@@ -293,12 +293,12 @@ partial class Worksheet
 			return -context.DefaultContext.CompareIgnoreCase(ref text, ref context.formulaText);
 		}
 
-		internal int CompareWithFormula(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, 壔.Formula2 formula)
+		internal int CompareWithFormula(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, FormulaCore.Formula2 formula)
 		{
 			// The temporary value is pushed and popped around the comparison; the push and pop
 			// must stay paired.
 			context.PushSlot();
-			壔.凇 value = context.ActiveSegment;
+			FormulaCore.凇 value = context.ActiveSegment;
 			this.CopyTo(bucket, ref value.dnp);
 			int result = -formula.CompareValueWithText(ref context, ref value.dnp);
 			context.PopSlot();
@@ -321,10 +321,10 @@ partial class Worksheet
 			return 1;
 		}
 
-		internal int CompareWithValue(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, 壔.凇 other)
+		internal int CompareWithValue(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, FormulaCore.凇 other)
 		{
 			context.PushSlot();
-			壔.凇 value = context.ActiveSegment;
+			FormulaCore.凇 value = context.ActiveSegment;
 			this.CopyTo(bucket, ref value.dnp);
 			int result = -other.셳(ref context, ref value.dnp);
 			context.PopSlot();
@@ -368,15 +368,15 @@ partial class Worksheet
 			guard.SetText(context.Engine, ref context.formulaText, ref value);
 		}
 
-		internal void LoadInto(SharedStringTable.StringBucket bucket, 壔.CalcValue target)
+		internal void LoadInto(SharedStringTable.StringBucket bucket, FormulaCore.CalcValue target)
 		{
 			target.MarkText();
 			this.CopyTo(bucket, ref target.dnp);
 		}
 
-		internal 壔.匱 GetSortKind(ref CalcEngine.CalcContext context)
+		internal FormulaCore.FormulaValueKind GetSortKind(ref CalcEngine.CalcContext context)
 		{
-			return 壔.匱.삾;
+			return FormulaCore.FormulaValueKind.Text;
 		}
 
 		internal void ToNumberOrError(ref CalcEngine.CalcContext context, ref double value)
@@ -516,7 +516,7 @@ partial class Worksheet
 			return engine.addressBuffer.ToString();
 		}
 
-		internal void CopyInto(SharedStringTable.StringBucket bucket, 壔.CalcValue target)
+		internal void CopyInto(SharedStringTable.StringBucket bucket, FormulaCore.CalcValue target)
 		{
 			target.MarkText();
 			this.CopyTo(bucket, ref target.dnp);

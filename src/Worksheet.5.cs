@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using static 壔;
+using static FormulaCore;
 
 internal partial class Worksheet
 {
@@ -12,8 +12,8 @@ internal partial class Worksheet
     int row = -1;
     GridRect refRange = default(GridRect);
     FormulaKind formulaKind = FormulaKind.Normal;
-    龈 r1Ref = default(龈);
-    龈 r2Ref = default(龈);
+    CellAddress r1Ref = default(CellAddress);
+    CellAddress r2Ref = default(CellAddress);
     CalcValue value = new CalcValue(false);
     TextCursor formulaText = new TextCursor(reader.GetDefaultMode(), 31);
     List<Formula2> sharedFormulas = null;
@@ -84,15 +84,15 @@ internal partial class Worksheet
           if (row < 0 || row > 1048575)
             reader.ThrowCorrupt();
           if (height != 0)
-            this.columnHeights.삾(row, height);
-          if (customFormat && styleIndex < reader.GetPackage().폕.CellFormatList.Count)
-            this.cellFormats.SetValue(row, rowFormat = reader.GetPackage().폕.CellFormatList[styleIndex]);
+            this.columnHeights.SetValue(row, height);
+          if (customFormat && styleIndex < reader.GetPackage().StyleTables.CellFormatList.Count)
+            this.cellFormats.SetValue(row, rowFormat = reader.GetPackage().StyleTables.CellFormatList[styleIndex]);
         }
         if (row < 0 || row > 1048575)
           reader.ThrowCorrupt();
         if (!hasHeight)
-          flags = (RowFlags) (ushort) ((ushort) flags | (ushort) this.rowFlags.줺() & 32);
-        this.rowFlags.삾(row, (int) (ushort) flags);
+          flags = (RowFlags) (ushort) ((ushort) flags | (ushort) this.rowFlags.GetDefaultValue() & 32);
+        this.rowFlags.SetValue(row, (int) (ushort) flags);
         if (!isEmpty)
         {
           while (!xmlReader.EOF)
@@ -131,7 +131,7 @@ internal partial class Worksheet
               CellFormat defaultFormat = rowFormat;
               if (defaultFormat == null)
                 defaultFormat = this.columnStyles.왦(column);
-              CellFormat cellFormat = reader.GetPackage().폕.CellFormatList[cellStyleIndex];
+              CellFormat cellFormat = reader.GetPackage().StyleTables.CellFormatList[cellStyleIndex];
               if ((object) cellFormat != (object) defaultFormat)
                 this.SetCellFormat(row, column, cellFormat);
               if (!isEmpty)
@@ -436,11 +436,11 @@ internal partial class Worksheet
     this.GetChartDrawing().AttachChartObject(item);
   }
 
-  public void SaveAs(string path, SpreadsheetGear.FileFormat fileFormat) => this.ckd.뽔(this, (CellRange) null, path, fileFormat);
+  public void SaveAs(string path, SpreadsheetGear.FileFormat fileFormat) => this.ckd.SaveTo(this, (CellRange) null, path, fileFormat);
 
-  public byte[] SaveToMemory(SpreadsheetGear.FileFormat fileFormat) => this.ckd.뽔(this, (CellRange) null, fileFormat);
+  public byte[] SaveToMemory(SpreadsheetGear.FileFormat fileFormat) => this.ckd.SaveTo(this, (CellRange) null, fileFormat);
 
-  public void SaveToStream(System.IO.Stream stream, SpreadsheetGear.FileFormat fileFormat) => this.ckd.뽔(this, (CellRange) null, stream, fileFormat);
+  public void SaveToStream(System.IO.Stream stream, SpreadsheetGear.FileFormat fileFormat) => this.ckd.SaveTo(this, (CellRange) null, stream, fileFormat);
 
   internal void SetRichText(int row, int column, ref EscapedNameBuffer text, EscapedNameBuffer.NameEntry[] runs, int runCount)
   {
@@ -477,14 +477,14 @@ internal partial class Worksheet
     int bits = hidden ? 40 : 32;
     if (firstColumn == 0 && lastColumn == 16383)
     {
-      ColumnFlags defaults = (ColumnFlags) (ushort) this.columnFlags.줺();
+      ColumnFlags defaults = (ColumnFlags) (ushort) this.columnFlags.GetDefaultValue();
       if (hidden)
         defaults |= ColumnFlags.Hidden;
       else
         defaults &= ~ColumnFlags.Hidden;
-      this.columnFlags.쪤((ushort) defaults | 32);
+      this.columnFlags.SetDefaultValue((ushort) defaults | 32);
     }
-    this.columnFlags.쀉(firstColumn, lastColumn, mask, bits);
+    this.columnFlags.UpdateRange(firstColumn, lastColumn, mask, bits);
     for (int index = 0; index < this.listeners.얱(); ++index)
     {
       ActiveCellState state = this.listeners.식(index);
@@ -561,9 +561,9 @@ internal partial class Worksheet
         CellFormat newFormat = null;
         if ((object) defaultFormat.NumberFormat() != (object) format)
         {
-          CellFormat builder = this.ckd.헴().CreateCopy(current);
+          CellFormat builder = this.ckd.GetCellFormats().CreateCopy(current);
           builder.SetNumberFormat(format);
-          newFormat = this.ckd.헴().Intern(builder);
+          newFormat = this.ckd.GetCellFormats().Intern(builder);
           if ((object) newFormat == (object) defaultFormat)
             newFormat = null;
         }
@@ -577,9 +577,9 @@ internal partial class Worksheet
   {
     if ((object) cellFormat.NumberFormat() != (object) format)
     {
-      CellFormat builder = this.ckd.헴().CreateCopy(cellFormat);
+      CellFormat builder = this.ckd.GetCellFormats().CreateCopy(cellFormat);
       builder.SetNumberFormat(format);
-      cellFormat = this.ckd.헴().Intern(builder);
+      cellFormat = this.ckd.GetCellFormats().Intern(builder);
     }
     if ((object) cellFormat == (object) this.GetRowOrColumnFormat(row, column))
       cellFormat = null;
@@ -591,9 +591,9 @@ internal partial class Worksheet
     CellFormat cellFormat = this.GetFormat(row, column);
     if (cellFormat.QuotePrefix() == quotePrefix)
       return;
-    CellFormat builder = this.ckd.헴().CreateCopy(cellFormat);
+    CellFormat builder = this.ckd.GetCellFormats().CreateCopy(cellFormat);
     builder.SetQuotePrefix(quotePrefix);
-    this.SetCellFormat(row, column, this.ckd.헴().Intern(builder));
+    this.SetCellFormat(row, column, this.ckd.GetCellFormats().Intern(builder));
   }
 
   internal bool EnterValue(
@@ -687,7 +687,7 @@ internal partial class Worksheet
       CellFormat newFormat = null;
       if (quoted != cellFormat.QuotePrefix() || setTextFlag && !cellFormat.WrapText())
       {
-        newFormat = this.ckd.헴().CreateCopy(cellFormat);
+        newFormat = this.ckd.GetCellFormats().CreateCopy(cellFormat);
         newFormat.SetQuotePrefix(quoted);
         if (setTextFlag)
           newFormat.SetWrapText(true);
@@ -712,14 +712,14 @@ internal partial class Worksheet
           if ((ushort) sectionFlags != 0 || !numberFormat.IsBuiltInResolved())
           {
             if (newFormat == null)
-              newFormat = this.ckd.헴().CreateCopy(cellFormat);
+              newFormat = this.ckd.GetCellFormats().CreateCopy(cellFormat);
             newFormat.SetNumberFormat(parsedFormat);
           }
         }
       }
       if (newFormat != null)
       {
-        this.SetCellFormat(row, column, this.ckd.헴().Intern(newFormat));
+        this.SetCellFormat(row, column, this.ckd.GetCellFormats().Intern(newFormat));
         formatChanged = true;
       }
       this.MarkColumnChanged(column, isFormula);
@@ -761,7 +761,7 @@ internal partial class Worksheet
         return false;
       if (firstRow != lastRow || firstColumn != lastColumn)
       {
-        this.ckd.쪤();
+        this.ckd.BeginCopy();
         try
         {
           RangeChangeKind pasteMode = RangeChangeKind.Default;
@@ -770,7 +770,7 @@ internal partial class Worksheet
         }
         finally
         {
-          this.ckd.짯();
+          this.ckd.EndCopy();
         }
       }
     }
@@ -830,14 +830,14 @@ internal partial class Worksheet
     }
     if (firstRow == 0 && lastRow == 1048575)
     {
-      RowFlags defaults = (RowFlags) (ushort) this.rowFlags.줺();
+      RowFlags defaults = (RowFlags) (ushort) this.rowFlags.GetDefaultValue();
       if (hidden)
         defaults |= RowFlags.Hidden;
       else
         defaults &= ~RowFlags.Hidden;
-      this.rowFlags.쪤((ushort) defaults);
+      this.rowFlags.SetDefaultValue((ushort) defaults);
     }
-    this.rowFlags.뽔(firstRow, lastRow, 8, hidden);
+    this.rowFlags.SetOrClearBits(firstRow, lastRow, 8, hidden);
     for (int index = 0; index < this.listeners.얱(); ++index)
     {
       ActiveCellState state = this.listeners.식(index);
@@ -857,18 +857,18 @@ internal partial class Worksheet
     {
       if (first <= position && position <= last)
       {
-        flags.뽔(position, out start, out end, out value);
+        flags.FindRun(position, out start, out end, out value);
         if ((value & 8) == 0)
         {
           position = last + 1;
           while (true)
           {
-            if (position >= flags.쟐())
+            if (position >= flags.GetMaxIndex())
             {
-              position = flags.쟐();
+              position = flags.GetMaxIndex();
               break;
             }
-            flags.뽔(position, out start, out end, out value);
+            flags.FindRun(position, out start, out end, out value);
             if ((value & 8) == 0)
               break;
             position = end + 1;
@@ -878,7 +878,7 @@ internal partial class Worksheet
     }
     else if (first < position && position <= last + 1)
     {
-      flags.뽔(position - 1, out start, out end, out value);
+      flags.FindRun(position - 1, out start, out end, out value);
       if ((value & 8) != 0)
       {
         position = start;
@@ -889,7 +889,7 @@ internal partial class Worksheet
             position = first;
             break;
           }
-          flags.뽔(position - 1, out start, out end, out value);
+          flags.FindRun(position - 1, out start, out end, out value);
           if ((value & 8) == 0)
             break;
           position = start;
@@ -996,13 +996,13 @@ internal partial class Worksheet
       CalcValue cellValue = (CalcValue) value;
       switch (cellValue.Kind())
       {
-        case 匱.쀉:
+        case FormulaValueKind.Number:
           base.SetNumber(row, column, cellValue.dno, true);
           break;
-        case 匱.삾:
+        case FormulaValueKind.Text:
           this.SetTextCell(row, column, ref cellValue.dnp);
           break;
-        case 匱.셳:
+        case FormulaValueKind.Logical:
           base.SetLogical(row, column, cellValue.GetBool());
           break;
         default:
@@ -1028,13 +1028,13 @@ internal partial class Worksheet
       int previousLevel = 0;
       int index = 0;
       if (!forward)
-        index = flags.쟐();
+        index = flags.GetMaxIndex();
       while (true)
       {
         int start;
         int end;
         int value;
-        flags.뽔(index, out start, out end, out value);
+        flags.FindRun(index, out start, out end, out value);
         int currentLevel = (value & 7) + 1;
         int newValue = value;
         if (currentLevel > 1)
@@ -1068,12 +1068,12 @@ internal partial class Worksheet
               this.AdjustShapes(0, start, 1048575, 16383, false, true, false);
             }
           }
-          flags.쀉(start, end, -25, newValue & 24);
+          flags.UpdateRange(start, end, -25, newValue & 24);
         }
         if (forward)
         {
           index = end + 1;
-          if (index > flags.쟐())
+          if (index > flags.GetMaxIndex())
             break;
         }
         else

@@ -203,7 +203,7 @@ partial class Worksheet
             }
         }
 
-        internal void InitializeFormula(CellColumn owner, int row, 壔.Formula2 formula, ref double value)
+        internal void InitializeFormula(CellColumn owner, int row, FormulaCore.Formula2 formula, ref double value)
         {
             꼖 engine = owner.Dependencies();
             this.cellIndex = engine.sheetRegistry.Allocate();
@@ -279,7 +279,7 @@ partial class Worksheet
             context.Engine.GetChains()[this.cellIndex].GetFormula().EvaluateIntoCell(ref context);
         }
 
-        internal 壔.Formula2 GetFormula(꼖 engine)
+        internal FormulaCore.Formula2 GetFormula(꼖 engine)
         {
             return engine.GetChains()[this.CellIndex].GetFormula();
         }
@@ -290,7 +290,7 @@ partial class Worksheet
             engine.GetChains()[this.CellIndex].왦(this.CellIndex);
         }
 
-        internal void SetFormula(꼖 engine, int row, 壔.Formula2 formula)
+        internal void SetFormula(꼖 engine, int row, FormulaCore.Formula2 formula)
         {
             int index = this.CellIndex;
             CellColumn.ChainLink[] links = engine.GetChains();
@@ -319,7 +319,7 @@ partial class Worksheet
             this.NotifyMoved(links, newIndex, index, true, true);
         }
 
-        internal int SetFormulas(꼖 engine, Worksheet.ArrayGuard[] items, int start, int row, int count, 壔.Formula2 formula)
+        internal int SetFormulas(꼖 engine, Worksheet.ArrayGuard[] items, int start, int row, int count, FormulaCore.Formula2 formula)
         {
             int index = this.CellIndex;
             CellColumn.ChainLink[] links = engine.GetChains();
@@ -358,7 +358,7 @@ partial class Worksheet
             return count;
         }
 
-        internal int SetFormulaBlock(꼖 engine, int row, int count, 壔.Formula2 formula)
+        internal int SetFormulaBlock(꼖 engine, int row, int count, FormulaCore.Formula2 formula)
         {
             int index = this.CellIndex;
             CellColumn.ChainLink[] links = engine.GetChains();
@@ -398,18 +398,18 @@ partial class Worksheet
             }
         }
 
-        internal static 矰 GetDependencyKind(壔.Formula2 formula, out bool flag)
+        internal static 矰 GetDependencyKind(FormulaCore.Formula2 formula, out bool flag)
         {
             if (formula.IsArrayOrDataTable())
             {
                 // 쵸() holds for array formulas and data tables (壔.䶉) alike; the copies cast to the
                 // array node only. A data table is a block like a multi-cell array formula: the
                 // same kind, flag = the block holds more than one cell (guess).
-                壔.RangeFormula array = formula as 壔.RangeFormula;
+                FormulaCore.RangeFormula array = formula as FormulaCore.RangeFormula;
                 if (array != null)
                     flag = !array.IsSingleCell();
                 else
-                    flag = formula is 壔.DataTableFormula table && !table.GetResultRange().IsSingleCell;
+                    flag = formula is FormulaCore.DataTableFormula table && !table.GetResultRange().IsSingleCell;
                 return 矰.삾;
             }
             flag = false;
@@ -431,7 +431,7 @@ partial class Worksheet
 
         internal bool TestFormula(꼖 engine)
         {
-            return 壔.Formula2.IsArrayOrDataTable(this.GetFormula(engine).GetArrayFormulaFlags());
+            return FormulaCore.Formula2.IsArrayOrDataTable(this.GetFormula(engine).GetArrayFormulaFlags());
         }
 
         internal void EnsureRow(꼖 engine, int row)

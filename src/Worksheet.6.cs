@@ -76,7 +76,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		int bits = 0;
 		// Packs the default row flags into the DEFAULTROWHEIGHT option bits: custom height 1,
 		// hidden 2, thick top 4, thick bottom 8.
-		var flags = (RowFlags)(ushort)rowFlags.줺();
+		var flags = (RowFlags)(ushort)rowFlags.GetDefaultValue();
 		if ((flags & RowFlags.CustomHeight) != 0)
 			bits = 1;
 		if ((flags & RowFlags.Hidden) != 0)
@@ -86,7 +86,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		if ((flags & RowFlags.ThickBottom) != 0)
 			bits |= 8;
 		writer.WriteUInt16(bits);
-		writer.WriteUInt16(columnHeights.줺());
+		writer.WriteUInt16(columnHeights.GetDefaultValue());
 		writer.EndRecord();
 
 		writer.BeginRecord(BiffRecordStream.RecordType.WsBool);
@@ -249,7 +249,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		var nextRk = default(BiffStreamBase.RkNumber);
 		// Bit 0x100 is masked out here and in each row so it does not make rows look non-default.
 		// The ROW record sets 256 itself.
-		var defaultFlags = (RowFlags)(ushort)(rowFlags.줺() & 0xFEFF);
+		var defaultFlags = (RowFlags)(ushort)(rowFlags.GetDefaultValue() & 0xFEFF);
 		int firstColumn = bounds.MinColumn;
 		int lastColumn = bounds.MaxColumn;
 		var cursor = default(CellColumn.CellCursor);
@@ -272,8 +272,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 			int col = firstCellColumn;
 			int lastCol = lastCellColumn;
-			int height = columnHeights.쭙(row);
-			flags = (RowFlags)(ushort)(rowFlags.쭙(row) & 0xFEFF);
+			int height = columnHeights.GetValueAt(row);
+			flags = (RowFlags)(ushort)(rowFlags.GetValueAt(row) & 0xFEFF);
 			CellFormat rowFormat = cellFormats.왦(row);
 			if (rowFormat != null)
 			{
@@ -286,7 +286,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 			// A ROW record is written only if the row has cells, a real custom height, non-default
 			// flags, or a row format.
-			if (col <= lastCol || ((flags & RowFlags.CustomHeight) != 0 && height != columnHeights.줺()) || flags != defaultFlags || rowFormat != null)
+			if (col <= lastCol || ((flags & RowFlags.CustomHeight) != 0 && height != columnHeights.GetDefaultValue()) || flags != defaultFlags || rowFormat != null)
 			{
 				writer.BeginRecord(BiffRecordStream.RecordType.Row);
 				writer.WriteUInt16(row);
@@ -338,7 +338,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 							// The record buffer is reused as the value buffer. The value is read
 							// before any record data is written for this cell.
 							var value = writer.RecordBuffer;
-							columnData.Segments.Storage[cursor.SegmentIndex].WriteValue(columnData, row, (壔.CalcValue)value, false);
+							columnData.Segments.Storage[cursor.SegmentIndex].WriteValue(columnData, row, (FormulaCore.CalcValue)value, false);
 							if (cursor.Kind == CellColumn.CellKind.Formula)
 							{
 								navigator.MoveTo(columnData, ref cursor);
@@ -437,26 +437,26 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 										// search keeps it within one byte.
 										writer.WriteByte(cellCount);
 										encoder.Compile(navigator, true, out var sharedTokens, out var sharedExtra);
-										writer.WriteUInt16(sharedTokens.뽔());
-										writer.Write(sharedTokens.쀉(), 0, sharedTokens.뽔());
-										if (sharedExtra.뽔() != 0)
-											writer.Write(sharedExtra.쀉(), 0, sharedExtra.뽔());
+										writer.WriteUInt16(sharedTokens.GetLength());
+										writer.Write(sharedTokens.GetBuffer(), 0, sharedTokens.GetLength());
+										if (sharedExtra.GetLength() != 0)
+											writer.Write(sharedExtra.GetBuffer(), 0, sharedExtra.GetLength());
 									}
 									else
 									{
 										writer.WriteUInt16(bits);
 										writer.WriteZeros(4);
 										encoder.Compile(navigator, false, out var tokens, out var extra);
-										writer.WriteUInt16(tokens.뽔());
-										writer.Write(tokens.쀉(), 0, tokens.뽔());
-										if (extra.뽔() != 0)
-											writer.Write(extra.쀉(), 0, extra.뽔());
+										writer.WriteUInt16(tokens.GetLength());
+										writer.Write(tokens.GetBuffer(), 0, tokens.GetLength());
+										if (extra.GetLength() != 0)
+											writer.Write(extra.GetBuffer(), 0, extra.GetLength());
 									}
 								}
 								else
 								{
-									bool hasInputHeaders = (arrayFlags & 壔.Formula2.ArrayFormulaFlags.DataTable) != 0;
-									bool isArray = (arrayFlags & 壔.Formula2.ArrayFormulaFlags.ArrayFormula) != 0;
+									bool hasInputHeaders = (arrayFlags & FormulaCore.Formula2.ArrayFormulaFlags.DataTable) != 0;
+									bool isArray = (arrayFlags & FormulaCore.Formula2.ArrayFormulaFlags.ArrayFormula) != 0;
 									writer.WriteUInt16(bits);
 									writer.WriteZeros(4);
 									var arrayRange = formula.GetRange();
@@ -497,10 +497,10 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 												writer.WriteUInt16(bits);
 												writer.WriteZeros(4);
 												encoder.Compile(navigator, false, out var arrayTokens, out var arrayExtra);
-												writer.WriteUInt16(arrayTokens.뽔());
-												writer.Write(arrayTokens.쀉(), 0, arrayTokens.뽔());
-												if (arrayExtra.뽔() != 0)
-													writer.Write(arrayExtra.쀉(), 0, arrayExtra.뽔());
+												writer.WriteUInt16(arrayTokens.GetLength());
+												writer.Write(arrayTokens.GetBuffer(), 0, arrayTokens.GetLength());
+												if (arrayExtra.GetLength() != 0)
+													writer.Write(arrayExtra.GetBuffer(), 0, arrayExtra.GetLength());
 											}
 											else
 											{
@@ -509,7 +509,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 												writer.WriteUInt16(arrayRange.MaxRow);
 												writer.WriteByte(arrayRange.MinColumn);
 												writer.WriteByte(arrayRange.MaxColumn);
-												var table = (壔.DataTableFormula)(object)formula;
+												var table = (FormulaCore.DataTableFormula)(object)formula;
 												var input = table.GetFirstInput();
 												bits = 0;
 												if (formula.IsVolatile())
@@ -531,8 +531,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 												writer.WriteUInt16(bits);
 												if (!table.dqt)
 												{
-													writer.WriteUInt16(input.삾());
-													writer.WriteUInt16(input.쑇());
+													writer.WriteUInt16(input.GetRow());
+													writer.WriteUInt16(input.GetColumn());
 												}
 												else
 												{
@@ -542,8 +542,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 												input = table.GetSecondInput();
 												if (!table.dqu)
 												{
-													writer.WriteUInt16(input.삾());
-													writer.WriteUInt16(input.쑇());
+													writer.WriteUInt16(input.GetRow());
+													writer.WriteUInt16(input.GetColumn());
 												}
 												else
 												{
@@ -576,7 +576,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 							{
 								switch (value.Kind())
 								{
-									case 壔.匱.쀉:
+									case FormulaCore.FormulaValueKind.Number:
 										// Numbers that fit the RK encoding are written compactly;
 										// others fall back to a full NUMBER record.
 										if (rk.TryEncode(value.dno))
@@ -640,7 +640,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 											writer.WriteRkFull(ref rk);
 										}
 										break;
-									case 壔.匱.삾:
+									case FormulaCore.FormulaValueKind.Text:
 										writer.BeginRecord(BiffRecordStream.RecordType.LabelSst);
 										writer.WriteUInt16(row);
 										writer.WriteUInt16(col);
@@ -654,14 +654,14 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 										writer.WriteUInt16(row);
 										writer.WriteUInt16(col);
 										writer.WriteFormatIndex(format);
-										if (value.Kind() == 壔.匱.셳)
+										if (value.Kind() == FormulaCore.FormulaValueKind.Logical)
 										{
-											writer.WriteByte(((壔.CalcValue)value).GetBool() ? 1 : 0);
+											writer.WriteByte(((FormulaCore.CalcValue)value).GetBool() ? 1 : 0);
 											writer.WriteByte(0);
 										}
 										else
 										{
-											writer.WriteByte((int)ToErrorCode(((壔.CalcValue)value).GetErrorCode()));
+											writer.WriteByte((int)ToErrorCode(((FormulaCore.CalcValue)value).GetErrorCode()));
 											writer.WriteByte(1);
 										}
 										break;
@@ -720,7 +720,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			{
 				// Jumps straight to the row before the next change in row formats, flags, heights
 				// or cell block, so empty stretches cost nothing.
-				row = global::ArrayUtil.Min(nextRowBlock, cellFormats.쓼(row), rowFlags.종(row), columnHeights.종(row)) - 1;
+				row = global::ArrayUtil.Min(nextRowBlock, cellFormats.쓼(row), rowFlags.FindNextChange(row), columnHeights.FindNextChange(row)) - 1;
 			}
 		}
 
@@ -860,7 +860,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		if (hasCustomColumnWidth | zeroWidth)
 		{
 			writer.BeginRecord(BiffRecordStream.RecordType.StandardWidth);
-			writer.WriteUInt16(zeroWidth ? 0 : columnWidths.줺());
+			writer.WriteUInt16(zeroWidth ? 0 : columnWidths.GetDefaultValue());
 			writer.EndRecord();
 		}
 

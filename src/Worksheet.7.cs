@@ -20,9 +20,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		int sharedIndex = 0;
 		PartStream output = writer.FlushStream();
 		output.WriteRaw("<sheetData>");
-		壔.凇 value = new 壔.凇();
+		FormulaCore.凇 value = new FormulaCore.凇();
 		CalcEngine.CompilerState compilerState = ckb.calcEngine.GetFrame();
-		RowFlags defaultRowFlags = (RowFlags)(ushort)((ushort)rowFlags.줺() & 65279);
+		RowFlags defaultRowFlags = (RowFlags)(ushort)((ushort)rowFlags.GetDefaultValue() & 65279);
 		int lastWrittenRow = -1;
 		int firstColumn = dataRange.MinColumn;
 		int lastColumn = dataRange.MaxColumn;
@@ -46,14 +46,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 			int column = startColumn;
 			int lastCellColumn = endColumn;
-			int height = columnHeights.쭙(row);
-			RowFlags flags = (RowFlags)(ushort)((ushort)rowFlags.쭙(row) & 65279);
+			int height = columnHeights.GetValueAt(row);
+			RowFlags flags = (RowFlags)(ushort)((ushort)rowFlags.GetValueAt(row) & 65279);
 			CellFormat rowFormat = cellFormats.왦(row);
 			if (column > lastCellColumn && (object)rowFormat == (object)columnStyles.줺() && columnStyles.쎒())
 			{
 				rowFormat = null;
 			}
-			if (column <= lastCellColumn || ((flags & RowFlags.CustomHeight) != 0 && height != columnHeights.줺() || (flags != defaultRowFlags || rowFormat != null)))
+			if (column <= lastCellColumn || ((flags & RowFlags.CustomHeight) != 0 && height != columnHeights.GetDefaultValue() || (flags != defaultRowFlags || rowFormat != null)))
 			{
 				output.WriteRaw("<row");
 				if (lastWrittenRow + cellRefStep != row)
@@ -63,7 +63,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					output.WriteRaw('"');
 				}
 				lastWrittenRow = row;
-				if (height != columnHeights.줺() || (((ushort)flags | (ushort)defaultRowFlags) & 32) != 0)
+				if (height != columnHeights.GetDefaultValue() || (((ushort)flags | (ushort)defaultRowFlags) & 32) != 0)
 				{
 					output.WriteRaw(" ht=\"");
 					writer.WriteToStream(height / 20d);
@@ -131,7 +131,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							if (lastWrittenColumn + cellRefStep != column)
 							{
 								output.WriteRaw(" r=\"");
-								output.WriteRaw(GetWorkbookSet().GetCellAddress(new 龈(row, column)));
+								output.WriteRaw(GetWorkbookSet().GetCellAddress(new CellAddress(row, column)));
 								output.WriteRaw('"');
 							}
 							lastWrittenColumn = column;
@@ -142,16 +142,16 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								writer.WriteToStream((uint)styleIndex);
 								output.WriteRaw('"');
 							}
-							cells.Segments.Storage[cursor.SegmentIndex].WriteValue(cells, row, (壔.CalcValue)value, false);
+							cells.Segments.Storage[cursor.SegmentIndex].WriteValue(cells, row, (FormulaCore.CalcValue)value, false);
 							switch (value.Kind())
 							{
-							case 壔.匱.삾:
+							case FormulaCore.FormulaValueKind.Text:
 								output.WriteRaw((cursor.Kind == CellColumn.CellKind.Formula) ? " t=\"str\"" : " t=\"s\"");
 								break;
-							case 壔.匱.셳:
+							case FormulaCore.FormulaValueKind.Logical:
 								output.WriteRaw(" t=\"b\"");
 								break;
-							case 壔.匱.쀉:
+							case FormulaCore.FormulaValueKind.Number:
 								break;
 							default:
 								output.WriteRaw(" t=\"e\"");
@@ -160,10 +160,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							output.WriteRaw('>');
 							if (cursor.Kind == CellColumn.CellKind.Formula)
 							{
-								壔.Formula2 formula = navigator.GetFormula();
+								FormulaCore.Formula2 formula = navigator.GetFormula();
 								bool volatileFormula = formula.IsVolatile() | navigator.GetChain().HasBitZero() | navigator.쟐();
-								壔.Formula2.ArrayFormulaFlags formulaFlags = formula.GetArrayFormulaFlags();
-								if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.ArrayFormula) != 0)
+								FormulaCore.Formula2.ArrayFormulaFlags formulaFlags = formula.GetArrayFormulaFlags();
+								if ((formulaFlags & FormulaCore.Formula2.ArrayFormulaFlags.ArrayFormula) != 0)
 								{
 									GridRect arrayRange = formula.GetRange();
 									if (arrayRange.MinRow == row && arrayRange.MinColumn == column)
@@ -192,9 +192,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 										output.WriteRaw("<f ca=\"1\" />");
 									}
 								}
-								else if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.DataTable) != 0)
+								else if ((formulaFlags & FormulaCore.Formula2.ArrayFormulaFlags.DataTable) != 0)
 								{
-									壔.DataTableFormula dataTable = (壔.DataTableFormula)(object)formula;
+									FormulaCore.DataTableFormula dataTable = (FormulaCore.DataTableFormula)(object)formula;
 									GridRect tableRange = dataTable.GetResultRange();
 									int tableRow = tableRange.MinRow;
 									int tableColumn = tableRange.MinColumn;
@@ -272,14 +272,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 									}
 								}
 							}
-							switch (((壔.CalcValue)value).Kind())
+							switch (((FormulaCore.CalcValue)value).Kind())
 							{
-							case 壔.匱.쀉:
+							case FormulaCore.FormulaValueKind.Number:
 								output.WriteRaw("<v>");
 								writer.WriteToStream(value.dno);
 								output.WriteRaw("</v>");
 								break;
-							case 壔.匱.삾:
+							case FormulaCore.FormulaValueKind.Text:
 								if (cursor.Kind != CellColumn.CellKind.Formula)
 								{
 									output.WriteRaw("<v>");
@@ -299,14 +299,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 									output.WriteRaw("<v xml:space=\"preserve\"></v>");
 								}
 								break;
-							case 壔.匱.셳:
+							case FormulaCore.FormulaValueKind.Logical:
 								output.WriteRaw("<v>");
-								output.WriteRaw(((壔.CalcValue)value).GetBool() ? '1' : '0');
+								output.WriteRaw(((FormulaCore.CalcValue)value).GetBool() ? '1' : '0');
 								output.WriteRaw("</v>");
 								break;
-							case 壔.匱.숨:
+							case FormulaCore.FormulaValueKind.Error:
 								output.WriteRaw("<v>");
-								output.WriteRaw(cjn().ErrorText(((壔.CalcValue)value).GetErrorCode()));
+								output.WriteRaw(cjn().ErrorText(((FormulaCore.CalcValue)value).GetErrorCode()));
 								output.WriteRaw("</v>");
 								break;
 							}
@@ -328,7 +328,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							if (lastWrittenColumn + cellRefStep != column)
 							{
 								output.WriteRaw(" r=\"");
-								output.WriteRaw(ckb.GetCellAddress(new 龈(row, column)));
+								output.WriteRaw(ckb.GetCellAddress(new CellAddress(row, column)));
 								output.WriteRaw('"');
 							}
 							lastWrittenColumn = column;
@@ -356,7 +356,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 			else
 			{
-				row = global::ArrayUtil.Min(nextScanRow, cellFormats.쓼(row), rowFlags.종(row), columnHeights.종(row)) - 1;
+				row = global::ArrayUtil.Min(nextScanRow, cellFormats.쓼(row), rowFlags.FindNextChange(row), columnHeights.FindNextChange(row)) - 1;
 			}
 		}
 		output.WriteRaw("</sheetData>");
@@ -406,7 +406,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 		int link = navigator.GetNodeLink();
 		CellColumn.ChainLink[] links = ckb.GetChains();
-		壔.Formula2 formula = links[link].GetFormula();
+		FormulaCore.Formula2 formula = links[link].GetFormula();
 		int end = links[link].End;
 		if (!ckb.noSharedFormulas)
 		{
@@ -644,7 +644,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		global::ArrayUtil.Copy((Array)cellBlocks, (Array)blocks, cellBlocks.Length);
 		for (int index = cellBlocks.Length; index < blocks.Length; index++)
 		{
-			blocks[index].뽔(ckd.헴(), (CellFormat)null, 1048575);
+			blocks[index].뽔(ckd.GetCellFormats(), (CellFormat)null, 1048575);
 		}
 		cellBlocks = blocks;
 	}
@@ -679,7 +679,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		hidden = value;
 		if (value)
 		{
-			ckd.톶();
+			ckd.EnsureVisibleActiveSheets();
 		}
 	}
 
@@ -743,7 +743,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		sheetKind = value;
 		if (value != 0)
 		{
-			ckd.톶();
+			ckd.EnsureVisibleActiveSheets();
 		}
 	}
 
@@ -852,7 +852,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 		private static Dictionary<char, byte> charToCp1252Map;
 
-		internal static void Import(Worksheet sheet, 䟜 reader, char separator)
+		internal static void Import(Worksheet sheet, CsvCharReader reader, char separator)
 		{
 			int row = 0;
 			int column = 0;
@@ -878,7 +878,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							}
 							if (ch == 34)
 							{
-								if (reader.삾() != 34)
+								if (reader.Peek() != 34)
 								{
 									break;
 								}
@@ -930,7 +930,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				row++;
 				column = 0;
-				if (ch == 13 && reader.삾() == 10)
+				if (ch == 13 && reader.Peek() == 10)
 				{
 					reader.Read();
 				}
@@ -1074,10 +1074,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			else
 			{
 				sheet.RefreshUsedRanges();
-				row = sheet.lastRange.Min.삾();
-				firstColumn = sheet.lastRange.Min.쑇();
-				lastRow = sheet.lastRange.Max.삾();
-				lastColumn = sheet.lastRange.Max.쑇();
+				row = sheet.lastRange.Min.GetRow();
+				firstColumn = sheet.lastRange.Min.GetColumn();
+				lastRow = sheet.lastRange.Max.GetRow();
+				lastColumn = sheet.lastRange.Max.GetColumn();
 			}
 			CalcEngine.CompilerState compilerState = sheet.GetWorkbook().ḥ().GetFrame();
 			byte[] buffer = null;
@@ -1091,7 +1091,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			compilerState.state.PushSlot();
 			try
 			{
-				壔.CalcValue scratch = compilerState.state.ActiveSegment;
+				FormulaCore.CalcValue scratch = compilerState.state.ActiveSegment;
 				do
 				{
 					int column = firstColumn;

@@ -405,7 +405,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				// Copying a whole sheet maps the full XML grid: rows 0..1048575 and columns
 				// 0..16383.
 				GridRect wholeSheet = new GridRect(0, 0, 1048575, 16383);
-				壔.CopyContext eFormat = new 壔.CopyContext(A_0.sheet, this.sheet, false, wholeSheet, wholeSheet, true, false);
+				FormulaCore.CopyContext eFormat = new FormulaCore.CopyContext(A_0.sheet, this.sheet, false, wholeSheet, wholeSheet, true, false);
 				for (int i = 0; i < count; i++)
 				{
 					this.items[i] = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(this.sheet);
@@ -415,14 +415,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void CopyRange(壔.CopyContext A_0, Worksheet.RuleComparer A_1, int A_2, int A_3, int A_4, int A_5, int A_6, int A_7, int A_8, int A_9)
+		internal void CopyRange(FormulaCore.CopyContext A_0, Worksheet.RuleComparer A_1, int A_2, int A_3, int A_4, int A_5, int A_6, int A_7, int A_8, int A_9)
 		{
 			int count = A_1.itemCount;
 			if (count != 0)
 			{
 				if (A_0 == null)
 				{
-					A_0 = new 壔.CopyContext(A_1.sheet, this.sheet, false, new GridRect(A_2, A_3, A_4, A_5), new GridRect(A_6, A_7, A_8, A_9), false, false);
+					A_0 = new FormulaCore.CopyContext(A_1.sheet, this.sheet, false, new GridRect(A_2, A_3, A_4, A_5), new GridRect(A_6, A_7, A_8, A_9), false, false);
 				}
 				FastList<Worksheet.RuleComparer.ConditionalFormat> added = null;
 				for (int i = 0; i < count; i++)
@@ -678,7 +678,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			return result;
 		}
 
-		internal void ResolveDataBarAndIcon(int A_0, int A_1, ref 뒾 A_2, ref CellIconState A_3, ref bool A_4, ref bool A_5)
+		internal void ResolveDataBarAndIcon(int A_0, int A_1, ref CellDataBar A_2, ref CellIconState A_3, ref bool A_4, ref bool A_5)
 		{
 			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳)) != 0)
 			{
@@ -813,7 +813,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
-						忦.BorderFlags pending = 忦.BorderFlags.숨 | 忦.BorderFlags.식;
+						CellBorderSet.BorderFlags pending = CellBorderSet.BorderFlags.Left | CellBorderSet.BorderFlags.Top;
 						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
@@ -838,7 +838,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
-						忦.BorderFlags pending = 忦.BorderFlags.쑇;
+						CellBorderSet.BorderFlags pending = CellBorderSet.BorderFlags.Bottom;
 						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
@@ -863,7 +863,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
-						忦.BorderFlags pending = 忦.BorderFlags.쎒;
+						CellBorderSet.BorderFlags pending = CellBorderSet.BorderFlags.Right;
 						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
@@ -892,7 +892,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			return ++this.version;
 		}
 
-		internal void AdjustFormulas(壔.䳏 A_0)
+		internal void AdjustFormulas(FormulaCore.FormulaAdjuster A_0)
 		{
 			// isModified is cleared for every rule first. The second pass then skips any rule
 			// marked during that pass.

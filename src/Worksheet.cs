@@ -40,7 +40,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	private CellStore					cellStore;
 	private long						changeStamp;
 	private EscapedNameBuffer			formatKey;
-	internal 壔.DefinedName.CellReferenceState.NameStore chartLink;
+	internal FormulaCore.DefinedName.CellReferenceState.NameStore chartLink;
 	private Outline2					dirtyState;
 	private PageSetup2					pageSetupData;
 	private bool						autoRecalc;
@@ -102,8 +102,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	/// </summary>
 	private int LoadColumnValues(ref CalcEngine.CalcContext context, int column, int firstRow, int lastRow)
 	{
-		int count = context.Values.쀉();
-		context.Values.종();
+		int count = context.Values.GetCount();
+		context.Values.BeginCollection();
 		if (column < ckf.Length)
 		{
 			context.StartRow = firstRow;
@@ -113,7 +113,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				ckb.calcEngine.CalculatePending(false);
 			}
 			ckf[column].CollectValues(ref context);
-			context.Values.삾(count);
+			context.Values.RestoreStart(count);
 		}
 		return count;
 	}
@@ -138,7 +138,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 	private void RestoreValues(ref CalcEngine.CalcContext context, int count)
 	{
-		context.Values.뽔(count);
+		context.Values.RestoreCount(count);
 	}
 
 	#region Autofilter
@@ -161,12 +161,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		MarkPending();
 		range.OnChanged(RangeChangeKind.AutoFilter);
 	}
-	private bool TryGetFilterDatabase(out 壔.DefinedName name, out GridRect area)
+	private bool TryGetFilterDatabase(out FormulaCore.DefinedName name, out GridRect area)
 	{
-		name = (壔.DefinedName)(object)Names[cjn().ezn];
+		name = (FormulaCore.DefinedName)(object)Names[cjn().ezn];
 		if (name != null)
 		{
-			壔.宨 reference = name.GetFormula() as 壔.宨;
+			FormulaCore.宨 reference = name.GetFormula() as FormulaCore.宨;
 			if (reference != null)
 			{
 				reference.뽔(0, 0, out area);
@@ -562,26 +562,26 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	{
 		cjl();
 		関.뽔(sheet, "sheet");
-		坪 workbook = (坪)(object)sheet.Workbook;
-		workbook.팠();
-		workbook.뽔(酤.뽔);
-		Worksheet copy = workbook.뽔(sheet.Index + 1, Type);
+		Workbook workbook = (Workbook)(object)sheet.Workbook;
+		workbook.CheckStructureProtection();
+		workbook.NotifyChanging(酤.뽔);
+		Worksheet copy = workbook.InsertNewSheet(sheet.Index + 1, Type);
 		copy.CopyFrom(this);
-		workbook.쀉((WorkbookChangeKind)0);
-		return 坪.SheetCollection.뽔(copy);
+		workbook.NotifyEdited((WorkbookChangeKind)0);
+		return Workbook.SheetCollection.GetSheetInterface(copy);
 	}
 
 	public ISheet CopyBefore(ISheet sheet)
 	{
 		cjl();
 		関.뽔(sheet, "sheet");
-		坪 workbook = (坪)(object)sheet.Workbook;
-		workbook.팠();
-		workbook.뽔(酤.뽔);
-		Worksheet copy = workbook.뽔(sheet.Index, Type);
+		Workbook workbook = (Workbook)(object)sheet.Workbook;
+		workbook.CheckStructureProtection();
+		workbook.NotifyChanging(酤.뽔);
+		Worksheet copy = workbook.InsertNewSheet(sheet.Index, Type);
 		copy.CopyFrom(this);
-		workbook.쀉((WorkbookChangeKind)0);
-		return 坪.SheetCollection.뽔(copy);
+		workbook.NotifyEdited((WorkbookChangeKind)0);
+		return Workbook.SheetCollection.GetSheetInterface(copy);
 	}
 
 	public IRange EvaluateRange(string formula)
@@ -794,7 +794,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		set
 		{
 			cjl();
-			ckd.팠();
+			ckd.CheckStructureProtection();
 			関.셳(value);
 			ISheet sheet = ckd.Sheets[value];
 			if (sheet != null && sheet != this)
@@ -838,7 +838,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		}
 		if (changed)
 		{
-			if (ckd.뽔(ckb.addressBuffer) != null)
+			if (ckd.FindSheetByName(ckb.addressBuffer) != null)
 			{
 				throw new InvalidOperationException("Cannot fix sheet name for Open XML.");
 			}
@@ -958,7 +958,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	public IShapes Shapes => GetChartDrawing();
 
 	/// <summary>The flags of columns that have none of their own.</summary>
-	internal ColumnFlags cjk() => (ColumnFlags)(ushort)columnFlags.줺();
+	internal ColumnFlags cjk() => (ColumnFlags)(ushort)columnFlags.GetDefaultValue();
 
 	/// <summary>
 	/// Returns 0 when the columns-hidden flag is set. The setter always runs once to mark the width
@@ -974,7 +974,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				return 0.0;
 			}
 			RenderDevice widths = getZoomState();
-			int width = columnWidths.줺();
+			int width = columnWidths.GetDefaultValue();
 			return widths.ColumnUnitsToCharacters(width);
 		}
 		set
@@ -984,7 +984,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			{
 				関.삾(value);
 				int width = getZoomState().CharactersToColumnUnits(value);
-				columnWidths.쪤(width);
+				columnWidths.SetDefaultValue(width);
 				hasCustomColumnWidth = true;
 				OnSheetChanged((SheetChangeKind)3);
 			}
@@ -1032,7 +1032,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				return;
 			}
 
-			ckd.팠();
+			ckd.CheckStructureProtection();
 			switch (value)
 			{
 			case SheetVisibility.Visible:
@@ -1047,12 +1047,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			{
 				for (int i = 0; i != ckd.GetSheetCountInternal(); i++)
 				{
-					Worksheet sheet = ckd.식(i);
+					Worksheet sheet = ckd.GetSheet(i);
 					if (sheet != this && sheet.Visible == SheetVisibility.Visible)
 					{
 						visibility = value;
-						ckd.퉫();
-						ckd.톶();
+						ckd.OnSheetHidden();
+						ckd.EnsureVisibleActiveSheets();
 						OnSheetChanged((SheetChangeKind)4);
 						return;
 					}
@@ -1072,7 +1072,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	internal ActiveCellState GetWindowInfo() => activeSelection;
 
 	SpreadsheetGear.IWorkbook SpreadsheetGear.ISheet.Workbook => ckd;
-	internal 坪 GetWorkbook() => ckd;
+	internal Workbook GetWorkbook() => ckd;
 	SpreadsheetGear.IWorkbookSet SpreadsheetGear.ISheet.WorkbookSet => ckb;
 	internal 꼖 GetWorkbookSet() => ckb;
 
@@ -1107,20 +1107,20 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		CheckProtection((SheetProtectionFlags)(IsRowSet(ref blocks) ? 4u : 2u));
 		if (after)
 		{
-			if (last < blocks.쟐())
+			if (last < blocks.GetMaxIndex())
 			{
-				blocks.뽔(last + 1, last + 1, 16, false);
+				blocks.SetOrClearBits(last + 1, last + 1, 16, false);
 			}
 		}
 		else if (first > 0)
 		{
-			blocks.뽔(first - 1, first - 1, 16, false);
+			blocks.SetOrClearBits(first - 1, first - 1, 16, false);
 		}
 		int combined = 0;
 		int index = first;
 		do
 		{
-			blocks.뽔(index, out int start, out int end, out int flags);
+			blocks.FindRun(index, out int start, out int end, out int flags);
 			if (end > last)
 			{
 				end = last;
@@ -1129,7 +1129,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			if ((flags & 0x17) != 0)
 			{
 				combined |= flags;
-				blocks.쀉(index, end, -32, 0);
+				blocks.UpdateRange(index, end, -32, 0);
 			}
 			index = end + 1;
 		}
@@ -1153,7 +1153,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	/// </summary>
 	private static bool IsRowSet(ref BlockSet blocks)
 	{
-		return blocks.쟐() == 1048575;
+		return blocks.GetMaxIndex() == 1048575;
 	}
 
 	#endregion
@@ -1161,12 +1161,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	public void Delete()
 	{
 		cjl();
-		坪 workbook = ckd;
-		workbook.팠();
-		workbook.뽔(酤.뽔);
-		workbook.뽔(Index, Index);
-		workbook.톶();
-		workbook.쀉((WorkbookChangeKind)0);
+		Workbook workbook = ckd;
+		workbook.CheckStructureProtection();
+		workbook.NotifyChanging(酤.뽔);
+		workbook.RemoveSheets(Index, Index);
+		workbook.EnsureVisibleActiveSheets();
+		workbook.NotifyEdited((WorkbookChangeKind)0);
 	}
 
 	/// <summary>
@@ -1177,46 +1177,46 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	{
 		cjl();
 		this.CheckSameWorkbook(sheet, "Move sheet");
-		ckd.팠();
+		ckd.CheckStructureProtection();
 		int index = sheet.Index;
 		if (index != Index)
 		{
-			ckd.뽔(酤.뽔);
+			ckd.NotifyChanging(酤.뽔);
 			if (Index > sheet.Index)
 			{
 				index++;
 			}
 
-			ckd.뽔(this, index);
-			ckd.쀉((WorkbookChangeKind)0);
+			ckd.MoveSheet(this, index);
+			ckd.NotifyEdited((WorkbookChangeKind)0);
 		}
-		return 坪.SheetCollection.뽔(this);
+		return Workbook.SheetCollection.GetSheetInterface(this);
 	}
 
 	public ISheet MoveBefore(ISheet sheet)
 	{
 		cjl();
 		this.CheckSameWorkbook(sheet, "Move sheet");
-		ckd.팠();
+		ckd.CheckStructureProtection();
 		int index = sheet.Index;
 		if (index != Index)
 		{
-			ckd.뽔(酤.뽔);
+			ckd.NotifyChanging(酤.뽔);
 			if (Index < sheet.Index)
 			{
 				index--;
 			}
 
-			ckd.뽔(this, index);
-			ckd.쀉((WorkbookChangeKind)0);
+			ckd.MoveSheet(this, index);
+			ckd.NotifyEdited((WorkbookChangeKind)0);
 		}
-		return 坪.SheetCollection.뽔(this);
+		return Workbook.SheetCollection.GetSheetInterface(this);
 	}
 
 	public void Select()
 	{
 		cjl();
-		ckd.뽔(this);
+		ckd.SetActiveSheet(this);
 	}
 
 	#region Color
@@ -1386,13 +1386,13 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		OnCellChanged(row, column, false);
 	}
 
-	private void SetFormulaCell(int row, int column, 壔.Formula2 formula)
+	private void SetFormulaCell(int row, int column, FormulaCore.Formula2 formula)
 	{
 		base.EnsureColumns(column)[column].SetFormula(row, formula, true);
 	}
 	private bool TryParseFormula(ref TextCursor cursor, int row, int column, ReferenceStyle referenceStyle)
 	{
-		壔.Formula2 formula = base.GetCalcEngine().Parse(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
+		FormulaCore.Formula2 formula = base.GetCalcEngine().Parse(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
 		if (formula == null)
 		{
 			return false;

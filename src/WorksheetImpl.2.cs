@@ -14,13 +14,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
         // 65279 is 0xFEFF, so the flag comparison ignores bit 0x0100. A difference only in that
         // bit does not trigger the reset.
         int mask = 65279;
-        if ((this.rowFlags.쭙(1048575) & mask) != (this.rowFlags.줺() & mask))
+        if ((this.rowFlags.GetValueAt(1048575) & mask) != (this.rowFlags.GetDefaultValue() & mask))
         {
-            RebaseDefault(ref this.rowFlags, this.rowFlags.쭙(1048575));
+            RebaseDefault(ref this.rowFlags, this.rowFlags.GetValueAt(1048575));
         }
-        if (this.columnHeights.쭙(1048575) != this.columnHeights.줺())
+        if (this.columnHeights.GetValueAt(1048575) != this.columnHeights.GetDefaultValue())
         {
-            RebaseDefault(ref this.columnHeights, this.columnHeights.쭙(1048575));
+            RebaseDefault(ref this.columnHeights, this.columnHeights.GetValueAt(1048575));
         }
     }
 
@@ -32,15 +32,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
     /// </summary>
     private static void RebaseDefault(ref BlockSet set, int value)
     {
-        int oldDefault = set.줺();
+        int oldDefault = set.GetDefaultValue();
         if (oldDefault == value)
             return;
-        int max = set.쟐();
+        int max = set.GetMaxIndex();
         List<int> stretches = new List<int>();
         int index = 0;
         while (index <= max)
         {
-            set.뽔(index, out int start, out int end, out int current);
+            set.FindRun(index, out int start, out int end, out int current);
             if (current == oldDefault)
             {
                 stretches.Add(start);
@@ -50,7 +50,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 break;
             index = end + 1;
         }
-        set.쪤(value);
+        set.SetDefaultValue(value);
         for (int i = 0; i < stretches.Count; i += 2)
             set.SetRange(stretches[i], stretches[i + 1], oldDefault);
     }
@@ -105,7 +105,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
     /// The root element is accepted in both the main spreadsheet namespace and the
     /// markup-compatibility namespace.
     /// </summary>
-    internal void readWorksheet(StyleElementReader reader, bool recalculate, 坪.AppVersionFlags versionFlags)
+    internal void readWorksheet(StyleElementReader reader, bool recalculate, Workbook.AppVersionFlags versionFlags)
     {
         BodyElementReader context = new BodyElementReader();
         context.element = reader;
@@ -636,12 +636,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
         context.sheet = this;
         // The context starts from the current defaults, so attributes missing from sheetFormatPr
         // keep their existing values. Only the low 16 bits survive the round trip.
-        context.defaultRowFlags = (RowFlags)(ushort)this.rowFlags.줺();
-        context.defaultColumnFlags = (ColumnFlags)(ushort)this.columnFlags.줺();
+        context.defaultRowFlags = (RowFlags)(ushort)this.rowFlags.GetDefaultValue();
+        context.defaultColumnFlags = (ColumnFlags)(ushort)this.columnFlags.GetDefaultValue();
         context.hasDefaultColWidth = false;
         context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
-        this.rowFlags.쪤((ushort)context.defaultRowFlags);
-        this.columnFlags.쪤((ushort)context.defaultColumnFlags);
+        this.rowFlags.SetDefaultValue((ushort)context.defaultRowFlags);
+        this.columnFlags.SetDefaultValue((ushort)context.defaultColumnFlags);
     }
 
     private void writeSheetFormat(XmlPartWriter writer)
@@ -657,11 +657,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
         {
             // Widths are stored in 1/256 of a character. 0.00390625 is 1/256, so a stored 2304
             // writes 9.0.
-            writer.WriteNumberAttribute("defaultColWidth", (double)this.columnWidths.줺() * 0.00390625);
+            writer.WriteNumberAttribute("defaultColWidth", (double)this.columnWidths.GetDefaultValue() * 0.00390625);
         }
         // Heights are stored in twentieths of a point, so a stored 300 writes 15.0.
-        writer.WriteNumberAttribute("defaultRowHeight", (double)this.columnHeights.줺() / 20.0);
-        RowFlags defaultRowFlags = (RowFlags)(ushort)this.rowFlags.줺();
+        writer.WriteNumberAttribute("defaultRowHeight", (double)this.columnHeights.GetDefaultValue() / 20.0);
+        RowFlags defaultRowFlags = (RowFlags)(ushort)this.rowFlags.GetDefaultValue();
         writer.WriteTrueAttribute("customHeight", (defaultRowFlags & RowFlags.CustomHeight) != 0);
         writer.WriteTrueAttribute("zeroHeight", (defaultRowFlags & RowFlags.Hidden) != 0);
         writer.WriteTrueAttribute("thickTop", (defaultRowFlags & RowFlags.ThickTop) != 0);
@@ -699,7 +699,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
         int column = 0;
         bool colsStarted = false;
         ColumnFlags defaultFlags = this.getColumnStyles();
-        int defaultWidth = this.columnWidths.줺();
+        int defaultWidth = this.columnWidths.GetDefaultValue();
         if ((defaultFlags & ColumnFlags.Hidden) != 0)
         {
             defaultWidth = 0;
@@ -711,7 +711,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             int flagsStart;
             int flagsEnd;
             int flags;
-            this.columnFlags.뽔(column, out flagsStart, out flagsEnd, out flags);
+            this.columnFlags.FindRun(column, out flagsStart, out flagsEnd, out flags);
             int styleStart;
             int styleEnd;
             CellFormat style;
@@ -719,7 +719,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             int widthStart;
             int widthEnd;
             int width;
-            this.columnWidths.뽔(column, out widthStart, out widthEnd, out width);
+            this.columnWidths.FindRun(column, out widthStart, out widthEnd, out width);
             // Each collection reports the run that holds column. Taking the smallest run end makes
             // every span uniform in flags, style and width, and the next pass starts just after
             // it.
@@ -735,7 +735,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             // In the binary pass, every span is written when hasCustomColumnWidth is set. A span
             // reaching column 255 is also written when its style differs from the one ckd.뽔()
             // returns.
-            if (flags != (ushort)defaultFlags || width != defaultWidth || ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)style).GetIndex() != defaultStyle || (record != null && ((lastColumn >= 255 && (object)style != (object)this.ckd.뽔()) || this.hasCustomColumnWidth)))
+            if (flags != (ushort)defaultFlags || width != defaultWidth || ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)style).GetIndex() != defaultStyle || (record != null && ((lastColumn >= 255 && (object)style != (object)this.ckd.GetDefaultFormat()) || this.hasCustomColumnWidth)))
             {
                 if (writer != null)
                 {
@@ -873,7 +873,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
     /// This maps the cell type attribute. Single-letter codes are accepted only when the value is
     /// one character long. "str" and "inlineStr" make target empty text before returning.
     /// </summary>
-    private static CellState readCellType(StyleElementReader reader, 壔.CalcValue target)
+    private static CellState readCellType(StyleElementReader reader, FormulaCore.CalcValue target)
     {
         reader.LoadParser(false);
         switch (reader.valueParser.Current)

@@ -379,11 +379,11 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
             /// </summary>
             internal class IconFilter : CriteriaBase
             {
-                private 脡 icon;
+                private IconReference icon;
                 internal IconFilter(AutoFilterColumn A_0) : base(A_0)
                 {
                 }
-                internal IconFilter(AutoFilterColumn A_0,脡 A_1) : base(A_0)
+                internal IconFilter(AutoFilterColumn A_0,IconReference A_1) : base(A_0)
                 {
                     this.icon=A_1;
                 }
@@ -395,7 +395,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 {
                     IconFilter a=new IconFilter(A_0);
                     if (null!=this.icon)
-                        a.icon=((脡.IconSetEntry.IconSetCollection)A_0.owner.owner.ckd.IconSets).Create(this.icon.쀉(),this.icon.뽔()); // V1 坪.ょ() = the workbook's icon-set table
+                        a.icon=((IconReference.IconSetEntry.IconSetCollection)A_0.owner.owner.ckd.IconSets).Create(this.icon.GetIconSet(),this.icon.GetIndex()); // V1 坪.ょ() = the workbook's icon-set table
                     return a;
                 }
                 internal override RuleComparer.AreaOperation ᾏ()
@@ -451,13 +451,13 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 private bool HasMatchingIcon(int A_0,int A_1)
                 {
                     Worksheet a=this.cmy.owner.owner;
-                    뒾 b=뒾.Default;
+                    CellDataBar b=CellDataBar.Default;
                     CellIconState c=CellIconState.Default;
                     bool d=false;
                     bool flag2=false;
                     a.ResolveBorders(A_0,A_1,ref b,ref c,ref d,ref flag2);
                     if (this.bmc()==AutoFilterOperator.Icon)
-                        return c.icon==this.icon.삾();
+                        return c.icon==this.icon.GetIcon();
                     return c.icon==SpreadsheetGear.Icon.NoCellIcon;
                 }
                 /// <summary>
@@ -476,7 +476,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                             case "iconSet":
                                 // The set name is mapped through the same name table that WriteXml
                                 // uses.
-                                iconSet=脡.IconSetNames.뽔(((XmlPartReader)A_0).GetValue());
+                                iconSet=IconReference.IconSetNames.FromName(((XmlPartReader)A_0).GetValue());
                                 break;
                             case "iconId":
                                 num1=((XmlPartReader)A_0).ReadInt();
@@ -487,7 +487,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                         }
                     });
                     if (-1!=num1)
-                        this.icon=this.Workbook.IconSets[iconSet][num1] as 脡;
+                        this.icon=this.Workbook.IconSets[iconSet][num1] as IconReference;
                 }
                 /// <summary>
                 /// A NoIcon filter is written as ThreeArrows with no iconId. ReadXml turns that
@@ -500,15 +500,15 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                     int b;
                     if (this.bmc()==AutoFilterOperator.Icon)
                     {
-                        a=this.icon.쀉();
-                        b=this.icon.뽔();
+                        a=this.icon.GetIconSet();
+                        b=this.icon.GetIndex();
                     }
                     else
                     {
                         a=IconSet.ThreeArrows;
                         b=-1;
                     }
-                    A_0.WriteAttribute("iconSet",脡.IconSetNames.뽔(a));
+                    A_0.WriteAttribute("iconSet",IconReference.IconSetNames.ToName(a));
                     if (-1!=b)
                         A_0.WriteIntAttribute("iconId",b);
                     A_0.WriteEndElement();

@@ -124,11 +124,11 @@ partial class Worksheet {
 				EnsureValid();
 				// A custom gridline color is stored in DefaultColumnWidth as a palette index, not
 				// as a width.
-				return IsDefaultGridColor() ? DefaultGridColor : OwnerSheet.ckd.삾(DefaultColumnWidth);
+				return IsDefaultGridColor() ? DefaultGridColor : OwnerSheet.ckd.GetPaletteColor(DefaultColumnWidth);
 			}
 			set {
 				EnsureValid();
-				var colorIndex = OwnerSheet.ckd.뽔(value);
+				var colorIndex = OwnerSheet.ckd.GetNearestPaletteIndex(value);
 				if(IsDefaultGridColor() || colorIndex != DefaultColumnWidth) {
 					SetDefaultGridColor(false);
 					DefaultColumnWidth = colorIndex;
@@ -718,7 +718,7 @@ partial class Worksheet {
 				if(GetDisplayRightToLeft()) writer.WriteBoolAttribute("rightToLeft", true);
 			}
 
-			if(sheet.ckd.WindowInfos[Index].종() == sheet.Index)
+			if(sheet.ckd.WindowInfos[Index].GetActiveSheetIndex() == sheet.Index)
 				writer.WriteBoolAttribute("tabSelected", true);
 
 			if(!isChart) {
@@ -731,7 +731,7 @@ partial class Worksheet {
 				}
 
 				if((ViewFlags & FormatStyle.PageBreakPreview) != 0) writer.WriteAttribute("view", "pageBreakPreview");
-				if((FirstRow | FirstColumn) != 0) writer.WriteRangeAttribute("topLeftCell", new 龈(FirstRow, FirstColumn));
+				if((FirstRow | FirstColumn) != 0) writer.WriteRangeAttribute("topLeftCell", new CellAddress(FirstRow, FirstColumn));
 			}
 
 			// A zoom of 0 means 100, so neither value is written. Charts sized to the window leave
@@ -765,7 +765,7 @@ partial class Worksheet {
 				writer.WriteStartElement("pane");
 				writer.WriteIntAttribute("xSplit", Split.ColumnSplit);
 				writer.WriteIntAttribute("ySplit", Split.RowSplit);
-				writer.WriteRangeAttribute("topLeftCell", new 龈(Split.GetTopRow(), Split.GetLeftColumn()));
+				writer.WriteRangeAttribute("topLeftCell", new CellAddress(Split.GetTopRow(), Split.GetLeftColumn()));
 				if(ActivePane2.PaneType != PaneKind.TopLeft)
 					writer.WriteAttribute("activePane", GetPaneKindName(ActivePane2.PaneType));
 
@@ -844,7 +844,7 @@ partial class Worksheet {
 						writer.WriteAttribute("pane", GetPaneKindName(kind));
 
 					CellRange activeCell = pane.ActiveCell;
-					writer.WriteRangeAttribute("activeCell", new 龈(activeCell.Row, activeCell.Column));
+					writer.WriteRangeAttribute("activeCell", new CellAddress(activeCell.Row, activeCell.Column));
 					if(areaIndex != 0)
 						writer.WriteIntAttribute("activeCellId", areaIndex);
 					if(!selection.IsSingleCell || selection.Row != 0 || selection.Column != 0) {
@@ -1048,9 +1048,9 @@ partial class Worksheet {
 
 				internal EscapedNameBuffer RightBuffer = EscapedNameBuffer.SharedScratch;
 
-				internal 壔.凇 LeftKey = new 壔.凇();
+				internal FormulaCore.凇 LeftKey = new FormulaCore.凇();
 
-				internal 壔.凇 RightKey = new 壔.凇();
+				internal FormulaCore.凇 RightKey = new FormulaCore.凇();
 			}
 		}
 	}

@@ -1283,12 +1283,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 		internal void Verify(꼖 A_0, ref ArrayGuard A_1)
 		{
-			壔.Formula2 formula = A_1.GetFormula(A_0);
-			壔.Formula2.ArrayFormulaFlags flags = formula.GetArrayFormulaFlags();
-			if (壔.Formula2.IsArrayOrDataTable(flags))
+			FormulaCore.Formula2 formula = A_1.GetFormula(A_0);
+			FormulaCore.Formula2.ArrayFormulaFlags flags = formula.GetArrayFormulaFlags();
+			if (FormulaCore.Formula2.IsArrayOrDataTable(flags))
 			{
 				GridRect range = formula.GetRange();
-				if ((flags & 壔.Formula2.ArrayFormulaFlags.DataTable) != 0)
+				if ((flags & FormulaCore.Formula2.ArrayFormulaFlags.DataTable) != 0)
 				{
 					// The row and column holding a data table's inputs are excluded from its range
 					// before the containment check.

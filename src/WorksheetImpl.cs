@@ -21,9 +21,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		int visibleEnd = 0;
 		while (true)
 		{
-			columnHeights.뽔(row, out var first, out var last, out var rowHeight);
+			columnHeights.FindRun(row, out var first, out var last, out var rowHeight);
 			int next = last + 1;
-			rowFlags.뽔(row, out first, out last, out var flags);
+			rowFlags.FindRun(row, out first, out last, out var flags);
 			if (next > last + 1)
 			{
 				next = last + 1;
@@ -90,9 +90,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		int visibleEnd = 0;
 		while (true)
 		{
-			columnHeights.뽔(row, out var first, out var last, out var rowHeight);
+			columnHeights.FindRun(row, out var first, out var last, out var rowHeight);
 			int next = last + 1;
-			rowFlags.뽔(row, out first, out last, out var flags);
+			rowFlags.FindRun(row, out first, out last, out var flags);
 			if (next > last + 1)
 			{
 				next = last + 1;
@@ -149,12 +149,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		do
 		{
 			int end = lastRow + 1;
-			columnHeights.뽔(firstRow, out var first, out var last, out var height);
+			columnHeights.FindRun(firstRow, out var first, out var last, out var height);
 			if (last + 1 < end)
 			{
 				end = last + 1;
 			}
-			rowFlags.뽔(firstRow, out first, out last, out var flags);
+			rowFlags.FindRun(firstRow, out first, out last, out var flags);
 			if (last + 1 < end)
 			{
 				end = last + 1;
@@ -175,7 +175,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		AutoFitRows(row, row);
 		if (!IsRowHidden(row))
 		{
-			return columnHeights.쭙(row);
+			return columnHeights.GetValueAt(row);
 		}
 		return 0;
 	}
@@ -192,12 +192,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		do
 		{
 			int end = lastRow + 1;
-			columnHeights.뽔(firstRow, out var first, out var last, out int height);
+			columnHeights.FindRun(firstRow, out var first, out var last, out int height);
 			if (last + 1 < end)
 			{
 				end = last + 1;
 			}
-			rowFlags.뽔(firstRow, out first, out last, out var flags);
+			rowFlags.FindRun(firstRow, out first, out last, out var flags);
 			if (last + 1 < end)
 			{
 				end = last + 1;
@@ -379,7 +379,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 	ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.GetFactory(bool create)
 	{
-		return ckd.뽔(WorkbookFormat.Biff, create);
+		return ckd.GetShapeFactory(WorkbookFormat.Biff, create);
 	}
 
 	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, bool value, ObjRecord.ValueSourceKind source)
@@ -518,7 +518,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 									}
 									else
 									{
-										int mergedWidth = measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
+										int mergedWidth = measurer.ColumnUnitsToPixels(columnWidths.GetValueAt(column));
 										if (merged)
 										{
 											mergedCells.GetColumnSpan(row, column, out var mergeFirst, out var mergeLast);
@@ -531,7 +531,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 												column++;
 												if (!IsColumnHidden(column))
 												{
-													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
+													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.GetValueAt(column));
 												}
 											}
 										}
@@ -546,7 +546,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 												column++;
 												if (!IsColumnHidden(column))
 												{
-													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
+													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.GetValueAt(column));
 												}
 											}
 										}
@@ -579,7 +579,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 										뽔(firstRow, 0, lastRow, lastColumn, (RuleComparer.AreaOperation)22, out change);
 										changeStarted = true;
 									}
-									뒾 valueKind = 뒾.Default;
+									CellDataBar valueKind = CellDataBar.Default;
 									CellIconState displayKind = CellIconState.Default;
 									bool visible = true;
 									bool flag = false;
@@ -639,19 +639,19 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				// range entry.
 				if (row == 0 && endRow == 1048575)
 				{
-					columnHeights.윛();
-					columnHeights.쪤(newHeight);
+					columnHeights.ClearRuns();
+					columnHeights.SetDefaultValue(newHeight);
 				}
 				else
 				{
-					columnHeights.뽔(row, endRow, newHeight);
+					columnHeights.FillRange(row, endRow, newHeight);
 				}
 			}
 			next = endRow + 1;
 			row = next;
 		}
 		while (next <= lastRow);
-		rowFlags.뽔(firstRow, endRow, 256, true);
+		rowFlags.SetOrClearBits(firstRow, endRow, 256, true);
 		if (changeStarted)
 		{
 			CommitChange(ref change);
@@ -664,7 +664,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	/// </summary>
 	private bool HasRowHeight(int row, int lastRow, int height)
 	{
-		columnHeights.뽔(row, out var first, out var last, out var current);
+		columnHeights.FindRun(row, out var first, out var last, out var current);
 		if (lastRow <= last)
 		{
 			return current == height;
@@ -811,7 +811,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 	private SpreadsheetGear.IRange ParseRange(ref TextCursor cursor, CalcEngine.FormulaParser.ExecState state, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
-		壔.Formula2 formula = null;
+		FormulaCore.Formula2 formula = null;
 		CalcEngine parser = base.GetCalcEngine();
 		try
 		{
@@ -821,8 +821,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			if (formula != null)
 			{
 				formula.AddUse();
-				壔.㩲 name = formula as 壔.㩲;
-				return name != null ? name.욇().GetRange(this) : ToRange(parser, this, formula, row, column);
+				FormulaCore.DefinedNameNode name = formula as FormulaCore.DefinedNameNode;
+				return name != null ? name.GetDefinedName().GetRange(this) : ToRange(parser, this, formula, row, column);
 			}
 		}
 		finally
@@ -841,7 +841,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	/// hidden 凇 member 삾() no build declares; written as 另.뽔(Worksheet) in
 	/// Formula.DefinedName.cs turns its evaluated reference into a range.)
 	/// </summary>
-	private static SpreadsheetGear.IRange ToRange(壔.凇 value)
+	private static SpreadsheetGear.IRange ToRange(FormulaCore.凇 value)
 	{
 		if (value != null && value.IsReference())
 		{
@@ -856,9 +856,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	/// The range a formula names: a union gives the areas of both its operands, on one sheet; any
 	/// other formula is evaluated as above.
 	/// </summary>
-	internal static SpreadsheetGear.IRange ToRange(CalcEngine parser, Worksheet sheet, 壔.Formula2 formula, int row, int column)
+	internal static SpreadsheetGear.IRange ToRange(CalcEngine parser, Worksheet sheet, FormulaCore.Formula2 formula, int row, int column)
 	{
-		if (!(formula is 壔.UnionNode))
+		if (!(formula is FormulaCore.UnionNode))
 			return ToRange(parser.Evaluate(sheet, formula, row, column, false));
 		SpreadsheetGear.IRange first = ToRange(parser, sheet, formula.GetChild(0), row, column);
 		SpreadsheetGear.IRange second = ToRange(parser, sheet, formula.GetChild(1), row, column);
@@ -878,14 +878,14 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	/// the values of an array or a multi-cell reference. (This copy called a hidden 凇 member
 	/// 쓼(ref state) no build declares; written from the 凇 members for size and items.)
 	/// </summary>
-	private static object ToObject(ref CalcEngine.CalcContext state, 壔.凇 value)
+	private static object ToObject(ref CalcEngine.CalcContext state, FormulaCore.凇 value)
 	{
 		if (value == null)
 			return null;
 		int rows = 1;
 		int columns = 1;
 		value.뽔(ref rows, ref columns);
-		壔.CalcValue item = new 壔.CalcValue(false);
+		FormulaCore.CalcValue item = new FormulaCore.CalcValue(false);
 		if (rows == 1 && columns == 1)
 		{
 			value.쀉(ref state, 0, 0, item);
@@ -905,7 +905,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 	private object EvaluateFormula(ref TextCursor cursor, CalcEngine.FormulaParser.ExecState state)
 	{
-		壔.Formula2 formula = null;
+		FormulaCore.Formula2 formula = null;
 		CalcEngine parser = base.GetCalcEngine();
 		CalcEngine.CompilerState compilerState = parser.GetFrame();
 		try
@@ -1049,7 +1049,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	{
 		while (index >= limit)
 		{
-			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			flags.FindRun(index, out var blockFirst, out var blockLast, out var value);
 			first = Math.Max(limit, blockFirst);
 			last = index;
 			index = first - 1;
@@ -1059,7 +1059,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				{
 					while (index >= limit)
 					{
-						flags.뽔(index, out blockFirst, out blockLast, out value);
+						flags.FindRun(index, out blockFirst, out blockLast, out value);
 						if ((value & 8) != 0)
 						{
 							break;
@@ -1133,7 +1133,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	{
 		while (index <= limit)
 		{
-			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			flags.FindRun(index, out var blockFirst, out var blockLast, out var value);
 			first = index;
 			last = Math.Min(limit, blockLast);
 			index = last + 1;
@@ -1143,7 +1143,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				{
 					while (index <= limit)
 					{
-						flags.뽔(index, out blockFirst, out blockLast, out value);
+						flags.FindRun(index, out blockFirst, out blockLast, out value);
 						if ((value & 8) != 0)
 						{
 							break;
@@ -1167,7 +1167,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		int first;
 		for (; i > 0; i = first)
 		{
-			flags.뽔(i - 1, out first, out var last, out var value);
+			flags.FindRun(i - 1, out first, out var last, out var value);
 			if ((value & 8) == 0)
 			{
 				return i - 1;
@@ -1192,9 +1192,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	private int NextVisibleIndex(ref BlockSet flags, int index)
 	{
 		int last;
-		for (int i = index; i < flags.쟐(); i = last)
+		for (int i = index; i < flags.GetMaxIndex(); i = last)
 		{
-			flags.뽔(i + 1, out var first, out last, out var value);
+			flags.FindRun(i + 1, out var first, out last, out var value);
 			if ((value & 8) == 0)
 			{
 				return i + 1;
@@ -1223,10 +1223,10 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		BlockSet.FormatBlockEntry entry = default(BlockSet.FormatBlockEntry);
 		while (index <= limit)
 		{
-			flags.쀉(index, ref position, ref entry);
+			flags.ReadRun(index, ref position, ref entry);
 			first = index;
-			last = Math.Min(limit, entry.쀉());
-			if ((entry.뽔() & 8) == 0)
+			last = Math.Min(limit, entry.GetEnd());
+			if ((entry.GetValue() & 8) == 0)
 			{
 				return true;
 			}
@@ -1250,9 +1250,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		{
 			if (forward)
 			{
-				while (index <= flags.쟐())
+				while (index <= flags.GetMaxIndex())
 				{
-					flags.뽔(index, out var first, out var last, out var value);
+					flags.FindRun(index, out var first, out var last, out var value);
 					if ((value & 7) < level)
 					{
 						break;
@@ -1264,7 +1264,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			{
 				while (index >= 0)
 				{
-					flags.뽔(index, out var first, out var last, out var value);
+					flags.FindRun(index, out var first, out var last, out var value);
 					if ((value & 7) < level)
 					{
 						break;
@@ -1284,17 +1284,17 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	/// </summary>
 	private int FindSummaryIndex(ref BlockSet flags, int index, bool summaryAfter)
 	{
-		flags.뽔(index, out var first, out var last, out var value);
+		flags.FindRun(index, out var first, out var last, out var value);
 		int level = value & 7;
 		if (summaryAfter)
 		{
-			if (index != 0 && index == first && (flags.쭙(index - 1) & 7) > level)
+			if (index != 0 && index == first && (flags.GetValueAt(index - 1) & 7) > level)
 			{
 				return index;
 			}
 			return FindLevelBoundary(ref flags, last + 1, level, true);
 		}
-		if (index < flags.쟐() && index == last && (flags.쭙(index + 1) & 7) > level)
+		if (index < flags.GetMaxIndex() && index == last && (flags.GetValueAt(index + 1) & 7) > level)
 		{
 			return index;
 		}
@@ -1303,7 +1303,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 	private bool IsExpanded(ref BlockSet flags, int index, bool summaryAfter)
 	{
-		return (flags.쭙(index) & 0x10) == 0;
+		return (flags.GetValueAt(index) & 0x10) == 0;
 	}
 
 	/// <summary>
@@ -1318,7 +1318,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		bool changed = false;
 		do
 		{
-			flags.뽔(index, out var first, out var last, out var value);
+			flags.FindRun(index, out var first, out var last, out var value);
 			int blockLevel = value & 7;
 			if (blockLevel == level)
 			{
@@ -1338,7 +1338,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 						RefreshIfPending();
 					}
 				}
-				flags.뽔(first, last, 8, !show);
+				flags.SetOrClearBits(first, last, 8, !show);
 				index = (backward ? first - 1 : last + 1);
 				collapsed = (value & 0x10) != 0;
 				continue;
@@ -1355,7 +1355,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			// block seen at this level was not collapsed.
 			index = SetDetailVisible(ref flags, index, level + 1, backward, (!collapsed) & show);
 		}
-		while (index >= 0 && index <= flags.쟐());
+		while (index >= 0 && index <= flags.GetMaxIndex());
 		return index;
 	}
 
@@ -1371,9 +1371,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			throw new InvalidOperationException("No detail to show or hide.");
 		}
 		int value = 0;
-		if (summary >= 0 && summary <= flags.쟐())
+		if (summary >= 0 && summary <= flags.GetMaxIndex())
 		{
-			value = flags.쭙(summary);
+			value = flags.GetValueAt(summary);
 			if (show)
 			{
 				// -17 clears bit 0x10 and keeps the level bits (value & 7) and the hidden bit (8).
@@ -1383,7 +1383,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			{
 				value |= 0x10;
 			}
-			flags.윛(summary, value);
+			flags.SetValueAt(summary, value);
 		}
 		// Detail blocks sit one outline level deeper than the summary and start beside it: before
 		// it when summaries follow their detail, after it otherwise. If the summary index fell
@@ -1404,7 +1404,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			{
 				break;
 			}
-			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			flags.FindRun(index, out var blockFirst, out var blockLast, out var value);
 			int blockLevel = (value & 7) + 1;
 			if (matchLevel)
 			{
@@ -1440,7 +1440,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			{
 				break;
 			}
-			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			flags.FindRun(index, out var blockFirst, out var blockLast, out var value);
 			int blockLevel = (value & 7) + 1;
 			if (matchLevel)
 			{

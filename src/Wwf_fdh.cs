@@ -1,8 +1,8 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
-    internal sealed partial class 䭥 : SharedItem<壔.䭥, 壔.䭥.NameTable2>, IBaseEquatable<壔.䭥>
+    internal sealed partial class 䭥 : SharedItem<FormulaCore.䭥, FormulaCore.䭥.NameTable2>, IBaseEquatable<FormulaCore.䭥>
     {
-        internal sealed partial class NameTable2 : SharedItem<壔.䭥, 壔.䭥.NameTable2>.Pool
+        internal sealed partial class NameTable2 : SharedItem<FormulaCore.䭥, FormulaCore.䭥.NameTable2>.Pool
         {
             private sealed class ue
             {
@@ -15,7 +15,7 @@ internal partial class 壔
                 {
                 }
 
-                internal void 쐲(壔.䭥 A_0)
+                internal void 쐲(FormulaCore.䭥 A_0)
                 {
                     A_0.엀(dik);
                 }
@@ -26,7 +26,7 @@ internal partial class 壔
         {
             public StyleElementReader dil;
 
-            public 壔.䭥 dim;
+            public FormulaCore.䭥 dim;
 
             public ug()
             {
@@ -47,7 +47,7 @@ internal partial class 壔
                         {
                             break;
                         }
-                        dim.dhp = dim.dhp | 壔.䭥.NameFlags.읎;
+                        dim.dhp = dim.dhp | FormulaCore.䭥.NameFlags.읎;
                         break;
                     }
                     case "advise":
@@ -56,7 +56,7 @@ internal partial class 壔
                         {
                             break;
                         }
-                        dim.dhp = dim.dhp | 壔.䭥.NameFlags.엀;
+                        dim.dhp = dim.dhp | FormulaCore.䭥.NameFlags.엀;
                         break;
                     }
                     case "preferPic":
@@ -65,7 +65,7 @@ internal partial class 壔
                         {
                             break;
                         }
-                        dim.dhp = dim.dhp | 壔.䭥.NameFlags.욇;
+                        dim.dhp = dim.dhp | FormulaCore.䭥.NameFlags.욇;
                         break;
                     }
                     default:
@@ -91,7 +91,7 @@ internal partial class 壔
         {
             public StyleElementReader din;
 
-            public 壔.䭥 쓹;
+            public FormulaCore.䭥 쓹;
 
             public uh()
             {
@@ -117,7 +117,7 @@ internal partial class 壔
                         {
                             break;
                         }
-                        쓹.dhp = 쓹.dhp | 壔.䭥.NameFlags.엀;
+                        쓹.dhp = 쓹.dhp | FormulaCore.䭥.NameFlags.엀;
                         break;
                     }
                     case "preferPic":
@@ -126,7 +126,7 @@ internal partial class 壔
                         {
                             break;
                         }
-                        쓹.dhp = 쓹.dhp | 壔.䭥.NameFlags.욇;
+                        쓹.dhp = 쓹.dhp | FormulaCore.䭥.NameFlags.욇;
                         break;
                     }
                     default:
@@ -142,7 +142,7 @@ internal partial class 壔
         {
             public StyleElementReader dio;
 
-            public 壔.䭥 쓹;
+            public FormulaCore.䭥 쓹;
 
             public int 엀;
 
@@ -194,15 +194,15 @@ internal partial class 壔
         }
     }
 
-    internal sealed class 䰚 : SharedItem<壔.䰚, 壔.䰚.QuoteEntry>, IBaseEquatable<壔.䰚>
+    internal sealed class 䰚 : SharedItem<FormulaCore.䰚, FormulaCore.䰚.QuoteEntry>, IBaseEquatable<FormulaCore.䰚>
     {
         private bool dip;
 
-        private 壔.AreaReferencePtg diq;
+        private FormulaCore.AreaReferencePtg diq;
 
-        private 壔.AreaReferencePtg.AreaEndPtg dir;
+        private FormulaCore.AreaReferencePtg.AreaEndPtg dir;
 
-        private 壔.AreaReferencePtg.AreaEndPtg dis;
+        private FormulaCore.AreaReferencePtg.AreaEndPtg dis;
 
         /// <summary>
         /// The prime fallbacks 7 and 11 keep a missing first sheet and a missing last sheet from
@@ -212,9 +212,9 @@ internal partial class 壔
         {
             int num = (this.엀() ? 3 : 5);
             int num1 = this.diq.GetSlotIndex();
-            壔.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
+            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
             int num2 = (xqVar != null ? xqVar.욇() : 7);
-            壔.AreaReferencePtg.AreaEndPtg xqVar1 = this.욇();
+            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar1 = this.욇();
             return HashHelper.Combine(num, num1, num2, (xqVar1 != null ? xqVar1.욇() : 11));
         }
 
@@ -230,7 +230,7 @@ internal partial class 壔
             this.dip = A_0;
         }
 
-        private 䰚(壔.䰚.QuoteEntry A_0) : base(A_0)
+        private 䰚(FormulaCore.䰚.QuoteEntry A_0) : base(A_0)
         {
         }
 
@@ -249,7 +249,7 @@ internal partial class 壔
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal override 壔.䰚 GetSelf()
+        internal override FormulaCore.䰚 GetSelf()
         {
             return this;
         }
@@ -261,19 +261,19 @@ internal partial class 壔
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal 壔.AreaReferencePtg 얱()
+        internal FormulaCore.AreaReferencePtg 얱()
         {
             return this.diq;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal 壔.AreaReferencePtg.AreaEndPtg 쩪()
+        internal FormulaCore.AreaReferencePtg.AreaEndPtg 쩪()
         {
             return this.읎();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal 壔.AreaReferencePtg.AreaEndPtg 쬱()
+        internal FormulaCore.AreaReferencePtg.AreaEndPtg 쬱()
         {
             return this.욇();
         }
@@ -281,7 +281,7 @@ internal partial class 壔
         [System.Runtime.CompilerServices.SpecialName]
         internal Worksheet 쯸()
         {
-            壔.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
+            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
             if (xqVar == null)
             {
                 return null;
@@ -292,7 +292,7 @@ internal partial class 壔
         [System.Runtime.CompilerServices.SpecialName]
         internal Worksheet 첿()
         {
-            壔.AreaReferencePtg.AreaEndPtg xqVar = this.욇();
+            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar = this.욇();
             if (xqVar == null)
             {
                 return null;
@@ -325,25 +325,25 @@ internal partial class 壔
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private 壔.AreaReferencePtg.AreaEndPtg 읎()
+        private FormulaCore.AreaReferencePtg.AreaEndPtg 읎()
         {
             return this.dir;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private void 쓹(壔.AreaReferencePtg.AreaEndPtg A_0)
+        private void 쓹(FormulaCore.AreaReferencePtg.AreaEndPtg A_0)
         {
             this.dir = A_0;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private 壔.AreaReferencePtg.AreaEndPtg 욇()
+        private FormulaCore.AreaReferencePtg.AreaEndPtg 욇()
         {
             return this.dis;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private void 쐲(壔.AreaReferencePtg.AreaEndPtg A_0)
+        private void 쐲(FormulaCore.AreaReferencePtg.AreaEndPtg A_0)
         {
             this.dis = A_0;
         }
@@ -352,11 +352,11 @@ internal partial class 壔
         {
             base.Reset();
             this.diq = null;
-            this.쓹((壔.AreaReferencePtg.AreaEndPtg)null);
-            this.쐲((壔.AreaReferencePtg.AreaEndPtg)null);
+            this.쓹((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
+            this.쐲((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
         }
 
-        internal override void CopyFrom(壔.䰚 A_0)
+        internal override void CopyFrom(FormulaCore.䰚 A_0)
         {
             this.쐲(A_0.diq, A_0.읎(), A_0.욇(), A_0.엀());
         }
@@ -399,7 +399,7 @@ internal partial class 壔
         /// Equality must use the same four fields as GetHashCode, or lookups in the owning table
         /// break.
         /// </summary>
-        bool IBaseEquatable<壔.䰚>.BaseEquals(壔.䰚 A_0)
+        bool IBaseEquatable<FormulaCore.䰚>.BaseEquals(FormulaCore.䰚 A_0)
         {
             if (this.diq != A_0.diq)
             {
@@ -431,7 +431,7 @@ internal partial class 壔
         {
             if (this.diq.쑇() != null && !this.diq.왦())
             {
-                坪 暲 = A_0.WorkbookOptions;
+                Workbook 暲 = A_0.WorkbookOptions;
                 if (暲 == null || this.diq.쑇() == 暲)
                 {
                     if (this.읎() != null)
@@ -529,23 +529,23 @@ internal partial class 壔
         /// <summary>
         /// The #REF! case writes the error twice: once to the value and once through 戈 on A_1.
         /// </summary>
-        internal void 쐲(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+        internal void 쐲(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
         {
             if (this.읎() != null)
             {
                 if (this.읎() != this.욇())
                 {
-                    ((壔.CalcValue)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Value);
+                    ((FormulaCore.CalcValue)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Value);
                     return;
                 }
                 this.읎().쐲(ref A_0, A_1);
                 return;
             }
             A_0.ReportError(SpreadsheetGear.ValueError.Ref);
-            ((壔.CalcValue)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Ref);
+            ((FormulaCore.CalcValue)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Ref);
         }
 
-        internal void 쐲(壔.AreaReferencePtg A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
+        internal void 쐲(FormulaCore.AreaReferencePtg A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
         {
             this.diq = A_0;
             this.쓹(A_1);
@@ -559,7 +559,7 @@ internal partial class 壔
         /// <summary>
         /// No sheet counts as success here (true), unlike the error results of its sibling methods.
         /// </summary>
-        internal bool 쓹(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+        internal bool 쓹(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
         {
             if (this.읎() == null)
             {
@@ -590,15 +590,15 @@ internal partial class 壔
                 this.diq.Release();
             }
             this.diq = null;
-            this.쓹((壔.AreaReferencePtg.AreaEndPtg)null);
-            this.쐲((壔.AreaReferencePtg.AreaEndPtg)null);
+            this.쓹((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
+            this.쐲((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
         }
 
         /// <summary>
         /// The hash (噟) is captured before the fields change and passed to base.쐲. The owning table
         /// presumably needs the old hash to re-file the entry under its new value.
         /// </summary>
-        internal void 쐲(bool A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2)
+        internal void 쐲(bool A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2)
         {
             uint num = this.DetachReferences();
             this.쐲(A_0);
@@ -612,7 +612,7 @@ internal partial class 壔
         /// asked (Worksheet.AdvanceChains). A single sheet that has no backing sheet object gives
         /// false and is never treated as an error value.
         /// </summary>
-        internal bool 쐲(ref CalcEngine.CalcContext A_0, 壔.Formula2 A_1, 壔.PrepareMode A_2)
+        internal bool 쐲(ref CalcEngine.CalcContext A_0, FormulaCore.Formula2 A_1, FormulaCore.PrepareMode A_2)
         {
             if (this.읎() != null)
             {
@@ -665,7 +665,7 @@ internal partial class 壔
         /// link path (V4 ctx.툰().ckd.Ἦ(): the active sheet's workbook; no build declares Ἦ, so
         /// written here: guess), or "" for a workbook not saved to a folder.
         /// </summary>
-        private static string WorkbookDirectory(坪 workbook)
+        private static string WorkbookDirectory(Workbook workbook)
         {
             string fullName = workbook != null ? workbook.FullName : null;
             if (string.IsNullOrEmpty(fullName))
@@ -690,7 +690,7 @@ internal partial class 壔
                 EscapedNameBuffer book = this.diq.쑇() != null ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath();
                 int start = A_1.CharCount();
                 A_1.AppendText(ref book);
-                if (壔.뽔(culture, ref book, true))
+                if (FormulaCore.NeedsQuoting(culture, ref book, true))
                 {
                     A_1.QuoteRange(start, A_1.CharCount() - start, '\u0027');
                 }
@@ -727,8 +727,8 @@ internal partial class 壔
             int i = A_2.CharCount();
             int num2 = i;
             bool flag2 = false;
-            壔.AreaReferencePtg.AreaEndPtg xq = this.읎();
-            壔.AreaReferencePtg.AreaEndPtg xq1 = this.욇();
+            FormulaCore.AreaReferencePtg.AreaEndPtg xq = this.읎();
+            FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = this.욇();
             if (A_1 >= 0)
             {
                 xq = (xq1 = this.diq.뽔(A_1));
@@ -749,7 +749,7 @@ internal partial class 壔
                     // V4 diq.칍().엀()/읎(): an open book by its name, a closed one by its stored path.
                     sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath());
                     A_2.AppendText(ref sgꡏ);
-                    flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, false);
+                    flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref sgꡏ, false);
                 }
                 num1 = A_2.CharCount();
             }
@@ -764,7 +764,7 @@ internal partial class 壔
                     {
                         sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath());
                         A_2.AppendText(ref sgꡏ);
-                        flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, true);
+                        flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref sgꡏ, true);
                     }
                     else
                     {
@@ -778,7 +778,7 @@ internal partial class 壔
                 // the buffer.
                 // V4 ctx.쐲(culture, ref text, start, length): the sheet-name quote test, as the book
                 // name's below but with no leading digit allowed (guess).
-                flag3 |= 壔.뽔(sgꃿ, ref A_2, num1, sgꡏ.CharCount(), false);
+                flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref A_2, num1, sgꡏ.CharCount(), false);
                 // A sheet span prints as First:Last. The separator char comes from the formatting
                 // context, so it may not be ':'.
                 if (xq1 != xq)
@@ -786,7 +786,7 @@ internal partial class 壔
                     A_2.삾(sgꃿ.RangeSeparator);
                     sgꡏ = xq1.즣();
                     A_2.AppendText(ref sgꡏ);
-                    flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, false);
+                    flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref sgꡏ, false);
                 }
             }
             // For external books written as a path, the code scans back from num1 for the last
@@ -844,7 +844,7 @@ internal partial class 壔
                         string str = WorkbookDirectory(A_0.ActiveReferences.ckd);
                         A_2.Insert(i, str);
                         int length1 = str.Length;
-                        flag3 = flag3 | 壔.뽔(sgꃿ, ref A_2, i, length1, true);
+                        flag3 = flag3 | FormulaCore.NeedsQuoting(sgꃿ, ref A_2, i, length1, true);
                         num2 = num2 + length1;
                         num1 = num1 + length1;
                     }
@@ -873,13 +873,13 @@ internal partial class 壔
             return true;
         }
 
-        internal sealed class QuoteEntry : SharedItem<壔.䰚, 壔.䰚.QuoteEntry>.Pool
+        internal sealed class QuoteEntry : SharedItem<FormulaCore.䰚, FormulaCore.䰚.QuoteEntry>.Pool
         {
-            internal 壔.䰚 dit;
+            internal FormulaCore.䰚 dit;
 
-            internal 壔.䰚 diu;
+            internal FormulaCore.䰚 diu;
 
-            internal QuoteEntry(坪 A_0) : base(A_0, 1)
+            internal QuoteEntry(Workbook A_0) : base(A_0, 1)
             {
                 // V4 쓹(true): the pool's duplicate switch, as NameTable2's constructor sets it.
                 this.AllowDuplicates = true;
@@ -890,9 +890,9 @@ internal partial class 壔
             /// workbook A_0 (for example after sheets were moved). The A_1 and A_2 arguments are
             /// not used.
             /// </summary>
-            internal void 쐲(坪 A_0, int A_1, int A_2)
+            internal void 쐲(Workbook A_0, int A_1, int A_2)
             {
-                壔.䰚.QuoteEntry.uk _uk = new 壔.䰚.QuoteEntry.uk();
+                FormulaCore.䰚.QuoteEntry.uk _uk = new FormulaCore.䰚.QuoteEntry.uk();
                 _uk.div = A_0;
                 if (this.Count != 0)
                 {
@@ -906,30 +906,30 @@ internal partial class 壔
             /// 1. For example, range 2..6 with 3..6 removed becomes 2..2. An empty or out-of-range
             /// result marks the reference invalid.
             /// </summary>
-            internal void 쓹(坪 A_0, int A_1, int A_2)
+            internal void 쓹(Workbook A_0, int A_1, int A_2)
             {
-                壔.䰚.QuoteEntry.ul _ul = new 壔.䰚.QuoteEntry.ul();
+                FormulaCore.䰚.QuoteEntry.ul _ul = new FormulaCore.䰚.QuoteEntry.ul();
                 _ul.diw = A_0;
                 _ul.쓹 = A_1;
                 _ul.엀 = A_2;
                 this.ForEachUnordered(_ul.쐲);
             }
 
-            internal 壔.䰚 뽔(壔.AreaReferencePtg A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
+            internal FormulaCore.䰚 뽔(FormulaCore.AreaReferencePtg A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
             {
-                壔.䰚 墴 = this.TakeSpare();
+                FormulaCore.䰚 墴 = this.TakeSpare();
                 墴.쐲(A_0, A_1, A_2, A_3);
                 return this.Intern(墴);
             }
 
-            internal 壔.䰚 뽔(Worksheet A_0)
+            internal FormulaCore.䰚 뽔(Worksheet A_0)
             {
                 return this.쐲(A_0.ckd, A_0, A_0, false, false);
             }
 
-            internal 壔.䰚 쐲(坪 A_0, Worksheet A_1, Worksheet A_2, bool A_3, bool A_4)
+            internal FormulaCore.䰚 쐲(Workbook A_0, Worksheet A_1, Worksheet A_2, bool A_3, bool A_4)
             {
-                壔.AreaReferencePtg a0 = this.GetWorkbook().GetExternalReferencesInternal().쐲(A_0, A_0 == this.GetWorkbook(), A_3, false, true);
+                FormulaCore.AreaReferencePtg a0 = this.GetWorkbook().GetExternalReferencesInternal().쐲(A_0, A_0 == this.GetWorkbook(), A_3, false, true);
                 if (A_1 == null)
                 {
                     return this.뽔(a0, null, null, A_4);
@@ -941,9 +941,9 @@ internal partial class 壔
             /// Returns the cached bare book reference, creating it the first time. Creating it
             /// attaches it, and attaching fills the cache.
             /// </summary>
-            internal 壔.䰚 뽔(bool A_0)
+            internal FormulaCore.䰚 뽔(bool A_0)
             {
-                壔.䰚 墴 = (A_0 ? this.dit : this.diu);
+                FormulaCore.䰚 墴 = (A_0 ? this.dit : this.diu);
                 if (墴 == null)
                 {
                     // V4 坪.욇(addIn): the workbook's add-in link (true) or own-book link (false), from the
@@ -953,9 +953,9 @@ internal partial class 壔
                 return 墴;
             }
 
-            internal override 壔.䰚 CreateItem()
+            internal override FormulaCore.䰚 CreateItem()
             {
-                return new 壔.䰚(this);
+                return new FormulaCore.䰚(this);
             }
 
             /// <summary>
@@ -963,7 +963,7 @@ internal partial class 壔
             /// sheet field marks the entry invalid and leaves both sheets null. A book index past
             /// the list is passed to ꜷ before the lookup.
             /// </summary>
-            internal void 쐲(BiffRecordStream A_0, 壔.AreaReferencePtg.xa A_1)
+            internal void 쐲(BiffRecordStream A_0, FormulaCore.AreaReferencePtg.xa A_1)
             {
                 int num = A_0.ReadUInt16();
                 A_0.Cache.QuoteList.Capacity = num;
@@ -974,9 +974,9 @@ internal partial class 壔
                     {
                         A_0.OnCorruptData();
                     }
-                    壔.AreaReferencePtg a0 = A_0.Cache.AreaReferenceList[num1];
-                    壔.AreaReferencePtg.AreaEndPtg xq = null;
-                    壔.AreaReferencePtg.AreaEndPtg xq1 = null;
+                    FormulaCore.AreaReferencePtg a0 = A_0.Cache.AreaReferenceList[num1];
+                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = null;
+                    FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = null;
                     int i1 = A_0.ReadInt16();
                     int i2 = A_0.ReadInt16();
                     bool flag = (i1 == -1 ? true : i2 == -1);
@@ -985,14 +985,14 @@ internal partial class 壔
                         xq = a0.뽔(i1);
                         xq1 = a0.뽔(i2);
                     }
-                    壔.䰚 墴 = this.뽔(a0, xq, xq1, flag);
+                    FormulaCore.䰚 墴 = this.뽔(a0, xq, xq1, flag);
                     A_0.Cache.QuoteList.AddAndReference(墴);
                 }
             }
 
             internal void 쐲()
             {
-                this.ForEachUnordered(壔.䰚.QuoteEntry.um.diy ?? (壔.䰚.QuoteEntry.um.diy = new System.Action<壔.䰚>(壔.䰚.QuoteEntry.um.dix.쐲)));
+                this.ForEachUnordered(FormulaCore.䰚.QuoteEntry.um.diy ?? (FormulaCore.䰚.QuoteEntry.um.diy = new System.Action<FormulaCore.䰚>(FormulaCore.䰚.QuoteEntry.um.dix.쐲)));
             }
 
             /// <summary>
@@ -1002,34 +1002,34 @@ internal partial class 壔
             /// </summary>
             internal void 쐲(BiffRecordStream A_0)
             {
-                壔.䰚.QuoteEntry.un _un = new 壔.䰚.QuoteEntry.un();
+                FormulaCore.䰚.QuoteEntry.un _un = new FormulaCore.䰚.QuoteEntry.un();
                 _un.쐲 = A_0;
                 if (this.Count != 0)
                 {
-                    壔.䰚.QuoteEntry.uo _uo = new 壔.䰚.QuoteEntry.uo();
+                    FormulaCore.䰚.QuoteEntry.uo _uo = new FormulaCore.䰚.QuoteEntry.uo();
                     _uo.쓹 = _un;
                     _uo.쓹.쐲.BeginRecord((BiffRecordStream.RecordType)23);
                     _uo.쓹.쐲.WriteInt16(this.Count);
                     _uo.diz = 0;
-                    this.ForEachOrdered(new System.Action<壔.䰚>(_uo.쐲));
+                    this.ForEachOrdered(new System.Action<FormulaCore.䰚>(_uo.쐲));
                     _uo.쓹.쐲.EndRecord();
                 }
             }
 
             private sealed class uk
             {
-                public 坪 div;
+                public Workbook div;
 
                 public uk()
                 {
                 }
 
-                internal void 쐲(壔.䰚 A_0)
+                internal void 쐲(FormulaCore.䰚 A_0)
                 {
-                    壔.AreaReferencePtg.AreaEndPtg xq = A_0.읎();
+                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = A_0.읎();
                     if (xq != null && xq.쩪().쑇() == this.div)
                     {
-                        壔.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
+                        FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
                         if (xq.쎒() > xq1.쎒())
                         {
                             A_0.쐲(false, xq1, xq);
@@ -1040,7 +1040,7 @@ internal partial class 壔
 
             private sealed class ul
             {
-                public 坪 diw;
+                public Workbook diw;
 
                 public int 쓹;
 
@@ -1050,12 +1050,12 @@ internal partial class 壔
                 {
                 }
 
-                internal void 쐲(壔.䰚 A_0)
+                internal void 쐲(FormulaCore.䰚 A_0)
                 {
-                    壔.AreaReferencePtg.AreaEndPtg xq = A_0.읎();
+                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = A_0.읎();
                     if (xq != null && xq.쩪().쑇() == this.diw)
                     {
-                        壔.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
+                        FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
                         int i = xq.쎒();
                         if (i >= this.쓹 && i <= this.엀)
                         {
@@ -1068,8 +1068,8 @@ internal partial class 壔
                         }
                         if (i >= 0 && i <= i1 && i1 < A_0.diq.GetSheetCount())
                         {
-                            壔.AreaReferencePtg.AreaEndPtg xq2 = A_0.diq.뽔(i);
-                            壔.AreaReferencePtg.AreaEndPtg xq3 = A_0.diq.뽔(i1);
+                            FormulaCore.AreaReferencePtg.AreaEndPtg xq2 = A_0.diq.뽔(i);
+                            FormulaCore.AreaReferencePtg.AreaEndPtg xq3 = A_0.diq.뽔(i1);
                             if (xq != xq2 || xq1 != xq3)
                             {
                                 A_0.쐲(false, xq2, xq3);
@@ -1087,13 +1087,13 @@ internal partial class 壔
             [System.Serializable]
             internal sealed class um
             {
-                public static readonly 壔.䰚.QuoteEntry.um dix;
+                public static readonly FormulaCore.䰚.QuoteEntry.um dix;
 
-                public static System.Action<壔.䰚> diy;
+                public static System.Action<FormulaCore.䰚> diy;
 
                 static um()
                 {
-                    壔.䰚.QuoteEntry.um.dix = new 壔.䰚.QuoteEntry.um();
+                    FormulaCore.䰚.QuoteEntry.um.dix = new FormulaCore.䰚.QuoteEntry.um();
                 }
 
                 public um()
@@ -1104,7 +1104,7 @@ internal partial class 壔
                 /// A negative sheet index means the sheet is gone, so the reference becomes
                 /// invalid.
                 /// </summary>
-                internal void 쐲(壔.䰚 A_0)
+                internal void 쐲(FormulaCore.䰚 A_0)
                 {
                     if (A_0.쩪() != null && (A_0.쩪().쎒() < 0 || A_0.쬱().쎒() < 0))
                     {
@@ -1126,18 +1126,18 @@ internal partial class 壔
             {
                 public int diz;
 
-                public 壔.䰚.QuoteEntry.un 쓹;
+                public FormulaCore.䰚.QuoteEntry.un 쓹;
 
                 public uo()
                 {
                 }
 
-                internal void 쐲(壔.䰚 A_0)
+                internal void 쐲(FormulaCore.䰚 A_0)
                 {
-                    壔.䰚 墴 = A_0;
+                    FormulaCore.䰚 墴 = A_0;
                     int num = this.diz;
                     this.diz = num + 1;
-                    ((IndexedItem<壔.䰚>)墴).SetSlotIndex(num);
+                    ((IndexedItem<FormulaCore.䰚>)墴).SetSlotIndex(num);
                     this.쓹.쐲.WriteInt16(A_0.얱().GetLinkIndex());
                     ushort num1 = 0;
                     ushort num2 = 0;
@@ -1149,7 +1149,7 @@ internal partial class 壔
         }
     }
 
-    internal abstract class 䳏
+    internal abstract class FormulaAdjuster
     {
         internal int dld;
 
@@ -1159,7 +1159,7 @@ internal partial class 壔
 
         private readonly CalcEngine djd;
 
-        private readonly 坪 dje;
+        private readonly Workbook dje;
 
         private readonly CalcEngine djf;
 
@@ -1174,19 +1174,19 @@ internal partial class 壔
         protected System.Collections.Generic.List<CellColumn.Navigator> djk;
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal CalcEngine 얱()
+        internal CalcEngine GetTargetEngine()
         {
             return this.djd;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal 坪 욇()
+        internal Workbook GetTargetWorkbook()
         {
             return this.dje;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool 읎()
+        internal bool IsCrossWorkbook()
         {
             return this.djg;
         }
@@ -1198,7 +1198,7 @@ internal partial class 壔
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal CalcEngine 죜()
+        internal CalcEngine GetSourceEngine()
         {
             return this.djf;
         }
@@ -1210,7 +1210,7 @@ internal partial class 壔
         /// djg is true when the target book differs from the source. It later forces array copies
         /// and rebuilt references even when nothing changed.
         /// </summary>
-        internal 䳏(CalcEngine A_0, 坪 A_1)
+        internal FormulaAdjuster(CalcEngine A_0, Workbook A_1)
         {
             this.djf = A_0;
             this.dje = A_1;
@@ -1221,19 +1221,19 @@ internal partial class 壔
             this.dld = 1;
         }
 
-        internal virtual void 䧻(ref CellColumn.Navigator A_0)
+        internal virtual void VisitCell(ref CellColumn.Navigator A_0)
         {
         }
 
-        internal virtual 壔.Formula2 䪰(Worksheet A_0, int A_1, int A_2, int A_3, bool A_4, 矰 A_5, 壔.Formula2 A_6)
+        internal virtual FormulaCore.Formula2 AdjustFormulaAt(Worksheet A_0, int A_1, int A_2, int A_3, bool A_4, 矰 A_5, FormulaCore.Formula2 A_6)
         {
             return null;
         }
 
-        internal bool 쐲(ref 壔.Formula2 A_0, ref 壔.Formula2 A_1)
+        internal bool CloneBoth(ref FormulaCore.Formula2 A_0, ref FormulaCore.Formula2 A_1)
         {
             bool flag = false;
-            壔.Formula2 ur = A_0.Clone(this);
+            FormulaCore.Formula2 ur = A_0.Clone(this);
             if (ur != A_0)
             {
                 A_0 = ur;
@@ -1253,22 +1253,22 @@ internal partial class 壔
         /// array is returned as the same object. An empty input still gets a fresh array when the
         /// target book differs.
         /// </summary>
-        internal 壔.Formula2[] 쐲(壔.Formula2[] A_0)
+        internal FormulaCore.Formula2[] CloneArray(FormulaCore.Formula2[] A_0)
         {
-            壔.Formula2[] array = A_0;
+            FormulaCore.Formula2[] array = A_0;
             if (A_0.Length != 0)
             {
                 int num = 0;
                 while (true)
                 {
-                    壔.Formula2 ur = A_0[num];
-                    壔.Formula2 ur1 = ur.Clone(this);
+                    FormulaCore.Formula2 ur = A_0[num];
+                    FormulaCore.Formula2 ur1 = ur.Clone(this);
                     if (ur1 != ur)
                     {
                         if (array == A_0)
                         {
                             int length = A_0.Length;
-                            array = new 壔.Formula2[length];
+                            array = new FormulaCore.Formula2[length];
                             global::ArrayUtil.Copy(A_0, array, length);
                         }
                         array[num] = ur1;
@@ -1280,29 +1280,29 @@ internal partial class 壔
                     }
                 }
             }
-            else if (this.읎())
+            else if (this.IsCrossWorkbook())
             {
-                array = new 壔.Formula2[0];
+                array = new FormulaCore.Formula2[0];
             }
             return array;
         }
 
-        internal virtual 壔.Formula2 氣(壔.SheetAreaReference A_0)
+        internal virtual FormulaCore.Formula2 AdjustArea(FormulaCore.SheetAreaReference A_0)
         {
             return A_0;
         }
 
-        internal virtual 壔.Formula2 泪(壔.宨 A_0)
+        internal virtual FormulaCore.Formula2 AdjustExternalArea(FormulaCore.宨 A_0)
         {
             return A_0;
         }
 
-        internal virtual 壔.Formula2 湸(壔.㩲 A_0)
+        internal virtual FormulaCore.Formula2 AdjustDefinedName(FormulaCore.DefinedNameNode A_0)
         {
             return A_0;
         }
 
-        internal virtual 壔.Formula2 漿(壔.ExternalNameNode A_0)
+        internal virtual FormulaCore.Formula2 AdjustExternalName(FormulaCore.ExternalNameNode A_0)
         {
             return A_0;
         }
@@ -1328,12 +1328,12 @@ internal partial class 壔
         }
 #endif
 
-        internal virtual 壔.䰚 牛(壔.䰚 A_0)
+        internal virtual FormulaCore.䰚 AdjustSheetEntry(FormulaCore.䰚 A_0)
         {
             return A_0;
         }
 
-        internal 壔.Formula2 쓹(壔.Formula2 A_0)
+        internal FormulaCore.Formula2 Intern(FormulaCore.Formula2 A_0)
         {
             return this.djd.Intern(A_0);
         }
@@ -1362,7 +1362,7 @@ internal partial class 壔
         /// Runs the queued 䧻 callbacks once, then drops the list. Queuing again later starts a new
         /// list.
         /// </summary>
-        internal void 첿()
+        internal void RunQueuedCells()
         {
             if (this.djk != null)
             {
@@ -1370,13 +1370,13 @@ internal partial class 壔
                 for (int i = 0; i < count; i++)
                 {
                     CellColumn.Navigator item = this.djk[i];
-                    this.䧻(ref item);
+                    this.VisitCell(ref item);
                 }
                 this.djk = null;
             }
         }
 
-        protected void 쐲(CellColumn.Navigator A_0)
+        protected void QueueCell(CellColumn.Navigator A_0)
         {
             if (this.djk == null)
             {
@@ -1386,7 +1386,7 @@ internal partial class 壔
         }
     }
 
-    internal partial class CopyContext : 壔.䳏
+    internal partial class CopyContext : FormulaCore.FormulaAdjuster
     {
         private int djl;
 
@@ -1432,7 +1432,7 @@ internal partial class 壔
         /// Resets 종 to 1048576 before the walk, so 涱 can lower it. It is clamped to at least 1
         /// afterwards.
         /// </summary>
-        internal 壔.Formula2 CopyFormula(壔.Formula2 A_0, int A_1, int A_2, int A_3, int A_4, 矰 A_5, Worksheet A_6, bool A_7)
+        internal FormulaCore.Formula2 CopyFormula(FormulaCore.Formula2 A_0, int A_1, int A_2, int A_3, int A_4, 矰 A_5, Worksheet A_6, bool A_7)
         {
             this.sourceRow = A_1;
             this.sourceColumn = A_2;
@@ -1450,7 +1450,7 @@ internal partial class 壔
             return A_0;
         }
 
-        internal override 壔.Formula2 氣(壔.SheetAreaReference A_0)
+        internal override FormulaCore.Formula2 AdjustArea(FormulaCore.SheetAreaReference A_0)
         {
             int num = A_0.GetFirstRow();
             int num1 = A_0.GetFirstColumn();
@@ -1464,20 +1464,20 @@ internal partial class 壔
             // class (GetCategory), not a failure.
             if (!this.MoveArea(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.쓹(new 壔.崒(壔.Formula2.GetBaseHashCode((壔.儍.쀉)43, A_0.GetCategory())));
+                return this.Intern(new FormulaCore.崒(FormulaCore.Formula2.GetBaseHashCode((FormulaCore.FormulaTokens.FormulaTokenCode)43, A_0.GetCategory())));
             }
             // A new reference is built whenever anything changed, including a book or sheet
             // change. Otherwise the original is reused.
-            if (this.읎() || this.targetSheet != this.sourceSheet || num != A_0.GetFirstRow() || num2 != A_0.GetLastRow() || num1 != A_0.GetFirstColumn() || num3 != A_0.GetLastColumn() || flag != A_0.IsFirstRowRelative() || flag2 != A_0.IsLastRowRelative() || flag1 != A_0.IsFirstColumnRelative() || flag3 != A_0.IsLastColumnRelative())
+            if (this.IsCrossWorkbook() || this.targetSheet != this.sourceSheet || num != A_0.GetFirstRow() || num2 != A_0.GetLastRow() || num1 != A_0.GetFirstColumn() || num3 != A_0.GetLastColumn() || flag != A_0.IsFirstRowRelative() || flag2 != A_0.IsLastRowRelative() || flag1 != A_0.IsFirstColumnRelative() || flag3 != A_0.IsLastColumnRelative())
             {
-                return this.쓹(this.얱().CreateAreaReference(A_0.GetCode(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.Intern(this.GetTargetEngine().CreateAreaReference(A_0.GetCode(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
             return A_0;
         }
 
-        internal override 壔.Formula2 泪(壔.宨 A_0)
+        internal override FormulaCore.Formula2 AdjustExternalArea(FormulaCore.宨 A_0)
         {
-            壔.䰚 nullable = this.牛(A_0.엀());
+            FormulaCore.䰚 nullable = this.AdjustSheetEntry(A_0.엀());
             int num = A_0.쬱();
             int num1 = A_0.욇();
             int num2 = A_0.춆();
@@ -1488,11 +1488,11 @@ internal partial class 壔
             bool flag3 = A_0.죜();
             if (!this.MoveArea(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.쓹(new 壔.NumericLiteralNode(壔.Formula2.GetBaseHashCode((壔.儍.쀉)61, A_0.GetCategory()), nullable));
+                return this.Intern(new FormulaCore.NumericLiteralNode(FormulaCore.Formula2.GetBaseHashCode((FormulaCore.FormulaTokens.FormulaTokenCode)61, A_0.GetCategory()), nullable));
             }
-            if (this.읎() || nullable != A_0.엀() || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
+            if (this.IsCrossWorkbook() || nullable != A_0.엀() || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
             {
-                return this.쓹(this.얱().CreateExternalAreaReference(A_0.GetCode(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.Intern(this.GetTargetEngine().CreateExternalAreaReference(A_0.GetCode(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
             return A_0;
         }
@@ -1522,20 +1522,20 @@ internal partial class 壔
         }
 #endif
 
-        internal override 壔.Formula2 湸(壔.㩲 A_0)
+        internal override FormulaCore.Formula2 AdjustDefinedName(FormulaCore.DefinedNameNode A_0)
         {
-            壔.DefinedName nullable = this.MapName(A_0.욇(), false);
+            FormulaCore.DefinedName nullable = this.MapName(A_0.GetDefinedName(), false);
             // An unchanged name on the same sheet is reused. A name that cannot be mapped becomes
             // #N/A.
-            if ((object)nullable == (object)A_0.욇() && this.targetSheet == A_0.읎())
+            if ((object)nullable == (object)A_0.GetDefinedName() && this.targetSheet == A_0.GetSheet())
             {
                 return A_0;
             }
             if (nullable != null)
             {
-                return this.쓹(new 壔.㩲(A_0.GetCode(), nullable, this.춆));
+                return this.Intern(new FormulaCore.DefinedNameNode(A_0.GetCode(), nullable, this.춆));
             }
-            return this.얱().GetErrorValue(SpreadsheetGear.ValueError.NA);
+            return this.GetTargetEngine().GetErrorValue(SpreadsheetGear.ValueError.NA);
         }
     }
 }

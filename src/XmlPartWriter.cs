@@ -383,7 +383,7 @@ class XmlPartWriter : IDisposable
         this.WriteTextAttribute(name, ref formatter.addressBuffer);
     }
 
-    internal void WriteRangeAttribute(string name, 龈 range)
+    internal void WriteRangeAttribute(string name, CellAddress range)
     {
         꼖 formatter = this.GetPackageWriter().WorkbookSet;
         formatter.addressBuffer.Resize(0);

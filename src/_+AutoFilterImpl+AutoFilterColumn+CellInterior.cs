@@ -34,7 +34,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
         Fill GetFill() => this.cellFormat.GetFill();
 
         [SpecialName]
-        坪 GetWorkbook() => ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>) this.cellFormat).GetWorkbook();
+        Workbook GetWorkbook() => ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>) this.cellFormat).GetWorkbook();
 
         void EnsureOpen()
         {
@@ -44,7 +44,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
         void ModifyFormat(Action<Fill> modify)
         {
           this.EnsureOpen();
-          DifferentialFormat.DifferentialFormatCollection formats = this.GetWorkbook().횩();
+          DifferentialFormat.DifferentialFormatCollection formats = this.GetWorkbook().GetDifferentialFormats();
           DifferentialFormat current = this.cellFormat;
           // Edits go to a copy from the collection and never to the shared format in place, since
           // other criteria may point at the same differential format.
@@ -158,7 +158,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           set => this.ModifyFormat(fill =>
           {
             int fc = SpreadsheetGear.ColorIndexConverter.ToBackgroundIndex(value);
-            Color color = this.GetWorkbook().삾(fc);
+            Color color = this.GetWorkbook().GetPaletteColor(fc);
             this.SetColor(fill, ColorSpec.FromColor(color), false);
           });
         }
@@ -210,7 +210,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           set => this.ModifyFormat(fill =>
           {
             int fc = SpreadsheetGear.ColorIndexConverter.ToForegroundIndex(value);
-            Color color = this.GetWorkbook().삾(fc);
+            Color color = this.GetWorkbook().GetPaletteColor(fc);
             this.SetColor(fill, ColorSpec.FromColor(color), true);
           });
         }
@@ -402,7 +402,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
             }
 
             [SpecialName]
-            internal 坪 GetWorkbook() => this.gradient.interior.GetWorkbook();
+            internal Workbook GetWorkbook() => this.gradient.interior.GetWorkbook();
 
             Fill.GradientFill GetGradientFill()
             {
@@ -506,7 +506,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
             switch (this.reader.CurrentLocalName())
             {
               case "dxfId":
-                this.Filter.cellFormat = this.reader.GetPackage().폕.DifferentialFormatList[((XmlPartReader) this.reader).ReadInt()];
+                this.Filter.cellFormat = this.reader.GetPackage().StyleTables.DifferentialFormatList[((XmlPartReader) this.reader).ReadInt()];
                 break;
               case "cellColor":
                 // The cellColor attribute read back from the file chooses between operator value 5
@@ -540,7 +540,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           this.toValue = double.NaN;
         }
 
-        internal DynamicFilter(AutoFilterColumn column, DynamicFilterCriteria criteria, 壔.CalcValue from, 壔.CalcValue to)
+        internal DynamicFilter(AutoFilterColumn column, DynamicFilterCriteria criteria, FormulaCore.CalcValue from, FormulaCore.CalcValue to)
           : this(column, criteria)
         {
           // A bound is taken only when the value is present and passes its check; otherwise it

@@ -191,7 +191,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             {
                 return;
             }
-            int index = (forward ? 0 : flags.쟐());
+            int index = (forward ? 0 : flags.GetMaxIndex());
             int previousLevel = 0;
             int openLevels = 0;
             while (true)
@@ -199,7 +199,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 int first;
                 int last;
                 int value;
-                flags.뽔(index, out first, out last, out value);
+                flags.FindRun(index, out first, out last, out value);
                 // Bit 16 is recomputed for every run, so it starts cleared here; bits 0-2 hold the
                 // level and bit 8 marks the run as hidden.
                 int newValue = value & -17;
@@ -249,13 +249,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     {
                         last = index;
                     }
-                    flags.뽔(first, last, newValue);
+                    flags.FillRange(first, last, newValue);
                 }
                 if (forward)
                 {
                     // Forward runs end after the last flagged index; the backward walk ends below
                     // index 0.
-                    if ((index = last + 1) > flags.쟐())
+                    if ((index = last + 1) > flags.GetMaxIndex())
                     {
                         break;
                     }

@@ -709,7 +709,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                internal 坪 GetWorkbook()
+                internal Workbook GetWorkbook()
                 {
                     return owner.GetRange().worksheet.ckd;
                 }
@@ -1386,7 +1386,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 internal Fill.GradientFill GradientValue;
                 internal bool GradientValueDefined;
                 internal readonly Worksheet.CellRange.CellFormatAccess Owner;
-                private readonly 坪 workbook;
+                private readonly Workbook workbook;
 
                 [System.Runtime.CompilerServices.SpecialName]
                 public SpreadsheetGear.IWorkbookSet 셳()
@@ -1420,9 +1420,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                 CellFormat format = cursor.GetEditableCell();
                                 // Fills are interned: a copy is edited and then re-registered, so
                                 // other cells sharing the old fill are unaffected.
-                                Fill fill = workbook.풊().CreateCopy(format.Fill());
+                                Fill fill = workbook.GetFills().CreateCopy(format.Fill());
                                 fill.ApplyColor(newColor);
-                                format.SetFill(workbook.풊().Intern(fill));
+                                format.SetFill(workbook.GetFills().Intern(fill));
                                 format.SetApplyFill(true);
                                 changed = true;
                             }
@@ -1461,9 +1461,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || pattern == 0)
                             {
                                 CellFormat format = cursor.GetEditableCell();
-                                Fill fill = workbook.풊().CreateCopy(format.Fill());
+                                Fill fill = workbook.GetFills().CreateCopy(format.Fill());
                                 fill.ApplyColor(color);
-                                format.SetFill(workbook.풊().Intern(fill));
+                                format.SetFill(workbook.GetFills().Intern(fill));
                                 format.SetApplyFill(true);
                                 changed = true;
                             }
@@ -1513,9 +1513,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                 if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetColor(), newColor) || !cursor.GetCurrentCell().ApplyFill() || pattern == 0)
                                 {
                                     CellFormat format = cursor.GetEditableCell();
-                                    Fill fill = workbook.풊().CreateCopy(format.Fill());
+                                    Fill fill = workbook.GetFills().CreateCopy(format.Fill());
                                     fill.ApplyColor(newColor);
-                                    format.SetFill(workbook.풊().Intern(fill));
+                                    format.SetFill(workbook.GetFills().Intern(fill));
                                     format.SetApplyFill(true);
                                     changed = true;
                                 }

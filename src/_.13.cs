@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>, IBaseEquatable<DifferentialFormat> {
 	internal class DifferentialFormatCollection : SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>.Pool {
-		internal DifferentialFormatCollection(坪 workbook)
+		internal DifferentialFormatCollection(Workbook workbook)
 			: base(workbook, 0)
 		{
 		}
@@ -30,7 +30,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 					DifferentialFormat format = this.TakeSpare();
 					format.ReadXml(reader);
 					format = this.Intern(format);
-					reader.GetPackage().폕.DifferentialFormatList.AddAndReference(format);
+					reader.GetPackage().StyleTables.DifferentialFormatList.AddAndReference(format);
 					return;
 				}
 				((XmlPartReader)reader).SkipIgnorable();
@@ -74,7 +74,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 	private const uint ForeColorUnchangedFlag = 131072;
 	private const uint BackColorUnchangedFlag = 262144;
 
-	private 忦 border;
+	private CellBorderSet border;
 	private Fill fill;
 	private FontRecord font;
 	private NumberFormat numberFormat;
@@ -87,7 +87,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 	{
 		// Parts that are absent or have no set properties hash to fixed primes. A part with
 		// nothing set then hashes like a missing one, matching how the save paths skip such parts.
-		return HashHelper.Combine(this.fill != null && this.fill.AppliedFlags() != 0 ? this.fill.GetHashCode() : 7, this.font != null && this.font.GetExplicitFlags() != 0 ? this.font.GetHashCode() : 13, this.border != null && this.border.쎒() != 0 ? this.border.GetHashCode() : 17, this.numberFormat != null ? this.numberFormat.GetHashCode() : 19);
+		return HashHelper.Combine(this.fill != null && this.fill.AppliedFlags() != 0 ? this.fill.GetHashCode() : 7, this.font != null && this.font.GetExplicitFlags() != 0 ? this.font.GetHashCode() : 13, this.border != null && this.border.GetFlags() != 0 ? this.border.GetHashCode() : 17, this.numberFormat != null ? this.numberFormat.GetHashCode() : 19);
 	}
 
 	/// <summary>
@@ -95,7 +95,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 	/// </summary>
 	internal override void Reset()
 	{
-		this.border = (忦)null;
+		this.border = (CellBorderSet)null;
 		this.fill = (Fill)null;
 		this.font = (FontRecord)null;
 		this.numberFormat = (NumberFormat)null;
@@ -120,7 +120,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 		// format counts whenever it is present.
 		if ((this.font == null || this.font.GetExplicitFlags() == 0) && (this.fill == null || this.fill.AppliedFlags() == 0))
 		{
-			if (this.border == null || this.border.쎒() == 0)
+			if (this.border == null || this.border.GetFlags() == 0)
 				return this.numberFormat != null;
 		}
 		return true;
@@ -149,7 +149,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 					reader.SkipElement();
 					break;
 				case "border":
-					this.GetOrCreateBorder().뽔(reader);
+					this.GetOrCreateBorder().Read(reader);
 					break;
 				case "protection":
 					reader.SkipElement();
@@ -221,8 +221,8 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 			this.numberFormat.WriteXml(writer);
 		if (this.fill != null && this.fill.AppliedFlags() != 0)
 			this.fill.Write(writer, this.fill.GetFlags(), true);
-		if (this.border != null && this.border.쎒() != 0)
-			this.border.뽔(writer);
+		if (this.border != null && this.border.GetFlags() != 0)
+			this.border.WriteSetSides(writer);
 		writer.WriteEndElement();
 	}
 
@@ -289,27 +289,27 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 			int num1 = ((BiffStreamBase)reader).ReadUInt16();
 			int val = ((BiffStreamBase)reader).ReadInt32();
 			reader.Skip(2);
-			忦 border = this.GetOrCreateBorder();
+			CellBorderSet border = this.GetOrCreateBorder();
 			// A cleared "unchanged" bit means this edge carries a value.
 			if ((num & LeftBorderUnchangedFlag) == 0)
 			{
 				border[0] = CreateBorder(val, 0, num1, 0);
-				border.삾(true);
+				border.SetHasLeft(true);
 			}
 			if ((num & RightBorderUnchangedFlag) == 0)
 			{
 				border[1] = CreateBorder(val, 7, num1, 4);
-				border.뽔(true);
+				border.SetHasRight(true);
 			}
 			if ((num & TopBorderUnchangedFlag) == 0)
 			{
 				border[2] = CreateBorder(val, 16, num1, 8);
-				border.셳(true);
+				border.SetHasTop(true);
 			}
 			if ((num & BottomBorderUnchangedFlag) == 0)
 			{
 				border[3] = CreateBorder(val, 23, num1, 12);
-				border.쀉(true);
+				border.SetHasBottom(true);
 			}
 		}
 		// Without the pattern flag no fill section follows, so reading stops here.
@@ -361,7 +361,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 	/// <param name="group">Receives the attribute group.</param>
 	internal void WriteBiff(BiffRecordStream writer, ref CellFormat.CellFormatAttribute.AttributeGroup group)
 	{
-		坪 book = writer.Workbook;
+		Workbook book = writer.Workbook;
 		// Writing starts from the default mask. Section bits are OR'd in, and each "unchanged" bit
 		// is cleared for every part that is set, so a cleared bit marks a written value.
 		uint flags = DefaultFlags;
@@ -409,20 +409,20 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 				flags &= 4294836223U;
 			fill.AddAttributes(group);
 		}
-		忦 border = this.GetBorder();
-		bool flag4 = border != null && border.쎒() != 0;
+		CellBorderSet border = this.GetBorder();
+		bool flag4 = border != null && border.GetFlags() != 0;
 		if (flag4)
 		{
 			flags |= BorderFlag;
-			if (border.숨())
+			if (border.HasLeft())
 				flags &= 4294966271U;
-			if (border.쀉())
+			if (border.HasRight())
 				flags &= 4294965247U;
-			if (border.식())
+			if (border.HasTop())
 				flags &= 4294963199U;
-			if (border.셳())
+			if (border.HasBottom())
 				flags &= 4294959103U;
-			border.뽔(group);
+			border.AddColorsTo(group);
 		}
 		// If no section changed the default mask, the record is written with zero flags instead of
 		// the default value.
@@ -474,10 +474,10 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 		{
 			int value1 = 0;
 			int value2 = 0;
-			this.PackBorder(border, ref value1, 0, ref value2, 0, 0, border.숨());
-			this.PackBorder(border, ref value1, 4, ref value2, 7, 1, border.쀉());
-			this.PackBorder(border, ref value1, 8, ref value2, 16, 2, border.식());
-			this.PackBorder(border, ref value1, 12, ref value2, 23, 3, border.셳());
+			this.PackBorder(border, ref value1, 0, ref value2, 0, 0, border.HasLeft());
+			this.PackBorder(border, ref value1, 4, ref value2, 7, 1, border.HasRight());
+			this.PackBorder(border, ref value1, 8, ref value2, 16, 2, border.HasTop());
+			this.PackBorder(border, ref value1, 12, ref value2, 23, 3, border.HasBottom());
 			((BiffStreamBase)writer).WriteUInt16(value1);
 			writer.WriteInt32(value2);
 			((BiffStreamBase)writer).WriteZeros(2);
@@ -511,13 +511,13 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 		((BiffStreamBase)writer).WriteUInt16(num2 | num1 << 7);
 	}
 
-	private void PackBorder(忦 borders, ref int styles, int styleShift, ref int colors, int colorShift, int index, bool isSet)
+	private void PackBorder(CellBorderSet borders, ref int styles, int styleShift, ref int colors, int colorShift, int index, bool isSet)
 	{
 		if (!isSet)
 			return;
 		BorderLine obj = borders[index];
 		styles |= (int)obj.Style << styleShift;
-		int num = obj.LineColor.GetFilePaletteIndex(((SharedItem<忦, 忦.BorderCollection>)borders).GetWorkbook(), true);
+		int num = obj.LineColor.GetFilePaletteIndex(((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)borders).GetWorkbook(), true);
 		colors |= num << colorShift;
 	}
 
@@ -549,11 +549,11 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 	internal Fill EnsureFillCopy(ref Fill target)
 	{
 		if (target == null)
-			target = base.GetWorkbook().풊().CreateCopy(this.fill);
+			target = base.GetWorkbook().GetFills().CreateCopy(this.fill);
 		return target;
 	}
 
-	internal void ReadBorderColor(BiffRecordStream reader, ref 忦 target, SpreadsheetGear.BordersIndex index)
+	internal void ReadBorderColor(BiffRecordStream reader, ref CellBorderSet target, SpreadsheetGear.BordersIndex index)
 	{
 		if (target == null)
 			target = this.GetOrCreateBorder();
@@ -569,7 +569,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 		// object.
 		FontRecord font = null;
 		Fill fill = null;
-		忦 border = null;
+		CellBorderSet border = null;
 		for (int index = 0; index < count; ++index)
 		{
 			CellFormat.AttributeKind kind = (CellFormat.AttributeKind)(byte)((BiffStreamBase)reader).ReadUInt16();
@@ -604,28 +604,28 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 					break;
 				case CellFormat.AttributeKind.TopBorderColor:
 					this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.EdgeTop);
-					border.셳(true);
+					border.SetHasTop(true);
 					break;
 				case CellFormat.AttributeKind.BottomBorderColor:
 					this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.EdgeBottom);
-					border.쀉(true);
+					border.SetHasBottom(true);
 					break;
 				case CellFormat.AttributeKind.LeftBorderColor:
 					this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.EdgeLeft);
-					border.삾(true);
+					border.SetHasLeft(true);
 					break;
 				case CellFormat.AttributeKind.RightBorderColor:
 					this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.EdgeRight);
-					border.뽔(true);
+					border.SetHasRight(true);
 					break;
 				case CellFormat.AttributeKind.DiagonalBorderColor:
 					// Diagonal attributes are applied only when the border already marks a
 					// diagonal direction; otherwise the value is read and ignored.
 					if (border == null)
-						border = base.GetWorkbook().픿().CreateCopy(this.border);
-					if (border.종())
+						border = base.GetWorkbook().GetBorders().CreateCopy(this.border);
+					if (border.IsDiagonalDown())
 						this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalDown);
-					else if (border.쟐())
+					else if (border.IsDiagonalUp())
 						this.ReadBorderColor(reader, ref border, SpreadsheetGear.BordersIndex.DiagonalUp);
 					break;
 				default:
@@ -672,7 +672,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 	internal Fill GetOrCreateFill()
 	{
 		if (this.fill == null)
-			this.fill = new Fill(base.GetPool().GetWorkbook().풊(), Fill.FillFlags.Empty);
+			this.fill = new Fill(base.GetPool().GetWorkbook().GetFills(), Fill.FillFlags.Empty);
 		return this.fill;
 	}
 
@@ -680,10 +680,10 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 	/// Gets the FormatBorder, creating if necessary.
 	/// </summary>
 	/// <returns>The FormatBorder.</returns>
-	internal 忦 GetOrCreateBorder()
+	internal CellBorderSet GetOrCreateBorder()
 	{
 		if (this.border == null)
-			this.border = new 忦(base.GetPool().GetWorkbook().픿(), (忦.BorderFlags)1024);
+			this.border = new CellBorderSet(base.GetPool().GetWorkbook().GetBorders(), (CellBorderSet.BorderFlags)1024);
 		return this.border;
 	}
 
@@ -696,7 +696,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 	{
 		// Both the presence checks and the value checks must pass. The number format is compared
 		// by reference, which relies on formats being shared through the workbook's pool.
-		if (!Fill.HaveSameAppliedFlags(this.fill, other.fill) || !FontRecord.HaveSameExplicitFlags(this.font, other.font) || !忦.뽔(this.border, other.border) || this.border != null && other.border != null && !this.border.쀉(other.border) || this.fill != null && other.fill != null && !this.fill.IsEqual(other.fill) || this.font != null && other.font != null && !this.font.IsEquivalent(other.font))
+		if (!Fill.HaveSameAppliedFlags(this.fill, other.fill) || !FontRecord.HaveSameExplicitFlags(this.font, other.font) || !CellBorderSet.SideFlagsEqual(this.border, other.border) || this.border != null && other.border != null && !this.border.IsSameAs(other.border) || this.fill != null && other.fill != null && !this.fill.IsEqual(other.fill) || this.font != null && other.font != null && !this.font.IsEquivalent(other.font))
 			return false;
 		return (object)this.numberFormat == (object)other.numberFormat;
 	}
@@ -736,7 +736,7 @@ internal class DifferentialFormat : SharedItem<DifferentialFormat, DifferentialF
 	/// <summary>
 	/// Gets the FormatBorder for this DXF, or null if there isn't one.
 	/// </summary>
-	internal 忦 GetBorder()
+	internal CellBorderSet GetBorder()
 	{
 		return this.border;
 	}

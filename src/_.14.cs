@@ -160,17 +160,17 @@ internal class BiffPropertySetSerializer
 		using (stream)
 		using (BinaryWriter a_write = new BinaryWriter(stream))
 		{
-			坪 a_workbookParts = context.Workbook;
+			Workbook a_workbookParts = context.Workbook;
 
 			a_write.Write(ByteOrderMark);
 			a_write.Write(FormatVersion);
 			a_write.Write(OsVersion);
 			a_write.Write(ClassIdLow);
 			a_write.Write(ClassIdHigh);
-			bool indSum = isSummaryInformation || a_workbookParts.ㇱ().HasProperties(false);
+			bool indSum = isSummaryInformation || a_workbookParts.GetBuiltinDocumentProperties().HasProperties(false);
 			// A second section, holding the user-defined properties, is written only for the
 			// document-summary stream and only when custom properties exist.
-			var numSets = (uint)((!isSummaryInformation && a_workbookParts.ㄼ().LoadedCount != 0) & indSum ? 2 : 1);
+			var numSets = (uint)((!isSummaryInformation && a_workbookParts.GetCustomDocumentProperties().LoadedCount != 0) & indSum ? 2 : 1);
 			a_write.Write(numSets);
 			long summaryInfoPos = 0L, docSumInfoPos = 0L;
 			for (int a_setNum = 0; a_setNum < numSets; a_setNum++)
@@ -219,7 +219,7 @@ internal class BiffPropertySetSerializer
 							// offset count minus the dictionary and code page entries.
 							offsets.식((uint)stream.Position);
 							a_write.Write(0);
-							FormatWin arrayOfDocProps = context.Workbook.ㄼ();
+							FormatWin arrayOfDocProps = context.Workbook.GetCustomDocumentProperties();
 							for (int i = 0; i < arrayOfDocProps.LoadedCount; i++)
 							{
 								a_write.Write(i + 2);
@@ -251,7 +251,7 @@ internal class BiffPropertySetSerializer
 
 					if (indSumCase)
 					{
-						ref var arrayOfSIPs = ref a_workbookParts.ㇱ().GetProperties();
+						ref var arrayOfSIPs = ref a_workbookParts.GetBuiltinDocumentProperties().GetProperties();
 						for (int i = 0; i < arrayOfSIPs.얱(); i++)
 						{
 							DocumentProperty property = arrayOfSIPs.식(i);
@@ -283,7 +283,7 @@ internal class BiffPropertySetSerializer
 					}
 					else
 					{
-						FormatWin arrayOfDocProps = a_workbookParts.ㄼ();
+						FormatWin arrayOfDocProps = a_workbookParts.GetCustomDocumentProperties();
 						for (int i = 0; i < arrayOfDocProps.LoadedCount; i++)
 						{
 							CustomDocumentProperty submain = arrayOfDocProps[i];

@@ -570,12 +570,12 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
-	internal 壔.AreaReferencePtg GetAreaReference()
+	internal FormulaCore.AreaReferencePtg GetAreaReference()
 	{
 		return areaReference;
 	}
 
-	internal void SetCurrentAreaReference(壔.AreaReferencePtg value)
+	internal void SetCurrentAreaReference(FormulaCore.AreaReferencePtg value)
 	{
 		areaReference = value;
 	}
@@ -772,10 +772,10 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		for (int i = 0; i < GetWorksheetCount(); i++)
 		{
-			坪 workbook = GetWorksheets()[i];
+			Workbook workbook = GetWorksheets()[i];
 			for (int j = 0; j < workbook.GetSheetCountInternal(); j++)
 			{
-				Worksheet sheet = workbook.식(j);
+				Worksheet sheet = workbook.GetSheet(j);
 				for (int k = 0; k < ((CellTable)sheet).GetColumnCount(); k++)
 				{
 					CellColumn obj = ((CellTable)sheet).GetColumn(k);
@@ -903,9 +903,9 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		{
 			Array.Resize(ref workbooks, workbookCount);
 		}
-		foreach (坪 workbook in workbooks)
+		foreach (Workbook workbook in workbooks)
 		{
-			workbook.쾗();
+			workbook.TrimTables();
 		}
 	}
 
@@ -918,7 +918,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		VerifyLock();
 		addressBuffer.Resize(0);
 		関.쑇(row, col);
-		AppendCellAddress(new 龈(row, col), 0, 0, false, false, false, false, ReferenceStyle.A1, ref addressBuffer);
+		AppendCellAddress(new CellAddress(row, col), 0, 0, false, false, false, false, ReferenceStyle.A1, ref addressBuffer);
 		return addressBuffer.ToString();
 	}
 
@@ -942,10 +942,10 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return addressBuffer;
 	}
 
-	internal EscapedNameBuffer GetCellAddress(龈 cell)
+	internal EscapedNameBuffer GetCellAddress(CellAddress cell)
 	{
 		addressBuffer.Resize(0);
-		AppendCellReference(cell.삾(), cell.쑇(), 0, 0, false, false, false, false, ReferenceStyle.A1, ref addressBuffer);
+		AppendCellReference(cell.GetRow(), cell.GetColumn(), 0, 0, false, false, false, false, ReferenceStyle.A1, ref addressBuffer);
 		return addressBuffer;
 	}
 
@@ -972,7 +972,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		int sheetStart = buffer.CharCount();
 		buffer.식(sheet.Name);
 		int sheetLength = buffer.CharCount() - sheetStart;
-		if (壔.뽔(GetLocale(), ref buffer, workbookStart, workbookLength, true) || 壔.뽔(GetLocale(), ref buffer, sheetStart, sheetLength, false))
+		if (FormulaCore.NeedsQuoting(GetLocale(), ref buffer, workbookStart, workbookLength, true) || FormulaCore.NeedsQuoting(GetLocale(), ref buffer, sheetStart, sheetLength, false))
 		{
 			buffer.QuoteRange(start, buffer.CharCount() - start, '\'');
 		}
@@ -1586,25 +1586,25 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		UpdateBackgroundFlag();
 	}
 
-	internal 坪 GetWorkbook(int index)
+	internal Workbook GetWorkbook(int index)
 	{
 		return workbooks[index];
 	}
 
-	internal 坪 FindWorkbook(EscapedNameBuffer name)
+	internal Workbook FindWorkbook(EscapedNameBuffer name)
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
-			坪 workbook = workbooks[i];
-			if (workbook.뽔(name, true))
+			Workbook workbook = workbooks[i];
+			if (workbook.MatchesName(name, true))
 			{
 				return workbook;
 			}
 		}
 		for (int i = 0; i < workbookCount; i++)
 		{
-			坪 workbook = workbooks[i];
-			if (workbook.뽔(name, false))
+			Workbook workbook = workbooks[i];
+			if (workbook.MatchesName(name, false))
 			{
 				return workbook;
 			}
@@ -1612,20 +1612,20 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return null;
 	}
 
-	internal 坪 FindWorkbook(string name)
+	internal Workbook FindWorkbook(string name)
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
-			坪 workbook = workbooks[i];
-			if (workbook.뽔(name, true))
+			Workbook workbook = workbooks[i];
+			if (workbook.MatchesName(name, true))
 			{
 				return workbook;
 			}
 		}
 		for (int i = 0; i < workbookCount; i++)
 		{
-			坪 workbook = workbooks[i];
-			if (workbook.뽔(name, false))
+			Workbook workbook = workbooks[i];
+			if (workbook.MatchesName(name, false))
 			{
 				return workbook;
 			}
@@ -1633,20 +1633,20 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return null;
 	}
 
-	internal 坪 FindWorkbook(TextCursor name)
+	internal Workbook FindWorkbook(TextCursor name)
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
-			坪 workbook = workbooks[i];
-			if (workbook.쀉(name, true))
+			Workbook workbook = workbooks[i];
+			if (workbook.MatchesName(name, true))
 			{
 				return workbook;
 			}
 		}
 		for (int i = 0; i < workbookCount; i++)
 		{
-			坪 workbook = workbooks[i];
-			if (workbook.쀉(name, false))
+			Workbook workbook = workbooks[i];
+			if (workbook.MatchesName(name, false))
 			{
 				return workbook;
 			}
@@ -1738,7 +1738,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		changeListener = listener;
 	}
 
-	internal void NotifyFormulaChanged(Worksheet sheet, int row, int column, int count, 壔.Formula2 formula)
+	internal void NotifyFormulaChanged(Worksheet sheet, int row, int column, int count, FormulaCore.Formula2 formula)
 	{
 		if (changeListener != null)
 		{
@@ -1746,7 +1746,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
-	internal void OnFormulaChanged(壔.IFormulaOwner name, 壔.Formula2 formula)
+	internal void OnFormulaChanged(FormulaCore.IFormulaOwner name, FormulaCore.Formula2 formula)
 	{
 		if (changeListener != null)
 		{
@@ -1773,7 +1773,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return "Ready";
 	}
 
-	internal 坪[] GetWorksheets()
+	internal Workbook[] GetWorksheets()
 	{
 		return workbooks;
 	}
@@ -1787,11 +1787,11 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	/// Grows by 1.75x, with at least one new slot. For example 0 → 1, 1 → 2, 4 → 7. The engine is
 	/// given the new array after every add.
 	/// </summary>
-	internal void AddWorkbook(坪 workbook)
+	internal void AddWorkbook(Workbook workbook)
 	{
 		if (workbookCount == workbooks.Length)
 		{
-			坪[] grown = new 坪[Math.Max((int)(workbooks.Length * 1.75), workbookCount + 1)];
+			Workbook[] grown = new Workbook[Math.Max((int)(workbooks.Length * 1.75), workbookCount + 1)];
 			global::ArrayUtil.Copy(workbooks, 0, grown, 0, workbookCount);
 			workbooks = grown;
 		}
@@ -1805,27 +1805,27 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		engine.MarkDirtyToRoot();
 	}
 
-	internal void BroadcastChange(坪 workbook, int index)
+	internal void BroadcastChange(Workbook workbook, int index)
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
-			workbooks[i].뽔(workbook, index);
+			workbooks[i].OnSheetMoved(workbook, index);
 		}
 	}
 
-	internal void BroadcastRemoval(坪 workbook, int first, int last)
+	internal void BroadcastRemoval(Workbook workbook, int first, int last)
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
-			workbooks[i].쀉(workbook, first, last);
+			workbooks[i].OnSheetsRemoved(workbook, first, last);
 		}
 	}
 
-	internal void BroadcastInsertion(坪 workbook, int first, int count)
+	internal void BroadcastInsertion(Workbook workbook, int first, int count)
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
-			workbooks[i].뽔(workbook, first, count);
+			workbooks[i].OnSheetsInserted(workbook, first, count);
 		}
 	}
 
@@ -1857,22 +1857,22 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
-	internal void BroadcastFormulaUpdate(壔.䳏 update)
+	internal void BroadcastFormulaUpdate(FormulaCore.FormulaAdjuster update)
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
-			workbooks[i].뽔(update);
+			workbooks[i].ApplyFormulaUpdate(update);
 		}
 	}
 
-	internal void AppendCellAddress(龈 cell, int baseRow, int baseColumn, bool rowAbsolute, bool columnAbsolute, bool omitRow, bool omitColumn, ReferenceStyle style, ref EscapedNameBuffer buffer)
+	internal void AppendCellAddress(CellAddress cell, int baseRow, int baseColumn, bool rowAbsolute, bool columnAbsolute, bool omitRow, bool omitColumn, ReferenceStyle style, ref EscapedNameBuffer buffer)
 	{
-		if (cell.숨())
+		if (cell.IsDeleted())
 		{
 			buffer.식(GetLocale().ErrorText(ValueError.Ref));
 			return;
 		}
-		AppendCellReference(cell.삾(), cell.쑇(), baseRow, baseColumn, rowAbsolute, columnAbsolute, omitRow, omitColumn, style, ref buffer);
+		AppendCellReference(cell.GetRow(), cell.GetColumn(), baseRow, baseColumn, rowAbsolute, columnAbsolute, omitRow, omitColumn, style, ref buffer);
 	}
 
 	/// <summary>
@@ -2003,7 +2003,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		buffer.삾((char)(column + 65));
 	}
 
-	internal RenderDevice GetRenderCache(RenderDevice current, 坪 workbook, bool option, int level)
+	internal RenderDevice GetRenderCache(RenderDevice current, Workbook workbook, bool option, int level)
 	{
 		DefaultHandler factory = DefaultHandler.Instance;
 		FontRecord styles = workbook.GetStylesInternal();
@@ -2077,7 +2077,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	/// The workbook must be in the set. The search runs from the end and shifts later entries down
 	/// to keep the array dense.
 	/// </summary>
-	internal void RemoveWorkbook(坪 workbook)
+	internal void RemoveWorkbook(Workbook workbook)
 	{
 		int index = workbookCount - 1;
 		while (workbooks[index] != workbook)
@@ -2244,7 +2244,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal static void ResetLicense(bool checkOpen = true)
 	{
-		if (checkOpen && 坪.GetOpenCount() != 0)
+		if (checkOpen && Workbook.GetOpenCount() != 0)
 		{
 			throw new InvalidOperationException();
 		}
@@ -2502,7 +2502,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		CellColumn.ChainLink[] chains = GetChains();
 		for (int i = 1; i < chains.Length; i++)
 		{
-			壔.RangeFormula formula = chains[i].GetFormula() as 壔.RangeFormula;
+			FormulaCore.RangeFormula formula = chains[i].GetFormula() as FormulaCore.RangeFormula;
 			if (formula != null)
 			{
 				formula.doo = 0;
@@ -2514,7 +2514,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
-			GetWorkbook(i).뽔(ref stat0, ref stat1, ref stat2, ref stat3, ref stat4, ref stat5, ref stat6, ref stat7, ref stat8, ref stat9, ref stat10, ref ratio0, ref ratio1);
+			GetWorkbook(i).CollectStatistics(ref stat0, ref stat1, ref stat2, ref stat3, ref stat4, ref stat5, ref stat6, ref stat7, ref stat8, ref stat9, ref stat10, ref ratio0, ref ratio1);
 		}
 	}
 
@@ -2660,7 +2660,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		isRestricted = false;
 		isClassIntact = !isClassRenamed;
 		evaluationExpiredMessage = "The 30-Day SpreadsheetGear 2023 Evaluation period has expired.\r\n\r\nTo continue using SpreadsheetGear 2023, the license agreement\r\nrequires purchasing one developer license for each developer working on\r\nany application which utilizes SpreadsheetGear 2023. You may purchase\r\ndeveloper licenses now and immediately download SpreadsheetGear 2023\r\nat www.vendor.example.\r\n\r\nSpreadsheetGear LLC\r\n(555) 010-0100 (Toll free in the United States)\r\n(555) 010-0199 (Phone)\r\nsales@vendor.example\r\n";
-		emptyWorkbooks = new 坪[0];
+		emptyWorkbooks = new Workbook[0];
 		defaultReadObjects = true;
 		defaultReadVba = true;
 		// Must run before VerifyAssemblySignature, which the static constructor calls last.
@@ -2695,10 +2695,10 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
-			坪 workbook = workbooks[i];
+			Workbook workbook = workbooks[i];
 			for (int j = 0; j < workbook.GetSheetCountInternal(); j++)
 			{
-				workbook.식(j).ForEachBucket(action);
+				workbook.GetSheet(j).ForEachBucket(action);
 			}
 		}
 	}
@@ -2707,7 +2707,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private OpenXmlPackage openXmlPackage;
 
-	private 壔.AreaReferencePtg areaReference;
+	private FormulaCore.AreaReferencePtg areaReference;
 
 	internal static bool isEnabled;
 
@@ -2797,7 +2797,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private static CalcSettings defaultSettings;
 
-	private static 坪[] emptyWorkbooks;
+	private static Workbook[] emptyWorkbooks;
 
 	internal bool isDirty;
 
@@ -2903,7 +2903,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private int workbookCount;
 
-	private 坪[] workbooks;
+	private Workbook[] workbooks;
 
 	private WorkbookCollection workbookCollection;
 

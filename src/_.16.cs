@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using SpreadsheetGear;
 
-internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout.HeaderItem
+internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, HeaderLayout.HeaderItem
 {
 	private int row;
 
@@ -18,13 +18,13 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 	[SpecialName]
 	private int AvailableWidth()
 	{
-		return Math.Max(0, ((LayoutElement)this).삾() - IndentWidth());
+		return Math.Max(0, ((LayoutElement)this).GetWidth() - IndentWidth());
 	}
 
 	[SpecialName]
 	private int AvailableHeight()
 	{
-		return ((LayoutElement)this).짯();
+		return ((LayoutElement)this).GetHeight();
 	}
 
 	[SpecialName]
@@ -51,7 +51,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 	[SpecialName]
 	헹 CellDecoration.ICellAlignment.GetBounds()
 	{
-		return ((LayoutElement)this).윛();
+		return ((LayoutElement)this).GetPixelBox();
 	}
 
 	[SpecialName]
@@ -86,31 +86,31 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 	[SpecialName]
 	int HeaderLayout.HeaderItem.GetItemLeft()
 	{
-		return ((LayoutElement)this).쀉();
+		return ((LayoutElement)this).GetX();
 	}
 
 	[SpecialName]
 	int HeaderLayout.HeaderItem.GetItemRight()
 	{
-		return ((LayoutElement)this).식();
+		return ((LayoutElement)this).GetRight();
 	}
 
 	[SpecialName]
 	int HeaderLayout.HeaderItem.GetItemTop()
 	{
-		return ((LayoutElement)this).뽔();
+		return ((LayoutElement)this).GetY();
 	}
 
 	[SpecialName]
 	int HeaderLayout.HeaderItem.GetItemBottom()
 	{
-		return ((LayoutElement)this).쪤();
+		return ((LayoutElement)this).GetBottom();
 	}
 
 	[SpecialName]
 	헹 HeaderLayout.HeaderItem.GetItemRect()
 	{
-		return ((LayoutElement)this).윛();
+		return ((LayoutElement)this).GetPixelBox();
 	}
 
 	[SpecialName]
@@ -488,38 +488,38 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 	{
 		// True when the cell needs the more elaborate layout: spans over one, small rotation, an
 		// indent/border block, or justify in either direction.
-		return base.Order() > 1 || base.삾() > 1 || HasSmallRotation() || 톶() || base.HorizontalAlignment() == HAlign.Justify || ((TextElement)this).VerticalAlignment() == VAlign.Justify;
+		return base.Order() > 1 || base.GetWidth() > 1 || HasSmallRotation() || 톶() || base.HorizontalAlignment() == HAlign.Justify || ((TextElement)this).VerticalAlignment() == VAlign.Justify;
 	}
 
 	[SpecialName]
-	bool 䑘.쭙()
+	bool ICellLayoutItem.HasItemOverflow()
 	{
 		return 폕();
 	}
 
 	[SpecialName]
-	bool 䑘.찎()
+	bool ICellLayoutItem.ItemSpills()
 	{
 		return 쪤();
 	}
 
 	[SpecialName]
-	int 䑘.쪤()
+	int ICellLayoutItem.GetItemColumn()
 	{
 		return 픿();
 	}
 
-	헹 䑘.쪤(int rowIndex, int columnIndex)
+	헹 ICellLayoutItem.GetItemBounds(int rowIndex, int columnIndex)
 	{
 		return 쀉(rowIndex, columnIndex);
 	}
 
 	internal 헹 쀉(int rowIndex, int columnIndex)
 	{
-		return ((LayoutElement)this).윛();
+		return ((LayoutElement)this).GetPixelBox();
 	}
 
-	bool 䑘.쪤(RenderPass context, int first, int last, int count)
+	bool ICellLayoutItem.RefreshItem(RenderPass context, int first, int last, int count)
 	{
 		return 삾(context);
 	}
@@ -536,7 +536,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 				IRange range = context.GetCellRange()[쟐(), 픿()];
 				䪵 other = context.GetPrimaryElement();
 				other.뽔(쟐(), 픿());
-				other.뽔(((LayoutElement)this).윛());
+				other.SetPixelBox(((LayoutElement)this).GetPixelBox());
 				other.뽔(context, range, value);
 				other.뽔(context, range);
 				// When neither format output holds text of its own (V0 buffer slot 0 = length 0,
@@ -559,7 +559,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		return context.GetInvalidationTracker().InBand(쟐());
 	}
 
-	void 䑘.랒(int rowOffset, int columnOffset)
+	void ICellLayoutItem.MoveItem(int rowOffset, int columnOffset)
 	{
 		Offset(rowOffset, columnOffset);
 	}
@@ -573,7 +573,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		}
 	}
 
-	void 䑘.쪤(RenderContext renderContext, ScanContext target, int first, int last)
+	void ICellLayoutItem.DrawItem(RenderContext renderContext, ScanContext target, int first, int last)
 	{
 		Draw(renderContext, target);
 	}
@@ -587,12 +587,12 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		base.Draw(renderContext, target);
 	}
 
-	void 䑘.쪤(IGlyphStore writer)
+	void ICellLayoutItem.ReleaseItemGlyphs(IGlyphStore writer)
 	{
 		base.ReleaseGlyphs(writer);
 	}
 
-	int 䑘.쪤(IGlyphStore writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count)
+	int ICellLayoutItem.CopyItemGlyphs(IGlyphStore writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count)
 	{
 		return base.CopyGlyphs(writer, items, first, last, ref position, start, count);
 	}
@@ -627,7 +627,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		}
 	}
 
-	internal override void GetMargins(룼 area, out int left, out int top, out int width, out int height)
+	internal override void GetMargins(RenderPassState area, out int left, out int top, out int width, out int height)
 	{
 		base.GetMargins(area, out left, out top, out width, out height);
 		if (톶())
@@ -1051,7 +1051,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 
 	private void ApplyCellStyle(RenderPass context, bool rotated, out bool visible)
 	{
-		뒾 style = 뒾.Default;
+		CellDataBar style = CellDataBar.Default;
 		CellIconState overlay = CellIconState.Default;
 		bool rowDirty = false;
 		RenderContext selection = context.GetSelection();
@@ -1066,7 +1066,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		}
 		// The alignment block is created only when some style part is active and the context
 		// allows it. Otherwise it is cleared but kept for reuse.
-		if ((style.쀉() || overlay.HasIcon()) && context.IsRestricted())
+		if ((style.IsShown() || overlay.HasIcon()) && context.IsRestricted())
 		{
 			if (overlay.HasIcon())
 			{
@@ -1187,7 +1187,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 
 	void HeaderLayout.HeaderItem.SetItemRect(헹 value)
 	{
-		((LayoutElement)this).뽔(value);
+		((LayoutElement)this).SetPixelBox(value);
 	}
 
 	internal class CellLayoutList : UIElement.UIList<䪵>, HeaderLayout.HeaderCollection, ICellBlock
@@ -1237,7 +1237,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		}
 
 		[SpecialName]
-		䑘 ICellBlock.GetLastElement()
+		ICellLayoutItem ICellBlock.GetLastElement()
 		{
 			return Last();
 		}
@@ -1249,7 +1249,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		}
 
 		[SpecialName]
-		䑘 ICellBlock.GetItem(int index)
+		ICellLayoutItem ICellBlock.GetItem(int index)
 		{
 			return this[index];
 		}
@@ -1346,10 +1346,10 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 		{
 			RenderContext selection = context.GetSelection();
 			ScanContext target = context.GetScan();
-			GridlinesAppearance overflow = context.GetOwner().풊();
+			GridlinesAppearance overflow = context.GetOwner().GetGridlines();
 			AreaList region = context.InvalidRanges();
 			bool render = context.IsFullRedraw();
-			룼 kind = context.GetSelectionKind();
+			RenderPassState kind = context.GetSelectionKind();
 			bool renderAll = false;
 			if ((int)kind == 2 || (int)kind == 3)
 			{
@@ -1366,7 +1366,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout
 					{
 						item.Draw(selection, target);
 					}
-					overflow.뽔(context, ((LayoutElement)item).윛());
+					overflow.뽔(context, ((LayoutElement)item).GetPixelBox());
 				}
 				else if (render)
 				{
@@ -1475,25 +1475,25 @@ internal enum 䭪
 /// An item of a row's cell list as the list, the scan and the glyph writers reach it: its column
 /// (쪤()), its box, the check that its text is still current, moving, drawing and its glyphs.
 /// </summary>
-internal interface 䑘
+internal interface ICellLayoutItem
 {
-	bool 쭙();
+	bool HasItemOverflow();
 
-	bool 찎();
+	bool ItemSpills();
 
-	int 쪤();
+	int GetItemColumn();
 
-	헹 쪤(int rowIndex, int columnIndex);
+	헹 GetItemBounds(int rowIndex, int columnIndex);
 
-	bool 쪤(RenderPass context, int first, int last, int count);
+	bool RefreshItem(RenderPass context, int first, int last, int count);
 
-	void 랒(int rowOffset, int columnOffset);
+	void MoveItem(int rowOffset, int columnOffset);
 
-	void 쪤(RenderContext renderContext, ScanContext target, int first, int last);
+	void DrawItem(RenderContext renderContext, ScanContext target, int first, int last);
 
-	void 쪤(IGlyphStore writer);
+	void ReleaseItemGlyphs(IGlyphStore writer);
 
-	int 쪤(IGlyphStore writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count);
+	int CopyItemGlyphs(IGlyphStore writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count);
 }
 
 /// <summary>
@@ -1506,11 +1506,11 @@ internal interface ICellBlock
 
 	int GetLastColumn();
 
-	䑘 GetLastElement();
+	ICellLayoutItem GetLastElement();
 
 	int GetCount();
 
-	䑘 GetItem(int index);
+	ICellLayoutItem GetItem(int index);
 
 	void Reset(int count);
 

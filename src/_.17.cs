@@ -64,17 +64,17 @@ internal class 䨀 : UIElement.Appearance
 		/// The layer position is taken from the anchor, so it is only meaningful after the
 		/// three-argument setter has run.
 		/// </summary>
-		팥 LayerInfo.뽔()
+		PixelPoint LayerInfo.뽔()
 		{
-			return new 팥(anchor.셳(), anchor.쑇());
+			return new PixelPoint(anchor.셳(), anchor.쑇());
 		}
 	}
 
-	private 啐 owner;
+	private GridView owner;
 
 	private ShapeElement.ShapeElementList elements;
 
-	internal 䨀(啐 A_0)
+	internal 䨀(GridView A_0)
 	{
 		owner = A_0;
 		this.elements = new ShapeElement.ShapeElementList();
@@ -88,7 +88,7 @@ internal class 䨀 : UIElement.Appearance
 
 	internal void 뽔(RenderDevice A_0, SpreadsheetGear.Shapes.IShape A_1, GridRect A_2)
 	{
-		헹 range = owner.종().GetBounds(A_2, true, SheetViewLayout.Axis.View);
+		헹 range = owner.GetLayout().GetBounds(A_2, true, SheetViewLayout.Axis.View);
 		this.elements.Acquire().뽔(A_0, A_1, range);
 	}
 

@@ -188,7 +188,7 @@ internal class ChartImpl :
             labelFormat = null;
         }
 
-        internal void Remap(壔.䳏 context)
+        internal void Remap(FormulaCore.FormulaAdjuster context)
         {
             labelFormat.UpdateReferences(context);
         }
@@ -203,7 +203,7 @@ internal class ChartImpl :
             labelFormat.DeactivateSeries();
         }
 
-        internal void CopyFrom(ChartAreaImpl source, 壔.CopyContext context)
+        internal void CopyFrom(ChartAreaImpl source, FormulaCore.CopyContext context)
         {
             formatHolder.쀉(source.formatHolder);
             labelFormat.CopyFrom(source.labelFormat, context);
@@ -753,7 +753,7 @@ internal class ChartImpl :
             legendHolder = null;
         }
 
-        internal void Remap(壔.䳏 context)
+        internal void Remap(FormulaCore.FormulaAdjuster context)
         {
             legendHolder.UpdateReferences(context);
         }
@@ -768,7 +768,7 @@ internal class ChartImpl :
             legendHolder.DeactivateSeries();
         }
 
-        internal void CopyFrom(DataTableImpl source, 壔.CopyContext context)
+        internal void CopyFrom(DataTableImpl source, FormulaCore.CopyContext context)
         {
             legendHolder.CopyFrom(source.legendHolder, context);
             options = source.options;
@@ -1019,7 +1019,7 @@ internal class ChartImpl :
             return layout.ChartElementManualLayout;
         }
 
-        internal void CopyFrom(PlotAreaImpl source, 壔.CopyContext context)
+        internal void CopyFrom(PlotAreaImpl source, FormulaCore.CopyContext context)
         {
             formatHolder.쀉(source.formatHolder);
             layout.CopyFrom(source.layout);
@@ -1156,7 +1156,7 @@ internal class ChartImpl :
         {
             if ((int)GetKind() == 0)
             {
-                color = chart.GetWorkbook().삾(23);
+                color = chart.GetWorkbook().GetPaletteColor(23);
             }
             else
             {
@@ -3006,7 +3006,7 @@ internal class ChartImpl :
         return view3D;
     }
 
-    internal 坪 GetWorkbook()
+    internal Workbook GetWorkbook()
     {
         return sheet.ckd;
     }
@@ -3051,7 +3051,7 @@ internal class ChartImpl :
     /// Nothing happens while the pending flag is set. A refresh request that throws puts the
     /// refresh flags back to their base value instead of passing the error on.
     /// </summary>
-    internal void FireChanged(竉 reason)
+    internal void FireChanged(ChartRefreshReason reason)
     {
         if (HasPendingFlag())
         {
@@ -3060,21 +3060,21 @@ internal class ChartImpl :
         bool refresh = false;
         switch (reason)
         {
-            case 竉.뽔:
+            case ChartRefreshReason.뽔:
                 Recalculate(true);
                 if ((refreshFlags & ChartRefreshFlags.쀉) != 0)
                 {
                     refresh = true;
                 }
                 break;
-            case 竉.쀉:
+            case ChartRefreshReason.쀉:
                 Recalculate(true);
                 if ((refreshFlags & ChartRefreshFlags.삾) != 0)
                 {
                     refresh = true;
                 }
                 break;
-            case 竉.삾:
+            case ChartRefreshReason.삾:
                 // The plot-area layout is recomputed before it is checked, and a refresh is
                 // requested only when the layout is not in the state tested.
                 ElementLayout layout = plotArea.GetLayout();
@@ -3263,7 +3263,7 @@ internal class ChartImpl :
         shapes = null;
     }
 
-    internal void Remap(壔.䳏 context)
+    internal void Remap(FormulaCore.FormulaAdjuster context)
     {
         context.쬱();
         axes.Relocate(context);
@@ -3333,7 +3333,7 @@ internal class ChartImpl :
     /// </summary>
     internal ChartImpl Clone(Worksheet targetSheet, ShapeFactory.ShapeImpl targetShape)
     {
-        壔.CopyContext context = new 壔.CopyContext(sheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
+        FormulaCore.CopyContext context = new FormulaCore.CopyContext(sheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
         context.쬱();
         ChartImpl copy = new ChartImpl(targetSheet, targetShape);
         copy.seriesCollection.CopyFrom(seriesCollection, context);
@@ -3472,7 +3472,7 @@ internal class ChartImpl :
         lastUniqueId = 0L;
     }
 
-    internal EscapedNameBuffer FormatValue(壔.CalcValue value, NumberFormat numberFormat)
+    internal EscapedNameBuffer FormatValue(FormulaCore.CalcValue value, NumberFormat numberFormat)
     {
         if (value != null && !value.IsEmpty())
         {
@@ -3483,7 +3483,7 @@ internal class ChartImpl :
         return EscapedNameBuffer.SharedScratch;
     }
 
-    internal void AppendFormattedValue(壔.CalcValue value, NumberFormat numberFormat, ref EscapedNameBuffer result)
+    internal void AppendFormattedValue(FormulaCore.CalcValue value, NumberFormat numberFormat, ref EscapedNameBuffer result)
     {
         if (value != null && !value.IsEmpty())
         {
@@ -3493,7 +3493,7 @@ internal class ChartImpl :
         }
     }
 
-    internal void AppendFormattedValue(壔.CalcValue value, NumberFormat numberFormat, bool includeEmpty, ref EscapedNameBuffer result, ref SpreadsheetGear.Color color)
+    internal void AppendFormattedValue(FormulaCore.CalcValue value, NumberFormat numberFormat, bool includeEmpty, ref EscapedNameBuffer result, ref SpreadsheetGear.Color color)
     {
         if (value == null)
         {
@@ -3521,7 +3521,7 @@ internal class ChartImpl :
         꼖 workbook = GetWorkbookSet();
         CalcEngine.CompilerState compilerState = workbook.calcEngine.GetFrame();
         compilerState.state.PushSlot();
-        壔.CalcValue number = (壔.CalcValue)compilerState.state.ActiveSegment;
+        FormulaCore.CalcValue number = (FormulaCore.CalcValue)compilerState.state.ActiveSegment;
         number.SetValue(value);
         numberFormat.FormatValue(GetWorkbook(), number, ref workbook.formatOutput, width, true);
         compilerState.state.PopSlot();
@@ -5023,7 +5023,7 @@ internal class ChartImpl :
     internal void WriteBiff(BiffRecordStream writer, bool writeBof)
     {
         // Layout is refreshed before writing so that sizes and flags are up to date.
-        FireChanged(竉.삾);
+        FireChanged(ChartRefreshReason.삾);
         writer.SetHandler(this);
         bool chartSheet = IsChartSheet();
         if (writeBof)
@@ -5219,12 +5219,12 @@ internal class ChartImpl :
         if (IsChartSheet())
         {
             writer.BeginRecord(BiffRecordStream.RecordType.Window2);
-            坪 workbook = GetWorkbook();
+            Workbook workbook = GetWorkbook();
             Worksheet worksheet = GetSheet();
             Worksheet.ActiveCellState.FormatStyle flags = GetWindowInfo().ViewFlags;
             // When this chart sheet is the active sheet, the selected and active view flags are
             // added.
-            if (workbook.windowInfo.종() == worksheet.Index)
+            if (workbook.windowInfo.GetActiveSheetIndex() == worksheet.Index)
             {
                 flags |= Worksheet.ActiveCellState.FormatStyle.TabSelected | Worksheet.ActiveCellState.FormatStyle.Paged;
             }
@@ -5387,7 +5387,7 @@ internal class ChartImpl :
 
     ShapeFactory ClientHandle.GetFactory(bool value)
     {
-        return GetWorkbook().뽔((WorkbookFormat)0, value);
+        return GetWorkbook().GetShapeFactory((WorkbookFormat)0, value);
     }
 
     void ClientHandle.Update(IShapeList range, bool value, ObjRecord.ValueSourceKind kind)

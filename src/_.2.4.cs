@@ -77,7 +77,7 @@ internal class ApiHelper : RenderColors
 		{
 			return workbook;
 		}
-		if (!坪.뽔(((꼖)workbook.WorkbookSet).GetLocale(), workbook.FullName, A_1, true))
+		if (!Workbook.NamesEqual(((꼖)workbook.WorkbookSet).GetLocale(), workbook.FullName, A_1, true))
 		{
 			return null;
 		}
@@ -198,12 +198,12 @@ internal class ApiHelper : RenderColors
 
 	internal static bool IsBuiltIn(SpreadsheetGear.IName A_0)
 	{
-		return ((壔.DefinedName)A_0).IsBuiltIn();
+		return ((FormulaCore.DefinedName)A_0).IsBuiltIn();
 	}
 
 	internal static bool 뽔(SpreadsheetGear.IName A_0, SpreadsheetGear.IWorksheet A_1)
 	{
-		return (object)((壔.DefinedName)A_0).GetSheet() == (object)A_1;
+		return (object)((FormulaCore.DefinedName)A_0).GetSheet() == (object)A_1;
 	}
 
 	internal static string GetRelativeAddress(SpreadsheetGear.IRange A_0)
@@ -292,9 +292,9 @@ internal class ApiHelper : RenderColors
 		return text;
 	}
 
-	internal static SpreadsheetGear.IRange GetCell(SpreadsheetGear.IWorksheet A_0, 龈 A_1)
+	internal static SpreadsheetGear.IRange GetCell(SpreadsheetGear.IWorksheet A_0, CellAddress A_1)
 	{
-		return A_0.Cells[A_1.삾(), A_1.쑇()];
+		return A_0.Cells[A_1.GetRow(), A_1.GetColumn()];
 	}
 
 	internal static SpreadsheetGear.IRange GetRange(SpreadsheetGear.IWorksheet A_0, GridRect A_1)

@@ -3,7 +3,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
-internal class 새 : ITextFrame
+internal class ShapeTextFrame : ITextFrame
 {
     /// <summary>
     /// Wrapped range of shapes; the getters read element 0 and the setters loop over every element,
@@ -247,7 +247,7 @@ internal class 새 : ITextFrame
     /// <summary>
     /// The range is held, not copied, so changes to it show through this frame.
     /// </summary>
-    internal 새(ITextBodySource A_0) { this.shapeRange = A_0; }
+    internal ShapeTextFrame(ITextBodySource A_0) { this.shapeRange = A_0; }
     void EnsureSingleShape() {
         if (shapeRange.Count != 1)
             throw new System.InvalidOperationException("Invalid operation for IShapeRange with multiple shapes.");

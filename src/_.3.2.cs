@@ -2,11 +2,11 @@ internal class ViewChangeState
 {
 	private readonly InvalidationTracker state;
 
-	private 䶉 invalidateFlags;
+	private InvalidatedViewParts invalidateFlags;
 
 	private ChangeFlags changeFlags;
 
-	private ㇶ updateFlags;
+	private PendingParts updateFlags;
 
 	private 举 firstAxisMode;
 
@@ -51,85 +51,85 @@ internal class ViewChangeState
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 헴()
 	{
-		return (updateFlags & ㇶ.쀉) != 0;
+		return (updateFlags & PendingParts.Frame) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 픿()
 	{
-		return (updateFlags & ㇶ.삾) != 0;
+		return (updateFlags & PendingParts.Axes) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 풊()
 	{
-		return (updateFlags & ㇶ.셳) != 0;
+		return (updateFlags & PendingParts.ChartGroups) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 폕()
 	{
-		return (updateFlags & ㇶ.윛) != 0;
+		return (updateFlags & PendingParts.윛) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 팠()
 	{
-		return (updateFlags & ㇶ.숨) != 0;
+		return (updateFlags & PendingParts.숨) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 퉫()
 	{
-		return (updateFlags & ㇶ.쎒) != 0;
+		return (updateFlags & PendingParts.LegendLayout) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 톶()
 	{
-		return (updateFlags & ㇶ.쑇) != 0;
+		return (updateFlags & PendingParts.Title) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 턁()
 	{
-		return (updateFlags & ㇶ.쓼) != 0;
+		return (updateFlags & PendingParts.PlotAreaLayout) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 큌()
 	{
-		return (updateFlags & ㇶ.얱) != 0;
+		return (updateFlags & PendingParts.얱) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 쾗()
 	{
-		return (updateFlags & ㇶ.왦) != 0;
+		return (updateFlags & PendingParts.왦) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 컢()
 	{
-		return (updateFlags & ㇶ.식) != 0;
+		return (updateFlags & PendingParts.Legend) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 츭()
 	{
-		return (invalidateFlags & 䶉.셳) != 0;
+		return (invalidateFlags & InvalidatedViewParts.Headers) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 쵸()
 	{
-		return (invalidateFlags & 䶉.숨) != 0;
+		return (invalidateFlags & InvalidatedViewParts.Outline) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 쳃()
 	{
-		return (invalidateFlags & 䶉.쀉) != 0;
+		return (invalidateFlags & InvalidatedViewParts.쀉) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -239,7 +239,7 @@ internal class ViewChangeState
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ㇶ GetUpdateFlags()
+	internal PendingParts GetUpdateFlags()
 	{
 		return updateFlags;
 	}
@@ -254,7 +254,7 @@ internal class ViewChangeState
 	{
 	}
 
-	internal void ClearUpdateFlags(ㇶ A_0)
+	internal void ClearUpdateFlags(PendingParts A_0)
 	{
 		updateFlags &= ~A_0;
 	}
@@ -263,10 +263,10 @@ internal class ViewChangeState
 	/// Clearing the bit checked below also resets both axis states, so a pending scroll request is
 	/// dropped together with it.
 	/// </summary>
-	internal void ClearInvalidateFlags(䶉 A_0)
+	internal void ClearInvalidateFlags(InvalidatedViewParts A_0)
 	{
 		invalidateFlags &= ~A_0;
-		if ((A_0 & 䶉.삾) != 0)
+		if ((A_0 & InvalidatedViewParts.Layout) != 0)
 		{
 			this.ResetFirstAxis();
 			this.ResetSecondAxis();
@@ -295,7 +295,7 @@ internal class ViewChangeState
 		changeFlags &= ~A_0;
 	}
 
-	internal void AddUpdateFlags(ㇶ A_0)
+	internal void AddUpdateFlags(PendingParts A_0)
 	{
 		updateFlags |= A_0;
 	}
@@ -304,16 +304,16 @@ internal class ViewChangeState
 	/// Setting that bit marks both axes with the same mode and an index of -1. The extra flag is
 	/// combined by OR, so once it is set it stays set until the axis is reset.
 	/// </summary>
-	internal void AddInvalidateFlags(䶉 A_0)
+	internal void AddInvalidateFlags(InvalidatedViewParts A_0)
 	{
 		invalidateFlags |= A_0;
-		if ((A_0 & 䶉.삾) != 0)
+		if ((A_0 & InvalidatedViewParts.Layout) != 0)
 		{
 			secondAxisMode = 举.쎒;
 			firstAxisMode = 举.쎒;
 			secondAxisIndex = -1;
 			firstAxisIndex = -1;
-			bool flag = (A_0 & 䶉.식) != 0;
+			bool flag = (A_0 & InvalidatedViewParts.식) != 0;
 			secondAxisFlag |= flag;
 			firstAxisFlag |= flag;
 		}
@@ -324,7 +324,7 @@ internal class ViewChangeState
 		changeFlags |= A_0;
 	}
 
-	internal void AddFlags(䶉 A_0, ChangeFlags A_1, ㇶ A_2)
+	internal void AddFlags(InvalidatedViewParts A_0, ChangeFlags A_1, PendingParts A_2)
 	{
 		this.AddInvalidateFlags(A_0);
 		this.AddChangeFlags(A_1);

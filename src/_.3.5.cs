@@ -2,7 +2,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.CustomFunctions;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal partial class CalcValue : SpreadsheetGear.CustomFunctions.IValue
 	{
@@ -35,15 +35,15 @@ internal partial class 壔
 			}
 		}
 
-		bool IValue.IsEmpty => GetKind() == 匱.뽔;
+		bool IValue.IsEmpty => GetKind() == FormulaValueKind.Empty;
 
-		bool IValue.IsError => GetKind() == 匱.숨;
+		bool IValue.IsError => GetKind() == FormulaValueKind.Error;
 
-		bool IValue.IsNumber => GetKind() == 匱.쀉;
+		bool IValue.IsNumber => GetKind() == FormulaValueKind.Number;
 
-		bool IValue.IsLogical => GetKind() == 匱.셳;
+		bool IValue.IsLogical => GetKind() == FormulaValueKind.Logical;
 
-		bool IValue.IsText => GetKind() == 匱.삾;
+		bool IValue.IsText => GetKind() == FormulaValueKind.Text;
 
 		bool IValue.Logical
 		{
@@ -81,7 +81,7 @@ internal partial class 壔
 				if (value != null && value.Length <= 32767)
 				{
 					dnp.SetText(value);
-					SetKind(匱.삾);
+					SetKind(FormulaValueKind.Text);
 				}
 				else
 				{
@@ -104,7 +104,7 @@ internal partial class 壔
 
 		void IValue.SetEmpty()
 		{
-			SetKind(匱.뽔);
+			SetKind(FormulaValueKind.Empty);
 		}
 
 		internal CalcValue(bool isFixed)
@@ -127,7 +127,7 @@ internal partial class 壔
 		internal void SetValue(ValueError error)
 		{
 			SetErrorCode(error);
-			SetKind(匱.숨);
+			SetKind(FormulaValueKind.Error);
 		}
 
 		internal bool IsFixed()
@@ -137,22 +137,22 @@ internal partial class 壔
 
 		internal bool IsEmpty()
 		{
-			return GetKind() == 匱.뽔;
+			return GetKind() == FormulaValueKind.Empty;
 		}
 
 		internal bool IsError()
 		{
-			return GetKind() == 匱.숨;
+			return GetKind() == FormulaValueKind.Error;
 		}
 
 		internal bool IsNumberValue()
 		{
-			return GetKind() == 匱.쀉;
+			return GetKind() == FormulaValueKind.Number;
 		}
 
 		internal bool IsBool()
 		{
-			return GetKind() == 匱.셳;
+			return GetKind() == FormulaValueKind.Logical;
 		}
 
 		internal bool IsSimple()
@@ -164,7 +164,7 @@ internal partial class 壔
 
 		internal bool IsTextValue()
 		{
-			return GetKind() == 匱.삾;
+			return GetKind() == FormulaValueKind.Text;
 		}
 
 		internal void SetFromCode(int code)
@@ -199,7 +199,7 @@ internal partial class 壔
 		internal void SetValue(bool value)
 		{
 			dnn = value;
-			SetKind(匱.셳);
+			SetKind(FormulaValueKind.Logical);
 		}
 
 		internal double GetNumber()
@@ -210,7 +210,7 @@ internal partial class 壔
 		internal void SetValue(double value)
 		{
 			dno = value;
-			SetKind(匱.쀉);
+			SetKind(FormulaValueKind.Number);
 		}
 
 		internal EscapedNameBuffer GetText()
@@ -218,17 +218,17 @@ internal partial class 壔
 			return dnp;
 		}
 
-		internal 匱 GetKind()
+		internal FormulaValueKind GetKind()
 		{
-			return (匱)dnr;
+			return (FormulaValueKind)dnr;
 		}
 
-		internal void SetKind(匱 kind)
+		internal void SetKind(FormulaValueKind kind)
 		{
 			dnr = (byte)kind;
 		}
 
-		internal 匱 Kind()
+		internal FormulaValueKind Kind()
 		{
 			return GetKind();
 		}
@@ -237,16 +237,16 @@ internal partial class 壔
 		{
 			switch (other.Kind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				SetValue(other.GetNumber());
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				SetValue(other.GetBool());
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				SetValue(ref other.dnp);
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				SetValue(other.GetErrorCode());
 				break;
 			default:
@@ -257,18 +257,18 @@ internal partial class 壔
 
 		internal void ApplyTo(ref CalcEngine.CalcContext state)
 		{
-			if (Kind() == 匱.쀉)
+			if (Kind() == FormulaValueKind.Number)
 			{
 				state.AddNumber(dno);
 				return;
 			}
-			if (Kind() == 匱.숨)
+			if (Kind() == FormulaValueKind.Error)
 			{
 				state.ReportError(GetErrorCode());
 			}
-			if (state.Values.쭙())
+			if (state.Values.IsNumericMode())
 			{
-				if (Kind() == 匱.셳)
+				if (Kind() == FormulaValueKind.Logical)
 				{
 					if (GetBool())
 					{
@@ -279,12 +279,12 @@ internal partial class 壔
 						state.FlushState();
 					}
 				}
-				else if (Kind() != 匱.뽔)
+				else if (Kind() != FormulaValueKind.Empty)
 				{
 					state.FlushState();
 				}
 			}
-			else if (Kind() == 匱.셳)
+			else if (Kind() == FormulaValueKind.Logical)
 			{
 				state.AddBool(GetBool());
 			}
@@ -294,17 +294,17 @@ internal partial class 壔
 		{
 			switch (Kind())
 			{
-			case 匱.쀉:
-				state.Values.뽔(dno);
+			case FormulaValueKind.Number:
+				state.Values.AddNumber(dno);
 				break;
-			case 匱.삾:
-				state.Values.셳(1);
+			case FormulaValueKind.Text:
+				state.Values.CountText(1);
 				break;
-			case 匱.셳:
-				state.Values.얱();
+			case FormulaValueKind.Logical:
+				state.Values.CountLogical();
 				break;
-			case 匱.숨:
-				state.Values.뽔(ref state, GetErrorCode());
+			case FormulaValueKind.Error:
+				state.Values.AddError(ref state, GetErrorCode());
 				break;
 			}
 		}
@@ -360,13 +360,13 @@ internal partial class 壔
 			}
 			switch (GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				if (dno != other.dno)
 				{
 					return false;
 				}
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				if (dnn != other.dnn)
 				{
 					// A non-empty text equals another only when the text comparison matches; kinds
@@ -374,13 +374,13 @@ internal partial class 壔
 					return false;
 				}
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				if (!dnp.ContentEquals(ref other.dnp))
 				{
 					return false;
 				}
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				if (GetErrorCode() != other.GetErrorCode())
 				{
 					return false;
@@ -394,13 +394,13 @@ internal partial class 壔
 		{
 			switch (Kind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				return HashHelper.Combine((int)GetKind(), ref dno);
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				return HashHelper.Combine((int)GetKind(), dnn ? 1 : 0);
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				return HashHelper.Combine((int)GetKind(), dnp.GetHashCode());
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				return HashHelper.Combine((int)GetKind(), (int)GetErrorCode());
 			default:
 				return HashHelper.Combine(0, 7);
@@ -428,7 +428,7 @@ internal partial class 壔
 		internal int ToIntInRangeOr(ref CalcEngine.CalcContext state, int minimum, int maximum, int defaultValue)
 		{
 			// An empty value takes the default without any conversion or error.
-			if (Kind() == 匱.뽔)
+			if (Kind() == FormulaValueKind.Empty)
 			{
 				return defaultValue;
 			}
@@ -444,16 +444,16 @@ internal partial class 壔
 			{
 				switch (Kind())
 				{
-				case 匱.셳:
+				case FormulaValueKind.Logical:
 					return dnn;
-				case 匱.쀉:
+				case FormulaValueKind.Number:
 					return dno != 0.0;
-				case 匱.삾:
+				case FormulaValueKind.Text:
 					return state.ParseLogical(ref dnp);
-				case 匱.숨:
+				case FormulaValueKind.Error:
 					state.ReportError(GetErrorCode());
 					return false;
-				case 匱.뽔:
+				case FormulaValueKind.Empty:
 					return false;
 				default:
 					((凇)(object)this).쟐(ref state);
@@ -465,7 +465,7 @@ internal partial class 壔
 		internal bool ToBoolOr(ref CalcEngine.CalcContext state, bool defaultValue)
 		{
 			// An empty value takes the default rather than the false that ToBool would give.
-			if (Kind() == 匱.뽔)
+			if (Kind() == FormulaValueKind.Empty)
 			{
 				return defaultValue;
 			}
@@ -503,20 +503,20 @@ internal partial class 壔
 			{
 				switch (Kind())
 				{
-				case 匱.셳:
+				case FormulaValueKind.Logical:
 					if (!dnn)
 					{
 						return 0.0;
 					}
 					return 1.0;
-				case 匱.쀉:
+				case FormulaValueKind.Number:
 					return dno;
-				case 匱.삾:
+				case FormulaValueKind.Text:
 					return state.ParseNumber(ref dnp);
-				case 匱.숨:
+				case FormulaValueKind.Error:
 					state.ReportError(GetErrorCode());
 					return 0.0;
-				case 匱.뽔:
+				case FormulaValueKind.Empty:
 					return 0.0;
 				default:
 					((凇)(object)this).쟐(ref state);
@@ -531,16 +531,16 @@ internal partial class 壔
 			{
 				switch (Kind())
 				{
-				case 匱.삾:
+				case FormulaValueKind.Text:
 					text.SetText(ref dnp);
 					break;
-				case 匱.숨:
+				case FormulaValueKind.Error:
 					state.ReportError(GetErrorCode());
 					text.Resize(0);
 					break;
-				case 匱.뽔:
-				case 匱.쀉:
-				case 匱.셳:
+				case FormulaValueKind.Empty:
+				case FormulaValueKind.Number:
+				case FormulaValueKind.Logical:
 					text.Resize(0);
 					FormatTo(ref state, ref text, false);
 					break;
@@ -558,19 +558,19 @@ internal partial class 壔
 			{
 				switch (Kind())
 				{
-				case 匱.쀉:
+				case FormulaValueKind.Number:
 					target.SetValue(dno);
 					break;
-				case 匱.셳:
+				case FormulaValueKind.Logical:
 					target.SetValue(GetBool());
 					break;
-				case 匱.삾:
+				case FormulaValueKind.Text:
 					target.SetValue(ref dnp);
 					break;
-				case 匱.숨:
+				case FormulaValueKind.Error:
 					target.SetError(ref state, GetErrorCode());
 					break;
-				case 匱.뽔:
+				case FormulaValueKind.Empty:
 					target.SetEmpty();
 					break;
 				default:
@@ -585,7 +585,7 @@ internal partial class 壔
 		{
 			switch (Kind())
 			{
-			case 匱.삾:
+			case FormulaValueKind.Text:
 			{
 				// Text parsing may report an error into the state; the saved error is restored
 				// afterwards so converting in place leaves the state's error as it was.
@@ -594,18 +594,18 @@ internal partial class 壔
 				state.ReportError(savedError);
 				break;
 			}
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				SetValue(dnn ? 1.0 : 0.0);
 				break;
 			// An NA error is kept as it is; every other error becomes zero.
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				if (GetErrorCode() != ValueError.NA)
 				{
 					SetZero();
 				}
 				break;
-			case 匱.뽔:
-			case 匱.쀉:
+			case FormulaValueKind.Empty:
+			case FormulaValueKind.Number:
 				break;
 			default:
 				SetZero();
@@ -622,7 +622,7 @@ internal partial class 壔
 			TextCursor parser = new TextCursor(reader.GetDefaultMode(), data.addressBuffer);
 			if (parser.TryParseNumber(ref dno))
 			{
-				SetKind(匱.쀉);
+				SetKind(FormulaValueKind.Number);
 				return;
 			}
 			ValueError error;
@@ -633,11 +633,11 @@ internal partial class 壔
 			}
 			if (parser.TryParseBoolean(out dnn))
 			{
-				SetKind(匱.셳);
+				SetKind(FormulaValueKind.Logical);
 				return;
 			}
 			dnp.SetText(ref data.addressBuffer);
-			SetKind(匱.삾);
+			SetKind(FormulaValueKind.Text);
 		}
 
 		internal void ReadFrom(BiffRecordStream reader)
@@ -649,7 +649,7 @@ internal partial class 壔
 			case 1:
 				if (reader.TryReadNumber())
 				{
-					SetKind(匱.쀉);
+					SetKind(FormulaValueKind.Number);
 					dno = reader.DoubleValue;
 				}
 				else
@@ -664,7 +664,7 @@ internal partial class 壔
 				int flags = reader.ReadByte();
 				dnp = new EscapedNameBuffer(length);
 				reader.ReadStringBody(length, flags, ref dnp);
-				SetKind(匱.삾);
+				SetKind(FormulaValueKind.Text);
 				break;
 			}
 			case 16:
@@ -683,7 +683,7 @@ internal partial class 壔
 
 		internal void ReadNumberFrom(BiffRecordStream reader, int code)
 		{
-			SetKind(匱.쀉);
+			SetKind(FormulaValueKind.Number);
 			// The kind is set to number first, so it stays a number unless the read fails and
 			// SetValue replaces it with a Num error.
 			if (reader.TryPeekNumber(code))
@@ -698,26 +698,26 @@ internal partial class 壔
 
 		internal void SetEmpty()
 		{
-			SetKind(匱.뽔);
+			SetKind(FormulaValueKind.Empty);
 		}
 
 		internal void SetEmptyText()
 		{
-			SetKind(匱.삾);
+			SetKind(FormulaValueKind.Text);
 			dnp.Resize(0);
 		}
 
 		internal void SetErrorFrom(ref CalcEngine.CalcContext state)
 		{
 			SetErrorCode(state.Error);
-			SetKind(匱.숨);
+			SetKind(FormulaValueKind.Error);
 		}
 
 		internal void SetError(ref CalcEngine.CalcContext state, ValueError error)
 		{
 			SetErrorCode(error);
 			state.ReportError(error);
-			SetKind(匱.숨);
+			SetKind(FormulaValueKind.Error);
 		}
 
 		/// <summary>
@@ -728,16 +728,16 @@ internal partial class 壔
 		{
 			switch (Kind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				cell.SetNumber(ref state, ref value, dno);
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				cell.SetLogical(state.Engine, ref value, GetBool());
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				cell.SetText(state.Engine, ref dnp, ref value);
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				cell.SetError(state.Engine, ref value, GetErrorCode());
 				break;
 			default:
@@ -748,18 +748,18 @@ internal partial class 壔
 
 		internal void MarkNumber()
 		{
-			SetKind(匱.쀉);
+			SetKind(FormulaValueKind.Number);
 		}
 
 		internal void MarkText()
 		{
-			SetKind(匱.삾);
+			SetKind(FormulaValueKind.Text);
 		}
 
 		internal void SetValue(ref EscapedNameBuffer text)
 		{
 			dnp.SetText(ref text);
-			SetKind(匱.삾);
+			SetKind(FormulaValueKind.Text);
 		}
 
 		internal void SetValue(string text)
@@ -785,11 +785,11 @@ internal partial class 壔
 		{
 			switch (Kind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				return dno;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				return dnn;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				return dnp.ToString();
 			// Empty values fall into this branch too and return the stored error code.
 			default:
@@ -826,7 +826,7 @@ internal partial class 壔
 
 		internal void SetValueChecked(double value)
 		{
-			SetKind(匱.쀉);
+			SetKind(FormulaValueKind.Number);
 			double num = Math.Abs(value);
 			// Magnitudes above the largest finite double (infinity) and NaN fail this test and
 			// become a Num error; nonzero values below the smallest normal double are flushed to
@@ -854,7 +854,7 @@ internal partial class 壔
 		/// </summary>
 		internal void Normalize(ref CalcEngine.CalcContext state)
 		{
-			SetKind(匱.쀉);
+			SetKind(FormulaValueKind.Number);
 			double num = Math.Abs(dno);
 			if (num <= 1.7976931348623157E+308)
 			{
@@ -884,16 +884,16 @@ internal partial class 壔
 		internal void SetZero()
 		{
 			dno = 0.0;
-			SetKind(匱.쀉);
+			SetKind(FormulaValueKind.Number);
 		}
 
 		internal void Accumulate(ref CalcEngine.CalcContext state)
 		{
-			if (Kind() == 匱.쀉)
+			if (Kind() == FormulaValueKind.Number)
 			{
 				state.Results.Add(dno);
 			}
-			else if (Kind() == 匱.숨)
+			else if (Kind() == FormulaValueKind.Error)
 			{
 				state.ReportError(GetErrorCode());
 			}
@@ -912,7 +912,7 @@ internal partial class 壔
 			parser.SkipSpaces();
 			if (parser.ParseNumber(ref dno, false, false) != TextCursor.NumberFlags.Invalid && parser.IsAtEndAfterSpaces())
 			{
-				SetKind(匱.쀉);
+				SetKind(FormulaValueKind.Number);
 				return;
 			}
 			int consumed = 0;
@@ -923,7 +923,7 @@ internal partial class 壔
 			}
 			if ((flags & ConvertFlags.Number) != 0 && parser.TryParseDateTime(ref dno, ref consumed, option, position, false))
 			{
-				SetKind(匱.쀉);
+				SetKind(FormulaValueKind.Number);
 			}
 			else if ((flags & ConvertFlags.Bool) != 0 && parser.TryParseBoolean(out dnn))
 			{
@@ -932,7 +932,7 @@ internal partial class 壔
 				// already overwritten.
 				if (parser.IsAtEndAfterSpaces())
 				{
-					SetKind(匱.셳);
+					SetKind(FormulaValueKind.Logical);
 				}
 			}
 			else
@@ -943,7 +943,7 @@ internal partial class 壔
 					SetErrorCode(error);
 					if (parser.IsAtEndAfterSpaces())
 					{
-						SetKind(匱.숨);
+						SetKind(FormulaValueKind.Error);
 					}
 				}
 			}
@@ -958,14 +958,14 @@ internal partial class 壔
 		{
 			switch (Kind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				// Numbers are formatted with 15 significant digits.
 				text.AppendDouble(dno, 15, format);
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				text.SetText(format.LogicalText(GetBool()));
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				// With shareText the existing text is reused; otherwise it is copied.
 				if (shareText)
 				{
@@ -977,35 +977,35 @@ internal partial class 壔
 					text.SetText(ref dnp);
 				}
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				text.SetText(format.ErrorText(GetErrorCode()));
 				break;
 			}
 		}
 
-		internal void WriteTo(ref 儍.셳 writer)
+		internal void WriteTo(ref FormulaTokens.TokenWriter writer)
 		{
 			switch (Kind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				writer.WriteByte(1);
-				writer.鳮(ref dno);
+				writer.WriteDouble(ref dno);
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				writer.WriteByte(4);
 				writer.WriteByte(GetBool() ? 1 : 0);
-				writer.쀉(7);
+				writer.WriteZeros(7);
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				writer.WriteByte(2);
-				writer.鳮(ref dnp, false);
+				writer.WriteString(ref dnp, false);
 				break;
 			// Every kind not listed, including empty, is written as an error record using the
 			// stored error code.
 			default:
 				writer.WriteByte(16);
 				writer.WriteByte((int)Worksheet.ToErrorCode(GetErrorCode()));
-				writer.쀉(7);
+				writer.WriteZeros(7);
 				break;
 			}
 		}
@@ -1072,18 +1072,18 @@ internal partial class 壔
 		private byte reserved;
 
 		/// <summary>The token code of the node (턁).</summary>
-		private 儍.쀉 code;
+		private FormulaTokens.FormulaTokenCode code;
 
 		public abstract bool BaseEquals(Formula2 other);
 
 		internal abstract void Calc(ref CalcEngine.CalcContext state, 凇 target);
 
-		internal abstract Formula2 Clone(䳏 context);
+		internal abstract Formula2 Clone(FormulaAdjuster context);
 
 		/// <summary>Binds the node again to the engine's names and sheets (readable Rebind); callers first ask 흞.</summary>
 		internal abstract void Rebind(CalcEngine owner);
 
-		internal Formula2(儍.쀉 code, NodeFlags flags, int children)
+		internal Formula2(FormulaTokens.FormulaTokenCode code, NodeFlags flags, int children)
 		{
 			this.code = code;
 			if (IsLowerCaseCode(code))
@@ -1107,7 +1107,7 @@ internal partial class 壔
 		/// Inherited flags are filtered differently depending on whether this node's own flags
 		/// carry the one bit tested here.
 		/// </summary>
-		internal Formula2(儍.쀉 code, NodeFlags flags, NodeFlags inheritedFlags, int children)
+		internal Formula2(FormulaTokens.FormulaTokenCode code, NodeFlags flags, NodeFlags inheritedFlags, int children)
 		{
 			this.code = code;
 			if (IsLowerCaseCode(code))
@@ -1175,7 +1175,7 @@ internal partial class 壔
 		internal bool HasMultiArgument()
 		{
 			byte count = childCount;
-			if (count > 1 && this is 櫅)
+			if (count > 1 && this is VariableArgumentFunction)
 			{
 				return true;
 			}
@@ -1192,7 +1192,7 @@ internal partial class 壔
 		internal bool HasCompoundArgument()
 		{
 			byte count = childCount;
-			if (count > 1 && (this is 櫅 || (count > 2 && this is FixedArgumentFunction)))
+			if (count > 1 && (this is VariableArgumentFunction || (count > 2 && this is FixedArgumentFunction)))
 			{
 				return true;
 			}
@@ -1286,7 +1286,7 @@ internal partial class 壔
 			return (options & NodeFlags.쀉) != 0;
 		}
 
-		internal 儍.쀉 GetCode()
+		internal FormulaTokens.FormulaTokenCode GetCode()
 		{
 			return code;
 		}
@@ -1425,12 +1425,12 @@ internal partial class 壔
 		{
 			switch (NormalizeCharCode(GetCode()))
 			{
-			case 儍.쀉.흞:
-			case 儍.쀉.Area:
-			case 儍.쀉.ᰆ:
-			case 儍.쀉.AreaN:
-			case 儍.쀉.ᾏ:
-			case 儍.쀉.Area3d:
+			case FormulaTokens.FormulaTokenCode.Ref:
+			case FormulaTokens.FormulaTokenCode.Area:
+			case FormulaTokens.FormulaTokenCode.ᰆ:
+			case FormulaTokens.FormulaTokenCode.AreaN:
+			case FormulaTokens.FormulaTokenCode.ᾏ:
+			case FormulaTokens.FormulaTokenCode.Area3d:
 				return true;
 			}
 			return false;
@@ -1445,8 +1445,8 @@ internal partial class 壔
 			Formula2 node = this;
 			while (true)
 			{
-				儍.쀉 code = NormalizeCharCode(node.code);
-				if (code == 儍.쀉.픿)
+				FormulaTokens.FormulaTokenCode code = NormalizeCharCode(node.code);
+				if (code == FormulaTokens.FormulaTokenCode.Func)
 				{
 					// V3 asked the function node (죏()); V1's volatile functions carry
 					// NodeFlags.삾 (VolatileFunction), tested above, so a function is not volatile here.
@@ -1476,9 +1476,9 @@ internal partial class 壔
 		{
 			switch (GetCode())
 			{
-			case 儍.쀉.삾:
+			case FormulaTokens.FormulaTokenCode.Tbl:
 				return null;
-			case 儍.쀉.쀉:
+			case FormulaTokens.FormulaTokenCode.Exp:
 				return GetChild(0);
 			default:
 				if (this is SingleValueNode)
@@ -1494,12 +1494,12 @@ internal partial class 壔
 			return visitCount;
 		}
 
-		internal 儍.쀉 GetCategory()
+		internal FormulaTokens.FormulaTokenCode GetCategory()
 		{
 			// Keeps only bits 5 and 6 of the node code, so the category is one of 0, 32, 64 or 96:
 			// the operand class bits of a token code (0x20 reference, 0x40 value, 0x60 array), which
 			// callers (Wwf_fdh.cs) put back on another code such as 43 (a #REF! reference).
-			return (儍.쀉)((int)GetCode() & 96);
+			return (FormulaTokens.FormulaTokenCode)((int)GetCode() & 96);
 		}
 
 		internal virtual void AddUse()

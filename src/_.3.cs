@@ -197,17 +197,17 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 	}
 
-	internal Worksheet(坪 workbook, int index)
+	internal Worksheet(Workbook workbook, int index)
 		: base(workbook, (ChainGroup)workbook)
 	{
 		cachedRowIndex = index;
 		cellBlocks = emptyRowStyles;
 		columnFlags = default(BlockSet);
-		columnFlags.뽔(0, 16383, (BlockSet.FormatBlockEntry[])null);
+		columnFlags.Initialize(0, 16383, (BlockSet.FormatBlockEntry[])null);
 		columnWidths = default(BlockSet);
-		columnWidths.뽔(2340, 16383, (BlockSet.FormatBlockEntry[])null);
+		columnWidths.Initialize(2340, 16383, (BlockSet.FormatBlockEntry[])null);
 		columnStyles = default(CellBlock);
-		columnStyles.뽔(workbook.헴(), workbook.뽔(), 16383);
+		columnStyles.뽔(workbook.GetCellFormats(), workbook.GetDefaultFormat(), 16383);
 		borderResolver = new RuleComparer(this);
 		comments = new CommentCollection(this);
 		autoCalc = true;
@@ -216,12 +216,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		horizontalBreaks = new PageBreakCollection(this, false);
 		dirtyState = new Outline2(this);
 		rowFlags = default(BlockSet);
-		rowFlags.뽔(0, 1048575, (BlockSet.FormatBlockEntry[])null);
+		rowFlags.Initialize(0, 1048575, (BlockSet.FormatBlockEntry[])null);
 		rowFlags.bjw = true;
 		columnHeights = default(BlockSet);
-		columnHeights.뽔(255, 1048575, (BlockSet.FormatBlockEntry[])null);
+		columnHeights.Initialize(255, 1048575, (BlockSet.FormatBlockEntry[])null);
 		cellFormats = default(CellBlock);
-		cellFormats.뽔(workbook.헴(), (CellFormat)null, 1048575);
+		cellFormats.뽔(workbook.GetCellFormats(), (CellFormat)null, 1048575);
 		codeName = EscapedNameBuffer.SharedScratch;
 		dataValidations = new PageBreakCollection(this, true);
 		꼖.EnsureLicensed(typeof(Worksheet), default(ProductKind));
@@ -275,7 +275,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		borderResolver.ResolveFill(row, column, ref pattern, ref color, ref patternColor, ref gradient, ref found);
 	}
 
-	internal void ResolveBorders(int row, int column, ref 뒾 borders, ref CellIconState borderColors, ref bool hasBorders, ref bool found)
+	internal void ResolveBorders(int row, int column, ref CellDataBar borders, ref CellIconState borderColors, ref bool hasBorders, ref bool found)
 	{
 		borderResolver.ResolveDataBarAndIcon(row, column, ref borders, ref borderColors, ref hasBorders, ref found);
 	}
@@ -287,7 +287,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	}
 
 	/// V1 name of ResolveBorders (the cell's data bar and icon), as V1 callers use it
-	internal void 뽔(int row, int column, ref 뒾 borders, ref CellIconState borderColors, ref bool hasBorders, ref bool found)
+	internal void 뽔(int row, int column, ref CellDataBar borders, ref CellIconState borderColors, ref bool hasBorders, ref bool found)
 	{
 		ResolveBorders(row, column, ref borders, ref borderColors, ref hasBorders, ref found);
 	}
@@ -345,33 +345,33 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		// Zoom-derived column widths are not applied while a custom column width is set.
 		if (!hasCustomColumnWidth)
 		{
-			columnWidths.쪤(state.GetStandardColumnWidth());
+			columnWidths.SetDefaultValue(state.GetStandardColumnWidth());
 		}
 	}
 
 	internal RowFlags getRowStyles()
 	{
-		return (RowFlags)(ushort)rowFlags.줺();
+		return (RowFlags)(ushort)rowFlags.GetDefaultValue();
 	}
 
 	internal RowFlags GetRowFlags(int row)
 	{
-		return (RowFlags)(ushort)rowFlags.쭙(row);
+		return (RowFlags)(ushort)rowFlags.GetValueAt(row);
 	}
 
 	internal void SetRowFlags(int row, RowFlags flags)
 	{
-		rowFlags.윛(row, (int)(ushort)flags);
+		rowFlags.SetValueAt(row, (int)(ushort)flags);
 	}
 
 	internal ColumnFlags getColumnStyles()
 	{
-		return (ColumnFlags)(ushort)columnFlags.줺();
+		return (ColumnFlags)(ushort)columnFlags.GetDefaultValue();
 	}
 
 	internal ColumnFlags GetColumnFlags(int column)
 	{
-		return (ColumnFlags)(ushort)columnFlags.쭙(column);
+		return (ColumnFlags)(ushort)columnFlags.GetValueAt(column);
 	}
 
 	internal void lockWorkbook()
@@ -553,7 +553,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			int start;
 			int end;
 			int flags;
-			rowFlags.뽔(row, out start, out end, out flags);
+			rowFlags.FindRun(row, out start, out end, out flags);
 			// Runs whose flags have any bit of 0x128 set are skipped. The third argument is the
 			// run's unclamped end.
 			if (((ushort)flags & 0x128) == 0)
@@ -796,7 +796,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		{
 			return;
 		}
-		RowFlags flags = (RowFlags)(ushort)rowFlags.쭙(row);
+		RowFlags flags = (RowFlags)(ushort)rowFlags.GetValueAt(row);
 		if ((flags & RowFlags.CustomFormat) == 0)
 		{
 			return;
@@ -809,13 +809,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				// With a handler, the flag is cleared only when the cell style needs it, and the
 				// single row is reported. Without a handler, the flag is always cleared.
-				rowFlags.윛(row, (ushort)flags & 0xFEFF);
+				rowFlags.SetValueAt(row, (ushort)flags & 0xFEFF);
 				handler.FitRowHeights(this, row, row);
 			}
 		}
 		else
 		{
-			rowFlags.윛(row, (ushort)flags & 0xFEFF);
+			rowFlags.SetValueAt(row, (ushort)flags & 0xFEFF);
 		}
 	}
 
@@ -830,7 +830,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			int start;
 			int end;
 			int value;
-			rowFlags.뽔(row, out start, out end, out value);
+			rowFlags.FindRun(row, out start, out end, out value);
 			RowFlags flags = (RowFlags)(ushort)value;
 			if ((flags & RowFlags.CustomFormat) != 0)
 			{
@@ -840,7 +840,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					end = lastRow;
 				}
-				rowFlags.뽔(row, end, (ushort)flags & 0xFEFF);
+				rowFlags.FillRange(row, end, (ushort)flags & 0xFEFF);
 				if (first > row)
 				{
 					first = row;
@@ -931,7 +931,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		bool columnsChanged = false;
 		// A null style removes styling, while the workbook default resets the styling to that
 		// default.
-		CellFormat style = (removeStyle ? null : ckd.뽔());
+		CellFormat style = (removeStyle ? null : ckd.GetDefaultFormat());
 		if (clearColumns)
 		{
 			// Clearing every column collapses the column styles into one default.
@@ -954,7 +954,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		{
 			// When columns are not cleared, any column override or a non-default column style
 			// forces per-cell styles below.
-			columnsChanged = !columnStyles.삾(firstColumn, lastColumn) || (columnStyles.줺() != null && columnStyles.줺() != ckd.뽔());
+			columnsChanged = !columnStyles.삾(firstColumn, lastColumn) || (columnStyles.줺() != null && columnStyles.줺() != ckd.GetDefaultFormat());
 		}
 		bool rowsChanged = false;
 		if (clearRows)
@@ -1140,7 +1140,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		return false;
 	}
 
-	internal bool AdvanceChains(ref CalcEngine.CalcContext context, 壔.Formula2 formula, 壔.PrepareMode mode)
+	internal bool AdvanceChains(ref CalcEngine.CalcContext context, FormulaCore.Formula2 formula, FormulaCore.PrepareMode mode)
 	{
 		int endColumn = context.EndCol;
 		if (context.ActiveReferences == this && context.CurrentColumn() >= context.StartCol && context.CurrentColumn() <= endColumn)
@@ -1157,7 +1157,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			return true;
 		}
 		// In mode 삾, the per-column scan is skipped and the result is true.
-		if (mode == 壔.PrepareMode.삾)
+		if (mode == FormulaCore.PrepareMode.삾)
 		{
 			return true;
 		}
@@ -1172,7 +1172,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		{
 			if (ckf[i].CheckDependencies(ref context, formula, mode))
 			{
-				if (mode != 壔.PrepareMode.뽔)
+				if (mode != FormulaCore.PrepareMode.뽔)
 				{
 					return true;
 				}
@@ -1212,12 +1212,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 		// This call on the source workbook is paired with the one in finally, which runs even if
 		// copying throws.
-		source.ckd.쪤();
+		source.ckd.BeginCopy();
 		try
 		{
 			RangeChangeKind pasteMode = RangeChangeKind.뽔;
 			hasCustomColumnWidth = source.hasCustomColumnWidth;
-			columnWidths.쪤(source.columnWidths.줺());
+			columnWidths.SetDefaultValue(source.columnWidths.GetDefaultValue());
 			this.CopyRange(source, 0, 0, 1048575, 16383, 0, 0, 1048575, 16383, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, true, ref pasteMode, false, false, false, false, true);
 			borderResolver.CopyFrom(source.borderResolver);
 			comments.CopyFrom(source.comments);
@@ -1229,7 +1229,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			name.SetText(ref source.formatKey);
 			// Copying within the same workbook always decorates the name. Copying into another
 			// workbook decorates it only when the source name is already taken there.
-			if (ckd == source.ckd || ckd.뽔(name) != null)
+			if (ckd == source.ckd || ckd.FindSheetByName(name) != null)
 			{
 				int suffix = 2;
 				while (true)
@@ -1267,7 +1267,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					{
 						name.RemoveRange(length - excess, excess);
 					}
-					if (ckd.뽔(name) == null)
+					if (ckd.FindSheetByName(name) == null)
 					{
 						break;
 					}
@@ -1317,18 +1317,18 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		}
 		finally
 		{
-			source.ckd.짯();
+			source.ckd.EndCopy();
 		}
 	}
 
 	internal void RegisterSheet()
 	{
-		ckd.삾(this);
+		ckd.BeginSheetRename(this);
 	}
 
 	internal void NotifySheetRenamed()
 	{
-		ckd.셳(this);
+		ckd.EndSheetRename(this);
 	}
 
 	internal void RefreshDrawings(bool redraw)

@@ -1,10 +1,10 @@
 internal class 剼 : UIElement.Appearance.AppearanceVariant
 {
-	private readonly 啐 owner;
+	private readonly GridView owner;
 
 	private ILayoutBlockList entries;
 
-	internal 剼(啐 A_0)
+	internal 剼(GridView A_0)
 	{
 		owner = A_0;
 	}
@@ -47,7 +47,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// </summary>
 	internal bool 식(RenderPass A_0)
 	{
-		SheetViewLayout grid = owner.종();
+		SheetViewLayout grid = owner.GetLayout();
 		InvalidationTracker state = A_0.GetInvalidationTracker();
 		ScanContext segments = null;
 		if (A_0.GetSelection().IsCompact())
@@ -63,7 +63,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			{
 				int top = entry.GetAnchorRow();
 				int bottom = entry.쵸();
-				int left = ((䑘)entry).쪤();
+				int left = ((ICellLayoutItem)entry).GetItemColumn();
 				int right = entry.츭();
 				if (grid.ClipToVisible(state, top, left, bottom, right, false))
 				{
@@ -143,7 +143,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			entry.뽔(A_2, A_3);
 			entry.쀉(A_4);
 			entry.뽔(A_5);
-			entry.뽔(A_6);
+			entry.SetPixelBox(A_6);
 			if (value != null)
 			{
 				entry.뽔(A_0, A_1, value);
@@ -165,7 +165,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		for (int i = 0; i < entries.GetCount(); i++)
 		{
 			ILayoutBlock entry = entries.GetItem(i);
-			if (entry.GetAnchorRow() == A_0 && ((䑘)entry).쪤() == A_1)
+			if (entry.GetAnchorRow() == A_0 && ((ICellLayoutItem)entry).GetItemColumn() == A_1)
 			{
 				return entry;
 			}
@@ -177,7 +177,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	{
 		RenderContext context = A_0.GetSelection();
 		ScanContext segments = A_0.GetScan();
-		GridlinesAppearance painter = owner.풊();
+		GridlinesAppearance painter = owner.GetGridlines();
 		CellTextSegment.SegmentCollection collection = entries.GetSegments();
 		IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(A_0));
 		this.SetSurface(context, true);
@@ -210,9 +210,9 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		for (; num3 < i; num3++)
 		{
 			ILayoutBlock entry = entries.GetItem(num3);
-			if (result.Intersects(entry.GetAnchorRow(), ((䑘)entry).쪤(), entry.쵸(), entry.츭()))
+			if (result.Intersects(entry.GetAnchorRow(), ((ICellLayoutItem)entry).GetItemColumn(), entry.쵸(), entry.츭()))
 			{
-				entry.랒(num2, num);
+				entry.MoveItem(num2, num);
 				if (num4 > 0)
 				{
 					int index = num3 - num4;
@@ -224,7 +224,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			{
 				if (context.IsCompact())
 				{
-					((䑘)entry).쪤((IGlyphStore)entries.GetSegments());
+					((ICellLayoutItem)entry).ReleaseItemGlyphs((IGlyphStore)entries.GetSegments());
 				}
 				else
 				{
@@ -258,14 +258,14 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		{
 			ILayoutBlock entry = entries.GetItem(num);
 			int num3 = entry.GetAnchorRow();
-			int num4 = ((䑘)entry).쪤();
+			int num4 = ((ICellLayoutItem)entry).GetItemColumn();
 			int num5 = entry.쵸();
 			int num6 = entry.츭();
 			if (!result.Intersects(num3, num4, num5, num6) || dirty.Intersects(num3, num4, num5, num6))
 			{
 				if (context.IsCompact())
 				{
-					((䑘)entry).쪤((IGlyphStore)entries.GetSegments());
+					((ICellLayoutItem)entry).ReleaseItemGlyphs((IGlyphStore)entries.GetSegments());
 				}
 				else
 				{

@@ -9,7 +9,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	/// columns with flag bit 8 set are always skipped. nextRow jumps over rows known to share the
 	/// same state.
 	/// </summary>
-	internal 龈 NextCellInRow(int row, int column)
+	internal CellAddress NextCellInRow(int row, int column)
 	{
 		int currentRow = row;
 		int currentColumn = column;
@@ -35,7 +35,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				// loop on a sheet with no eligible cell.
 				if (wrapped && currentRow <= row && nextRow > row)
 				{
-					return new 龈(row, column);
+					return new CellAddress(row, column);
 				}
 				currentRow = nextRow;
 				nextRow = 1048576;
@@ -118,10 +118,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 			int flags;
-			rowFlags.뽔(currentRow, out first, out last, out flags);
+			rowFlags.FindRun(currentRow, out first, out last, out flags);
 			if ((flags & 8) == 0)
 			{
-				columnFlags.뽔(currentColumn, out first, out last, out flags);
+				columnFlags.FindRun(currentColumn, out first, out last, out flags);
 				if ((flags & 8) == 0)
 				{
 					break;
@@ -136,14 +136,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				currentColumn = 16383;
 			}
 		}
-		return new 龈(currentRow, currentColumn);
+		return new CellAddress(currentRow, currentColumn);
 	}
 
 	/// <summary>
 	/// This is the mirror of NextCellInRow. It moves left, wraps to the previous row, and wraps
 	/// from row 0 to 1048575.
 	/// </summary>
-	internal 龈 PreviousCellInRow(int row, int column)
+	internal CellAddress PreviousCellInRow(int row, int column)
 	{
 		int currentRow = row;
 		int currentColumn = column;
@@ -165,7 +165,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				candidate = 16383;
 				if (wrapped && currentRow >= row && nextRow < row)
 				{
-					return new 龈(row, column);
+					return new CellAddress(row, column);
 				}
 				currentRow = nextRow;
 				nextRow = -1;
@@ -234,10 +234,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 			int flags;
-			rowFlags.뽔(currentRow, out first, out last, out flags);
+			rowFlags.FindRun(currentRow, out first, out last, out flags);
 			if ((flags & 8) == 0)
 			{
-				columnFlags.뽔(currentColumn, out first, out last, out flags);
+				columnFlags.FindRun(currentColumn, out first, out last, out flags);
 				if ((flags & 8) == 0)
 				{
 					break;
@@ -250,14 +250,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				currentColumn = 0;
 			}
 		}
-		return new 龈(currentRow, currentColumn);
+		return new CellAddress(currentRow, currentColumn);
 	}
 
 	/// <summary>
 	/// Scans down the column, wrapping to the next column and then to column 0. blockRow is the
 	/// next row that needs a cellBlocks lookup. 1048576 means the column has no blocks.
 	/// </summary>
-	internal 龈 NextCellInColumn(int row, int column)
+	internal CellAddress NextCellInColumn(int row, int column)
 	{
 		int currentRow = row;
 		int nextRow = currentRow + 1;
@@ -287,7 +287,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				currentRow = 0;
 				if (wrapped && currentColumn <= column && nextColumn > column)
 				{
-					return new 龈(row, column);
+					return new CellAddress(row, column);
 				}
 				currentColumn = nextColumn;
 				nextColumn = 16384;
@@ -353,10 +353,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 			int flags;
-			columnFlags.뽔(currentColumn, out first, out last, out flags);
+			columnFlags.FindRun(currentColumn, out first, out last, out flags);
 			if ((flags & 8) == 0)
 			{
-				rowFlags.뽔(currentRow, out first, out last, out flags);
+				rowFlags.FindRun(currentRow, out first, out last, out flags);
 				nextRow = last + 1;
 				if ((flags & 8) != 0)
 				{
@@ -368,14 +368,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			nextColumn = last + 1;
 			nextRow = 1048576;
 		}
-		return new 龈(currentRow, currentColumn);
+		return new CellAddress(currentRow, currentColumn);
 	}
 
 	/// <summary>
 	/// This is the mirror of NextCellInColumn. It moves up, wraps to the previous column, and wraps
 	/// from column 0 to 16383.
 	/// </summary>
-	internal 龈 PreviousCellInColumn(int row, int column)
+	internal CellAddress PreviousCellInColumn(int row, int column)
 	{
 		int currentRow = row;
 		int nextRow = currentRow - 1;
@@ -405,7 +405,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				currentRow = 1048575;
 				if (wrapped && currentColumn >= column && nextColumn < column)
 				{
-					return new 龈(row, column);
+					return new CellAddress(row, column);
 				}
 				currentColumn = nextColumn;
 				nextColumn = -1;
@@ -472,10 +472,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 			int flags;
-			columnFlags.뽔(currentColumn, out first, out last, out flags);
+			columnFlags.FindRun(currentColumn, out first, out last, out flags);
 			if ((flags & 8) == 0)
 			{
-				rowFlags.뽔(currentRow, out first, out last, out flags);
+				rowFlags.FindRun(currentRow, out first, out last, out flags);
 				if ((flags & 8) == 0)
 				{
 					break;
@@ -488,15 +488,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				nextRow = -1;
 			}
 		}
-		return new 龈(currentRow, currentColumn);
+		return new CellAddress(currentRow, currentColumn);
 	}
 
 	/// <summary>
 	/// Picks the scan direction. byColumns moves vertically, and reverse moves backwards.
 	/// </summary>
-	internal 龈 FindNextCell(int row, int column, bool byColumns, bool reverse)
+	internal CellAddress FindNextCell(int row, int column, bool byColumns, bool reverse)
 	{
-		龈 result;
+		CellAddress result;
 		if (byColumns)
 		{
 			if (reverse)
@@ -637,7 +637,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		CopyRange(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, flags, operation, ref result);
 	}
 
-	internal bool CopyCellValues(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool adjustFormulas, 壔.CopyContext context)
+	internal bool CopyCellValues(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool adjustFormulas, FormulaCore.CopyContext context)
 	{
 		bool changed = false;
 		if (sourceRight - sourceLeft == targetRight - targetLeft)
@@ -704,7 +704,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		CellFormat lastSourceFormat = null;
 		CellFormat currentFormat = null;
 		CellFormat formatToApply = null;
-		CellFormat.CellFormatCollection formats = ckd.헴();
+		CellFormat.CellFormatCollection formats = ckd.GetCellFormats();
 		int targetColumnCount = targetRight - targetLeft + 1;
 		int targetRowCount = targetBottom - targetTop + 1;
 		int sourceRowCount = sourceBottom - sourceTop + 1;
@@ -775,7 +775,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					}
 					else
 					{
-						format = ckd.헴().Unlocked(sourceFormat);
+						format = ckd.GetCellFormats().Unlocked(sourceFormat);
 					}
 					((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
 					if (currentFormat != null)
@@ -849,7 +849,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return;
 			}
 		}
-		壔.CopyContext context = (flags & ItemFlags.AdjustFormulas) != 0 ? new 壔.CopyContext(source, this, (flags & ItemFlags.Transpose) != 0, new GridRect(sourceTop, sourceLeft, sourceBottom, sourceRight), new GridRect(targetTop, targetLeft, targetBottom, targetRight), (flags & ItemFlags.MoveCells) != 0, (flags & ItemFlags.ContextOption) != 0) : null;
+		FormulaCore.CopyContext context = (flags & ItemFlags.AdjustFormulas) != 0 ? new FormulaCore.CopyContext(source, this, (flags & ItemFlags.Transpose) != 0, new GridRect(sourceTop, sourceLeft, sourceBottom, sourceRight), new GridRect(targetTop, targetLeft, targetBottom, targetRight), (flags & ItemFlags.MoveCells) != 0, (flags & ItemFlags.ContextOption) != 0) : null;
 		if ((flags & ItemFlags.MoveCells) != 0)
 		{
 			ckd.GetDefinedNamesInternal().CopySheetNames(source, this, context);
@@ -913,8 +913,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		{
 			if ((flags & ItemFlags.Formats) != 0)
 			{
-				columnHeights.뽔(ref source.columnHeights, sourceTop, sourceBottom, targetTop, targetBottom);
-				rowFlags.뽔(ref source.rowFlags, sourceTop, sourceBottom, targetTop, targetBottom);
+				columnHeights.CopyFrom(ref source.columnHeights, sourceTop, sourceBottom, targetTop, targetBottom);
+				rowFlags.CopyFrom(ref source.rowFlags, sourceTop, sourceBottom, targetTop, targetBottom);
 				dirtyState.MarkRowsChanged(source.dirtyState.RowLevelsChanged);
 				result = RangeChangeKind.Layout;
 			}
@@ -922,13 +922,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				if (entireColumns)
 				{
-					CellFormat defaultFormat = ckd.헴().Share(source.columnStyles.줺());
+					CellFormat defaultFormat = ckd.GetCellFormats().Share(source.columnStyles.줺());
 					columnStyles.쎒(defaultFormat);
 				}
 				cellFormats.뽔(ref source.cellFormats, sourceTop, sourceBottom, targetTop, targetBottom);
 				if (!entireColumns && cellFormats.숨(targetTop, targetBottom))
 				{
-					CellFormat defaultFormat = ckd.헴().Share(source.columnStyles.줺());
+					CellFormat defaultFormat = ckd.GetCellFormats().Share(source.columnStyles.줺());
 					cellFormats.쀉(targetTop, targetBottom, defaultFormat);
 				}
 			}
@@ -937,8 +937,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		{
 			if ((flags & ItemFlags.Formats) != 0)
 			{
-				columnWidths.뽔(ref source.columnWidths, sourceLeft, sourceRight, targetLeft, targetRight);
-				columnFlags.뽔(ref source.columnFlags, sourceLeft, sourceRight, targetLeft, targetRight);
+				columnWidths.CopyFrom(ref source.columnWidths, sourceLeft, sourceRight, targetLeft, targetRight);
+				columnFlags.CopyFrom(ref source.columnFlags, sourceLeft, sourceRight, targetLeft, targetRight);
 				dirtyState.MarkColumnsChanged(source.dirtyState.AutoStyle);
 				result = RangeChangeKind.Layout;
 			}
@@ -963,7 +963,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		// belongs to a different owner (ckd).
 		if ((flags & ItemFlags.Formats) != 0 && !object.ReferenceEquals(source.ckd, ckd))
 		{
-			targetFormats = ckd.헴();
+			targetFormats = ckd.GetCellFormats();
 		}
 		bool changed = false;
 		// The fast column-wise path can be used only for a plain copy. Paste-formats, merge,
@@ -1033,7 +1033,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 											// cell. Clearing the cache forces the format to be
 											// rebuilt for every cell.
 											lastSourceFormat = null;
-											format = ckd.헴().WithNumberFormat(this.GetFormat(targetRow, targetColumn), sourceFormat.NumberFormat());
+											format = ckd.GetCellFormats().WithNumberFormat(this.GetFormat(targetRow, targetColumn), sourceFormat.NumberFormat());
 										}
 									}
 									else if (copyFormats)
@@ -1048,7 +1048,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								}
 								else
 								{
-									format = ckd.헴().Unlocked(sourceFormat);
+									format = ckd.GetCellFormats().Unlocked(sourceFormat);
 								}
 								((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
 								if (currentFormat != null)
@@ -1064,9 +1064,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 									CellFormat targetFormat = this.GetFormat(targetRow, targetColumn);
 									if (!targetFormat.SharesBorders(currentFormat))
 									{
-										CellFormat mergedFormat = ckd.헴().CreateCopy(currentFormat);
+										CellFormat mergedFormat = ckd.GetCellFormats().CreateCopy(currentFormat);
 										mergedFormat.CopyBordersFrom(targetFormat);
-										format = ckd.헴().Intern(mergedFormat);
+										format = ckd.GetCellFormats().Intern(mergedFormat);
 										((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
 										((SharedItem<CellFormat, CellFormat.CellFormatCollection>)currentFormat).Release();
 										currentFormat = format;
@@ -1102,8 +1102,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						{
 							CellColumn targetCells = base.GetColumn(targetColumn);
 							bool hasTarget = targetCells.RunProbe(targetRow, ref targetCursor, ref targetProbe);
-							壔.Formula2 sourceFormula = null;
-							壔.Formula2 targetFormula = null;
+							FormulaCore.Formula2 sourceFormula = null;
+							FormulaCore.Formula2 targetFormula = null;
 							if ((flags & ItemFlags.AdjustFormulas) != 0)
 							{
 								if (hasSource && sourceProbe.IsFormula())
@@ -1219,7 +1219,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								{
 									bool isShared;
 									矰 sourceFormulaInfo = sourceCells.Cells.Items[sourceCursor.Column].GetDependencyKind(GetWorkbookSet(), out isShared);
-									sourceFormula = new 壔.㵆(context.CopyFormula(sourceFormula, sourceRow, sourceColumn, targetRow, targetColumn, sourceFormulaInfo, this, isShared));
+									sourceFormula = new FormulaCore.㵆(context.CopyFormula(sourceFormula, sourceRow, sourceColumn, targetRow, targetColumn, sourceFormulaInfo, this, isShared));
 								}
 								else if (hasSource)
 								{
@@ -1232,7 +1232,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								sourceFormula = base.GetCalcEngine().Intern(sourceFormula);
 								if (targetFormula != null)
 								{
-									targetFormula = new 壔.㵆(targetFormula);
+									targetFormula = new FormulaCore.㵆(targetFormula);
 								}
 								else if (hasTarget)
 								{
@@ -1246,7 +1246,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								// The shared operands array holds both formulas while the combined
 								// formula is built. It is cleared afterwards so it keeps no
 								// reference to them.
-								壔.Formula2[] operands = base.GetCalcEngine().cells;
+								FormulaCore.Formula2[] operands = base.GetCalcEngine().cells;
 								operands[0] = targetFormula;
 								operands[1] = sourceFormula;
 								switch (operation)
@@ -1338,10 +1338,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 	internal void CopyColumnInfo(Worksheet source, int sourceLeft, int sourceRight, int targetLeft, int targetRight)
 	{
-		columnWidths.뽔(ref source.columnWidths, sourceLeft, sourceRight, targetLeft, targetRight);
+		columnWidths.CopyFrom(ref source.columnWidths, sourceLeft, sourceRight, targetLeft, targetRight);
 		// 104 is passed through as given to the column flag copy, unlike the full copy in
 		// CopyRange.
-		columnFlags.뽔(ref source.columnFlags, sourceLeft, sourceRight, targetLeft, targetRight, 104);
+		columnFlags.CopyFrom(ref source.columnFlags, sourceLeft, sourceRight, targetLeft, targetRight, 104);
 	}
 
 	internal void CopyShapes(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool transpose)
@@ -1354,12 +1354,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		}
 	}
 
-	internal void CopyConditionalFormats(壔.CopyContext context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
+	internal void CopyConditionalFormats(FormulaCore.CopyContext context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
 		borderResolver.CopyRange(context, source.borderResolver, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 	}
 
-	internal void CopyComments(壔.CopyContext context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
+	internal void CopyComments(FormulaCore.CopyContext context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
 		comments.CopyRange(context, source.comments, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 	}

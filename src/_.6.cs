@@ -642,7 +642,7 @@ internal partial class Worksheet
       }
     }
 
-    internal void WriteValue(꼖 workbookSet, int cell, 壔.CalcValue writer, bool refresh, ref double value)
+    internal void WriteValue(꼖 workbookSet, int cell, FormulaCore.CalcValue writer, bool refresh, ref double value)
     {
       if (refresh)
       {
@@ -691,7 +691,7 @@ internal partial class Worksheet
       return false;
     }
 
-    internal 壔.Formula2 ToValueNode(꼖 workbookSet, ref double value)
+    internal FormulaCore.Formula2 ToValueNode(꼖 workbookSet, ref double value)
     {
       CalcEngine engine = workbookSet.calcEngine;
       switch (this.GetValueKind())
@@ -913,11 +913,11 @@ internal partial class Worksheet
 
     internal bool 쎒(ref CalcEngine.CalcContext context)
     {
-      if (context.Values.츭)
+      if (context.Values.SkipSubtotalCells)
       {
         return this.얱(context.Engine).CallsSubtotal();
       }
-      return context.Values.컢 && this.얱(context.Engine).HasNestedSubtotal();
+      return context.Values.SkipNestedAggregates && this.얱(context.Engine).HasNestedSubtotal();
     }
 
     /// <summary>
@@ -1086,20 +1086,20 @@ internal partial class Worksheet
       switch (this.GetValueKind())
       {
         case Worksheet.CellAlignmentKind.Number:
-          context.Values.뽔(value);
+          context.Values.AddNumber(value);
           return;
         case Worksheet.CellAlignmentKind.None:
-          context.Values.뽔(0.0);
+          context.Values.AddNumber(0.0);
           return;
         case Worksheet.CellAlignmentKind.Logical:
-          context.Values.얱();
+          context.Values.CountLogical();
           break;
         case Worksheet.CellAlignmentKind.Text:
         case Worksheet.CellAlignmentKind.EmptyText:
-          context.Values.셳(1);
+          context.Values.CountText(1);
           break;
         default:
-          context.Values.뽔(ref context, this.GetErrorValue(ref value));
+          context.Values.AddError(ref context, this.GetErrorValue(ref value));
           break;
       }
     }
@@ -1320,7 +1320,7 @@ internal partial class Worksheet
       return workbookSet.GetChains()[cellIndex].GetWorksheet();
     }
 
-    private 坪 GetWorkbook(꼖 workbookSet)
+    private Workbook GetWorkbook(꼖 workbookSet)
     {
       return workbookSet.GetChains()[cellIndex].GetWorkbook();
     }
@@ -1358,7 +1358,7 @@ internal partial class Worksheet
     }
 
     /// <summary>The cell's formula, held by its chain link (as CellStore.GetFormula reads it).</summary>
-    internal 壔.Formula2 얱(꼖 workbookSet)
+    internal FormulaCore.Formula2 얱(꼖 workbookSet)
     {
       return workbookSet.GetChains()[cellIndex].GetFormula();
     }

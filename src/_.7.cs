@@ -85,44 +85,44 @@ internal partial class Worksheet
                 }
             }
 
-            internal void ApplyEdgeBorders(ref 忦.BorderFlags flags, ref BorderLine firstBorder, ref bool firstSet, ref BorderLine secondBorder, ref bool secondSet, ref Pattern pattern)
+            internal void ApplyEdgeBorders(ref CellBorderSet.BorderFlags flags, ref BorderLine firstBorder, ref bool firstSet, ref BorderLine secondBorder, ref bool secondSet, ref Pattern pattern)
             {
                 // The pattern is resolved even when no border is applied. A border is set only
                 // when the rule defines it and its flag is still requested, and the flag is then
                 // cleared.
                 this.ResolvePattern(ref pattern);
-                if (this.HasTopBorder() && (flags & 忦.BorderFlags.식) != 0)
+                if (this.HasTopBorder() && (flags & CellBorderSet.BorderFlags.Top) != 0)
                 {
                     firstBorder = new BorderLine(this.GetTopBorderStyle(), this.GetTopBorderColor());
-                    flags = flags & ~忦.BorderFlags.식;
+                    flags = flags & ~CellBorderSet.BorderFlags.Top;
                     firstSet = true;
                 }
-                if (this.GetShowValue() && (flags & 忦.BorderFlags.숨) != 0)
+                if (this.GetShowValue() && (flags & CellBorderSet.BorderFlags.Left) != 0)
                 {
                     secondBorder = new BorderLine(this.GetLeftBorderStyle(), this.GetLeftBorderColor());
-                    flags = flags & ~忦.BorderFlags.숨;
+                    flags = flags & ~CellBorderSet.BorderFlags.Left;
                     secondSet = true;
                 }
             }
 
-            internal void ApplyHorizontalBorder(ref 忦.BorderFlags flags, ref BorderLine border, ref bool borderSet, ref Pattern pattern)
+            internal void ApplyHorizontalBorder(ref CellBorderSet.BorderFlags flags, ref BorderLine border, ref bool borderSet, ref Pattern pattern)
             {
                 this.ResolvePattern(ref pattern);
-                if (this.HasBottomBorder() && (flags & 忦.BorderFlags.쑇) != 0)
+                if (this.HasBottomBorder() && (flags & CellBorderSet.BorderFlags.Bottom) != 0)
                 {
                     border = new BorderLine(this.GetBottomBorderStyle(), this.GetBottomBorderColor());
-                    flags = flags & ~忦.BorderFlags.쑇;
+                    flags = flags & ~CellBorderSet.BorderFlags.Bottom;
                     borderSet = true;
                 }
             }
 
-            internal void ApplyVerticalBorder(ref 忦.BorderFlags flags, ref BorderLine border, ref bool borderSet, ref Pattern pattern)
+            internal void ApplyVerticalBorder(ref CellBorderSet.BorderFlags flags, ref BorderLine border, ref bool borderSet, ref Pattern pattern)
             {
                 this.ResolvePattern(ref pattern);
-                if (this.HasRightBorder() && (flags & 忦.BorderFlags.쎒) != 0)
+                if (this.HasRightBorder() && (flags & CellBorderSet.BorderFlags.Right) != 0)
                 {
                     border = new BorderLine(this.GetRightBorderStyle(), this.GetRightBorderColor());
-                    flags = flags & ~忦.BorderFlags.쎒;
+                    flags = flags & ~CellBorderSet.BorderFlags.Right;
                     borderSet = true;
                 }
             }
@@ -195,7 +195,7 @@ internal partial class Worksheet
             /// This overload ignores priority, stopIfTrue, the style and the handler. It compares
             /// only the condition and the formula references.
             /// </summary>
-            internal bool Matches(FormatConditionType type, FormatConditionOperator formatOp, ContainsOperator containsOp, TimePeriods period, 壔.Formula2 first, 壔.Formula2 second)
+            internal bool Matches(FormatConditionType type, FormatConditionOperator formatOp, ContainsOperator containsOp, TimePeriods period, FormulaCore.Formula2 first, FormulaCore.Formula2 second)
             {
                 return
                     this.conditionType == type &&
@@ -215,7 +215,7 @@ internal partial class Worksheet
                     this.ruleHandler.OnChanged();
             }
 
-            internal void SetCondition(FormatConditionType type, FormatConditionOperator formatOp, ContainsOperator containsOp, TimePeriods period, 壔.Formula2 first, 壔.Formula2 second)
+            internal void SetCondition(FormatConditionType type, FormatConditionOperator formatOp, ContainsOperator containsOp, TimePeriods period, FormulaCore.Formula2 first, FormulaCore.Formula2 second)
             {
                 // The type is set first because changing it replaces the handler, and the later
                 // fields depend on the new type.
@@ -270,8 +270,8 @@ internal partial class Worksheet
             internal void SetFormulas(string firstText, string secondText, CellRange range)
             {
                 Worksheet sheet = this.GetWorksheet();
-                壔.Formula2 first = null;
-                壔.Formula2 second = null;
+                FormulaCore.Formula2 first = null;
+                FormulaCore.Formula2 second = null;
                 try
                 {
                     sheet.borderResolver.ParseFormulas(this.conditionType, this.formatOperator, this.containsOperator, this.timePeriod, firstText, secondText, (string)null, range, out first, out second);
@@ -286,7 +286,7 @@ internal partial class Worksheet
                 }
             }
 
-            internal void SetFormulas(壔.Formula2 first, 壔.Formula2 second)
+            internal void SetFormulas(FormulaCore.Formula2 first, FormulaCore.Formula2 second)
             {
                 // When both references are unchanged, it returns early so the owner is not
                 // notified.
@@ -526,7 +526,7 @@ internal partial class Worksheet
                 Worksheet sheet = this.owner.GetWorksheet();
                 CalcEngine book = ((CellTable)sheet).GetCalcEngine();
                 // An index of 1 selects the first formula, and any other value selects the second.
-                壔.FormulaSlot target = index == 1 ? this.formula1 : this.formula2;
+                FormulaCore.FormulaSlot target = index == 1 ? this.formula1 : this.formula2;
                 target.SetFormula(book, sheet.borderResolver.ParseFormula(this.conditionType, this.formatOperator, text, index, row, column, true, false, reader.GetDefaultMode()));
                 target.GetFormula().ReleaseUse(book);
             }
@@ -542,7 +542,7 @@ internal partial class Worksheet
                 꼖 engine = sheet.ckb;
                 CalcEngine book = ((CellTable)sheet).GetCalcEngine();
                 engine.addressBuffer.SetText(text);
-                壔.Formula2 formula = book.InternAlways(book.CreateText(ref engine.addressBuffer, sheet.ckd));
+                FormulaCore.Formula2 formula = book.InternAlways(book.CreateText(ref engine.addressBuffer, sheet.ckd));
                 this.formula2.SetFormula(book, formula);
             }
 
@@ -831,9 +831,9 @@ internal partial class Worksheet
                 writer.WriteAttribute("timePeriod", Str);
             }
 
-            private void WriteFormula(XmlPartWriter writer, 壔.FormulaSlot holder, string prefix, string localName, int row, int column)
+            private void WriteFormula(XmlPartWriter writer, FormulaCore.FormulaSlot holder, string prefix, string localName, int row, int column)
             {
-                壔.Formula2 formula = holder.GetFormula();
+                FormulaCore.Formula2 formula = holder.GetFormula();
                 // A null formula writes nothing.
                 if (null == formula)
                     return;
@@ -862,17 +862,17 @@ internal partial class Worksheet
                 return new BorderLine((BorderLineStyle)(styles >> styleShift & 15), ColorSpec.FromPaletteIndex(index));
             }
 
-            private void GetFormulaTokens(out 壔.儍.셳 tokens, 壔.Formula2 formula, BiffRecordStream writer)
+            private void GetFormulaTokens(out FormulaCore.FormulaTokens.TokenWriter tokens, FormulaCore.Formula2 formula, BiffRecordStream writer)
             {
                 // A null formula gives an empty token list. A formula is compiled at the record's
                 // mark, the first area's top left cell, where the reader parses it again.
                 if (null != formula)
                 {
-                    壔.儍.셳 unused;
+                    FormulaCore.FormulaTokens.TokenWriter unused;
                     ((CellTable)this.owner.GetWorksheet()).GetCalcEngine().Compile(writer.Mark, writer.Limit, formula, false, true, out tokens, out unused);
                 }
                 else
-                    tokens = new 壔.儍.셳();
+                    tokens = new FormulaCore.FormulaTokens.TokenWriter();
             }
 
             private void ReadBinary(BiffRecordStream record)
@@ -952,29 +952,29 @@ internal partial class Worksheet
                     int lineStyles = ((BiffStreamBase)record).ReadUInt16();
                     int lineColors = ((BiffStreamBase)record).ReadInt32();
                     record.Skip(2);
-                    忦 borders = this.GetOrCreateBorders();
+                    CellBorderSet borders = this.GetOrCreateBorders();
                     // The border bits 1024, 2048, 4096 and 8192 are inverted: a clear bit means
                     // the record sets that edge. The four edges use color shifts 0, 7, 16 and 23
                     // and style shifts 0, 4, 8 and 12.
                     if ((options & 1024u) == 0)
                     {
                         borders[0] = CreateBorder(lineColors, 0, lineStyles, 0);
-                        borders.삾(true);
+                        borders.SetHasLeft(true);
                     }
                     if ((options & 2048u) == 0)
                     {
                         borders[1] = CreateBorder(lineColors, 7, lineStyles, 4);
-                        borders.뽔(true);
+                        borders.SetHasRight(true);
                     }
                     if ((options & 4096u) == 0)
                     {
                         borders[2] = CreateBorder(lineColors, 16, lineStyles, 8);
-                        borders.셳(true);
+                        borders.SetHasTop(true);
                     }
                     if ((options & 8192u) == 0)
                     {
                         borders[3] = CreateBorder(lineColors, 23, lineStyles, 12);
-                        borders.쀉(true);
+                        borders.SetHasBottom(true);
                     }
                 }
                 if ((options & 536870912u) != 0)
@@ -1015,10 +1015,10 @@ internal partial class Worksheet
                     this.InternStyle();
                 CalcEngine engine = record.Workbook.ḥ();
                 if (firstSize != 0)
-                    this.formula1.SetFormula(engine, engine.ParseFormula(firstSize, record, (壔.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
+                    this.formula1.SetFormula(engine, engine.ParseFormula(firstSize, record, (FormulaCore.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
                 if (secondSize == 0)
                     return;
-                this.formula2.SetFormula(engine, engine.ParseFormula(secondSize, record, (壔.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
+                this.formula2.SetFormula(engine, engine.ParseFormula(secondSize, record, (FormulaCore.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
             }
         }
     }

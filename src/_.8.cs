@@ -16,11 +16,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             private void WriteRecord(BiffRecordStream writer)
             {
                 Worksheet sheet = owner.GetWorksheet();
-                坪 workbook = sheet.ckd;
+                Workbook workbook = sheet.ckd;
                 writer.BeginRecord(BiffRecordStream.RecordType.Cf);
                 SpreadsheetGear.FormatConditionType type = conditionType;
-                壔.Formula2 first = formula1.GetFormula();
-                壔.Formula2 second = formula2.GetFormula();
+                FormulaCore.Formula2 first = formula1.GetFormula();
+                FormulaCore.Formula2 second = formula2.GetFormula();
                 bool ownsFirst = false;
                 // The legacy record knows only cell-value and expression rules. Text, blank, error
                 // and time-period rules are written as expressions with only their first formula.
@@ -49,7 +49,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 }
                 writer.WriteByte((int)type);
                 writer.WriteByte((int)formatOperator);
-                壔.儍.셳 buffer;
+                FormulaCore.FormulaTokens.TokenWriter buffer;
                 this.GetFormulaTokens(out buffer, first, writer);
                 if (ownsFirst)
                 {
@@ -60,16 +60,16 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 // The first formula's bytes are copied out now because the same buffer is reused
                 // for the second formula. Without the copy, writing the second formula would
                 // overwrite them.
-                byte[] firstBytes = new byte[buffer.뽔()];
+                byte[] firstBytes = new byte[buffer.GetLength()];
                 if (firstBytes.Length != 0)
                 {
-                    ArrayUtil.Copy(buffer.쀉(), firstBytes, buffer.뽔());
+                    ArrayUtil.Copy(buffer.GetBuffer(), firstBytes, buffer.GetLength());
                 }
                 // A null second formula, as for the text-like types, is expected to give an empty
                 // buffer, so its length field is written as zero.
                 this.GetFormulaTokens(out buffer, second, writer);
                 ((BiffStreamBase)writer).WriteUInt16(firstBytes.Length);
-                ((BiffStreamBase)writer).WriteUInt16(buffer.뽔());
+                ((BiffStreamBase)writer).WriteUInt16(buffer.GetLength());
                 // The option mask starts with every "not modified" bit set. Each property that is
                 // present adds its block bit or clears its own bit.
                 uint options = 0x803FFFFFu;
@@ -110,24 +110,24 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         options &= 0xFFFDFFFFu;
                     }
                 }
-                忦 borders = this.GetBorders();
-                bool hasBorders = borders != null && borders.쎒() != 0;
+                CellBorderSet borders = this.GetBorders();
+                bool hasBorders = borders != null && borders.GetFlags() != 0;
                 if (hasBorders)
                 {
                     options |= 0x10000000u;
-                    if (borders.숨())
+                    if (borders.HasLeft())
                     {
                         options &= 0xFFFFFBFFu;
                     }
-                    if (borders.쀉())
+                    if (borders.HasRight())
                     {
                         options &= 0xFFFFF7FFu;
                     }
-                    if (borders.식())
+                    if (borders.HasTop())
                     {
                         options &= 0xFFFFEFFFu;
                     }
-                    if (borders.셳())
+                    if (borders.HasBottom())
                     {
                         options &= 0xFFFFDFFFu;
                     }
@@ -212,10 +212,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     // Each side's line style goes into a 4-bit slot (shifts 0, 4, 8, 12) and its
                     // color index into a 7-bit slot (shifts 0, 7, 16, 23). For example, a thin
                     // left border (style 1, color 10) gives lineStyles 0x1 and colors 0xA.
-                    this.WriteBorder(borders, ref lineStyles, 0, ref colors, 0, 0, borders.숨());
-                    this.WriteBorder(borders, ref lineStyles, 4, ref colors, 7, 1, borders.쀉());
-                    this.WriteBorder(borders, ref lineStyles, 8, ref colors, 16, 2, borders.식());
-                    this.WriteBorder(borders, ref lineStyles, 12, ref colors, 23, 3, borders.셳());
+                    this.WriteBorder(borders, ref lineStyles, 0, ref colors, 0, 0, borders.HasLeft());
+                    this.WriteBorder(borders, ref lineStyles, 4, ref colors, 7, 1, borders.HasRight());
+                    this.WriteBorder(borders, ref lineStyles, 8, ref colors, 16, 2, borders.HasTop());
+                    this.WriteBorder(borders, ref lineStyles, 12, ref colors, 23, 3, borders.HasBottom());
                     ((BiffStreamBase)writer).WriteUInt16(lineStyles);
                     writer.WriteInt32(colors);
                     ((BiffStreamBase)writer).WriteZeros(2);
@@ -259,9 +259,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 // The formula bytes go last, and in the same order as their lengths were written
                 // earlier: first, then second.
                 writer.Write(firstBytes);
-                if (buffer.뽔() != 0)
+                if (buffer.GetLength() != 0)
                 {
-                    writer.Write(buffer.쀉(), 0, buffer.뽔());
+                    writer.Write(buffer.GetBuffer(), 0, buffer.GetLength());
                 }
                 writer.EndRecord();
             }
@@ -270,7 +270,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             /// Merges one border side into the packed style and color words, but only when that
             /// side is present. Absent sides leave their slots at zero.
             /// </summary>
-            private void WriteBorder(忦 borders, ref int lineStyles, int styleShift, ref int colors, int colorShift, int index, bool present)
+            private void WriteBorder(CellBorderSet borders, ref int lineStyles, int styleShift, ref int colors, int colorShift, int index, bool present)
             {
                 if (present)
                 {
@@ -288,8 +288,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             internal void Release()
             {
                 CalcEngine context = ((CellTable)owner.GetWorksheet()).GetCalcEngine();
-                formula1.SetFormula(context, (壔.Formula2)null);
-                formula2.SetFormula(context, (壔.Formula2)null);
+                formula1.SetFormula(context, (FormulaCore.Formula2)null);
+                formula2.SetFormula(context, (FormulaCore.Formula2)null);
                 if (dxfStyle != null)
                 {
                     ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)dxfStyle).Release();
@@ -307,15 +307,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 return owner.GetWorksheet();
             }
 
-            internal 坪 GetSettings()
+            internal Workbook GetSettings()
             {
                 return this.GetWorksheet().ckd;
             }
 
-            private ColorSpec GetBorderColor(忦.BorderFlags flag, int index)
+            private ColorSpec GetBorderColor(CellBorderSet.BorderFlags flag, int index)
             {
-                忦 borders = this.GetBorders();
-                if (borders != null && (borders.쑇() & flag) != 0)
+                CellBorderSet borders = this.GetBorders();
+                if (borders != null && (borders.GetSideFlags() & flag) != 0)
                 {
                     return borders[index].LineColor;
                 }
@@ -326,11 +326,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             /// Setting a color on a side that has no style yet, or has style 0, gives that side the
             /// default style so the color stays visible. The side's presence flag is then set.
             /// </summary>
-            private void SetBorderColor(忦.BorderFlags flag, int index, ColorSpec color)
+            private void SetBorderColor(CellBorderSet.BorderFlags flag, int index, ColorSpec color)
             {
-                忦 borders = this.GetOrCreateBorders();
+                CellBorderSet borders = this.GetOrCreateBorders();
                 BorderLineStyle style = BorderLineStyle.Thin;
-                忦.BorderFlags present = borders.쑇();
+                CellBorderSet.BorderFlags present = borders.GetSideFlags();
                 if ((present & flag) != 0)
                 {
                     style = borders[index].Style;
@@ -340,13 +340,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     }
                 }
                 borders[index] = new BorderLine(style, color);
-                borders.뽔(present | flag);
+                borders.SetFlags(present | flag);
             }
 
-            private BorderLineStyle GetBorderStyle(忦.BorderFlags flag, int index)
+            private BorderLineStyle GetBorderStyle(CellBorderSet.BorderFlags flag, int index)
             {
-                忦 borders = this.GetBorders();
-                if (borders != null && (borders.쑇() & flag) != 0)
+                CellBorderSet borders = this.GetBorders();
+                if (borders != null && (borders.GetSideFlags() & flag) != 0)
                 {
                     return borders[index].Style;
                 }
@@ -357,121 +357,121 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             /// Setting a style keeps the side's existing color. If the side was absent, it uses the
             /// default color instead.
             /// </summary>
-            private void SetBorderStyle(忦.BorderFlags flag, int index, BorderLineStyle style)
+            private void SetBorderStyle(CellBorderSet.BorderFlags flag, int index, BorderLineStyle style)
             {
-                忦 borders = this.GetOrCreateBorders();
+                CellBorderSet borders = this.GetOrCreateBorders();
                 ColorSpec color = ColorSpec.eei;
-                忦.BorderFlags present = borders.쑇();
+                CellBorderSet.BorderFlags present = borders.GetSideFlags();
                 if ((present & flag) != 0)
                 {
                     color = borders[index].LineColor;
                 }
                 borders[index] = new BorderLine(style, color);
-                borders.뽔(present | flag);
+                borders.SetFlags(present | flag);
             }
 
             internal bool GetShowValue()
             {
-                忦 borders = this.GetBorders();
-                return borders != null && borders.숨();
+                CellBorderSet borders = this.GetBorders();
+                return borders != null && borders.HasLeft();
             }
 
             internal ColorSpec GetLeftBorderColor()
             {
-                return this.GetBorderColor((忦.BorderFlags)8, 0);
+                return this.GetBorderColor((CellBorderSet.BorderFlags)8, 0);
             }
 
             internal void SetLeftBorderColor(ColorSpec color)
             {
-                this.SetBorderColor((忦.BorderFlags)8, 0, color);
+                this.SetBorderColor((CellBorderSet.BorderFlags)8, 0, color);
             }
 
             internal BorderLineStyle GetLeftBorderStyle()
             {
-                return this.GetBorderStyle((忦.BorderFlags)8, 0);
+                return this.GetBorderStyle((CellBorderSet.BorderFlags)8, 0);
             }
 
             internal void SetLeftBorderStyle(BorderLineStyle style)
             {
-                this.SetBorderStyle((忦.BorderFlags)8, 0, style);
+                this.SetBorderStyle((CellBorderSet.BorderFlags)8, 0, style);
             }
 
             internal bool HasRightBorder()
             {
-                忦 borders = this.GetBorders();
-                return borders != null && borders.쀉();
+                CellBorderSet borders = this.GetBorders();
+                return borders != null && borders.HasRight();
             }
 
             internal ColorSpec GetRightBorderColor()
             {
-                return this.GetBorderColor((忦.BorderFlags)32, 1);
+                return this.GetBorderColor((CellBorderSet.BorderFlags)32, 1);
             }
 
             internal void SetRightBorderColor(ColorSpec color)
             {
-                this.SetBorderColor((忦.BorderFlags)32, 1, color);
+                this.SetBorderColor((CellBorderSet.BorderFlags)32, 1, color);
             }
 
             internal BorderLineStyle GetRightBorderStyle()
             {
-                return this.GetBorderStyle((忦.BorderFlags)32, 1);
+                return this.GetBorderStyle((CellBorderSet.BorderFlags)32, 1);
             }
 
             internal void SetRightBorderStyle(BorderLineStyle style)
             {
-                this.SetBorderStyle((忦.BorderFlags)32, 1, style);
+                this.SetBorderStyle((CellBorderSet.BorderFlags)32, 1, style);
             }
 
             internal bool HasTopBorder()
             {
-                忦 borders = this.GetBorders();
-                return borders != null && borders.식();
+                CellBorderSet borders = this.GetBorders();
+                return borders != null && borders.HasTop();
             }
 
             internal ColorSpec GetTopBorderColor()
             {
-                return this.GetBorderColor((忦.BorderFlags)16, 2);
+                return this.GetBorderColor((CellBorderSet.BorderFlags)16, 2);
             }
 
             internal void SetTopBorderColor(ColorSpec color)
             {
-                this.SetBorderColor((忦.BorderFlags)16, 2, color);
+                this.SetBorderColor((CellBorderSet.BorderFlags)16, 2, color);
             }
 
             internal BorderLineStyle GetTopBorderStyle()
             {
-                return this.GetBorderStyle((忦.BorderFlags)16, 2);
+                return this.GetBorderStyle((CellBorderSet.BorderFlags)16, 2);
             }
 
             internal void SetTopBorderStyle(BorderLineStyle style)
             {
-                this.SetBorderStyle((忦.BorderFlags)16, 2, style);
+                this.SetBorderStyle((CellBorderSet.BorderFlags)16, 2, style);
             }
 
             internal bool HasBottomBorder()
             {
-                忦 borders = this.GetBorders();
-                return borders != null && borders.셳();
+                CellBorderSet borders = this.GetBorders();
+                return borders != null && borders.HasBottom();
             }
 
             internal ColorSpec GetBottomBorderColor()
             {
-                return this.GetBorderColor((忦.BorderFlags)64, 3);
+                return this.GetBorderColor((CellBorderSet.BorderFlags)64, 3);
             }
 
             internal void SetBottomBorderColor(ColorSpec color)
             {
-                this.SetBorderColor((忦.BorderFlags)64, 3, color);
+                this.SetBorderColor((CellBorderSet.BorderFlags)64, 3, color);
             }
 
             internal BorderLineStyle GetBottomBorderStyle()
             {
-                return this.GetBorderStyle((忦.BorderFlags)64, 3);
+                return this.GetBorderStyle((CellBorderSet.BorderFlags)64, 3);
             }
 
             internal void SetBottomBorderStyle(BorderLineStyle style)
             {
-                this.SetBorderStyle((忦.BorderFlags)64, 3, style);
+                this.SetBorderStyle((CellBorderSet.BorderFlags)64, 3, style);
             }
 
             internal ColorSpec GetFontColor()
@@ -562,7 +562,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 return fill.Gradient();
             }
 
-            internal 忦 GetBorders()
+            internal CellBorderSet GetBorders()
             {
                 if (dxfStyle == null)
                 {
@@ -589,7 +589,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             {
                 if (dxfStyle != null)
                 {
-                    DifferentialFormat copy = owner.GetWorksheet().ckd.횩().CreateCopy(dxfStyle);
+                    DifferentialFormat copy = owner.GetWorksheet().ckd.GetDifferentialFormats().CreateCopy(dxfStyle);
                     ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)dxfStyle).Release();
                     dxfStyle = copy;
                 }
@@ -627,7 +627,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     {
                         value |= AreaOperation.쓼;
                     }
-                    if (dxfStyle.GetBorder() != null && dxfStyle.GetBorder().쎒() != 0)
+                    if (dxfStyle.GetBorder() != null && dxfStyle.GetBorder().GetFlags() != 0)
                     {
                         value |= AreaOperation.얱;
                     }
@@ -676,13 +676,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             {
                 if (dxfStyle == null)
                 {
-                    dxfStyle = owner.GetWorksheet().ckd.횩().TakeSpare();
+                    dxfStyle = owner.GetWorksheet().ckd.GetDifferentialFormats().TakeSpare();
                     dxfStyle.쓼();
                 }
                 return dxfStyle;
             }
 
-            internal 忦 GetOrCreateBorders()
+            internal CellBorderSet GetOrCreateBorders()
             {
                 return this.GetOrCreateStyle().GetOrCreateBorder();
             }
@@ -962,8 +962,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 internal ConditionalFormat AddFormat(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.FormatConditionOperator op, SpreadsheetGear.ContainsOperator containsOperator, SpreadsheetGear.TimePeriods timePeriod, string formula1Text, string formula2Text, string text, CellRange cellRange)
                 {
                     Worksheet sheet = this.GetWorksheet();
-                    壔.Formula2 first = null;
-                    壔.Formula2 second = null;
+                    FormulaCore.Formula2 first = null;
+                    FormulaCore.Formula2 second = null;
                     try
                     {
                         sheet.borderResolver.ParseFormulas(type, op, containsOperator, timePeriod, formula1Text, formula2Text, text, cellRange, out first, out second);
@@ -1090,7 +1090,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 /// The formats are deep-copied through the translator. The areas are copied only
                 /// when asked, so a caller can set the target areas separately.
                 /// </summary>
-                internal void CopyFrom(壔.CopyContext translator, ConditionRule source, bool copyAreas)
+                internal void CopyFrom(FormulaCore.CopyContext translator, ConditionRule source, bool copyAreas)
                 {
                     hasBorders = source.hasBorders;
                     dirty = source.dirty;
@@ -1118,7 +1118,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     copy.formats = new ConditionalFormat[count];
                     for (int i = 0; i < count; i++)
                     {
-                        copy.formats[i] = formats[i].Clone(copy, (壔.CopyContext)null, deep);
+                        copy.formats[i] = formats[i].Clone(copy, (FormulaCore.CopyContext)null, deep);
                     }
                     copy.hasBorders = hasBorders;
                     copy.dirty = dirty;
@@ -1216,7 +1216,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 /// cell run, and each run whose result differs is split off into its own cloned
                 /// rule.
                 /// </summary>
-                internal void AdjustFormulas(壔.䳏 adjuster)
+                internal void AdjustFormulas(FormulaCore.FormulaAdjuster adjuster)
                 {
                     isModified = true;
                     int count = this.GetCount();
@@ -1235,10 +1235,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         for (int i = 0; i < count; i++)
                         {
                             ConditionalFormat format = formats[i];
-                            壔.Formula2 first = format.formula1.GetFormula();
-                            壔.Formula2 second = format.formula2.GetFormula();
-                            壔.Formula2 newFirst = this.AdjustFormula(first, adjuster);
-                            壔.Formula2 newSecond = this.AdjustFormula(second, adjuster);
+                            FormulaCore.Formula2 first = format.formula1.GetFormula();
+                            FormulaCore.Formula2 second = format.formula2.GetFormula();
+                            FormulaCore.Formula2 newFirst = this.AdjustFormula(first, adjuster);
+                            FormulaCore.Formula2 newSecond = this.AdjustFormula(second, adjuster);
                             if ((object)newFirst != (object)first || (object)newSecond != (object)second)
                             {
                                 this.SaveUndoCopy();
@@ -1268,10 +1268,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                 for (int i = 0; i < count; i++)
                                 {
                                     ConditionalFormat format = formats[i];
-                                    壔.Formula2 first = format.formula1.GetFormula();
-                                    壔.Formula2 second = format.formula2.GetFormula();
-                                    壔.Formula2 newFirst = this.AdjustFormula(first, row, col, adjuster);
-                                    壔.Formula2 newSecond = this.AdjustFormula(second, row, col, adjuster);
+                                    FormulaCore.Formula2 first = format.formula1.GetFormula();
+                                    FormulaCore.Formula2 second = format.formula2.GetFormula();
+                                    FormulaCore.Formula2 newFirst = this.AdjustFormula(first, row, col, adjuster);
+                                    FormulaCore.Formula2 newSecond = this.AdjustFormula(second, row, col, adjuster);
                                     if ((object)newFirst != (object)first || (object)newSecond != (object)second)
                                     {
                                         if (!split)

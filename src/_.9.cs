@@ -16,22 +16,22 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 
-			internal 壔.Formula2 AdjustFormula(壔.Formula2 A_0, 壔.䳏 A_1)
+			internal FormulaCore.Formula2 AdjustFormula(FormulaCore.Formula2 A_0, FormulaCore.FormulaAdjuster A_1)
 			{
 				bool flag = A_0 != null;
 				if (flag)
 				{
-					A_0 = A_1.䪰(this.Owner, 0, 0, 1, false, 矰.쀉, A_0);
+					A_0 = A_1.AdjustFormulaAt(this.Owner, 0, 0, 1, false, 矰.쀉, A_0);
 				}
 				return A_0;
 			}
 
-			internal 壔.Formula2 AdjustFormula(壔.Formula2 A_0, int A_1, int A_2, int A_3, 壔.䳏 A_4)
+			internal FormulaCore.Formula2 AdjustFormula(FormulaCore.Formula2 A_0, int A_1, int A_2, int A_3, FormulaCore.FormulaAdjuster A_4)
 			{
 				bool flag = A_0 != null;
 				if (flag)
 				{
-					A_0 = A_4.䪰(this.Owner, A_1, A_2, A_3, true, 矰.쀉, A_0);
+					A_0 = A_4.AdjustFormulaAt(this.Owner, A_1, A_2, A_3, true, 矰.쀉, A_0);
 				}
 				return A_0;
 			}
@@ -42,7 +42,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			/// using the workbook's reference style and separator. Returns "" when there is no
 			/// formula or nothing was written.
 			/// </summary>
-			internal string FormatFormula(WorkbookCulture A_0, 壔.Formula2 A_1, int A_2, int A_3, bool A_4)
+			internal string FormatFormula(WorkbookCulture A_0, FormulaCore.Formula2 A_1, int A_2, int A_3, bool A_4)
 			{
 				꼖 lu = this.Owner.ckb;
 				lu.formulaBuffer.Resize(0);
@@ -50,8 +50,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				if (flag)
 				{
 					SpreadsheetGear.ValidationType validationType = this.GetValidationType();
-					壔.儍.쀉 kind = A_1.GetCode();
-					if (kind == 壔.儍.쀉.쾗)
+					FormulaCore.FormulaTokens.FormulaTokenCode kind = A_1.GetCode();
+					if (kind == FormulaCore.FormulaTokens.FormulaTokenCode.Str)
 					{
 						bool flag2 = validationType == SpreadsheetGear.ValidationType.List || validationType == SpreadsheetGear.ValidationType.Custom;
 						bool flag3 = flag2 & A_4;
@@ -59,7 +59,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						{
 							lu.formulaBuffer.삾('"');
 						}
-						EscapedNameBuffer text = ((壔.TextConstant)A_1).GetTextBuffer();
+						EscapedNameBuffer text = ((FormulaCore.TextConstant)A_1).GetTextBuffer();
 						lu.formulaBuffer.AppendText(ref text);
 						bool flag4 = validationType == SpreadsheetGear.ValidationType.List;
 						if (flag4)
@@ -189,7 +189,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return this.Ranges.ContainsAll(A_0);
 			}
 
-			internal void Modify(SpreadsheetGear.ValidationType A_0, SpreadsheetGear.ValidationAlertStyle A_1, SpreadsheetGear.ValidationOperator A_2, 壔.Formula2 A_3, 壔.Formula2 A_4)
+			internal void Modify(SpreadsheetGear.ValidationType A_0, SpreadsheetGear.ValidationAlertStyle A_1, SpreadsheetGear.ValidationOperator A_2, FormulaCore.Formula2 A_3, FormulaCore.Formula2 A_4)
 			{
 				this.NotifyListChanged();
 				this.SetValidationType(A_0);
@@ -223,13 +223,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				bool flag = num != 0;
 				if (flag)
 				{
-					this.Formula12.SetFormula(fju, fju.ParseFormula(num, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
+					this.Formula12.SetFormula(fju, fju.ParseFormula(num, A_0, (FormulaCore.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
 				}
 				A_0.Skip(4);
 				bool flag2 = num2 != 0;
 				if (flag2)
 				{
-					this.Formula22.SetFormula(fju, fju.ParseFormula(num2, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
+					this.Formula22.SetFormula(fju, fju.ParseFormula(num2, A_0, (FormulaCore.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
 				}
 				int num5 = ((BiffStreamBase)A_0).ReadUInt16();
 				for (int i = 0; i < num5; i++)
@@ -345,9 +345,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				A_0.WriteEndElement();
 			}
 
-			private void WriteFormula(XmlPartWriter A_0, string A_1, 壔.FormulaSlot A_2, int A_3, int A_4)
+			private void WriteFormula(XmlPartWriter A_0, string A_1, FormulaCore.FormulaSlot A_2, int A_3, int A_4)
 			{
-				壔.Formula2 qu = A_2.GetFormula();
+				FormulaCore.Formula2 qu = A_2.GetFormula();
 				bool flag = qu != null;
 				if (flag)
 				{
@@ -661,7 +661,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					return true;
 				}
 				SpreadsheetGear.ValidationType validationType = this.GetValidationType();
-				壔.CalcValue value = this.ValueCache;
+				FormulaCore.CalcValue value = this.ValueCache;
 				// Custom and InputOnly rules do not need the cell value, so the value is only
 				// loaded into the reused ValueCache for the other types.
 				bool flag2 = validationType != SpreadsheetGear.ValidationType.Custom && validationType != SpreadsheetGear.ValidationType.InputOnly;
@@ -670,7 +670,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					bool flag3 = value == null;
 					if (flag3)
 					{
-						this.ValueCache = (value = new 壔.CalcValue(false));
+						this.ValueCache = (value = new FormulaCore.CalcValue(false));
 					}
 					A_0.TryCopyAt(A_1, value, true);
 				}
@@ -814,7 +814,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
 				CalcEngine.CompilerState vm = fju.GetFrame();
 				A_2 = false;
-				壔.Formula2 qu = this.Formula12.GetFormula();
+				FormulaCore.Formula2 qu = this.Formula12.GetFormula();
 				bool flag = qu == null;
 				if (flag)
 				{
@@ -826,7 +826,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						this.ErrorMessages = new string[0];
 					}
 				}
-				else if (qu is 壔.TextConstant)
+				else if (qu is FormulaCore.TextConstant)
 				{
 					this.HasBlankItems = false;
 					this.ItemCells = null;
@@ -835,7 +835,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					if (flag4)
 					{
 						꼖 lu = this.Owner.ckb;
-						EscapedNameBuffer text = ((壔.TextConstant)qu).GetTextBuffer();
+						EscapedNameBuffer text = ((FormulaCore.TextConstant)qu).GetTextBuffer();
 						int num = 0;
 						int num2 = text.CharCount();
 						bool flag5 = false;
@@ -900,7 +900,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					bool flag13 = this.CachedSheetVersion != fju.GetRecalcDepth() || this.CachedRow != A_0 || this.CachedColumn != A_1;
 					if (flag13)
 					{
-						壔.凇 reference = fju.Evaluate(this.Owner, qu, A_0, A_1, false);
+						FormulaCore.凇 reference = fju.Evaluate(this.Owner, qu, A_0, A_1, false);
 						vm.state.PushSlot();
 						try
 						{
@@ -966,7 +966,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 									}
 								}
 								this.ErrorMessages = new string[System.Math.Max(num4, num5)];
-								壔.CalcValue cell = vm.state.NextSegment;
+								FormulaCore.CalcValue cell = vm.state.NextSegment;
 								int num8 = 0;
 								int num9 = 0;
 								for (A_0 = 0; A_0 < num4; A_0++)
@@ -994,12 +994,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 												bool flag21 = this.ItemCells == null;
 												if (flag21)
 												{
-													this.ItemCells = new 壔.CalcValue[this.ErrorMessages.Length];
+													this.ItemCells = new FormulaCore.CalcValue[this.ErrorMessages.Length];
 												}
 												// ItemCells keeps each evaluated cell so that
 												// IsInList can compare numbers exactly rather than
 												// parsing the displayed text.
-												壔.CalcValue idx = this.ItemCells[num8] = new 壔.CalcValue(false);
+												FormulaCore.CalcValue idx = this.ItemCells[num8] = new FormulaCore.CalcValue(false);
 												cell.CopyTo(ref vm.state, idx);
 												bool flag22 = idx.IsTextValue();
 												if (flag22)
@@ -1077,10 +1077,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					return true;
 				}
-				壔.匱 kind = this.ValueCache.Kind();
-				if (kind == 壔.匱.삾 || kind == 壔.匱.셳)
+				FormulaCore.FormulaValueKind kind = this.ValueCache.Kind();
+				if (kind == FormulaCore.FormulaValueKind.Text || kind == FormulaCore.FormulaValueKind.Logical)
 				{
-					if (kind == 壔.匱.셳)
+					if (kind == FormulaCore.FormulaValueKind.Logical)
 					{
 						this.ValueCache.dnp.SetText(fju.Host.GetLocale().LogicalText(this.ValueCache.GetBool()));
 					}
@@ -1109,19 +1109,19 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					}
 					return false;
 				}
-				if (kind == 壔.匱.쀉)
+				if (kind == FormulaCore.FormulaValueKind.Number)
 				{
-					壔.凇 under = vm.state.NextSegment;
+					FormulaCore.凇 under = vm.state.NextSegment;
 					vm.state.SetSheet(this.Owner);
 					try
 					{
-						壔.CalcValue[] cells = this.ItemCells;
+						FormulaCore.CalcValue[] cells = this.ItemCells;
 						bool flag6 = cells != null;
 						if (flag6)
 						{
 							for (int j = 0; j < cells.Length; j++)
 							{
-								壔.CalcValue itemCell = cells[j];
+								FormulaCore.CalcValue itemCell = cells[j];
 								bool flag7 = itemCell != null && itemCell.IsNumberValue() && global::MathUtil.CompareApprox(itemCell.dno, this.ValueCache.dno) == 0;
 								if (flag7)
 								{
@@ -1160,7 +1160,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			/// Returns A_3 when there is no formula. On an evaluation error it sets A_4 but leaves
 			/// it unchanged otherwise, so the caller must start it false.
 			/// </summary>
-			internal double EvaluateBound(壔.Formula2 A_0, int A_1, int A_2, double A_3, ref bool A_4)
+			internal double EvaluateBound(FormulaCore.Formula2 A_0, int A_1, int A_2, double A_3, ref bool A_4)
 			{
 				bool flag = A_0 == null;
 				double result;
@@ -1207,8 +1207,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				this.NotifyListChanged();
 				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
-				this.Formula12.SetFormula(fju, (壔.Formula2)null);
-				this.Formula22.SetFormula(fju, (壔.Formula2)null);
+				this.Formula12.SetFormula(fju, (FormulaCore.Formula2)null);
+				this.Formula22.SetFormula(fju, (FormulaCore.Formula2)null);
 			}
 
 			internal int GetAreaCount()
@@ -1258,17 +1258,17 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					A_0.SetMark(rect.MinRow, rect.MinColumn);
 					for (int i = 0; i < 2; i++)
 					{
-						壔.Formula2 qu = (i == 0) ? this.Formula12.GetFormula() : this.Formula22.GetFormula();
+						FormulaCore.Formula2 qu = (i == 0) ? this.Formula12.GetFormula() : this.Formula22.GetFormula();
 						bool flag = qu != null;
 						if (flag)
 						{
-							壔.儍.셳 first = default(壔.儍.셳);
-							壔.儍.셳 second = default(壔.儍.셳);
+							FormulaCore.FormulaTokens.TokenWriter first = default(FormulaCore.FormulaTokens.TokenWriter);
+							FormulaCore.FormulaTokens.TokenWriter second = default(FormulaCore.FormulaTokens.TokenWriter);
 							// Formulas are encoded relative to the first area of each record.
 							A_0.Document.calcEngine.Compile(rect.MinRow, rect.MinColumn, qu, false, true, out first, out second);
-							((BiffStreamBase)A_0).WriteUInt16(first.뽔());
+							((BiffStreamBase)A_0).WriteUInt16(first.GetLength());
 							((BiffStreamBase)A_0).WriteUInt16(0);
-							A_0.Write(first.쀉(), 0, first.뽔());
+							A_0.Write(first.GetBuffer(), 0, first.GetLength());
 						}
 						else
 						{
@@ -1319,7 +1319,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 				public int FormulaIndex;
 
-				public 壔.FormulaSlot Target;
+				public FormulaCore.FormulaSlot Target;
 
 				public DataValidationReader()
 				{
@@ -1424,7 +1424,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					bool flag = text3.Length != 0;
 					if (flag)
 					{
-						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.CreateFormula(this.Validation2.Owner, this.Row, this.Column, this.Validation2.GetValidationType(), this.Validation2.GetOperator(), text3, this.FormulaIndex, true, this.Reader.GetDefaultMode());
+						FormulaCore.Formula2 qu = Worksheet.CellRange.ValidationImpl.CreateFormula(this.Validation2.Owner, this.Row, this.Column, this.Validation2.GetValidationType(), this.Validation2.GetOperator(), text3, this.FormulaIndex, true, this.Reader.GetDefaultMode());
 						CalcEngine fju = ((CellTable)this.Validation2.Owner).GetCalcEngine();
 						this.Target.SetFormula(fju, qu);
 						qu.ReleaseUse(fju);
@@ -1549,7 +1549,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			return this[this.Sheet];
 		}
 
-		internal WorksheetIndexer(坪 A_0) : base(3)
+		internal WorksheetIndexer(Workbook A_0) : base(3)
 		{
 			this.Sheet = new Worksheet(A_0.workbookSet);
 			// The scratch sheet exists only as a lookup key, and its key buffer is the shared

@@ -45,9 +45,9 @@ internal partial class Worksheet
 						CellFormat cell = cursor.GetEditableCell();
 						// Formats are shared between cells, so the cell's format is copied before
 						// mutation and re-interned on the next line rather than edited in place.
-						Fill format = this.workbook.풊().CreateCopy(cell.Fill());
+						Fill format = this.workbook.GetFills().CreateCopy(cell.Fill());
 						target.Apply(format.Gradient());
-						cell.SetFill(this.workbook.풊().Intern(format));
+						cell.SetFill(this.workbook.GetFills().Intern(format));
 						cell.SetApplyFill(true);
 						changed = true;
 						cursor.MoveNext();
@@ -97,9 +97,9 @@ internal partial class Worksheet
 							if (cursor.GetCurrentCell().Fill().GetPattern() != value || !cursor.GetCurrentCell().ApplyFill())
 							{
 								CellFormat cell = cursor.GetEditableCell();
-								Fill format = this.workbook.풊().CreateCopy(cell.Fill());
+								Fill format = this.workbook.GetFills().CreateCopy(cell.Fill());
 								format.ApplyPattern(value);
-								cell.SetFill(this.workbook.풊().Intern(format));
+								cell.SetFill(this.workbook.GetFills().Intern(format));
 								cell.SetApplyFill(true);
 								changed = true;
 							}
@@ -142,9 +142,9 @@ internal partial class Worksheet
 							if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetPatternColor(), color) || cursor.GetCurrentCell().Fill().GetPattern() == UnsetPattern || !cursor.GetCurrentCell().ApplyFill())
 							{
 								CellFormat cell = cursor.GetEditableCell();
-								Fill format = this.workbook.풊().CreateCopy(cell.Fill());
+								Fill format = this.workbook.GetFills().CreateCopy(cell.Fill());
 								format.ApplyPatternColor(color);
-								cell.SetFill(this.workbook.풊().Intern(format));
+								cell.SetFill(this.workbook.GetFills().Intern(format));
 								cell.SetApplyFill(true);
 								changed = true;
 							}
@@ -178,9 +178,9 @@ internal partial class Worksheet
 							if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetPatternColor(), value) || !cursor.GetCurrentCell().ApplyFill())
 							{
 								CellFormat cell = cursor.GetEditableCell();
-								Fill format = this.workbook.풊().CreateCopy(cell.Fill());
+								Fill format = this.workbook.GetFills().CreateCopy(cell.Fill());
 								format.ApplyPatternColor(value);
-								cell.SetFill(this.workbook.풊().Intern(format));
+								cell.SetFill(this.workbook.GetFills().Intern(format));
 								cell.SetApplyFill(true);
 								changed = true;
 							}
@@ -229,9 +229,9 @@ internal partial class Worksheet
 								if (ColorSpec.AreDifferent(cursor.GetCurrentCell().Fill().GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill())
 								{
 									CellFormat cell = cursor.GetEditableCell();
-									Fill format = this.workbook.풊().CreateCopy(cell.Fill());
+									Fill format = this.workbook.GetFills().CreateCopy(cell.Fill());
 									format.ApplyPatternColor(color);
-									cell.SetFill(this.workbook.풊().Intern(format));
+									cell.SetFill(this.workbook.GetFills().Intern(format));
 									cell.SetApplyFill(true);
 									changed = true;
 								}
@@ -271,9 +271,9 @@ internal partial class Worksheet
 							if (ColorSpec.AreDifferent(format.GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 							{
 								CellFormat cell = cursor.GetEditableCell();
-								format = this.workbook.풊().CreateCopy(format);
+								format = this.workbook.GetFills().CreateCopy(format);
 								format.ApplyPatternColor(color);
-								cell.SetFill(this.workbook.풊().Intern(format));
+								cell.SetFill(this.workbook.GetFills().Intern(format));
 								cell.SetApplyFill(true);
 								changed = true;
 							}
@@ -313,7 +313,7 @@ internal partial class Worksheet
 								if (ColorSpec.AreDifferent(format.GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 								{
 									CellFormat cell = cursor.GetEditableCell();
-									format = this.workbook.풊().CreateCopy(format);
+									format = this.workbook.GetFills().CreateCopy(format);
 									format.SetPatternColor(color);
 									// A tinted pattern color on a never-filled cell would be
 									// invisible, so the pattern is forced to Solid.
@@ -321,7 +321,7 @@ internal partial class Worksheet
 									{
 										format.SetPattern(SpreadsheetGear.Pattern.Solid);
 									}
-									cell.SetFill(this.workbook.풊().Intern(format));
+									cell.SetFill(this.workbook.GetFills().Intern(format));
 									cell.SetApplyFill(true);
 									changed = true;
 								}
@@ -357,9 +357,9 @@ internal partial class Worksheet
 							if (ColorSpec.AreDifferent(format.GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 							{
 								CellFormat cell = cursor.GetEditableCell();
-								format = this.workbook.풊().CreateCopy(format);
+								format = this.workbook.GetFills().CreateCopy(format);
 								format.ApplyColor(color);
-								cell.SetFill(this.workbook.풊().Intern(format));
+								cell.SetFill(this.workbook.GetFills().Intern(format));
 								cell.SetApplyFill(true);
 								changed = true;
 							}
@@ -396,9 +396,9 @@ internal partial class Worksheet
 								if (ColorSpec.AreDifferent(format.GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 								{
 									CellFormat cell = cursor.GetEditableCell();
-									format = this.workbook.풊().CreateCopy(format);
+									format = this.workbook.GetFills().CreateCopy(format);
 									format.ApplyColor(color);
-									cell.SetFill(this.workbook.풊().Intern(format));
+									cell.SetFill(this.workbook.GetFills().Intern(format));
 									cell.SetApplyFill(true);
 									changed = true;
 								}
@@ -412,7 +412,7 @@ internal partial class Worksheet
 					}
 				}
 
-				internal Interior2(坪 workbook, CellFormatAccess owner)
+				internal Interior2(Workbook workbook, CellFormatAccess owner)
 				{
 					this.workbook = workbook;
 					this.Owner = owner;
@@ -553,11 +553,11 @@ internal partial class Worksheet
 							// others in the range keep their own gradient.
 							if (this.GetMatchingFill(cursor) != null)
 							{
-								坪 workbook = interior.workbook;
+								Workbook workbook = interior.workbook;
 								CellFormat cell = cursor.GetEditableCell();
-								Fill format = workbook.풊().CreateCopy(cell.Fill());
+								Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 								stopIndex = format.Gradient().AddStop(position);
-								cell.SetFill(workbook.풊().Intern(format));
+								cell.SetFill(workbook.GetFills().Intern(format));
 								cell.SetApplyFill(true);
 								changed = true;
 							}
@@ -583,11 +583,11 @@ internal partial class Worksheet
 						{
 							if (this.GetMatchingFill(cursor) != null)
 							{
-								坪 workbook = interior.workbook;
+								Workbook workbook = interior.workbook;
 								CellFormat cell = cursor.GetEditableCell();
-								Fill format = workbook.풊().CreateCopy(cell.Fill());
+								Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 								format.Gradient().ClearStops();
-								cell.SetFill(workbook.풊().Intern(format));
+								cell.SetFill(workbook.GetFills().Intern(format));
 								cell.SetApplyFill(true);
 								changed = true;
 							}
@@ -665,11 +665,11 @@ internal partial class Worksheet
 									Fill.GradientFill fill = this.GetMatchingFill(cursor);
 									if (fill != null && fill.GetStopRgb(index) != value)
 									{
-										坪 workbook = this.Workbook;
+										Workbook workbook = this.Workbook;
 										CellFormat cell = cursor.GetEditableCell();
-										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 										format.Gradient().SetStopColor(index, ColorSpec.FromColor(value));
-										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetFill(workbook.GetFills().Intern(format));
 										cell.SetApplyFill(true);
 										changed = true;
 									}
@@ -704,13 +704,13 @@ internal partial class Worksheet
 									Fill.GradientFill fill = this.GetMatchingFill(cursor);
 									if (fill != null && fill.GetStopPosition(index) != value)
 									{
-										坪 workbook = this.Workbook;
+										Workbook workbook = this.Workbook;
 										CellFormat cell = cursor.GetEditableCell();
-										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 										// Moving a stop can reorder the stops; the index follows
 										// this stop to its new slot once every cell is done.
 										newIndex = format.Gradient().SetStopPosition(index, value);
-										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetFill(workbook.GetFills().Intern(format));
 										cell.SetApplyFill(true);
 										changed = true;
 									}
@@ -744,13 +744,13 @@ internal partial class Worksheet
 									{
 										if (fill.GetStopColor(index).GetSchemeIndex() != value)
 										{
-											坪 workbook = this.Workbook;
+											Workbook workbook = this.Workbook;
 											CellFormat cell = cursor.GetEditableCell();
-											Fill format = workbook.풊().CreateCopy(cell.Fill());
+											Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 											// The new theme color takes its tint from the cell
 											// color, not from the stop's previous color.
 											format.Gradient().SetStopColor(index, ColorSpec.FromTheme(value, format.GetColor().GetScaledTint()));
-											cell.SetFill(workbook.풊().Intern(format));
+											cell.SetFill(workbook.GetFills().Intern(format));
 											cell.SetApplyFill(true);
 											changed = true;
 										}
@@ -785,11 +785,11 @@ internal partial class Worksheet
 									{
 										if (this.GetMatchingFill(cursor) != null && color.GetTint() != value)
 										{
-											坪 workbook = this.Workbook;
+											Workbook workbook = this.Workbook;
 											CellFormat cell = cursor.GetEditableCell();
-											Fill format = workbook.풊().CreateCopy(cell.Fill());
+											Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 											format.Gradient().SetStopColor(index, ColorSpec.FromTheme(color.GetSchemeIndex(), (int)ColorSpec.ScaleTint(value)));
-											cell.SetFill(workbook.풊().Intern(format));
+											cell.SetFill(workbook.GetFills().Intern(format));
 											cell.SetApplyFill(true);
 											changed = true;
 										}
@@ -814,11 +814,11 @@ internal partial class Worksheet
 							{
 								if (this.GetMatchingFill(cursor) != null)
 								{
-									坪 workbook = this.Workbook;
+									Workbook workbook = this.Workbook;
 									CellFormat cell = cursor.GetEditableCell();
-									Fill format = workbook.풊().CreateCopy(cell.Fill());
+									Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 									format.Gradient().RemoveStop(index);
-									cell.SetFill(workbook.풊().Intern(format));
+									cell.SetFill(workbook.GetFills().Intern(format));
 									cell.SetApplyFill(true);
 									changed = true;
 								}
@@ -833,7 +833,7 @@ internal partial class Worksheet
 							gradient = null;
 						}
 
-						internal 坪 Workbook
+						internal Workbook Workbook
 						{
 							get
 							{
@@ -892,11 +892,11 @@ internal partial class Worksheet
 									Fill.GradientFill fill = base.GetMatchingFill(cursor);
 									if (fill != null && fill.GetDegree() != value)
 									{
-										坪 workbook = interior.workbook;
+										Workbook workbook = interior.workbook;
 										CellFormat cell = cursor.GetEditableCell();
-										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 										format.Gradient().SetDegree(value);
-										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetFill(workbook.GetFills().Intern(format));
 										cell.SetApplyFill(true);
 										changed = true;
 									}
@@ -945,11 +945,11 @@ internal partial class Worksheet
 									Fill.GradientFill fill = base.GetMatchingFill(cursor);
 									if (fill != null && fill.GetBottom() != value)
 									{
-										坪 workbook = interior.workbook;
+										Workbook workbook = interior.workbook;
 										CellFormat cell = cursor.GetEditableCell();
-										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 										format.Gradient().SetBottom(value);
-										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetFill(workbook.GetFills().Intern(format));
 										cell.SetApplyFill(true);
 										changed = true;
 									}
@@ -981,11 +981,11 @@ internal partial class Worksheet
 									Fill.GradientFill fill = base.GetMatchingFill(cursor);
 									if (fill != null && fill.GetLeft() != value)
 									{
-										坪 workbook = interior.workbook;
+										Workbook workbook = interior.workbook;
 										CellFormat cell = cursor.GetEditableCell();
-										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 										format.Gradient().SetLeft(value);
-										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetFill(workbook.GetFills().Intern(format));
 										cell.SetApplyFill(true);
 										changed = true;
 									}
@@ -1017,11 +1017,11 @@ internal partial class Worksheet
 									Fill.GradientFill fill = base.GetMatchingFill(cursor);
 									if (fill != null && fill.GetRight() != value)
 									{
-										坪 workbook = interior.workbook;
+										Workbook workbook = interior.workbook;
 										CellFormat cell = cursor.GetEditableCell();
-										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 										format.Gradient().SetRight(value);
-										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetFill(workbook.GetFills().Intern(format));
 										cell.SetApplyFill(true);
 										changed = true;
 									}
@@ -1053,11 +1053,11 @@ internal partial class Worksheet
 									Fill.GradientFill fill = base.GetMatchingFill(cursor);
 									if (fill != null && fill.GetTop() != value)
 									{
-										坪 workbook = interior.workbook;
+										Workbook workbook = interior.workbook;
 										CellFormat cell = cursor.GetEditableCell();
-										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										Fill format = workbook.GetFills().CreateCopy(cell.Fill());
 										format.Gradient().SetTop(value);
-										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetFill(workbook.GetFills().Intern(format));
 										cell.SetApplyFill(true);
 										changed = true;
 									}

@@ -361,7 +361,7 @@ internal partial class Worksheet
 					return;
 				}
 				cell.SetTag(passToken);
-				坪 workbook = dbn.worksheet.ckd;
+				Workbook workbook = dbn.worksheet.ckd;
 				char prefix = '\0';
 				// The quote prefix is recorded only for text cells that carry it, so any other
 				// cell type compares as the null character.
@@ -474,7 +474,7 @@ internal partial class Worksheet
 				Worksheet sheet = dbn.worksheet;
 				sheet.cjl();
 				passToken = new object();
-				sheet.ckd.헴();
+				sheet.ckd.GetCellFormats();
 				// Cleared so the first cell met seeds the summary instead of narrowing it.
 				initialized = false;
 				// Both formula agreement flags start true and can only be cleared by the cells
@@ -518,7 +518,7 @@ internal partial class Worksheet
 							bool wasInitialized;
 							if (row <= lastRow)
 							{
-								壔.Formula2 formula;
+								FormulaCore.Formula2 formula;
 								SharedStringTable table;
 								int index;
 								switch (cellType = cursor.SetRow(column, row).Locate(ref cursor))
@@ -529,7 +529,7 @@ internal partial class Worksheet
 									{
 										// The formula flag must match the first formula cell seen;
 										// a cell disagreeing with it clears the shared-state flag.
-										if (壔.Formula2.IsArrayOrDataTable(formula.GetArrayFormulaFlags()) != hasArray)
+										if (FormulaCore.Formula2.IsArrayOrDataTable(formula.GetArrayFormulaFlags()) != hasArray)
 										{
 											hasArrayDefined = false;
 										}
@@ -540,7 +540,7 @@ internal partial class Worksheet
 									}
 									else
 									{
-										hasArray = 壔.Formula2.IsArrayOrDataTable(formula.GetArrayFormulaFlags());
+										hasArray = FormulaCore.Formula2.IsArrayOrDataTable(formula.GetArrayFormulaFlags());
 										hasFormula = true;
 									}
 									break;

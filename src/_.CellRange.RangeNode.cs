@@ -136,7 +136,7 @@ internal partial class Worksheet
 									}
 									while (blockCount < grown.Length)
 									{
-										grown[blockCount++].뽔(worksheet.ckd.헴(), (CellFormat)null, 1048575);
+										grown[blockCount++].뽔(worksheet.ckd.GetCellFormats(), (CellFormat)null, 1048575);
 									}
 									this.cellBlocks = grown;
 								}
@@ -232,11 +232,11 @@ internal partial class Worksheet
 			/// </summary>
 			private void SaveBlocks(ref BlockSet current, ref BlockSet saved, int first, int last, int maxIndex)
 			{
-				if (saved.짯() == 0)
+				if (saved.GetRunCount() == 0)
 				{
-					saved.뽔(current.줺(), maxIndex, null);
+					saved.Initialize(current.GetDefaultValue(), maxIndex, null);
 				}
-				saved.뽔(ref current, first, last, first, last);
+				saved.CopyFrom(ref current, first, last, first, last);
 			}
 
 			/// <summary>
@@ -249,7 +249,7 @@ internal partial class Worksheet
 				{
 					if (saved.짯() == 0)
 					{
-						saved.뽔(this.range.worksheet.ckd.헴(), current.줺(), maxIndex);
+						saved.뽔(this.range.worksheet.ckd.GetCellFormats(), current.줺(), maxIndex);
 					}
 					saved.뽔(ref current, first, last, first, last);
 				}

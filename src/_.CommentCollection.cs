@@ -117,7 +117,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 				// The whole sheet as the source and target area, rows 0 to 1048575 and columns 0
 				// to 16383, so the copied formulas keep their references.
 				GridRect wholeSheet = new GridRect(0, 0, 1048575, 16383);
-				壔.CopyContext translator = new 壔.CopyContext(source.worksheet, this.worksheet, false, wholeSheet, wholeSheet, true, false);
+				FormulaCore.CopyContext translator = new FormulaCore.CopyContext(source.worksheet, this.worksheet, false, wholeSheet, wholeSheet, true, false);
 				for (int i = 0; i < source.entryCount; i++)
 				{
 					entries[i] = new ChartEntry(this.worksheet);
@@ -127,14 +127,14 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 			}
 		}
 
-		internal void CopyRange(壔.CopyContext translator, CommentCollection source, int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn)
+		internal void CopyRange(FormulaCore.CopyContext translator, CommentCollection source, int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn)
 		{
 			int
 				count = source.entryCount;
 			if (count != 0)
 			{
 				if (translator == null)
-					translator = new 壔.CopyContext(source.worksheet, this.worksheet, false, new GridRect(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn), new GridRect(dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn), false, false);
+					translator = new FormulaCore.CopyContext(source.worksheet, this.worksheet, false, new GridRect(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn), new GridRect(dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn), false, false);
 				for (int i = 0; i < count; ++i)
 				{
 					ChartEntry entry = source.entries[i];
@@ -188,7 +188,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 			}
 		}
 
-		internal void AdjustFormulas(壔.䳏 context)
+		internal void AdjustFormulas(FormulaCore.FormulaAdjuster context)
 		{
 			AreaGrid
 				processed = null;
@@ -562,28 +562,28 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 			internal int CachedSheetVersion;
 			internal bool HasBlankItems;
 			internal string[] ErrorMessages;
-			internal 壔.CalcValue[] ItemCells;
+			internal FormulaCore.CalcValue[] ItemCells;
 			private uint Flags;
 			private string PromptTitle;
 			private string ErrorTitle2;
 			private string Prompt;
 			private string ErrorMessage2;
-			private 壔.FormulaSlot Formula12;
-			private 壔.FormulaSlot Formula22;
+			private FormulaCore.FormulaSlot Formula12;
+			private FormulaCore.FormulaSlot Formula22;
 			private AreaGrid Ranges;
 			private Worksheet Owner;
-			private 壔.CalcValue ValueCache;
+			private FormulaCore.CalcValue ValueCache;
 
 			internal ChartEntry(Worksheet worksheet)
 			{
 				Owner = worksheet;
 				Ranges = new AreaGrid(16383, 1048575);
 				ErrorMessage2 = ErrorTitle2 = Prompt = PromptTitle = "";
-				Formula12 = new 壔.FormulaSlot();
-				Formula22 = new 壔.FormulaSlot();
+				Formula12 = new FormulaCore.FormulaSlot();
+				Formula22 = new FormulaCore.FormulaSlot();
 			}
 
-			internal ChartEntry(Worksheet worksheet, ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, 壔.Formula2 formula1, 壔.Formula2 formula2)
+			internal ChartEntry(Worksheet worksheet, ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, FormulaCore.Formula2 formula1, FormulaCore.Formula2 formula2)
 				: this(worksheet)
 			{
 				// Sets the bits that the accessors of this class read: 8 (쀉 bool), 18 (쟐) and 19
@@ -819,7 +819,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 			{
 				// The 윛 bit is set only for List validations whose first formula is of type 壔.TextConstant (a literal list).
 				SetExplicitList(GetValidationType() == ValidationType.List &&
-				   Formula12.GetFormula() is 壔.TextConstant);
+				   Formula12.GetFormula() is FormulaCore.TextConstant);
 			}
 
 			internal void NotifyListChanged()
@@ -855,7 +855,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 				return Ranges.Contains(column, row);
 			}
 
-			internal void CopyFrom(壔.CopyContext translator, ChartEntry source, bool copyRanges)
+			internal void CopyFrom(FormulaCore.CopyContext translator, ChartEntry source, bool copyRanges)
 			{
 				Flags = source.Flags;
 				PromptTitle = source.PromptTitle;
@@ -864,13 +864,13 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 				ErrorMessage2 = source.ErrorMessage2;
 
 				CalcEngine formatNumberProvider = ((CellTable)Owner).GetCalcEngine();
-				壔.Formula2 formula = source.Formula12.GetFormula();
+				FormulaCore.Formula2 formula = source.Formula12.GetFormula();
 				if (formula != null)
 				{
 					if (translator != null)
 					{
 						this.Formula12.SetFormula(formatNumberProvider, translator.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, this.Owner, false));
-						translator.얱().EndParse();
+						translator.GetTargetEngine().EndParse();
 					}
 					else
 						this.Formula12.SetFormula(formatNumberProvider, formula);
@@ -881,7 +881,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 					if (translator != null)
 					{
 						Formula22.SetFormula(formatNumberProvider, translator.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, Owner, false));
-						translator.얱().EndParse();
+						translator.GetTargetEngine().EndParse();
 					}
 					else
 						Formula22.SetFormula(formatNumberProvider, formula);
@@ -935,7 +935,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 						ErrorTitle2.Equals(other.ErrorTitle2));
 			}
 
-			internal bool IsSame(ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, 壔.Formula2 formula1, 壔.Formula2 formula2)
+			internal bool IsSame(ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, FormulaCore.Formula2 formula1, FormulaCore.Formula2 formula2)
 			{
 				// Test whether we are the same.
 				return (this.GetValidationType() == type &&
@@ -945,9 +945,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 						this.Formula22.GetFormula() == formula2);
 			}
 
-			internal void AdjustFormulas(壔.䳏 context, ref AreaGrid processed)
+			internal void AdjustFormulas(FormulaCore.FormulaAdjuster context, ref AreaGrid processed)
 			{
-				壔.Formula2
+				FormulaCore.Formula2
 					first = Formula12.GetFormula(),
 					second = Formula22.GetFormula();
 				CalcEngine formatNumberProvider = ((CellTable)Owner).GetCalcEngine();
@@ -977,7 +977,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 						{
 							for (int row = area.MinRow; row <= area.MaxRow; row += context.dld)
 							{
-								壔.Formula2
+								FormulaCore.Formula2
 									newFirst = AdjustFormula(first, row, column, area.MaxRow - row + 1, context),
 									newSecond = AdjustFormula(second, row, column, context.dld, context);
 								if (newFirst != first || newSecond != second)

@@ -34,12 +34,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 								break;
 
 							case "dxf":
-								DifferentialFormat style = rule.GetSettings().횩().TakeSpare();
+								DifferentialFormat style = rule.GetSettings().GetDifferentialFormats().TakeSpare();
 								style.ReadXml(element);
 								// The parsed style is passed through Intern and the result is
 								// kept, so the rule holds the returned instance, not the one first
 								// parsed.
-								style = rule.GetSettings().횩().Intern(style);
+								style = rule.GetSettings().GetDifferentialFormats().Intern(style);
 								((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)style).AddReference();
 								rule.dxfStyle = style;
 								rule.UpdateFlags();

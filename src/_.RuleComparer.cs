@@ -130,7 +130,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                     private bool IsShared() { return parentRule != null; }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    private 坪 GetSettings() { return GetFormat().GetSettings(); }
+                    private Workbook GetSettings() { return GetFormat().GetSettings(); }
 
                     [System.Runtime.CompilerServices.SpecialName]
                     private Worksheet GetWorksheet() { return GetFormat().GetWorksheet(); }
@@ -238,7 +238,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                     /// shared between the two rules. ResetColorCount runs first so that the old
                     /// criteria are detached.
                     /// </summary>
-                    internal override void CopyFrom(ConditionRule2 rule, 壔.CopyContext context)
+                    internal override void CopyFrom(ConditionRule2 rule, FormulaCore.CopyContext context)
                     {
                         var other = (ColorScaleRule)rule;
                         ResetColorCount(other.colorCount);
@@ -594,7 +594,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                         [System.Runtime.CompilerServices.SpecialName]
                         internal Color GetColor() { return formatColor.GetColor(); }
                         /// <summary>Internal use.</summary>
-                        internal void CopyFrom(ColorScaleCriterion other, 壔.CopyContext context)
+                        internal void CopyFrom(ColorScaleCriterion other, FormulaCore.CopyContext context)
                         {
                             // The index is copied as well, so a copied criterion keeps the
                             // position of its source.
@@ -932,7 +932,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                     [System.Runtime.CompilerServices.SpecialName]
                     internal override bool IsActive() { return minPoint.DependsOnCells() || maxPoint.DependsOnCells(); }
 
-                    internal override void CopyFrom(ConditionRule2 rule, 壔.CopyContext context)
+                    internal override void CopyFrom(ConditionRule2 rule, FormulaCore.CopyContext context)
                     {
                         var other = (DataBarRule)rule;
                         axisPosition = other.axisPosition;

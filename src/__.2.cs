@@ -548,7 +548,7 @@ internal partial class CellColumn : IStorageRelocator {
             this.GetCells()[this.GetDataIndex()].쀉();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 坪 GetWorkbook() {
+        internal Workbook GetWorkbook() {
             return owner.Workbook();
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -561,7 +561,7 @@ internal partial class CellColumn : IStorageRelocator {
         internal void 쪤() {
             this.GetCells()[this.GetDataIndex()].ClearEvaluating();
         }
-        internal void 뽔(壔.CalcValue value) {
+        internal void 뽔(FormulaCore.CalcValue value) {
             this.GetCells()[this.GetDataIndex()].StoreResult(this.GetDependencies(), value, this.GetRow(), ref this.GetCellSlots()[this.GetDataIndex()]);
         }
         internal void 짯() {
@@ -633,10 +633,10 @@ internal partial class CellColumn : IStorageRelocator {
             this.GetCells()[this.GetDataIndex()].Evaluate(ref context);
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 壔.Formula2 GetFormula() {
+        internal FormulaCore.Formula2 GetFormula() {
             return this.GetCells()[this.GetDataIndex()].GetFormula(this.GetDependencies());
         }
-        internal void SetFormula(壔.Formula2 formula) {
+        internal void SetFormula(FormulaCore.Formula2 formula) {
             this.GetCells()[this.GetDataIndex()].SetFormula(this.GetDependencies(), this.GetRow(), formula);
         }
         internal void 쀉() {
@@ -654,7 +654,7 @@ internal partial class CellColumn : IStorageRelocator {
         internal const int MaxByte = 255;
         private CalcChain source;
         internal CellColumn Owner;
-        private 壔.Formula2 style;
+        private FormulaCore.Formula2 style;
         internal int Cursor;
         internal int Start;
         internal int End;
@@ -677,7 +677,7 @@ internal partial class CellColumn : IStorageRelocator {
             }
             return "NULL";
         }
-        internal void Initialize(CellColumn block, int first, int last, int cursor, 壔.Formula2 formula) {
+        internal void Initialize(CellColumn block, int first, int last, int cursor, FormulaCore.Formula2 formula) {
             Owner = block;
             style = formula;
             Start = first;
@@ -955,11 +955,11 @@ internal partial class CellColumn : IStorageRelocator {
             return Owner.Owner;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 壔.Formula2 GetFormula() {
+        internal FormulaCore.Formula2 GetFormula() {
             return style;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal void SetFormula(壔.Formula2 formula) {
+        internal void SetFormula(FormulaCore.Formula2 formula) {
             formula.AddUse();
             style.ReleaseUse(this.GetCalcEngine());
             style = formula;
@@ -1126,7 +1126,7 @@ internal partial class CellColumn : IStorageRelocator {
             return End - Start + 1;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 坪 GetWorkbook() {
+        internal Workbook GetWorkbook() {
             return Owner.Workbook();
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -1146,7 +1146,7 @@ internal partial class CellColumn : IStorageRelocator {
         /// the run is not marked by 종. It returns false otherwise, and the caller then needs a new
         /// run.
         /// </summary>
-        internal bool TryExtend(int row, 壔.Formula2 formula) {
+        internal bool TryExtend(int row, FormulaCore.Formula2 formula) {
             if ((object)style == (object)formula && this.IsActive() == false) {
                 if (row == Start - 1) {
                     Start = row;

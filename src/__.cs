@@ -165,7 +165,7 @@ internal partial class CellColumn : IStorageRelocator
 	}
 
 	[SpecialName]
-	internal 坪 Workbook()
+	internal Workbook Workbook()
 	{
 		return Owner.ckd;
 	}
@@ -343,7 +343,7 @@ internal partial class CellColumn : IStorageRelocator
 		case CellKind.Text:
 			// Text adds nothing unless the value collector asks for it, in which case the state is
 			// flushed.
-			if (context.Values.쭙())
+			if (context.Values.IsNumericMode())
 			{
 				context.FlushState();
 				return;
@@ -364,7 +364,7 @@ internal partial class CellColumn : IStorageRelocator
 		if (IsBooleanCode(code))
 		{
 			bool isTrue = ToBoolean(code);
-			if (context.Values.쭙())
+			if (context.Values.IsNumericMode())
 			{
 				if (isTrue)
 				{
@@ -383,7 +383,7 @@ internal partial class CellColumn : IStorageRelocator
 		else
 		{
 			context.ReportError(ToValueError(code));
-			if (context.Values.쭙())
+			if (context.Values.IsNumericMode())
 			{
 				context.FlushState();
 			}
@@ -394,7 +394,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// Looks forward from position + 1 up to upperBound first, then backward from position - 1 down
 	/// to lowerBound. A backward hit also pulls upperBound down to the found row.
 	/// </summary>
-	internal bool Search(ref CalcEngine.CalcContext context, ref int position, int lowerBound, ref int upperBound, 壔.匱 matcher)
+	internal bool Search(ref CalcEngine.CalcContext context, ref int position, int lowerBound, ref int upperBound, FormulaCore.FormulaValueKind matcher)
 	{
 		int index = position + 1;
 		int segment = FindSegmentIndex(index);
@@ -550,13 +550,13 @@ internal partial class CellColumn : IStorageRelocator
 		{
 			int linkIndex = Cells.Items[context.ParseCursor.Column].CellIndex;
 			ChainLink[] links = ChainLinks();
-			if ((context.Values.츭 && links[linkIndex].GetFormula().CallsSubtotal()) || (context.Values.컢 && links[linkIndex].GetFormula().HasNestedSubtotal()))
+			if ((context.Values.SkipSubtotalCells && links[linkIndex].GetFormula().CallsSubtotal()) || (context.Values.SkipNestedAggregates && links[linkIndex].GetFormula().HasNestedSubtotal()))
 			{
 				if (processed > flushed)
 				{
 					// The buffered run ends at the cursor, so its start is Column minus the number
 					// of rows not yet flushed.
-					context.Values.뽔(CellSlots.Items, context.ParseCursor.Column - (processed - flushed), processed - flushed);
+					context.Values.AddNumbers(CellSlots.Items, context.ParseCursor.Column - (processed - flushed), processed - flushed);
 				}
 				int skipped = links[linkIndex].End - context.ParseCursor.Row + 1;
 				context.ParseCursor.Advance(skipped);
@@ -596,7 +596,7 @@ internal partial class CellColumn : IStorageRelocator
 			}
 			if (processed > flushed)
 			{
-				context.Values.뽔(CellSlots.Items, context.ParseCursor.Column - (processed - flushed), processed - flushed);
+				context.Values.AddNumbers(CellSlots.Items, context.ParseCursor.Column - (processed - flushed), processed - flushed);
 			}
 			Cells.Items[context.ParseCursor.Column].셳(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
 			context.ParseCursor.Advance();
@@ -616,7 +616,7 @@ internal partial class CellColumn : IStorageRelocator
 		// Whatever is still buffered at the end is pushed here.
 		if (count > flushed)
 		{
-			context.Values.뽔(CellSlots.Items, context.ParseCursor.Column - (count - flushed), count - flushed);
+			context.Values.AddNumbers(CellSlots.Items, context.ParseCursor.Column - (count - flushed), count - flushed);
 		}
 	}
 
@@ -645,7 +645,7 @@ internal partial class CellColumn : IStorageRelocator
 				break;
 			}
 			case CellKind.Text:
-				if (context.Values.쭙())
+				if (context.Values.IsNumericMode())
 				{
 					for (int i = 0; i < count; i++)
 					{
@@ -805,7 +805,7 @@ internal partial class CellColumn : IStorageRelocator
 		default:
 			return;
 		case CellKind.Number:
-			context.Values.뽔(DoubleValues.Items[context.ParseCursor.Column]);
+			context.Values.AddNumber(DoubleValues.Items[context.ParseCursor.Column]);
 			return;
 		case CellKind.Formula:
 			if (!Cells.Items[context.ParseCursor.Column].쎒(ref context))
@@ -815,10 +815,10 @@ internal partial class CellColumn : IStorageRelocator
 			}
 			break;
 		case CellKind.Text:
-			context.Values.셳(1);
+			context.Values.CountText(1);
 			return;
 		case CellKind.LogicalOrError:
-			context.Values.뽔(ref context, IntValues.Items, context.ParseCursor.Column, 1);
+			context.Values.AddCodes(ref context, IntValues.Items, context.ParseCursor.Column, 1);
 			break;
 		}
 	}
@@ -830,7 +830,7 @@ internal partial class CellColumn : IStorageRelocator
 			switch (context.ParseCursor.Kind)
 			{
 			case CellKind.Number:
-				context.Values.뽔(DoubleValues.Items, context.ParseCursor.Column, count);
+				context.Values.AddNumbers(DoubleValues.Items, context.ParseCursor.Column, count);
 				break;
 			case CellKind.Formula:
 				PushCells(ref context, count);
@@ -839,10 +839,10 @@ internal partial class CellColumn : IStorageRelocator
 				count = 0;
 				break;
 			case CellKind.Text:
-				context.Values.셳(count);
+				context.Values.CountText(count);
 				break;
 			default:
-				context.Values.뽔(ref context, IntValues.Items, context.ParseCursor.Column, count);
+				context.Values.AddCodes(ref context, IntValues.Items, context.ParseCursor.Column, count);
 				break;
 			}
 			context.ParseCursor.Row += count;
@@ -858,7 +858,7 @@ internal partial class CellColumn : IStorageRelocator
 	/// When mode is nonzero it returns at the first hit; otherwise it records every hit and returns
 	/// whether any was found.
 	/// </summary>
-	internal bool CheckDependencies(ref CalcEngine.CalcContext context, 壔.Formula2 formula, 壔.PrepareMode mode)
+	internal bool CheckDependencies(ref CalcEngine.CalcContext context, FormulaCore.Formula2 formula, FormulaCore.PrepareMode mode)
 	{
 		bool found = false;
 		ChainLink[] links = ChainLinks();
@@ -950,7 +950,7 @@ internal partial class CellColumn : IStorageRelocator
 									{
 										int rangeStart = link.Start;
 										int rangeEnd = link.End;
-										if ((object)formula is 壔.SheetCellReference dimension)
+										if ((object)formula is FormulaCore.SheetCellReference dimension)
 										{
 											// A formula whose referenced range starts before the
 											// link's start is marked volatile and the hit is
@@ -968,7 +968,7 @@ internal partial class CellColumn : IStorageRelocator
 											// area (V1 娾), placed from the run's first row, ends
 											// above it, so every row of the run reads rows the run
 											// has already evaluated (rangeEnd no longer needed).
-											壔.SheetAreaReference pair = formula as 壔.SheetAreaReference;
+											FormulaCore.SheetAreaReference pair = formula as FormulaCore.SheetAreaReference;
 											if (pair != null && pair.IsLastRowRelative() && ((pair.GetLastRow() + rangeStart) & 1048575) < rangeStart)
 											{
 												context.isVolatileResult = true;
@@ -1188,7 +1188,7 @@ internal partial class CellColumn : IStorageRelocator
 	}
 #endif
 
-	internal void WriteValues(ref CalcEngine.CalcContext context, 壔.ValueTable target, int row, int column)
+	internal void WriteValues(ref CalcEngine.CalcContext context, FormulaCore.ValueTable target, int row, int column)
 	{
 		for (int count = FirstSpan(ref context); count != 0; count = NextSpan(ref context))
 		{

@@ -84,7 +84,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 		public StyleElementReader element;
 		public Worksheet sheet;
-		public 坪.AppVersionFlags options;
+		public Workbook.AppVersionFlags options;
 		internal void ReadElement()
 		{
 			if (element.LocalName() == "sheetPr")
@@ -105,7 +105,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					// The Excel2007 flag is passed so the cell loader can take that writer's
 					// output into account.
-					sheet.ReadSheetData(element, (options & 坪.AppVersionFlags.Excel2007) != 0);
+					sheet.ReadSheetData(element, (options & Workbook.AppVersionFlags.Excel2007) != 0);
 					((CellTable)sheet).FinishCellLoad();
 				}
 			}
@@ -135,9 +135,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			else if (element.LocalName() == "phoneticPr")
 				element.SkipElement();
 			else if (element.LocalName() == "conditionalFormatting")
-				sheet.borderResolver.ReadRule(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
+				sheet.borderResolver.ReadRule(element, (options & Workbook.AppVersionFlags.Excel2010) != 0);
 			else if (element.LocalName() == "dataValidations")
-				sheet.comments.ReadXml(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
+				sheet.comments.ReadXml(element, (options & Workbook.AppVersionFlags.Excel2010) != 0);
 			else if (element.LocalName() == "hyperlinks")
 				sheet.cellRules.Load(element);
 			else if (element.LocalName() == "printOptions")
@@ -732,7 +732,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					column.flags |= ColumnFlags.Hidden;
 					column.width = -1;
 				}
-				CellFormat style = element.GetPackage().폕.CellFormatList[column.styleIndex];
+				CellFormat style = element.GetPackage().StyleTables.CellFormatList[column.styleIndex];
 				// Columns skipped between the previous col element and this one get the default
 				// style, so gaps do not inherit a neighbour's style. This relies on col elements
 				// arriving in ascending order.

@@ -42,7 +42,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			/// </summary>
 			internal class ConditionalFormat
 			{
-				private 龈 area;
+				private CellAddress area;
 
 				private int count;
 
@@ -50,13 +50,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 				private Worksheet sheet;
 
-				private 壔.Formula2 formula;
+				private FormulaCore.Formula2 formula;
 
-				internal ConditionalFormat(Worksheet sheet, int row, int column, int count, 壔.Formula2 formula)
+				internal ConditionalFormat(Worksheet sheet, int row, int column, int count, FormulaCore.Formula2 formula)
 				{
 					this.sheet = sheet;
 					this.registry = ((CellTable)this.sheet).GetCalcEngine();
-					area = new 龈(row, column);
+					area = new CellAddress(row, column);
 					this.count = count;
 					this.formula = formula;
 				}
@@ -73,7 +73,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					// already matches, so each cell is visited once even when runs differ in
 					// length.
 					while (offset < count) {
-						CellColumn.Navigator navigator = ((CellTable)this.sheet).GetNavigator(area.삾() + offset, area.쑇());
+						CellColumn.Navigator navigator = ((CellTable)this.sheet).GetNavigator(area.GetRow() + offset, area.GetColumn());
 						if ((object)navigator.GetFormula() != this.formula) {
 							ArrayGuard[] guards = navigator.GetCells();
 							int position = navigator.GetDataIndex();
@@ -101,11 +101,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				private 꼖 source;
 
-				private 壔.IFormulaOwner valueApplier;
+				private FormulaCore.IFormulaOwner valueApplier;
 
-				private 壔.Formula2 formula;
+				private FormulaCore.Formula2 formula;
 
-				internal DataValidationRule(꼖 source, 壔.IFormulaOwner valueApplier, 壔.Formula2 formula)
+				internal DataValidationRule(꼖 source, FormulaCore.IFormulaOwner valueApplier, FormulaCore.Formula2 formula)
 				{
 					this.source = source;
 					this.valueApplier = valueApplier;
@@ -135,16 +135,16 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 				private Worksheet sheet;
 
-				private 壔.Formula2 valueTarget;
+				private FormulaCore.Formula2 valueTarget;
 
-				private 龈 area;
+				private CellAddress area;
 
 				private CellColumn.CellKind kind;
 
 				internal HyperlinkRef(Worksheet sheet, int row, int column, ref CellColumn.Probe probe)
 				{
 					this.sheet = sheet;
-					this.area = new 龈(row, column);
+					this.area = new CellAddress(row, column);
 					CellColumn cells = ((CellTable)sheet).GetColumn(column);
 					CellColumn.CellKind cellKind = (this.kind = probe.Kind);
 					switch (cellKind) {
@@ -177,7 +177,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							this.valueTarget.ReleaseUse(((CellTable)this.sheet).GetCalcEngine());
 							break;
 						case CellColumn.CellKind.Text:
-							((CellTable)this.sheet).GetColumn(this.area.쑇()).StringTable().ReleaseReference(this.StringIndex);
+							((CellTable)this.sheet).GetColumn(this.area.GetColumn()).StringTable().ReleaseReference(this.StringIndex);
 							break;
 					}
 
@@ -188,8 +188,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 				internal void Restore()
 				{
-					int row = this.area.삾();
-					int column = this.area.쑇();
+					int row = this.area.GetRow();
+					int column = this.area.GetColumn();
 					switch (this.kind) {
 						case CellColumn.CellKind.Number:
 							((CellTable)this.sheet).SetNumber(row, column, this.numericValue, false);
@@ -616,7 +616,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				this.commentEntries.Add(entry);
 			}
 
-			internal void SaveConditionalFormat(Worksheet sheet, int row, int column, int count, 壔.Formula2 formula)
+			internal void SaveConditionalFormat(Worksheet sheet, int row, int column, int count, FormulaCore.Formula2 formula)
 			{
 				if (this.conditionalFormats == null) {
 					this.conditionalFormats = new List<ConditionalFormat>();
@@ -628,7 +628,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				formula.AddUse();
 			}
 
-			internal void SaveValidation(꼖 source, 壔.IFormulaOwner valueApplier, 壔.Formula2 formula)
+			internal void SaveValidation(꼖 source, FormulaCore.IFormulaOwner valueApplier, FormulaCore.Formula2 formula)
 			{
 				if (this.validations == null) {
 					this.validations = new List<DataValidationRule>();
@@ -657,11 +657,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			/// </summary>
 			private void MergeBlocks(ref BlockSet saved, ref BlockSet current, int first, int last, int maxIndex)
 			{
-				if (current.짯() == 0) {
-					current.뽔(saved.줺(), maxIndex, null);
+				if (current.GetRunCount() == 0) {
+					current.Initialize(saved.GetDefaultValue(), maxIndex, null);
 				}
 
-				current.뽔(ref saved, first, last, first, last);
+				current.CopyFrom(ref saved, first, last, first, last);
 			}
 
 			/// <summary>
@@ -671,7 +671,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				if (rangeFlag || areaFlag) {
 					if (current.짯() == 0) {
-						current.뽔(this.range.worksheet.ckd.헴(), saved.줺(), maxIndex);
+						current.뽔(this.range.worksheet.ckd.GetCellFormats(), saved.줺(), maxIndex);
 					}
 
 					current.뽔(ref saved, first, last, first, last);
@@ -1016,8 +1016,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				this.CheckCollection();
 				Worksheet sheet = this.GetWorksheet();
-				壔.Formula2 first = null;
-				壔.Formula2 second = null;
+				FormulaCore.Formula2 first = null;
+				FormulaCore.Formula2 second = null;
 				try {
 					FormatEditor edit = new FormatEditor(this);
 					// Both parsed formulas are released in the finally block whether the edit

@@ -62,8 +62,8 @@ using SpreadsheetGear.Charts;
  internal SpreadsheetGear.IWorkbook GetWorkbook() {
  return this.GetWorksheet().Workbook;
  }
- internal 坪 GetWorkbookImpl() {
- return this.GetWorkbook() as 坪;
+ internal Workbook GetWorkbookImpl() {
+ return this.GetWorkbook() as Workbook;
  }
  internal SpreadsheetGear.IWorkbookSet GetWorkbookSet() {
  return this.GetWorkbook().WorkbookSet;
@@ -154,8 +154,8 @@ using SpreadsheetGear.Charts;
  this.printableBounds = this.pageBounds;
  // Header and footer take the whole page bounds before the margins shrink printableBounds. Moving
  // these calls below the shrink would place them inside the body area.
- header.뽔(this.printableBounds);
- footer.뽔(this.printableBounds);
+ header.SetPixelBox(this.printableBounds);
+ footer.SetPixelBox(this.printableBounds);
  this.printableBounds.식(this.printableBounds.숨() + leftMargin);
  this.printableBounds.숨(this.printableBounds.삾() + topMargin);
  this.printableBounds.셳(this.printableBounds.쎒() - (leftMargin + rightMargin));
@@ -253,7 +253,7 @@ using SpreadsheetGear.Charts;
  }
  if (source.Length != 0) {
  text.SetLength(0);
- 坪 workbook = this.GetPrinter().GetWorkbookImpl();
+ Workbook workbook = this.GetPrinter().GetWorkbookImpl();
  WorkbookCulture culture = workbook.GetWorkbookSetCulture();
  FontRecord normalStyle = workbook.GetStylesInternal();
  // Font name, size and style restart from the Normal style for each part, so codes in one part do
@@ -434,7 +434,7 @@ using SpreadsheetGear.Charts;
  pictureWidth = picture.GetColumnCount();
  }
  string textAfterPicture = element.Text().Substring(textBeforePicture.Length, element.Text().Length - textBeforePicture.Length);
- 헹 bounds = element.윛();
+ 헹 bounds = element.GetPixelBox();
  int alignedTop = element.VerticalAlignment() == SpreadsheetGear.VAlign.Bottom ? this.GetTop() + this.GetRowCount() - pictureHeight : this.GetTop();
  헹 pictureBounds;
  pictureBounds = default(헹);
@@ -486,7 +486,7 @@ using SpreadsheetGear.Charts;
  bounds = new 헹(bounds.숨(), bounds.삾() + bounds.식() - totalHeight, bounds.쎒(), totalHeight);
  }
  if (!string.IsNullOrEmpty(leadingLines)) {
- leading.뽔(bounds);
+ leading.SetPixelBox(bounds);
  leading.Draw(context, cache);
  }
  pictureTop = (int)(bounds.삾() + leading.TextHeight());
@@ -502,19 +502,19 @@ using SpreadsheetGear.Charts;
  // line as one unit. In 600 pixels with widths 100, 50 and 150, the row starts at 150, the picture
  // at 251 and the trailing line at 300. The line is then left-aligned within those bounds.
  lineLeft = (int)(bounds.숨() + (bounds.쎒() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth) / 2f);
- lastLeading.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lastLeading.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  lastLeading.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
  pictureBounds = new 헹((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  case SpreadsheetGear.HAlign.Right:
  lineLeft = (int)(bounds.숨() + bounds.쎒() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth);
- lastLeading.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lastLeading.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  lastLeading.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
  pictureBounds = new 헹((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  default:
  lineLeft = bounds.숨();
- lastLeading.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lastLeading.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  pictureBounds = new 헹((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  }
@@ -529,7 +529,7 @@ using SpreadsheetGear.Charts;
  switch (firstTrailing.HorizontalAlignment()) {
  case SpreadsheetGear.HAlign.Center:
  lineLeft = (int)(bounds.숨() + (bounds.쎒() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth) / 2f + lastLeading.TextWidth() + pictureWidth);
- firstTrailing.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ firstTrailing.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  firstTrailing.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
  if (string.IsNullOrEmpty(lastLeadingLine)) {
  // With no leading line on the picture row, the picture sits one pixel left of the trailing line.
@@ -538,7 +538,7 @@ using SpreadsheetGear.Charts;
  break;
  case SpreadsheetGear.HAlign.Right:
  lineLeft = (int)(bounds.숨() + bounds.쎒() - firstTrailing.TextWidth());
- firstTrailing.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ firstTrailing.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  firstTrailing.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
  if (string.IsNullOrEmpty(lastLeadingLine)) {
  pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
@@ -546,7 +546,7 @@ using SpreadsheetGear.Charts;
  break;
  default:
  lineLeft = bounds.숨() + (int)lastLeading.TextWidth() + pictureWidth;
- firstTrailing.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ firstTrailing.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  if (string.IsNullOrEmpty(lastLeadingLine)) {
  pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
  }
@@ -556,7 +556,7 @@ using SpreadsheetGear.Charts;
  firstTrailing.Draw(context, cache);
  }
  if (!string.IsNullOrEmpty(trailingLines)) {
- trailing.뽔(new 헹(bounds.숨(), (int)(bounds.삾() + leading.TextHeight() + pictureHeight), bounds.쎒(), (int)(trailing.TextHeight() + 1f)));
+ trailing.SetPixelBox(new 헹(bounds.숨(), (int)(bounds.삾() + leading.TextHeight() + pictureHeight), bounds.쎒(), (int)(trailing.TextHeight() + 1f)));
  trailing.Draw(context, cache);
  }
  this.DrawPicture(context, picture, pictureBounds, graphic);
@@ -572,7 +572,7 @@ using SpreadsheetGear.Charts;
  int cropLeft = metrics.PointsToPixelsX(graphic.CropLeft);
  int cropTop = metrics.PointsToPixelsY(graphic.CropTop);
  picture.SetBounds(new 헹(bounds.숨() - cropLeft, bounds.삾() - cropTop, metrics.PointsToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.PointsToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom)));
- if (context.GetGraphicsState(this) == 룼.셳) {
+ if (context.GetGraphicsState(this) == RenderPassState.셳) {
  picture.SetDestinationRect(cropLeft, cropTop, metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
  } else {
  picture.SetDestinationRect(bounds.숨(), bounds.삾(), metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
@@ -589,8 +589,8 @@ using SpreadsheetGear.Charts;
  }
  private void SplitLeadingText(RenderContext context, TextBlock element, ScanContext cache, int pictureWidth, string text, out string leadingLines, out string lastLine) {
  int availableWidth = element.GetColumnCount();
- 헹 bounds = element.윛();
- element.뽔(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ 헹 bounds = element.GetPixelBox();
+ element.SetPixelBox(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  leadingLines = null;
  lastLine = null;
  element.SetText(text);
@@ -612,7 +612,7 @@ using SpreadsheetGear.Charts;
  }
  buffer.Append(words[i]);
  element.SetText(buffer.ToString());
- element.뽔(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ element.SetPixelBox(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  element.FitToElement(context, cache);
  if (element.TextWidth() <= availableWidth) {
  line = element.Text();
@@ -627,7 +627,7 @@ using SpreadsheetGear.Charts;
  // The last line must also leave room for the picture.
  availableWidth -= pictureWidth;
  element.SetText(line);
- element.뽔(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ element.SetPixelBox(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  element.FitToElement(context, cache);
  if (element.TextWidth() <= availableWidth) {
  lastLine = line;
@@ -638,11 +638,11 @@ using SpreadsheetGear.Charts;
  leadingLines = string.IsNullOrEmpty(leadingLines) ? fullLine : leadingLines + " " + fullLine;
  }
  }
- element.뽔(bounds);
+ element.SetPixelBox(bounds);
  }
  private void SplitTrailingText(RenderContext context, TextBlock element, ScanContext cache, int availableWidth, string text, out string remainder, out string firstLine) {
- 헹 bounds = element.윛();
- element.뽔(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ 헹 bounds = element.GetPixelBox();
+ element.SetPixelBox(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  remainder = null;
  element.SetText(text);
  element.FitToElement(context, cache);
@@ -654,7 +654,7 @@ using SpreadsheetGear.Charts;
  element.SetText(null);
  for (int i = 0; i < words.Length; i++) {
  element.SetText(string.IsNullOrEmpty(element.Text()) ? words[i] : element.Text() + " " + words[i]);
- element.뽔(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ element.SetPixelBox(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  element.FitToElement(context, cache);
  if (!(element.TextWidth() <= availableWidth)) {
  break;
@@ -670,7 +670,7 @@ using SpreadsheetGear.Charts;
  remainder = remainder.TrimStart();
  }
  }
- element.뽔(bounds);
+ element.SetPixelBox(bounds);
  }
  private TextBlock CreateLineElement(TextBlock source, SpreadsheetGear.VAlign verticalAlignment = SpreadsheetGear.VAlign.Top, bool wrapText = true) {
  TextBlock element = textElements.Acquire();
@@ -679,7 +679,7 @@ using SpreadsheetGear.Charts;
  element.SetAutoSize(true);
  element.SetHorizontalAlignment(source.HorizontalAlignment());
  element.SetVerticalAlignment(verticalAlignment);
- element.뽔(source.윛());
+ element.SetPixelBox(source.GetPixelBox());
  element.SetFont(source.FontName(), source.FontSize(), source.FontStyle(), SpreadsheetGear.Colors.Black);
  return element;
  }
@@ -736,7 +736,7 @@ using SpreadsheetGear.Charts;
  RenderDevice metrics = context.GetDevice();
  ChartImpl.ChartAreaImpl chartArea = this.GetChartImpl().GetChartArea();
  ChartRenderer renderer = new ChartRenderer(this);
- renderer.Dirty.Add((ㇶ)InvalidateFlags.All, ChangeFlags.All);
+ renderer.Dirty.Add((PendingParts)InvalidateFlags.All, ChangeFlags.All);
  double chartWidth = chartArea.GetWidth();
  double chartHeight = chartArea.GetHeight();
  int widthPixels = metrics.PointsToPixelsX(chartWidth);
@@ -836,7 +836,7 @@ using SpreadsheetGear.Charts;
  }
  }
  internal class RangePagePrinter : PagePrinter, IWorksheetViewHost {
- private readonly System.Collections.Generic.List<啐> views;
+ private readonly System.Collections.Generic.List<GridView> views;
  private GridRect printArea;
  private 헹 titleCornerBounds;
  private 헹 titleRowsBounds;
@@ -872,12 +872,12 @@ using SpreadsheetGear.Charts;
  }
  lastColumn = usedRange.Column + usedRange.ColumnCount - 1;
  }
- views = new System.Collections.Generic.List<啐>(4);
+ views = new System.Collections.Generic.List<GridView>(4);
  SpreadsheetGear.IName printTitles;
  // One view per print region. GetCurrentView indexes this list by the region's numeric value, so
  // every region used for measuring or rendering must map to 0 through 3.
  for (int i = 0; i < 4; i++) {
- 啐 view = new 啐(base.GetWorksheetImpl(), this);
+ GridView view = new GridView(base.GetWorksheetImpl(), this);
  views.Add(view);
  }
  printArea = new GridRect(range.Row, range.Column, lastRow, lastColumn);
@@ -1180,20 +1180,20 @@ using SpreadsheetGear.Charts;
  }
  base.LeaveSection(context, rendering, section);
  }
- private 啐 GetCurrentView() {
+ private GridView GetCurrentView() {
  return views[(int)this.GetCurrentRegion()];
  }
  private int GetMaxRow() {
  return System.Math.Max(printArea.MaxRow, this.titleFirstRow + this.titleRowCount - 1);
  }
  private SheetViewLayout GetView() {
- return this.GetCurrentView().종();
+ return this.GetCurrentView().GetLayout();
  }
  private void PrepareRegion(PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.currentRegion = region;
  this.currentBounds = bounds;
  this.GetCurrentView().SetBounds(bounds.숨(), bounds.삾(), bounds.숨() + headingWidth, bounds.삾() + headingHeight, bounds.쎒() - headingWidth, bounds.식() - headingHeight);
- this.GetCurrentView().팠().AddFlags(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
+ this.GetCurrentView().GetScroller().AddFlags(InvalidatedViewParts.Layout, ChangeFlags.All, (PendingParts)InvalidateFlags.All);
  }
  private void MeasureRegion(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);

@@ -2,11 +2,11 @@ using System;
 using SpreadsheetGear;
 using double_ = System.Double;
 
-internal partial class 壔 {
-internal sealed partial class RankFunction : 壔.櫅 {
+internal partial class FormulaCore {
+internal sealed partial class RankFunction : FormulaCore.VariableArgumentFunction {
 /// <summary>The rank variant as its CalcEngine.ATFuncNum: RANK.AVG averages the ranks of tied values; RANK and RANK.EQ give ties the first rank.</summary>
 private readonly int rankMode;
-internal RankFunction(儍.쀉 kind, Formula2[] arguments, int mode) : base(kind, (NodeFlags)16512, arguments, 216){
+internal RankFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int mode) : base(kind, (NodeFlags)16512, arguments, 216){
 this.rankMode = mode;
 }
 // The collecting half of the class (Functions.2.cs, MatchFunction : FunctionBase).

@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Xml.Serialization;
 
-	internal class sg_檒
+	internal class MessageLoopRunner
 	{
 		/// <summary>
 		/// A single-threaded message loop: posted callbacks are queued and run only inside Run.
@@ -28,7 +28,7 @@ using System.Xml.Serialization;
 			internal MessageLoopContext()
 			{
 				m_messagesBlockingCollection = new BlockingCollection<KeyValuePair<SendOrPostCallback, object>>();
-				threadId = sg_檒.査();
+				threadId = MessageLoopRunner.GetCurrentThreadId();
 			}
 
 			public override void Post(SendOrPostCallback d, object state)
@@ -108,19 +108,19 @@ using System.Xml.Serialization;
 
 			internal bool IsOwnThread()
 			{
-				return threadId == sg_檒.査();
+				return threadId == MessageLoopRunner.GetCurrentThreadId();
 			}
 		}
 
 		private static ThreadLocal<MessageLoopContext> currentContext = new ThreadLocal<MessageLoopContext>();
 
-		internal static void 栌()
+		internal static void MemoryBarrier()
 		{
 			Interlocked.MemoryBarrier();
 		}
 
 		[SpecialName]
-		internal static int 査()
+		internal static int GetCurrentThreadId()
 		{
 			return Environment.CurrentManagedThreadId;
 		}
@@ -130,7 +130,7 @@ using System.Xml.Serialization;
 		/// continuations queue here instead of going back to it; the previous context is restored
 		/// afterwards, even if A_0 throws.
 		/// </summary>
-		internal static void 査(Action A_0)
+		internal static void RunInMessageLoop(Action A_0)
 		{
 			SynchronizationContext current = null;
 			MessageLoopContext value = currentContext.Value;
@@ -161,7 +161,7 @@ using System.Xml.Serialization;
 		/// loop would never run. GetResult rethrows the task's own exception rather than an
 		/// AggregateException.
 		/// </summary>
-		internal static void 査(Task A_0)
+		internal static void WaitWithMessageLoop(Task A_0)
 		{
 			MessageLoopContext value = currentContext.Value;
 			if (value != null)

@@ -2,7 +2,7 @@ using SpreadsheetGear;
 using System;
 using System.Xml.XPath;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
     private static int GetDaysInMonth(int year, int month)
     {
@@ -24,7 +24,7 @@ internal partial class 壔
         return DaysInMonthLeap[month];
     }
 
-    internal static bool TryParseCode(WorkbookCulture charInfo, ref EscapedNameBuffer text, ref 儍.쀉 code)
+    internal static bool TryParseCode(WorkbookCulture charInfo, ref EscapedNameBuffer text, ref FormulaTokens.FormulaTokenCode code)
     {
         TextCursor lexer = new TextCursor(charInfo, text);
         if (lexer.TryParseComparison(ref code))
@@ -37,7 +37,7 @@ internal partial class 壔
         return false;
     }
 
-    internal static 儍.쀉 NormalizeCharCode(儍.쀉 code)
+    internal static FormulaTokens.FormulaTokenCode NormalizeCharCode(FormulaTokens.FormulaTokenCode code)
     {
         // Codes at 96 and above map down by 64 and codes 64 to 95 map down by 32, so each upper
         // band folds onto the matching slot in the 32 to 63 band. For example, 100 becomes 36 and
@@ -45,21 +45,21 @@ internal partial class 壔
         // first would send lowercase codes down by only 32.
         if ((int)code >= 96)
         {
-            return (儍.쀉)((int)code - 64);
+            return (FormulaTokens.FormulaTokenCode)((int)code - 64);
         }
         if ((int)code >= 64)
         {
-            return (儍.쀉)((int)code - 32);
+            return (FormulaTokens.FormulaTokenCode)((int)code - 32);
         }
         return code;
     }
 
-    internal static bool IsLowerCaseCode(儍.쀉 code)
+    internal static bool IsLowerCaseCode(FormulaTokens.FormulaTokenCode code)
     {
         return (int)code >= 96;
     }
 
-    internal static bool IsLetterCode(儍.쀉 code)
+    internal static bool IsLetterCode(FormulaTokens.FormulaTokenCode code)
     {
         return IsLowerCaseCode(code) || IsUpperCaseCode(code);
     }
@@ -90,7 +90,7 @@ internal partial class 壔
         return (flags & (NodeFlags.셳 | NodeFlags.식 | NodeFlags.쎒 | NodeFlags.쓼)) == NodeFlags.쓼;
     }
 
-    internal static bool IsLowRangeCode(儍.쀉 code)
+    internal static bool IsLowRangeCode(FormulaTokens.FormulaTokenCode code)
     {
         return (int)code < 32;
     }
@@ -99,17 +99,17 @@ internal partial class 壔
     /// The code bands are below 32, 32 to 63, 64 to 95, and 96 and up. This helper and its siblings
     /// assume those boundaries, and NormalizeCharCode folds onto them.
     /// </summary>
-    internal static bool IsUpperCaseCode(儍.쀉 code)
+    internal static bool IsUpperCaseCode(FormulaTokens.FormulaTokenCode code)
     {
         return (int)code >= 32 && (int)code < 64;
     }
 
-    internal static bool IsMidRangeCode(儍.쀉 code)
+    internal static bool IsMidRangeCode(FormulaTokens.FormulaTokenCode code)
     {
         return (int)code >= 64 && (int)code < 96;
     }
 
-    internal static bool IsMidOrLowRangeCode(儍.쀉 code)
+    internal static bool IsMidOrLowRangeCode(FormulaTokens.FormulaTokenCode code)
     {
         return IsMidRangeCode(code) || IsLowRangeCode(code);
     }
@@ -122,9 +122,9 @@ internal partial class 壔
         return 1d / System.Math.Sqrt(2 * System.Math.PI * x * x * standardDeviation * standardDeviation) * System.Math.Exp(-0.5 * System.Math.Pow((System.Math.Log(x) - mean) / standardDeviation, 2));
     }
 
-    internal static bool 뽔(WorkbookCulture charInfo, ref EscapedNameBuffer text, bool allowLeadingDigit)
+    internal static bool NeedsQuoting(WorkbookCulture charInfo, ref EscapedNameBuffer text, bool allowLeadingDigit)
     {
-        return 뽔(charInfo, ref text, 0, text.GetLength(), allowLeadingDigit);
+        return NeedsQuoting(charInfo, ref text, 0, text.GetLength(), allowLeadingDigit);
     }
 
     /// <summary>
@@ -132,7 +132,7 @@ internal partial class 壔
     /// happens when the first character is not accepted, when a later character is not accepted, or
     /// when the text would read as a cell reference. An empty range never needs quoting.
     /// </summary>
-    internal static bool 뽔(WorkbookCulture charInfo, ref EscapedNameBuffer text, int start, int length, bool allowLeadingDigit)
+    internal static bool NeedsQuoting(WorkbookCulture charInfo, ref EscapedNameBuffer text, int start, int length, bool allowLeadingDigit)
     {
         if (length > 0)
         {
@@ -189,7 +189,7 @@ internal partial class 壔
                 TextCursor lexer2 = new TextCursor(charInfo, text, start, start + length);
                 // The A1 parse is tried only when the shape tracking still allows a reference.
                 // This avoids running a full parse for names that cannot match.
-                if (lexer2.TryParseCell(0, 0, out 龈 _, ReferenceStyle.A1))
+                if (lexer2.TryParseCell(0, 0, out CellAddress _, ReferenceStyle.A1))
                 {
                     return true;
                 }
@@ -243,7 +243,7 @@ internal partial class 壔
         return first;
     }
 
-    private static bool IsExtendedKind(匱 kind)
+    private static bool IsExtendedKind(FormulaValueKind kind)
     {
         return (int)kind >= 11;
     }

@@ -85,7 +85,7 @@ internal class ChainGroup
     /// <summary>
     /// Visits descendants before this node's own three lists.
     /// </summary>
-    internal void VisitAll(壔.䳏 visitor)
+    internal void VisitAll(FormulaCore.FormulaAdjuster visitor)
     {
         int itemCount = GetCount();
         ChainGroup[] childNodes = GetChildren();
@@ -113,7 +113,7 @@ internal class ChainGroup
         Circular.Visit(visitor);
     }
 
-    internal void VisitAncestors(壔.䳏 visitor)
+    internal void VisitAncestors(FormulaCore.FormulaAdjuster visitor)
     {
         Primary.Visit(visitor);
         Shadowed.Visit(visitor);

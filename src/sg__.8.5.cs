@@ -1,11 +1,11 @@
 //	version=8.2.10.102
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
-	internal sealed partial class BetaFunction : 櫅
+	internal sealed partial class BetaFunction : VariableArgumentFunction
 	{
-		internal BetaFunction(儍.쀉 functionId, Formula2[] arguments, int id) : base(functionId, (NodeFlags)16512, arguments, id)
+		internal BetaFunction(FormulaTokens.FormulaTokenCode functionId, Formula2[] arguments, int id) : base(functionId, (NodeFlags)16512, arguments, id)
 		{
 		}
 
@@ -101,9 +101,9 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class BinomDistFunction : ꝴ
+	internal sealed class BinomDistFunction : FourOperandFunction
 	{
-		internal BinomDistFunction(儍.쀉 functionId, Formula2 successes, Formula2 trials, Formula2 probability, Formula2 cumulative) : base(functionId, (NodeFlags)16512, successes, trials, probability, cumulative)
+		internal BinomDistFunction(FormulaTokens.FormulaTokenCode functionId, Formula2 successes, Formula2 trials, Formula2 probability, Formula2 cumulative) : base(functionId, (NodeFlags)16512, successes, trials, probability, cumulative)
 		{
 		}
 		
@@ -114,7 +114,7 @@ internal partial class 壔
 		
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((CalcValue)result).SetValue(BinomialDistribution(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state)));
+			((CalcValue)result).SetValue(BinomialDistribution(ref state, this.firstOperand.EvaluateAsInt(ref state), this.secondOperand.EvaluateAsInt(ref state), this.thirdOperand.EvaluateNumber(ref state), this.fourthOperand.EvaluateAsBool(ref state)));
 		}
 		
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
@@ -126,12 +126,12 @@ internal partial class 壔
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return BinomialDistribution(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state));
+			return BinomialDistribution(ref state, this.firstOperand.EvaluateAsInt(ref state), this.secondOperand.EvaluateAsInt(ref state), this.thirdOperand.EvaluateNumber(ref state), this.fourthOperand.EvaluateAsBool(ref state));
 		}
 		
 		internal override void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
-			state.WriteNumber(BinomialDistribution(ref state, this.firstOperand.EvaluateAsInt(ref state), this.鷝.EvaluateAsInt(ref state), this.黌.EvaluateNumber(ref state), this.龻.EvaluateAsBool(ref state)));
+			state.WriteNumber(BinomialDistribution(ref state, this.firstOperand.EvaluateAsInt(ref state), this.secondOperand.EvaluateAsInt(ref state), this.thirdOperand.EvaluateNumber(ref state), this.fourthOperand.EvaluateAsBool(ref state)));
 		}
 
 		
@@ -160,25 +160,25 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract class ꝴ : FixedArgumentFunction
+	internal abstract class FourOperandFunction : FixedArgumentFunction
 	{
 		protected Formula2 firstOperand;
 		
-		protected Formula2 鷝;
+		protected Formula2 secondOperand;
 
-		protected Formula2 黌;
+		protected Formula2 thirdOperand;
 		
-		protected Formula2 龻;
+		protected Formula2 fourthOperand;
 
 		/// <summary>
 		/// The node's options are the union of all four operands' options.
 		/// </summary>
-		internal ꝴ(儍.쀉 functionId, NodeFlags flags, Formula2 first, Formula2 second, Formula2 third, Formula2 fourth) : base(functionId, flags, (((first.GetFlags() | second.GetFlags()) | third.GetFlags()) | fourth.GetFlags()), 4)
+		internal FourOperandFunction(FormulaTokens.FormulaTokenCode functionId, NodeFlags flags, Formula2 first, Formula2 second, Formula2 third, Formula2 fourth) : base(functionId, flags, (((first.GetFlags() | second.GetFlags()) | third.GetFlags()) | fourth.GetFlags()), 4)
 		{
 			this.firstOperand = first;
-			this.鷝 = second;
-			this.黌 = third;
-			this.龻 = fourth;
+			this.secondOperand = second;
+			this.thirdOperand = third;
+			this.fourthOperand = fourth;
 		}
 
 		internal override Formula2 GetChild(int index)
@@ -188,11 +188,11 @@ internal partial class 壔
 				case 0:
 					return this.firstOperand;
 				case 1:
-					return this.鷝;
+					return this.secondOperand;
 				case 2:
-					return this.黌;
+					return this.thirdOperand;
 				default:
-					return this.龻;
+					return this.fourthOperand;
 			}
 		}
 
@@ -204,20 +204,20 @@ internal partial class 壔
 					this.firstOperand = argument;
 					return;
 				case 1:
-					this.鷝 = argument;
+					this.secondOperand = argument;
 					return;
 				case 2:
-					this.黌 = argument;
+					this.thirdOperand = argument;
 					return;
 				default:
-					this.龻 = argument;
+					this.fourthOperand = argument;
 					return;
 			}
 		}
 		
 		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			this.鳮(ref state, result, this.firstOperand, this.鷝, this.黌, this.龻);
+			this.鳮(ref state, result, this.firstOperand, this.secondOperand, this.thirdOperand, this.fourthOperand);
 		}
 
 		/// <summary>
@@ -254,24 +254,24 @@ internal partial class 壔
 			state.RestoreIsJumping(wasJumping);
 		}
 		
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 first = this.firstOperand.Clone(context);
-			Formula2 second = this.鷝.Clone(context);
-			Formula2 third = this.黌.Clone(context);
-			Formula2 fourth = this.龻.Clone(context);
+			Formula2 second = this.secondOperand.Clone(context);
+			Formula2 third = this.thirdOperand.Clone(context);
+			Formula2 fourth = this.fourthOperand.Clone(context);
 			// When rewriting leaves every operand unchanged, the same node is reused rather than
 			// rebuilt.
-			if (((((first == this.firstOperand) && (second == this.鷝)) && (third == this.黌)) && (fourth == this.龻)))
+			if (((((first == this.firstOperand) && (second == this.secondOperand)) && (third == this.thirdOperand)) && (fourth == this.fourthOperand)))
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(this.GetCode(), this.GetFunctionNumber(), first, second, third, fourth, context.욇()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(this.GetCode(), this.GetFunctionNumber(), first, second, third, fourth, context.GetTargetWorkbook()));
 		}
 		
 		internal override Formula2.qw Prepare(ref CalcEngine.CalcContext state, int index, PrepareMode context, bool flag = false)
 		{
-			return (Formula2.GetEvalResult(this.GetFlags()) & (this.firstOperand.Prepare(ref state, index, context, false) & this.鷝.Prepare(ref state, index, context, false))) & (this.黌.Prepare(ref state, index, context, false) & this.龻.Prepare(ref state, index, context, false));
+			return (Formula2.GetEvalResult(this.GetFlags()) & (this.firstOperand.Prepare(ref state, index, context, false) & this.secondOperand.Prepare(ref state, index, context, false))) & (this.thirdOperand.Prepare(ref state, index, context, false) & this.fourthOperand.Prepare(ref state, index, context, false));
 		}
 		
 		// 踿 (V3: flags from the operands at compile): V1's constructor merges them (base(kind, flags, operand flags, count)).
@@ -282,9 +282,9 @@ internal partial class 壔
 		internal override void ScheduleEvaluation(ref CalcEngine.CalcContext state)
 		{
 			state.PushToken(this);
-			this.龻.ScheduleEvaluation(ref state);
-			this.黌.ScheduleEvaluation(ref state);
-			this.鷝.ScheduleEvaluation(ref state);
+			this.fourthOperand.ScheduleEvaluation(ref state);
+			this.thirdOperand.ScheduleEvaluation(ref state);
+			this.secondOperand.ScheduleEvaluation(ref state);
 			this.firstOperand.ScheduleEvaluation(ref state);
 		}
 		
@@ -293,7 +293,7 @@ internal partial class 壔
 
 	internal sealed class CeilingFunction : BinaryFunction
 	{
-		internal CeilingFunction(儍.쀉 functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
+		internal CeilingFunction(FormulaTokens.FormulaTokenCode functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -331,7 +331,7 @@ internal partial class 壔
 		}
 	}
 
-	internal class CellFunction : 櫅
+	internal class CellFunction : VariableArgumentFunction
 	{
 		/// <summary>
 		/// Entry positions are the case numbers in EvaluateInfo, so reordering this table changes
@@ -355,11 +355,11 @@ internal partial class 壔
 			 new EscapedNameBuffer("width")
 		};
 		
-		internal CellFunction(儍.쀉 functionId, Formula2[] arguments) : base(functionId, (NodeFlags)24576, arguments, 125)
+		internal CellFunction(FormulaTokens.FormulaTokenCode functionId, Formula2[] arguments) : base(functionId, (NodeFlags)24576, arguments, 125)
 		{
 		}
 		
-		internal override int 蓩()
+		internal override int GetFunctionNumber()
 		{
 			return 125;
 		}
@@ -434,7 +434,7 @@ internal partial class 壔
 				result.SetError(ref state, SpreadsheetGear.ValueError.NA);
 				return;
 			}
-			if (reference.GetKind() == (匱)6 || reference.GetKind() == (匱)8)
+			if (reference.GetKind() == (FormulaValueKind)6 || reference.GetKind() == (FormulaValueKind)8)
 			{
 				result.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 				return;
@@ -473,7 +473,7 @@ internal partial class 壔
 						owner.ShareName(ref sheetName);
 						// The prefix is quoted when either the workbook name or the sheet name
 						// needs quoting.
-						bool quote = global::壔.뽔(state.DefaultContext, ref prefix, true) || global::壔.뽔(state.DefaultContext, ref sheetName, false);
+						bool quote = global::FormulaCore.NeedsQuoting(state.DefaultContext, ref prefix, true) || global::FormulaCore.NeedsQuoting(state.DefaultContext, ref sheetName, false);
 						prefix.Insert(0, '[');
 						prefix.삾(']');
 						prefix.AppendText(ref sheetName);
@@ -501,8 +501,8 @@ internal partial class 壔
 				}
 				case 3:
 				{
-					匱 kind = reference.GetKind();
-					if ((kind == 匱.식) || (kind == 匱.쑇))
+					FormulaValueKind kind = reference.GetKind();
+					if ((kind == FormulaValueKind.CellReference) || (kind == FormulaValueKind.AreaReference))
 					{
 						reference.CopyTo(ref state, result);
 					}
@@ -608,23 +608,23 @@ internal partial class 壔
 				}
 				case 12:
 				{
-					匱 kind = reference.GetKind();
-					if ((kind == 匱.식) || (kind == 匱.쑇))
+					FormulaValueKind kind = reference.GetKind();
+					if ((kind == FormulaValueKind.CellReference) || (kind == FormulaValueKind.AreaReference))
 					{
 						reference.CopyTo(ref state, result);
 						kind = result.GetKind();
 						// Blank cells give "b" and text cells give "l". Every other kind gives
 						// "v". For an error, nothing more is written unless a calculation is
 						// running.
-						if (kind == 匱.뽔)
+						if (kind == FormulaValueKind.Empty)
 						{
 							result.SetValue("b");
 						}
-						else if (kind == 匱.삾)
+						else if (kind == FormulaValueKind.Text)
 						{
 							result.SetValue("l");
 						}
-						else if (kind == 匱.숨)
+						else if (kind == FormulaValueKind.Error)
 						{
 							if (!isCalculating)
 							{
@@ -662,7 +662,7 @@ internal partial class 壔
 
 	internal sealed class ChiDistFunction : BinaryFunction
 	{
-		internal ChiDistFunction(儍.쀉 functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
+		internal ChiDistFunction(FormulaTokens.FormulaTokenCode functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -702,7 +702,7 @@ internal partial class 壔
 
 	internal sealed class ChiInvFunction : BinaryFunction
 	{
-		internal ChiInvFunction(儍.쀉 functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
+		internal ChiInvFunction(FormulaTokens.FormulaTokenCode functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -742,7 +742,7 @@ internal partial class 壔
 
 	internal sealed class ChiTestFunction : BinaryFunction
 	{
-		internal ChiTestFunction(儍.쀉 functionId, Formula2 actual, Formula2 expected) : base(functionId, (NodeFlags)16512, actual, expected)
+		internal ChiTestFunction(FormulaTokens.FormulaTokenCode functionId, Formula2 actual, Formula2 expected) : base(functionId, (NodeFlags)16512, actual, expected)
 		{
 		}
 		
@@ -854,9 +854,9 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class ChooseFunction : 櫅
+	internal sealed class ChooseFunction : VariableArgumentFunction
 	{
-		internal ChooseFunction(儍.쀉 functionId, Formula2[] arguments) : base(functionId, (NodeFlags)0 | CombineOptions(arguments) | (NodeFlags)16384, arguments, 100)
+		internal ChooseFunction(FormulaTokens.FormulaTokenCode functionId, Formula2[] arguments) : base(functionId, (NodeFlags)0 | CombineOptions(arguments) | (NodeFlags)16384, arguments, 100)
 		{
 		}
 		
@@ -1045,31 +1045,31 @@ internal partial class 壔
 			// list, ecz); they are patched once the end of the code is known.
 			int[] endJumps = new int[count];
 			dji[0].Emit(ref state);
-			state.emitter.WriteToken(儍.쀉.턁);
-			state.emitter.WriteByte((int)儍.뽔.쀉);
+			state.emitter.WriteToken(FormulaTokens.FormulaTokenCode.Attr);
+			state.emitter.WriteByte((int)FormulaTokens.AttributeFlags.Choose);
 			state.emitter.WriteUInt16((count - 1));
-			int tableStart = state.emitter.뽔();
+			int tableStart = state.emitter.GetLength();
 			// A jump table with two entries per argument is reserved, and each entry is filled
 			// with the offset of that choice's code.
-			state.emitter.쀉((count * 2));
+			state.emitter.WriteZeros((count * 2));
 			for (int i = 1; i < count; i++)
 			{
-				state.emitter.WriteUInt16At((state.emitter.뽔() - tableStart), (tableStart + ((i - 1) * 2)));
+				state.emitter.WriteUInt16At((state.emitter.GetLength() - tableStart), (tableStart + ((i - 1) * 2)));
 				dji[i].Emit(ref state);
 				if (((i + 1) == count) && (callback != null))
 				{
 					callback.EmitTail(ref state);
 				}
-				state.emitter.WriteToken(儍.쀉.턁);
-				state.emitter.WriteByte((int)儍.뽔.삾);
-				endJumps[i - 1] = state.emitter.뽔();
+				state.emitter.WriteToken(FormulaTokens.FormulaTokenCode.Attr);
+				state.emitter.WriteByte((int)FormulaTokens.AttributeFlags.Goto);
+				endJumps[i - 1] = state.emitter.GetLength();
 				state.emitter.WriteUInt16(2);
 			}
-			state.emitter.WriteUInt16At((state.emitter.뽔() - tableStart), (tableStart + ((count - 1) * 2)));
+			state.emitter.WriteUInt16At((state.emitter.GetLength() - tableStart), (tableStart + ((count - 1) * 2)));
 			state.emitter.WriteToken(this.GetFuncVarCode());
 			state.emitter.WriteByte(count);
-			state.emitter.WriteUInt16(this.蓩());
-			int end = state.emitter.뽔();
+			state.emitter.WriteUInt16(this.GetFunctionNumber());
+			int end = state.emitter.GetLength();
 			for (int i = 1; i < count; i++)
 			{
 				int position = endJumps[i - 1];
@@ -1092,9 +1092,9 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed partial class ColumnFunction : 櫅
+	internal sealed partial class ColumnFunction : VariableArgumentFunction
 	{
-		internal ColumnFunction(儍.쀉 functionId, Formula2[] arguments) : base(functionId, (NodeFlags)16 | (arguments.Length == 0 ? NodeFlags.쓼 : (NodeFlags)0) | (NodeFlags)16384, arguments, 9)
+		internal ColumnFunction(FormulaTokens.FormulaTokenCode functionId, Formula2[] arguments) : base(functionId, (NodeFlags)16 | (arguments.Length == 0 ? NodeFlags.쓼 : (NodeFlags)0) | (NodeFlags)16384, arguments, 9)
 		{
 		}
 		

@@ -1,50 +1,50 @@
 using System;
 using System.Runtime.CompilerServices;
 
-internal partial class 壔 {
+internal partial class FormulaCore {
 
 	internal sealed partial class IfFunction : 䒿 {
-		internal IfFunction(儍.쀉 token, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse) : base(token, 0, condition, whenTrue, whenFalse) {
+		internal IfFunction(FormulaTokens.FormulaTokenCode token, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse) : base(token, 0, condition, whenTrue, whenFalse) {
 		}
 
 		/// <summary>The operands are mapped; unchanged operands keep this node.</summary>
-		internal override Formula2 Clone(䳏 context) {
+		internal override Formula2 Clone(FormulaAdjuster context) {
 			Formula2 condition = djr.Clone(context);
 			Formula2 whenTrue = djs.Clone(context);
 			Formula2 whenFalse = djt != null ? djt.Clone(context) : null;
 			if (condition == djr && whenTrue == djs && whenFalse == djt) {
 				return this;
 			}
-			return context.쓹(new IfFunction(GetCode(), condition, whenTrue, whenFalse));
+			return context.Intern(new IfFunction(GetCode(), condition, whenTrue, whenFalse));
 		}
 
 		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail) {
 			djr.Emit(ref state);
-			state.emitter.WriteToken(儍.쀉.턁);
-			state.emitter.WriteByte((int)儍.뽔.뽔);
+			state.emitter.WriteToken(FormulaTokens.FormulaTokenCode.Attr);
+			state.emitter.WriteByte((int)FormulaTokens.AttributeFlags.If);
 			state.emitter.WriteUInt16(2);
-			int conditionJump = state.emitter.뽔();
+			int conditionJump = state.emitter.GetLength();
 			djs.Emit(ref state);
 			if (this.djt != null) {
-				state.emitter.WriteToken(儍.쀉.턁);
-				state.emitter.WriteByte((int)儍.뽔.삾);
+				state.emitter.WriteToken(FormulaTokens.FormulaTokenCode.Attr);
+				state.emitter.WriteByte((int)FormulaTokens.AttributeFlags.Goto);
 				state.emitter.WriteUInt16(2);
 			}
-			int elseJump = state.emitter.뽔();
+			int elseJump = state.emitter.GetLength();
 			if (this.djt != null) {
 				this.djt.Emit(ref state);
 			}
 			if (tail != null) {
 				tail.EmitTail(ref state);
 			}
-			state.emitter.WriteToken(儍.쀉.턁);
-			state.emitter.WriteByte((int)儍.뽔.삾);
+			state.emitter.WriteToken(FormulaTokens.FormulaTokenCode.Attr);
+			state.emitter.WriteByte((int)FormulaTokens.AttributeFlags.Goto);
 			state.emitter.WriteUInt16(2);
-			int endJump = state.emitter.뽔();
+			int endJump = state.emitter.GetLength();
 			state.emitter.WriteToken(this.GetFuncVarCode());
 			state.emitter.WriteByte(this.ChildCount());
 			state.emitter.WriteUInt16(this.蓩());
-			int end = state.emitter.뽔();
+			int end = state.emitter.GetLength();
 			state.emitter.WriteUInt16At(((this.djt != null) ? elseJump : endJump) - conditionJump, conditionJump - 2);
 			if (this.djt != null) {
 				state.emitter.WriteUInt16At(end - elseJump - 1, elseJump - 2);
@@ -53,8 +53,8 @@ internal partial class 壔 {
 		}
 	}
 
-	internal sealed class IndexFunction : 櫅 {
-		internal IndexFunction(儍.쀉 token, Formula2[] arguments) : base(token, (NodeFlags)16386, arguments, 29) {
+	internal sealed class IndexFunction : VariableArgumentFunction {
+		internal IndexFunction(FormulaTokens.FormulaTokenCode token, Formula2[] arguments) : base(token, (NodeFlags)16386, arguments, 29) {
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
@@ -167,8 +167,8 @@ internal partial class 壔 {
 		}
 	}
 
-	internal sealed class IndirectFunction : 櫅 {
-		internal IndirectFunction(儍.쀉 token, Formula2[] arguments) : base(token, (NodeFlags)57367, arguments, 148) {
+	internal sealed class IndirectFunction : VariableArgumentFunction {
+		internal IndirectFunction(FormulaTokens.FormulaTokenCode token, Formula2[] arguments) : base(token, (NodeFlags)57367, arguments, 148) {
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
@@ -258,16 +258,16 @@ internal partial class 壔 {
 		// 踿 (V3: flags from the operands at compile): V1's constructor merges them (base(kind, flags, operand flags, count)).
 
 		/// <summary>The book's sheet named by the cursor's remaining text (V3 坪.鳮(TextCursor)); null when none.</summary>
-		private static Worksheet FindSheet(坪 book, TextCursor name) {
+		private static Worksheet FindSheet(Workbook book, TextCursor name) {
 			EscapedNameBuffer text = default(EscapedNameBuffer);
 			name.CopyTo(ref text);
-			return book.뽔(text);
+			return book.FindSheetByName(text);
 		}
 
 		private static void EvaluateReference(ref CalcEngine.CalcContext state, 凇 result, bool a1Style, bool asArray) {
 			꼖 workbooks = state.Engine;
 			Worksheet currentSheet = state.ActiveReferences;
-			坪 currentBook = currentSheet.ckd;
+			Workbook currentBook = currentSheet.ckd;
 			WorkbookCulture settings = workbooks.GetLocale();
 			TextCursor empty = new TextCursor(settings, EscapedNameBuffer.SharedScratch);
 			TextCursor text = new TextCursor(settings, result.dnp);
@@ -303,7 +303,7 @@ internal partial class 壔 {
 					text.Advance(separator + 1);
 				}
 			}
-			坪 book = null;
+			Workbook book = null;
 			Worksheet sheet = null;
 			if (valid) {
 				if (!sheetName.AtEnd) {
@@ -333,7 +333,7 @@ internal partial class 壔 {
 						valid = true;
 					}
 					else if ((book = workbooks.FindWorkbook(sheetName)) != null) {
-						sheet = book.식(0);
+						sheet = book.GetSheet(0);
 						valid = true;
 					}
 				}
@@ -381,7 +381,7 @@ internal partial class 壔 {
 	}
 
 	internal sealed class InfoFunction : uw {
-		internal InfoFunction(儍.쀉 token, Formula2 argument) : base(token, (NodeFlags)24592, argument) {
+		internal InfoFunction(FormulaTokens.FormulaTokenCode token, Formula2 argument) : base(token, (NodeFlags)24592, argument) {
 		}
 
 		[SpecialName]
@@ -510,7 +510,7 @@ internal partial class 壔 {
 	}
 
 	internal sealed class IntFunction : uw {
-		internal IntFunction(儍.쀉 token, Formula2 argument) : base(token, (NodeFlags)16512, argument) {
+		internal IntFunction(FormulaTokens.FormulaTokenCode token, Formula2 argument) : base(token, (NodeFlags)16512, argument) {
 		}
 
 		[SpecialName]
@@ -542,8 +542,8 @@ internal partial class 壔 {
 		}
 	}
 
-	internal sealed class PaymentPartFunction : 櫅 {
-		internal PaymentPartFunction(儍.쀉 token, Formula2[] arguments, int functionId) : base(token, (NodeFlags)16512, arguments, functionId) {
+	internal sealed class PaymentPartFunction : VariableArgumentFunction {
+		internal PaymentPartFunction(FormulaTokens.FormulaTokenCode token, Formula2[] arguments, int functionId) : base(token, (NodeFlags)16512, arguments, functionId) {
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
@@ -600,7 +600,7 @@ internal partial class 壔 {
 	}
 
 	internal sealed partial class IrrFunction : NumberArrayFunction {
-		internal IrrFunction(儍.쀉 token, Formula2[] arguments) : base(token, arguments, 62) {
+		internal IrrFunction(FormulaTokens.FormulaTokenCode token, Formula2[] arguments) : base(token, arguments, 62) {
 		}
 
 		internal override void ArrayValue(ref CalcEngine.CalcContext state, double[] values, int start, int count) {

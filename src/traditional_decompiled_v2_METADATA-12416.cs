@@ -165,13 +165,13 @@ internal partial class Worksheet
 		/// Writes a computed result into the cell only when the row is covered by this link. The
 		/// result is released at the end whether or not it was stored.
 		/// </summary>
-		internal void StoreResult(꼖 book, 壔.CalcValue result, int position, ref double value)
+		internal void StoreResult(꼖 book, FormulaCore.CalcValue result, int position, ref double value)
 		{
 			if (this.숨(book, position))
 			{
 				switch (result.GetKind())
 				{
-				case 壔.匱.쀉:
+				case FormulaCore.FormulaValueKind.Number:
 					// A zero numeric result does not overwrite the stored value and does not set
 					// complexFlag.
 					if (result.dno != 0.0)
@@ -180,13 +180,13 @@ internal partial class Worksheet
 						this.complexFlag = 1;
 					}
 					break;
-				case 壔.匱.셳:
+				case FormulaCore.FormulaValueKind.Logical:
 					this.SetLogical(book, ref value, result.GetBool());
 					break;
-				case 壔.匱.삾:
+				case FormulaCore.FormulaValueKind.Text:
 					this.SetText(this.GetWorksheet(book), ref result.dnp, ref value);
 					break;
-				case 壔.匱.숨:
+				case FormulaCore.FormulaValueKind.Error:
 					this.SetError(book, ref value, result.GetErrorCode());
 					break;
 				}
@@ -270,20 +270,20 @@ internal partial class Worksheet
 			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				return 壔.凇.뽔(ref value);
+				return FormulaCore.凇.뽔(ref value);
 			case Worksheet.CellAlignmentKind.None:
 				return 0;
 			case Worksheet.CellAlignmentKind.Text:
-				return 壔.凇.뽔(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
+				return FormulaCore.凇.뽔(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return 0;
 			case Worksheet.CellAlignmentKind.Logical:
-				return 壔.凇.뽔(this.ToLogical(ref value));
+				return FormulaCore.凇.뽔(this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.ReportError(valueError);
-				return 壔.凇.뽔(valueError);
+				return FormulaCore.凇.뽔(valueError);
 			}
 			default:
 				return 0;
@@ -431,7 +431,7 @@ internal partial class Worksheet
 		/// Each result is negated, because the formula compares itself against the cell and the
 		/// caller needs the cell-first order.
 		/// </summary>
-		internal int CompareWithFormula(ref CalcEngine.CalcContext context, 壔.Formula2 formula, ref double value)
+		internal int CompareWithFormula(ref CalcEngine.CalcContext context, FormulaCore.Formula2 formula, ref double value)
 		{
 			this.RefreshValue(ref context);
 			switch (this.GetValueKind())
@@ -454,7 +454,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal int 셳(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
+		internal int 셳(ref CalcEngine.CalcContext context, FormulaCore.凇 operand, ref double value)
 		{
 			this.RefreshValue(ref context);
 			switch (this.GetValueKind())
@@ -480,7 +480,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal int 삾(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
+		internal int 삾(ref CalcEngine.CalcContext context, FormulaCore.凇 operand, ref double value)
 		{
 			this.RefreshValue(ref context);
 			switch (this.GetValueKind())
@@ -510,7 +510,7 @@ internal partial class Worksheet
 		/// These two variants skip this.식(ref context), so the caller must have refreshed the cell
 		/// first.
 		/// </summary>
-		internal int 쀉(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
+		internal int 쀉(ref CalcEngine.CalcContext context, FormulaCore.凇 operand, ref double value)
 		{
 			switch (this.GetValueKind())
 			{
@@ -535,7 +535,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal int 뽔(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
+		internal int 뽔(ref CalcEngine.CalcContext context, FormulaCore.凇 operand, ref double value)
 		{
 			switch (this.GetValueKind())
 			{
@@ -628,7 +628,7 @@ internal partial class Worksheet
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.ReportError(valueError);
-				if (context.Values.쭙())
+				if (context.Values.IsNumericMode())
 				{
 					context.FlushState();
 				}
@@ -636,7 +636,7 @@ internal partial class Worksheet
 			}
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
-				if (context.Values.쭙())
+				if (context.Values.IsNumericMode())
 				{
 					context.FlushState();
 				}
@@ -644,7 +644,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Logical:
 			{
 				bool flag = this.ToLogical(ref value);
-				if (context.Values.쭙())
+				if (context.Values.IsNumericMode())
 				{
 					if (flag)
 					{
@@ -665,7 +665,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal void 뽔(ref CalcEngine.CalcContext context, 壔.凇 operand, 壔.Formula2 writer, ref double value)
+		internal void 뽔(ref CalcEngine.CalcContext context, FormulaCore.凇 operand, FormulaCore.Formula2 writer, ref double value)
 		{
 			switch (this.GetValueKind())
 			{
@@ -679,7 +679,7 @@ internal partial class Worksheet
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.ReportError(valueError);
-				if (context.Values.쭙())
+				if (context.Values.IsNumericMode())
 				{
 					context.FlushState();
 				}
@@ -687,8 +687,8 @@ internal partial class Worksheet
 			}
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
-				this.쀉(ref context, (壔.CalcValue)operand, ref value);
-				writer.PostProcess(ref context, ((壔.CalcValue)operand).ToNumber(ref context));
+				this.쀉(ref context, (FormulaCore.CalcValue)operand, ref value);
+				writer.PostProcess(ref context, ((FormulaCore.CalcValue)operand).ToNumber(ref context));
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
 				writer.AddBool(ref context, this.ToLogical(ref value));
@@ -745,7 +745,7 @@ internal partial class Worksheet
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.ReportError(valueError);
-				if (context.Values.쭙())
+				if (context.Values.IsNumericMode())
 				{
 					context.FlushState();
 				}
@@ -753,7 +753,7 @@ internal partial class Worksheet
 			}
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
-				if (context.Values.쭙())
+				if (context.Values.IsNumericMode())
 				{
 					context.FlushState();
 				}
@@ -761,7 +761,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Logical:
 			{
 				bool flag = this.ToLogical(ref value);
-				if (context.Values.쭙())
+				if (context.Values.IsNumericMode())
 				{
 					if (flag)
 					{
@@ -794,7 +794,7 @@ internal partial class Worksheet
 			}
 			if (0 == this.GetValueKind())
 			{
-				context.Values.줺();
+				context.Values.CountBlank();
 			}
 		}
 
@@ -919,7 +919,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal void 셳(ref CalcEngine.CalcContext context, 壔.CalcValue result, ref double value)
+		internal void 셳(ref CalcEngine.CalcContext context, FormulaCore.CalcValue result, ref double value)
 		{
 			this.RefreshValue(ref context);
 			switch (this.GetValueKind())
@@ -947,7 +947,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal void 삾(ref CalcEngine.CalcContext context, 壔.CalcValue result, ref double value)
+		internal void 삾(ref CalcEngine.CalcContext context, FormulaCore.CalcValue result, ref double value)
 		{
 			switch (this.GetValueKind())
 			{
@@ -974,7 +974,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal void 쀉(ref CalcEngine.CalcContext context, 壔.CalcValue result, ref double value)
+		internal void 쀉(ref CalcEngine.CalcContext context, FormulaCore.CalcValue result, ref double value)
 		{
 			switch (this.GetValueKind())
 			{
@@ -1005,7 +1005,7 @@ internal partial class Worksheet
 		/// When recalculation grows the node count, the value is not settled yet, so false is
 		/// returned and result is left untouched.
 		/// </summary>
-		internal bool 뽔(ref CalcEngine.CalcContext context, 壔.CalcValue result, ref double value)
+		internal bool 뽔(ref CalcEngine.CalcContext context, FormulaCore.CalcValue result, ref double value)
 		{
 			if (this.뽔(ref context))
 			{
@@ -1041,23 +1041,23 @@ internal partial class Worksheet
 			}
 		}
 
-		internal 壔.匱 쓼(ref CalcEngine.CalcContext context)
+		internal FormulaCore.FormulaValueKind 쓼(ref CalcEngine.CalcContext context)
 		{
 			this.RefreshValue(ref context);
 			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 			case Worksheet.CellAlignmentKind.None:
-				return 壔.匱.쀉;
+				return FormulaCore.FormulaValueKind.Number;
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
-				return 壔.匱.삾;
+				return FormulaCore.FormulaValueKind.Text;
 			case Worksheet.CellAlignmentKind.Logical:
-				return 壔.匱.셳;
+				return FormulaCore.FormulaValueKind.Logical;
 			case Worksheet.CellAlignmentKind.Error:
-				return 壔.匱.숨;
+				return FormulaCore.FormulaValueKind.Error;
 			default:
-				return 壔.匱.숨;
+				return FormulaCore.FormulaValueKind.Error;
 			}
 		}
 
@@ -1210,7 +1210,7 @@ internal partial class Worksheet
 			return end + 1;
 		}
 
-		internal int 뽔(CellColumn source, int sourceRow, ref double value, CellColumn target, int targetRow, 壔.CopyContext copier, ref Worksheet.ArrayGuard destination, int slot, bool keepLinks)
+		internal int 뽔(CellColumn source, int sourceRow, ref double value, CellColumn target, int targetRow, FormulaCore.CopyContext copier, ref Worksheet.ArrayGuard destination, int slot, bool keepLinks)
 		{
 			꼖 targetBook = target.Dependencies();
 			// A destination that already holds a link detaches it before the new formula is
@@ -1219,13 +1219,13 @@ internal partial class Worksheet
 			{
 				destination.RemoveCell(targetBook, targetRow, ref target.CellSlots.Items[slot]);
 			}
-			壔.Formula2 formula = this.GetFormula(source.Dependencies());
+			FormulaCore.Formula2 formula = this.GetFormula(source.Dependencies());
 			if (copier != null)
 			{
 				Worksheet sheet = target.Context;
 				bool shared;
 				矰 table = this.GetDependencyKind(source.Dependencies(), out shared);
-				壔.Formula2 adjusted = copier.CopyFormula(formula, sourceRow, source.Epoch, targetRow, target.Epoch, table, sheet, shared);
+				FormulaCore.Formula2 adjusted = copier.CopyFormula(formula, sourceRow, source.Epoch, targetRow, target.Epoch, table, sheet, shared);
 				if (adjusted == null)
 				{
 					// A copy that cannot be adjusted, which the message ties to TABLE(...), is
@@ -1237,7 +1237,7 @@ internal partial class Worksheet
 			destination.CopyFrom(target.Context, target.LinkFormula(targetRow, formula), ref target.CellSlots.Items[slot], source.Context, ref this, ref value);
 			if (copier != null)
 			{
-				copier.얱().EndParse();
+				copier.GetTargetEngine().EndParse();
 			}
 			if (keepLinks)
 			{
@@ -1304,7 +1304,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal void 뽔(꼖 book, 捯 sink, ref double value)
+		internal void 뽔(꼖 book, INonNumericValueVisitor sink, ref double value)
 		{
 			switch (this.윛())
 			{

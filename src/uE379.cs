@@ -6,7 +6,7 @@ using SpreadsheetGear;
 /// with trailing empty sides dropped, plus a flag word for diagonals, outline and which sides were
 /// given.
 /// </summary>
-internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> {
+internal class CellBorderSet : SharedItem<CellBorderSet, CellBorderSet.BorderCollection>, IBaseEquatable<CellBorderSet> {
 
 	/// <summary>
 	/// Maps array slots 0 to 4 to the edge kinds used when walking colours, so only the first five
@@ -21,8 +21,8 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 	static BorderLine[] emptyBorders = new BorderLine[0];
 	
 	BorderLine[] borders = emptyBorders;
-	BorderFlags flags = 忦.BorderFlags.뽔;
-	static readonly BorderFlags[] borderFlags = new BorderFlags[] { 忦.BorderFlags.숨, 忦.BorderFlags.쎒, 忦.BorderFlags.식, 忦.BorderFlags.쑇, 忦.BorderFlags.쓼, 忦.BorderFlags.얱, 忦.BorderFlags.왦 };
+	BorderFlags flags = CellBorderSet.BorderFlags.None;
+	static readonly BorderFlags[] borderFlags = new BorderFlags[] { CellBorderSet.BorderFlags.Left, CellBorderSet.BorderFlags.Right, CellBorderSet.BorderFlags.Top, CellBorderSet.BorderFlags.Bottom, CellBorderSet.BorderFlags.Diagonal, CellBorderSet.BorderFlags.Vertical, CellBorderSet.BorderFlags.Horizontal };
 	/// <summary>
 	/// Combines the comparable flags and length first, so two sets that differ only in masked flags
 	/// hash the same, matching 쀉(忦).
@@ -36,22 +36,22 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 		return hash;
 	}
 	
-	internal override 忦 GetSelf()
+	internal override CellBorderSet GetSelf()
 	{
 		return this;
 	}
 	
-	internal class BorderCollection : SharedItem<忦, 忦.BorderCollection>.Pool
+	internal class BorderCollection : SharedItem<CellBorderSet, CellBorderSet.BorderCollection>.Pool
 	{
-		internal BorderCollection(坪 owner) : base(owner, 17) {}
+		internal BorderCollection(Workbook owner) : base(owner, 17) {}
 		
 		/// <summary>
 		/// The array length is the last non-empty side plus one, checked from the diagonal
 		/// downwards. For example, only right set gives length 2 with left stored as given.
 		/// </summary>
-		internal 忦 뽔(BorderLine top, BorderLine left, BorderLine bottom, BorderLine right, BorderLine diagonal, BorderFlags flags)
+		internal CellBorderSet Create(BorderLine top, BorderLine left, BorderLine bottom, BorderLine right, BorderLine diagonal, BorderFlags flags)
 		{
-			忦 border = base.TakeSpare();
+			CellBorderSet border = base.TakeSpare();
 			border.flags = flags;
 			int count = 0;
 			if (!diagonal.IsEmpty)
@@ -105,20 +105,20 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 			return border;
 		}
 		
-		internal 忦 뽔()
+		internal CellBorderSet CreateEmpty()
 		{
-			忦 border = base.TakeSpare();
-			border.윛();
+			CellBorderSet border = base.TakeSpare();
+			border.Clear();
 			border = this.Intern(border);
 			return border;
 		}
 		
-		internal override 忦 CreateItem()
+		internal override CellBorderSet CreateItem()
 		{
-			return new 忦(this);
+			return new CellBorderSet(this);
 		}
 		
-		internal void 뽔(StyleElementReader reader)
+		internal void Read(StyleElementReader reader)
 		{
 			int count;
 			if (reader.TryGetIntAttribute("count", out count))
@@ -132,24 +132,24 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 			{
 				if (reader.LocalName() == "border")
 				{
-					忦 border = base.TakeSpare();
-					border.뽔(reader, pending);
+					CellBorderSet border = base.TakeSpare();
+					border.Read(reader, pending);
 					border = this.Intern(border);
-					reader.GetPackage().폕.BorderList.AddAndReference(border);
+					reader.GetPackage().StyleTables.BorderList.AddAndReference(border);
 					return;
 				}
 				((XmlPartReader)reader).SkipIgnorable();
 			});
 		}
 		
-		internal void 뽔(XmlPartWriter writer, System.Collections.Generic.List<忦> list)
+		internal void Write(XmlPartWriter writer, System.Collections.Generic.List<CellBorderSet> list)
 		{
 			writer.WriteStartElement("borders");
 			int count = list.Count;
 			writer.WriteIntAttribute("count", count);
 			for (int i = 0; i < count; i++)
 			{
-				list[i].쀉(writer);
+				list[i].WriteXml(writer);
 			}
 			writer.WriteEndElement();
 		}
@@ -158,24 +158,24 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 	[Flags]
 	internal enum BorderFlags : ushort
 	{
-		뽔 = 0,
-		쀉 = 1,
-		삾 = 2,
-		셳 = 4,
-		숨 = 8,
-		식 = 16,
-		쎒 = 32,
-		쑇 = 64,
-		쓼 = 128,
-		얱 = 256,
-		왦 = 512,
+		None = 0,
+		DiagonalUp = 1,
+		DiagonalDown = 2,
+		Outline = 4,
+		Left = 8,
+		Top = 16,
+		Right = 32,
+		Bottom = 64,
+		Diagonal = 128,
+		Vertical = 256,
+		Horizontal = 512,
 		윛 = 1024,
 		
 		/// <summary>
 		/// 종 masks bits 8 to 512, the seven side-present flags; 쟐 is zero and equals 뽔.
 		/// </summary>
 		쟐 = 0,
-		종 = 1016
+		SideMask = 1016
 	}
 	
 	internal BorderLine this[int index]
@@ -226,7 +226,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 		}
 	}
 	
-	internal bool 쪤()
+	internal bool IsUniformColor()
 	{
 		if (borders.Length != 0)
 		{
@@ -251,7 +251,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 		return true;
 	}
 	
-	internal bool 짯()
+	internal bool IsUniformLineStyle()
 	{
 		if (borders.Length != 0)
 		{
@@ -274,7 +274,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 		return true;
 	}
 	
-	internal bool 줺()
+	internal bool IsUniformWeight()
 	{
 		if (borders.Length != 0)
 		{
@@ -307,13 +307,13 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 			switch (bordersIndex)
 			{
 			case BordersIndex.DiagonalDown:
-				if (this.종())
+				if (this.IsDiagonalDown())
 				{
 					num = 4;
 				}
 				break;
 			case BordersIndex.DiagonalUp:
-				if (this.쟐())
+				if (this.IsDiagonalUp())
 				{
 					num = 4;
 				}
@@ -344,14 +344,14 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 			switch (bordersIndex)
 			{
 			case BordersIndex.DiagonalDown:
-				this.식(flag = (value.Style != 0));
+				this.SetDiagonalDown(flag = (value.Style != 0));
 				if (flag)
 				{
 					num = 4;
 				}
 				break;
 			case BordersIndex.DiagonalUp:
-				this.숨(flag = (value.Style != 0));
+				this.SetDiagonalUp(flag = (value.Style != 0));
 				if (flag)
 				{
 					num = 4;
@@ -374,69 +374,69 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 		}
 	}
 	
-	internal bool 종()
+	internal bool IsDiagonalDown()
 	{
-		return (this.flags & 忦.BorderFlags.삾) > 忦.BorderFlags.뽔;
+		return (this.flags & CellBorderSet.BorderFlags.DiagonalDown) > CellBorderSet.BorderFlags.None;
 	}
 	
-	internal void 식(bool enabled)
-	{
-		if (enabled)
-		{
-			this.flags |= 忦.BorderFlags.삾;
-			return;
-		}
-		this.flags &= ~忦.BorderFlags.삾;
-	}
-	
-	internal bool 쟐()
-	{
-		return (this.flags & 忦.BorderFlags.쀉) > 忦.BorderFlags.뽔;
-	}
-	
-	internal void 숨(bool enabled)
+	internal void SetDiagonalDown(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= 忦.BorderFlags.쀉;
+			this.flags |= CellBorderSet.BorderFlags.DiagonalDown;
 			return;
 		}
-		this.flags &= ~忦.BorderFlags.쀉;
+		this.flags &= ~CellBorderSet.BorderFlags.DiagonalDown;
 	}
 	
-	internal void 윛()
+	internal bool IsDiagonalUp()
+	{
+		return (this.flags & CellBorderSet.BorderFlags.DiagonalUp) > CellBorderSet.BorderFlags.None;
+	}
+	
+	internal void SetDiagonalUp(bool enabled)
+	{
+		if (enabled)
+		{
+			this.flags |= CellBorderSet.BorderFlags.DiagonalUp;
+			return;
+		}
+		this.flags &= ~CellBorderSet.BorderFlags.DiagonalUp;
+	}
+	
+	internal void Clear()
 	{
 		// Keeps only the 윛 bit, so side-present, diagonal and outline flags are all cleared.
-		this.flags &= 忦.BorderFlags.윛;
-		this.borders = 忦.emptyBorders;
+		this.flags &= CellBorderSet.BorderFlags.윛;
+		this.borders = CellBorderSet.emptyBorders;
 		base.MarkModified();
 	}
 	
-	internal void 뽔(CellFormat.CellFormatAttribute.AttributeGroup target)
+	internal void AddColorsTo(CellFormat.CellFormatAttribute.AttributeGroup target)
 	{
-		int num = System.Math.Min(this.borders.Length, 忦.edgeKinds.Length);
+		int num = System.Math.Min(this.borders.Length, CellBorderSet.edgeKinds.Length);
 		for (int i = 0; i < num; i++)
 		{
-			this.borders[i].LineColor.AddTo(target, 忦.edgeKinds[i]);
+			this.borders[i].LineColor.AddTo(target, CellBorderSet.edgeKinds[i]);
 		}
 	}
 	
-	internal void 뽔(CellFormat target, ref CellFormat.AttributeGroupList state, int position)
+	internal void AddColorsTo(CellFormat target, ref CellFormat.AttributeGroupList state, int position)
 	{
-		int num = System.Math.Min(this.borders.Length, 忦.edgeKinds.Length);
+		int num = System.Math.Min(this.borders.Length, CellBorderSet.edgeKinds.Length);
 		for (int i = 0; i < num; i++)
 		{
-			this.borders[i].LineColor.AddTo(target, ref state, position, 忦.edgeKinds[i]);
+			this.borders[i].LineColor.AddTo(target, ref state, position, CellBorderSet.edgeKinds[i]);
 		}
 	}
 	
 	internal override void Reset()
 	{
 		base.Reset();
-		this.flags &= 忦.BorderFlags.윛;
+		this.flags &= CellBorderSet.BorderFlags.윛;
 	}
 	
-	internal override void CopyFrom(忦 source)
+	internal override void CopyFrom(CellBorderSet source)
 	{
 		this.flags = source.flags;
 		int num = source.borders.Length;
@@ -449,12 +449,12 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 			BorderLine border = source.borders[i];
 			// Colours are re-resolved from the source's context into this instance's context,
 			// because the two may belong to different workbooks.
-			this.borders[i] = new BorderLine(border.Style, ColorSpec.ConvertToWorkbook(border.LineColor, base.GetWorkbook(), ((SharedItem<忦, 忦.BorderCollection>)source).GetWorkbook()));
+			this.borders[i] = new BorderLine(border.Style, ColorSpec.ConvertToWorkbook(border.LineColor, base.GetWorkbook(), ((SharedItem<CellBorderSet, CellBorderSet.BorderCollection>)source).GetWorkbook()));
 		}
 		base.MarkModified();
 	}
 	
-	internal bool 쀉(忦 other)
+	internal bool IsSameAs(CellBorderSet other)
 	{
 		if (this.ComparableFlags() != other.ComparableFlags() || this.borders.Length != other.borders.Length)
 		{
@@ -470,12 +470,12 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 		return true;
 	}
 	
-	bool IBaseEquatable<忦>.BaseEquals(忦 other)
+	bool IBaseEquatable<CellBorderSet>.BaseEquals(CellBorderSet other)
 	{
-		return this.쀉(other);
+		return this.IsSameAs(other);
 	}
 	
-	internal int 왦()
+	internal int GetSideCount()
 	{
 		return this.borders.Length;
 	}
@@ -484,7 +484,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 	/// Returns this when the trimmed input equals the current sides, else a shared copy holding the
 	/// first non-empty-trailing entries.
 	/// </summary>
-	internal 忦 뽔(BorderLine[] newBorders)
+	internal CellBorderSet WithBorders(BorderLine[] newBorders)
 	{
 		int num = newBorders.Length;
 		while (num > 0 && newBorders[num - 1].IsEmpty)
@@ -501,11 +501,11 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 		}
 		if (!same)
 		{
-			忦.BorderCollection factory = base.GetPool();
-			忦 copy = factory.CreateCopy(this);
+			CellBorderSet.BorderCollection factory = base.GetPool();
+			CellBorderSet copy = factory.CreateCopy(this);
 			if (num != copy.borders.Length)
 			{
-				copy.borders = ((num != 0) ? new BorderLine[num] : 忦.emptyBorders);
+				copy.borders = ((num != 0) ? new BorderLine[num] : CellBorderSet.emptyBorders);
 			}
 			ArrayUtil.Copy(newBorders, copy.borders, num);
 			return factory.Intern(copy);
@@ -517,12 +517,12 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 	/// Keeps only sides equal in both sets and clears the rest, then trims trailing empty sides;
 	/// the result is a shared instance.
 	/// </summary>
-	internal 忦 뽔(忦 other)
+	internal CellBorderSet Intersect(CellBorderSet other)
 	{
-		if (!this.쀉(other))
+		if (!this.IsSameAs(other))
 		{
-			忦.BorderCollection factory = base.GetPool();
-			忦 copy = factory.CreateCopy(this);
+			CellBorderSet.BorderCollection factory = base.GetPool();
+			CellBorderSet copy = factory.CreateCopy(this);
 			int last = -1;
 			for (int i = 0; i < copy.borders.Length; i++)
 			{
@@ -551,7 +551,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 	/// right, top colour and bottom colour at shifts 0 and 7 of otherBits, diagonal colour at 14
 	/// and style at 21; diagonal direction flags use bits 14 and 15 of colorBits.
 	/// </summary>
-	internal void 뽔(ref int styleBits, ref int colorBits, ref uint otherBits)
+	internal void Pack(ref int styleBits, ref int colorBits, ref uint otherBits)
 	{
 		if (3 < this.borders.Length)
 		{
@@ -583,25 +583,25 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 			styleBits |= (int)top.Style << 8;
 			otherBits |= (uint)top.GetMappedColorCode(base.GetWorkbook());
 		}
-		if (this.종())
+		if (this.IsDiagonalDown())
 		{
 			colorBits |= 16384;
 		}
-		if (this.쟐())
+		if (this.IsDiagonalUp())
 		{
 			colorBits |= 32768;
 		}
 	}
 	
-	internal void 뽔(StyleElementReader reader)
+	internal void Read(StyleElementReader reader)
 	{
-		this.뽔(reader, new BorderLine[7]);
+		this.Read(reader, new BorderLine[7]);
 	}
 	
-	internal void 뽔(StyleElementReader reader, BorderLine[] pending)
+	internal void Read(StyleElementReader reader, BorderLine[] pending)
 	{
 		int last = -1;
-		this.윛();
+		this.Clear();
 		reader.ForEachAttribute(delegate
 		{
 			switch (reader.CurrentLocalName())
@@ -609,26 +609,26 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 			case "diagonalUp":
 				if (((XmlPartReader)reader).ReadBoolean())
 				{
-					this.flags |= 忦.BorderFlags.쀉;
+					this.flags |= CellBorderSet.BorderFlags.DiagonalUp;
 					return;
 				}
-				this.flags &= ~忦.BorderFlags.쀉;
+				this.flags &= ~CellBorderSet.BorderFlags.DiagonalUp;
 				return;
 			case "diagonalDown":
 				if (((XmlPartReader)reader).ReadBoolean())
 				{
-					this.flags |= 忦.BorderFlags.삾;
+					this.flags |= CellBorderSet.BorderFlags.DiagonalDown;
 					return;
 				}
-				this.flags &= ~忦.BorderFlags.삾;
+				this.flags &= ~CellBorderSet.BorderFlags.DiagonalDown;
 				return;
 			case "outline":
 				if (((XmlPartReader)reader).ReadBoolean())
 				{
-					this.flags |= 忦.BorderFlags.셳;
+					this.flags |= CellBorderSet.BorderFlags.Outline;
 					return;
 				}
-				this.flags &= ~忦.BorderFlags.셳;
+				this.flags &= ~CellBorderSet.BorderFlags.Outline;
 				return;
 			}
 			((XmlPartReader)reader).CheckAttribute();
@@ -640,31 +640,31 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 			switch (reader.LocalName())
 			{
 			case "left":
-				this.flags |= 忦.BorderFlags.숨;
+				this.flags |= CellBorderSet.BorderFlags.Left;
 				index = 0;
 				break;
 			case "right":
-				this.flags |= 忦.BorderFlags.쎒;
+				this.flags |= CellBorderSet.BorderFlags.Right;
 				index = 1;
 				break;
 			case "top":
-				this.flags |= 忦.BorderFlags.식;
+				this.flags |= CellBorderSet.BorderFlags.Top;
 				index = 2;
 				break;
 			case "bottom":
-				this.flags |= 忦.BorderFlags.쑇;
+				this.flags |= CellBorderSet.BorderFlags.Bottom;
 				index = 3;
 				break;
 			case "diagonal":
-				this.flags |= 忦.BorderFlags.쓼;
+				this.flags |= CellBorderSet.BorderFlags.Diagonal;
 				index = 4;
 				break;
 			case "vertical":
-				this.flags |= 忦.BorderFlags.얱;
+				this.flags |= CellBorderSet.BorderFlags.Vertical;
 				index = 5;
 				break;
 			case "horizontal":
-				this.flags |= 忦.BorderFlags.왦;
+				this.flags |= CellBorderSet.BorderFlags.Horizontal;
 				index = 6;
 				break;
 			default:
@@ -693,7 +693,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 		ArrayUtil.Copy(pending, this.borders, last + 1);
 	}
 	
-	internal bool 쓼()
+	internal bool HasAnyLine()
 	{
 		for (int i = 0; i < this.borders.Length; i++)
 		{
@@ -705,49 +705,49 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 		return false;
 	}
 	
-	internal void 쀉(XmlPartWriter writer)
+	internal void WriteXml(XmlPartWriter writer)
 	{
 		writer.WriteStartElement("border");
-		if (this.종())
+		if (this.IsDiagonalDown())
 		{
 			writer.WriteBoolAttribute("diagonalDown", true);
 		}
-		if (this.쟐())
+		if (this.IsDiagonalUp())
 		{
 			writer.WriteBoolAttribute("diagonalUp", true);
 		}
-		if ((this.flags & 忦.BorderFlags.셳) > 忦.BorderFlags.뽔)
+		if ((this.flags & CellBorderSet.BorderFlags.Outline) > CellBorderSet.BorderFlags.None)
 		{
 			writer.WriteBoolAttribute("outline", true);
 		}
 		for (int i = 0; i < this.borders.Length; i++)
 		{
-			this.borders[i].WriteXml(忦.borderNames[i], writer, false);
+			this.borders[i].WriteXml(CellBorderSet.borderNames[i], writer, false);
 		}
 		// Always writes left through diagonal, using the default border for missing ones, so the
 		// element lists all five sides.
 		for (int i = this.borders.Length; i <= 4; i++)
 		{
-			BorderLine.Empty.WriteXml(忦.borderNames[i], writer, false);
+			BorderLine.Empty.WriteXml(CellBorderSet.borderNames[i], writer, false);
 		}
 		writer.WriteEndElement();
 	}
 	
-	internal void 뽔(XmlPartWriter writer)
+	internal void WriteSetSides(XmlPartWriter writer)
 	{
 		writer.WriteStartElement("border");
 		// Writes only the four edges whose side-present flag is set.
 		for (int i = 0; i < 4; i++)
 		{
-			if ((忦.borderFlags[i] & this.flags) > 忦.BorderFlags.뽔)
+			if ((CellBorderSet.borderFlags[i] & this.flags) > CellBorderSet.BorderFlags.None)
 			{
-				this[i].WriteXml(忦.borderNames[i], writer, true);
+				this[i].WriteXml(CellBorderSet.borderNames[i], writer, true);
 			}
 		}
 		writer.WriteEndElement();
 	}
 	
-	internal static bool 뽔(忦 first, 忦 second)
+	internal static bool SideFlagsEqual(CellBorderSet first, CellBorderSet second)
 	{
 		int firstFlags;
 		if (first == null)
@@ -756,105 +756,105 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 		}
 		else
 		{
-			firstFlags = (int)first.쑇();
+			firstFlags = (int)first.GetSideFlags();
 		}
 		BorderFlags secondFlags;
 		if (second != null)
 		{
-			secondFlags = second.쑇();
+			secondFlags = second.GetSideFlags();
 		}
 		else
 		{
-			secondFlags = 忦.BorderFlags.뽔;
+			secondFlags = CellBorderSet.BorderFlags.None;
 		}
 		return firstFlags == (int)secondFlags;
 	}
 	
-	internal 忦(忦.BorderCollection factory) : base(factory)
+	internal CellBorderSet(CellBorderSet.BorderCollection factory) : base(factory)
 	{
-		this.borders = 忦.emptyBorders;
-		this.flags = 忦.BorderFlags.뽔;
+		this.borders = CellBorderSet.emptyBorders;
+		this.flags = CellBorderSet.BorderFlags.None;
 	}
 	
-	internal 忦(忦.BorderCollection factory, 忦.BorderFlags flags) : base(factory)
+	internal CellBorderSet(CellBorderSet.BorderCollection factory, CellBorderSet.BorderFlags flags) : base(factory)
 	{
-		this.borders = 忦.emptyBorders;
+		this.borders = CellBorderSet.emptyBorders;
 		this.flags = flags;
 	}
 	
-	internal 忦.BorderFlags 쎒()
+	internal CellBorderSet.BorderFlags GetFlags()
 	{
 		return this.flags;
 	}
 	
-	internal void 뽔(忦.BorderFlags value)
+	internal void SetFlags(CellBorderSet.BorderFlags value)
 	{
 		this.flags = value;
 	}
 	
-	internal 忦.BorderFlags 쑇()
+	internal CellBorderSet.BorderFlags GetSideFlags()
 	{
-		return this.flags & 忦.BorderFlags.종;
+		return this.flags & CellBorderSet.BorderFlags.SideMask;
 	}
 	
-	internal bool 식()
+	internal bool HasTop()
 	{
-		return (this.flags & 忦.BorderFlags.식) != 忦.BorderFlags.뽔;
+		return (this.flags & CellBorderSet.BorderFlags.Top) != CellBorderSet.BorderFlags.None;
 	}
 	
-	internal void 셳(bool enabled)
+	internal void SetHasTop(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= 忦.BorderFlags.식;
+			this.flags |= CellBorderSet.BorderFlags.Top;
 			return;
 		}
-		this.flags &= ~忦.BorderFlags.식;
+		this.flags &= ~CellBorderSet.BorderFlags.Top;
 	}
 	
-	internal bool 숨()
+	internal bool HasLeft()
 	{
-		return (this.flags & 忦.BorderFlags.숨) > 忦.BorderFlags.뽔;
+		return (this.flags & CellBorderSet.BorderFlags.Left) > CellBorderSet.BorderFlags.None;
 	}
 	
-	internal void 삾(bool enabled)
+	internal void SetHasLeft(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= 忦.BorderFlags.숨;
+			this.flags |= CellBorderSet.BorderFlags.Left;
 			return;
 		}
-		this.flags &= ~忦.BorderFlags.숨;
+		this.flags &= ~CellBorderSet.BorderFlags.Left;
 	}
 	
-	internal bool 셳()
+	internal bool HasBottom()
 	{
-		return (this.flags & 忦.BorderFlags.쑇) > 忦.BorderFlags.뽔;
+		return (this.flags & CellBorderSet.BorderFlags.Bottom) > CellBorderSet.BorderFlags.None;
 	}
 	
-	internal void 쀉(bool enabled)
+	internal void SetHasBottom(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= 忦.BorderFlags.쑇;
+			this.flags |= CellBorderSet.BorderFlags.Bottom;
 			return;
 		}
-		this.flags &= ~忦.BorderFlags.쑇;
+		this.flags &= ~CellBorderSet.BorderFlags.Bottom;
 	}
 	
-	internal bool 쀉()
+	internal bool HasRight()
 	{
-		return (this.flags & 忦.BorderFlags.쎒) > 忦.BorderFlags.뽔;
+		return (this.flags & CellBorderSet.BorderFlags.Right) > CellBorderSet.BorderFlags.None;
 	}
 	
-	internal void 뽔(bool enabled)
+	internal void SetHasRight(bool enabled)
 	{
 		if (enabled)
 		{
-			this.flags |= 忦.BorderFlags.쎒;
+			this.flags |= CellBorderSet.BorderFlags.Right;
 			return;
 		}
-		this.flags &= ~忦.BorderFlags.쎒;
+		this.flags &= ~CellBorderSet.BorderFlags.Right;
 	}
 	
 	/// <summary>
@@ -862,9 +862,9 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> 
 	/// </summary>
 	BorderFlags ComparableFlags()
 	{
-		if ((this.flags & 忦.BorderFlags.윛) == 忦.BorderFlags.뽔)
+		if ((this.flags & CellBorderSet.BorderFlags.윛) == CellBorderSet.BorderFlags.None)
 		{
-			return this.flags & ~忦.BorderFlags.종;
+			return this.flags & ~CellBorderSet.BorderFlags.SideMask;
 		}
 		return this.flags;
 	}

@@ -54,15 +54,15 @@ internal class SystemDrawingRenderContext : RenderContext
 			Bounds = any ? 헹.뽔(Bounds, rect) : rect;
 			any = true;
 		}
-		private void Add(팥[] points)
+		private void Add(PixelPoint[] points)
 		{
-			foreach (팥 p in points) Add(new 헹(p.삾(), p.쀉(), 0, 0));
+			foreach (PixelPoint p in points) Add(new 헹(p.GetX(), p.GetY(), 0, 0));
 		}
 		internal override void DrawRectangle(int x, int y, int width, int height, float radiusX, float radiusY) => Add(new 헹(x, y, width, height));
-		internal override void DrawPoints(팥[] points) => Add(points);
-		internal override void DrawLine(팥 start, 팥 end) => Add(new[] { start, end });
-		internal override void DrawPolygon(팥[] points) => Add(points);
-		internal override void DrawCurve(팥[] points, bool closed) => Add(points);
+		internal override void DrawPoints(PixelPoint[] points) => Add(points);
+		internal override void DrawLine(PixelPoint start, PixelPoint end) => Add(new[] { start, end });
+		internal override void DrawPolygon(PixelPoint[] points) => Add(points);
+		internal override void DrawCurve(PixelPoint[] points, bool closed) => Add(points);
 		internal override void AddRectangle(헹 bounds) => Add(bounds);
 		internal override void AddRectangle(횮 size) => Add(헹.뽔(size));
 		internal override void AddEllipse(헹 bounds) => Add(bounds);
@@ -94,10 +94,10 @@ internal class SystemDrawingRenderContext : RenderContext
 
 	private void Record(string operation, int x, int y, int width, int height, Color color) => Record(operation, new 헹(x, y, width, height), color);
 
-	private void Record(string operation, 팥[] points, int start, int count, Color color)
+	private void Record(string operation, PixelPoint[] points, int start, int count, Color color)
 	{
 		RecordedPath path = new RecordedPath();
-		팥[] part = new 팥[count];
+		PixelPoint[] part = new PixelPoint[count];
 		System.Array.Copy(points, start, part, 0, count);
 		path.DrawPoints(part);
 		Record(operation, path.Bounds, color);
@@ -116,14 +116,14 @@ internal class SystemDrawingRenderContext : RenderContext
 	{
 		if (item is TextElement text)
 		{
-			Record("Text", ((LayoutElement)text).윛(), ColorOf(brush), text.Text());
+			Record("Text", ((LayoutElement)text).GetPixelBox(), ColorOf(brush), text.Text());
 		}
 		else
 		{
-			Record("Item", item is LayoutElement box ? box.윛() : 헹.fvz, ColorOf(brush), item.GetType().Name);
+			Record("Item", item is LayoutElement box ? box.GetPixelBox() : 헹.fvz, ColorOf(brush), item.GetType().Name);
 		}
 	}
-	internal override 룼 GetGraphicsState(UIElement item) => default(룼);
+	internal override RenderPassState GetGraphicsState(UIElement item) => default(RenderPassState);
 	internal override int SaveState() => ++saved;
 	internal override void RestoreState(int token, UIElement item) { }
 	internal override void BeginItem(UIElement item) { }
@@ -137,17 +137,17 @@ internal class SystemDrawingRenderContext : RenderContext
 	internal override double MeasureTextFormat(TextBlock format) => format.GetLineHeight(GetDevice());
 	internal override 더 CreatePathFill(IFillFormat fill, ShapeCanvas canvas, bool isOutline = false) => CreateFill(fill);
 	internal override 더 CreateOutlineFill(IFillFormat fill, ShapeGeometry outline, bool isOutline = false) => CreateFill(fill);
-	internal override 더 CreatePolygonFill(IFillFormat fill, 팥[] points, bool closed, bool isOutline = false) => CreateFill(fill);
+	internal override 더 CreatePolygonFill(IFillFormat fill, PixelPoint[] points, bool closed, bool isOutline = false) => CreateFill(fill);
 	internal override 더 CreateRectangleFill(IFillFormat fill, 헹 bounds, bool flipHorizontal, bool flipVertical, bool rotateWithShape, bool isOutline = false) => CreateFill(fill);
-	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, GradientBrushStop[] stops, 유 geometry, ShapeGeometry.Data options) => new RecordedBrush();
-	internal override 더 CreatePatternBrush(깦 pattern, Color foreColor, Color backColor) => new RecordedBrush { Color = foreColor };
+	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, GradientBrushStop[] stops, GradientGeometry geometry, ShapeGeometry.Data options) => new RecordedBrush();
+	internal override 더 CreatePatternBrush(PresetHatchPattern pattern, Color foreColor, Color backColor) => new RecordedBrush { Color = foreColor };
 	internal override 더 CreateSolidBrush(Color color, bool isOutline = false) => new RecordedBrush { Color = AdjustColor(color, false) };
 	internal override ShapeCanvas CreatePath() => new RecordedPath();
 	internal override RenderPen CreatePen(Color color) => CreatePen(color, 1.0);
 	internal override RenderPen CreatePen(Color color, double width) => new RecordedPen { PenColor = AdjustColor(color, true), Width = (float)width };
-	internal override RenderPen CreateStyledPen(Color color, double width, PenLineCap lineStart, 꿐 lineEnd, LineDashStyle dashStyle) => CreatePen(color, width);
-	internal override RenderPen CreateLinePen(ILineFormat line) => CreateLinePen(line, 1.0, default(PenLineCap), default(꿐));
-	internal override RenderPen CreateLinePen(ILineFormat line, double scale, PenLineCap lineStart, 꿐 lineEnd) => line == null || !line.Visible ? null : CreatePen(line.ForeColor.RGB, line.Weight * scale);
+	internal override RenderPen CreateStyledPen(Color color, double width, PenLineCap lineStart, LineJoinStyle lineEnd, LineDashStyle dashStyle) => CreatePen(color, width);
+	internal override RenderPen CreateLinePen(ILineFormat line) => CreateLinePen(line, 1.0, default(PenLineCap), default(LineJoinStyle));
+	internal override RenderPen CreateLinePen(ILineFormat line, double scale, PenLineCap lineStart, LineJoinStyle lineEnd) => line == null || !line.Visible ? null : CreatePen(line.ForeColor.RGB, line.Weight * scale);
 	private 더 CreateFill(IFillFormat fill) => fill == null || !fill.Visible ? null : CreateSolidBrush(fill.ForeColor.RGB);
 	internal override void FillEllipse(더 brush, 헹 bounds) => Record("FillEllipse", bounds, ColorOf(brush));
 	internal override void FillEllipse(더 brush, int x, int y, int width, int height) => Record("FillEllipse", x, y, width, height, ColorOf(brush));
@@ -157,13 +157,13 @@ internal class SystemDrawingRenderContext : RenderContext
 	internal override void DrawEllipse(RenderPen pen, int x, int y, int width, int height) => Record("DrawEllipse", x, y, width, height, ColorOf(pen));
 	internal override void DrawLine(RenderPen pen, int x1, int y1, int x2, int y2) => Record("DrawLine", 헹.뽔(x1, y1, x2, y2), ColorOf(pen));
 	internal override void DrawLine(RenderPen pen, IntBounds line) => Record("DrawLine", 헹.뽔(line.X, line.Y, line.Width, line.Height), ColorOf(pen));
-	internal override void DrawPointRange(RenderPen pen, 팥[] points, int start, int count) => Record("DrawLines", points, start, count, ColorOf(pen));
+	internal override void DrawPointRange(RenderPen pen, PixelPoint[] points, int start, int count) => Record("DrawLines", points, start, count, ColorOf(pen));
 	internal override void FillPath(더 brush, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush), FigureOf(path));
 	internal override void FillPathWithPen(더 brush, RenderPen pen, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush), FigureOf(path));
 	internal override void DrawPath(RenderPen pen, ShapeCanvas path) => Record("DrawPath", BoundsOf(path), ColorOf(pen), FigureOf(path));
-	internal override void FillPolygon(더 brush, 팥[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
-	internal override void FillAndDrawPolygon(더 brush, RenderPen pen, 팥[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
-	internal override void DrawPolygon(RenderPen pen, 팥[] points, int start, int count) => Record("DrawPolygon", points, start, count, ColorOf(pen));
+	internal override void FillPolygon(더 brush, PixelPoint[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
+	internal override void FillAndDrawPolygon(더 brush, RenderPen pen, PixelPoint[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
+	internal override void DrawPolygon(RenderPen pen, PixelPoint[] points, int start, int count) => Record("DrawPolygon", points, start, count, ColorOf(pen));
 	internal override void FillArea(더 brush, 헹 bounds) => Record("FillArea", bounds, ColorOf(brush));
 	internal override void FillBox(더 brush, int x, int y, int width, int height) => Record("FillBox", x, y, width, height, ColorOf(brush));
 	internal override void FillShape(더 brush, RenderPen pen, 헹 bounds) => Record("FillShape", bounds, ColorOf(brush));

@@ -59,7 +59,7 @@ public class CalcTests
 	[Fact]
 	public void FunctionArgumentClassFallsBackPastTheLeadingPositions()
 	{
-		var function = new 壔.FunctionInfo(77, 1, 255, OperandClass.Value, OperandClass.RepeatedReference, new[] { OperandClass.Reference, OperandClass.Value });
+		var function = new FormulaCore.FunctionInfo(77, 1, 255, OperandClass.Value, OperandClass.RepeatedReference, new[] { OperandClass.Reference, OperandClass.Value });
 		Assert.Equal(OperandClass.Reference, function.GetArgumentClass(0));
 		Assert.Equal(OperandClass.Value, function.GetArgumentClass(1));
 		Assert.Equal(OperandClass.RepeatedReference, function.GetArgumentClass(2));

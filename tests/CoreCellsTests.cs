@@ -16,7 +16,7 @@ public class CoreCellsTests
 		set.SetRange(10, 19, 5);
 		set.SetRange(20, 29, 5);
 		set.SetRange(40, 49, 0);
-		Assert.Equal(1, set.짯());
+		Assert.Equal(1, set.GetRunCount());
 		Assert.Equal(5, set.Get(25));
 		Assert.Equal(0, set.Get(30));
 	}
@@ -54,7 +54,7 @@ public class CoreCellsTests
 		BlockSet set = NewSet();
 		set.SetRange(10, 19, 7);
 		set.SetRange(90, 99, 2);
-		set.얱(12, 5);
+		set.DeleteRange(12, 5);
 		Assert.Equal(7, set.Get(14));
 		Assert.Equal(0, set.Get(15));
 		Assert.Equal(2, set.Get(85));
@@ -68,7 +68,7 @@ public class CoreCellsTests
 		source.Set(0, 1);
 		source.Set(1, 2);
 		BlockSet target = NewSet();
-		target.뽔(ref source, 0, 1, 10, 14);
+		target.CopyFrom(ref source, 0, 1, 10, 14);
 		Assert.Equal(1, target.Get(10));
 		Assert.Equal(2, target.Get(11));
 		Assert.Equal(1, target.Get(14));

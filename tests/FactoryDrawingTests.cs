@@ -25,9 +25,9 @@ public class FactoryDrawingTests
 		RenderDevice device = worksheet.getZoomState();
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
-		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		GridView view = new GridView(worksheet, new SheetWindow(sheet, device));
 		view.SetBounds(0, 0, 0, 0, 300, 100);
-		view.종().UpdateLayout(device);
+		view.GetLayout().UpdateLayout(device);
 		view.Paint(context);
 		int[] lefts = { 0, worksheet.GetColumnWidthPixels(device, 0), 0 };
 		lefts[2] = lefts[1] + worksheet.GetColumnWidthPixels(device, 1);
@@ -78,9 +78,9 @@ public class FactoryDrawingTests
 		RenderDevice device = worksheet.getZoomState();
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
-		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		GridView view = new GridView(worksheet, new SheetWindow(sheet, device));
 		view.SetBounds(0, 0, 0, 0, 300, 100);
-		view.종().UpdateLayout(device);
+		view.GetLayout().UpdateLayout(device);
 		view.Paint(context);
 
 		// The fill covers B2 and the gridlines on its right and bottom, before the text is drawn.
@@ -96,9 +96,9 @@ public class FactoryDrawingTests
 		RenderDevice device = worksheet.getZoomState();
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
-		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		GridView view = new GridView(worksheet, new SheetWindow(sheet, device));
 		view.SetBounds(0, 0, 0, 0, 300, 100);
-		view.종().UpdateLayout(device);
+		view.GetLayout().UpdateLayout(device);
 		view.Paint(context);
 		return context.Drawn.Where(item => item.Operation == "Text").Select(item => item.Text).ToList();
 	}
@@ -119,9 +119,9 @@ public class FactoryDrawingTests
 		device.Initialize(worksheet, false, 100);
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
-		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		GridView view = new GridView(worksheet, new SheetWindow(sheet, device));
 		view.SetBounds(0, 0, 0, 0, 400, 200);
-		view.종().UpdateLayout(device);
+		view.GetLayout().UpdateLayout(device);
 		view.Paint(context);
 
 		var texts = context.Drawn.Where(item => item.Operation == "Text").ToList();

@@ -75,9 +75,9 @@ public class FactoryTextTests
 		RenderDevice device = worksheet.getZoomState();
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
-		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		GridView view = new GridView(worksheet, new SheetWindow(sheet, device));
 		view.SetBounds(0, 0, 0, 0, 300, 100);
-		view.종().UpdateLayout(device);
+		view.GetLayout().UpdateLayout(device);
 		view.Paint(context);
 		Assert.Equal(new[] { "50.0%", "-0.5" }, context.Drawn.Where(item => item.Operation == "Text").Select(item => item.Text));
 	}

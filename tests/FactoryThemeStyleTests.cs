@@ -49,7 +49,7 @@ public class FactoryThemeStyleTests
 		IRange cells = sheet.Cells;
 		// Built-in styles are reached by their built-in id (26 is Good), as a format copied from
 		// another workbook finds them.
-		IStyle good = ((坪)workbook).GetCellStyles().뽔(26, 0);
+		IStyle good = ((Workbook)workbook).GetCellStyles().GetBuiltInStyle(26, 0);
 		IRange a1 = cells["A1"];
 		a1.Value = 2.5;
 		a1.Font.Bold = true;

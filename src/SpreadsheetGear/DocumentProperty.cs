@@ -19,10 +19,10 @@ namespace SpreadsheetGear
 	internal class DocumentProperty : IDocumentProperty
 	{
 		private object value;
-		private readonly 坪 owner;
+		private readonly Workbook owner;
 		private readonly int index;
 
-		internal DocumentProperty(坪 owner, int index)
+		internal DocumentProperty(Workbook owner, int index)
 		{
 			this.owner = owner;
 			this.index = index;
@@ -312,7 +312,7 @@ namespace SpreadsheetGear
 
 		internal BuiltinDocumentProperties GetParent()
 		{
-			return this.owner.ㇱ();
+			return this.owner.GetBuiltinDocumentProperties();
 		}
 
 		/// <summary>
@@ -343,7 +343,7 @@ namespace SpreadsheetGear
 
 		private void MarkChanged()
 		{
-			this.owner.쀉(WorkbookChangeKind.DocumentProperties);
+			this.owner.NotifyEdited(WorkbookChangeKind.DocumentProperties);
 		}
 	}
 }

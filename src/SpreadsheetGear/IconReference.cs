@@ -9,31 +9,31 @@ namespace SpreadsheetGear.Data.Core.Icons
 
 /// <summary>One icon of a built-in icon set (V1 name 脡; readable copy IconReference of another build):
 /// 뽔() = index in the set, 삾() = the icon, 쀉() = the set, 뽔(脡) = same set and index.</summary>
-class 脡 : IIcon
+class IconReference : IIcon
 {
-	internal int 뽔()
+	internal int GetIndex()
 	{
 		return index;
 	}
 
-	internal Icon 삾()
+	internal Icon GetIcon()
 	{
-		return iconSet.GetIcon(뽔());
+		return iconSet.GetIcon(GetIndex());
 	}
 
-	internal IconSet 쀉()
+	internal IconSet GetIconSet()
 	{
 		return iconSet.GetId();
 	}
 
-	internal bool 뽔(脡 other)
+	internal bool IsSameIcon(IconReference other)
 	{
-		return 뽔() == other.뽔() && 쀉() == other.쀉();
+		return GetIndex() == other.GetIndex() && GetIconSet() == other.GetIconSet();
 	}
 
 	public override int GetHashCode()
 	{
-		return HashHelper.Combine((int)쀉(), 뽔());
+		return HashHelper.Combine((int)GetIconSet(), GetIndex());
 	}
 
 	/// <summary>The file names of the built-in icon sets ("3Arrows", "4Rating", ...): 뽔(IconSet) gives the name
@@ -41,7 +41,7 @@ class 脡 : IIcon
 	/// IconSetEntry.ToName/FromName (no V1 member holds them); V1 callers name it 脡.IconSetNames.</summary>
 	internal static class IconSetNames
 	{
-		internal static string 뽔(IconSet iconSet)
+		internal static string ToName(IconSet iconSet)
 		{
 			switch (iconSet)
 			{
@@ -89,7 +89,7 @@ class 脡 : IIcon
 			return null;
 		}
 
-		internal static IconSet 뽔(string name)
+		internal static IconSet FromName(string name)
 		{
 			switch (name)
 			{
@@ -140,10 +140,10 @@ class 脡 : IIcon
 
 	int IIcon.Index
 	{
-		get { return 뽔(); }
+		get { return GetIndex(); }
 	}
 
-	internal 脡(脡.IconSetEntry set, int iconIndex)
+	internal IconReference(IconReference.IconSetEntry set, int iconIndex)
 	{
 		iconSet = set;
 		index = iconIndex;
@@ -151,7 +151,7 @@ class 脡 : IIcon
 
 	private int index;
 
-	private 脡.IconSetEntry iconSet;
+	private IconReference.IconSetEntry iconSet;
 
 	internal class IconSetEntry : IIconSet
 	{
@@ -188,7 +188,7 @@ class 脡 : IIcon
 				{
 					throw new IndexOutOfRangeException("Invalid icon index.");
 				}
-				return new 脡(this, iconIndex);
+				return new IconReference(this, iconIndex);
 			}
 		}
 
@@ -202,7 +202,7 @@ class 脡 : IIcon
 			get { return GetId(); }
 		}
 
-		internal IconSetEntry(脡.IconSetEntry.IconSetCollection sets, int index)
+		internal IconSetEntry(IconReference.IconSetEntry.IconSetCollection sets, int index)
 		{
 			iconSets = sets;
 			setIndex = index;
@@ -210,7 +210,7 @@ class 脡 : IIcon
 
 		private int setIndex;
 
-		private 脡.IconSetEntry.IconSetCollection iconSets;
+		private IconReference.IconSetEntry.IconSetCollection iconSets;
 
 		internal class IconSetCollection : IIconSets
 		{
@@ -230,7 +230,7 @@ class 脡 : IIcon
 					{
 						throw new ArgumentException("Invalid icon set type.");
 					}
-					return new 脡.IconSetEntry(this, (int)iconSet);
+					return new IconReference.IconSetEntry(this, (int)iconSet);
 				}
 			}
 
@@ -239,7 +239,7 @@ class 脡 : IIcon
 				return IconTable[setIndex];
 			}
 
-			internal 脡 Find(Icon icon)
+			internal IconReference Find(Icon icon)
 			{
 				for (int i = 0; i < IconTable.Length; i++)
 				{
@@ -248,16 +248,16 @@ class 脡 : IIcon
 					{
 						if (array[j] == icon)
 						{
-							return new 脡(new 脡.IconSetEntry(this, i), j);
+							return new IconReference(new IconReference.IconSetEntry(this, i), j);
 						}
 					}
 				}
 				return null;
 			}
 
-			internal 脡 Create(IconSet iconSet, int iconIndex)
+			internal IconReference Create(IconSet iconSet, int iconIndex)
 			{
-				return new 脡(new 脡.IconSetEntry(this, (int)iconSet), iconIndex);
+				return new IconReference(new IconReference.IconSetEntry(this, (int)iconSet), iconIndex);
 			}
 
 			private static readonly Icon[][] IconTable = new Icon[][]

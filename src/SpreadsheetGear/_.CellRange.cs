@@ -51,7 +51,7 @@ using SpreadsheetGear;
                         break;
                 }
                 RangeChangeKind changeKind = RangeChangeKind.Values;
-                worksheet.ckd.쪤();
+                worksheet.ckd.BeginCopy();
                 try
                 {
                     bool validating = true;
@@ -115,7 +115,7 @@ using SpreadsheetGear;
                         validating = false;
                     }
                 }
-                finally { worksheet.ckd.짯(); }
+                finally { worksheet.ckd.EndCopy(); }
 
                 // A paste origin is applied only when it belongs to the same workbook set as the
                 // target.
@@ -137,7 +137,7 @@ using SpreadsheetGear;
 
                 RangeChangeKind changeKind = RangeChangeKind.Values;
 
-                worksheet.ckd.쪤();
+                worksheet.ckd.BeginCopy();
                 try
                 {
                     if (!worksheet.autoFilterApplied)
@@ -173,7 +173,7 @@ using SpreadsheetGear;
                         finally { worksheet.autoFilterApplied = true; }
                     }
                 }
-                finally { worksheet.ckd.짯(); }
+                finally { worksheet.ckd.EndCopy(); }
 
                 OnChanged(changeKind);
             }
@@ -286,13 +286,13 @@ using SpreadsheetGear;
                                 int fillCol = firstCol + numCols - 1;
                                 if (fillCol < lastCol)
                                 {
-                                    sheet.ckd.쪤();
+                                    sheet.ckd.BeginCopy();
                                     try
                                     {
                                         RangeChangeKind changeKind = RangeChangeKind.뽔;
                                         sheet.CopyRange(sheet, firstRow, fillCol, firstRow, lastCol, firstRow + 1, fillCol, lastRow - 1, lastCol, false, false, false, true, true, false, false, PasteOperation.None, false, ref changeKind, false, true, true, false, false);
                                     }
-                                    finally { sheet.ckd.짯(); }
+                                    finally { sheet.ckd.EndCopy(); }
                                 }
                                 break;
                             case 2:
@@ -340,7 +340,7 @@ using SpreadsheetGear;
                         sheetName.식(" (");
                         sheetName.AppendInteger(sheetNumber++);
                         sheetName.삾(')');
-                    } while (sheet.ckd.뽔(sheetName) != null);
+                    } while (sheet.ckd.FindSheetByName(sheetName) != null);
 
                     sheet.Name = sheetName.ToString();
 
@@ -588,9 +588,9 @@ using SpreadsheetGear;
 
                 CalcEngine.CompilerState compiler = workbook.calcEngine.GetFrame();
                 compiler.state.PushSlot();
-                壔.凇 pattern = compiler.state.ActiveSegment;
+                FormulaCore.凇 pattern = compiler.state.ActiveSegment;
                 compiler.state.PushSlot();
-                壔.凇 output = compiler.state.ActiveSegment;
+                FormulaCore.凇 output = compiler.state.ActiveSegment;
                 CellRange.AreaEnumerator areas = new CellRange.AreaEnumerator(this);
                 areas.WrapAround = true;
 
@@ -787,7 +787,7 @@ using SpreadsheetGear;
                                 {
                                     if (kind == CellColumn.CellKind.Formula)
                                     {
-                                        壔.Formula2 formula = column.Segments.Storage[segment].GetFormula(column, row);
+                                        FormulaCore.Formula2 formula = column.Segments.Storage[segment].GetFormula(column, row);
                                         isArray = formula.IsArrayOrDataTable();
                                         if (isArray)
                                         {

@@ -15,7 +15,7 @@ internal partial class CellTable : ChannelCollection
 	///<exclude/>
 	internal SharedStringTable ckc;
 	///<exclude/>
-	internal 坪 ckd;
+	internal Workbook ckd;
 	///<exclude/>
 	internal Worksheet cke;
 	///<exclude/>
@@ -57,7 +57,7 @@ internal partial class CellTable : ChannelCollection
 		ckf = emptyColumns;
 	}//戅()
 	///<exclude/>
-	internal CellTable(坪 sheet, ChainGroup parent) : base(sheet.workbookSet, parent, CalcChainKind.WorksheetDeterminant, CalcChainKind.ColumnDeterminant)
+	internal CellTable(Workbook sheet, ChainGroup parent) : base(sheet.workbookSet, parent, CalcChainKind.WorksheetDeterminant, CalcChainKind.ColumnDeterminant)
 	{
 		FallbackColumn = new CellColumn(this, 16384);
 		ckb = sheet.workbookSet;
@@ -102,9 +102,9 @@ internal partial class CellTable : ChannelCollection
 		);
 	}
 	///<exclude/>
-	internal 壔.Formula2 GetFormula(int row, int column)
+	internal FormulaCore.Formula2 GetFormula(int row, int column)
 	{
-		壔.Formula2 r;
+		FormulaCore.Formula2 r;
 		CellColumn[] columns = ckf;
 		if (column < columns.Length)
 			r = columns[column].GetFormula(row);
@@ -121,7 +121,7 @@ internal partial class CellTable : ChannelCollection
 	#endregion
 	#region 비
 	///<exclude/>
-	internal bool TryCopyAt(int row, int column, 壔.CalcValue value, bool option)
+	internal bool TryCopyAt(int row, int column, FormulaCore.CalcValue value, bool option)
 	{
 		if (column < this.ckf.Length)
 			return this.ckf[column].TryCopyAt(row, value, option);
@@ -129,7 +129,7 @@ internal partial class CellTable : ChannelCollection
 		return false;
 	}//戅.븹(壔.匬)
 	///<exclude/>
-	internal void CopyAt(int row, int column, 壔.CalcValue value)
+	internal void CopyAt(int row, int column, FormulaCore.CalcValue value)
 	{
 		if (column < this.ckf.Length)
 			this.ckf[column].CopyAt(row, value);
@@ -510,7 +510,7 @@ internal partial class CellTable : ChannelCollection
 	}//void 븹(ref 狽.CalcContext,韁)
 #endif
 	///<exclude/>
-	internal void 쀉(ref CalcEngine.CalcContext range, 壔.凇 value)
+	internal void 쀉(ref CalcEngine.CalcContext range, FormulaCore.凇 value)
 	{
 		value.빏(range.EndRow - range.StartRow + 1, range.EndCol - range.StartCol + 1);
 		this.뽔(ref range, value.뺑(), 0, 0);
@@ -534,7 +534,7 @@ internal partial class CellTable : ChannelCollection
 #endif
 	#region 븹
 	///<exclude/>
-	internal void 뽔(ref CalcEngine.CalcContext range, 壔.ValueTable target, int targetRow, int targetColumn)
+	internal void 뽔(ref CalcEngine.CalcContext range, FormulaCore.ValueTable target, int targetRow, int targetColumn)
 	{
 		while (range.EndCol >= ckf.Length && range.EndCol >= range.StartCol)
 		{
@@ -659,7 +659,7 @@ internal partial class CellTable : ChannelCollection
 				end--;
 			for (int column = start; column < end; column++)
 			{
-				壔.凇 value = writer.RecordBuffer;
+				FormulaCore.凇 value = writer.RecordBuffer;
 				CellColumn cells = columns[column];
 				if (cells.TryCopyAt(row, value, false))
 				{
@@ -681,15 +681,15 @@ internal partial class CellTable : ChannelCollection
 					{
 						switch (value.GetKind())
 						{
-							case 壔.匱.쀉:
+							case FormulaCore.FormulaValueKind.Number:
 								writer.WriteByte(1);
 								writer.WriteDouble(value.GetNumber());
 								break;
-							case 壔.匱.삾:
+							case FormulaCore.FormulaValueKind.Text:
 								writer.WriteByte(2);
 								writer.WriteString(ref value.dnp);
 								break;
-							case 壔.匱.숨:
+							case FormulaCore.FormulaValueKind.Error:
 								writer.WriteByte(16);
 								writer.WriteByte((int)Worksheet.ToErrorCode(value.GetErrorCode()));
 								((BiffStreamBase)writer).WriteZeros(7);
@@ -702,7 +702,7 @@ internal partial class CellTable : ChannelCollection
 						}
 						if (++column > lastRun)
 							break;
-						壔.凇 next = value;
+						FormulaCore.凇 next = value;
 						columns[column].TryCopyAt(row, next, false);
 					}
 					writer.EndRecord();
@@ -725,7 +725,7 @@ internal partial class CellTable : ChannelCollection
 	internal void WriteCells(XmlPartWriter writer)
 	{
 		int maxRows = 0, i, end, length;
-		壔.凇 value = new 壔.凇();
+		FormulaCore.凇 value = new FormulaCore.凇();
 		GridRect reference;
 		CellColumn[] columns = ckf;
 		end = columns.Length;
@@ -755,14 +755,14 @@ internal partial class CellTable : ChannelCollection
 					writer.WriteRangeAttribute("r", ref reference);
 					switch (value.GetKind())
 					{
-						case 壔.匱.쀉:
+						case FormulaCore.FormulaValueKind.Number:
 							writer.WriteDoubleElement("v", value.dno, false);
 							break;
-						case 壔.匱.삾:
+						case FormulaCore.FormulaValueKind.Text:
 							writer.WriteAttribute("t", "str");
 							writer.WriteBufferElement("v", ref value.dnp);
 							break;
-						case 壔.匱.숨:
+						case FormulaCore.FormulaValueKind.Error:
 							writer.WriteAttribute("t", "e");
 							writer.WriteTextElement("v", ckb.GetLocale().ErrorText(value.GetErrorCode()));
 							break;
