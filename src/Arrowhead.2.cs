@@ -26,7 +26,7 @@ internal partial class Arrowhead
 
 		private PixelPoint bottomRightCorner;
 
-		private 헹 bounds;
+		private IntRect bounds;
 
 		[SpecialName]
 		private bool GetFlipHorizontal()
@@ -101,13 +101,13 @@ internal partial class Arrowhead
 		}
 
 		[SpecialName]
-		private 헹 GetBounds()
+		private IntRect GetBounds()
 		{
 			return bounds;
 		}
 
 		[SpecialName]
-		private void SetBounds(헹 value)
+		private void SetBounds(IntRect value)
 		{
 			bounds = value;
 		}
@@ -141,9 +141,9 @@ internal partial class Arrowhead
 			SetBounds(renderer.GetBounds());
 			// Corners are relative to the bounds origin, not absolute positions.
 			SetTopLeft(new PixelPoint(0, 0));
-			SetTopRight(new PixelPoint(GetBounds().쎒(), 0));
-			SetBottomLeft(new PixelPoint(0, GetBounds().식()));
-			SetBottomRight(new PixelPoint(GetBounds().쎒(), GetBounds().식()));
+			SetTopRight(new PixelPoint(GetBounds().GetWidth(), 0));
+			SetBottomLeft(new PixelPoint(0, GetBounds().GetHeight()));
+			SetBottomRight(new PixelPoint(GetBounds().GetWidth(), GetBounds().GetHeight()));
 		}
 
 		/// <summary>
@@ -186,30 +186,30 @@ internal partial class Arrowhead
 
 		private static PixelPoint GetNearestCorner(ShapeRenderer renderer, PixelPoint point)
 		{
-			헹 shapeBounds = renderer.GetBounds();
+			IntRect shapeBounds = renderer.GetBounds();
 			int x;
 			int y;
 			int pointX = point.GetX();
 			int pointY = point.GetY();
 			// A point to the right picks the right edge, upper or lower by its height; otherwise
 			// the left edge is used.
-			if (shapeBounds.쓼() < pointX)
+			if (shapeBounds.GetX() < pointX)
 			{
-				if (shapeBounds.쀉() < pointY)
+				if (shapeBounds.GetBottom() < pointY)
 				{
-					x = shapeBounds.셳();
-					y = shapeBounds.쀉();
+					x = shapeBounds.GetRight();
+					y = shapeBounds.GetBottom();
 				}
 				else
 				{
-					x = shapeBounds.셳();
-					y = shapeBounds.쑇();
+					x = shapeBounds.GetRight();
+					y = shapeBounds.GetY();
 				}
 			}
 			else
 			{
-				x = shapeBounds.쓼();
-				y = shapeBounds.쑇();
+				x = shapeBounds.GetX();
+				y = shapeBounds.GetY();
 			}
 			return new PixelPoint(x, y);
 		}
@@ -218,7 +218,7 @@ internal partial class Arrowhead
 		/// Pulls each pointed head's end of the line back toward the other end so the line does not
 		/// poke past the head; diamond and oval heads are not shortened.
 		/// </summary>
-		internal 헹 GetShortenedBounds(double lineWidth)
+		internal IntRect GetShortenedBounds(double lineWidth)
 		{
 			PixelPoint topLeft = GetTopLeft();
 			PixelPoint topRight = GetTopRight();
@@ -281,7 +281,7 @@ internal partial class Arrowhead
 			topRight.SetX(value);
 			bottomRight.SetY(value = Math.Min(bottomLeft.GetY(), bottomRight.GetY()));
 			bottomLeft.SetY(value);
-			return new 헹(topLeft.GetX(), topLeft.GetY(), topRight.GetX() - topLeft.GetX(), bottomLeft.GetY() - topLeft.GetY());
+			return new IntRect(topLeft.GetX(), topLeft.GetY(), topRight.GetX() - topLeft.GetX(), bottomLeft.GetY() - topLeft.GetY());
 		}
 
 		internal static PixelPoint MoveTowards(PixelPoint from, PixelPoint to, double distance, Arrowhead arrowhead)
@@ -327,7 +327,7 @@ internal partial class Arrowhead
 			{
 				PixelPoint anchor = GetAnchorPoint(renderer);
 				// A pointer exists only when the anchor lies outside the shape bounds.
-				return !renderer.GetBounds().삾(anchor.GetX(), anchor.GetY());
+				return !renderer.GetBounds().Contains(anchor.GetX(), anchor.GetY());
 			}
 			return false;
 		}
@@ -339,7 +339,7 @@ internal partial class Arrowhead
 			return new PixelPoint(point.GetX(), point.GetY() + 2);
 		}
 
-		internal void InflateBounds(RenderContext context, RenderPen pen, ref 헹 shapeBounds)
+		internal void InflateBounds(RenderContext context, RenderPen pen, ref IntRect shapeBounds)
 		{
 			if (pen == null)
 			{
@@ -360,10 +360,10 @@ internal partial class Arrowhead
 			// Bounds grow by half the largest head size plus one on every side, so heads drawn at
 			// the edge are not clipped; a 12 by 8 head inflates by 7.
 			int inflate = Math.Max(arrowWidth, arrowLength) / 2 + 1;
-			shapeBounds.쀉(inflate, inflate);
+			shapeBounds.Inflate(inflate, inflate);
 		}
 
-		internal void Draw(RenderContext context, 더 fill, RenderPen pen)
+		internal void Draw(RenderContext context, RenderBrush fill, RenderPen pen)
 		{
 			// Without a pen there is no line width to size heads from, so nothing is drawn.
 			if (pen != null)

@@ -150,7 +150,7 @@ internal partial class Arrowhead {
 		SetAngle(ComputeAngle(GetTip(), GetTail()));
 	}
 
-	internal void Draw(RenderContext context, 더 fill, RenderPen pen)
+	internal void Draw(RenderContext context, RenderBrush fill, RenderPen pen)
 	{
 		// Only callout pointers draw their own line; arrowheads from an ArrowheadPair pass
 		// drawLine false.
@@ -207,7 +207,7 @@ internal partial class Arrowhead {
 				int halfLength = arrowLength / 2;
 				// The oval is centred on the tip with the arrow width across and the arrow length
 				// along the line, then turned about the tip.
-				path.AddEllipse(new 헹(x - halfWidth, y - halfLength, arrowWidth, arrowLength));
+				path.AddEllipse(new IntRect(x - halfWidth, y - halfLength, arrowWidth, arrowLength));
 				path.AddArc(GetAngle(), x, y);
 				context.FillPathWithPen(fill, null, path);
 				break;

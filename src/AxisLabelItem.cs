@@ -15,7 +15,7 @@ internal abstract partial class AxisLayout
 
                 private readonly FastList<AxisLabelLine> lines;
 
-                private 헹 bounds;
+                private IntRect bounds;
 
                 internal AxisLabelLineCollection(AxisLayout A_0)
                 {
@@ -73,7 +73,7 @@ internal abstract partial class AxisLayout
                 /// </summary>
                 internal void ComputeBounds(ChartRenderState A_0)
                 {
-                    bounds = 헹.fvz;
+                    bounds = IntRect.fvz;
                     int count = lines.GetCount();
                     for (int i = 0; i < count; i++)
                     {
@@ -85,7 +85,7 @@ internal abstract partial class AxisLayout
                         }
                         else
                         {
-                            bounds = 헹.뽔(bounds, line.bounds);
+                            bounds = IntRect.Union(bounds, line.bounds);
                         }
                     }
                 }
@@ -136,7 +136,7 @@ internal abstract partial class AxisLayout
 
             private int thickness;
 
-            private 헹 bounds;
+            private IntRect bounds;
 
             internal AxisLabelLine(AxisLabelLineCollection A_0)
             {

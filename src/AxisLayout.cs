@@ -23,9 +23,9 @@ internal abstract partial class AxisLayout
     private SpreadsheetGear.Charts.TickMark majorTickMark;
     private SpreadsheetGear.Charts.TickMark minorTickMark;
     private SpreadsheetGear.Charts.TickLabelPosition tickLabelPosition;
-    private 헹 plotBounds;
-    private 헹 axisBounds;
-    private 헹 innerBounds;
+    private IntRect plotBounds;
+    private IntRect axisBounds;
+    private IntRect innerBounds;
     private bool isSuppressed;
     private bool isReversed;
     private bool labelsOnFarSide;
@@ -37,7 +37,7 @@ internal abstract partial class AxisLayout
     /// Returns the strip a label line occupies, given the line's offset from the axis and its
     /// thickness.
     /// </summary>
-    protected abstract 헹 GetLabelLineBounds(int A_0, int A_1);
+    protected abstract IntRect GetLabelLineBounds(int A_0, int A_1);
 
     /// <summary>
     /// Returns the end points of the gridline at a scale fraction, as left, top, right, bottom.
@@ -402,14 +402,14 @@ internal abstract partial class AxisLayout
         // top.
         switch (A_1)
         {
-        case LegendStyleOptions.삾:
+        case LegendStyleOptions.Labels:
             labelLines.Draw(A_0);
             if (HasTitle())
             {
                 GetTitleLayout().Paint(A_0);
             }
             break;
-        case LegendStyleOptions.뽔:
+        case LegendStyleOptions.AxisLine:
             if (IsVisible())
             {
                 RenderContext renderer = A_0.Renderer;
@@ -417,7 +417,7 @@ internal abstract partial class AxisLayout
                 GetTickLayout().DrawAxisLine(renderer, format);
             }
             break;
-        case LegendStyleOptions.쀉:
+        case LegendStyleOptions.Gridlines:
             if (HasMinorGridlines())
             {
                 RenderContext renderer = A_0.Renderer;
@@ -496,32 +496,32 @@ internal abstract partial class AxisLayout
 
     private int GetPlotBottom()
     {
-        return plotBounds.쀉();
+        return plotBounds.GetBottom();
     }
 
     private int GetPlotHeight()
     {
-        return plotBounds.식();
+        return plotBounds.GetHeight();
     }
 
     private int GetPlotLeft()
     {
-        return plotBounds.숨();
+        return plotBounds.GetLeft();
     }
 
     private int GetPlotRight()
     {
-        return plotBounds.셳();
+        return plotBounds.GetRight();
     }
 
     private int GetPlotTop()
     {
-        return plotBounds.삾();
+        return plotBounds.GetTop();
     }
 
     private int GetPlotWidth()
     {
-        return plotBounds.쎒();
+        return plotBounds.GetWidth();
     }
 
     private ChartLayout.AxisGroup2 GetAxisGroup()
@@ -608,37 +608,37 @@ internal abstract partial class AxisLayout
 
     private int GetAxisBottom()
     {
-        return axisBounds.쀉();
+        return axisBounds.GetBottom();
     }
 
     private int GetAxisHeight()
     {
-        return axisBounds.식();
+        return axisBounds.GetHeight();
     }
 
     private int GetAxisLeft()
     {
-        return axisBounds.숨();
+        return axisBounds.GetLeft();
     }
 
     private int GetAxisRight()
     {
-        return axisBounds.셳();
+        return axisBounds.GetRight();
     }
 
     private int GetAxisTop()
     {
-        return axisBounds.삾();
+        return axisBounds.GetTop();
     }
 
     private int GetAxisWidth()
     {
-        return axisBounds.쎒();
+        return axisBounds.GetWidth();
     }
 
     private int GetInnerWidth()
     {
-        return innerBounds.쎒();
+        return innerBounds.GetWidth();
     }
 
     private ChartFrame GetChartContext()

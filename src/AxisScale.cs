@@ -161,16 +161,16 @@ internal abstract partial class AxisLayout
                     A_4 = GetOwner().GetTickHeight() / itemCount;
                     if (fitToPlot)
                     {
-                        헹 rendererBounds = GetOwner().GetRenderer().Bounds;
+                        IntRect rendererBounds = GetOwner().GetRenderer().Bounds;
                         int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.GetDevice());
                         if (LabelsOnFarSide())
                         {
-                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.셳();
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetRight();
                             A_3 = System.Math.Max(0, GetOwner().GetPlotRight() - edge - fontPixels);
                         }
                         else
                         {
-                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.숨();
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetLeft();
                             A_3 = System.Math.Max(0, edge - GetOwner().GetPlotLeft() - fontPixels);
                         }
                         A_3 = System.Math.Min((float)(GetOwner().GetPlotWidth() / 2), A_3);
@@ -185,16 +185,16 @@ internal abstract partial class AxisLayout
                     A_3 = GetOwner().GetTickWidth() / itemCount;
                     if (fitToPlot)
                     {
-                        헹 rendererBounds = GetOwner().GetRenderer().Bounds;
+                        IntRect rendererBounds = GetOwner().GetRenderer().Bounds;
                         int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.GetDevice());
                         if (LabelsOnFarSide())
                         {
-                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.삾();
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetTop();
                             A_4 = System.Math.Max(0, edge - GetOwner().GetPlotTop() - fontPixels);
                         }
                         else
                         {
-                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.쀉();
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetBottom();
                             A_4 = System.Math.Max(0, GetOwner().GetPlotBottom() - edge - fontPixels);
                         }
                         A_4 = System.Math.Min((float)(GetOwner().GetPlotHeight() / 2), A_4);
@@ -2390,14 +2390,14 @@ internal abstract partial class AxisLayout
             {
                 ChartRenderer renderer = GetRenderer();
                 ChartFrame context = GetChartContext();
-                헹 tickBounds = A_0.ChartBounds;
-                헹 plotBounds = A_0.PlotBounds;
+                IntRect tickBounds = A_0.ChartBounds;
+                IntRect plotBounds = A_0.PlotBounds;
                 ChartAxis.AxisTitleElement title = GetTitle();
                 ElementLayout layout = title.GetLayout();
                 layout.CheckLayout();
                 float width = GetWidth();
                 float height = GetHeight();
-                횮 rect;
+                FloatRect rect;
                 if (layout.IsSpecialCustom)
                 {
                     // An auto-positioned title sits beyond the labels. A title excluded from
@@ -2414,12 +2414,12 @@ internal abstract partial class AxisLayout
                         if (CrossesAtFarSide())
                         {
                             outward = included;
-                            edge = tickBounds.셳();
+                            edge = tickBounds.GetRight();
                         }
                         else
                         {
                             outward = !included;
-                            edge = tickBounds.숨();
+                            edge = tickBounds.GetLeft();
                         }
                         if (outward)
                         {
@@ -2429,7 +2429,7 @@ internal abstract partial class AxisLayout
                         {
                             left = edge - width - offset;
                         }
-                        top = plotBounds.삾() + (plotBounds.식() - height) / 2f;
+                        top = plotBounds.GetTop() + (plotBounds.GetHeight() - height) / 2f;
                     }
                     else
                     {
@@ -2438,12 +2438,12 @@ internal abstract partial class AxisLayout
                         if (CrossesAtFarSide())
                         {
                             outward = !included;
-                            edge = tickBounds.삾();
+                            edge = tickBounds.GetTop();
                         }
                         else
                         {
                             outward = included;
-                            edge = tickBounds.쀉();
+                            edge = tickBounds.GetBottom();
                         }
                         if (outward)
                         {
@@ -2453,21 +2453,21 @@ internal abstract partial class AxisLayout
                         {
                             top = edge - height - offset;
                         }
-                        left = plotBounds.숨() + (plotBounds.쎒() - width) / 2f;
+                        left = plotBounds.GetLeft() + (plotBounds.GetWidth() - width) / 2f;
                     }
                     float right = left + width;
                     float bottom = top + height;
-                    rect = 횮.뽔(left, top, right, bottom);
+                    rect = FloatRect.FromLTRB(left, top, right, bottom);
                     renderer.StoreLayout(layout, rect);
                 }
                 else
                 {
                     rect = renderer.ToRect(layout);
-                    rect.쀉(width);
-                    rect.뽔(height);
+                    rect.SetWidth(width);
+                    rect.SetHeight(height);
                 }
                 renderer.ClampToBounds(ref rect);
-                SetPixelBox(헹.뽔(rect));
+                SetPixelBox(IntRect.FromRect(rect));
                 break;
             }
             case AxisTitleLayoutStep.Measure:

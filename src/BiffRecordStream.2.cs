@@ -380,7 +380,7 @@ internal class BiffRecordStream : BiffStreamBase
 
 	internal int ReadMappedUInt16()
 	{
-		return FormulaCore.AreaReferencePtg.AreaEndPtg.쐲(base.ReadUInt16());
+		return FormulaCore.AreaReferencePtg.AreaEndPtg.ToSheetIndex(base.ReadUInt16());
 	}
 
 	internal EscapedNameBuffer.NameEntry[] ReadRuns(ref int count, int maxPosition)

@@ -12,7 +12,7 @@ internal abstract class BiffStreamBase {
 	internal const int MaxByteValue = 255;
 	internal EscapedNameBuffer TextBuilder;
 	internal bool IsFinished;
-	internal FormulaCore.凇 RecordBuffer;
+	internal FormulaCore.FormulaResult RecordBuffer;
 	private List<ChartSeries2.SeriesData> seriesDataList;
 	protected byte[] Buffer;
 	protected int SavedLimit;
@@ -25,7 +25,7 @@ internal abstract class BiffStreamBase {
 	protected int Position;
 	protected int SavedMark;
 	protected System.IO.Stream BaseStream;
-	protected 叡<int> Offsets;
+	protected StructList<int> Offsets;
 	protected byte[] ScratchBuffer;
 	protected Worksheet Context;
 	protected Workbook workbook;
@@ -107,8 +107,8 @@ internal abstract class BiffStreamBase {
 	/// Indexes outside Offsets report corrupt data. If OnCorruptData returns, the result is 0.
 	/// </summary>
 	internal int GetOffset(int index) {
-		if (index < Offsets.얱()) {
-			int offset = Offsets.식(index);
+		if (index < Offsets.GetCount()) {
+			int offset = Offsets.GetItem(index);
 			workbook.GetExternalLinksInternal().AddReference(offset);
 			return offset;
 		}
@@ -142,7 +142,7 @@ internal abstract class BiffStreamBase {
 	internal void FlushCache() {
 		Cache.ReleaseAll();
 		workbook.GetExternalLinksInternal().Load(Offsets);
-		Offsets.쎒();
+		Offsets.Initialize();
 	}
 	/// <summary>
 	/// Replaces Buffer when it is too small and drops its contents. With read-ahead, the reader's
@@ -176,7 +176,7 @@ internal abstract class BiffStreamBase {
 		} else {
 			BaseStream = stream;
 			Buffer = new byte[DefaultBufferSize];
-			RecordBuffer = new FormulaCore.凇();
+			RecordBuffer = new FormulaCore.FormulaResult();
 		}
 		ScratchBuffer = new byte[8];
 	}
@@ -216,7 +216,7 @@ internal abstract class BiffStreamBase {
 		this.Read(result, 0, count);
 		return result;
 	}
-	internal void ReadBlock(int length, out FormulaCore.FormulaTokens.TokenReader block, FormulaCore.䭥 kind) {
+	internal void ReadBlock(int length, out FormulaCore.FormulaTokens.TokenReader block, FormulaCore.ExternalName kind) {
 		if (length > Remaining) {
 			this.OnCorruptData();
 		}
@@ -813,7 +813,7 @@ internal abstract class BiffStreamBase {
 		/// Background fill loop. The lock is released while reading from the stream. Any exception
 		/// ends the loop, and finished is then set so that waiters wake and stop.
 		/// </summary>
-		public void 稏() {
+		public void Run() {
 			Monitor.Enter(this);
 			bool locked = true;
 			try {

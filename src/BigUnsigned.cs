@@ -3306,7 +3306,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         internal static void Push(int digits)
         {
             ThreadCacheSlot current = GetSlot();
-            current.Previous.숨(current.Current);
+            current.Previous.Push(current.Current);
             PowerCache value;
             // Instances are shared across threads and created once per digit count under the lock.
             lock (cache)
@@ -3324,7 +3324,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             ThreadCacheSlot current = GetSlot();
             // Restores the setting that was active before the matching Push.
-            current.Current = current.Previous.셳();
+            current.Current = current.Previous.Pop();
         }
 
         private PowerCache() : this(100)

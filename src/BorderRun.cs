@@ -67,7 +67,7 @@ internal class BorderRun
 			lastRun = null;
 		}
 
-		internal void Draw(RenderContext graphics, 헹 bounds)
+		internal void Draw(RenderContext graphics, IntRect bounds)
 		{
 			for (int index = 0; index < Count; index++)
 			{
@@ -156,7 +156,7 @@ internal class BorderRun
 		}
 	}
 
-	internal void Draw(RenderContext graphics, 헹 bounds)
+	internal void Draw(RenderContext graphics, IntRect bounds)
 	{
 		if (HasWidth)
 		{

@@ -7,13 +7,13 @@ internal class BuiltinDocumentProperties
   , SpreadsheetGear.IDocumentProperties
 {
   private Workbook workbook;
-  private 叡<DocumentProperty> items;
+  private StructList<DocumentProperty> items;
   private int activeCount;
 
   internal BuiltinDocumentProperties(Workbook A_0)
   {
     workbook = A_0;
-    items.쎒();
+    items.Initialize();
   }
 
   [System.Runtime.CompilerServices.MethodImpl(
@@ -132,8 +132,8 @@ internal class BuiltinDocumentProperties
   {
     if (!IsEmpty())
     {
-      int count = items.얱();
-      var properties = items.쓼();
+      int count = items.GetCount();
+      var properties = items.GetItems();
       for (int i = 0; i < count; ++i)
         properties[i].ClearValue();
       MarkChanged();
@@ -160,7 +160,7 @@ internal class BuiltinDocumentProperties
   internal void SetDefaults(bool A_0, bool A_1)
   {
     bool fChanged = A_1;
-    items.셳(4);
+    items.EnsureCapacity(4);
 
     var author = GetOrAdd(BuiltinPropertyIds.AuthorId);
     var user = workbook.workbookSet.GetUserName() ?? "SpreadsheetGear User";
@@ -275,15 +275,15 @@ internal class BuiltinDocumentProperties
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-  internal ref 叡<DocumentProperty> GetProperties()
+  internal ref StructList<DocumentProperty> GetProperties()
   {
     return ref items;
   }
 
   internal bool HasProperties(bool A_0)
   {
-    var count = items.얱();
-    var properties = items.쓼();
+    var count = items.GetCount();
+    var properties = items.GetItems();
     for (int i = 0; i < count; ++i)
     {
       var property = properties[i];
@@ -295,8 +295,8 @@ internal class BuiltinDocumentProperties
 
   internal DocumentProperty Find(int A_0)
   {
-    var count = items.얱();
-    var properties = items.쓼();
+    var count = items.GetCount();
+    var properties = items.GetItems();
     for (int i = 0; i < count; ++i)
     {
       var property = properties[i];
@@ -312,8 +312,8 @@ internal class BuiltinDocumentProperties
 
   internal DocumentProperty GetOrAdd(int A_0)
   {
-    var count = items.얱();
-    var properties = items.쓼();
+    var count = items.GetCount();
+    var properties = items.GetItems();
     int index;
     for (index = 0; index < count; ++index)
     {
@@ -326,7 +326,7 @@ internal class BuiltinDocumentProperties
       }
     }
     var newProperty = new DocumentProperty(workbook, A_0);
-    items.뽔(index, newProperty);
+    items.Insert(index, newProperty);
     return newProperty;
   }
 
@@ -338,8 +338,8 @@ internal class BuiltinDocumentProperties
       if ((index < 0) || (index >= activeCount))
         throw new System.IndexOutOfRangeException("index");
 
-      var properties = items.쓼();
-      int count = items.얱();
+      var properties = items.GetItems();
+      int count = items.GetCount();
       for (int i = 0; i < count; ++i)
       {
         var property = properties[i];

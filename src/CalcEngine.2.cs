@@ -251,9 +251,9 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// </summary>
     private void PushExternalName() {
       FormulaCore.AreaReferencePtg book;
-      FormulaCore.䰚 sheetRef;
-      FormulaCore.䭥.NameTable2 names;
-      FormulaCore.䭥 name;
+      FormulaCore.ExternSheetEntry sheetRef;
+      FormulaCore.ExternalName.NameTable2 names;
+      FormulaCore.ExternalName name;
       // The readable copy finds the book of an internal name (FindExternalBook) or adds a link keyed by
       // path and book name (ExternalBookKey, GetOrAdd): V1's link pool does both through
       // xa.FindBook(name, create), given the path and book name joined as ParsedReference joins them.
@@ -265,13 +265,13 @@ internal sealed partial class CalcEngine : ChainGroup {
         bookName = new TextCursor(cursor.ObjectName.Locale, joined);
       }
       book = this.workbook.GetExternalReferencesInternal().FindBook(bookName, true);
-      sheetRef = this.workbook.GetPivotCachesInternal().뽔(book, (FormulaCore.AreaReferencePtg.AreaEndPtg)null, (FormulaCore.AreaReferencePtg.AreaEndPtg)null, false);
+      sheetRef = this.workbook.GetPivotCachesInternal().GetEntry(book, (FormulaCore.AreaReferencePtg.AreaEndPtg)null, (FormulaCore.AreaReferencePtg.AreaEndPtg)null, false);
       compiler.Position.Add((IReferenceCounted)sheetRef);
-      names = book.셳();
-      name = names.뽔(0, cursor.Name);
+      names = book.EnsureNames();
+      name = names.Find(0, cursor.Name);
       if (name == null) {
         // Added with no flags, as a copied formula's external name is (Formula.CopyContext.cs).
-        name = names.뽔(0, cursor.Name, (string)null, (FormulaCore.Formula2)null, (FormulaCore.DefinedName)null, default(FormulaCore.䭥.NameFlags));
+        name = names.GetOrAdd(0, cursor.Name, (string)null, (FormulaCore.Formula2)null, (FormulaCore.DefinedName)null, default(FormulaCore.ExternalName.NameFlags));
       }
       compiler.Position.Add((IReferenceCounted)name);
       kernelIndex++;
@@ -316,7 +316,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         // promoted to the sheet-qualified cell or area kind; so is a cell or area of a name's formula
         // (allowsFullReference, where ParseName takes a name as the sheet's 3-D one): the name holds
         // Sheet1!$A$1, as the filter database name (=$A$1:$C$5, read back as a 宨) shows.
-        if ((this.contextKind == 矰.뽔 && IsSheetLevel(ref cursor) || this.allowsFullReference && (currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Ref || currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Area)) && !cursor.Resolved && !this.isComplete) {
+        if ((this.contextKind == FormulaScope.Cell && IsSheetLevel(ref cursor) || this.allowsFullReference && (currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Ref || currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Area)) && !cursor.Resolved && !this.isComplete) {
           cursor.SetSheet(this.sheet);
           if (currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Ref) {
             currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.ᾏ;
@@ -558,7 +558,7 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// The name entry of the add-in or custom function being calculated (V0 쇫; IArguments.CurrentFunctionName
     /// gives its full name). Was the readable copy's functionResult, reset to null with the frame.
     /// </summary>
-    internal FormulaCore.䭥 FunctionEntry;
+    internal FormulaCore.ExternalName FunctionEntry;
     internal FormulaCore.StatsContext Stats;
     internal double Accumulator;
     internal double lastValue;
@@ -567,11 +567,11 @@ internal sealed partial class CalcEngine : ChainGroup {
     internal SpreadsheetGear.ReferenceStyle referenceMode;
     internal EscapedNameBuffer formulaText;
     internal bool hasEnded;
-    internal FormulaCore.凇 currentSegment;
+    internal FormulaCore.FormulaResult currentSegment;
 #if CALC_UNCALLED_READABLE // unused field of a type only the readable copy names
     internal 壔.SegmentLink pendingSegment;
 #endif
-    internal FormulaCore.凇 spareSegment;
+    internal FormulaCore.FormulaResult spareSegment;
     internal FormulaCore.FormulaTokens.TokenWriter emitter;
     internal bool isSeparated;
     internal bool isMerged;
@@ -598,7 +598,7 @@ internal sealed partial class CalcEngine : ChainGroup {
     private int nodeCount;
     private int nodeStart;
     private NumberFormat spareFormat;
-    private FormulaCore.凇[] segments;
+    private FormulaCore.FormulaResult[] segments;
     private int segmentIndex;
     private int segmentCount;
 
@@ -712,11 +712,11 @@ internal sealed partial class CalcEngine : ChainGroup {
       segmentCount = 0;
       formulaText = EscapedNameBuffer.SharedScratch;
       hasEnded = false;
-      currentSegment = new FormulaCore.凇();
+      currentSegment = new FormulaCore.FormulaResult();
 #if CALC_UNCALLED_READABLE
       pendingSegment = null;
 #endif
-      spareSegment = new FormulaCore.凇();
+      spareSegment = new FormulaCore.FormulaResult();
       linkedWorkbook = null;
       emitter = default(FormulaCore.FormulaTokens.TokenWriter);
       isSeparated = false;
@@ -877,7 +877,7 @@ internal sealed partial class CalcEngine : ChainGroup {
       set { columnIndex = value; }
     }
 
-    internal FormulaCore.凇 ActiveSegment {
+    internal FormulaCore.FormulaResult ActiveSegment {
       get { return SegmentArray[SegmentIndex]; }
     }
 
@@ -885,7 +885,7 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// The slot just above the top, a scratch value that leaves every pushed slot (a result still
     /// read among them) as it is; usable before anything is pushed.
     /// </summary>
-    internal FormulaCore.凇 NextSegment {
+    internal FormulaCore.FormulaResult NextSegment {
       get {
         if (segmentIndex + 1 >= segmentCount) {
           EnsureValueCapacity(segmentIndex + 2);
@@ -1106,7 +1106,7 @@ internal sealed partial class CalcEngine : ChainGroup {
       }
     }
 
-    internal FormulaCore.凇[] SegmentArray {
+    internal FormulaCore.FormulaResult[] SegmentArray {
       get { return segments; }
     }
 

@@ -632,13 +632,13 @@ internal sealed partial class CalcEngine : ChainGroup
 	internal struct FrameSlot
 	{
 		internal CellRule Rule;
-		internal FormulaCore.凇 Source;
-		internal FormulaCore.凇 Target;
+		internal FormulaCore.FormulaResult Source;
+		internal FormulaCore.FormulaResult Target;
 		internal double Count;
 		internal short Column;
 		internal bool CollectValues;
 		internal bool CollectAndCount;
-		internal void Init(FormulaCore.凇 source, FormulaCore.凇 target, bool collectValues, bool collectAndCount)
+		internal void Init(FormulaCore.FormulaResult source, FormulaCore.FormulaResult target, bool collectValues, bool collectAndCount)
 		{
 			Source = source;
 			Target = target;
@@ -952,8 +952,8 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 	internal struct CellRule
 	{
-		internal FormulaCore.凇 Cell;
-		internal FormulaCore.凇 Scratch;
+		internal FormulaCore.FormulaResult Cell;
+		internal FormulaCore.FormulaResult Scratch;
 		internal bool IsActive;
 		internal bool IsZero;
 		internal bool IsTerminal;
@@ -978,13 +978,13 @@ internal sealed partial class CalcEngine : ChainGroup
 				}
 			}
 		}
-		internal void Init(ref CalcContext context, FormulaCore.凇 operand, bool strict, WorkbookCulture.ArgFlags argumentFlags)
+		internal void Init(ref CalcContext context, FormulaCore.FormulaResult operand, bool strict, WorkbookCulture.ArgFlags argumentFlags)
 		{
 			Cell = operand;
 			isStrict = strict;
 			flags = argumentFlags;
 			SetComparison(FormulaCore.FormulaTokens.FormulaTokenCode.EQ);
-			operand.쟐(ref context);
+			operand.ResolveToSingleValue(ref context);
 			IsActive = ((FormulaCore.CalcValue)operand).IsTextValue();
 			IsZero = false;
 			IsTerminal = false;
@@ -1106,7 +1106,7 @@ internal sealed partial class CalcEngine : ChainGroup
 				{
 					if (Scratch == null)
 					{
-						Scratch = new FormulaCore.凇();
+						Scratch = new FormulaCore.FormulaResult();
 					}
 					record.CopyTo(bucket, ref context.formulaText);
 					Scratch.dnp = context.formulaText;
@@ -1115,7 +1115,7 @@ internal sealed partial class CalcEngine : ChainGroup
 					// the previous error is restored and the comparison leaves no side effect.
 					ValueError saved = context.Error;
 					((FormulaCore.CalcValue)Scratch).Parse(ref context, FormulaCore.CalcValue.ConvertFlags.AllowNonEmpty);
-					int result = Scratch.숨(ref context, Cell);
+					int result = Scratch.CompareWith(ref context, Cell);
 					context.SetLastError(saved);
 					// A terminal criterion never matches under Equal, even when the comparison
 					// returns 0.
@@ -1178,13 +1178,13 @@ internal sealed partial class CalcEngine : ChainGroup
 				{
 					if (Scratch == null)
 					{
-						Scratch = new FormulaCore.凇();
+						Scratch = new FormulaCore.FormulaResult();
 					}
 					Scratch.dnp = text;
 					((FormulaCore.CalcValue)Scratch).MarkText();
 					ValueError saved = context.Error;
 					((FormulaCore.CalcValue)Scratch).Parse(ref context, FormulaCore.CalcValue.ConvertFlags.AllowNonEmpty);
-					int result = Scratch.숨(ref context, Cell);
+					int result = Scratch.CompareWith(ref context, Cell);
 					context.SetLastError(saved);
 					if (result != 0 || IsTerminal)
 					{
@@ -1361,7 +1361,7 @@ internal sealed partial class CalcEngine : ChainGroup
 				if (((FormulaCore.CalcValue)Cell).IsBool())
 				{
 					ValueError saved = context.Error;
-					int order = -Cell.셳(ref context, value);
+					int order = -Cell.CompareWithLogical(ref context, value);
 					context.SetLastError(saved);
 					if (!this.TestSign(order))
 					{
@@ -1382,7 +1382,7 @@ internal sealed partial class CalcEngine : ChainGroup
 				if (((FormulaCore.CalcValue)Cell).IsError())
 				{
 					ValueError saved = context.Error;
-					int order = -Cell.뽔(ref context, value);
+					int order = -Cell.CompareWithError(ref context, value);
 					context.SetLastError(saved);
 					if (!this.TestSign(order))
 					{
@@ -1529,7 +1529,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		private CompilerState compilerState;
 		private ValueError error;
 		private bool hasError;
-		private 矰 contextKind;
+		private FormulaScope contextKind;
 		private bool allowsExternal;
 		private FormulaCore.FunctionInfo currentFunction;
 		private int kernelIndex;

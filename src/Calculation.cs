@@ -444,7 +444,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		return result;
 	}
 
-	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, FormulaCore.Formula2 first, FormulaCore.Formula2 second, FormulaCore.Formula2 third, 矰 valueType, Workbook book)
+	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, FormulaCore.Formula2 first, FormulaCore.Formula2 second, FormulaCore.Formula2 third, FormulaScope valueType, Workbook book)
 	{
 		FormulaCore.Formula2[] operands = cells;
 		operands[0] = first;
@@ -467,7 +467,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		return result;
 	}
 
-	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, int start, int count, 矰 templateFunction, Workbook book)
+	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, int start, int count, FormulaScope templateFunction, Workbook book)
 	{
 		if (count > 1)
 			OptimizeCells(start, count);
@@ -511,7 +511,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		return node;
 	}
 
-	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, FormulaCore.Formula2[] arguments, 矰 templateFunction, Workbook book)
+	internal FormulaCore.Formula2 CreateFunction(FormulaCore.FormulaTokens.FormulaTokenCode kind, int functionId, FormulaCore.Formula2[] arguments, FormulaScope templateFunction, Workbook book)
 	{
 		FormulaCore.Formula2 node;
 		switch (functionId)
@@ -865,7 +865,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		return new FormulaCore.SheetReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
 	}
 
-	internal FormulaCore.Formula2 CreateReference(FormulaCore.FormulaTokens.FormulaTokenCode kind, FormulaCore.䰚 sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+	internal FormulaCore.Formula2 CreateReference(FormulaCore.FormulaTokens.FormulaTokenCode kind, FormulaCore.ExternSheetEntry sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 	{
 		// For external sheets, Ref3dValue is the kind that selects the value variant.
 		if (kind != FormulaCore.FormulaTokens.FormulaTokenCode.Ref3dV)
@@ -966,7 +966,7 @@ internal sealed partial class CalcEngine : ChainGroup
 	}
 #endif
 
-	internal FormulaCore.Formula2 Parse(WorkbookCulture _context, string name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal FormulaCore.Formula2 Parse(WorkbookCulture _context, string name, Worksheet cell, int idelta, int jdelta, FormulaScope templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// The text is placed in the host's shared formula buffer, so this overwrites whatever text
 		// that buffer held.
@@ -976,7 +976,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		return Parse(ref p, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _suppressUnknownNameError, _mayReplaceDefinedNames);
 	}
 
-	internal FormulaCore.Formula2 Parse(ref TextCursor name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal FormulaCore.Formula2 Parse(ref TextCursor name, Worksheet cell, int idelta, int jdelta, FormulaScope templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// isSuspended stays true only while the scope parses. It is cleared on both the normal path
 		// and the exception path. The readable copy's BeginParse/Bind/Parse(formula, template, bool)

@@ -115,11 +115,11 @@ internal sealed partial class CalcEngine : ChainGroup
 
 	private bool needsFullRecalc;
 
-	private 綘<FormulaCore.Formula2>.뽔 dirtyCells;
+	private HashedItem<FormulaCore.Formula2>.ItemHashSet dirtyCells;
 
 	/// <summary>The defined names interned by InternName (V1 names the type 偘 there; the readable copy's NameNode, and the
 	/// other readable copy's Formula.Definition: the defined name, 另, the only 糣 class of its kind).</summary>
-	private 綘<FormulaCore.DefinedName>.뽔 definedNameCache;
+	private HashedItem<FormulaCore.DefinedName>.ItemHashSet definedNameCache;
 
 	private CalcEngine.CalcPhase phase;
 
@@ -167,8 +167,8 @@ internal sealed partial class CalcEngine : ChainGroup
 		recalcDepth = 1;
 		autoRecalc = true;
 		cells = new FormulaCore.Formula2[512];
-		dirtyCells = new 綘<FormulaCore.Formula2>.뽔(7);
-		definedNameCache = new 綘<FormulaCore.DefinedName>.뽔(7);
+		dirtyCells = new HashedItem<FormulaCore.Formula2>.ItemHashSet(7);
+		definedNameCache = new HashedItem<FormulaCore.DefinedName>.ItemHashSet(7);
 		ColumnRange = new CalcChain(workbook, this, CalcChainKind.New, ChainFlags.None, 0);
 		RootUnit = new CalcChain(workbook, this, CalcChainKind.Constant, ChainFlags.None, 0);
 		Position = default(PendingWork);
@@ -392,7 +392,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		isEvaluating = true;
 		try
 		{
-			FormulaCore.凇 result = this.Evaluate(sheet, formula, row, column, true);
+			FormulaCore.FormulaResult result = this.Evaluate(sheet, formula, row, column, true);
 			CalcEngine.CompilerState frame = this.GetFrame();
 			ref CalcEngine.CalcContext context = ref frame.state;
 			// The result was resolved to a single value by Evaluate (resolve: true); its text is read
@@ -411,7 +411,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		}
 	}
 
-	internal FormulaCore.凇 Evaluate(Worksheet sheet, FormulaCore.Formula2 formula, int row, int column, bool resolve = false)
+	internal FormulaCore.FormulaResult Evaluate(Worksheet sheet, FormulaCore.Formula2 formula, int row, int column, bool resolve = false)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -436,7 +436,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			frame.state.SetColumn(value = column);
 			columnContext.SetBaseColumn(value);
 			frame.state.PushSlot();
-			FormulaCore.凇 result = frame.state.ActiveSegment;
+			FormulaCore.FormulaResult result = frame.state.ActiveSegment;
 			frame.state.ResetStatus();
 			formula.Calc(ref frame.state, result);
 			// An error recorded in the context is copied onto the result, so callers see it as the
@@ -447,7 +447,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			}
 			if (resolve)
 			{
-				result.쟐(ref frame.state);
+				result.ResolveToSingleValue(ref frame.state);
 			}
 			// Sheet and unit are cleared so the shared frame holds no reference after this call.
 			frame.state.SetSheet((Worksheet)null);
@@ -491,7 +491,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			rowContext.SetRow(row = baseColumn);
 			baseRowContext.SetBaseRow(row);
 			frame.state.PushSlot();
-			FormulaCore.凇 result = frame.state.ActiveSegment;
+			FormulaCore.FormulaResult result = frame.state.ActiveSegment;
 			frame.state.ResetStatus();
 			formula.Calc(ref frame.state, result);
 			if (frame.state.HasError)
@@ -778,12 +778,12 @@ internal sealed partial class CalcEngine : ChainGroup
 
 	internal FormulaCore.Formula2 ParseFormula(ref TextCursor cursor, Worksheet sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
 	{
-		return this.Parse(ref cursor, sheet, row, column, 矰.뽔, style, sheet, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
+		return this.Parse(ref cursor, sheet, row, column, FormulaScope.Cell, style, sheet, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
 	}
 
 	internal FormulaCore.Formula2 ParseSharedFormula(ref TextCursor cursor, Worksheet sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
 	{
-		FormulaCore.Formula2 formula = this.Parse(ref cursor, sheet, range.MinRow, range.MinColumn, 矰.삾, style, sheet, CalcEngine.FormulaParser.ExecState.Suspended, false, false, true, !range.IsSingleCell);
+		FormulaCore.Formula2 formula = this.Parse(ref cursor, sheet, range.MinRow, range.MinColumn, FormulaScope.Array, style, sheet, CalcEngine.FormulaParser.ExecState.Suspended, false, false, true, !range.IsSingleCell);
 		if (formula == null)
 		{
 			return null;

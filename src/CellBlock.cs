@@ -22,17 +22,17 @@ internal struct CellBlock
 			this.format = format;
 		}
 
-		internal int 삾()
+		internal int GetStart()
 		{
 			return start;
 		}
 
-		internal int 쀉()
+		internal int GetEnd()
 		{
 			return end;
 		}
 
-		internal CellFormat 뽔()
+		internal CellFormat GetFormat()
 		{
 			return format;
 		}
@@ -79,7 +79,7 @@ internal struct CellBlock
 	/// Starts the store with the workbook's formats, a default format (the store holds a reference
 	/// on it, as on each run's) and the last index.
 	/// </summary>
-	internal void 뽔(CellFormat.CellFormatCollection formats, CellFormat value, int max)
+	internal void InitializeStore(CellFormat.CellFormatCollection formats, CellFormat value, int max)
 	{
 		this.formats = formats;
 		value?.AddReference();
@@ -91,7 +91,7 @@ internal struct CellBlock
 
 	internal void Initialize(CellFormat.CellFormatCollection formats, CellFormat value, int max)
 	{
-		뽔(formats, value, max);
+		InitializeStore(formats, value, max);
 	}
 
 	private int Find(int index)
@@ -101,11 +101,11 @@ internal struct CellBlock
 		while (low <= high)
 		{
 			int middle = (low + high) >> 1;
-			if (entries[middle].쀉() < index)
+			if (entries[middle].GetEnd() < index)
 			{
 				low = middle + 1;
 			}
-			else if (entries[middle].삾() > index)
+			else if (entries[middle].GetStart() > index)
 			{
 				high = middle - 1;
 			}
@@ -117,28 +117,28 @@ internal struct CellBlock
 		return ~low;
 	}
 
-	internal CellFormat 왦(int index)
+	internal CellFormat GetFormat(int index)
 	{
 		int i = Find(index);
-		return i >= 0 ? entries[i].뽔() : defaultValue;
+		return i >= 0 ? entries[i].GetFormat() : defaultValue;
 	}
 
 	internal CellFormat GetValue(int index)
 	{
-		return 왦(index);
+		return GetFormat(index);
 	}
 
 	internal CellFormat Get(int index)
 	{
-		return 왦(index);
+		return GetFormat(index);
 	}
 
 	internal CellFormat PeekValue(int index)
 	{
-		return 왦(index);
+		return GetFormat(index);
 	}
 
-	internal CellFormat 줺()
+	internal CellFormat GetDefaultFormat()
 	{
 		return defaultValue;
 	}
@@ -157,7 +157,7 @@ internal struct CellBlock
 	/// Sets the default format (a reference taken on it, the old one's let go); runs that now equal
 	/// it are dropped.
 	/// </summary>
-	internal void 쎒(CellFormat value)
+	internal void SetDefault(CellFormat value)
 	{
 		value?.AddReference();
 		defaultValue?.Release();
@@ -166,7 +166,7 @@ internal struct CellBlock
 	}
 
 	/// <summary>Drops every run: all indices take the default.</summary>
-	internal void 윛()
+	internal void Clear()
 	{
 		entries = null;
 		count = 0;
@@ -174,17 +174,17 @@ internal struct CellBlock
 
 	internal void Reset()
 	{
-		윛();
+		Clear();
 	}
 
 	/// <summary>Makes format the default of the store (a trailing run taken over as the column style).</summary>
 	internal void ReplaceDefault(Worksheet worksheet, int column, CellFormat format)
 	{
-		쎒(format);
+		SetDefault(format);
 	}
 
 	/// <summary>True when no run differs from the default.</summary>
-	internal bool 쎒()
+	internal bool HasNoRuns()
 	{
 		return count == 0;
 	}
@@ -199,7 +199,7 @@ internal struct CellBlock
 	{
 		for (int k = i; release && k < i + length; k++)
 		{
-			entries[k].뽔()?.Release();
+			entries[k].GetFormat()?.Release();
 		}
 		Array.Copy(entries, i + length, entries, i, count - i - length);
 		count -= length;
@@ -220,7 +220,7 @@ internal struct CellBlock
 	}
 
 	/// <summary>The number of runs.</summary>
-	internal int 짯()
+	internal int GetCount()
 	{
 		return count;
 	}
@@ -231,7 +231,7 @@ internal struct CellBlock
 	}
 
 	/// <summary>The runs; 숨(i) gives the place of the i-th.</summary>
-	internal Entry[] 쑇()
+	internal Entry[] GetEntries()
 	{
 		return entries;
 	}
@@ -252,60 +252,60 @@ internal struct CellBlock
 	}
 
 	/// <summary>The end of the last run, or -1 when there is none.</summary>
-	internal int 종()
+	internal int GetLastIndex()
 	{
-		return count > 0 ? entries[count - 1].쀉() : -1;
+		return count > 0 ? entries[count - 1].GetEnd() : -1;
 	}
 
 	internal int LastIndex()
 	{
-		return 종();
+		return GetLastIndex();
 	}
 
 	/// <summary>The run (or stretch of default) holding index; false when it holds the default.</summary>
-	internal bool 뽔(int index, out int start, out int end, out CellFormat value)
+	internal bool GetRun(int index, out int start, out int end, out CellFormat value)
 	{
 		int i = Find(index);
 		if (i >= 0)
 		{
-			start = entries[i].삾();
-			end = entries[i].쀉();
-			value = entries[i].뽔();
+			start = entries[i].GetStart();
+			end = entries[i].GetEnd();
+			value = entries[i].GetFormat();
 			return true;
 		}
 		i = ~i;
-		start = i > 0 ? entries[i - 1].쀉() + 1 : 0;
-		end = i < count ? entries[i].삾() - 1 : Max;
+		start = i > 0 ? entries[i - 1].GetEnd() + 1 : 0;
+		end = i < count ? entries[i].GetStart() - 1 : Max;
 		value = defaultValue;
 		return false;
 	}
 
 	internal bool TryGetRun(int index, out int start, out int end, out CellFormat value)
 	{
-		return 뽔(index, out start, out end, out value);
+		return GetRun(index, out start, out end, out value);
 	}
 
 	/// <summary>The first index after the run holding index (max + 1 at the end).</summary>
-	internal int 쓼(int index)
+	internal int GetRunEnd(int index)
 	{
-		뽔(index, out int _, out int end, out CellFormat _);
+		GetRun(index, out int _, out int end, out CellFormat _);
 		return end + 1;
 	}
 
 	internal int NextChange(int index)
 	{
-		return 쓼(index);
+		return GetRunEnd(index);
 	}
 
 	internal int GetNextChange(int index)
 	{
-		return 쓼(index);
+		return GetRunEnd(index);
 	}
 
 	/// <summary>Moves index to the start of the next run; false when no run follows.</summary>
 	internal bool TryNextChange(ref int index)
 	{
-		int next = 쓼(index);
+		int next = GetRunEnd(index);
 		if (next > Max)
 		{
 			return false;
@@ -324,8 +324,8 @@ internal struct CellBlock
 	{
 		if (count > 0)
 		{
-			first = Math.Min(first, entries[0].삾());
-			last = Math.Max(last, entries[count - 1].쀉());
+			first = Math.Min(first, entries[0].GetStart());
+			last = Math.Max(last, entries[count - 1].GetEnd());
 		}
 	}
 
@@ -342,23 +342,23 @@ internal struct CellBlock
 	}
 
 	/// <summary>True when every index in first..last holds the default.</summary>
-	internal bool 삾(int first, int last)
+	internal bool IsAllDefault(int first, int last)
 	{
-		뽔(first, out int _, out int end, out CellFormat _);
+		GetRun(first, out int _, out int end, out CellFormat _);
 		return Find(first) < 0 && end >= last;
 	}
 
 	internal bool 식(int first, int last)
 	{
-		return 삾(first, last);
+		return IsAllDefault(first, last);
 	}
 
 	/// <summary>True when some index in first..last holds the default.</summary>
-	internal bool 숨(int first, int last)
+	internal bool HasDefaultIn(int first, int last)
 	{
 		for (int index = first; index <= last; )
 		{
-			if (!뽔(index, out int _, out int end, out CellFormat _))
+			if (!GetRun(index, out int _, out int end, out CellFormat _))
 			{
 				return true;
 			}
@@ -368,7 +368,7 @@ internal struct CellBlock
 	}
 
 	/// <summary>Sets first..last to value.</summary>
-	internal void 뽔(int first, int last, CellFormat value)
+	internal void SetFormat(int first, int last, CellFormat value)
 	{
 		Fill(first, last, true, value, false);
 	}
@@ -383,36 +383,36 @@ internal struct CellBlock
 		Fill(index, index, true, value, false);
 	}
 
-	internal void 쀉(int index, CellFormat value)
+	internal void SetFormatAt(int index, CellFormat value)
 	{
 		Fill(index, index, true, value, false);
 	}
 
 	/// <summary>Puts value on the indices of first..last that hold the default.</summary>
-	internal void 쀉(int first, int last, CellFormat value)
+	internal void SetWhereDefault(int first, int last, CellFormat value)
 	{
 		Fill(first, last, true, value, true);
 	}
 
 	/// <summary>Sets first..last back to the default.</summary>
-	internal void 쓼(int first, int last)
+	internal void ResetRange(int first, int last)
 	{
 		Fill(first, last, true, defaultValue, false);
 	}
 
 	internal void ClearRange(int first, int last)
 	{
-		쓼(first, last);
+		ResetRange(first, last);
 	}
 
 	/// <summary>Copies the formats of source's first..last onto targetFirst..targetLast, repeating them.</summary>
-	internal void 뽔(ref CellBlock source, int first, int last, int targetFirst, int targetLast)
+	internal void CopyRepeated(ref CellBlock source, int first, int last, int targetFirst, int targetLast)
 	{
 		int length = last - first + 1;
 		for (int index = targetFirst; index <= targetLast; )
 		{
 			int from = first + (index - targetFirst) % length;
-			source.뽔(from, out int _, out int end, out CellFormat value);
+			source.GetRun(from, out int _, out int end, out CellFormat value);
 			int stop = Math.Min(targetLast, index + Math.Min(end, last) - from);
 			Fill(index, stop, true, value == null ? null : formats.Share(value), false);
 			index = stop + 1;
@@ -426,7 +426,7 @@ internal struct CellBlock
 		entries = source.entries == null ? null : (Entry[])source.entries.Clone();
 		for (int i = 0; i < count; i++)
 		{
-			entries[i].뽔()?.AddReference();
+			entries[i].GetFormat()?.AddReference();
 		}
 	}
 
@@ -436,7 +436,7 @@ internal struct CellBlock
 	/// </summary>
 	internal void Insert(int first, int count, CellFormat.CellFormatCollection formats, CellFormat value)
 	{
-		CellFormat before = first > 0 ? 왦(first - 1) : defaultValue;
+		CellFormat before = first > 0 ? GetFormat(first - 1) : defaultValue;
 		if (before != null && value != null)
 		{
 			before = before.WithBordersOf(value);
@@ -446,9 +446,9 @@ internal struct CellBlock
 	}
 
 	/// <summary>Deletes the indices first..first+count-1; the ones after move down.</summary>
-	internal void 쑇(int first, int count)
+	internal void Delete(int first, int count)
 	{
-		쓼(first, Math.Min(first + count - 1, Max));
+		ResetRange(first, Math.Min(first + count - 1, Max));
 		Shift(first, -count);
 	}
 
@@ -459,22 +459,22 @@ internal struct CellBlock
 	private void Fill(int first, int last, bool set, CellFormat value, bool onlyDefault)
 	{
 		List<Entry> result = new List<Entry>(count + 2);
-		for (int i = 0; i < count && entries[i].삾() < first; i++)
+		for (int i = 0; i < count && entries[i].GetStart() < first; i++)
 		{
-			result.Add(new Entry(entries[i].삾(), Math.Min(entries[i].쀉(), first - 1), entries[i].뽔()));
+			result.Add(new Entry(entries[i].GetStart(), Math.Min(entries[i].GetEnd(), first - 1), entries[i].GetFormat()));
 		}
 		for (int index = first; index <= last; )
 		{
-			bool held = 뽔(index, out int _, out int end, out CellFormat old);
+			bool held = GetRun(index, out int _, out int end, out CellFormat old);
 			end = Math.Min(end, last);
 			Add(result, index, end, set && !(onlyDefault && held) ? value : old);
 			index = end + 1;
 		}
 		for (int i = 0; i < count; i++)
 		{
-			if (entries[i].쀉() > last)
+			if (entries[i].GetEnd() > last)
 			{
-				Add(result, Math.Max(entries[i].삾(), last + 1), entries[i].쀉(), entries[i].뽔());
+				Add(result, Math.Max(entries[i].GetStart(), last + 1), entries[i].GetEnd(), entries[i].GetFormat());
 			}
 		}
 		Replace(result.ToArray());
@@ -487,11 +487,11 @@ internal struct CellBlock
 		int oldCount = count;
 		foreach (Entry run in runs)
 		{
-			run.뽔()?.AddReference();
+			run.GetFormat()?.AddReference();
 		}
 		for (int i = 0; i < oldCount; i++)
 		{
-			old[i].뽔()?.Release();
+			old[i].GetFormat()?.Release();
 		}
 		entries = runs;
 		count = runs.Length;
@@ -504,9 +504,9 @@ internal struct CellBlock
 			return;
 		}
 		int last = result.Count - 1;
-		if (last >= 0 && result[last].쀉() + 1 == start && result[last].뽔() == value)
+		if (last >= 0 && result[last].GetEnd() + 1 == start && result[last].GetFormat() == value)
 		{
-			result[last] = new Entry(result[last].삾(), end, value);
+			result[last] = new Entry(result[last].GetStart(), end, value);
 		}
 		else
 		{
@@ -520,8 +520,8 @@ internal struct CellBlock
 		List<Entry> result = new List<Entry>(count + 1);
 		for (int i = 0; i < count; i++)
 		{
-			int start = entries[i].삾();
-			int end = entries[i].쀉();
+			int start = entries[i].GetStart();
+			int end = entries[i].GetEnd();
 			if (end < first)
 			{
 				result.Add(entries[i]);
@@ -529,10 +529,10 @@ internal struct CellBlock
 			}
 			if (start < first)
 			{
-				result.Add(new Entry(start, first - 1, entries[i].뽔()));
+				result.Add(new Entry(start, first - 1, entries[i].GetFormat()));
 				start = first;
 			}
-			Add(result, Math.Max(start + delta, first), Math.Min(end + delta, Max), entries[i].뽔());
+			Add(result, Math.Max(start + delta, first), Math.Min(end + delta, Max), entries[i].GetFormat());
 		}
 		Replace(result.ToArray());
 	}

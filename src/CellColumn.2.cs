@@ -210,7 +210,7 @@ internal partial class CellColumn : IStorageRelocator
 		switch (kind)
 		{
 			case CellKind.Number:
-				return FormulaCore.凇.뽔(ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return FormulaCore.FormulaResult.HashNumber(ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].GetTypeCode(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
@@ -218,19 +218,19 @@ internal partial class CellColumn : IStorageRelocator
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
 					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, ref cx.formulaText);
-					return FormulaCore.凇.뽔(ref cx.formulaText);
+					return FormulaCore.FormulaResult.HashText(ref cx.formulaText);
 				}
 			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
 					if (IsBooleanCode(num))
 					{
-						return FormulaCore.凇.뽔(ToBoolean(num));
+						return FormulaCore.FormulaResult.HashLogical(ToBoolean(num));
 					}
 					// Hashing an error value also records that error on the context.
 					SpreadsheetGear.ValueError value = ToValueError(num);
 					cx.SetLastError(value);
-					return FormulaCore.凇.뽔(value);
+					return FormulaCore.FormulaResult.HashError(value);
 				}
 			default:
 				return 0;
@@ -371,12 +371,12 @@ internal partial class CellColumn : IStorageRelocator
 		}
 	}
 
-	internal int CompareWith(ref CalcEngine.CalcContext cx, FormulaCore.凇 comparer)
+	internal int CompareWith(ref CalcEngine.CalcContext cx, FormulaCore.FormulaResult comparer)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return -comparer.쀉(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return -comparer.CompareWithNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].셳(ref cx, comparer, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
@@ -388,16 +388,16 @@ internal partial class CellColumn : IStorageRelocator
 			case CellKind.LogicalOrError:
 				return -CompareCoded(ref cx, comparer, IntValues.Items[cx.ParseCursor.Column]);
 			default:
-				return -comparer.톶(ref cx);
+				return -comparer.CompareWithEmpty(ref cx);
 		}
 	}
 
-	internal int MatchWith(ref CalcEngine.CalcContext cx, FormulaCore.凇 obj)
+	internal int MatchWith(ref CalcEngine.CalcContext cx, FormulaCore.FormulaResult obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return -obj.뽔(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return -obj.CompareWithNumberForMatch(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].삾(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
@@ -409,22 +409,22 @@ internal partial class CellColumn : IStorageRelocator
 			case CellKind.LogicalOrError:
 				return -CompareCoded(ref cx, obj, IntValues.Items[cx.ParseCursor.Column]);
 			default:
-				return -obj.톶(ref cx);
+				return -obj.CompareWithEmpty(ref cx);
 		}
 	}
 
 	/// <summary>
 	/// A logical or error code compared by the value, as ArrayGuard does: an error is also recorded.
 	/// </summary>
-	private static int CompareCoded(ref CalcEngine.CalcContext cx, FormulaCore.凇 comparer, int code)
+	private static int CompareCoded(ref CalcEngine.CalcContext cx, FormulaCore.FormulaResult comparer, int code)
 	{
 		if (IsBooleanCode(code))
 		{
-			return comparer.셳(ref cx, ToBoolean(code));
+			return comparer.CompareWithLogical(ref cx, ToBoolean(code));
 		}
 		SpreadsheetGear.ValueError error = ToValueError(code);
 		cx.SetLastError(error);
-		return comparer.뽔(ref cx, error);
+		return comparer.CompareWithError(ref cx, error);
 	}
 
 	/// <summary>
@@ -774,7 +774,7 @@ internal partial class CellColumn : IStorageRelocator
 		return owner.MatchError(ref cx, ToValueError(index));
 	}
 
-	internal bool Test(ref CalcEngine.CalcContext cx, int skip_mask, FormulaCore.凇 comparer)
+	internal bool Test(ref CalcEngine.CalcContext cx, int skip_mask, FormulaCore.FormulaResult comparer)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{

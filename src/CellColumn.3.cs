@@ -585,7 +585,7 @@ internal partial class CellColumn : IStorageRelocator
 	{
 		return this.Locate(ref context.ParseCursor) != CellColumn.CellKind.Formula || this.Cells.Items[context.ParseCursor.Column].쑇(ref context);
 	}
-	internal bool CheckRange(ref CalcEngine.CalcContext context, FormulaCore.凇 failure)
+	internal bool CheckRange(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult failure)
 	{
 		for (int count = this.FirstRun(ref context); count != 0; count = this.NextRun(ref context))
 		{

@@ -2,7 +2,7 @@ using System;
 
 internal partial class CellColumn : IStorageRelocator
 {
-    internal int FindMatch(ref CalcEngine.CalcContext ctx, FormulaCore.凇 criterion)
+    internal int FindMatch(ref CalcEngine.CalcContext ctx, FormulaCore.FormulaResult criterion)
     {
         for (int count = FirstRun(ref ctx); count != 0; count = NextRun(ref ctx))
         {
@@ -12,7 +12,7 @@ internal partial class CellColumn : IStorageRelocator
                 case CellKind.Number:
                     for (int i = 0; i < count; i++)
                     {
-                        if (criterion.쀉(ref ctx, ref DoubleValues.Items[ctx.ParseCursor.Column + i]) == 0)
+                        if (criterion.CompareWithNumber(ref ctx, ref DoubleValues.Items[ctx.ParseCursor.Column + i]) == 0)
                             return ctx.ParseCursor.Row + i;
                     }
                     break;
@@ -60,7 +60,7 @@ internal partial class CellColumn : IStorageRelocator
                     break;
                 case CellKind.Text:
                     // A criterion that is not text skips string cells entirely.
-                    if (criterion.쎒() == FormulaCore.FormulaValueKind.Text)
+                    if (criterion.GetResultKind() == FormulaCore.FormulaValueKind.Text)
                     {
                         for (int i = 0; i < count; i++)
                         {
@@ -77,7 +77,7 @@ internal partial class CellColumn : IStorageRelocator
                     break;
                 default:
                     {
-                        FormulaCore.FormulaValueKind type = criterion.쎒();
+                        FormulaCore.FormulaValueKind type = criterion.GetResultKind();
                         // Coded cells are only tested against logical or error criteria. Any
                         // other criterion type never matches a coded cell.
                         if (type == FormulaCore.FormulaValueKind.Error || type == FormulaCore.FormulaValueKind.Logical)

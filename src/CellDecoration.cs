@@ -25,7 +25,7 @@ internal partial class CellDecoration : UIElement.Appearance
     internal interface ICellAlignment
     {
         AlignmentFlags GetFlags();
-        헹 GetBounds();
+        IntRect GetBounds();
         HAlign GetHorizontalAlign();
         VAlign GetVerticalAlign();
     }
@@ -61,7 +61,7 @@ internal partial class CellDecoration : UIElement.Appearance
         }
         return iconSet.IconLevel();
     }
-    internal 헹 CellBounds()
+    internal IntRect CellBounds()
     {
         return CellFormat().GetBounds();
     }
@@ -165,15 +165,15 @@ internal partial class CellDecoration : UIElement.Appearance
         switch (context.GetGraphicsState(this))
         {
             case RenderPassState.삾:
-                offsetX = CellBounds().숨();
+                offsetX = CellBounds().GetLeft();
                 if ((RenderFlags() & AlignmentFlags.VerticalOffset) != 0)
                 {
-                    offsetY = CellBounds().삾();
+                    offsetY = CellBounds().GetTop();
                 }
                 break;
             case RenderPassState.Skip:
-                offsetX = CellBounds().숨();
-                offsetY = CellBounds().삾();
+                offsetX = CellBounds().GetLeft();
+                offsetY = CellBounds().GetTop();
                 break;
             case RenderPassState.셳:
                 isolated = true;
@@ -207,9 +207,9 @@ internal partial class CellDecoration : UIElement.Appearance
     {
         return style.min > style.max;
     }
-    internal static 횮 ToRectF(헹 rect)
+    internal static FloatRect ToRectF(IntRect rect)
     {
-        return new 횮(rect.숨(), rect.삾(), rect.쎒(), rect.식());
+        return new FloatRect(rect.GetLeft(), rect.GetTop(), rect.GetWidth(), rect.GetHeight());
     }
     private DataBarRenderer EnsureDataBar()
     {
@@ -230,7 +230,7 @@ internal partial class CellDecoration : UIElement.Appearance
     internal class DataBarRenderer
     {
         private CellDecoration owner;
-        private 헹 barBounds;
+        private IntRect barBounds;
         private IntBounds barBorder;
         private CellDataBar barStyle;
 
@@ -244,7 +244,7 @@ internal partial class CellDecoration : UIElement.Appearance
         }
         internal bool HasBarBounds()
         {
-            return !barBounds.뽔();
+            return !barBounds.IsEmpty();
         }
         internal bool HasFill()
         {
@@ -256,7 +256,7 @@ internal partial class CellDecoration : UIElement.Appearance
         }
         internal void ResetState()
         {
-            barBounds = default(헹);
+            barBounds = default(IntRect);
             barBorder = IntBounds.Empty;
             barStyle = CellDataBar.Default;
         }
@@ -278,26 +278,26 @@ internal partial class CellDecoration : UIElement.Appearance
             {
                 // The offset is applied only for this draw and undone afterwards, so the cached
                 // geometry stays relative to the cell.
-                barBounds.뽔(offsetX, offsetY);
+                barBounds.Offset(offsetX, offsetY);
                 barBorder.Offset(offsetX, offsetY);
             }
             if (HasBorder())
             {
                 context.DrawLine(CreateAxisPen(context), barBorder);
             }
-            if (HasBarBounds() && barBounds.쎒() > 0 && barBounds.식() > 0)
+            if (HasBarBounds() && barBounds.GetWidth() > 0 && barBounds.GetHeight() > 0)
             {
                 context.FillArea(CreateFillBrush(context), barBounds);
                 if (barStyle.hasBorder)
                 {
-                    헹 outline = barBounds;
-                    int length = outline.쎒();
+                    IntRect outline = barBounds;
+                    int length = outline.GetWidth();
                     // One pixel is taken off the width and height so that the hairline border lies
                     // inside the filled area. Bars 1 pixel wide or tall get no border.
-                    outline.셳(length - 1);
-                    length = outline.식();
-                    outline.삾(length - 1);
-                    if (outline.쎒() > 0 && outline.식() > 0)
+                    outline.SetWidth(length - 1);
+                    length = outline.GetHeight();
+                    outline.SetHeight(length - 1);
+                    if (outline.GetWidth() > 0 && outline.GetHeight() > 0)
                     {
                         context.DrawOutline(CreateBorderPen(context), outline);
                     }
@@ -305,7 +305,7 @@ internal partial class CellDecoration : UIElement.Appearance
             }
             if (offset)
             {
-                barBounds.뽔(-offsetX, -offsetY);
+                barBounds.Offset(-offsetX, -offsetY);
                 barBorder.Offset(-offsetX, -offsetY);
             }
         }
@@ -317,7 +317,7 @@ internal partial class CellDecoration : UIElement.Appearance
         {
             return context.CreatePen(barStyle.borderColor);
         }
-        private 더 CreateFillBrush(RenderContext context)
+        private RenderBrush CreateFillBrush(RenderContext context)
         {
             Color fill = barStyle.barColor;
             if (barStyle.gradient)
@@ -329,8 +329,8 @@ internal partial class CellDecoration : UIElement.Appearance
                 // side.
                 int angle = IsReversed(barStyle) ? 180 : 0;
                 // V0: new sg_즧(unit rect, sg_풑.aob.빥 (pad, 4), degrees, sg_즧.xx.비 (absolute angle, 1)).
-                GradientGeometry gradient = new GradientGeometry(new 횮(0f, 0f, 1f, 1f), 4, angle, 1);
-                횮 region = ToRectF(barBounds);
+                GradientGeometry gradient = new GradientGeometry(new FloatRect(0f, 0f, 1f, 1f), 4, angle, 1);
+                FloatRect region = ToRectF(barBounds);
                 bool fitToShape = context.GetGraphicsState(Owner()) != RenderPassState.삾;
                 ShapeGeometry.Data area = new ShapeGeometry.Data(region, region, fitToShape);
                 return context.CreateGradientBrush(ShapeFill.GradientPathKind.LINEAR, stops, gradient, area);
@@ -349,9 +349,9 @@ internal partial class CellDecoration : UIElement.Appearance
             {
                 int margin = 2;
                 int axisTop = 1;
-                헹 cell = Owner().CellBounds();
-                int cellWidth = cell.쎒();
-                int cellHeight = cell.식();
+                IntRect cell = Owner().CellBounds();
+                int cellWidth = cell.GetWidth();
+                int cellHeight = cell.GetHeight();
                 // The bar spans the cell minus a 2-pixel margin on each side, plus one pixel.
                 // Example: a width of 20 gives 17.
                 int barWidth = cellWidth - margin * 2 + 1;
@@ -392,7 +392,7 @@ internal partial class CellDecoration : UIElement.Appearance
                 // empty and is skipped by Draw.
                 left = Math.Max(left, margin);
                 right = Math.Min(right, margin + barWidth);
-                barBounds = 헹.뽔(left, top, right, bottom);
+                barBounds = IntRect.FromLTRB(left, top, right, bottom);
             }
         }
     }
@@ -424,7 +424,7 @@ internal partial class CellDecoration : UIElement.Appearance
         private CellDecoration owner;
         private List<IconShape> shapes;
         private CellIconState state;
-        private 헹 bounds;
+        private IntRect bounds;
         private int spacing;
 
         internal IconSetRenderer(CellDecoration decoration)
@@ -455,7 +455,7 @@ internal partial class CellDecoration : UIElement.Appearance
         internal void Reset()
         {
             shapes.Clear();
-            bounds = default(헹);
+            bounds = default(IntRect);
             state = CellIconState.Default;
             spacing = 0;
         }
@@ -495,7 +495,7 @@ internal partial class CellDecoration : UIElement.Appearance
         {
             return spacing;
         }
-        private 헹 Bounds()
+        private IntRect Bounds()
         {
             return bounds;
         }
@@ -521,7 +521,7 @@ internal partial class CellDecoration : UIElement.Appearance
                 // stroke width of every shape. Example: size 30 gives Round(1.2), which is 1, and
                 // size 50 gives 2.
                 spacing = Math.Max((int)Math.Round(size * 0.04), 1);
-                헹 cell = Owner().CellBounds();
+                IntRect cell = Owner().CellBounds();
                 // Spacing is added to the margin only after it has been worked out from the size,
                 // so the inset used for alignment is the font margin plus the stroke width.
                 margin += spacing;
@@ -533,10 +533,10 @@ internal partial class CellDecoration : UIElement.Appearance
                     case HAlign.Center:
                         // Centring ignores the margin, so a centred icon is not inset by the font
                         // margin. Integer division rounds any odd leftover pixel down.
-                        x = (cell.쎒() - size) / 2;
+                        x = (cell.GetWidth() - size) / 2;
                         break;
                     case HAlign.Right:
-                        x = cell.쎒() - size - margin;
+                        x = cell.GetWidth() - size - margin;
                         break;
                     default:
                         x = margin;
@@ -549,17 +549,17 @@ internal partial class CellDecoration : UIElement.Appearance
                         y = margin;
                         break;
                     case VAlign.Center:
-                        y = (cell.식() - size) / 2;
+                        y = (cell.GetHeight() - size) / 2;
                         break;
                     // Any vertical alignment other than Top or Center puts the icon at the bottom
                     // of the cell, inset by the margin.
                     default:
-                        y = cell.식() - size - margin;
+                        y = cell.GetHeight() - size - margin;
                         break;
                 }
                 // Every shape factory below reads these bounds through Bounds(), so they must be
                 // assigned before the switch that adds the shapes.
-                bounds = new 헹(x, y, size, size);
+                bounds = new IntRect(x, y, size, size);
                 switch (IconKind())
                 {
                     case Icon.GrayUpArrow:
@@ -755,7 +755,7 @@ internal partial class CellDecoration : UIElement.Appearance
                 // The first two boxes go on the lower row, so boxes fill from the bottom-left,
                 // then bottom-right, then upward.
                 float top = i < 2 ? offset : 0f;
-                횮 box = new 횮(left, top, boxSize, boxSize);
+                FloatRect box = new FloatRect(left, top, boxSize, boxSize);
                 // The first `filled` items take the blue palette and the rest take gray, so any
                 // filled count of 4 or more colours them all.
                 Color fill = filled > i ? SteelBlue : LightGray;
@@ -826,7 +826,7 @@ internal partial class CellDecoration : UIElement.Appearance
             // The start and sweep angles travel in the rounding parameters and are used by
             // RectangleShape as pie angles. The white pie is drawn over the black disc, and an
             // outline-only circle is drawn last so that it stays on top.
-            AddRectangle(new 횮(0f, 0f, 1f, 1f), White2, null, null, startAngle, sweepAngle);
+            AddRectangle(new FloatRect(0f, 0f, 1f, 1f), White2, null, null, startAngle, sweepAngle);
             AddCircle(null, null, Black2);
         }
         private void AddBars(int filled)
@@ -843,7 +843,7 @@ internal partial class CellDecoration : UIElement.Appearance
                 // Heights rise from 0.2 by steps of 0.8/3, giving 0.2, 0.47, 0.73 and 1.0 after
                 // rounding. Each bar sits on the bottom edge because its top is 1 − height.
                 float height = (float)Math.Round(minHeight + i * step, 2);
-                횮 bar = new 횮(i * (barWidth + gapWidth), 1f - height, barWidth, height);
+                FloatRect bar = new FloatRect(i * (barWidth + gapWidth), 1f - height, barWidth, height);
                 Color fill = filled > i ? SteelBlue : LightGray;
                 Color gradient = filled > i ? DeepBlue : LightGray;
                 Color stroke = filled > i ? NavyBlue : Gray;
@@ -852,7 +852,7 @@ internal partial class CellDecoration : UIElement.Appearance
         }
         private void AddFullEllipse(Color? fill, Color? gradient, Color? stroke)
         {
-            AddEllipse(new 횮(0f, 0f, 1f, 1f), fill, gradient, stroke);
+            AddEllipse(new FloatRect(0f, 0f, 1f, 1f), fill, gradient, stroke);
         }
         private void AddStar(Color? fill, Color? gradient, Color? stroke, bool half)
         {
@@ -901,7 +901,7 @@ internal partial class CellDecoration : UIElement.Appearance
         }
         private void AddDash(Color? fill, Color? gradient, Color? stroke)
         {
-            횮 dash = new 횮(0f, 0.4f, 1f, 0.2f);
+            FloatRect dash = new FloatRect(0f, 0.4f, 1f, 0.2f);
             AddEllipse(dash, fill, gradient, stroke);
         }
         private IconShape.ArcShape AddArc(UnitPoint center, double radiusX, double radiusY, Color? fill, Color? gradient, Color? stroke)
@@ -916,7 +916,7 @@ internal partial class CellDecoration : UIElement.Appearance
             shapes.Add(shape);
             return shape;
         }
-        private IconShape.RectangleShape AddRectangle(횮 area, Color? fill, Color? gradient, Color? stroke, float roundX, float roundY)
+        private IconShape.RectangleShape AddRectangle(FloatRect area, Color? fill, Color? gradient, Color? stroke, float roundX, float roundY)
         {
             IconShape.RectangleShape shape = new IconShape.RectangleShape(this, area, fill, gradient, stroke, Bounds(), roundX, roundY);
             shapes.Add(shape);
@@ -928,7 +928,7 @@ internal partial class CellDecoration : UIElement.Appearance
             shapes.Add(shape);
             return shape;
         }
-        private IconShape.EllipseShape AddEllipse(횮 area, Color? fill, Color? gradient, Color? stroke)
+        private IconShape.EllipseShape AddEllipse(FloatRect area, Color? fill, Color? gradient, Color? stroke)
         {
             IconShape.EllipseShape shape = new IconShape.EllipseShape(this, fill, gradient, stroke, area, Bounds());
             shapes.Add(shape);
@@ -989,11 +989,11 @@ internal partial class CellDecoration : UIElement.Appearance
             /// <summary>
             /// The bounding box of a point list (V0 sg_쥚.븹&lt;sg_쩢&gt;), for the polygon's gradient.
             /// </summary>
-            protected static 헹 PointBounds(PixelPoint[] points)
+            protected static IntRect PointBounds(PixelPoint[] points)
             {
                 if (points.Length == 0)
                 {
-                    return default(헹);
+                    return default(IntRect);
                 }
                 int left = points[0].GetX();
                 int top = points[0].GetY();
@@ -1006,17 +1006,17 @@ internal partial class CellDecoration : UIElement.Appearance
                     right = Math.Max(right, points[i].GetX());
                     bottom = Math.Max(bottom, points[i].GetY());
                 }
-                return 헹.뽔(left, top, right, bottom);
+                return IntRect.FromLTRB(left, top, right, bottom);
             }
             /// <summary>
             /// A pie as GDI draws it: angles in degrees, clockwise from the x axis (y down).
             /// </summary>
-            protected static PixelPoint[] PiePoints(헹 rect, float startAngle, float sweepAngle)
+            protected static PixelPoint[] PiePoints(IntRect rect, float startAngle, float sweepAngle)
             {
-                double rx = rect.쎒() / 2d;
-                double ry = rect.식() / 2d;
-                double cx = rect.숨() + rx;
-                double cy = rect.삾() + ry;
+                double rx = rect.GetWidth() / 2d;
+                double ry = rect.GetHeight() / 2d;
+                double cx = rect.GetLeft() + rx;
+                double cy = rect.GetTop() + ry;
                 int steps = Math.Max(1, (int)Math.Ceiling(Math.Abs(sweepAngle) / 5d));
                 PixelPoint[] points = new PixelPoint[steps + 2];
                 points[0] = new PixelPoint((int)Math.Round(cx), (int)Math.Round(cy));
@@ -1070,18 +1070,18 @@ internal partial class CellDecoration : UIElement.Appearance
             {
                 return tertiaryColor;
             }
-            protected 더 CreateFillForRect(RenderContext context, 헹 rect)
+            protected RenderBrush CreateFillForRect(RenderContext context, IntRect rect)
             {
                 return CreateFillForRegion(context, ToRectF(rect));
             }
-            protected 더 CreateFillForRegion(RenderContext context, 횮 region)
+            protected RenderBrush CreateFillForRegion(RenderContext context, FloatRect region)
             {
                 // Outside Export mode the brush area is fitted to the shape. In Export mode it is
                 // not.
                 bool fitToShape = context.GetGraphicsState(Owner().Owner()) != RenderPassState.삾;
                 return CreateGradientFill(context, new ShapeGeometry.Data(region, region, fitToShape));
             }
-            protected 더 CreateGradientFill(RenderContext context, ShapeGeometry.Data area)
+            protected RenderBrush CreateGradientFill(RenderContext context, ShapeGeometry.Data area)
             {
                 if (PrimaryColor().HasValue)
                 {
@@ -1095,7 +1095,7 @@ internal partial class CellDecoration : UIElement.Appearance
                         {
                             GradientBrushStop[] stops = new GradientBrushStop[] { new GradientBrushStop(start, 0f), new GradientBrushStop(end, 1f) };
                             // V0: the same gradient with the angle mode (sg_즧.xx)5 (scaled with the shape).
-                            GradientGeometry gradient = new GradientGeometry(new 횮(0f, 0f, 1f, 1f), 4, Angle(), 5);
+                            GradientGeometry gradient = new GradientGeometry(new FloatRect(0f, 0f, 1f, 1f), 4, Angle(), 5);
                             return context.CreateGradientBrush(ShapeFill.GradientPathKind.LINEAR, stops, gradient, area);
                         }
                     }
@@ -1116,13 +1116,13 @@ internal partial class CellDecoration : UIElement.Appearance
             }
             internal class ArcShape : IconShape
             {
-                private 헹 bounds;
+                private IntRect bounds;
 
-                internal ArcShape(IconSetRenderer renderer, UnitPoint center, double radiusX, double radiusY, Color? fill, Color? gradient, Color? stroke, 헹 area) : base(renderer, fill, gradient, stroke)
+                internal ArcShape(IconSetRenderer renderer, UnitPoint center, double radiusX, double radiusY, Color? fill, Color? gradient, Color? stroke, IntRect area) : base(renderer, fill, gradient, stroke)
                 {
                     // Only the width is used to scale both axes. This relies on the icon bounds
                     // being square.
-                    double size = area.쎒();
+                    double size = area.GetWidth();
                     float centerX = center.X();
                     float centerY = center.Y();
                     double left = centerX - radiusX;
@@ -1131,15 +1131,15 @@ internal partial class CellDecoration : UIElement.Appearance
                     // Bottom. Truncation then rounds the ellipse inward on all four sides.
                     double right = 1d - (centerX + radiusX);
                     double bottom = 1d - (centerY + radiusY);
-                    int x1 = area.숨() + (int)(left * size);
-                    int y1 = area.삾() + (int)(top * size);
-                    int x2 = area.셳() - (int)(right * size);
-                    int y2 = area.쀉() - (int)(bottom * size);
-                    bounds = 헹.뽔(x1, y1, x2, y2);
+                    int x1 = area.GetLeft() + (int)(left * size);
+                    int y1 = area.GetTop() + (int)(top * size);
+                    int x2 = area.GetRight() - (int)(right * size);
+                    int y2 = area.GetBottom() - (int)(bottom * size);
+                    bounds = IntRect.FromLTRB(x1, y1, x2, y2);
                 }
                 internal override void Offset(int dx, int dy)
                 {
-                    bounds.뽔(dx, dy);
+                    bounds.Offset(dx, dy);
                 }
                 internal override void Draw(RenderContext context)
                 {
@@ -1161,11 +1161,11 @@ internal partial class CellDecoration : UIElement.Appearance
                 private PixelPoint startPoint;
                 private PixelPoint endPoint;
 
-                internal LineShape(IconSetRenderer renderer, UnitPoint start, UnitPoint end, Color? stroke, 헹 area) : base(renderer, null, null, stroke)
+                internal LineShape(IconSetRenderer renderer, UnitPoint start, UnitPoint end, Color? stroke, IntRect area) : base(renderer, null, null, stroke)
                 {
-                    int size = area.쎒();
-                    startPoint = new PixelPoint(area.숨() + (int)Math.Round(start.X() * size), area.삾() + (int)Math.Round(start.Y() * size));
-                    endPoint = new PixelPoint(area.숨() + (int)Math.Round(end.X() * size), area.삾() + (int)Math.Round(end.Y() * size));
+                    int size = area.GetWidth();
+                    startPoint = new PixelPoint(area.GetLeft() + (int)Math.Round(start.X() * size), area.GetTop() + (int)Math.Round(start.Y() * size));
+                    endPoint = new PixelPoint(area.GetLeft() + (int)Math.Round(end.X() * size), area.GetTop() + (int)Math.Round(end.Y() * size));
                 }
                 internal override void Offset(int dx, int dy)
                 {
@@ -1179,20 +1179,20 @@ internal partial class CellDecoration : UIElement.Appearance
             }
             internal class RectangleShape : IconShape
             {
-                private 헹 bounds;
+                private IntRect bounds;
                 private float roundX;
                 private float roundY;
 
-                internal RectangleShape(IconSetRenderer renderer, 횮 shapeArea, Color? fill, Color? gradient, Color? stroke, 헹 area, float startAngle, float sweepAngle) : base(renderer, fill, gradient, stroke)
+                internal RectangleShape(IconSetRenderer renderer, FloatRect shapeArea, Color? fill, Color? gradient, Color? stroke, IntRect area, float startAngle, float sweepAngle) : base(renderer, fill, gradient, stroke)
                 {
-                    int size = area.쎒();
-                    bounds = new 헹(area.숨() + (int)Math.Round(shapeArea.쑇() * size), area.삾() + (int)Math.Round(shapeArea.쎒() * size), (int)Math.Round(shapeArea.식() * size), (int)Math.Round(shapeArea.숨() * size));
+                    int size = area.GetWidth();
+                    bounds = new IntRect(area.GetLeft() + (int)Math.Round(shapeArea.GetX() * size), area.GetTop() + (int)Math.Round(shapeArea.GetY() * size), (int)Math.Round(shapeArea.GetWidth() * size), (int)Math.Round(shapeArea.GetHeight() * size));
                     roundX = startAngle;
                     roundY = sweepAngle;
                 }
                 internal override void Offset(int dx, int dy)
                 {
-                    bounds.뽔(dx, dy);
+                    bounds.Offset(dx, dy);
                 }
                 internal override void Draw(RenderContext context)
                 {
@@ -1214,13 +1214,13 @@ internal partial class CellDecoration : UIElement.Appearance
             {
                 private PixelPoint[] points;
 
-                internal PolygonShape(IconSetRenderer renderer, UnitPoint[] shapePoints, Color? fill, Color? gradient, Color? stroke, 헹 area) : base(renderer, fill, gradient, stroke)
+                internal PolygonShape(IconSetRenderer renderer, UnitPoint[] shapePoints, Color? fill, Color? gradient, Color? stroke, IntRect area) : base(renderer, fill, gradient, stroke)
                 {
-                    int size = area.쎒();
+                    int size = area.GetWidth();
                     points = new PixelPoint[shapePoints.Length];
                     for (int i = 0; i < shapePoints.Length; i++)
                     {
-                        points[i] = new PixelPoint(area.숨() + (int)Math.Round(shapePoints[i].X() * size), area.삾() + (int)Math.Round(shapePoints[i].Y() * size));
+                        points[i] = new PixelPoint(area.GetLeft() + (int)Math.Round(shapePoints[i].X() * size), area.GetTop() + (int)Math.Round(shapePoints[i].Y() * size));
                     }
                 }
                 internal override void Offset(int dx, int dy)
@@ -1248,16 +1248,16 @@ internal partial class CellDecoration : UIElement.Appearance
             }
             internal class EllipseShape : IconShape
             {
-                private 헹 bounds;
+                private IntRect bounds;
 
-                internal EllipseShape(IconSetRenderer renderer, Color? fill, Color? gradient, Color? stroke, 횮 shapeArea, 헹 area) : base(renderer, fill, gradient, stroke)
+                internal EllipseShape(IconSetRenderer renderer, Color? fill, Color? gradient, Color? stroke, FloatRect shapeArea, IntRect area) : base(renderer, fill, gradient, stroke)
                 {
-                    int size = area.쎒();
-                    bounds = new 헹(area.숨() + (int)Math.Round(shapeArea.쑇() * size), area.삾() + (int)Math.Round(shapeArea.쎒() * size), (int)Math.Round(shapeArea.식() * size), (int)Math.Round(shapeArea.숨() * size));
+                    int size = area.GetWidth();
+                    bounds = new IntRect(area.GetLeft() + (int)Math.Round(shapeArea.GetX() * size), area.GetTop() + (int)Math.Round(shapeArea.GetY() * size), (int)Math.Round(shapeArea.GetWidth() * size), (int)Math.Round(shapeArea.GetHeight() * size));
                 }
                 internal override void Offset(int dx, int dy)
                 {
-                    bounds.뽔(dx, dy);
+                    bounds.Offset(dx, dy);
                 }
                 internal override void Draw(RenderContext context)
                 {

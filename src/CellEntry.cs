@@ -5,7 +5,7 @@
 /// The span's first and last columns hide LayoutElement's X/width accessors (V1 callers cast to
 /// LayoutElement for those: ThisFileGetsRenamed.cs SegmentCollection.뽔(另, CellEntry)).
 /// </summary>
-internal class CellEntry : 䪵, ILayoutBlock, ICellLayoutItem
+internal class CellEntry : CellTextLayout, ILayoutBlock, ICellLayoutItem
 {
 	private int firstColumn;
 	private int lastColumn;
@@ -23,25 +23,25 @@ internal class CellEntry : 䪵, ILayoutBlock, ICellLayoutItem
 	}
 
 	/// <summary>The span's first column (V0 빏()).</summary>
-	internal new int 삾()
+	internal new int GetSpanFirstColumn()
 	{
 		return firstColumn;
 	}
 
 	/// <summary>Sets the span's first column (V0 비(int); _.4.2.cs sets it after the cell).</summary>
-	internal new void 쀉(int value)
+	internal new void SetSpanFirstColumn(int value)
 	{
 		firstColumn = value;
 	}
 
 	/// <summary>The span's last column (V0 비()).</summary>
-	internal new int 쀉()
+	internal new int GetSpanLastColumn()
 	{
 		return lastColumn;
 	}
 
 	/// <summary>Sets the span's last column (V0 븹(int)).</summary>
-	internal new void 뽔(int value)
+	internal new void SetSpanLastColumn(int value)
 	{
 		lastColumn = value;
 	}
@@ -50,7 +50,7 @@ internal class CellEntry : 䪵, ILayoutBlock, ICellLayoutItem
 	/// Cast to LayoutElement to get the base bounds, so this call cannot be redirected through the
 	/// block's own bounds accessor.
 	/// </summary>
-	internal 헹 GetEntryBounds()
+	internal IntRect GetEntryBounds()
 	{
 		return ((LayoutElement)this).GetPixelBox();
 	}
@@ -63,17 +63,17 @@ internal class CellEntry : 䪵, ILayoutBlock, ICellLayoutItem
 
 	int ILayoutBlock.GetAnchorRow()
 	{
-		return 쟐();
+		return GetCellRow();
 	}
 
 	int ILayoutBlock.쵸()
 	{
-		return 삾();
+		return GetSpanFirstColumn();
 	}
 
 	int ILayoutBlock.츭()
 	{
-		return 쀉();
+		return GetSpanLastColumn();
 	}
 
 	CellTextSegment ILayoutBlock.GetSegment()
@@ -87,14 +87,14 @@ internal class CellEntry : 䪵, ILayoutBlock, ICellLayoutItem
 		return this;
 	}
 
-	헹 ILayoutBlock.GetOuterBounds()
+	IntRect ILayoutBlock.GetOuterBounds()
 	{
 		return GetEntryBounds();
 	}
 
 	bool ILayoutBlock.RefreshBlock(RenderPass state)
 	{
-		return 삾(state);
+		return HasChanged(state);
 	}
 
 	void ILayoutBlock.DrawBlock(RenderContext context, ScanContext target)

@@ -4,7 +4,7 @@ partial class Worksheet
     {
         partial class AutoFilterColumn
         {
-            internal partial class CellInterior : CriteriaBase, 菵, SpreadsheetGear.IInterior
+            internal partial class CellInterior : CriteriaBase, IStoredInterior, SpreadsheetGear.IInterior
             {
                 /// <summary>
                 /// colorOperator is one of CellColor, FontColor, AutomaticFontColor or NoFill.

@@ -108,8 +108,8 @@ internal partial class CellColumn {
 		/// masks out its field before OR-ing in the new value, so values wider than the field spill
 		/// into the neighbouring bits.
 		/// </summary>
-		internal 玲 GetState() { return (玲)(Flags >> 6); }
-		internal void SetState(玲 value) { Flags = (byte)((Flags & ~0xc0) | ((int)value << 6)); }
+		internal ChainLinkState GetState() { return (ChainLinkState)(Flags >> 6); }
+		internal void SetState(ChainLinkState value) { Flags = (byte)((Flags & ~0xc0) | ((int)value << 6)); }
 		internal int GetLevel() { return (Flags >> 3) & 0x7; }
 		internal void SetLevel(int value) { Flags = (byte)((Flags & ~0x38) | (value << 3)); }
 		internal int GetMode() { return (Flags >> 1) & 0x3; }

@@ -1,6 +1,6 @@
 using System;
 
-class 䋮 : ICellLayoutItem, TextCollector
+class CellTextElement : ICellLayoutItem, TextCollector
 {
     /// <summary>
     /// Per-row list of cell elements, kept sorted by column; it also owns the glyph storage those
@@ -133,14 +133,14 @@ class 䋮 : ICellLayoutItem, TextCollector
         /// forces a redraw; any other layout is flattened into a lightweight CellText that keeps
         /// only its column, position, flags and rendered text.
         /// </summary>
-        internal void AddLayout(RenderPass renderer, 䪵 layout, bool insert)
+        internal void AddLayout(RenderPass renderer, CellTextLayout layout, bool insert)
         {
             // The layout is registered with the open cache before Prepare, so glyphs it produces
             // are tracked by this list. This requires that Begin has already been called.
             this.Cache.UseSource(layout);
-            layout.뽔(renderer);
+            layout.Measure(renderer);
             ICellLayoutItem element;
-            if (layout.윛())
+            if (layout.NeedsFullLayout())
             {
                 renderer.ReleaseSecondaryElement();
                 element = layout;
@@ -148,11 +148,11 @@ class 䋮 : ICellLayoutItem, TextCollector
             else
             {
                 RenderContext context = renderer.GetSelection();
-                䋮 text = new 䋮();
-                text.Column = layout.픿();
+                CellTextElement text = new CellTextElement();
+                text.Column = layout.GetCellColumn();
                 text.Left = ((LayoutElement)layout).GetLeft();
                 text.Width = ((LayoutElement)layout).GetWidth();
-                text.Flags = layout.팠();
+                text.Flags = layout.GetStateFlags();
                 layout.CollectText(context, this.Cache, text);
                 element = text;
             }
@@ -175,9 +175,9 @@ class 䋮 : ICellLayoutItem, TextCollector
             items[index] = element;
         }
 
-        internal 䪵 CreateLayout(RenderPass renderer, int row)
+        internal CellTextLayout CreateLayout(RenderPass renderer, int row)
         {
-            䪵 layout = renderer.GetPrimaryElement();
+            CellTextLayout layout = renderer.GetPrimaryElement();
             this.Cache.UseSource(layout);
             return layout;
         }
@@ -344,9 +344,9 @@ class 䋮 : ICellLayoutItem, TextCollector
         void ICellBlock.Reset(int row) { this.Reset(row); }
         void ICellBlock.UpdateItems(RenderPass renderer) { this.Update(renderer); }
         void ICellBlock.EndItems() { this.End(); }
-        䪵 ICellBlock.CreateItemLayout(RenderPass renderer, int row) { return this.CreateLayout(renderer, row); }
-        䪵.CellLayoutList ICellBlock.AsLayoutList() { return null; }
-        䋮.CellBlockList ICellBlock.AsBlockList() { return this; }
+        CellTextLayout ICellBlock.CreateItemLayout(RenderPass renderer, int row) { return this.CreateLayout(renderer, row); }
+        CellTextLayout.CellLayoutList ICellBlock.AsLayoutList() { return null; }
+        CellTextElement.CellBlockList ICellBlock.AsBlockList() { return this; }
         void ICellBlock.MoveItems(int dx, int dy) { this.Move(dx, dy); }
         bool ICellBlock.RefreshItems(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
         void ICellBlock.RenderItems(RenderPass renderer, int top, int height) { this.Render(renderer, top, height); }
@@ -373,7 +373,7 @@ class 䋮 : ICellLayoutItem, TextCollector
     internal bool SpillsLeft { get { return (this.Flags & 䭪.숨) != 0; } }
     internal bool SpillsRight { get { return (this.Flags & 䭪.셳) != 0; } }
     internal bool Clipped { get { return (this.Flags & 䭪.Clip) != 0; } set { this.Flags = value ? (this.Flags | 䭪.Clip) : (this.Flags & ~(䭪.Clip)); } }
-    internal 헹 GetBounds(int top, int height) { return new 헹(this.Left, top, this.Width, height); }
+    internal IntRect GetBounds(int top, int height) { return new IntRect(this.Left, top, this.Width, height); }
 
     /// <summary>
     /// For formula cells, re-evaluates the current value and lays its text out again. It returns
@@ -391,13 +391,13 @@ class 䋮 : ICellLayoutItem, TextCollector
             {
                 SpreadsheetGear.IRange range = renderer.GetCellRange()[row, this.Column];
 
-                䪵 layout = renderer.GetPrimaryElement();
-                layout.뽔(row, this.Column);
+                CellTextLayout layout = renderer.GetPrimaryElement();
+                layout.SetCell(row, this.Column);
                 layout.SetBounds(this.Left, top, this.Width, height);
 
-                layout.뽔(renderer, range, value);
+                layout.ApplyAlignment(renderer, range, value);
 
-                layout.뽔(renderer, range);
+                layout.LayoutText(renderer, range);
 
                 // The rebuilt text's glyphs are in the primary store and this element's in the
                 // secondary one (this row's list); a mismatch means the text changed.
@@ -434,7 +434,7 @@ class 䋮 : ICellLayoutItem, TextCollector
     int ICellLayoutItem.GetItemColumn() { return this.Column; }
     bool ICellLayoutItem.HasItemOverflow() { return this.HasOverflow; }
     bool ICellLayoutItem.ItemSpills() { return this.Spills; }
-    헹 ICellLayoutItem.GetItemBounds(int top, int height) { return this.GetBounds(top, height); }
+    IntRect ICellLayoutItem.GetItemBounds(int top, int height) { return this.GetBounds(top, height); }
     bool ICellLayoutItem.RefreshItem(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
     void ICellLayoutItem.MoveItem(int dx, int dy) { this.Move(dx, dy); }
     void ICellLayoutItem.DrawItem(RenderContext context, ScanContext cache, int top, int height) { this.Draw(context, cache, top, height); }

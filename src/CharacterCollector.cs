@@ -3,15 +3,15 @@
 /// </summary>
 internal class CharacterCollector : IGlyphStore
 {
-    private 叡<CharacterInfo> items;
+    private StructList<CharacterInfo> items;
 	internal CharacterCollector()
 	{
-		items.쎒();
+		items.Initialize();
 	}
 
 	internal void Clear()
 	{
-		items.식();
+		items.Clear();
 	}
 
 	bool IGlyphStore.KeepsGlyphs()
@@ -25,36 +25,36 @@ internal class CharacterCollector : IGlyphStore
 	/// </summary>
 	int IGlyphStore.AddGlyph(ref CharacterInfo character, int index, int mode)
 	{
-		items.식(character);
+		items.Add(character);
 		if (mode == 0)
 		{
-			return items.얱() - 1;
+			return items.GetCount() - 1;
 		}
 		return index;
 	}
 
 	void IGlyphStore.GetGlyph(int index, out CharacterInfo character)
 	{
-		character = items.식(index);
+		character = items.GetItem(index);
 	}
 
 	void IGlyphStore.GetGlyph(int index, out int codePoint, out double value)
 	{
-		CharacterInfo[] array = items.쓼();
+		CharacterInfo[] array = items.GetItems();
 		codePoint = array[index].CodePoint;
 		value = array[index].NumericValue;
 	}
 
 	void IGlyphStore.GetGlyph(int index, out ushort charValue, out double value)
 	{
-		CharacterInfo[] array = items.쓼();
+		CharacterInfo[] array = items.GetItems();
 		charValue = array[index].CharValue;
 		value = array[index].NumericValue;
 	}
 
 	void IGlyphStore.GetWidth(int index, out double value, out bool numeric)
 	{
-		CharacterInfo[] array = items.쓼();
+		CharacterInfo[] array = items.GetItems();
 		value = array[index].NumericValue;
 		numeric = array[index].IsNumeric();
 	}

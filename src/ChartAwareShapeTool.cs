@@ -14,9 +14,9 @@ internal class ChartAwareShapeTool : ShapeBase
 	{
 		// The inflated bounds are a cheap first test; only points inside them pay for building the
 		// rotated and flipped path.
-		헹 bounds = GetBounds();
-		bounds.쀉(tolerance, tolerance);
-		bool result = bounds.삾(x, y);
+		IntRect bounds = GetBounds();
+		bounds.Inflate(tolerance, tolerance);
+		bool result = bounds.Contains(x, y);
 		if (result)
 		{
 			ShapeCanvas path = device.CreateAutoShapeCanvas(AutoShapeType.Rectangle);

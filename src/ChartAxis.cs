@@ -33,7 +33,7 @@ internal abstract class ChartAxis : IAxis
             if (!this.GetAxisUsage().SupportsDropLines())
                 ChartHelper.ThrowInvalidForChartType();
             this.GetOptions().SetAxisBetweenCategories(value);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -59,7 +59,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetBaseUnit(value);
-            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -73,7 +73,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetBaseUnitIsAuto(value);
-            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -98,7 +98,7 @@ internal abstract class ChartAxis : IAxis
             if (this.GetOptions().GetCategoryType() != value)
             {
                 this.GetOptions().SetCategoryType(value);
-                this.OnChanged(ChartChangeKind.CategoryType, 着.쀉 | 着.셳);
+                this.OnChanged(ChartChangeKind.CategoryType, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
             }
         }
     }
@@ -114,7 +114,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetCrosses(value);
-            this.OnChanged(ChartChangeKind.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Layout);
         }
     }
 
@@ -133,7 +133,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetCrossesAt(value, true);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -163,7 +163,7 @@ internal abstract class ChartAxis : IAxis
                     this.GetLines(AxisLineKind.MajorGridlines, true);
                 else
                     this.RemoveLines(AxisLineKind.MajorGridlines);
-                this.OnChanged(ChartChangeKind.Axis, 着.뽔);
+                this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Appearance);
             }
         }
     }
@@ -185,7 +185,7 @@ internal abstract class ChartAxis : IAxis
                     this.GetLines(AxisLineKind.MinorGridlines, true);
                 else
                     this.RemoveLines(AxisLineKind.MinorGridlines);
-                this.OnChanged(ChartChangeKind.Axis, 着.뽔);
+                this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Appearance);
             }
         }
     }
@@ -209,7 +209,7 @@ internal abstract class ChartAxis : IAxis
                     this.EnsureTitle(true, true);
                 else
                     this.RemoveTitle();
-                this.OnChanged(ChartChangeKind.AxisTitle, 着.쀉 | 着.숨);
+                this.OnChanged(ChartChangeKind.AxisTitle, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
             }
         }
     }
@@ -224,7 +224,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetLogBase(value);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -247,7 +247,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             tickLabels.SetMajorTickMark(value);
-            this.OnChanged(ChartChangeKind.AxisPosition, 着.뽔);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -262,7 +262,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMajorUnit(value, true);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -276,7 +276,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMajorUnitIsAuto(value);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -292,7 +292,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetMajorUnitScale(value);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -307,7 +307,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMaximumScale(value, true);
-            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -321,7 +321,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMaximumScaleIsAuto(value);
-            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -336,7 +336,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinimumScale(value, true);
-            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -350,7 +350,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinimumScaleIsAuto(value);
-            this.OnChanged(ChartChangeKind.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -373,7 +373,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             tickLabels.SetMinorTickMark(value);
-            this.OnChanged(ChartChangeKind.AxisPosition, 着.뽔);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -388,7 +388,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinorUnit(value, true);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -402,7 +402,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinorUnitIsAuto(value);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -418,7 +418,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetMinorUnitScale(value);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -432,7 +432,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetReversePlotOrder(value);
-            this.OnChanged(ChartChangeKind.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Layout);
         }
     }
 
@@ -447,7 +447,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetScaleType(value);
-            this.OnChanged(ChartChangeKind.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Layout);
         }
     }
 
@@ -462,7 +462,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             tickLabels.SetPosition(value);
-            this.OnChanged(ChartChangeKind.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Layout);
         }
     }
 
@@ -485,7 +485,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetTickLabelSpacing(value);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -499,7 +499,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetTickLabelSpacingIsAuto(value);
-            this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -513,7 +513,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetTickMarkSpacing(value);
-            this.OnChanged(ChartChangeKind.Axis, 着.뽔);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -1253,7 +1253,7 @@ internal abstract class ChartAxis : IAxis
         this.GetChart().CheckWritable();
     }
 
-    private void OnChanged(ChartChangeKind change, 着 flags)
+    private void OnChanged(ChartChangeKind change, ModifyTypeInternal flags)
     {
         this.GetChart().NotifyChanged(change, flags);
     }
@@ -2325,7 +2325,7 @@ internal abstract class ChartAxis : IAxis
                         }
 
                         // month is zero-based here, so 1 is added to get a calendar month.
-                        int serial = 浕.뽔(year, month + 1, 1, this.GetChart().GetWorkbook().Date1904, true);
+                        int serial = DateSerial.FromDate(year, month + 1, 1, this.GetChart().GetWorkbook().Date1904, true);
                         if (serial != -1)
                             value = serial;
                     }
@@ -2343,14 +2343,14 @@ internal abstract class ChartAxis : IAxis
                     if (unit == TimeUnit.Months || unit == TimeUnit.Years)
                     {
                         bool date1904 = this.GetChart().GetWorkbook().Date1904;
-                        if (浕.삾(value, date1904))
+                        if (DateSerial.IsValid(value, date1904))
                         {
-                            浕 date = default(浕);
-                            date.숨(value, date1904);
-                            int years = Math.Max(0, date.식() - 1900);
+                            DateSerial date = default(DateSerial);
+                            date.SplitToMillisecond(value, date1904);
+                            int years = Math.Max(0, date.GetYear() - 1900);
                             if (unit == TimeUnit.Months)
                             {
-                                int month = date.쟐();
+                                int month = date.GetMonth();
                                 value = years * 12 + (month - 1);
                             }
                             else
@@ -2843,7 +2843,7 @@ internal abstract class ChartAxis : IAxis
             {
                 this.CheckWrite();
                 this.GetSeries().SetNumberFormat(this.GetChart().GetFormat(value));
-                this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+                this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
             }
         }
 
@@ -2865,7 +2865,7 @@ internal abstract class ChartAxis : IAxis
                         this.GetSeries().SetNumberFormat((NumberFormat)null);
                     else
                         this.GetSeries().SetNumberFormat(this.GetChart().InternFormat(this.GetDefaultNumberFormat()));
-                    this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+                    this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
                 }
             }
         }
@@ -2888,7 +2888,7 @@ internal abstract class ChartAxis : IAxis
                     orientation = 0;
                 ChartHelper.CheckOrientation(orientation);
                 format.Rotation = orientation;
-                this.OnChanged(ChartChangeKind.Axis, 着.쀉);
+                this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
             }
         }
 
@@ -2919,7 +2919,7 @@ internal abstract class ChartAxis : IAxis
         bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool value) { return false; }
         bool DataLabelFormat.IDataLabelOptions.HasManualLayout { get { return false; } }
         bool DataLabelFormat.IDataLabelOptions.AlwaysWriteRotation { get { return true; } }
-        void DataLabelFormat.IDataLabelOptions.OnTextChanged() { this.OnChanged(ChartChangeKind.Axis, 着.쀉); }
+        void DataLabelFormat.IDataLabelOptions.OnTextChanged() { this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout); }
         void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord font) { }
 
         internal bool IsAutoOrientation() { return (flags & TickLabelFlags.AutoRotation) != 0; }
@@ -3071,7 +3071,7 @@ internal abstract class ChartAxis : IAxis
             this.GetChart().CheckWritable();
         }
 
-        private void OnChanged(ChartChangeKind change, 着 changeFlags)
+        private void OnChanged(ChartChangeKind change, ModifyTypeInternal changeFlags)
         {
             this.GetChart().NotifyChanged(change, changeFlags);
         }
@@ -3191,7 +3191,7 @@ internal abstract class ChartAxis : IAxis
 
         internal override void OnFontChanged()
         {
-            this.뽔(ChartChangeKind.AxisTitle, 着.쀉 | 着.숨);
+            this.뽔(ChartChangeKind.AxisTitle, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
         }
 
         internal override void ApplyFontDefaults(FontRecord font)

@@ -349,7 +349,7 @@ internal class ChartAxisGroup
                         axis.GetCrossingAxis().GetOptions().SetCrosses(AxisCrosses.Maximum);
                     }
 
-                    OnChanged(着.쀉);
+                    OnChanged(ModifyTypeInternal.Layout);
                 }
             }
         }
@@ -704,7 +704,7 @@ internal class ChartAxisGroup
             _groups.Remove(group);
         }
 
-        private void OnChanged(着 flags)
+        private void OnChanged(ModifyTypeInternal flags)
         {
             _chart.MarkChanged(flags);
         }

@@ -33,14 +33,14 @@ internal enum ChartChangeKind
 /// (drops the series cache), 숨 render; 식 all of them.
 /// </summary>
 [Flags]
-internal enum 着
+internal enum ModifyTypeInternal
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 4,
-	숨 = 8,
-	식 = 15
+	Appearance = 0,
+	Layout = 1,
+	ChartType = 2,
+	Series = 4,
+	Render = 8,
+	All = 15
 }
 
 /// <summary>
@@ -203,9 +203,9 @@ internal enum AxisStyleOptions
 /// </summary>
 internal enum LegendStyleOptions
 {
-	뽔,
-	쀉,
-	삾
+	AxisLine,
+	Gridlines,
+	Labels
 }
 
 /// <summary>
@@ -226,12 +226,12 @@ internal enum TextLinkTarget
 /// Which lines of a chart group a binary chart-line record formats: 뽔 drop lines, 쀉 high-low
 /// lines, 삾 series lines, 셳 leader lines.
 /// </summary>
-internal enum 矵
+internal enum ChartLineRecordKind
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3
+	DropLines = 0,
+	HiLoLines = 1,
+	SeriesLines = 2,
+	LeaderLines = 3
 }
 
 /// <summary>

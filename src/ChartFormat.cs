@@ -239,7 +239,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			owner.OnChanged(A_0, context);
 			if (A_0 == PropertyCategory.Fill || A_0 == PropertyCategory.Line)
 			{
-				this.GetChart().NotifyChanged((ChartChangeKind)8, 着.뽔);
+				this.GetChart().NotifyChanged((ChartChangeKind)8, ModifyTypeInternal.Appearance);
 			}
 		}
 
@@ -378,7 +378,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	private readonly IFormatSource source;
 
-	private 瑬 fillState;
+	private PendingFillDefault fillState;
 
 	private PendingLineDefault lineState;
 
@@ -486,7 +486,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool IsFillPendingDefault()
 	{
-		return fillState == 瑬.삾;
+		return fillState == PendingFillDefault.ColorDefaults;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -680,11 +680,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		invertIfNegative = (num & 2) != 0;
 		if (fillAutomatic)
 		{
-			fillState = 瑬.삾;
+			fillState = PendingFillDefault.ColorDefaults;
 			A_0.Skip(4);
 			return;
 		}
-		fillState = 瑬.뽔;
+		fillState = PendingFillDefault.None;
 		SpreadsheetGear.Color color2 = ((BiffStreamBase)A_0).ReadColor();
 		A_0.Skip(2);
 		base.SetLegacyFill(color2, pattern);
@@ -950,11 +950,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		if (fillAutomatic = A_0)
 		{
-			fillState = 瑬.쀉;
+			fillState = PendingFillDefault.ThemeDefaults;
 		}
 		else
 		{
-			fillState = 瑬.뽔;
+			fillState = PendingFillDefault.None;
 		}
 	}
 
@@ -965,7 +965,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetFillAutomaticDefault()
 	{
 		fillAutomatic = true;
-		fillState = 瑬.삾;
+		fillState = PendingFillDefault.ColorDefaults;
 	}
 
 	internal void SetAutomaticDefaults()
@@ -1028,7 +1028,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		if ((A_0 & ChartFormatParts.Fill) != 0 && fillAutomatic && fillState == 0)
 		{
-			fillState = 瑬.쀉;
+			fillState = PendingFillDefault.ThemeDefaults;
 		}
 		if ((A_0 & ChartFormatParts.Line) != 0 && lineAutomatic && lineState == 0)
 		{
@@ -1157,7 +1157,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		source.OnChanged(A_0);
 		if (A_0 == PropertyCategory.Fill || A_0 == PropertyCategory.Line)
 		{
-			GetChart().NotifyChanged((ChartChangeKind)8, 着.뽔);
+			GetChart().NotifyChanged((ChartChangeKind)8, ModifyTypeInternal.Appearance);
 		}
 	}
 
@@ -1171,13 +1171,13 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		source.Prepare(ChartFormatParts.Fill);
 		if (fillState != 0)
 		{
-			瑬 a = fillState;
-			if (a != 瑬.쀉)
+			PendingFillDefault a = fillState;
+			if (a != PendingFillDefault.ThemeDefaults)
 			{
 				// A pending default turns the automatic fill into explicit properties from the
 				// source's color defaults and clears fillAutomatic, so the element reads back as
 				// explicitly formatted.
-				if (a == 瑬.삾)
+				if (a == PendingFillDefault.ColorDefaults)
 				{
 					source.GetFillColorDefaults(out SpreadsheetGear.Color A_, out ChartFillKind A_2);
 					base.SetLegacyFill(A_, A_2);
@@ -1201,7 +1201,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 					A_5.Clear();
 				}
 			}
-			fillState = 瑬.뽔;
+			fillState = PendingFillDefault.None;
 		}
 	}
 

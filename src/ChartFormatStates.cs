@@ -2,11 +2,11 @@
 /// A chart element's fill default still to be applied (ChartFormat.EnsureFill): 뽔 none pending,
 /// 쀉 the source's theme fill defaults, 삾 the source's colour defaults.
 /// </summary>
-internal enum 瑬
+internal enum PendingFillDefault
 {
-	뽔,
-	쀉,
-	삾
+	None,
+	ThemeDefaults,
+	ColorDefaults
 }
 
 /// <summary>

@@ -11,15 +11,15 @@ internal abstract class ChartFrame : ISelectable
 	private readonly ChartRenderer chartRenderer;
 	private readonly ChartGroupRenderer.GroupRendererCollection groupRenderers;
 	private readonly AxisSet.AxisCollection axes;
-	private         헹     clientBounds;
-	private         헹     plotBounds;
+	private         IntRect     clientBounds;
+	private         IntRect     plotBounds;
 
 	#endregion
 
 	#region Internal Methods
 
 	internal abstract bool     IsChartArea();
-	internal abstract 헹       GetBounds();
+	internal abstract IntRect       GetBounds();
 
 	internal ChartFrame(ChartRenderer renderer)
 	{
@@ -55,11 +55,11 @@ internal abstract class ChartFrame : ISelectable
 	{
 		return chartRenderer.PlotAreaInternal;
 	}
-	internal 헹 GetClientBounds()
+	internal IntRect GetClientBounds()
 	{
 		return clientBounds;
 	}
-	internal 헹 GetPlotBounds()
+	internal IntRect GetPlotBounds()
 	{
 		return plotBounds;
 	}
@@ -78,8 +78,8 @@ internal abstract class ChartFrame : ISelectable
 			ElementLayout activeLayout = plotArea.GetLayout();
 			ElementLayout selectedLayout = plotArea.GetComputedLayout();
 			bool useActive = activeLayout.IsInnerTarget;
-			횮 outer = chartRenderer.ToRect(activeLayout);
-			횮 inner = outer;
+			FloatRect outer = chartRenderer.ToRect(activeLayout);
+			FloatRect inner = outer;
 			args.SetBounds(inner, outer);
 			axes.Draw(args, AxisStyleOptions.MeasureLabels);
 			axes.Draw(args, AxisStyleOptions.SetTickBand);
@@ -116,13 +116,13 @@ internal abstract class ChartFrame : ISelectable
 			// horizontally.
 			if (groupRenderers.RequiresSquarePlot())
 			{
-				float width = inner.식();
-				float height = inner.숨();
+				float width = inner.GetWidth();
+				float height = inner.GetHeight();
 				float size = System.Math.Min(width, height);
 				float half = size / 2f;
-				float left = inner.쑇() + width / 2f - half;
-				float top = inner.쎒() + height / 2f - half;
-				inner = new 횮(left, top, size, size);
+				float left = inner.GetX() + width / 2f - half;
+				float top = inner.GetY() + height / 2f - half;
+				inner = new FloatRect(left, top, size, size);
 				outer = inner;
 				args.ApplyMargins(ref outer, false);
 			}
@@ -130,8 +130,8 @@ internal abstract class ChartFrame : ISelectable
 			axes.Draw(args, AxisStyleOptions.SetTickBand);
 			axes.Draw(args, AxisStyleOptions.MoveTickBandToCross);
 			axes.Draw(args, AxisStyleOptions.PlaceTicksAndLabels);
-			clientBounds = 헹.뽔(outer);
-			plotBounds = 헹.뽔(inner);
+			clientBounds = IntRect.FromRect(outer);
+			plotBounds = IntRect.FromRect(inner);
 			// Only the rectangle the layout did not fix is written back to its layout.
 			if (useActive)
 			{
@@ -158,8 +158,8 @@ internal abstract class ChartFrame : ISelectable
 	/// </summary>
 	internal void Paint(ChartRenderState args)
 	{
-		헹 bounds = this.GetBounds();
-		if (bounds.쎒() > 0 && bounds.식() > 0)
+		IntRect bounds = this.GetBounds();
+		if (bounds.GetWidth() > 0 && bounds.GetHeight() > 0)
 		{
 			RenderContext context = null;
 			SpreadsheetGear.Charts.IChartFormat format = null;
@@ -170,10 +170,10 @@ internal abstract class ChartFrame : ISelectable
 			{
 				context = args.Renderer;
 				format = this.GetPlotArea().Format;
-				더 brush = args.CreateBrush(format, bounds, false);
+				RenderBrush brush = args.CreateBrush(format, bounds, false);
 				context.FillArea(brush, bounds);
 			}
-			axes.Draw(args, LegendStyleOptions.쀉);
+			axes.Draw(args, LegendStyleOptions.Gridlines);
 			if (rendering)
 			{
 				RenderPen stroke = args.CreatePen(format);
@@ -181,21 +181,21 @@ internal abstract class ChartFrame : ISelectable
 			}
 			groupRenderers.PaintLayer(args, ChartGroupLayer.Back);
 			groupRenderers.PaintLayer(args, ChartGroupLayer.숨);
-			axes.Draw(args, LegendStyleOptions.뽔);
+			axes.Draw(args, LegendStyleOptions.AxisLine);
 			groupRenderers.PaintLayer(args, ChartGroupLayer.셳);
 			groupRenderers.PaintLayer(args, ChartGroupLayer.Front);
 			groupRenderers.PaintLayer(args, ChartGroupLayer.뽔);
 			groupRenderers.PaintLayer(args, ChartGroupLayer.식);
-			axes.Draw(args, LegendStyleOptions.삾);
+			axes.Draw(args, LegendStyleOptions.Labels);
 		}
 	}
 	/// <summary>
 	/// The layout flag is raised only when the converted rectangle differs, so repeated identical
 	/// calls cause no relayout.
 	/// </summary>
-	internal void SetClientBounds(횮 bounds)
+	internal void SetClientBounds(FloatRect bounds)
 	{
-		헹 value = 헹.뽔(bounds);
+		IntRect value = IntRect.FromRect(bounds);
 		if (!clientBounds.Equals((object)value))
 		{
 			clientBounds = value;
@@ -216,16 +216,16 @@ internal abstract class ChartFrame : ISelectable
 	/// </summary>
 	void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles)
 	{
-		묛 flags = 묛.얱;
+		HandleOptions flags = HandleOptions.All;
 		if (this.GetChart().ProtectFormatting)
 		{
-			flags |= 묛.왦;
+			flags |= HandleOptions.Locked;
 		}
 		handles.Add(context, GetBounds(), flags);
 	}
 	bool ISelectable.HitTest(int x, int y)
 	{
-		return GetBounds().삾(x, y);
+		return GetBounds().Contains(x, y);
 	}
 
 	#endregion
@@ -247,7 +247,7 @@ internal abstract class ChartFrame : ISelectable
 		{
 			return false;
 		}
-		internal override 헹       GetBounds()
+		internal override IntRect       GetBounds()
 		{
 			return plotBounds;
 		}
@@ -271,7 +271,7 @@ internal abstract class ChartFrame : ISelectable
 		{
 			return true;
 		}
-		internal override 헹       GetBounds()
+		internal override IntRect       GetBounds()
 		{
 			return clientBounds;
 		}

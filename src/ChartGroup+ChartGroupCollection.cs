@@ -334,7 +334,7 @@ internal partial class ChartGroup
 				group.index = i;
 				group.GetSeries().SetChartGroupIndex(i);
 			}
-			GetModel().MarkChanged(着.삾 | 着.셳);
+			GetModel().MarkChanged(ModifyTypeInternal.ChartType | ModifyTypeInternal.Series);
 		}
 
 		internal void SetCount(int count)

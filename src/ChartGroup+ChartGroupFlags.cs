@@ -14,7 +14,7 @@ internal partial class ChartGroup
 
 		private ChartTypeInternal family;
 
-		private 潹 formatKind;
+		private SeriesFormatKind formatKind;
 
 		private bool surface;
 
@@ -50,7 +50,7 @@ internal partial class ChartGroup
 			return family;
 		}
 
-		internal 潹 GetFormatKind()
+		internal SeriesFormatKind GetFormatKind()
 		{
 			return formatKind;
 		}
@@ -133,7 +133,7 @@ internal partial class ChartGroup
 			trendlines = false;
 			upDownBars = false;
 			varyColors = false;
-			formatKind = 潹.삾;
+			formatKind = SeriesFormatKind.Fill;
 			SeriesCollection2 series = this.owner.GetSeries();
 			// Series are refreshed first so the count and the chart type below are current.
 			series.RefreshAll();
@@ -196,7 +196,7 @@ internal partial class ChartGroup
 				else
 				{
 					family = ChartTypeInternal.Line;
-					formatKind = 潹.셳;
+					formatKind = SeriesFormatKind.Line;
 					errorBarsY = true;
 					dropLines = true;
 					hiLoLines = true;
@@ -227,7 +227,7 @@ internal partial class ChartGroup
 				{
 					markers = true;
 					varyColors = count == 1;
-					formatKind = 潹.셳;
+					formatKind = SeriesFormatKind.Line;
 				}
 				break;
 			case ChartGroupType.Scatter:
@@ -238,7 +238,7 @@ internal partial class ChartGroup
 				varyColors = count == 1;
 				if (!this.owner.IsBubble())
 				{
-					formatKind = 潹.셳;
+					formatKind = SeriesFormatKind.Line;
 				}
 				break;
 			case ChartGroupType.Surface:
@@ -249,7 +249,7 @@ internal partial class ChartGroup
 				surface = true;
 				if (!this.owner.IsFilled())
 				{
-					formatKind = 潹.식;
+					formatKind = SeriesFormatKind.Wireframe;
 				}
 				break;
 			}

@@ -81,7 +81,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			// cast never wraps.
 			ChartHelper.CheckRange(value, 0.0, 300.0, "BubbleScale");
 			bubbleScale = (ushort)value;
-			OnChanged(ChartChangeKind.Format, 着.쀉 | 着.셳, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Layout | ModifyTypeInternal.Series, InvalidateScope.None);
 		}
 	}
 
@@ -102,7 +102,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			holeSize = (ushort)value;
 			// Hole size decides between the Pie and Doughnut families, so the cached flags are
 			// dropped.
-			OnChanged(ChartChangeKind.Format, 着.삾, InvalidateScope.Flags);
+			OnChanged(ChartChangeKind.Format, ModifyTypeInternal.ChartType, InvalidateScope.Flags);
 		}
 	}
 
@@ -133,7 +133,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			// Rounded rather than truncated, so 359.6 becomes 360, which the range check allows.
 			int a = (int)Math.Round(value);
 			SetFirstSliceAngle(a);
-			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 		}
 	}
 
@@ -152,7 +152,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			ChartHelper.CheckRange(value, 0.0, 500.0, "GapWidth");
 			// Truncating cast: 99.9 is stored as 99.
 			gapWidth = (ushort)value;
-			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 		}
 	}
 
@@ -169,7 +169,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (shading != value)
 			{
 				shading = value;
-				OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 			}
 		}
 	}
@@ -195,7 +195,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveDropLines();
 				}
-				OnChanged(ChartChangeKind.Elements, 着.셳, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Elements, ModifyTypeInternal.Series, InvalidateScope.None);
 			}
 		}
 	}
@@ -221,7 +221,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				}
 				// Hi-lo lines feed IsStockHlc, which changes the chart type, so flags are
 				// invalidated.
-				OnChanged(ChartChangeKind.Elements, 着.삾 | 着.셳, InvalidateScope.Flags);
+				OnChanged(ChartChangeKind.Elements, ModifyTypeInternal.ChartType | ModifyTypeInternal.Series, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -244,7 +244,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			// No support check here; this writes straight to the category axis labels.
 			SetRadarLabels(value);
-			OnChanged(ChartChangeKind.Elements, 着.쀉, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Elements, ModifyTypeInternal.Layout, InvalidateScope.None);
 		}
 	}
 
@@ -267,7 +267,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveSeriesLines();
 				}
-				OnChanged(ChartChangeKind.Elements, 着.뽔, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Elements, ModifyTypeInternal.Appearance, InvalidateScope.None);
 			}
 		}
 	}
@@ -292,7 +292,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 					RemoveUpDownBars();
 				}
 				// Up-down bars feed IsStockOhlc, so the derived chart type must be recomputed.
-				OnChanged(ChartChangeKind.Elements, 着.삾 | 着.셳, InvalidateScope.Flags);
+				OnChanged(ChartChangeKind.Elements, ModifyTypeInternal.ChartType | ModifyTypeInternal.Series, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -313,7 +313,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			ChartHelper.CheckRange(value, -100.0, 100.0, "Overlap");
 			// Truncating cast to short: -50.9 is stored as -50.
 			overlap = (short)value;
-			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 		}
 	}
 
@@ -351,7 +351,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				// Rounded: 74.5 becomes 74 under banker's rounding, 74.6 becomes 75.
 				int a = (int)Math.Round(value);
 				split.SetSecondPlotSize(a);
-				OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 			}
 		}
 	}
@@ -370,7 +370,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		{
 			CheckWrite();
 			showNegativeBubbles = value;
-			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 		}
 	}
 
@@ -385,7 +385,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			ChartHelper.Validate(value);
 			sizeRepresents = value;
-			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 		}
 	}
 
@@ -407,7 +407,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (HasSplitSettings())
 			{
 				split.SetSplitType(value);
-				OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 			}
 		}
 	}
@@ -429,7 +429,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (HasSplitSettings())
 			{
 				split.SetSplitValue(value);
-				OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+				OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 			}
 		}
 	}
@@ -460,7 +460,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				varyByCategories = value;
 				// Vary-colors changes legend entries and colors, and the flags cache depends on
 				// it.
-				OnChanged(ChartChangeKind.Colors, 着.쀉 | 着.셳 | 着.숨, InvalidateScope.Flags);
+				OnChanged(ChartChangeKind.Colors, ModifyTypeInternal.Layout | ModifyTypeInternal.Series | ModifyTypeInternal.Render, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -483,7 +483,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			{
 				RemoveLeaderLines();
 			}
-			OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+			OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 		}
 	}
 
@@ -537,7 +537,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		return 0;
 	}
 
-	internal 潹 GetChartFormat()
+	internal SeriesFormatKind GetChartFormat()
 	{
 		return GetFlags().GetFormatKind();
 	}
@@ -978,9 +978,9 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// The group-level series format asks for no format kind, point index or theme; these members
 	/// are deliberate no-ops.
 	/// </summary>
-	潹 DataSeriesFormat.ISeriesHost.GetGroupType()
+	SeriesFormatKind DataSeriesFormat.ISeriesHost.GetGroupType()
 	{
-		return 潹.뽔;
+		return SeriesFormatKind.None;
 	}
 
 	ChartImpl DataSeriesFormat.ISeriesHost.GetPalette()
@@ -1054,7 +1054,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 
 	void DataLabelFormat.IDataLabelOptions.OnTextChanged()
 	{
-		OnChanged(ChartChangeKind.Format, 着.뽔, InvalidateScope.None);
+		OnChanged(ChartChangeKind.Format, ModifyTypeInternal.Appearance, InvalidateScope.None);
 	}
 
 	void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord font)
@@ -1946,7 +1946,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// <summary>
 	/// Caches are cleared before the model is notified so listeners see fresh state.
 	/// </summary>
-	internal void OnChanged(ChartChangeKind kind, 着 changeFlags, InvalidateScope invalidate)
+	internal void OnChanged(ChartChangeKind kind, ModifyTypeInternal changeFlags, InvalidateScope invalidate)
 	{
 		Invalidate(invalidate);
 		GetModel().NotifyChanged(kind, changeFlags);

@@ -116,7 +116,7 @@ internal abstract class ChartGroupRenderer
 		{
 			RenderContext context = args.Renderer;
 			ScanContext clip = args.Target;
-			헹 bounds = this.GetFrame().GetPlotBounds();
+			IntRect bounds = this.GetFrame().GetPlotBounds();
 			TextBlock.GlyphBlock text = new TextBlock.GlyphBlock();
 			text.SetFont("Calibri", 10d, FontStyleFlags.None, SpreadsheetGear.SystemColors.WindowText);
 			((TextElement)text).SetText(message);
@@ -811,7 +811,7 @@ internal abstract class ChartGroupRenderer
 	internal class BarRectangleSet
 	{
 		private readonly ChartGroupRenderer owner;
-		private readonly FastList<헹> rectangles;
+		private readonly FastList<IntRect> rectangles;
 
 		internal int GetCount()
 		{
@@ -841,21 +841,21 @@ internal abstract class ChartGroupRenderer
 			RenderContext context = args.Renderer;
 			for (int count = rectangles.GetCount(), i = 0; i < count; i++)
 			{
-				헹 rectangle = rectangles.GetItem(i);
-				더 brush = args.CreateBrush(fill, rectangle, isDown);
+				IntRect rectangle = rectangles.GetItem(i);
+				RenderBrush brush = args.CreateBrush(fill, rectangle, isDown);
 				RenderPen stroke = args.CreatePen(line);
 				context.FillShape(brush, stroke, rectangle);
 			}
 		}
 		internal void Add(int x, int y, int width, int height)
 		{
-			rectangles.Add(new 헹(x, y, width, height));
+			rectangles.Add(new IntRect(x, y, width, height));
 		}
 
 		internal BarRectangleSet(ChartGroupRenderer renderer)
 		{
 			owner = renderer;
-			rectangles = new FastList<헹>();
+			rectangles = new FastList<IntRect>();
 		}
 	}
 

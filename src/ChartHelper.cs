@@ -471,8 +471,8 @@ internal class ChartHelper {
 	internal static bool AreEqual(TextBody first, TextBody second) {
 		return ReferenceEquals(first, second) || (first != null && second != null && first.IsSameAs(second));
 	}
-	internal static bool AreEqual(默 first, 默 second) {
-		return ReferenceEquals(first, second) || (first != null && second != null && first.뽔(second));
+	internal static bool AreEqual(ChartFrameFormat first, ChartFrameFormat second) {
+		return ReferenceEquals(first, second) || (first != null && second != null && first.FrameEquals(second));
 	}
 	/// <summary>
 	/// The double overload caps at 31999, while the int overload caps at 32000. The cast truncates

@@ -59,9 +59,9 @@ internal abstract class ChartImageHost : IChartHost
 
   LockableShapeTool IChartHost.CreateLockedTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) => null;
 
-  헹 IChartHost.GetBounds() => default(헹);
+  IntRect IChartHost.GetBounds() => default(IntRect);
 
-  헹 IChartHost.Transform(헹 rect, ShapeViewArea mapping) => default(헹);
+  IntRect IChartHost.Transform(IntRect rect, ShapeViewArea mapping) => default(IntRect);
 
   ShapeSelection2 IChartHost.GetSelection() => null;
 

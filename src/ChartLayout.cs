@@ -296,11 +296,11 @@ internal class ChartLayout
                     {
                         ChartSeries.ChartCache valueCache = valueData.GetCache();
                         if (valueCache != null)
-                            flag = valueCache.줺();
+                            flag = valueCache.IsVertical();
                     }
                     ChartSeries.ChartCache categoriesCache = categoryData.GetCache();
                     if (categoriesCache != null)
-                        categoriesCache.쀉(flag);
+                        categoriesCache.MatchValueDirection(flag);
                     categoryLevels = categoryData.LevelCount();
                 }
             }

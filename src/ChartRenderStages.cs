@@ -69,11 +69,11 @@ internal enum AxisTitleLayoutStep
 /// A step of laying out the legend (LegendPanel.Update): 삾 resets its bounds and picks the
 /// arrangement, 뽔 measures the entries, 쀉 arranges them.
 /// </summary>
-internal enum 㐕
+internal enum LegendLayoutStep
 {
-	뽔,
-	쀉,
-	삾
+	Measure,
+	Arrange,
+	Size
 }
 
 /// <summary>

@@ -21,9 +21,9 @@ internal class ChartRenderState
 	private AxisLayout _valueAxis;
 	private DefaultAppearance _appearance;
 	private RenderContext _renderer;
-	private 헹 _chartBounds;
-	private 헹 _plotBounds;
-	private 횮 _plotArea;
+	private IntRect _chartBounds;
+	private IntRect _plotBounds;
+	private FloatRect _plotArea;
 	private PixelPoint _hitPoint;
 	private PlotMargins _margins;
 	private HitTestMode _hitTestMode;
@@ -165,7 +165,7 @@ internal class ChartRenderState
 	{
 		get
 		{
-			double size = Math.Min(_plotArea.식(), _plotArea.숨());
+			double size = Math.Min(_plotArea.GetWidth(), _plotArea.GetHeight());
 			// Clamped so that a plot area with negative size yields 0 rather than a negative
 			// quarter.
 			size = Math.Max(0d, size);
@@ -189,15 +189,15 @@ internal class ChartRenderState
 
 	internal RenderPhase Phase => _phase;
 
-	internal 횮 PlotArea
+	internal FloatRect PlotArea
 	{
 		get { return _plotArea; }
 		set { _plotArea = value; }
 	}
 
-	internal 헹 ChartBounds => _chartBounds;
+	internal IntRect ChartBounds => _chartBounds;
 
-	internal 헹 PlotBounds => _plotBounds;
+	internal IntRect PlotBounds => _plotBounds;
 
 	internal ChartImpl Model => this.Host.ChartInternal;
 
@@ -217,20 +217,20 @@ internal class ChartRenderState
 	/// Inset shrinks the rect by the margins; otherwise it grows by them. Calling it once each way
 	/// returns the original rect.
 	/// </summary>
-	internal void ApplyMargins(ref 횮 rect, bool inset)
+	internal void ApplyMargins(ref FloatRect rect, bool inset)
 	{
 		if (inset)
 		{
-			rect.SetX(rect.쑇() + _margins.Left);
-			rect.SetY(rect.쎒() + _margins.Top);
-			rect.쀉(rect.식() - (_margins.Left + _margins.Right));
-			rect.뽔(rect.숨() - (_margins.Top + _margins.Bottom));
+			rect.SetX(rect.GetX() + _margins.Left);
+			rect.SetY(rect.GetY() + _margins.Top);
+			rect.SetWidth(rect.GetWidth() - (_margins.Left + _margins.Right));
+			rect.SetHeight(rect.GetHeight() - (_margins.Top + _margins.Bottom));
 			return;
 		}
-		rect.SetX(rect.쑇() - _margins.Left);
-		rect.SetY(rect.쎒() - _margins.Top);
-		rect.쀉(rect.식() + (_margins.Left + _margins.Right));
-		rect.뽔(rect.숨() + (_margins.Top + _margins.Bottom));
+		rect.SetX(rect.GetX() - _margins.Left);
+		rect.SetY(rect.GetY() - _margins.Top);
+		rect.SetWidth(rect.GetWidth() + (_margins.Left + _margins.Right));
+		rect.SetHeight(rect.GetHeight() + (_margins.Top + _margins.Bottom));
 	}
 
 	/// <summary>
@@ -272,34 +272,34 @@ internal class ChartRenderState
 
 	internal void ClipToChart()
 	{
-		헹 rect = _host.Bounds;
+		IntRect rect = _host.Bounds;
 		// One extra pixel on width and height keeps the right and bottom edge strokes inside the
 		// clip.
-		rect.셳(rect.쎒() + 1);
-		rect.삾(rect.식() + 1);
+		rect.SetWidth(rect.GetWidth() + 1);
+		rect.SetHeight(rect.GetHeight() + 1);
 		this.IntersectClip(rect);
 	}
 
 	internal void ClipToPlotArea()
 	{
-		헹 rect = _host.Frame.GetPlotBounds();
+		IntRect rect = _host.Frame.GetPlotBounds();
 		if (IsKindA)
 		{
 			// For KindA the plot rect is clipped at the origin, keeping only its size.
-			rect.식(0);
-			rect.숨(0);
+			rect.SetX(0);
+			rect.SetY(0);
 		}
-		rect.셳(rect.쎒() + 1);
-		rect.삾(rect.식() + 1);
+		rect.SetWidth(rect.GetWidth() + 1);
+		rect.SetHeight(rect.GetHeight() + 1);
 		this.IntersectClip(rect);
 	}
 
 	internal void BeginPlotClip(int dx, int dy)
 	{
-		헹 rect = _host.Frame.GetPlotBounds();
-		rect.셳(rect.쎒() + 1);
-		rect.삾(rect.식() + 1);
-		rect.쀉(dx, dy);
+		IntRect rect = _host.Frame.GetPlotBounds();
+		rect.SetWidth(rect.GetWidth() + 1);
+		rect.SetHeight(rect.GetHeight() + 1);
+		rect.Inflate(dx, dy);
 		// For KindC the current appearance is captured here and restored in EndPlotClip, so these
 		// two calls must be paired.
 		if (IsKindC)
@@ -327,23 +327,23 @@ internal class ChartRenderState
 		}
 	}
 
-	internal 헹 GetCenteredSquare(헹 rect)
+	internal IntRect GetCenteredSquare(IntRect rect)
 	{
-		int width = rect.쎒();
-		int height = rect.식();
+		int width = rect.GetWidth();
+		int height = rect.GetHeight();
 		int size = Math.Min(width, height);
 		int halfSize = size / 2;
 		// Centers the square in the rect: for a 100x60 rect at (0,0) this gives 60x60 at (20,0).
-		int x = rect.쓼() + width / 2 - halfSize;
-		int y = rect.쑇() + height / 2 - halfSize;
-		return new 헹(x, y, size, size);
+		int x = rect.GetX() + width / 2 - halfSize;
+		int y = rect.GetY() + height / 2 - halfSize;
+		return new IntRect(x, y, size, size);
 	}
 
 	/// <summary>
 	/// The clip methods do nothing outside the rendering phase, so layout and hit-test passes can
 	/// call them freely.
 	/// </summary>
-	internal void IntersectClip(헹 rect)
+	internal void IntersectClip(IntRect rect)
 	{
 		if (IsRendererPhase)
 		{
@@ -359,7 +359,7 @@ internal class ChartRenderState
 		}
 	}
 
-	internal void SetClip(헹 rect)
+	internal void SetClip(IntRect rect)
 	{
 		if (IsRendererPhase)
 		{
@@ -412,17 +412,17 @@ internal class ChartRenderState
 		return _valueAxis.ValueToPosition(value);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, ShapeCanvas path, bool invert = false)
+	internal RenderBrush CreateBrush(IFillFormat fill, ShapeCanvas path, bool invert = false)
 	{
 		return _renderer.CreatePathFill(fill, path, invert);
 	}
 
-	internal 더 CreateBrush(IChartFormat format, 헹 bounds, bool invert = false)
+	internal RenderBrush CreateBrush(IChartFormat format, IntRect bounds, bool invert = false)
 	{
 		return this.CreateBrush(format.Fill, bounds, invert);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, 헹 bounds, bool invert = false)
+	internal RenderBrush CreateBrush(IFillFormat fill, IntRect bounds, bool invert = false)
 	{
 		// For KindA the fill does not rotate with the shape.
 		if (IsKindA)
@@ -432,12 +432,12 @@ internal class ChartRenderState
 		return this.CreateBrush(fill, bounds, true, true, false, invert);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, 헹 bounds, bool fitToBounds, bool rotateWithShape, bool invertIfNegative, bool invert = false)
+	internal RenderBrush CreateBrush(IFillFormat fill, IntRect bounds, bool fitToBounds, bool rotateWithShape, bool invertIfNegative, bool invert = false)
 	{
 		return _renderer.CreateRectangleFill(fill, bounds, fitToBounds, rotateWithShape, invertIfNegative, invert);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, PixelPoint[] points, bool fitToBounds, bool invert = false)
+	internal RenderBrush CreateBrush(IFillFormat fill, PixelPoint[] points, bool fitToBounds, bool invert = false)
 	{
 		return _renderer.CreatePolygonFill(fill, points, fitToBounds, invert);
 	}
@@ -522,10 +522,10 @@ internal class ChartRenderState
 	/// The plot (inner: the data area the axes and series draw on) comes first, then the frame's
 	/// outer box, as ChartFrame.Layout passes them (V1 뽔(inner, outer)).
 	/// </summary>
-	internal void SetBounds(횮 plotBounds, 횮 chartBounds)
+	internal void SetBounds(FloatRect plotBounds, FloatRect chartBounds)
 	{
-		_chartBounds = 헹.뽔(chartBounds);
-		_plotBounds = 헹.뽔(plotBounds);
+		_chartBounds = IntRect.FromRect(chartBounds);
+		_plotBounds = IntRect.FromRect(plotBounds);
 	}
 
 	/// <summary>

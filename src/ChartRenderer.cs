@@ -77,7 +77,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal ChartFrame Frame => _frame;
 
-    internal 헹 Bounds => _layout.GetPixelBox();
+    internal IntRect Bounds => _layout.GetPixelBox();
 
     internal int Right => _layout.GetRight();
 
@@ -93,7 +93,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal void ClampToBounds(DataLabelDrawObject element)
     {
-        헹 bounds = element.GetPixelBox();
+        IntRect bounds = element.GetPixelBox();
         ClampToBounds(ref bounds);
         element.SetPixelBox(bounds);
     }
@@ -103,55 +103,55 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// shift, and right and bottom are checked before left and top. Example: with Right=100, x=80
     /// and width 40, the right edge is 120, so x becomes 60.
     /// </summary>
-    internal void ClampToBounds(ref 헹 bounds)
+    internal void ClampToBounds(ref IntRect bounds)
     {
-        int left = bounds.숨();
-        int top = bounds.삾();
-        int right = bounds.셳();
-        int bottom = bounds.쀉();
+        int left = bounds.GetLeft();
+        int top = bounds.GetTop();
+        int right = bounds.GetRight();
+        int bottom = bounds.GetBottom();
         if (right > Right)
-            bounds.식(bounds.쓼() - (right - Right));
+            bounds.SetX(bounds.GetX() - (right - Right));
         if (left < Left)
-            bounds.식(Left);
+            bounds.SetX(Left);
         if (bottom > GetModelWidth())
-            bounds.숨(bounds.쑇() - (bottom - GetModelWidth()));
+            bounds.SetY(bounds.GetY() - (bottom - GetModelWidth()));
         if (top < Top)
-            bounds.숨(Top);
+            bounds.SetY(Top);
     }
 
     /// <summary>
     /// Unlike the integer version, an element wider or taller than the chart is moved to 0 and cut
     /// to the chart's size instead of shifted. Edges are truncated to int for the comparisons.
     /// </summary>
-    internal void ClampToBounds(ref 횮 rect)
+    internal void ClampToBounds(ref FloatRect rect)
     {
-        int left = (int)rect.쑇();
-        int top = (int)rect.쎒();
-        int right = (int)(rect.쑇() + rect.식());
-        int bottom = (int)(rect.쎒() + rect.숨());
-        int width = (int)rect.식();
-        int height = (int)rect.숨();
+        int left = (int)rect.GetX();
+        int top = (int)rect.GetY();
+        int right = (int)(rect.GetX() + rect.GetWidth());
+        int bottom = (int)(rect.GetY() + rect.GetHeight());
+        int width = (int)rect.GetWidth();
+        int height = (int)rect.GetHeight();
         if (width > Width)
         {
             rect.SetX(0f);
-            rect.쀉(Width);
+            rect.SetWidth(Width);
         }
         else
         {
             if (right > Right)
-                rect.SetX(rect.쑇() - (right - Right));
+                rect.SetX(rect.GetX() - (right - Right));
             if (left < Left)
                 rect.SetX(Left);
         }
         if (height > Height)
         {
             rect.SetY(0f);
-            rect.뽔(Height);
+            rect.SetHeight(Height);
             // The rect already spans the full height, so the vertical shifts are skipped.
             return;
         }
         if (bottom > GetModelWidth())
-            rect.SetY(rect.쎒() - (bottom - GetModelWidth()));
+            rect.SetY(rect.GetY() - (bottom - GetModelWidth()));
         if (top < Top)
             rect.SetY(Top);
     }
@@ -234,7 +234,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// </summary>
     internal void SetSize(int width, int height)
     {
-        헹 bounds = new 헹(0, 0, width, height);
+        IntRect bounds = new IntRect(0, 0, width, height);
         if (!Bounds.Equals(bounds))
         {
             _layout.SetPixelBox(bounds);
@@ -298,7 +298,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             EnsureLegend(pass);
             if (HasLegend)
-                LegendView.Update(pass, 㐕.뽔);
+                LegendView.Update(pass, LegendLayoutStep.Measure);
             dirty.Add(PendingParts.PlotAreaLayout);
             dirty.Clear(PendingParts.LegendLayout);
         }
@@ -348,23 +348,23 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 int titleLeft = (width - titleWidth) / 2;
                 int titleRight = titleLeft + titleWidth;
                 titleBottom = titleTop + titleHeight;
-                횮 titleRect;
+                FloatRect titleRect;
                 // An automatic title stores its computed rect back as fractions. A manual title
                 // takes its position from the stored fractions but its size from the measured
                 // text.
                 if (titleLayout.Position == ChartElementPosition.Automatic)
                 {
-                    titleRect = 횮.뽔(titleLeft, titleTop, titleRight, titleBottom);
+                    titleRect = FloatRect.FromLTRB(titleLeft, titleTop, titleRight, titleBottom);
                     StoreLayout(titleLayout, titleRect);
                 }
                 else
                 {
                     titleRect = ToRect(titleLayout);
-                    titleRect.쀉(titleWidth);
-                    titleRect.뽔(titleHeight);
+                    titleRect.SetWidth(titleWidth);
+                    titleRect.SetHeight(titleHeight);
                 }
                 ClampToBounds(ref titleRect);
-                Title.SetPixelBox(헹.뽔(titleRect));
+                Title.SetPixelBox(IntRect.FromRect(titleRect));
                 // A title left out of layout does not push the plot down, so the two may overlap.
                 if (titleInLayout)
                     plotTop = titleBottom + margin;
@@ -375,7 +375,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 ElementLayout legendLayout = legend.GetLayout();
                 legendLayout.CheckLayout();
                 legendInLayout = legendLayout.IsOverlay;
-                LegendView.Update(pass, 㐕.삾);
+                LegendView.Update(pass, LegendLayoutStep.Size);
                 int legendWidth = LegendView.GetWidth();
                 int legendHeight = LegendView.GetHeight();
                 int legendLeft, legendTop;
@@ -427,16 +427,16 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                     legendLeft = legendTop = 0;
                 int legendRight = legendLeft + legendWidth;
                 int legendBottom = legendTop + legendHeight;
-                횮 legendRect;
+                FloatRect legendRect;
                 if (legendLayout.Position == ChartElementPosition.Automatic)
-                    legendRect = 횮.뽔(legendLeft, legendTop, legendRight, legendBottom);
+                    legendRect = FloatRect.FromLTRB(legendLeft, legendTop, legendRight, legendBottom);
                 else
                 {
                     legendRect = ToRect(legendLayout);
                     if (legendLayout.IsSpecialWH)
                     {
-                        legendRect.쀉(legendWidth);
-                        legendRect.뽔(legendHeight);
+                        legendRect.SetWidth(legendWidth);
+                        legendRect.SetHeight(legendHeight);
                     }
                 }
                 // The legend layout is stored before clamping, in both the automatic and manual
@@ -444,16 +444,16 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 StoreLayout(legendLayout, legendRect);
                 ClampToBounds(ref legendRect);
                 LegendView.SetBounds(legendRect);
-                LegendView.Update(pass, 㐕.쀉);
+                LegendView.Update(pass, LegendLayoutStep.Arrange);
             }
-            횮 plotRect = 횮.뽔(plotLeft, plotTop, plotRight, plotBottom);
+            FloatRect plotRect = FloatRect.FromLTRB(plotLeft, plotTop, plotRight, plotBottom);
             pass.PlotArea = plotRect;
             // The plot area's own layout: ChartFrame.Layout reads its outer box from it.
             ElementLayout plotLayout = PlotAreaInternal.GetLayout();
             plotLayout.CheckLayout();
             bool automatic = plotLayout.Position == ChartElementPosition.Automatic;
             bool useDefault = plotLayout.IsCustom;
-            횮 innerRect;
+            FloatRect innerRect;
             if (automatic)
             {
                 // For an automatic plot area, the axes are measured against the plot rect, and the
@@ -497,7 +497,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// <summary>
     /// Layout values are fractions of the chart size. Example: x=0.25 with width 400 gives 100.
     /// </summary>
-    internal 횮 ToRect(ElementLayout layout)
+    internal FloatRect ToRect(ElementLayout layout)
     {
         layout.CheckLayout();
         double width = Width;
@@ -506,23 +506,23 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         float y = (float)(layout.YFactor * height);
         float w = (float)(layout.WidthFactor * width);
         float h = (float)(layout.HeightFactor * height);
-        return new 횮(x, y, w, h);
+        return new FloatRect(x, y, w, h);
     }
 
     /// <summary>
     /// This is the inverse of ToRect. Example: left 100 with width 400 stores 0.25. Nothing is
     /// stored at zero width or height, which avoids dividing by zero.
     /// </summary>
-    internal void StoreLayout(ElementLayout layout, 횮 rect)
+    internal void StoreLayout(ElementLayout layout, FloatRect rect)
     {
         double width = Width;
         double height = Height;
         if (width > 0d && height > 0d)
         {
-            layout.XFactor = rect.쑇() / width;
-            layout.WidthFactor = rect.식() / width;
-            layout.YFactor = rect.쎒() / height;
-            layout.HeightFactor = rect.숨() / height;
+            layout.XFactor = rect.GetX() / width;
+            layout.WidthFactor = rect.GetWidth() / width;
+            layout.YFactor = rect.GetY() / height;
+            layout.HeightFactor = rect.GetHeight() / height;
             layout.CheckFactors();
         }
     }
@@ -615,7 +615,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             SetSurface(context, true);
             context.BeginGroup();
             format = ChartArea.Format;
-            더 fill = pass.CreateBrush(format, Bounds, false);
+            RenderBrush fill = pass.CreateBrush(format, Bounds, false);
             context.FillArea(fill, Bounds);
             pass.ClipToChart();
         }
@@ -643,10 +643,10 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles)
     {
-        묛 options = 묛.얱;
+        HandleOptions options = HandleOptions.All;
         // Locked handles are drawn when the chart's formatting is protected.
         if (Chart.ProtectFormatting)
-            options |= 묛.왦;
+            options |= HandleOptions.Locked;
         handles.Add(context, Bounds, options);
     }
 
@@ -664,7 +664,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     LockableShapeTool IViewHost.CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape) => Container.CreateLockedTool(shapes, shape);
 
-    헹 IViewHost.Transform(헹 bounds, ShapeViewArea mode) => Container.Transform(bounds, mode);
+    IntRect IViewHost.Transform(IntRect bounds, ShapeViewArea mode) => Container.Transform(bounds, mode);
 
     RenderDevice IViewHost.GetMetrics() => _pass.DataIsEmpty;
 
@@ -706,7 +706,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// One visited shape: added to (or refreshed in) the shape list with its frame and clip frame
     /// (V0 IShapeVisitor.Visit(workbook, shape, oldBounds, newBounds)).
     /// </summary>
-    internal void PlaceShape(IShape shape, 헹 frame, 헹 clipFrame) => Shapes.AddShape(shape, frame, clipFrame);
+    internal void PlaceShape(IShape shape, IntRect frame, IntRect clipFrame) => Shapes.AddShape(shape, frame, clipFrame);
 
     bool IViewHost.IsSelected(IShape shape) => shape.PrintObject;
 

@@ -9,7 +9,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     /// </summary>
     internal interface IStyleSet
     {
-        潹 GetFormatStyle();
+        SeriesFormatKind GetFormatStyle();
 
         ChartGroup GetChartGroup();
 
@@ -47,7 +47,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 if (AxisGroup != value)
                 {
                     GetGroups().SetSeriesChartType(this, group.GetChartType(), (int)value, false);
-                    OnChanged(ChartChangeKind.SeriesList, 着.식);
+                    OnChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.All);
                 }
             }
             else
@@ -75,7 +75,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 ApplyBarShape(value);
             }
-            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.ChartType, InvalidateScope.Series);
         }
     }
 
@@ -92,7 +92,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.BubbleSizes);
             data.GetBubbleSizesRef().SetValue(value, true);
-            OnChanged(ChartChangeKind.SeriesData, 着.쀉);
+            OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
         }
     }
 
@@ -141,7 +141,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int explosion = (int)Math.Round(value);
             GetStyle().GetExplosion().SetValue(explosion);
             GetPoints().SetExplosion(explosion);
-            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.ChartType, InvalidateScope.Series);
         }
     }
 
@@ -164,7 +164,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetSmooth().SetBubble3D(value);
             GetPoints().SetHas3DEffect(value);
-            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.ChartType, InvalidateScope.Series);
         }
     }
 
@@ -180,7 +180,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChartGroup().SupportsLabels();
             BeginEdit();
             GetPoints().SetHasDataLabels(value);
-            OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+            OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -214,7 +214,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             else
             {
                 DisposeErrorBars();
-                OnChanged(ChartChangeKind.ErrorBars, 着.쀉 | 着.셳);
+                OnChanged(ChartChangeKind.ErrorBars, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
             }
         }
     }
@@ -247,7 +247,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetFormat().SetInvertIfNegative(value);
             GetPoints().SetInvertIfNegative(value);
-            OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+            OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -270,7 +270,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetBackColor(value);
             GetPoints().SetMarkerBackgroundColor(value);
-            OnChanged(ChartChangeKind.Marker, 着.뽔);
+            OnChanged(ChartChangeKind.Marker, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -285,7 +285,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetForeColor(value);
             GetPoints().SetMarkerForegroundColor(value);
-            OnChanged(ChartChangeKind.Marker, 着.뽔);
+            OnChanged(ChartChangeKind.Marker, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -302,7 +302,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int size = (int)Math.Round(value);
             GetStyle().GetMarker().SetSize(size);
             GetPoints().SetMarkerSize(size);
-            OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+            OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -318,7 +318,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartHelper.Validate(value);
             GetStyle().GetMarker().SetStyle(value);
             GetPoints().SetMarkerStyle(value);
-            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.ChartType, InvalidateScope.Series);
         }
     }
 
@@ -340,7 +340,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.Name);
             data.GetNameRef().SetTextOrFormula(value, true);
-            OnChanged(ChartChangeKind.SeriesData, 着.쀉 | 着.숨);
+            OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
         }
     }
 
@@ -354,7 +354,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         set
         {
             BeginEdit();
-            GetChartGroup().OnChanged(ChartChangeKind.SeriesList, 着.쀉 | 着.삾 | 着.숨, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.Layout | ModifyTypeInternal.ChartType | ModifyTypeInternal.Render, InvalidateScope.Series);
         }
     }
 
@@ -381,7 +381,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetSmooth().SetSmooth(value);
             GetPoints().SetSmooth(value);
-            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, 着.쀉 | 着.삾 | 着.셳, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Layout | ModifyTypeInternal.ChartType | ModifyTypeInternal.Series, InvalidateScope.Series);
         }
     }
 
@@ -406,7 +406,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChart().CheckUnprotected(false);
             GetChartGroup().CheckDataKind(SeriesDataKind.Values);
             data.GetValuesRef().SetValue(value, false);
-            OnChanged(ChartChangeKind.SeriesData, 着.쀉);
+            OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
         }
     }
 
@@ -423,7 +423,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChart().CheckUnprotected(false);
             GetChartGroup().CheckDataKind(SeriesDataKind.Categories);
             data.GetCategoriesRef().SetValue(value, true);
-            OnChanged(ChartChangeKind.SeriesData, 着.쀉);
+            OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
         }
     }
 
@@ -432,7 +432,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         ChartImpl chart = GetChart();
         chart.CheckWritable();
         collection.Remove(this);
-        chart.NotifyChanged(ChartChangeKind.SeriesList, 着.쀉 | 着.숨);
+        chart.NotifyChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
     }
 
     public IErrorBars ErrorBar(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount)
@@ -445,7 +445,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(ChartChangeKind.ErrorBars, 着.쀉 | 着.셳);
+        OnChanged(ChartChangeKind.ErrorBars, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         return errorBars;
     }
 
@@ -459,7 +459,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(ChartChangeKind.ErrorBars, 着.쀉 | 着.셳);
+        OnChanged(ChartChangeKind.ErrorBars, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         return errorBars;
     }
 
@@ -548,7 +548,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetBubbleSizesRef().SetFormulaText(formula, true);
-        OnChanged(ChartChangeKind.SeriesData, 着.쀉);
+        OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
     }
 
     internal string GetNameFormula()
@@ -561,7 +561,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetNameRef().SetTextOrFormula(formula, true);
-        OnChanged(ChartChangeKind.SeriesData, 着.쀉 | 着.숨);
+        OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
     }
 
     internal string GetXValuesFormula()
@@ -574,7 +574,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetCategoriesRef().SetFormulaText(formula, true);
-        OnChanged(ChartChangeKind.SeriesData, 着.쀉);
+        OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
     }
 
     internal string GetValuesFormula()
@@ -587,7 +587,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetValuesRef().SetFormulaText(formula, false);
-        OnChanged(ChartChangeKind.SeriesData, 着.쀉);
+        OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
     }
 
     internal SeriesData.DataPoint.DataPointCollection GetPoints()
@@ -974,7 +974,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         if (ChartHelper.Is2DNonScatterLayout(ChartHelper.GetAxisLayout(chartType)))
         {
             GetGroups().SetSeriesChartType(this, chartType, GetAxisGroupIndex(), true);
-            OnChanged(ChartChangeKind.SeriesList, 着.식);
+            OnChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.All);
             return;
         }
         if (applyToChart)
@@ -1009,12 +1009,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         GetChart().CheckWritable();
     }
 
-    private void OnChanged(ChartChangeKind kind, 着 flags)
+    private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
     {
         GetChart().NotifyChanged(kind, flags);
     }
 
-    潹 IStyleSet.GetFormatStyle()
+    SeriesFormatKind IStyleSet.GetFormatStyle()
     {
         return GetChartGroup().GetChartFormat();
     }
@@ -1089,7 +1089,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             SeriesData seriesData = series.GetData();
             seriesData.GetValuesRef().SetNumber(1d);
             seriesData.GetCategoriesRef().SetAutomatic();
-            OnChanged(ChartChangeKind.SeriesList, 着.쀉 | 着.숨);
+            OnChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
             return series;
         }
 
@@ -1298,7 +1298,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             if (created)
             {
                 groups.Invalidate(InvalidateScope.All);
-                chart.MarkChanged(着.삾 | 着.셳);
+                chart.MarkChanged(ModifyTypeInternal.ChartType | ModifyTypeInternal.Series);
             }
             return series;
         }
@@ -1375,7 +1375,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return new ChartSeries2(this, seriesData);
         }
 
-        private void OnChanged(ChartChangeKind kind, 着 flags)
+        private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
         {
             chart.NotifyChanged(kind, flags);
         }
@@ -1423,7 +1423,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return GetPoints().GetLegendEntry();
         }
 
-        潹 DataSeriesFormat.ISeriesHost.GetGroupType()
+        SeriesFormatKind DataSeriesFormat.ISeriesHost.GetGroupType()
         {
             return GetFormatStyle();
         }
@@ -1478,7 +1478,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return false;
         }
 
-        private 潹 GetFormatStyle()
+        private SeriesFormatKind GetFormatStyle()
         {
             return owner.GetFormatStyle();
         }
@@ -1828,7 +1828,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (Explosion != explosion)
                     {
                         GetOrCreateStyle().GetExplosion().SetValue(explosion);
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1864,7 +1864,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         label = GetOrCreateLabel();
                         label.SetVisible(value);
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1881,7 +1881,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (InvertIfNegative != value)
                     {
                         GetOrCreateStyle().GetFormat().SetInvertIfNegative(value);
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1898,7 +1898,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerBackgroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetBackColor(value);
-                        OnChanged(ChartChangeKind.Marker, 着.뽔);
+                        OnChanged(ChartChangeKind.Marker, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1915,7 +1915,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerForegroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetForeColor(value);
-                        OnChanged(ChartChangeKind.Marker, 着.뽔);
+                        OnChanged(ChartChangeKind.Marker, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1934,7 +1934,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerSize != size)
                     {
                         GetOrCreateStyle().GetMarker().SetSize(size);
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1952,7 +1952,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerStyle != value)
                     {
                         GetOrCreateStyle().GetMarker().SetStyle(value);
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1969,7 +1969,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetChartGroup().SplitType == ChartSplitType.Custom)
                     {
                         inSecondaryPlot = value;
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2016,7 +2016,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().Series.SetNumberFormat(GetChart().GetFormat(value));
-                    OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                    OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                 }
             }
 
@@ -2041,7 +2041,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             pointLabel.Series.SetNumberFormat(GetChart().InternFormat(GetDefaultNumberFormat()));
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2071,7 +2071,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetOrientation(value, true);
-                    OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                    OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                 }
             }
 
@@ -2086,7 +2086,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetPosition(value, true);
-                    OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                    OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                 }
             }
 
@@ -2102,7 +2102,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().GetFormat().ShowBubbleSize != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.BubbleSize, value);
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2119,7 +2119,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().GetFormat().ShowCategoryName != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.CategoryName, value);
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2136,7 +2136,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().GetFormat().ShowLegendKey != value)
                     {
                         GetOrCreateLabel().GetFormat().ShowLegendKey = value;
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2153,7 +2153,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().GetFormat().ShowPercentage != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Percentage, value);
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2170,7 +2170,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().GetFormat().ShowValue != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Value, value);
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2247,7 +2247,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return GetChart().GetWorkbook();
             }
 
-            潹 DataSeriesFormat.ISeriesHost.GetGroupType()
+            SeriesFormatKind DataSeriesFormat.ISeriesHost.GetGroupType()
             {
                 return points.GetData().GetFormatStyle();
             }
@@ -2516,7 +2516,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 GetChart().CheckWritable();
             }
 
-            private void OnChanged(ChartChangeKind kind, 着 flags)
+            private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
             {
                 GetChart().NotifyChanged(kind, flags);
             }
@@ -2715,7 +2715,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2759,7 +2759,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2797,7 +2797,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2838,7 +2838,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2865,7 +2865,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2894,7 +2894,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2923,7 +2923,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2949,7 +2949,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2978,7 +2978,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -3007,7 +3007,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChartChangeKind.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -3325,7 +3325,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return point.GetLegendEntry();
                 }
 
-                潹 DataSeriesFormat.ISeriesHost.GetGroupType()
+                SeriesFormatKind DataSeriesFormat.ISeriesHost.GetGroupType()
                 {
                     return GetData().GetFormatStyle();
                 }
@@ -4342,7 +4342,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     GetChart().CheckWritable();
                 }
 
-                private void OnChanged(ChartChangeKind kind, 着 flags)
+                private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
                 {
                     GetChart().NotifyChanged(kind, flags);
                 }
@@ -4406,7 +4406,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     internal override void OnFontChanged()
                     {
                         points.ReleaseLabelLayouts();
-                        뽔(ChartChangeKind.SeriesFormat, 着.뽔);
+                        뽔(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
 
                     internal override void ApplyFontDefaults(FontRecord font)
@@ -4537,7 +4537,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal override void OnFontChanged()
                 {
-                    뽔(ChartChangeKind.SeriesFormat, 着.뽔);
+                    뽔(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                 }
 
                 internal override void ApplyFontDefaults(FontRecord font)
@@ -4938,9 +4938,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return kind == SeriesDataKind.Categories || kind == SeriesDataKind.Values;
         }
 
-        潹 IStyleSet.GetFormatStyle()
+        SeriesFormatKind IStyleSet.GetFormatStyle()
         {
-            return 潹.쀉;
+            return SeriesFormatKind.ErrorBar;
         }
 
         ChartGroup IStyleSet.GetChartGroup()
@@ -5008,7 +5008,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             bar.SetEndStyle(value);
                         }
                     }
-                    OnChanged(ChartChangeKind.ErrorBars, 着.뽔);
+                    OnChanged(ChartChangeKind.ErrorBars, ModifyTypeInternal.Appearance);
                 }
             }
 
@@ -5631,7 +5631,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return new ErrorBar2(this, barData);
             }
 
-            private void OnChanged(ChartChangeKind kind, 着 flags)
+            private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
             {
                 GetChart().NotifyChanged(kind, flags);
             }
@@ -5875,7 +5875,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 BeginEdit();
                 ChartHelper.CheckRange(value, 0d, GetMaximumBackward(), "Backward");
                 backward = value;
-                OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
             }
         }
 
@@ -5901,7 +5901,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 SetDisplayEquation(value);
-                OnChanged(ChartChangeKind.Trendline, 着.뽔);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Appearance);
             }
         }
 
@@ -5915,7 +5915,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 SetDisplayRSquared(value);
-                OnChanged(ChartChangeKind.Trendline, 着.셳);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Series);
             }
         }
 
@@ -5938,7 +5938,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 BeginEdit();
                 ChartHelper.CheckMinimum(value, 0d, "Forward");
                 forward = value;
-                OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
             }
         }
 
@@ -5968,7 +5968,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     intercept = value;
                     interceptIsAuto = false;
-                    OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
+                    OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
                 }
             }
         }
@@ -5990,7 +5990,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         intercept = 0d;
                     }
-                    OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
+                    OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
                 }
             }
         }
@@ -6033,7 +6033,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetNameRef().SetLiteralText(value);
-                OnChanged(ChartChangeKind.SeriesData, 着.쀉 | 着.숨);
+                OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
             }
         }
 
@@ -6057,7 +6057,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         GetNameRef().SetLiteralText(null);
                     }
                 }
-                OnChanged(ChartChangeKind.SeriesData, 着.쀉 | 着.숨);
+                OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
             }
         }
 
@@ -6079,7 +6079,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     case TrendlineType.Polynomial:
                         ChartHelper.CheckRange(value, 2, 6, "Order");
                         orderOrPeriod = (byte)value;
-                        OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
+                        OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
                         return;
                     case TrendlineType.MovingAvg:
                         ChartHelper.ThrowInvalidForTrendlineType();
@@ -6105,7 +6105,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     ChartHelper.CheckRange(value, 2, GetMaximumPeriod(), "Period");
                     orderOrPeriod = (byte)value;
-                    OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳);
+                    OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
                     return;
                 }
                 ChartHelper.ThrowInvalidForTrendlineType();
@@ -6133,7 +6133,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartImpl chart = GetChart();
             chart.CheckWritable();
             collection.Remove(this);
-            chart.NotifyChanged(ChartChangeKind.SeriesList, 着.쀉 | 着.셳 | 着.숨);
+            chart.NotifyChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.Layout | ModifyTypeInternal.Series | ModifyTypeInternal.Render);
         }
 
         bool IDataLabel.AutoText
@@ -6178,7 +6178,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetLabel().Series.SetNumberFormat(GetChart().GetFormat(value));
-                OnChanged(ChartChangeKind.Trendline, 着.뽔);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Appearance);
             }
         }
 
@@ -6202,7 +6202,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         GetLabel().Series.SetNumberFormat(GetChart().InternFormat(GetDefaultNumberFormat()));
                     }
-                    OnChanged(ChartChangeKind.Trendline, 着.뽔);
+                    OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Appearance);
                 }
             }
         }
@@ -6232,7 +6232,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetLabel().SetOrientation(value, true);
-                OnChanged(ChartChangeKind.Trendline, 着.뽔);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Appearance);
             }
         }
 
@@ -6456,7 +6456,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             ChartHelper.Validate(type);
             ApplyType(type, reset);
-            OnChanged(ChartChangeKind.Trendline, 着.쀉 | 着.셳 | 着.숨);
+            OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series | ModifyTypeInternal.Render);
         }
 
         internal void ReadXml(StyleElementReader reader)
@@ -6597,9 +6597,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return kind == SeriesDataKind.Name;
         }
 
-        潹 IStyleSet.GetFormatStyle()
+        SeriesFormatKind IStyleSet.GetFormatStyle()
         {
-            return 潹.숨;
+            return SeriesFormatKind.Trendline;
         }
 
         ChartGroup IStyleSet.GetChartGroup()
@@ -6639,7 +6639,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChart().CheckWritable();
         }
 
-        private void OnChanged(ChartChangeKind kind, 着 flags)
+        private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
         {
             GetChart().NotifyChanged(kind, flags);
         }
@@ -6725,7 +6725,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 ChartHelper.Validate(type);
                 ChartHelper.CheckTrendlineCount(Count);
                 Trendline trendline = Add(null, type, true);
-                OnChanged(ChartChangeKind.SeriesList, 着.쀉 | 着.셳 | 着.숨);
+                OnChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.Layout | ModifyTypeInternal.Series | ModifyTypeInternal.Render);
                 return trendline;
             }
 
@@ -6871,7 +6871,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return new Trendline(this, trendlineData);
             }
 
-            private void OnChanged(ChartChangeKind kind, 着 flags)
+            private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
             {
                 GetChart().NotifyChanged(kind, flags);
             }

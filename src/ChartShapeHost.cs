@@ -11,7 +11,7 @@ internal class ChartShapeHost : IViewHost {
 
     private IShape shape;
 
-    private 헹 bounds;
+    private IntRect bounds;
 
     private RenderDevice viewContext;
 
@@ -46,10 +46,10 @@ internal class ChartShapeHost : IViewHost {
     /// The view context and draw bounds are stored before layout, since the host callbacks read
     /// them during the render.
     /// </summary>
-    internal void Render(RenderContext context, 헹 area, 헹 drawBounds) {
+    internal void Render(RenderContext context, IntRect area, IntRect drawBounds) {
         SetViewContext(context.GetDevice());
         bounds = drawBounds;
-        shapes.SetBounds(area.쓼(), area.쑇(), area.쎒(), area.식());
+        shapes.SetBounds(area.GetX(), area.GetY(), area.GetWidth(), area.GetHeight());
         // Waits on the collection's render task, so the call returns only after the render has
         // finished.
         TaskHelpers.Wait(shapes.PaintAsync(null, context));
@@ -83,7 +83,7 @@ internal class ChartShapeHost : IViewHost {
         return null;
     }
 
-    헹 IViewHost.Transform(헹 rect, ShapeViewArea kind) {
+    IntRect IViewHost.Transform(IntRect rect, ShapeViewArea kind) {
         return rect;
     }
 

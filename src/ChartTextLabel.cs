@@ -21,7 +21,7 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
         Attach(format);
     }
 
-    internal ChartFormat GetChartFormat() => format.Format.쓼();
+    internal ChartFormat GetChartFormat() => format.Format.GetFormat();
 
     internal ChartImpl GetModel() => format.Model;
 
@@ -213,7 +213,7 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
         this.format.Options = this;
     }
 
-    internal void 뽔(ChartChangeKind change, 着 flags)
+    internal void 뽔(ChartChangeKind change, ModifyTypeInternal flags)
     {
         GetModel().NotifyChanged(change, flags);
     }

@@ -105,7 +105,7 @@ internal class ChartUtil
   /// Returns the area a rect covers when rotated about its centre. The out parameter is the rect's
   /// centre.
   /// </summary>
-  internal static 횮 GetRotatedBounds(횮 rect, double angle, out UnitPoint center)
+  internal static FloatRect GetRotatedBounds(FloatRect rect, double angle, out UnitPoint center)
   {
     center = GetCenter(rect);
     angle = AngleMath.ToRadians(angle);
@@ -117,20 +117,20 @@ internal class ChartUtil
       // centre. Quadrants -3, -1 and 0 need no change.
       case -4:
       case -2:
-        double rotatedWidth = rect.숨();
-        double rotatedHeight = rect.식();
-        return new 횮((float) ((double) center.X() - rotatedWidth * 0.5), (float) ((double) center.Y() - rotatedHeight / 2.0), (float) rotatedWidth, (float) rotatedHeight);
+        double rotatedWidth = rect.GetHeight();
+        double rotatedHeight = rect.GetWidth();
+        return new FloatRect((float) ((double) center.X() - rotatedWidth * 0.5), (float) ((double) center.Y() - rotatedHeight / 2.0), (float) rotatedWidth, (float) rotatedHeight);
       case -3:
       case -1:
       case 0:
         return rect;
       case 1:
       case 3:
-        corner = new UnitPoint((float) -rect.식() / 2f, (float) -rect.숨() / 2f);
+        corner = new UnitPoint((float) -rect.GetWidth() / 2f, (float) -rect.GetHeight() / 2f);
         break;
       case 2:
       case 4:
-        corner = new UnitPoint((float) rect.식() / 2f, (float) -rect.숨() / 2f);
+        corner = new UnitPoint((float) rect.GetWidth() / 2f, (float) -rect.GetHeight() / 2f);
         break;
       default:
         return rect;
@@ -141,7 +141,7 @@ internal class ChartUtil
     vector.SetAngle(vector.Angle() - angle);
     corner = vector.PointF();
     float radius = Math.Max(Math.Abs(corner.X()), Math.Abs(corner.Y()));
-    return new 횮(center.X() - radius, center.Y() - radius, radius * 2f, radius * 2f);
+    return new FloatRect(center.X() - radius, center.Y() - radius, radius * 2f, radius * 2f);
   }
 
   internal static int Clamp(int minimum, int value, int maximum) => value < minimum ? minimum : (value > maximum ? maximum : value);
@@ -438,7 +438,7 @@ internal class ChartUtil
   /// Assumes at least one point; an empty array throws. Width and height are max - min, so a single
   /// point gives a zero-size rect.
   /// </summary>
-  internal static 횮 GetBounds(IntPoint[] points)
+  internal static FloatRect GetBounds(IntPoint[] points)
   {
     IntPoint point = points[0];
     int minX = point.GetX();
@@ -457,16 +457,16 @@ internal class ChartUtil
       else if (point.GetY() > maxY)
         maxY = point.GetY();
     }
-    return new 횮((float) minX, (float) minY, (float) (maxX - minX), (float) (maxY - minY));
+    return new FloatRect((float) minX, (float) minY, (float) (maxX - minX), (float) (maxY - minY));
   }
 
-  internal static UnitPoint GetCenter(횮 rect) => new UnitPoint(rect.쑇() + rect.식() / 2f, rect.쎒() + rect.숨() / 2f);
+  internal static UnitPoint GetCenter(FloatRect rect) => new UnitPoint(rect.GetX() + rect.GetWidth() / 2f, rect.GetY() + rect.GetHeight() / 2f);
 
   /// <summary>
   /// Insets are fractions of the rect. With width 200 and left and right of 0.1, the result starts
   /// 20 in and is 160 wide.
   /// </summary>
-  internal static 횮 ApplyInsets(횮 rect, TextMargins insets) => new 횮(rect.쑇() + rect.식() * insets.Left, rect.쎒() + rect.숨() * insets.Top, rect.식() * (1f - insets.Left - insets.Right), rect.숨() * (1f - insets.Top - insets.Bottom));
+  internal static FloatRect ApplyInsets(FloatRect rect, TextMargins insets) => new FloatRect(rect.GetX() + rect.GetWidth() * insets.Left, rect.GetY() + rect.GetHeight() * insets.Top, rect.GetWidth() * (1f - insets.Left - insets.Right), rect.GetHeight() * (1f - insets.Top - insets.Bottom));
 
   internal static string GetText(SpreadsheetGear.IWorkbookSet workbookSet, int id) => 関.뽔(workbookSet).GetColumnName(id);
 

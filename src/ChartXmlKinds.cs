@@ -152,14 +152,14 @@ internal enum SeriesFormatScope
 /// first, then alphabetical, as 铲: 뽔 none, 쀉 error bar, 삾 fill (automatic fill colour), 셳 line
 /// (automatic line colour, cycled markers), 숨 trendline, 식 wireframe.
 /// </summary>
-internal enum 潹
+internal enum SeriesFormatKind
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3,
-	숨 = 4,
-	식 = 5
+	None = 0,
+	ErrorBar = 1,
+	Fill = 2,
+	Line = 3,
+	Trendline = 4,
+	Wireframe = 5
 }
 
 /// <summary>

@@ -16,7 +16,7 @@ internal sealed partial class CalcEngine : ChainGroup
 
     internal bool AllowsExternal => this.allowsExternal;
 
-    internal 矰 ContextKind => this.contextKind;
+    internal FormulaScope ContextKind => this.contextKind;
 
     internal CalcEngine Compiler => this.compiler;
 
@@ -378,7 +378,7 @@ internal sealed partial class CalcEngine : ChainGroup
           }
           break;
         case OperandClass.Any:
-          if (this.hasError || this.hasRangeContext || this.contextKind == 矰.삾)
+          if (this.hasError || this.hasRangeContext || this.contextKind == FormulaScope.Array)
           {
             valueClass = OperandValueClass.Array;
             break;
@@ -420,16 +420,16 @@ internal sealed partial class CalcEngine : ChainGroup
 
     internal FormulaCore.FormulaTokens.FormulaTokenCode TranslatePrefixOperator(FormulaCore.FormulaTokens.FormulaTokenCode op) => op;
 
-    internal bool TryResolveRange(out FormulaCore.䰚 range)
+    internal bool TryResolveRange(out FormulaCore.ExternSheetEntry range)
     {
-      range = (FormulaCore.䰚) null;
+      range = (FormulaCore.ExternSheetEntry) null;
       if (!this.cursor.IsResolved())
         return true;
       if (!this.cursor.TryResolveBook(this.workbook))
         return false;
       if (this.cursor.FirstSheetRef == null)
-        this.cursor.FirstSheetRef = this.cursor.LastSheetRef = this.cursor.Book.뽔(0);
-      range = this.workbook.GetPivotCachesInternal().뽔(this.cursor.Book, this.cursor.FirstSheetRef, this.cursor.LastSheetRef, false);
+        this.cursor.FirstSheetRef = this.cursor.LastSheetRef = this.cursor.Book.GetSheet(0);
+      range = this.workbook.GetPivotCachesInternal().GetEntry(this.cursor.Book, this.cursor.FirstSheetRef, this.cursor.LastSheetRef, false);
       this.compiler.Position.Add((IReferenceCounted) range);
       return true;
     }
@@ -440,7 +440,7 @@ internal sealed partial class CalcEngine : ChainGroup
       Worksheet sheet,
       int rowOffset,
       int columnOffset,
-      矰 contextKind,
+      FormulaScope contextKind,
       SpreadsheetGear.ReferenceStyle referenceStyle,
       Worksheet filter,
       ExecState execState,
@@ -467,7 +467,7 @@ internal sealed partial class CalcEngine : ChainGroup
       this.inArgumentList = false;
       this.operatorState = (OperandClass) contextKind;
       // An array formula (矰.삾, in one cell or several) takes its operands as arrays.
-      this.hasError = contextKind == 矰.삾;
+      this.hasError = contextKind == FormulaScope.Array;
       this.hasRangeContext = this.isBusy = false;
       this.kernelIndex = -1;
       this.formulas = owner.cells;
@@ -478,7 +478,7 @@ internal sealed partial class CalcEngine : ChainGroup
         switch (formula.GetCode())
         {
           case FormulaCore.FormulaTokens.FormulaTokenCode.Add:
-            this.formulas[0] = (FormulaCore.Formula2) new FormulaCore.嚵(formula.GetChild(0), formula.GetChild(1));
+            this.formulas[0] = (FormulaCore.Formula2) new FormulaCore.FinalSumNode(formula.GetChild(0), formula.GetChild(1));
             break;
           case FormulaCore.FormulaTokens.FormulaTokenCode.Sub:
             this.formulas[0] = (FormulaCore.Formula2) new FormulaCore.FinalSubtractionNode(formula.GetChild(0), formula.GetChild(1));
@@ -506,7 +506,7 @@ internal sealed partial class CalcEngine : ChainGroup
     internal bool ParseArrayLiteral()
     {
       this.compilerState.state.PushSlot();
-      FormulaCore.ValueTable table = this.compilerState.state.ActiveSegment.삾(1, 1);
+      FormulaCore.ValueTable table = this.compilerState.state.ActiveSegment.CreateArray(1, 1);
       this.compilerState.state.PopSlot();
       int leadingSpaces = this.operandCount;
       int columns = 1;
@@ -584,9 +584,9 @@ internal sealed partial class CalcEngine : ChainGroup
 
     internal bool ParseName(bool allowFunctions)
     {
-      FormulaCore.䰚 range = (FormulaCore.䰚) null;
+      FormulaCore.ExternSheetEntry range = (FormulaCore.ExternSheetEntry) null;
       FormulaCore.DefinedName definedName = (FormulaCore.DefinedName) null;
-      FormulaCore.䭥 addedName = (FormulaCore.䭥) null;
+      FormulaCore.ExternalName addedName = (FormulaCore.ExternalName) null;
       bool isExternal = this.Host.GetOpenXmlPackage() != null;
       if (this.currentOp == FormulaCore.FormulaTokens.FormulaTokenCode.Name)
       {
@@ -640,7 +640,7 @@ internal sealed partial class CalcEngine : ChainGroup
         }
         else if (this.allowsFullReference && !isExternal)
         {
-          range = sheet.ckd.GetPivotCachesInternal().뽔(sheet);
+          range = sheet.ckd.GetPivotCachesInternal().GetEntryForSheet(sheet);
           this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Ớ;
         }
       }
@@ -652,10 +652,10 @@ internal sealed partial class CalcEngine : ChainGroup
         FormulaCore.AreaReferencePtg.AreaEndPtg areaEnd = this.cursor.FirstSheetRef;
         if ((object) areaEnd != (object) this.cursor.LastSheetRef)
           return false;
-        Workbook book = area.쑇();
+        Workbook book = area.GetOpenBook();
         if (book != null)
         {
-          Worksheet targetSheet = areaEnd != null ? areaEnd.셳() : (Worksheet) null;
+          Worksheet targetSheet = areaEnd != null ? areaEnd.GetWorksheet() : (Worksheet) null;
           if (targetSheet == null && !isExternal)
           {
             targetSheet = this.filter;
@@ -666,7 +666,7 @@ internal sealed partial class CalcEngine : ChainGroup
           if (targetSheet != null)
           {
             definedName = names.Find(ref this.cursor.Name, targetSheet, false);
-            if (definedName != null && definedName.GetFormula() == null && !isExternal && !area.왦())
+            if (definedName != null && definedName.GetFormula() == null && !isExternal && !area.IsInternal())
               definedName = (FormulaCore.DefinedName) null;
           }
           if (definedName == null)
@@ -675,17 +675,17 @@ internal sealed partial class CalcEngine : ChainGroup
               definedName = names.Find(ref this.cursor.Name, (Worksheet) null, false);
             if (definedName == null)
             {
-              if (area.왦())
+              if (area.IsInternal())
               {
-                definedName = names.CreateName(this.cursor.Name, areaEnd?.셳(), true);
+                definedName = names.CreateName(this.cursor.Name, areaEnd?.GetWorksheet(), true);
                 this.compiler.Position.Add((IReferenceCounted) definedName);
               }
               else if (areaEnd == null)
               {
-                areaEnd = area.뽔(0);
-                if (areaEnd.셳() != null)
+                areaEnd = area.GetSheet(0);
+                if (areaEnd.GetWorksheet() != null)
                 {
-                  definedName = names.Find(ref this.cursor.Name, areaEnd.셳(), false);
+                  definedName = names.Find(ref this.cursor.Name, areaEnd.GetWorksheet(), false);
                   if (definedName == null)
                     areaEnd = (FormulaCore.AreaReferencePtg.AreaEndPtg) null;
                 }
@@ -696,18 +696,18 @@ internal sealed partial class CalcEngine : ChainGroup
         if (definedName != null)
         {
           Worksheet nameSheet = definedName.GetSheet();
-          areaEnd = nameSheet != null ? area.뽔(nameSheet.Index) : (FormulaCore.AreaReferencePtg.AreaEndPtg) null;
+          areaEnd = nameSheet != null ? area.GetSheet(nameSheet.Index) : (FormulaCore.AreaReferencePtg.AreaEndPtg) null;
           if ((object) ((SharedItem<FormulaCore.DefinedName, FormulaCore.DefinedName.CellReferenceState>) definedName).GetWorkbook() == (object) this.workbook)
           {
-            range = this.workbook.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
+            range = this.workbook.GetPivotCachesInternal().GetEntry(area, areaEnd, areaEnd, false);
             this.compiler.Position.Add((IReferenceCounted) range);
           }
           else
           {
-            range = this.workbook.GetPivotCachesInternal().뽔(area, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, false);
+            range = this.workbook.GetPivotCachesInternal().GetEntry(area, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, false);
             this.compiler.Position.Add((IReferenceCounted) range);
             TextCursor localName = new TextCursor(this.lexer.Locale, definedName.GetNameText());
-            addedName = range.얱().셳().뽔(nameSheet != null ? nameSheet.Index : -1, localName, (string) null, (FormulaCore.Formula2) null, definedName, default(FormulaCore.䭥.NameFlags));
+            addedName = range.GetBook().EnsureNames().GetOrAdd(nameSheet != null ? nameSheet.Index : -1, localName, (string) null, (FormulaCore.Formula2) null, definedName, default(FormulaCore.ExternalName.NameFlags));
             this.compiler.Position.Add((IReferenceCounted) addedName);
             definedName = (FormulaCore.DefinedName) null;
           }
@@ -716,8 +716,8 @@ internal sealed partial class CalcEngine : ChainGroup
         {
           if (!this.cursor.Name.LooksLikeName(this.Host))
             return false;
-          range = this.workbook.GetPivotCachesInternal().뽔(area, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, false);
-          addedName = area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.Name, (string) null, (FormulaCore.Formula2) null, (FormulaCore.DefinedName) null, default(FormulaCore.䭥.NameFlags));
+          range = this.workbook.GetPivotCachesInternal().GetEntry(area, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, false);
+          addedName = area.EnsureNames().GetOrAdd(areaEnd != null ? areaEnd.GetIndex() : -1, this.cursor.Name, (string) null, (FormulaCore.Formula2) null, (FormulaCore.DefinedName) null, default(FormulaCore.ExternalName.NameFlags));
           this.compiler.Position.Add((IReferenceCounted) addedName);
         }
       }
@@ -729,20 +729,20 @@ internal sealed partial class CalcEngine : ChainGroup
     }
 
     private void CreateUnresolvedName(
-      ref FormulaCore.䰚 range,
-      ref FormulaCore.䭥 name,
+      ref FormulaCore.ExternSheetEntry range,
+      ref FormulaCore.ExternalName name,
       TextCursor text,
       string formula)
     {
       CalcEngine owner = this.Compiler;
-      range = this.workbook.GetPivotCachesInternal().뽔(true);
+      range = this.workbook.GetPivotCachesInternal().GetBookOnlyEntry(true);
       owner.Position.Add((IReferenceCounted) range);
-      FormulaCore.䭥.NameTable2 names = range.얱().셳();
-      name = names.뽔(-1, this.cursor.Name);
+      FormulaCore.ExternalName.NameTable2 names = range.GetBook().EnsureNames();
+      name = names.Find(-1, this.cursor.Name);
       if (name == null)
       {
         FormulaCore.Formula2 errorValue = owner.Intern((FormulaCore.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Ref));
-        name = names.뽔(-1, text, formula, errorValue, (FormulaCore.DefinedName) null, default(FormulaCore.䭥.NameFlags));
+        name = names.GetOrAdd(-1, text, formula, errorValue, (FormulaCore.DefinedName) null, default(FormulaCore.ExternalName.NameFlags));
       }
       owner.Position.Add((IReferenceCounted) name);
       this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Ớ;
@@ -830,7 +830,7 @@ internal sealed partial class CalcEngine : ChainGroup
           }
           else if (id == 83)
           {
-            if (this.contextKind == 矰.삾)
+            if (this.contextKind == FormulaScope.Array)
               this.operatorState = OperandClass.Array;
           }
           else if (id == 148)
@@ -844,7 +844,7 @@ internal sealed partial class CalcEngine : ChainGroup
           }
           switch (this.contextKind)
           {
-            case 矰.뽔:
+            case FormulaScope.Cell:
               if (this.operatorState == OperandClass.Array)
                 this.hasError = true;
               else if (this.operatorState == OperandClass.Range)
@@ -852,7 +852,7 @@ internal sealed partial class CalcEngine : ChainGroup
               else if (this.operatorState == OperandClass.ArrayInput || this.operatorState == OperandClass.RepeatedReference || this.operatorState == OperandClass.Condition || this.operatorState == OperandClass.Any)
                 this.isBusy = true;
               break;
-            case 矰.삾:
+            case FormulaScope.Array:
               if (this.operatorState == OperandClass.Array)
                 this.hasError = true;
               else if (this.operatorState == OperandClass.Reference || this.operatorState == OperandClass.Range || this.operatorState == OperandClass.RepeatedReference || this.operatorState == OperandClass.Condition || this.operatorState == OperandClass.Any)
@@ -965,7 +965,7 @@ internal sealed partial class CalcEngine : ChainGroup
             this.execState = outerExecState;
             if (closed)
             {
-              this.formulas[this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.㵆(this.formulas[this.kernelIndex]);
+              this.formulas[this.kernelIndex] = (FormulaCore.Formula2) new FormulaCore.ParenNode(this.formulas[this.kernelIndex]);
               this.AddOpeningSpace(leadingSpaces);
               this.AddTrailingSpace();
               return this.ParseOperator();
@@ -990,7 +990,7 @@ internal sealed partial class CalcEngine : ChainGroup
 
     internal bool ParseReference()
     {
-      FormulaCore.䰚 range;
+      FormulaCore.ExternSheetEntry range;
       if (!this.TryResolveRange(out range))
         return false;
       if (this.currentOp != (FormulaCore.FormulaTokens.FormulaTokenCode) 60)

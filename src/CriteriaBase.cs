@@ -144,7 +144,7 @@ partial class Worksheet
                 /// </summary>
                 internal static FormulaCore.CalcValue ReadValue(꼖 workbookSet, ref TextCursor cursor, bool equal, bool listEntry, Worksheet worksheet)
                 {
-                    FormulaCore.凇 value = new FormulaCore.凇();
+                    FormulaCore.FormulaResult value = new FormulaCore.FormulaResult();
                     value.MarkText();
                     cursor.CopyTo(ref value.dnp);
                     if (listEntry && value.dnp.IsEmpty())

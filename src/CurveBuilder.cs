@@ -1,12 +1,12 @@
 internal class CurveBuilder
 {
-    internal static void AddCurve(ref 叡<PixelPoint> output, PixelPoint[] points, int offset, int count, double tension, bool closed, 헹 clip)
+    internal static void AddCurve(ref StructList<PixelPoint> output, PixelPoint[] points, int offset, int count, double tension, bool closed, IntRect clip)
     {
         // The output is cleared first, so it holds only this curve.
-        output.식();
+        output.Clear();
         if (count == 1)
         {
-            output.식(points[offset]);
+            output.Add(points[offset]);
             return;
         }
 
@@ -32,7 +32,7 @@ internal class CurveBuilder
             {
                 // With two points, the open case draws a straight cubic and the closed case draws
                 // an out-and-back pair.
-                output.식(points[offset]);
+                output.Add(points[offset]);
                 if (!closed)
                 {
                     CurveBuilder.AddSegment(ref output, points[offset], points[offset], points[offset + 1], points[offset + 1], tension, clip);
@@ -49,7 +49,7 @@ internal class CurveBuilder
     /// Adds one cubic Hermite span from start to end, with tangents set by tension times the
     /// neighbour chord. It is sampled and only the parts touching clip are kept.
     /// </summary>
-    private static void AddSegment(ref 叡<PixelPoint> output, PixelPoint previous, PixelPoint start, PixelPoint end, PixelPoint next, double tension, 헹 clip)
+    private static void AddSegment(ref StructList<PixelPoint> output, PixelPoint previous, PixelPoint start, PixelPoint end, PixelPoint next, double tension, IntRect clip)
     {
         double startTangentX = tension * (double)(end.GetX() - previous.GetX());
         double startTangentY = tension * (double)(end.GetY() - previous.GetY());
@@ -77,17 +77,17 @@ internal class CurveBuilder
                 PixelPoint point = new PixelPoint((int)System.Math.Round(cubicX * t * t * t + quadraticX * t * t + linearX * t + constantX), (int)System.Math.Round(cubicY * t * t * t + quadraticY * t * t + linearY * t + constantY));
                 if (i > 1)
                 {
-                    헹 segmentBounds = 헹.뽔(System.Math.Min(lastPoint.GetX(), point.GetX()), System.Math.Min(lastPoint.GetY(), point.GetY()), System.Math.Max(lastPoint.GetX(), point.GetX()), System.Math.Max(lastPoint.GetY(), point.GetY()));
-                    if (clip.뽔(segmentBounds))
+                    IntRect segmentBounds = IntRect.FromLTRB(System.Math.Min(lastPoint.GetX(), point.GetX()), System.Math.Min(lastPoint.GetY(), point.GetY()), System.Math.Max(lastPoint.GetX(), point.GetX()), System.Math.Max(lastPoint.GetY(), point.GetY()));
+                    if (clip.IntersectsWith(segmentBounds))
                     {
                         // When a sample pair re-enters the clip area, its first point is emitted
                         // again so that the run starts at the right place.
                         if (startNewRun)
                         {
-                            output.식(lastPoint);
+                            output.Add(lastPoint);
                             startNewRun = false;
                         }
-                        output.식(point);
+                        output.Add(point);
                     }
                     else
                     {

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 
 internal class CustomDocumentProperty
-  : 綘<CustomDocumentProperty>
+  : HashedItem<CustomDocumentProperty>
   , IBaseEquatable<CustomDocumentProperty>
   , SpreadsheetGear.IDocumentProperty
 {

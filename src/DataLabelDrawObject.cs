@@ -147,7 +147,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
     {
         RenderContext surface = pass.Renderer;
         ScanContext matrix = pass.Target;
-        더 drawFill = pass.CreateBrush(fill, GetPixelBox(), false);
+        RenderBrush drawFill = pass.CreateBrush(fill, GetPixelBox(), false);
         RenderPen drawLine = pass.CreatePen(defaultLine);
         Draw(surface, matrix, drawFill, drawLine);
     }
@@ -160,7 +160,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         base.Draw(surface, matrix);
     }
     
-    internal override void Draw(RenderContext surface, ScanContext matrix, 더 fill, RenderPen line)
+    internal override void Draw(RenderContext surface, ScanContext matrix, RenderBrush fill, RenderPen line)
     {
         SetAddToDirty(false);
         base.Draw(surface, matrix, fill, line);
@@ -170,7 +170,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 
     ChartElementKind ISelectable.GetSelectionKind() => SelectionKind;
 
-    void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles) => handles.Add(context, GetPixelBox(), 묛.얱, false);
+    void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles) => handles.Add(context, GetPixelBox(), HandleOptions.All, false);
 
     bool ISelectable.HitTest(int x, int y) => GetBounds().Contains(x, y);
 }

@@ -3,7 +3,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	private DataLabelFormat.IDataLabelOptions options;
 	private TextBody textBody;
 	private ChartSeries series;
-	private 默 shapeFormat;
+	private ChartFrameFormat shapeFormat;
 	private ElementLayout layout;
 	private ushort styleIndex;
 	private int textColor;
@@ -300,12 +300,12 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal ChartFormat GetGeometry()
 	{
-		return shapeFormat.쓼();
+		return shapeFormat.GetFormat();
 	}
 
 	internal ChartImpl Model
 	{
-		get { return shapeFormat.쑇(); }
+		get { return shapeFormat.GetOwnerChart(); }
 	}
 
 	internal string Text
@@ -348,7 +348,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		get { return this.CreateDataLabels().Characters.Font; }
 	}
 
-	internal 默 Format
+	internal ChartFrameFormat Format
 	{
 		get { return shapeFormat; }
 	}
@@ -536,7 +536,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	{
 		this.DeleteTextBody();
 		series.Detach(context);
-		shapeFormat.셳();
+		shapeFormat.Detach();
 		layout.Reset();
 		series = null;
 		shapeFormat = null;
@@ -575,7 +575,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		position = SpreadsheetGear.Charts.DataLabelPosition.Automatic;
 		rawRotation = 0;
 		series.Reset();
-		shapeFormat.삾();
+		shapeFormat.ResetToDefaults();
 		layout.ClearPositionValues();
 	}
 
@@ -591,7 +591,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		position = source.position;
 		rawRotation = source.rawRotation;
 		series.CopyFrom(source.series, context);
-		shapeFormat.쀉(source.shapeFormat);
+		shapeFormat.CopyFrom(source.shapeFormat);
 		layout.CopyFrom(source.layout);
 		this.DeleteTextBody();
 		if (source.textBody != null)
@@ -613,7 +613,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 			&& ChartHelper.AreEqual(layout, other.layout)
 			&& this.IsSeriesEqual(other)
 			&& this.IsTextBodyEqual(other)
-			&& shapeFormat.뽔(other.shapeFormat);
+			&& shapeFormat.FrameEquals(other.shapeFormat);
 	}
 
 	internal bool IsTextBodyEqual(DataLabelFormat other)
@@ -1022,7 +1022,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		// type writes neither.
 		if ((int)linkType != 0)
 		{
-			shapeFormat.뽔((BiffRecordStream)stream);
+			shapeFormat.WriteFrame((BiffRecordStream)stream);
 			record.BeginRecord(BiffRecordStream.RecordType.ObjectLink);
 			record.WriteUInt16((int)linkType);
 			record.WriteUInt16(linkIndex);
@@ -1059,12 +1059,12 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	private void NotifyChanged()
 	{
-		this.Model.MarkChanged(着.숨);
+		this.Model.MarkChanged(ModifyTypeInternal.Render);
 	}
 
 	private void NotifyLayoutChanged()
 	{
-		this.Model.MarkChanged(着.쀉 | 着.숨);
+		this.Model.MarkChanged(ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
 	}
 
 	internal DataLabelFormat(ChartImpl model) : this(model, null)
@@ -1078,7 +1078,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	internal DataLabelFormat(ChartImpl model, DataLabelFormat.IDataLabelOptions options)
 	{
 		series = new ChartSeries(this, SeriesDataKind.Name);
-		shapeFormat = new 默(model, 蠸.숨);
+		shapeFormat = new ChartFrameFormat(model, FrameOwnerKind.DataLabel);
 		layout = new ElementLayout(this);
 		this.options = options;
 	}

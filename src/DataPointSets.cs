@@ -41,7 +41,7 @@ internal class DataPointSets {
                 RenderPen lineStyle = painter.CreatePen(line);
                 for (int i = 0; i < count; i++) {
                     PixelPoint[] points = sets.GetItem(i).Points();
-                    더 fillStyle = painter.CreateBrush(fill, points, false, true);
+                    RenderBrush fillStyle = painter.CreateBrush(fill, points, false, true);
                     context.FillAndDrawPolygon(fillStyle, lineStyle, points, 0, points.Length);
                 }
             }

@@ -18,7 +18,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     internal interface ISeriesHost
     {
         [System.Runtime.CompilerServices.SpecialName]
-        潹 GetGroupType();
+        SeriesFormatKind GetGroupType();
         [System.Runtime.CompilerServices.SpecialName]
         ChartImpl GetPalette();
         void ApplyFillFormat(PropertyCategory fillFormat);
@@ -60,7 +60,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out ChartFillKind availability)
     {
-        if (this.GetGroupType() == 潹.삾)
+        if (this.GetGroupType() == SeriesFormatKind.Fill)
         {
             color = this.GetAutomaticColor(true);
             availability = ChartFillKind.Solid;
@@ -80,10 +80,10 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         switch (this.GetGroupType())
         {
-            case 潹.셳:
+            case SeriesFormatKind.Line:
                 color = this.GetAutomaticColor(false);
                 break;
-            case 潹.식:
+            case SeriesFormatKind.Wireframe:
                 compound = ChartLineWeight.Medium;
                 break;
         }
@@ -91,7 +91,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out ChartFillKind availability)
     {
-        if (this.GetGroupType() == 潹.삾)
+        if (this.GetGroupType() == SeriesFormatKind.Fill)
         {
             fillMode = this.GetAutomaticFill();
             availability = ChartFillKind.Solid;
@@ -112,14 +112,14 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         {
             default:
                 return;
-            case 潹.삾:
+            case SeriesFormatKind.Fill:
                 pattern = ChartLinePattern.None;
                 return;
-            case 潹.셳:
+            case SeriesFormatKind.Line:
                 fillMode = this.GetAutomaticFill();
                 transparency = 2.25f;
                 return;
-            case 潹.숨:
+            case SeriesFormatKind.Trendline:
                 transparency = 1.0f;
                 return;
         }
@@ -141,7 +141,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     [System.Runtime.CompilerServices.SpecialName] internal void SetKind(AttachedLabelFlags value) { _kind = value; }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal 潹 GetGroupType()
+    internal SeriesFormatKind GetGroupType()
     {
         return _host.GetGroupType();
     }
@@ -393,7 +393,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         // The extra format record is written only when the pattern step wrote nothing and the
         // group type is 潹.삾. Any other group type never gets it.
-        if (!used_pattern && this.GetGroupType() == 潹.삾)
+        if (!used_pattern && this.GetGroupType() == SeriesFormatKind.Fill)
             _format.WriteShapePropertiesRecord(writer);
 
         _marker.WriteRecord(writer);
@@ -718,7 +718,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out ChartFillKind availability)
         {
-            if (this.GetGroupType() == 潹.셳)
+            if (this.GetGroupType() == SeriesFormatKind.Line)
             {
                 color = _dataSeries.GetAutomaticColor(false);
                 availability = ChartFillKind.Solid;
@@ -733,7 +733,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         void ChartFormat.IFormatSource.GetLineColorDefaults(out Color foreground, out ChartLinePattern pattern, out ChartLineWeight compound)
         {
             compound = ChartLineWeight.Hairline;
-            if (this.GetGroupType() == 潹.셳)
+            if (this.GetGroupType() == SeriesFormatKind.Line)
             {
                 foreground = _dataSeries.GetAutomaticColor(false);
                 pattern = ChartLinePattern.Solid;
@@ -748,7 +748,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out ChartFillKind availability)
         {
             availability = ChartFillKind.None;
-            if (this.GetGroupType() == 潹.셳)
+            if (this.GetGroupType() == SeriesFormatKind.Line)
             {
                 fillMode = _dataSeries.GetAutomaticFill();
                 switch (this.GetActualStyle())
@@ -772,7 +772,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out ChartLinePattern pattern, out float transparency)
         {
             transparency = 0.75f;
-            if (this.GetGroupType() == 潹.셳)
+            if (this.GetGroupType() == SeriesFormatKind.Line)
             {
                 fillMode = _dataSeries.GetAutomaticFill();
                 pattern = ChartLinePattern.Solid;
@@ -1052,7 +1052,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private 潹 GetGroupType()
+        private SeriesFormatKind GetGroupType()
         {
             return _dataSeries.GetGroupType();
         }
@@ -1087,7 +1087,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         [System.Runtime.CompilerServices.SpecialName]
         private MarkerStyle GetAutomaticStyle()
         {
-            if (this.GetGroupType() == 潹.셳)
+            if (this.GetGroupType() == SeriesFormatKind.Line)
             {
                 int index = GetColorIndex();
                 MarkerStyle[] styles = ChartHelper.AutoMarkerStyles;

@@ -220,10 +220,10 @@ partial class Worksheet
                     if (dates != null && dates.Count != 0)
                     {
                         bool date1904 = cmy.owner.owner.GetWorkbook().Date1904;
-                        if (浕.삾(number, date1904))
+                        if (DateSerial.IsValid(number, date1904))
                         {
-                            浕 date = default(浕);
-                            date.쀉(number, date1904);
+                            DateSerial date = default(DateSerial);
+                            date.SplitToSecond(number, date1904);
                             for (int i = 0; i < dates.Count; i++)
                             {
                                 if (dates[i].Matches(ref date))
@@ -344,22 +344,22 @@ partial class Worksheet
                     /// Whether the date matches every part down to this item's grouping; a grouping
                     /// past second compares down to second.
                     /// </summary>
-                    internal bool Matches(ref 浕 date)
+                    internal bool Matches(ref DateSerial date)
                     {
                         switch (this.GetGrouping())
                         {
                             case DateTimeGrouping.Year:
-                                return this.GetYear() == date.식();
+                                return this.GetYear() == date.GetYear();
                             case DateTimeGrouping.Month:
-                                return this.GetYear() == date.식() && this.GetMonth() == date.쟐();
+                                return this.GetYear() == date.GetYear() && this.GetMonth() == date.GetMonth();
                             case DateTimeGrouping.Day:
-                                return this.GetYear() == date.식() && this.GetMonth() == date.쟐() && this.GetDay() == date.쵸();
+                                return this.GetYear() == date.GetYear() && this.GetMonth() == date.GetMonth() && this.GetDay() == date.GetDay();
                             case DateTimeGrouping.Hour:
-                                return this.GetYear() == date.식() && this.GetMonth() == date.쟐() && this.GetDay() == date.쵸() && this.GetHour() == date.쭙();
+                                return this.GetYear() == date.GetYear() && this.GetMonth() == date.GetMonth() && this.GetDay() == date.GetDay() && this.GetHour() == date.GetHour();
                             case DateTimeGrouping.Minute:
-                                return this.GetYear() == date.식() && this.GetMonth() == date.쟐() && this.GetDay() == date.쵸() && this.GetHour() == date.쭙() && this.GetMinute() == date.줺();
+                                return this.GetYear() == date.GetYear() && this.GetMonth() == date.GetMonth() && this.GetDay() == date.GetDay() && this.GetHour() == date.GetHour() && this.GetMinute() == date.GetMinute();
                             default:
-                                return this.GetYear() == date.식() && this.GetMonth() == date.쟐() && this.GetDay() == date.쵸() && this.GetHour() == date.쭙() && this.GetMinute() == date.줺() && this.GetSecond() == date.왦();
+                                return this.GetYear() == date.GetYear() && this.GetMonth() == date.GetMonth() && this.GetDay() == date.GetDay() && this.GetHour() == date.GetHour() && this.GetMinute() == date.GetMinute() && this.GetSecond() == date.GetSecond();
                         }
                     }
 

@@ -30,7 +30,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		// IsDirty is held true while loading and reset only at the very end, so the setters called
 		// during the load see one state throughout; an exception thrown mid-load leaves it true.
 		IsDirty = true;
-		columnStyles.뽔(ckd.GetCellFormats(), ckd.GetDefaultFormat(), 16383);
+		columnStyles.InitializeStore(ckd.GetCellFormats(), ckd.GetDefaultFormat(), 16383);
 		GetPageSetup().ApplyLegacyMargins();
 		꼖.CalcSettings calcSettings = null;
 		// Calculation records are applied only when this is the first sheet read into a workbook
@@ -889,14 +889,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				// style, so gaps in the column records still get a style.
 				if (firstColumn > nextColumn)
 				{
-					columnStyles.뽔(nextColumn, firstColumn - 1, columnStyles.줺());
+					columnStyles.SetFormat(nextColumn, firstColumn - 1, columnStyles.GetDefaultFormat());
 				}
 				// A last column of 256 is a whole-row span; it also sets the style used beyond the
 				// stored columns and is widened to 16383. A last column of 255 is widened the same
 				// way later, after the flags are built.
 				if (lastColumn == 256)
 				{
-					columnStyles.쎒(reader.Settings);
+					columnStyles.SetDefault(reader.Settings);
 					lastColumn = 16383;
 				}
 				if (!関.숨(firstColumn, lastColumn))
@@ -932,7 +932,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					lastColumn = 16383;
 				}
-				columnStyles.뽔(firstColumn, lastColumn, reader.Settings);
+				columnStyles.SetFormat(firstColumn, lastColumn, reader.Settings);
 				// A stored width of zero marks the columns with flag Hidden and keeps their current
 				// width.
 				if (columnWidth != 0)

@@ -29,7 +29,7 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// operand mode, the record's sheet, wrapped as a cell formula). Decompiled.cs:194/300.
     /// </summary>
     internal Formula2 ParseCellFormula(int length, BiffRecordStream record) {
-        return ParseFormula(length, record, (䭥)null, false, false, 矰.뽔, record.CurrentContext, false, false, true, false);
+        return ParseFormula(length, record, (ExternalName)null, false, false, FormulaScope.Cell, record.CurrentContext, false, false, true, false);
     }
 
     /// <summary>
@@ -37,7 +37,7 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// operands as arrays, as CalcEngine.ParseSharedFormula does for &lt;f t="array"&gt;.
     /// </summary>
     internal Formula2 ParseArrayFormula(int length, BiffRecordStream record, GridRect area) {
-        Formula2 formula = ParseFormula(length, record, (䭥)null, false, false, 矰.삾, record.CurrentContext, false, false, true, !area.IsSingleCell);
+        Formula2 formula = ParseFormula(length, record, (ExternalName)null, false, false, FormulaScope.Array, record.CurrentContext, false, false, true, !area.IsSingleCell);
         return new FormulaCore.RangeFormula(record.CurrentContext, area, formula);
     }
 
@@ -63,7 +63,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         record.IsStreaming = this.isRebinding = false;
     }
 
-    internal Formula2 ParseFormula(int length, BiffRecordStream record, 䭥 arrayData, bool localNames, bool isRelative, 矰 referenceMode, Worksheet sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
+    internal Formula2 ParseFormula(int length, BiffRecordStream record, ExternalName arrayData, bool localNames, bool isRelative, FormulaScope referenceMode, Worksheet sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
         if (record.IsStreaming) {
             this.RebindBlock(record);
         }
@@ -114,7 +114,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                             // the combined node.
                             top--;
                             this.OptimizeCells(top, 2);
-                            node = reader.GetRemaining() > 0 ? this.BuildAddition(stack[top], stack[top + 1], top) : new global::FormulaCore.嚵(stack[top], stack[top + 1]);
+                            node = reader.GetRemaining() > 0 ? this.BuildAddition(stack[top], stack[top + 1], top) : new global::FormulaCore.FinalSumNode(stack[top], stack[top + 1]);
                             break;
                         }
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.Sub: {
@@ -395,7 +395,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaErrA: {
                             reader.Skip(8);
                             top++;
-                            node = new global::FormulaCore.崒(token);
+                            node = new global::FormulaCore.DeletedAreaReferenceNode(token);
                             break;
                         }
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.ᰆ:
@@ -502,23 +502,23 @@ internal sealed partial class CalcEngine : ChainGroup {
                             // An external name resolves through the sheet's name list when it has
                             // one, and otherwise through the workbook's defined names. A null
                             // sheet gives #N/A.
-                            global::FormulaCore.䰚 externalSheet = reader.ReadSheetEntry(record);
+                            global::FormulaCore.ExternSheetEntry externalSheet = reader.ReadSheetEntry(record);
                             // The stored name index is 1-based, so 1 is subtracted to index the
                             // list.
                             int nameIndex = reader.ReadUInt16() - 1;
                             reader.Skip(2);
-                            global::FormulaCore.䭥 externalName = null;
+                            global::FormulaCore.ExternalName externalName = null;
                             global::FormulaCore.DefinedName definedName = null;
                             top++;
                             if (externalSheet == null) {
                                 node = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             } else {
-                                if (externalSheet.얱().찎() != null && externalSheet.얱().찎().Count != 0) {
-                                    if (externalSheet.얱().왦() && !externalSheet.얱().쪤()) {
+                                if (externalSheet.GetBook().GetNames() != null && externalSheet.GetBook().GetNames().Count != 0) {
+                                    if (externalSheet.GetBook().IsInternal() && !externalSheet.GetBook().IsAddIn()) {
                                         record.OnCorruptData();
                                     }
 
-                                    externalName = externalSheet.얱().찎().뽔((BiffStreamBase)record, nameIndex);
+                                    externalName = externalSheet.GetBook().GetNames().GetByIndex((BiffStreamBase)record, nameIndex);
                                 } else {
                                     definedName = record.Workbook.GetDefinedNamesInternal().GetOrCreateAt(record.Cache.CellReferenceList, nameIndex, localNames);
                                 }
@@ -531,7 +531,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.ᾏ:
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.Ref3dV:
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.Ref3dA: {
-                            global::FormulaCore.䰚 externalSheet = reader.ReadSheetEntry(record);
+                            global::FormulaCore.ExternSheetEntry externalSheet = reader.ReadSheetEntry(record);
                             int row = reader.ReadUInt16();
                             int column = reader.ReadUInt16();
                             bool rowRelative = (column & 32768) != 0;
@@ -552,7 +552,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.Area3d:
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.Area3dV:
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.Area3dA: {
-                            global::FormulaCore.䰚 externalSheet = reader.ReadSheetEntry(record);
+                            global::FormulaCore.ExternSheetEntry externalSheet = reader.ReadSheetEntry(record);
                             int firstRow = reader.ReadUInt16();
                             int lastRow = reader.ReadUInt16();
                             int firstColumn = reader.ReadUInt16();
@@ -603,7 +603,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefErr3dV:
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.RefErr3dA: {
                             top++;
-                            global::FormulaCore.䰚 externalSheet = reader.ReadSheetEntry(record);
+                            global::FormulaCore.ExternSheetEntry externalSheet = reader.ReadSheetEntry(record);
                             Formula2 errorNode;
                             if (externalSheet == null) {
                                 errorNode = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
@@ -619,7 +619,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaErr3dV:
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaErr3dA: {
                             top++;
-                            global::FormulaCore.䰚 externalSheet = reader.ReadSheetEntry(record);
+                            global::FormulaCore.ExternSheetEntry externalSheet = reader.ReadSheetEntry(record);
                             Formula2 errorNode;
                             if (externalSheet == null) {
                                 errorNode = this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
@@ -640,7 +640,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                             break;
                         }
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.Paren: {
-                            node = new global::FormulaCore.㵆(stack[top]);
+                            node = new global::FormulaCore.ParenNode(stack[top]);
                             break;
                         }
                     case global::FormulaCore.FormulaTokens.FormulaTokenCode.Attr: {
@@ -761,7 +761,7 @@ internal sealed partial class CalcEngine : ChainGroup {
 
                         // V1 tests 'inner is 壔.痑 && !inner.쀉()' (a function call; 痑 and its 쀉() are declared
                         // nowhere): the three function bases stand for it.
-                        if (inner is FormulaCore.VariableArgumentFunction || inner is FormulaCore.FixedArgumentFunction || inner is FormulaCore.䒿 || inner is FormulaCore.㵆) {
+                        if (inner is FormulaCore.VariableArgumentFunction || inner is FormulaCore.FixedArgumentFunction || inner is FormulaCore.IfNode || inner is FormulaCore.ParenNode) {
                             node = this.Intern(new FormulaCore.SpacingNode(spaceAfter, node));
                             spaceAfter = 65535;
                         }
@@ -807,13 +807,13 @@ internal sealed partial class CalcEngine : ChainGroup {
         // A name that belongs to another sheet is encoded as an external name token. The offset 57
         // + (token - 35) keeps the class variant, that is reference, value or array.
         if (definedName.GetSheet() != null && definedName.GetSheet() != sheet) {
-            return new global::FormulaCore.ExternalNameNode(57 + (token - 35), record.Workbook.GetPivotCachesInternal().뽔(definedName.GetSheet()), null, definedName);
+            return new global::FormulaCore.ExternalNameNode(57 + (token - 35), record.Workbook.GetPivotCachesInternal().GetEntryForSheet(definedName.GetSheet()), null, definedName);
         }
 
         return new global::FormulaCore.DefinedNameNode(token, definedName, sheet);
     }
 
-    internal Formula2 WrapResult(Formula2 formula, 矰 referenceMode, bool wrapImplicit) {
+    internal Formula2 WrapResult(Formula2 formula, FormulaScope referenceMode, bool wrapImplicit) {
         // The & operator here is the non-short-circuit boolean AND, so both operands are
         // evaluated.
 #if CALC_UNCALLED_READABLE
@@ -826,7 +826,7 @@ internal sealed partial class CalcEngine : ChainGroup {
 
         // The outer wrapper is added only when the formula reports this property and the reference
         // mode is not 삾.
-        if (formula.HasLowerCaseFlag() && referenceMode != 矰.삾) {
+        if (formula.HasLowerCaseFlag() && referenceMode != FormulaScope.Array) {
             formula = this.Intern(new FormulaCore.SingleValueNode(formula));
         }
 
@@ -884,7 +884,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         return new FormulaCore.AdditionNode(left, right);
     }
 
-    internal Formula2 CreateAreaReference(global::FormulaCore.FormulaTokens.FormulaTokenCode token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
+    internal Formula2 CreateAreaReference(global::FormulaCore.FormulaTokens.FormulaTokenCode token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, FormulaScope referenceMode) {
         if (sheet == null) {
             if (token != global::FormulaCore.FormulaTokens.FormulaTokenCode.AreaV) {
                 return new global::FormulaCore.PairArgument(token, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
@@ -900,9 +900,9 @@ internal sealed partial class CalcEngine : ChainGroup {
         return new FormulaCore.AreaReferenceValue(sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
     }
 
-    internal Formula2 CreateExternalAreaReference(global::FormulaCore.FormulaTokens.FormulaTokenCode token, FormulaCore.䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
+    internal Formula2 CreateExternalAreaReference(global::FormulaCore.FormulaTokens.FormulaTokenCode token, FormulaCore.ExternSheetEntry externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, FormulaScope referenceMode) {
         if (token != global::FormulaCore.FormulaTokens.FormulaTokenCode.Area3dV) {
-            return new global::FormulaCore.宨(token, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+            return new global::FormulaCore.ExternalAreaReferenceNode(token, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
         }
 
         return new FormulaCore.ExternalAreaReferenceValue(externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
@@ -925,7 +925,7 @@ internal sealed partial class CalcEngine : ChainGroup {
             }
         }
 
-        return new FormulaCore.搤(left, right);
+        return new FormulaCore.DivideNode(left, right);
     }
 
     internal Formula2 CreateFunctionCall(global::FormulaCore.FormulaTokens.FormulaTokenCode token, int functionIndex, Formula2 argument1, Workbook workbook) {
@@ -947,7 +947,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         return call;
     }
 
-    internal Formula2 CreateFunctionCall(global::FormulaCore.FormulaTokens.FormulaTokenCode token, int functionIndex, Formula2 argument1, Formula2 argument2, Formula2 argument3, 矰 referenceMode, Workbook workbook) {
+    internal Formula2 CreateFunctionCall(global::FormulaCore.FormulaTokens.FormulaTokenCode token, int functionIndex, Formula2 argument1, Formula2 argument2, Formula2 argument3, FormulaScope referenceMode, Workbook workbook) {
         Formula2[] arguments = cells;
         arguments[0] = argument1;
         arguments[1] = argument2;

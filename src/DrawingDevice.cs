@@ -350,7 +350,7 @@ internal class MeasuringRenderDevice : RenderDevice
 		return true;
 	}
 
-	internal override void DrawCanvas(ShapeCanvas canvas, 헹 bounds, double rotation, bool flipHorizontal, bool flipVertical)
+	internal override void DrawCanvas(ShapeCanvas canvas, IntRect bounds, double rotation, bool flipHorizontal, bool flipVertical)
 	{
 		ThrowNoGraphics();
 	}

@@ -4,23 +4,23 @@
 /// </summary>
 internal struct EdgeHandle
 {
-	private readonly 헹 bounds;
+	private readonly IntRect bounds;
 
 	private readonly HandlePosition position;
 
 	private readonly bool maintainScale;
 
-	internal bool IsUnset => bounds.뽔() && position == HandlePosition.None;
+	internal bool IsUnset => bounds.IsEmpty() && position == HandlePosition.None;
 
 	internal bool MaintainScale => maintainScale;
 
-	internal 헹 Bounds => bounds;
+	internal IntRect Bounds => bounds;
 
 	internal HandlePosition Position => position;
 
-	internal static readonly EdgeHandle Unset = new EdgeHandle(헹.fvz, HandlePosition.None, maintainScale: false);
+	internal static readonly EdgeHandle Unset = new EdgeHandle(IntRect.fvz, HandlePosition.None, maintainScale: false);
 
-	internal EdgeHandle(헹 bounds, HandlePosition position, bool maintainScale)
+	internal EdgeHandle(IntRect bounds, HandlePosition position, bool maintainScale)
 	{
 		this.bounds = bounds;
 		this.position = position;

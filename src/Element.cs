@@ -924,11 +924,11 @@ internal abstract class Element
 				SortKey2.KeyCollection2 keys = this.PointKeys;
 				ChartSeries2.SeriesData.DataPoint.DataPointCollection points = this.DataPoints;
 				bool renderBlanks = this.RenderZeros;
-				헹 plotArea = par.PlotBounds;
-				int centerX = (plotArea.숨() + plotArea.셳()) / 2;
-				int centerY = (plotArea.삾() + plotArea.쀉()) / 2;
+				IntRect plotArea = par.PlotBounds;
+				int centerX = (plotArea.GetLeft() + plotArea.GetRight()) / 2;
+				int centerY = (plotArea.GetTop() + plotArea.GetBottom()) / 2;
 				// The radius comes from the plot area's half width only.
-				int maxRadius = global::MathUtil.Abs(centerX - plotArea.숨());
+				int maxRadius = global::MathUtil.Abs(centerX - plotArea.GetLeft());
 
 				double explosion = series.Explosion;
 				double scaleFactor = 1d;
@@ -2029,11 +2029,11 @@ internal abstract class Element
 								}
 								label.Attach(source);
 								IFont font = format.Font;
-								헹 plotArea = par.PlotBounds;
-								int top = plotArea.삾();
-								int width = plotArea.쎒();
-								int height = plotArea.식();
-								int bottom = plotArea.쀉();
+								IntRect plotArea = par.PlotBounds;
+								int top = plotArea.GetTop();
+								int width = plotArea.GetWidth();
+								int height = plotArea.GetHeight();
+								int bottom = plotArea.GetBottom();
 								int rotation = source.GetTextRotation();
 								label.Init(context, fonts, font, text, rotation, width, height, TextFormatFlags.WordWrap);
 								if (!color.IsEmpty)

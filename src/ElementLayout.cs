@@ -26,7 +26,7 @@ internal class ElementLayout
             }
             else
                 this.IsSpecialCustom = false;
-            this.SetStatus((ChartChangeKind)9, 着.쀉 | 着.숨);
+            this.SetStatus((ChartChangeKind)9, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
         }
     } }
 
@@ -55,7 +55,7 @@ internal class ElementLayout
             // The new fraction is clamped. A height larger than the area therefore reads back as
             // the full area height, not the value assigned.
             this.CheckFactors();
-            this.SetStatus((ChartChangeKind)10, 着.쀉);
+            this.SetStatus((ChartChangeKind)10, ModifyTypeInternal.Layout);
         }
     }
 
@@ -75,7 +75,7 @@ internal class ElementLayout
             // does the re-layout.
             this.RealArea.CheckWritable();
             this.OverlayFlag = value;
-            this.SetStatus((ChartChangeKind)9, 着.쀉 | 着.숨);
+            this.SetStatus((ChartChangeKind)9, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
         }
     }
 
@@ -104,7 +104,7 @@ internal class ElementLayout
             this.IsSpecialXY = false;
             this.ClearManual();
             this.CheckFactors();
-            this.SetStatus((ChartChangeKind)10, 着.쀉);
+            this.SetStatus((ChartChangeKind)10, ModifyTypeInternal.Layout);
         }
     }
 
@@ -130,7 +130,7 @@ internal class ElementLayout
             this.IsSpecialXY = false;
             this.ClearManual();
             this.CheckFactors();
-            this.SetStatus((ChartChangeKind)10, 着.쀉);
+            this.SetStatus((ChartChangeKind)10, ModifyTypeInternal.Layout);
         }
     }
 
@@ -152,7 +152,7 @@ internal class ElementLayout
             this.IsSpecialWH = false;
             this.ClearManual();
             this.CheckFactors();
-            this.SetStatus((ChartChangeKind)10, 着.쀉);
+            this.SetStatus((ChartChangeKind)10, ModifyTypeInternal.Layout);
         }
     }
 
@@ -989,7 +989,7 @@ internal class ElementLayout
     /// Set a status flag on the chart.
     /// </summary>
     /// <param name="bit"></param>
-    private void SetStatus(ChartChangeKind bit, 着 grbit)
+    private void SetStatus(ChartChangeKind bit, ModifyTypeInternal grbit)
     {
         this.RealArea.NotifyChanged(bit, grbit);
     }

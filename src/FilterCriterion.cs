@@ -61,7 +61,7 @@ partial class Worksheet
                 internal void SetEqualBlank()
                 {
                     criterionOperator = CriteriaSide.Equal;
-                    valueSet = new FormulaCore.凇();
+                    valueSet = new FormulaCore.FormulaResult();
                     valueSet.MarkText();
                     valueSet.dnp = EscapedNameBuffer.SharedScratch;
                 }

@@ -8,7 +8,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
     internal static ColorSpec DefaultIndexedColor;
     private FontFlags flags;
     private byte charset;
-    private 쑌 extraData;
+    private FontRenderData extraData;
     private byte family;
     private ushort size;
     private string name;
@@ -42,10 +42,10 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
     internal byte GetCharset() {
         return this.charset;
     }
-    internal 쑌 GetExtraData() {
+    internal FontRenderData GetExtraData() {
         return this.extraData;
     }
-    internal void SetExtraData(쑌 value) {
+    internal void SetExtraData(FontRenderData value) {
         this.extraData = value;
     }
     internal int GetSize() {
@@ -166,7 +166,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
         base.Reset();
         this.name = "";
         if (this.extraData != null) {
-            this.extraData.뽙();
+            this.extraData.Release();
             this.extraData = null;
         }
         this.flags &= FontFlags.Differential;
@@ -520,7 +520,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
     }
     internal override void OnLastRelease() {
         if (this.extraData != null) {
-            this.extraData.뽙();
+            this.extraData.Release();
             this.extraData = null;
         }
     }

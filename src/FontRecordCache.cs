@@ -5,14 +5,14 @@
 /// dpiY it was built for. 뽙 is empty, as in both copies: the device's font cache shares the font
 /// with every other record.
 /// </summary>
-internal sealed class DeviceFontData : 쑌
+internal sealed class DeviceFontData : FontRenderData
 {
 	private FontInfo font;
 
 	internal DeviceFontData(RenderDevice device, FontRecord record)
 	{
-		base.뽔 = device.GetZoomScale();
-		base.쀉 = device.GetDpiY();
+		base.ZoomScale = device.GetZoomScale();
+		base.DpiY = device.GetDpiY();
 		TextElementRun run = new TextElementRun();
 		run.LoadFont(record);
 		font = device.GetFont(run);
@@ -20,7 +20,7 @@ internal sealed class DeviceFontData : 쑌
 
 	internal FontInfo GetFont() => font;
 
-	internal override void 뽙()
+	internal override void Release()
 	{
 	}
 }

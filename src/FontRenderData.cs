@@ -3,11 +3,11 @@
 /// 뽔 is the zoom scale and 쀉 the dpiY it was built for; RenderDevice.GetCachedFont reuses it only
 /// while both still match, and 뽙 releases it.
 /// </summary>
-internal abstract class 쑌
+internal abstract class FontRenderData
 {
-	internal double 뽔;
+	internal double ZoomScale;
 
-	internal double 쀉;
+	internal double DpiY;
 
-	internal abstract void 뽙();
+	internal abstract void Release();
 }

@@ -11,19 +11,19 @@ internal interface IColorSlot
 /// <summary>
 /// An interior as stored: its colour (bdu, bdv), its pattern colour (㐐, 㓅) and its gradient.
 /// </summary>
-internal interface 菵
+internal interface IStoredInterior
 {
-    Fill.GradientFill 쀉();
+    Fill.GradientFill GetGradient();
 
-    void 쀉(IGradientFillEdit update);
+    void EditGradient(IGradientFillEdit update);
 
     ColorSpec bdu();
 
     void bdv(ColorSpec color);
 
-    ColorSpec 㐐();
+    ColorSpec GetPatternColor();
 
-    void 㓅(ColorSpec color);
+    void SetPatternColor(ColorSpec color);
 }
 
 /// <summary>

@@ -6,7 +6,7 @@ internal class FormatWin : IDocumentProperties
     private const int FirstPropertyId = 2;
     private Workbook workbook;
     private GapBuffer<CustomDocumentProperty> properties;
-    private 綘<CustomDocumentProperty>.뽔 propertyTable;
+    private HashedItem<CustomDocumentProperty>.ItemHashSet propertyTable;
     private CustomDocumentProperty probe;
 
     internal FormatWin(Workbook owner) {
@@ -14,9 +14,9 @@ internal class FormatWin : IDocumentProperties
         properties.Clear();
     }
 
-    internal 綘<CustomDocumentProperty>.뽔 GetTable() {
+    internal HashedItem<CustomDocumentProperty>.ItemHashSet GetTable() {
         if (propertyTable == null)
-            propertyTable = new 綘<CustomDocumentProperty>.뽔(1);
+            propertyTable = new HashedItem<CustomDocumentProperty>.ItemHashSet(1);
         return propertyTable;
     }
 
@@ -54,7 +54,7 @@ internal class FormatWin : IDocumentProperties
     // Takes over the given properties and removes those whose names are invalid
     // or already taken by an earlier property.
     internal void Load(CustomDocumentProperty[] items, ref GapBuffer<int> ids) {
-        propertyTable = new 綘<CustomDocumentProperty>.뽔(items.Length);
+        propertyTable = new HashedItem<CustomDocumentProperty>.ItemHashSet(items.Length);
         properties.Assign(items);
 
         for (int i = 0; i < properties.Count; ++i) {

@@ -154,7 +154,7 @@ internal partial class FormulaCore
 			}
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			switch (function)
 			{
@@ -356,22 +356,22 @@ internal partial class FormulaCore
 		{
 			System.Collections.Generic.List<double> values = new System.Collections.Generic.List<double>();
 			state.PushSlot();
-			凇 argument = state.ActiveSegment;
+			FormulaResult argument = state.ActiveSegment;
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			for (int i = 0; i < dji.Length && !state.HasError; i++)
 			{
 				dji[i].CalcArray(ref state, argument);
 				bool many = argument.IsReference() || argument.GetKind() == FormulaValueKind.Array;
 				int rows = 1;
 				int columns = 1;
-				argument.뽔(ref rows, ref columns);
+				argument.GetSize(ref rows, ref columns);
 				for (int column = 0; column < columns && !state.HasError; column++)
 				{
 					int used = ConditionalAggregateFunction.UsedRows(argument, column, rows);
 					for (int row = 0; row < used && !state.HasError; row++)
 					{
-						argument.쀉(ref state, row, column, item);
+						argument.GetItem(ref state, row, column, item);
 						FormulaValueKind kind = item.GetKind();
 						if (kind == FormulaValueKind.Error)
 						{
@@ -397,7 +397,7 @@ internal partial class FormulaCore
 		/// ...): their least common multiple (0 where one is 0). A number below 0 or from 2^53 on,
 		/// or a multiple from 2^53 on, is #NUM!.
 		/// </summary>
-		private void Divisors(ref CalcEngine.CalcContext state, 凇 result)
+		private void Divisors(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			System.Collections.Generic.List<double> numbers = Values(ref state, false);
 			bool gcd = function == CalcEngine.ATFuncNum.GCD;
@@ -429,7 +429,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>XOR(logical1, ...): TRUE where an odd number of the values is TRUE; no value is #VALUE!.</summary>
-		private void ExclusiveOr(ref CalcEngine.CalcContext state, 凇 result)
+		private void ExclusiveOr(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			System.Collections.Generic.List<double> values = Values(ref state, true);
 			if (!state.HasError && values.Count == 0)
@@ -573,15 +573,15 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>IFERROR(value, value_if_error): the value (a reference gives its cell's), or the second argument's where the value is an error.</summary>
-		private void IfError(ref CalcEngine.CalcContext state, 凇 result)
+		private void IfError(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			dji[0].Calc(ref state, result);
-			result.쟐(ref state);
+			result.ResolveToSingleValue(ref state);
 			if (state.HasError || result.IsError())
 			{
 				state.ResetStatus();
 				dji[1].Calc(ref state, result);
-				result.쟐(ref state);
+				result.ResolveToSingleValue(ref state);
 			}
 		}
 
@@ -591,7 +591,7 @@ internal partial class FormulaCore
 		/// and NETWORKDAYS through their .INTL node's item form; the functions over ranges through Calc
 		/// (SUMIFS ... AVERAGEIFS spread over their criteria, GCD, LCM and XOR take theirs whole).
 		/// </summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			switch (function)
 			{
@@ -661,15 +661,15 @@ internal partial class FormulaCore
 			bool averageIf = function == CalcEngine.ATFuncNum.AVERAGEIF;
 			int first = function == CalcEngine.ATFuncNum.COUNTIFS || averageIf ? 0 : 1;
 			int pairs = averageIf ? 1 : (dji.Length - first) / 2;
-			凇[] ranges = new 凇[pairs];
+			FormulaResult[] ranges = new FormulaResult[pairs];
 			ConditionalAggregateFunction.Criterion[] tests = new ConditionalAggregateFunction.Criterion[pairs];
 			int rows = 1;
 			int columns = 1;
 			for (int i = 0; i < pairs; i++)
 			{
 				ranges[i] = state.SegmentArray[index + first + i * 2];
-				凇 criterion = state.SegmentArray[index + first + i * 2 + 1];
-				criterion.쟐(ref state);
+				FormulaResult criterion = state.SegmentArray[index + first + i * 2 + 1];
+				criterion.ResolveToSingleValue(ref state);
 				if (criterion.IsError())
 				{
 					// An error criterion is a value the cells compare with, not the result (as COUNTIF's).
@@ -678,7 +678,7 @@ internal partial class FormulaCore
 				tests[i] = new ConditionalAggregateFunction.Criterion(ref state, criterion);
 				int rangeRows = 1;
 				int rangeColumns = 1;
-				ranges[i].뽔(ref rangeRows, ref rangeColumns);
+				ranges[i].GetSize(ref rangeRows, ref rangeColumns);
 				if (i == 0)
 				{
 					rows = rangeRows;
@@ -689,17 +689,17 @@ internal partial class FormulaCore
 					state.Error = ValueError.Value;
 				}
 			}
-			凇 values = null;
+			FormulaResult values = null;
 			if (function != CalcEngine.ATFuncNum.COUNTIFS && (!averageIf || dji.Length > 2))
 			{
 				values = state.SegmentArray[index + (averageIf ? 2 : 0)];
 				int valueRows = 1;
 				int valueColumns = 1;
-				values.뽔(ref valueRows, ref valueColumns);
+				values.GetSize(ref valueRows, ref valueColumns);
 				if (averageIf && values.IsReference())
 				{
 					GridRect area = new GridRect(values.drf, values.drb, values.drf + rows - 1, values.drb + columns - 1);
-					values.SetReference(values.퉫(), ref area);
+					values.SetReference(values.GetCells(), ref area);
 				}
 				else if (valueRows != rows || valueColumns != columns)
 				{
@@ -711,7 +711,7 @@ internal partial class FormulaCore
 				values = ranges[0];
 			}
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			double total = 0.0;
 			int count = 0;
 			int numbers = 0;
@@ -739,7 +739,7 @@ internal partial class FormulaCore
 					bool matches = true;
 					for (int i = 0; i < pairs && matches; i++)
 					{
-						ranges[i].쀉(ref state, row, column, item);
+						ranges[i].GetItem(ref state, row, column, item);
 						if (item.IsError())
 						{
 							// An error read from a range is a value its criterion compares, not the result.
@@ -754,7 +754,7 @@ internal partial class FormulaCore
 					count++;
 					if (values != null)
 					{
-						values.쀉(ref state, row, column, item);
+						values.GetItem(ref state, row, column, item);
 						if (item.IsError())
 						{
 							state.Error = item.GetErrorCode();

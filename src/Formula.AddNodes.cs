@@ -45,7 +45,7 @@ internal partial class FormulaCore
 			return node != null && node.GetType() == GetType() && node.djn == djn && node.djo == djo;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateOperand(ref state, djn);

@@ -47,7 +47,7 @@ internal partial class FormulaCore
 			}
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			StatsContext stats = state.Stats;
 			Formula2 previousFunction = stats.CurrentFunction;
@@ -88,7 +88,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>Puts the result in the target: a number, or a logical for AND and OR.</summary>
-		protected virtual void Store(ref CalcEngine.CalcContext state, 凇 target, double result)
+		protected virtual void Store(ref CalcEngine.CalcContext state, FormulaResult target, double result)
 		{
 			target.SetNumber(ref state, result);
 		}
@@ -131,7 +131,7 @@ internal partial class FormulaCore
 			}
 			CalcEngine engine = context.GetTargetEngine();
 			engine.cells[0] = arguments[0];
-			Formula2 node = engine.CreateFunction(GetCode(), GetFunctionNumber(), 0, 1, global::矰.뽔, context.GetTargetWorkbook());
+			Formula2 node = engine.CreateFunction(GetCode(), GetFunctionNumber(), 0, 1, global::FormulaScope.Cell, context.GetTargetWorkbook());
 			engine.cells[0] = null;
 			return context.Intern(node);
 		}
@@ -411,7 +411,7 @@ internal partial class FormulaCore
 			return Decide(state.Stats.EvaluateSum, state.Stats.EvaluateCount) ? 1.0 : 0.0;
 		}
 
-		protected override void Store(ref CalcEngine.CalcContext state, 凇 target, double result)
+		protected override void Store(ref CalcEngine.CalcContext state, FormulaResult target, double result)
 		{
 			target.SetValue(result != 0.0);
 		}
@@ -646,7 +646,7 @@ internal partial class FormulaCore
 		/// </summary>
 		protected int Collect(ref CalcEngine.CalcContext state, int index, int i)
 		{
-			凇 argument = state.SegmentArray[index + i];
+			FormulaResult argument = state.SegmentArray[index + i];
 			StatsContext stats = state.Stats;
 			Formula2 previousFunction = stats.CurrentFunction;
 			int previousCount = stats.EvaluateCount;
@@ -680,19 +680,19 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>A reference of several areas stands in its slot by its first area (Collect takes the others).</summary>
-		internal override void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
+		internal override void CalcWhole(ref CalcEngine.CalcContext state, int index, FormulaResult target)
 		{
 			int area = 1;
 			GetChild(index).CalcArea(ref state, target, ref area, true);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: spread over an array of an argument taken as one value (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}

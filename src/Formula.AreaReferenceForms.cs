@@ -6,7 +6,7 @@ internal partial class FormulaCore
 	/// </summary>
 	internal sealed class AreaReferenceValue : SheetAreaReference
 	{
-		internal AreaReferenceValue(Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+		internal AreaReferenceValue(Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, FormulaScope referenceMode)
 			: base(FormulaTokens.FormulaTokenCode.AreaV, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
 		{
 		}
@@ -16,9 +16,9 @@ internal partial class FormulaCore
 	/// The value form (Area3dV) of an area reference through an external sheet entry
 	/// (CalcEngine.CreateExternalAreaReference; V1 壔.屝, a name that Formula2's 屝() also has).
 	/// </summary>
-	internal sealed class ExternalAreaReferenceValue : 宨
+	internal sealed class ExternalAreaReferenceValue : ExternalAreaReferenceNode
 	{
-		internal ExternalAreaReferenceValue(䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+		internal ExternalAreaReferenceValue(ExternSheetEntry externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, FormulaScope referenceMode)
 			: base(FormulaTokens.FormulaTokenCode.Area3dV, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
 		{
 		}
@@ -31,7 +31,7 @@ internal partial class FormulaCore
 	internal class PairArgument : SheetAreaReference
 	{
 		internal PairArgument(FormulaTokens.FormulaTokenCode token, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
-			: base(token, null, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, global::矰.뽔)
+			: base(token, null, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, global::FormulaScope.Cell)
 		{
 		}
 
@@ -44,7 +44,7 @@ internal partial class FormulaCore
 			state.EndCol = IsLastColumnRelative() ? (GetLastColumn() + state.currentCol) & 16383 : GetLastColumn();
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			Worksheet sheet = state.ActiveReferences;
 			if (sheet == null)

@@ -69,7 +69,7 @@ internal partial class FormulaCore
 			return node != null && node.GetType() == GetType() && node.inner == inner && node.value.Equals(value);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetNumber(ref state, value);
 		}
@@ -119,7 +119,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			double number = inner.EvaluateNumber(ref state);
 			target.SetNumber(ref state, number);

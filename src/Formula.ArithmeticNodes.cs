@@ -39,7 +39,7 @@ internal partial class FormulaCore
 		/// gives an array, the operator is spread over it (UpdateJumpOperators) and the array is the
 		/// result, else it is applied once to the slots (CalcFromStack).
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateOperand(ref state, left, folded && constantLeft);
@@ -50,7 +50,7 @@ internal partial class FormulaCore
 		private bool EvaluateOperand(ref CalcEngine.CalcContext state, Formula2 operand, bool isConstant)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			if (isConstant)
 			{
 				value.SetNumber(ref state, constant);
@@ -184,11 +184,11 @@ internal partial class FormulaCore
 	}
 
 	/// <summary>Division; a divisor of 0 gives #DIV/0!.</summary>
-	internal sealed class 搤 : ArithmeticNode
+	internal sealed class DivideNode : ArithmeticNode
 	{
-		internal 搤(Formula2 left, Formula2 right) : base(FormulaTokens.FormulaTokenCode.Div, left, right, false, false, 0.0) { }
+		internal DivideNode(Formula2 left, Formula2 right) : base(FormulaTokens.FormulaTokenCode.Div, left, right, false, false, 0.0) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Divide(ref state, a, b); }
-		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new 搤(l, r); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new DivideNode(l, r); }
 	}
 
 	/// <summary>Division by a constant right operand other than 0.</summary>

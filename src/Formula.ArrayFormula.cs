@@ -63,12 +63,12 @@ internal partial class FormulaCore
 		/// The formula is evaluated as in the range's first cell (its relative references are
 		/// offsets from there); the item at the calculated cell's place goes to the target.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int row = state.currentRow;
 			int column = state.currentCol;
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			state.currentRow = range.MinRow;
 			state.currentCol = range.MinColumn;
 			if (formula.NeedsArrayCalc())
@@ -83,8 +83,8 @@ internal partial class FormulaCore
 			state.currentCol = column;
 			int rows = 1;
 			int columns = 1;
-			value.뽔(ref rows, ref columns);
-			value.쀉(ref state, rows == 1 ? 0 : row - range.MinRow, columns == 1 ? 0 : column - range.MinColumn, target);
+			value.GetSize(ref rows, ref columns);
+			value.GetItem(ref state, rows == 1 ? 0 : row - range.MinRow, columns == 1 ? 0 : column - range.MinColumn, target);
 			state.PopSlot();
 		}
 
@@ -171,7 +171,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>A stack marker has no value of its own.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetEmpty();
 		}

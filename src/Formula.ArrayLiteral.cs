@@ -23,7 +23,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The constant array is the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetTable(array);
 		}

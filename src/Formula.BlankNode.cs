@@ -16,7 +16,7 @@ internal partial class FormulaCore
 			return other is BlankNode;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetEmpty();
 		}

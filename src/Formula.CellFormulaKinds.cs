@@ -66,8 +66,8 @@ internal partial class FormulaCore
 		/// <summary>V1 䰚(ref ctx, ref double): compare with a number.</summary>
 		internal int CompareValueWithNumber(ref CalcEngine.CalcContext state, ref double number)
 		{
-			凇 value = EvaluateForCompare(ref state);
-			int result = value.쀉(ref state, ref number);
+			FormulaResult value = EvaluateForCompare(ref state);
+			int result = value.CompareWithNumber(ref state, ref number);
 			state.PopSlot();
 			return result;
 		}
@@ -75,8 +75,8 @@ internal partial class FormulaCore
 		/// <summary>V1 䳏(ref ctx): compare with an empty cell.</summary>
 		internal int CompareValueWithBlank(ref CalcEngine.CalcContext state)
 		{
-			凇 value = EvaluateForCompare(ref state);
-			int result = value.톶(ref state);
+			FormulaResult value = EvaluateForCompare(ref state);
+			int result = value.CompareWithEmpty(ref state);
 			state.PopSlot();
 			return result;
 		}
@@ -84,8 +84,8 @@ internal partial class FormulaCore
 		/// <summary>V1 儍(ref ctx, ref EscapedNameBuffer): compare with a text.</summary>
 		internal int CompareValueWithText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
-			凇 value = EvaluateForCompare(ref state);
-			int result = value.셳(ref state, ref text);
+			FormulaResult value = EvaluateForCompare(ref state);
+			int result = value.CompareWithText(ref state, ref text);
 			state.PopSlot();
 			return result;
 		}
@@ -93,8 +93,8 @@ internal partial class FormulaCore
 		/// <summary>V1 뽔(ref ctx, EscapedNameBuffer): compare with an empty text.</summary>
 		internal int CompareValueWithEmptyText(ref CalcEngine.CalcContext state, EscapedNameBuffer text)
 		{
-			凇 value = EvaluateForCompare(ref state);
-			int result = value.뽔(ref state, text);
+			FormulaResult value = EvaluateForCompare(ref state);
+			int result = value.CompareWithEmptyText(ref state, text);
 			state.PopSlot();
 			return result;
 		}
@@ -102,19 +102,19 @@ internal partial class FormulaCore
 		/// <summary>V1 偘(ref ctx, bool): compare with a logical.</summary>
 		internal int CompareValueWithLogical(ref CalcEngine.CalcContext state, bool logical)
 		{
-			凇 value = EvaluateForCompare(ref state);
-			int result = value.셳(ref state, logical);
+			FormulaResult value = EvaluateForCompare(ref state);
+			int result = value.CompareWithLogical(ref state, logical);
 			state.PopSlot();
 			return result;
 		}
 
 		/// <summary>Evaluates the node into a pushed slot (the caller pops it) as one value.</summary>
-		private 凇 EvaluateForCompare(ref CalcEngine.CalcContext state)
+		private FormulaResult EvaluateForCompare(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			return value;
 		}
 	}

@@ -106,10 +106,10 @@ internal partial class FormulaCore
 		/// this change as a cell's formula there, with the given scope. A relative place stands where
 		/// the move put it.
 		/// </summary>
-		internal override Formula2 AdjustFormulaAt(Worksheet target, int row, int column, int count, bool relative, 矰 scope, Formula2 formula)
+		internal override Formula2 AdjustFormulaAt(Worksheet target, int row, int column, int count, bool relative, FormulaScope scope, Formula2 formula)
 		{
 			Place(target, row, column, relative);
-			矰 cellScope = djb;
+			FormulaScope cellScope = djb;
 			djb = scope;
 			Formula2 moved = formula.Clone(this);
 			djb = cellScope;
@@ -167,12 +167,12 @@ internal partial class FormulaCore
 		/// A cell reference through a sheet entry: as the other MoveCell when the entry names the one
 		/// sheet whose cells move; a deleted one keeps its entry (#REF!).
 		/// </summary>
-		internal Formula2 MoveCell(SheetCellReference reference, 䰚 entry, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal Formula2 MoveCell(SheetCellReference reference, ExternSheetEntry entry, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
 			int oldRow = rowRelative ? (row + cellRow) & MaxRow : row;
 			int oldColumn = columnRelative ? (column + cellColumn) & MaxColumn : column;
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
-			if (entry.쯸() == sheet && entry.첿() == sheet && MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			if (entry.GetFirstWorksheet() == sheet && entry.GetLastWorksheet() == sheet && MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
 				return Intern(new NumericLiteralNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)60, reference.GetCategory()), entry));
 			}
@@ -223,7 +223,7 @@ internal partial class FormulaCore
 			int firstRow = area.GetFirstRow(), firstColumn = area.GetFirstColumn(), lastRow = area.GetLastRow(), lastColumn = area.GetLastColumn();
 			if (!MoveArea(cellSheet, area.IsFirstRowRelative(), ref firstRow, area.IsFirstColumnRelative(), ref firstColumn, area.IsLastRowRelative(), ref lastRow, area.IsLastColumnRelative(), ref lastColumn))
 			{
-				return Intern(new 崒(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)43, area.GetCategory())));
+				return Intern(new DeletedAreaReferenceNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)43, area.GetCategory())));
 			}
 			if (firstRow == area.GetFirstRow() && firstColumn == area.GetFirstColumn() && lastRow == area.GetLastRow() && lastColumn == area.GetLastColumn())
 			{
@@ -236,19 +236,19 @@ internal partial class FormulaCore
 		/// An area through a sheet entry: as 氣 on the entry's sheet when it names one sheet (a span
 		/// of sheets keeps its cells); a deleted one keeps its entry (#REF!).
 		/// </summary>
-		internal override Formula2 AdjustExternalArea(宨 area)
+		internal override Formula2 AdjustExternalArea(ExternalAreaReferenceNode area)
 		{
-			䰚 entry = area.엀();
-			int firstRow = area.쬱(), firstColumn = area.욇(), lastRow = area.춆(), lastColumn = area.정();
-			if (!MoveArea(entry.쯸() == entry.첿() ? entry.쯸() : null, area.첿(), ref firstRow, area.읎(), ref firstColumn, area.칍(), ref lastRow, area.죜(), ref lastColumn))
+			ExternSheetEntry entry = area.GetExternalSheet();
+			int firstRow = area.GetFirstRow(), firstColumn = area.GetFirstColumn(), lastRow = area.GetLastRow(), lastColumn = area.GetLastColumn();
+			if (!MoveArea(entry.GetFirstWorksheet() == entry.GetLastWorksheet() ? entry.GetFirstWorksheet() : null, area.IsFirstRowRelative(), ref firstRow, area.IsFirstColumnRelative(), ref firstColumn, area.IsLastRowRelative(), ref lastRow, area.IsLastColumnRelative(), ref lastColumn))
 			{
 				return Intern(new NumericLiteralNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)61, area.GetCategory()), entry));
 			}
-			if (firstRow == area.쬱() && firstColumn == area.욇() && lastRow == area.춆() && lastColumn == area.정())
+			if (firstRow == area.GetFirstRow() && firstColumn == area.GetFirstColumn() && lastRow == area.GetLastRow() && lastColumn == area.GetLastColumn())
 			{
 				return area;
 			}
-			return Intern(GetTargetEngine().CreateExternalAreaReference(area.GetCode(), entry, firstRow, area.첿(), firstColumn, area.읎(), lastRow, area.칍(), lastColumn, area.죜(), djb));
+			return Intern(GetTargetEngine().CreateExternalAreaReference(area.GetCode(), entry, firstRow, area.IsFirstRowRelative(), firstColumn, area.IsFirstColumnRelative(), lastRow, area.IsLastRowRelative(), lastColumn, area.IsLastColumnRelative(), djb));
 		}
 
 		/// <summary>

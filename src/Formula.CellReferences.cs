@@ -44,7 +44,7 @@ internal partial class FormulaCore
 		/// reference, callers that want a value turn it into its value (凇.쟐, or the To* readers of
 		/// 匬, which do so themselves). No sheet: the error in the state.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			Worksheet cells = GetSheet(ref state);
 			if (cells == null)
@@ -81,7 +81,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The cell's value itself (CellColumn.CopyValueTo); a cell past the sheet's columns is empty.</summary>
-		private void ReadValue(ref CalcEngine.CalcContext state, 凇 target)
+		private void ReadValue(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			Worksheet cells = GetSheet(ref state);
 			if (cells == null)
@@ -113,7 +113,7 @@ internal partial class FormulaCore
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			ReadValue(ref state, value);
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
@@ -229,9 +229,9 @@ internal partial class FormulaCore
 	/// </summary>
 	internal partial class ExternalReference : SheetCellReference
 	{
-		internal readonly 䰚 externalSheet;
+		internal readonly ExternSheetEntry externalSheet;
 
-		internal ExternalReference(FormulaTokens.FormulaTokenCode kind, 䰚 externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal ExternalReference(FormulaTokens.FormulaTokenCode kind, ExternSheetEntry externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 			: base(kind, null, row, rowRelative, column, columnRelative, option)
 		{
 			this.externalSheet = externalSheet;
@@ -259,13 +259,13 @@ internal partial class FormulaCore
 
 		protected override Worksheet GetSheet(ref CalcEngine.CalcContext state)
 		{
-			Worksheet first = externalSheet.쯸();
+			Worksheet first = externalSheet.GetFirstWorksheet();
 			if (first == null)
 			{
 				state.Error = SpreadsheetGear.ValueError.Ref;
 				return null;
 			}
-			if (first != externalSheet.첿())
+			if (first != externalSheet.GetLastWorksheet())
 			{
 				state.Error = SpreadsheetGear.ValueError.Value;
 				return null;
@@ -277,12 +277,12 @@ internal partial class FormulaCore
 		/// A sheet of a closed book (no live sheet, GetSheet's #REF!) gives the cell of the values
 		/// that its link has cached (AreaEndPtg.읎(), as 宨 reads them); else as any sheet's cell.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
-			AreaReferencePtg.AreaEndPtg entry = externalSheet.쩪();
-			if (entry != null && entry == externalSheet.쬱() && entry.셳() == null && entry.읎() != null)
+			AreaReferencePtg.AreaEndPtg entry = externalSheet.GetFirstSheet();
+			if (entry != null && entry == externalSheet.GetLastSheet() && entry.GetWorksheet() == null && entry.GetValues() != null)
 			{
-				target.SetReference(entry.읎(), PlacedRow(ref state), PlacedColumn(ref state));
+				target.SetReference(entry.GetValues(), PlacedRow(ref state), PlacedColumn(ref state));
 				return;
 			}
 			base.Calc(ref state, target);
@@ -291,7 +291,7 @@ internal partial class FormulaCore
 		/// <summary>The cell, placed as in Calc, is kept in its link's snapshot (䰚.쐲(ref ctx, row, column)).</summary>
 		internal override void KeepLinkValues(ref CalcEngine.CalcContext state)
 		{
-			externalSheet.쐲(ref state, PlacedRow(ref state), PlacedColumn(ref state));
+			externalSheet.KeepLinkValueAt(ref state, PlacedRow(ref state), PlacedColumn(ref state));
 		}
 
 		/// <summary>
@@ -302,14 +302,14 @@ internal partial class FormulaCore
 		{
 			state.StartRow = state.EndRow = PlacedRow(ref state);
 			state.StartCol = state.EndCol = PlacedColumn(ref state);
-			externalSheet.쐲(ref state);
+			externalSheet.CollectValues(ref state);
 		}
 	}
 
 	/// <summary>The value form (Ref3dV) of ExternalReference.</summary>
 	internal sealed class ExternalReferenceValue : ExternalReference
 	{
-		internal ExternalReferenceValue(䰚 externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal ExternalReferenceValue(ExternSheetEntry externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 			: base(FormulaTokens.FormulaTokenCode.Ref3dV, externalSheet, row, rowRelative, column, columnRelative, option)
 		{
 		}

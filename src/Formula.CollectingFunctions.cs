@@ -58,13 +58,13 @@ internal partial class FormulaCore
 			}
 			A_0.Stats.EvaluateSum2 += A_0.Stats.EvaluateSum * A_0.Stats.EvaluateSum;
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			dji[0].Calc(ref A_0, A_1);
 			A_0.PushSlot();
-			凇 value = A_0.ActiveSegment;
+			FormulaResult value = A_0.ActiveSegment;
 			dji[1].Calc(ref A_0, value);
-			凇 a_ = null;
+			FormulaResult a_ = null;
 			if (this.ChildCount() == 3)
 			{
 				A_0.PushSlot();
@@ -79,7 +79,7 @@ internal partial class FormulaCore
 		{
 			this.Process(ref A_0, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_1 + 2] : null, A_2);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			// The slow path is needed only when some argument can yield an array or a jump is in
 			// progress. Otherwise it is a plain scalar Calc.
@@ -88,7 +88,7 @@ internal partial class FormulaCore
 				bool wasJumping = A_0.IsJumping();
 				int calcStackIndex = A_0.SegmentIndex;
 				A_0.PushSlot();
-				凇 a_ = A_0.ActiveSegment;
+				FormulaResult a_ = A_0.ActiveSegment;
 				dji[0].Calc(ref A_0, a_);
 				// An error or early result from the first argument short-circuits before any other
 				// argument is evaluated.
@@ -100,7 +100,7 @@ internal partial class FormulaCore
 					return;
 				}
 				A_0.PushSlot();
-				凇 a_2 = A_0.ActiveSegment;
+				FormulaResult a_2 = A_0.ActiveSegment;
 				Formula2 function = dji[1];
 				if (function.NeedsArrayCalc())
 				{
@@ -114,7 +114,7 @@ internal partial class FormulaCore
 				if (this.ChildCount() == 3)
 				{
 					A_0.PushSlot();
-					凇 a_3 = A_0.ActiveSegment;
+					FormulaResult a_3 = A_0.ActiveSegment;
 					function = dji[2];
 					if (function.NeedsArrayCalc())
 					{
@@ -159,7 +159,7 @@ internal partial class FormulaCore
 		{
 			return A_0 == 0;
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, 凇 A_3, CalcValue A_4)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaResult A_1, FormulaResult A_2, FormulaResult A_3, CalcValue A_4)
 		{
 			Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
@@ -227,11 +227,11 @@ internal partial class FormulaCore
 		{
 			this.PostProcess(ref A_0, 0.0);
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			this.Process(ref A_0, false, A_1);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			this.Process(ref A_0, true, A_1);
 		}
@@ -249,7 +249,7 @@ internal partial class FormulaCore
 				A_0.Stats.CurrentFunction = this;
 				A_0.Stats.EvaluateCount = 0;
 				this.EvaluateJumpArguments(ref A_0, 1);
-				凇 value = A_0.ActiveSegment;
+				FormulaResult value = A_0.ActiveSegment;
 				this.Process(ref A_0, evaluations, value);
 				A_0.Stats.EvaluateCount = evaluateCount;
 				A_0.Stats.SetFrequencyCount(frequencyCount);
@@ -259,7 +259,7 @@ internal partial class FormulaCore
 				A_0.Stats.EndScope();
 			}
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, bool A_1, 凇 A_2)
+		private void Process(ref CalcEngine.CalcContext A_0, bool A_1, FormulaResult A_2)
 		{
 			A_0.Stats.BeginScope();
 			Formula2 previousFunction = A_0.Stats.CurrentFunction;
@@ -293,7 +293,7 @@ internal partial class FormulaCore
 		/// First pass finds the top frequency and how many entries share it. A new maximum resets
 		/// the tie count to 1. If no value occurs twice, the result is #N/A.
 		/// </summary>
-		private void Process(ref CalcEngine.CalcContext A_0, int A_1, 凇 A_2)
+		private void Process(ref CalcEngine.CalcContext A_0, int A_1, FormulaResult A_2)
 		{
 			int evaluateCount = A_0.Stats.EvaluateCount;
 			int num = -1;
@@ -319,7 +319,7 @@ internal partial class FormulaCore
 			{
 				// The output column has exactly num3 rows, filled in the order the values were
 				// collected.
-				ValueTable values = A_2.삾(num3, 1);
+				ValueTable values = A_2.CreateArray(num3, 1);
 				int num6 = 0;
 				for (int j = 0; j < evaluateCount; j++)
 				{
@@ -362,11 +362,11 @@ internal partial class FormulaCore
 		{
 			A_0.Stats.NextStatistical();
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			dji[0].Calc(ref A_0, A_1);
 			A_0.PushSlot();
-			凇 value = A_0.ActiveSegment;
+			FormulaResult value = A_0.ActiveSegment;
 			dji[1].Calc(ref A_0, value);
 			this.Process(ref A_0, A_1, value, A_1);
 			A_0.PopSlot();
@@ -375,7 +375,7 @@ internal partial class FormulaCore
 		{
 			this.Process(ref A_0, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], A_2);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			this.Process(ref A_0, A_1, dji[0], dji[1]);
 		}
@@ -383,7 +383,7 @@ internal partial class FormulaCore
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
-				凇 value = A_0.ActiveSegment;
+				FormulaResult value = A_0.ActiveSegment;
 				this.Process(ref A_0, value, A_0.SegmentArray[A_0.SegmentIndex + 1], value);
 			}
 		}
@@ -397,15 +397,15 @@ internal partial class FormulaCore
 		/// CalcArray spreads): the values, then the fraction evaluated for an array; a fraction that
 		/// is an array spreads the function over its items, else the one percentile.
 		/// </summary>
-		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, Formula2 A_2, Formula2 A_3)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaResult A_1, Formula2 A_2, Formula2 A_3)
 		{
 			bool wasJumping = A_0.IsJumping();
 			int calcStackIndex = A_0.SegmentIndex;
 			A_0.PushSlot();
-			凇 list = A_0.ActiveSegment;
+			FormulaResult list = A_0.ActiveSegment;
 			A_2.Calc(ref A_0, list);
 			A_0.PushSlot();
-			凇 fraction = A_0.ActiveSegment;
+			FormulaResult fraction = A_0.ActiveSegment;
 			if (A_3.NeedsArrayCalc())
 			{
 				A_3.CalcArray(ref A_0, fraction);
@@ -430,7 +430,7 @@ internal partial class FormulaCore
 		/// Sorts the values it collected (from the evaluation stack's height at entry) and reads
 		/// them by position for the percentile lookup and the interpolation.
 		/// </summary>
-		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, CalcValue A_3)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaResult A_1, FormulaResult A_2, CalcValue A_3)
 		{
 			if (A_0.HasError)
 			{

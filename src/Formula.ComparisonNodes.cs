@@ -81,7 +81,7 @@ internal partial class FormulaCore
 			return node != null && node.GetType() == GetType() && node.GetCode() == GetCode() && node.left == left && node.right == right && node.constant == constant;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = Evaluate(ref state, left, folded && constantLeft);
@@ -103,11 +103,11 @@ internal partial class FormulaCore
 		/// <summary>The comparison of the operands' values in the slots index and index + 1.</summary>
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			凇 a = state.SegmentArray[index];
-			凇 b = state.SegmentArray[index + 1];
+			FormulaResult a = state.SegmentArray[index];
+			FormulaResult b = state.SegmentArray[index + 1];
 			// A reference (a cell or an area) is compared through its value.
-			a.쟐(ref state);
-			b.쟐(ref state);
+			a.ResolveToSingleValue(ref state);
+			b.ResolveToSingleValue(ref state);
 			if (a.IsError() || b.IsError())
 			{
 				state.Error = a.IsError() ? a.GetErrorCode() : b.GetErrorCode();
@@ -117,7 +117,7 @@ internal partial class FormulaCore
 			result.SetValue(TOperator.Test(Order(ref state, a, b)));
 		}
 
-		private static int Order(ref CalcEngine.CalcContext state, 凇 a, 凇 b)
+		private static int Order(ref CalcEngine.CalcContext state, FormulaResult a, FormulaResult b)
 		{
 			FormulaValueKind kindA = a.GetKind();
 			FormulaValueKind kindB = b.GetKind();

@@ -28,7 +28,7 @@ internal partial class FormulaCore
 		/// The arguments in slots as for the array form: a criterion's error is kept there as the value
 		/// the cells compare with, and an array of criteria is spread over (CalcFromStack for each place's criterion).
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -36,30 +36,30 @@ internal partial class FormulaCore
 		/// <summary>The item form: the range, the criterion and the sum range in the slots from index on.</summary>
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			凇 range = state.SegmentArray[index];
-			凇 criterion = state.SegmentArray[index + 1];
-			criterion.쟐(ref state);
+			FormulaResult range = state.SegmentArray[index];
+			FormulaResult criterion = state.SegmentArray[index + 1];
+			criterion.ResolveToSingleValue(ref state);
 			if (criterion.IsError())
 			{
 				// An error criterion is a value the cells compare with, not the result.
 				state.ResetStatus();
 			}
-			凇 sumRange = range;
+			FormulaResult sumRange = range;
 			bool summing = GetFunctionNumber() == 345;
 			int rows = 1;
 			int columns = 1;
-			range.뽔(ref rows, ref columns);
+			range.GetSize(ref rows, ref columns);
 			if (summing && ChildCount() > 2)
 			{
 				sumRange = state.SegmentArray[index + 2];
 				if (sumRange.IsReference())
 				{
 					GridRect area = new GridRect(sumRange.drf, sumRange.drb, sumRange.drf + rows - 1, sumRange.drb + columns - 1);
-					sumRange.SetReference(sumRange.퉫(), ref area);
+					sumRange.SetReference(sumRange.GetCells(), ref area);
 				}
 			}
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			double total = 0.0;
 			int count = 0;
 			if (state.IsSuccess())
@@ -67,7 +67,7 @@ internal partial class FormulaCore
 				Criterion test = new Criterion(ref state, criterion);
 				int sumRows = 1;
 				int sumColumns = 1;
-				sumRange.뽔(ref sumRows, ref sumColumns);
+				sumRange.GetSize(ref sumRows, ref sumColumns);
 				for (int column = 0; column < columns && state.IsSuccess(); column++)
 				{
 					// Rows past the last used cell of both columns are empty: they are counted at once.
@@ -82,7 +82,7 @@ internal partial class FormulaCore
 					}
 					for (int row = 0; row < used && state.IsSuccess(); row++)
 					{
-						range.쀉(ref state, row, column, item);
+						range.GetItem(ref state, row, column, item);
 						if (item.IsError())
 						{
 							// An error read from the range is a value the criterion compares, not the result.
@@ -95,7 +95,7 @@ internal partial class FormulaCore
 						count++;
 						if (summing && row < sumRows && column < sumColumns)
 						{
-							sumRange.쀉(ref state, row, column, item);
+							sumRange.GetItem(ref state, row, column, item);
 							if (item.IsError())
 							{
 								state.Error = item.GetErrorCode();
@@ -118,13 +118,13 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>How many rows of a column of the value can hold something: a reference ends at its sheet's last used row.</summary>
-		internal static int UsedRows(凇 value, int column, int rows)
+		internal static int UsedRows(FormulaResult value, int column, int rows)
 		{
-			if (!value.IsReference() || value.퉫() == null)
+			if (!value.IsReference() || value.GetCells() == null)
 			{
 				return rows;
 			}
-			Worksheet sheet = value.퉫().cke;
+			Worksheet sheet = value.GetCells().cke;
 			int index = value.drb + column;
 			int limit = index < sheet.ckf.Length ? sheet.ckf[index].GetRowLimit() : 0;
 			return System.Math.Max(0, System.Math.Min(rows, limit - value.drf));
@@ -154,7 +154,7 @@ internal partial class FormulaCore
 			/// <summary>The criterion "=": only cells with nothing in them match, not empty texts.</summary>
 			private bool strictEmpty;
 
-			internal Criterion(ref CalcEngine.CalcContext state, 凇 criterion)
+			internal Criterion(ref CalcEngine.CalcContext state, FormulaResult criterion)
 			{
 				this = default(Criterion);
 				kind = criterion.GetKind();
@@ -305,29 +305,29 @@ internal partial class FormulaCore
 			return CloneFixedArity(context);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			state.PushSlot();
-			凇 database = state.ActiveSegment;
+			FormulaResult database = state.ActiveSegment;
 			dji[0].CalcArray(ref state, database);
 			state.PushSlot();
-			凇 criteria = state.ActiveSegment;
+			FormulaResult criteria = state.ActiveSegment;
 			dji[2].CalcArray(ref state, criteria);
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			state.PushSlot();
-			凇 other = state.ActiveSegment;
+			FormulaResult other = state.ActiveSegment;
 			int rows = 1;
 			int columns = 1;
-			database.뽔(ref rows, ref columns);
+			database.GetSize(ref rows, ref columns);
 			int criteriaRows = 1;
 			int criteriaColumns = 1;
-			criteria.뽔(ref criteriaRows, ref criteriaColumns);
+			criteria.GetSize(ref criteriaRows, ref criteriaColumns);
 			int field = -1;
 			if (state.IsSuccess())
 			{
 				dji[1].Calc(ref state, item);
-				item.쟐(ref state);
+				item.ResolveToSingleValue(ref state);
 				field = FindColumn(ref state, database, columns, item, other);
 			}
 			if (state.IsSuccess() && field < 0)
@@ -339,11 +339,11 @@ internal partial class FormulaCore
 			ConditionalAggregateFunction.Criterion[,] tests = new ConditionalAggregateFunction.Criterion[criteriaRows, criteriaColumns];
 			for (int column = 0; column < criteriaColumns && state.IsSuccess(); column++)
 			{
-				criteria.쀉(ref state, 0, column, item);
+				criteria.GetItem(ref state, 0, column, item);
 				int target = FindColumn(ref state, database, columns, item, other);
 				for (int row = 1; row < criteriaRows; row++)
 				{
-					criteria.쀉(ref state, row, column, item);
+					criteria.GetItem(ref state, row, column, item);
 					bool empty = item.IsEmpty() || (item.IsTextValue() && item.dnp.CharCount() == 0);
 					tested[row, column] = empty ? -1 : target;
 					if (!empty)
@@ -373,7 +373,7 @@ internal partial class FormulaCore
 					continue;
 				}
 				matches++;
-				database.쀉(ref state, row, field, item);
+				database.GetItem(ref state, row, field, item);
 				if (id == 235)
 				{
 					item.CopyTo(ref state, result);
@@ -445,7 +445,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The database column a field or criteria label names (a label, or a number from 1 for a field), or -1.</summary>
-		private static int FindColumn(ref CalcEngine.CalcContext state, 凇 database, int columns, 凇 label, 凇 header)
+		private static int FindColumn(ref CalcEngine.CalcContext state, FormulaResult database, int columns, FormulaResult label, FormulaResult header)
 		{
 			if (label.IsNumberValue())
 			{
@@ -458,7 +458,7 @@ internal partial class FormulaCore
 			}
 			for (int column = 0; column < columns; column++)
 			{
-				database.쀉(ref state, 0, column, header);
+				database.GetItem(ref state, 0, column, header);
 				if (header.IsTextValue() && state.DefaultContext.EqualsIgnoreCase(ref header.dnp, ref label.dnp))
 				{
 					return column;
@@ -468,7 +468,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>Whether a database row meets one of the criteria rows.</summary>
-		private static bool Matches(ref CalcEngine.CalcContext state, 凇 database, int row, 凇 criteria, int criteriaRows, int criteriaColumns, int[,] tested, ConditionalAggregateFunction.Criterion[,] tests, 凇 item)
+		private static bool Matches(ref CalcEngine.CalcContext state, FormulaResult database, int row, FormulaResult criteria, int criteriaRows, int criteriaColumns, int[,] tested, ConditionalAggregateFunction.Criterion[,] tests, FormulaResult item)
 		{
 			for (int criteriaRow = 1; criteriaRow < criteriaRows; criteriaRow++)
 			{
@@ -480,7 +480,7 @@ internal partial class FormulaCore
 					{
 						continue;
 					}
-					database.쀉(ref state, row, target, item);
+					database.GetItem(ref state, row, target, item);
 					all = tests[criteriaRow, column].Matches(ref state, item);
 				}
 				if (all)
@@ -512,19 +512,19 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>A reference of several areas (a union, a name) stands in its slot by its first area (Formula2.CalcArea).</summary>
-		internal override void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
+		internal override void CalcWhole(ref CalcEngine.CalcContext state, int index, FormulaResult target)
 		{
 			int area = 1;
 			GetChild(index).CalcArea(ref state, target, ref area, true);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, false, result);
 		}
 
 		/// <summary>The array form: spread over an array of function_num (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -543,17 +543,17 @@ internal partial class FormulaCore
 				state.Error = ValueError.Value;
 			}
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
 			int nonEmpty = 0;
 			int area = 1;
 			for (int i = 1; i < ChildCount() && state.IsSuccess(); i++)
 			{
-				凇 values = state.SegmentArray[index + i];
+				FormulaResult values = state.SegmentArray[index + i];
 				int rows = 1;
 				int columns = 1;
-				values.뽔(ref rows, ref columns);
-				Worksheet sheet = values.IsReference() && values.퉫() != null ? values.퉫().cke : null;
+				values.GetSize(ref rows, ref columns);
+				Worksheet sheet = values.IsReference() && values.GetCells() != null ? values.GetCells().cke : null;
 				if (sheet != null && skipHidden)
 				{
 					// Hiding or showing a row of the sheet calculates its formulas again (RefreshFiltersIfNeeded).
@@ -581,7 +581,7 @@ internal partial class FormulaCore
 								continue;
 							}
 						}
-						values.쀉(ref state, row, column, item);
+						values.GetItem(ref state, row, column, item);
 						if (item.IsError())
 						{
 							state.Error = item.GetErrorCode();

@@ -23,14 +23,14 @@ internal partial class FormulaCore
 			}
 			Workbook ckl = targetSheet.ckd;
 			DefinedName name = A_0.GetDefinedName();
-			䰚 area = A_0.GetExternalSheet();
-			䭥 entry = A_0.GetExternalName();
+			ExternSheetEntry area = A_0.GetExternalSheet();
+			ExternalName entry = A_0.GetExternalName();
 			if (name != null)
 			{
 				name = MapName(name, true);
 				Worksheet owner = name.GetSheet();
 				int index = ((owner != null) ? owner.Index : -1);
-				area = ckl.GetPivotCachesInternal().쐲(name.千(), null, null, false, area.죜());
+				area = ckl.GetPivotCachesInternal().GetEntryForSheets(name.千(), null, null, false, area.IsInvalid());
 				GetTargetEngine().Position.Add((IReferenceCounted)area);
 				// A name resolved in another workbook cannot be referenced directly, so it becomes
 				// an external-name entry and the local name is cleared.
@@ -40,7 +40,7 @@ internal partial class FormulaCore
 					// V4 compared with a second workbook accessor of the target sheet (ᭋ()) that V1's
 					// Worksheet lacks; guess: the entry is bound to the live name when
 					// the name is the source workbook's own (always so for a 㬧 holding a defined name).
-					entry = area.얱().셳().뽔(index, key, null, null, (name.千() == sourceSheet.ckd) ? name : null, default(䭥.NameFlags));
+					entry = area.GetBook().EnsureNames().GetOrAdd(index, key, null, null, (name.千() == sourceSheet.ckd) ? name : null, default(ExternalName.NameFlags));
 					GetTargetEngine().Position.Add((IReferenceCounted)entry);
 					name = null;
 				}
@@ -48,8 +48,8 @@ internal partial class FormulaCore
 			else
 			{
 				area = AdjustSheetEntry(area);
-				AreaReferencePtg source = area.얱();
-				if (source.쑇() != targetSheet.ckd)
+				AreaReferencePtg source = area.GetBook();
+				if (source.GetOpenBook() != targetSheet.ckd)
 				{
 					if (area == A_0.GetExternalSheet())
 					{
@@ -57,7 +57,7 @@ internal partial class FormulaCore
 					}
 					entry = 쐲(source, entry);
 				}
-				else if (source.쪤())
+				else if (source.IsAddIn())
 				{
 					if (area == A_0.GetExternalSheet())
 					{
@@ -67,15 +67,15 @@ internal partial class FormulaCore
 				}
 				else
 				{
-					Worksheet sheet = area.쯸();
+					Worksheet sheet = area.GetFirstWorksheet();
 					// The sheet index is checked against the entry count before lookup, so a stale
 					// or out-of-range index leaves the sheet unresolved rather than throwing.
-					if (sheet == null && entry.쩪() >= 0 && entry.쩪() < A_0.GetExternalSheet().얱().GetSheetCount())
+					if (sheet == null && entry.GetSheetIndex() >= 0 && entry.GetSheetIndex() < A_0.GetExternalSheet().GetBook().GetSheetCount())
 					{
-						sheet = A_0.GetExternalSheet().얱().뽔(entry.쩪()).셳();
+						sheet = A_0.GetExternalSheet().GetBook().GetSheet(entry.GetSheetIndex()).GetWorksheet();
 						if (sheet == null)
 						{
-							sheet = ckl.FindSheetByName(A_0.GetExternalSheet().얱().뽔(entry.쩪()).즣());
+							sheet = ckl.FindSheetByName(A_0.GetExternalSheet().GetBook().GetSheet(entry.GetSheetIndex()).GetName());
 						}
 						else if (sheet.ckd != targetSheet.ckd)
 						{
@@ -83,16 +83,16 @@ internal partial class FormulaCore
 						}
 						if (sheet != null)
 						{
-							area = ckl.GetPivotCachesInternal().쐲(ckl, sheet, sheet, false, false);
+							area = ckl.GetPivotCachesInternal().GetEntryForSheets(ckl, sheet, sheet, false, false);
 							GetTargetEngine().Position.Add((IReferenceCounted)area);
 						}
 					}
-					name = ckl.GetDefinedNamesInternal().Find(entry.즣(), sheet, false);
+					name = ckl.GetDefinedNamesInternal().Find(entry.GetNameBuffer(), sheet, false);
 					// When no matching name exists in the destination, one is created so the
 					// formula still has something to reference.
 					if (name == null)
 					{
-						name = ckl.GetDefinedNamesInternal().Create(entry.즣(), sheet, true);
+						name = ckl.GetDefinedNamesInternal().Create(entry.GetNameBuffer(), sheet, true);
 						GetTargetEngine().Position.Add((IReferenceCounted)name);
 					}
 					entry = null;
@@ -135,7 +135,7 @@ internal partial class FormulaCore
 		/// </summary>
 		internal Formula2 CopyExternalCellReference(ExternalReference A_0, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
-			䰚 area = AdjustSheetEntry(A_0.externalSheet);
+			ExternSheetEntry area = AdjustSheetEntry(A_0.externalSheet);
 			int num = row;
 			int num2 = column;
 			if (MoveCell(ref num, ref num2, rowRelative, columnRelative))
@@ -355,63 +355,63 @@ internal partial class FormulaCore
 			extraOption = A_0;
 		}
 
-		internal 䭥 쐲(AreaReferencePtg A_0, 䭥 A_1)
+		internal ExternalName 쐲(AreaReferencePtg A_0, ExternalName A_1)
 		{
 			// extraOption makes 牛 use the alternate area factory while the external entry's formula is
 			// rewritten, and is cleared afterward.
 			extraOption = true;
-			TextCursor key = new TextCursor(GetTargetEngine().Host.GetLocale(), A_1.즣());
-			Formula2 formula = A_1.쯸();
+			TextCursor key = new TextCursor(GetTargetEngine().Host.GetLocale(), A_1.GetNameBuffer());
+			Formula2 formula = A_1.GetFormula();
 			if (formula != null)
 			{
 				formula = formula.Clone(this);
 			}
-			A_1 = A_0.셳().뽔(A_1.쩪(), key, null, formula, (GetSourceEngine() != GetTargetEngine()) ? null : A_1.정(), A_1.쿛());
+			A_1 = A_0.EnsureNames().GetOrAdd(A_1.GetSheetIndex(), key, null, formula, (GetSourceEngine() != GetTargetEngine()) ? null : A_1.GetTarget(), A_1.GetNameFlags());
 			GetTargetEngine().Position.Add((IReferenceCounted)A_1);
 			extraOption = false;
 			return A_1;
 		}
 
-		internal override 䰚 AdjustSheetEntry(䰚 A_0)
+		internal override ExternSheetEntry AdjustSheetEntry(ExternSheetEntry A_0)
 		{
 			Workbook ckl = targetSheet.ckd;
 			// V4 took a second sheet-reference table (ᦽ()) while an external name's formula is
 			// copied (extraOption); V1's workbook holds one table, so both use it (guess).
-			䰚.QuoteEntry uj = ckl.GetPivotCachesInternal();
+			ExternSheetEntry.QuoteEntry uj = ckl.GetPivotCachesInternal();
 			꼖 cby = ckl.workbookSet;
-			AreaReferencePtg source = A_0.얱();
-			AreaReferencePtg.AreaEndPtg first = A_0.쩪();
-			AreaReferencePtg.AreaEndPtg last = A_0.쬱();
-			bool unrestricted = A_0.죜();
+			AreaReferencePtg source = A_0.GetBook();
+			AreaReferencePtg.AreaEndPtg first = A_0.GetFirstSheet();
+			AreaReferencePtg.AreaEndPtg last = A_0.GetLastSheet();
+			bool unrestricted = A_0.IsInvalid();
 			Worksheet firstSheet = null;
 			Worksheet lastSheet = null;
-			䰚 result = A_0;
+			ExternSheetEntry result = A_0;
 			bool done = false;
 			if (firstOption || dji)
 			{
 				if (first != null)
 				{
-					firstSheet = first.셳();
-					lastSheet = last.셳();
+					firstSheet = first.GetWorksheet();
+					lastSheet = last.GetWorksheet();
 					// A reference whose first and last sheet are both the source sheet is
 					// redirected to the destination sheet.
 					if (firstSheet == sourceSheet && lastSheet == sourceSheet)
 					{
-						result = uj.쐲(ckl, targetSheet, targetSheet, source.쪤(), result.죜());
+						result = uj.GetEntryForSheets(ckl, targetSheet, targetSheet, source.IsAddIn(), result.IsInvalid());
 						done = true;
 					}
 				}
-				else if (source.왦() && source.쑇() == sourceSheet.ckd && !unrestricted)
+				else if (source.IsInternal() && source.GetOpenBook() == sourceSheet.ckd && !unrestricted)
 				{
-					result = uj.뽔(source.쪤());
+					result = uj.GetBookOnlyEntry(source.IsAddIn());
 					done = true;
 				}
 			}
 			if (!done)
 			{
-				if (source.쪤())
+				if (source.IsAddIn())
 				{
-					result = uj.뽔(true);
+					result = uj.GetBookOnlyEntry(true);
 				}
 				else
 				{
@@ -457,29 +457,29 @@ internal partial class FormulaCore
 									}
 								}
 							}
-							result = uj.쐲(firstSheet.ckd, firstSheet, lastSheet, source.쪤(), A_0.죜());
+							result = uj.GetEntryForSheets(firstSheet.ckd, firstSheet, lastSheet, source.IsAddIn(), A_0.IsInvalid());
 							done = true;
 						}
 						else
 						{
 							mapped = ckl.GetExternalReferencesInternal().Share(source);
-							TextCursor key = new TextCursor(cby.GetLocale(), first.즣());
+							TextCursor key = new TextCursor(cby.GetLocale(), first.GetName());
 							first = mapped.FindSheet(key);
 							if (first != null)
 							{
-								key = new TextCursor(cby.GetLocale(), last.즣());
+								key = new TextCursor(cby.GetLocale(), last.GetName());
 								last = mapped.FindSheet(key);
 								if (last != null)
 								{
 									// External sheet entries are ordered the same way, lower one
 									// first.
-									if (first.쎒() <= last.쎒())
+									if (first.GetIndex() <= last.GetIndex())
 									{
-										result = uj.뽔(mapped, first, last, false);
+										result = uj.GetEntry(mapped, first, last, false);
 									}
 									else
 									{
-										result = uj.뽔(mapped, last, first, false);
+										result = uj.GetEntry(mapped, last, first, false);
 									}
 									done = true;
 								}
@@ -494,9 +494,9 @@ internal partial class FormulaCore
 					}
 					if (!done)
 					{
-						if (mapped == null && source.쑇() != null && source.쑇().workbookSet == cby)
+						if (mapped == null && source.GetOpenBook() != null && source.GetOpenBook().workbookSet == cby)
 						{
-							result = uj.쐲(source.쑇(), null, null, source.쪤(), unrestricted);
+							result = uj.GetEntryForSheets(source.GetOpenBook(), null, null, source.IsAddIn(), unrestricted);
 						}
 						else
 						{
@@ -504,7 +504,7 @@ internal partial class FormulaCore
 							{
 								mapped = ckl.GetExternalReferencesInternal().Share(source);
 							}
-							result = uj.뽔(mapped, null, null, unrestricted);
+							result = uj.GetEntry(mapped, null, null, unrestricted);
 						}
 					}
 				}
@@ -669,13 +669,13 @@ internal partial class FormulaCore
 	internal partial class ExternalNameNode
 	{
 		/// <summary>The external sheet entry the name is reached through.</summary>
-		internal 䰚 GetExternalSheet()
+		internal ExternSheetEntry GetExternalSheet()
 		{
 			return externalSheet;
 		}
 
 		/// <summary>The other workbook's name, or null.</summary>
-		internal 䭥 GetExternalName()
+		internal ExternalName GetExternalName()
 		{
 			return externalName;
 		}

@@ -13,7 +13,7 @@ internal partial class FormulaCore
 	internal static Formula2 ResolveNamedFunction(Workbook book, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 nameNode)
 	{
 		ExternalNameNode external = nameNode as ExternalNameNode;
-		string name = external != null && external.GetExternalName() != null ? external.GetExternalName().쐲(true) : CustomFunctionCall.NameOf(nameNode);
+		string name = external != null && external.GetExternalName() != null ? external.GetExternalName().GetNameText(true) : CustomFunctionCall.NameOf(nameNode);
 		if (name == null || book == null)
 		{
 			return null;
@@ -35,7 +35,7 @@ internal partial class FormulaCore
 		{
 			return AddInFunctionCall.Create(book, kind, arguments, nameNode, (CalcEngine.ATFuncNum)((FunctionEntry)function).FunctionIndex);
 		}
-		return book.ḥ().CreateFunction(kind, function.Index, arguments, global::矰.뽔, book);
+		return book.ḥ().CreateFunction(kind, function.Index, arguments, global::FormulaScope.Cell, book);
 	}
 
 	/// <summary>
@@ -51,14 +51,14 @@ internal partial class FormulaCore
 	/// 匬.SetError does for the built-ins; an exception of the function is not caught (the slots
 	/// and the name are restored on the way out).
 	/// </summary>
-	internal static void EvaluateCustomFunction(ref CalcEngine.CalcContext state, SpreadsheetGear.CustomFunctions.Function function, 䭥 entry, string name, Formula2[] arguments, 凇 result)
+	internal static void EvaluateCustomFunction(ref CalcEngine.CalcContext state, SpreadsheetGear.CustomFunctions.Function function, ExternalName entry, string name, Formula2[] arguments, FormulaResult result)
 	{
 		int first = state.SegmentIndex + 1;
 		int count = arguments.Length;
 		for (int i = 0; i < count; i++)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Formula2 argument = arguments[i];
 			if (argument.NeedsArrayCalc())
 			{
@@ -77,7 +77,7 @@ internal partial class FormulaCore
 				state.ResetStatus();
 			}
 		}
-		䭥 previousEntry = state.FunctionEntry;
+		ExternalName previousEntry = state.FunctionEntry;
 		string previousName = state.customFunctionName;
 		state.FunctionEntry = entry;
 		state.customFunctionName = name;
@@ -135,14 +135,14 @@ internal partial class FormulaCore
 		/// of more than one cell is spread over as an array is. An argument taken whole
 		/// (SupportsOperator) stays as it is.
 		/// </summary>
-		internal void CalcFromItems(ref CalcEngine.CalcContext state, 凇 target)
+		internal void CalcFromItems(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = false;
 			for (int i = 0; i < dji.Length; i++)
 			{
 				state.PushSlot();
-				凇 value = state.ActiveSegment;
+				FormulaResult value = state.ActiveSegment;
 				if (dji[i].NeedsArrayCalc())
 				{
 					dji[i].CalcArray(ref state, value);
@@ -160,7 +160,7 @@ internal partial class FormulaCore
 				{
 					int rows = 1;
 					int columns = 1;
-					value.뽔(ref rows, ref columns);
+					value.GetSize(ref rows, ref columns);
 					spread |= value.GetKind() == FormulaValueKind.Array || (value.IsReference() && rows * columns > 1);
 				}
 			}
@@ -204,21 +204,21 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The name entry (䭥) the call goes through, when its name node is a name of another workbook (the add-in form), else null.</summary>
-		internal 䭥 GetNameEntry()
+		internal ExternalName GetNameEntry()
 		{
 			ExternalNameNode external = nameNode as ExternalNameNode;
 			return external != null ? external.GetExternalName() : null;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
-			䭥 entry = GetNameEntry();
+			ExternalName entry = GetNameEntry();
 			string name;
 			SpreadsheetGear.CustomFunctions.Function function;
 			if (entry != null)
 			{
-				name = entry.쐲(true);
-				function = entry.욇();
+				name = entry.GetNameText(true);
+				function = entry.GetFunction();
 			}
 			else
 			{
@@ -241,8 +241,8 @@ internal partial class FormulaCore
 		/// </summary>
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			䭥 entry = GetNameEntry();
-			string name = entry != null ? entry.쐲(true) : NameOf(nameNode);
+			ExternalName entry = GetNameEntry();
+			string name = entry != null ? entry.GetNameText(true) : NameOf(nameNode);
 			if (name != null)
 			{
 				text.식(name);

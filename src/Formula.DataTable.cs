@@ -107,7 +107,7 @@ internal partial class FormulaCore
 		/// takes the result of the last what-if pass (#N/A before the first) and asks the engine for
 		/// a pass after this calculation (CalcEngine.RequestDataTable).
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			state.Engine.calcEngine.RequestDataTable(this);
 			CalcValue[] values = results;

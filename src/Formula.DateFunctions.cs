@@ -23,13 +23,13 @@ internal partial class FormulaCore
 			this.date1904 = date1904;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: DATE spread over an array argument (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -67,7 +67,7 @@ internal partial class FormulaCore
 			{
 				return this;
 			}
-			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), 65, arguments[0], arguments[1], arguments[2], default(矰), context.GetTargetWorkbook()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), 65, arguments[0], arguments[1], arguments[2], default(FormulaScope), context.GetTargetWorkbook()));
 		}
 	}
 
@@ -82,13 +82,13 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: TIME spread over an array argument (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -121,7 +121,7 @@ internal partial class FormulaCore
 			{
 				return this;
 			}
-			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), 66, arguments[0], arguments[1], arguments[2], default(矰), context.GetTargetWorkbook()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), 66, arguments[0], arguments[1], arguments[2], default(FormulaScope), context.GetTargetWorkbook()));
 		}
 	}
 
@@ -153,18 +153,18 @@ internal partial class FormulaCore
 			return functionId;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: the part spread over an array of serials (柸 for each item).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 operand, CalcValue target)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult operand, CalcValue target)
 		{
 			double value = operand.ToNumber(ref state);
 			if (!state.HasError)
@@ -236,13 +236,13 @@ internal partial class FormulaCore
 			this.date1904 = date1904;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: WEEKDAY spread over an array argument (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -302,13 +302,13 @@ internal partial class FormulaCore
 			this.date1904 = date1904;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: DATEDIF spread over an array argument (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -406,7 +406,7 @@ internal partial class FormulaCore
 	{
 		internal NowFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 74; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, state.DateSerial); }
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target) { target.SetNumber(ref state, state.DateSerial); }
 	}
 
 	/// <summary>TODAY (221): the date serial of the calculation's clock, without the time.</summary>
@@ -414,7 +414,7 @@ internal partial class FormulaCore
 	{
 		internal TodayFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 221; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, Math.Floor(state.DateSerial)); }
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target) { target.SetNumber(ref state, Math.Floor(state.DateSerial)); }
 	}
 
 	/// <summary>RAND (63): a number at least 0 and less than 1.</summary>
@@ -424,6 +424,6 @@ internal partial class FormulaCore
 
 		internal RandFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 63; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, random.NextDouble()); }
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target) { target.SetNumber(ref state, random.NextDouble()); }
 	}
 }

@@ -151,7 +151,7 @@ internal partial class FormulaCore
 			drt = -1;
 		}
 
-		internal void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			bool keeping;
 			int depth;
@@ -179,7 +179,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The areas of the name's formula (Formula2.CalcArea); a name without one is one area, #NAME?.</summary>
-		internal void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			bool keeping;
 			int depth;
@@ -242,7 +242,7 @@ internal partial class FormulaCore
 				adjuster.쬱(); // V1 삾(): begin (djj on)
 				// Placed at A1 of the name's sheet (none for a workbook name), as other placed formulas are,
 				// so that its references without a sheet move on that sheet; 矰.삾 as the name's parse.
-				Formula2 moved = adjuster.AdjustFormulaAt(drs, 0, 0, 1, false, 矰.삾, drr);
+				Formula2 moved = adjuster.AdjustFormulaAt(drs, 0, 0, 1, false, FormulaScope.Array, drr);
 				EndEvaluation();
 				SetFormula(moved, true);
 				adjuster.쯸(); // V1 쀉(): end
@@ -543,7 +543,7 @@ internal partial class FormulaCore
 						GetOrigin(out row, out column);
 					// Names parse as cell formulas do (ExecState.Suspended: the list separator is the union
 					// operator outside function arguments); the readable copy's target kind Name has no V1 value.
-					Formula2 expression = parser.Parse(ref source, sheet, row, column, 矰.삾, style, drs, CalcEngine.FormulaParser.ExecState.Suspended, false, true, false, false);
+					Formula2 expression = parser.Parse(ref source, sheet, row, column, FormulaScope.Array, style, drs, CalcEngine.FormulaParser.ExecState.Suspended, false, true, false, false);
 					if (expression != null)
 					{
 						SetFormula(expression, !absolute);
@@ -1105,7 +1105,7 @@ internal partial class FormulaCore
 						// Held while the formula is set, as Define and the readers do, so the copy takes
 						// its formula's use (啋) before the copier's parse lets its 3-D references go.
 						copy.AddReference();
-						copy.SetFormula(copier.CopyFormula(name.GetFormula(), 0, 0, 0, 0, 矰.삾, target, false), false);
+						copy.SetFormula(copier.CopyFormula(name.GetFormula(), 0, 0, 0, 0, FormulaScope.Array, target, false), false);
 						copy.Release();
 						copier.쯸();
 					}
@@ -1393,7 +1393,7 @@ internal partial class FormulaCore
 				if (formulaLength != 0)
 				{
 					name.AddReference();
-					name.SetFormula(this.GetContext().ParseFormula(formulaLength, stream, null, true, true, 矰.삾, sheet, true, false, false, false), false);
+					name.SetFormula(this.GetContext().ParseFormula(formulaLength, stream, null, true, true, FormulaScope.Array, sheet, true, false, false, false), false);
 					name.Release();
 				}
 				if (descriptionLength != 0)

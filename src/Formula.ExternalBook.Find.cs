@@ -65,7 +65,7 @@ internal partial class FormulaCore
 			}
 			for (int i = first + count; i < entries.Length; i++)
 			{
-				entries[i].쐲(i);
+				entries[i].SetIndex(i);
 			}
 			sheets = entries;
 		}
@@ -82,11 +82,11 @@ internal partial class FormulaCore
 			Array.Copy(sheets, last + 1, entries, first, sheets.Length - last - 1);
 			for (int i = first; i <= last; i++)
 			{
-				sheets[i].쐲(-1);
+				sheets[i].SetIndex(-1);
 			}
 			for (int i = first; i < entries.Length; i++)
 			{
-				entries[i].쐲(i);
+				entries[i].SetIndex(i);
 			}
 			sheets = entries;
 		}
@@ -97,8 +97,8 @@ internal partial class FormulaCore
 			AreaEndPtg[] entries = new AreaEndPtg[sheets.Length];
 			for (int i = 0; i < entries.Length; i++)
 			{
-				entries[i] = 뽔(book.GetSheet(i));
-				entries[i].쐲(i);
+				entries[i] = FindBoundSheet(book.GetSheet(i));
+				entries[i].SetIndex(i);
 			}
 			sheets = entries;
 		}

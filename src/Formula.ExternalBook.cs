@@ -10,7 +10,7 @@ internal partial class FormulaCore
 
 		private AreaEndPtg[] sheets = new AreaEndPtg[0];
 
-		private FormulaCore.䭥.NameTable2 names;
+		private FormulaCore.ExternalName.NameTable2 names;
 
 		private EscapedNameBuffer path;
 
@@ -32,13 +32,13 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The open workbook the link points at, or null while that book is closed.</summary>
-		internal Workbook 쑇()
+		internal Workbook GetOpenBook()
 		{
 			return book;
 		}
 
 		/// <summary>True for a link without a path: the own workbook or the add-in functions.</summary>
-		internal bool 왦()
+		internal bool IsInternal()
 		{
 			return isInternal;
 		}
@@ -47,13 +47,13 @@ internal partial class FormulaCore
 		/// True for a DDE or OLE link (V4 쬱(): its names are items, which give #REF! rather than #NAME?
 		/// when unresolved). V1's links are workbook links only (no reader makes another kind): false.
 		/// </summary>
-		internal bool 쬱()
+		internal bool IsDdeOrOleLink()
 		{
 			return false;
 		}
 
 		/// <summary>True for the add-in functions' link (its names are functions).</summary>
-		internal bool 쪤()
+		internal bool IsAddIn()
 		{
 			return isAddIn;
 		}
@@ -64,7 +64,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The link's sheet at index.</summary>
-		internal new AreaEndPtg 뽔(int index)
+		internal new AreaEndPtg GetSheet(int index)
 		{
 			return sheets[index];
 		}
@@ -76,7 +76,7 @@ internal partial class FormulaCore
 			name.CopyTo(ref text);
 			for (int i = 0; i < sheets.Length; i++)
 			{
-				EscapedNameBuffer sheetName = sheets[i].즣();
+				EscapedNameBuffer sheetName = sheets[i].GetName();
 				if (this.GetCulture().NameBuffersEqual(ref text, ref sheetName))
 				{
 					return sheets[i];
@@ -86,17 +86,17 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The link's external names, made on first use.</summary>
-		internal FormulaCore.䭥.NameTable2 셳()
+		internal FormulaCore.ExternalName.NameTable2 EnsureNames()
 		{
 			if (names == null)
 			{
-				names = new FormulaCore.䭥.NameTable2(this);
+				names = new FormulaCore.ExternalName.NameTable2(this);
 			}
 			return names;
 		}
 
 		/// <summary>The link's external names, or null while it has none.</summary>
-		internal FormulaCore.䭥.NameTable2 찎()
+		internal FormulaCore.ExternalName.NameTable2 GetNames()
 		{
 			return names;
 		}
@@ -133,21 +133,21 @@ internal partial class FormulaCore
 				for (int i = 0; i < sheets.Length; i++)
 				{
 					writer.WriteStartElement("sheetName");
-					writer.WriteTextAttribute("val", sheets[i].즣());
+					writer.WriteTextAttribute("val", sheets[i].GetName());
 					writer.WriteEndElement();
 				}
 				writer.WriteEndElement();
 			}
 			if (names != null)
 			{
-				names.엀(writer);
+				names.WriteDefinedNames(writer);
 			}
 			if (GetWorkbook().SaveLinkValues)
 			{
 				bool started = false;
 				for (int i = 0; i < sheets.Length; i++)
 				{
-					CellTable values = sheets[i].정();
+					CellTable values = sheets[i].GetValuesToSave();
 					if (values != null)
 					{
 						if (!started)
@@ -184,16 +184,16 @@ internal partial class FormulaCore
 				case "sheetNames":
 					xt sheetReader = new xt();
 					sheetReader.dul = reader;
-					sheetReader.쓹 = this;
-					sheetReader.엀 = new List<AreaEndPtg>();
-					reader.ReadChildren(new SimpleCallback(sheetReader.쐲));
+					sheetReader.Link = this;
+					sheetReader.Sheets = new List<AreaEndPtg>();
+					reader.ReadChildren(new SimpleCallback(sheetReader.ReadSheetName));
 					if (book == null)
 					{
-						sheets = sheetReader.엀.ToArray();
+						sheets = sheetReader.Sheets.ToArray();
 					}
 					break;
 				case "definedNames":
-					셳().엀(reader);
+					EnsureNames().ReadDefinedNames(reader);
 					break;
 				case "sheetDataSet":
 					if (book != null)
@@ -203,8 +203,8 @@ internal partial class FormulaCore
 					}
 					xu dataReader = new xu();
 					dataReader.dum = reader;
-					dataReader.쓹 = this;
-					reader.ReadChildren(new SimpleCallback(dataReader.쐲));
+					dataReader.Link = this;
+					reader.ReadChildren(new SimpleCallback(dataReader.ReadSheetData));
 					break;
 				default:
 					((XmlPartReader)reader).SkipIgnorable();
@@ -253,11 +253,11 @@ internal partial class FormulaCore
 			sheets = new AreaEndPtg[other.sheets.Length];
 			for (int i = 0; i < sheets.Length; i++)
 			{
-				Worksheet sheet = other.sheets[i].셳();
-				sheets[i] = (sheet != null) ? new AreaEndPtg(this, sheet, i) : new AreaEndPtg(this, other.sheets[i].즣(), i);
+				Worksheet sheet = other.sheets[i].GetWorksheet();
+				sheets[i] = (sheet != null) ? new AreaEndPtg(this, sheet, i) : new AreaEndPtg(this, other.sheets[i].GetName(), i);
 				// A closed book's sheet keeps its cached values (a bound one its live sheet), as the
 				// copy context keeps the cached values of the link's names (䶄.쐲(AreaReferencePtg, 䭥)).
-				sheets[i].SetValues(other.sheets[i].읎());
+				sheets[i].SetValues(other.sheets[i].GetValues());
 			}
 		}
 
@@ -299,7 +299,7 @@ internal partial class FormulaCore
 				int index = 1;
 				foreach (FormulaCore.AreaReferencePtg link in GetValuesOrdered())
 				{
-					if (link.왦())
+					if (link.IsInternal())
 					{
 						continue;
 					}
@@ -375,12 +375,12 @@ internal partial class FormulaCore
 				bool open = false;
 				foreach (FormulaCore.AreaReferencePtg link in GetValuesOrdered())
 				{
-					if (!link.왦() && link.쑇() != null)
+					if (!link.IsInternal() && link.GetOpenBook() != null)
 					{
 						open = true;
 						for (int i = 0; i < link.GetSheetCount(); i++)
 						{
-							link.뽔(i).쯸();
+							link.GetSheet(i).ClearLinkValues();
 						}
 					}
 				}
@@ -416,30 +416,30 @@ internal partial class FormulaCore
 			{
 				KeepLinkValues();
 				xo state = new xo();
-				state.쓹 = writer;
+				state.Writer = writer;
 				state.dua = 0;
-				state.엀 = this;
-				this.ForEachOrdered(new Action<FormulaCore.AreaReferencePtg>(state.쐲));
+				state.Pool = this;
+				this.ForEachOrdered(new Action<FormulaCore.AreaReferencePtg>(state.WriteLink));
 			}
 
 			private sealed partial class xo
 			{
 				/// <summary>The stream the links are written to.</summary>
-				internal BiffRecordStream 쓹;
+				internal BiffRecordStream Writer;
 
 				/// <summary>The index the next written link takes.</summary>
 				internal int dua;
 
 				/// <summary>The pool whose links are written.</summary>
-				internal FormulaCore.AreaReferencePtg.xa 엀;
+				internal FormulaCore.AreaReferencePtg.xa Pool;
 
 				/// <summary>
 				/// The link's SupBook record (xa.WriteBiff, the binary workbook's globals), then its
 				/// external names and the cached values of its sheets.
 				/// </summary>
-				internal void 쐲(FormulaCore.AreaReferencePtg link)
+				internal void WriteLink(FormulaCore.AreaReferencePtg link)
 				{
-					BiffRecordStream writer = this.쓹;
+					BiffRecordStream writer = this.Writer;
 					// The link takes its index before any bytes are written, so indices follow
 					// write order.
 					int sheetIndex = this.dua;
@@ -450,9 +450,9 @@ internal partial class FormulaCore
 					writer.WriteUInt16(sheetCount);
 					// Links for which 왦() holds get one marker value instead of a path and
 					// sheet names. They also never get cached values below.
-					if (link.왦())
+					if (link.IsInternal())
 					{
-						writer.WriteUInt16(link.쪤() ? 14849 : 1025);
+						writer.WriteUInt16(link.IsAddIn() ? 14849 : 1025);
 					}
 					else
 					{
@@ -462,7 +462,7 @@ internal partial class FormulaCore
 						bool flag = false;
 						EscapedNameBuffer text;
 						int length;
-						if (link.쬱())
+						if (link.IsDdeOrOleLink())
 						{
 #if CALC_UNCALLED_READABLE
 							// A DDE or OLE link's topic (V4 dtc); V1's links are workbook links only.
@@ -477,7 +477,7 @@ internal partial class FormulaCore
 							// flag is set by any encoding done below. When set, one marker unit
 							// precedes the text. (V4 started it from a flag of the link that V1's
 							// links do not hold.)
-							char c = (length == 0) ? '\0' : this.엀.GetCulture().ToUpper(text.CharAt(0));
+							char c = (length == 0) ? '\0' : this.Pool.GetCulture().ToUpper(text.CharAt(0));
 							if (length >= 3 && c >= 'A' && c <= 'Z' && text.CharAt(1) == ':' && text.CharAt(2) == '\\')
 							{
 								writer.TextBuilder.Append('\u0001');
@@ -543,31 +543,31 @@ internal partial class FormulaCore
 						// One sheet name per sheet, in index order, directly after the path.
 						for (int j = 0; j < sheetCount; j++)
 						{
-							text = link.뽔(j).즣();
+							text = link.GetSheet(j).GetName();
 							writer.WriteString(ref text);
 						}
 					}
 					// This ends the link record. Defined names and cached values follow as
 					// separate records.
 					writer.EndRecord();
-					FormulaCore.䭥.NameTable2 names = link.찎();
+					FormulaCore.ExternalName.NameTable2 names = link.GetNames();
 					if (names != null)
 					{
 						// Names are numbered from zero in index order.
 						NameWriter nameWriter = new NameWriter();
 						nameWriter.parent = this;
 						nameWriter.index = 0;
-						names.ForEachOrdered(new Action<FormulaCore.䭥>(nameWriter.Write));
+						names.ForEachOrdered(new Action<FormulaCore.ExternalName>(nameWriter.Write));
 					}
 					// The cached values of the link's sheets: an Xct record each, then its Crn
 					// records (戅.븹).
-					if (!link.왦() && this.엀.GetWorkbook().SaveLinkValues)
+					if (!link.IsInternal() && this.Pool.GetWorkbook().SaveLinkValues)
 					{
 						// Sheets without values are skipped, but k still writes the original
 						// sheet index.
 						for (int k = 0; k < sheetCount; k++)
 						{
-							CellTable values = link.뽔(k).정();
+							CellTable values = link.GetSheet(k).GetValuesToSave();
 							if (values != null)
 							{
 								writer.BeginRecord(BiffRecordStream.RecordType.Xct);
@@ -591,12 +591,12 @@ internal partial class FormulaCore
 
 				public xo parent;
 
-				internal void Write(FormulaCore.䭥 name)
+				internal void Write(FormulaCore.ExternalName name)
 				{
-					BiffRecordStream writer = this.parent.쓹;
+					BiffRecordStream writer = this.parent.Writer;
 					int current = this.index;
 					this.index = current + 1;
-					name.쐲(writer, current);
+					name.WriteExternName(writer, current);
 				}
 			}
 		}
@@ -634,7 +634,7 @@ internal partial class FormulaCore
 				this.name = EscapedNameBuffer.EmptyValue;
 			}
 
-			internal int 욇()
+			internal int GetIdentityHash()
 			{
 				return base.GetHashCode();
 			}
@@ -674,7 +674,7 @@ internal partial class FormulaCore
 			}
 #endif
 
-			internal CellTable 읎()
+			internal CellTable GetValues()
 			{
 				return this.Values();
 			}
@@ -684,7 +684,7 @@ internal partial class FormulaCore
 			/// cache when unbound. A bound sheet with no snapshot yields null and writes
 			/// nothing.
 			/// </summary>
-			internal CellTable 정()
+			internal CellTable GetValuesToSave()
 			{
 				if (this.linkValues != null)
 				{
@@ -697,17 +697,17 @@ internal partial class FormulaCore
 				return null;
 			}
 
-			internal int 쎒()
+			internal int GetIndex()
 			{
 				return this.index;
 			}
 
-			internal void 쐲(int index)
+			internal void SetIndex(int index)
 			{
 				this.index = index;
 			}
 
-			internal EscapedNameBuffer 즣()
+			internal EscapedNameBuffer GetName()
 			{
 				// When bound, the live sheet's name is returned, so renames follow the sheet.
 				if (this.sheet == null)
@@ -717,22 +717,22 @@ internal partial class FormulaCore
 				return this.sheet.getDefaultStyle();
 			}
 
-			internal FormulaCore.AreaReferencePtg 쩪()
+			internal FormulaCore.AreaReferencePtg GetOwner()
 			{
 				return this.owner;
 			}
 
-			internal Worksheet 셳()
+			internal Worksheet GetWorksheet()
 			{
 				return this.sheet;
 			}
 
-			internal void 쯸()
+			internal void ClearLinkValues()
 			{
 				this.linkValues = null;
 			}
 
-			internal void 쐲(ref CalcEngine.CalcContext context)
+			internal void CollectValues(ref CalcEngine.CalcContext context)
 			{
 				if (this.Values() != null)
 				{
@@ -761,7 +761,7 @@ internal partial class FormulaCore
 #endif
 			}
 
-			internal void 엀(ref CalcEngine.CalcContext context)
+			internal void KeepLinkValues(ref CalcEngine.CalcContext context)
 			{
 				// The rows are clamped to the existing row count. This assumes Values() is
 				// non-null, and LinkValues() needs a bound sheet.
@@ -789,7 +789,7 @@ internal partial class FormulaCore
 			}
 #endif
 
-			internal void 쐲(ref CalcEngine.CalcContext context, FormulaCore.凇 target)
+			internal void MakeReference(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult target)
 			{
 				if (this.Values() != null)
 				{
@@ -820,7 +820,7 @@ internal partial class FormulaCore
 				}
 			}
 
-			internal bool 쐲(BiffRecordStream reader)
+			internal bool CreateCachedValues(BiffRecordStream reader)
 			{
 				// A second load for the same sheet returns false rather than replacing
 				// existing values.
@@ -832,9 +832,9 @@ internal partial class FormulaCore
 				return true;
 			}
 
-			internal void 쓹(BiffRecordStream reader)
+			internal void ReadCachedRow(BiffRecordStream reader)
 			{
-				if (this.Values() == null || this.Values().GetType() != this.읎().GetType())
+				if (this.Values() == null || this.Values().GetType() != this.GetValues().GetType())
 				{
 					reader.OnCorruptData();
 				}
@@ -890,7 +890,7 @@ internal partial class FormulaCore
 				}
 			}
 
-			internal void 쐲(StyleElementReader reader)
+			internal void ReadSheetData(StyleElementReader reader)
 			{
 				SheetDataReader sheetDataReader = new SheetDataReader();
 				sheetDataReader.reader = reader;
@@ -907,7 +907,7 @@ internal partial class FormulaCore
 				sheetDataReader.reader.ReadChildren(new SimpleCallback(sheetDataReader.ReadRow));
 			}
 
-			internal bool 쓹(ref CalcEngine.CalcContext context, FormulaCore.凇 target)
+			internal bool IsCalculated(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult target)
 			{
 				return this.sheet == null || CheckSheet(ref context, this.sheet, target);
 			}
@@ -918,7 +918,7 @@ internal partial class FormulaCore
 			/// columns, cursor) walks the columns the same way): each column's CellColumn.CheckRange, which
 			/// records the first cell not calculated yet in target (its row; the column here) and stops.
 			/// </summary>
-			private static bool CheckSheet(ref CalcEngine.CalcContext context, Worksheet sheet, FormulaCore.凇 target)
+			private static bool CheckSheet(ref CalcEngine.CalcContext context, Worksheet sheet, FormulaCore.FormulaResult target)
 			{
 				CellColumn[] columns = sheet.ckf;
 				int last = Math.Min(context.EndCol, columns.Length - 1);
@@ -963,7 +963,7 @@ internal partial class FormulaCore
 			/// 65535 maps to -1 and 65534 to -2. Every other value is returned as is, for
 			/// example 7 stays 7.
 			/// </summary>
-			internal static int 쐲(ushort value)
+			internal static int ToSheetIndex(ushort value)
 			{
 				if (value == 65535)
 				{
@@ -1140,18 +1140,18 @@ internal partial class FormulaCore
 		{
 			public StyleElementReader dul;
 
-			public FormulaCore.AreaReferencePtg 쓹;
+			public FormulaCore.AreaReferencePtg Link;
 
-			public List<FormulaCore.AreaReferencePtg.AreaEndPtg> 엀;
+			public List<FormulaCore.AreaReferencePtg.AreaEndPtg> Sheets;
 
-			internal void 쐲()
+			internal void ReadSheetName()
 			{
 				if (this.dul.LocalName() == "sheetName")
 				{
 					// The index is the list count, so it always matches the position in the
 					// list.
-					FormulaCore.AreaReferencePtg.AreaEndPtg item = new FormulaCore.AreaReferencePtg.AreaEndPtg(this.쓹, this.dul.ReadAttribute("val"), this.엀.Count);
-					this.엀.Add(item);
+					FormulaCore.AreaReferencePtg.AreaEndPtg item = new FormulaCore.AreaReferencePtg.AreaEndPtg(this.Link, this.dul.ReadAttribute("val"), this.Sheets.Count);
+					this.Sheets.Add(item);
 					return;
 				}
 				((XmlPartReader)this.dul).SkipIgnorable();
@@ -1162,19 +1162,19 @@ internal partial class FormulaCore
 		{
 			public StyleElementReader dum;
 
-			public FormulaCore.AreaReferencePtg 쓹;
+			public FormulaCore.AreaReferencePtg Link;
 
-			internal void 쐲()
+			internal void ReadSheetData()
 			{
 				if (this.dum.LocalName() == "sheetData")
 				{
 					int index;
 					// sheetId must lie in 0..GetSheetCount()-1, or the file is corrupt.
-					if (!this.dum.TryGetIntAttribute("sheetId", out index) || index < 0 || index >= this.쓹.GetSheetCount())
+					if (!this.dum.TryGetIntAttribute("sheetId", out index) || index < 0 || index >= this.Link.GetSheetCount())
 					{
 						this.dum.ThrowCorrupt();
 					}
-					this.쓹.뽔(index).쐲(this.dum);
+					this.Link.GetSheet(index).ReadSheetData(this.dum);
 					return;
 				}
 				((XmlPartReader)this.dum).SkipIgnorable();

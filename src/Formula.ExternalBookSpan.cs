@@ -42,7 +42,7 @@ internal partial class FormulaCore
 			/// (SetTarget) and interned, so an equal link already pooled is given instead. The fourth
 			/// argument (false at every call) is not used.
 			/// </summary>
-			internal FormulaCore.AreaReferencePtg 쐲(Workbook target, bool internalLink, bool addIn, bool unused, bool bindSheets)
+			internal FormulaCore.AreaReferencePtg GetLink(Workbook target, bool internalLink, bool addIn, bool unused, bool bindSheets)
 			{
 				FormulaCore.AreaReferencePtg link = TakeSpare();
 				link.SetTarget(target, internalLink, addIn, bindSheets);
@@ -60,7 +60,7 @@ internal partial class FormulaCore
 		/// The link's entry of a live sheet (the one bound to it, AreaEndPtg.셳()), or null when none
 		/// is (V4 a0.뽔(Worksheet), as 䰚.QuoteEntry asks it for a sheet span's two ends).
 		/// </summary>
-		internal AreaEndPtg 뽔(Worksheet sheet)
+		internal AreaEndPtg FindBoundSheet(Worksheet sheet)
 		{
 			if (sheet == null)
 			{
@@ -68,8 +68,8 @@ internal partial class FormulaCore
 			}
 			for (int index = 0; index < GetSheetCount(); index++)
 			{
-				AreaEndPtg entry = 뽔(index);
-				if (entry != null && entry.셳() == sheet)
+				AreaEndPtg entry = GetSheet(index);
+				if (entry != null && entry.GetWorksheet() == sheet)
 				{
 					return entry;
 				}
@@ -82,13 +82,13 @@ internal partial class FormulaCore
 		/// ctx)); each sheet is given the area's columns afresh, as the sheet's walk moves StartCol
 		/// past EndCol.
 		/// </summary>
-		internal void 쐲(ref CalcEngine.CalcContext context, int first, int last)
+		internal void CollectSpanValues(ref CalcEngine.CalcContext context, int first, int last)
 		{
 			int startColumn = context.StartCol;
 			int endColumn = context.EndCol;
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
+				AreaEndPtg sheet = GetSheet(index);
 				if (sheet == null)
 				{
 					context.ReportError(SpreadsheetGear.ValueError.Ref);
@@ -96,7 +96,7 @@ internal partial class FormulaCore
 				}
 				context.StartCol = startColumn;
 				context.EndCol = endColumn;
-				sheet.쐲(ref context);
+				sheet.CollectValues(ref context);
 				if (context.HasError)
 				{
 					return;
@@ -109,7 +109,7 @@ internal partial class FormulaCore
 		{
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
+				AreaEndPtg sheet = GetSheet(index);
 				if (sheet == null)
 				{
 					context.ReportError(SpreadsheetGear.ValueError.Ref);
@@ -124,14 +124,14 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The span form of AreaEndPtg.엀(ref ctx) (keeps the linked cells' values of the area), sheet by sheet; a missing sheet is skipped, as the one-sheet form reports nothing.</summary>
-		internal void 엀(ref CalcEngine.CalcContext context, int first, int last)
+		internal void KeepSpanLinkValues(ref CalcEngine.CalcContext context, int first, int last)
 		{
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
+				AreaEndPtg sheet = GetSheet(index);
 				if (sheet != null)
 				{
-					sheet.엀(ref context);
+					sheet.KeepLinkValues(ref context);
 				}
 			}
 		}
@@ -141,7 +141,7 @@ internal partial class FormulaCore
 		{
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
+				AreaEndPtg sheet = GetSheet(index);
 				if (sheet == null)
 				{
 					context.ReportError(SpreadsheetGear.ValueError.Ref);
@@ -160,12 +160,12 @@ internal partial class FormulaCore
 		/// true (a sheet with no live sheet or no entry counts as true, as the one-sheet form's
 		/// "no sheet" does).
 		/// </summary>
-		internal bool 쐲(ref CalcEngine.CalcContext context, int first, int last, 凇 target)
+		internal bool IsSpanCalculated(ref CalcEngine.CalcContext context, int first, int last, FormulaResult target)
 		{
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
-				if (sheet != null && !sheet.쓹(ref context, target))
+				AreaEndPtg sheet = GetSheet(index);
+				if (sheet != null && !sheet.IsCalculated(ref context, target))
 				{
 					return false;
 				}
@@ -178,12 +178,12 @@ internal partial class FormulaCore
 		/// of the span diverts the link (Worksheet.AdvanceChains), as the one-sheet form; a sheet with
 		/// no live sheet gives false there, so it is passed over.
 		/// </summary>
-		internal bool 쐲(ref CalcEngine.CalcContext context, int first, int last, Formula2 formula, PrepareMode mode)
+		internal bool AdvanceSpanChains(ref CalcEngine.CalcContext context, int first, int last, Formula2 formula, PrepareMode mode)
 		{
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
-				if (sheet != null && sheet.셳() != null && sheet.셳().AdvanceChains(ref context, formula, mode))
+				AreaEndPtg sheet = GetSheet(index);
+				if (sheet != null && sheet.GetWorksheet() != null && sheet.GetWorksheet().AdvanceChains(ref context, formula, mode))
 				{
 					return true;
 				}

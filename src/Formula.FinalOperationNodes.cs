@@ -5,9 +5,9 @@ internal partial class FormulaCore
 	/// a sum that is only rounding residue of its operands becomes 0 (CalcContext.CleanSum), so
 	/// =0.1+0.2-0.3 style results show 0.
 	/// </summary>
-	internal sealed class 嚵 : ArithmeticNode
+	internal sealed class FinalSumNode : ArithmeticNode
 	{
-		internal 嚵(Formula2 left, Formula2 right)
+		internal FinalSumNode(Formula2 left, Formula2 right)
 			: base(FormulaTokens.FormulaTokenCode.Add, left, right, false, false, 0.0)
 		{
 		}
@@ -19,7 +19,7 @@ internal partial class FormulaCore
 
 		protected override ArithmeticNode Create(Formula2 left, Formula2 right)
 		{
-			return new 嚵(left, right);
+			return new FinalSumNode(left, right);
 		}
 	}
 

@@ -9,7 +9,7 @@ internal partial class FormulaCore
 		internal virtual double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			double number = value.ToNumber(ref state);
 			state.PopSlot();
@@ -20,7 +20,7 @@ internal partial class FormulaCore
 		internal virtual int EvaluateAsInt(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			int number = value.ToInt(ref state);
 			state.PopSlot();
@@ -31,7 +31,7 @@ internal partial class FormulaCore
 		internal virtual bool EvaluateAsBool(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			bool flag = value.ToBool(ref state);
 			state.PopSlot();
@@ -45,7 +45,7 @@ internal partial class FormulaCore
 		internal bool EvaluateBoolOr(ref CalcEngine.CalcContext state, bool defaultValue)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			bool flag = value.ToBoolOr(ref state, defaultValue);
 			state.PopSlot();
@@ -56,7 +56,7 @@ internal partial class FormulaCore
 		internal virtual void EvaluateText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			value.ToText(ref state, ref text);
 			state.PopSlot();
@@ -69,7 +69,7 @@ internal partial class FormulaCore
 		internal int EvaluateIntInRange(ref CalcEngine.CalcContext state, int minimum, int maximum)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			int number = value.ToIntInRange(ref state, minimum, maximum);
 			state.PopSlot();
@@ -83,7 +83,7 @@ internal partial class FormulaCore
 		/// </summary>
 		internal bool NeedsArrayCalc()
 		{
-			if (this is 㵆 || this is SpacingNode)
+			if (this is ParenNode || this is SpacingNode)
 			{
 				return GetChild(0).NeedsArrayCalc();
 			}
@@ -97,7 +97,7 @@ internal partial class FormulaCore
 		internal virtual double EvaluateNumberOr(ref CalcEngine.CalcContext state, ref double defaultValue)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			double number = value.IsEmpty() ? defaultValue : value.ToNumber(ref state);
 			state.PopSlot();
@@ -111,7 +111,7 @@ internal partial class FormulaCore
 		internal virtual void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			value.CopyTo(ref state, result);
 			state.PopSlot();
@@ -121,7 +121,7 @@ internal partial class FormulaCore
 		/// Evaluates the node where an array result is wanted (V3 譲; the callers ask
 		/// NeedsArrayCalc first); a node with no array form evaluates itself.
 		/// </summary>
-		internal virtual void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal virtual void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			Calc(ref state, result);
 		}
@@ -134,9 +134,9 @@ internal partial class FormulaCore
 		internal virtual void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			value.StoreTo(ref state, ref cell, ref slot);
 			state.PopSlot();
 		}
@@ -152,7 +152,7 @@ internal partial class FormulaCore
 		internal virtual void CollectValues(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			if (NeedsArrayCalc())
 			{
 				CalcArray(ref state, value);
@@ -169,7 +169,7 @@ internal partial class FormulaCore
 		/// Hands an evaluated value to the function that collects values, as CollectValues hands
 		/// the node's (a function's item form collects an argument's slot so).
 		/// </summary>
-		internal static void CollectValue(ref CalcEngine.CalcContext state, 凇 value)
+		internal static void CollectValue(ref CalcEngine.CalcContext state, FormulaResult value)
 		{
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
@@ -210,7 +210,7 @@ internal partial class FormulaCore
 		/// holds its operands' areas, parentheses and a name their formula's; any other node is one
 		/// area, its value (asArray: CalcArray's).
 		/// </summary>
-		internal virtual void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal virtual void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			if (--area == 0)
 			{
@@ -245,10 +245,10 @@ internal partial class FormulaCore
 		internal virtual void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			// A reference (=A1, =A1:A3) writes its value: the cell, or the one in the calculated cell's row or column; an empty cell gives 0.
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			switch (value.GetKind())
 			{
 			case FormulaValueKind.Number:
@@ -304,7 +304,7 @@ internal partial class FormulaCore
 		/// OnJump's check of the one slot a node evaluates from (CHOOSE's selector; V3 ꜳ): an error
 		/// stays in the slot as the result, the node's token is popped, and false.
 		/// </summary>
-		internal bool IsSlotJumpAble(ref CalcEngine.CalcContext state, 凇 slot)
+		internal bool IsSlotJumpAble(ref CalcEngine.CalcContext state, FormulaResult slot)
 		{
 			if (slot.IsError())
 			{
@@ -319,7 +319,7 @@ internal partial class FormulaCore
 		/// spreads over becomes the result in the first argument's slot; the node's token and the
 		/// other arguments' slots are popped, and false.
 		/// </summary>
-		internal bool IsArgumentJumpAble(ref CalcEngine.CalcContext state, 凇 slot, int index)
+		internal bool IsArgumentJumpAble(ref CalcEngine.CalcContext state, FormulaResult slot, int index)
 		{
 			if (SupportsOperator(index) || !slot.IsError())
 			{
@@ -345,7 +345,7 @@ internal partial class FormulaCore
 			state.PopToken();
 			for (int i = 0; i < count; i++)
 			{
-				凇 value = state.SegmentArray[first + i];
+				FormulaResult value = state.SegmentArray[first + i];
 				if (!SupportsOperator(i) && value.IsError())
 				{
 					if (i > 0)
@@ -388,7 +388,7 @@ internal partial class FormulaCore
 				{
 					int r = 1;
 					int c = 1;
-					state.SegmentArray[first + i].뽔(ref r, ref c);
+					state.SegmentArray[first + i].GetSize(ref r, ref c);
 					rows = System.Math.Max(rows, r);
 					columns = System.Math.Max(columns, c);
 				}
@@ -405,9 +405,9 @@ internal partial class FormulaCore
 					bool outside = false;
 					for (int i = 0; i < count; i++)
 					{
-						凇 argument = state.SegmentArray[first + i];
+						FormulaResult argument = state.SegmentArray[first + i];
 						state.PushSlot();
-						凇 slot = state.ActiveSegment;
+						FormulaResult slot = state.ActiveSegment;
 						if (SupportsOperator(i))
 						{
 							slot.SetOperator(ref state, argument, false);
@@ -415,13 +415,13 @@ internal partial class FormulaCore
 						}
 						int r = 1;
 						int c = 1;
-						argument.뽔(ref r, ref c);
+						argument.GetSize(ref r, ref c);
 						if ((r > 1 && row >= r) || (c > 1 && column >= c))
 						{
 							outside = true;
 							continue;
 						}
-						argument.쀉(ref state, r == 1 ? 0 : row, c == 1 ? 0 : column, slot);
+						argument.GetItem(ref state, r == 1 ? 0 : row, c == 1 ? 0 : column, slot);
 					}
 					if (outside)
 					{
@@ -448,7 +448,7 @@ internal partial class FormulaCore
 		/// (壔.EvaluateIntoSlot): the state's error, the operator spread over an array operand
 		/// (UpdateJumpOperators), or CalcFromStack on the slots; then the slots are popped.
 		/// </summary>
-		internal void CalcFromSlots(ref CalcEngine.CalcContext state, int first, int count, bool spread, 凇 target)
+		internal void CalcFromSlots(ref CalcEngine.CalcContext state, int first, int count, bool spread, FormulaResult target)
 		{
 			if (state.HasError)
 			{
@@ -475,7 +475,7 @@ internal partial class FormulaCore
 		/// MATCH's array) is evaluated for an array (CalcArray, as those functions read it), never
 		/// spread over (UpdateJumpOperators hands it whole to each place), and its error is the result.
 		/// </summary>
-		internal void CalcFromArguments(ref CalcEngine.CalcContext state, bool asArray, 凇 target)
+		internal void CalcFromArguments(ref CalcEngine.CalcContext state, bool asArray, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = false;
@@ -507,7 +507,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>An argument the function takes whole, evaluated for an array (SUBTOTAL: a union's first area).</summary>
-		internal virtual void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
+		internal virtual void CalcWhole(ref CalcEngine.CalcContext state, int index, FormulaResult target)
 		{
 			GetChild(index).CalcArray(ref state, target);
 		}
@@ -586,7 +586,7 @@ internal partial class FormulaCore
 			{
 				return this;
 			}
-			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), GetFunctionNumber(), arguments, global::矰.뽔, context.GetTargetWorkbook()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), GetFunctionNumber(), arguments, global::FormulaScope.Cell, context.GetTargetWorkbook()));
 		}
 
 		internal override void Rebind(CalcEngine owner)
@@ -654,7 +654,7 @@ internal partial class FormulaCore
 		/// a reference to more than one cell of an argument evaluated for an array; any other
 		/// reference gives its one value (凇.쟐).
 		/// </summary>
-		internal static bool IsArrayResult(ref CalcEngine.CalcContext state, Formula2 argument, 凇 value)
+		internal static bool IsArrayResult(ref CalcEngine.CalcContext state, Formula2 argument, FormulaResult value)
 		{
 			if (value.GetKind() == FormulaValueKind.Array)
 			{
@@ -666,12 +666,12 @@ internal partial class FormulaCore
 			}
 			int rows = 1;
 			int columns = 1;
-			value.뽔(ref rows, ref columns);
+			value.GetSize(ref rows, ref columns);
 			if (argument.NeedsArrayCalc() && rows * columns > 1)
 			{
 				return true;
 			}
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			return false;
 		}
 
@@ -685,7 +685,7 @@ internal partial class FormulaCore
 			for (int i = 0; i < dji.Length; i += stride)
 			{
 				state.PushSlot();
-				凇 value = state.ActiveSegment;
+				FormulaResult value = state.ActiveSegment;
 				if (asArray)
 				{
 					dji[i].CalcArray(ref state, value);
@@ -803,7 +803,7 @@ internal partial class FormulaCore
 		/// The function of an operand value already evaluated (V3 柸); a function with no such form
 		/// evaluates itself.
 		/// </summary>
-		internal virtual void CalcFromValue(ref CalcEngine.CalcContext state, 凇 value, CalcValue result)
+		internal virtual void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue result)
 		{
 			base.CalcFromStack(ref state, 0, result);
 		}
@@ -896,7 +896,7 @@ internal partial class FormulaCore
 		/// The function of two operand values already evaluated (V3 搼); a function with no such
 		/// form evaluates itself.
 		/// </summary>
-		internal virtual void CalcFromValues(ref CalcEngine.CalcContext state, 凇 left, 凇 right, CalcValue result)
+		internal virtual void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult left, FormulaResult right, CalcValue result)
 		{
 			base.CalcFromStack(ref state, 0, result);
 		}
@@ -905,7 +905,7 @@ internal partial class FormulaCore
 	/// <summary>
 	/// IF: the condition djr, the value when true djs and, when given, the value when false djt.
 	/// </summary>
-	internal abstract partial class 䒿 : Formula2
+	internal abstract partial class IfNode : Formula2
 	{
 		protected Formula2 djr;
 
@@ -913,7 +913,7 @@ internal partial class FormulaCore
 
 		protected Formula2 djt;
 
-		internal 䒿(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse)
+		internal IfNode(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse)
 			: base(kind, flags, condition.GetFlags() | whenTrue.GetFlags() | (whenFalse != null ? whenFalse.GetFlags() : 0), whenFalse == null ? 2 : 3)
 		{
 			djr = condition;
@@ -963,7 +963,7 @@ internal partial class FormulaCore
 		/// does: each branch in a slot of its own, an error of one kept there, CalcFromStack on each
 		/// place's items (CalcFromSlots).
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			if (EvaluateIntoSlot(ref state, djr) && state.IsSuccess())
@@ -1017,7 +1017,7 @@ internal partial class FormulaCore
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			䒿 function = other as 䒿;
+			IfNode function = other as IfNode;
 			return function != null && function.GetCode() == GetCode() && function.djr == djr && function.djs == djs && function.djt == djt;
 		}
 

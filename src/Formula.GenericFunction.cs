@@ -17,7 +17,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			string name = FunctionInfo.BuiltInName(djj);
 			SpreadsheetGear.CustomFunctions.Function function = name != null ? state.Owner.FindFunction(name) : null;

@@ -14,15 +14,15 @@ internal partial class FormulaCore
 		{
 		}
 
-		protected abstract void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target);
+		protected abstract void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target);
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			djk.Calc(ref state, value);
 			// A reference (a cell or an area, as 娾/SheetCellReference evaluate) is looked at through its value.
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			state.ResetStatus();
 			Inspect(ref state, value, target);
 			state.PopSlot();
@@ -34,7 +34,7 @@ internal partial class FormulaCore
 		/// (the argument through EvaluateIntoSlot; its error is the value looked at):
 		/// {=ISNUMBER(A1:A3)}, SUMPRODUCT(--ISTEXT(A1:A3)).
 		/// </summary>
-		protected void CalcItems(ref CalcEngine.CalcContext state, 凇 target)
+		protected void CalcItems(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			if (EvaluateIntoSlot(ref state, djk) && !state.HasError)
@@ -49,9 +49,9 @@ internal partial class FormulaCore
 			state.PopSlot();
 		}
 
-		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 value, CalcValue result)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue result)
 		{
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			state.ResetStatus();
 			Inspect(ref state, value, result);
 		}
@@ -74,17 +74,17 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>As InfoTypeFunction, but spread over an array (CalcItems).</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcItems(ref state, target);
 		}
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
 			target.SetValue(Test(value));
 		}
 
-		private bool Test(凇 value)
+		private bool Test(FormulaResult value)
 		{
 			FormulaValueKind kind = value.GetKind();
 			bool result;
@@ -126,7 +126,7 @@ internal partial class FormulaCore
 
 		internal override int GetFunctionNumber() { return 86; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
 			double type;
 			switch (value.GetKind())
@@ -160,12 +160,12 @@ internal partial class FormulaCore
 		internal override int GetFunctionNumber() { return 261; }
 
 		/// <summary>As InfoTypeFunction, but spread over an array (CalcItems), as the IS functions.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcItems(ref state, target);
 		}
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
 			if (!value.IsError())
 			{
@@ -206,7 +206,7 @@ internal partial class FormulaCore
 
 		internal override int GetFunctionNumber() { return 131; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
 			switch (value.GetKind())
 			{
@@ -233,7 +233,7 @@ internal partial class FormulaCore
 
 		internal override int GetFunctionNumber() { return 130; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
 			switch (value.GetKind())
 			{
@@ -264,29 +264,29 @@ internal partial class FormulaCore
 			this.columns = columns;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			double size = 1.0;
 			SheetAreaReference area = djk as SheetAreaReference;
-			宨 external = djk as 宨;
+			ExternalAreaReferenceNode external = djk as ExternalAreaReferenceNode;
 			if (area != null)
 			{
 				size = columns ? Span(area.GetFirstColumn(), area.IsFirstColumnRelative(), area.GetLastColumn(), area.IsLastColumnRelative(), state.currentCol, 16383) : Span(area.GetFirstRow(), area.IsFirstRowRelative(), area.GetLastRow(), area.IsLastRowRelative(), state.currentRow, 1048575);
 			}
 			else if (external != null)
 			{
-				size = columns ? Span(external.욇(), external.읎(), external.정(), external.죜(), state.currentCol, 16383) : Span(external.쬱(), external.첿(), external.춆(), external.칍(), state.currentRow, 1048575);
+				size = columns ? Span(external.GetFirstColumn(), external.IsFirstColumnRelative(), external.GetLastColumn(), external.IsLastColumnRelative(), state.currentCol, 16383) : Span(external.GetFirstRow(), external.IsFirstRowRelative(), external.GetLastRow(), external.IsLastRowRelative(), state.currentRow, 1048575);
 			}
 			else
 			{
 				// Any other argument (a name, OFFSET, INDEX, an array) gives the size of its value:
 				// a reference or an array its rows or columns, a simple value one.
 				state.PushSlot();
-				凇 value = state.ActiveSegment;
+				FormulaResult value = state.ActiveSegment;
 				djk.CalcArray(ref state, value);
 				int rows = 1;
 				int cols = 1;
-				value.뽔(ref rows, ref cols);
+				value.GetSize(ref rows, ref cols);
 				state.PopSlot();
 				if (state.HasError)
 				{
@@ -325,12 +325,12 @@ internal partial class FormulaCore
 
 		internal override int GetFunctionNumber() { return 105; }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			// A reference of several areas (a union, a name of one) is one too (Formula2.CalcArea counts them).
 			int areas = int.MaxValue;
 			djk.CalcArea(ref state, target, ref areas, false);
-			if (djk is SheetAreaReference || djk is 宨 || djk is SheetCellReference || areas < int.MaxValue - 1)
+			if (djk is SheetAreaReference || djk is ExternalAreaReferenceNode || djk is SheetCellReference || areas < int.MaxValue - 1)
 			{
 				target.SetValue(true);
 				return;
@@ -338,7 +338,7 @@ internal partial class FormulaCore
 			// Any other argument (a name, OFFSET, INDEX, CHOOSE) is a reference when its value is one;
 			// an error of its evaluation is what is looked at, not kept.
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			djk.Calc(ref state, value);
 			bool reference = value.IsReference();
 			state.PopSlot();

@@ -17,13 +17,13 @@ internal partial class FormulaCore
 			return index == 1;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, false, result);
 		}
 
 		/// <summary>The array form: spread over an array of values (CalcFromStack for each place's value).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -60,13 +60,13 @@ internal partial class FormulaCore
 			return index == 1;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, false, result);
 		}
 
 		/// <summary>The array form: spread over an array of values (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -75,12 +75,12 @@ internal partial class FormulaCore
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, CalcValue result)
 		{
 			bool vertical = GetFunctionNumber() == 102;
-			凇 table = state.SegmentArray[first + 1];
+			FormulaResult table = state.SegmentArray[first + 1];
 			int index = state.TruncateToInt(state.SegmentArray[first + 2].ToNumber(ref state));
 			bool approximate = ChildCount() <= 3 || state.SegmentArray[first + 3].ToBoolOr(ref state, GetChild(3) is BlankNode);
 			int rows = 1;
 			int columns = 1;
-			table.뽔(ref rows, ref columns);
+			table.GetSize(ref rows, ref columns);
 			if (state.IsSuccess() && index < 1)
 			{
 				state.Error = SpreadsheetGear.ValueError.Value;
@@ -95,7 +95,7 @@ internal partial class FormulaCore
 				return;
 			}
 			state.PushSlot();
-			凇 keys = state.ActiveSegment;
+			FormulaResult keys = state.ActiveSegment;
 			keys.SetOperator(ref state, table, false);
 			keys.Index(ref state, vertical ? 0 : 1, vertical ? 1 : 0, 1, 3);
 			int position = LookupFunctions.Find(ref state, state.SegmentArray[first], keys, approximate ? 1 : 0, GetFunctionNumber());
@@ -105,7 +105,7 @@ internal partial class FormulaCore
 				result.SetErrorFrom(ref state);
 				return;
 			}
-			table.쀉(ref state, vertical ? position : index - 1, vertical ? index - 1 : position, result);
+			table.GetItem(ref state, vertical ? position : index - 1, vertical ? index - 1 : position, result);
 		}
 	}
 
@@ -128,13 +128,13 @@ internal partial class FormulaCore
 			return index > 0;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, false, result);
 		}
 
 		/// <summary>The array form: spread over an array of values (CalcFromStack for each place's value).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -142,17 +142,17 @@ internal partial class FormulaCore
 		/// <summary>The item form: the value, the vector and the result in the slots from first on.</summary>
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, CalcValue result)
 		{
-			凇 vector = state.SegmentArray[first + 1];
+			FormulaResult vector = state.SegmentArray[first + 1];
 			state.PushSlot();
-			凇 values = state.ActiveSegment;
+			FormulaResult values = state.ActiveSegment;
 			int rows = 1;
 			int columns = 1;
-			vector.뽔(ref rows, ref columns);
+			vector.GetSize(ref rows, ref columns);
 			bool vertical = rows >= columns;
 			if (ChildCount() > 2)
 			{
 				values.SetOperator(ref state, state.SegmentArray[first + 2], false);
-				values.뽔(ref rows, ref columns);
+				values.GetSize(ref rows, ref columns);
 				vertical = rows > 1;
 			}
 			else
@@ -164,7 +164,7 @@ internal partial class FormulaCore
 			int position = LookupFunctions.Find(ref state, state.SegmentArray[first], vector, 1, 28);
 			if (position >= 0)
 			{
-				values.쀉(ref state, vertical ? position : 0, vertical ? 0 : position, result);
+				values.GetItem(ref state, vertical ? position : 0, vertical ? 0 : position, result);
 			}
 			else
 			{
@@ -182,7 +182,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			if (ChildCount() == 0)
 			{
@@ -207,20 +207,20 @@ internal partial class FormulaCore
 			return CloneFixedArity(context);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			state.PushSlot();
-			凇 source = state.ActiveSegment;
+			FormulaResult source = state.ActiveSegment;
 			dji[0].CalcArray(ref state, source);
 			int rows = 1;
 			int columns = 1;
-			source.뽔(ref rows, ref columns);
-			ValueTable values = result.삾(columns, rows);
+			source.GetSize(ref rows, ref columns);
+			ValueTable values = result.CreateArray(columns, rows);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					source.쀉(ref state, row, column, values.GetItem(values.GetIndex(column, row)));
+					source.GetItem(ref state, row, column, values.GetItem(values.GetIndex(column, row)));
 				}
 			}
 			state.PopSlot();
@@ -237,7 +237,7 @@ internal partial class FormulaCore
 
 		internal override int GetFunctionNumber() { return 75; }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int area = int.MaxValue;
 			djk.CalcArea(ref state, target, ref area, false);
@@ -268,10 +268,10 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			state.PushSlot();
-			凇 range = state.ActiveSegment;
+			FormulaResult range = state.ActiveSegment;
 			dji[0].CalcArray(ref state, range);
 			if (state.HasError)
 			{
@@ -281,15 +281,15 @@ internal partial class FormulaCore
 			}
 			int rows = 1;
 			int columns = 1;
-			range.뽔(ref rows, ref columns);
+			range.GetSize(ref rows, ref columns);
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			int count = 0;
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					range.쀉(ref state, row, column, item);
+					range.GetItem(ref state, row, column, item);
 					// Reading a cell's error reports it (ArrayGuard's copy of a value): here it is a
 					// cell that is not blank (the V3 walk, Worksheet.18.2.cs CountBlanks, reads no values).
 					state.ResetStatus();
@@ -315,7 +315,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			int first = state.SegmentIndex + 1;
 			int rows = 0;
@@ -326,7 +326,7 @@ internal partial class FormulaCore
 				dji[i].CalcArray(ref state, state.ActiveSegment);
 				int r = 1;
 				int c = 1;
-				state.ActiveSegment.뽔(ref r, ref c);
+				state.ActiveSegment.GetSize(ref r, ref c);
 				if (i > 0 && (r != rows || c != columns))
 				{
 					state.Error = SpreadsheetGear.ValueError.Value;
@@ -335,7 +335,7 @@ internal partial class FormulaCore
 				columns = c;
 			}
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			double sum = 0.0;
 			for (int row = 0; row < rows && state.IsSuccess(); row++)
 			{
@@ -344,7 +344,7 @@ internal partial class FormulaCore
 					double product = 1.0;
 					for (int i = 0; i < dji.Length; i++)
 					{
-						state.SegmentArray[first + i].쀉(ref state, row, column, item);
+						state.SegmentArray[first + i].GetItem(ref state, row, column, item);
 						if (item.IsError())
 						{
 							state.Error = item.GetErrorCode();
@@ -381,7 +381,7 @@ internal partial class FormulaCore
 			return CloneFixedArity(context);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			double[,] a = ReadNumbers(ref state, dji[0]);
 			double[,] b = ReadNumbers(ref state, dji[1]);
@@ -394,7 +394,7 @@ internal partial class FormulaCore
 				result.SetErrorFrom(ref state);
 				return;
 			}
-			ValueTable values = result.삾(a.GetLength(0), b.GetLength(1));
+			ValueTable values = result.CreateArray(a.GetLength(0), b.GetLength(1));
 			for (int row = 0; row < a.GetLength(0); row++)
 			{
 				for (int column = 0; column < b.GetLength(1); column++)
@@ -413,19 +413,19 @@ internal partial class FormulaCore
 		internal static double[,] ReadNumbers(ref CalcEngine.CalcContext state, Formula2 argument)
 		{
 			state.PushSlot();
-			凇 source = state.ActiveSegment;
+			FormulaResult source = state.ActiveSegment;
 			argument.CalcArray(ref state, source);
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			int rows = 1;
 			int columns = 1;
-			source.뽔(ref rows, ref columns);
+			source.GetSize(ref rows, ref columns);
 			double[,] numbers = new double[rows, columns];
 			for (int row = 0; row < rows && state.IsSuccess(); row++)
 			{
 				for (int column = 0; column < columns && state.IsSuccess(); column++)
 				{
-					source.쀉(ref state, row, column, item);
+					source.GetItem(ref state, row, column, item);
 					if (item.IsError())
 					{
 						state.Error = item.GetErrorCode();
@@ -452,12 +452,12 @@ internal partial class FormulaCore
 	/// </summary>
 	internal sealed class OffsetFunction : VariableArgumentFunction
 	{
-		internal OffsetFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, 矰 scope)
+		internal OffsetFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, FormulaScope scope)
 			: base(kind, (NodeFlags)57367, arguments, 78)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			dji[0].Calc(ref state, result);
 			if (state.IsSuccess() && !result.IsReference())
@@ -469,9 +469,9 @@ internal partial class FormulaCore
 				result.SetErrorFrom(ref state);
 				return;
 			}
-			int[] numbers = new int[] { 0, 0, result.쑇(), result.톶() };
+			int[] numbers = new int[] { 0, 0, result.GetRowCount(), result.GetColumnCount() };
 			state.PushSlot();
-			凇 argument = state.ActiveSegment;
+			FormulaResult argument = state.ActiveSegment;
 			for (int i = 1; i < ChildCount() && state.IsSuccess(); i++)
 			{
 				dji[i].Calc(ref state, argument);
@@ -507,10 +507,10 @@ internal partial class FormulaCore
 			GridRect area = new GridRect(top, left, top + height - 1, left + width - 1);
 			if (height == 1 && width == 1)
 			{
-				result.SetReference(result.퉫(), top, left);
+				result.SetReference(result.GetCells(), top, left);
 				return;
 			}
-			result.SetReference(result.퉫(), ref area);
+			result.SetReference(result.GetCells(), ref area);
 		}
 	}
 
@@ -520,7 +520,7 @@ internal partial class FormulaCore
 		/// The zero-based position of value in a one-row or one-column array, or -1 with the error
 		/// in the state (#N/A for an array of more rows and more columns).
 		/// </summary>
-		internal static int Find(ref CalcEngine.CalcContext state, 凇 value, 凇 array, int matchType, int functionId)
+		internal static int Find(ref CalcEngine.CalcContext state, FormulaResult value, FormulaResult array, int matchType, int functionId)
 		{
 			if (!state.IsSuccess())
 			{
@@ -528,7 +528,7 @@ internal partial class FormulaCore
 			}
 			int rows = 1;
 			int columns = 1;
-			array.뽔(ref rows, ref columns);
+			array.GetSize(ref rows, ref columns);
 			if (rows > 1 && columns > 1)
 			{
 				state.Error = SpreadsheetGear.ValueError.NA;

@@ -21,11 +21,11 @@ internal partial class FormulaCore
 		/// The operand goes into a slot of its own (CalcArray where it asks for it); when it gives an
 		/// array, the function is spread over it (UpdateJumpOperators) and the array is the result.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			state.PushSlot();
-			凇 operand = state.ActiveSegment;
+			FormulaResult operand = state.ActiveSegment;
 			if (djk.NeedsArrayCalc())
 			{
 				djk.CalcArray(ref state, operand);
@@ -51,7 +51,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The function of the operand's value, taken as a number.</summary>
-		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 operand, CalcValue result)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult operand, CalcValue result)
 		{
 			double value = operand.ToNumber(ref state);
 			if (!state.HasError)
@@ -78,7 +78,7 @@ internal partial class FormulaCore
 		protected abstract double Compute(ref CalcEngine.CalcContext state, double left, double right);
 
 		/// <summary>As UnaryMathFunction.Calc, for both operands.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateIntoSlot(ref state, djn);
@@ -87,7 +87,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The function of the operands' values, taken as numbers.</summary>
-		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 left, 凇 right, CalcValue result)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult left, FormulaResult right, CalcValue result)
 		{
 			double a = left.ToNumber(ref state);
 			double b = right.ToNumber(ref state);
@@ -395,28 +395,28 @@ internal partial class FormulaCore
 	{
 		internal PiFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 19; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, Math.PI); }
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target) { target.SetNumber(ref state, Math.PI); }
 	}
 
 	internal sealed class TrueFunction : ConstantFunction
 	{
 		internal TrueFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 34; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetValue(true); }
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target) { target.SetValue(true); }
 	}
 
 	internal sealed class FalseFunction : ConstantFunction
 	{
 		internal FalseFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 35; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetValue(false); }
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target) { target.SetValue(false); }
 	}
 
 	internal sealed class NaFunction : ConstantFunction
 	{
 		internal NaFunction(FormulaTokens.FormulaTokenCode kind) : base(kind) { }
 		internal override int GetFunctionNumber() { return 10; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetError(ref state, ValueError.NA); }
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target) { target.SetError(ref state, ValueError.NA); }
 	}
 	/// <summary>ROUND(x, digits) (CalcContext.Round).</summary>
 	internal sealed class RoundFunction : BinaryMathFunction
@@ -452,13 +452,13 @@ internal partial class FormulaCore
 	{
 		internal TruncFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 197) { }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: TRUNC spread over an array (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -513,18 +513,18 @@ internal partial class FormulaCore
 	{
 		internal NotFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
 		internal override int GetFunctionNumber() { return 38; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: NOT spread over an array (柸 for each item).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 operand, CalcValue target)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult operand, CalcValue target)
 		{
 			bool value = operand.ToBool(ref state);
 			if (state.HasError)

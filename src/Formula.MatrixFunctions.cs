@@ -16,7 +16,7 @@ internal partial class FormulaCore
 			return CloneFixedArity(context);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			Matrix.Permutation permutation;
 			int parity;
@@ -45,7 +45,7 @@ internal partial class FormulaCore
 			return CloneFixedArity(context);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			Matrix.Permutation permutation;
 			int parity;
@@ -63,7 +63,7 @@ internal partial class FormulaCore
 			}
 			Matrix inverse = new Matrix(n, n);
 			matrix.LuInverse(permutation, inverse);
-			ValueTable values = result.삾(n, n);
+			ValueTable values = result.CreateArray(n, n);
 			for (int row = 0; row < n; row++)
 			{
 				for (int column = 0; column < n; column++)
@@ -103,7 +103,7 @@ internal partial class FormulaCore
 		/// The argument as a square matrix in its LU factors (row permutation and parity out), or
 		/// null with the error set on the result.
 		/// </summary>
-		internal static Matrix ReadFactored(ref CalcEngine.CalcContext state, Formula2 argument, 凇 result, out Matrix.Permutation permutation, out int parity)
+		internal static Matrix ReadFactored(ref CalcEngine.CalcContext state, Formula2 argument, FormulaResult result, out Matrix.Permutation permutation, out int parity)
 		{
 			Matrix matrix = ReadSquare(ref state, argument);
 			if (matrix == null)

@@ -5,10 +5,10 @@ using System.Runtime.CompilerServices;
 
 internal partial class FormulaCore
 {
-	internal sealed partial class 䭥 : SharedItem<FormulaCore.䭥, FormulaCore.䭥.NameTable2>, IBaseEquatable<FormulaCore.䭥>
+	internal sealed partial class ExternalName : SharedItem<FormulaCore.ExternalName, FormulaCore.ExternalName.NameTable2>, IBaseEquatable<FormulaCore.ExternalName>
 	{
 		[DefaultMember("Item")]
-		internal sealed partial class NameTable2 : SharedItem<FormulaCore.䭥, FormulaCore.䭥.NameTable2>.Pool
+		internal sealed partial class NameTable2 : SharedItem<FormulaCore.ExternalName, FormulaCore.ExternalName.NameTable2>.Pool
 		{
 			private int dhy;
 
@@ -21,7 +21,7 @@ internal partial class FormulaCore
 				this.AllowDuplicates = true;
 			}
 
-			internal FormulaCore.䭥 뽔(BiffStreamBase A_0, int A_1)
+			internal FormulaCore.ExternalName GetByIndex(BiffStreamBase A_0, int A_1)
 			{
 				// An out-of-range index goes through A_0.OnCorruptData() before the lookup. The collection's
 				// items start at offset dhy in the shared list.
@@ -32,14 +32,14 @@ internal partial class FormulaCore
 				return A_0.Cache.NameList[dhy + A_1];
 			}
 
-			internal FormulaCore.䭥 뽔(int A_0, TextCursor A_1)
+			internal FormulaCore.ExternalName Find(int A_0, TextCursor A_1)
 			{
-				FormulaCore.䭥 A_2 = this.TakeSpare();
+				FormulaCore.ExternalName A_2 = this.TakeSpare();
 				A_1.CopyTo(ref A_2.dht);
 				A_2.dhu = A_0;
 				// First try the name scoped to the given sheet, then fall back to the unscoped
 				// (-1) entry. The probe item is released afterwards in either case.
-				FormulaCore.䭥 item = this[A_2];
+				FormulaCore.ExternalName item = this[A_2];
 				if (item == null && A_0 != -1)
 				{
 					A_2.dhu = -1;
@@ -49,16 +49,16 @@ internal partial class FormulaCore
 				return item;
 			}
 
-			internal override FormulaCore.䭥 CreateItem()
+			internal override FormulaCore.ExternalName CreateItem()
 			{
-				return new FormulaCore.䭥(this);
+				return new FormulaCore.ExternalName(this);
 			}
 
 			/// <summary>
 			/// An ExternName record of the link's SupBook (V4's read, called by the .xls globals
 			/// reader): the name's flags, sheet, text and, for a workbook link, its formula.
 			/// </summary>
-			internal void 쐲(BiffRecordStream A_0)
+			internal void ReadExternName(BiffRecordStream A_0)
 			{
 				// The offset is recorded only when the first item is read. It marks where this
 				// collection's items begin in the shared list.
@@ -66,7 +66,7 @@ internal partial class FormulaCore
 				{
 					dhy = A_0.Cache.NameList.Count;
 				}
-				FormulaCore.䭥.NameFlags uf = (FormulaCore.䭥.NameFlags) A_0.ReadUInt16();
+				FormulaCore.ExternalName.NameFlags uf = (FormulaCore.ExternalName.NameFlags) A_0.ReadUInt16();
 				// The file stores the sheet 1-based, with 0 for none. Subtracting 1 gives the -1
 				// "no sheet" value.
 				int sheetIndex = A_0.ReadUInt16() - 1;
@@ -74,7 +74,7 @@ internal partial class FormulaCore
 				int nameLength = A_0.ReadByte();
 				int nameOptions = A_0.ReadByte();
 				FormulaCore.Formula2 ur = null;
-				FormulaCore.䭥 item = this.TakeSpare();
+				FormulaCore.ExternalName item = this.TakeSpare();
 				A_0.ReadStringChars(nameLength, nameOptions, ref item.dht);
 				this.GetCulture().ExpandBuiltInName(ref item.dht);
 				byte[] bytes = null;
@@ -82,14 +82,14 @@ internal partial class FormulaCore
 				{
 					// A formula that is not kept is still skipped by its length. Otherwise the
 					// reader would be misaligned for the next record.
-					if (!this.dhz.쬱())
+					if (!this.dhz.IsDdeOrOleLink())
 					{
 						int formulaLength = A_0.ReadUInt16();
 						if (formulaLength > 0)
 						{
-							if (A_0.Workbook.SaveLinkValues || this.dhz.쪤())
+							if (A_0.Workbook.SaveLinkValues || this.dhz.IsAddIn())
 							{
-								ur = A_0.Document.calcEngine.ParseFormula(formulaLength, A_0, item, false, true, 矰.쀉, null, true, false, false, false);
+								ur = A_0.Document.calcEngine.ParseFormula(formulaLength, A_0, item, false, true, FormulaScope.Default, null, true, false, false, false);
 							}
 							else
 							{
@@ -104,8 +104,8 @@ internal partial class FormulaCore
 						bytes = A_0.ReadBytes(A_0.RemainingLength());
 					}
 				}
-				item.쐲(sheetIndex, ur, uf, bytes);
-				if (!this.dhz.쬱())
+				item.SetData(sheetIndex, ur, uf, bytes);
+				if (!this.dhz.IsDdeOrOleLink())
 				{
 					TextCursor parser = new TextCursor(this.GetWorkbookSet().GetLocale(), item.dht);
 					CellAddress reference;
@@ -120,7 +120,7 @@ internal partial class FormulaCore
 				A_0.Cache.NameList.AddAndReference(item);
 			}
 
-			internal void 쐲(StyleElementReader A_0)
+			internal void ReadDdeItems(StyleElementReader A_0)
 			{
 				A_0.ReadChildren(new SimpleCallback(delegate
 				{
@@ -130,8 +130,8 @@ internal partial class FormulaCore
 						{
 							if (A_0.LocalName() == "ddeItem")
 							{
-								FormulaCore.䭥 item = this.TakeSpare();
-								item.쐲(A_0);
+								FormulaCore.ExternalName item = this.TakeSpare();
+								item.ReadDdeItem(A_0);
 								item = this.Intern(item);
 								A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
 								this.GetContext().EndParse();
@@ -145,17 +145,17 @@ internal partial class FormulaCore
 				}));
 			}
 
-			internal void 쐲(XmlPartWriter A_0)
+			internal void WriteDdeItems(XmlPartWriter A_0)
 			{
 				A_0.WriteStartElement("ddeItems");
-				this.ForEachOrdered(delegate(FormulaCore.䭥 xk)
+				this.ForEachOrdered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.쐲(A_0);
+					xk.WriteDdeItem(A_0);
 				});
 				A_0.WriteEndElement();
 			}
 
-			internal void 쓹(StyleElementReader A_0)
+			internal void ReadOleItems(StyleElementReader A_0)
 			{
 				A_0.ReadChildren(new SimpleCallback(delegate
 				{
@@ -165,8 +165,8 @@ internal partial class FormulaCore
 						{
 							if (A_0.LocalName() == "oleItem")
 							{
-								FormulaCore.䭥 item = this.TakeSpare();
-								item.쓹(A_0);
+								FormulaCore.ExternalName item = this.TakeSpare();
+								item.ReadOleItem(A_0);
 								item = this.Intern(item);
 								A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
 								this.GetContext().EndParse();
@@ -180,17 +180,17 @@ internal partial class FormulaCore
 				}));
 			}
 
-			internal void 쓹(XmlPartWriter A_0)
+			internal void WriteOleItems(XmlPartWriter A_0)
 			{
 				A_0.WriteStartElement("oleItems");
-				this.ForEachOrdered(delegate(FormulaCore.䭥 xk)
+				this.ForEachOrdered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.쓹(A_0);
+					xk.WriteOleItem(A_0);
 				});
 				A_0.WriteEndElement();
 			}
 
-			internal void 엀(StyleElementReader A_0)
+			internal void ReadDefinedNames(StyleElementReader A_0)
 			{
 				// The owning link is set only for the duration of the read, so items can resolve
 				// against it. It is then cleared again.
@@ -199,8 +199,8 @@ internal partial class FormulaCore
 				{
 					if (A_0.LocalName() == "definedName")
 					{
-						FormulaCore.䭥 item = this.TakeSpare();
-						item.엀(A_0);
+						FormulaCore.ExternalName item = this.TakeSpare();
+						item.ReadDefinedName(A_0);
 						item = this.Intern(item);
 						A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
 						this.GetContext().EndParse();
@@ -211,40 +211,40 @@ internal partial class FormulaCore
 				this.GetWorkbookSet().SetCurrentAreaReference((FormulaCore.AreaReferencePtg) null);
 			}
 
-			internal void 엀(XmlPartWriter A_0)
+			internal void WriteDefinedNames(XmlPartWriter A_0)
 			{
 				if (this.Count != 0)
 				{
 					this.GetWorkbookSet().SetCurrentAreaReference(dhz);
 					A_0.WriteStartElement("definedNames");
-					this.ForEachOrdered(delegate(FormulaCore.䭥 xk)
+					this.ForEachOrdered(delegate(FormulaCore.ExternalName xk)
 					{
-						xk.엀(A_0);
+						xk.WriteDefinedName(A_0);
 					});
 					A_0.WriteEndElement();
 					this.GetWorkbookSet().SetCurrentAreaReference((FormulaCore.AreaReferencePtg) null);
 				}
 			}
 
-			internal void 쐲()
+			internal void RebindAll()
 			{
-				this.ForEachUnordered(delegate(FormulaCore.䭥 xk)
+				this.ForEachUnordered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.쓹(true);
+					xk.Rebind(true);
 				});
 			}
 
-			internal void 쐲(Workbook A_0)
+			internal void RebindAllIfSource(Workbook A_0)
 			{
-				this.ForEachUnordered(delegate(FormulaCore.䭥 xk)
+				this.ForEachUnordered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.쐲(A_0);
+					xk.RebindIfSource(A_0);
 				});
 			}
 
-			internal FormulaCore.䭥 뽔(int A_0, TextCursor A_1, string A_2, FormulaCore.Formula2 A_3, FormulaCore.DefinedName A_4, FormulaCore.䭥.NameFlags A_5)
+			internal FormulaCore.ExternalName GetOrAdd(int A_0, TextCursor A_1, string A_2, FormulaCore.Formula2 A_3, FormulaCore.DefinedName A_4, FormulaCore.ExternalName.NameFlags A_5)
 			{
-				FormulaCore.䭥 item = this.TakeSpare();
+				FormulaCore.ExternalName item = this.TakeSpare();
 				if (A_2 != null)
 				{
 					item.dht.식(A_2);
@@ -253,17 +253,17 @@ internal partial class FormulaCore
 				{
 					A_1.CopyTo(ref item.dht);
 				}
-				item.쐲(A_0, A_3, A_5, null);
+				item.SetData(A_0, A_3, A_5, null);
 				item = this.Intern(item);
 				// An existing entry is rebound unless it is already bound to this same target.
 				if (item.GetRefCount() != 0 && (object) item.dhr == (object) A_4)
 					return item;
-				item.쓹(false);
+				item.Rebind(false);
 				return item;
 			}
 		}
 
-		private FormulaCore.䭥.NameFlags dhp;
+		private FormulaCore.ExternalName.NameFlags dhp;
 
 		private bool dhq;
 
@@ -281,29 +281,29 @@ internal partial class FormulaCore
 
 		private byte[] dhx;
 
-		bool IBaseEquatable<FormulaCore.䭥>.BaseEquals(FormulaCore.䭥 A_0)
+		bool IBaseEquatable<FormulaCore.ExternalName>.BaseEquals(FormulaCore.ExternalName A_0)
 		{
-			return 쐲(A_0);
+			return NameEquals(A_0);
 		}
 
-		internal 䭥(FormulaCore.䭥.NameTable2 A_0)
+		internal ExternalName(FormulaCore.ExternalName.NameTable2 A_0)
 			: base(A_0)
 		{
 			dhs = -1;
 			dht = EscapedNameBuffer.EmptyValue;
 		}
 
-		internal SpreadsheetGear.CustomFunctions.Function 욇()
+		internal SpreadsheetGear.CustomFunctions.Function GetFunction()
 		{
-			return this.GetWorkbookSet().calcEngine.FindFunction(쐲(true));
+			return this.GetWorkbookSet().calcEngine.FindFunction(GetNameText(true));
 		}
 
-		internal bool 읎()
+		internal bool IsGuardClaimed()
 		{
 			return dhs >= 0;
 		}
 
-		internal string 쐲(bool A_0)
+		internal string GetNameText(bool A_0)
 		{
 			// The argument picks between the full text and the text from offset 6. The offset form
 			// is only used when the name has the _xlfn. prefix.
@@ -311,27 +311,27 @@ internal partial class FormulaCore
 			return dht.Substring(offset, dht.GetLength() - offset);
 		}
 
-		internal FormulaCore.DefinedName 정()
+		internal FormulaCore.DefinedName GetTarget()
 		{
 			return dhr;
 		}
 
-		internal FormulaCore.AreaReferencePtg 쬱()
+		internal FormulaCore.AreaReferencePtg GetLink()
 		{
 			return this.GetPool().dhz;
 		}
 
-		internal bool 죜()
+		internal bool IsDdeOrOleLink()
 		{
-			return this.쬱().쬱();
+			return this.GetLink().IsDdeOrOleLink();
 		}
 
-		internal FormulaCore.Formula2 쯸()
+		internal FormulaCore.Formula2 GetFormula()
 		{
 			return dhv;
 		}
 
-		internal FormulaCore.矌 첿()
+		internal FormulaCore.矌 GetNodeFlags()
 		{
 			if (dhr != null)
 			{
@@ -346,26 +346,26 @@ internal partial class FormulaCore
 			return FormulaCore.矌.쐲;
 		}
 
-		internal override FormulaCore.䭥 GetSelf()
+		internal override FormulaCore.ExternalName GetSelf()
 		{
 			return this;
 		}
 
 		internal override void OnFirstReference()
 		{
-			this.쬱().AddReference();
+			this.GetLink().AddReference();
 			if (dhv != null)
 			{
 				dhv.AddUse();
 			}
 		}
 
-		internal EscapedNameBuffer 즣()
+		internal EscapedNameBuffer GetNameBuffer()
 		{
 			return dht;
 		}
 
-		internal void 쐲(ref EscapedNameBuffer A_0, bool A_1)
+		internal void AppendNameText(ref EscapedNameBuffer A_0, bool A_1)
 		{
 			if (A_1 || !dht.HasFutureFunctionPrefix())
 			{
@@ -377,7 +377,7 @@ internal partial class FormulaCore
 			}
 		}
 
-		internal int 쩪()
+		internal int GetSheetIndex()
 		{
 			return dhu;
 		}
@@ -403,23 +403,23 @@ internal partial class FormulaCore
 			dhr = null;
 			dht = EscapedNameBuffer.EmptyValue;
 			dhv = null;
-			dhp = FormulaCore.䭥.NameFlags.쐲;
+			dhp = FormulaCore.ExternalName.NameFlags.None;
 			dhq = false;
 			dhu = 0;
 		}
 
-		internal override void CopyFrom(FormulaCore.䭥 A_0)
+		internal override void CopyFrom(FormulaCore.ExternalName A_0)
 		{
-			this.쐲(ref A_0.dht, A_0.dhu, A_0.dhv, A_0.dhp, (A_0.dhx == null ? null : (byte[])A_0.dhx.Clone()) /* V4 sg_㣕.쐲: a copy of the kept record bytes (guess) */);
+			this.SetData(ref A_0.dht, A_0.dhu, A_0.dhv, A_0.dhp, (A_0.dhx == null ? null : (byte[])A_0.dhx.Clone()) /* V4 sg_㣕.쐲: a copy of the kept record bytes (guess) */);
 		}
 
-		internal void 쐲(ref EscapedNameBuffer A_0, int A_1, FormulaCore.Formula2 A_2, FormulaCore.䭥.NameFlags A_3, byte[] A_4)
+		internal void SetData(ref EscapedNameBuffer A_0, int A_1, FormulaCore.Formula2 A_2, FormulaCore.ExternalName.NameFlags A_3, byte[] A_4)
 		{
 			dht = new EscapedNameBuffer(ref A_0);
-			this.쐲(A_1, A_2, A_3, A_4);
+			this.SetData(A_1, A_2, A_3, A_4);
 		}
 
-		internal void 쐲(int A_0, FormulaCore.Formula2 A_1, FormulaCore.䭥.NameFlags A_2, byte[] A_3)
+		internal void SetData(int A_0, FormulaCore.Formula2 A_1, FormulaCore.ExternalName.NameFlags A_2, byte[] A_3)
 		{
 			dhp = A_2;
 			dhu = A_0;
@@ -430,21 +430,21 @@ internal partial class FormulaCore
 
 		internal FormulaCore.矌 춆()
 		{
-			쓹(false);
-			return this.첿();
+			Rebind(false);
+			return this.GetNodeFlags();
 		}
 
-		internal FormulaCore.䰚 쐲(Workbook A_0, int A_1, int A_2)
+		internal FormulaCore.ExternSheetEntry GetExternSheetEntry(Workbook A_0, int A_1, int A_2)
 		{
-			FormulaCore.AreaReferencePtg owner = this.쬱();
+			FormulaCore.AreaReferencePtg owner = this.GetLink();
 			FormulaCore.AreaReferencePtg.AreaEndPtg first = null;
 			FormulaCore.AreaReferencePtg.AreaEndPtg last = null;
 			if (A_1 >= 0 && A_2 >= 0)
 			{
-				first = owner.뽔(A_1);
-				last = owner.뽔(A_2);
+				first = owner.GetSheet(A_1);
+				last = owner.GetSheet(A_2);
 			}
-			return A_0.GetPivotCachesInternal().뽔(owner, first, last, false);
+			return A_0.GetPivotCachesInternal().GetEntry(owner, first, last, false);
 		}
 
 		internal override void OnLastRelease()
@@ -452,31 +452,31 @@ internal partial class FormulaCore
 			dht = EscapedNameBuffer.EmptyValue;
 			if (dhv != null)
 			{
-				dhv.ReleaseUse(this.쬱().GetContext());
+				dhv.ReleaseUse(this.GetLink().GetContext());
 			}
-			this.쬱().Release();
+			this.GetLink().Release();
 		}
 
-		internal void 쐲(Workbook A_0)
+		internal void RebindIfSource(Workbook A_0)
 		{
 			if (dhr != null && (object) dhr.千() == (object) A_0)
 			{
-				쓹(true);
+				Rebind(true);
 			}
 		}
 
-		internal void 쓹(bool A_0)
+		internal void Rebind(bool A_0)
 		{
-			FormulaCore.䭥.NameTable2 collection = this.GetPool();
+			FormulaCore.ExternalName.NameTable2 collection = this.GetPool();
 			CalcEngine calc = collection.GetWorkbookSet().calcEngine;
 			FormulaCore.AreaReferencePtg link = collection.dhz;
-			Workbook source = link.쑇();
+			Workbook source = link.GetOpenBook();
 			FormulaCore.DefinedName target = null;
 			int sheet = dhu;
 			FormulaCore.Formula2 formula = dhv;
 			// Rebinding first tries a name on the recorded sheet, then a workbook-level name. On
 			// the fallback the sheet becomes -1.
-			if (source != null && !link.쪤())
+			if (source != null && !link.IsAddIn())
 			{
 				if (sheet >= 0 && sheet < source.GetSheetCountInternal())
 				{
@@ -505,7 +505,7 @@ internal partial class FormulaCore
 			if ((object) target != (object) dhr || sheet != dhu || (object) formula != (object) dhv)
 			{
 				bool recalculate = false;
-				FormulaCore.矌 previousKind = this.첿();
+				FormulaCore.矌 previousKind = this.GetNodeFlags();
 				uint state = this.DetachReferences();
 				if ((object) target != (object) dhr)
 				{
@@ -521,7 +521,7 @@ internal partial class FormulaCore
 							FormulaCore.CopyContext copier = new FormulaCore.CopyContext(source.GetSheet(0), collection.dhz.GetWorkbook().GetSheet(0), false, default(GridRect), default(GridRect), false, false);
 							recalculate = calc.Position.Count() == 0 && state != 0u;
 							copier.SetExtraOption(true);
-							formula = copier.CopyFormula(sourceFormula, 0, 0, 0, 0, 矰.쀉, (Worksheet) null, false);
+							formula = copier.CopyFormula(sourceFormula, 0, 0, 0, 0, FormulaScope.Default, (Worksheet) null, false);
 						}
 						if (formula == null)
 						{
@@ -577,7 +577,7 @@ internal partial class FormulaCore
 			return HashHelper.Combine(HashHelper.HashFolded(dht.GetChars(), 1, dht.GetLength()), dhu);
 		}
 
-		internal bool 쐲(FormulaCore.䭥 A_0)
+		internal bool NameEquals(FormulaCore.ExternalName A_0)
 		{
 			return this.GetCulture().NameBuffersEqual(ref dht, ref A_0.dht) && dhu == A_0.dhu;
 		}
@@ -597,7 +597,7 @@ internal partial class FormulaCore
 			return false;
 		}
 
-		internal void 쐲(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
+		internal void Evaluate(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
 		{
 			if (dhr != null)
 			{
@@ -615,15 +615,15 @@ internal partial class FormulaCore
 				A_0.UnmarkVisited((object) this, ref dhs, flag, num2);
 				return;
 			}
-			((FormulaCore.CalcValue) A_1).SetError(ref A_0, this.엀());
+			((FormulaCore.CalcValue) A_1).SetError(ref A_0, this.GetUnresolvedError());
 		}
 
 		/// <summary>
 		/// An unresolved name gives #NAME?. For a link where 죜() holds, it gives #REF! instead.
 		/// </summary>
-		private SpreadsheetGear.ValueError 엀()
+		private SpreadsheetGear.ValueError GetUnresolvedError()
 		{
-			if (!this.죜())
+			if (!this.IsDdeOrOleLink())
 			{
 				return SpreadsheetGear.ValueError.Name;
 			}
@@ -658,27 +658,27 @@ internal partial class FormulaCore
 				dhr.엀(ref A_0);
 				return;
 			}
-			if (dhv != null && this.켔())
+			if (dhv != null && this.TryClaimGuard())
 			{
 				dhw = A_0.NodeCount();
 				dhv.ScheduleEvaluation(ref A_0);
 				return;
 			}
-			if (this.읎() && dhw > 0 && dhw == A_0.NodeCount())
+			if (this.IsGuardClaimed() && dhw > 0 && dhw == A_0.NodeCount())
 			{
 				dhw = 0;
-				this.칍();
+				this.ReleaseGuard();
 				A_0.PopToken();
 			}
 			else
 			{
 				A_0.PopToken();
 				A_0.PushSlot();
-				((FormulaCore.CalcValue) A_0.ActiveSegment).SetError(ref A_0, this.엀());
+				((FormulaCore.CalcValue) A_0.ActiveSegment).SetError(ref A_0, this.GetUnresolvedError());
 			}
 		}
 
-		internal void 칍()
+		internal void ReleaseGuard()
 		{
 			dhs = -1;
 		}
@@ -687,7 +687,7 @@ internal partial class FormulaCore
 		/// This claims the guard once. It returns false if evaluation is already in progress (dhs
 		/// is not -1).
 		/// </summary>
-		internal bool 켔()
+		internal bool TryClaimGuard()
 		{
 			if (dhs != -1)
 			{
@@ -709,73 +709,73 @@ internal partial class FormulaCore
 		}
 #endif
 
-		internal void 쐲(out TextCursor A_0)
+		internal void CreateNameCursor(out TextCursor A_0)
 		{
 			A_0 = new TextCursor(this.GetWorkbookSet().GetLocale(), dht);
 		}
 
-		internal void 쐲(StyleElementReader A_0)
+		internal void ReadDdeItem(StyleElementReader A_0)
 		{
-			FormulaCore.䭥.ug ug = new FormulaCore.䭥.ug();
+			FormulaCore.ExternalName.ug ug = new FormulaCore.ExternalName.ug();
 			ug.dil = A_0;
 			ug.dim = this;
-			dhp = FormulaCore.䭥.NameFlags.죜;
-			ug.dil.ForEachAttribute(new SimpleCallback(ug.쐲));
-			ug.dil.ReadChildren(new SimpleCallback(ug.쓹));
+			dhp = FormulaCore.ExternalName.NameFlags.ClipboardFormat;
+			ug.dil.ForEachAttribute(new SimpleCallback(ug.ReadAttribute));
+			ug.dil.ReadChildren(new SimpleCallback(ug.ReadChild));
 			this.MarkModified();
 		}
 
-		internal void 쓹(StyleElementReader A_0)
+		internal void ReadOleItem(StyleElementReader A_0)
 		{
-			FormulaCore.䭥.uh uh = new FormulaCore.䭥.uh();
+			FormulaCore.ExternalName.uh uh = new FormulaCore.ExternalName.uh();
 			uh.din = A_0;
-			uh.쓹 = this;
-			dhp = FormulaCore.䭥.NameFlags.정;
-			uh.din.ForEachAttribute(new SimpleCallback(uh.쐲));
+			uh.Item = this;
+			dhp = FormulaCore.ExternalName.NameFlags.OleLink;
+			uh.din.ForEachAttribute(new SimpleCallback(uh.ReadAttribute));
 			uh.din.ReadNoChildren();
 			this.MarkModified();
 		}
 
-		internal void 엀(StyleElementReader A_0)
+		internal void ReadDefinedName(StyleElementReader A_0)
 		{
-			FormulaCore.䭥.ui ui = new FormulaCore.䭥.ui();
+			FormulaCore.ExternalName.ui ui = new FormulaCore.ExternalName.ui();
 			ui.dio = A_0;
-			ui.쓹 = this;
+			ui.Item = this;
 			ui.욇 = this.GetWorkbookSet();
 			ui.욇.formulaBuffer.SetLength(0);
-			ui.엀 = -1;
-			ui.dio.ForEachAttribute(new SimpleCallback(ui.쐲));
+			ui.SheetId = -1;
+			ui.dio.ForEachAttribute(new SimpleCallback(ui.ReadAttribute));
 			FormulaCore.Formula2 ur = null;
 			if (ui.욇.formulaBuffer.Length() != 0)
 			{
 				TextCursor parser = new TextCursor(ui.dio.GetDefaultMode(), ui.욇.formulaBuffer);
 				CalcEngine fab = ui.욇.calcEngine;
 				parser.Skip('=');
-				ur = fab.Parse(ref parser, this.GetWorkbook().GetSheet(0), 0, 0, 矰.쀉, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
+				ur = fab.Parse(ref parser, this.GetWorkbook().GetSheet(0), 0, 0, FormulaScope.Default, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
 			}
-			this.쐲(ui.엀, ur, (FormulaCore.䭥.NameFlags) 0, null);
+			this.SetData(ui.SheetId, ur, (FormulaCore.ExternalName.NameFlags) 0, null);
 		}
 
-		internal void 쐲(XmlPartWriter A_0)
+		internal void WriteDdeItem(XmlPartWriter A_0)
 		{
 			A_0.WriteStartElement("ddeItem");
 			A_0.WriteTextAttribute("name", ref dht);
-			if ((dhp & FormulaCore.䭥.NameFlags.읎) != 0)
+			if ((dhp & FormulaCore.ExternalName.NameFlags.Ole) != 0)
 			{
 				A_0.WriteBoolAttribute("ole", true);
 			}
-			if ((dhp & FormulaCore.䭥.NameFlags.엀) != 0)
+			if ((dhp & FormulaCore.ExternalName.NameFlags.Advise) != 0)
 			{
 				A_0.WriteBoolAttribute("advise", true);
 			}
-			if ((dhp & FormulaCore.䭥.NameFlags.욇) != 0)
+			if ((dhp & FormulaCore.ExternalName.NameFlags.PreferPicture) != 0)
 			{
 				A_0.WriteBoolAttribute("preferPic", true);
 			}
 			A_0.WriteEndElement();
 		}
 
-		internal void 쓹(XmlPartWriter A_0)
+		internal void WriteOleItem(XmlPartWriter A_0)
 		{
 			A_0.WriteStartElement("oleItem");
 			A_0.WriteTextAttribute("name", ref dht);
@@ -783,22 +783,22 @@ internal partial class FormulaCore
 			{
 				A_0.WriteBoolAttribute("icon", true);
 			}
-			if ((dhp & FormulaCore.䭥.NameFlags.엀) != 0)
+			if ((dhp & FormulaCore.ExternalName.NameFlags.Advise) != 0)
 			{
 				A_0.WriteBoolAttribute("advise", true);
 			}
-			if ((dhp & FormulaCore.䭥.NameFlags.욇) != 0)
+			if ((dhp & FormulaCore.ExternalName.NameFlags.PreferPicture) != 0)
 			{
 				A_0.WriteBoolAttribute("preferPic", true);
 			}
 			A_0.WriteEndElement();
 		}
 
-		internal void 엀(XmlPartWriter A_0)
+		internal void WriteDefinedName(XmlPartWriter A_0)
 		{
 			A_0.WriteStartElement("definedName");
 			A_0.WriteTextAttribute("name", ref dht);
-			if (dhv is FormulaCore.ExternalReference || dhv is FormulaCore.宨)
+			if (dhv is FormulaCore.ExternalReference || dhv is FormulaCore.ExternalAreaReferenceNode)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{
@@ -809,21 +809,21 @@ internal partial class FormulaCore
 					A_0.WriteTextAttribute("refersTo", ref book.formulaBuffer);
 				}
 			}
-			if (dhu >= 0 && dhu < this.쬱().GetSheetCount())
+			if (dhu >= 0 && dhu < this.GetLink().GetSheetCount())
 			{
 				A_0.WriteIntAttribute("sheetId", dhu);
 			}
 			A_0.WriteEndElement();
 		}
 
-		internal void 쐲(BiffRecordStream A_0, int A_1)
+		internal void WriteExternName(BiffRecordStream A_0, int A_1)
 		{
-			((IndexedItem<FormulaCore.䭥>)this).SetSlotIndex(A_1);
+			((IndexedItem<FormulaCore.ExternalName>)this).SetSlotIndex(A_1);
 			A_0.BeginRecord(BiffRecordStream.RecordType.ExternName);
 			A_0.WriteUInt16((int) dhp);
 			// This writes the sheet 1-based, with 0 meaning no sheet or out of range, mirroring
 			// the read above.
-			A_0.WriteUInt16((dhu >= 0 && dhu < this.쬱().GetSheetCount()) ? (dhu + 1) : 0);
+			A_0.WriteUInt16((dhu >= 0 && dhu < this.GetLink().GetSheetCount()) ? (dhu + 1) : 0);
 			A_0.WriteZeros(2);
 			A_0.TextBuilder.SetText(ref dht);
 			int builtInIndex = this.GetCulture().IndexOfBuiltInName(ref A_0.TextBuilder);
@@ -839,7 +839,7 @@ internal partial class FormulaCore
 			A_0.WriteByte(length);
 			A_0.WriteByte(wide);
 			A_0.WriteStringChars(ref A_0.TextBuilder, length, wide);
-			if (dhv is FormulaCore.ExternalReference || dhv is FormulaCore.宨)
+			if (dhv is FormulaCore.ExternalReference || dhv is FormulaCore.ExternalAreaReferenceNode)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{
@@ -855,7 +855,7 @@ internal partial class FormulaCore
 					}
 				}
 			}
-			else if (!this.죜())
+			else if (!this.IsDdeOrOleLink())
 			{
 				A_0.WriteUInt16(0);
 			}
@@ -867,7 +867,7 @@ internal partial class FormulaCore
 		}
 
 		[SpecialName]
-		internal FormulaCore.䭥.NameFlags 쿛()
+		internal FormulaCore.ExternalName.NameFlags GetNameFlags()
 		{
 			return dhp;
 		}

@@ -7,7 +7,7 @@ internal partial class FormulaCore
 	internal static bool EvaluateIntoSlot(ref CalcEngine.CalcContext state, Formula2 operand)
 	{
 		state.PushSlot();
-		凇 value = state.ActiveSegment;
+		FormulaResult value = state.ActiveSegment;
 		if (operand.NeedsArrayCalc())
 		{
 			operand.CalcArray(ref state, value);
@@ -58,7 +58,7 @@ internal partial class FormulaCore
 			return node != null && node.GetType() == GetType() && node.operand == operand;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateIntoSlot(ref state, operand);
@@ -142,7 +142,7 @@ internal partial class FormulaCore
 			return node != null && node.left == left && node.right == right;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateIntoSlot(ref state, left);
@@ -214,7 +214,7 @@ internal partial class FormulaCore
 			return constant != null && constant.GetType() == GetType() && constant.text == text;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetValue(text);
 		}

@@ -58,19 +58,19 @@ internal partial class FormulaCore
 	/// pasted operand): the value, the array form, the reference and the collected values are the
 	/// inner formula's.
 	/// </summary>
-	internal sealed class 㵆 : InnerNode
+	internal sealed class ParenNode : InnerNode
 	{
-		internal 㵆(Formula2 inner)
+		internal ParenNode(Formula2 inner)
 			: base(FormulaTokens.FormulaTokenCode.Paren, inner)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			inner.Calc(ref state, target);
 		}
 
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			inner.CalcArray(ref state, result);
 		}
@@ -80,7 +80,7 @@ internal partial class FormulaCore
 			inner.CollectValues(ref state);
 		}
 
-		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal override void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			inner.CalcArea(ref state, target, ref area, asArray);
 		}
@@ -92,7 +92,7 @@ internal partial class FormulaCore
 
 		protected override Formula2 Wrap(Formula2 mapped)
 		{
-			return new 㵆(mapped);
+			return new ParenNode(mapped);
 		}
 	}
 
@@ -108,10 +108,10 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			inner.Calc(ref state, target);
-			target.쟐(ref state);
+			target.ResolveToSingleValue(ref state);
 		}
 
 		protected override Formula2 Wrap(Formula2 mapped)

@@ -50,10 +50,10 @@ internal partial class FormulaCore
 		/// reference (#VALUE!) or one on other cells than the first operand's (#VALUE!) puts the
 		/// error in target and gives false.
 		/// </summary>
-		private static bool TryGetArea(ref CalcEngine.CalcContext state, Formula2 operand, 凇 target, ref CellTable cells, out GridRect area)
+		private static bool TryGetArea(ref CalcEngine.CalcContext state, Formula2 operand, FormulaResult target, ref CellTable cells, out GridRect area)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			operand.Calc(ref state, value);
 			area = default(GridRect);
 			bool found = false;
@@ -61,10 +61,10 @@ internal partial class FormulaCore
 			{
 			case FormulaValueKind.CellReference:
 			case FormulaValueKind.AreaReference:
-				if (cells == null || cells == value.퉫())
+				if (cells == null || cells == value.GetCells())
 				{
-					cells = value.퉫();
-					area = new GridRect(value.drf, value.drb, value.drf + value.쑇() - 1, value.drb + value.톶() - 1);
+					cells = value.GetCells();
+					area = new GridRect(value.drf, value.drb, value.drf + value.GetRowCount() - 1, value.drb + value.GetColumnCount() - 1);
 					found = true;
 				}
 				else
@@ -89,7 +89,7 @@ internal partial class FormulaCore
 			return node != null && node.GetType() == GetType() && node.GetCode() == GetCode() && node.left == left && node.right == right;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CellTable cells = null;
 			if (TryGetArea(ref state, left, target, ref cells, out GridRect first) && TryGetArea(ref state, right, target, ref cells, out GridRect second))
@@ -109,7 +109,7 @@ internal partial class FormulaCore
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			if (value.GetKind() == FormulaValueKind.Error)
 			{
@@ -119,9 +119,9 @@ internal partial class FormulaCore
 			{
 				state.StartRow = value.drf;
 				state.StartCol = value.drb;
-				state.EndRow = value.drf + value.쑇() - 1;
-				state.EndCol = value.drb + value.톶() - 1;
-				value.퉫().CollectValues(ref state);
+				state.EndRow = value.drf + value.GetRowCount() - 1;
+				state.EndCol = value.drb + value.GetColumnCount() - 1;
+				value.GetCells().CollectValues(ref state);
 			}
 			state.PopSlot();
 		}
@@ -223,7 +223,7 @@ internal partial class FormulaCore
 			right.CollectValues(ref state);
 		}
 
-		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal override void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			left.CalcArea(ref state, target, ref area, asArray);
 			if (area > 0)

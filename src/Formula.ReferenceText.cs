@@ -66,7 +66,7 @@ internal partial class FormulaCore
 		/// </summary>
 		protected override bool AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
-			return externalSheet.쐲(ref state, ref text);
+			return externalSheet.AppendReferenceText(ref state, ref text);
 		}
 
 		protected override void EmitSheet(ref CalcEngine.CalcContext state)
@@ -122,12 +122,12 @@ internal partial class FormulaCore
 		}
 	}
 
-	internal partial class 宨
+	internal partial class ExternalAreaReferenceNode
 	{
 		/// <summary>The external sheet entry's book and sheet part (䰚.쐲(ref ctx, ref text), with its separator), then the area as 娾 writes it.</summary>
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			if (externalSheet.쐲(ref state, ref text))
+			if (externalSheet.AppendReferenceText(ref state, ref text))
 			{
 				SheetAreaReference.AppendArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, ref text);
 			}
@@ -142,7 +142,7 @@ internal partial class FormulaCore
 	}
 
 	/// <summary>A deleted area: #REF! in the context's culture.</summary>
-	internal partial class 崒
+	internal partial class DeletedAreaReferenceNode
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
@@ -182,7 +182,7 @@ internal partial class FormulaCore
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			if (externalSheet.쐲(ref state, ref text))
+			if (externalSheet.AppendReferenceText(ref state, ref text))
 			{
 				text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
 			}
@@ -203,7 +203,7 @@ internal partial class FormulaCore
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			if (externalSheet.쐲(ref state, ref text))
+			if (externalSheet.AppendReferenceText(ref state, ref text))
 			{
 				text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
 			}
@@ -251,23 +251,23 @@ internal partial class FormulaCore
 		{
 			if (externalName != null)
 			{
-				if (!externalSheet.얱().왦())
+				if (!externalSheet.GetBook().IsInternal())
 				{
-					externalSheet.쓹(ref state, ref text);
+					externalSheet.AppendBookPrefix(ref state, ref text);
 				}
-				text.식(externalName.쐲(true));
+				text.식(externalName.GetNameText(true));
 				return;
 			}
-			if (externalSheet.쯸() == null && definedName.GetSheet() != null)
+			if (externalSheet.GetFirstWorksheet() == null && definedName.GetSheet() != null)
 			{
 				// A copied sheet's node (Formula.CopyContext.cs) holds the name through its book's
 				// entry, with no sheet: the sheet written is the name's own.
-				if (!externalSheet.쐲(ref state, definedName.GetSheet().Index, ref text, false))
+				if (!externalSheet.AppendReferenceText(ref state, definedName.GetSheet().Index, ref text, false))
 				{
 					return;
 				}
 			}
-			else if (!externalSheet.쐲(ref state, ref text))
+			else if (!externalSheet.AppendReferenceText(ref state, ref text))
 			{
 				return;
 			}
@@ -282,7 +282,7 @@ internal partial class FormulaCore
 		{
 			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteSheetEntry(externalSheet);
-			state.emitter.WriteUInt16((externalName != null ? ((IndexedItem<䭥>)externalName).GetSlotIndex() : System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName)) + 1);
+			state.emitter.WriteUInt16((externalName != null ? ((IndexedItem<ExternalName>)externalName).GetSlotIndex() : System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName)) + 1);
 			state.emitter.WriteUInt16(0);
 		}
 	}

@@ -35,7 +35,7 @@ internal partial class FormulaCore
 			state.StartRow = PlacedRow(ref state);
 			state.EndRow = IsRowRelative() ? (state.StartRow + index - 1) & 1048575 : state.StartRow;
 			state.StartCol = state.EndCol = PlacedColumn(ref state);
-			return externalSheet.쐲(ref state, this, mode) ? qw.Prepared : qw.쀉 | qw.삾;
+			return externalSheet.AdvanceChains(ref state, this, mode) ? qw.Prepared : qw.쀉 | qw.삾;
 		}
 	}
 
@@ -52,7 +52,7 @@ internal partial class FormulaCore
 		}
 	}
 
-	internal partial class 宨
+	internal partial class ExternalAreaReferenceNode
 	{
 		/// <summary>
 		/// The dependency check of an area through an external sheet entry, as 娾.枭 does: the area
@@ -64,7 +64,7 @@ internal partial class FormulaCore
 			state.StartCol = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
 			state.EndRow = lastRowRelative ? (lastRow + state.currentRow + index - 1) & 1048575 : lastRow;
 			state.EndCol = lastColumnRelative ? (lastColumn + state.currentCol) & 16383 : lastColumn;
-			return externalSheet.쐲(ref state, this, mode) ? qw.Prepared : qw.쀉 | qw.삾;
+			return externalSheet.AdvanceChains(ref state, this, mode) ? qw.Prepared : qw.쀉 | qw.삾;
 		}
 	}
 

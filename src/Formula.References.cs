@@ -24,9 +24,9 @@ internal partial class FormulaCore
 
 		private readonly bool lastColumnRelative;
 
-		private readonly 矰 referenceMode;
+		private readonly FormulaScope referenceMode;
 
-		internal SheetAreaReference(FormulaTokens.FormulaTokenCode token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+		internal SheetAreaReference(FormulaTokens.FormulaTokenCode token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, FormulaScope referenceMode)
 			: base(token, 0, 0)
 		{
 			this.sheet = sheet;
@@ -71,7 +71,7 @@ internal partial class FormulaCore
 		/// 凇 reads its cells on demand (size, items, 쟐). V0's copy of the values into an array
 		/// (戅.쀉(ref ctx, 凇)) is no longer used here.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			state.StartRow = firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow;
 			state.StartCol = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
@@ -120,9 +120,9 @@ internal partial class FormulaCore
 	/// An area reference through an external sheet entry (䰚): a 3-D reference, or one into
 	/// another workbook (CalcEngine.CreateExternalAreaReference).
 	/// </summary>
-	internal partial class 宨 : Formula2
+	internal partial class ExternalAreaReferenceNode : Formula2
 	{
-		private readonly 䰚 externalSheet;
+		private readonly ExternSheetEntry externalSheet;
 
 		private readonly int firstRow;
 
@@ -140,9 +140,9 @@ internal partial class FormulaCore
 
 		private readonly bool lastColumnRelative;
 
-		private readonly 矰 referenceMode;
+		private readonly FormulaScope referenceMode;
 
-		internal 宨(FormulaTokens.FormulaTokenCode token, 䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+		internal ExternalAreaReferenceNode(FormulaTokens.FormulaTokenCode token, ExternSheetEntry externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, FormulaScope referenceMode)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -157,31 +157,31 @@ internal partial class FormulaCore
 			this.referenceMode = referenceMode;
 		}
 
-		internal 䰚 엀() => externalSheet;
+		internal ExternSheetEntry GetExternalSheet() => externalSheet;
 
 		internal override bool HasRelativeReferences() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
 
-		internal int 쬱() => firstRow;
+		internal int GetFirstRow() => firstRow;
 
-		internal int 욇() => firstColumn;
+		internal int GetFirstColumn() => firstColumn;
 
-		internal int 춆() => lastRow;
+		internal int GetLastRow() => lastRow;
 
-		internal int 정() => lastColumn;
+		internal int GetLastColumn() => lastColumn;
 
-		internal bool 첿() => firstRowRelative;
+		internal bool IsFirstRowRelative() => firstRowRelative;
 
-		internal bool 읎() => firstColumnRelative;
+		internal bool IsFirstColumnRelative() => firstColumnRelative;
 
-		internal bool 칍() => lastRowRelative;
+		internal bool IsLastRowRelative() => lastRowRelative;
 
-		internal bool 죜() => lastColumnRelative;
+		internal bool IsLastColumnRelative() => lastColumnRelative;
 
 		/// <summary>
 		/// The area as seen from the cell at row, column: each relative part is an offset from
 		/// that cell, wrapped into the grid (1048576 rows, 16384 columns).
 		/// </summary>
-		internal void 뽔(int row, int column, out GridRect area)
+		internal void GetAreaAt(int row, int column, out GridRect area)
 		{
 			int top = firstRowRelative ? (firstRow + row) & 1048575 : firstRow;
 			int left = firstColumnRelative ? (firstColumn + column) & 16383 : firstColumn;
@@ -192,7 +192,7 @@ internal partial class FormulaCore
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			宨 area = other as 宨;
+			ExternalAreaReferenceNode area = other as ExternalAreaReferenceNode;
 			return area != null && area.GetType() == GetType() && area.GetCode() == GetCode() && area.externalSheet == externalSheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
 		}
 
@@ -200,35 +200,35 @@ internal partial class FormulaCore
 		/// The area, placed from the cell being calculated, is put in the context and evaluated
 		/// through the sheet entry: one sheet gives its cells, a span #VALUE!, no sheet #REF!.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
-			뽔(state.currentRow, state.currentCol, out GridRect area);
+			GetAreaAt(state.currentRow, state.currentCol, out GridRect area);
 			state.StartRow = area.MinRow;
 			state.StartCol = area.MinColumn;
 			state.EndRow = area.MaxRow;
 			state.EndCol = area.MaxColumn;
-			externalSheet.쐲(ref state, target);
+			externalSheet.MakeReference(ref state, target);
 		}
 
 		/// <summary>The area, placed as in Calc, is kept in its link's snapshot (䰚.엀(ref ctx)).</summary>
 		internal override void KeepLinkValues(ref CalcEngine.CalcContext state)
 		{
-			뽔(state.currentRow, state.currentCol, out GridRect area);
+			GetAreaAt(state.currentRow, state.currentCol, out GridRect area);
 			state.StartRow = area.MinRow;
 			state.StartCol = area.MinColumn;
 			state.EndRow = area.MaxRow;
 			state.EndCol = area.MaxColumn;
-			externalSheet.엀(ref state);
+			externalSheet.KeepLinkValues(ref state);
 		}
 
 		/// <summary>As 娾: the area placed from A1, when the sheet entry is that one sheet.</summary>
 		internal override bool TryGetRange(Worksheet sheet, ref GridRect range)
 		{
-			if (externalSheet.쯸() != sheet || externalSheet.첿() != sheet)
+			if (externalSheet.GetFirstWorksheet() != sheet || externalSheet.GetLastWorksheet() != sheet)
 			{
 				return false;
 			}
-			뽔(0, 0, out range);
+			GetAreaAt(0, 0, out range);
 			return true;
 		}
 
@@ -238,12 +238,12 @@ internal partial class FormulaCore
 		/// </summary>
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
-			뽔(state.currentRow, state.currentCol, out GridRect area);
+			GetAreaAt(state.currentRow, state.currentCol, out GridRect area);
 			state.StartRow = area.MinRow;
 			state.StartCol = area.MinColumn;
 			state.EndRow = area.MaxRow;
 			state.EndCol = area.MaxColumn;
-			externalSheet.쐲(ref state);
+			externalSheet.CollectValues(ref state);
 		}
 
 		/// <summary>As ExternalReference: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
@@ -273,20 +273,20 @@ internal partial class FormulaCore
 	}
 
 	/// <summary>A deleted area (AreaErr token): it evaluates to #REF!.</summary>
-	internal partial class 崒 : Formula2
+	internal partial class DeletedAreaReferenceNode : Formula2
 	{
-		internal 崒(FormulaTokens.FormulaTokenCode token)
+		internal DeletedAreaReferenceNode(FormulaTokens.FormulaTokenCode token)
 			: base(token, 0, 0)
 		{
 		}
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			return other is 崒 && other.GetCode() == GetCode();
+			return other is DeletedAreaReferenceNode && other.GetCode() == GetCode();
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
@@ -337,7 +337,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The name's formula is evaluated into the target; a name without one gives #NAME?.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			Name().Calc(ref state, target);
 		}
@@ -347,7 +347,7 @@ internal partial class FormulaCore
 			Name().CollectValues(ref state);
 		}
 
-		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal override void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			Name().CalcArea(ref state, target, ref area, asArray);
 		}
@@ -384,13 +384,13 @@ internal partial class FormulaCore
 	/// </summary>
 	internal partial class ExternalNameNode : Formula2
 	{
-		private readonly 䰚 externalSheet;
+		private readonly ExternSheetEntry externalSheet;
 
-		private readonly 䭥 externalName;
+		private readonly ExternalName externalName;
 
 		private readonly DefinedName definedName;
 
-		internal ExternalNameNode(FormulaTokens.FormulaTokenCode token, 䰚 externalSheet, 䭥 externalName, DefinedName definedName)
+		internal ExternalNameNode(FormulaTokens.FormulaTokenCode token, ExternSheetEntry externalSheet, ExternalName externalName, DefinedName definedName)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -405,11 +405,11 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The other workbook's name, or else this workbook's name of the other sheet, is evaluated into the target.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			if (externalName != null)
 			{
-				externalName.쐲(ref state, target);
+				externalName.Evaluate(ref state, target);
 				return;
 			}
 			definedName.Calc(ref state, target);
@@ -428,7 +428,7 @@ internal partial class FormulaCore
 			definedName.CollectValues(ref state);
 		}
 
-		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal override void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			if (externalName != null)
 			{
@@ -486,7 +486,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
@@ -507,9 +507,9 @@ internal partial class FormulaCore
 	/// </summary>
 	internal partial class DeletedExternalCellReference : Formula2
 	{
-		private readonly 䰚 externalSheet;
+		private readonly ExternSheetEntry externalSheet;
 
-		internal DeletedExternalCellReference(FormulaTokens.FormulaTokenCode token, 䰚 externalSheet)
+		internal DeletedExternalCellReference(FormulaTokens.FormulaTokenCode token, ExternSheetEntry externalSheet)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -522,7 +522,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
@@ -530,7 +530,7 @@ internal partial class FormulaCore
 		/// <summary>The sheet entry is mapped as the adjuster maps it for 宨.</summary>
 		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			䰚 sheet = context.AdjustSheetEntry(externalSheet);
+			ExternSheetEntry sheet = context.AdjustSheetEntry(externalSheet);
 			return sheet == externalSheet ? this : context.Intern(new DeletedExternalCellReference(GetCode(), sheet));
 		}
 
@@ -561,9 +561,9 @@ internal partial class FormulaCore
 	/// </summary>
 	internal partial class NumericLiteralNode : Formula2
 	{
-		private readonly 䰚 externalSheet;
+		private readonly ExternSheetEntry externalSheet;
 
-		internal NumericLiteralNode(FormulaTokens.FormulaTokenCode token, 䰚 externalSheet)
+		internal NumericLiteralNode(FormulaTokens.FormulaTokenCode token, ExternSheetEntry externalSheet)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -576,7 +576,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
@@ -584,7 +584,7 @@ internal partial class FormulaCore
 		/// <summary>The sheet entry is mapped as the adjuster maps it for 宨.</summary>
 		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			䰚 sheet = context.AdjustSheetEntry(externalSheet);
+			ExternSheetEntry sheet = context.AdjustSheetEntry(externalSheet);
 			return sheet == externalSheet ? this : context.Intern(new NumericLiteralNode(GetCode(), sheet));
 		}
 
@@ -637,7 +637,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The constant is the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetNumber(ref state, value);
 		}
@@ -671,7 +671,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The constant is the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetError(ref state, error);
 		}
@@ -705,7 +705,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The constant is the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetValue(value);
 		}
@@ -741,7 +741,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The constant is the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetNumber(ref state, value);
 		}
@@ -798,7 +798,7 @@ internal partial class FormulaCore
 			return space != null && space.spacing == spacing && space.operand == operand;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			operand.Calc(ref state, target);
 		}

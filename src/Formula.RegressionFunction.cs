@@ -19,7 +19,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			int id = GetFunctionNumber();
 			bool logarithmic = id == 51 || id == 52;
@@ -123,7 +123,7 @@ internal partial class FormulaCore
 				return;
 			}
 			int width = k + 1;
-			ValueTable values = result.삾(stats ? 5 : 1, width);
+			ValueTable values = result.CreateArray(stats ? 5 : 1, width);
 			for (int j = 0; j < k; j++)
 			{
 				SetNumber(values, 0, k - 1 - j, logarithmic ? Math.Exp(coefficients[j]) : coefficients[j]);
@@ -181,7 +181,7 @@ internal partial class FormulaCore
 				return null;
 			}
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			dji[index].CalcArray(ref state, value);
 			bool empty = value.IsEmpty();
 			state.PopSlot();
@@ -204,7 +204,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>TREND and GROWTH: the fitted value at each point of points, in its shape.</summary>
-		private static void WriteTrend(ref CalcEngine.CalcContext state, 凇 result, double[] coefficients, double constant, double[,] points, int k, bool byRow, bool logarithmic)
+		private static void WriteTrend(ref CalcEngine.CalcContext state, FormulaResult result, double[] coefficients, double constant, double[,] points, int k, bool byRow, bool logarithmic)
 		{
 			bool turned = byRow && k > 1;
 			if (k > 1 && (turned ? points.GetLength(0) : points.GetLength(1)) != k)
@@ -216,7 +216,7 @@ internal partial class FormulaCore
 			double[,] design = Variables(points, k, turned);
 			int rows = k == 1 ? points.GetLength(0) : turned ? 1 : design.GetLength(0);
 			int columns = k == 1 ? points.GetLength(1) : turned ? design.GetLength(0) : 1;
-			ValueTable values = result.삾(rows, columns);
+			ValueTable values = result.CreateArray(rows, columns);
 			for (int i = 0; i < design.GetLength(0); i++)
 			{
 				double sum = constant;

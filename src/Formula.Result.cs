@@ -6,7 +6,7 @@ internal partial class FormulaCore
 	/// (匱.쑇: first row drf, first column drb, 쑇() rows, 톶() columns), both on the cells 퉫(),
 	/// as V1's _.9.cs reads them; and an array of values (匱.윛, 뺑()).
 	/// </summary>
-	internal partial class 凇 : CalcValue
+	internal partial class FormulaResult : CalcValue
 	{
 		/// <summary>Column of a one-cell reference.</summary>
 		internal int dra;
@@ -28,29 +28,29 @@ internal partial class FormulaCore
 
 		private ValueTable array;
 
-		internal 凇() : base(false)
+		internal FormulaResult() : base(false)
 		{
 		}
 
 		/// <summary>The cells a reference stands on.</summary>
-		internal CellTable 퉫()
+		internal CellTable GetCells()
 		{
 			return source;
 		}
 
 		/// <summary>Rows of an area reference.</summary>
-		internal int 쑇()
+		internal int GetRowCount()
 		{
 			return rowCount;
 		}
 
 		/// <summary>Columns of an area reference.</summary>
-		internal int 톶()
+		internal int GetColumnCount()
 		{
 			return columnCount;
 		}
 
-		internal FormulaValueKind 쎒()
+		internal FormulaValueKind GetResultKind()
 		{
 			return GetKind();
 		}
@@ -77,14 +77,14 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>Makes the value an array of rows by columns (its items empty) and gives it.</summary>
-		internal ValueTable 삾(int rows, int columns)
+		internal ValueTable CreateArray(int rows, int columns)
 		{
-			빏(rows, columns);
+			SetArraySize(rows, columns);
 			return array;
 		}
 
 		/// <summary>Makes the value an array of rows by columns, its items empty.</summary>
-		internal void 빏(int rows, int columns)
+		internal void SetArraySize(int rows, int columns)
 		{
 			array = new ValueTable(rows, columns);
 			rowCount = rows;
@@ -102,25 +102,25 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The array the value holds.</summary>
-		internal ValueTable 뺑()
+		internal ValueTable GetArray()
 		{
 			return array;
 		}
 
 		/// <summary>The number of areas a reference holds (one).</summary>
-		internal int 삾(int index)
+		internal int GetAreaCount(int index)
 		{
 			return 1;
 		}
 
 		/// <summary>The cells of a reference.</summary>
-		internal void 뽔(ref CalcEngine.CalcContext state, out CellTable cells)
+		internal void GetCells(ref CalcEngine.CalcContext state, out CellTable cells)
 		{
 			cells = source;
 		}
 
 		/// <summary>Rows and columns of an array or a reference; a simple value leaves them as they are (1 by 1).</summary>
-		internal void 뽔(ref int rows, ref int columns)
+		internal void GetSize(ref int rows, ref int columns)
 		{
 			switch (GetKind())
 			{
@@ -134,7 +134,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The value at (row, column) of an array (past its size #N/A) or a reference into item; a simple value is its own only item.</summary>
-		internal void 쀉(ref CalcEngine.CalcContext state, int row, int column, CalcValue item)
+		internal void GetItem(ref CalcEngine.CalcContext state, int row, int column, CalcValue item)
 		{
 			switch (GetKind())
 			{
@@ -172,7 +172,7 @@ internal partial class FormulaCore
 		/// a reference its one cell, or the cell in the calculated cell's row (a one-column area) or
 		/// column (a one-row area); any other area gives #VALUE!.
 		/// </summary>
-		internal void 쟐(ref CalcEngine.CalcContext state)
+		internal void ResolveToSingleValue(ref CalcEngine.CalcContext state)
 		{
 			switch (GetKind())
 			{
@@ -207,7 +207,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>Takes the value of another slot; with resolve, a reference or array then becomes a simple value (쟐).</summary>
-		internal void SetOperator(ref CalcEngine.CalcContext state, 凇 other, bool resolve)
+		internal void SetOperator(ref CalcEngine.CalcContext state, FormulaResult other, bool resolve)
 		{
 			switch (other.GetKind())
 			{
@@ -225,7 +225,7 @@ internal partial class FormulaCore
 				SetKind(other.GetKind());
 				if (resolve)
 				{
-					쟐(ref state);
+					ResolveToSingleValue(ref state);
 				}
 				break;
 			default:
@@ -235,63 +235,63 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>Compares the value with another (simple) value: numbers before text before logicals before errors; text ignores case. 0 when equal.</summary>
-		internal int 숨(ref CalcEngine.CalcContext state, 凇 other)
+		internal int CompareWith(ref CalcEngine.CalcContext state, FormulaResult other)
 		{
 			return Compare(this, other);
 		}
 
 		/// <summary>Compares the value with the first value of other (an array's or a reference's first item).</summary>
-		internal int 식(ref CalcEngine.CalcContext state, 凇 other)
+		internal int CompareWithFirst(ref CalcEngine.CalcContext state, FormulaResult other)
 		{
 			CalcValue first = new CalcValue(false);
-			other.쀉(ref state, 0, 0, first);
+			other.GetItem(ref state, 0, 0, first);
 			return Compare(this, first);
 		}
 
 		/// <summary>The hash of a number, as 匬.ComputeHash gives it for a number value.</summary>
-		internal static int 뽔(ref double value)
+		internal static int HashNumber(ref double value)
 		{
 			return HashHelper.Combine((int)FormulaValueKind.Number, ref value);
 		}
 
 		/// <summary>The hash of a text, as 匬.ComputeHash gives it.</summary>
-		internal static int 뽔(ref EscapedNameBuffer text)
+		internal static int HashText(ref EscapedNameBuffer text)
 		{
 			return HashHelper.Combine((int)FormulaValueKind.Text, text.GetHashCode());
 		}
 
 		/// <summary>The hash of a logical, as 匬.ComputeHash gives it.</summary>
-		internal static int 뽔(bool value)
+		internal static int HashLogical(bool value)
 		{
 			return HashHelper.Combine((int)FormulaValueKind.Logical, value ? 1 : 0);
 		}
 
 		/// <summary>The hash of an error, as 匬.ComputeHash gives it.</summary>
-		internal static int 뽔(SpreadsheetGear.ValueError error)
+		internal static int HashError(SpreadsheetGear.ValueError error)
 		{
 			return HashHelper.Combine((int)FormulaValueKind.Error, (int)error);
 		}
 
 		/// <summary>Compares the value with a number (a cell's, for sorting and lookups): as 숨 does.</summary>
-		internal int 쀉(ref CalcEngine.CalcContext state, ref double value)
+		internal int CompareWithNumber(ref CalcEngine.CalcContext state, ref double value)
 		{
 			return GetKind() != FormulaValueKind.Number ? (GetKind() < FormulaValueKind.Number ? -1 : 1) : dno.CompareTo(value);
 		}
 
 		/// <summary>Compares the value with a number for MATCH (the cell walk's match form): as 쀉.</summary>
-		internal int 뽔(ref CalcEngine.CalcContext state, ref double value)
+		internal int CompareWithNumberForMatch(ref CalcEngine.CalcContext state, ref double value)
 		{
-			return 쀉(ref state, ref value);
+			return CompareWithNumber(ref state, ref value);
 		}
 
 		/// <summary>Compares the value with an empty cell: 0 when the value is empty too.</summary>
-		internal int 톶(ref CalcEngine.CalcContext state)
+		internal int CompareWithEmpty(ref CalcEngine.CalcContext state)
 		{
 			return GetKind() == FormulaValueKind.Empty ? 0 : 1;
 		}
 
 		/// <summary>Compares the value with a text, ignoring case.</summary>
-		internal int 셳(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		internal int CompareWithText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			if (GetKind() != FormulaValueKind.Text)
 			{
@@ -301,19 +301,19 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>Compares the value with an empty text.</summary>
-		internal int 뽔(ref CalcEngine.CalcContext state, EscapedNameBuffer text)
+		internal int CompareWithEmptyText(ref CalcEngine.CalcContext state, EscapedNameBuffer text)
 		{
-			return 셳(ref state, ref text);
+			return CompareWithText(ref state, ref text);
 		}
 
 		/// <summary>Compares the value with a logical.</summary>
-		internal int 셳(ref CalcEngine.CalcContext state, bool value)
+		internal int CompareWithLogical(ref CalcEngine.CalcContext state, bool value)
 		{
 			return GetKind() != FormulaValueKind.Logical ? (GetKind() < FormulaValueKind.Logical ? -1 : 1) : dnn.CompareTo(value);
 		}
 
 		/// <summary>Compares the value with an error.</summary>
-		internal int 뽔(ref CalcEngine.CalcContext state, SpreadsheetGear.ValueError error)
+		internal int CompareWithError(ref CalcEngine.CalcContext state, SpreadsheetGear.ValueError error)
 		{
 			return GetKind() != FormulaValueKind.Error ? (GetKind() < FormulaValueKind.Error ? -1 : 1) : ((int)GetErrorCode()).CompareTo((int)error);
 		}
@@ -372,9 +372,9 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>Turns the value into text in place (IArguments.GetText): a reference or array first gives its one value (쟐).</summary>
-		internal void 셳(ref CalcEngine.CalcContext state)
+		internal void ConvertToText(ref CalcEngine.CalcContext state)
 		{
-			쟐(ref state);
+			ResolveToSingleValue(ref state);
 			if (GetKind() != FormulaValueKind.Text && GetKind() != FormulaValueKind.Error)
 			{
 				ToText(ref state, ref dnp);
@@ -383,7 +383,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The sheet, row and column of a reference to one cell (a linked cell); false for any other value.</summary>
-		internal bool 뽔(out Worksheet sheet, out int row, out int column)
+		internal bool TryGetSingleCell(out Worksheet sheet, out int row, out int column)
 		{
 			sheet = source?.cke;
 			row = drf;
@@ -404,7 +404,7 @@ internal partial class FormulaCore
 		{
 			int rows = 1;
 			int columns = 1;
-			뽔(ref rows, ref columns);
+			GetSize(ref rows, ref columns);
 			bool down = rows > 1 || columns == 1;
 			int length = down ? rows : columns;
 			int levels = down ? columns : rows;
@@ -438,7 +438,7 @@ internal partial class FormulaCore
 					CalcValue slot = cache.GetValue(level, p);
 					if (slot != null)
 					{
-						쀉(ref state, row, column, slot);
+						GetItem(ref state, row, column, slot);
 					}
 					if (level == 0 && sheet != null)
 					{
@@ -462,7 +462,7 @@ internal partial class FormulaCore
 			}
 			int rows = numbers.GetLength(0);
 			int columns = numbers.GetLength(1);
-			ValueTable table = 삾(rows, columns);
+			ValueTable table = CreateArray(rows, columns);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
@@ -488,7 +488,7 @@ internal partial class FormulaCore
 			}
 			int rows = values.GetLength(0);
 			int columns = values.GetLength(1);
-			ValueTable table = 삾(rows, columns);
+			ValueTable table = CreateArray(rows, columns);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
@@ -562,7 +562,7 @@ internal partial class FormulaCore
 			}
 			int rows = 1;
 			int columns = 1;
-			뽔(ref rows, ref columns);
+			GetSize(ref rows, ref columns);
 			int r = (int)row;
 			int c = (int)column;
 			if (argumentCount == 2 && rows == 1)
@@ -598,7 +598,7 @@ internal partial class FormulaCore
 					CopyFrom(whole.GetItem(whole.GetIndex(firstRow, firstColumn)));
 					break;
 				}
-				빏(height, width);
+				SetArraySize(height, width);
 				for (int i = 0; i < height; i++)
 				{
 					for (int j = 0; j < width; j++)
@@ -632,7 +632,7 @@ internal partial class FormulaCore
 				SetValue((double)(first + 1));
 				return;
 			}
-			빏(rows ? count : 1, rows ? 1 : count);
+			SetArraySize(rows ? count : 1, rows ? 1 : count);
 			for (int i = 0; i < count; i++)
 			{
 				array.GetItem(i).SetValue((double)(first + i + 1));

@@ -28,13 +28,13 @@ internal partial class FormulaCore
 			return 0.0;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: the function spread over an array argument (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -968,10 +968,10 @@ internal partial class FormulaCore
 		internal static PairedSums Collect(ref CalcEngine.CalcContext state, Formula2 yArgument, Formula2 xArgument)
 		{
 			state.PushSlot();
-			凇 ys = state.ActiveSegment;
+			FormulaResult ys = state.ActiveSegment;
 			yArgument.CalcArray(ref state, ys);
 			state.PushSlot();
-			凇 xs = state.ActiveSegment;
+			FormulaResult xs = state.ActiveSegment;
 			xArgument.CalcArray(ref state, xs);
 			PairedSums sums = Collect(ref state, ys, xs);
 			state.PopSlots(2);
@@ -979,16 +979,16 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>Sums the pairs of y and x already evaluated (FORECAST's item form reads them from its slots).</summary>
-		internal static PairedSums Collect(ref CalcEngine.CalcContext state, 凇 ys, 凇 xs)
+		internal static PairedSums Collect(ref CalcEngine.CalcContext state, FormulaResult ys, FormulaResult xs)
 		{
 			PairedSums sums = default(PairedSums);
 			state.PushSlot();
-			凇 y = state.ActiveSegment;
+			FormulaResult y = state.ActiveSegment;
 			state.PushSlot();
-			凇 x = state.ActiveSegment;
+			FormulaResult x = state.ActiveSegment;
 			int yRows = 1, yColumns = 1, xRows = 1, xColumns = 1;
-			ys.뽔(ref yRows, ref yColumns);
-			xs.뽔(ref xRows, ref xColumns);
+			ys.GetSize(ref yRows, ref yColumns);
+			xs.GetSize(ref xRows, ref xColumns);
 			if (yRows * yColumns != xRows * xColumns)
 			{
 				state.Error = SpreadsheetGear.ValueError.NA;
@@ -997,8 +997,8 @@ internal partial class FormulaCore
 			double[] yValues = new double[xValues.Length];
 			for (int i = 0; i < xValues.Length && state.IsSuccess(); i++)
 			{
-				ys.쀉(ref state, i / yColumns, i % yColumns, y);
-				xs.쀉(ref state, i / xColumns, i % xColumns, x);
+				ys.GetItem(ref state, i / yColumns, i % yColumns, y);
+				xs.GetItem(ref state, i / xColumns, i % xColumns, x);
 				if (y.IsError() || x.IsError())
 				{
 					state.Error = y.IsError() ? y.GetErrorCode() : x.GetErrorCode();
@@ -1048,7 +1048,7 @@ internal partial class FormulaCore
 
 		internal override int GetFunctionNumber() { return functionId; }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			PairedSums sums = PairedSums.Collect(ref state, djn, djo);
 			double divisor;
@@ -1119,13 +1119,13 @@ internal partial class FormulaCore
 			return index > 0;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: spread over an array of x, the known values taken whole (CalcFromStack for each place's x).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -1164,21 +1164,21 @@ internal partial class FormulaCore
 
 		internal override int GetFunctionNumber() { return functionId; }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			state.PushSlot();
-			凇 xs = state.ActiveSegment;
+			FormulaResult xs = state.ActiveSegment;
 			djn.CalcArray(ref state, xs);
 			state.PushSlot();
-			凇 ys = state.ActiveSegment;
+			FormulaResult ys = state.ActiveSegment;
 			djo.CalcArray(ref state, ys);
 			state.PushSlot();
-			凇 x = state.ActiveSegment;
+			FormulaResult x = state.ActiveSegment;
 			state.PushSlot();
-			凇 y = state.ActiveSegment;
+			FormulaResult y = state.ActiveSegment;
 			int xRows = 1, xColumns = 1, yRows = 1, yColumns = 1;
-			xs.뽔(ref xRows, ref xColumns);
-			ys.뽔(ref yRows, ref yColumns);
+			xs.GetSize(ref xRows, ref xColumns);
+			ys.GetSize(ref yRows, ref yColumns);
 			if (xRows * xColumns != yRows * yColumns)
 			{
 				state.Error = ValueError.NA;
@@ -1186,8 +1186,8 @@ internal partial class FormulaCore
 			double sum = 0.0;
 			for (int i = 0; i < xRows * xColumns && state.IsSuccess(); i++)
 			{
-				xs.쀉(ref state, i / xColumns, i % xColumns, x);
-				ys.쀉(ref state, i / yColumns, i % yColumns, y);
+				xs.GetItem(ref state, i / xColumns, i % xColumns, x);
+				ys.GetItem(ref state, i / yColumns, i % yColumns, y);
 				if (x.IsError() || y.IsError())
 				{
 					state.Error = x.IsError() ? x.GetErrorCode() : y.GetErrorCode();
@@ -1227,13 +1227,13 @@ internal partial class FormulaCore
 			return index < 2;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: spread over an array of limits (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -1241,17 +1241,17 @@ internal partial class FormulaCore
 		/// <summary>The item form: the ranges and the limits in the slots from index on.</summary>
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
-			凇 xs = state.SegmentArray[index];
-			凇 ps = state.SegmentArray[index + 1];
+			FormulaResult xs = state.SegmentArray[index];
+			FormulaResult ps = state.SegmentArray[index + 1];
 			double lower = state.SegmentArray[index + 2].ToNumber(ref state);
 			double upper = ChildCount() > 3 ? state.SegmentArray[index + 3].ToNumber(ref state) : lower;
 			state.PushSlot();
-			凇 x = state.ActiveSegment;
+			FormulaResult x = state.ActiveSegment;
 			state.PushSlot();
-			凇 p = state.ActiveSegment;
+			FormulaResult p = state.ActiveSegment;
 			int xRows = 1, xColumns = 1, pRows = 1, pColumns = 1;
-			xs.뽔(ref xRows, ref xColumns);
-			ps.뽔(ref pRows, ref pColumns);
+			xs.GetSize(ref xRows, ref xColumns);
+			ps.GetSize(ref pRows, ref pColumns);
 			if (state.IsSuccess() && xRows * xColumns != pRows * pColumns)
 			{
 				state.Error = ValueError.NA;
@@ -1260,8 +1260,8 @@ internal partial class FormulaCore
 			double sum = 0.0;
 			for (int i = 0; i < xRows * xColumns && state.IsSuccess(); i++)
 			{
-				xs.쀉(ref state, i / xColumns, i % xColumns, x);
-				ps.쀉(ref state, i / pColumns, i % pColumns, p);
+				xs.GetItem(ref state, i / xColumns, i % xColumns, x);
+				ps.GetItem(ref state, i / pColumns, i % pColumns, p);
 				if (x.IsError() || p.IsError())
 				{
 					state.Error = x.IsError() ? x.GetErrorCode() : p.GetErrorCode();
@@ -1308,23 +1308,23 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			state.PushSlot();
-			凇 data = state.ActiveSegment;
+			FormulaResult data = state.ActiveSegment;
 			dji[0].CalcArray(ref state, data);
 			state.PushSlot();
-			凇 bins = state.ActiveSegment;
+			FormulaResult bins = state.ActiveSegment;
 			dji[1].CalcArray(ref state, bins);
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			System.Collections.Generic.List<double> binValues = new System.Collections.Generic.List<double>();
 			int rows = 1;
 			int columns = 1;
-			bins.뽔(ref rows, ref columns);
+			bins.GetSize(ref rows, ref columns);
 			for (int i = 0; i < rows * columns && state.IsSuccess(); i++)
 			{
-				bins.쀉(ref state, i / columns, i % columns, item);
+				bins.GetItem(ref state, i / columns, i % columns, item);
 				if (item.IsError())
 				{
 					state.Error = item.GetErrorCode();
@@ -1344,10 +1344,10 @@ internal partial class FormulaCore
 			int[] counts = new int[order.Length + 1];
 			rows = 1;
 			columns = 1;
-			data.뽔(ref rows, ref columns);
+			data.GetSize(ref rows, ref columns);
 			for (int i = 0; i < rows * columns && state.IsSuccess(); i++)
 			{
-				data.쀉(ref state, i / columns, i % columns, item);
+				data.GetItem(ref state, i / columns, i % columns, item);
 				if (item.IsError())
 				{
 					state.Error = item.GetErrorCode();
@@ -1368,7 +1368,7 @@ internal partial class FormulaCore
 				target.SetErrorFrom(ref state);
 				return;
 			}
-			ValueTable values = target.삾(counts.Length, 1);
+			ValueTable values = target.CreateArray(counts.Length, 1);
 			for (int i = 0; i < counts.Length; i++)
 			{
 				values.GetItem(values.GetIndex(i, 0)).SetValue((double)counts[i]);

@@ -8,7 +8,7 @@ internal partial class FormulaCore
 	internal static string EvaluateText(ref CalcEngine.CalcContext state, Formula2 argument)
 	{
 		state.PushSlot();
-		凇 value = state.ActiveSegment;
+		FormulaResult value = state.ActiveSegment;
 		argument.Calc(ref state, value);
 		EscapedNameBuffer text = default(EscapedNameBuffer);
 		value.ToText(ref state, ref text);
@@ -30,7 +30,7 @@ internal partial class FormulaCore
 		/// The argument goes into a slot of its own (EvaluateIntoSlot); its error is the result, an
 		/// array result is spread, else 柸 gives it (CalcFromSlots), as UnaryMathFunction does.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateIntoSlot(ref state, djk);
@@ -38,7 +38,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The function of the operand's value, taken as text; an error of the state becomes the result.</summary>
-		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 value, CalcValue result)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue result)
 		{
 			EscapedNameBuffer text = default(EscapedNameBuffer);
 			value.ToText(ref state, ref text);
@@ -90,18 +90,18 @@ internal partial class FormulaCore
 	{
 		internal CharFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
 		internal override int GetFunctionNumber() { return 111; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: CHAR spread over an array (柸 for each item).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 operand, CalcValue target)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult operand, CalcValue target)
 		{
 			double value = operand.ToNumber(ref state);
 			if (!state.HasError && (value < 1.0 || value >= 256.0))
@@ -196,18 +196,18 @@ internal partial class FormulaCore
 	{
 		internal ExactFunction(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right) : base(kind, (NodeFlags)16512, left, right) { }
 		internal override int GetFunctionNumber() { return 117; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: EXACT spread over an array (搼 for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 leftValue, 凇 rightValue, CalcValue target)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult leftValue, FormulaResult rightValue, CalcValue target)
 		{
 			EscapedNameBuffer text = default(EscapedNameBuffer);
 			leftValue.ToText(ref state, ref text);
@@ -228,18 +228,18 @@ internal partial class FormulaCore
 	{
 		internal ReptFunction(FormulaTokens.FormulaTokenCode kind, Formula2 text, Formula2 count) : base(kind, (NodeFlags)16512, text, count) { }
 		internal override int GetFunctionNumber() { return 30; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: REPT spread over an array (搼 for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 textValue, 凇 countValue, CalcValue target)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult textValue, FormulaResult countValue, CalcValue target)
 		{
 			EscapedNameBuffer text = default(EscapedNameBuffer);
 			textValue.ToText(ref state, ref text);
@@ -285,13 +285,13 @@ internal partial class FormulaCore
 			return argument < dji.Length ? Math.Floor(state.SegmentArray[index + argument].ToNumber(ref state)) : defaultValue;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: the function spread over an array (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -540,8 +540,8 @@ internal partial class FormulaCore
 			if (dji.Length > 1)
 			{
 				// A logical form is TRUE = classic (0), FALSE = simplest (4).
-				凇 value = state.SegmentArray[index + 1];
-				value.쟐(ref state);
+				FormulaResult value = state.SegmentArray[index + 1];
+				value.ResolveToSingleValue(ref state);
 				form = value.IsBool() ? (value.ToBool(ref state) ? 0.0 : 4.0) : Math.Floor(value.ToNumber(ref state));
 			}
 			if (state.HasError)
@@ -571,20 +571,20 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: the text parsed for each item of an array (柸).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			double number = 0.0;
 			if (value.IsTextValue())
 			{
@@ -652,10 +652,10 @@ internal partial class FormulaCore
 	{
 		internal HyperlinkFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 359) { }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			dji[dji.Length > 1 ? 1 : 0].Calc(ref state, target);
-			target.쟐(ref state);
+			target.ResolveToSingleValue(ref state);
 		}
 	}
 
@@ -670,22 +670,22 @@ internal partial class FormulaCore
 
 		internal override int GetFunctionNumber() { return 48; }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: TEXT spread over an array (搼 for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 value, 凇 formatValue, CalcValue target)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult value, FormulaResult formatValue, CalcValue target)
 		{
 			value.CopyTo(ref state, target);
 			state.PushSlot();
-			凇 format = state.ActiveSegment;
+			FormulaResult format = state.ActiveSegment;
 			formatValue.ToText(ref state, ref format.dnp);
 			if (state.HasError)
 			{
@@ -720,13 +720,13 @@ internal partial class FormulaCore
 	{
 		internal DollarFormatFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId) : base(kind, (NodeFlags)16512, arguments, functionId) { }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: the function spread over an array (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -737,7 +737,7 @@ internal partial class FormulaCore
 			double decimals = 2.0;
 			if (ChildCount() > 1)
 			{
-				凇 argument = state.SegmentArray[index + 1];
+				FormulaResult argument = state.SegmentArray[index + 1];
 				if (!(GetChild(1) is BlankNode))
 				{
 					decimals = Math.Truncate(argument.ToNumber(ref state));
@@ -787,13 +787,13 @@ internal partial class FormulaCore
 	{
 		internal AddressFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 219) { }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: ADDRESS spread over an array (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -805,7 +805,7 @@ internal partial class FormulaCore
 			double mode = dji.Length > 2 && !(dji[2] is BlankNode) ? Math.Truncate(state.SegmentArray[index + 2].ToNumber(ref state)) : 1.0;
 			bool a1 = dji.Length <= 3 || state.SegmentArray[index + 3].ToBoolOr(ref state, dji[3] is BlankNode);
 			state.PushSlot();
-			凇 sheet = state.ActiveSegment;
+			FormulaResult sheet = state.ActiveSegment;
 			if (dji.Length > 4)
 			{
 				state.SegmentArray[index + 4].ToText(ref state, ref sheet.dnp);

@@ -117,7 +117,7 @@ internal partial class FormulaCore
 		}
 	}
 
-	internal abstract partial class 䒿
+	internal abstract partial class IfNode
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{

@@ -122,7 +122,7 @@ internal partial class FormulaCore
 		}
 	}
 
-	internal abstract partial class 䒿
+	internal abstract partial class IfNode
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{

@@ -198,13 +198,13 @@ internal partial class FormulaCore
 		{
 			private readonly byte[] data;
 
-			private readonly 䭥 kind;
+			private readonly ExternalName kind;
 
 			private readonly int end;
 
 			private int position;
 
-			internal TokenReader(byte[] data, int length, int position, 䭥 kind)
+			internal TokenReader(byte[] data, int length, int position, ExternalName kind)
 			{
 				this.data = data;
 				// end is the end position of the read, that is the start plus the length. 식()
@@ -219,7 +219,7 @@ internal partial class FormulaCore
 				return end - position;
 			}
 
-			internal 䰚 ReadSheetEntry(BiffRecordStream record)
+			internal ExternSheetEntry ReadSheetEntry(BiffRecordStream record)
 			{
 				// With no 䭥 the sheet reference is a single 16-bit index. Otherwise it is two
 				// values given to 䭥.
@@ -229,7 +229,7 @@ internal partial class FormulaCore
 				}
 				int first = SheetIndex(this.ReadUInt16());
 				int second = SheetIndex(this.ReadUInt16());
-				return kind.쐲(record.Workbook, first, second);
+				return kind.GetExternSheetEntry(record.Workbook, first, second);
 			}
 
 			internal byte ReadByte()
@@ -344,7 +344,7 @@ internal partial class FormulaCore
 				buffer[length++] = (byte)value;
 			}
 
-			internal void WriteSheetEntry(䰚 sheet)
+			internal void WriteSheetEntry(ExternSheetEntry sheet)
 			{
 				// In one format a sheet reference is written as one 16-bit index, in the other as
 				// two 16-bit values.
@@ -353,7 +353,7 @@ internal partial class FormulaCore
 					WriteUInt16(sheet.GetIndex());
 					return;
 				}
-				sheet.쐲(out ushort first, out ushort second);
+				sheet.GetRecordSheetIndexes(out ushort first, out ushort second);
 				WriteUInt16(first);
 				WriteUInt16(second);
 			}

@@ -47,8 +47,8 @@ state.Error = ValueError.Value;
 /// Returns the number of working days per week and rewrites the argument as a 7-character mask in
 /// which '0' marks a working day. On an error it returns 0 and stores the error in the argument.
 /// </summary>
-internal int ReadWeekend(ref CalcEngine.CalcContext state, 凇 argument) {
-argument.쟐(ref state);
+internal int ReadWeekend(ref CalcEngine.CalcContext state, FormulaResult argument) {
+argument.ResolveToSingleValue(ref state);
 FormulaValueKind valueKind = argument.GetKind();
 switch (valueKind) {
 case FormulaValueKind.Empty:
@@ -160,12 +160,12 @@ internal static EscapedNameBuffer DefaultWeekend = new EscapedNameBuffer("000001
 internal class WorkdayFunction : FormulaCore.WorkdayBase {
 internal WorkdayFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -193,7 +193,7 @@ state.PopSlot();
 }
 }
 /// <summary>The array form: WORKDAY.INTL spread over an array or range argument, the holidays taken whole (CalcFromStack for each place's items).</summary>
-internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 CalcFromItems(ref state, result);
 }
 internal override bool SupportsOperator(int index) {
@@ -203,7 +203,7 @@ internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
-凇 weekendArgument = state.SegmentArray[index + 2];
+FormulaResult weekendArgument = state.SegmentArray[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
 weekend = weekendArgument.GetText();
@@ -212,12 +212,12 @@ weekend = weekendArgument.GetText();
 this.SetResult(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
 }
 internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
-凇 holidays = null;
+FormulaResult holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -243,12 +243,12 @@ result.SetNumber(ref state, ref slot, this.AddWorkdays(ref state, EvaluateDouble
 state.PopSlots(this.ChildCount() - 2);
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
-凇 holidays = null;
+FormulaResult holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -274,14 +274,14 @@ double_ value = this.AddWorkdays(ref state, EvaluateDouble(ref state, this.dji[0
 state.PopSlots(this.ChildCount() - 2);
 return value;
 }
-private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, CalcValue result) {
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, FormulaResult holidays, CalcValue result) {
 result.SetValue(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
 /// Moves from startDate by days working days, skipping weekend days and any holidays in the sorted
 /// list. The result is the serial date that is reached.
 /// </summary>
-private double_ AddWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
+private double_ AddWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, FormulaResult holidays) {
 bool use1904 = Use1904();
 int current = (int)startDate;
 int remaining = (int)days;
@@ -455,12 +455,12 @@ return 0.0;
 internal class NetworkDaysFunction : FormulaCore.WorkdayBase {
 internal NetworkDaysFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -486,7 +486,7 @@ state.PopSlot();
 }
 }
 /// <summary>The array form: NETWORKDAYS.INTL spread over an array or range argument, the holidays taken whole (CalcFromStack for each place's items).</summary>
-internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 CalcFromItems(ref state, result);
 }
 internal override bool SupportsOperator(int index) {
@@ -496,7 +496,7 @@ internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
-凇 weekendArgument = state.SegmentArray[index + 2];
+FormulaResult weekendArgument = state.SegmentArray[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
 weekend = weekendArgument.GetText();
@@ -505,12 +505,12 @@ weekend = weekendArgument.GetText();
 this.SetResult(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
 }
 internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
-凇 holidays = null;
+FormulaResult holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -536,12 +536,12 @@ result.SetNumber(ref state, ref slot, this.CountWorkdays(ref state, EvaluateDoub
 state.PopSlots(this.ChildCount() - 2);
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
-凇 holidays = null;
+FormulaResult holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -567,14 +567,14 @@ double_ value = this.CountWorkdays(ref state, EvaluateDouble(ref state, this.dji
 state.PopSlots(this.ChildCount() - 2);
 return value;
 }
-private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, CalcValue result) {
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, FormulaResult holidays, CalcValue result) {
 result.SetValue(this.CountWorkdays(ref state, startDate, endDate, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
 /// Counts working days from startDate to endDate, including both ends. Reversed dates give a
 /// negative count of the same magnitude.
 /// </summary>
-private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
+private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, FormulaResult holidays) {
 bool use1904 = Use1904();
 int startSerial = (int)startDate;
 int endSerial = (int)endDate;
@@ -655,14 +655,14 @@ return (double)count;
 internal class FloorPreciseFunction : CustomFunctionCall {
 internal FloorPreciseFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
 }
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {
 result.SetValue(this.RoundDown(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
 /// <summary>The array form: FLOOR.PRECISE spread over an array or range argument (CalcFromStack for each place's items).</summary>
-internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 CalcFromItems(ref state, result);
 }
 internal override bool SupportsOperator(int index) {
@@ -698,11 +698,11 @@ return 0.0;
 internal partial class CeilingPreciseFunction : CustomFunctionCall {
 internal CeilingPreciseFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
 }
 /// <summary>The array form: CEILING.PRECISE spread over an array or range argument (CalcFromStack for each place's items).</summary>
-internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 CalcFromItems(ref state, result);
 }
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {

@@ -22,7 +22,7 @@ internal partial class FormulaCore
         }
 
         /// <summary>The array form: the function spread over an array or range argument (CalcFromStack for each place's items), as CUMIPMT's.</summary>
-        internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             CalcFromItems(ref state, result);
         }
@@ -39,7 +39,7 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
@@ -333,7 +333,7 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
@@ -389,13 +389,13 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         /// <summary>The array form: CUMIPMT spread over an array or range argument (CalcFromStack for each place's items).</summary>
-        internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             CalcFromItems(ref state, result);
         }
@@ -483,13 +483,13 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         /// <summary>The array form: CUMPRINC spread over an array or range argument (CalcFromStack for each place's items).</summary>
-        internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             CalcFromItems(ref state, result);
         }
@@ -518,7 +518,7 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
@@ -580,7 +580,7 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
@@ -638,7 +638,7 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
@@ -697,7 +697,7 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
@@ -748,7 +748,7 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
@@ -818,7 +818,7 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
@@ -866,7 +866,7 @@ internal partial class FormulaCore
         {
         }
 
-        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
         {
             ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }

@@ -516,7 +516,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
@@ -605,7 +605,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
@@ -686,7 +686,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
@@ -759,7 +759,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
@@ -817,7 +817,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}

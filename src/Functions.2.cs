@@ -23,13 +23,13 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The arguments into slots of their own (Formula2.CalcFromArguments), then the item form.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, FormulaCore.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult result)
 		{
 			CalcFromArguments(ref state, false, result);
 		}
 
 		/// <summary>The array form: spread over an array of tails or types (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaCore.凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -49,7 +49,7 @@ internal partial class FormulaCore
 			}
 		}
 
-		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1, FormulaCore.凇 A_2, int A_3, int A_4, FormulaCore.CalcValue A_5)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1, FormulaCore.FormulaResult A_2, int A_3, int A_4, FormulaCore.CalcValue A_5)
 		{
 			// Only tails 1 and 2 and types 1 to 3 are accepted. Anything else is #NUM! before
 			// either range is read.
@@ -71,14 +71,14 @@ internal partial class FormulaCore
 		/// Paired t-test over the element-wise differences. A single-cell first range never reaches
 		/// the loop and gives #DIV/0!.
 		/// </summary>
-		private static void ProcessPaired(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1, FormulaCore.凇 A_2, int A_3, FormulaCore.CalcValue A_4)
+		private static void ProcessPaired(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1, FormulaCore.FormulaResult A_2, int A_3, FormulaCore.CalcValue A_4)
 		{
 			int num = 1;
 			int num2 = 1;
-			A_1.뽔(ref num, ref num2);
+			A_1.GetSize(ref num, ref num2);
 			int num3 = 1;
 			int num4 = 1;
-			A_2.뽔(ref num3, ref num4);
+			A_2.GetSize(ref num3, ref num4);
 			int num6;
 			if (num > 1 || num2 > 1)
 			{
@@ -92,8 +92,8 @@ internal partial class FormulaCore
 				// Two scratch results are pushed so each cell read has its own target. They must
 				// be popped before returning.
 				A_0.PushPair();
-				FormulaCore.凇 a_ = A_0.SegmentArray[A_0.SegmentIndex - 1];
-				FormulaCore.凇 a_2 = A_0.ActiveSegment;
+				FormulaCore.FormulaResult a_ = A_0.SegmentArray[A_0.SegmentIndex - 1];
+				FormulaCore.FormulaResult a_2 = A_0.ActiveSegment;
 				bool num5 = num == num3 && num2 == num4;
 				num6 = 0;
 				double num7 = 0.0;
@@ -103,10 +103,10 @@ internal partial class FormulaCore
 				{
 					for (int j = 0; j < num; j++)
 					{
-						A_1.쀉(ref A_0, j, i, (FormulaCore.CalcValue)a_);
+						A_1.GetItem(ref A_0, j, i, (FormulaCore.CalcValue)a_);
 						if (num5)
 						{
-							A_2.쀉(ref A_0, j, i, (FormulaCore.CalcValue)a_2);
+							A_2.GetItem(ref A_0, j, i, (FormulaCore.CalcValue)a_2);
 						}
 						else
 						{
@@ -116,7 +116,7 @@ internal partial class FormulaCore
 							// second of 3 by 2, j=1 and i=2 give k=5. That reads row 2, column 1
 							// of the second range.
 							int num15 = j * num2 + i;
-							A_2.쀉(ref A_0, num15 / num4, num15 % num4, (FormulaCore.CalcValue)a_2);
+							A_2.GetItem(ref A_0, num15 / num4, num15 % num4, (FormulaCore.CalcValue)a_2);
 						}
 						// A pair is dropped unless both sides are numbers. Only kept pairs count
 						// toward n.
@@ -150,7 +150,7 @@ internal partial class FormulaCore
 		/// fields are saved here and restored at the end, so a nested or enclosing statistical
 		/// function keeps its running totals.
 		/// </summary>
-		private void ProcessTwoSample(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1, FormulaCore.凇 A_2, int A_3, int A_4, FormulaCore.CalcValue A_5)
+		private void ProcessTwoSample(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1, FormulaCore.FormulaResult A_2, int A_3, int A_4, FormulaCore.CalcValue A_5)
 		{
 			FormulaCore.Formula2 currentFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
@@ -256,12 +256,12 @@ internal partial class FormulaCore
 			// Non-numeric entries that reach here are counted as 0.
 			this.PostProcess(ref A_0, 0.0);
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
 		{
 			this.Process(ref A_0, false);
 			((FormulaCore.CalcValue)A_1).SetValue(A_0.Accumulator);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
 		{
 			this.Process(ref A_0, true);
 			((FormulaCore.CalcValue)A_1).SetValue(A_0.Accumulator);
@@ -386,18 +386,18 @@ internal partial class FormulaCore
 		{
 			A_0.Stats.NextStatistical();
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
 		{
 			this.Process(ref A_0, A_1);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
 		{
 			if (this.HasArrayArguments() || A_0.InJumpMode())
 			{
 				bool wasJumping = A_0.IsJumping();
 				int calcStackIndex = A_0.SegmentIndex;
 				A_0.PushSlot();
-				FormulaCore.凇 a_ = A_0.ActiveSegment;
+				FormulaCore.FormulaResult a_ = A_0.ActiveSegment;
 				dji[0].Calc(ref A_0, a_);
 				if (A_0.HasError)
 				{
@@ -407,7 +407,7 @@ internal partial class FormulaCore
 					return;
 				}
 				A_0.PushSlot();
-				FormulaCore.凇 a_2 = A_0.ActiveSegment;
+				FormulaCore.FormulaResult a_2 = A_0.ActiveSegment;
 				FormulaCore.Formula2 function = dji[1];
 				if (function.NeedsArrayCalc())
 				{
@@ -418,7 +418,7 @@ internal partial class FormulaCore
 					function.Calc(ref A_0, a_2);
 				}
 				bool flag = IsArrayResult(ref A_0, function, a_2);
-				FormulaCore.凇 a_3 = null;
+				FormulaCore.FormulaResult a_3 = null;
 				if (this.ChildCount() == 3)
 				{
 					A_0.PushSlot();
@@ -475,13 +475,13 @@ internal partial class FormulaCore
 		{
 			return A_0 == 0;
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
 		{
 			dji[0].Calc(ref A_0, A_1);
 			A_0.PushSlot();
-			FormulaCore.凇 value = A_0.ActiveSegment;
+			FormulaCore.FormulaResult value = A_0.ActiveSegment;
 			dji[1].Calc(ref A_0, value);
-			FormulaCore.凇 a_ = null;
+			FormulaCore.FormulaResult a_ = null;
 			if (this.ChildCount() == 3)
 			{
 				A_0.PushSlot();
@@ -491,7 +491,7 @@ internal partial class FormulaCore
 			this.Process(ref A_0, (FormulaCore.CalcValue)A_1, A_1, value, a_);
 			A_0.PopSlots(this.ChildCount() - 1);
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.CalcValue A_1, FormulaCore.凇 A_2, FormulaCore.凇 A_3, FormulaCore.凇 A_4)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.CalcValue A_1, FormulaCore.FormulaResult A_2, FormulaCore.FormulaResult A_3, FormulaCore.FormulaResult A_4)
 		{
 			if (A_0.HasError)
 			{

@@ -8,10 +8,10 @@ internal abstract class GraphicsTransform
 	/// <summary>
 	/// Rotates around the rectangle's midpoint; for x 10, width 20 the center x is 20.
 	/// </summary>
-	internal void RotateAtCenter(double angle, 횮 bounds)
+	internal void RotateAtCenter(double angle, FloatRect bounds)
 	{
-		double centerX = bounds.쑇() + bounds.식() / 2f;
-		double centerY = bounds.쎒() + bounds.숨() / 2f;
+		double centerX = bounds.GetX() + bounds.GetWidth() / 2f;
+		double centerY = bounds.GetY() + bounds.GetHeight() / 2f;
 		this.RotateAt(angle, centerX, centerY);
 	}
 }

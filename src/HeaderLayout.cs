@@ -8,7 +8,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	private HeaderItem qgf;
 
-	private 䪵 qgg;
+	private CellTextLayout qgg;
 
 	private ScanContext qgh;
 
@@ -39,13 +39,13 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 		int GetItemBottom();
 
-		헹 GetItemRect();
+		IntRect GetItemRect();
 
 		LayoutShape AsLayoutShape();
 
-		䪵 AsCellLayout();
+		CellTextLayout AsCellLayout();
 
-		void SetItemRect(헹 value);
+		void SetItemRect(IntRect value);
 	}
 
 	/// <summary>
@@ -61,7 +61,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 		LayoutShape.LayoutShapeList AsShapeList();
 
-		䪵.CellLayoutList AsCellLayoutList();
+		CellTextLayout.CellLayoutList AsCellLayoutList();
 	}
 
 	internal HeaderLayout(GridView A_0)
@@ -124,10 +124,10 @@ internal partial class HeaderLayout : UIElement.Appearance
 		return qgc.GetOriginY() + WindowInfo().ViewBottomEdge();
 	}
 
-	internal 헹 ViewBounds()
+	internal IntRect ViewBounds()
 	{
 		SheetViewLayout w = WindowInfo();
-		return new 헹(w.ContentLeft() + ColumnHeaderLeft(), w.ContentTop(), ColumnHeaderHeight(), w.ColumnsStartY());
+		return new IntRect(w.ContentLeft() + ColumnHeaderLeft(), w.ContentTop(), ColumnHeaderHeight(), w.ColumnsStartY());
 	}
 
 	internal int ColumnHeaderRight()
@@ -155,9 +155,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 		return qgc.GetOriginX() + qgj;
 	}
 
-	internal 헹 HeaderBounds()
+	internal IntRect HeaderBounds()
 	{
-		return new 헹(qgj, qgl, qgk, qgm);
+		return new IntRect(qgj, qgl, qgk, qgm);
 	}
 
 	internal bool HasCorner()
@@ -192,23 +192,23 @@ internal partial class HeaderLayout : UIElement.Appearance
 			}
 			// This branch builds shape-based elements, with a reusable scratch layout and writer;
 			// the other branch builds live cell layouts and drops both.
-			qgg = new 䪵();
+			qgg = new CellTextLayout();
 			qgh = new ScanContext();
 			qgd = new LayoutShape.LayoutShapeList();
 			qge = new LayoutShape.LayoutShapeList();
 			qgf = new LayoutShape();
 			return;
 		}
-		if (qgf is 䪵)
+		if (qgf is CellTextLayout)
 		{
 			return;
 		}
 		qgg = null;
 		qgh = null;
-		qgd = new 䪵.CellLayoutList();
-		qge = new 䪵.CellLayoutList();
-		qgf = new 䪵();
-		qgf.AsCellLayout().뽔(UIElementKind.CornerHeader);
+		qgd = new CellTextLayout.CellLayoutList();
+		qge = new CellTextLayout.CellLayoutList();
+		qgf = new CellTextLayout();
+		qgf.AsCellLayout().SetKind(UIElementKind.CornerHeader);
 	}
 
 	internal void UpdateLayout(RenderContext A_0)
@@ -235,7 +235,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		}
 	}
 
-	internal 헹 GetRowHeaderBounds(int A_0)
+	internal IntRect GetRowHeaderBounds(int A_0)
 	{
 		// Searched from the end; returns the empty rectangle when the row has no header in view.
 		int num = qge.GetItemCount();
@@ -244,17 +244,17 @@ internal partial class HeaderLayout : UIElement.Appearance
 			HeaderItem item = qge.GetHeaderItem(num);
 			if (item.GetItemOffsetY() == A_0)
 			{
-				헹 result = item.GetItemRect();
+				IntRect result = item.GetItemRect();
 				// Stored bounds are relative to the view; the origin offset turns them into
 				// absolute coordinates.
-				result.뽔(qgc.GetOriginX(), qgc.GetOriginY());
+				result.Offset(qgc.GetOriginX(), qgc.GetOriginY());
 				return result;
 			}
 		}
-		return 헹.fvz;
+		return IntRect.fvz;
 	}
 
-	internal 헹 GetColumnHeaderBounds(int A_0)
+	internal IntRect GetColumnHeaderBounds(int A_0)
 	{
 		int num = qgd.GetItemCount();
 		while (num-- > 0)
@@ -262,19 +262,19 @@ internal partial class HeaderLayout : UIElement.Appearance
 			HeaderItem item = qgd.GetHeaderItem(num);
 			if (item.GetItemOffsetX() == A_0)
 			{
-				헹 result = item.GetItemRect();
-				result.뽔(qgc.GetOriginX(), qgc.GetOriginY());
+				IntRect result = item.GetItemRect();
+				result.Offset(qgc.GetOriginX(), qgc.GetOriginY());
 				return result;
 			}
 		}
-		return 헹.fvz;
+		return IntRect.fvz;
 	}
 
 	internal override void Paint(RenderContext A_0)
 	{
-		더 hs = A_0.GetBackgroundBrush((BackgroundKind)4);
-		더 hs2 = A_0.GetBackgroundBrush((BackgroundKind)13);
-		RenderPen rgn = A_0.GetBorderPen((뷯)2);
+		RenderBrush hs = A_0.GetBackgroundBrush((BackgroundKind)4);
+		RenderBrush hs2 = A_0.GetBackgroundBrush((BackgroundKind)13);
+		RenderPen rgn = A_0.GetBorderPen((BorderPenKind)2);
 		// V6 qgc.qxy().qwq() = V0 owner.뼠().뺧(): the areas waiting to be drawn (the view's
 		// invalidation tracker, 咛.InvalidRanges(); V6 reads its neighbour qwr() = SecondaryRanges()):
 		// only the headers of rows and columns in them are drawn, the corner always.
@@ -287,9 +287,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 		// selectionState / hasSelection / selection / cornerSelected); V1's is SelectionState, loaded
 		// here from the sheet's window (guess). The pass highlights the selected headers.
 		SelectionState settings = SheetSelection();
-		더 hs = A_0.GetBackgroundBrush((BackgroundKind)5);
-		더 hs2 = A_0.GetBackgroundBrush((BackgroundKind)14);
-		RenderPen item = A_0.GetBorderPen((뷯)3);
+		RenderBrush hs = A_0.GetBackgroundBrush((BackgroundKind)5);
+		RenderBrush hs2 = A_0.GetBackgroundBrush((BackgroundKind)14);
+		RenderPen item = A_0.GetBorderPen((BorderPenKind)3);
 		// Headers are highlighted only when the sheet has a selection; the corner also needs the
 		// state's flag.
 		bool include = settings.HasAreas();
@@ -306,7 +306,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		qgm = A_3;
 	}
 
-	private void Render(RenderContext A_0, 더 A_1, 더 A_2, RenderPen A_3, AreaList A_4, bool A_5, bool A_6)
+	private void Render(RenderContext A_0, RenderBrush A_1, RenderBrush A_2, RenderPen A_3, AreaList A_4, bool A_5, bool A_6)
 	{
 		UpdateLayout(A_0);
 		SetSurface(A_0, true);
@@ -331,7 +331,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 				A_0.SetOffset(-num, 0.0);
 				// The clip grows upward by the vertical offset so the strip is not cut off after
 				// the shift.
-				A_0.SetClip(new 헹(0, WindowInfo().ViewTop() - num2, WindowInfo().ScrolledLeft(), WindowInfo().ColumnScrollOffset() + num2));
+				A_0.SetClip(new IntRect(0, WindowInfo().ViewTop() - num2, WindowInfo().ScrolledLeft(), WindowInfo().ColumnScrollOffset() + num2));
 			}
 			if (A_0.IsCompact())
 			{
@@ -370,7 +370,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			{
 				// Rows shift only vertically, mirroring the column strip.
 				A_0.SetOffset(0.0, -num2);
-				A_0.SetClip(new 헹(WindowInfo().ViewLeft() - num, 0, WindowInfo().RowScrollOffset() + num, WindowInfo().ScrolledTop()));
+				A_0.SetClip(new IntRect(WindowInfo().ViewLeft() - num, 0, WindowInfo().RowScrollOffset() + num, WindowInfo().ScrolledTop()));
 			}
 			if (A_0.IsCompact())
 			{
@@ -425,9 +425,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 		ResetSurface(A_0, true);
 	}
 
-	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 더 A_2, RenderPen A_3, bool A_4, bool A_5)
+	private void RenderHeader(RenderContext A_0, HeaderItem A_1, RenderBrush A_2, RenderPen A_3, bool A_4, bool A_5)
 	{
-		䪵 layout = A_1.AsCellLayout();
+		CellTextLayout layout = A_1.AsCellLayout();
 		// Computed once, before any visibility change, and reused by both branches.
 		bool flag = A_0.GetGraphicsState(layout) == (RenderPassState)3;
 		if (A_4)
@@ -475,7 +475,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 				Interval entry = axis.GetAt(i);
 				int index = entry.GetIndex();
 				int size = entry.GetSize();
-				䪵 layout;
+				CellTextLayout layout;
 				if (A_0.IsCompact())
 				{
 					// In shape mode one scratch layout is cleared and reused, because its contents
@@ -487,10 +487,10 @@ internal partial class HeaderLayout : UIElement.Appearance
 				{
 					layout = qge.AsCellLayoutList().Acquire();
 				}
-				layout.뽔((UIElementKind)4);
+				layout.SetKind((UIElementKind)4);
 				layout.SetBounds(position, qgl, size, qgm);
 				// -1 marks "no column" so the layout refers to a whole row.
-				layout.뽔(-1, index);
+				layout.SetCell(-1, index);
 				layout.SetText(ChartUtil.GetText(workbookSet, index));
 				layout.SetFontName(fontName);
 				layout.SetFontSize((double)fontSize);
@@ -539,7 +539,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 				Interval entry = axis.GetAt(i);
 				int index = entry.GetIndex();
 				int size = entry.GetSize();
-				䪵 layout;
+				CellTextLayout layout;
 				if (A_0.IsCompact())
 				{
 					layout = qgg;
@@ -549,9 +549,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 				{
 					layout = qgd.AsCellLayoutList().Acquire();
 				}
-				layout.뽔(UIElementKind.RowHeader);
+				layout.SetKind(UIElementKind.RowHeader);
 				layout.SetBounds(qgj, position, qgk, size);
-				layout.뽔(index, -1);
+				layout.SetCell(index, -1);
 				layout.SetText(GetHeaderText(index));
 				layout.SetFontName(fontName);
 				layout.SetFontSize((double)fontSize);
@@ -582,13 +582,13 @@ internal partial class HeaderLayout : UIElement.Appearance
 		}
 	}
 
-	private void AddStaticShape(RenderContext A_0, HeaderCollection A_1, 䪵 A_2)
+	private void AddStaticShape(RenderContext A_0, HeaderCollection A_1, CellTextLayout A_2)
 	{
 		LayoutShape.LayoutShapeList shapes = A_1.AsShapeList();
 		LayoutShape shape = new LayoutShape();
 		// The writer is pointed at this list before the layout is serialized into the shape.
 		qgh.SetPrimaryCollector((IGlyphStore)shapes);
-		shape.SetOffset(A_2.쟐(), A_2.픿());
+		shape.SetOffset(A_2.GetCellRow(), A_2.GetCellColumn());
 		shape.SetRect(((LayoutElement)A_2).GetPixelBox());
 		A_2.CollectText(A_0, qgh, shape);
 		shapes.Add(shape);

@@ -14,9 +14,9 @@ internal abstract partial class AxisLayout
         {
         }
 
-        protected override 헹 GetLabelLineBounds(int A_0, int A_1)
+        protected override IntRect GetLabelLineBounds(int A_0, int A_1)
         {
-            return 헹.fvz;
+            return IntRect.fvz;
         }
 
         protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)

@@ -5,7 +5,7 @@ using SpreadsheetGear;
 /// A hyperlink of a worksheet: the cells it covers and where it leads. The worksheet keeps its
 /// hyperlinks in a <see cref="ConditionalRules"/> list; a HYPERLINK formula yields a detached one.
 /// </summary>
-internal class 羷 : IHyperlink
+internal class Hyperlink : IHyperlink
 {
 	/// <summary>A growable list of items in the order they were added.</summary>
 	internal class RuleList<T> where T : class
@@ -14,7 +14,7 @@ internal class 羷 : IHyperlink
 		internal int count;
 
 		/// <summary>The number of items.</summary>
-		internal int 쀉()
+		internal int GetCount()
 		{
 			return count;
 		}
@@ -37,7 +37,7 @@ internal class 羷 : IHyperlink
 	}
 
 	/// <summary>The hyperlinks of one worksheet.</summary>
-	internal class ConditionalRules : RuleList<羷>, IHyperlinks
+	internal class ConditionalRules : RuleList<Hyperlink>, IHyperlinks
 	{
 		internal readonly Worksheet worksheet;
 
@@ -46,29 +46,29 @@ internal class 羷 : IHyperlink
 			this.worksheet = worksheet;
 		}
 
-		internal 羷 뽔(int index)
+		internal Hyperlink GetItem(int index)
 		{
 			return items[index];
 		}
 
 		/// <summary>Adds a copy of source covering area (copying cells).</summary>
-		internal void 뽔(羷 source, GridRect area)
+		internal void AddCopy(Hyperlink source, GridRect area)
 		{
-			Append(new 羷(this, area, source));
+			Append(new Hyperlink(this, area, source));
 		}
 
 		/// <summary>Puts back a hyperlink saved before an edit.</summary>
-		internal void 삾(羷 link)
+		internal void Restore(Hyperlink link)
 		{
-			Append(new 羷(this, link.area, link));
+			Append(new Hyperlink(this, link.area, link));
 		}
 
 		/// <summary>Removes every hyperlink that touches the area.</summary>
-		internal void 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn)
+		internal void RemoveInArea(int firstRow, int firstColumn, int lastRow, int lastColumn)
 		{
 			for (int i = count - 1; i >= 0; i--)
 			{
-				if (items[i].뽔(firstRow, firstColumn, lastRow, lastColumn))
+				if (items[i].Intersects(firstRow, firstColumn, lastRow, lastColumn))
 				{
 					RemoveAt(i);
 				}
@@ -76,7 +76,7 @@ internal class 羷 : IHyperlink
 		}
 
 		/// <summary>Counts the hyperlinks from start up to end that touch area.</summary>
-		internal int 뽔(ref GridRect area, int start, int end)
+		internal int CountInArea(ref GridRect area, int start, int end)
 		{
 			int found = 0;
 			for (int i = start; i < end; i++)
@@ -102,7 +102,7 @@ internal class 羷 : IHyperlink
 		}
 
 		/// <summary>Moves hyperlinks for deleted rows or columns (negative offsets); those inside the deleted band go.</summary>
-		internal void 쀉(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowOffset, int columnOffset)
+		internal void ShiftForDelete(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowOffset, int columnOffset)
 		{
 			for (int i = count - 1; i >= 0; i--)
 			{
@@ -117,7 +117,7 @@ internal class 羷 : IHyperlink
 		internal IHyperlink Add(IRange anchor, string address, string subAddress, string screenTip, string textToDisplay)
 		{
 			GridRect area = new GridRect(anchor.Row, anchor.Column, anchor.Row + anchor.RowCount - 1, anchor.Column + anchor.ColumnCount - 1);
-			羷 link = new 羷(this, area, screenTip, false, textToDisplay, subAddress, address, null);
+			Hyperlink link = new Hyperlink(this, area, screenTip, false, textToDisplay, subAddress, address, null);
 			Append(link);
 			// The anchor's first cell shows the text to display, or, when it is empty, where the link leads.
 			IRange cell = anchor[0, 0];
@@ -165,7 +165,7 @@ internal class 羷 : IHyperlink
 							break;
 						}
 					});
-					Append(new 羷(this, area, screenTip, false, textToDisplay, subAddress, address, null));
+					Append(new Hyperlink(this, area, screenTip, false, textToDisplay, subAddress, address, null));
 				}
 				else
 					((XmlPartReader)element).SkipIgnorable();
@@ -177,7 +177,7 @@ internal class 羷 : IHyperlink
 		/// each hyperlink's cells, its outside address through an external relationship, its place in
 		/// the workbook, screen tip and text shown.
 		/// </summary>
-		internal void 뽔(XmlPartWriter writer)
+		internal void Save(XmlPartWriter writer)
 		{
 			if (count == 0)
 			{
@@ -186,7 +186,7 @@ internal class 羷 : IHyperlink
 			writer.WriteStartElement("hyperlinks");
 			for (int i = 0; i < count; i++)
 			{
-				羷 link = items[i];
+				Hyperlink link = items[i];
 				writer.WriteStartElement("hyperlink");
 				writer.WriteRangeAttribute("ref", ref link.area);
 				if (!string.IsNullOrEmpty(link.address))
@@ -250,7 +250,7 @@ internal class 羷 : IHyperlink
 	internal string target;
 
 	/// <summary>Only address and subAddress are known from the callers; the other texts are named by IHyperlinks.Add.</summary>
-	internal 羷(ConditionalRules owner, GridRect area, string screenTip, bool flag, string textToDisplay, string subAddress, string address, string target)
+	internal Hyperlink(ConditionalRules owner, GridRect area, string screenTip, bool flag, string textToDisplay, string subAddress, string address, string target)
 	{
 		this.owner = owner;
 		this.area = area;
@@ -263,40 +263,40 @@ internal class 羷 : IHyperlink
 	}
 
 	/// <summary>A copy of source covering area.</summary>
-	internal 羷(ConditionalRules owner, GridRect area, 羷 source)
+	internal Hyperlink(ConditionalRules owner, GridRect area, Hyperlink source)
 		: this(owner, area, source.screenTip, source.flag, source.textToDisplay, source.subAddress, source.address, source.target)
 	{
 	}
 
 	/// <summary>The cells the hyperlink covers.</summary>
-	internal GridRect 식()
+	internal GridRect GetArea()
 	{
 		return area;
 	}
 
-	internal bool 뽔(GridRect other)
+	internal bool IsSameArea(GridRect other)
 	{
 		return area.IsSameAs(ref other);
 	}
 
-	internal bool 뽔(int row, int column)
+	internal bool Contains(int row, int column)
 	{
 		return area.Contains(row, column);
 	}
 
-	internal bool 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	internal bool Intersects(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
 		return area.Intersects(firstRow, firstColumn, lastRow, lastColumn);
 	}
 
 	/// <summary>Moves a one-row hyperlink to row (row sort).</summary>
-	internal void 쀉(int row)
+	internal void MoveToRow(int row)
 	{
 		area.SetRows(row, row);
 	}
 
 	/// <summary>Moves a one-column hyperlink to column (column sort).</summary>
-	internal void 뽔(int column)
+	internal void MoveToColumn(int column)
 	{
 		area.SetColumns(column, column);
 	}

@@ -948,12 +948,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
         SpreadsheetGear.IHyperlink SpreadsheetGear.IHyperlinks.this[int index] {
             get {
                 this.CheckAccess();
-                羷.ConditionalRules rules = worksheet.cellRules;
+                Hyperlink.ConditionalRules rules = worksheet.cellRules;
                 // The index counts only hyperlinks that pass the area test against this range. If
                 // too few match, IndexOutOfRangeException is thrown.
-                for (int count = ((羷.RuleList<羷>)rules).쀉(), i = 0; i < count; i++) {
-                    羷 hyperlink = rules.뽔(i);
-                    if (hyperlink.식().Intersects(area)) {
+                for (int count = ((Hyperlink.RuleList<Hyperlink>)rules).GetCount(), i = 0; i < count; i++) {
+                    Hyperlink hyperlink = rules.GetItem(i);
+                    if (hyperlink.GetArea().Intersects(area)) {
                         if (index == 0) {
                             return hyperlink;
                         }
@@ -968,7 +968,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 Worksheet.CellRange.ParallelSortWorker worker = new Worksheet.CellRange.ParallelSortWorker();
                 worker.Range = this;
                 this.CheckAccess();
-                worker.count = ((羷.RuleList<羷>)worksheet.cellRules).쀉();
+                worker.count = ((Hyperlink.RuleList<Hyperlink>)worksheet.cellRules).GetCount();
                 worker.Total = 0;
                 // Counting runs in parallel only for 4096 or more hyperlinks, split into blocks of
                 // 1024. For example, 5000 hyperlinks make 5 blocks.
@@ -977,18 +977,18 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     System.Threading.Tasks.Parallel.For<int>(0, blocks, Worksheet.CellRange.ZeroProvider.CachedDelegate ?? (Worksheet.CellRange.ZeroProvider.CachedDelegate = new System.Func<int>(Worksheet.CellRange.ZeroProvider.Instance.GetZero)), new System.Func<int, System.Threading.Tasks.ParallelLoopState, int, int>(worker.CountBlock), new System.Action<int>(worker.AddSubtotal));
                     return worker.Total;
                 }
-                return worksheet.cellRules.뽔(ref area, 0, worker.count);
+                return worksheet.cellRules.CountInArea(ref area, 0, worker.count);
             }
         }
         void SpreadsheetGear.IHyperlinks.Delete() {
             this.CheckAccess();
-            羷.ConditionalRules rules = worksheet.cellRules;
-            int index = ((羷.RuleList<羷>)rules).쀉();
+            Hyperlink.ConditionalRules rules = worksheet.cellRules;
+            int index = ((Hyperlink.RuleList<Hyperlink>)rules).GetCount();
             // The loop walks backwards, so deleting an entry does not shift the entries not yet
             // visited.
             while (index != 0) {
-                羷 hyperlink = rules.뽔(index = index - 1);
-                if (hyperlink.식().Intersects(area)) {
+                Hyperlink hyperlink = rules.GetItem(index = index - 1);
+                if (hyperlink.GetArea().Intersects(area)) {
                     hyperlink.Delete();
                 }
             }
@@ -1024,7 +1024,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             internal int Total;
             internal int CountBlock(int block, System.Threading.Tasks.ParallelLoopState state, int subtotal) {
                 int start = block << 10;
-                return subtotal + Range.worksheet.cellRules.뽔(ref Range.area, start, System.Math.Min(start + 1024, count));
+                return subtotal + Range.worksheet.cellRules.CountInArea(ref Range.area, start, System.Math.Min(start + 1024, count));
             }
             internal void AddSubtotal(int subtotal) {
                 System.Threading.Interlocked.Add(ref Total, subtotal);

@@ -126,7 +126,7 @@ internal class Interval
 		/// fit mode 뽔 a line that would pass the limit is dropped unless nothing was placed yet.
 		/// Must follow 얱(); the saved copies are restored once.
 		/// </summary>
-		internal int Restore(ref int extent, int limit, 偝 mode)
+		internal int Restore(ref int extent, int limit, LastLineFit mode)
 		{
 			int position = 0;
 			int total = 0;
@@ -135,7 +135,7 @@ internal class Interval
 				Interval line = saved[position++];
 				int size = line.GetSize();
 				int next = extent + size;
-				if (next > limit && extent != 0 && mode == 偝.뽔)
+				if (next > limit && extent != 0 && mode == LastLineFit.WholeLinesOnly)
 				{
 					break;
 				}

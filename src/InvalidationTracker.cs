@@ -16,7 +16,7 @@ internal class InvalidationTracker
 
 	private AreaList secondaryRanges;
 
-	private List<헹> invalidRects;
+	private List<IntRect> invalidRects;
 
 	private PendingKind kind;
 
@@ -117,7 +117,7 @@ internal class InvalidationTracker
 	}
 
 	[SpecialName]
-	internal List<헹> InvalidRects()
+	internal List<IntRect> InvalidRects()
 	{
 		return invalidRects;
 	}
@@ -130,7 +130,7 @@ internal class InvalidationTracker
 		pendingSecondary = new AreaGrid(16383, 1048575);
 		invalidRanges = new AreaList(1);
 		secondaryRanges = new AreaList(1);
-		invalidRects = new List<헹>(1);
+		invalidRects = new List<IntRect>(1);
 		kind = PendingKind.None;
 		flags = RedrawFlags.None;
 	}
@@ -235,18 +235,18 @@ internal class InvalidationTracker
 			for (int i = 0; i < count; i++)
 			{
 				GridRect range = invalidRanges.GetItem(i);
-				헹 rect = layout.GetBounds(range, false, SheetViewLayout.Axis.View);
+				IntRect rect = layout.GetBounds(range, false, SheetViewLayout.Axis.View);
 				// Ranges that map to an empty rectangle are dropped.
-				if (!rect.뽔())
+				if (!rect.IsEmpty())
 				{
 					// Each rectangle is widened by one unit to the right and bottom so its edge
 					// pixels are included.
-					헹 view = layout.VisibleBounds();
-					rect = 헹.뽔(System.Math.Max(rect.쓼(), view.쓼()), System.Math.Max(rect.쑇(), view.쑇()), System.Math.Min(rect.셳(), view.셳()), System.Math.Min(rect.쀉(), view.쀉()));
-					int edge = rect.쎒();
-					rect.셳(edge + 1);
-					edge = rect.식();
-					rect.삾(edge + 1);
+					IntRect view = layout.VisibleBounds();
+					rect = IntRect.FromLTRB(System.Math.Max(rect.GetX(), view.GetX()), System.Math.Max(rect.GetY(), view.GetY()), System.Math.Min(rect.GetRight(), view.GetRight()), System.Math.Min(rect.GetBottom(), view.GetBottom()));
+					int edge = rect.GetWidth();
+					rect.SetWidth(edge + 1);
+					edge = rect.GetHeight();
+					rect.SetHeight(edge + 1);
 					invalidRects.Add(rect);
 				}
 			}
@@ -255,7 +255,7 @@ internal class InvalidationTracker
 		{
 			invalidRects.Clear();
 			// Everything invalid is represented by a single unbounded rectangle.
-			invalidRects.Add(new 헹(0, 0, int.MaxValue, int.MaxValue));
+			invalidRects.Add(new IntRect(0, 0, int.MaxValue, int.MaxValue));
 		}
 	}
 

@@ -175,11 +175,11 @@ internal class LayoutElement : UIElement
 	/// </summary>
 	internal int GetBottom() => bounds.GetRow() + bounds.GetRowCount();
 
-	internal 헹 GetPixelBox() => new 헹(bounds.GetColumn(), bounds.GetRow(), bounds.GetColumnCount(), bounds.GetRowCount());
+	internal IntRect GetPixelBox() => new IntRect(bounds.GetColumn(), bounds.GetRow(), bounds.GetColumnCount(), bounds.GetRowCount());
 
-	internal void SetPixelBox(헹 value)
+	internal void SetPixelBox(IntRect value)
 	{
-		SetBounds(value.쑇(), value.쓼(), value.식(), value.쎒());
+		SetBounds(value.GetY(), value.GetX(), value.GetHeight(), value.GetWidth());
 	}
 
 	internal class GridCellList : UIElement.UIList<LayoutElement>
@@ -194,7 +194,7 @@ internal class LayoutElement : UIElement
 		/// WPFGridlinesDrawingBrush): the element is taken from the list, placed, then painted with the
 		/// fill and no pen.
 		/// </summary>
-		internal void AddCell(RenderContext context, 더 fill, int x, int y, int width, int height)
+		internal void AddCell(RenderContext context, RenderBrush fill, int x, int y, int width, int height)
 		{
 			LayoutElement element = Acquire();
 			// Bounds are set before painting, so it runs on an already placed box (row = y, column = x,

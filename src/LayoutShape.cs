@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 /// </summary>
 internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
 {
-    private 헹 rect;
+    private IntRect rect;
     private int offsetX;
     private int offsetY;
     private double anchorX;
@@ -14,37 +14,37 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
     private TextBlock.TextSegment run;
 
     [SpecialName]
-    internal int Left() => rect.숨();
+    internal int Left() => rect.GetLeft();
 
     [SpecialName]
     internal void SetLeft(int value) => rect.SetLeft(value);
 
     [SpecialName]
-    internal int Top() => rect.삾();
+    internal int Top() => rect.GetTop();
 
     [SpecialName]
     internal void SetTop(int value) => rect.SetTop(value);
 
     [SpecialName]
-    internal int Width() => rect.쎒();
+    internal int Width() => rect.GetWidth();
 
     [SpecialName]
-    internal void SetWidth(int value) => rect.셳(value);
+    internal void SetWidth(int value) => rect.SetWidth(value);
 
     [SpecialName]
-    internal int Height() => rect.식();
+    internal int Height() => rect.GetHeight();
 
     [SpecialName]
-    internal void SetHeight(int value) => rect.삾(value);
+    internal void SetHeight(int value) => rect.SetHeight(value);
 
     [SpecialName]
-    internal int Right() => rect.쀉();
+    internal int Right() => rect.GetBottom();
 
     [SpecialName]
-    internal int Bottom() => rect.셳();
+    internal int Bottom() => rect.GetRight();
 
     [SpecialName]
-    internal 헹 Rect() => rect;
+    internal IntRect Rect() => rect;
 
     [SpecialName]
     internal int OffsetX() => offsetX;
@@ -89,13 +89,13 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
     int HeaderLayout.HeaderItem.GetItemBottom() => Right();
 
     [SpecialName]
-    헹 HeaderLayout.HeaderItem.GetItemRect() => Rect();
+    IntRect HeaderLayout.HeaderItem.GetItemRect() => Rect();
 
     /// <summary>
     /// Draws the fill first, then the text, then the border, so the border stays on top of the
     /// text.
     /// </summary>
-    internal void DrawShape(RenderContext context, ScanContext measurer, 더 fill, RenderPen pen)
+    internal void DrawShape(RenderContext context, ScanContext measurer, RenderBrush fill, RenderPen pen)
     {
         int left = Left();
         int top = Top();
@@ -115,7 +115,7 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
         SetOffsetY(y);
     }
 
-    internal void SetRect(헹 value)
+    internal void SetRect(IntRect value)
     {
         rect = value;
     }
@@ -130,7 +130,7 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
         SetAnchorY(y);
     }
 
-    void HeaderLayout.HeaderItem.SetItemRect(헹 value)
+    void HeaderLayout.HeaderItem.SetItemRect(IntRect value)
     {
         SetRect(value);
     }
@@ -139,7 +139,7 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
     LayoutShape HeaderLayout.HeaderItem.AsLayoutShape() => this;
 
     [SpecialName]
-    䪵 HeaderLayout.HeaderItem.AsCellLayout() => null;
+    CellTextLayout HeaderLayout.HeaderItem.AsCellLayout() => null;
 
     /// <summary>
     /// Shape list that also collects glyphs for text layout. Runs refer to glyphs by their index in
@@ -240,7 +240,7 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
         LayoutShapeList HeaderLayout.HeaderCollection.AsShapeList() => this;
 
         [SpecialName]
-        䪵.CellLayoutList HeaderLayout.HeaderCollection.AsCellLayoutList() => null;
+        CellTextLayout.CellLayoutList HeaderLayout.HeaderCollection.AsCellLayoutList() => null;
     }
 }
 

@@ -10,9 +10,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		{
 			private readonly SeriesItem item;
 
-			private 헹 area;
+			private IntRect area;
 
-			private 헹 symbolBounds;
+			private IntRect symbolBounds;
 
 			internal SeriesMarkerPainter(SeriesItem owner)
 			{
@@ -27,8 +27,8 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 
 			internal void Offset(int dx, int dy)
 			{
-				area.뽔(dx, dy);
-				symbolBounds.뽔(dx, dy);
+				area.Offset(dx, dy);
+				symbolBounds.Offset(dx, dy);
 			}
 
 			internal void Paint(ChartRenderState context)
@@ -40,26 +40,26 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				RenderContext renderContext = context.Renderer;
 				DataSeriesFormat marker = GetEntry().GetHost();
 				SpreadsheetGear.Charts.IChartFormat format = marker.GetFormat();
-				潹 kind = item.GetKind();
-				if (kind == 潹.셳 || kind == 潹.식)
+				SeriesFormatKind kind = item.GetKind();
+				if (kind == SeriesFormatKind.Line || kind == SeriesFormatKind.Wireframe)
 				{
 					RenderPen linePen = context.CreatePen(format.Line, 1.5f);
-					int left = symbolBounds.쓼();
-					int right = symbolBounds.셳();
-					int middle = (symbolBounds.쑇() + symbolBounds.쀉()) / 2;
+					int left = symbolBounds.GetX();
+					int right = symbolBounds.GetRight();
+					int middle = (symbolBounds.GetY() + symbolBounds.GetBottom()) / 2;
 					renderContext.DrawLine(linePen, left, middle, right, middle);
-					if (kind == 潹.셳)
+					if (kind == SeriesFormatKind.Line)
 					{
 						DataSeriesFormat.MarkerState markerState = marker.GetMarker();
 						SpreadsheetGear.Charts.MarkerStyle markerStyle = markerState.GetActualStyle();
 						if (markerStyle != 0)
 						{
-							int center = (symbolBounds.쓼() + symbolBounds.셳()) / 2;
-							int size = Math.Min(symbolBounds.식(), context.ExtraLargeGap);
+							int center = (symbolBounds.GetX() + symbolBounds.GetRight()) / 2;
+							int size = Math.Min(symbolBounds.GetHeight(), context.ExtraLargeGap);
 							MarkerRenderStateS shape = MarkerRenderStateS.Empty;
 							shape.Set(center, middle, size, markerStyle, 0, SegmentFlags.Gap);
 							SpreadsheetGear.Charts.IChartFormat markerFormat = markerState.GetFormat();
-							더 markerFill = context.CreateBrush(markerFormat.Fill, shape.Rect, false, false, false, true);
+							RenderBrush markerFill = context.CreateBrush(markerFormat.Fill, shape.Rect, false, false, false, true);
 							RenderPen markerPen = context.CreatePen(markerFormat.Line, 2f);
 							shape.Draw(renderContext, markerFill, markerPen);
 						}
@@ -67,13 +67,13 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				}
 				else
 				{
-					더 fill = context.CreateBrush(format, symbolBounds, true);
+					RenderBrush fill = context.CreateBrush(format, symbolBounds, true);
 					RenderPen outline = context.CreatePen(format.Line, 2f);
 					renderContext.FillShape(fill, outline, symbolBounds);
 				}
 			}
 
-			internal void SetAreas(헹 itemArea, 헹 markerBounds)
+			internal void SetAreas(IntRect itemArea, IntRect markerBounds)
 			{
 				area = itemArea;
 				symbolBounds = markerBounds;
@@ -188,8 +188,8 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					((TextElement)label).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
 					int textLineHeight = (int)renderContext.MeasureTextFormat(label);
 					lineHeight = Math.Max(lineHeight, textLineHeight);
-					潹 kind = item.GetKind();
-					if (kind == 潹.셳 || kind == 潹.식)
+					SeriesFormatKind kind = item.GetKind();
+					if (kind == SeriesFormatKind.Line || kind == SeriesFormatKind.Wireframe)
 					{
 						useLineSymbols |= !entry.GetHost().GetFormat().IsNoLine();
 					}
@@ -229,10 +229,10 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				}
 				else
 				{
-					횮 plotArea = renderer.ToRect(layout);
+					FloatRect plotArea = renderer.ToRect(layout);
 					renderer.ClampToBounds(ref plotArea);
-					availableWidth = (int)plotArea.식() - symbolWidth - doublePadding;
-					availableHeight = (int)plotArea.숨() - doublePadding;
+					availableWidth = (int)plotArea.GetWidth() - symbolWidth - doublePadding;
+					availableHeight = (int)plotArea.GetHeight() - doublePadding;
 				}
 				// Widths and heights are clamped to at least 1, so wrapping never receives zero or
 				// a negative size.
@@ -271,7 +271,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				int symbolTop = top + padding;
 				int symbolRight = symbolLeft + symbolWidth;
 				int symbolBottom = symbolTop + symbolAreaHeight;
-				헹 symbolArea = 헹.뽔(symbolLeft, symbolTop, symbolRight, symbolBottom);
+				IntRect symbolArea = IntRect.FromLTRB(symbolLeft, symbolTop, symbolRight, symbolBottom);
 				int markerX;
 				int markerY;
 				int markerWidth;
@@ -293,7 +293,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					markerX = symbolLeft + (symbolWidth - markerWidth) / 2 + 1;
 					markerY = symbolTop + (symbolAreaHeight - markerHeight) / 2 + 1;
 				}
-				헹 markerBounds = new 헹(markerX, markerY, markerWidth, markerHeight);
+				IntRect markerBounds = new IntRect(markerX, markerY, markerWidth, markerHeight);
 				// Text starts one gap before the symbol's right edge, so the gap that indents the
 				// symbol is taken back here.
 				int textLeft = symbolRight - gap;
@@ -309,7 +309,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					int textHeight = ((LayoutElement)label).GetHeight();
 					int width = symbolWidth + textWidth + doublePadding;
 					int right = left + width;
-					헹 itemBounds = 헹.뽔(left, top, right, bottom);
+					IntRect itemBounds = IntRect.FromLTRB(left, top, right, bottom);
 					item.SetBounds(itemBounds);
 					// All items share the same symbol and marker rectangles, which are relative to
 					// the item; Render shifts them by the item position.
@@ -332,16 +332,16 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 
 			internal void Render(ChartRenderState context)
 			{
-				헹 visible = 헹.fvz;
-				visible.셳(panel.GetWidth());
-				visible.삾(panel.GetHeight());
+				IntRect visible = IntRect.fvz;
+				visible.SetWidth(panel.GetWidth());
+				visible.SetHeight(panel.GetHeight());
 				int count = GetCount();
 				for (int i = 0; i < count; i++)
 				{
 					SeriesItem item = items.GetItem(i);
 					// Items lying wholly outside the panel are skipped, so rows clipped off by the
 					// fitted height are not drawn.
-					if (visible.뽔(item.GetBounds()))
+					if (visible.IntersectsWith(item.GetBounds()))
 					{
 						item.Render(context);
 					}
@@ -453,9 +453,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 
 		private ChartLayout.LegendLayout.LegendEntry entry;
 
-		private 潹 kind;
+		private SeriesFormatKind kind;
 
-		private 헹 bounds;
+		private IntRect bounds;
 
 		internal SeriesItem(SeriesGroup owner)
 		{
@@ -471,7 +471,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 潹 GetKind()
+		internal SeriesFormatKind GetKind()
 		{
 			return kind;
 		}
@@ -479,11 +479,11 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetHeight()
 		{
-			return bounds.식();
+			return bounds.GetHeight();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 헹 GetBounds()
+		internal IntRect GetBounds()
 		{
 			return bounds;
 		}
@@ -491,19 +491,19 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetWidth()
 		{
-			return bounds.쎒();
+			return bounds.GetWidth();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetLeft()
 		{
-			return bounds.쓼();
+			return bounds.GetX();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetTop()
 		{
-			return bounds.쑇();
+			return bounds.GetY();
 		}
 
 		internal void SetEntry(ChartLayout.LegendLayout.LegendEntry legendEntry)
@@ -536,11 +536,11 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 
 		internal void SetLocation(int x, int y)
 		{
-			bounds.식(x);
-			bounds.숨(y);
+			bounds.SetX(x);
+			bounds.SetY(y);
 		}
 
-		internal void SetBounds(헹 itemBounds)
+		internal void SetBounds(IntRect itemBounds)
 		{
 			bounds = itemBounds;
 		}
@@ -552,7 +552,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 
 	private LayoutMode layoutMode;
 
-	private 헹 bounds;
+	private IntRect bounds;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SpreadsheetGear.Charts.IChart GetChart()
@@ -581,7 +581,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetHeight()
 	{
-		return bounds.식();
+		return bounds.GetHeight();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -597,7 +597,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 헹 GetBounds()
+	internal IntRect GetBounds()
 	{
 		return bounds;
 	}
@@ -611,19 +611,19 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetWidth()
 	{
-		return bounds.쎒();
+		return bounds.GetWidth();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetLeft()
 	{
-		return bounds.쓼();
+		return bounds.GetX();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetTop()
 	{
-		return bounds.쑇();
+		return bounds.GetY();
 	}
 
 	internal LegendPanel(ChartRenderer chartRenderer)
@@ -637,17 +637,17 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		group.Load(GetSource().GetLegendEntries(true));
 	}
 
-	internal void Update(ChartRenderState context, 㐕 phase)
+	internal void Update(ChartRenderState context, LegendLayoutStep phase)
 	{
 		RenderContext renderContext = context.Renderer;
 		SetSurface(renderContext, false);
 		switch (phase)
 		{
-		case 㐕.뽔:
+		case LegendLayoutStep.Measure:
 			GetSource().GetLegendEntries(true);
 			group.Measure(context);
 			break;
-		case 㐕.쀉:
+		case LegendLayoutStep.Arrange:
 			if (!GetChartLegend().GetLayout().IsSpecialWH)
 			{
 				// Any legend layout that is not automatic switches to the grid arrangement,
@@ -656,9 +656,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			}
 			group.Arrange(layoutMode);
 			break;
-		case 㐕.삾:
+		case LegendLayoutStep.Size:
 		{
-			bounds = 헹.fvz;
+			bounds = IntRect.fvz;
 			layoutMode = LayoutMode.Value0;
 			int count = group.GetCount();
 			int itemWidth = group.GetItemWidth();
@@ -673,8 +673,8 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					// available height.
 					int fitRows = availableHeight / itemHeight;
 					int rows = Math.Min(count, fitRows);
-					bounds.셳(itemWidth);
-					bounds.삾(itemHeight * rows);
+					bounds.SetWidth(itemWidth);
+					bounds.SetHeight(itemHeight * rows);
 					layoutMode = LayoutMode.Value1;
 				}
 				else
@@ -702,14 +702,14 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 						{
 							rows = 0;
 						}
-						bounds.셳(itemWidth * columns);
-						bounds.삾(itemHeight * rows);
+						bounds.SetWidth(itemWidth * columns);
+						bounds.SetHeight(itemHeight * rows);
 						layoutMode = LayoutMode.Value2;
 					}
 					else
 					{
-						bounds.셳(totalWidth);
-						bounds.삾(itemHeight);
+						bounds.SetWidth(totalWidth);
+						bounds.SetHeight(itemHeight);
 					}
 				}
 			}
@@ -733,7 +733,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		{
 			renderContext = context.Renderer;
 			format = GetLegend().Format;
-			더 fill = context.CreateBrush(format, bounds, false);
+			RenderBrush fill = context.CreateBrush(format, bounds, false);
 			renderContext.FillArea(fill, bounds);
 			SetSurface(renderContext, true);
 			// The fill is painted before the group and clip are opened, and the outline is drawn
@@ -755,9 +755,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		}
 	}
 
-	internal void SetBounds(횮 rectangle)
+	internal void SetBounds(FloatRect rectangle)
 	{
-		bounds = 헹.뽔(rectangle);
+		bounds = IntRect.FromRect(rectangle);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -768,17 +768,17 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 
 	void ISelectable.AddSelectionHandles(RenderContext renderContext, SelectionHandles handles)
 	{
-		묛 handleFlags = 묛.얱;
+		HandleOptions handleFlags = HandleOptions.All;
 		if (GetChart().ProtectFormatting)
 		{
 			// Protected formatting adds an extra flag to the selection handles.
-			handleFlags |= 묛.왦;
+			handleFlags |= HandleOptions.Locked;
 		}
 		handles.Add(renderContext, bounds, handleFlags);
 	}
 
 	bool ISelectable.HitTest(int x, int y)
 	{
-		return bounds.삾(x, y);
+		return bounds.Contains(x, y);
 	}
 }

@@ -26,7 +26,7 @@ internal abstract class LockableShapeTool : ShapeBase
 	/// </summary>
 	internal override bool HitTest(RenderDevice drawingContext, int hitToleranceInPixels, int x, int y)
 	{
-		return !this.isPartOfChart && GetBounds().삾(x, y);
+		return !this.isPartOfChart && GetBounds().Contains(x, y);
 	}
 
 	internal override void Initialize(IShape shape)

@@ -28,14 +28,14 @@ internal struct MarkerRenderStateS
 
 	internal int CenterY => _centerY;
 
-	internal 헹 Rect
+	internal IntRect Rect
 	{
 		get
 		{
 			// Integer halving truncates, so for odd sizes the rect begins half a pixel left and up
 			// of the true center: size 7 gives halfSize 3 and a left edge of CenterX - 3.
 			int halfSize = _markerSize / 2;
-			return new 헹(CenterX - halfSize, CenterY - halfSize, _markerSize, _markerSize);
+			return new IntRect(CenterX - halfSize, CenterY - halfSize, _markerSize, _markerSize);
 		}
 	}
 
@@ -65,7 +65,7 @@ internal struct MarkerRenderStateS
 
 	internal int BitmapIndex => _bitmapIndex;
 
-	internal void Draw(RenderContext g, 더 brush, RenderPen pen)
+	internal void Draw(RenderContext g, RenderBrush brush, RenderPen pen)
 	{
 		// Shared half extent; for an even size, e.g. 8, the diamond and cross shapes span CenterX
 		// - 4 to CenterX + 4, which is one pixel wider than the square.
@@ -127,8 +127,8 @@ internal struct MarkerRenderStateS
 				// two pixels on each side behind them.
 				if (brush != null)
 				{
-					헹 bounds = 헹.뽔(left, top, right, bottom);
-					bounds.쀉(2, 2);
+					IntRect bounds = IntRect.FromLTRB(left, top, right, bottom);
+					bounds.Inflate(2, 2);
 					g.FillArea(brush, bounds);
 				}
 				if (pen != null)
@@ -292,7 +292,7 @@ internal struct MarkerRenderStateS
 					MarkerRenderStateS p = _pointsList.GetItem(i);
 					if (p.HasFillOrLine)
 					{
-						더 fill = state.CreateBrush(fillFormat, p.Rect, false, false, false, true);
+						RenderBrush fill = state.CreateBrush(fillFormat, p.Rect, false, false, false, true);
 						p.Draw(g, fill, pen);
 					}
 				}
@@ -384,7 +384,7 @@ internal struct MarkerRenderStateS
 								fillFormat = seriesFill;
 								lineFormat = seriesLine;
 							}
-							더 fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
+							RenderBrush fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
 							RenderPen pen = state.CreatePen(lineFormat);
 							ptRenderState.Draw(g, fill, pen);
 						} // end if()
@@ -422,7 +422,7 @@ internal struct MarkerRenderStateS
 							fillFormat = markerFill;
 							lineFormat = markerLine;
 						}
-						더 fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
+						RenderBrush fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
 						RenderPen pen = state.CreatePen(lineFormat);
 						ptRenderState.Draw(g, fill, pen);
 					}

@@ -16,27 +16,27 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void Prepare(UIElement item, 더 brush, RenderPen pen)
+	internal override void Prepare(UIElement item, RenderBrush brush, RenderPen pen)
 	{
 	}
 
-	internal override void FillEllipse(더 brush, 헹 rect)
+	internal override void FillEllipse(RenderBrush brush, IntRect rect)
 	{
 	}
 
-	internal override void FillEllipse(더 brush, int x, int y, int width, int height)
+	internal override void FillEllipse(RenderBrush brush, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void FillAndDrawEllipse(더 brush, RenderPen pen, 헹 rect)
+	internal override void FillAndDrawEllipse(RenderBrush brush, RenderPen pen, IntRect rect)
 	{
 	}
 
-	internal override void FillAndDrawEllipse(더 brush, RenderPen pen, int x, int y, int width, int height)
+	internal override void FillAndDrawEllipse(RenderBrush brush, RenderPen pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawEllipse(RenderPen pen, 헹 rect)
+	internal override void DrawEllipse(RenderPen pen, IntRect rect)
 	{
 	}
 
@@ -44,27 +44,27 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override 더 CreatePathFill(IFillFormat fillFormat, ShapeCanvas path, bool forTextFill = false)
+	internal override RenderBrush CreatePathFill(IFillFormat fillFormat, ShapeCanvas path, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override 더 CreateOutlineFill(IFillFormat fillFormat, ShapeGeometry geometry, bool forTextFill = false)
+	internal override RenderBrush CreateOutlineFill(IFillFormat fillFormat, ShapeGeometry geometry, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override 더 CreatePolygonFill(IFillFormat fillFormat, PixelPoint[] points, bool closed, bool forTextFill = false)
+	internal override RenderBrush CreatePolygonFill(IFillFormat fillFormat, PixelPoint[] points, bool closed, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override 더 CreateRectangleFill(IFillFormat fillFormat, 헹 rect, bool isDiagonal, bool isFlip, bool isVertical, bool forTextFill = false)
+	internal override RenderBrush CreateRectangleFill(IFillFormat fillFormat, IntRect rect, bool isDiagonal, bool isFlip, bool isVertical, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind pathKind, GradientBrushStop[] stops, GradientGeometry origin, ShapeGeometry.Data options)
+	internal override RenderBrush CreateGradientBrush(ShapeFill.GradientPathKind pathKind, GradientBrushStop[] stops, GradientGeometry origin, ShapeGeometry.Data options)
 	{
 		return null;
 	}
@@ -87,7 +87,7 @@ class NullRenderContext : RenderContext
 		return RenderPassState.Skip;
 	}
 
-	internal override 더 CreatePatternBrush(PresetHatchPattern span, Color color1, Color color2)
+	internal override RenderBrush CreatePatternBrush(PresetHatchPattern span, Color color1, Color color2)
 	{
 		return null;
 	}
@@ -122,7 +122,7 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override 더 CreateSolidBrush(Color color, bool forTextFill = false)
+	internal override RenderBrush CreateSolidBrush(Color color, bool forTextFill = false)
 	{
 		return null;
 	}
@@ -139,11 +139,11 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void ExcludeClip(헹 rect)
+	internal override void ExcludeClip(IntRect rect)
 	{
 	}
 
-	internal override void ClipToRects(List<헹> rects)
+	internal override void ClipToRects(List<IntRect> rects)
 	{
 	}
 
@@ -151,7 +151,7 @@ class NullRenderContext : RenderContext
 	/// Reporting every rectangle as invisible lets callers skip work before they reach a drawing
 	/// call.
 	/// </summary>
-	internal override bool IsVisible(헹 rect)
+	internal override bool IsVisible(IntRect rect)
 	{
 		return false;
 	}
@@ -172,11 +172,11 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillPath(더 brush, ShapeCanvas path)
+	internal override void FillPath(RenderBrush brush, ShapeCanvas path)
 	{
 	}
 
-	internal override void FillPathWithPen(더 brush, RenderPen pen, ShapeCanvas path)
+	internal override void FillPathWithPen(RenderBrush brush, RenderPen pen, ShapeCanvas path)
 	{
 	}
 
@@ -184,11 +184,11 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillPolygon(더 brush, PixelPoint[] points, int startIndex, int count)
+	internal override void FillPolygon(RenderBrush brush, PixelPoint[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void FillAndDrawPolygon(더 brush, RenderPen pen, PixelPoint[] points, int startIndex, int count)
+	internal override void FillAndDrawPolygon(RenderBrush brush, RenderPen pen, PixelPoint[] points, int startIndex, int count)
 	{
 	}
 
@@ -196,23 +196,23 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillArea(더 brush, 헹 rect)
+	internal override void FillArea(RenderBrush brush, IntRect rect)
 	{
 	}
 
-	internal override void FillBox(더 brush, int x, int y, int width, int height)
+	internal override void FillBox(RenderBrush brush, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void FillShape(더 brush, RenderPen pen, 헹 rect)
+	internal override void FillShape(RenderBrush brush, RenderPen pen, IntRect rect)
 	{
 	}
 
-	internal override void FillShapeRect(더 brush, RenderPen pen, int x, int y, int width, int height)
+	internal override void FillShapeRect(RenderBrush brush, RenderPen pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawOutline(RenderPen pen, 헹 rect)
+	internal override void DrawOutline(RenderPen pen, IntRect rect)
 	{
 	}
 
@@ -244,7 +244,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void SetClip(헹 rect)
+	internal override void SetClip(IntRect rect)
 	{
 	}
 

@@ -1700,7 +1700,7 @@ internal class NumberFormat : IPendingItem
 				return true;
 			}
 			BigDecimal<ulong> decimalValue = default(BigDecimal<ulong>);
-			浕 dateTime = default(浕);
+			DateSerial dateTime = default(DateSerial);
 			int remainingPlaces = 0;
 			int pendingDigits = 0;
 			int digitPos = 0;
@@ -1885,25 +1885,25 @@ internal class NumberFormat : IPendingItem
 				bool date1904 = (context & FormatContext.Date1904) != 0;
 				if ((elapsedFlags & ElapsedFlags.Elapsed) == 0)
 				{
-					if ((negative && !date1904) || !浕.삾(value, date1904))
+					if ((negative && !date1904) || !DateSerial.IsValid(value, date1904))
 					{
 						return false;
 					}
 					if (scale == 0)
 					{
-						dateTime.쀉(value, date1904);
+						dateTime.SplitToSecond(value, date1904);
 					}
 					else
 					{
 						value = Math.Round(value * 86400.0, (int)scale, MidpointRounding.AwayFromZero);
-						dateTime.숨(value / 86400.0, date1904);
+						dateTime.SplitToMillisecond(value / 86400.0, date1904);
 					}
 				}
 				else
 				{
 					if ((elapsedFlags != (ElapsedFlags.Seconds | ElapsedFlags.Elapsed) && elapsedFlags != (ElapsedFlags.Minutes | ElapsedFlags.Elapsed) && elapsedFlags != (ElapsedFlags.Hours | ElapsedFlags.Elapsed)) || scale != 0)
 					{
-						if ((negative && !date1904) || !浕.삾(value, date1904))
+						if ((negative && !date1904) || !DateSerial.IsValid(value, date1904))
 						{
 							return false;
 						}
@@ -1913,12 +1913,12 @@ internal class NumberFormat : IPendingItem
 					double unitsPerDay = (((elapsedFlags & ElapsedFlags.Hours) != 0) ? 24.0 : (((elapsedFlags & ElapsedFlags.Minutes) == 0) ? 86400.0 : 1440.0));
 					if (ticksPerDay == unitsPerDay)
 					{
-						dateTime.숨(0.0, date1904);
+						dateTime.SplitToMillisecond(0.0, date1904);
 					}
 					else
 					{
 						value *= unitsPerDay / ticksPerDay;
-						dateTime.숨((value - Math.Floor(value)) / unitsPerDay, date1904);
+						dateTime.SplitToMillisecond((value - Math.Floor(value)) / unitsPerDay, date1904);
 						value = Math.Floor(value);
 					}
 				}
@@ -2007,7 +2007,7 @@ internal class NumberFormat : IPendingItem
 						{
 							break;
 						}
-						int milliseconds = dateTime.짯();
+						int milliseconds = dateTime.GetMillisecond();
 						if (pendingDigits == 1)
 						{
 							text.AppendInteger(milliseconds / 100);
@@ -2222,7 +2222,7 @@ internal class NumberFormat : IPendingItem
 				case FormatToken.Month2:
 				case FormatToken.Month1:
 				{
-					int part = (((int)tokens[index++] == 0) ? dateTime.쟐() : dateTime.줺());
+					int part = (((int)tokens[index++] == 0) ? dateTime.GetMonth() : dateTime.GetMinute());
 					if (token == FormatToken.Month2 && part < 10)
 					{
 						text.삾('0');
@@ -2231,36 +2231,36 @@ internal class NumberFormat : IPendingItem
 					break;
 				}
 				case FormatToken.MonthLetter:
-					text.삾(culture.MonthName(dateTime.쟐())[0]);
+					text.삾(culture.MonthName(dateTime.GetMonth())[0]);
 					break;
 				case FormatToken.MonthName:
-					text.식(culture.MonthName(dateTime.쟐()));
+					text.식(culture.MonthName(dateTime.GetMonth()));
 					break;
 				case FormatToken.MonthAbbrev:
-					text.식(culture.AbbreviatedMonthName(dateTime.쟐()));
+					text.식(culture.AbbreviatedMonthName(dateTime.GetMonth()));
 					break;
 				case FormatToken.DayName:
 				case FormatToken.DayNameAlt:
-					text.식(culture.DayName(dateTime.쎒()));
+					text.식(culture.DayName(dateTime.GetDayOfWeek()));
 					break;
 				case FormatToken.DayAbbrev:
 				case FormatToken.DayAbbrevAlt:
-					text.식(culture.AbbreviatedDayName(dateTime.쎒()));
+					text.식(culture.AbbreviatedDayName(dateTime.GetDayOfWeek()));
 					break;
 				case FormatToken.Day2:
-					if (dateTime.쵸() < 10)
+					if (dateTime.GetDay() < 10)
 					{
 						text.삾('0');
 					}
-					text.AppendInteger(dateTime.쵸());
+					text.AppendInteger(dateTime.GetDay());
 					break;
 				case FormatToken.Day1:
-					text.AppendInteger(dateTime.쵸());
+					text.AppendInteger(dateTime.GetDay());
 					break;
 				case FormatToken.Year:
 				case FormatToken.BuddhistYear:
 				{
-					int year = dateTime.식();
+					int year = dateTime.GetYear();
 					if (token == FormatToken.BuddhistYear)
 					{
 						year += 543;
@@ -2290,7 +2290,7 @@ internal class NumberFormat : IPendingItem
 				case FormatToken.Hour2:
 				case FormatToken.Hour1:
 				{
-					int hour = dateTime.쭙();
+					int hour = dateTime.GetHour();
 					if ((flags & SectionFlags.AmPm) != 0)
 					{
 						hour %= 12;
@@ -2307,20 +2307,20 @@ internal class NumberFormat : IPendingItem
 					break;
 				}
 				case FormatToken.AmPm:
-					text.식((dateTime.쭙() >= 12) ? "PM" : "AM");
+					text.식((dateTime.GetHour() >= 12) ? "PM" : "AM");
 					break;
 				case FormatToken.AOrP:
-					text.식((dateTime.쭙() >= 12) ? "P" : "A");
+					text.식((dateTime.GetHour() >= 12) ? "P" : "A");
 					break;
 				case FormatToken.Second2:
-					if (dateTime.왦() < 10)
+					if (dateTime.GetSecond() < 10)
 					{
 						text.삾('0');
 					}
-					text.AppendInteger(dateTime.왦());
+					text.AppendInteger(dateTime.GetSecond());
 					break;
 				case FormatToken.Second1:
-					text.AppendInteger(dateTime.왦());
+					text.AppendInteger(dateTime.GetSecond());
 					break;
 				case FormatToken.Skip:
 				{
@@ -2375,7 +2375,7 @@ internal class NumberFormat : IPendingItem
 				}
 				case FormatToken.EraYear:
 				{
-					int eraYear = dateTime.식();
+					int eraYear = dateTime.GetYear();
 					if (eraYear == 0)
 					{
 						text.식("0000");

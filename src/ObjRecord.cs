@@ -635,10 +635,10 @@ internal class ObjRecord
 			return;
 		}
 		CalcEngine.CompilerState compiler = ((CellTable)this.worksheet).GetCalcEngine().GetFrame();
-		FormulaCore.凇 reference = this.GetLinkReference(forWrite);
+		FormulaCore.FormulaResult reference = this.GetLinkReference(forWrite);
 		if (reference != null)
 		{
-			reference.쟐(ref compiler.state);
+			reference.ResolveToSingleValue(ref compiler.state);
 			double newValue = -2147483648.0;
 			if (this.IsInternal())
 			{
@@ -741,10 +741,10 @@ internal class ObjRecord
 		ControlRecord.FormulaRecord link = this.GetLinkRecord(false);
 		if (link != null)
 		{
-			FormulaCore.凇 reference = link.GetReference();
+			FormulaCore.FormulaResult reference = link.GetReference();
 			if (reference != null)
 			{
-				return reference.뽔(out linkedSheet, out row, out column);
+				return reference.TryGetSingleCell(out linkedSheet, out row, out column);
 			}
 		}
 		linkedSheet = null;
@@ -786,7 +786,7 @@ internal class ObjRecord
 		}
 		return result;
 	}
-	internal FormulaCore.凇 GetLinkReference(bool ownLink)
+	internal FormulaCore.FormulaResult GetLinkReference(bool ownLink)
 	{
 		ControlRecord.FormulaRecord link = null;
 		switch (objType)
@@ -1503,7 +1503,7 @@ internal class ObjRecord
 		// instead of the user's.
 		TextCursor cursor = new TextCursor(fileFormat ? WorkbookCulture.Invariant : workbookSet.GetLocale(), workbookSet.formulaBuffer);
 		cursor.Skip('=');
-		FormulaCore.Formula2 result = workbookSet.calcEngine.Parse(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
+		FormulaCore.Formula2 result = workbookSet.calcEngine.Parse(ref cursor, this.worksheet, 0, 0, FormulaScope.Default, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
 		if (result != null)
 		{
 			return result;
@@ -2104,7 +2104,7 @@ internal class ObjRecord
 			reader.Skip(4);
 			if (size != 0)
 			{
-				formula = reader.Document.calcEngine.ParseFormula(size, reader, (FormulaCore.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
+				formula = reader.Document.calcEngine.ParseFormula(size, reader, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, reader.CurrentContext, true, false, false, false);
 				formula.AddUse();
 			}
 			else
@@ -2185,7 +2185,7 @@ internal class ObjRecord
 				FormulaCore.Formula2 copy = null;
 				if (this.formula != null)
 				{
-					copy = copier.CopyFormula(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
+					copy = copier.CopyFormula(this.formula, 0, 0, 0, 0, FormulaScope.Default, targetSheet, false);
 					copy.AddUse();
 					copier.GetTargetEngine().EndParse();
 				}
@@ -2195,7 +2195,7 @@ internal class ObjRecord
 			{
 				if (this.formula != null)
 				{
-					this.SetFormula(updater.AdjustFormulaAt(sheet, 0, 0, 1, false, 矰.쀉, this.formula), ((CellTable)sheet).GetCalcEngine());
+					this.SetFormula(updater.AdjustFormulaAt(sheet, 0, 0, 1, false, FormulaScope.Default, this.formula), ((CellTable)sheet).GetCalcEngine());
 				}
 			}
 			internal void Revalidate(Worksheet sheet)
@@ -2270,7 +2270,7 @@ internal class ObjRecord
 				{
 					int size = ((BiffStreamBase)reader).ReadUInt16();
 					reader.Skip(4);
-					this.formula = reader.Document.calcEngine.ParseFormula(size, reader, (FormulaCore.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
+					this.formula = reader.Document.calcEngine.ParseFormula(size, reader, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, reader.CurrentContext, true, false, false, false);
 					this.formula.AddUse();
 					reader.Skip(1);
 				}
@@ -2296,7 +2296,7 @@ internal class ObjRecord
 				FormulaCore.Formula2 copy = null;
 				if (this.formula != null)
 				{
-					copy = copier.CopyFormula(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
+					copy = copier.CopyFormula(this.formula, 0, 0, 0, 0, FormulaScope.Default, targetSheet, false);
 					copy.AddUse();
 					copier.GetTargetEngine().EndParse();
 				}
@@ -2306,7 +2306,7 @@ internal class ObjRecord
 			{
 				if (this.formula != null)
 				{
-					this.SetFormula(updater.AdjustFormulaAt(this.worksheet, 0, 0, 1, false, 矰.쀉, this.formula));
+					this.SetFormula(updater.AdjustFormulaAt(this.worksheet, 0, 0, 1, false, FormulaScope.Default, this.formula));
 				}
 			}
 			internal override void Revalidate()
@@ -2316,7 +2316,7 @@ internal class ObjRecord
 					this.formula.Rebind(((CellTable)this.worksheet).GetCalcEngine());
 				}
 			}
-			internal FormulaCore.凇 GetReference()
+			internal FormulaCore.FormulaResult GetReference()
 			{
 				if (this.formula != null)
 				{
@@ -2683,7 +2683,7 @@ internal class ObjRecord
 			{
 				this.holder.Revalidate(this.worksheet);
 			}
-			internal FormulaCore.凇 GetReference()
+			internal FormulaCore.FormulaResult GetReference()
 			{
 				if (this.holder.formula != null)
 				{
@@ -2708,7 +2708,7 @@ internal class ObjRecord
 				}
 				int rows = 0;
 				int columns = 0;
-				FormulaCore.凇 reference = null;
+				FormulaCore.FormulaResult reference = null;
 				FormulaCore.CalcValue cellValue = null;
 				꼖 workbookSet = this.worksheet.ckb;
 				CalcEngine engine = workbookSet.calcEngine;
@@ -2716,14 +2716,14 @@ internal class ObjRecord
 				if (this.holder.formula != null)
 				{
 					reference = engine.Evaluate(this.worksheet, this.holder.formula, 0, 0, false);
-					int referenceKind = (int)reference.쎒();
+					int referenceKind = (int)reference.GetResultKind();
 					if (referenceKind == 5 || referenceKind == 6)
 					{
 						rows = 1;
 					}
 					else
 					{
-						reference.뽔(ref rows, ref columns);
+						reference.GetSize(ref rows, ref columns);
 					}
 					cellValue = new FormulaCore.CalcValue(false);
 				}
@@ -2733,7 +2733,7 @@ internal class ObjRecord
 				}
 				for (int i = 0; i < rows; i++)
 				{
-					reference.쀉(ref compiler.state, i, 0, cellValue);
+					reference.GetItem(ref compiler.state, i, 0, cellValue);
 					string text = "";
 					if (cellValue.IsTextValue())
 					{

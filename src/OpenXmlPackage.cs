@@ -35,7 +35,7 @@ internal class OpenXmlPackage : IDisposable
 	private ShapeRegistry[] shapeRegistries;
 	private int shapeRegistryCount;
 	private WriteCache writeCache;
-	private 叡<int> sheetIndexMap;
+	private StructList<int> sheetIndexMap;
 	internal WriteState writeState;
 	/// <summary>The style tables read so far, by file index (cellXfs, fonts, fills, ...).</summary>
 	internal WorkbookPools StyleTables;
@@ -612,7 +612,7 @@ internal class OpenXmlPackage : IDisposable
 
 	internal int GetSheetIndex(int index)
 	{
-		return sheetIndexMap.식(index);
+		return sheetIndexMap.GetItem(index);
 	}
 
 	internal void MissingPart() { throw new IOException("Corrupt OpenXML document."); }
@@ -876,9 +876,9 @@ internal class OpenXmlPackage : IDisposable
 		return xlDir + "charts/colors" + (++chartColorsIndex).ToString() + ".xml";
 	}
 
-	internal 叡<int> SheetIndexMap => sheetIndexMap;
+	internal StructList<int> SheetIndexMap => sheetIndexMap;
 
-	internal void SetSheetIndexMap(叡<int> map)
+	internal void SetSheetIndexMap(StructList<int> map)
 	{
 		sheetIndexMap = map;
 	}
@@ -1117,7 +1117,7 @@ internal class OpenXmlPackage : IDisposable
 			}
 		}
 
-		void IDisposableObject.稏()
+		void IDisposableObject.Run()
 		{
 			if (!started)
 				Start(false);

@@ -40,9 +40,9 @@ internal enum OperandValueClass
 /// for a cell's own formula, 쀉 for the formulas of conditional formats and data validation; with
 /// 삾 the parser adds no implicit wrapper and the compiler takes operands as arrays.
 /// </summary>
-internal enum 矰
+internal enum FormulaScope
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2
+	Cell = 0,
+	Default = 1,
+	Array = 2
 }

@@ -4,7 +4,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	readonly OutlineAxis rowAxis, columnAxis;
 	int left, width, top, height;
 	RenderPen backgroundBrush;
-	더 backgroundPen, buttonPen;
+	RenderBrush backgroundPen, buttonPen;
 	RenderPen buttonBrush;
 	bool paintPending;
 	RenderPen symbolBrush, lineBrush;
@@ -16,8 +16,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	internal int Bottom() {
 		return this.top + this.height;
 	}
-	internal 헹 ColumnButtonBounds() {
-		return new 헹(this.Right(), this.Top(), this.Metrics().ColumnHeaderHeight(), this.Height());
+	internal IntRect ColumnButtonBounds() {
+		return new IntRect(this.Right(), this.Top(), this.Metrics().ColumnHeaderHeight(), this.Height());
 	}
 	internal int Height() {
 		return this.height;
@@ -25,8 +25,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	internal OutlineRenderer.OutlineAxis ColumnAxis() {
 		return this.columnAxis;
 	}
-	internal 헹 ColumnBarBounds() {
-		return new 헹(this.Metrics().ColumnHeaderRight(), this.Top(), this.Metrics().SheetRowCount() - this.Metrics().ColumnHeaderRight(), this.Height());
+	internal IntRect ColumnBarBounds() {
+		return new IntRect(this.Metrics().ColumnHeaderRight(), this.Top(), this.Metrics().SheetRowCount() - this.Metrics().ColumnHeaderRight(), this.Height());
 	}
 	internal int ScreenLeft() {
 		return this.Owner().GetOriginX() + this.Left();
@@ -40,14 +40,14 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	internal int Top() {
 		return this.top;
 	}
-	internal 헹 RowButtonBounds() {
-		return new 헹(this.Left(), this.Bottom(), this.Width(), this.Metrics().RowHeaderWidth());
+	internal IntRect RowButtonBounds() {
+		return new IntRect(this.Left(), this.Bottom(), this.Width(), this.Metrics().RowHeaderWidth());
 	}
 	internal OutlineRenderer.OutlineAxis RowAxis() {
 		return this.rowAxis;
 	}
-	internal 헹 RowBarBounds() {
-		return new 헹(this.Left(), this.Metrics().RowHeaderRight(), this.Width(), this.Metrics().SheetHeight() - this.Metrics().RowHeaderRight());
+	internal IntRect RowBarBounds() {
+		return new IntRect(this.Left(), this.Metrics().RowHeaderRight(), this.Width(), this.Metrics().SheetHeight() - this.Metrics().RowHeaderRight());
 	}
 	internal int Right() {
 		return this.left + this.width;
@@ -61,8 +61,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	internal int Left() {
 		return this.left;
 	}
-	internal 헹 Bounds() {
-		return new 헹(this.left, this.top, this.width, this.height);
+	internal IntRect Bounds() {
+		return new IntRect(this.left, this.top, this.width, this.height);
 	}
 	internal bool HasBoth() {
 		return this.HasWidth() && this.HasHeight();
@@ -74,16 +74,16 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	private void SetBackgroundBrush(RenderPen value) {
 		this.backgroundBrush = value;
 	}
-	private 더 BackgroundPen() {
+	private RenderBrush BackgroundPen() {
 		return this.backgroundPen;
 	}
-	private void SetBackgroundPen(더 value) {
+	private void SetBackgroundPen(RenderBrush value) {
 		this.backgroundPen = value;
 	}
-	private 더 ButtonPen() {
+	private RenderBrush ButtonPen() {
 		return this.buttonPen;
 	}
-	private void SetButtonPen(더 value) {
+	private void SetButtonPen(RenderBrush value) {
 		this.buttonPen = value;
 	}
 	private RenderPen ButtonBrush() {
@@ -205,9 +205,9 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				var textRenderer = view.GetScan();
 				this.SetBackgroundPen(context.GetBackgroundBrush(BackgroundKind.OutlineBackground));
 				this.SetButtonPen(context.GetBackgroundBrush(BackgroundKind.OutlineButton));
-				this.SetButtonBrush(context.GetBorderPen(뷯.뽔));
-				this.SetBackgroundBrush(context.GetBorderPen(뷯.쀉));
-				this.SetLineBrush(context.GetBorderPen(뷯.숨));
+				this.SetButtonBrush(context.GetBorderPen(BorderPenKind.뽔));
+				this.SetBackgroundBrush(context.GetBorderPen(BorderPenKind.쀉));
+				this.SetLineBrush(context.GetBorderPen(BorderPenKind.숨));
 				this.SetSymbolBrush(context.CreatePen(ChartUtil.DefaultFontColor, 2D));
 				this.rowAxis.Draw(context, textRenderer);
 				this.columnAxis.Draw(context, textRenderer);
@@ -239,21 +239,21 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		#region Private Members
 		readonly OutlineRenderer owner;
 		readonly System.Collections.Generic.List<OutlineLevel> levels;
-		叡<CharacterInfo> glyphs;
-		헹 barBounds, buttonBounds;
+		StructList<CharacterInfo> glyphs;
+		IntRect barBounds, buttonBounds;
 		bool isRows;
 		#endregion
 		#region Construction
 		internal OutlineAxis(OutlineRenderer owner, bool isRows) {
 			this.owner = owner;
 			this.levels = new System.Collections.Generic.List<OutlineLevel>();
-			this.glyphs.쎒();
+			this.glyphs.Initialize();
 			this.isRows = isRows;
 		}
 		#endregion
 		#region Private - Local Properties
 		internal bool HasButtonArea() {
-			return this.buttonBounds.쎒() > 0 && this.buttonBounds.식() > 0;
+			return this.buttonBounds.GetWidth() > 0 && this.buttonBounds.GetHeight() > 0;
 		}
 		internal bool IsRows() {
 			return this.isRows;
@@ -268,7 +268,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			return this.owner;
 		}
 		internal bool HasBarArea() {
-			return this.barBounds.쎒() > 0 && this.barBounds.식() > 0;
+			return this.barBounds.GetWidth() > 0 && this.barBounds.GetHeight() > 0;
 		}
 		#endregion
 		#region Misc Methods
@@ -287,13 +287,13 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		#endregion
 		#region Methods
 		internal void Clear(RenderContext context) {
-			this.barBounds = 헹.fvz;
-			this.buttonBounds = 헹.fvz;
+			this.barBounds = IntRect.fvz;
+			this.buttonBounds = IntRect.fvz;
 			this.levels.Clear();
 			// TrimExcess releases the list's storage as well as its items when an axis loses its
 			// size.
 			this.levels.TrimExcess();
-			this.glyphs.식();
+			this.glyphs.Clear();
 		}
 		internal OutlineLevel.OutlineGroup FindGroup(int x, int y) {
 			for (int count = this.LevelCount(), i = 0; i < count; i++) {
@@ -308,12 +308,12 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		internal OutlineLevel FindLevel(int x, int y) {
 			for (int count = this.LevelCount(), i = 0; i < count; i++) {
 				OutlineLevel level = this.levels[i];
-				헹 bounds = ((LayoutElement)level.Button()).GetPixelBox();
+				IntRect bounds = ((LayoutElement)level.Button()).GetPixelBox();
 				// Each level button's hit box is grown by 20% of its width, rounded down, so a
 				// click just outside the drawn button still counts. For a width of 15 that is 3.
-				int inflate = bounds.쎒() * 20 / 100;
-				bounds.쀉(inflate, inflate);
-				if (bounds.삾(x, y)) {
+				int inflate = bounds.GetWidth() * 20 / 100;
+				bounds.Inflate(inflate, inflate);
+				if (bounds.Contains(x, y)) {
 					return level;
 				}
 			}
@@ -347,22 +347,22 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				this.buttonBounds = this.Owner().RowButtonBounds();
 				for (int i = 0; i < levelCount; i++) {
 					var level = this.levels[i];
-					헹 bounds = 헹.fvz;
+					IntRect bounds = IntRect.fvz;
 					// Levels are numbered from 1, so level n sits n-1 button widths past the
 					// margin. For margin 2 and buttonSize 14, level 3 starts 30 past the bar's
 					// left edge.
-					int x = this.barBounds.쓼() + margin + buttonSize * (level.Level() - 1);
-					bounds.식(x);
-					bounds.숨(this.barBounds.쑇());
-					bounds.셳(buttonSize);
-					bounds.삾(this.barBounds.식());
+					int x = this.barBounds.GetX() + margin + buttonSize * (level.Level() - 1);
+					bounds.SetX(x);
+					bounds.SetY(this.barBounds.GetY());
+					bounds.SetWidth(buttonSize);
+					bounds.SetHeight(this.barBounds.GetHeight());
 					level.SetBounds(bounds);
 					if (this.HasButtonArea()) {
 						TextBlock button = level.Button();
 						// The button is centred across the button strip. For a strip 20 high and
 						// buttonSize 14, it starts 3 below the strip top.
-						int y = this.buttonBounds.쑇() + (this.buttonBounds.식() - buttonSize) / 2;
-						button.SetPixelBox(new 헹(x, y, buttonSize, buttonSize));
+						int y = this.buttonBounds.GetY() + (this.buttonBounds.GetHeight() - buttonSize) / 2;
+						button.SetPixelBox(new IntRect(x, y, buttonSize, buttonSize));
 						((TextElement)button).SetFillColor(ChartUtil.DefaultFontColor);
 					}
 				}
@@ -371,17 +371,17 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				this.buttonBounds = this.Owner().ColumnButtonBounds();
 				for (int i = 0; i < levelCount; i++) {
 					var level = this.levels[i];
-					헹 bounds = 헹.fvz;
-					int y = this.barBounds.쑇() + margin + buttonSize * (level.Level() - 1);
-					bounds.식(this.barBounds.쓼());
-					bounds.숨(y);
-					bounds.셳(this.barBounds.쎒());
-					bounds.삾(buttonSize);
+					IntRect bounds = IntRect.fvz;
+					int y = this.barBounds.GetY() + margin + buttonSize * (level.Level() - 1);
+					bounds.SetX(this.barBounds.GetX());
+					bounds.SetY(y);
+					bounds.SetWidth(this.barBounds.GetWidth());
+					bounds.SetHeight(buttonSize);
 					level.SetBounds(bounds);
 					if (this.HasButtonArea()) {
 						TextBlock button = level.Button();
-						int x = this.buttonBounds.쓼() + (this.buttonBounds.쎒() - buttonSize) / 2;
-						button.SetPixelBox(new 헹(x, y, buttonSize, buttonSize));
+						int x = this.buttonBounds.GetX() + (this.buttonBounds.GetWidth() - buttonSize) / 2;
+						button.SetPixelBox(new IntRect(x, y, buttonSize, buttonSize));
 						((TextElement)button).SetFillColor(ChartUtil.DefaultFontColor);
 					}
 				}
@@ -515,8 +515,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		}
 		internal void Draw(RenderContext context, ScanContext textRenderer) {
 			if (this.HasBarArea()) {
-				더 backgroundPen = this.Owner().BackgroundPen();
-				더 buttonPen = this.Owner().ButtonPen();
+				RenderBrush backgroundPen = this.Owner().BackgroundPen();
+				RenderBrush buttonPen = this.Owner().ButtonPen();
 				RenderPen buttonBrush = this.Owner().ButtonBrush();
 				RenderPen backgroundBrush = this.Owner().BackgroundBrush();
 				RenderPen lineBrush = this.Owner().LineBrush();
@@ -532,8 +532,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			}
 
 			if (this.HasButtonArea()) {
-				더 backgroundPen = this.Owner().BackgroundPen();
-				더 buttonPen = this.Owner().ButtonPen();
+				RenderBrush backgroundPen = this.Owner().BackgroundPen();
+				RenderBrush buttonPen = this.Owner().ButtonPen();
 				RenderPen buttonBrush = this.Owner().ButtonBrush();
 				RenderPen backgroundBrush = this.Owner().BackgroundBrush();
 				context.FillShape(backgroundPen, backgroundBrush, this.buttonBounds);
@@ -582,7 +582,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			for (int i = 0; i < count; i++) {
 				this.levels[i].Reset();
 			}
-			this.glyphs.식();
+			this.glyphs.Clear();
 		}
 		static int GetOutlineLevel(Worksheet sheet, int index, bool isRows) {
 			return isRows == false ? sheet.GetColumnOutlineLevel(index) : sheet.GetRowOutlineLevel(index);
@@ -596,30 +596,30 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			return false;
 		}
 		int IGlyphStore.AddGlyph(ref CharacterInfo glyph, int index, int mode) {
-			this.glyphs.식(glyph);
+			this.glyphs.Add(glyph);
 			if (mode != 0) {
 				return index;
 			} else {
 				// With mode 0 the index of the glyph just appended is returned. Otherwise the
 				// caller's index is passed back.
-				return this.glyphs.얱() - 1;
+				return this.glyphs.GetCount() - 1;
 			}
 		}
 		void IGlyphStore.GetGlyph(int index, out CharacterInfo glyph) {
-			glyph = this.glyphs.식(index);
+			glyph = this.glyphs.GetItem(index);
 		}
 		void IGlyphStore.GetGlyph(int index, out int codePoint, out double value) {
-			var items = this.glyphs.쓼();
+			var items = this.glyphs.GetItems();
 			codePoint = items[index].CodePoint;
 			value = items[index].NumericValue;
 		}
 		void IGlyphStore.GetGlyph(int index, out ushort character, out double value) {
-			var items = this.glyphs.쓼();
+			var items = this.glyphs.GetItems();
 			character = items[index].CharValue;
 			value = items[index].NumericValue;
 		}
 		void IGlyphStore.GetWidth(int index, out double value, out bool flag) {
-			var items = this.glyphs.쓼();
+			var items = this.glyphs.GetItems();
 			value = items[index].NumericValue;
 			flag = items[index].IsNumeric();
 		}
@@ -637,7 +637,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		readonly IntBounds.BoundsList markers;
 		readonly OutlineAxis axis;
 		readonly TextBlock button;
-		헹 bounds;
+		IntRect bounds;
 		int level;
 		OutlineGroup currentGroup;
 		#endregion
@@ -670,10 +670,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		internal int Level() {
 			return this.level;
 		}
-		internal 헹 Bounds() {
+		internal IntRect Bounds() {
 			return this.bounds;
 		}
-		internal void SetBounds(헹 value) {
+		internal void SetBounds(IntRect value) {
 			this.bounds = value;
 		}
 		internal int MarkerCount() {
@@ -682,10 +682,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		internal int LineX() {
 			// The level's line sits 40% into its width. For a width of 15 that is 6 past the left
 			// edge.
-			return this.bounds.쓼() + this.bounds.쎒() * 40 / 100;
+			return this.bounds.GetX() + this.bounds.GetWidth() * 40 / 100;
 		}
 		internal int LineY() {
-			return this.bounds.쑇() + this.bounds.식() * 40 / 100;
+			return this.bounds.GetY() + this.bounds.GetHeight() * 40 / 100;
 		}
 		internal bool HasBarArea() {
 			return this.axis.HasBarArea();
@@ -757,13 +757,13 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 
 			return null;
 		}
-		internal void DrawGroups(RenderContext context, 더 buttonPen, RenderPen buttonBrush, RenderPen lineBrush, RenderPen symbolBrush) {
+		internal void DrawGroups(RenderContext context, RenderBrush buttonPen, RenderPen buttonBrush, RenderPen lineBrush, RenderPen symbolBrush) {
 			this.markers.Draw(context, lineBrush);
 			for (int count = this.GroupCount(), i = 0; i < count; i++) {
 				this.groups[i].Draw(context, buttonPen, buttonBrush, lineBrush, symbolBrush);
 			}
 		}
-		internal void DrawButton(RenderContext context, ScanContext textRenderer, 더 pen, RenderPen brush) {
+		internal void DrawButton(RenderContext context, ScanContext textRenderer, RenderBrush pen, RenderPen brush) {
 			((UIElement)this.Button()).SetHighlighted(false);
 			this.Button().EnsureLayout(context, textRenderer);
 			this.Button().Draw(context, textRenderer, pen, brush);
@@ -779,7 +779,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			#region Private Members
 			readonly IntBounds.BoundsList bracket = new IntBounds.BoundsList();
 			readonly IntBounds.BoundsList symbol = new IntBounds.BoundsList();
-			헹 buttonBounds;
+			IntRect buttonBounds;
 			bool
 				isRows,
 				expanded,
@@ -787,24 +787,24 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			int summaryIndex, lastIndex, startPosition, endPosition;
 			#endregion
 			#region Public Properties
-			internal 헹 ButtonBounds() {
+			internal IntRect ButtonBounds() {
 				return this.buttonBounds;
 			}
 			internal bool HasButton() {
 				// Columns check the button's width and rows its height, because Begin clamps only
 				// along the axis the lines run on.
 				if (this.isRows == false) {
-					return this.buttonBounds.쎒() > 0;
+					return this.buttonBounds.GetWidth() > 0;
 				} else {
-					return this.buttonBounds.식() > 0;
+					return this.buttonBounds.GetHeight() > 0;
 				}
 			}
 			internal int LineX() {
 				// The bracket line runs 40% into the button, matching the level line.
-				return this.buttonBounds.쓼() + this.buttonBounds.쎒() * 40 / 100;
+				return this.buttonBounds.GetX() + this.buttonBounds.GetWidth() * 40 / 100;
 			}
 			internal int LineY() {
-				return this.buttonBounds.쑇() + this.buttonBounds.식() * 40 / 100;
+				return this.buttonBounds.GetY() + this.buttonBounds.GetHeight() * 40 / 100;
 			}
 			internal bool IsExpanded() {
 				return this.expanded;
@@ -895,13 +895,13 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 							// of 12 that gives size 6 and inset 3, and the horizontal stroke runs
 							// through the middle. The vertical stroke is added only when
 							// collapsed, turning minus into plus.
-							int size = this.buttonBounds.쎒() * 50 / 100;
+							int size = this.buttonBounds.GetWidth() * 50 / 100;
 							if (size > 0) {
-								int inset = (this.buttonBounds.쎒() - size) / 2;
-								int left = this.buttonBounds.쓼() + inset + 1;
-								int top = this.buttonBounds.쑇() + inset + 1;
-								int right = this.buttonBounds.셳() - inset;
-								int bottom = this.buttonBounds.쀉() - inset;
+								int inset = (this.buttonBounds.GetWidth() - size) / 2;
+								int left = this.buttonBounds.GetX() + inset + 1;
+								int top = this.buttonBounds.GetY() + inset + 1;
+								int right = this.buttonBounds.GetRight() - inset;
+								int bottom = this.buttonBounds.GetBottom() - inset;
 								int middleY = (top + bottom) / 2;
 								this.symbol.Add(left, middleY, right, middleY);
 								if (this.expanded == false) {
@@ -916,15 +916,15 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				return false;
 			}
 			internal bool HitTest(OutlineRenderer owner, int x, int y) {
-				if (false == this.GetButtonHitBounds(owner).삾(x, y)) {
-					return this.GetBracketHitBounds(owner).삾(x, y);
+				if (false == this.GetButtonHitBounds(owner).Contains(x, y)) {
+					return this.GetBracketHitBounds(owner).Contains(x, y);
 				}
 				return true;
 			}
 			internal override void Initialize() {
-				this.buttonBounds = 헹.fvz;
+				this.buttonBounds = IntRect.fvz;
 			}
-			internal void Begin(ref 헹 levelBounds, int position, int previousPosition, int index, bool isRows, bool expanded, bool summaryFirst) {
+			internal void Begin(ref IntRect levelBounds, int position, int previousPosition, int index, bool isRows, bool expanded, bool summaryFirst) {
 				this.expanded = expanded;
 				this.summaryFirst = summaryFirst;
 				this.summaryIndex = index;
@@ -937,22 +937,22 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				// This assigns isRows and tests it in one step. The stored value also decides
 				// HasButton and the bracket layout later.
 				if (this.isRows = isRows) {
-					int size = levelBounds.쎒();
-					int left = levelBounds.쓼();
+					int size = levelBounds.GetWidth();
+					int left = levelBounds.GetX();
 					int top = System.Math.Max(this.startPosition - size / 2, min);
 					int right = left + size;
 					int bottom = System.Math.Min(top + size, max);
-					this.buttonBounds = 헹.뽔(left, top, right, bottom);
+					this.buttonBounds = IntRect.FromLTRB(left, top, right, bottom);
 				} else {
-					int size = levelBounds.식();
+					int size = levelBounds.GetHeight();
 					int left = System.Math.Max(this.startPosition - size / 2, min);
-					int top = levelBounds.쑇();
+					int top = levelBounds.GetY();
 					int right = System.Math.Min(left + size, max);
 					int bottom = top + size;
-					this.buttonBounds = 헹.뽔(left, top, right, bottom);
+					this.buttonBounds = IntRect.FromLTRB(left, top, right, bottom);
 				}
 			}
-			internal void Draw(RenderContext context, 더 buttonPen, RenderPen buttonBrush, RenderPen lineBrush, RenderPen symbolBrush) {
+			internal void Draw(RenderContext context, RenderBrush buttonPen, RenderPen buttonBrush, RenderPen lineBrush, RenderPen symbolBrush) {
 				this.bracket.Draw(context, lineBrush);
 				if (this.HasButton()) {
 					context.FillShape(buttonPen, buttonBrush, this.buttonBounds);
@@ -962,22 +962,22 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			internal override void Reset() {
 				this.bracket.SetCapacity(0);
 				this.symbol.SetCapacity(0);
-				this.buttonBounds = 헹.fvz;
+				this.buttonBounds = IntRect.fvz;
 			}
 			#endregion
 			#region Private Methods
-			헹 GetButtonHitBounds(OutlineRenderer owner) {
+			IntRect GetButtonHitBounds(OutlineRenderer owner) {
 				if (this.HasButton()) {
-					헹 bounds = this.buttonBounds;
+					IntRect bounds = this.buttonBounds;
 					// Same 20% growth as the level buttons, so a near miss on a small
 					// expand/collapse button still hits it.
-					int inflate = bounds.쎒() * 20 / 100;
-					bounds.쀉(inflate, inflate);
+					int inflate = bounds.GetWidth() * 20 / 100;
+					bounds.Inflate(inflate, inflate);
 					return bounds;
 				}
-				return 헹.fvz;
+				return IntRect.fvz;
 			}
-			헹 GetBracketHitBounds(OutlineRenderer owner) {
+			IntRect GetBracketHitBounds(OutlineRenderer owner) {
 				// Only an expanded group that went through End holds the two bracket lines: the
 				// long line first, then the short end tick at index 1. The hit box spans from that
 				// tick across the whole start-to-end range.
@@ -985,15 +985,15 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					var line = this.bracket[1];
 					int first = System.Math.Min(this.startPosition, this.endPosition);
 					int last = System.Math.Max(this.startPosition, this.endPosition);
-					헹 bounds;
+					IntRect bounds;
 					if (this.isRows) {
-						bounds = 헹.뽔(line.X, first, line.Width, last);
+						bounds = IntRect.FromLTRB(line.X, first, line.Width, last);
 					} else {
-						bounds = 헹.뽔(first, line.Y, last, line.Height);
+						bounds = IntRect.FromLTRB(first, line.Y, last, line.Height);
 					}
 					return bounds;
 				}
-				return 헹.fvz;
+				return IntRect.fvz;
 			}
 			#endregion
 			#region Framework Members

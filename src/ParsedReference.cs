@@ -156,7 +156,7 @@ internal struct ParsedReference
           // The file's links are the workbook's link pool in file order (read before the formulas);
           // an add-in link is not a book (guess: the pool order is the file order).
           FormulaCore.AreaReferencePtg[] links = workbook.GetExternalReferencesInternal().GetValuesOrdered();
-          if (index >= 0 && index < links.Length && !links[index].쪤() && this.TryParseItem(ref text))
+          if (index >= 0 && index < links.Length && !links[index].IsAddIn() && this.TryParseItem(ref text))
             return true;
         }
       }

@@ -10,9 +10,9 @@ internal class PictureRenderer : LayoutElement
 {
 	private GraphicRenderer image;
 
-	private 헹 sourceRect;
+	private IntRect sourceRect;
 
-	private 헹 destinationRect;
+	private IntRect destinationRect;
 
 	private bool cropped;
 
@@ -42,11 +42,11 @@ internal class PictureRenderer : LayoutElement
 	/// </summary>
 	internal void SetSourceRect(int x, int y, int width, int height)
 	{
-		sourceRect = new 헹(x, y, width, height);
+		sourceRect = new IntRect(x, y, width, height);
 		cropped = true;
 	}
 
-	internal 헹 GetSourceRect()
+	internal IntRect GetSourceRect()
 	{
 		return sourceRect;
 	}
@@ -65,11 +65,11 @@ internal class PictureRenderer : LayoutElement
 	/// <summary>The box the picture is drawn into (V6 SetBounds(x, y, width, height)).</summary>
 	internal void SetDestinationRect(int x, int y, int width, int height)
 	{
-		destinationRect = new 헹(x, y, width, height);
+		destinationRect = new IntRect(x, y, width, height);
 		destinationSet = true;
 	}
 
-	internal 헹 GetDestinationRect()
+	internal IntRect GetDestinationRect()
 	{
 		return destinationRect;
 	}
@@ -81,13 +81,13 @@ internal class PictureRenderer : LayoutElement
 	}
 
 	/// <summary>The element's place in the shape (its local bounds).</summary>
-	internal void SetBounds(헹 bounds)
+	internal void SetBounds(IntRect bounds)
 	{
 		SetPixelBox(bounds);
 	}
 
 	/// <summary>V6 梬(context, brush, pen): fill, image and outline are drawn by the context.</summary>
-	internal void Draw(RenderContext context, 더 brush, RenderPen pen)
+	internal void Draw(RenderContext context, RenderBrush brush, RenderPen pen)
 	{
 		Paint(context, brush, pen);
 	}

@@ -12,16 +12,16 @@ internal struct PointFormatEntry
     /// </summary>
     internal static readonly PointFormatEntry Empty;
 
-    private 헹 _bounds;
+    private IntRect _bounds;
     private int _pointIndex;
 
-    internal 헹 Bounds => _bounds;
+    internal IntRect Bounds => _bounds;
 
     internal int PointIndex => _pointIndex;
 
     internal void Set(int x, int y, int width, int height, int pointIndex)
     {
-        _bounds = new 헹(x, y, width, height);
+        _bounds = new IntRect(x, y, width, height);
         _pointIndex = pointIndex;
     }
 
@@ -84,8 +84,8 @@ internal struct PointFormatEntry
                         fill = defaultFill;
                         line = defaultLine;
                     }
-                    헹 bounds = entry.Bounds;
-                    더 drawFill = pass.CreateBrush(fill, bounds, true);
+                    IntRect bounds = entry.Bounds;
+                    RenderBrush drawFill = pass.CreateBrush(fill, bounds, true);
                     RenderPen drawLine = pass.CreatePen(line);
                     context.FillShape(drawFill, drawLine, bounds);
                 }

@@ -9,18 +9,18 @@ internal struct PointLabelLayout
 {
 	internal static readonly PointLabelLayout Empty;
 
-	private 헹 _bounds;
+	private IntRect _bounds;
 	private float _radiusX;
 	private float _radiusY;
 	private int _pointIndex;
 
-	internal int X => _bounds.쓼();
+	internal int X => _bounds.GetX();
 
-	internal int Y => _bounds.쑇();
+	internal int Y => _bounds.GetY();
 
-	internal int Width => _bounds.쎒();
+	internal int Width => _bounds.GetWidth();
 
-	internal int Height => _bounds.식();
+	internal int Height => _bounds.GetHeight();
 
 	internal int PointIndex => _pointIndex;
 
@@ -30,10 +30,10 @@ internal struct PointLabelLayout
 
 	internal void Set(int x, int y, int width, int height, float radiusX, float radiusY, int pointIndex)
 	{
-		_bounds.식(x);
-		_bounds.숨(y);
-		_bounds.셳(width);
-		_bounds.삾(height);
+		_bounds.SetX(x);
+		_bounds.SetY(y);
+		_bounds.SetWidth(width);
+		_bounds.SetHeight(height);
 		_radiusX = radiusX;
 		_radiusY = radiusY;
 		_pointIndex = pointIndex;
@@ -110,7 +110,7 @@ internal struct PointLabelLayout
 						path.DrawRectangle(x, y, width, height, radiusX, radiusY);
 						// The brush is built from the path's shape, so gradient and picture fills
 						// follow the rounded rectangle.
-						더 brush = state.CreateBrush(fill, path, true);
+						RenderBrush brush = state.CreateBrush(fill, path, true);
 						RenderPen pen = state.CreatePen(line);
 						renderer.FillPathWithPen(brush, pen, path);
 					}

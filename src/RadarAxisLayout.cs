@@ -192,13 +192,13 @@ internal abstract partial class AxisLayout
         /// Radar labels always sit left of the unrotated value line, offset A_0, with thickness
         /// A_1.
         /// </summary>
-        protected override 헹 GetLabelLineBounds(int A_0, int A_1)
+        protected override IntRect GetLabelLineBounds(int A_0, int A_1)
         {
             int left = GetTickLeft() - (A_0 + A_1);
             int top = GetTickCount();
             int width = A_1;
             int height = GetTickHeight();
-            return new 헹(left, top, width, height);
+            return new IntRect(left, top, width, height);
         }
 
         protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
@@ -388,7 +388,7 @@ internal abstract partial class AxisLayout
         {
             switch (A_1)
             {
-            case LegendStyleOptions.뽔:
+            case LegendStyleOptions.AxisLine:
                 if (IsVisible())
                 {
                     RenderContext renderer = A_0.Renderer;
@@ -400,7 +400,7 @@ internal abstract partial class AxisLayout
                     renderer.EndGroup();
                 }
                 break;
-            case LegendStyleOptions.쀉:
+            case LegendStyleOptions.Gridlines:
                 if (HasMinorGridlines())
                 {
                     RenderContext renderer = A_0.Renderer;
@@ -418,7 +418,7 @@ internal abstract partial class AxisLayout
                     renderer.EndGroup();
                 }
                 break;
-            case LegendStyleOptions.삾:
+            case LegendStyleOptions.Labels:
                 // Value labels are drawn only when there is at least one spoke. Rim labels are
                 // drawn in every case.
                 if (HasSpokes())
@@ -560,7 +560,7 @@ internal abstract partial class AxisLayout
             float angle = A_1 * angleStep;
             int left = GetAxisLeft();
             int top = GetAxisTop();
-            횮 bounds = new 횮((float)left, (float)top, (float)((GetTickLeft() - left) * 2), (float)((GetTickBottom() - top) * 2));
+            FloatRect bounds = new FloatRect((float)left, (float)top, (float)((GetTickLeft() - left) * 2), (float)((GetTickBottom() - top) * 2));
             GraphicsTransform transform = A_0.GetCache((double)angle, bounds);
             transform.Translate(GetPlotLeft(), GetPlotTop());
             return transform;

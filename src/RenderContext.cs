@@ -23,13 +23,13 @@ internal abstract class RenderContext : IDisposable
     
     private bool monochrome;
     
-    private 벅 state;
+    private RenderState state;
     
-    private 벅 savedState;
+    private RenderState savedState;
     
     internal abstract void BeginRender(UIElement item);
     
-    internal abstract void Prepare(UIElement item, 더 brush, RenderPen pen);
+    internal abstract void Prepare(UIElement item, RenderBrush brush, RenderPen pen);
     
     internal abstract RenderPassState GetGraphicsState(UIElement item);
     
@@ -53,19 +53,19 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract double MeasureTextFormat(TextBlock format);
     
-    internal abstract 더 CreatePathFill(IFillFormat fill, ShapeCanvas canvas, bool isOutline = false);
+    internal abstract RenderBrush CreatePathFill(IFillFormat fill, ShapeCanvas canvas, bool isOutline = false);
     
-    internal abstract 더 CreateOutlineFill(IFillFormat fill, ShapeGeometry outline, bool isOutline = false);
+    internal abstract RenderBrush CreateOutlineFill(IFillFormat fill, ShapeGeometry outline, bool isOutline = false);
     
-    internal abstract 더 CreatePolygonFill(IFillFormat fill, PixelPoint[] points, bool closed, bool isOutline = false);
+    internal abstract RenderBrush CreatePolygonFill(IFillFormat fill, PixelPoint[] points, bool closed, bool isOutline = false);
     
-    internal abstract 더 CreateRectangleFill(IFillFormat fill, 헹 bounds, bool flipHorizontal, bool flipVertical, bool rotateWithShape, bool isOutline = false);
+    internal abstract RenderBrush CreateRectangleFill(IFillFormat fill, IntRect bounds, bool flipHorizontal, bool flipVertical, bool rotateWithShape, bool isOutline = false);
     
-    internal abstract 더 CreateGradientBrush(ShapeFill.GradientPathKind kind, GradientBrushStop[] stops, GradientGeometry geometry, ShapeGeometry.Data options);
+    internal abstract RenderBrush CreateGradientBrush(ShapeFill.GradientPathKind kind, GradientBrushStop[] stops, GradientGeometry geometry, ShapeGeometry.Data options);
     
-    internal abstract 더 CreatePatternBrush(PresetHatchPattern pattern, Color foreColor, Color backColor);
+    internal abstract RenderBrush CreatePatternBrush(PresetHatchPattern pattern, Color foreColor, Color backColor);
     
-    internal abstract 더 CreateSolidBrush(Color color, bool isOutline = false);
+    internal abstract RenderBrush CreateSolidBrush(Color color, bool isOutline = false);
     
     internal abstract ShapeCanvas CreatePath();
     
@@ -79,15 +79,15 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract RenderPen CreateLinePen(ILineFormat line, double scale, PenLineCap lineStart, LineJoinStyle lineEnd);
     
-    internal abstract void FillEllipse(더 brush, 헹 bounds);
+    internal abstract void FillEllipse(RenderBrush brush, IntRect bounds);
     
-    internal abstract void FillEllipse(더 brush, int x, int y, int width, int height);
+    internal abstract void FillEllipse(RenderBrush brush, int x, int y, int width, int height);
     
-    internal abstract void FillAndDrawEllipse(더 brush, RenderPen pen, 헹 bounds);
+    internal abstract void FillAndDrawEllipse(RenderBrush brush, RenderPen pen, IntRect bounds);
     
-    internal abstract void FillAndDrawEllipse(더 brush, RenderPen pen, int x, int y, int width, int height);
+    internal abstract void FillAndDrawEllipse(RenderBrush brush, RenderPen pen, int x, int y, int width, int height);
     
-    internal abstract void DrawEllipse(RenderPen pen, 헹 bounds);
+    internal abstract void DrawEllipse(RenderPen pen, IntRect bounds);
     
     internal abstract void DrawEllipse(RenderPen pen, int x, int y, int width, int height);
     
@@ -97,39 +97,39 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract void DrawPointRange(RenderPen pen, PixelPoint[] points, int start, int count);
     
-    internal abstract void FillPath(더 brush, ShapeCanvas path);
+    internal abstract void FillPath(RenderBrush brush, ShapeCanvas path);
     
-    internal abstract void FillPathWithPen(더 brush, RenderPen pen, ShapeCanvas path);
+    internal abstract void FillPathWithPen(RenderBrush brush, RenderPen pen, ShapeCanvas path);
     
     internal abstract void DrawPath(RenderPen pen, ShapeCanvas path);
     
-    internal abstract void FillPolygon(더 brush, PixelPoint[] points, int start, int count);
+    internal abstract void FillPolygon(RenderBrush brush, PixelPoint[] points, int start, int count);
     
-    internal abstract void FillAndDrawPolygon(더 brush, RenderPen pen, PixelPoint[] points, int start, int count);
+    internal abstract void FillAndDrawPolygon(RenderBrush brush, RenderPen pen, PixelPoint[] points, int start, int count);
     
     internal abstract void DrawPolygon(RenderPen pen, PixelPoint[] points, int start, int count);
     
-    internal abstract void FillArea(더 brush, 헹 bounds);
+    internal abstract void FillArea(RenderBrush brush, IntRect bounds);
     
-    internal abstract void FillBox(더 brush, int x, int y, int width, int height);
+    internal abstract void FillBox(RenderBrush brush, int x, int y, int width, int height);
     
-    internal abstract void FillShape(더 brush, RenderPen pen, 헹 bounds);
+    internal abstract void FillShape(RenderBrush brush, RenderPen pen, IntRect bounds);
     
-    internal abstract void FillShapeRect(더 brush, RenderPen pen, int x, int y, int width, int height);
+    internal abstract void FillShapeRect(RenderBrush brush, RenderPen pen, int x, int y, int width, int height);
     
-    internal abstract void DrawOutline(RenderPen pen, 헹 bounds);
+    internal abstract void DrawOutline(RenderPen pen, IntRect bounds);
     
     internal abstract void DrawBox(RenderPen pen, int x, int y, int width, int height);
     
-    internal abstract bool IsVisible(헹 bounds);
+    internal abstract bool IsVisible(IntRect bounds);
     
-    internal abstract void ExcludeClip(헹 bounds);
+    internal abstract void ExcludeClip(IntRect bounds);
     
-    internal abstract void ClipToRects(List<헹> rects);
+    internal abstract void ClipToRects(List<IntRect> rects);
     
     internal abstract void ResetClip();
     
-    internal abstract void SetClip(헹 bounds);
+    internal abstract void SetClip(IntRect bounds);
     
     internal abstract void SetOffset(double x, double y);
     
@@ -187,7 +187,7 @@ internal abstract class RenderContext : IDisposable
         this.zoom = zoom;
     }
     
-    internal 벅 GetState()
+    internal RenderState GetState()
     {
         return this.state;
     }
@@ -241,19 +241,19 @@ internal abstract class RenderContext : IDisposable
     /// A null pen draws nothing. Bounds grow by half the pen's 셽 value, rounded up, plus one. The
     /// result is drawn only when it has more than one point.
     /// </summary>
-    internal virtual void DrawCurve(RenderPen pen, PixelPoint[] points, int start, int count, float tension, 헹 bounds)
+    internal virtual void DrawCurve(RenderPen pen, PixelPoint[] points, int start, int count, float tension, IntRect bounds)
     {
         if (pen != null)
         {
-            叡<PixelPoint> curve;
-            curve = default(叡<PixelPoint>);
-            curve.쎒();
+            StructList<PixelPoint> curve;
+            curve = default(StructList<PixelPoint>);
+            curve.Initialize();
             int inflate = (int)Math.Ceiling(pen.GetWidth() * 50f / 100f) + 1;
-            bounds.쀉(inflate, inflate);
+            bounds.Inflate(inflate, inflate);
             CurveBuilder.AddCurve(ref curve, points, start, count + 1, tension, false, bounds);
-            if (curve.얱() > 1)
+            if (curve.GetCount() > 1)
             {
-                this.DrawPointRange(pen, curve.쓼(), 0, curve.얱());
+                this.DrawPointRange(pen, curve.GetItems(), 0, curve.GetCount());
             }
         }
     }
@@ -263,23 +263,23 @@ internal abstract class RenderContext : IDisposable
     /// thickness 2 covers 98..99. The horizontal bars span the full width, so corners get both
     /// brushes.
     /// </summary>
-    internal void DrawFrame(헹 bounds, 더 verticalBrush, 더 horizontalBrush)
+    internal void DrawFrame(IntRect bounds, RenderBrush verticalBrush, RenderBrush horizontalBrush)
     {
-        bounds.쀉(1, 1);
+        bounds.Inflate(1, 1);
         int thickness = ChartUtil.GetScaledGap(this);
-        int left = bounds.쓼();
-        int top = bounds.쑇();
-        int right = bounds.셳();
-        int bottom = bounds.쀉();
-        int width = bounds.쎒();
-        int height = bounds.식();
+        int left = bounds.GetX();
+        int top = bounds.GetY();
+        int right = bounds.GetRight();
+        int bottom = bounds.GetBottom();
+        int width = bounds.GetWidth();
+        int height = bounds.GetHeight();
         this.FillBox(verticalBrush, left, top, thickness, height);
         this.FillBox(verticalBrush, right + 1 - thickness, top, thickness, height);
         this.FillBox(horizontalBrush, left, top, width + 1, thickness);
         this.FillBox(horizontalBrush, left, bottom + 1 - thickness, width + 1, thickness);
     }
     
-    internal void OutlineRectangle(헹 bounds, RenderPen pen)
+    internal void OutlineRectangle(IntRect bounds, RenderPen pen)
     {
         if (pen != null)
         {
@@ -290,7 +290,7 @@ internal abstract class RenderContext : IDisposable
     /// <summary>
     /// Unlisted kinds return null, and callers have to allow for that.
     /// </summary>
-    internal virtual 더 GetBackgroundBrush(BackgroundKind kind)
+    internal virtual RenderBrush GetBackgroundBrush(BackgroundKind kind)
     {
         switch (kind)
         {
@@ -308,16 +308,16 @@ internal abstract class RenderContext : IDisposable
     /// <summary>
     /// Only kinds 삾 and 왦 get a pen; every other kind returns null.
     /// </summary>
-    internal virtual RenderPen GetBorderPen(뷯 kind)
+    internal virtual RenderPen GetBorderPen(BorderPenKind kind)
     {
-        if (kind == 뷯.삾 || kind == 뷯.왦)
+        if (kind == BorderPenKind.삾 || kind == BorderPenKind.왦)
         {
             return this.CreatePen(SystemColors.WindowText);
         }
         return null;
     }
     
-    internal GraphicsTransform GetCache(double angle, 횮 bounds)
+    internal GraphicsTransform GetCache(double angle, FloatRect bounds)
     {
         return this.GetDevice().GetCache(angle, bounds);
     }
@@ -345,12 +345,12 @@ internal abstract class RenderContext : IDisposable
         this.lineScale = Math.Max((int)Math.Round(this.dpiX * 0.013888888888888888), 1);
     }
     
-    internal void FillPolygon(더 brush, FastList<PixelPoint> points)
+    internal void FillPolygon(RenderBrush brush, FastList<PixelPoint> points)
     {
         this.FillPolygon(brush, points.GetItems(), 0, points.GetCount());
     }
     
-    internal void FillAndDrawPolygon(더 brush, RenderPen pen, FastList<PixelPoint> points)
+    internal void FillAndDrawPolygon(RenderBrush brush, RenderPen pen, FastList<PixelPoint> points)
     {
         this.FillAndDrawPolygon(brush, pen, points.GetItems(), 0, points.GetCount());
     }
@@ -363,14 +363,14 @@ internal abstract class RenderContext : IDisposable
     /// <summary>
     /// Issues one FillArea call per rectangle the grid cursor yields.
     /// </summary>
-    internal void FillArea(더 brush, AreaGrid grid)
+    internal void FillArea(RenderBrush brush, AreaGrid grid)
     {
         AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(grid);
         while (cursor.MoveNext())
         {
             GridRect area;
             cursor.GetCurrent(out area);
-            this.FillArea(brush, new 헹(area.MinColumn, area.MinRow, area.MaxColumn - area.MinColumn + 1, area.MaxRow - area.MinRow + 1));
+            this.FillArea(brush, new IntRect(area.MinColumn, area.MinRow, area.MaxColumn - area.MinColumn + 1, area.MaxRow - area.MinRow + 1));
         }
     }
     
@@ -381,7 +381,7 @@ internal abstract class RenderContext : IDisposable
     internal void PushState()
     {
         this.savedState = this.state;
-        this.state = 벅.Suspended;
+        this.state = RenderState.Suspended;
         this.OnStateChanged(this.state);
     }
     
@@ -390,7 +390,7 @@ internal abstract class RenderContext : IDisposable
         this.OnStateChanged(this.state = this.savedState);
     }
     
-    protected virtual void OnStateChanged(벅 newState)
+    protected virtual void OnStateChanged(RenderState newState)
     {
     }
     

@@ -134,7 +134,7 @@ internal abstract class RenderDevice
     
     internal abstract bool IsPrinting();
     
-    internal abstract void DrawCanvas(ShapeCanvas canvas, 헹 bounds, double rotation, bool flipHorizontal, bool flipVertical);
+    internal abstract void DrawCanvas(ShapeCanvas canvas, IntRect bounds, double rotation, bool flipHorizontal, bool flipVertical);
     
     protected RenderDevice(bool isCompact)
     {
@@ -365,10 +365,10 @@ internal abstract class RenderDevice
     /// </summary>
     internal FontInfo GetCachedFont(FontRecord font)
     {
-        쑌 cached = font.GetExtraData();
+        FontRenderData cached = font.GetExtraData();
         if (cached != null)
         {
-            if (cached.뽔 == this.GetZoomScale() && cached.쀉 == this.GetDpiY())
+            if (cached.ZoomScale == this.GetZoomScale() && cached.DpiY == this.GetDpiY())
             {
                 DeviceFontData fontCache = cached as DeviceFontData;
                 if (fontCache != null)
@@ -380,7 +380,7 @@ internal abstract class RenderDevice
                     }
                 }
             }
-            cached.뽙();
+            cached.Release();
         }
         DeviceFontData created = new DeviceFontData(this, font);
         font.SetExtraData(created);
@@ -536,7 +536,7 @@ internal abstract class RenderDevice
         return this.cache;
     }
     
-    internal GraphicsTransform GetCache(double angle, 횮 bounds)
+    internal GraphicsTransform GetCache(double angle, FloatRect bounds)
     {
         GraphicsTransform result = this.GetCache();
         result.RotateAtCenter(angle, bounds);

@@ -17,7 +17,7 @@ internal class RenderPass
 
 	private readonly ScanContext scan;
 
-	private 䪵 primaryElement;
+	private CellTextLayout primaryElement;
 
 	private CellEntry secondaryElement;
 
@@ -292,11 +292,11 @@ internal class RenderPass
 	}
 
 	/// <summary>The reusable cell element, cleared on every call.</summary>
-	internal 䪵 GetPrimaryElement()
+	internal CellTextLayout GetPrimaryElement()
 	{
 		if (primaryElement == null)
 		{
-			primaryElement = new 䪵();
+			primaryElement = new CellTextLayout();
 		}
 		primaryElement.Reset();
 		primaryElement.ClearUIElements();

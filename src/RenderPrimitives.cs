@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Integer rectangle: origin plus size; Right and Bottom lie just past the last column and row.
 /// </summary>
-internal struct 헹
+internal struct IntRect
 {
 	private int x;
 
@@ -16,9 +16,9 @@ internal struct 헹
 	/// <summary>
 	/// All zeros.
 	/// </summary>
-	internal static readonly 헹 fvz;
+	internal static readonly IntRect fvz;
 
-	internal 헹(int x, int y, int width, int height)
+	internal IntRect(int x, int y, int width, int height)
 	{
 		this.x = x;
 		this.y = y;
@@ -29,47 +29,47 @@ internal struct 헹
 	/// <summary>
 	/// X.
 	/// </summary>
-	internal int 쓼() => x;
+	internal int GetX() => x;
 
 	/// <summary>
 	/// Y.
 	/// </summary>
-	internal int 쑇() => y;
+	internal int GetY() => y;
 
 	/// <summary>
 	/// Left, the same as X.
 	/// </summary>
-	internal int 숨() => x;
+	internal int GetLeft() => x;
 
 	/// <summary>
 	/// Top, the same as Y.
 	/// </summary>
-	internal int 삾() => y;
+	internal int GetTop() => y;
 
 	/// <summary>
 	/// Right: X plus Width.
 	/// </summary>
-	internal int 셳() => x + width;
+	internal int GetRight() => x + width;
 
 	/// <summary>
 	/// Bottom: Y plus Height.
 	/// </summary>
-	internal int 쀉() => y + height;
+	internal int GetBottom() => y + height;
 
 	/// <summary>
 	/// Width.
 	/// </summary>
-	internal int 쎒() => width;
+	internal int GetWidth() => width;
 
 	/// <summary>
 	/// Height.
 	/// </summary>
-	internal int 식() => height;
+	internal int GetHeight() => height;
 
 	/// <summary>
 	/// Sets X.
 	/// </summary>
-	internal void 식(int value)
+	internal void SetX(int value)
 	{
 		x = value;
 	}
@@ -77,7 +77,7 @@ internal struct 헹
 	/// <summary>
 	/// Sets Y.
 	/// </summary>
-	internal void 숨(int value)
+	internal void SetY(int value)
 	{
 		y = value;
 	}
@@ -85,7 +85,7 @@ internal struct 헹
 	/// <summary>
 	/// Sets Width.
 	/// </summary>
-	internal void 셳(int value)
+	internal void SetWidth(int value)
 	{
 		width = value;
 	}
@@ -93,7 +93,7 @@ internal struct 헹
 	/// <summary>
 	/// Sets Height.
 	/// </summary>
-	internal void 삾(int value)
+	internal void SetHeight(int value)
 	{
 		height = value;
 	}
@@ -135,22 +135,22 @@ internal struct 헹
 	/// <summary>
 	/// IsEmpty: true only when all four fields are zero.
 	/// </summary>
-	internal bool 뽔() => x == 0 && y == 0 && width == 0 && height == 0;
+	internal bool IsEmpty() => x == 0 && y == 0 && width == 0 && height == 0;
 
 	/// <summary>
 	/// Contains: the left and top edges are inside, the right and bottom ones outside.
 	/// </summary>
-	internal bool 삾(int px, int py) => x <= px && px < x + width && y <= py && py < y + height;
+	internal bool Contains(int px, int py) => x <= px && px < x + width && y <= py && py < y + height;
 
 	/// <summary>
 	/// IntersectsWith: true when the two share some area; touching edges do not count.
 	/// </summary>
-	internal bool 뽔(헹 rect) => rect.x < x + width && x < rect.x + rect.width && rect.y < y + height && y < rect.y + rect.height;
+	internal bool IntersectsWith(IntRect rect) => rect.x < x + width && x < rect.x + rect.width && rect.y < y + height && y < rect.y + rect.height;
 
 	/// <summary>
 	/// Offset: moves the rectangle by dx, dy.
 	/// </summary>
-	internal void 뽔(int dx, int dy)
+	internal void Offset(int dx, int dy)
 	{
 		x += dx;
 		y += dy;
@@ -159,7 +159,7 @@ internal struct 헹
 	/// <summary>
 	/// Inflate: grows by dx on the left and the right and by dy at the top and the bottom.
 	/// </summary>
-	internal void 쀉(int dx, int dy)
+	internal void Inflate(int dx, int dy)
 	{
 		x -= dx;
 		y -= dy;
@@ -170,17 +170,17 @@ internal struct 헹
 	/// <summary>
 	/// FromLTRB.
 	/// </summary>
-	internal static 헹 뽔(int left, int top, int right, int bottom) => new 헹(left, top, right - left, bottom - top);
+	internal static IntRect FromLTRB(int left, int top, int right, int bottom) => new IntRect(left, top, right - left, bottom - top);
 
 	/// <summary>
 	/// Union: the smallest rectangle holding both.
 	/// </summary>
-	internal static 헹 뽔(헹 a, 헹 b) => 뽔(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Max(a.셳(), b.셳()), Math.Max(a.쀉(), b.쀉()));
+	internal static IntRect Union(IntRect a, IntRect b) => FromLTRB(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Max(a.GetRight(), b.GetRight()), Math.Max(a.GetBottom(), b.GetBottom()));
 
 	/// <summary>
 	/// Rounds each field of a fractional rectangle to the nearest integer.
 	/// </summary>
-	internal static 헹 뽔(횮 rect) => new 헹((int)Math.Round(rect.쑇()), (int)Math.Round(rect.쎒()), (int)Math.Round(rect.식()), (int)Math.Round(rect.숨()));
+	internal static IntRect FromRect(FloatRect rect) => new IntRect((int)Math.Round(rect.GetX()), (int)Math.Round(rect.GetY()), (int)Math.Round(rect.GetWidth()), (int)Math.Round(rect.GetHeight()));
 }
 
 /// <summary>
@@ -242,7 +242,7 @@ internal struct PixelPoint
 /// <summary>
 /// Fractional rectangle: origin plus size.
 /// </summary>
-internal struct 횮
+internal struct FloatRect
 {
 	private float x;
 
@@ -252,7 +252,7 @@ internal struct 횮
 
 	private float height;
 
-	internal 횮(float x, float y, float width, float height)
+	internal FloatRect(float x, float y, float width, float height)
 	{
 		this.x = x;
 		this.y = y;
@@ -263,22 +263,22 @@ internal struct 횮
 	/// <summary>
 	/// X.
 	/// </summary>
-	internal float 쑇() => x;
+	internal float GetX() => x;
 
 	/// <summary>
 	/// Y.
 	/// </summary>
-	internal float 쎒() => y;
+	internal float GetY() => y;
 
 	/// <summary>
 	/// Width.
 	/// </summary>
-	internal float 식() => width;
+	internal float GetWidth() => width;
 
 	/// <summary>
 	/// Height.
 	/// </summary>
-	internal float 숨() => height;
+	internal float GetHeight() => height;
 
 	/// <summary>
 	/// Sets X.
@@ -299,7 +299,7 @@ internal struct 횮
 	/// <summary>
 	/// Sets Width.
 	/// </summary>
-	internal void 쀉(float value)
+	internal void SetWidth(float value)
 	{
 		width = value;
 	}
@@ -307,7 +307,7 @@ internal struct 횮
 	/// <summary>
 	/// Sets Height.
 	/// </summary>
-	internal void 뽔(float value)
+	internal void SetHeight(float value)
 	{
 		height = value;
 	}
@@ -315,7 +315,7 @@ internal struct 횮
 	/// <summary>
 	/// FromLTRB.
 	/// </summary>
-	internal static 횮 뽔(float left, float top, float right, float bottom) => new 횮(left, top, right - left, bottom - top);
+	internal static FloatRect FromLTRB(float left, float top, float right, float bottom) => new FloatRect(left, top, right - left, bottom - top);
 }
 
 /// <summary>
@@ -359,7 +359,7 @@ internal enum PendingParts
 /// <summary>
 /// The render state of a RenderContext.
 /// </summary>
-internal enum 벅
+internal enum RenderState
 {
 	None,
 	Suspended
@@ -381,7 +381,7 @@ internal enum BackgroundKind
 /// <summary>
 /// The kind of border a RenderContext gives a pen for.
 /// </summary>
-internal enum 뷯
+internal enum BorderPenKind
 {
 	삾,
 	왦,
@@ -469,7 +469,7 @@ internal class GradientGeometry
 	// The linear gradient geometry a brush is made from (V0 sg_즧(rect, spread mode, degrees,
 	// angle mode)); written from CellDecoration's two callers. Spread 4 = pad (V0 aob.빥); angle
 	// mode 1 = the angle as given, 5 = the angle scaled with the shape (V0 xx.비 / (xx)5).
-	private readonly 횮 bounds;
+	private readonly FloatRect bounds;
 
 	private readonly int spread;
 
@@ -477,7 +477,7 @@ internal class GradientGeometry
 
 	private readonly int angleMode;
 
-	internal GradientGeometry(횮 bounds, int spread, double angle, int angleMode)
+	internal GradientGeometry(FloatRect bounds, int spread, double angle, int angleMode)
 	{
 		this.bounds = bounds;
 		this.spread = spread;
@@ -486,7 +486,7 @@ internal class GradientGeometry
 	}
 
 	/// <summary>The gradient's unit rectangle, (0, 0, 1, 1) for a whole-shape gradient.</summary>
-	internal 횮 Bounds() => bounds;
+	internal FloatRect Bounds() => bounds;
 
 	internal int Spread() => spread;
 

@@ -8,7 +8,7 @@ using SpreadsheetGear;
 /// </summary>
 internal class RowElement : UIElement.Appearance
 {
-	private readonly 䪵.CellLayoutList cells = new 䪵.CellLayoutList();
+	private readonly CellTextLayout.CellLayoutList cells = new CellTextLayout.CellLayoutList();
 
 	private int row;
 
@@ -29,7 +29,7 @@ internal class RowElement : UIElement.Appearance
 	/// Lays out one cell of the row in its box, from its value and format, and measures it; a cell
 	/// that holds nothing has no text to lay out.
 	/// </summary>
-	internal void DrawCell(RenderPass pass, IRange range, int column, ref 헹 bounds)
+	internal void DrawCell(RenderPass pass, IRange range, int column, ref IntRect bounds)
 	{
 		SpreadsheetGear.Advanced.Cells.IValue value = pass.GetValues()[row, column];
 		if (value == null)
@@ -37,12 +37,12 @@ internal class RowElement : UIElement.Appearance
 			return;
 		}
 		pass.BeginCell(column, row, height);
-		䪵 cell = cells.뽔(pass, column);
-		cell.뽔(row, column);
+		CellTextLayout cell = cells.AcquireForColumn(pass, column);
+		cell.SetCell(row, column);
 		cell.SetPixelBox(bounds);
-		cell.뽔(pass, range, value);
-		cell.뽔(pass, range);
-		cell.뽔(pass);
+		cell.ApplyAlignment(pass, range, value);
+		cell.LayoutText(pass, range);
+		cell.Measure(pass);
 	}
 
 	internal void End(RenderPass pass)

@@ -11,7 +11,7 @@ internal class SelectionHandles
 
 	private List<EdgeHandle> points;
 
-	private List<헹> bounds;
+	private List<IntRect> bounds;
 
 	private HandleMode drawMode;
 
@@ -22,10 +22,10 @@ internal class SelectionHandles
 	internal SelectionHandles()
 	{
 		points = new List<EdgeHandle>();
-		bounds = new List<헹>(4);
+		bounds = new List<IntRect>(4);
 		for (int i = 0; i < 4; i++)
 		{
-			bounds.Add(헹.fvz);
+			bounds.Add(IntRect.fvz);
 		}
 	}
 
@@ -33,7 +33,7 @@ internal class SelectionHandles
 	/// Dashed mode adds no handles; Framed mode grows the bounds by half a handle first so handles
 	/// sit on the outer frame.
 	/// </summary>
-	internal void Add(RenderContext graphics, 헹 bounds, 묛 pointTypes, bool maintainScale)
+	internal void Add(RenderContext graphics, IntRect bounds, HandleOptions pointTypes, bool maintainScale)
 	{
 		if (DrawMode == HandleMode.Dashed)
 		{
@@ -42,63 +42,63 @@ internal class SelectionHandles
 		if (DrawMode == HandleMode.Framed)
 		{
 			int halfSize = graphics.GetDevice().TwipsToDeviceX(150) / 2;
-			bounds.쀉(halfSize, halfSize);
+			bounds.Inflate(halfSize, halfSize);
 		}
-		if ((pointTypes & 묛.쀉) != 0)
+		if ((pointTypes & HandleOptions.TopLeft) != 0)
 		{
 			points.Add(CreateHandle(graphics, bounds, HandlePosition.TopLeft, maintainScale));
 		}
-		if ((pointTypes & 묛.삾) != 0)
+		if ((pointTypes & HandleOptions.Top) != 0)
 		{
 			points.Add(CreateHandle(graphics, bounds, HandlePosition.Top, maintainScale));
 		}
-		if ((pointTypes & 묛.셳) != 0)
+		if ((pointTypes & HandleOptions.TopRight) != 0)
 		{
 			points.Add(CreateHandle(graphics, bounds, HandlePosition.TopRight, maintainScale));
 		}
-		if ((pointTypes & 묛.숨) != 0)
+		if ((pointTypes & HandleOptions.Left) != 0)
 		{
 			points.Add(CreateHandle(graphics, bounds, HandlePosition.Left, maintainScale));
 		}
-		if ((pointTypes & 묛.식) != 0)
+		if ((pointTypes & HandleOptions.Right) != 0)
 		{
 			points.Add(CreateHandle(graphics, bounds, HandlePosition.Right, maintainScale));
 		}
-		if ((pointTypes & 묛.쎒) != 0)
+		if ((pointTypes & HandleOptions.BottomLeft) != 0)
 		{
 			points.Add(CreateHandle(graphics, bounds, HandlePosition.BottomLeft, maintainScale));
 		}
-		if ((pointTypes & 묛.쑇) != 0)
+		if ((pointTypes & HandleOptions.Bottom) != 0)
 		{
 			points.Add(CreateHandle(graphics, bounds, HandlePosition.Bottom, maintainScale));
 		}
-		if ((pointTypes & 묛.쓼) != 0)
+		if ((pointTypes & HandleOptions.BottomRight) != 0)
 		{
 			points.Add(CreateHandle(graphics, bounds, HandlePosition.BottomRight, maintainScale));
 		}
 	}
 
-	internal void Add(RenderContext graphics, 헹 bounds, 묛 pointTypes)
+	internal void Add(RenderContext graphics, IntRect bounds, HandleOptions pointTypes)
 	{
 		// Handles take part in hit testing unless that flag is set in pointTypes.
-		Add(graphics, bounds, pointTypes, (pointTypes & 묛.왦) == 0);
+		Add(graphics, bounds, pointTypes, (pointTypes & HandleOptions.Locked) == 0);
 	}
 
 	/// <summary>
 	/// Returns the first of the four frame strips holding the point, or the empty bounds when none
 	/// does.
 	/// </summary>
-	internal 헹 HitTestFrame(int x, int y)
+	internal IntRect HitTestFrame(int x, int y)
 	{
 		for (int i = 0; i < bounds.Count; i++)
 		{
-			헹 frame = bounds[i];
-			if (frame.삾(x, y))
+			IntRect frame = bounds[i];
+			if (frame.Contains(x, y))
 			{
 				return frame;
 			}
 		}
-		return 헹.fvz;
+		return IntRect.fvz;
 	}
 
 	/// <summary>
@@ -112,11 +112,11 @@ internal class SelectionHandles
 			EdgeHandle handle = points[i];
 			if (handle.MaintainScale)
 			{
-				헹 handleBounds = handle.Bounds;
+				IntRect handleBounds = handle.Bounds;
 				int percent = fullSize ? 100 : 25;
-				int inflate = handleBounds.쎒() * percent / 100;
-				handleBounds.쀉(inflate, inflate);
-				if (handleBounds.삾(x, y))
+				int inflate = handleBounds.GetWidth() * percent / 100;
+				handleBounds.Inflate(inflate, inflate);
+				if (handleBounds.Contains(x, y))
 				{
 					return handle;
 				}
@@ -138,11 +138,11 @@ internal class SelectionHandles
 	{
 		if (IsVisible)
 		{
-			더 backgroundBrush = graphics.CreateSolidBrush(SpreadsheetGear.SystemColors.Window, false);
+			RenderBrush backgroundBrush = graphics.CreateSolidBrush(SpreadsheetGear.SystemColors.Window, false);
 			RenderPen pen = graphics.CreatePen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale());
 			for (int i = 0; i < points.Count; i++)
 			{
-				헹 handleBounds = points[i].Bounds;
+				IntRect handleBounds = points[i].Bounds;
 				graphics.FillShape(backgroundBrush, pen, handleBounds);
 			}
 		}
@@ -175,7 +175,7 @@ internal class SelectionHandles
 				style = PresetHatchPattern.Percent90;
 				break;
 			}
-			더 brush = graphics.CreatePatternBrush(style, SpreadsheetGear.SystemColors.Window, SpreadsheetGear.SystemColors.WindowText);
+			RenderBrush brush = graphics.CreatePatternBrush(style, SpreadsheetGear.SystemColors.Window, SpreadsheetGear.SystemColors.WindowText);
 			for (int j = 0; j < bounds.Count; j++)
 			{
 				graphics.FillArea(brush, bounds[j]);
@@ -185,13 +185,13 @@ internal class SelectionHandles
 		case HandleMode.Dashed:
 		{
 			RenderPen pen = graphics.CreateStyledPen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale(), PenLineCap.Round, LineJoinStyle.Bevel, SpreadsheetGear.Shapes.LineDashStyle.Dash);
-			헹 outline = 헹.fvz;
+			IntRect outline = IntRect.fvz;
 			for (int i = 0; i < bounds.Count; i++)
 			{
-				헹 frame = bounds[i];
+				IntRect frame = bounds[i];
 				// The dashed outline is the union of the four strips, which is the whole inflated
 				// frame.
-				outline = ((i == 0) ? frame : 헹.뽔(outline, frame));
+				outline = ((i == 0) ? frame : IntRect.Union(outline, frame));
 			}
 			graphics.DrawOutline(pen, outline);
 			break;
@@ -203,29 +203,29 @@ internal class SelectionHandles
 	/// Grows the bounds by the strip size and splits the border into four strips: left, right, top
 	/// and bottom, each size thick.
 	/// </summary>
-	internal void Resize(RenderContext graphics, 헹 bounds)
+	internal void Resize(RenderContext graphics, IntRect bounds)
 	{
 		int size = graphics.GetDevice().TwipsToDeviceX(120);
-		bounds.쀉(size, size);
-		int left = bounds.쓼();
-		int top = bounds.쑇();
-		int right = bounds.셳();
-		int bottom = bounds.쀉();
-		int width = bounds.쎒();
-		int height = bounds.식();
-		this.bounds[0] = new 헹(left, top, size, height);
+		bounds.Inflate(size, size);
+		int left = bounds.GetX();
+		int top = bounds.GetY();
+		int right = bounds.GetRight();
+		int bottom = bounds.GetBottom();
+		int width = bounds.GetWidth();
+		int height = bounds.GetHeight();
+		this.bounds[0] = new IntRect(left, top, size, height);
 		// The + 1 makes the strip end on the right column itself, so right is taken as inclusive.
-		this.bounds[1] = new 헹(right + 1 - size, top, size, height);
-		this.bounds[2] = new 헹(left, top, width, size);
-		this.bounds[3] = new 헹(left, bottom + 1 - size, width, size);
+		this.bounds[1] = new IntRect(right + 1 - size, top, size, height);
+		this.bounds[2] = new IntRect(left, top, width, size);
+		this.bounds[3] = new IntRect(left, bottom + 1 - size, width, size);
 	}
 
-	private EdgeHandle CreateHandle(RenderContext graphics, 헹 bounds, HandlePosition position, bool maintainScale)
+	private EdgeHandle CreateHandle(RenderContext graphics, IntRect bounds, HandlePosition position, bool maintainScale)
 	{
-		int x = bounds.쓼();
-		int y = bounds.쑇();
-		int right = bounds.셳();
-		int bottom = bounds.쀉();
+		int x = bounds.GetX();
+		int y = bounds.GetY();
+		int right = bounds.GetRight();
+		int bottom = bounds.GetBottom();
 		// Integer division truncates the center; an edge from 0 to 5 gives 2.
 		int centerX = (x + right) / 2;
 		int centerY = (y + bottom) / 2;
@@ -260,7 +260,7 @@ internal class SelectionHandles
 		}
 		int halfSize = graphics.GetDevice().TwipsToDeviceX(150) / 2;
 		// The box is centered on the chosen point and spans twice the half size.
-		헹 handleBounds = 헹.뽔(x - halfSize, y - halfSize, x + halfSize, y + halfSize);
+		IntRect handleBounds = IntRect.FromLTRB(x - halfSize, y - halfSize, x + halfSize, y + halfSize);
 		return new EdgeHandle(handleBounds, position, maintainScale);
 	}
 }
@@ -269,21 +269,21 @@ internal class SelectionHandles
 /// Which handles SelectionHandles.Add puts around a bounds; 왦 keeps them out of hit testing.
 /// </summary>
 [System.Flags]
-internal enum 묛
+internal enum HandleOptions
 {
-	쀉 = 1,
-	삾 = 2,
-	셳 = 4,
-	숨 = 8,
-	식 = 16,
-	쎒 = 32,
-	쑇 = 64,
-	쓼 = 128,
+	TopLeft = 1,
+	Top = 2,
+	TopRight = 4,
+	Left = 8,
+	Right = 16,
+	BottomLeft = 32,
+	Bottom = 64,
+	BottomRight = 128,
 	/// <summary>
 	/// All eight handles.
 	/// </summary>
-	얱 = 255,
-	왦 = 256
+	All = 255,
+	Locked = 256
 }
 
 /// <summary>

@@ -15,7 +15,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		readonly IViewHost viewHost;
 		readonly ShapeDrawer drawer;
 		ScanContext cache;
-		헹 bounds;
+		IntRect bounds;
 		RenderContext renderContext;
 		bool mayHaveCharts;
 		bool mayHaveFormControls;
@@ -65,27 +65,27 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		}
 
 		[SpecialName] internal int GetX() {
-			return bounds.쓼();
+			return bounds.GetX();
 		}
 
 		[SpecialName] internal int GetY() {
-			return bounds.쑇();
+			return bounds.GetY();
 		}
 
 		[SpecialName] internal int GetWidth() {
-			return bounds.쎒();
+			return bounds.GetWidth();
 		}
 
 		[SpecialName] internal int GetHeight() {
-			return bounds.식();
+			return bounds.GetHeight();
 		}
 
 		[SpecialName] internal int GetRight() {
-			return bounds.셳();
+			return bounds.GetRight();
 		}
 
 		[SpecialName] internal int GetBottom() {
-			return bounds.쀉();
+			return bounds.GetBottom();
 		}
 
 		[SpecialName] internal ShapeSelection2 GetShapeSelection() {
@@ -107,7 +107,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			return cache;
 		}
 
-		internal ShapeBase AddShape( IShape shape, 헹 frame, 헹 clipFrame ) {
+		internal ShapeBase AddShape( IShape shape, IntRect frame, IntRect clipFrame ) {
 			ChangeFlags flags = GetViewHost().GetChanges();
 			ShapeFactory.ShapeImpl impl = (ShapeFactory.ShapeImpl)shape;
 
@@ -181,8 +181,8 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			// Frames arrive relative to the collection, and shapes keep bounds in the same space
 			// as the collection bounds. For example, a collection at (100, 50) turns a frame at
 			// (10, 10) into (110, 60).
-			frame.뽔( GetX(), GetY() );
-			clipFrame.뽔( GetX(), GetY() );
+			frame.Offset( GetX(), GetY() );
+			clipFrame.Offset( GetX(), GetY() );
 			result.SetBounds( frame );
 			result.SetClipBounds( clipFrame );
 			result.SetLive( true );
@@ -319,7 +319,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			return null;
 		}
 
-		internal 헹 GetAreaBounds( ShapeViewArea kind ) {
+		internal IntRect GetAreaBounds( ShapeViewArea kind ) {
 			return this.GetViewHost().Transform( this.bounds, kind );
 		}
 
@@ -329,7 +329,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		/// </summary>
 		internal ShapeBase HitTest( int tolerance, int x, int y ) {
 			if ( !this.IsLayoutPending() ) {
-				if ( this.bounds.삾( x, y ) ) {
+				if ( this.bounds.Contains( x, y ) ) {
 					// The drawing context is acquired per call and released in finally, even when
 					// a shape is found and returned early.
 					RenderDevice drawingContext = this.GetViewHost().GetMetrics();
@@ -349,13 +349,13 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		}
 
 		internal ShapeBase HitTest( int x, int y ) {
-			if ( !this.IsLayoutPending() && this.bounds.삾( x, y ) )
+			if ( !this.IsLayoutPending() && this.bounds.Contains( x, y ) )
 				return this.GetDrawer().HitTest( x, y );
 			return null;
 		}
 
 		internal void HitTestHandle( int x, int y, bool selectedOnly, out EdgeHandle handle, out ShapeBase shape ) {
-			if ( !this.IsLayoutPending() && this.bounds.삾( x, y ) ) {
+			if ( !this.IsLayoutPending() && this.bounds.Contains( x, y ) ) {
 				this.GetDrawer().HitTestHandle( x, y, selectedOnly, out handle, out shape );
 			} else {
 				handle = EdgeHandle.Unset;
@@ -364,7 +364,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		}
 
 		internal bool IntersectsWith( ShapeBase shape ) {
-			return ! this.IsLayoutPending() && this.bounds.뽔( shape.GetBounds() );
+			return ! this.IsLayoutPending() && this.bounds.IntersectsWith( shape.GetBounds() );
 		}
 
 		internal override async Task PaintAsync( LockedObject lockedObject, RenderContext context ) {
@@ -407,8 +407,8 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		}
 
 		internal void SetBounds( int left, int top, int right, int bottom ) {
-			this.bounds.식( left );
-			this.bounds.숨( top );
+			this.bounds.SetX( left );
+			this.bounds.SetY( top );
 			this.bounds.SetRight( right );
 			this.bounds.SetBottom( bottom );
 		}
@@ -457,8 +457,8 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	ShapeCollection container;
 	IShape userShape;
 	SGS.ShapeType shapeType;
-	헹 bounds;
-	헹 clipBounds;
+	IntRect bounds;
+	IntRect clipBounds;
 	bool disposed;
 	bool live;
 	bool fillVisible;
@@ -476,36 +476,36 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	#endregion
 
 	#region Properties
-	[SpecialName] internal 헹 GetBounds() {
+	[SpecialName] internal IntRect GetBounds() {
 		return this.bounds;
 	}
 
-	[SpecialName] internal 헹 GetLocalBounds() {
-		return new 헹( 0, 0, this.GetWidth(), this.GetHeight() );
+	[SpecialName] internal IntRect GetLocalBounds() {
+		return new IntRect( 0, 0, this.GetWidth(), this.GetHeight() );
 	}
 
 	[SpecialName] internal int GetX() {
-		return this.bounds.쓼();
+		return this.bounds.GetX();
 	}
 
 	[SpecialName] internal int GetY() {
-		return this.bounds.쑇();
+		return this.bounds.GetY();
 	}
 
 	[SpecialName] internal int GetWidth() {
-		return this.bounds.쎒();
+		return this.bounds.GetWidth();
 	}
 
 	[SpecialName] internal int GetHeight() {
-		return this.bounds.식();
+		return this.bounds.GetHeight();
 	}
 
 	[SpecialName] internal int GetBottom() {
-		return this.bounds.쀉();
+		return this.bounds.GetBottom();
 	}
 
 	[SpecialName] internal int GetRight() {
-		return this.bounds.셳();
+		return this.bounds.GetRight();
 	}
 
 	[SpecialName] internal bool IsFillVisible() {
@@ -553,13 +553,13 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	/// When the view is hosted inside a chart, bounds are relative to that chart and are shifted by
 	/// the chart's origin to give view coordinates.
 	/// </summary>
-	[SpecialName] internal virtual 헹 GetAbsoluteBounds() {
-		헹 result = this.bounds;
+	[SpecialName] internal virtual IntRect GetAbsoluteBounds() {
+		IntRect result = this.bounds;
 		IChartHost host = this.GetViewHost().GetChartHost();
 		if ( host != null ) {
-			헹 offset = host.GetBounds();
-			result.식( result.쓼() + offset.쓼() );
-			result.숨( result.쑇() + offset.쑇() );
+			IntRect offset = host.GetBounds();
+			result.SetX( result.GetX() + offset.GetX() );
+			result.SetY( result.GetY() + offset.GetY() );
 		}
 		return result;
 	}
@@ -644,7 +644,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		return drawingContext != null ? drawingContext : this.GetShapeImpl().Worksheet.getZoomState();
 	}
 
-	protected 더 CreateFillBrush( RenderContext context ) {
+	protected RenderBrush CreateFillBrush( RenderContext context ) {
 		SpreadsheetGear.Shapes.IFillFormat fill = this.GetShape().Fill;
 		this.fillVisible = fill.Visible;
 		return context.CreateRectangleFill( fill, this.GetLocalBounds(), true, true, false, false );
@@ -664,15 +664,15 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	internal virtual void DrawSelectionHandles( RenderContext context, SelectionHandles handles ) {
 		handles.ResetPoints( this.GetHandleMode() );
 
-		묛 flags = 묛.얱;
+		HandleOptions flags = HandleOptions.All;
 
 		if ( this.shapeType == SpreadsheetGear.Shapes.ShapeType.Line ) {
 			// A line's handles go on its two end points. When both axes are flipped or neither is,
 			// the line runs top-left to bottom-right; otherwise it runs top-right to bottom-left.
 			if ( this.IsFlippedVertically() == this.IsFlippedHorizontally() )
-				flags = 묛.쀉 | 묛.쓼;
+				flags = HandleOptions.TopLeft | HandleOptions.BottomRight;
 			else
-				flags = 묛.셳 | 묛.쎒;
+				flags = HandleOptions.TopRight | HandleOptions.BottomLeft;
 		} else {
 			// Either chart-level or client-chart formatting protection marks the handles as
 			// locked.
@@ -683,7 +683,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			}
 
 			if ( locked )
-				flags |= 묛.왦;
+				flags |= HandleOptions.Locked;
 		}
 		handles.Add( context, this.GetAbsoluteBounds(), flags );
 	}
@@ -740,11 +740,11 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	internal virtual void Update( RenderContext context, ChangeFlags changes ) {
 	}
 
-	internal virtual void SetBounds( 헹 value ) {
+	internal virtual void SetBounds( IntRect value ) {
 		this.bounds = value;
 	}
 
-	internal virtual void SetClipBounds( 헹 value ) {
+	internal virtual void SetClipBounds( IntRect value ) {
 		this.clipBounds = value;
 	}
 	#endregion
@@ -796,9 +796,9 @@ internal class ChartShape : ShapeBase, IChartHost {
 		// The hit area grows by the larger of the tolerance and half the border width. For
 		// example, tolerance 2 with a line width of 6 inflates the bounds by 3.
 		int inflate = System.Math.Max( tolerance, this.GetLineWidth() / 2 );
-		헹 rect = this.GetBounds();
-		rect.쀉( inflate, inflate );
-		return rect.삾( x, y );
+		IntRect rect = this.GetBounds();
+		rect.Inflate( inflate, inflate );
+		return rect.Contains( x, y );
 	}
 
 	internal override void Initialize( IShape shape ) {
@@ -824,10 +824,10 @@ internal class ChartShape : ShapeBase, IChartHost {
 			renderer.Shapes.QueueShapes( context, drawer );
 	}
 
-	internal override void SetBounds( 헹 value ) {
+	internal override void SetBounds( IntRect value ) {
 		base.SetBounds( value );
 		// The renderer's size tracks the shape bounds, so the chart lays out to the new frame.
-		renderer.SetSize( value.쎒(), value.식() );
+		renderer.SetSize( value.GetWidth(), value.GetHeight() );
 	}
 
 	// The chart's pending changes (V0 chartView.뼫(): the layout state given (changes, flags)).
@@ -854,17 +854,17 @@ internal class ChartShape : ShapeBase, IChartHost {
 	LockableShapeTool IChartHost.CreateLockedTool( ShapeCollection collection, IShape shape ) {
 		return base.GetViewHost().CreateLockedTool( collection, shape );
 	}
-	헹 IChartHost.GetBounds() {
+	IntRect IChartHost.GetBounds() {
 		return this.GetBounds();
 	}
-	헹 IChartHost.Transform( 헹 frame, ShapeViewArea kind ) {
+	IntRect IChartHost.Transform( IntRect frame, ShapeViewArea kind ) {
 		// Areas 뽔, 쀉 and 셳 come from the outer collection, converted into this chart's
 		// local coordinates. Other kinds are passed on to the view host unchanged.
 		if ( kind == ShapeViewArea.뽔 || kind == ShapeViewArea.쀉 || kind == ShapeViewArea.DrawerClip )
 		{
-			헹 result = base.GetContainer().GetAreaBounds( kind );
-			result.식( result.쓼() - this.GetX() );
-			result.숨( result.쑇() - this.GetY() );
+			IntRect result = base.GetContainer().GetAreaBounds( kind );
+			result.SetX( result.GetX() - this.GetX() );
+			result.SetY( result.GetY() - this.GetY() );
 			return result;
 		} else {
 			return base.GetViewHost().Transform( frame, kind );

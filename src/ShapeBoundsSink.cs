@@ -8,5 +8,5 @@ internal abstract class ShapeBoundsSink {
     internal abstract void Add(RenderDevice scale, ShapeFactory.ShapeImpl shape, GridRect cell);
 
     /// <summary>A shape's box in pixels and the same box grown by the line width.</summary>
-    internal abstract void Add(RenderDevice scale, ShapeFactory.ShapeImpl shape, 헹 bounds, 헹 outerBounds);
+    internal abstract void Add(RenderDevice scale, ShapeFactory.ShapeImpl shape, IntRect bounds, IntRect outerBounds);
 }

@@ -1,26 +1,26 @@
 /// <summary>
 /// Base type for shape fill brushes; the owner must call Dispose.
 /// </summary>
-internal abstract class 더
+internal abstract class RenderBrush
 {
-    internal abstract SpreadsheetGear.Color 龍();
+    internal abstract SpreadsheetGear.Color GetColor();
 
     internal abstract void Dispose();
 
-    protected 더()
+    protected RenderBrush()
     {
     }
 
     internal class BrushList
     {
-        private System.Collections.Generic.List<더> items;
+        private System.Collections.Generic.List<RenderBrush> items;
 
         internal BrushList()
         {
-            this.items = new System.Collections.Generic.List<더>();
+            this.items = new System.Collections.Generic.List<RenderBrush>();
         }
 
-        internal 더 this[int index]
+        internal RenderBrush this[int index]
         {
             get
             {

@@ -14,13 +14,13 @@ internal abstract class ShapeCanvas
     
     internal abstract void DrawCurve(PixelPoint[] points, bool closed);
     
-    internal abstract void AddRectangle(헹 bounds);
+    internal abstract void AddRectangle(IntRect bounds);
     
-    internal abstract void AddRectangle(횮 size);
+    internal abstract void AddRectangle(FloatRect size);
     
-    internal abstract void AddEllipse(헹 bounds);
+    internal abstract void AddEllipse(IntRect bounds);
     
-    internal abstract void AddEllipse(횮 size);
+    internal abstract void AddEllipse(FloatRect size);
     
     internal abstract void AddArc(double startAngle, double sweepAngle, double radius);
     
@@ -28,7 +28,7 @@ internal abstract class ShapeCanvas
     
     internal abstract void CloseFigure();
     
-    internal abstract 횮 GetSize();
+    internal abstract FloatRect GetSize();
     
     internal abstract bool Contains(int x, int y);
     

@@ -85,7 +85,7 @@ internal class ShapeDrawer : UIElement.Appearance {
 					SelectionHandles.HandleMode mode = handles.DrawMode;
 					// A pass counts as hit only when its handles are in one of the two modes and
 					// the point test succeeds.
-					if ((mode == SelectionHandles.HandleMode.Framed || mode == SelectionHandles.HandleMode.Dashed) && !handles.HitTestFrame(x, y).뽔()) {
+					if ((mode == SelectionHandles.HandleMode.Framed || mode == SelectionHandles.HandleMode.Dashed) && !handles.HitTestFrame(x, y).IsEmpty()) {
 						return current.Shape();
 					}
 				}

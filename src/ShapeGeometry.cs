@@ -23,8 +23,8 @@ internal class ShapeGeometry : System.IDisposable
 		private readonly ShapeGeometry source;
 		private readonly PixelPoint[] points;
 		private readonly PixelPoint[] secondaryPoints;
-		private readonly 횮 rectangle;
-		private readonly 횮? secondaryRectangle;
+		private readonly FloatRect rectangle;
+		private readonly FloatRect? secondaryRectangle;
 		private readonly bool hasSecondary;
 		private readonly bool atOrigin;
 		private readonly bool ownsPaths;
@@ -42,7 +42,7 @@ internal class ShapeGeometry : System.IDisposable
 			this.ownsPaths = false;
 			this.path = (this.secondaryPath = null);
 			this.points = (this.secondaryPoints = null);
-			this.rectangle = default(횮);
+			this.rectangle = default(FloatRect);
 			this.secondaryRectangle = null;
 		}
 		/// <summary>
@@ -61,7 +61,7 @@ internal class ShapeGeometry : System.IDisposable
 			this.path = path;
 			this.secondaryPath = secondaryPath;
 			this.points = (this.secondaryPoints = null);
-			this.rectangle = default(횮);
+			this.rectangle = default(FloatRect);
 			this.secondaryRectangle = null;
 		}
 		internal Data(PixelPoint[] points, bool useAsSecondary) : this(points, useAsSecondary ? points : null)
@@ -81,13 +81,13 @@ internal class ShapeGeometry : System.IDisposable
 			this.path = (this.secondaryPath = null);
 			this.points = points;
 			this.secondaryPoints = secondaryPoints;
-			this.rectangle = default(횮);
+			this.rectangle = default(FloatRect);
 			this.secondaryRectangle = null;
 		}
 		/// <summary>
 		/// With atOrigin set, the reported bounds keep the size but move to 0,0.
 		/// </summary>
-		internal Data(횮 rectangle, 횮? secondaryRectangle, bool atOrigin)
+		internal Data(FloatRect rectangle, FloatRect? secondaryRectangle, bool atOrigin)
 		{
 			this.kind = GeometryKind.Rectangle;
 			this.source = null;
@@ -125,7 +125,7 @@ internal class ShapeGeometry : System.IDisposable
 			}
 			return this.path;
 		}
-		internal 횮 GetBounds()
+		internal FloatRect GetBounds()
 		{
 			if (this.source != null)
 			{
@@ -143,7 +143,7 @@ internal class ShapeGeometry : System.IDisposable
 			case GeometryKind.Rectangle:
 				if (this.atOrigin)
 				{
-					return new 횮(0f, 0f, this.rectangle.식(), this.rectangle.숨());
+					return new FloatRect(0f, 0f, this.rectangle.GetWidth(), this.rectangle.GetHeight());
 				}
 				return this.rectangle;
 			default:
@@ -158,7 +158,7 @@ internal class ShapeGeometry : System.IDisposable
 		/// <summary>
 		/// The smallest rectangle holding every point.
 		/// </summary>
-		private static 횮 GetBounds(PixelPoint[] points)
+		private static FloatRect GetBounds(PixelPoint[] points)
 		{
 			int left = int.MaxValue, top = int.MaxValue, right = int.MinValue, bottom = int.MinValue;
 			foreach (PixelPoint point in points)
@@ -168,7 +168,7 @@ internal class ShapeGeometry : System.IDisposable
 				right = Math.Max(right, point.GetX());
 				bottom = Math.Max(bottom, point.GetY());
 			}
-			return new 횮(left, top, right - left, bottom - top);
+			return new FloatRect(left, top, right - left, bottom - top);
 		}
 		internal void Release()
 		{
@@ -202,10 +202,10 @@ internal class ShapeGeometry : System.IDisposable
 				{
 					if (currentKind == GeometryKind.Rectangle)
 					{
-						횮? clip = this.secondaryRectangle;
+						FloatRect? clip = this.secondaryRectangle;
 						if (clip.HasValue)
 						{
-							횮 value = clip.Value;
+							FloatRect value = clip.Value;
 							ShapeCanvas created = this.secondaryPath = factory.CreateCanvas();
 							created.AddRectangle(value);
 							// When the secondary rectangle equals the primary one, the built path

@@ -473,7 +473,7 @@ internal partial class ShapeFactory
                     shape.CollectBounds(source, offset, flag);
             }
 
-            internal void CollectBounds(ShapeBoundsSink source, RenderDevice offset, ref 헹 current)
+            internal void CollectBounds(ShapeBoundsSink source, RenderDevice offset, ref IntRect current)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.CollectChildBounds(source, offset, ref current);
@@ -815,7 +815,7 @@ internal partial class ShapeFactory
                 ComboBox = 2
             }
 
-            internal partial class CommentCollection : 綘<Comment>.뽔, IComparer<Comment>
+            internal partial class CommentCollection : HashedItem<Comment>.ItemHashSet, IComparer<Comment>
             {
                 private readonly ChildShapeCollection owner;
                 private Comment[] sortedComments;

@@ -53,9 +53,9 @@ internal class ShapeRenderer : ShapeBase {
 		// The bounding box grows by at least half the line width, so a click on the outer half of
 		// a thick outline still passes this first, cheap test.
 		int margin = Math.Max(tolerance, lineWidth / 2);
-		헹 bounds = GetBounds();
-		bounds.쀉(margin, margin);
-		bool hit = bounds.삾(x, y);
+		IntRect bounds = GetBounds();
+		bounds.Inflate(margin, margin);
+		bool hit = bounds.Contains(x, y);
 		if (hit) {
 			using (ShapeGeometry geometry = HasSeparateOutline ? CreateAutoShapeGeometry(device, IsFillVisible(), false) : CreateGeometry(device, false)) {
 				if (!geometry.IsEmpty()) {
@@ -116,7 +116,7 @@ internal class ShapeRenderer : ShapeBase {
 		using (ShapeGeometry geometry = CreateGeometry(context.GetDevice(), true)) {
 			if (!geometry.IsEmpty()) {
 				context.BeginGroup();
-				더 brush = context.CreateOutlineFill(GetShape().Fill, geometry);
+				RenderBrush brush = context.CreateOutlineFill(GetShape().Fill, geometry);
 				RenderPen pen = CreateLinePen(context);
 				if (GetShapeType() == ShapeType.Line) {
 					ILineFormat lineFormat;
@@ -129,11 +129,11 @@ internal class ShapeRenderer : ShapeBase {
 							// The width is at least one pixel, so a zero-width line still gets
 							// visible arrowheads and line bounds.
 							int width = Math.Max(GetLineWidth(), 1);
-							헹 lineBounds = arrowheads.GetShortenedBounds((double)width);
+							IntRect lineBounds = arrowheads.GetShortenedBounds((double)width);
 							context.GetDevice().DrawCanvas(canvas, lineBounds, 0d, IsFlippedHorizontally(), IsFlippedVertically());
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetColor(lineFormat, false);
-							더 arrowBrush = context.CreateSolidBrush(color, true);
+							RenderBrush arrowBrush = context.CreateSolidBrush(color, true);
 							RenderPen arrowPen = context.CreateStyledPen(color, width, PenLineCap.Round, LineJoinStyle.Round, LineDashStyle.Solid);
 							arrowheads.Draw(context, arrowBrush, arrowPen);
 							return;
@@ -198,7 +198,7 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	internal override void SetBounds(헹 bounds) {
+	internal override void SetBounds(IntRect bounds) {
 		base.SetBounds(bounds);
 		if (pictureRenderer != null) {
 			pictureRenderer.SetBounds(GetLocalBounds());
@@ -210,7 +210,7 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	internal override void SetClipBounds(헹 bounds) {
+	internal override void SetClipBounds(IntRect bounds) {
 		ILineFormat lineFormat;
 		if (GetShapeType() == ShapeType.Line
 			&& TryGetArrowLine(out lineFormat)) {
@@ -282,7 +282,7 @@ internal class ShapeRenderer : ShapeBase {
 
 	private ShapeGeometry CreateAutoShapeGeometry(RenderDevice device, bool forFill, bool local) {
 		ShapeCanvas path = device.CreateAutoShapeCanvas(GetShape().AutoShapeType, forFill);
-		헹 bounds = local ? GetLocalBounds() : GetBounds();
+		IntRect bounds = local ? GetLocalBounds() : GetBounds();
 		device.DrawCanvas(path, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
 		return device.CreateOutline(path, true, true);
 	}
@@ -312,7 +312,7 @@ internal class ShapeRenderer : ShapeBase {
 			fillPath = device.CreateShapeCanvas(GetShapeType());
 			break;
 		}
-		헹 bounds = local ? GetLocalBounds() : GetBounds();
+		IntRect bounds = local ? GetLocalBounds() : GetBounds();
 		if (fillPath != null) {
 			device.DrawCanvas(fillPath, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
 		}
@@ -340,7 +340,7 @@ internal class ShapeRenderer : ShapeBase {
 			bool ownSurface = context.GetGraphicsState(this) == RenderPassState.셳;
 			commentConnector = Arrowhead.ArrowheadPair.UpdateCalloutArrowhead(this, commentConnector, ownSurface ? -GetX() : 0, ownSurface ? -GetY() : 0);
 			Color color = ShapeUtilities.GetColor(GetShape().Line, true);
-			더 brush = context.CreateSolidBrush(color, true);
+			RenderBrush brush = context.CreateSolidBrush(color, true);
 			RenderPen pen = context.CreateStyledPen(color, 1d, PenLineCap.Round, LineJoinStyle.Round, LineDashStyle.Solid);
 			commentConnector.Draw(context, brush, pen);
 		} else {
@@ -372,12 +372,12 @@ internal class ShapeRenderer : ShapeBase {
 		/// </summary>
 		internal void Layout(RenderContext context) {
 			ResetLayout();
-			헹 bounds = owner.GetLocalBounds();
+			IntRect bounds = owner.GetLocalBounds();
 			frame.SetPixelBox(bounds);
 			double lineWeight = owner.GetShape().Line.Weight;
 			int insetX = context.GetDevice().PointsToPixelsX(lineWeight) / 2;
 			int insetY = context.GetDevice().PointsToPixelsY(lineWeight) / 2;
-			bounds.쀉(-insetX, -insetY);
+			bounds.Inflate(-insetX, -insetY);
 			SetPixelBox(bounds);
 			if (Rotation() != 0) {
 				float width;
@@ -386,21 +386,21 @@ internal class ShapeRenderer : ShapeBase {
 					// A quarter turn swaps width and height; other small rotations use a square
 					// sized by the smaller side so the text fits at any such angle.
 					if (IsQuarterTurn()) {
-						width = bounds.식();
-						height = bounds.쎒();
+						width = bounds.GetHeight();
+						height = bounds.GetWidth();
 					} else {
 						width = height = Math.Min(GetColumnCount(), GetRowCount());
 					}
 				} else {
-					width = bounds.쎒();
-					height = bounds.식();
+					width = bounds.GetWidth();
+					height = bounds.GetHeight();
 				}
 				SetTopSpread(width);
 				SetTopValue(height);
 			}
 		}
 
-		internal override void Draw(RenderContext context, ScanContext style, 더 brush, RenderPen pen) {
+		internal override void Draw(RenderContext context, ScanContext style, RenderBrush brush, RenderPen pen) {
 			frame.Paint(context, brush, pen);
 			// The frame already drew the fill and border, so the text pass gets no brush or pen to
 			// avoid painting them again.

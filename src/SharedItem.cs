@@ -188,7 +188,7 @@ where TRow : SharedItem<TV, TRow>.Pool
         ((SharedItem<TV, TRow>)(object)base.SharedValue).Release();
         ((IndexedItem<TV>)this).SharedValue = default(TV);
     }
-    internal abstract class Pool : 綘<TV>.뽔
+    internal abstract class Pool : HashedItem<TV>.ItemHashSet
     {
         private static IndexComparer comparer = new IndexComparer();
 

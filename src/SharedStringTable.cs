@@ -211,13 +211,13 @@ internal class SharedStringTable
     /// </summary>
     /// <param name="reader">The reader.</param>
     /// <param name="complete">Set to <b>false</b> when the table ends before all strings are read.</param>
-    internal 叡<int> ReadBinary(BiffRecordStream reader, ref bool complete)
+    internal StructList<int> ReadBinary(BiffRecordStream reader, ref bool complete)
     {
         reader.Skip(4);
         var count = ((BiffStreamBase)reader).ReadInt32();
-        var result = new 叡<int>();
-        result.삾(count);
-        result.숨(count);
+        var result = new StructList<int>();
+        result.Initialize(count);
+        result.SetCount(count);
         var value = EscapedNameBuffer.SharedScratch;
         for (var index = 0; index < count; index++)
         {
@@ -237,7 +237,7 @@ internal class SharedStringTable
                 // Any other record type ends the table early. The result is cut to the strings
                 // actually read, and the caller is told through the complete flag.
                 complete = false;
-                result.숨(index);
+                result.SetCount(index);
                 break;
             }
             int length = ((BiffStreamBase)reader).ReadUInt16();
@@ -258,7 +258,7 @@ internal class SharedStringTable
             // Each string read counts as one reference for the index it maps to, including
             // duplicates that collapse onto an existing entry.
             table.Records[GetLocalIndex(resultIndex)].AddReference(table, resultIndex);
-            result.쀉(index, resultIndex);
+            result.SetItem(index, resultIndex);
         }
         return result;
     }
@@ -291,10 +291,10 @@ internal class SharedStringTable
     /// <summary>
     /// Update the references of the strings held in the specified table.
     /// </summary>
-    internal void Load(叡<int> indices)
+    internal void Load(StructList<int> indices)
     {
-        var values = indices.쓼();
-        for (int count = indices.얱(), index = 0; index < count; index++)
+        var values = indices.GetItems();
+        for (int count = indices.GetCount(), index = 0; index < count; index++)
         {
             var value = values[index];
             var table = this[value];
@@ -306,13 +306,13 @@ internal class SharedStringTable
     /// Load the string table from the provided document part.
     /// </summary>
     /// <param name="reader">The XML document part containing the string table.</param>
-    internal 叡<int> Load(StyleElementReader reader)
+    internal StructList<int> Load(StyleElementReader reader)
     {
         var state = new SharedStringReader();
         state.Reader = reader;
         state.Table = this;
-        state.Indices = new 叡<int>();
-        state.Indices.쎒();
+        state.Indices = new StructList<int>();
+        state.Indices.Initialize();
 
         if (reader.GetReader().ReadToFollowing("sst", OpenXmlPackage.SharedStringsNamespace))
         {
@@ -328,7 +328,7 @@ internal class SharedStringTable
                 if (declared >= 0 && declared <= MaxIndex)
                     capacity = declared;
             }
-            state.Indices.셳(capacity);
+            state.Indices.EnsureCapacity(capacity);
             state.Value = EscapedNameBuffer.SharedScratch;
             state.Workbook = reader.GetPackage().Workbook;
 
@@ -419,7 +419,7 @@ internal class SharedStringTable
     /// <summary>
     /// Evaluate the formula at the specified index.
     /// </summary>
-    internal int Evaluate(int index, ref CalcEngine.CalcContext context, FormulaCore.凇 options)
+    internal int Evaluate(int index, ref CalcEngine.CalcContext context, FormulaCore.FormulaResult options)
     {
         var table = this[index];
         return table.Records[GetLocalIndex(index)].CompareWithValue(table, ref context, options);
@@ -492,8 +492,8 @@ internal class SharedStringTable
             var t = shards[shard];
 
             var s = t.Records;
-            var gap = default(叡<int>);
-            gap.쎒();
+            var gap = default(StructList<int>);
+            gap.Initialize();
             var gapSize = 0;
             for (var i = 0; i < s.Length; i++)
                 if (!s[i].IsEmpty)
@@ -504,14 +504,14 @@ internal class SharedStringTable
                     if (emptyTableIndex != int.MaxValue)
                     {
                         while (0 != gapSize--)
-                            gap.식(item: int.MinValue);
+                            gap.Add(item: int.MinValue);
                     }
                     // For example, with used, unused, used at locals 0, 1 and 2, local 2 becomes
                     // new index base+1. The map starts at local 2 and holds the entry 1.
                     if (indexBase + i != index)
                     {
                         if (i < emptyTableIndex) emptyTableIndex = i;
-                        gap.식(item: index - indexBase);
+                        gap.Add(item: index - indexBase);
                     }
                     ++index;
                     stringLength += s[i].GetLength(t);
@@ -1106,7 +1106,7 @@ internal class SharedStringTable
         /// <param name="baseIndex">The gap between this shard's index and indices from previous shards.</param>
         /// <param name="firstGap">The index of the first empty string within the shard or int.MaxValue if all strings are used.</param>
         /// <param name="map">The empty string map for this shard.</param>
-        internal void SetChunk(int shard, int baseIndex, int firstGap, ref 叡<int> map)
+        internal void SetChunk(int shard, int baseIndex, int firstGap, ref StructList<int> map)
         {
             this.chunks[shard].Set(baseIndex, firstGap, ref map);
         }
@@ -1133,7 +1133,7 @@ internal class SharedStringTable
         {
             private int baseIndex;
             private int firstGap;
-            private 叡<int> map;
+            private StructList<int> map;
 
             /// <summary>
             /// Set the remapping data for the shard.
@@ -1141,7 +1141,7 @@ internal class SharedStringTable
             /// <param name="baseIndex">The gap between this shard's base index and indices from previous shards.</param>
             /// <param name="firstGap">The index of the first empty string within the shard or int.MaxValue if all strings are used.</param>
             /// <param name="map">The empty string map for this shard.</param>
-            internal void Set(int baseIndex, int firstGap, ref 叡<int> map)
+            internal void Set(int baseIndex, int firstGap, ref StructList<int> map)
             {
                 this.baseIndex = baseIndex;
                 this.firstGap = firstGap;
@@ -1158,7 +1158,7 @@ internal class SharedStringTable
                 // Locals before the first moved entry keep their order, so they map to base plus
                 // local. Later locals use the gap map, which holds int.MinValue for slots that are
                 // unused.
-                return local < this.firstGap ? baseIndex + local : baseIndex + this.map.식(local - this.firstGap);
+                return local < this.firstGap ? baseIndex + local : baseIndex + this.map.GetItem(local - this.firstGap);
             }
         }
     }
@@ -1169,7 +1169,7 @@ internal class SharedStringTable
     {
         public StyleElementReader Reader;
         public SharedStringTable Table;
-        public 叡<int> Indices;
+        public StructList<int> Indices;
         public Workbook Workbook;
         public EscapedNameBuffer Value;
 
@@ -1199,7 +1199,7 @@ internal class SharedStringTable
                         t.Records[local].IncrementReference(t);
                         // Indices follow document order, so the n-th si element maps to the n-th
                         // entry, duplicates included.
-                        Indices.식(item: tableIndex);
+                        Indices.Add(item: tableIndex);
                         break;
                     }
                 case "extLst":

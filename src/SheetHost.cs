@@ -304,7 +304,7 @@ internal class GridView : ShapeBoundsSink, IViewHost
 				// A cell inside a merged area is drawn with its merge, whose layer is not joined.
 				if (!pass.IsInMergedArea(row, column) && mask.Contains(row, column))
 				{
-					헹 cellClientBounds = new 헹(left, top, width, height);
+					IntRect cellClientBounds = new IntRect(left, top, width, height);
 					rowElement.DrawCell(pass, range, column, ref cellClientBounds);
 				}
 				// A solid fill grows a pixel right and down over the trailing gridlines (the copy's
@@ -328,7 +328,7 @@ internal class GridView : ShapeBoundsSink, IViewHost
 	}
 
 	/// <summary>A shape placed by the sheet: added to (or refreshed in) the shapes layer.</summary>
-	internal override void Add(RenderDevice scale, ShapeFactory.ShapeImpl shape, 헹 bounds, 헹 outerBounds)
+	internal override void Add(RenderDevice scale, ShapeFactory.ShapeImpl shape, IntRect bounds, IntRect outerBounds)
 	{
 		shapes.AddShape(shape, bounds, outerBounds);
 	}
@@ -363,7 +363,7 @@ internal class GridView : ShapeBoundsSink, IViewHost
 		return null;
 	}
 
-	헹 IViewHost.Transform(헹 rect, ShapeViewArea mapping)
+	IntRect IViewHost.Transform(IntRect rect, ShapeViewArea mapping)
 	{
 		return rect;
 	}
@@ -485,7 +485,7 @@ internal interface IWorksheetViewHost
 
 	int bmh();
 
-	偝 bmd();
+	LastLineFit bmd();
 
 	void GetGridlineSettings(out SpreadsheetGear.Color color, out int colorIndex, out bool show);
 }
@@ -518,7 +518,7 @@ internal class SheetWindow : IWorksheetViewHost
 
 	private int headerHeight;
 
-	private 偝 fitMode = 偝.뽔;
+	private LastLineFit fitMode = LastLineFit.WholeLinesOnly;
 
 	private SpreadsheetGear.Color gridColor;
 
@@ -647,12 +647,12 @@ internal class SheetWindow : IWorksheetViewHost
 	}
 
 	/// <summary>How the last partly visible line is fitted.</summary>
-	public 偝 bmd()
+	public LastLineFit bmd()
 	{
 		return fitMode;
 	}
 
-	internal void SetFitMode(偝 mode)
+	internal void SetFitMode(LastLineFit mode)
 	{
 		fitMode = mode;
 	}

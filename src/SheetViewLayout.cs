@@ -10,7 +10,7 @@ internal class SheetViewLayout
 	private Interval.IntervalList columnIntervals;
 	private ViewTracker tracker;
 	internal readonly GridView SheetHost;
-	private 헹 visibleBounds = 헹.fvz;
+	private IntRect visibleBounds = IntRect.fvz;
 
 	#region Constructor
 	internal SheetViewLayout(GridView host)
@@ -23,19 +23,19 @@ internal class SheetViewLayout
 	#endregion Constructor
 
 	#region Internal Properties
-	internal 헹 VisibleBounds()
+	internal IntRect VisibleBounds()
 	{
 		return visibleBounds;
 	}
 
 	internal int ViewLeft()
 	{
-		return visibleBounds.쓼();
+		return visibleBounds.GetX();
 	}
 
 	internal int ViewTop()
 	{
-		return visibleBounds.쑇();
+		return visibleBounds.GetY();
 	}
 
 	internal int RowScrollOffset()
@@ -45,7 +45,7 @@ internal class SheetViewLayout
 
 	internal int ViewRight()
 	{
-		return visibleBounds.쎒();
+		return visibleBounds.GetWidth();
 	}
 
 	internal int ColumnScrollOffset()
@@ -55,32 +55,32 @@ internal class SheetViewLayout
 
 	internal int ViewBottom()
 	{
-		return visibleBounds.식();
+		return visibleBounds.GetHeight();
 	}
 
 	internal int ScrolledTop()
 	{
-		return visibleBounds.쑇() + ColumnScrollOffset();
+		return visibleBounds.GetY() + ColumnScrollOffset();
 	}
 
 	internal int ScrolledLeft()
 	{
-		return visibleBounds.쓼() + RowScrollOffset();
+		return visibleBounds.GetX() + RowScrollOffset();
 	}
 
 	internal int ViewBottomEdge()
 	{
-		return visibleBounds.쑇() + ViewBottom();
+		return visibleBounds.GetY() + ViewBottom();
 	}
 
 	internal int ViewRightEdge()
 	{
-		return visibleBounds.쓼() + ViewRight();
+		return visibleBounds.GetX() + ViewRight();
 	}
 
-	internal 헹 ContentBounds()
+	internal IntRect ContentBounds()
 	{
-		return new 헹(this.ContentLeft(), ContentTop(), RowsStartX(), ColumnsStartY());
+		return new IntRect(this.ContentLeft(), ContentTop(), RowsStartX(), ColumnsStartY());
 	}
 
 	internal int ContentLeft()
@@ -490,24 +490,24 @@ internal class SheetViewLayout
 		return false;
 	}
 
-	internal 헹 GetBounds(SpreadsheetGear.IRange range, bool exact, SheetViewLayout.Axis axis)
+	internal IntRect GetBounds(SpreadsheetGear.IRange range, bool exact, SheetViewLayout.Axis axis)
 	{
 		return this.GetBounds(range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1, exact, axis);
 	}
 
-	internal 헹 GetBounds(GridRect range, bool exact, SheetViewLayout.Axis axis)
+	internal IntRect GetBounds(GridRect range, bool exact, SheetViewLayout.Axis axis)
 	{
 		return this.GetBounds(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn, exact, axis);
 	}
 
-	internal 헹 GetBounds(CellAddress cell, bool exact, SheetViewLayout.Axis axis)
+	internal IntRect GetBounds(CellAddress cell, bool exact, SheetViewLayout.Axis axis)
 	{
 		return this.GetBounds(cell.GetRow(), cell.GetColumn(), cell.GetRow(), cell.GetColumn(), exact, axis);
 	}
 
-	internal 헹 GetBounds(int firstRowIndex, int firstColumnIndex, int lastRowIndex, int lastColumnIndex, bool exact, SheetViewLayout.Axis axis)
+	internal IntRect GetBounds(int firstRowIndex, int firstColumnIndex, int lastRowIndex, int lastColumnIndex, bool exact, SheetViewLayout.Axis axis)
 	{
-		헹 bounds;
+		IntRect bounds;
 		// A non-exact call returns the empty rectangle when the range is off screen on either
 		// axis. An exact call measures it whatever its position.
 		if (exact || this.RowsIntersect(firstRowIndex, lastRowIndex, axis) && this.ColumnsIntersect(firstColumnIndex, lastColumnIndex, axis))
@@ -640,7 +640,7 @@ internal class SheetViewLayout
 							right = columnEdge + OffscreenExtent;
 					}
 				}
-				bounds = new 헹(left, top, right - left, bottom - top);
+				bounds = new IntRect(left, top, right - left, bottom - top);
 			}
 			finally
 			{
@@ -650,7 +650,7 @@ internal class SheetViewLayout
 		}
 		else
 		{
-			return 헹.fvz;
+			return IntRect.fvz;
 		}
 		return bounds;
 	}
@@ -733,31 +733,31 @@ internal class SheetViewLayout
 	#region Hit testing
 	internal CellAddress HitTest(int x, int y)
 	{
-		헹 cellBounds;
+		IntRect cellBounds;
 		return this.HitTest(x, y, out cellBounds);
 	}
 
-	internal CellAddress HitTestClient(int x, int y, out 헹 cellBounds)
+	internal CellAddress HitTestClient(int x, int y, out IntRect cellBounds)
 	{
 		int hostX = SheetHost.ToSurfaceX(x);
 		int hostY = SheetHost.ToSurfaceY(y);
 		CellAddress cell = this.HitTest(hostX, hostY, out cellBounds);
 		// The hit test works in host coordinates, so the returned bounds are shifted back by the
 		// same offset to match the caller's client coordinates.
-		cellBounds.식(cellBounds.쓼() - (hostX - x));
-		cellBounds.숨(cellBounds.쑇() - (hostY - y));
+		cellBounds.SetX(cellBounds.GetX() - (hostX - x));
+		cellBounds.SetY(cellBounds.GetY() - (hostY - y));
 		return cell;
 	}
 
 	internal CellAddress HitTestClient(int x, int y)
 	{
-		헹 cellBounds;
+		IntRect cellBounds;
 		return this.HitTestClient(x, y, out cellBounds);
 	}
 
-	internal CellAddress HitTest(int x, int y, out 헹 cellBounds)
+	internal CellAddress HitTest(int x, int y, out IntRect cellBounds)
 	{
-		cellBounds = 헹.fvz;
+		cellBounds = IntRect.fvz;
 		int top = ContentTop();
 		int row, left, column;
 		if (y < top)
@@ -780,8 +780,8 @@ internal class SheetViewLayout
 				if (y >= top && y <= bottom)
 				{
 					row = interval.GetIndex();
-					cellBounds.숨(top);
-					cellBounds.삾(size);
+					cellBounds.SetY(top);
+					cellBounds.SetHeight(size);
 					break;
 				}
 				top += size;
@@ -805,8 +805,8 @@ internal class SheetViewLayout
 				if (x >= left && x <= right)
 				{
 					column = interval.GetIndex();
-					cellBounds.식(left);
-					cellBounds.셳(size);
+					cellBounds.SetX(left);
+					cellBounds.SetWidth(size);
 					break;
 				}
 				left += size;
@@ -851,11 +851,11 @@ internal class SheetViewLayout
 					{
 						int target = first + amount;
 						if (target > last)
-							this.Scroller().SetAxis(this, 举.쀉, true, target, fullLines);
+							this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, true, target, fullLines);
 						else if (byPage)
-							this.Scroller().SetAxis(this, 举.쀉, true, last, fullLines);
+							this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, true, last, fullLines);
 						else
-							this.Scroller().SetAxis(this, 举.삾, true, target, fullLines);
+							this.Scroller().SetAxis(this, AxisLayoutAction.ShiftTo, true, target, fullLines);
 					}
 				}
 				else if (kind == AxisScrollKind.Back)
@@ -885,17 +885,17 @@ internal class SheetViewLayout
 									if (byPage)
 									{
 										int pageStart = this.FirstRowFitting(access, start);
-										this.Scroller().SetAxis(this, 举.쀉, true, pageStart, fullLines);
+										this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, true, pageStart, fullLines);
 										return;
 									}
 									// With a single laid-out row, the move is an absolute
 									// reposition, not an incremental shift.
 									if (first == last)
 									{
-										this.Scroller().SetAxis(this, 举.쀉, true, start, fullLines);
+										this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, true, start, fullLines);
 										return;
 									}
-									this.Scroller().SetAxis(this, 举.셳, true, start, fullLines);
+									this.Scroller().SetAxis(this, AxisLayoutAction.StartBackAt, true, start, fullLines);
 								}
 							}
 						}
@@ -907,7 +907,7 @@ internal class SheetViewLayout
 				}
 				else
 				{
-					this.Scroller().SetAxis(this, kind == AxisScrollKind.ToEnd ? 举.식 : 举.숨, true, 0, fullLines);
+					this.Scroller().SetAxis(this, kind == AxisScrollKind.ToEnd ? AxisLayoutAction.식 : AxisLayoutAction.Relayout, true, 0, fullLines);
 				}
 			}
 		}
@@ -938,15 +938,15 @@ internal class SheetViewLayout
 						int target = first + amount;
 						if (target > last)
 						{
-							this.Scroller().SetAxis(this, 举.쀉, false, target, fullLines);
+							this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, false, target, fullLines);
 							return;
 						}
 						if (byPage)
 						{
-							this.Scroller().SetAxis(this, 举.쀉, false, last, fullLines);
+							this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, false, last, fullLines);
 							return;
 						}
-						this.Scroller().SetAxis(this, 举.삾, false, target, fullLines);
+						this.Scroller().SetAxis(this, AxisLayoutAction.ShiftTo, false, target, fullLines);
 						return;
 					}
 				}
@@ -974,15 +974,15 @@ internal class SheetViewLayout
 									if (byPage)
 									{
 										int pageStart = this.FirstColumnFitting(access, start);
-										this.Scroller().SetAxis(this, 举.쀉, false, pageStart, fullLines);
+										this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, false, pageStart, fullLines);
 										return;
 									}
 									if (first == last)
 									{
-										this.Scroller().SetAxis(this, 举.쀉, false, start, fullLines);
+										this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, false, start, fullLines);
 										return;
 									}
-									this.Scroller().SetAxis(this, 举.셳, false, start, fullLines);
+									this.Scroller().SetAxis(this, AxisLayoutAction.StartBackAt, false, start, fullLines);
 								}
 							}
 						}
@@ -994,7 +994,7 @@ internal class SheetViewLayout
 				}
 				else
 				{
-					this.Scroller().SetAxis(this, kind == AxisScrollKind.ToEnd ? 举.식 : 举.숨, false, 0, fullLines);
+					this.Scroller().SetAxis(this, kind == AxisScrollKind.ToEnd ? AxisLayoutAction.식 : AxisLayoutAction.Relayout, false, 0, fullLines);
 				}
 			}
 		}
@@ -1013,13 +1013,13 @@ internal class SheetViewLayout
 	{
 		if (this.Scroller().쪤())
 		{
-			if (this.Scroller().GetSecondAxisMode() == 举.쎒)
+			if (this.Scroller().GetSecondAxisMode() == AxisLayoutAction.ResetFromWindow)
 			{
 				// Before rebuilding, the bounds are reset from the host and the window's own first
 				// row is fed back to the scroller. The offset is zeroed so no stale extent carries
 				// over into the relayout.
-				visibleBounds.숨(SheetHost.GetHeader().RowHeaderRight());
-				visibleBounds.삾(SheetHost.GetAvailableHeight());
+				visibleBounds.SetY(SheetHost.GetHeader().RowHeaderRight());
+				visibleBounds.SetHeight(SheetHost.GetAvailableHeight());
 				columnScrollOffset = 0;
 				this.Scroller().SetSecondAxisIndex(this.SheetWindow().GetTopRow());
 			}
@@ -1036,10 +1036,10 @@ internal class SheetViewLayout
 	{
 		if (this.Scroller().쭙())
 		{
-			if (this.Scroller().GetFirstAxisMode() == 举.쎒)
+			if (this.Scroller().GetFirstAxisMode() == AxisLayoutAction.ResetFromWindow)
 			{
-				visibleBounds.식(SheetHost.GetHeader().ColumnHeaderRight());
-				visibleBounds.셳(SheetHost.GetAvailableWidth());
+				visibleBounds.SetX(SheetHost.GetHeader().ColumnHeaderRight());
+				visibleBounds.SetWidth(SheetHost.GetAvailableWidth());
 				rowScrollOffset = 0;
 				this.Scroller().SetFirstAxisIndex(this.SheetWindow().GetLeftColumn());
 			}
@@ -1053,9 +1053,9 @@ internal class SheetViewLayout
 	private int Relayout(RenderDevice access, bool vertical)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		偝 fitMode = this.SheetWindow().bmd();
+		LastLineFit fitMode = this.SheetWindow().bmd();
 		int extent = 0;
-		举 action;
+		AxisLayoutAction action;
 		int index, last, available;
 		Interval.IntervalList list;
 		ViewTracker.AxisTracker axisTracker;
@@ -1082,7 +1082,7 @@ internal class SheetViewLayout
 			axisTracker = tracker.GetColumnTracker();
 		}
 
-		if (action == 举.삾)
+		if (action == AxisLayoutAction.ShiftTo)
 		{
 			// This action shifts the existing intervals rather than rebuilding them. The tracker
 			// is given the strip uncovered by the shift so that only that strip needs repainting.
@@ -1098,7 +1098,7 @@ internal class SheetViewLayout
 				// a zero height rather than a negative one.
 				int top = Math.Min(scrolledTop, limit - shiftExtent);
 				int height = scrolledTop - top;
-				tracker.SetPosition(new 헹(left, top, width, height));
+				tracker.SetPosition(new IntRect(left, top, width, height));
 			}
 			else
 			{
@@ -1108,24 +1108,24 @@ internal class SheetViewLayout
 				int height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
 				int left = Math.Min(scrolledLeft, limit - shiftExtent);
 				int width = scrolledLeft - left;
-				tracker.SetPosition(new 헹(left, top, width, height));
+				tracker.SetPosition(new IntRect(left, top, width, height));
 			}
 			axisTracker.SetOffset(shiftExtent);
 			axisTracker.SetPending(shiftIndex);
 			axisTracker.ChangeCount = changeCount;
 			index = list.GetEnd();
 		}
-		else if (action == 举.셳 || action == 举.식)
+		else if (action == AxisLayoutAction.StartBackAt || action == AxisLayoutAction.식)
 		{
 			// The list is cleared and rebuilt. The end is taken from the list's current first
 			// entry less one, so the loop refills the lines before the old start.
-			if (action == 举.식)
+			if (action == AxisLayoutAction.식)
 				index = list.GetFirstIndex();
 			last = list.GetFirst().GetIndex() - 1;
 			list.Save();
 			list.Reset(0);
 		}
-		else if (action == 举.숨)
+		else if (action == AxisLayoutAction.Relayout)
 		{
 			// A full relayout keeps the current extent and marks the whole pane dirty, counting
 			// every existing interval as changed.
@@ -1134,7 +1134,7 @@ internal class SheetViewLayout
 			int top = SheetHost.GetHeader().RowHeaderLeft();
 			int width = SheetHost.GetHeader().ColumnHeaderHeight() + RowScrollOffset();
 			int height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
-			tracker.SetPosition(new 헹(left, top, width, height));
+			tracker.SetPosition(new IntRect(left, top, width, height));
 			axisTracker.ChangeCount = list.GetCount();
 			index = list.GetEnd();
 		}
@@ -1160,7 +1160,7 @@ internal class SheetViewLayout
 				break;
 			}
 			int grown = extent + size;
-			if (grown > available && extent != 0 && fitMode == 偝.뽔)
+			if (grown > available && extent != 0 && fitMode == LastLineFit.WholeLinesOnly)
 				break;
 			list.NextInterval().Set(index, size);
 			extent = grown;
@@ -1170,7 +1170,7 @@ internal class SheetViewLayout
 		// After the refill, the tracker records where the old content begins and how many lines
 		// were added in front of it. The repaint rectangle then covers only the new strip, or the
 		// whole pane for the other action.
-		if (action == 举.셳 || action == 举.식)
+		if (action == AxisLayoutAction.StartBackAt || action == AxisLayoutAction.식)
 		{
 			int startExtent = extent;
 			int startCount = list.GetCount();
@@ -1183,7 +1183,7 @@ internal class SheetViewLayout
 				int left = SheetHost.GetHeader().ColumnHeaderLeft();
 				int width = SheetHost.GetHeader().ColumnHeaderHeight() + RowScrollOffset();
 				int top, height;
-				if (action == 举.셳)
+				if (action == AxisLayoutAction.StartBackAt)
 				{
 					top = SheetHost.GetHeader().RowHeaderRight() + 1;
 					height = edge;
@@ -1193,12 +1193,12 @@ internal class SheetViewLayout
 					top = SheetHost.GetHeader().RowHeaderLeft();
 					height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
 				}
-				tracker.SetPosition(new 헹(left, top, width, height));
+				tracker.SetPosition(new IntRect(left, top, width, height));
 			}
 			else
 			{
 				int left, width;
-				if (action == 举.셳)
+				if (action == AxisLayoutAction.StartBackAt)
 				{
 					left = SheetHost.GetHeader().ColumnHeaderRight() + 1;
 					width = edge;
@@ -1210,7 +1210,7 @@ internal class SheetViewLayout
 				}
 				int top = SheetHost.GetHeader().RowHeaderLeft();
 				int height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
-				tracker.SetPosition(new 헹(left, top, width, height));
+				tracker.SetPosition(new IntRect(left, top, width, height));
 			}
 			index = list.GetEnd();
 			last = vertical ? this.SheetWindow().GetLastRowLimit() : this.SheetWindow().GetLastColumnLimit();
@@ -1226,7 +1226,7 @@ internal class SheetViewLayout
 		axisTracker.SetCurrentEnd(list.GetLastIndex());
 		// When the sheet's end was reached and the lines do not fill the space, one extra pixel is
 		// added to the extent. The same is done under the other fit mode.
-		if (fitMode == 偝.삾 || extent < available)
+		if (fitMode == LastLineFit.AllowOverflow || extent < available)
 		{
 			if (index > last)
 				extent++;
@@ -1235,11 +1235,11 @@ internal class SheetViewLayout
 		int result = -1;
 		if (vertical)
 		{
-			visibleBounds.삾(extent);
+			visibleBounds.SetHeight(extent);
 			// The stored scroll offset is capped at the available space unless the fit mode lets
 			// lines overflow. For example, with extent 530 and 500 available it becomes 500. With
 			// extent 480 it stays 480.
-			columnScrollOffset = extent <= available || fitMode == 偝.삾 ? extent : available;
+			columnScrollOffset = extent <= available || fitMode == LastLineFit.AllowOverflow ? extent : available;
 			// The anchor from the interval list is returned when there is one. Otherwise, if there
 			// is room to show anything, the axis limit is returned. When neither holds, -1 tells
 			// the caller to leave the window's first line alone.
@@ -1250,8 +1250,8 @@ internal class SheetViewLayout
 		}
 		else
 		{
-			visibleBounds.셳(extent);
-			rowScrollOffset = extent <= available || fitMode == 偝.삾 ? extent : available;
+			visibleBounds.SetWidth(extent);
+			rowScrollOffset = extent <= available || fitMode == LastLineFit.AllowOverflow ? extent : available;
 			if (anchor >= 0)
 				result = anchor;
 			else if (available > 0)

@@ -13,7 +13,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		internal partial class ConditionalFormat
 		{
 
-			internal partial class ConditionRule : 綘<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>, IBaseEquatable<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>
+			internal partial class ConditionRule : HashedItem<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>, IBaseEquatable<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>
 			{
 
 				private static Worksheet.RuleComparer.ConditionalFormat[] EmptyFormats = new Worksheet.RuleComparer.ConditionalFormat[0];
@@ -127,7 +127,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					if (formula != null)
 					{
-						formula = adjuster.AdjustFormulaAt(owner, 0, 0, 1, false, 矰.쀉, formula);
+						formula = adjuster.AdjustFormulaAt(owner, 0, 0, 1, false, FormulaScope.Default, formula);
 					}
 
 					return formula;
@@ -137,7 +137,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					if (formula != null)
 					{
-						formula = adjuster.AdjustFormulaAt(owner, row, column, adjuster.dld, true, 矰.쀉, formula);
+						formula = adjuster.AdjustFormulaAt(owner, row, column, adjuster.dld, true, FormulaScope.Default, formula);
 					}
 
 					return formula;
@@ -908,7 +908,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 						if (sourceFormula != null)
 						{
-							this.formula.SetFormula(((CellTable)this.GetSheet()).GetCalcEngine(), context.CopyFormula(sourceFormula, 0, 0, 0, 0, 矰.쀉, this.GetSheet(), false));
+							this.formula.SetFormula(((CellTable)this.GetSheet()).GetCalcEngine(), context.CopyFormula(sourceFormula, 0, 0, 0, 0, FormulaScope.Default, this.GetSheet(), false));
 							context.GetTargetEngine().EndParse();
 						}
 					}
@@ -1018,7 +1018,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							Worksheet sheet = this.GetSheet();
 							CalcEngine calculator = ((CellTable)sheet).GetCalcEngine();
 							CalcEngine.CompilerState compilerState = calculator.GetFrame();
-							FormulaCore.凇 evaluated = calculator.Evaluate(sheet, this.formula.GetFormula(), row, column, true);
+							FormulaCore.FormulaResult evaluated = calculator.Evaluate(sheet, this.formula.GetFormula(), row, column, true);
 							FormulaCore.FormulaValueKind kind = evaluated.GetKind();
 
 							// Only the first two result kinds are read as numbers; any other kind

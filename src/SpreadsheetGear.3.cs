@@ -7,7 +7,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 {
     internal partial class CellRange : IRange, IEnumerable, IPrintable, IFactoryChild, IHyperlinks
     {
-        internal partial class FormatCondition : IFormatConditionRule, IFormatCondition, 菵, IInterior, IStoredFontColor, IFont
+        internal partial class FormatCondition : IFormatConditionRule, IFormatCondition, IStoredInterior, IInterior, IStoredFontColor, IFont
         {
             /// <summary>
             /// Collects the edits of one setter call against a single conditional format entry. A
@@ -1044,27 +1044,27 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 }
             }
 
-            Fill.GradientFill 菵.쀉()
+            Fill.GradientFill IStoredInterior.GetGradient()
             {
                 return GetFormat().GetGradient();
             }
 
-            ColorSpec 菵.bdu()
+            ColorSpec IStoredInterior.bdu()
             {
                 return GetFormat().GetBackgroundColor();
             }
 
-            void 菵.bdv(ColorSpec color)
+            void IStoredInterior.bdv(ColorSpec color)
             {
                 SetInteriorColor(color, false);
             }
 
-            ColorSpec 菵.㐐()
+            ColorSpec IStoredInterior.GetPatternColor()
             {
                 return GetFormat().GetPatternColor();
             }
 
-            void 菵.㓅(ColorSpec color)
+            void IStoredInterior.SetPatternColor(ColorSpec color)
             {
                 SetInteriorColor(color, true);
             }
@@ -1074,7 +1074,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
             /// nothing. update receives the working entry's gradient fill, and the result is
             /// committed.
             /// </summary>
-            void 菵.쀉(IGradientFillEdit update)
+            void IStoredInterior.EditGradient(IGradientFillEdit update)
             {
                 CheckCollection();
                 Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(this);

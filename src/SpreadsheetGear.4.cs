@@ -14,13 +14,13 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// compare with a 'comparable' flag, move to an entry of a kind); this reads the cells with
         /// CellColumn.CopyValueTo and compares with 凇.숨 instead.
         /// </summary>
-        private int ApproximateMatch(FormulaCore.凇 lookupValue, CellColumn cache, int matchType) {
+        private int ApproximateMatch(FormulaCore.FormulaResult lookupValue, CellColumn cache, int matchType) {
             int start = StartRow;
             int low = StartRow;
             int high = EndRow;
-            FormulaCore.FormulaValueKind kind = lookupValue.쎒();
+            FormulaCore.FormulaValueKind kind = lookupValue.GetResultKind();
             this.PushSlot();
-            FormulaCore.凇 cell = this.ActiveSegment;
+            FormulaCore.FormulaResult cell = this.ActiveSegment;
             int found = -1;
             while (low <= high) {
                 lastError = SpreadsheetGear.ValueError.None;
@@ -32,14 +32,14 @@ internal sealed partial class CalcEngine : ChainGroup {
                         break;
                     }
                 }
-                int comparison = cell.숨(ref this, lookupValue) * matchType;
+                int comparison = cell.CompareWith(ref this, lookupValue) * matchType;
                 if (comparison == 0) {
                     found = probe;
                     int step = matchType == 1 ? 1 : -1;
                     int limit = matchType == 1 ? high : low;
                     while (true) {
                         int next = FindEntryOfKind(cache, cell, found + step, limit, step, kind);
-                        if (next < 0 || cell.숨(ref this, lookupValue) != 0) {
+                        if (next < 0 || cell.CompareWith(ref this, lookupValue) != 0) {
                             break;
                         }
                         found = next;
@@ -68,7 +68,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// The first row from 'from' toward 'to' (step 1 or -1) whose cell holds a value of the
         /// given kind, its value left in cell; -1 when there is none.
         /// </summary>
-        private int FindEntryOfKind(CellColumn cache, FormulaCore.凇 cell, int from, int to, int step, FormulaCore.FormulaValueKind kind) {
+        private int FindEntryOfKind(CellColumn cache, FormulaCore.FormulaResult cell, int from, int to, int step, FormulaCore.FormulaValueKind kind) {
             for (int row = from; step > 0 ? row <= to : row >= to; row += step) {
                 ParseCursor.Row = row;
                 cache.CopyValueTo(ref this, (FormulaCore.CalcValue)cell);
@@ -84,10 +84,10 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// zero-based position or -1 with NA. One scratch slot is pushed for the candidate, and
         /// every exit pops it so the slot stack stays balanced.
         /// </summary>
-        private int ExactMatch(FormulaCore.凇 lookupValue, FormulaCore.凇 lookupArray, bool vertical) {
+        private int ExactMatch(FormulaCore.FormulaResult lookupValue, FormulaCore.FormulaResult lookupArray, bool vertical) {
             int rows = 1;
             int columns = 1;
-            lookupArray.뽔(ref rows, ref columns);
+            lookupArray.GetSize(ref rows, ref columns);
             this.PushSlot();
             WorkbookCulture.ArgFlags flags = 0;
             // Text lookup values get their comparison flags worked out once here, so they are not
@@ -95,10 +95,10 @@ internal sealed partial class CalcEngine : ChainGroup {
             if (((FormulaCore.CalcValue)lookupValue).IsTextValue()) {
                 WorkbookCulture.PrepareCriterion(ref lookupValue.dnp, ref flags);
             }
-            FormulaCore.凇 candidate = this.ActiveSegment;
+            FormulaCore.FormulaResult candidate = this.ActiveSegment;
             if (vertical) {
                 for (int row = 0; row < rows; row++) {
-                    lookupArray.쀉(ref this, row, 0, (FormulaCore.CalcValue)candidate);
+                    lookupArray.GetItem(ref this, row, 0, (FormulaCore.CalcValue)candidate);
                     // Text is compared to text through the default context using those flags; a
                     // text candidate that differs is skipped without the general comparison.
                     if (((FormulaCore.CalcValue)candidate).IsTextValue() && ((FormulaCore.CalcValue)lookupValue).IsTextValue()) {
@@ -111,7 +111,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                     }
                     // General comparison for the other kinds; a candidate that reports 컢 is never
                     // treated as a match, even when it compares equal.
-                    if (candidate.숨(ref this, lookupValue) == 0 && !((FormulaCore.CalcValue)candidate).IsEmpty()) {
+                    if (candidate.CompareWith(ref this, lookupValue) == 0 && !((FormulaCore.CalcValue)candidate).IsEmpty()) {
                         lastError = SpreadsheetGear.ValueError.None;
                         this.PopSlot();
                         return row;
@@ -121,13 +121,13 @@ internal sealed partial class CalcEngine : ChainGroup {
                 // For this array kind the reported column count is reduced by 삾(0) - 1 when that
                 // is positive. Example: 10 columns and 삾(0) of 3 leaves 8 columns to scan.
                 if (((FormulaCore.CalcValue)lookupArray).GetKind() == FormulaCore.FormulaValueKind.AreaReference) {
-                    int excess = lookupArray.삾(0) - 1;
+                    int excess = lookupArray.GetAreaCount(0) - 1;
                     if (excess > 0) {
                         columns -= excess;
                     }
                 }
                 for (int column = 0; column < columns; column++) {
-                    lookupArray.쀉(ref this, 0, column, (FormulaCore.CalcValue)candidate);
+                    lookupArray.GetItem(ref this, 0, column, (FormulaCore.CalcValue)candidate);
                     if (((FormulaCore.CalcValue)candidate).IsTextValue() && ((FormulaCore.CalcValue)lookupValue).IsTextValue()) {
                         if (DefaultContext.MatchesCriterion(ref lookupValue.dnp, ref candidate.dnp, flags)) {
                             lastError = SpreadsheetGear.ValueError.None;
@@ -136,7 +136,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                         }
                         continue;
                     }
-                    if (candidate.숨(ref this, lookupValue) == 0 && !((FormulaCore.CalcValue)candidate).IsEmpty()) {
+                    if (candidate.CompareWith(ref this, lookupValue) == 0 && !((FormulaCore.CalcValue)candidate).IsEmpty()) {
                         lastError = SpreadsheetGear.ValueError.None;
                         this.PopSlot();
                         return column;
@@ -153,20 +153,20 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// item not above the lookup value (ascending data), with -1 the last item not below it
         /// (descending data); items of another kind are passed over. -1 with NA when none.
         /// </summary>
-        private int ApproximateMatchLine(FormulaCore.凇 lookupValue, FormulaCore.凇 lookupArray, bool vertical, int matchType) {
+        private int ApproximateMatchLine(FormulaCore.FormulaResult lookupValue, FormulaCore.FormulaResult lookupArray, bool vertical, int matchType) {
             int rows = 1;
             int columns = 1;
-            lookupArray.뽔(ref rows, ref columns);
+            lookupArray.GetSize(ref rows, ref columns);
             int count = vertical ? rows : columns;
             this.PushSlot();
-            FormulaCore.凇 candidate = this.ActiveSegment;
+            FormulaCore.FormulaResult candidate = this.ActiveSegment;
             int found = -1;
             for (int i = 0; i < count; i++) {
-                lookupArray.쀉(ref this, vertical ? i : 0, vertical ? 0 : i, (FormulaCore.CalcValue)candidate);
+                lookupArray.GetItem(ref this, vertical ? i : 0, vertical ? 0 : i, (FormulaCore.CalcValue)candidate);
                 if (((FormulaCore.CalcValue)candidate).GetKind() != ((FormulaCore.CalcValue)lookupValue).GetKind()) {
                     continue;
                 }
-                if (candidate.숨(ref this, lookupValue) * matchType > 0) {
+                if (candidate.CompareWith(ref this, lookupValue) * matchType > 0) {
                     break;
                 }
                 found = i;
@@ -180,7 +180,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// Exact lookup through the column cache, choosing the index by value kind. A negative
         /// index from the cache means no match; otherwise the result is relative to StartRow.
         /// </summary>
-        private int CachedMatch(FormulaCore.凇 lookupValue, CellColumn cache) {
+        private int CachedMatch(FormulaCore.FormulaResult lookupValue, CellColumn cache) {
             int index = ((FormulaCore.CalcValue)lookupValue).IsTextValue() ? cache.FindMatch(ref this, ref lookupValue.dnp) : ((FormulaCore.CalcValue)lookupValue).IsNumberValue() ? cache.FindValue(ref this, lookupValue.dno) : cache.FindMatch(ref this, lookupValue);
             if (index >= 0) {
                 lastError = SpreadsheetGear.ValueError.None;
@@ -194,8 +194,8 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// Returns a zero-based position in lookupArray or -1. On -1 the error is already recorded,
         /// so callers only need to check the sign.
         /// </summary>
-        internal int Match(FormulaCore.凇 lookupValue, FormulaCore.凇 lookupArray, bool vertical, int matchType, int functionId) {
-            lookupValue.쟐(ref this);
+        internal int Match(FormulaCore.FormulaResult lookupValue, FormulaCore.FormulaResult lookupArray, bool vertical, int matchType, int functionId) {
+            lookupValue.ResolveToSingleValue(ref this);
             // When the lookup value is itself an error, that error is propagated instead of
             // searching.
             if (((FormulaCore.CalcValue)lookupValue).IsError()) {
@@ -210,12 +210,12 @@ internal sealed partial class CalcEngine : ChainGroup {
             if (((FormulaCore.CalcValue)lookupValue).IsEmpty()) {
                 ((FormulaCore.CalcValue)lookupValue).SetZero();
             }
-            FormulaCore.FormulaValueKind kind = lookupArray.쎒();
+            FormulaCore.FormulaValueKind kind = lookupArray.GetResultKind();
             // Vertical lookups on this array kind go through a per-column cache. EndRow is clamped
             // to the cache size first, so neither search reads past the cached rows.
             if (kind == FormulaCore.FormulaValueKind.AreaReference && vertical) {
                 CellTable source;
-                lookupArray.뽔(ref this, out source);
+                lookupArray.GetCells(ref this, out source);
                 CellColumn cache = source.GetColumn(StartCol);
                 if (EndRow >= cache.GetRowLimit()) {
                     EndRow = cache.GetRowLimit() - 1;
@@ -244,7 +244,7 @@ internal sealed partial class CalcEngine : ChainGroup {
                 // For unsupported array kinds, function id 28 still matches a single value that
                 // compares equal, at position 0. Any other case fails with Value for text and NA
                 // otherwise.
-                if (functionId == 28 && lookupValue.식(ref this, lookupArray) == 0) {
+                if (functionId == 28 && lookupValue.CompareWithFirst(ref this, lookupArray) == 0) {
                     return 0;
                 }
                 this.Error = ((FormulaCore.CalcValue)lookupValue).IsTextValue() ? SpreadsheetGear.ValueError.Value : SpreadsheetGear.ValueError.NA;
@@ -453,20 +453,20 @@ internal sealed partial class CalcEngine : ChainGroup {
         /// pops it back, so calls must pair in LIFO order.
         /// </summary>
         internal void SaveResults() {
-            referenceSet.숨(Results);
+            referenceSet.Push(Results);
             Results = default(ResultSlot);
         }
 
         internal void RestoreResults() {
-            Results = referenceSet.셳();
+            Results = referenceSet.Pop();
         }
 
         internal void SaveFrame() {
-            framePool.숨(frame);
+            framePool.Push(frame);
         }
 
         internal void RestoreFrame() {
-            frame = framePool.셳();
+            frame = framePool.Pop();
         }
 
         /// <summary>
@@ -1143,7 +1143,7 @@ internal sealed partial class CalcEngine : ChainGroup {
             emitter.WriteZeros(4);
         }
 
-        internal void EmitMemArea(FormulaCore.䰚 area) {
+        internal void EmitMemArea(FormulaCore.ExternSheetEntry area) {
             emitter.WriteToken((FormulaCore.FormulaTokens.FormulaTokenCode)60);
             emitter.WriteSheetEntry(area);
             emitter.WriteZeros(4);

@@ -95,7 +95,7 @@ internal interface IViewHost {
     void Detach(object target);
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
-    헹 Transform(헹 rect, ShapeViewArea mapping);
+    IntRect Transform(IntRect rect, ShapeViewArea mapping);
     RenderDevice GetMetrics();
     bool IsVisible(IShape shape);
     ShapeSelection2 GetSelection();
@@ -142,7 +142,7 @@ internal interface PrintContext {
     int GetPageNumber();
     [SpecialName]
     int GetPageCount();
-    void GetPageArea(out 헹 area, out int hardMarginX, out int hardMarginY);
+    void GetPageArea(out IntRect area, out int hardMarginX, out int hardMarginY);
     void InvalidateLayout();
 }
 internal enum ChartPart : int {
@@ -281,8 +281,8 @@ internal interface IChartHost {
     void Detach(object target);
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
-    헹 GetBounds();
-    헹 Transform(헹 rect, ShapeViewArea mapping);
+    IntRect GetBounds();
+    IntRect Transform(IntRect rect, ShapeViewArea mapping);
     ShapeSelection2 GetSelection();
     RenderDevice GetMetrics();
     void Refresh();
@@ -323,7 +323,7 @@ internal interface ILayoutBlock : ICellLayoutItem {
     CellTextSegment GetSegment();
     [SpecialName]
     CellEntry GetEntry();
-    헹 GetOuterBounds();
+    IntRect GetOuterBounds();
     bool RefreshBlock(RenderPass state);
     void DrawBlock(RenderContext context, ScanContext target);
 }
@@ -494,7 +494,7 @@ internal interface IWorksheetView {
     void Detach(object target);
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
-    헹 Transform(헹 rect, ShapeViewArea mapping);
+    IntRect Transform(IntRect rect, ShapeViewArea mapping);
     bool IsVisible(IShape shape);
     RenderDevice GetMetrics();
     void AdjustRect(ref GridRect rect, SheetViewLayout.Axis axis);

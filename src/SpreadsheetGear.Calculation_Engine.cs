@@ -45,7 +45,7 @@ internal sealed partial class CalcEngine : ChainGroup
       // begins. The state is then changed again per link as each one is processed.
       do
       {
-        links[mark].SetState(玲.뽔);
+        links[mark].SetState(ChainLinkState.None);
         mark = links[mark].GetChildLink();
       } while (mark != 0);
       FormulaCore.PrepareMode mode = (FormulaCore.PrepareMode)(trackDepth ? 0 : 1);
@@ -72,7 +72,7 @@ internal sealed partial class CalcEngine : ChainGroup
             prepared = CheckChain(((ChannelCollection)this.ActiveReferences).GetOrCreate(this.Engine, this.CurrentColumn()));
           if (prepared == (FormulaCore.Formula2.qw.쀉 | FormulaCore.Formula2.qw.삾))
           {
-            links[link].SetState(玲.셳);
+            links[link].SetState(ChainLinkState.Evaluated);
             links[link].SetLevel(links[link].GetLevel() + 1);
             int next = links[link].GetChildLink();
             if (pendingIndex != 0)
@@ -132,9 +132,9 @@ internal sealed partial class CalcEngine : ChainGroup
             if (link == 0)
               return this.HasExternalLinks();
             int pending = link;
-            while (links[pending].GetState() == 玲.삾)
+            while (links[pending].GetState() == ChainLinkState.Deferred)
             {
-              links[pending].SetState(玲.쀉);
+              links[pending].SetState(ChainLinkState.쀉);
               pending = links[pending].GetChildLink();
               if (pending == 0)
                 break;
@@ -150,9 +150,9 @@ internal sealed partial class CalcEngine : ChainGroup
             if (link == 0)
               return this.HasExternalLinks();
             int pending = link;
-            while (links[pending].GetState() == 玲.삾)
+            while (links[pending].GetState() == ChainLinkState.Deferred)
             {
-              links[pending].SetState(玲.쀉);
+              links[pending].SetState(ChainLinkState.쀉);
               pending = links[pending].GetChildLink();
               if (pending == 0)
                 break;
@@ -161,7 +161,7 @@ internal sealed partial class CalcEngine : ChainGroup
           }
           links[link].SetLevel(links[link].GetLevel() + 1);
         }
-        links[link].SetState(玲.셳);
+        links[link].SetState(ChainLinkState.Evaluated);
         if ((link = links[link].GetChildLink()) == 0)
           break;
       }
@@ -612,10 +612,10 @@ internal sealed partial class CalcEngine : ChainGroup
         size = 4;
       if (size < minimum)
         size = minimum;
-      global::ArrayUtil.Resize<FormulaCore.凇>(ref this.segments, size);
+      global::ArrayUtil.Resize<FormulaCore.FormulaResult>(ref this.segments, size);
       while (this.segmentCount < this.segments.Length)
       {
-        this.segments[this.segmentCount] = new FormulaCore.凇();
+        this.segments[this.segmentCount] = new FormulaCore.FormulaResult();
         this.segmentCount++;
       }
     }
@@ -664,7 +664,7 @@ internal sealed partial class CalcEngine : ChainGroup
       }
 
       [SpecialName]
-      private FormulaCore.凇[] GetValues()
+      private FormulaCore.FormulaResult[] GetValues()
       {
         return compiler.state.SegmentArray;
       }
@@ -679,8 +679,8 @@ internal sealed partial class CalcEngine : ChainGroup
         {
           if (index >= 0 && index < count)
           {
-            FormulaCore.凇 value = GetValues()[offset + index];
-            value.쟐(ref compiler.state);
+            FormulaCore.FormulaResult value = GetValues()[offset + index];
+            value.ResolveToSingleValue(ref compiler.state);
             return value;
           }
           throw new IndexOutOfRangeException();
@@ -729,7 +729,7 @@ internal sealed partial class CalcEngine : ChainGroup
 
       string IArguments.CurrentFunctionName
       {
-        get { return compiler.state.FunctionEntry != null ? compiler.state.FunctionEntry.쐲(true) : compiler.state.customFunctionName; }
+        get { return compiler.state.FunctionEntry != null ? compiler.state.FunctionEntry.GetNameText(true) : compiler.state.customFunctionName; }
       }
 
       IWorksheet IArguments.CurrentWorksheet
@@ -747,7 +747,7 @@ internal sealed partial class CalcEngine : ChainGroup
         rowCount = columnCount = 1;
         if (index >= 0 && index < count)
         {
-          GetValues()[offset + index].뽔(ref rowCount, ref columnCount);
+          GetValues()[offset + index].GetSize(ref rowCount, ref columnCount);
           return;
         }
         throw new IndexOutOfRangeException();
@@ -777,13 +777,13 @@ internal sealed partial class CalcEngine : ChainGroup
         {
           int rows = 1;
           int columns = 1;
-          FormulaCore.凇 value = GetValues()[offset + index];
-          value.뽔(ref rows, ref columns);
+          FormulaCore.FormulaResult value = GetValues()[offset + index];
+          value.GetSize(ref rows, ref columns);
           if (row >= 0 && row < rows && column >= 0 && column < columns)
           {
             compiler.state.PushSlot();
-            FormulaCore.凇 result = compiler.state.ActiveSegment;
-            value.쀉(ref compiler.state, row, column, (FormulaCore.CalcValue)result);
+            FormulaCore.FormulaResult result = compiler.state.ActiveSegment;
+            value.GetItem(ref compiler.state, row, column, (FormulaCore.CalcValue)result);
             compiler.state.PopSlot();
             return result;
           }
@@ -810,9 +810,9 @@ internal sealed partial class CalcEngine : ChainGroup
         if (index >= 0 && index < count)
         {
           compiler.state.PushSlot();
-          FormulaCore.凇 value = compiler.state.ActiveSegment;
+          FormulaCore.FormulaResult value = compiler.state.ActiveSegment;
           value.SetOperator(ref compiler.state, GetValues()[offset + index], false);
-          value.셳(ref compiler.state);
+          value.ConvertToText(ref compiler.state);
           compiler.state.PopSlot();
           // A value that is not text after conversion is returned as an empty string.
           if (!((FormulaCore.CalcValue)value).IsTextValue())

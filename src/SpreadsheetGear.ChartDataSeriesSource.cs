@@ -160,7 +160,7 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 	/// no build holds the body): several areas (a union) and a text result. Guess from the result
 	/// kinds of 凇 (匱.쟐 union, 匱.삾 text).
 	/// </summary>
-	private static void Classify(FormulaCore.凇 value, out bool isMultiArea, out bool hasText)
+	private static void Classify(FormulaCore.FormulaResult value, out bool isMultiArea, out bool hasText)
 	{
 		FormulaCore.FormulaValueKind kind = value != null ? value.GetKind() : FormulaCore.FormulaValueKind.Empty;
 		isMultiArea = kind == FormulaCore.FormulaValueKind.쟐;
@@ -363,7 +363,7 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 	{
 		if (formula != null)
 		{
-			ChangeFormula(remapper.AdjustFormulaAt(GetSheet(), 0, 0, 1, false, 矰.쀉, formula));
+			ChangeFormula(remapper.AdjustFormulaAt(GetSheet(), 0, 0, 1, false, FormulaScope.Default, formula));
 		}
 	}
 
@@ -426,7 +426,7 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 		{
 			// The copied formula gets its own reference, and the copier's engine ends the parse so
 			// nothing from this copy carries into the next one (as ObjRecord's formula clone).
-			formula = copier.CopyFormula(source.formula, 0, 0, 0, 0, 矰.쀉, GetSheet(), false);
+			formula = copier.CopyFormula(source.formula, 0, 0, 0, 0, FormulaScope.Default, GetSheet(), false);
 			formula.AddUse();
 			copier.GetTargetEngine().EndParse();
 		}
@@ -469,7 +469,7 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 	{
 		if (!IsRefKind())
 		{
-			GetWorkbookCalc().MarkChanged(着.셳 | 着.쀉 | 着.숨);
+			GetWorkbookCalc().MarkChanged(ModifyTypeInternal.Series | ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
 		}
 	}
 
@@ -884,7 +884,7 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 		int length = ((BiffStreamBase)stream).ReadUInt16();
 		if (length != 0)
 		{
-			formula = stream.Document.calcEngine.ParseFormula(length, stream, (FormulaCore.䭥)null, false, false, 矰.쀉, stream.CurrentContext, true, false, false, false);
+			formula = stream.Document.calcEngine.ParseFormula(length, stream, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, stream.CurrentContext, true, false, false, false);
 			formula.AddUse();
 		}
 		else
@@ -1504,7 +1504,7 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 			state.isDirty = true;
 			try
 			{
-				Formula2 parsed = engine.Parse(context, formulaText, sheet, 0, 0, 矰.쀉, referenceStyle, sheet, (CalcEngine.FormulaParser.ExecState)2 /* V0 parse mode rp.빏 (3rd), the chart text mode; as Worksheet.EvaluateValue */, false, false, false, false);
+				Formula2 parsed = engine.Parse(context, formulaText, sheet, 0, 0, FormulaScope.Default, referenceStyle, sheet, (CalcEngine.FormulaParser.ExecState)2 /* V0 parse mode rp.빏 (3rd), the chart text mode; as Worksheet.EvaluateValue */, false, false, false, false);
 				if (parsed != null)
 				{
 					// The parsed formula is made invariant before it is returned, so callers only
@@ -2061,7 +2061,7 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 		/// V1 줺 (ChartLayout: the value series' direction, V0 twin ChartCalculator 뺽): true when
 		/// the points run down a column (a list or single cell counts as vertical).
 		/// </summary>
-		internal bool 줺()
+		internal bool IsVertical()
 		{
 			return vertical;
 		}
@@ -2075,7 +2075,7 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 		/// numbers are derived again from level 0 without the series' cache options, and hidden
 		/// rows/columns skipped by the filler are not restored.
 		/// </summary>
-		internal void 쀉(bool valuesVertical)
+		internal void MatchValueDirection(bool valuesVertical)
 		{
 			if (valuesVertical == vertical || levels <= 1)
 			{

@@ -788,8 +788,8 @@ internal partial class ShapeFactory : IDrawingNode {
                     // The non-short-circuit | lets a visible note report itself even when the
                     // shape's extent is empty.
                     if ((outerWidth > 0 && outerHeight > 0) | noteVisible) {
-                        헹 bounds = new 헹(left, top, width, height);
-                        헹 outerBounds = new 헹(outerLeft, outerTop, outerWidth, outerHeight);
+                        IntRect bounds = new IntRect(left, top, width, height);
+                        IntRect outerBounds = new IntRect(outerLeft, outerTop, outerWidth, outerHeight);
                         sink.Add(scale, this, bounds, outerBounds);
                         if (_childShapes != null) {
                             _childShapes.CollectBounds(sink, scale, ref bounds);
@@ -807,26 +807,26 @@ internal partial class ShapeFactory : IDrawingNode {
                 }
                 int left, top, width, height;
                 _clientAnchor.GetPixelOffsets(scale, out left, out top, out width, out height);
-                헹 bounds = new 헹(left, top, width, height);
+                IntRect bounds = new IntRect(left, top, width, height);
                 sink.Add(scale, this, bounds, bounds);
                 if (_childShapes != null) {
                     _childShapes.CollectBounds(sink, scale, ref bounds);
                 }
             }
-        internal void CollectChildBounds(ShapeBoundsSink sink, RenderDevice scale, ref 헹 parentBounds) {
-                int parentWidth = parentBounds.쎒();
-                int parentHeight = parentBounds.식();
+        internal void CollectChildBounds(ShapeBoundsSink sink, RenderDevice scale, ref IntRect parentBounds) {
+                int parentWidth = parentBounds.GetWidth();
+                int parentHeight = parentBounds.GetHeight();
                 // A parent with zero width or height hides this child and all its descendants.
                 if (parentWidth > 0 && parentHeight > 0) {
-                    int parentLeft = parentBounds.쓼();
-                    int parentTop = parentBounds.쑇();
+                    int parentLeft = parentBounds.GetX();
+                    int parentTop = parentBounds.GetY();
                     // Child positions are fractions of the parent box. For example, a parent 200
                     // px wide at left 10 with a relative left of 0.25 gives 10 + 50 = 60.
                     int left = parentLeft + (int)System.Math.Round(_childAnchor.GetFlippedLeft(this) * parentWidth);
                     int top = parentTop + (int)System.Math.Round(_childAnchor.GetFlippedTop(this) * parentHeight);
                     int width = (int)System.Math.Round(_childAnchor.Width * parentWidth);
                     int height = (int)System.Math.Round(_childAnchor.Height * parentHeight);
-                    헹 bounds = new 헹(left, top, width, height);
+                    IntRect bounds = new IntRect(left, top, width, height);
                     sink.Add(scale, this, bounds, bounds);
                     if (_childShapes != null) {
                         _childShapes.CollectBounds(sink, scale, ref bounds);

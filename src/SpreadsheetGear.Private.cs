@@ -2,9 +2,9 @@ internal class DateAxisScale
 {
   private ChartAxis axis;
 
-  private 浕 endDate;
+  private DateSerial endDate;
 
-  private 浕 startDate;
+  private DateSerial startDate;
 
   private ChartSeries.ChartCache categoryData;
 
@@ -30,7 +30,7 @@ internal class DateAxisScale
 
   private double stepSize;
 
-  internal DateAxisScale() => this.endDate = new 浕();
+  internal DateAxisScale() => this.endDate = new DateSerial();
 
   internal ChartAxis.AxisOptions GetAxisOptions() => this.axis.GetOptions();
 
@@ -138,7 +138,7 @@ internal class DateAxisScale
   /// </summary>
   internal void BeginSteps(SpreadsheetGear.Charts.TimeUnit A_0, double A_1, int A_2)
   {
-    this.startDate.숨(A_1, this.date1904);
+    this.startDate.SplitToMillisecond(A_1, this.date1904);
     this.stepSize = A_2;
     this.stepIndex = 1.0;
     this.stepScale = 1.0;
@@ -146,7 +146,7 @@ internal class DateAxisScale
     {
       case SpreadsheetGear.Charts.TimeUnit.Days:
       default:
-        this.stepOrigin = (double) this.startDate.츭() - this.stepScale;
+        this.stepOrigin = (double) this.startDate.GetSerialDay() - this.stepScale;
         break;
       case SpreadsheetGear.Charts.TimeUnit.Months:
         this.stepOrigin = (double) GetMonthIndex(ref this.startDate) - this.stepScale;
@@ -176,14 +176,14 @@ internal class DateAxisScale
       case SpreadsheetGear.Charts.TimeUnit.Months:
       case SpreadsheetGear.Charts.TimeUnit.Years:
         // The start date's day of month is kept on every step, with a floor of 1.
-        day = System.Math.Max(this.startDate.쵸(), 1);
+        day = System.Math.Max(this.startDate.GetDay(), 1);
         int months = (int) System.Math.Round(position);
         int month = months % 12;
         year = months / 12;
         // When the kept day does not exist in the target month the conversion gives a negative
         // value, so the day is lowered until it fits, but never below 28; a start on the 31st
         // steps to the 30th or the 28th/29th in short months.
-        for (value = 浕.뽔(year, month + 1, day, this.date1904, true); value < 0.0 && day > 28; value = 浕.뽔(year, month + 1, day, this.date1904, true))
+        for (value = DateSerial.FromDate(year, month + 1, day, this.date1904, true); value < 0.0 && day > 28; value = DateSerial.FromDate(year, month + 1, day, this.date1904, true))
           --day;
         break;
       default:
@@ -192,7 +192,7 @@ internal class DateAxisScale
     }
     // An out-of-range serial is clamped to 2958465 so callers still get a value that compares
     // greater than earlier ticks.
-    if (!浕.삾(value, this.date1904))
+    if (!DateSerial.IsValid(value, this.date1904))
       value = 2958465.0;
     return value;
   }
@@ -203,21 +203,21 @@ internal class DateAxisScale
   /// </summary>
   internal double TruncateToUnit(SpreadsheetGear.Charts.TimeUnit A_0, double A_1)
   {
-    this.endDate.숨(A_1, this.date1904);
+    this.endDate.SplitToMillisecond(A_1, this.date1904);
     double num;
     switch (A_0)
     {
       case SpreadsheetGear.Charts.TimeUnit.Days:
-        num = (double) this.endDate.츭();
+        num = (double) this.endDate.GetSerialDay();
         break;
       case SpreadsheetGear.Charts.TimeUnit.Months:
-        num = 浕.뽔(this.endDate.식(), this.endDate.쟐(), 1, this.date1904, true);
+        num = DateSerial.FromDate(this.endDate.GetYear(), this.endDate.GetMonth(), 1, this.date1904, true);
         break;
       case SpreadsheetGear.Charts.TimeUnit.Years:
-        num = 浕.뽔(this.endDate.식(), 1, 1, this.date1904, true);
+        num = DateSerial.FromDate(this.endDate.GetYear(), 1, 1, this.date1904, true);
         break;
       default:
-        num = (double) this.endDate.츭();
+        num = (double) this.endDate.GetSerialDay();
         break;
     }
     return num;
@@ -303,24 +303,24 @@ internal class DateAxisScale
   /// </summary>
   private int CountUnits(double A_0, double A_1)
   {
-    this.startDate.숨(A_0, this.date1904);
-    this.endDate.숨(A_1, this.date1904);
+    this.startDate.SplitToMillisecond(A_0, this.date1904);
+    this.endDate.SplitToMillisecond(A_1, this.date1904);
     switch (this.baseUnit)
     {
       case SpreadsheetGear.Charts.TimeUnit.Days:
       default:
-        return this.endDate.츭() - this.startDate.츭();
+        return this.endDate.GetSerialDay() - this.startDate.GetSerialDay();
       case SpreadsheetGear.Charts.TimeUnit.Months:
         return GetMonthIndex(ref this.endDate) - GetMonthIndex(ref this.startDate);
       case SpreadsheetGear.Charts.TimeUnit.Years:
-        return this.endDate.식() - this.startDate.식();
+        return this.endDate.GetYear() - this.startDate.GetYear();
     }
   }
 
   /// <summary>
   /// Months since year zero: year*12 + month - 1, e.g. March 2020 gives 24242.
   /// </summary>
-  internal static int GetMonthIndex(ref 浕 A_0) => A_0.식() * 12 + A_0.쟐() - 1;
+  internal static int GetMonthIndex(ref DateSerial A_0) => A_0.GetYear() * 12 + A_0.GetMonth() - 1;
 
   /// <summary>
   /// Rejects invalid date serials, swaps nothing but raises a maximum below the minimum to the
@@ -328,7 +328,7 @@ internal class DateAxisScale
   /// </summary>
   private bool SetRange(double A_0, double A_1)
   {
-    if (!浕.삾(A_0, this.date1904) || !浕.삾(A_1, this.date1904))
+    if (!DateSerial.IsValid(A_0, this.date1904) || !DateSerial.IsValid(A_1, this.date1904))
       return false;
     if (A_1 < A_0)
       A_1 = A_0;
@@ -340,27 +340,27 @@ internal class DateAxisScale
 
   private bool IsValidPoint(PointValueState A_0) => A_0 == PointValueState.Plotted;
 }
-internal class 默 : ChartFormat.IFormatSource
+internal class ChartFrameFormat : ChartFormat.IFormatSource
 {
   private ChartImpl chart;
 
   private ChartFormat format;
 
-  private 蠸 kind;
+  private FrameOwnerKind kind;
 
   private FrameMode mode;
 
   private FrameOptions options;
 
-  ChartImpl ChartFormat.IFormatSource.GetChart() => this.쑇();
+  ChartImpl ChartFormat.IFormatSource.GetChart() => this.GetOwnerChart();
 
   ChartFormatParts ChartFormat.IFormatSource.GetParts() => ChartFormatParts.Fill | ChartFormatParts.Line;
 
   void ChartFormat.IFormatSource.Prepare(ChartFormatParts A_0)
   {
-    if ((A_0 & ChartFormatParts.Fill) == 0 || this.쎒() != 蠸.쀉)
+    if ((A_0 & ChartFormatParts.Fill) == 0 || this.GetOwnerKind() != FrameOwnerKind.PlotArea)
       return;
-    this.쑇().ᾏ();
+    this.GetOwnerChart().ᾏ();
   }
 
   void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color A_0, out ChartFillKind A_1)
@@ -379,15 +379,15 @@ internal class 默 : ChartFormat.IFormatSource
   void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out ChartFillKind A_1)
   {
     A_0 = new ThemeColor(ThemeColor.SystemColorKind.Window);
-    switch (this.쎒())
+    switch (this.GetOwnerKind())
     {
-      case 蠸.삾:
-      case 蠸.셳:
-      case 蠸.숨:
+      case FrameOwnerKind.DataTable:
+      case FrameOwnerKind.Legend:
+      case FrameOwnerKind.DataLabel:
         A_1 = ChartFillKind.None;
         break;
-      case 蠸.쀉:
-        A_1 = !this.쑇().GetTypeState().HasAxesIn2D() ? ChartFillKind.None : ChartFillKind.Solid;
+      case FrameOwnerKind.PlotArea:
+        A_1 = !this.GetOwnerChart().GetTypeState().HasAxesIn2D() ? ChartFillKind.None : ChartFillKind.Solid;
         break;
       default:
         A_1 = ChartFillKind.Solid;
@@ -398,11 +398,11 @@ internal class 默 : ChartFormat.IFormatSource
   void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out ChartLinePattern A_1, out float A_2)
   {
     A_0 = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
-    switch (this.쎒())
+    switch (this.GetOwnerKind())
     {
-      case 蠸.쀉:
-      case 蠸.숨:
-      case 蠸.셳:
+      case FrameOwnerKind.PlotArea:
+      case FrameOwnerKind.DataLabel:
+      case FrameOwnerKind.Legend:
         A_1 = ChartLinePattern.None;
         break;
       default:
@@ -416,17 +416,17 @@ internal class 默 : ChartFormat.IFormatSource
   {
   }
 
-  internal ChartFormat 쓼() => this.format;
+  internal ChartFormat GetFormat() => this.format;
 
-  internal ChartImpl 쑇() => this.chart;
+  internal ChartImpl GetOwnerChart() => this.chart;
 
-  internal 蠸 쎒() => this.kind;
+  internal FrameOwnerKind GetOwnerKind() => this.kind;
 
-  internal bool 식() => (this.options & FrameOptions.AutoPosition) != 0;
+  internal bool IsAutoPosition() => (this.options & FrameOptions.AutoPosition) != 0;
 
-  internal bool 숨() => (this.options & FrameOptions.AutoSize) != 0;
+  internal bool IsAutoSize() => (this.options & FrameOptions.AutoSize) != 0;
 
-  internal void 뽔(bool A_0)
+  internal void SetAutoSize(bool A_0)
   {
     if (A_0)
       this.options |= FrameOptions.AutoSize;
@@ -434,67 +434,67 @@ internal class 默 : ChartFormat.IFormatSource
       this.options &= ~FrameOptions.AutoSize;
   }
 
-  internal void 쀉(默 A_0)
+  internal void CopyFrom(ChartFrameFormat A_0)
   {
     this.format.CopyFrom(A_0.format);
     this.mode = A_0.mode;
     this.options = A_0.options;
   }
 
-  internal void 셳()
+  internal void Detach()
   {
     this.chart = (ChartImpl) null;
     this.format = (ChartFormat) null;
   }
 
-  internal bool 뽔(默 A_0) => this.options == A_0.options && this.mode == A_0.mode && this.format.FormatEquals(A_0.format);
+  internal bool FrameEquals(ChartFrameFormat A_0) => this.options == A_0.options && this.mode == A_0.mode && this.format.FormatEquals(A_0.format);
 
-  internal void 삾()
+  internal void ResetToDefaults()
   {
     this.format.ResetToAutomatic();
     this.mode = FrameMode.Regular;
     this.options = FrameOptions.AutoSize | FrameOptions.AutoPosition;
   }
 
-  internal void 쀉()
+  internal void ApplyKindDefaults()
   {
-    switch (this.쎒())
+    switch (this.GetOwnerKind())
     {
-      case 蠸.뽔:
-      case 蠸.쀉:
-      case 蠸.숨:
+      case FrameOwnerKind.ChartArea:
+      case FrameOwnerKind.PlotArea:
+      case FrameOwnerKind.DataLabel:
         this.format.ClearFillAutomatic();
         this.format.SetNoLine();
         break;
-      case 蠸.삾:
-      case 蠸.셳:
+      case FrameOwnerKind.DataTable:
+      case FrameOwnerKind.Legend:
         this.format.SetAutomaticDefaults();
         break;
     }
   }
 
-  internal void 쀉(BiffRecordStream A_0)
+  internal void ReadFrame(BiffRecordStream A_0)
   {
     this.mode = (FrameMode) ((BiffStreamBase) A_0).ReadUInt16();
     this.options = (FrameOptions) ((BiffStreamBase) A_0).ReadUInt16();
   }
 
-  internal bool 뽔()
+  internal bool NeedsFrameRecord()
   {
     // The record is needed whenever mode or options differ from the defaults set in 빏; otherwise
     // it depends on the kind and on whether the format still holds its automatic fill and line.
-    bool result = this.mode != 0 || !this.식() || !this.숨();
+    bool result = this.mode != 0 || !this.IsAutoPosition() || !this.IsAutoSize();
     if (!result)
     {
-      switch (this.쎒())
+      switch (this.GetOwnerKind())
       {
-        case 蠸.삾:
-        case 蠸.셳:
+        case FrameOwnerKind.DataTable:
+        case FrameOwnerKind.Legend:
           result = true;
           break;
-        case 蠸.뽔:
-        case 蠸.쀉:
-        case 蠸.숨:
+        case FrameOwnerKind.ChartArea:
+        case FrameOwnerKind.PlotArea:
+        case FrameOwnerKind.DataLabel:
           result = !this.format.IsFillAutomatic() || !this.format.IsLineAutomatic();
           break;
       }
@@ -505,9 +505,9 @@ internal class 默 : ChartFormat.IFormatSource
   /// <summary>
   /// Writes nothing when 븹() says the area matches the defaults.
   /// </summary>
-  internal void 뽔(BiffRecordStream A_0)
+  internal void WriteFrame(BiffRecordStream A_0)
   {
-    if (!this.뽔())
+    if (!this.NeedsFrameRecord())
       return;
     A_0.BeginRecord(BiffRecordStream.RecordType.Frame);
     ((BiffStreamBase) A_0).WriteUInt16((int) this.mode);
@@ -518,7 +518,7 @@ internal class 默 : ChartFormat.IFormatSource
     A_0.WriteEnd();
   }
 
-  internal 默(ChartImpl A_0, 蠸 A_1)
+  internal ChartFrameFormat(ChartImpl A_0, FrameOwnerKind A_1)
   {
     this.chart = A_0;
     this.kind = A_1;
@@ -527,7 +527,7 @@ internal class 默 : ChartFormat.IFormatSource
 }
 internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDataLabelOptions, ElementLayout.ILayoutHost
 {
-  private 默 area;
+  private ChartFrameFormat area;
   private ElementLayout layout;
   private DataLabelFormat text;
   private SpreadsheetGear.Charts.LegendPosition position;
@@ -568,7 +568,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       this.뽔();
       ChartHelper.Validate(value);
       this.SetPosition(value);
-      this.NotifyChanged(ChartChangeKind.Legend, 着.쀉 | 着.숨);
+      this.NotifyChanged(ChartChangeKind.Legend, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
     }
   }
 
@@ -601,7 +601,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   void DataLabelFormat.IDataLabelOptions.OnTextChanged()
   {
     this.GetChart().UpdateSeriesData();
-    this.NotifyChanged(ChartChangeKind.Legend, 着.쀉 | 着.숨);
+    this.NotifyChanged(ChartChangeKind.Legend, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
   }
 
   void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord A_0)
@@ -614,11 +614,11 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   bool ElementLayout.ILayoutHost.IsSizeKnown => true;
 
-  internal ChartFormat GetFormat() => this.area.쓼();
+  internal ChartFormat GetFormat() => this.area.GetFormat();
 
-  internal ChartImpl GetChart() => this.area.쑇();
+  internal ChartImpl GetChart() => this.area.GetOwnerChart();
 
-  internal 默 GetArea() => this.area;
+  internal ChartFrameFormat GetArea() => this.area;
 
   internal bool IsVertical() => this.isVertical;
 
@@ -634,10 +634,10 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   internal void Release(Worksheet A_0)
   {
-    this.area.셳();
+    this.area.Detach();
     this.layout.Reset();
     this.text.Dispose(A_0);
-    this.area = (默) null;
+    this.area = (ChartFrameFormat) null;
     this.text = (DataLabelFormat) null;
     this.layout = (ElementLayout) null;
   }
@@ -653,7 +653,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.position = A_0.position;
     this.extraFlag = A_0.extraFlag;
     this.isVertical = A_0.isVertical;
-    this.area.쀉(A_0.area);
+    this.area.CopyFrom(A_0.area);
     this.layout.CopyFrom(A_0.layout);
     this.text.CopyFrom(A_0.text, A_1);
   }
@@ -662,8 +662,8 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   {
     this.position = SpreadsheetGear.Charts.LegendPosition.Right;
     this.isVertical = true;
-    this.extraFlag = this.area.쎒() == 蠸.삾;
-    this.area.삾();
+    this.extraFlag = this.area.GetOwnerKind() == FrameOwnerKind.DataTable;
+    this.area.ResetToDefaults();
     this.layout.ClearPositionValues();
     this.text.SetDefaults(true);
   }
@@ -818,14 +818,14 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     A_0.WriteBegin();
     this.GetLayout().WriteXLS(A_0, this.extraFlag);
     this.text.WriteBiff(A_0);
-    this.area.뽔(this.GetLayout().IsSpecialWH);
-    this.area.뽔(A_0);
+    this.area.SetAutoSize(this.GetLayout().IsSpecialWH);
+    this.area.WriteFrame(A_0);
     A_0.WriteEnd();
   }
 
   internal void 뽔() => this.GetChart().CheckReadable();
 
-  private void NotifyChanged(ChartChangeKind A_0, 着 A_1) => this.GetChart().NotifyChanged(A_0, A_1);
+  private void NotifyChanged(ChartChangeKind A_0, ModifyTypeInternal A_1) => this.GetChart().NotifyChanged(A_0, A_1);
 
   /// <summary>
   /// Left, Right and Corner stack entries vertically; Top and Bottom lay them out horizontally.
@@ -849,9 +849,9 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.GetLayout().IsSpecialCustom = true;
   }
 
-  internal ChartLegend(ChartImpl A_0, 蠸 A_1)
+  internal ChartLegend(ChartImpl A_0, FrameOwnerKind A_1)
   {
-    this.area = new 默(A_0, A_1);
+    this.area = new ChartFrameFormat(A_0, A_1);
     this.text = new DataLabelFormat(A_0, (DataLabelFormat.IDataLabelOptions) this);
     this.layout = new ElementLayout((ElementLayout.ILayoutHost) this);
   }
@@ -1096,13 +1096,13 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
 /// <summary>
 /// The element a frame or legend belongs to; legends of kind 삾 keep the extra flag set.
 /// </summary>
-internal enum 蠸
+internal enum FrameOwnerKind
 {
-  뽔,
-  쀉,
-  삾,
-  셳,
-  숨,
+  ChartArea,
+  PlotArea,
+  DataTable,
+  Legend,
+  DataLabel,
 }
 /// <summary>
 /// The frame type word of the binary Frame record.

@@ -297,7 +297,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					CellTable sheet = owner.owner;
 					// A shared scratch value from the sheet is filled with the cell value. It is
 					// dispatched by kind; when no value is read, the blank-cell rule applies.
-					FormulaCore.凇 value = sheet.GetCalcEngine().GetFrame().state.ActiveSegment;
+					FormulaCore.FormulaResult value = sheet.GetCalcEngine().GetFrame().state.ActiveSegment;
 					if (sheet.TryCopyAt(row, column, (FormulaCore.CalcValue)value, true))
 					{
 						switch (value.GetKind())
@@ -836,7 +836,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				if (criterion is DateTime)
 				{
 					EscapedNameBuffer date;
-					owner.owner.FormatNumber(owner.owner.ckd.Ớ().GetItem(14), 浕.뽔(((DateTime)criterion).Ticks, owner.owner.ckd.Date1904), out date);
+					owner.owner.FormatNumber(owner.owner.ckd.Ớ().GetItem(14), DateSerial.FromTicks(((DateTime)criterion).Ticks, owner.owner.ckd.Date1904), out date);
 					return date.ToString();
 				}
 				IConvertible number = criterion as IConvertible;
@@ -966,7 +966,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
 					CalcEngine.CompilerState compiler = ((CellTable)sheet).GetCalcEngine().GetFrame();
 					compiler.state.PushSlot();
-					FormulaCore.凇 value = compiler.state.ActiveSegment;
+					FormulaCore.FormulaResult value = compiler.state.ActiveSegment;
 					for (int row = autoFilter.filterRange.MinRow + 1; row <= autoFilter.filterRange.MaxRow; row++)
 					{
 						if (((CellTable)sheet).TryCopyAt(row, column, (FormulaCore.CalcValue)value, true) && value.GetKind() == FormulaCore.FormulaValueKind.Number)

@@ -192,7 +192,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
             style = ReferenceStyle.A1;
           else
             style = workbook.GetReferenceStyle();
-          FormulaCore.Formula2 formula = engine.Parse(context, formulaText, sheet, row, column, 矰.뽔, style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
+          FormulaCore.Formula2 formula = engine.Parse(context, formulaText, sheet, row, column, FormulaScope.Cell, style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
           if (formula == null)
             throw new ArgumentException("Invalid conditional format formula.");
           formula.AddUse();
@@ -417,7 +417,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           FormulaCore.Formula2 formula = this.formula1.GetFormula();
           if (formula != null)
           {
-            copy.formula1.SetFormula(engine, adjuster.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, copy.GetWorksheet(), false));
+            copy.formula1.SetFormula(engine, adjuster.CopyFormula(formula, 0, 0, 0, 0, FormulaScope.Default, copy.GetWorksheet(), false));
             // Reset after each adjust call, since the adjuster's engine state is reused for the
             // second formula.
             adjuster.GetTargetEngine().EndParse();
@@ -425,7 +425,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           formula = this.formula2.GetFormula();
           if (formula != null)
           {
-            copy.formula2.SetFormula(engine, adjuster.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, copy.GetWorksheet(), false));
+            copy.formula2.SetFormula(engine, adjuster.CopyFormula(formula, 0, 0, 0, 0, FormulaScope.Default, copy.GetWorksheet(), false));
             adjuster.GetTargetEngine().EndParse();
           }
         }
@@ -659,14 +659,14 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
           // released at the end.
           default:
             compiler.state.PushSlot();
-            FormulaCore.凇 cellValue = compiler.state.ActiveSegment;
+            FormulaCore.FormulaResult cellValue = compiler.state.ActiveSegment;
             ((CellTable) worksheet).GetColumn(row).TryCopyAt(column, (FormulaCore.CalcValue) cellValue, false);
             // An error in the cell never matches.
             if (!((FormulaCore.CalcValue) cellValue).IsError())
             {
               bool hasError = false;
-              FormulaCore.凇 limit = this.EvaluateFormula(this.formula1.GetFormula(), column, row, ref hasError);
-              int comparison = cellValue.식(ref compiler.state, limit);
+              FormulaCore.FormulaResult limit = this.EvaluateFormula(this.formula1.GetFormula(), column, row, ref hasError);
+              int comparison = cellValue.CompareWithFirst(ref compiler.state, limit);
               if (!hasError)
               {
                 switch (this.FormatOperator())
@@ -676,7 +676,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                     limit = this.EvaluateFormula(this.formula2.GetFormula(), column, row, ref hasError);
                     if (!hasError)
                     {
-                      int comparison2 = cellValue.식(ref compiler.state, limit);
+                      int comparison2 = cellValue.CompareWithFirst(ref compiler.state, limit);
                       // Accepts either bound order, so between 10 and 1 matches 5 just like
                       // between 1 and 10.
                       bool inRange = comparison >= 0 && comparison2 <= 0 || comparison2 >= 0 && comparison <= 0;
@@ -713,9 +713,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
       /// <summary>
       /// With no formula the value is a cleared scratch value and hasError stays unchanged.
       /// </summary>
-      internal FormulaCore.凇 EvaluateFormula(FormulaCore.Formula2 formula, int column, int row, ref bool hasError)
+      internal FormulaCore.FormulaResult EvaluateFormula(FormulaCore.Formula2 formula, int column, int row, ref bool hasError)
       {
-        FormulaCore.凇 value;
+        FormulaCore.FormulaResult value;
         Worksheet sheet = this.owner.GetWorksheet();
         CalcEngine engine = ((CellTable) sheet).GetCalcEngine();
         CalcEngine.CompilerState compiler = engine.GetFrame();

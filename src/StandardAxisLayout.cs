@@ -18,7 +18,7 @@ internal abstract partial class AxisLayout
         /// vertical, near side, base x 200, offset 10, thickness 30 gives left = 200 - 40 = 160,
         /// width 30.
         /// </summary>
-        protected override 헹 GetLabelLineBounds(int A_0, int A_1)
+        protected override IntRect GetLabelLineBounds(int A_0, int A_1)
         {
             int left;
             int top;
@@ -54,7 +54,7 @@ internal abstract partial class AxisLayout
                 left = GetTickLeft();
                 width = GetTickWidth();
             }
-            return new 헹(left, top, width, height);
+            return new IntRect(left, top, width, height);
         }
 
         protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)

@@ -6,7 +6,7 @@ using System;
 /// entries are items). With T = int, 식(int) reads an item: a caller that adds an int names the
 /// argument, 식(item: value).
 /// </summary>
-internal struct 叡<T>
+internal struct StructList<T>
 {
 	private T[] items;
 
@@ -15,7 +15,7 @@ internal struct 叡<T>
 	/// <summary>
 	/// Starts an empty list.
 	/// </summary>
-	internal void 쎒()
+	internal void Initialize()
 	{
 		items = Array.Empty<T>();
 		count = 0;
@@ -24,7 +24,7 @@ internal struct 叡<T>
 	/// <summary>
 	/// Starts an empty list with room for capacity items.
 	/// </summary>
-	internal void 삾(int capacity)
+	internal void Initialize(int capacity)
 	{
 		items = new T[capacity];
 		count = 0;
@@ -33,7 +33,7 @@ internal struct 叡<T>
 	/// <summary>
 	/// Makes room for at least capacity items.
 	/// </summary>
-	internal void 셳(int capacity)
+	internal void EnsureCapacity(int capacity)
 	{
 		if (items.Length < capacity)
 		{
@@ -44,7 +44,7 @@ internal struct 叡<T>
 	/// <summary>
 	/// The count.
 	/// </summary>
-	internal int 얱()
+	internal int GetCount()
 	{
 		return count;
 	}
@@ -52,7 +52,7 @@ internal struct 叡<T>
 	/// <summary>
 	/// The storage array itself.
 	/// </summary>
-	internal T[] 쓼()
+	internal T[] GetItems()
 	{
 		return items;
 	}
@@ -60,11 +60,11 @@ internal struct 叡<T>
 	/// <summary>
 	/// Sets the count: new items are default, dropped ones are cleared.
 	/// </summary>
-	internal void 숨(int newCount)
+	internal void SetCount(int newCount)
 	{
 		if (newCount > count)
 		{
-			셳(newCount);
+			EnsureCapacity(newCount);
 		}
 		else
 		{
@@ -76,7 +76,7 @@ internal struct 叡<T>
 	/// <summary>
 	/// The item at index.
 	/// </summary>
-	internal T 식(int index)
+	internal T GetItem(int index)
 	{
 		return items[index];
 	}
@@ -84,7 +84,7 @@ internal struct 叡<T>
 	/// <summary>
 	/// Replaces the item at index.
 	/// </summary>
-	internal void 쀉(int index, T item)
+	internal void SetItem(int index, T item)
 	{
 		items[index] = item;
 	}
@@ -92,11 +92,11 @@ internal struct 叡<T>
 	/// <summary>
 	/// Adds an item at the end.
 	/// </summary>
-	internal void 식(T item)
+	internal void Add(T item)
 	{
 		if (count == items.Length)
 		{
-			셳(count + 1);
+			EnsureCapacity(count + 1);
 		}
 		items[count++] = item;
 	}
@@ -104,11 +104,11 @@ internal struct 叡<T>
 	/// <summary>
 	/// Inserts an item at index.
 	/// </summary>
-	internal void 뽔(int index, T item)
+	internal void Insert(int index, T item)
 	{
 		if (count == items.Length)
 		{
-			셳(count + 1);
+			EnsureCapacity(count + 1);
 		}
 		Array.Copy(items, index, items, index + 1, count - index);
 		items[index] = item;
@@ -118,7 +118,7 @@ internal struct 叡<T>
 	/// <summary>
 	/// Removes the item at index.
 	/// </summary>
-	internal void 쀉(int index)
+	internal void RemoveAt(int index)
 	{
 		count--;
 		Array.Copy(items, index + 1, items, index, count - index);
@@ -128,7 +128,7 @@ internal struct 叡<T>
 	/// <summary>
 	/// Removes every item.
 	/// </summary>
-	internal void 식()
+	internal void Clear()
 	{
 		Array.Clear(items, 0, count);
 		count = 0;

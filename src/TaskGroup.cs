@@ -2,18 +2,18 @@ using System.Threading.Tasks;
 
 internal class TaskGroup
 {
-	private 叡<Task> tasks;
+	private StructList<Task> tasks;
 
 	internal TaskGroup()
 	{
-		tasks.쎒();
+		tasks.Initialize();
 	}
 
 	internal void Add(Task task)
 	{
 		lock (this)
 		{
-			tasks.식(task);
+			tasks.Add(task);
 		}
 	}
 
@@ -30,11 +30,11 @@ internal class TaskGroup
 			lock (this)
 			{
 				// Index only moves forward, since completed tasks never become incomplete again.
-				for (; index < tasks.얱(); index++)
+				for (; index < tasks.GetCount(); index++)
 				{
-					if (!tasks.식(index).IsCompleted)
+					if (!tasks.GetItem(index).IsCompleted)
 					{
-						task = tasks.식(index);
+						task = tasks.GetItem(index);
 						break;
 					}
 				}

@@ -269,7 +269,7 @@ internal class TextBlock : TextElement
 		Draw(context, state, null, null);
 	}
 
-	internal virtual void Draw(RenderContext context, ScanContext state, 더 brush, RenderPen pen)
+	internal virtual void Draw(RenderContext context, ScanContext state, RenderBrush brush, RenderPen pen)
 	{
 		if (context.IsCompact())
 		{
@@ -320,7 +320,7 @@ internal class TextBlock : TextElement
 				clip = NeedsClip(x, y, width, height, textX, textY) || paragraph.Height > contentHeight;
 				if (clip)
 				{
-					헹 clipRect = new 헹(x, y, width, height);
+					IntRect clipRect = new IntRect(x, y, width, height);
 					context.SetClip(clipRect);
 				}
 				if (smallRotation)
@@ -692,7 +692,7 @@ internal class TextBlock : TextElement
 			base.PerformLayout(context, state);
 		}
 
-		internal override void Draw(RenderContext context, ScanContext state, 더 brush, RenderPen pen)
+		internal override void Draw(RenderContext context, ScanContext state, RenderBrush brush, RenderPen pen)
 		{
 			if (context.GetDevice().IsCompact)
 			{

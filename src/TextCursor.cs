@@ -687,7 +687,7 @@ internal struct TextCursor
 	{
 		if (yearLength <= (year < 100 ? 2 : 4) && monthLength <= 2 && dayLength <= 2)
 		{
-			return 浕.뽔(year, month, day, date1904, false);
+			return DateSerial.FromDate(year, month, day, date1904, false);
 		}
 		return -1;
 	}
@@ -976,7 +976,7 @@ internal struct TextCursor
 			this.SkipWhitespace();
 			if (this.AtEnd)
 			{
-				double serial = 浕.뽔(year, month, day, date1904, false);
+				double serial = DateSerial.FromDate(year, month, day, date1904, false);
 				if (!(serial < 0d))
 				{
 					if (hasTime)
@@ -1017,7 +1017,7 @@ internal struct TextCursor
 			if (this.TryParseTime(out time, ref format))
 			{
 				time += serial;
-				if (浕.삾(time, date1904))
+				if (DateSerial.IsValid(time, date1904))
 				{
 					value = time;
 					format = 22;
@@ -1035,7 +1035,7 @@ internal struct TextCursor
 			if (this.TryParseDate(out serial, ref format, date1904, defaultYear))
 			{
 				time += serial;
-				if (浕.삾(time, date1904))
+				if (DateSerial.IsValid(time, date1904))
 				{
 					value = time;
 					format = 22;
@@ -3573,7 +3573,7 @@ internal struct TextCursor
 			if (this.TryParseLocaleTime(out time, decimalSeparator, groupSeparator, ref format))
 			{
 				time += serial;
-				if (浕.삾(time, date1904))
+				if (DateSerial.IsValid(time, date1904))
 				{
 					value = time;
 					format = 22;
@@ -3591,7 +3591,7 @@ internal struct TextCursor
 			if (this.TryParseLocaleDate(ref context, out serial, decimalSeparator, groupSeparator, ref format, date1904, defaultYear))
 			{
 				time += serial;
-				if (浕.삾(time, date1904))
+				if (DateSerial.IsValid(time, date1904))
 				{
 					value = time;
 					format = 22;

@@ -1,4 +1,4 @@
-internal class CellTextSegment : 䋮, ILayoutBlock, ICellLayoutItem
+internal class CellTextSegment : CellTextElement, ILayoutBlock, ICellLayoutItem
 {
 	private int anchor;
 
@@ -110,9 +110,9 @@ internal class CellTextSegment : 䋮, ILayoutBlock, ICellLayoutItem
 		return null;
 	}
 
-	헹 ILayoutBlock.GetOuterBounds()
+	IntRect ILayoutBlock.GetOuterBounds()
 	{
-		return new 헹(base.Left, GetTop(), base.Width, GetHeight());
+		return new IntRect(base.Left, GetTop(), base.Width, GetHeight());
 	}
 
 	bool ILayoutBlock.RefreshBlock(RenderPass state)
@@ -191,11 +191,11 @@ internal class CellTextSegment : 䋮, ILayoutBlock, ICellLayoutItem
 
 		internal void AddEntry(RenderPass state, CellEntry entry)
 		{
-			((䪵)entry).뽔(state);
+			((CellTextLayout)entry).Measure(state);
 			ILayoutBlock item;
 			// When the test passes, the entry itself is appended; otherwise its fields are copied
 			// into a new segment, which is then handed back to the entry with the owner.
-			if (((䪵)entry).윛())
+			if (((CellTextLayout)entry).NeedsFullLayout())
 			{
 				state.ReleaseSecondaryElement();
 				item = entry;
@@ -204,15 +204,15 @@ internal class CellTextSegment : 䋮, ILayoutBlock, ICellLayoutItem
 			{
 				RenderContext context = state.GetSelection();
 				CellTextSegment segment = new CellTextSegment();
-				segment.SetAnchor(((䪵)entry).쟐());
-				((䋮)segment).Column = entry.픿();
-				segment.SetFirst(entry.삾());
-				segment.SetLast(entry.쀉());
-				((䋮)segment).Left = ((LayoutElement)entry).GetX();
+				segment.SetAnchor(((CellTextLayout)entry).GetCellRow());
+				((CellTextElement)segment).Column = entry.GetCellColumn();
+				segment.SetFirst(entry.GetSpanFirstColumn());
+				segment.SetLast(entry.GetSpanLastColumn());
+				((CellTextElement)segment).Left = ((LayoutElement)entry).GetX();
 				segment.SetTop(((LayoutElement)entry).GetY());
-				((䋮)segment).Width = ((LayoutElement)entry).GetWidth();
+				((CellTextElement)segment).Width = ((LayoutElement)entry).GetWidth();
 				segment.SetHeight(((LayoutElement)entry).GetHeight());
-				((䋮)segment).Flags = entry.팠();
+				((CellTextElement)segment).Flags = entry.GetStateFlags();
 				entry.CollectText(context, Owner(), (TextCollector)segment);
 				item = segment;
 			}

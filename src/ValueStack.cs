@@ -16,7 +16,7 @@ internal struct ValueStack<T>
 		count = 0;
 	}
 
-	internal void 숨(T item)
+	internal void Push(T item)
 	{
 		if (count == items.Length)
 		{
@@ -25,7 +25,7 @@ internal struct ValueStack<T>
 		items[count++] = item;
 	}
 
-	internal T 셳()
+	internal T Pop()
 	{
 		T item = items[--count];
 		items[count] = default(T);

@@ -3,15 +3,15 @@
 /// sets and reads them): 뽔 nothing, 쀉 start at the index, 삾 shift forward to it, 셳 start back
 /// at it, 숨/식 rebuild from the current or first line, 쎒 take the window's first line again.
 /// </summary>
-internal enum 举
+internal enum AxisLayoutAction
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨,
+	None,
+	StartAt,
+	ShiftTo,
+	StartBackAt,
+	Relayout,
 	식,
-	쎒
+	ResetFromWindow
 }
 
 /// <summary>
@@ -45,10 +45,10 @@ internal enum AxisScrollKind
 /// How the last line of an axis is fitted: 뽔 leaves out a line that would not fit whole, 삾 lets
 /// it overflow.
 /// </summary>
-internal enum 偝
+internal enum LastLineFit
 {
-	뽔,
-	삾
+	WholeLinesOnly,
+	AllowOverflow
 }
 
 /// <summary>

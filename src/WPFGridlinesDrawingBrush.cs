@@ -14,7 +14,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 		rectangles = new LayoutElement.GridCellList();
 	}
 
-	internal void 뽔(RenderPass state, 헹 bounds)
+	internal void 뽔(RenderPass state, IntRect bounds)
 	{
 		RenderDevice valueSet = state.GetValueSet();
 		SheetViewLayout view = state.GetLayout();
@@ -28,7 +28,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 		// Columns are skipped while their accumulated width still lies before the start of the
 		// bounds, so firstColumn is the first column reaching it. The last slot is never passed,
 		// so an out-of-view area still yields a valid index.
-		for (firstColumn = 0; firstColumn + 1 < columnCount && x < bounds.쓼(); firstColumn++)
+		for (firstColumn = 0; firstColumn + 1 < columnCount && x < bounds.GetX(); firstColumn++)
 		{
 			x += columns.GetAt(firstColumn).GetSize();
 		}
@@ -38,14 +38,14 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 		for (lastColumn = firstColumn; lastColumn + 1 < columnCount; lastColumn++)
 		{
 			x += columns.GetAt(lastColumn).GetSize();
-			if (x >= bounds.셳())
+			if (x >= bounds.GetRight())
 			{
 				break;
 			}
 		}
 		int y = view.ViewTop();
 		int firstRow;
-		for (firstRow = 0; firstRow + 1 < rowCount && y < bounds.쑇(); firstRow++)
+		for (firstRow = 0; firstRow + 1 < rowCount && y < bounds.GetY(); firstRow++)
 		{
 			y += rows.GetAt(firstRow).GetSize();
 		}
@@ -79,7 +79,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 					y += sheet.GetRowHeightPixels(valueSet, nextRow);
 				}
 			}
-			if (y >= bounds.쀉())
+			if (y >= bounds.GetBottom())
 			{
 				break;
 			}
@@ -99,10 +99,10 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 		// the grid is hidden and gets an empty colour.
 		if (showGrid && colorIndex == -1)
 		{
-			더 fill = context.GetBackgroundBrush(BackgroundKind.Gridlines);
+			RenderBrush fill = context.GetBackgroundBrush(BackgroundKind.Gridlines);
 			if (fill != null)
 			{
-				gridColor = fill.龍();
+				gridColor = fill.GetColor();
 			}
 			else
 			{
@@ -222,7 +222,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 		int thickY = Math.Max((int)Math.Round(dpiY * 0.013888888888888888), 1);
 		int left = view.ViewLeft() + 1;
 		int top;
-		더 gridFill = context.CreateSolidBrush(ChartUtil.DefaultInteriorColor, false);
+		RenderBrush gridFill = context.CreateSolidBrush(ChartUtil.DefaultInteriorColor, false);
 		BorderEdge current = default(BorderEdge);
 		BorderEdge before = default(BorderEdge);
 		BorderEdge startLeft = default(BorderEdge);
@@ -367,7 +367,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 						// The gap is painted first, in the grid colour, so the two strokes then
 						// drawn thickX either side of it stay visible.
 						rectangles.AddCell(context, gridFill, left - thickX, gapStart, thickX, gapEnd - gapStart + 1);
-						더 lineFill = context.CreateSolidBrush(current.Color, true);
+						RenderBrush lineFill = context.CreateSolidBrush(current.Color, true);
 						rectangles.AddCell(context, lineFill, left - thickX * 2, leftStart, thickX, leftEnd - leftStart + 1);
 						rectangles.AddCell(context, lineFill, left, rightStart, thickX, rightEnd - rightStart + 1);
 					}
@@ -516,7 +516,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 							lowerEnd = gapEnd = upperEnd = end;
 						}
 						rectangles.AddCell(context, gridFill, gapStart, top - thickY, gapEnd - gapStart + 1, thickY);
-						더 lineFill = context.CreateSolidBrush(current.Color, true);
+						RenderBrush lineFill = context.CreateSolidBrush(current.Color, true);
 						rectangles.AddCell(context, lineFill, upperStart, top - thickY * 2, upperEnd - upperStart + 1, thickY);
 						rectangles.AddCell(context, lineFill, lowerStart, top, lowerEnd - lowerStart + 1, thickY);
 					}
@@ -533,7 +533,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 		this.ResetSurface(context, true);
 	}
 
-	private 더 GetEdgeFill(RenderContext context, BorderEdge edge)
+	private RenderBrush GetEdgeFill(RenderContext context, BorderEdge edge)
 	{
 		SpreadsheetGear.Color color = edge.Color;
 		// Below 600 dpi on either axis this style is drawn with a pattern fill instead of a solid

@@ -159,21 +159,21 @@ internal partial class Workbook
 					{
 						reader.OnCorruptData();
 					}
-					if (link.뽔(sheetIndex).쐲(reader))
+					if (link.GetSheet(sheetIndex).CreateCachedValues(reader))
 					{
-						cachedSheet = link.뽔(sheetIndex);
+						cachedSheet = link.GetSheet(sheetIndex);
 					}
 				}
 				break;
 			case BiffRecordStream.RecordType.Crn:
-				cachedSheet?.쓹(reader);
+				cachedSheet?.ReadCachedRow(reader);
 				break;
 			case BiffRecordStream.RecordType.ExternName:
 				// A name of the last SupBook's link (the link writer's xo.쐲 writes them after it),
 				// in the order that NameX tokens number them.
 				if (!otherBooks)
 				{
-					reader.Cache.AreaReferenceList[reader.Cache.AreaReferenceList.Count - 1].셳().쐲(reader);
+					reader.Cache.AreaReferenceList[reader.Cache.AreaReferenceList.Count - 1].EnsureNames().ReadExternName(reader);
 				}
 				break;
 			case BiffRecordStream.RecordType.ExternSheet:
@@ -181,7 +181,7 @@ internal partial class Workbook
 				// link was made of, they stay unread.
 				if (!otherBooks)
 				{
-					GetPivotCachesInternal().쐲(reader, GetExternalReferencesInternal());
+					GetPivotCachesInternal().ReadExternSheet(reader, GetExternalReferencesInternal());
 				}
 				break;
 			case BiffRecordStream.RecordType.MsoDrawingGroup:
@@ -226,7 +226,7 @@ internal partial class Workbook
 		}
 		else if (marker == 14849)
 		{
-			link = GetExternalReferencesInternal().쐲(this, true, true, false, false);
+			link = GetExternalReferencesInternal().GetLink(this, true, true, false, false);
 		}
 		else if (sheetCount == 0)
 		{

@@ -98,7 +98,7 @@ internal partial class Workbook
 		// The books that the formulas' sheet references name (SupBook), then those references
 		// (ExternSheet), which the tokens of the sheets' formulas index.
 		GetExternalReferencesInternal().WriteBiff(writer);
-		GetPivotCachesInternal().쐲(writer);
+		GetPivotCachesInternal().WriteExternSheet(writer);
 		// The defined names (Name), in their sorted order, which the Name tokens index; their
 		// formulas index the sheet references above.
 		GetDefinedNamesInternal().Save(writer);

@@ -71,7 +71,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 
 	private readonly SharedStringTable sharedStrings;
 
-	private readonly FormulaCore.䰚.QuoteEntry sheetReferences;
+	private readonly FormulaCore.ExternSheetEntry.QuoteEntry sheetReferences;
 
 	private FontRecord defaultFont;
 
@@ -145,11 +145,11 @@ internal partial class Workbook : ChainGroup, IWorkbook
 		differentialFormats = new DifferentialFormat.DifferentialFormatCollection(this);
 		numberFormats = new NumberFormat.NumberFormatCollection(workbookSet);
 		sharedStrings = new SharedStringTable(workbookSet);
-		sheetReferences = new FormulaCore.䰚.QuoteEntry(this);
+		sheetReferences = new FormulaCore.ExternSheetEntry.QuoteEntry(this);
 		windowInfo = new WindowInfo(this, 0);
 		windowInfos.Add(windowInfo);
 		drawings = new ShapeFactory.DocumentContext(this);
-		rowFormats.뽔(cellFormats, (CellFormat)null, 1048575);
+		rowFormats.InitializeStore(cellFormats, (CellFormat)null, 1048575);
 	}
 
 	/// <summary>
@@ -475,7 +475,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 	/// </summary>
 	internal void OnSheetsRemoved(Workbook workbook, int first, int last)
 	{
-		sheetReferences.쓹(workbook, first, last);
+		sheetReferences.OnSheetsRemoved(workbook, first, last);
 		GetExternalReferencesInternal().RemoveSheets(workbook, first, last);
 		뽔(CalcChainKind.WorksheetDeterminant, false);
 	}
@@ -488,7 +488,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 	internal void OnSheetMoved(Workbook workbook, int index)
 	{
 		GetExternalReferencesInternal().OrderSheets(workbook);
-		sheetReferences.쐲(workbook, index, index);
+		sheetReferences.FixSheetOrder(workbook, index, index);
 		뽔(CalcChainKind.WorksheetDeterminant, false);
 	}
 
@@ -499,7 +499,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 	internal void OnSheetsInserted(Workbook workbook, int first, int count)
 	{
 		GetExternalReferencesInternal().InsertSheets(workbook, first, count);
-		sheetReferences.쐲(workbook, first, first + count - 1);
+		sheetReferences.FixSheetOrder(workbook, first, first + count - 1);
 	}
 
 	/// <summary>Trims the workbook's tables to their items (꼖.GC).</summary>
@@ -516,7 +516,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 	}
 
 	/// <summary>The sheet references (own and external) that the workbook's formulas use.</summary>
-	internal FormulaCore.䰚.QuoteEntry GetPivotCachesInternal()
+	internal FormulaCore.ExternSheetEntry.QuoteEntry GetPivotCachesInternal()
 	{
 		return sheetReferences;
 	}
@@ -1152,7 +1152,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 	/// The workbook is about to change (its sheets copied, deleted or moved): the set's command
 	/// manager, if one is attached, is told.
 	/// </summary>
-	internal void NotifyChanging(酤 change)
+	internal void NotifyChanging(WorkbookChangingKind change)
 	{
 		workbookSet.GetActiveCommandManager()?.OnWorkbookChanging(this, change);
 	}

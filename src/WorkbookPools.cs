@@ -5,14 +5,14 @@ internal class WorkbookPools
   internal PooledList<CellBorderSet, CellBorderSet.BorderCollection> BorderList;
   internal PooledList<Fill, Fill.FillCollection> FillList;
   internal PooledList<FormulaCore.DefinedName, FormulaCore.DefinedName.CellReferenceState> CellReferenceList;
-  internal PooledList<FormulaCore.䭥, FormulaCore.䭥.NameTable2> NameList;
+  internal PooledList<FormulaCore.ExternalName, FormulaCore.ExternalName.NameTable2> NameList;
   internal PooledList<FormulaCore.AreaReferencePtg, FormulaCore.AreaReferencePtg.xa> AreaReferenceList;
   internal PooledList<FontRecord, FontRecord.FontTable> FontList;
   internal PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection> CellStyleList;
   internal PooledList<CellFormat, CellFormat.CellFormatCollection> CellFormatList;
   internal PooledList<CellFormat, CellFormat.CellFormatCollection> StyleFormatList;
   internal PooledList<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection> DifferentialFormatList;
-  internal PooledList<FormulaCore.䰚, FormulaCore.䰚.QuoteEntry> QuoteList;
+  internal PooledList<FormulaCore.ExternSheetEntry, FormulaCore.ExternSheetEntry.QuoteEntry> QuoteList;
   private Workbook workbook;
 
   internal WorkbookPools(Workbook workbook)
@@ -24,14 +24,14 @@ internal class WorkbookPools
     BorderList = new PooledList<CellBorderSet, CellBorderSet.BorderCollection>(thrower);
     FillList = new PooledList<Fill, Fill.FillCollection>(thrower);
     CellReferenceList = new PooledList<FormulaCore.DefinedName, FormulaCore.DefinedName.CellReferenceState>(thrower);
-    NameList = new PooledList<FormulaCore.䭥, FormulaCore.䭥.NameTable2>(thrower);
+    NameList = new PooledList<FormulaCore.ExternalName, FormulaCore.ExternalName.NameTable2>(thrower);
     AreaReferenceList = new PooledList<FormulaCore.AreaReferencePtg, FormulaCore.AreaReferencePtg.xa>(thrower);
     FontList = new PooledList<FontRecord, FontRecord.FontTable>(thrower);
     CellStyleList = new PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection>(thrower);
     CellFormatList = new PooledList<CellFormat, CellFormat.CellFormatCollection>(thrower);
     StyleFormatList = new PooledList<CellFormat, CellFormat.CellFormatCollection>(thrower);
     DifferentialFormatList = new PooledList<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>(thrower);
-    QuoteList = new PooledList<FormulaCore.䰚, FormulaCore.䰚.QuoteEntry>(thrower);
+    QuoteList = new PooledList<FormulaCore.ExternSheetEntry, FormulaCore.ExternSheetEntry.QuoteEntry>(thrower);
   }
 
   internal void ReleaseAll()

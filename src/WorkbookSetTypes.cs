@@ -21,7 +21,7 @@ internal interface 낀
 /// </summary>
 internal interface IDisposableObject
 {
-	void 稏();
+	void Run();
 }
 
 /// <summary>
@@ -47,9 +47,9 @@ internal enum CalculationEndReason
 /// What is about to change in a workbook, as its changing notification (坪.뽔(酤)) tells the
 /// command manager: 뽔, its sheets (copied, deleted or moved).
 /// </summary>
-internal enum 酤
+internal enum WorkbookChangingKind
 {
-	뽔
+	Sheets
 }
 
 /// <summary>
@@ -109,7 +109,7 @@ internal interface ICommandManager
 	void SetupImageHandler();
 
 	/// <summary>A workbook is about to change (坪.뽔(酤)).</summary>
-	void OnWorkbookChanging(Workbook workbook, 酤 change);
+	void OnWorkbookChanging(Workbook workbook, WorkbookChangingKind change);
 
 	/// <summary>A workbook has changed (坪.쀉(邯), 坪.뽔(邯)).</summary>
 	void OnWorkbookChanged(Workbook workbook, WorkbookChangeKind change);

@@ -1001,8 +1001,8 @@ internal partial class Worksheet
             int mask = -297;
             int bits = units == 0 ? 40 : 32;
             while (true) {
-                for (int i = 0; i < worksheet.listeners.얱(); i++) {
-                    ActiveCellState state = worksheet.listeners.식(i);
+                for (int i = 0; i < worksheet.listeners.GetCount(); i++) {
+                    ActiveCellState state = worksheet.listeners.GetItem(i);
                     state.FrozenColumnCache = worksheet.AdjustForHidden(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetScrollRowOrNone());
                     state.FrozenRowCache = worksheet.AdjustForHidden(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetBottomPaneScrollRow());
                 }
@@ -1018,8 +1018,8 @@ internal partial class Worksheet
                     }
                 }
                 worksheet.rowFlags.SetBits(row, lastRow, mask, bits);
-                for (int i = 0; i < worksheet.listeners.얱(); i++) {
-                    ActiveCellState state = worksheet.listeners.식(i);
+                for (int i = 0; i < worksheet.listeners.GetCount(); i++) {
+                    ActiveCellState state = worksheet.listeners.GetItem(i);
                     state.SetScrollRowValue(state.FrozenColumnCache);
                     state.SetBottomPaneScrollRow(state.FrozenRowCache);
                 }

@@ -1458,7 +1458,7 @@ internal partial class Worksheet
 						// row formats over the area's rows, and the scratch store is then cleared.
 						if (rowOnEdge)
 						{
-							sheet.cellFormats.뽔(ref sheet.ckd.rowFormats, Area.MinRow, Area.MaxRow, Area.MinRow, Area.MaxRow);
+							sheet.cellFormats.CopyRepeated(ref sheet.ckd.rowFormats, Area.MinRow, Area.MaxRow, Area.MinRow, Area.MaxRow);
 							sheet.ckd.rowFormats.Reset();
 						}
 						Start();
@@ -1557,7 +1557,7 @@ internal partial class Worksheet
 					default:
 						if (cellCache != null)
 						{
-							sheet.columnStyles.쎒(cellCache);
+							sheet.columnStyles.SetDefault(cellCache);
 							cellCache = null;
 						}
 						phase = WriteStep.Columns;

@@ -4,7 +4,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
     {
-        internal partial class FormatCondition : IFormatConditionRule, SpreadsheetGear.IFormatCondition, 菵, SpreadsheetGear.IInterior, IStoredFontColor, SpreadsheetGear.IFont
+        internal partial class FormatCondition : IFormatConditionRule, SpreadsheetGear.IFormatCondition, IStoredInterior, SpreadsheetGear.IInterior, IStoredFontColor, SpreadsheetGear.IFont
         {
             internal abstract partial class GradientBase : SpreadsheetGear.IGradient, SpreadsheetGear.IColorStops
             {
@@ -356,7 +356,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     {
                         ReferenceStyle style;
                         if (loading && !sheet.ckd.IsR1C1()) style = ReferenceStyle.A1; else style = context.GetReferenceStyle();
-                        formula = engine.Parse(locale, text, sheet, row, column, (矰)(isList ? 1 : 0), style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
+                        formula = engine.Parse(locale, text, sheet, row, column, (FormulaScope)(isList ? 1 : 0), style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
                         if (formula == null)
                         {
                             if (loading) break;
@@ -659,7 +659,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             // set and both values pass that check. Every other pair uses the
                             // general value comparison.
                             if (!matchCase || !((FormulaCore.CalcValue)state.LeftKey).IsTextValue() || !((FormulaCore.CalcValue)state.RightKey).IsTextValue())
-                                result = state.LeftKey.식(ref engine.GetFrame().state, state.RightKey);
+                                result = state.LeftKey.CompareWithFirst(ref engine.GetFrame().state, state.RightKey);
                             else
                                 result = ws.cjn().CompareCaseSensitive(ref state.LeftKey.dnp, ref state.RightKey.dnp);
                             if (result != 0) return result * sortKey.KeySign;
@@ -724,10 +724,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     sheet.chartDrawing.CollectComments(ref range, ref shapes, orientation == SortOrientation.Rows);
 
                 object[] ranges = null;
-                for (int ir = 0; ir < ((羷.RuleList<羷>)sheet.cellRules).쀉(); ir++)
+                for (int ir = 0; ir < ((Hyperlink.RuleList<Hyperlink>)sheet.cellRules).GetCount(); ir++)
                 {
-                    羷 rule = sheet.cellRules.뽔(ir);
-                    GridRect ruleArea = rule.식();
+                    Hyperlink rule = sheet.cellRules.GetItem(ir);
+                    GridRect ruleArea = rule.GetArea();
                     // The while loop only serves as a block that can be left with break. A rule is
                     // tracked only when its area lies in the range and is one row tall for a row
                     // sort, or one column wide for a column sort. It is filed under its offset
@@ -753,15 +753,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             ranges[offset] = rule;
                             break;
                         }
-                        FastList<羷> list;
+                        FastList<Hyperlink> list;
                         // The first rule at an offset is stored bare. A second one turns that slot
                         // into a list holding both.
-                        if (entry is 羷)
+                        if (entry is Hyperlink)
                         {
-                            ranges[offset] = list = new FastList<羷>(2);
-                            list.Add((羷)entry);
+                            ranges[offset] = list = new FastList<Hyperlink>(2);
+                            list.Add((Hyperlink)entry);
                         }
-                        else list = (FastList<羷>)entry;
+                        else list = (FastList<Hyperlink>)entry;
                         list.Add(rule);
                         break;
                     }
@@ -802,35 +802,35 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                         beyond = false;
                                         int minRow, maxRow;
                                         CellFormat format;
-                                        ws.cellBlocks[column].뽔(top + i, out minRow, out maxRow, out format);
+                                        ws.cellBlocks[column].GetRun(top + i, out minRow, out maxRow, out format);
                                         // Formats are rewritten into a fresh block covering this
                                         // row through the bottom of the range when needed. Each
                                         // row takes the format of the row that will land on it.
                                         if (maxRow < range.MaxRow || !ws.cellFormats.식(top + i, range.MaxRow))
                                         {
                                             CellBlock block = default(CellBlock);
-                                            block.뽔(ws.ckd.GetCellFormats(), ws.cellBlocks[column].줺(), 1048575);
+                                            block.InitializeStore(ws.ckd.GetCellFormats(), ws.cellBlocks[column].GetDefaultFormat(), 1048575);
                                             for (int r = top + i; r <= range.MaxRow; r++)
                                             {
                                                 format = ws.GetFormat(top + indexes[r - top].Index, column);
                                                 CellFormat existing = ws.GetFormat(r, column);
                                                 CellFormat created = MergeFormat(ref format, existing);
-                                                CellFormat defaultFormat = ws.cellFormats.왦(r);
+                                                CellFormat defaultFormat = ws.cellFormats.GetFormat(r);
                                                 if (defaultFormat == null)
-                                                    defaultFormat = ws.columnStyles.왦(column);
+                                                    defaultFormat = ws.columnStyles.GetFormat(column);
                                                 // A format equal to the row default, or else the
                                                 // column default, is stored as null rather than
                                                 // repeated.
-                                                block.쀉(r, (object)format != (object)defaultFormat ? format : null);
+                                                block.SetFormatAt(r, (object)format != (object)defaultFormat ? format : null);
                                                 // MergeFormat hands back a new format it took a
                                                 // reference on. The reference is released once the
                                                 // block holds the format.
                                                 if (created != null)
                                                     ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)created).Release();
                                             }
-                                            ws.cellBlocks[column].뽔(ref block, top + i, range.MaxRow, top + i, range.MaxRow);
+                                            ws.cellBlocks[column].CopyRepeated(ref block, top + i, range.MaxRow, top + i, range.MaxRow);
                                             needsShapeMove = true;
-                                            block.윛();
+                                            block.Clear();
                                         }
                                         else if (format != null && format.WrapText())
                                             needsShapeMove = true;
@@ -873,14 +873,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                     object entry = ranges[next];
                                     if (entry != null)
                                     {
-                                        羷 rule = entry as 羷;
+                                        Hyperlink rule = entry as Hyperlink;
                                         if (rule != null)
-                                            rule.쀉(target);
+                                            rule.MoveToRow(target);
                                         else
                                         {
-                                            FastList<羷> list = (FastList<羷>)entry;
+                                            FastList<Hyperlink> list = (FastList<Hyperlink>)entry;
                                             for (int o = 0; o < list.GetCount(); o++)
-                                                list.GetItem(o).쀉(target);
+                                                list.GetItem(o).MoveToRow(target);
                                         }
                                     }
                                 }
@@ -973,14 +973,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                                     object entry = ranges[next];
                                     if (entry != null)
                                     {
-                                        羷 rule = entry as 羷;
+                                        Hyperlink rule = entry as Hyperlink;
                                         if (rule != null)
-                                            rule.뽔(target);
+                                            rule.MoveToColumn(target);
                                         else
                                         {
-                                            FastList<羷> list = (FastList<羷>)entry;
+                                            FastList<Hyperlink> list = (FastList<Hyperlink>)entry;
                                             for (int o = 0; o < list.GetCount(); o++)
-                                                list.GetItem(o).뽔(target);
+                                                list.GetItem(o).MoveToColumn(target);
                                         }
                                     }
                                 }

@@ -6,10 +6,10 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 {
 	internal void CopyConditionalRules(Worksheet source, int srcTop, int srcLeft, int srcBottom, int srcRight, int dstTop, int dstLeft, int dstBottom, int dstRight)
 	{
-		for (int i = 0; i < ((羷.RuleList<羷>)source.cellRules).쀉(); i++)
+		for (int i = 0; i < ((Hyperlink.RuleList<Hyperlink>)source.cellRules).GetCount(); i++)
 		{
-			羷 rule = source.cellRules.뽔(i);
-			if (rule.식().Intersects(srcTop, srcLeft, srcBottom, srcRight))
+			Hyperlink rule = source.cellRules.GetItem(i);
+			if (rule.GetArea().Intersects(srcTop, srcLeft, srcBottom, srcRight))
 			{
 				// Tiles the source block over the destination in steps of the source height and
 				// width, so a 2x3 source copied to a 4x6 area is applied four times.
@@ -19,7 +19,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 					{
 						// Each tile starts from the rule's full area, clipped to the source block
 						// and then shifted by the tile offset.
-						GridRect area = rule.식();
+						GridRect area = rule.GetArea();
 						if (area.MinRow < srcTop)
 						{
 							area.MinRow = srcTop;
@@ -37,7 +37,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 							area.MaxColumn = srcRight;
 						}
 						area.Offset(row - srcTop, col - srcLeft);
-						cellRules.뽔(rule, area);
+						cellRules.AddCopy(rule, area);
 					}
 				}
 			}
@@ -263,10 +263,10 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				columnWidths.DeleteRange(left, columnCount);
 				columnFlags.DeleteRange(left, columnCount);
 				dirtyState.MarkColumnsChanged(false);
-				columnStyles.쑇(left, columnCount);
-				for (int i = 0; i < listeners.얱(); i++)
+				columnStyles.Delete(left, columnCount);
+				for (int i = 0; i < listeners.GetCount(); i++)
 				{
-					listeners.식(i).OnColumnsDeleted(left, columnCount);
+					listeners.GetItem(i).OnColumnsDeleted(left, columnCount);
 				}
 				dataValidations.DeleteColumns(left, columnCount);
 				int remaining = ckf.Length - 1 - right;
@@ -290,7 +290,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				col = left;
 				while (col <= right && col < cellBlocks.Length)
 				{
-					cellBlocks[col].윛();
+					cellBlocks[col].Clear();
 					col++;
 				}
 				int moved = cellBlocks.Length - (right + 1);
@@ -306,12 +306,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 					{
 						break;
 					}
-					cellBlocks[col].윛();
+					cellBlocks[col].Clear();
 				}
 				while (col < cellBlocks.Length)
 				{
 					cellBlocks[col] = default(CellBlock);
-					cellBlocks[col].뽔(ckd.GetCellFormats(), null, 1048575);
+					cellBlocks[col].InitializeStore(ckd.GetCellFormats(), null, 1048575);
 					col++;
 				}
 			}
@@ -337,12 +337,12 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 						ckf[col].ClearRows(top + copied, rowCount - copied, false);
 					}
 				}
-				int lastColumn = Math.Max(cellBlocks.Length - 1, columnStyles.종());
+				int lastColumn = Math.Max(cellBlocks.Length - 1, columnStyles.GetLastIndex());
 				for (int col = left; col <= lastColumn; col++)
 				{
 					if (col < cellBlocks.Length)
 					{
-						cellBlocks[col].쓼(top, bottom);
+						cellBlocks[col].ResetRange(top, bottom);
 					}
 					for (int row = top; row <= bottom; row++)
 					{
@@ -352,7 +352,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 						if (!object.ReferenceEquals(GetFormat(row, col), format))
 						{
 							EnsureCellBlocks(col);
-							cellBlocks[col].쀉(row, format);
+							cellBlocks[col].SetFormatAt(row, format);
 						}
 					}
 				}
@@ -371,29 +371,29 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 				columnHeights.DeleteRange(top, rowCount);
 				rowFlags.DeleteRange(top, rowCount);
 				dirtyState.MarkRowsChanged(false);
-				cellFormats.쑇(top, rowCount);
+				cellFormats.Delete(top, rowCount);
 			}
 			if (columnCount == 16384)
 			{
-				for (int i = 0; i < listeners.얱(); i++)
+				for (int i = 0; i < listeners.GetCount(); i++)
 				{
-					listeners.식(i).OnRowsDeleted(top, rowCount);
+					listeners.GetItem(i).OnRowsDeleted(top, rowCount);
 				}
 				horizontalBreaks.DeleteRows(top, rowCount);
 			}
 			int lastColumn = Math.Max(ckf.Length, cellBlocks.Length) - 1;
-			lastColumn = Math.Max(lastColumn, columnStyles.종());
+			lastColumn = Math.Max(lastColumn, columnStyles.GetLastIndex());
 			if (lastColumn > right)
 			{
 				lastColumn = right;
 			}
 			for (int col = left; col <= lastColumn; col++)
 			{
-				if (columnCount == 16384 || cellFormats.삾(top, 1048575))
+				if (columnCount == 16384 || cellFormats.IsAllDefault(top, 1048575))
 				{
 					if (col < cellBlocks.Length)
 					{
-						cellBlocks[col].쑇(top, rowCount);
+						cellBlocks[col].Delete(top, rowCount);
 					}
 				}
 				else
@@ -406,16 +406,16 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 						// Formats pulled up from below the last row fall back to the column style.
 						if (row + rowCount > 1048575)
 						{
-							replacement = columnStyles.왦(col);
+							replacement = columnStyles.GetFormat(col);
 						}
 						else
 						{
 							replacement = GetFormat(row + rowCount, col);
 						}
-						CellFormat rowFormat = cellFormats.왦(row);
+						CellFormat rowFormat = cellFormats.GetFormat(row);
 						if (rowFormat == null)
 						{
-							rowFormat = columnStyles.왦(col);
+							rowFormat = columnStyles.GetFormat(col);
 						}
 						int runEnd = row;
 						NextFormatChange(ref runEnd, col);
@@ -433,7 +433,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 						}
 						// A moved format equal to the row or column default is stored as null
 						// rather than duplicated.
-						cellBlocks[col].뽔(row, row + runLength - 1, object.ReferenceEquals(rowFormat, replacement) ? null : replacement);
+						cellBlocks[col].SetFormat(row, row + runLength - 1, object.ReferenceEquals(rowFormat, replacement) ? null : replacement);
 						if (runEnd == 1048576)
 						{
 							break;
@@ -457,7 +457,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		// Stores, rules, border overrides and comments are shifted only after the cell data, with
 		// the same offsets, so they stay aligned with the moved cells.
 		cellStore.OffsetAreas(top, left, bottom, right, rowOffset, columnOffset);
-		cellRules.쀉(top, left, bottom, right, rowOffset, columnOffset);
+		cellRules.ShiftForDelete(top, left, bottom, right, rowOffset, columnOffset);
 		borderResolver.OffsetAreas(top, left, bottom, right, rowOffset, columnOffset);
 		comments.OffsetAreas(top, left, bottom, right, rowOffset, columnOffset);
 		if (autoFilter != null)
@@ -636,7 +636,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	{
 		int rowHeight = GetRowHeightPixels(metrics, row);
 		int limit = Math.Min(ignoreColumn ? rowHeight : GetColumnWidthPixels(metrics, column), rowHeight);
-		FontRecord font = columnStyles.줺().Font();
+		FontRecord font = columnStyles.GetDefaultFormat().Font();
 		int fontHeight = metrics.MeasureHeight(UIElementKind.Cell, font);
 		int fontPixels = metrics.TwipsToPixelsY(fontHeight);
 		// Never exceeds the row height, the column width unless ignored, or the default font
@@ -792,13 +792,13 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		ckb.formulaBuffer.Resize(0);
 		// A date-like format on a value in the date range is shown as date, time or both; other
 		// values fall through to general number text.
-		if (format.IsDateOrTime() && 浕.삾(value, ckd.Date1904))
+		if (format.IsDateOrTime() && DateSerial.IsValid(value, ckd.Date1904))
 		{
-			if (format.IsTime() || 浕.쀉(value))
+			if (format.IsTime() || DateSerial.HasTimeOfDay(value))
 			{
 				timeFormat = ckd.Ớ().GetItem(19);
 			}
-			if (timeFormat == null || format.IsDate() || 浕.셳(value, ckd.Date1904))
+			if (timeFormat == null || format.IsDate() || DateSerial.HasDatePart(value, ckd.Date1904))
 			{
 				format = ckd.Ớ().GetItem(14);
 			}
@@ -930,7 +930,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		return count;
 	}
 
-	internal void EvaluateVisible(ref CalcEngine.CalcContext context, FormulaCore.凇 target)
+	internal void EvaluateVisible(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult target)
 	{
 		int startRow = context.StartRow;
 		int endRow = context.EndRow;
@@ -942,7 +942,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		// visible block is evaluated into its packed position.
 		if (visibleRows != endRow - startRow + 1 || visibleCols != endCol - startCol + 1)
 		{
-			target.삾(visibleRows, visibleCols);
+			target.CreateArray(visibleRows, visibleCols);
 			// With no visible rows or columns there is nothing to fill.
 			if (visibleRows * visibleCols == 0)
 			{
@@ -982,7 +982,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 							context.EndRow = rowEnd;
 							context.StartCol = colStart;
 							context.EndCol = colEnd;
-							뽔(ref context, target.뺑(), rowIndex, colIndex);
+							뽔(ref context, target.GetArray(), rowIndex, colIndex);
 							colIndex += colEnd - colStart + 1;
 						}
 						col = colEnd + 1;
@@ -1035,7 +1035,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
 #endif
 
-	internal 羷 GetHyperlink(int row, int column)
+	internal Hyperlink GetHyperlink(int row, int column)
 	{
 		FormulaCore.Formula2 formula = base.GetColumn(column).GetFormula(row);
 		if (formula is FormulaCore.HyperlinkFunction)
@@ -1062,15 +1062,15 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 					}
 				}
 			}
-			return new 羷(cellRules, new GridRect(row, column), null, false, null, subAddress, text, null);
+			return new Hyperlink(cellRules, new GridRect(row, column), null, false, null, subAddress, text, null);
 		}
-		int count = ((羷.RuleList<羷>)cellRules).쀉();
+		int count = ((Hyperlink.RuleList<Hyperlink>)cellRules).GetCount();
 		// Rules are scanned last to first, so the most recently added matching link wins.
 		while (count != 0)
 		{
 			count--;
-			羷 link = cellRules.뽔(count);
-			if (link.뽔(row, column))
+			Hyperlink link = cellRules.GetItem(count);
+			if (link.Contains(row, column))
 			{
 				return link;
 			}

@@ -3,7 +3,7 @@ partial class Worksheet
 	/// <summary>
 	/// Row/column key whose hash and equality use only the two coordinates.
 	/// </summary>
-	internal class CellKey : 簮, IBaseEquatable<CellKey>
+	internal class CellKey : IdentityBase, IBaseEquatable<CellKey>
 	{
 		private int row;
 
@@ -54,7 +54,7 @@ partial class Worksheet
 			this.column = (short)column;
 		}
 
-		internal class BucketMap : 綘<CellKey>.뽔
+		internal class BucketMap : HashedItem<CellKey>.ItemHashSet
 		{
 			/// <summary>
 			/// A single reused probe key avoids an allocation on every lookup, but it makes Find

@@ -224,7 +224,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 		CalcEngine.CompilerState compiler = base.GetCalcEngine().GetFrame();
 		compiler.state.PushSlot();
-		FormulaCore.凇 value = compiler.state.ActiveSegment;
+		FormulaCore.FormulaResult value = compiler.state.ActiveSegment;
 		bool found = base.TryCopyAt(row, column, value, true);
 		if (found)
 		{
@@ -252,7 +252,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		ApplyAreaOperation(firstRow, firstColumn, lastRow, lastColumn, RuleComparer.AreaOperation.식);
 		try
 		{
-			FormulaCore.凇 value = compiler.state.ActiveSegment;
+			FormulaCore.FormulaResult value = compiler.state.ActiveSegment;
 			int row = firstRow;
 			while (true)
 			{
@@ -1160,9 +1160,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				columnFlags.SetBits(firstColumn, lastColumn, 8, false);
 				dirtyState.MarkColumnsChanged(false);
 				columnStyles.Insert(firstColumn, columnCount, ckd.GetCellFormats(), columnStyles.GetValue(firstColumn));
-				for (int i = 0; i < listeners.얱(); i++)
+				for (int i = 0; i < listeners.GetCount(); i++)
 				{
-					listeners.식(i).OnColumnsInserted(firstColumn, columnCount);
+					listeners.GetItem(i).OnColumnsInserted(firstColumn, columnCount);
 				}
 				dataValidations.InsertColumns(firstColumn, columnCount);
 				// Walk down from the highest column to find the last one with cells, then slide
@@ -1372,9 +1372,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				dirtyState.MarkRowsChanged(false);
 				CellFormat fill = cellFormats.GetValue(firstRow) ?? columnStyles.DefaultValue();
 				cellFormats.Insert(firstRow, rowCount, ckd.GetCellFormats(), fill);
-				for (int i = 0; i < listeners.얱(); i++)
+				for (int i = 0; i < listeners.GetCount(); i++)
 				{
-					listeners.식(i).OnRowsInserted(firstRow, rowCount);
+					listeners.GetItem(i).OnRowsInserted(firstRow, rowCount);
 				}
 				horizontalBreaks.InsertRows(firstRow, rowCount);
 			}

@@ -5,11 +5,11 @@ partial class Worksheet
 	/// </summary>
 	internal class BucketRange : Worksheet.CellKey
 	{
-		private 㵁 dependents;
+		private LinkedEntryList dependents;
 
-		private 㵁 precedents;
+		private LinkedEntryList precedents;
 
-		internal 㵁 Dependents
+		internal LinkedEntryList Dependents
 		{
 			get
 			{
@@ -17,7 +17,7 @@ partial class Worksheet
 			}
 		}
 
-		internal 㵁 Precedents
+		internal LinkedEntryList Precedents
 		{
 			get
 			{
@@ -29,7 +29,7 @@ partial class Worksheet
 		{
 		}
 
-		internal void Add(꼖 engine, 㵁 item, bool isDependent)
+		internal void Add(꼖 engine, LinkedEntryList item, bool isDependent)
 		{
 			// Links are only recorded when the engine flag is set; otherwise the call does
 			// nothing.
@@ -37,10 +37,10 @@ partial class Worksheet
 			{
 				if (isDependent)
 				{
-					this.dependents.뽔(item);
+					this.dependents.Add(item);
 					return;
 				}
-				this.precedents.뽔(item);
+				this.precedents.Add(item);
 			}
 		}
 	}
@@ -50,15 +50,15 @@ partial class Worksheet
 /// A bucket's list of linked entries (a cell's dependents or precedents): a value held in the
 /// bucket's fields, empty until the first entry is added.
 /// </summary>
-internal struct 㵁
+internal struct LinkedEntryList
 {
-	private System.Collections.Generic.List<㵁> items;
+	private System.Collections.Generic.List<LinkedEntryList> items;
 
-	internal void 뽔(㵁 item)
+	internal void Add(LinkedEntryList item)
 	{
 		if (items == null)
 		{
-			items = new System.Collections.Generic.List<㵁>();
+			items = new System.Collections.Generic.List<LinkedEntryList>();
 		}
 		items.Add(item);
 	}

@@ -118,9 +118,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			comments.ForgetDropDownShape((ShapeFactory.ShapeImpl)(object)shape);
 			break;
 		}
-		for (int i = 0; i < listeners.얱(); i++)
+		for (int i = 0; i < listeners.GetCount(); i++)
 		{
-			listeners.식(i).OnShapesRemoved(shape, added);
+			listeners.GetItem(i).OnShapesRemoved(shape, added);
 		}
 	}
 
@@ -140,9 +140,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 	internal void NotifyListeners()
 	{
-		for (int i = 0; i < listeners.얱(); i++)
+		for (int i = 0; i < listeners.GetCount(); i++)
 		{
-			listeners.식(i).RestrictSelection();
+			listeners.GetItem(i).RestrictSelection();
 		}
 	}
 

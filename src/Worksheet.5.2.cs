@@ -298,7 +298,7 @@ partial class Worksheet
 			// The temporary value is pushed and popped around the comparison; the push and pop
 			// must stay paired.
 			context.PushSlot();
-			FormulaCore.凇 value = context.ActiveSegment;
+			FormulaCore.FormulaResult value = context.ActiveSegment;
 			this.CopyTo(bucket, ref value.dnp);
 			int result = -formula.CompareValueWithText(ref context, ref value.dnp);
 			context.PopSlot();
@@ -321,12 +321,12 @@ partial class Worksheet
 			return 1;
 		}
 
-		internal int CompareWithValue(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, FormulaCore.凇 other)
+		internal int CompareWithValue(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, FormulaCore.FormulaResult other)
 		{
 			context.PushSlot();
-			FormulaCore.凇 value = context.ActiveSegment;
+			FormulaCore.FormulaResult value = context.ActiveSegment;
 			this.CopyTo(bucket, ref value.dnp);
-			int result = -other.셳(ref context, ref value.dnp);
+			int result = -other.CompareWithText(ref context, ref value.dnp);
 			context.PopSlot();
 			return result;
 		}

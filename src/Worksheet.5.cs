@@ -130,7 +130,7 @@ internal partial class Worksheet
                 reader.ThrowCorrupt();
               CellFormat defaultFormat = rowFormat;
               if (defaultFormat == null)
-                defaultFormat = this.columnStyles.왦(column);
+                defaultFormat = this.columnStyles.GetFormat(column);
               CellFormat cellFormat = reader.GetPackage().StyleTables.CellFormatList[cellStyleIndex];
               if ((object) cellFormat != (object) defaultFormat)
                 this.SetCellFormat(row, column, cellFormat);
@@ -463,9 +463,9 @@ internal partial class Worksheet
 
   internal void SetColumnsHidden(int firstColumn, int lastColumn, bool hidden)
   {
-    for (int index = 0; index < this.listeners.얱(); ++index)
+    for (int index = 0; index < this.listeners.GetCount(); ++index)
     {
-      ActiveCellState state = this.listeners.식(index);
+      ActiveCellState state = this.listeners.GetItem(index);
       int start = this.AdjustForHidden(ref this.columnFlags, firstColumn, lastColumn, hidden, state.GetScrollColumnOrNone());
       int end = this.AdjustForHidden(ref this.columnFlags, firstColumn, lastColumn, hidden, state.GetRightPaneScrollColumn());
       if (end >= 0 && end < state.GetFirstUnfrozenColumn())
@@ -485,9 +485,9 @@ internal partial class Worksheet
       this.columnFlags.SetDefaultValue((ushort) defaults | 32);
     }
     this.columnFlags.UpdateRange(firstColumn, lastColumn, mask, bits);
-    for (int index = 0; index < this.listeners.얱(); ++index)
+    for (int index = 0; index < this.listeners.GetCount(); ++index)
     {
-      ActiveCellState state = this.listeners.식(index);
+      ActiveCellState state = this.listeners.GetItem(index);
       state.SetScrollColumnValue(state.FrozenColumnCache);
       state.SetRightPaneScrollColumn(state.FrozenRowCache);
     }
@@ -818,9 +818,9 @@ internal partial class Worksheet
 
   internal void SetRowsHidden(int firstRow, int lastRow, bool hidden)
   {
-    for (int index = 0; index < this.listeners.얱(); ++index)
+    for (int index = 0; index < this.listeners.GetCount(); ++index)
     {
-      ActiveCellState state = this.listeners.식(index);
+      ActiveCellState state = this.listeners.GetItem(index);
       int start = this.AdjustForHidden(ref this.rowFlags, firstRow, lastRow, hidden, state.GetScrollRowOrNone());
       int end = this.AdjustForHidden(ref this.rowFlags, firstRow, lastRow, hidden, state.GetBottomPaneScrollRow());
       if (end >= 0 && end < state.GetFirstUnfrozenRow())
@@ -838,9 +838,9 @@ internal partial class Worksheet
       this.rowFlags.SetDefaultValue((ushort) defaults);
     }
     this.rowFlags.SetOrClearBits(firstRow, lastRow, 8, hidden);
-    for (int index = 0; index < this.listeners.얱(); ++index)
+    for (int index = 0; index < this.listeners.GetCount(); ++index)
     {
-      ActiveCellState state = this.listeners.식(index);
+      ActiveCellState state = this.listeners.GetItem(index);
       state.SetScrollRowValue(state.FrozenColumnCache);
       state.SetBottomPaneScrollRow(state.FrozenRowCache);
     }
@@ -936,9 +936,9 @@ internal partial class Worksheet
     }
     else if (value is DateTime)
     {
-      double serial = 浕.뽔(((DateTime) value).Ticks, this.ckd.Date1904);
+      double serial = DateSerial.FromTicks(((DateTime) value).Ticks, this.ckd.Date1904);
       base.SetNumber(row, column, serial, true);
-      if (浕.삾(serial, this.ckd.Date1904) && !this.GetFormat(row, column).NumberFormat().IsDateOrTime())
+      if (DateSerial.IsValid(serial, this.ckd.Date1904) && !this.GetFormat(row, column).NumberFormat().IsDateOrTime())
       {
         bool hasDate = serial >= 1.0;
         bool hasTime = Math.Floor(serial) != serial;

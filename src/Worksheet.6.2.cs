@@ -398,7 +398,7 @@ partial class Worksheet
             }
         }
 
-        internal static 矰 GetDependencyKind(FormulaCore.Formula2 formula, out bool flag)
+        internal static FormulaScope GetDependencyKind(FormulaCore.Formula2 formula, out bool flag)
         {
             if (formula.IsArrayOrDataTable())
             {
@@ -410,13 +410,13 @@ partial class Worksheet
                     flag = !array.IsSingleCell();
                 else
                     flag = formula is FormulaCore.DataTableFormula table && !table.GetResultRange().IsSingleCell;
-                return 矰.삾;
+                return FormulaScope.Array;
             }
             flag = false;
-            return 矰.뽔;
+            return FormulaScope.Cell;
         }
 
-        internal 矰 GetDependencyKind(꼖 engine, out bool flag)
+        internal FormulaScope GetDependencyKind(꼖 engine, out bool flag)
         {
             return Worksheet.ArrayGuard.GetDependencyKind(this.GetFormula(engine), out flag);
         }

@@ -274,13 +274,13 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			int lastCol = lastCellColumn;
 			int height = columnHeights.GetValueAt(row);
 			flags = (RowFlags)(ushort)(rowFlags.GetValueAt(row) & 0xFEFF);
-			CellFormat rowFormat = cellFormats.왦(row);
+			CellFormat rowFormat = cellFormats.GetFormat(row);
 			if (rowFormat != null)
 			{
 				// Row formats whose pool index exceeds 4095 do not fit the 12-bit XF field. A
 				// cell-less row whose format is only the default column style adds nothing, so the
 				// format is dropped.
-				if (((SharedItem<CellFormat, CellFormat.CellFormatCollection>)rowFormat).GetIndex() > 4095 || (col > lastCol && ReferenceEquals(rowFormat, columnStyles.줺()) && columnStyles.쎒()))
+				if (((SharedItem<CellFormat, CellFormat.CellFormatCollection>)rowFormat).GetIndex() > 4095 || (col > lastCol && ReferenceEquals(rowFormat, columnStyles.GetDefaultFormat()) && columnStyles.HasNoRuns()))
 					rowFormat = null;
 			}
 
@@ -720,7 +720,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			{
 				// Jumps straight to the row before the next change in row formats, flags, heights
 				// or cell block, so empty stretches cost nothing.
-				row = global::ArrayUtil.Min(nextRowBlock, cellFormats.쓼(row), rowFlags.FindNextChange(row), columnHeights.FindNextChange(row)) - 1;
+				row = global::ArrayUtil.Min(nextRowBlock, cellFormats.GetRunEnd(row), rowFlags.FindNextChange(row), columnHeights.FindNextChange(row)) - 1;
 			}
 		}
 

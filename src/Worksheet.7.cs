@@ -20,7 +20,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		int sharedIndex = 0;
 		PartStream output = writer.FlushStream();
 		output.WriteRaw("<sheetData>");
-		FormulaCore.凇 value = new FormulaCore.凇();
+		FormulaCore.FormulaResult value = new FormulaCore.FormulaResult();
 		CalcEngine.CompilerState compilerState = ckb.calcEngine.GetFrame();
 		RowFlags defaultRowFlags = (RowFlags)(ushort)((ushort)rowFlags.GetDefaultValue() & 65279);
 		int lastWrittenRow = -1;
@@ -48,8 +48,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			int lastCellColumn = endColumn;
 			int height = columnHeights.GetValueAt(row);
 			RowFlags flags = (RowFlags)(ushort)((ushort)rowFlags.GetValueAt(row) & 65279);
-			CellFormat rowFormat = cellFormats.왦(row);
-			if (column > lastCellColumn && (object)rowFormat == (object)columnStyles.줺() && columnStyles.쎒())
+			CellFormat rowFormat = cellFormats.GetFormat(row);
+			if (column > lastCellColumn && (object)rowFormat == (object)columnStyles.GetDefaultFormat() && columnStyles.HasNoRuns())
 			{
 				rowFormat = null;
 			}
@@ -356,7 +356,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 			else
 			{
-				row = global::ArrayUtil.Min(nextScanRow, cellFormats.쓼(row), rowFlags.FindNextChange(row), columnHeights.FindNextChange(row)) - 1;
+				row = global::ArrayUtil.Min(nextScanRow, cellFormats.GetRunEnd(row), rowFlags.FindNextChange(row), columnHeights.FindNextChange(row)) - 1;
 			}
 		}
 		output.WriteRaw("</sheetData>");
@@ -503,7 +503,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				int blockStart;
 				int blockEnd;
 				CellFormat format;
-				cellBlocks[column].뽔(row, out blockStart, out blockEnd, out format);
+				cellBlocks[column].GetRun(row, out blockStart, out blockEnd, out format);
 				used = format != null;
 				if (blockEnd + 1 < nextRow)
 				{
@@ -552,7 +552,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 			GrowCellBlocks(column);
 		}
-		cellBlocks[column].쀉(row, format);
+		cellBlocks[column].SetFormatAt(row, format);
 	}
 
 	internal void SetCellFormatRange(int firstRow, int column, int lastRow, CellFormat format)
@@ -565,7 +565,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 			GrowCellBlocks(column);
 		}
-		cellBlocks[column].뽔(firstRow, lastRow, format);
+		cellBlocks[column].SetFormat(firstRow, lastRow, format);
 	}
 
 	internal void SetAreaFormat(int firstRow, int firstColumn, int lastRow, int lastColumn, CellFormat format)
@@ -583,17 +583,17 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		}
 		while (firstColumn <= lastColumn)
 		{
-			cellBlocks[firstColumn].뽔(firstRow, lastRow, format);
+			cellBlocks[firstColumn].SetFormat(firstRow, lastRow, format);
 			firstColumn++;
 		}
 	}
 
 	internal void SetCellFormatIfDifferent(int row, int column, CellFormat format)
 	{
-		CellFormat inherited = cellFormats.왦(row);
+		CellFormat inherited = cellFormats.GetFormat(row);
 		if (inherited == null)
 		{
-			inherited = columnStyles.왦(column);
+			inherited = columnStyles.GetFormat(column);
 		}
 		SetCellFormat(row, column, ((object)format != (object)inherited) ? format : null);
 	}
@@ -644,7 +644,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		global::ArrayUtil.Copy((Array)cellBlocks, (Array)blocks, cellBlocks.Length);
 		for (int index = cellBlocks.Length; index < blocks.Length; index++)
 		{
-			blocks[index].뽔(ckd.GetCellFormats(), (CellFormat)null, 1048575);
+			blocks[index].InitializeStore(ckd.GetCellFormats(), (CellFormat)null, 1048575);
 		}
 		cellBlocks = blocks;
 	}
@@ -753,7 +753,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		return lastRange;
 	}
 
-	int SpreadsheetGear.IWorksheetWindowInfos.Count => listeners.얱();
+	int SpreadsheetGear.IWorksheetWindowInfos.Count => listeners.GetCount();
 
 	SpreadsheetGear.IWorksheet SpreadsheetGear.IWorksheetWindowInfos.Worksheet => this;
 
@@ -764,11 +764,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		get
 		{
 			cjl();
-			if (index < 0 || index >= listeners.얱())
+			if (index < 0 || index >= listeners.GetCount())
 			{
 				throw new IndexOutOfRangeException("Invalid IWorksheetWindowInfo index.");
 			}
-			return listeners.식(index);
+			return listeners.GetItem(index);
 		}
 	}
 

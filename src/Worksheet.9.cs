@@ -1011,7 +1011,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						}
 						seen.UnionWith(grid);
 					}
-					綘<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.뽔 unique = new 綘<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.뽔(this.itemCount);
+					HashedItem<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.ItemHashSet unique = new HashedItem<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.ItemHashSet(this.itemCount);
 					int index = this.itemCount;
 					// The walk goes back to front. Removing a rule then shifts only entries that
 					// have already been visited.

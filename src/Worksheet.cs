@@ -59,7 +59,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	private bool						showFormulas;
 	private SheetType					sheetKind;
 	private CellRange					sharedRangeBackup;
-	private 叡<ActiveCellState>			listeners;
+	private StructList<ActiveCellState>			listeners;
 	private GridRect					storedRange;
 	private GridRect					lastRange;
 	private GridRect					dataRange;
@@ -69,7 +69,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	private SheetVisibility				visibility;
 	private PageBreakCollection			dataValidations;
 	private ActiveCellState				activeSelection;
-	private 羷.ConditionalRules			cellRules;
+	private Hyperlink.ConditionalRules			cellRules;
 	internal EscapedNameBuffer			codeName;
 	internal ColorSpec							tabColor;
 	private LinkedList<CellRange.RangeNode> disposables;
@@ -166,10 +166,10 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		name = (FormulaCore.DefinedName)(object)Names[cjn().ezn];
 		if (name != null)
 		{
-			FormulaCore.宨 reference = name.GetFormula() as FormulaCore.宨;
+			FormulaCore.ExternalAreaReferenceNode reference = name.GetFormula() as FormulaCore.ExternalAreaReferenceNode;
 			if (reference != null)
 			{
-				reference.뽔(0, 0, out area);
+				reference.GetAreaAt(0, 0, out area);
 				return true;
 			}
 		}
@@ -507,7 +507,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	/// own lock, so two threads cannot add the same row and column twice. The bucket call itself
 	/// runs after the lock is released.
 	/// </summary>
-	internal void RegisterBucket(int row, int column, 㵁 entry, bool flag)
+	internal void RegisterBucket(int row, int column, LinkedEntryList entry, bool flag)
 	{
 		if (bucketMap == null)
 		{
@@ -564,7 +564,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		関.뽔(sheet, "sheet");
 		Workbook workbook = (Workbook)(object)sheet.Workbook;
 		workbook.CheckStructureProtection();
-		workbook.NotifyChanging(酤.뽔);
+		workbook.NotifyChanging(WorkbookChangingKind.Sheets);
 		Worksheet copy = workbook.InsertNewSheet(sheet.Index + 1, Type);
 		copy.CopyFrom(this);
 		workbook.NotifyEdited((WorkbookChangeKind)0);
@@ -577,7 +577,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		関.뽔(sheet, "sheet");
 		Workbook workbook = (Workbook)(object)sheet.Workbook;
 		workbook.CheckStructureProtection();
-		workbook.NotifyChanging(酤.뽔);
+		workbook.NotifyChanging(WorkbookChangingKind.Sheets);
 		Worksheet copy = workbook.InsertNewSheet(sheet.Index, Type);
 		copy.CopyFrom(this);
 		workbook.NotifyEdited((WorkbookChangeKind)0);
@@ -1163,7 +1163,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		cjl();
 		Workbook workbook = ckd;
 		workbook.CheckStructureProtection();
-		workbook.NotifyChanging(酤.뽔);
+		workbook.NotifyChanging(WorkbookChangingKind.Sheets);
 		workbook.RemoveSheets(Index, Index);
 		workbook.EnsureVisibleActiveSheets();
 		workbook.NotifyEdited((WorkbookChangeKind)0);
@@ -1181,7 +1181,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		int index = sheet.Index;
 		if (index != Index)
 		{
-			ckd.NotifyChanging(酤.뽔);
+			ckd.NotifyChanging(WorkbookChangingKind.Sheets);
 			if (Index > sheet.Index)
 			{
 				index++;
@@ -1201,7 +1201,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		int index = sheet.Index;
 		if (index != Index)
 		{
-			ckd.NotifyChanging(酤.뽔);
+			ckd.NotifyChanging(WorkbookChangingKind.Sheets);
 			if (Index < sheet.Index)
 			{
 				index--;
@@ -1392,7 +1392,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	}
 	private bool TryParseFormula(ref TextCursor cursor, int row, int column, ReferenceStyle referenceStyle)
 	{
-		FormulaCore.Formula2 formula = base.GetCalcEngine().Parse(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
+		FormulaCore.Formula2 formula = base.GetCalcEngine().Parse(ref cursor, this, row, column, FormulaScope.Cell, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
 		if (formula == null)
 		{
 			return false;

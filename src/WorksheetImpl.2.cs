@@ -187,7 +187,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
         this.writeMergeCells(writer);
         this.borderResolver.Write(writer);
         this.comments.WriteXml(writer);
-        this.cellRules.뽔(writer);
+        this.cellRules.Save(writer);
         this.objectsHost().WritePrintOptions(writer);
         this.writePageMargins(writer);
         this.objectsHost().WritePageSetup(writer, null, false);
@@ -622,9 +622,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
     private void writeSheetViews(XmlPartWriter writer)
     {
         writer.WriteStartElement("sheetViews");
-        for (int i = 0; i < this.listeners.얱(); i++)
+        for (int i = 0; i < this.listeners.GetCount(); i++)
         {
-            this.listeners.식(i).WriteSheetView(writer, this);
+            this.listeners.GetItem(i).WriteSheetView(writer, this);
         }
         writer.WriteEndElement();
     }
@@ -715,7 +715,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
             int styleStart;
             int styleEnd;
             CellFormat style;
-            this.columnStyles.뽔(column, out styleStart, out styleEnd, out style);
+            this.columnStyles.GetRun(column, out styleStart, out styleEnd, out style);
             int widthStart;
             int widthEnd;
             int width;

@@ -21,7 +21,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 private double ToSerial(DateTime A_0)
                 {
                     bool a=this.cmy.owner.owner.ckd.Date1904;
-                    return Math.Floor(浕.뽔(A_0.Ticks,a));
+                    return Math.Floor(DateSerial.FromTicks(A_0.Ticks,a));
                 }
                 /// <summary>
                 /// Moves the date to day a of its own month, with a taken from the month index and
@@ -30,7 +30,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 /// </summary>
                 private double ToMonthEndSerial(DateTime A_0)
                 {
-                    int a=浕.뽔(A_0.Month-1,A_0.Year);
+                    int a=DateSerial.DaysInMonth(A_0.Month-1,A_0.Year);
                     A_0=A_0.AddDays(a-A_0.Day);
                     return ToSerial(A_0);
                 }

@@ -1048,9 +1048,9 @@ partial class Worksheet {
 
 				internal EscapedNameBuffer RightBuffer = EscapedNameBuffer.SharedScratch;
 
-				internal FormulaCore.凇 LeftKey = new FormulaCore.凇();
+				internal FormulaCore.FormulaResult LeftKey = new FormulaCore.FormulaResult();
 
-				internal FormulaCore.凇 RightKey = new FormulaCore.凇();
+				internal FormulaCore.FormulaResult RightKey = new FormulaCore.FormulaResult();
 			}
 		}
 	}

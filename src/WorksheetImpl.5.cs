@@ -184,7 +184,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			private System.Collections.Generic.List<int> indices;
 			private System.Collections.Generic.List<double> values;
 			private NumberFormat format;
-			private 浕 startDate;
+			private DateSerial startDate;
 			private double timeFraction;
 			private int week;
 			private int weekday;
@@ -740,7 +740,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 							case SpreadsheetGear.DataSeriesType.Chronological:
 							{
-								this.startDate.숨(this.intercept, this.Worksheet.ckd.Date1904);
+								this.startDate.SplitToMillisecond(this.intercept, this.Worksheet.ckd.Date1904);
 								switch (executor.dateUnit)
 								{
 									case SpreadsheetGear.DataSeriesDate.Day:
@@ -766,7 +766,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 									case SpreadsheetGear.DataSeriesDate.Weekday:
 									{
-										if ((0 <= this.intercept && 1 > this.intercept) || 浕.삾(this.intercept
+										if ((0 <= this.intercept && 1 > this.intercept) || DateSerial.IsValid(this.intercept
 												, this.Worksheet.ckd.Date1904))
 										{
 											// The offset is added before dividing by 7 and taken
@@ -832,11 +832,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						if (!executor.trend && this.format.IsDateOrTime())
 						{
 							bool date1904 = this.Worksheet.ckd.Date1904;
-							this.startDate.숨(this.values[0], date1904);
-							浕 next = default(浕);
-							next.숨(this.values[1], date1904);
+							this.startDate.SplitToMillisecond(this.values[0], date1904);
+							DateSerial next = default(DateSerial);
+							next.SplitToMillisecond(this.values[1], date1904);
 							int monthStep = 0;
-							int dayDifference = next.쵸() - this.startDate.쵸();
+							int dayDifference = next.GetDay() - this.startDate.GetDay();
 							// The end-of-month rule applies only when both of the first two dates
 							// are last days. The day difference is then treated as zero, so a
 							// month step is detected.
@@ -855,15 +855,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							for (int i = 2; i < this.values.Count; i++)
 							{
 								int previousMonth = MonthIndex(ref next);
-								int previousDay = next.쵸();
+								int previousDay = next.GetDay();
 								double previousTime = next.TimeOfDay();
-								next.숨(this.values[i], date1904);
+								next.SplitToMillisecond(this.values[i], date1904);
 								if (0 != monthStep)
 								{
 									// The month step survives only if each later date keeps the
 									// same day, or the end-of-month rule, and the same month gap.
 									// Otherwise it falls back to plain numeric stepping.
-									if ((next.쵸() == previousDay || (this.endOfMonth && next.IsLastDay()))
+									if ((next.GetDay() == previousDay || (this.endOfMonth && next.IsLastDay()))
 										&& MonthIndex(ref next) - previousMonth == monthStep)
 									{
 										continue;
@@ -888,7 +888,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								// the linear fit below runs in months.
 								for (int i = 0; i < this.values.Count; i++)
 								{
-									next.숨(this.values[i], date1904);
+									next.SplitToMillisecond(this.values[i], date1904);
 									this.values[i] = MonthIndex(ref next);
 								}
 
@@ -1019,10 +1019,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 
-			internal static int MonthIndex(ref 浕 A_0)
+			internal static int MonthIndex(ref DateSerial A_0)
 			{
 				// Example: year 2020, month 3 gives 2020 * 12 + 3 - 1 = 24242.
-				return ((A_0.식() * 12) + A_0.쟐()) - 1;
+				return ((A_0.GetYear() * 12) + A_0.GetMonth()) - 1;
 			}
 
 			internal void AddValue(double A_0)
@@ -1222,11 +1222,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 				if (SeriesState.Monthly == this.state)
 				{
-					if (浕.삾(value, date1904))
+					if (DateSerial.IsValid(value, date1904))
 					{
 						// Months are a zero-based MonthIndex, so months % 12 is a 0..11 month and
 						// ToSerial gets month + 1.
-						int day = System.Math.Max(this.startDate.쵸(), 1);
+						int day = System.Math.Max(this.startDate.GetDay(), 1);
 						int months = (int) System.Math.Round(value);
 						int month = months % 12;
 						int year = months / 12;
@@ -1234,17 +1234,17 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						// date also lands on the last day.
 						if (this.endOfMonth)
 						{
-							day = 浕.뽔(month, year);
+							day = DateSerial.DaysInMonth(month, year);
 						}
 
-						int serial = 浕.뽔(year, month + 1, day, date1904, true);
+						int serial = DateSerial.FromDate(year, month + 1, day, date1904, true);
 						// A day past 28 that has no valid serial in the target month is lowered
 						// until it fits. Example: the 31st plus one month steps down to 30, 29 and
 						// then 28 or 29.
 						while (serial < 0 && day > 28)
 						{
 							day--;
-							serial = 浕.뽔(year, month + 1, day, date1904, true);
+							serial = DateSerial.FromDate(year, month + 1, day, date1904, true);
 						}
 
 						if (0 <= serial)

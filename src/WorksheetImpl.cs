@@ -438,7 +438,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		int blockCount = cellBlocks.Length;
 		// Drops trailing cell-format blocks that end before firstRow, so only blocks that may
 		// cover these rows are indexed.
-		while (blockCount != 0 && cellBlocks[blockCount - 1].종() < firstRow)
+		while (blockCount != 0 && cellBlocks[blockCount - 1].GetLastIndex() < firstRow)
 		{
 			blockCount--;
 		}
@@ -451,7 +451,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		int next;
 		do
 		{
-			cellFormats.뽔(row, out var first, out var last, out CellFormat format);
+			cellFormats.GetRun(row, out var first, out var last, out CellFormat format);
 			endRow = limitRow;
 			if (last < endRow)
 			{
@@ -459,7 +459,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 			}
 			if (format == null)
 			{
-				format = columnStyles.줺();
+				format = columnStyles.GetDefaultFormat();
 			}
 			FontRecord font = format.Font();
 			int height = measurer.MeasureHeight(UIElementKind.Cell, format.Font());
@@ -476,7 +476,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 					format = null;
 					if (column < blockCount)
 					{
-						cellBlocks[column].뽔(row, out first, out last, out format);
+						cellBlocks[column].GetRun(row, out first, out last, out format);
 						if (last < endRow)
 						{
 							endRow = last;
@@ -484,7 +484,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 					}
 					if (format == null)
 					{
-						cellFormats.뽔(row, out first, out last, out format);
+						cellFormats.GetRun(row, out first, out last, out format);
 						if (last < endRow)
 						{
 							endRow = last;
@@ -492,7 +492,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 					}
 					if (format == null)
 					{
-						format = columnStyles.왦(column);
+						format = columnStyles.GetFormat(column);
 					}
 					if (column <= lastColumn)
 					{
@@ -617,7 +617,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 					// current column-style run.
 					if (column >= blockCount && column > lastColumn)
 					{
-						column = columnStyles.쓼(column) - 1;
+						column = columnStyles.GetRunEnd(column) - 1;
 					}
 				}
 				else
@@ -817,7 +817,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		{
 			// Relative references resolve against the active cell.
 			GetActiveCell(out var row, out var column);
-			formula = parser.Parse(ref cursor, this, row, column, 矰.쀉, referenceStyle, this, state, true, false, false, false);
+			formula = parser.Parse(ref cursor, this, row, column, FormulaScope.Default, referenceStyle, this, state, true, false, false, false);
 			if (formula != null)
 			{
 				formula.AddUse();
@@ -841,13 +841,13 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	/// hidden 凇 member 삾() no build declares; written as 另.뽔(Worksheet) in
 	/// Formula.DefinedName.cs turns its evaluated reference into a range.)
 	/// </summary>
-	private static SpreadsheetGear.IRange ToRange(FormulaCore.凇 value)
+	private static SpreadsheetGear.IRange ToRange(FormulaCore.FormulaResult value)
 	{
 		if (value != null && value.IsReference())
 		{
-			Worksheet target = value.퉫()?.cke;
+			Worksheet target = value.GetCells()?.cke;
 			if (target != null)
-				return ((SpreadsheetGear.IWorksheet)target).Cells[value.drf, value.drb, value.drf + value.쑇() - 1, value.drb + value.톶() - 1];
+				return ((SpreadsheetGear.IWorksheet)target).Cells[value.drf, value.drb, value.drf + value.GetRowCount() - 1, value.drb + value.GetColumnCount() - 1];
 		}
 		return null;
 	}
@@ -878,17 +878,17 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 	/// the values of an array or a multi-cell reference. (This copy called a hidden 凇 member
 	/// 쓼(ref state) no build declares; written from the 凇 members for size and items.)
 	/// </summary>
-	private static object ToObject(ref CalcEngine.CalcContext state, FormulaCore.凇 value)
+	private static object ToObject(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult value)
 	{
 		if (value == null)
 			return null;
 		int rows = 1;
 		int columns = 1;
-		value.뽔(ref rows, ref columns);
+		value.GetSize(ref rows, ref columns);
 		FormulaCore.CalcValue item = new FormulaCore.CalcValue(false);
 		if (rows == 1 && columns == 1)
 		{
-			value.쀉(ref state, 0, 0, item);
+			value.GetItem(ref state, 0, 0, item);
 			return item.IsEmpty() ? null : item.ToObject();
 		}
 		object[,] result = new object[rows, columns];
@@ -896,7 +896,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		{
 			for (int c = 0; c < columns; c++)
 			{
-				value.쀉(ref state, r, c, item);
+				value.GetItem(ref state, r, c, item);
 				result[r, c] = item.IsEmpty() ? null : item.ToObject();
 			}
 		}
@@ -912,7 +912,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		{
 			// Relative references resolve against the active cell.
 			GetActiveCell(out var row, out var column);
-			formula = parser.Parse(ref cursor, this, row, column, 矰.뽔, ckb.GetReferenceStyle(), this, state, true, false, false, false);
+			formula = parser.Parse(ref cursor, this, row, column, FormulaScope.Cell, ckb.GetReferenceStyle(), this, state, true, false, false, false);
 			if (formula != null)
 			{
 				formula.AddUse();

@@ -1,8 +1,8 @@
 internal partial class FormulaCore
 {
-    internal sealed partial class 䭥 : SharedItem<FormulaCore.䭥, FormulaCore.䭥.NameTable2>, IBaseEquatable<FormulaCore.䭥>
+    internal sealed partial class ExternalName : SharedItem<FormulaCore.ExternalName, FormulaCore.ExternalName.NameTable2>, IBaseEquatable<FormulaCore.ExternalName>
     {
-        internal sealed partial class NameTable2 : SharedItem<FormulaCore.䭥, FormulaCore.䭥.NameTable2>.Pool
+        internal sealed partial class NameTable2 : SharedItem<FormulaCore.ExternalName, FormulaCore.ExternalName.NameTable2>.Pool
         {
             private sealed class ue
             {
@@ -15,9 +15,9 @@ internal partial class FormulaCore
                 {
                 }
 
-                internal void 쐲(FormulaCore.䭥 A_0)
+                internal void WriteDefinedName(FormulaCore.ExternalName A_0)
                 {
-                    A_0.엀(dik);
+                    A_0.WriteDefinedName(dik);
                 }
             }
         }
@@ -26,13 +26,13 @@ internal partial class FormulaCore
         {
             public StyleElementReader dil;
 
-            public FormulaCore.䭥 dim;
+            public FormulaCore.ExternalName dim;
 
             public ug()
             {
             }
 
-            internal void 쐲()
+            internal void ReadAttribute()
             {
                 switch (dil.CurrentLocalName())
                 {
@@ -47,7 +47,7 @@ internal partial class FormulaCore
                         {
                             break;
                         }
-                        dim.dhp = dim.dhp | FormulaCore.䭥.NameFlags.읎;
+                        dim.dhp = dim.dhp | FormulaCore.ExternalName.NameFlags.Ole;
                         break;
                     }
                     case "advise":
@@ -56,7 +56,7 @@ internal partial class FormulaCore
                         {
                             break;
                         }
-                        dim.dhp = dim.dhp | FormulaCore.䭥.NameFlags.엀;
+                        dim.dhp = dim.dhp | FormulaCore.ExternalName.NameFlags.Advise;
                         break;
                     }
                     case "preferPic":
@@ -65,7 +65,7 @@ internal partial class FormulaCore
                         {
                             break;
                         }
-                        dim.dhp = dim.dhp | FormulaCore.䭥.NameFlags.욇;
+                        dim.dhp = dim.dhp | FormulaCore.ExternalName.NameFlags.PreferPicture;
                         break;
                     }
                     default:
@@ -76,7 +76,7 @@ internal partial class FormulaCore
                 }
             }
 
-            internal void 쓹()
+            internal void ReadChild()
             {
                 if (dil.LocalName() == "values")
                 {
@@ -91,24 +91,24 @@ internal partial class FormulaCore
         {
             public StyleElementReader din;
 
-            public FormulaCore.䭥 쓹;
+            public FormulaCore.ExternalName Item;
 
             public uh()
             {
             }
 
-            internal void 쐲()
+            internal void ReadAttribute()
             {
                 switch (din.CurrentLocalName())
                 {
                     case "name":
                     {
-                        din.CopyValue(ref 쓹.dht);
+                        din.CopyValue(ref Item.dht);
                         break;
                     }
                     case "icon":
                     {
-                        쓹.dhq = din.ReadBoolean();
+                        Item.dhq = din.ReadBoolean();
                         break;
                     }
                     case "advise":
@@ -117,7 +117,7 @@ internal partial class FormulaCore
                         {
                             break;
                         }
-                        쓹.dhp = 쓹.dhp | FormulaCore.䭥.NameFlags.엀;
+                        Item.dhp = Item.dhp | FormulaCore.ExternalName.NameFlags.Advise;
                         break;
                     }
                     case "preferPic":
@@ -126,7 +126,7 @@ internal partial class FormulaCore
                         {
                             break;
                         }
-                        쓹.dhp = 쓹.dhp | FormulaCore.䭥.NameFlags.욇;
+                        Item.dhp = Item.dhp | FormulaCore.ExternalName.NameFlags.PreferPicture;
                         break;
                     }
                     default:
@@ -142,9 +142,9 @@ internal partial class FormulaCore
         {
             public StyleElementReader dio;
 
-            public FormulaCore.䭥 쓹;
+            public FormulaCore.ExternalName Item;
 
-            public int 엀;
+            public int SheetId;
 
             public 꼖 욇;
 
@@ -152,18 +152,18 @@ internal partial class FormulaCore
             {
             }
 
-            internal void 쐲()
+            internal void ReadAttribute()
             {
                 switch (dio.CurrentLocalName())
                 {
                     case "name":
                     {
-                        dio.CopyValue(ref 쓹.dht);
+                        dio.CopyValue(ref Item.dht);
                         break;
                     }
                     case "sheetId":
                     {
-                        엀 = dio.ReadInt(0, 쓹.쬱().GetSheetCount() - 1);
+                        SheetId = dio.ReadInt(0, Item.GetLink().GetSheetCount() - 1);
                         break;
                     }
                     case "refersTo":
@@ -183,18 +183,18 @@ internal partial class FormulaCore
         [System.Flags]
         internal enum NameFlags : ushort
         {
-            쐲 = 0,
-            쓹 = 1,
-            엀 = 2,
-            욇 = 4,
-            읎 = 8,
-            정 = 16,
-            죜 = 32736,
+            None = 0,
+            BuiltIn = 1,
+            Advise = 2,
+            PreferPicture = 4,
+            Ole = 8,
+            OleLink = 16,
+            ClipboardFormat = 32736,
             즣 = 32738
         }
     }
 
-    internal sealed class 䰚 : SharedItem<FormulaCore.䰚, FormulaCore.䰚.QuoteEntry>, IBaseEquatable<FormulaCore.䰚>
+    internal sealed class ExternSheetEntry : SharedItem<FormulaCore.ExternSheetEntry, FormulaCore.ExternSheetEntry.QuoteEntry>, IBaseEquatable<FormulaCore.ExternSheetEntry>
     {
         private bool dip;
 
@@ -210,27 +210,27 @@ internal partial class FormulaCore
         /// </summary>
         public override int GetHashCode()
         {
-            int num = (this.엀() ? 3 : 5);
+            int num = (this.GetInvalidFlag() ? 3 : 5);
             int num1 = this.diq.GetSlotIndex();
-            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
-            int num2 = (xqVar != null ? xqVar.욇() : 7);
-            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar1 = this.욇();
-            return HashHelper.Combine(num, num1, num2, (xqVar1 != null ? xqVar1.욇() : 11));
+            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar = this.GetFirstSheetEntry();
+            int num2 = (xqVar != null ? xqVar.GetIdentityHash() : 7);
+            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar1 = this.GetLastSheetEntry();
+            return HashHelper.Combine(num, num1, num2, (xqVar1 != null ? xqVar1.GetIdentityHash() : 11));
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private bool 엀()
+        private bool GetInvalidFlag()
         {
             return this.dip;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private void 쐲(bool A_0)
+        private void SetInvalidFlag(bool A_0)
         {
             this.dip = A_0;
         }
 
-        private 䰚(FormulaCore.䰚.QuoteEntry A_0) : base(A_0)
+        private ExternSheetEntry(FormulaCore.ExternSheetEntry.QuoteEntry A_0) : base(A_0)
         {
         }
 
@@ -239,9 +239,9 @@ internal partial class FormulaCore
         /// reference. Only these are cached as dit/diu on the owner.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool 정()
+        internal bool IsBookOnly()
         {
-            if (this.읎() != null || this.욇() != null)
+            if (this.GetFirstSheetEntry() != null || this.GetLastSheetEntry() != null)
             {
                 return false;
             }
@@ -249,55 +249,55 @@ internal partial class FormulaCore
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal override FormulaCore.䰚 GetSelf()
+        internal override FormulaCore.ExternSheetEntry GetSelf()
         {
             return this;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool 죜()
+        internal bool IsInvalid()
         {
-            return this.엀();
+            return this.GetInvalidFlag();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal FormulaCore.AreaReferencePtg 얱()
+        internal FormulaCore.AreaReferencePtg GetBook()
         {
             return this.diq;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal FormulaCore.AreaReferencePtg.AreaEndPtg 쩪()
+        internal FormulaCore.AreaReferencePtg.AreaEndPtg GetFirstSheet()
         {
-            return this.읎();
+            return this.GetFirstSheetEntry();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal FormulaCore.AreaReferencePtg.AreaEndPtg 쬱()
+        internal FormulaCore.AreaReferencePtg.AreaEndPtg GetLastSheet()
         {
-            return this.욇();
+            return this.GetLastSheetEntry();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal Worksheet 쯸()
+        internal Worksheet GetFirstWorksheet()
         {
-            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
+            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar = this.GetFirstSheetEntry();
             if (xqVar == null)
             {
                 return null;
             }
-            return xqVar.셳();
+            return xqVar.GetWorksheet();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal Worksheet 첿()
+        internal Worksheet GetLastWorksheet()
         {
-            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar = this.욇();
+            FormulaCore.AreaReferencePtg.AreaEndPtg xqVar = this.GetLastSheetEntry();
             if (xqVar == null)
             {
                 return null;
             }
-            return xqVar.셳();
+            return xqVar.GetWorksheet();
         }
 
         /// <summary>
@@ -309,9 +309,9 @@ internal partial class FormulaCore
         {
             if (this.diq != null)
             {
-                if (this.diq.왦() && this.정())
+                if (this.diq.IsInternal() && this.IsBookOnly())
                 {
-                    if (this.diq.쪤())
+                    if (this.diq.IsAddIn())
                     {
                         this.GetPool().dit = this;
                     }
@@ -325,25 +325,25 @@ internal partial class FormulaCore
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private FormulaCore.AreaReferencePtg.AreaEndPtg 읎()
+        private FormulaCore.AreaReferencePtg.AreaEndPtg GetFirstSheetEntry()
         {
             return this.dir;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private void 쓹(FormulaCore.AreaReferencePtg.AreaEndPtg A_0)
+        private void SetFirstSheetEntry(FormulaCore.AreaReferencePtg.AreaEndPtg A_0)
         {
             this.dir = A_0;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private FormulaCore.AreaReferencePtg.AreaEndPtg 욇()
+        private FormulaCore.AreaReferencePtg.AreaEndPtg GetLastSheetEntry()
         {
             return this.dis;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private void 쐲(FormulaCore.AreaReferencePtg.AreaEndPtg A_0)
+        private void SetLastSheetEntry(FormulaCore.AreaReferencePtg.AreaEndPtg A_0)
         {
             this.dis = A_0;
         }
@@ -352,29 +352,29 @@ internal partial class FormulaCore
         {
             base.Reset();
             this.diq = null;
-            this.쓹((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
-            this.쐲((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
+            this.SetFirstSheetEntry((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
+            this.SetLastSheetEntry((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
         }
 
-        internal override void CopyFrom(FormulaCore.䰚 A_0)
+        internal override void CopyFrom(FormulaCore.ExternSheetEntry A_0)
         {
-            this.쐲(A_0.diq, A_0.읎(), A_0.욇(), A_0.엀());
+            this.Initialize(A_0.diq, A_0.GetFirstSheetEntry(), A_0.GetLastSheetEntry(), A_0.GetInvalidFlag());
         }
 
         /// <summary>
         /// The shared pattern here: no sheet gives #REF!, one sheet is handled by that sheet, and a
         /// span is handled by the book using the two sheet indices.
         /// </summary>
-        internal void 쐲(ref CalcEngine.CalcContext A_0)
+        internal void CollectValues(ref CalcEngine.CalcContext A_0)
         {
-            if (this.읎() != null)
+            if (this.GetFirstSheetEntry() != null)
             {
-                if (this.읎() != this.욇())
+                if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                 {
-                    this.diq.쐲(ref A_0, this.읎().쎒(), this.욇().쎒());
+                    this.diq.CollectSpanValues(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
                     return;
                 }
-                this.읎().쐲(ref A_0);
+                this.GetFirstSheetEntry().CollectValues(ref A_0);
                 return;
             }
             A_0.ReportError(SpreadsheetGear.ValueError.Ref);
@@ -382,14 +382,14 @@ internal partial class FormulaCore
 
         internal void 쓹(ref CalcEngine.CalcContext A_0)
         {
-            if (this.읎() != null)
+            if (this.GetFirstSheetEntry() != null)
             {
-                if (this.읎() != this.욇())
+                if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                 {
-                    this.diq.쓹(ref A_0, this.읎().쎒(), this.욇().쎒());
+                    this.diq.쓹(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
                     return;
                 }
-                this.읎().쓹(ref A_0);
+                this.GetFirstSheetEntry().쓹(ref A_0);
                 return;
             }
             A_0.ReportError(SpreadsheetGear.ValueError.Ref);
@@ -399,49 +399,49 @@ internal partial class FormulaCore
         /// Equality must use the same four fields as GetHashCode, or lookups in the owning table
         /// break.
         /// </summary>
-        bool IBaseEquatable<FormulaCore.䰚>.BaseEquals(FormulaCore.䰚 A_0)
+        bool IBaseEquatable<FormulaCore.ExternSheetEntry>.BaseEquals(FormulaCore.ExternSheetEntry A_0)
         {
             if (this.diq != A_0.diq)
             {
                 return false;
             }
-            if (this.읎() != A_0.읎())
+            if (this.GetFirstSheetEntry() != A_0.GetFirstSheetEntry())
             {
                 return false;
             }
-            if (this.욇() != A_0.욇())
+            if (this.GetLastSheetEntry() != A_0.GetLastSheetEntry())
             {
                 return false;
             }
-            return this.엀() == A_0.엀();
+            return this.GetInvalidFlag() == A_0.GetInvalidFlag();
         }
 
-        internal void 쐲(ref CalcEngine.CalcContext A_0, int A_1, int A_2)
+        internal void KeepLinkValueAt(ref CalcEngine.CalcContext A_0, int A_1, int A_2)
         {
             A_0.StartRow = A_0.EndRow = A_1;
             A_0.StartCol = A_0.EndCol = A_2;
-            this.엀(ref A_0);
+            this.KeepLinkValues(ref A_0);
         }
 
         /// <summary>
         /// Only local books that are not the special book are handled. If the formula's workbook
         /// differs from this book, the call does nothing.
         /// </summary>
-        internal void 엀(ref CalcEngine.CalcContext A_0)
+        internal void KeepLinkValues(ref CalcEngine.CalcContext A_0)
         {
-            if (this.diq.쑇() != null && !this.diq.왦())
+            if (this.diq.GetOpenBook() != null && !this.diq.IsInternal())
             {
                 Workbook 暲 = A_0.WorkbookOptions;
-                if (暲 == null || this.diq.쑇() == 暲)
+                if (暲 == null || this.diq.GetOpenBook() == 暲)
                 {
-                    if (this.읎() != null)
+                    if (this.GetFirstSheetEntry() != null)
                     {
-                        if (this.읎() != this.욇())
+                        if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                         {
-                            this.diq.엀(ref A_0, this.읎().쎒(), this.욇().쎒());
+                            this.diq.KeepSpanLinkValues(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
                             return;
                         }
-                        this.읎().엀(ref A_0);
+                        this.GetFirstSheetEntry().KeepLinkValues(ref A_0);
                         return;
                     }
                 }
@@ -475,25 +475,25 @@ internal partial class FormulaCore
         /// set. An external book always returns false. A missing last sheet copies the first, so a
         /// one-sheet reference gives equal indices.
         /// </summary>
-        internal bool 쐲(ref CalcEngine.CalcContext A_0, ref int A_1, ref int A_2)
+        internal bool TryGetSheetIndexes(ref CalcEngine.CalcContext A_0, ref int A_1, ref int A_2)
         {
-            if (this.얱() != null)
+            if (this.GetBook() != null)
             {
-                if (!this.얱().왦())
+                if (!this.GetBook().IsInternal())
                 {
                     return false;
                 }
-                if (this.쩪() != null)
+                if (this.GetFirstSheet() != null)
                 {
-                    A_1 = this.쩪().쎒();
-                    A_2 = (this.쬱() != null ? this.쬱().쎒() : A_1);
+                    A_1 = this.GetFirstSheet().GetIndex();
+                    A_2 = (this.GetLastSheet() != null ? this.GetLastSheet().GetIndex() : A_1);
                     return true;
                 }
             }
-            else if (this.쩪() != null)
+            else if (this.GetFirstSheet() != null)
             {
-                A_1 = this.쩪().쎒();
-                A_2 = (this.쬱() != null ? this.쬱().쎒() : A_1);
+                A_1 = this.GetFirstSheet().GetIndex();
+                A_2 = (this.GetLastSheet() != null ? this.GetLastSheet().GetIndex() : A_1);
                 return true;
             }
             return false;
@@ -504,9 +504,9 @@ internal partial class FormulaCore
         /// marks an invalid reference and 65534/65534 marks a book-only reference. Otherwise the
         /// index is cast directly, so values over 65535 are truncated.
         /// </summary>
-        internal void 쐲(out ushort A_0, out ushort A_1)
+        internal void GetRecordSheetIndexes(out ushort A_0, out ushort A_1)
         {
-            if (this.엀())
+            if (this.GetInvalidFlag())
             {
                 int num = 65535;
                 ushort num1 = (ushort)num;
@@ -514,7 +514,7 @@ internal partial class FormulaCore
                 A_0 = num1;
                 return;
             }
-            if (this.쩪() == null)
+            if (this.GetFirstSheet() == null)
             {
                 int num2 = 65534;
                 ushort num3 = (ushort)num2;
@@ -522,35 +522,35 @@ internal partial class FormulaCore
                 A_0 = num3;
                 return;
             }
-            A_0 = (ushort)this.쩪().쎒();
-            A_1 = (ushort)this.쬱().쎒();
+            A_0 = (ushort)this.GetFirstSheet().GetIndex();
+            A_1 = (ushort)this.GetLastSheet().GetIndex();
         }
 
         /// <summary>
         /// The #REF! case writes the error twice: once to the value and once through 戈 on A_1.
         /// </summary>
-        internal void 쐲(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
+        internal void MakeReference(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
         {
-            if (this.읎() != null)
+            if (this.GetFirstSheetEntry() != null)
             {
-                if (this.읎() != this.욇())
+                if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                 {
                     ((FormulaCore.CalcValue)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Value);
                     return;
                 }
-                this.읎().쐲(ref A_0, A_1);
+                this.GetFirstSheetEntry().MakeReference(ref A_0, A_1);
                 return;
             }
             A_0.ReportError(SpreadsheetGear.ValueError.Ref);
             ((FormulaCore.CalcValue)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Ref);
         }
 
-        internal void 쐲(FormulaCore.AreaReferencePtg A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
+        internal void Initialize(FormulaCore.AreaReferencePtg A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
         {
             this.diq = A_0;
-            this.쓹(A_1);
-            this.쐲(A_2);
-            this.쐲(A_3);
+            this.SetFirstSheetEntry(A_1);
+            this.SetLastSheetEntry(A_2);
+            this.SetInvalidFlag(A_3);
             // V4 埭(): the item's check after its fields are set; V1's SharedItem.Verify() (empty),
             // the references being taken in OnFirstReference (guess).
             this.Verify();
@@ -559,26 +559,26 @@ internal partial class FormulaCore
         /// <summary>
         /// No sheet counts as success here (true), unlike the error results of its sibling methods.
         /// </summary>
-        internal bool 쓹(ref CalcEngine.CalcContext A_0, FormulaCore.凇 A_1)
+        internal bool IsCalculated(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
         {
-            if (this.읎() == null)
+            if (this.GetFirstSheetEntry() == null)
             {
                 return true;
             }
-            if (this.읎() == this.욇())
+            if (this.GetFirstSheetEntry() == this.GetLastSheetEntry())
             {
-                return this.읎().쓹(ref A_0, A_1);
+                return this.GetFirstSheetEntry().IsCalculated(ref A_0, A_1);
             }
-            return this.diq.쐲(ref A_0, this.읎().쎒(), this.욇().쎒(), A_1);
+            return this.diq.IsSpanCalculated(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex(), A_1);
         }
 
         internal override void OnLastRelease()
         {
             if (this.diq != null)
             {
-                if (this.diq.왦() && this.정())
+                if (this.diq.IsInternal() && this.IsBookOnly())
                 {
-                    if (this.diq.쪤())
+                    if (this.diq.IsAddIn())
                     {
                         this.GetPool().dit = null;
                     }
@@ -590,20 +590,20 @@ internal partial class FormulaCore
                 this.diq.Release();
             }
             this.diq = null;
-            this.쓹((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
-            this.쐲((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
+            this.SetFirstSheetEntry((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
+            this.SetLastSheetEntry((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
         }
 
         /// <summary>
         /// The hash (噟) is captured before the fields change and passed to base.쐲. The owning table
         /// presumably needs the old hash to re-file the entry under its new value.
         /// </summary>
-        internal void 쐲(bool A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2)
+        internal void SetSheets(bool A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2)
         {
             uint num = this.DetachReferences();
-            this.쐲(A_0);
-            this.쓹(A_1);
-            this.쐲(A_2);
+            this.SetInvalidFlag(A_0);
+            this.SetFirstSheetEntry(A_1);
+            this.SetLastSheetEntry(A_2);
             base.RestoreReferences(num);
         }
 
@@ -612,37 +612,37 @@ internal partial class FormulaCore
         /// asked (Worksheet.AdvanceChains). A single sheet that has no backing sheet object gives
         /// false and is never treated as an error value.
         /// </summary>
-        internal bool 쐲(ref CalcEngine.CalcContext A_0, FormulaCore.Formula2 A_1, FormulaCore.PrepareMode A_2)
+        internal bool AdvanceChains(ref CalcEngine.CalcContext A_0, FormulaCore.Formula2 A_1, FormulaCore.PrepareMode A_2)
         {
-            if (this.읎() != null)
+            if (this.GetFirstSheetEntry() != null)
             {
-                if (this.읎() != this.욇())
+                if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                 {
-                    return this.diq.쐲(ref A_0, this.읎().쎒(), this.욇().쎒(), A_1, A_2);
+                    return this.diq.AdvanceSpanChains(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex(), A_1, A_2);
                 }
-                return (this.읎().셳() == null ? false : this.읎().셳().AdvanceChains(ref A_0, A_1, A_2));
+                return (this.GetFirstSheetEntry().GetWorksheet() == null ? false : this.GetFirstSheetEntry().GetWorksheet().AdvanceChains(ref A_0, A_1, A_2));
             }
             return false;
         }
 
         internal void 욇(ref CalcEngine.CalcContext A_0)
         {
-            if (this.읎() != null)
+            if (this.GetFirstSheetEntry() != null)
             {
-                if (this.읎() != this.욇())
+                if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                 {
-                    this.diq.욇(ref A_0, this.읎().쎒(), this.욇().쎒());
+                    this.diq.욇(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
                     return;
                 }
-                this.읎().욇(ref A_0);
+                this.GetFirstSheetEntry().욇(ref A_0);
                 return;
             }
             A_0.ReportError(SpreadsheetGear.ValueError.Ref);
         }
 
-        internal bool 쐲(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
+        internal bool AppendReferenceText(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
         {
-            return this.쐲(ref A_0, -1, ref A_1, false);
+            return this.AppendReferenceText(ref A_0, -1, ref A_1, false);
         }
 
         /// <summary>
@@ -682,12 +682,12 @@ internal partial class FormulaCore
         /// its name, a closed one by its stored path, quoted when needed (V4 diq.욇().쐲(僮(), ref
         /// text): a formatter no build declares; guess).
         /// </summary>
-        internal bool 쓹(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
+        internal bool AppendBookPrefix(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
         {
             if (A_0.Engine.GetOpenXmlPackage() == null)
             {
                 WorkbookCulture culture = A_0.ReferenceContext;
-                EscapedNameBuffer book = this.diq.쑇() != null ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath();
+                EscapedNameBuffer book = this.diq.GetOpenBook() != null ? new EscapedNameBuffer(this.diq.GetOpenBook().Name) : this.diq.GetPath();
                 int start = A_1.CharCount();
                 A_1.AppendText(ref book);
                 if (FormulaCore.NeedsQuoting(culture, ref book, true))
@@ -710,16 +710,16 @@ internal partial class FormulaCore
         /// invalid. The start position i is kept so that every later step can insert, bracket or
         /// quote the whole reference afterwards.
         /// </summary>
-        internal bool 쐲(ref CalcEngine.CalcContext A_0, int A_1, ref EscapedNameBuffer A_2, bool A_3)
+        internal bool AppendReferenceText(ref CalcEngine.CalcContext A_0, int A_1, ref EscapedNameBuffer A_2, bool A_3)
         {
             int num;
             int num1;
-            bool flag1 = (this.diq.쑇() == null ? false : true);
+            bool flag1 = (this.diq.GetOpenBook() == null ? false : true);
             WorkbookCulture sgꃿ = A_0.ReferenceContext;
             // An invalid reference prints only the #REF! text. The result is true only when no
             // package is being read or written (꼖.GetOpenXmlPackage() is null; V4 eiy.혓()), so callers in that context are told
             // the text is not a proper reference.
-            if (this.엀() && !A_3)
+            if (this.GetInvalidFlag() && !A_3)
             {
                 A_2.식(sgꃿ.ErrorText(SpreadsheetGear.ValueError.Ref));
                 return A_0.Engine.GetOpenXmlPackage() == null;
@@ -727,11 +727,11 @@ internal partial class FormulaCore
             int i = A_2.CharCount();
             int num2 = i;
             bool flag2 = false;
-            FormulaCore.AreaReferencePtg.AreaEndPtg xq = this.읎();
-            FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = this.욇();
+            FormulaCore.AreaReferencePtg.AreaEndPtg xq = this.GetFirstSheetEntry();
+            FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = this.GetLastSheetEntry();
             if (A_1 >= 0)
             {
-                xq = (xq1 = this.diq.뽔(A_1));
+                xq = (xq1 = this.diq.GetSheet(A_1));
             }
             bool flag3 = false;
             EscapedNameBuffer sgꡏ;
@@ -747,7 +747,7 @@ internal partial class FormulaCore
                 else
                 {
                     // V4 diq.칍().엀()/읎(): an open book by its name, a closed one by its stored path.
-                    sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath());
+                    sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.GetOpenBook().Name) : this.diq.GetPath());
                     A_2.AppendText(ref sgꡏ);
                     flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref sgꡏ, false);
                 }
@@ -757,12 +757,12 @@ internal partial class FormulaCore
             {
                 // The book part is written only for a non-local book that differs from the one
                 // being formatted. References into the current book print just the sheet.
-                if (!this.diq.왦() && this.diq != A_0.Engine.GetAreaReference())
+                if (!this.diq.IsInternal() && this.diq != A_0.Engine.GetAreaReference())
                 {
                     flag2 = true;
                     if (A_0.Engine.GetOpenXmlPackage() == null)
                     {
-                        sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath());
+                        sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.GetOpenBook().Name) : this.diq.GetPath());
                         A_2.AppendText(ref sgꡏ);
                         flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref sgꡏ, true);
                     }
@@ -772,7 +772,7 @@ internal partial class FormulaCore
                     }
                 }
                 num1 = A_2.CharCount();
-                sgꡏ = xq.즣();
+                sgꡏ = xq.GetName();
                 A_2.AppendText(ref sgꡏ);
                 // The quote check only covers the sheet text written here, from num1 to the end of
                 // the buffer.
@@ -784,7 +784,7 @@ internal partial class FormulaCore
                 if (xq1 != xq)
                 {
                     A_2.삾(sgꃿ.RangeSeparator);
-                    sgꡏ = xq1.즣();
+                    sgꡏ = xq1.GetName();
                     A_2.AppendText(ref sgꡏ);
                     flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref sgꡏ, false);
                 }
@@ -792,7 +792,7 @@ internal partial class FormulaCore
             // For external books written as a path, the code scans back from num1 for the last
             // '\\', ':' or '/'. num2 becomes the start of the file name, so the '[' goes there and
             // not before the directory. Any path separator also forces quoting.
-            if (!this.diq.왦() && A_0.Engine.GetOpenXmlPackage() == null)
+            if (!this.diq.IsInternal() && A_0.Engine.GetOpenXmlPackage() == null)
             {
                 bool flag4 = false;
                 int i1 = num1;
@@ -873,11 +873,11 @@ internal partial class FormulaCore
             return true;
         }
 
-        internal sealed class QuoteEntry : SharedItem<FormulaCore.䰚, FormulaCore.䰚.QuoteEntry>.Pool
+        internal sealed class QuoteEntry : SharedItem<FormulaCore.ExternSheetEntry, FormulaCore.ExternSheetEntry.QuoteEntry>.Pool
         {
-            internal FormulaCore.䰚 dit;
+            internal FormulaCore.ExternSheetEntry dit;
 
-            internal FormulaCore.䰚 diu;
+            internal FormulaCore.ExternSheetEntry diu;
 
             internal QuoteEntry(Workbook A_0) : base(A_0, 1)
             {
@@ -890,13 +890,13 @@ internal partial class FormulaCore
             /// workbook A_0 (for example after sheets were moved). The A_1 and A_2 arguments are
             /// not used.
             /// </summary>
-            internal void 쐲(Workbook A_0, int A_1, int A_2)
+            internal void FixSheetOrder(Workbook A_0, int A_1, int A_2)
             {
-                FormulaCore.䰚.QuoteEntry.uk _uk = new FormulaCore.䰚.QuoteEntry.uk();
+                FormulaCore.ExternSheetEntry.QuoteEntry.uk _uk = new FormulaCore.ExternSheetEntry.QuoteEntry.uk();
                 _uk.div = A_0;
                 if (this.Count != 0)
                 {
-                    this.ForEachUnordered(_uk.쐲);
+                    this.ForEachUnordered(_uk.FixOrder);
                 }
             }
 
@@ -906,56 +906,56 @@ internal partial class FormulaCore
             /// 1. For example, range 2..6 with 3..6 removed becomes 2..2. An empty or out-of-range
             /// result marks the reference invalid.
             /// </summary>
-            internal void 쓹(Workbook A_0, int A_1, int A_2)
+            internal void OnSheetsRemoved(Workbook A_0, int A_1, int A_2)
             {
-                FormulaCore.䰚.QuoteEntry.ul _ul = new FormulaCore.䰚.QuoteEntry.ul();
+                FormulaCore.ExternSheetEntry.QuoteEntry.ul _ul = new FormulaCore.ExternSheetEntry.QuoteEntry.ul();
                 _ul.diw = A_0;
-                _ul.쓹 = A_1;
-                _ul.엀 = A_2;
-                this.ForEachUnordered(_ul.쐲);
+                _ul.FirstRemoved = A_1;
+                _ul.LastRemoved = A_2;
+                this.ForEachUnordered(_ul.AdjustForRemovedSheets);
             }
 
-            internal FormulaCore.䰚 뽔(FormulaCore.AreaReferencePtg A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
+            internal FormulaCore.ExternSheetEntry GetEntry(FormulaCore.AreaReferencePtg A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
             {
-                FormulaCore.䰚 墴 = this.TakeSpare();
-                墴.쐲(A_0, A_1, A_2, A_3);
+                FormulaCore.ExternSheetEntry 墴 = this.TakeSpare();
+                墴.Initialize(A_0, A_1, A_2, A_3);
                 return this.Intern(墴);
             }
 
-            internal FormulaCore.䰚 뽔(Worksheet A_0)
+            internal FormulaCore.ExternSheetEntry GetEntryForSheet(Worksheet A_0)
             {
-                return this.쐲(A_0.ckd, A_0, A_0, false, false);
+                return this.GetEntryForSheets(A_0.ckd, A_0, A_0, false, false);
             }
 
-            internal FormulaCore.䰚 쐲(Workbook A_0, Worksheet A_1, Worksheet A_2, bool A_3, bool A_4)
+            internal FormulaCore.ExternSheetEntry GetEntryForSheets(Workbook A_0, Worksheet A_1, Worksheet A_2, bool A_3, bool A_4)
             {
-                FormulaCore.AreaReferencePtg a0 = this.GetWorkbook().GetExternalReferencesInternal().쐲(A_0, A_0 == this.GetWorkbook(), A_3, false, true);
+                FormulaCore.AreaReferencePtg a0 = this.GetWorkbook().GetExternalReferencesInternal().GetLink(A_0, A_0 == this.GetWorkbook(), A_3, false, true);
                 if (A_1 == null)
                 {
-                    return this.뽔(a0, null, null, A_4);
+                    return this.GetEntry(a0, null, null, A_4);
                 }
-                return this.뽔(a0, a0.뽔(A_1), a0.뽔(A_2), A_4);
+                return this.GetEntry(a0, a0.FindBoundSheet(A_1), a0.FindBoundSheet(A_2), A_4);
             }
 
             /// <summary>
             /// Returns the cached bare book reference, creating it the first time. Creating it
             /// attaches it, and attaching fills the cache.
             /// </summary>
-            internal FormulaCore.䰚 뽔(bool A_0)
+            internal FormulaCore.ExternSheetEntry GetBookOnlyEntry(bool A_0)
             {
-                FormulaCore.䰚 墴 = (A_0 ? this.dit : this.diu);
+                FormulaCore.ExternSheetEntry 墴 = (A_0 ? this.dit : this.diu);
                 if (墴 == null)
                 {
                     // V4 坪.욇(addIn): the workbook's add-in link (true) or own-book link (false), from the
                     // link pool as 쐲(坪, ..) above takes a book's link (guess).
-                    return this.뽔(this.GetWorkbook().GetExternalReferencesInternal().쐲(this.GetWorkbook(), true, A_0, false, !A_0), null, null, false);
+                    return this.GetEntry(this.GetWorkbook().GetExternalReferencesInternal().GetLink(this.GetWorkbook(), true, A_0, false, !A_0), null, null, false);
                 }
                 return 墴;
             }
 
-            internal override FormulaCore.䰚 CreateItem()
+            internal override FormulaCore.ExternSheetEntry CreateItem()
             {
-                return new FormulaCore.䰚(this);
+                return new FormulaCore.ExternSheetEntry(this);
             }
 
             /// <summary>
@@ -963,7 +963,7 @@ internal partial class FormulaCore
             /// sheet field marks the entry invalid and leaves both sheets null. A book index past
             /// the list is passed to ꜷ before the lookup.
             /// </summary>
-            internal void 쐲(BiffRecordStream A_0, FormulaCore.AreaReferencePtg.xa A_1)
+            internal void ReadExternSheet(BiffRecordStream A_0, FormulaCore.AreaReferencePtg.xa A_1)
             {
                 int num = A_0.ReadUInt16();
                 A_0.Cache.QuoteList.Capacity = num;
@@ -982,17 +982,17 @@ internal partial class FormulaCore
                     bool flag = (i1 == -1 ? true : i2 == -1);
                     if (i1 >= 0 && i2 >= 0)
                     {
-                        xq = a0.뽔(i1);
-                        xq1 = a0.뽔(i2);
+                        xq = a0.GetSheet(i1);
+                        xq1 = a0.GetSheet(i2);
                     }
-                    FormulaCore.䰚 墴 = this.뽔(a0, xq, xq1, flag);
+                    FormulaCore.ExternSheetEntry 墴 = this.GetEntry(a0, xq, xq1, flag);
                     A_0.Cache.QuoteList.AddAndReference(墴);
                 }
             }
 
-            internal void 쐲()
+            internal void InvalidateRemovedSheets()
             {
-                this.ForEachUnordered(FormulaCore.䰚.QuoteEntry.um.diy ?? (FormulaCore.䰚.QuoteEntry.um.diy = new System.Action<FormulaCore.䰚>(FormulaCore.䰚.QuoteEntry.um.dix.쐲)));
+                this.ForEachUnordered(FormulaCore.ExternSheetEntry.QuoteEntry.um.diy ?? (FormulaCore.ExternSheetEntry.QuoteEntry.um.diy = new System.Action<FormulaCore.ExternSheetEntry>(FormulaCore.ExternSheetEntry.QuoteEntry.um.dix.InvalidateIfSheetGone)));
             }
 
             /// <summary>
@@ -1000,19 +1000,19 @@ internal partial class FormulaCore
             /// Each entry's position becomes its index in the same order, so formula records can
             /// refer to it by that index (the tokens write GetIndex()).
             /// </summary>
-            internal void 쐲(BiffRecordStream A_0)
+            internal void WriteExternSheet(BiffRecordStream A_0)
             {
-                FormulaCore.䰚.QuoteEntry.un _un = new FormulaCore.䰚.QuoteEntry.un();
-                _un.쐲 = A_0;
+                FormulaCore.ExternSheetEntry.QuoteEntry.un _un = new FormulaCore.ExternSheetEntry.QuoteEntry.un();
+                _un.Stream = A_0;
                 if (this.Count != 0)
                 {
-                    FormulaCore.䰚.QuoteEntry.uo _uo = new FormulaCore.䰚.QuoteEntry.uo();
-                    _uo.쓹 = _un;
-                    _uo.쓹.쐲.BeginRecord((BiffRecordStream.RecordType)23);
-                    _uo.쓹.쐲.WriteInt16(this.Count);
+                    FormulaCore.ExternSheetEntry.QuoteEntry.uo _uo = new FormulaCore.ExternSheetEntry.QuoteEntry.uo();
+                    _uo.Outer = _un;
+                    _uo.Outer.Stream.BeginRecord((BiffRecordStream.RecordType)23);
+                    _uo.Outer.Stream.WriteInt16(this.Count);
                     _uo.diz = 0;
-                    this.ForEachOrdered(new System.Action<FormulaCore.䰚>(_uo.쐲));
-                    _uo.쓹.쐲.EndRecord();
+                    this.ForEachOrdered(new System.Action<FormulaCore.ExternSheetEntry>(_uo.WriteEntry));
+                    _uo.Outer.Stream.EndRecord();
                 }
             }
 
@@ -1024,15 +1024,15 @@ internal partial class FormulaCore
                 {
                 }
 
-                internal void 쐲(FormulaCore.䰚 A_0)
+                internal void FixOrder(FormulaCore.ExternSheetEntry A_0)
                 {
-                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = A_0.읎();
-                    if (xq != null && xq.쩪().쑇() == this.div)
+                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = A_0.GetFirstSheetEntry();
+                    if (xq != null && xq.GetOwner().GetOpenBook() == this.div)
                     {
-                        FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
-                        if (xq.쎒() > xq1.쎒())
+                        FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = A_0.GetLastSheetEntry();
+                        if (xq.GetIndex() > xq1.GetIndex())
                         {
-                            A_0.쐲(false, xq1, xq);
+                            A_0.SetSheets(false, xq1, xq);
                         }
                     }
                 }
@@ -1042,43 +1042,43 @@ internal partial class FormulaCore
             {
                 public Workbook diw;
 
-                public int 쓹;
+                public int FirstRemoved;
 
-                public int 엀;
+                public int LastRemoved;
 
                 public ul()
                 {
                 }
 
-                internal void 쐲(FormulaCore.䰚 A_0)
+                internal void AdjustForRemovedSheets(FormulaCore.ExternSheetEntry A_0)
                 {
-                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = A_0.읎();
-                    if (xq != null && xq.쩪().쑇() == this.diw)
+                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = A_0.GetFirstSheetEntry();
+                    if (xq != null && xq.GetOwner().GetOpenBook() == this.diw)
                     {
-                        FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
-                        int i = xq.쎒();
-                        if (i >= this.쓹 && i <= this.엀)
+                        FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = A_0.GetLastSheetEntry();
+                        int i = xq.GetIndex();
+                        if (i >= this.FirstRemoved && i <= this.LastRemoved)
                         {
-                            i = this.엀 + 1;
+                            i = this.LastRemoved + 1;
                         }
-                        int i1 = xq1.쎒();
-                        if (i1 >= this.쓹 && i1 <= this.엀)
+                        int i1 = xq1.GetIndex();
+                        if (i1 >= this.FirstRemoved && i1 <= this.LastRemoved)
                         {
-                            i1 = this.쓹 - 1;
+                            i1 = this.FirstRemoved - 1;
                         }
                         if (i >= 0 && i <= i1 && i1 < A_0.diq.GetSheetCount())
                         {
-                            FormulaCore.AreaReferencePtg.AreaEndPtg xq2 = A_0.diq.뽔(i);
-                            FormulaCore.AreaReferencePtg.AreaEndPtg xq3 = A_0.diq.뽔(i1);
+                            FormulaCore.AreaReferencePtg.AreaEndPtg xq2 = A_0.diq.GetSheet(i);
+                            FormulaCore.AreaReferencePtg.AreaEndPtg xq3 = A_0.diq.GetSheet(i1);
                             if (xq != xq2 || xq1 != xq3)
                             {
-                                A_0.쐲(false, xq2, xq3);
+                                A_0.SetSheets(false, xq2, xq3);
                                 return;
                             }
                         }
                         else
                         {
-                            A_0.쐲(true, null, null);
+                            A_0.SetSheets(true, null, null);
                         }
                     }
                 }
@@ -1087,13 +1087,13 @@ internal partial class FormulaCore
             [System.Serializable]
             internal sealed class um
             {
-                public static readonly FormulaCore.䰚.QuoteEntry.um dix;
+                public static readonly FormulaCore.ExternSheetEntry.QuoteEntry.um dix;
 
-                public static System.Action<FormulaCore.䰚> diy;
+                public static System.Action<FormulaCore.ExternSheetEntry> diy;
 
                 static um()
                 {
-                    FormulaCore.䰚.QuoteEntry.um.dix = new FormulaCore.䰚.QuoteEntry.um();
+                    FormulaCore.ExternSheetEntry.QuoteEntry.um.dix = new FormulaCore.ExternSheetEntry.QuoteEntry.um();
                 }
 
                 public um()
@@ -1104,18 +1104,18 @@ internal partial class FormulaCore
                 /// A negative sheet index means the sheet is gone, so the reference becomes
                 /// invalid.
                 /// </summary>
-                internal void 쐲(FormulaCore.䰚 A_0)
+                internal void InvalidateIfSheetGone(FormulaCore.ExternSheetEntry A_0)
                 {
-                    if (A_0.쩪() != null && (A_0.쩪().쎒() < 0 || A_0.쬱().쎒() < 0))
+                    if (A_0.GetFirstSheet() != null && (A_0.GetFirstSheet().GetIndex() < 0 || A_0.GetLastSheet().GetIndex() < 0))
                     {
-                        A_0.쐲(true, null, null);
+                        A_0.SetSheets(true, null, null);
                     }
                 }
             }
 
             private sealed class un
             {
-                public BiffRecordStream 쐲;
+                public BiffRecordStream Stream;
 
                 public un()
                 {
@@ -1126,24 +1126,24 @@ internal partial class FormulaCore
             {
                 public int diz;
 
-                public FormulaCore.䰚.QuoteEntry.un 쓹;
+                public FormulaCore.ExternSheetEntry.QuoteEntry.un Outer;
 
                 public uo()
                 {
                 }
 
-                internal void 쐲(FormulaCore.䰚 A_0)
+                internal void WriteEntry(FormulaCore.ExternSheetEntry A_0)
                 {
-                    FormulaCore.䰚 墴 = A_0;
+                    FormulaCore.ExternSheetEntry 墴 = A_0;
                     int num = this.diz;
                     this.diz = num + 1;
-                    ((IndexedItem<FormulaCore.䰚>)墴).SetSlotIndex(num);
-                    this.쓹.쐲.WriteInt16(A_0.얱().GetLinkIndex());
+                    ((IndexedItem<FormulaCore.ExternSheetEntry>)墴).SetSlotIndex(num);
+                    this.Outer.Stream.WriteInt16(A_0.GetBook().GetLinkIndex());
                     ushort num1 = 0;
                     ushort num2 = 0;
-                    A_0.쐲(out num1, out num2);
-                    this.쓹.쐲.WriteInt16((int)num1);
-                    this.쓹.쐲.WriteInt16((int)num2);
+                    A_0.GetRecordSheetIndexes(out num1, out num2);
+                    this.Outer.Stream.WriteInt16((int)num1);
+                    this.Outer.Stream.WriteInt16((int)num2);
                 }
             }
         }
@@ -1153,7 +1153,7 @@ internal partial class FormulaCore
     {
         internal int dld;
 
-        protected 矰 djb;
+        protected FormulaScope djb;
 
         protected bool djc;
 
@@ -1192,7 +1192,7 @@ internal partial class FormulaCore
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal 矰 정()
+        internal FormulaScope 정()
         {
             return this.djb;
         }
@@ -1225,7 +1225,7 @@ internal partial class FormulaCore
         {
         }
 
-        internal virtual FormulaCore.Formula2 AdjustFormulaAt(Worksheet A_0, int A_1, int A_2, int A_3, bool A_4, 矰 A_5, FormulaCore.Formula2 A_6)
+        internal virtual FormulaCore.Formula2 AdjustFormulaAt(Worksheet A_0, int A_1, int A_2, int A_3, bool A_4, FormulaScope A_5, FormulaCore.Formula2 A_6)
         {
             return null;
         }
@@ -1292,7 +1292,7 @@ internal partial class FormulaCore
             return A_0;
         }
 
-        internal virtual FormulaCore.Formula2 AdjustExternalArea(FormulaCore.宨 A_0)
+        internal virtual FormulaCore.Formula2 AdjustExternalArea(FormulaCore.ExternalAreaReferenceNode A_0)
         {
             return A_0;
         }
@@ -1328,7 +1328,7 @@ internal partial class FormulaCore
         }
 #endif
 
-        internal virtual FormulaCore.䰚 AdjustSheetEntry(FormulaCore.䰚 A_0)
+        internal virtual FormulaCore.ExternSheetEntry AdjustSheetEntry(FormulaCore.ExternSheetEntry A_0)
         {
             return A_0;
         }
@@ -1432,7 +1432,7 @@ internal partial class FormulaCore
         /// Resets 종 to 1048576 before the walk, so 涱 can lower it. It is clamped to at least 1
         /// afterwards.
         /// </summary>
-        internal FormulaCore.Formula2 CopyFormula(FormulaCore.Formula2 A_0, int A_1, int A_2, int A_3, int A_4, 矰 A_5, Worksheet A_6, bool A_7)
+        internal FormulaCore.Formula2 CopyFormula(FormulaCore.Formula2 A_0, int A_1, int A_2, int A_3, int A_4, FormulaScope A_5, Worksheet A_6, bool A_7)
         {
             this.sourceRow = A_1;
             this.sourceColumn = A_2;
@@ -1464,7 +1464,7 @@ internal partial class FormulaCore
             // class (GetCategory), not a failure.
             if (!this.MoveArea(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.Intern(new FormulaCore.崒(FormulaCore.Formula2.GetBaseHashCode((FormulaCore.FormulaTokens.FormulaTokenCode)43, A_0.GetCategory())));
+                return this.Intern(new FormulaCore.DeletedAreaReferenceNode(FormulaCore.Formula2.GetBaseHashCode((FormulaCore.FormulaTokens.FormulaTokenCode)43, A_0.GetCategory())));
             }
             // A new reference is built whenever anything changed, including a book or sheet
             // change. Otherwise the original is reused.
@@ -1475,22 +1475,22 @@ internal partial class FormulaCore
             return A_0;
         }
 
-        internal override FormulaCore.Formula2 AdjustExternalArea(FormulaCore.宨 A_0)
+        internal override FormulaCore.Formula2 AdjustExternalArea(FormulaCore.ExternalAreaReferenceNode A_0)
         {
-            FormulaCore.䰚 nullable = this.AdjustSheetEntry(A_0.엀());
-            int num = A_0.쬱();
-            int num1 = A_0.욇();
-            int num2 = A_0.춆();
-            int num3 = A_0.정();
-            bool flag = A_0.첿();
-            bool flag1 = A_0.읎();
-            bool flag2 = A_0.칍();
-            bool flag3 = A_0.죜();
+            FormulaCore.ExternSheetEntry nullable = this.AdjustSheetEntry(A_0.GetExternalSheet());
+            int num = A_0.GetFirstRow();
+            int num1 = A_0.GetFirstColumn();
+            int num2 = A_0.GetLastRow();
+            int num3 = A_0.GetLastColumn();
+            bool flag = A_0.IsFirstRowRelative();
+            bool flag1 = A_0.IsFirstColumnRelative();
+            bool flag2 = A_0.IsLastRowRelative();
+            bool flag3 = A_0.IsLastColumnRelative();
             if (!this.MoveArea(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
                 return this.Intern(new FormulaCore.NumericLiteralNode(FormulaCore.Formula2.GetBaseHashCode((FormulaCore.FormulaTokens.FormulaTokenCode)61, A_0.GetCategory()), nullable));
             }
-            if (this.IsCrossWorkbook() || nullable != A_0.엀() || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
+            if (this.IsCrossWorkbook() || nullable != A_0.GetExternalSheet() || num != A_0.GetFirstRow() || num2 != A_0.GetLastRow() || num1 != A_0.GetFirstColumn() || num3 != A_0.GetLastColumn() || flag != A_0.IsFirstRowRelative() || flag2 != A_0.IsLastRowRelative() || flag1 != A_0.IsFirstColumnRelative() || flag3 != A_0.IsLastColumnRelative())
             {
                 return this.Intern(this.GetTargetEngine().CreateExternalAreaReference(A_0.GetCode(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }

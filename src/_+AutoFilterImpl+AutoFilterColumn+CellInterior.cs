@@ -10,7 +10,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
   {
     internal partial class AutoFilterColumn : IFilter
     {
-      internal partial class CellInterior : AutoFilterColumn.CriteriaBase, 菵, IInterior
+      internal partial class CellInterior : AutoFilterColumn.CriteriaBase, IStoredInterior, IInterior
       {
         internal override void bmi(BiffRecordStream pic)
         {
@@ -254,21 +254,21 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
         }
 
         [SpecialName]
-        Fill.GradientFill 菵.쀉() => this.GetFill().Gradient();
+        Fill.GradientFill IStoredInterior.GetGradient() => this.GetFill().Gradient();
 
         [SpecialName]
-        ColorSpec 菵.bdu() => throw new NotSupportedException();
+        ColorSpec IStoredInterior.bdu() => throw new NotSupportedException();
 
         [SpecialName]
-        void 菵.bdv(ColorSpec A_0) => throw new NotSupportedException();
+        void IStoredInterior.bdv(ColorSpec A_0) => throw new NotSupportedException();
 
         [SpecialName]
-        ColorSpec 菵.㐐() => throw new NotSupportedException();
+        ColorSpec IStoredInterior.GetPatternColor() => throw new NotSupportedException();
 
         [SpecialName]
-        void 菵.㓅(ColorSpec A_0) => throw new NotSupportedException();
+        void IStoredInterior.SetPatternColor(ColorSpec A_0) => throw new NotSupportedException();
 
-        void 菵.쀉(IGradientFillEdit A_0) => throw new NotSupportedException();
+        void IStoredInterior.EditGradient(IGradientFillEdit A_0) => throw new NotSupportedException();
 
         internal abstract class GradientBase : IGradient, IColorStops
         {
@@ -708,14 +708,14 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
               bool date1904 = this.cmy.owner.owner.ckd.Date1904;
               // Only values that pass this date check are split into parts; any other value leaves
               // the flag false and fails the filter.
-              if (浕.삾(value, date1904))
+              if (DateSerial.IsValid(value, date1904))
               {
-                浕 dates = new 浕();
-                dates.숨(value, date1904);
+                DateSerial dates = new DateSerial();
+                dates.SplitToMillisecond(value, date1904);
                 // The quarter criteria sit at consecutive enum values starting at 17, so
                 // subtracting 17 and adding one maps the criterion to a quarter number from 1 to 4
                 // for comparison with the date's quarter.
-                flag1 = dates.윛() == (int) this.criteria - 17 + 1;
+                flag1 = dates.GetQuarter() == (int) this.criteria - 17 + 1;
                 break;
               }
               break;
@@ -732,14 +732,14 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
             case DynamicFilterCriteria.AllDatesInPeriodNovember:
             case DynamicFilterCriteria.AllDatesInPeriodDecember:
               bool date1904_1 = this.cmy.owner.owner.ckd.Date1904;
-              if (浕.삾(value, date1904_1))
+              if (DateSerial.IsValid(value, date1904_1))
               {
-                浕 dates = new 浕();
-                dates.숨(value, date1904_1);
+                DateSerial dates = new DateSerial();
+                dates.SplitToMillisecond(value, date1904_1);
                 // The month criteria sit at consecutive enum values starting at 21, so subtracting
                 // 21 and adding one gives a month number from 1 to 12; reordering the enum would
                 // break both this and the quarter mapping.
-                flag1 = dates.쟐() == (int) this.criteria - 21 + 1;
+                flag1 = dates.GetMonth() == (int) this.criteria - 21 + 1;
                 break;
               }
               break;

@@ -1375,7 +1375,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 }
             }
 
-            internal sealed partial class Interior2 : 菵, SpreadsheetGear.IInterior
+            internal sealed partial class Interior2 : IStoredInterior, SpreadsheetGear.IInterior
             {
                 internal ColorSpec CellColor;
                 internal bool CellColorDefined;

@@ -1,5 +1,5 @@
-internal class 簮 {
-    protected 簮() {
+internal class IdentityBase {
+    protected IdentityBase() {
     }
     public int GetBaseHashCode() {
         return base.GetHashCode();
@@ -22,8 +22,8 @@ internal class 簮 {
 /// Base for objects kept in the pooled hash set below; the type parameter supplies hashing and
 /// equality through 糣.
 /// </summary>
-internal abstract class 綘<T0> : 簮 where T0 : class, IBaseEquatable<T0> {
-    protected 綘() {
+internal abstract class HashedItem<T0> : IdentityBase where T0 : class, IBaseEquatable<T0> {
+    protected HashedItem() {
     }
 
     /// <summary>
@@ -31,7 +31,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, IBaseEquatable<T0> {
     /// three or more. This avoids allocating per-bucket lists for the common one- and two-item
     /// cases.
     /// </summary>
-    internal class 뽔 {
+    internal class ItemHashSet {
         private class BucketPair {
             internal readonly T0 Item1;
             internal readonly T0 Item2;
@@ -52,7 +52,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, IBaseEquatable<T0> {
         private static T0[] emptyValues = new T0[0];
         internal const double GrowRatio = 0.875;
 
-        internal 뽔(int initialSize) {
+        internal ItemHashSet(int initialSize) {
             Init(initialSize);
         }
         [System.Diagnostics.Conditional("DEBUG")]
@@ -433,7 +433,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, IBaseEquatable<T0> {
 /// A pooled item with its slot index (ushort.MaxValue while it has none) and the shared value that
 /// stands for it.
 /// </summary>
-internal abstract class IndexedItem<T0> : 綘<T0> where T0 : class, IBaseEquatable<T0> {
+internal abstract class IndexedItem<T0> : HashedItem<T0> where T0 : class, IBaseEquatable<T0> {
     internal ushort Index = ushort.MaxValue;
     internal T0 SharedValue;
 

@@ -190,12 +190,12 @@ internal class BiffPropertySetSerializer
 				a_write.Write(0u);
 			}
 			var encoding = Encoding.UTF8;
-			叡<uint> offsets = default;
-			offsets.쎒();
+			StructList<uint> offsets = default;
+			offsets.Initialize();
 			for (int a_setNum = 0; a_setNum < numSets; a_setNum++)
 			{
 				bool indSumCase = a_setNum == 0 & indSum;
-				offsets.식();
+				offsets.Clear();
 				uint absoluteBlockPos = (uint)stream.Position;
 				a_write.Write(0);
 				a_write.Write(0);
@@ -217,7 +217,7 @@ internal class BiffPropertySetSerializer
 						{
 							// The dictionary entry comes first. Its count is patched later as the
 							// offset count minus the dictionary and code page entries.
-							offsets.식((uint)stream.Position);
+							offsets.Add((uint)stream.Position);
 							a_write.Write(0);
 							FormatWin arrayOfDocProps = context.Workbook.GetCustomDocumentProperties();
 							for (int i = 0; i < arrayOfDocProps.LoadedCount; i++)
@@ -242,7 +242,7 @@ internal class BiffPropertySetSerializer
 					}
                     else
                     {
-						offsets.식((uint)stream.Position);
+						offsets.Add((uint)stream.Position);
 						a_write.Write((ushort)2);
 						a_write.Write((ushort)0);
 						a_write.Write((ushort)encoding.CodePage);
@@ -252,9 +252,9 @@ internal class BiffPropertySetSerializer
 					if (indSumCase)
 					{
 						ref var arrayOfSIPs = ref a_workbookParts.GetBuiltinDocumentProperties().GetProperties();
-						for (int i = 0; i < arrayOfSIPs.얱(); i++)
+						for (int i = 0; i < arrayOfSIPs.GetCount(); i++)
 						{
-							DocumentProperty property = arrayOfSIPs.식(i);
+							DocumentProperty property = arrayOfSIPs.GetItem(i);
 							if (property != null && property.GetValue() is object theobj)
 							{
 								ref var definition = ref BuiltinDocumentProperties.BuiltinDefinitions[property.GetIndex()];
@@ -267,7 +267,7 @@ internal class BiffPropertySetSerializer
 									}
 									else
 									{
-										offsets.식((uint)stream.Position);
+										offsets.Add((uint)stream.Position);
 										// Property index 6 is always written as text, whatever its
 										// stored value type.
 										if (property.GetIndex() == 6)
@@ -294,7 +294,7 @@ internal class BiffPropertySetSerializer
 							}
 							else
 							{
-								offsets.식((uint)stream.Position);
+								offsets.Add((uint)stream.Position);
 								WriteValue(context, a_write, submain.GetValue(), encoding);
 							}
 						}
@@ -308,20 +308,20 @@ internal class BiffPropertySetSerializer
 				uint blockSize = (uint)(pos2 - absoluteBlockPos);
 				stream.Position = absoluteBlockPos;
 				a_write.Write(blockSize);
-				a_write.Write(offsets.얱());
+				a_write.Write(offsets.GetCount());
 
-				for (int i = 0; i < offsets.얱(); i++)
+				for (int i = 0; i < offsets.GetCount(); i++)
 				{
 					// Each offset slot follows its ID in the 8-byte table entry that starts after
 					// the 8-byte section header.
 					stream.Position = absoluteBlockPos + 8 + i * 8 + 4;
-					a_write.Write(offsets.식(i) - absoluteBlockPos);
+					a_write.Write(offsets.GetItem(i) - absoluteBlockPos);
 				}
 
 				if (!indSumCase)
 				{
-					stream.Position = offsets.식(0);
-					a_write.Write(offsets.얱() - 2);
+					stream.Position = offsets.GetItem(0);
+					a_write.Write(offsets.GetCount() - 2);
 				}
 
 				stream.Position = pos2;

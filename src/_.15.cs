@@ -1360,13 +1360,13 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private bool RunDeferredActions()
 	{
-		if (deferredActions.얱() != 0)
+		if (deferredActions.GetCount() != 0)
 		{
-			for (int i = 0; i < deferredActions.얱(); i++)
+			for (int i = 0; i < deferredActions.GetCount(); i++)
 			{
-				deferredActions.식(i)();
+				deferredActions.GetItem(i)();
 			}
-			deferredActions.식();
+			deferredActions.Clear();
 			return true;
 		}
 		return false;
@@ -1524,7 +1524,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	internal 꼖(WorkbookCulture locale)
 	{
 		sheetRegistry = new CellColumn.ChainLink.FreeList(this);
-		deferredActions.쎒();
+		deferredActions.Initialize();
 		waiters.Initialize();
 		localeInfo = locale;
 		localeId = locale.GetLcid();
@@ -2362,7 +2362,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	/// empty and the set is not disposed; otherwise it marks itself Idle and leaves. It keeps
 	/// looping while more pendingWork exists and no cancel has arrived.
 	/// </summary>
-	void IDisposableObject.稏()
+	void IDisposableObject.Run()
 	{
 		int threadId = AsyncBridge.GetCurrentThreadId();
 		bool morePending = false;
@@ -2871,7 +2871,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private WaiterQueue<LockWaiter> waiters;
 
-	private 叡<Action> deferredActions;
+	private StructList<Action> deferredActions;
 
 	internal bool isRecalcRequested;
 

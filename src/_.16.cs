@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using SpreadsheetGear;
 
-internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, HeaderLayout.HeaderItem
+internal class CellTextLayout : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, HeaderLayout.HeaderItem
 {
 	private int row;
 
@@ -30,11 +30,11 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	[SpecialName]
 	private int IndentWidth()
 	{
-		if (!톶())
+		if (!HasAlignment())
 		{
 			return 0;
 		}
-		return 퉫().IconSize();
+		return GetAlignment().IconSize();
 	}
 
 	[SpecialName]
@@ -49,7 +49,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	}
 
 	[SpecialName]
-	헹 CellDecoration.ICellAlignment.GetBounds()
+	IntRect CellDecoration.ICellAlignment.GetBounds()
 	{
 		return ((LayoutElement)this).GetPixelBox();
 	}
@@ -74,13 +74,13 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	[SpecialName]
 	int HeaderLayout.HeaderItem.GetItemOffsetY()
 	{
-		return 픿();
+		return GetCellColumn();
 	}
 
 	[SpecialName]
 	int HeaderLayout.HeaderItem.GetItemOffsetX()
 	{
-		return 쟐();
+		return GetCellRow();
 	}
 
 	[SpecialName]
@@ -108,7 +108,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	}
 
 	[SpecialName]
-	헹 HeaderLayout.HeaderItem.GetItemRect()
+	IntRect HeaderLayout.HeaderItem.GetItemRect()
 	{
 		return ((LayoutElement)this).GetPixelBox();
 	}
@@ -120,7 +120,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	}
 
 	[SpecialName]
-	䪵 HeaderLayout.HeaderItem.AsCellLayout()
+	CellTextLayout HeaderLayout.HeaderItem.AsCellLayout()
 	{
 		return this;
 	}
@@ -158,7 +158,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			repeats++;
 			lineLayout.text.식(text);
 			SetText(lineLayout.text.ToString(), false);
-			뽔(context);
+			Measure(context);
 			// The copy that pushed the text past the available extent is removed again, so the
 			// final text always fits.
 			if (vertical ? (TopValue() > AvailableHeight()) : (TopSpread() > AvailableWidth()))
@@ -202,7 +202,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	}
 
 	[SpecialName]
-	internal int 픿()
+	internal int GetCellColumn()
 	{
 		return column;
 	}
@@ -227,13 +227,13 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	}
 
 	[SpecialName]
-	internal bool 폕()
+	internal bool HasOverflow()
 	{
 		return (flags & 䭪.쀉) != 0;
 	}
 
 	[SpecialName]
-	internal void 왦(bool value)
+	internal void SetHasOverflow(bool value)
 	{
 		if (value)
 		{
@@ -246,31 +246,31 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	}
 
 	[SpecialName]
-	internal 䭪 팠()
+	internal 䭪 GetStateFlags()
 	{
 		return flags;
 	}
 
 	[SpecialName]
-	internal CellDecoration 퉫()
+	internal CellDecoration GetAlignment()
 	{
 		return alignment;
 	}
 
 	[SpecialName]
-	internal bool 톶()
+	internal bool HasAlignment()
 	{
 		return alignment != null;
 	}
 
 	[SpecialName]
-	internal bool 턁()
+	internal bool IsFormula()
 	{
 		return (flags & 䭪.윛) != 0;
 	}
 
 	[SpecialName]
-	internal void 얱(bool value)
+	internal void SetIsFormula(bool value)
 	{
 		if (value)
 		{
@@ -428,19 +428,19 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	}
 
 	[SpecialName]
-	internal bool 쪤()
+	internal bool Spills()
 	{
-		return 짯() || 줺();
+		return SpillsLeft() || SpillsRight();
 	}
 
 	[SpecialName]
-	internal bool 짯()
+	internal bool SpillsLeft()
 	{
 		return (flags & 䭪.숨) != 0;
 	}
 
 	[SpecialName]
-	internal void 쀉(bool value)
+	internal void SetSpillsLeft(bool value)
 	{
 		if (value)
 		{
@@ -453,13 +453,13 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	}
 
 	[SpecialName]
-	internal bool 줺()
+	internal bool SpillsRight()
 	{
 		return (flags & 䭪.셳) != 0;
 	}
 
 	[SpecialName]
-	internal void 뽔(bool value)
+	internal void SetSpillsRight(bool value)
 	{
 		if (value)
 		{
@@ -472,7 +472,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	}
 
 	[SpecialName]
-	internal int 쟐()
+	internal int GetCellRow()
 	{
 		return row;
 	}
@@ -484,61 +484,61 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	}
 
 	[SpecialName]
-	internal bool 윛()
+	internal bool NeedsFullLayout()
 	{
 		// True when the cell needs the more elaborate layout: spans over one, small rotation, an
 		// indent/border block, or justify in either direction.
-		return base.Order() > 1 || base.GetWidth() > 1 || HasSmallRotation() || 톶() || base.HorizontalAlignment() == HAlign.Justify || ((TextElement)this).VerticalAlignment() == VAlign.Justify;
+		return base.Order() > 1 || base.GetWidth() > 1 || HasSmallRotation() || HasAlignment() || base.HorizontalAlignment() == HAlign.Justify || ((TextElement)this).VerticalAlignment() == VAlign.Justify;
 	}
 
 	[SpecialName]
 	bool ICellLayoutItem.HasItemOverflow()
 	{
-		return 폕();
+		return HasOverflow();
 	}
 
 	[SpecialName]
 	bool ICellLayoutItem.ItemSpills()
 	{
-		return 쪤();
+		return Spills();
 	}
 
 	[SpecialName]
 	int ICellLayoutItem.GetItemColumn()
 	{
-		return 픿();
+		return GetCellColumn();
 	}
 
-	헹 ICellLayoutItem.GetItemBounds(int rowIndex, int columnIndex)
+	IntRect ICellLayoutItem.GetItemBounds(int rowIndex, int columnIndex)
 	{
-		return 쀉(rowIndex, columnIndex);
+		return GetCellBounds(rowIndex, columnIndex);
 	}
 
-	internal 헹 쀉(int rowIndex, int columnIndex)
+	internal IntRect GetCellBounds(int rowIndex, int columnIndex)
 	{
 		return ((LayoutElement)this).GetPixelBox();
 	}
 
 	bool ICellLayoutItem.RefreshItem(RenderPass context, int first, int last, int count)
 	{
-		return 삾(context);
+		return HasChanged(context);
 	}
 
-	internal bool 삾(RenderPass context)
+	internal bool HasChanged(RenderPass context)
 	{
 		// Only cells marked as formulas are re-evaluated. A scratch layout is built for the same
 		// cell, and the two texts are compared to detect a changed result.
-		if (턁())
+		if (IsFormula())
 		{
-			SpreadsheetGear.Advanced.Cells.IValue value = context.GetValues()[쟐(), 픿()];
+			SpreadsheetGear.Advanced.Cells.IValue value = context.GetValues()[GetCellRow(), GetCellColumn()];
 			if (value != null && value.HasFormula)
 			{
-				IRange range = context.GetCellRange()[쟐(), 픿()];
-				䪵 other = context.GetPrimaryElement();
-				other.뽔(쟐(), 픿());
+				IRange range = context.GetCellRange()[GetCellRow(), GetCellColumn()];
+				CellTextLayout other = context.GetPrimaryElement();
+				other.SetCell(GetCellRow(), GetCellColumn());
 				other.SetPixelBox(((LayoutElement)this).GetPixelBox());
-				other.뽔(context, range, value);
-				other.뽔(context, range);
+				other.ApplyAlignment(context, range, value);
+				other.LayoutText(context, range);
 				// When neither format output holds text of its own (V0 buffer slot 0 = length 0,
 				// V1 EscapedNameBuffer.쵸() = IsEmpty()), a compare of the shown strings is enough.
 				// Otherwise the full line layouts are compared.
@@ -556,7 +556,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			}
 		}
 		// Falls back to the row's own dirty state when nothing differs.
-		return context.GetInvalidationTracker().InBand(쟐());
+		return context.GetInvalidationTracker().InBand(GetCellRow());
 	}
 
 	void ICellLayoutItem.MoveItem(int rowOffset, int columnOffset)
@@ -567,7 +567,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	internal override void Offset(int rowOffset, int columnOffset)
 	{
 		base.Offset(rowOffset, columnOffset);
-		if (톶())
+		if (HasAlignment())
 		{
 			alignment.Offset(rowOffset, columnOffset);
 		}
@@ -580,7 +580,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 
 	internal override void Draw(RenderContext renderContext, ScanContext target)
 	{
-		if (톶())
+		if (HasAlignment())
 		{
 			alignment.Paint(renderContext);
 		}
@@ -600,7 +600,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	internal override void Initialize()
 	{
 		base.Initialize();
-		if (톶())
+		if (HasAlignment())
 		{
 			alignment.Initialize();
 		}
@@ -612,7 +612,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		// Resets position and flags so a recycled instance carries nothing from its previous cell.
 		row = (column = 0);
 		flags = 䭪.뽔;
-		if (톶())
+		if (HasAlignment())
 		{
 			alignment.Reset();
 		}
@@ -621,7 +621,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	internal override void RemoveUIElements(RenderContext renderContext, UIElementsMode state)
 	{
 		base.RemoveUIElements(renderContext, state);
-		if (톶())
+		if (HasAlignment())
 		{
 			alignment.RemoveUIElements(renderContext, state);
 		}
@@ -630,9 +630,9 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 	internal override void GetMargins(RenderPassState area, out int left, out int top, out int width, out int height)
 	{
 		base.GetMargins(area, out left, out top, out width, out height);
-		if (톶())
+		if (HasAlignment())
 		{
-			int indent = 퉫().IconSize();
+			int indent = GetAlignment().IconSize();
 			left += indent;
 			width = Math.Max(0, width - indent);
 		}
@@ -649,11 +649,11 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		base.CopyFrom(source);
 		// The source must be the same type. Any other type leaves other null and fails on the next
 		// line.
-		䪵 other = source as 䪵;
+		CellTextLayout other = source as CellTextLayout;
 		row = other.row;
 		column = other.column;
 		flags = other.flags;
-		if (other.톶())
+		if (other.HasAlignment())
 		{
 			EnsureAlignment().CopyFrom(other.alignment);
 		}
@@ -664,18 +664,18 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		}
 	}
 
-	internal void 뽔(int rowIndex, int columnIndex)
+	internal void SetCell(int rowIndex, int columnIndex)
 	{
 		row = rowIndex;
 		column = columnIndex;
 	}
 
-	internal void 뽔(UIElementKind value)
+	internal void SetKind(UIElementKind value)
 	{
 		kind = value;
 	}
 
-	internal void 뽔(RenderPass context, IRange range, SpreadsheetGear.Advanced.Cells.IValue value)
+	internal void ApplyAlignment(RenderPass context, IRange range, SpreadsheetGear.Advanced.Cells.IValue value)
 	{
 		SpreadsheetGear.Advanced.Cells.ValueType type = value.Type;
 		bool flag = type == SpreadsheetGear.Advanced.Cells.ValueType.Text;
@@ -717,7 +717,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 					// Unformatted general alignment: text goes left, other values go right unless
 					// the cell's number format id is 49 (text "@"; V0 range.뾯().뺲(), V1 the sheet's
 					// CellFormat.NumberFormat().GetFormatId()).
-					hAlign = ((!flag && context.GetWorksheet().GetFormat(쟐(), 픿()).NumberFormat().GetFormatId() != 49) ? HAlign.Right : HAlign.Left);
+					hAlign = ((!flag && context.GetWorksheet().GetFormat(GetCellRow(), GetCellColumn()).NumberFormat().GetFormatId() != 49) ? HAlign.Right : HAlign.Left);
 				}
 				else if (num == -90)
 				{
@@ -809,7 +809,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			}
 			// Overflow is cancelled when a neighbour blocks it and either the cell is horizontal
 			// with its own flag set, or the context reports the cell.
-			if ((flag9 || flag10) && (flag7 || flag8) && ((쾗() && num == 0) || context.IsInMergedArea(쟐(), 픿())))
+			if ((flag9 || flag10) && (flag7 || flag8) && ((쾗() && num == 0) || context.IsInMergedArea(GetCellRow(), GetCellColumn())))
 			{
 				flag7 = (flag8 = false);
 			}
@@ -817,16 +817,16 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		((TextElement)this).SetHorizontalAlignment(hAlign);
 		((TextElement)this).SetVerticalAlignment(vAlign);
 		base.SetRotation(num);
-		얱(hasFormula);
+		SetIsFormula(hasFormula);
 		base.SetOptionI(false);
 		식(flag7);
 		this.숨(flag8);
 		쓼(flag4);
 		삾(flag);
-		뽔(flag5, flag6);
+		SetWrapOptions(flag5, flag6);
 	}
 
-	internal void 뽔(bool wrap, bool enabled)
+	internal void SetWrapOptions(bool wrap, bool enabled)
 	{
 		base.SetOptionM(wrap);
 		base.SetOptionB(wrap);
@@ -834,7 +834,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		((TextElement)this).SetOptionN(enabled);
 	}
 
-	internal void 뽔(RenderPass context, IRange range)
+	internal void LayoutText(RenderPass context, IRange range)
 	{
 		context.GetSelection().GetDevice();
 		Worksheet styles = context.GetWorksheet();
@@ -847,7 +847,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			{
 				SetText(range.Formula, false);
 			}
-			뽔(context);
+			Measure(context);
 			return;
 		}
 		bool smallRotation = HasSmallRotation();
@@ -860,7 +860,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		}
 		bool numeric = 쭙();
 		bool rowDirty = false;
-		bool formatted = lineLayout.FormatCell(styles, 쟐(), 픿(), context.ShowZeros(), autoRotation, ref rowDirty);
+		bool formatted = lineLayout.FormatCell(styles, GetCellRow(), GetCellColumn(), context.ShowZeros(), autoRotation, ref rowDirty);
 		if (rowDirty)
 		{
 			MarkRowDirty(context);
@@ -870,13 +870,13 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			if (큌())
 			{
 				EscapedNameBuffer.NameEntry[] entries;
-				ChartUtil.GetCellTextRuns(styles, 쟐(), 픿(), out entries);
+				ChartUtil.GetCellTextRuns(styles, GetCellRow(), GetCellColumn(), out entries);
 				if (entries != null && entries.Length != 0)
 				{
 					LoadRuns(ref lineLayout.text, entries, false);
 					if (TextLength() > 1)
 					{
-						뽔(context);
+						Measure(context);
 						return;
 					}
 				}
@@ -890,7 +890,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			{
 				((TextElement)this).SetOptionN(false);
 			}
-			뽔(context);
+			Measure(context);
 			int steps = 0;
 			bool fill = base.HorizontalAlignment() == HAlign.Fill;
 			if (lineLayout.GetFillCount() > 0)
@@ -905,16 +905,16 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 					lineLayout.SetText(new EscapedNameBuffer(text));
 					lineLayout.AddFill(1, lineLayout.GetText().GetChar(0));
 					SetText(text, removeLineBreaks);
-					뽔(context);
+					Measure(context);
 				}
 				int stepCount = lineLayout.GetFillCount();
 				int position = 0;
 				int maxWidth = AvailableWidth();
 				// Fill-aligned cells are also limited by the column width that the context
 				// supplies.
-				if (폕() && fill)
+				if (HasOverflow() && fill)
 				{
-					maxWidth = Math.Min(maxWidth, context.GetColumnWidthPixels(픿()));
+					maxWidth = Math.Min(maxWidth, context.GetColumnWidthPixels(GetCellColumn()));
 				}
 				double lastWidth = base.TextWidth();
 				double lastHeight = base.TextHeight();
@@ -934,7 +934,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 					steps++;
 					text = lineLayout.GetText().ToString();
 					SetText(text, removeLineBreaks);
-					뽔(context);
+					Measure(context);
 					if (autoRotation ? (base.TextHeight() <= lastHeight) : (base.TextWidth() <= lastWidth))
 					{
 						break;
@@ -983,7 +983,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 							{
 								text = lineLayout.GetText().ToString();
 								SetText(text, removeLineBreaks);
-								뽔(context);
+								Measure(context);
 							}
 						}
 					}
@@ -998,7 +998,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 					steps--;
 					text = lineLayout.GetText().ToString();
 					SetText(text, removeLineBreaks);
-					뽔(context);
+					Measure(context);
 				}
 			}
 			if (steps == 0)
@@ -1014,7 +1014,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 					}
 					text = lineLayout.GetText().ToString();
 					SetText(text, removeLineBreaks);
-					뽔(context);
+					Measure(context);
 				}
 			}
 			if (formatted && IsEditable())
@@ -1031,7 +1031,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 				}
 				else if (removeLineBreaks && base.IsOptionN() && range.WrapText)
 				{
-					뽔(true, true);
+					SetWrapOptions(true, true);
 					SetText(text, false);
 				}
 			}
@@ -1058,7 +1058,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		RenderDevice palette = selection.GetDevice();
 		Worksheet styles = context.GetWorksheet();
 		visible = true;
-		styles.뽔(쟐(), 픿(), ref style, ref overlay, ref visible, ref rowDirty);
+		styles.뽔(GetCellRow(), GetCellColumn(), ref style, ref overlay, ref visible, ref rowDirty);
 		// Rotated text drops the overlay style.
 		if (visible && rotated)
 		{
@@ -1086,7 +1086,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 
 	private void MarkRowDirty(RenderPass context)
 	{
-		context.GetInvalidationTracker().ExtendBand(쟐());
+		context.GetInvalidationTracker().ExtendBand(GetCellRow());
 		// A derived layout also marks the second row it spans.
 		if ((object)this is CellEntry derived)
 		{
@@ -1109,7 +1109,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		UnderlineStyle underlineStyle = (((style & global::FontStyleFlags.Underline) == 0) ? UnderlineStyle.None : UnderlineStyle.Single);
 		bool overridden = false;
 		bool rowDirty = false;
-		styles.뽔(쟐(), 픿(), ref fontFlags, ref underlineStyle, ref color, ref overridden, ref rowDirty);
+		styles.뽔(GetCellRow(), GetCellColumn(), ref fontFlags, ref underlineStyle, ref color, ref overridden, ref rowDirty);
 		if (rowDirty)
 		{
 			MarkRowDirty(context);
@@ -1127,7 +1127,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		((TextElement)this).SetFillColor(color);
 	}
 
-	internal void 뽔(RenderPass context)
+	internal void Measure(RenderPass context)
 	{
 		// Measuring is skipped unless the element's own flag asks for it.
 		if (!base.IsEditablePending())
@@ -1185,31 +1185,31 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		EnsureLayout(context.GetSelection(), context.GetScan());
 	}
 
-	void HeaderLayout.HeaderItem.SetItemRect(헹 value)
+	void HeaderLayout.HeaderItem.SetItemRect(IntRect value)
 	{
 		((LayoutElement)this).SetPixelBox(value);
 	}
 
-	internal class CellLayoutList : UIElement.UIList<䪵>, HeaderLayout.HeaderCollection, ICellBlock
+	internal class CellLayoutList : UIElement.UIList<CellTextLayout>, HeaderLayout.HeaderCollection, ICellBlock
 	{
 		[SpecialName]
-		internal int 삾()
+		internal int GetFirstColumn()
 		{
 			if (Count() <= 0)
 			{
 				return -1;
 			}
-			return First().픿();
+			return First().GetCellColumn();
 		}
 
 		[SpecialName]
-		internal int 쀉()
+		internal int GetLastColumn()
 		{
 			if (Count() <= 0)
 			{
 				return -1;
 			}
-			return Last().픿();
+			return Last().GetCellColumn();
 		}
 
 		[SpecialName]
@@ -1227,13 +1227,13 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		[SpecialName]
 		int ICellBlock.GetFirstColumn()
 		{
-			return 삾();
+			return GetFirstColumn();
 		}
 
 		[SpecialName]
 		int ICellBlock.GetLastColumn()
 		{
-			return 쀉();
+			return GetLastColumn();
 		}
 
 		[SpecialName]
@@ -1254,7 +1254,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			return this[index];
 		}
 
-		internal void 뽔(RenderPass context)
+		internal void UpdateForScroll(RenderPass context)
 		{
 			ViewTracker.AxisTracker tracker = context.GetLayout().Tracker().GetColumnTracker();
 			if (!tracker.HasMoved())
@@ -1271,8 +1271,8 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 				int kept = 0;
 				for (int i = 0; i < Count(); i++)
 				{
-					䪵 item = this[i];
-					if (item.픿() >= first)
+					CellTextLayout item = this[i];
+					if (item.GetCellColumn() >= first)
 					{
 						int target = kept++;
 						if (!ReferenceEquals(this[target], item))
@@ -1295,8 +1295,8 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			// Walking backwards lets the count shrink safely.
 			for (int i = Count() - 1; i >= 0; i--)
 			{
-				䪵 item = this[i];
-				if (item.픿() <= last)
+				CellTextLayout item = this[i];
+				if (item.GetCellColumn() <= last)
 				{
 					item.Offset(offset, 0);
 				}
@@ -1315,10 +1315,10 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 
 		internal override UIElement CreateUIElement()
 		{
-			return new 䪵();
+			return new CellTextLayout();
 		}
 
-		internal 䪵 뽔(RenderPass context, int columnIndex)
+		internal CellTextLayout AcquireForColumn(RenderPass context, int columnIndex)
 		{
 			// Columns before the context's boundary are inserted at its index, keeping the list in
 			// column order. Later ones are appended.
@@ -1330,11 +1330,11 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			return Acquire();
 		}
 
-		internal bool 뽔(RenderPass context, int first, int last, int count)
+		internal bool HasChangedItem(RenderPass context, int first, int last, int count)
 		{
 			for (int i = 0; i < Count(); i++)
 			{
-				if (this[i].삾(context))
+				if (this[i].HasChanged(context))
 				{
 					return true;
 				}
@@ -1342,7 +1342,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			return false;
 		}
 
-		internal void 뽔(RenderPass context, int first, int last)
+		internal void DrawItems(RenderPass context, int first, int last)
 		{
 			RenderContext selection = context.GetSelection();
 			ScanContext target = context.GetScan();
@@ -1357,10 +1357,10 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			}
 			for (int i = 0; i < Count(); i++)
 			{
-				䪵 item = this[i];
+				CellTextLayout item = this[i];
 				// Overflowing cells are always drawn and registered for overflow. Other cells are
 				// drawn only in areas 2 and 3 or inside the region.
-				if (item.쪤())
+				if (item.Spills())
 				{
 					if (render)
 					{
@@ -1370,7 +1370,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 				}
 				else if (render)
 				{
-					if (renderAll || region.Contains(item.쟐(), item.픿()))
+					if (renderAll || region.Contains(item.GetCellRow(), item.GetCellColumn()))
 					{
 						item.Draw(selection, target);
 					}
@@ -1402,7 +1402,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 
 		void ICellBlock.UpdateItems(RenderPass context)
 		{
-			뽔(context);
+			UpdateForScroll(context);
 		}
 
 		void ICellBlock.EndItems()
@@ -1410,9 +1410,9 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 			뽔();
 		}
 
-		䪵 ICellBlock.CreateItemLayout(RenderPass context, int columnIndex)
+		CellTextLayout ICellBlock.CreateItemLayout(RenderPass context, int columnIndex)
 		{
-			return 뽔(context, columnIndex);
+			return AcquireForColumn(context, columnIndex);
 		}
 
 		[SpecialName]
@@ -1422,7 +1422,7 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 		}
 
 		[SpecialName]
-		䋮.CellBlockList ICellBlock.AsBlockList()
+		CellTextElement.CellBlockList ICellBlock.AsBlockList()
 		{
 			return null;
 		}
@@ -1435,12 +1435,12 @@ internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, ICellLayoutItem, 
 
 		bool ICellBlock.RefreshItems(RenderPass context, int first, int last, int count)
 		{
-			return 뽔(context, first, last, count);
+			return HasChangedItem(context, first, last, count);
 		}
 
 		void ICellBlock.RenderItems(RenderPass context, int first, int last)
 		{
-			뽔(context, first, last);
+			DrawItems(context, first, last);
 		}
 	}
 }
@@ -1483,7 +1483,7 @@ internal interface ICellLayoutItem
 
 	int GetItemColumn();
 
-	헹 GetItemBounds(int rowIndex, int columnIndex);
+	IntRect GetItemBounds(int rowIndex, int columnIndex);
 
 	bool RefreshItem(RenderPass context, int first, int last, int count);
 
@@ -1518,11 +1518,11 @@ internal interface ICellBlock
 
 	void EndItems();
 
-	䪵 CreateItemLayout(RenderPass context, int columnIndex);
+	CellTextLayout CreateItemLayout(RenderPass context, int columnIndex);
 
-	䪵.CellLayoutList AsLayoutList();
+	CellTextLayout.CellLayoutList AsLayoutList();
 
-	䋮.CellBlockList AsBlockList();
+	CellTextElement.CellBlockList AsBlockList();
 
 	void MoveItems(int rowOffset, int columnOffset);
 

@@ -12,14 +12,14 @@ internal class 䨀 : UIElement.Appearance
 			internal override void Paint(RenderContext g)
 			{
 				// All markers are drawn with a single red pen.
-				더 pen = g.CreateSolidBrush(SpreadsheetGear.Colors.Red, false);
+				RenderBrush pen = g.CreateSolidBrush(SpreadsheetGear.Colors.Red, false);
 				base.Paint(g, pen, null);
 			}
 		}
 
 		private SpreadsheetGear.Shapes.IShape shape;
 
-		private 헹 anchor;
+		private IntRect anchor;
 
 		private const int MarkerLength = 75;
 
@@ -33,10 +33,10 @@ internal class 䨀 : UIElement.Appearance
 		{
 			base.Initialize();
 			shape = null;
-			anchor = 헹.fvz;
+			anchor = IntRect.fvz;
 		}
 
-		internal void 뽔(RenderDevice A_0, SpreadsheetGear.Shapes.IShape A_1, 헹 A_2)
+		internal void 뽔(RenderDevice A_0, SpreadsheetGear.Shapes.IShape A_1, IntRect A_2)
 		{
 			shape = A_1;
 			anchor = A_2;
@@ -45,8 +45,8 @@ internal class 䨀 : UIElement.Appearance
 			// length going down. For example, with a scaled length of 75, a left of 100 and a
 			// value of 40, the points are (25,41), (100,41) and (100,116).
 			int num = A_0.TwipsToPixelsX(MarkerLength);
-			int left = anchor.셳();
-			int num2 = anchor.삾();
+			int left = anchor.GetRight();
+			int num2 = anchor.GetTop();
 			// The one-unit offset places the corner just below the value taken from the anchor.
 			int num3 = 1;
 			int right = left - num;
@@ -66,7 +66,7 @@ internal class 䨀 : UIElement.Appearance
 		/// </summary>
 		PixelPoint LayerInfo.뽔()
 		{
-			return new PixelPoint(anchor.셳(), anchor.쑇());
+			return new PixelPoint(anchor.GetRight(), anchor.GetY());
 		}
 	}
 
@@ -88,7 +88,7 @@ internal class 䨀 : UIElement.Appearance
 
 	internal void 뽔(RenderDevice A_0, SpreadsheetGear.Shapes.IShape A_1, GridRect A_2)
 	{
-		헹 range = owner.GetLayout().GetBounds(A_2, true, SheetViewLayout.Axis.View);
+		IntRect range = owner.GetLayout().GetBounds(A_2, true, SheetViewLayout.Axis.View);
 		this.elements.Acquire().뽔(A_0, A_1, range);
 	}
 

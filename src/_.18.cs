@@ -16,7 +16,7 @@ internal class ChartImpl :
 {
     internal class ChartAreaImpl : IChartArea, DataLabelFormat.IDataLabelOptions
     {
-        private 默 formatHolder;
+        private ChartFrameFormat formatHolder;
 
         private DataLabelFormat labelFormat;
 
@@ -95,7 +95,7 @@ internal class ChartImpl :
         void DataLabelFormat.IDataLabelOptions.OnTextChanged()
         {
             GetChart().ApplyDefaultTextFonts();
-            Notify((ChartChangeKind)13, 着.쀉 | 着.숨);
+            Notify((ChartChangeKind)13, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
         }
 
         void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord value)
@@ -104,7 +104,7 @@ internal class ChartImpl :
 
         internal ChartFormat GetFormat()
         {
-            return formatHolder.쓼();
+            return formatHolder.GetFormat();
         }
 
         internal FontRecord GetDefaultFont()
@@ -123,7 +123,7 @@ internal class ChartImpl :
             return labelFormat;
         }
 
-        internal 默 GetElement()
+        internal ChartFrameFormat GetElement()
         {
             return formatHolder;
         }
@@ -182,7 +182,7 @@ internal class ChartImpl :
         /// </summary>
         internal void Destroy(Worksheet sheet)
         {
-            formatHolder.셳();
+            formatHolder.Detach();
             labelFormat.Dispose(sheet);
             formatHolder = null;
             labelFormat = null;
@@ -205,7 +205,7 @@ internal class ChartImpl :
 
         internal void CopyFrom(ChartAreaImpl source, FormulaCore.CopyContext context)
         {
-            formatHolder.쀉(source.formatHolder);
+            formatHolder.CopyFrom(source.formatHolder);
             labelFormat.CopyFrom(source.labelFormat, context);
             height = source.height;
             width = source.width;
@@ -219,7 +219,7 @@ internal class ChartImpl :
             left = (top = 0.0);
             width = 684.0;
             height = 468.0;
-            formatHolder.삾();
+            formatHolder.ResetToDefaults();
             labelFormat.SetDefaults(true);
             if (createFont)
             {
@@ -302,7 +302,7 @@ internal class ChartImpl :
 
         private ChartImpl GetChart()
         {
-            return formatHolder.쑇();
+            return formatHolder.GetOwnerChart();
         }
 
         private bool IsOnChartSheet()
@@ -322,14 +322,14 @@ internal class ChartImpl :
             return fonts.Intern(result);
         }
 
-        private void Notify(ChartChangeKind change, 着 flags)
+        private void Notify(ChartChangeKind change, ModifyTypeInternal flags)
         {
             GetChart().NotifyChanged(change, flags);
         }
 
         internal ChartAreaImpl(ChartImpl chart)
         {
-            formatHolder = new 默(chart, 蠸.뽔);
+            formatHolder = new ChartFrameFormat(chart, FrameOwnerKind.ChartArea);
             labelFormat = new DataLabelFormat(chart, (DataLabelFormat.IDataLabelOptions)this);
         }
     }
@@ -686,7 +686,7 @@ internal class ChartImpl :
                 // protected sheet throws and leaves the options unchanged.
                 CheckWritable();
                 SetOption(DataTableFlags.HorizontalBorders, value);
-                Notify((ChartChangeKind)7, 着.뽔);
+                Notify((ChartChangeKind)7, ModifyTypeInternal.Appearance);
             }
         }
 
@@ -700,7 +700,7 @@ internal class ChartImpl :
             {
                 CheckWritable();
                 SetOption(DataTableFlags.Outline, value);
-                Notify((ChartChangeKind)7, 着.뽔);
+                Notify((ChartChangeKind)7, ModifyTypeInternal.Appearance);
             }
         }
 
@@ -714,7 +714,7 @@ internal class ChartImpl :
             {
                 CheckWritable();
                 SetOption(DataTableFlags.VerticalBorders, value);
-                Notify((ChartChangeKind)7, 着.뽔);
+                Notify((ChartChangeKind)7, ModifyTypeInternal.Appearance);
             }
         }
 
@@ -728,7 +728,7 @@ internal class ChartImpl :
             {
                 CheckWritable();
                 SetOption(DataTableFlags.LegendKeys, value);
-                Notify((ChartChangeKind)7, 着.뽔);
+                Notify((ChartChangeKind)7, ModifyTypeInternal.Appearance);
             }
         }
 
@@ -869,7 +869,7 @@ internal class ChartImpl :
             GetChart().CheckWritable();
         }
 
-        private void Notify(ChartChangeKind change, 着 flags)
+        private void Notify(ChartChangeKind change, ModifyTypeInternal flags)
         {
             GetChart().NotifyChanged(change, flags);
         }
@@ -891,13 +891,13 @@ internal class ChartImpl :
 
         internal DataTableImpl(ChartImpl chart)
         {
-            legendHolder = new ChartLegend(chart, 蠸.삾);
+            legendHolder = new ChartLegend(chart, FrameOwnerKind.DataTable);
         }
     }
 
     internal class PlotAreaImpl : IPlotArea, ElementLayout.ILayoutHost
     {
-        private 默 formatHolder;
+        private ChartFrameFormat formatHolder;
 
         private ElementLayout layout;
 
@@ -1001,10 +1001,10 @@ internal class ChartImpl :
 
         internal ChartFormat GetFormat()
         {
-            return formatHolder.쓼();
+            return formatHolder.GetFormat();
         }
 
-        internal 默 GetElement()
+        internal ChartFrameFormat GetElement()
         {
             return formatHolder;
         }
@@ -1021,7 +1021,7 @@ internal class ChartImpl :
 
         internal void CopyFrom(PlotAreaImpl source, FormulaCore.CopyContext context)
         {
-            formatHolder.쀉(source.formatHolder);
+            formatHolder.CopyFrom(source.formatHolder);
             layout.CopyFrom(source.layout);
         }
 
@@ -1030,7 +1030,7 @@ internal class ChartImpl :
         /// </summary>
         internal void Destroy(Worksheet sheet)
         {
-            formatHolder.셳();
+            formatHolder.Detach();
             layout.Reset();
             formatHolder = null;
             layout = null;
@@ -1041,7 +1041,7 @@ internal class ChartImpl :
         /// </summary>
         internal void Reset()
         {
-            formatHolder.삾();
+            formatHolder.ResetToDefaults();
             layout.ClearPositionValues();
             layout.CreateChartElementEx().ClearPositionValues();
         }
@@ -1063,12 +1063,12 @@ internal class ChartImpl :
 
         private ChartImpl GetChart()
         {
-            return formatHolder.쑇();
+            return formatHolder.GetOwnerChart();
         }
 
         internal PlotAreaImpl(ChartImpl chart)
         {
-            formatHolder = new 默(chart, 蠸.쀉);
+            formatHolder = new ChartFrameFormat(chart, FrameOwnerKind.PlotArea);
             layout = new ElementLayout(this);
         }
     }
@@ -1862,7 +1862,7 @@ internal class ChartImpl :
 
         internal override void OnFontChanged()
         {
-            뽔((ChartChangeKind)4, 着.쀉 | 着.숨);
+            뽔((ChartChangeKind)4, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
         }
 
         /// <summary>
@@ -1988,7 +1988,7 @@ internal class ChartImpl :
             // the 3-D view state before changing anything.
             Check3DWritable();
             view3D.SetAutoScaling(value);
-            NotifyChanged((ChartChangeKind)14, 着.쀉);
+            NotifyChanged((ChartChangeKind)14, ModifyTypeInternal.Layout);
         }
     }
 
@@ -2084,7 +2084,7 @@ internal class ChartImpl :
                 chartGroups.Invalidate(InvalidateScope.Series);
                 group.SetChartType(value, 0);
             }
-            NotifyChanged((ChartChangeKind)13, 着.식);
+            NotifyChanged((ChartChangeKind)13, ModifyTypeInternal.All);
         }
     }
 
@@ -2114,7 +2114,7 @@ internal class ChartImpl :
             Check3DWritable();
             ChartHelper.CheckRange(value, 1.0, 2000.0, "DepthPercent");
             view3D.SetDepthPercent((short)value);
-            NotifyChanged((ChartChangeKind)14, 着.쀉);
+            NotifyChanged((ChartChangeKind)14, ModifyTypeInternal.Layout);
         }
     }
 
@@ -2129,7 +2129,7 @@ internal class ChartImpl :
             CheckWritable();
             ChartHelper.Validate(value);
             displayBlanksAs = value;
-            NotifyChanged((ChartChangeKind)12, 着.쀉 | 着.셳);
+            NotifyChanged((ChartChangeKind)12, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -2170,7 +2170,7 @@ internal class ChartImpl :
             {
                 ᵰ().Invalidate(InvalidateScope.Flags);
             }
-            NotifyChanged((ChartChangeKind)14, 着.쀉 | 着.삾);
+            NotifyChanged((ChartChangeKind)14, ModifyTypeInternal.Layout | ModifyTypeInternal.ChartType);
         }
     }
 
@@ -2193,7 +2193,7 @@ internal class ChartImpl :
             Check3DWritable();
             ChartHelper.CheckRange(value, 0.0, 500.0, "GapDepth");
             view3D.SetGapDepth((short)value);
-            NotifyChanged((ChartChangeKind)14, 着.뽔);
+            NotifyChanged((ChartChangeKind)14, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -2227,7 +2227,7 @@ internal class ChartImpl :
                 {
                     RemoveDataTable();
                 }
-                NotifyChanged((ChartChangeKind)13, 着.쀉 | 着.숨);
+                NotifyChanged((ChartChangeKind)13, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
             }
         }
     }
@@ -2251,7 +2251,7 @@ internal class ChartImpl :
                 {
                     RemoveLegend();
                 }
-                NotifyChanged((ChartChangeKind)13, 着.쀉 | 着.셳 | 着.숨);
+                NotifyChanged((ChartChangeKind)13, ModifyTypeInternal.Layout | ModifyTypeInternal.Series | ModifyTypeInternal.Render);
             }
         }
     }
@@ -2275,7 +2275,7 @@ internal class ChartImpl :
                 {
                     RemoveTitle();
                 }
-                NotifyChanged((ChartChangeKind)13, 着.쀉 | 着.숨);
+                NotifyChanged((ChartChangeKind)13, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
             }
         }
     }
@@ -2291,7 +2291,7 @@ internal class ChartImpl :
             Check3DWritable();
             ChartHelper.CheckRange(value, 5.0, 500.0, "HeightPercent");
             view3D.SetHeightPercent((short)value);
-            NotifyChanged((ChartChangeKind)14, 着.쀉);
+            NotifyChanged((ChartChangeKind)14, ModifyTypeInternal.Layout);
         }
     }
 
@@ -2326,7 +2326,7 @@ internal class ChartImpl :
             {
                 ChartHelper.CheckRange(value, 0.0, 200.0, "Perspective");
                 view3D.SetPerspective((short)value);
-                NotifyChanged((ChartChangeKind)14, 着.쀉);
+                NotifyChanged((ChartChangeKind)14, ModifyTypeInternal.Layout);
             }
         }
     }
@@ -2349,7 +2349,7 @@ internal class ChartImpl :
         {
             CheckWritable();
             plotVisibleOnly = value;
-            NotifyChanged((ChartChangeKind)12, 着.쀉 | 着.숨);
+            NotifyChanged((ChartChangeKind)12, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
         }
     }
 
@@ -2370,7 +2370,7 @@ internal class ChartImpl :
             if (protectData != value)
             {
                 protectData = value;
-                NotifyChanged((ChartChangeKind)13, 着.뽔);
+                NotifyChanged((ChartChangeKind)13, ModifyTypeInternal.Appearance);
             }
         }
     }
@@ -2408,7 +2408,7 @@ internal class ChartImpl :
             if (protectFormatting != value)
             {
                 protectFormatting = value;
-                NotifyChanged((ChartChangeKind)13, 着.뽔);
+                NotifyChanged((ChartChangeKind)13, ModifyTypeInternal.Appearance);
             }
         }
     }
@@ -2449,7 +2449,7 @@ internal class ChartImpl :
                 {
                     sheet.NotifyListeners();
                 }
-                NotifyChanged((ChartChangeKind)13, 着.뽔);
+                NotifyChanged((ChartChangeKind)13, ModifyTypeInternal.Appearance);
             }
         }
     }
@@ -2497,7 +2497,7 @@ internal class ChartImpl :
             if (view3D.HasPerspective() == value)
             {
                 view3D.SetPerspectiveEnabled(!value);
-                NotifyChanged((ChartChangeKind)14, 着.쀉);
+                NotifyChanged((ChartChangeKind)14, ModifyTypeInternal.Layout);
             }
         }
     }
@@ -2544,7 +2544,7 @@ internal class ChartImpl :
                 {
                     ᵰ().Invalidate(InvalidateScope.Flags);
                 }
-                NotifyChanged((ChartChangeKind)14, 着.쀉 | 着.삾);
+                NotifyChanged((ChartChangeKind)14, ModifyTypeInternal.Layout | ModifyTypeInternal.ChartType);
             }
         }
     }
@@ -2776,7 +2776,7 @@ internal class ChartImpl :
             }
             seriesCollection.SetCount(seriesIndex);
         }
-        NotifyChanged((ChartChangeKind)13, 着.쀉 | 着.숨);
+        NotifyChanged((ChartChangeKind)13, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
     }
 
     internal ChartAxisGroup.AxisGroups GetAxes()
@@ -3380,7 +3380,7 @@ internal class ChartImpl :
         copy.plotVisibleOnly = plotVisibleOnly;
         copy.useRecordedSize = useRecordedSize;
         copy.unitsValue = unitsValue;
-        copy.MarkChanged(着.식);
+        copy.MarkChanged(ModifyTypeInternal.All);
         copy.ResetCalcStamp();
         return copy;
     }
@@ -3415,8 +3415,8 @@ internal class ChartImpl :
         plotArea.Reset();
         if (withFormats)
         {
-            chartArea.GetElement().쀉();
-            plotArea.GetElement().쀉();
+            chartArea.GetElement().ApplyKindDefaults();
+            plotArea.GetElement().ApplyKindDefaults();
         }
         floor.Reset();
         backWall.Reset();
@@ -3435,7 +3435,7 @@ internal class ChartImpl :
         unitsValue = 0;
         scaleX = (scaleY = 1.0);
         isChartEx = false;
-        MarkChanged(着.식);
+        MarkChanged(ModifyTypeInternal.All);
         ResetCalcStamp();
     }
 
@@ -3443,21 +3443,21 @@ internal class ChartImpl :
     /// The refresh bits are not added while the pending flag is set, so that state is not
     /// overwritten.
     /// </summary>
-    internal void MarkChanged(着 flags)
+    internal void MarkChanged(ModifyTypeInternal flags)
     {
-        if ((flags & 着.삾) != 0)
+        if ((flags & ModifyTypeInternal.ChartType) != 0)
         {
             typeState = null;
         }
-        if ((flags & 着.셳) != 0)
+        if ((flags & ModifyTypeInternal.Series) != 0)
         {
             layoutCache = null;
         }
-        if ((flags & 着.쀉) != 0 && !HasPendingFlag())
+        if ((flags & ModifyTypeInternal.Layout) != 0 && !HasPendingFlag())
         {
             refreshFlags |= ChartRefreshFlags.쀉;
         }
-        if ((flags & 着.숨) != 0 && !HasPendingFlag())
+        if ((flags & ModifyTypeInternal.Render) != 0 && !HasPendingFlag())
         {
             refreshFlags |= ChartRefreshFlags.삾;
         }
@@ -3588,7 +3588,7 @@ internal class ChartImpl :
         return ChartPartKind.ChartEx;
     }
 
-    internal void NotifyChanged(ChartChangeKind change, 着 flags)
+    internal void NotifyChanged(ChartChangeKind change, ModifyTypeInternal flags)
     {
         MarkChanged(flags);
         GetSheet().OnChartChanged((IChart)this, change);
@@ -4041,7 +4041,7 @@ internal class ChartImpl :
         ChartAxisGroup axisGroup = null;
         ChartAxis axis = null;
         DataLabelFormat label = null;
-        默 textFormat = null;
+        ChartFrameFormat textFormat = null;
         ChartLegend legendObject = null;
         ChartGroup chartGroup = null;
         ChartSeries2.SeriesData series = null;
@@ -4164,7 +4164,7 @@ internal class ChartImpl :
                     {
                         if (legendObject != null)
                         {
-                            legendObject.GetLayout().IsSpecialWH = legendObject.GetArea().숨();
+                            legendObject.GetLayout().IsSpecialWH = legendObject.GetArea().IsAutoSize();
                         }
                         legendObject = null;
                         legendDepth = 0;
@@ -4356,7 +4356,7 @@ internal class ChartImpl :
                             legendObject = GetOrCreateLegend(true);
                         }
                         legendDepth = depth;
-                        legendObject.GetArea().쀉();
+                        legendObject.GetArea().ApplyKindDefaults();
                         legendObject.ReadBiff(reader);
                         layout = legendObject.GetLayout();
                     }
@@ -4404,8 +4404,8 @@ internal class ChartImpl :
                             }
                         }
                         textDepth = depth;
-                        textFormat.쀉(reader);
-                        format = textFormat.쓼();
+                        textFormat.ReadFrame(reader);
+                        format = textFormat.GetFormat();
                     }
                     break;
                 case 79:
@@ -4677,19 +4677,19 @@ internal class ChartImpl :
                 case 28:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.ChartLine)
                     {
-                        矵 lineKind = (矵)((BiffStreamBase)reader).ReadUInt16();
+                        ChartLineRecordKind lineKind = (ChartLineRecordKind)((BiffStreamBase)reader).ReadUInt16();
                         switch (lineKind)
                         {
-                            case 矵.뽔:
+                            case ChartLineRecordKind.DropLines:
                                 format = chartGroup.EnsureDropLines(false).GetFormat();
                                 break;
-                            case 矵.쀉:
+                            case ChartLineRecordKind.HiLoLines:
                                 format = chartGroup.EnsureHiLoLines(false).GetFormat();
                                 break;
-                            case 矵.삾:
+                            case ChartLineRecordKind.SeriesLines:
                                 format = chartGroup.EnsureSeriesLines(false).GetFormat();
                                 break;
-                            case 矵.셳:
+                            case ChartLineRecordKind.LeaderLines:
                                 format = chartGroup.EnsureLeaderLines(false).GetFormat();
                                 break;
                         }
@@ -4746,7 +4746,7 @@ internal class ChartImpl :
                                 // standalone format, which is not counted as linked.
                                 label = new DataLabelFormat(this);
                                 label.SetDefaults(true);
-                                label.Format.쀉();
+                                label.Format.ApplyKindDefaults();
                                 labelLinked = false;
                             }
                         }
@@ -5126,7 +5126,7 @@ internal class ChartImpl :
         ((BiffStreamBase)writer).WriteUInt32((uint)(scaleX * 65536.0));
         ((BiffStreamBase)writer).WriteUInt32((uint)(scaleY * 65536.0));
         writer.EndRecord();
-        chartArea.GetElement().뽔(writer);
+        chartArea.GetElement().WriteFrame(writer);
         seriesCollection.WriteSeriesRecords(writer);
         writer.BeginRecord(BiffRecordStream.RecordType.ShtProps);
         ChartSheetPropertyFlags flags = ChartSheetPropertyFlags.ManualSeriesAllocation | ChartSheetPropertyFlags.ManualPlotArea;
@@ -5169,11 +5169,11 @@ internal class ChartImpl :
             writer.WriteBegin();
             plotArea.WriteLayoutBiff(writer, primary);
             group.WriteRecords(writer);
-            if (primary && plotArea.GetElement().뽔())
+            if (primary && plotArea.GetElement().NeedsFrameRecord())
             {
                 writer.BeginRecord(BiffRecordStream.RecordType.PlotArea);
                 writer.EndRecord();
-                plotArea.GetElement().뽔(writer);
+                plotArea.GetElement().WriteFrame(writer);
             }
             chartGroups.WriteBiff(writer, i);
             writer.WriteEnd();
@@ -5276,7 +5276,7 @@ internal class ChartImpl :
     {
         if (legend == null)
         {
-            legend = new ChartLegend(this, 蠸.셳);
+            legend = new ChartLegend(this, FrameOwnerKind.Legend);
             if (initialize)
             {
                 legend.SetDefaults();
@@ -5446,7 +5446,7 @@ internal class ChartImpl :
             }
             int left, top, width, height;
             shape.GetClientAnchor().GetPixelOffsets(device, out left, out top, out width, out height);
-            헹 bounds = new 헹(left, top, width, height);
+            IntRect bounds = new IntRect(left, top, width, height);
             renderer.PlaceShape(shape, bounds, bounds);
         }
     }

@@ -389,7 +389,7 @@ internal static class TaskHelpers
     internal static void RunDispose(IDisposableObject item)
     {
         // The work runs on a thread-pool thread, after this method may already have returned.
-        Task.Run(new Action(item.稏));
+        Task.Run(new Action(item.Run));
     }
 
     [System.Diagnostics.DebuggerStepThrough]

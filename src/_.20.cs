@@ -20,13 +20,13 @@ internal class ShapeTextFrame : ITextFrame
              ValidateRead();EnsureTextFrame();return GetShapes()[0].Properties.HasFlag((ShapeProperty.PropertyId)191,8,16);
         }
         set {
-            ValidateWrite(); EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.PropertyId)191, 8, value, (PropertyCategory)2); }
+            ValidateWrite(); EnsureTextFrame();SharedShapeProperty.SetFlagOnAll((IShapePropertySource)GetShapes(), (ShapeProperty.PropertyId)191, 8, value, (PropertyCategory)2); }
     }
 
     /// <summary>Gets whether the AutoMargins property is defined for the shape.</summary>
     public bool AutoMarginsDefined {
         get {
-             ValidateRead();EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.PropertyId)191, 8, 16);
+             ValidateRead();EnsureTextFrame();return SharedShapeProperty.IsFlagUniform((IShapePropertySource)GetShapes(), (ShapeProperty.PropertyId)191, 8, 16);
         }
     }
 
@@ -49,7 +49,7 @@ internal class ShapeTextFrame : ITextFrame
 
     /// <summary>Gets whether the AutoSize property is defined for the shape.</summary>
     public bool AutoSizeDefined {get {
-             ValidateRead();EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(), (ShapeProperty.PropertyId)191, 2, 16);
+             ValidateRead();EnsureTextFrame();return SharedShapeProperty.IsFlagUniform((IShapePropertySource)GetShapes(), (ShapeProperty.PropertyId)191, 2, 16);
         }
     }
 
@@ -65,9 +65,9 @@ internal class ShapeTextFrame : ITextFrame
     /// </summary>
     double GetMargin(ShapeProperty.PropertyId propertyId) { EnsureTextFrame(); return ShapeProperty.EmuToPoints(GetShapes()[0].Properties[propertyId].UIntValue); }
 
-    void SetMargin(ShapeProperty.PropertyId propertyId, double marginValue) {EnsureTextFrame();봿.뽔((IShapePropertySource)GetShapes(),propertyId, ShapeProperty.PointsToEmu(marginValue), (PropertyCategory)2); }
+    void SetMargin(ShapeProperty.PropertyId propertyId, double marginValue) {EnsureTextFrame();SharedShapeProperty.SetOnAll((IShapePropertySource)GetShapes(),propertyId, ShapeProperty.PointsToEmu(marginValue), (PropertyCategory)2); }
 
-    bool IsPropertyDefined(ShapeProperty.PropertyId propertyId) {EnsureTextFrame();return 봿.뽔((IShapePropertySource)GetShapes(),propertyId); }
+    bool IsPropertyDefined(ShapeProperty.PropertyId propertyId) {EnsureTextFrame();return SharedShapeProperty.IsUniform((IShapePropertySource)GetShapes(),propertyId); }
 
     /// <summary>Gets or sets the margin between the shape's top edge and text box's top
     /// edge expressed in points.</summary>
@@ -203,7 +203,7 @@ internal class ShapeTextFrame : ITextFrame
     }
 
     /// <summary>Gets whether the Orientation property is defined for the shape.</summary>
-    public bool OrientationDefined { get { ValidateRead(); EnsureTextFrame(); return 봿.뽔((IShapePropertySource)GetShapes(),(ShapeProperty.PropertyId)136); } } 
+    public bool OrientationDefined { get { ValidateRead(); EnsureTextFrame(); return SharedShapeProperty.IsUniform((IShapePropertySource)GetShapes(),(ShapeProperty.PropertyId)136); } } 
 
     /// <summary>Gets or sets the vertical alignment of the shape's text.</summary>
     public VAlign VerticalAlignment {
@@ -270,28 +270,28 @@ internal class ShapeTextFrame : ITextFrame
 /// One shape property across every shape of a source: it is defined when all the shapes hold the
 /// same value, and a write sets it on each shape and tells that shape what kind of property changed.
 /// </summary>
-internal static class 봿
+internal static class SharedShapeProperty
 {
-    internal static bool 뽔(IShapePropertySource source, ShapeProperty.PropertyId id)
+    internal static bool IsUniform(IShapePropertySource source, ShapeProperty.PropertyId id)
     {
         uint value = source[0][id].RawValue;
         for (int i = 1; i < source.Count; i++) if (source[i][id].RawValue != value) return false;
         return true;
     }
 
-    internal static bool 뽔(IShapePropertySource source, ShapeProperty.PropertyId id, uint flag, uint defaultBits)
+    internal static bool IsFlagUniform(IShapePropertySource source, ShapeProperty.PropertyId id, uint flag, uint defaultBits)
     {
         bool value = source[0].HasFlag(id, flag, defaultBits);
         for (int i = 1; i < source.Count; i++) if (source[i].HasFlag(id, flag, defaultBits) != value) return false;
         return true;
     }
 
-    internal static void 뽔(IShapePropertySource source, ShapeProperty.PropertyId id, uint value, PropertyCategory category)
+    internal static void SetOnAll(IShapePropertySource source, ShapeProperty.PropertyId id, uint value, PropertyCategory category)
     {
         for (int i = 0; i < source.Count; i++) { source[i].SetUInt(id, value); source[i].Shape.OnPropertyChanged(category); }
     }
 
-    internal static void 뽔(IShapePropertySource source, ShapeProperty.PropertyId id, uint flag, bool value, PropertyCategory category)
+    internal static void SetFlagOnAll(IShapePropertySource source, ShapeProperty.PropertyId id, uint flag, bool value, PropertyCategory category)
     {
         for (int i = 0; i < source.Count; i++) { source[i].SetFlag(id, flag, value); source[i].Shape.OnPropertyChanged(category); }
     }

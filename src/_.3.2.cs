@@ -8,9 +8,9 @@ internal class ViewChangeState
 
 	private PendingParts updateFlags;
 
-	private 举 firstAxisMode;
+	private AxisLayoutAction firstAxisMode;
 
-	private 举 secondAxisMode;
+	private AxisLayoutAction secondAxisMode;
 
 	private int firstAxisIndex;
 
@@ -209,13 +209,13 @@ internal class ViewChangeState
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 举 GetFirstAxisMode()
+	internal AxisLayoutAction GetFirstAxisMode()
 	{
 		return firstAxisMode;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 举 GetSecondAxisMode()
+	internal AxisLayoutAction GetSecondAxisMode()
 	{
 		return secondAxisMode;
 	}
@@ -278,14 +278,14 @@ internal class ViewChangeState
 	/// </summary>
 	internal void ResetSecondAxis()
 	{
-		secondAxisMode = 举.뽔;
+		secondAxisMode = AxisLayoutAction.None;
 		secondAxisIndex = -1;
 		secondAxisFlag = false;
 	}
 
 	internal void ResetFirstAxis()
 	{
-		firstAxisMode = 举.뽔;
+		firstAxisMode = AxisLayoutAction.None;
 		firstAxisIndex = -1;
 		firstAxisFlag = false;
 	}
@@ -309,8 +309,8 @@ internal class ViewChangeState
 		invalidateFlags |= A_0;
 		if ((A_0 & InvalidatedViewParts.Layout) != 0)
 		{
-			secondAxisMode = 举.쎒;
-			firstAxisMode = 举.쎒;
+			secondAxisMode = AxisLayoutAction.ResetFromWindow;
+			firstAxisMode = AxisLayoutAction.ResetFromWindow;
 			secondAxisIndex = -1;
 			firstAxisIndex = -1;
 			bool flag = (A_0 & InvalidatedViewParts.식) != 0;
@@ -335,7 +335,7 @@ internal class ViewChangeState
 	/// The boolean chooses the axis. Each axis converts the index through its own mapping on the
 	/// grid.
 	/// </summary>
-	internal void SetAxis(SheetViewLayout A_0, 举 A_1, bool A_2, int A_3, bool A_4)
+	internal void SetAxis(SheetViewLayout A_0, AxisLayoutAction A_1, bool A_2, int A_3, bool A_4)
 	{
 		if (A_2)
 		{

@@ -456,7 +456,7 @@ internal partial class FormulaCore
 				case FormulaValueKind.Empty:
 					return false;
 				default:
-					((凇)(object)this).쟐(ref state);
+					((FormulaResult)(object)this).ResolveToSingleValue(ref state);
 					break;
 				}
 			}
@@ -519,7 +519,7 @@ internal partial class FormulaCore
 				case FormulaValueKind.Empty:
 					return 0.0;
 				default:
-					((凇)(object)this).쟐(ref state);
+					((FormulaResult)(object)this).ResolveToSingleValue(ref state);
 					break;
 				}
 			}
@@ -545,7 +545,7 @@ internal partial class FormulaCore
 					FormatTo(ref state, ref text, false);
 					break;
 				default:
-					((凇)(object)this).쟐(ref state);
+					((FormulaResult)(object)this).ResolveToSingleValue(ref state);
 					continue;
 				}
 				break;
@@ -574,7 +574,7 @@ internal partial class FormulaCore
 					target.SetEmpty();
 					break;
 				default:
-					((凇)(object)this).쟐(ref state);
+					((FormulaResult)(object)this).ResolveToSingleValue(ref state);
 					continue;
 				}
 				break;
@@ -1061,7 +1061,7 @@ internal partial class FormulaCore
 		}
 	}
 
-	internal abstract partial class Formula2 : 簮, IBaseEquatable<Formula2>
+	internal abstract partial class Formula2 : IdentityBase, IBaseEquatable<Formula2>
 	{
 		protected NodeFlags options;
 
@@ -1076,7 +1076,7 @@ internal partial class FormulaCore
 
 		public abstract bool BaseEquals(Formula2 other);
 
-		internal abstract void Calc(ref CalcEngine.CalcContext state, 凇 target);
+		internal abstract void Calc(ref CalcEngine.CalcContext state, FormulaResult target);
 
 		internal abstract Formula2 Clone(FormulaAdjuster context);
 
@@ -1220,7 +1220,7 @@ internal partial class FormulaCore
 				{
 					return GetChild(0).IsSimpleChain() && GetChild(1).IsSimpleChain();
 				}
-				if (ChildCount() == 1 && (this is UnaryNode || this is 㵆))
+				if (ChildCount() == 1 && (this is UnaryNode || this is ParenNode))
 				{
 					return GetChild(0).IsSimpleChain();
 				}
@@ -1295,7 +1295,7 @@ internal partial class FormulaCore
 		{
 			// Unary and wrapper nodes are looked through to their only child, so the answer comes
 			// from the first node that is neither.
-			if (!(this is UnaryNode) && !(this is 㵆))
+			if (!(this is UnaryNode) && !(this is ParenNode))
 			{
 				return IsLowerCaseCode(GetCode());
 			}
@@ -1304,7 +1304,7 @@ internal partial class FormulaCore
 
 		internal bool IsLetter()
 		{
-			if (!(this is UnaryNode) && !(this is 㵆))
+			if (!(this is UnaryNode) && !(this is ParenNode))
 			{
 				return IsLetterCode(GetCode());
 			}
@@ -1397,7 +1397,7 @@ internal partial class FormulaCore
 
 		internal bool IsOperatorNode()
 		{
-			if (!(this is UnaryNode) && !(this is 㵆))
+			if (!(this is UnaryNode) && !(this is ParenNode))
 			{
 				// Operator and constant tokens have codes below 32 (V3 黌).
 				return IsLowRangeCode(GetCode());
@@ -1458,7 +1458,7 @@ internal partial class FormulaCore
 				{
 					return true;
 				}
-				if (!(node is UnaryNode) && !(node is 㵆))
+				if (!(node is UnaryNode) && !(node is ParenNode))
 				{
 					break;
 				}
@@ -1586,9 +1586,9 @@ internal partial class FormulaCore
 			PostProcess(ref state);
 		}
 
-		internal virtual void EvaluateInto(ref CalcEngine.CalcContext state, 凇 target, CalcValue result)
+		internal virtual void EvaluateInto(ref CalcEngine.CalcContext state, FormulaResult target, CalcValue result)
 		{
-			凇 current = state.ActiveSegment;
+			FormulaResult current = state.ActiveSegment;
 			// When the target is already the current one, evaluation goes straight into the result
 			// without pushing a new one.
 			if ((object)target == (object)current)
@@ -1599,7 +1599,7 @@ internal partial class FormulaCore
 			// A new one is pushed and filled from the target; it must be popped after evaluation
 			// whichever branch runs.
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			value.SetOperator(ref state, target, true);
 			if ((object)result != (object)current)
 			{

@@ -207,7 +207,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		columnWidths = default(BlockSet);
 		columnWidths.Initialize(2340, 16383, (BlockSet.FormatBlockEntry[])null);
 		columnStyles = default(CellBlock);
-		columnStyles.뽔(workbook.GetCellFormats(), workbook.GetDefaultFormat(), 16383);
+		columnStyles.InitializeStore(workbook.GetCellFormats(), workbook.GetDefaultFormat(), 16383);
 		borderResolver = new RuleComparer(this);
 		comments = new CommentCollection(this);
 		autoCalc = true;
@@ -221,28 +221,28 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		columnHeights = default(BlockSet);
 		columnHeights.Initialize(255, 1048575, (BlockSet.FormatBlockEntry[])null);
 		cellFormats = default(CellBlock);
-		cellFormats.뽔(workbook.GetCellFormats(), (CellFormat)null, 1048575);
+		cellFormats.InitializeStore(workbook.GetCellFormats(), (CellFormat)null, 1048575);
 		codeName = EscapedNameBuffer.SharedScratch;
 		dataValidations = new PageBreakCollection(this, true);
 		꼖.EnsureLicensed(typeof(Worksheet), default(ProductKind));
 		evalContext = new WorksheetProtection(this);
 		cellStore = new CellStore(this);
-		listeners.쎒();
+		listeners.Initialize();
 		// The window list is cleared and the first state is made active. EnsureWindowStates then
 		// adds one state per workbook window, and the workbook's active window is selected last.
-		listeners.식(activeSelection = new ActiveCellState(this));
+		listeners.Add(activeSelection = new ActiveCellState(this));
 		EnsureWindowStates();
 		SetActiveWindowState(workbook.windowInfo.Index);
 		tabColor = ColorSpec.eeg;
 		((ChainGroup)this).뽔(CalcChain.emptyNodes, 0);
-		cellRules = new 羷.ConditionalRules(this);
+		cellRules = new Hyperlink.ConditionalRules(this);
 		dirty = true;
 		꼖.CheckLicense();
 	}
 
 	internal CellFormat defaultRange()
 	{
-		return columnStyles.줺();
+		return columnStyles.GetDefaultFormat();
 	}
 
 	internal EscapedNameBuffer defaultStyleRef()
@@ -476,13 +476,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	private bool IsWindowState(ActiveCellState state)
 	{
 		// A state counts only if its Index is in range and that slot holds this exact instance.
-		return state.Index < listeners.얱() && state == listeners.식(state.Index);
+		return state.Index < listeners.GetCount() && state == listeners.GetItem(state.Index);
 	}
 
 	private void EnsureWindowStates()
 	{
 		int count = ckd.WindowInfos.Count;
-		while (count > listeners.얱())
+		while (count > listeners.GetCount())
 		{
 			AddWindowState();
 		}
@@ -490,32 +490,32 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 	internal void removeWindowRange(int index, int activeIndex)
 	{
-		listeners.쀉(index);
+		listeners.RemoveAt(index);
 		// The remaining states are renumbered so each Index equals its position, which
 		// IsWindowState relies on.
-		for (int i = index; i < listeners.얱(); i++)
+		for (int i = index; i < listeners.GetCount(); i++)
 		{
-			listeners.식(i).SetOutlineLevel(i);
+			listeners.GetItem(i).SetOutlineLevel(i);
 		}
-		activeSelection = listeners.식(activeIndex);
+		activeSelection = listeners.GetItem(activeIndex);
 	}
 
 	internal ActiveCellState GetWindowState(int index)
 	{
-		return listeners.식(index);
+		return listeners.GetItem(index);
 	}
 
 	internal void SetActiveWindowState(int index)
 	{
-		activeSelection = listeners.식(index);
+		activeSelection = listeners.GetItem(index);
 	}
 
 	internal ActiveCellState AddWindowState()
 	{
-		int index = listeners.얱();
+		int index = listeners.GetCount();
 		ActiveCellState state = new ActiveCellState(this);
 		state.SetOutlineLevel(index);
-		listeners.식(state);
+		listeners.Add(state);
 		return state;
 	}
 
@@ -576,13 +576,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	internal bool HasUniformColumnStyle(CellFormat style)
 	{
 		// The default and every column override must match the style.
-		if (columnStyles.줺() != style)
+		if (columnStyles.GetDefaultFormat() != style)
 		{
 			return false;
 		}
-		for (int i = 0; i < columnStyles.짯(); i++)
+		for (int i = 0; i < columnStyles.GetCount(); i++)
 		{
-			if (columnStyles.쑇()[columnStyles.숨(i)].뽔() != style)
+			if (columnStyles.GetEntries()[columnStyles.숨(i)].GetFormat() != style)
 			{
 				return false;
 			}
@@ -779,7 +779,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		dataValidations = null;
 		activeSelection = null;
 		cellStore = null;
-		listeners = default(叡<ActiveCellState>);
+		listeners = default(StructList<ActiveCellState>);
 		cellsRange = null;
 		chartLink = null;
 		chartDrawing = null;
@@ -870,7 +870,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	{
 		if (clearRules)
 		{
-			cellRules.뽔(firstRow, firstColumn, lastRow, lastColumn);
+			cellRules.RemoveInArea(firstRow, firstColumn, lastRow, lastColumn);
 		}
 		this.MarkColumnsChanged(firstColumn, lastColumn, false);
 		CellColumn[] columns = ckf;
@@ -937,41 +937,41 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			// Clearing every column collapses the column styles into one default.
 			if (firstColumn == 0 && lastColumn == 16383)
 			{
-				columnStyles.윛();
-				columnStyles.쎒(style);
+				columnStyles.Clear();
+				columnStyles.SetDefault(style);
 			}
-			else if (columnStyles.줺() == style)
+			else if (columnStyles.GetDefaultFormat() == style)
 			{
-				columnStyles.쓼(firstColumn, lastColumn);
+				columnStyles.ResetRange(firstColumn, lastColumn);
 			}
 			else
 			{
 				columnsChanged = true;
-				columnStyles.뽔(firstColumn, lastColumn, style);
+				columnStyles.SetFormat(firstColumn, lastColumn, style);
 			}
 		}
 		else
 		{
 			// When columns are not cleared, any column override or a non-default column style
 			// forces per-cell styles below.
-			columnsChanged = !columnStyles.삾(firstColumn, lastColumn) || (columnStyles.줺() != null && columnStyles.줺() != ckd.GetDefaultFormat());
+			columnsChanged = !columnStyles.IsAllDefault(firstColumn, lastColumn) || (columnStyles.GetDefaultFormat() != null && columnStyles.GetDefaultFormat() != ckd.GetDefaultFormat());
 		}
 		bool rowsChanged = false;
 		if (clearRows)
 		{
 			if (!columnsChanged)
 			{
-				cellFormats.쓼(firstRow, lastRow);
+				cellFormats.ResetRange(firstRow, lastRow);
 			}
 			else
 			{
 				rowsChanged = true;
-				cellFormats.뽔(firstRow, lastRow, style);
+				cellFormats.SetFormat(firstRow, lastRow, style);
 			}
 		}
 		else
 		{
-			rowsChanged = !cellFormats.삾(firstRow, lastRow);
+			rowsChanged = !cellFormats.IsAllDefault(firstRow, lastRow);
 		}
 		// When styles are not applied, or nothing changed, only the cell overrides are cleared.
 		if (!applyStyles || !(rowsChanged | columnsChanged))
@@ -982,7 +982,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 			for (int i = firstColumn; i <= lastColumn; i++)
 			{
-				cellBlocks[i].쓼(firstRow, lastRow);
+				cellBlocks[i].ResetRange(firstRow, lastRow);
 			}
 			return;
 		}
@@ -990,7 +990,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		{
 			if (column < cellBlocks.Length)
 			{
-				cellBlocks[column].쓼(firstRow, lastRow);
+				cellBlocks[column].ResetRange(firstRow, lastRow);
 			}
 			if (rowsChanged)
 			{
@@ -1000,22 +1000,22 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					CellFormat cellStyle = this.GetFormat(row, column);
 					// The walk advances run by run through cellFormats and never goes past
 					// lastRow.
-					int next = Math.Min(cellFormats.쓼(row), lastRow + 1);
+					int next = Math.Min(cellFormats.GetRunEnd(row), lastRow + 1);
 					// An explicit style is written only where a cell's effective style differs
 					// from the target.
 					if (cellStyle != style)
 					{
 						this.EnsureColumns(column);
-						cellBlocks[column].뽔(row, next - 1, style);
+						cellBlocks[column].SetFormat(row, next - 1, style);
 					}
 					row = next;
 				}
 				while (row <= lastRow);
 			}
-			else if (!clearRows && columnStyles.왦(column) != style)
+			else if (!clearRows && columnStyles.GetFormat(column) != style)
 			{
 				this.EnsureColumns(column);
-				cellBlocks[column].뽔(firstRow, lastRow, style);
+				cellBlocks[column].SetFormat(firstRow, lastRow, style);
 			}
 		}
 	}
@@ -1027,7 +1027,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 	internal void ClearRuleArea(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		cellRules.뽔(firstRow, firstColumn, lastRow, lastColumn);
+		cellRules.RemoveInArea(firstRow, firstColumn, lastRow, lastColumn);
 	}
 
 	internal void DisposeRangeNodes()
@@ -1309,9 +1309,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			visibility = source.visibility;
 			dataValidations.CopyFrom(source.dataValidations);
 			// Only as many window states are copied as both sheets have.
-			for (int i = 0; i < Math.Min(listeners.얱(), source.listeners.얱()); i++)
+			for (int i = 0; i < Math.Min(listeners.GetCount(), source.listeners.GetCount()); i++)
 			{
-				listeners.식(i).CopyFrom(source.listeners.식(i));
+				listeners.GetItem(i).CopyFrom(source.listeners.GetItem(i));
 			}
 			tabColor = source.tabColor;
 		}

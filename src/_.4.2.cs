@@ -131,7 +131,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// An entry already anchored at this row and column is left untouched, so duplicates are never
 	/// added. Content is filled in only for a non-null cell value.
 	/// </summary>
-	internal void 뽔(RenderPass A_0, SpreadsheetGear.IRange A_1, int A_2, int A_3, int A_4, int A_5, ref 헹 A_6)
+	internal void 뽔(RenderPass A_0, SpreadsheetGear.IRange A_1, int A_2, int A_3, int A_4, int A_5, ref IntRect A_6)
 	{
 		if (this.FindEntry(A_2, A_3) == null)
 		{
@@ -140,14 +140,14 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(A_0));
 			SpreadsheetGear.Advanced.Cells.IValue value = A_0.GetValues()[A_2, A_3];
 			CellEntry entry = entries.AcquireEntry(A_0);
-			entry.뽔(A_2, A_3);
-			entry.쀉(A_4);
-			entry.뽔(A_5);
+			entry.SetCell(A_2, A_3);
+			entry.SetSpanFirstColumn(A_4);
+			entry.SetSpanLastColumn(A_5);
 			entry.SetPixelBox(A_6);
 			if (value != null)
 			{
-				entry.뽔(A_0, A_1, value);
-				entry.뽔(A_0, A_1);
+				entry.ApplyAlignment(A_0, A_1, value);
+				entry.LayoutText(A_0, A_1);
 			}
 			if (collection != null)
 			{

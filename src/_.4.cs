@@ -22,7 +22,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		if (checkLocked)
 		{
 			lastBlock = cellBlocks.Length - 1;
-			rowStyle = cellFormats.왦(currentRow);
+			rowStyle = cellFormats.GetFormat(currentRow);
 		}
 		bool wrapped = false;
 		while (true)
@@ -43,7 +43,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					// lastBlock is lowered to exclude blocks whose 종() is below the current row.
 					// Columns past it then use the row or column style.
-					while (lastBlock >= 0 && cellBlocks[lastBlock].종() < currentRow)
+					while (lastBlock >= 0 && cellBlocks[lastBlock].GetLastIndex() < currentRow)
 					{
 						lastBlock--;
 					}
@@ -59,7 +59,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				if (checkLocked)
 				{
-					cellFormats.뽔(currentRow, out first, out last, out rowStyle);
+					cellFormats.GetRun(currentRow, out first, out last, out rowStyle);
 					if (last + 1 < nextRow)
 					{
 						nextRow = last + 1;
@@ -72,7 +72,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				CellFormat style;
 				if (currentColumn <= lastBlock)
 				{
-					cellBlocks[currentColumn].뽔(currentRow, out first, out last, out style);
+					cellBlocks[currentColumn].GetRun(currentRow, out first, out last, out style);
 					if (last + 1 < nextRow)
 					{
 						nextRow = last + 1;
@@ -89,7 +89,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						style = rowStyle;
 						if (style == null)
 						{
-							columnStyles.뽔(currentColumn, out first, out last, out style);
+							columnStyles.GetRun(currentColumn, out first, out last, out style);
 						}
 						if (style.Locked())
 						{
@@ -109,7 +109,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				else
 				{
-					columnStyles.뽔(currentColumn, out first, out last, out style);
+					columnStyles.GetRun(currentColumn, out first, out last, out style);
 					if (style.Locked())
 					{
 						currentColumn = last;
@@ -154,7 +154,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		CellFormat rowStyle = null;
 		if (checkLocked)
 		{
-			rowStyle = cellFormats.왦(currentRow);
+			rowStyle = cellFormats.GetFormat(currentRow);
 		}
 		bool wrapped = false;
 		while (true)
@@ -176,7 +176,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				if (checkLocked)
 				{
-					cellFormats.뽔(currentRow, out first, out last, out rowStyle);
+					cellFormats.GetRun(currentRow, out first, out last, out rowStyle);
 					if (first - 1 > nextRow)
 					{
 						nextRow = first - 1;
@@ -190,7 +190,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				bool decided = false;
 				if (currentColumn < cellBlocks.Length)
 				{
-					cellBlocks[currentColumn].뽔(currentRow, out first, out last, out style);
+					cellBlocks[currentColumn].GetRun(currentRow, out first, out last, out style);
 					if (first - 1 > nextRow)
 					{
 						nextRow = first - 1;
@@ -221,7 +221,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					}
 					else
 					{
-						columnStyles.뽔(currentColumn, out first, out last, out style);
+						columnStyles.GetRun(currentColumn, out first, out last, out style);
 						if (style.Locked())
 						{
 							if (currentColumn > cellBlocks.Length)
@@ -277,7 +277,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				blockRow = 0;
 			}
-			columnStyle = columnStyles.왦(currentColumn);
+			columnStyle = columnStyles.GetFormat(currentColumn);
 		}
 		while (true)
 		{
@@ -307,7 +307,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					{
 						blockRow = 1048576;
 					}
-					columnStyles.뽔(currentColumn, out first, out last, out columnStyle);
+					columnStyles.GetRun(currentColumn, out first, out last, out columnStyle);
 					if (last + 1 < nextColumn)
 					{
 						nextColumn = last + 1;
@@ -320,7 +320,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				bool decided = false;
 				if (currentRow >= blockRow)
 				{
-					cellBlocks[currentColumn].뽔(currentRow, out first, out last, out style);
+					cellBlocks[currentColumn].GetRun(currentRow, out first, out last, out style);
 					blockRow = last + 1;
 					if (style != null)
 					{
@@ -337,7 +337,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				if (!decided)
 				{
-					cellFormats.뽔(currentRow, out first, out last, out style);
+					cellFormats.GetRun(currentRow, out first, out last, out style);
 					nextRow = Math.Min(blockRow, last + 1);
 					if (style != null)
 					{
@@ -390,7 +390,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		bool wrapped = false;
 		if (checkLocked)
 		{
-			columnStyle = columnStyles.왦(currentColumn);
+			columnStyle = columnStyles.GetFormat(currentColumn);
 			lastBlock = cellBlocks.Length - 1;
 			if (currentColumn <= lastBlock)
 			{
@@ -428,7 +428,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						// column that has blocks.
 						nextColumn = lastBlock;
 					}
-					columnStyles.뽔(currentColumn, out first, out last, out columnStyle);
+					columnStyles.GetRun(currentColumn, out first, out last, out columnStyle);
 					if (first - 1 > nextColumn)
 					{
 						nextColumn = first - 1;
@@ -441,7 +441,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				bool decided = false;
 				if (currentRow <= blockRow)
 				{
-					cellBlocks[currentColumn].뽔(currentRow, out first, out last, out style);
+					cellBlocks[currentColumn].GetRun(currentRow, out first, out last, out style);
 					blockRow = first - 1;
 					if (style != null)
 					{
@@ -456,7 +456,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				if (!decided)
 				{
-					cellFormats.뽔(currentRow, out first, out last, out style);
+					cellFormats.GetRun(currentRow, out first, out last, out style);
 					nextRow = Math.Max(blockRow, first - 1);
 					if (style != null)
 					{
@@ -744,7 +744,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					{
 						if (targetColumn < cellBlocks.Length)
 						{
-							cellBlocks[targetColumn].뽔(ref cellBlocks[targetColumn], targetRow - sourceRowCount, targetRow - 1, targetRow, targetRow + runLength - 1);
+							cellBlocks[targetColumn].CopyRepeated(ref cellBlocks[targetColumn], targetRow - sourceRowCount, targetRow - 1, targetRow, targetRow + runLength - 1);
 						}
 						rowIndex += runLength - 1;
 						sourceRow = sourceTop + (runLength - 1) % sourceRowCount;
@@ -785,10 +785,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					currentFormat = format;
 				}
 				formatToApply = currentFormat;
-				CellFormat existingFormat = cellFormats.왦(targetRow);
+				CellFormat existingFormat = cellFormats.GetFormat(targetRow);
 				if (existingFormat == null)
 				{
-					existingFormat = columnStyles.왦(targetColumn);
+					existingFormat = columnStyles.GetFormat(targetColumn);
 				}
 				if (object.ReferenceEquals(formatToApply, existingFormat))
 				{
@@ -822,8 +822,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			// neighbouring columns are skipped together.
 			if (!back && runLength == targetRowCount && sourceColumn >= source.cellBlocks.Length && targetColumn >= cellBlocks.Length)
 			{
-				int sourceStyleEnd = source.columnStyles.쓼(sourceColumn);
-				int targetStyleEnd = columnStyles.쓼(targetColumn);
+				int sourceStyleEnd = source.columnStyles.GetRunEnd(sourceColumn);
+				int targetStyleEnd = columnStyles.GetRunEnd(targetColumn);
 				int span = Math.Min(sourceStyleEnd - sourceColumn, targetStyleEnd - targetColumn);
 				columnIndex += Math.Min(span, sourceColumnCount - (sourceColumn - sourceLeft)) - 1;
 			}
@@ -922,14 +922,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				if (entireColumns)
 				{
-					CellFormat defaultFormat = ckd.GetCellFormats().Share(source.columnStyles.줺());
-					columnStyles.쎒(defaultFormat);
+					CellFormat defaultFormat = ckd.GetCellFormats().Share(source.columnStyles.GetDefaultFormat());
+					columnStyles.SetDefault(defaultFormat);
 				}
-				cellFormats.뽔(ref source.cellFormats, sourceTop, sourceBottom, targetTop, targetBottom);
-				if (!entireColumns && cellFormats.숨(targetTop, targetBottom))
+				cellFormats.CopyRepeated(ref source.cellFormats, sourceTop, sourceBottom, targetTop, targetBottom);
+				if (!entireColumns && cellFormats.HasDefaultIn(targetTop, targetBottom))
 				{
-					CellFormat defaultFormat = ckd.GetCellFormats().Share(source.columnStyles.줺());
-					cellFormats.쀉(targetTop, targetBottom, defaultFormat);
+					CellFormat defaultFormat = ckd.GetCellFormats().Share(source.columnStyles.GetDefaultFormat());
+					cellFormats.SetWhereDefault(targetTop, targetBottom, defaultFormat);
 				}
 			}
 		}
@@ -944,7 +944,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 			if ((flags & (ItemFlags.Formats | ItemFlags.PasteFormats)) != 0)
 			{
-				columnStyles.뽔(ref source.columnStyles, sourceLeft, sourceRight, targetLeft, targetRight);
+				columnStyles.CopyRepeated(ref source.columnStyles, sourceLeft, sourceRight, targetLeft, targetRight);
 			}
 		}
 		bool copyFormats = false;
@@ -1074,10 +1074,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								}
 							}
 							formatToApply = currentFormat;
-							CellFormat existingFormat = cellFormats.왦(targetRow);
+							CellFormat existingFormat = cellFormats.GetFormat(targetRow);
 							if (existingFormat == null)
 							{
-								existingFormat = columnStyles.왦(targetColumn);
+								existingFormat = columnStyles.GetFormat(targetColumn);
 							}
 							// Passing null instead of a format equal to the row or column default
 							// avoids storing a redundant per-cell format.
@@ -1218,8 +1218,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								if (sourceFormula != null)
 								{
 									bool isShared;
-									矰 sourceFormulaInfo = sourceCells.Cells.Items[sourceCursor.Column].GetDependencyKind(GetWorkbookSet(), out isShared);
-									sourceFormula = new FormulaCore.㵆(context.CopyFormula(sourceFormula, sourceRow, sourceColumn, targetRow, targetColumn, sourceFormulaInfo, this, isShared));
+									FormulaScope sourceFormulaInfo = sourceCells.Cells.Items[sourceCursor.Column].GetDependencyKind(GetWorkbookSet(), out isShared);
+									sourceFormula = new FormulaCore.ParenNode(context.CopyFormula(sourceFormula, sourceRow, sourceColumn, targetRow, targetColumn, sourceFormulaInfo, this, isShared));
 								}
 								else if (hasSource)
 								{
@@ -1232,7 +1232,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								sourceFormula = base.GetCalcEngine().Intern(sourceFormula);
 								if (targetFormula != null)
 								{
-									targetFormula = new FormulaCore.㵆(targetFormula);
+									targetFormula = new FormulaCore.ParenNode(targetFormula);
 								}
 								else if (hasTarget)
 								{
@@ -1266,7 +1266,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								}
 								targetFormula = base.GetCalcEngine().Intern(targetFormula);
 								operands[0] = operands[1] = null;
-								targetFormula = base.GetCalcEngine().WrapResult(targetFormula, 矰.뽔, true);
+								targetFormula = base.GetCalcEngine().WrapResult(targetFormula, FormulaScope.Cell, true);
 								this.SetFormulaCell(targetRow, targetColumn, targetFormula);
 								changed = true;
 							}
@@ -1313,8 +1313,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						// source repetition.
 						if (runLength == targetRowCount && formatToApply == null && sourceColumn >= source.ckf.Length && sourceColumn >= source.cellBlocks.Length && targetColumn >= ckf.Length && targetColumn >= cellBlocks.Length)
 						{
-							int sourceStyleEnd = source.columnStyles.쓼(sourceColumn);
-							int targetStyleEnd = columnStyles.쓼(targetColumn);
+							int sourceStyleEnd = source.columnStyles.GetRunEnd(sourceColumn);
+							int targetStyleEnd = columnStyles.GetRunEnd(targetColumn);
 							int span = Math.Min(sourceStyleEnd - sourceColumn, targetStyleEnd - targetColumn);
 							columnIndex += Math.Min(span, sourceColumnCount - (sourceColumn - sourceLeft)) - 1;
 						}

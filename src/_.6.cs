@@ -522,14 +522,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
         int i = source.FindFirstFromRow(row1 - source.maxWidth + 1);
         if (i < cells.Length)
         {
-          叡<GridRect> found;
-          found = default(叡<GridRect>);
-          found.쎒();
+          StructList<GridRect> found;
+          found = default(StructList<GridRect>);
+          found.Initialize();
           while (cells[i].MinRow <= row2)
           {
             if (cells[i].IsWithin(row1, col1, row2, col2))
             {
-              found.식(cells[i]);
+              found.Add(cells[i]);
             }
             // Stops at the end of storage. 쓼 past the last slot yields cells.Length.
             if ((i = source.areas.NextPhysical(i)) >= cells.Length)
@@ -537,16 +537,16 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
               break;
             }
           }
-          if (found.얱() != 0)
+          if (found.GetCount() != 0)
           {
-            cells = found.쓼();
+            cells = found.GetItems();
             int row, column;
             for (row = destRow1; row <= destRow2; row += row2 - row1 + 1)
             {
               for (column = destCol1; column <= destCol2; column += col2 - col1 + 1)
               {
                 int x;
-                for (x = 0; x < found.얱(); ++x)
+                for (x = 0; x < found.GetCount(); ++x)
                 {
                   GridRect area = cells[x];
                   area.Offset(row - row1, column - col1);

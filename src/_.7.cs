@@ -1015,10 +1015,10 @@ internal partial class Worksheet
                     this.InternStyle();
                 CalcEngine engine = record.Workbook.ḥ();
                 if (firstSize != 0)
-                    this.formula1.SetFormula(engine, engine.ParseFormula(firstSize, record, (FormulaCore.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
+                    this.formula1.SetFormula(engine, engine.ParseFormula(firstSize, record, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, record.CurrentContext, false, true, false, false));
                 if (secondSize == 0)
                     return;
-                this.formula2.SetFormula(engine, engine.ParseFormula(secondSize, record, (FormulaCore.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
+                this.formula2.SetFormula(engine, engine.ParseFormula(secondSize, record, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, record.CurrentContext, false, true, false, false));
             }
         }
     }

@@ -856,7 +856,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                 return fill != null && fill.IsColorSet();
             }
 
-            internal partial class ConditionRule : 綘<ConditionRule>, IBaseEquatable<ConditionRule>
+            internal partial class ConditionRule : HashedItem<ConditionRule>, IBaseEquatable<ConditionRule>
             {
                 private CellRange cachedRange;
                 private GridRect cachedBounds;

@@ -21,7 +21,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				bool flag = A_0 != null;
 				if (flag)
 				{
-					A_0 = A_1.AdjustFormulaAt(this.Owner, 0, 0, 1, false, 矰.쀉, A_0);
+					A_0 = A_1.AdjustFormulaAt(this.Owner, 0, 0, 1, false, FormulaScope.Default, A_0);
 				}
 				return A_0;
 			}
@@ -31,7 +31,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				bool flag = A_0 != null;
 				if (flag)
 				{
-					A_0 = A_4.AdjustFormulaAt(this.Owner, A_1, A_2, A_3, true, 矰.쀉, A_0);
+					A_0 = A_4.AdjustFormulaAt(this.Owner, A_1, A_2, A_3, true, FormulaScope.Default, A_0);
 				}
 				return A_0;
 			}
@@ -223,13 +223,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				bool flag = num != 0;
 				if (flag)
 				{
-					this.Formula12.SetFormula(fju, fju.ParseFormula(num, A_0, (FormulaCore.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
+					this.Formula12.SetFormula(fju, fju.ParseFormula(num, A_0, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, A_0.CurrentContext, false, true, false, false));
 				}
 				A_0.Skip(4);
 				bool flag2 = num2 != 0;
 				if (flag2)
 				{
-					this.Formula22.SetFormula(fju, fju.ParseFormula(num2, A_0, (FormulaCore.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
+					this.Formula22.SetFormula(fju, fju.ParseFormula(num2, A_0, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, A_0.CurrentContext, false, true, false, false));
 				}
 				int num5 = ((BiffStreamBase)A_0).ReadUInt16();
 				for (int i = 0; i < num5; i++)
@@ -729,7 +729,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							return false;
 						}
 						number = value.dno;
-						bool flag8 = !浕.삾(number, this.Owner.ckd.Date1904);
+						bool flag8 = !DateSerial.IsValid(number, this.Owner.ckd.Date1904);
 						if (flag8)
 						{
 							return false;
@@ -900,7 +900,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					bool flag13 = this.CachedSheetVersion != fju.GetRecalcDepth() || this.CachedRow != A_0 || this.CachedColumn != A_1;
 					if (flag13)
 					{
-						FormulaCore.凇 reference = fju.Evaluate(this.Owner, qu, A_0, A_1, false);
+						FormulaCore.FormulaResult reference = fju.Evaluate(this.Owner, qu, A_0, A_1, false);
 						vm.state.PushSlot();
 						try
 						{
@@ -924,15 +924,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 									num4 = (num5 = 1);
 									num6 = reference.dre;
 									num7 = reference.dra;
-									source = reference.퉫();
+									source = reference.GetCells();
 								}
 								else if (kind == 7 || kind == 8)
 								{
-									num4 = reference.쑇();
-									num5 = reference.톶();
+									num4 = reference.GetRowCount();
+									num5 = reference.GetColumnCount();
 									num6 = reference.drf;
 									num7 = reference.drb;
-									source = reference.퉫();
+									source = reference.GetCells();
 								}
 							}
 							// Only a single row or single column gives items; any 2D area or
@@ -982,7 +982,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 										if (flag19)
 										{
 											vm.state.ResetStatus();
-											reference.쀉(ref vm.state, A_0, A_1, cell);
+											reference.GetItem(ref vm.state, A_0, A_1, cell);
 											bool flag20 = worksheet != null;
 											if (flag20)
 											{
@@ -1111,7 +1111,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				if (kind == FormulaCore.FormulaValueKind.Number)
 				{
-					FormulaCore.凇 under = vm.state.NextSegment;
+					FormulaCore.FormulaResult under = vm.state.NextSegment;
 					vm.state.SetSheet(this.Owner);
 					try
 					{
@@ -1527,7 +1527,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 	}
 
 	[System.Reflection.DefaultMember("Item")]
-	internal sealed class WorksheetIndexer : 綘<Worksheet>.뽔
+	internal sealed class WorksheetIndexer : HashedItem<Worksheet>.ItemHashSet
 	{
 		private Worksheet Sheet;
 

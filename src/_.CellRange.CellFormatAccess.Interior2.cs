@@ -7,7 +7,7 @@ internal partial class Worksheet
 	{
 		internal sealed partial class CellFormatAccess : RangeBase
 		{
-			internal sealed partial class Interior2 : 菵, IInterior
+			internal sealed partial class Interior2 : IStoredInterior, IInterior
 			{
 				/// <summary>
 				/// Pattern value zero marks a cell whose fill has never been set; Refresh and the
@@ -21,7 +21,7 @@ internal partial class Worksheet
 				/// Returns the gradient captured from the first cell of the range, or the value
 				/// left by Merge; Refresh first so it reflects the current selection.
 				/// </summary>
-				Fill.GradientFill 菵.쀉()
+				Fill.GradientFill IStoredInterior.GetGradient()
 				{
 					this.Refresh();
 					return this.GradientValue;
@@ -31,7 +31,7 @@ internal partial class Worksheet
 				/// Lets a caller edit the gradient of every cell: each cell's format is cloned, the
 				/// clone's gradient is edited, and the cell is repointed at the pooled result.
 				/// </summary>
-				void 菵.쀉(IGradientFillEdit target)
+				void IStoredInterior.EditGradient(IGradientFillEdit target)
 				{
 					this.CheckWorkbook();
 					this.Refresh();
@@ -157,13 +157,13 @@ internal partial class Worksheet
 					}
 				}
 
-				public ColorSpec 㐐()
+				public ColorSpec GetPatternColor()
 				{
 					this.Refresh();
 					return PatternColorValue;
 				}
 
-				public void 㓅(ColorSpec value)
+				public void SetPatternColor(ColorSpec value)
 				{
 					this.CheckWorkbook();
 					// A color spec for which the check is true clears the fill by setting the

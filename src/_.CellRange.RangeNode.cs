@@ -26,7 +26,7 @@ internal partial class Worksheet
 
 			private List<ConditionalFormat> conditionalFormats;
 
-			private List<羷> rules;
+			private List<Hyperlink> rules;
 
 			private List<DataValidationRule> validations;
 
@@ -71,11 +71,11 @@ internal partial class Worksheet
 				baseIndex = area.MinColumn;
 				// Each sheet listener's state is snapshotted so it can be restored with the rest
 				// of the range.
-				this.listenerStates = new FormatRecord[worksheet.listeners.얱()];
+				this.listenerStates = new FormatRecord[worksheet.listeners.GetCount()];
 				int areaIndex;
-				for (int i = 0; i < worksheet.listeners.얱(); i++)
+				for (int i = 0; i < worksheet.listeners.GetCount(); i++)
 				{
-					ActiveCellState listener = worksheet.listeners.식(i);
+					ActiveCellState listener = worksheet.listeners.GetItem(i);
 					this.listenerStates[i].activeCell = listener;
 					listener.GetSplit(out this.listenerStates[i].style, out this.listenerStates[i].borders);
 				}
@@ -122,7 +122,7 @@ internal partial class Worksheet
 						// once per area, to the widest slot first.
 						for (int column = Math.Min(area.MaxColumn, worksheet.cellBlocks.Length - 1); column >= area.MinColumn; column--)
 						{
-							if (!worksheet.cellBlocks[column].삾(area.MinRow, area.MaxRow))
+							if (!worksheet.cellBlocks[column].IsAllDefault(area.MinRow, area.MaxRow))
 							{
 								int slot = column - baseIndex;
 								// The array only grows; new entries are filled with empty blocks
@@ -136,11 +136,11 @@ internal partial class Worksheet
 									}
 									while (blockCount < grown.Length)
 									{
-										grown[blockCount++].뽔(worksheet.ckd.GetCellFormats(), (CellFormat)null, 1048575);
+										grown[blockCount++].InitializeStore(worksheet.ckd.GetCellFormats(), (CellFormat)null, 1048575);
 									}
 									this.cellBlocks = grown;
 								}
-								this.cellBlocks[slot].뽔(ref worksheet.cellBlocks[column], area.MinRow, area.MaxRow, firstRow, lastRow);
+								this.cellBlocks[slot].CopyRepeated(ref worksheet.cellBlocks[column], area.MinRow, area.MaxRow, firstRow, lastRow);
 							}
 						}
 						this.SaveCellBlocks(this.range.IsRowRange(), area.SpansAllColumns, ref worksheet.cellFormats, ref this.rowState, area.MinRow, area.MaxRow, 1048575);
@@ -172,15 +172,15 @@ internal partial class Worksheet
 					}
 					if ((options & RestoreOptions.Rules) != 0)
 					{
-						羷.ConditionalRules sheetRules = worksheet.cellRules;
-						for (int r = 0; r < ((羷.RuleList<羷>)sheetRules).쀉(); r++)
+						Hyperlink.ConditionalRules sheetRules = worksheet.cellRules;
+						for (int r = 0; r < ((Hyperlink.RuleList<Hyperlink>)sheetRules).GetCount(); r++)
 						{
-							羷 rule = sheetRules.뽔(r);
-							if (rule.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn))
+							Hyperlink rule = sheetRules.GetItem(r);
+							if (rule.Intersects(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn))
 							{
 								if (this.rules == null)
 								{
-									this.rules = new List<羷>();
+									this.rules = new List<Hyperlink>();
 								}
 								// A rule spanning several areas is captured only once; later areas
 								// skip rules already recorded.
@@ -189,7 +189,7 @@ internal partial class Worksheet
 									bool found = false;
 									for (int k = 0; k < this.rules.Count; k++)
 									{
-										if (this.rules[k].뽔(rule.식()))
+										if (this.rules[k].IsSameArea(rule.GetArea()))
 										{
 											found = true;
 											break;
@@ -200,7 +200,7 @@ internal partial class Worksheet
 										continue;
 									}
 								}
-								this.rules.Add(new 羷(sheetRules, rule.식(), rule));
+								this.rules.Add(new Hyperlink(sheetRules, rule.GetArea(), rule));
 							}
 						}
 					}
@@ -247,11 +247,11 @@ internal partial class Worksheet
 			{
 				if (rangeFlag || areaFlag)
 				{
-					if (saved.짯() == 0)
+					if (saved.GetCount() == 0)
 					{
-						saved.뽔(this.range.worksheet.ckd.GetCellFormats(), current.줺(), maxIndex);
+						saved.InitializeStore(this.range.worksheet.ckd.GetCellFormats(), current.GetDefaultFormat(), maxIndex);
 					}
-					saved.뽔(ref current, first, last, first, last);
+					saved.CopyRepeated(ref current, first, last, first, last);
 				}
 			}
 		}

@@ -869,7 +869,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 				{
 					if (translator != null)
 					{
-						this.Formula12.SetFormula(formatNumberProvider, translator.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, this.Owner, false));
+						this.Formula12.SetFormula(formatNumberProvider, translator.CopyFormula(formula, 0, 0, 0, 0, FormulaScope.Default, this.Owner, false));
 						translator.GetTargetEngine().EndParse();
 					}
 					else
@@ -880,7 +880,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 				{
 					if (translator != null)
 					{
-						Formula22.SetFormula(formatNumberProvider, translator.CopyFormula(formula, 0, 0, 0, 0, 矰.쀉, Owner, false));
+						Formula22.SetFormula(formatNumberProvider, translator.CopyFormula(formula, 0, 0, 0, 0, FormulaScope.Default, Owner, false));
 						translator.GetTargetEngine().EndParse();
 					}
 					else

@@ -135,7 +135,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 			}
 		}
 
-		internal class CellContext : 簮, IBaseEquatable<CellContext>
+		internal class CellContext : IdentityBase, IBaseEquatable<CellContext>
 		{
 			[System.Runtime.CompilerServices.SpecialName]
 			internal int GetRow()
@@ -201,7 +201,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ITabColorOwner
 				this.column = (short)column;
 			}
 
-			internal class CellKeyTable : 綘<CellContext>.뽔
+			internal class CellKeyTable : HashedItem<CellContext>.ItemHashSet
 			{
 				internal CellKeyTable() : base(7) {}
 

@@ -10,7 +10,7 @@ internal class ViewTracker
 {
 	private SheetViewLayout view;
 
-	private 헹 position;
+	private IntRect position;
 
 	private int savedLayoutRow;
 
@@ -71,7 +71,7 @@ internal class ViewTracker
 	/// </summary>
 	internal void Reset()
 	{
-		this.position = 헹.fvz;
+		this.position = IntRect.fvz;
 		this.savedLayoutRow = (this.savedLayoutColumn = 0);
 		this.savedRowScrollOffset = (this.savedColumnScrollOffset = 0);
 		this.savedPaneRow = (this.savedPaneColumn = 0);
@@ -96,10 +96,10 @@ internal class ViewTracker
 
 	internal void BeginTracking()
 	{
-		this.position = 헹.fvz;
+		this.position = IntRect.fvz;
 		// In this layout mode the start and its alternate come from the same view value, as do the
 		// end and its alternate, so both ranges begin identical.
-		if (this.view.SheetWindow().bmd() == 偝.삾)
+		if (this.view.SheetWindow().bmd() == LastLineFit.AllowOverflow)
 		{
 			this.rowTracker.Initialize(this.view.FirstRow(), this.view.FirstRow(), this.view.LastRow(), this.view.LastRow());
 			this.columnTracker.Initialize(this.view.FirstColumn(), this.view.FirstColumn(), this.view.LastColumn(), this.view.LastColumn());
@@ -187,12 +187,12 @@ internal class ViewTracker
 		return true;
 	}
 
-	internal 헹 GetPosition()
+	internal IntRect GetPosition()
 	{
 		return this.position;
 	}
 
-	internal void SetPosition(헹 value)
+	internal void SetPosition(IntRect value)
 	{
 		this.position = value;
 	}
@@ -221,16 +221,16 @@ internal class ViewTracker
 	/// Row movement wins: if rows moved, only the row coordinate is shifted and any column offset
 	/// is ignored. The column coordinate is shifted only when rows did not move.
 	/// </summary>
-	internal 헹 GetAdjustedPosition()
+	internal IntRect GetAdjustedPosition()
 	{
-		헹 result = this.position;
+		IntRect result = this.position;
 		if (this.RowsMoved())
 		{
-			result.숨(result.쑇() + this.rowTracker.GetOffset());
+			result.SetY(result.GetY() + this.rowTracker.GetOffset());
 		}
 		else if (this.ColumnsMoved())
 		{
-			result.식(result.쓼() + this.columnTracker.GetOffset());
+			result.SetX(result.GetX() + this.columnTracker.GetOffset());
 		}
 		return result;
 	}

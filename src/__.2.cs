@@ -196,7 +196,7 @@ internal partial class CellColumn : IStorageRelocator {
             return this.GetDependencies().GetChains();
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 矰 GetState() {
+        internal FormulaScope GetState() {
             bool found;
             return this.GetCells()[this.GetDataIndex()].GetDependencyKind(this.GetDependencies(), out found);
         }
@@ -703,7 +703,7 @@ internal partial class CellColumn : IStorageRelocator {
             this = default(CellColumn.ChainLink);
         }
         internal bool IsEmpty() {
-            return Owner == null && style == null && source == null && this.GetMode() == 0 && this.GetTag() == 0 && this.NeedsUpdate() == false && this.GetLevel() == 0 && this.GetState() == 玲.뽔;
+            return Owner == null && style == null && source == null && this.GetMode() == 0 && this.GetTag() == 0 && this.NeedsUpdate() == false && this.GetLevel() == 0 && this.GetState() == ChainLinkState.None;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CellColumn.Navigator ToCursor() {
@@ -1005,7 +1005,7 @@ internal partial class CellColumn : IStorageRelocator {
                 Cursor = Start - 1;
                 childLink = (parentLink = 0);
                 Generation = 0;
-                this.SetState(玲.뽔);
+                this.SetState(ChainLinkState.None);
             }
         }
         internal void 왦(int link) {

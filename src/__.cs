@@ -932,11 +932,11 @@ internal partial class CellColumn : IStorageRelocator
 									found = true;
 									// A link already in state 삾 is not queued again, so each one
 									// is deferred only once.
-									if (link.GetState() != 玲.삾)
+									if (link.GetState() != ChainLinkState.Deferred)
 									{
 										context.hasDeferred = true;
 										context.GetCursor().MoveBefore(head, linkIndex); // V1 뽔(int, int)
-										link.SetState(玲.삾);
+										link.SetState(ChainLinkState.Deferred);
 									}
 									if (mode != 0)
 									{

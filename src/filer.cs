@@ -621,9 +621,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				// sheetView elements beyond the number of listeners are ignored, and no reader
 				// call skips them.
-				if (this.viewIndex < this.sheet.listeners.얱())
+				if (this.viewIndex < this.sheet.listeners.GetCount())
 				{
-					this.sheet.listeners.식(this.viewIndex++).ReadSheetView(element);
+					this.sheet.listeners.GetItem(this.viewIndex++).ReadSheetView(element);
 				}
 			}
 			else if (a == "extLst")
@@ -741,7 +741,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				// A range ending at the last column (16383, zero-based) sets the trailing style
 				// for every column to the end, not a bounded range.
 				if (column.maxIndex == 16383)
-					this.sheet.columnStyles.쎒(style);
+					this.sheet.columnStyles.SetDefault(style);
 				else
 					this.sheet.columnStyles.SetRange(column.minIndex, column.maxIndex, style);
 				// Only widths that differ from the default are stored, which keeps the range store

@@ -251,7 +251,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					this.CheckRange();
 					if (cellBlocks != null) {
 						for (int i = 0; i < cellBlocks.Length; i++) {
-							cellBlocks[i].윛();
+							cellBlocks[i].Clear();
 						}
 
 						cellBlocks = null;
@@ -268,8 +268,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						cellSlots = null;
 					}
 
-					columnState.윛();
-					this.rowState.윛();
+					columnState.Clear();
+					this.rowState.Clear();
 					this.cellStoreCopy = null;
 					this.rules = null;
 					if (this.conditionalFormats != null) {
@@ -383,14 +383,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							// area's last column and the last saved column block, so areas wider
 							// than the saved blocks never index past them.
 							for (int column = Math.Min(area.MaxColumn, cellBlocks.Length + baseIndex - 1); column >= area.MinColumn; column--) {
-								if (!cellBlocks[column - baseIndex].삾(firstRow, lastRow)) {
+								if (!cellBlocks[column - baseIndex].IsAllDefault(firstRow, lastRow)) {
 									// The sheet's column block array is grown on demand before a
 									// saved block is copied into a column it does not yet cover.
 									if (column >= sheet.cellBlocks.Length) {
 										sheet.EnsureCellBlocks(column);
 									}
 
-									sheet.cellBlocks[column].뽔(ref cellBlocks[column - baseIndex], firstRow, lastRow, area.MinRow, area.MaxRow);
+									sheet.cellBlocks[column].CopyRepeated(ref cellBlocks[column - baseIndex], firstRow, lastRow, area.MinRow, area.MaxRow);
 								}
 							}
 						}
@@ -452,7 +452,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					}
 
 					if ((options & RestoreOptions.Rules) != 0) {
-						sheet.cellRules.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+						sheet.cellRules.RemoveInArea(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 					}
 
 					if ((options & RestoreOptions.Hyperlinks) != 0) {
@@ -480,7 +480,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 				if (this.rules != null) {
 					for (int i5 = 0; i5 < this.rules.Count; i5++) {
-						sheet.cellRules.삾(this.rules[i5]);
+						sheet.cellRules.Restore(this.rules[i5]);
 					}
 
 					this.rules = null;
@@ -670,11 +670,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			private void MergeCellBlocks(bool rangeFlag, bool areaFlag, ref CellBlock saved, ref CellBlock current, int first, int last, int maxIndex)
 			{
 				if (rangeFlag || areaFlag) {
-					if (current.짯() == 0) {
-						current.뽔(this.range.worksheet.ckd.GetCellFormats(), saved.줺(), maxIndex);
+					if (current.GetCount() == 0) {
+						current.InitializeStore(this.range.worksheet.ckd.GetCellFormats(), saved.GetDefaultFormat(), maxIndex);
 					}
 
-					current.뽔(ref saved, first, last, first, last);
+					current.CopyRepeated(ref saved, first, last, first, last);
 				}
 			}
 		}
@@ -867,7 +867,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal partial class FormatCondition : IFormatConditionRule, IFormatCondition, 菵, IInterior, IStoredFontColor, IFont
+		internal partial class FormatCondition : IFormatConditionRule, IFormatCondition, IStoredInterior, IInterior, IStoredFontColor, IFont
 		{
 			private bool isModifying;
 

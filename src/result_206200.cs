@@ -10,8 +10,8 @@ using SpreadsheetGear.Charts;
  private readonly PrintContext printContext;
  private readonly PagePrinter.HeaderFooterRenderer.HeaderRenderer header;
  private readonly PagePrinter.HeaderFooterRenderer.FooterRenderer footer;
- private 헹 pageBounds;
- private 헹 printableBounds;
+ private IntRect pageBounds;
+ private IntRect printableBounds;
  private PrintSection currentSection;
  private int hardMarginX;
  private int hardMarginY;
@@ -44,10 +44,10 @@ using SpreadsheetGear.Charts;
  internal void SetOffsetY(int value) {
  offsetY = value;
  }
- internal 헹 GetPageBounds() {
+ internal IntRect GetPageBounds() {
  return this.pageBounds;
  }
- internal 헹 GetPrintableBounds() {
+ internal IntRect GetPrintableBounds() {
  return this.printableBounds;
  }
  internal SpreadsheetGear.IPageSetup GetPageSetup() {
@@ -156,17 +156,17 @@ using SpreadsheetGear.Charts;
  // these calls below the shrink would place them inside the body area.
  header.SetPixelBox(this.printableBounds);
  footer.SetPixelBox(this.printableBounds);
- this.printableBounds.식(this.printableBounds.숨() + leftMargin);
- this.printableBounds.숨(this.printableBounds.삾() + topMargin);
- this.printableBounds.셳(this.printableBounds.쎒() - (leftMargin + rightMargin));
- this.printableBounds.삾(this.printableBounds.식() - (topMargin + bottomMargin));
- header.SetColumn(this.printableBounds.숨());
+ this.printableBounds.SetX(this.printableBounds.GetLeft() + leftMargin);
+ this.printableBounds.SetY(this.printableBounds.GetTop() + topMargin);
+ this.printableBounds.SetWidth(this.printableBounds.GetWidth() - (leftMargin + rightMargin));
+ this.printableBounds.SetHeight(this.printableBounds.GetHeight() - (topMargin + bottomMargin));
+ header.SetColumn(this.printableBounds.GetLeft());
  // The header starts headerMargin pixels below the page top and spans the body's width.
  header.SetRow(headerMargin);
- header.SetColumnCount(this.printableBounds.쎒());
+ header.SetColumnCount(this.printableBounds.GetWidth());
  header.SetRowCount(header.GetRowCount() - headerMargin);
- footer.SetColumn(this.printableBounds.숨());
- footer.SetColumnCount(this.printableBounds.쎒());
+ footer.SetColumn(this.printableBounds.GetLeft());
+ footer.SetColumnCount(this.printableBounds.GetWidth());
  // Only the footer's height shrinks. Its text is bottom-aligned, so it ends footerMargin pixels
  // above the page bottom.
  footer.SetRowCount(footer.GetRowCount() - footerMargin);
@@ -339,7 +339,7 @@ using SpreadsheetGear.Charts;
  // set for this part of the header or footer.
  textBeforePicture = text.ToString();
  picture = this.pictures.Acquire();
- picture.SetBounds(new 헹(0, 0, metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height)));
+ picture.SetBounds(new IntRect(0, 0, metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height)));
  picture.SetSource(metrics.CreateGraphicRenderer(graphic));
  continue;
  case '"':
@@ -427,29 +427,29 @@ using SpreadsheetGear.Charts;
  int pictureHeight;
  int pictureWidth;
  if (picture.HasDestinationRect()) {
- pictureHeight = picture.GetDestinationRect().식();
- pictureWidth = picture.GetDestinationRect().쎒();
+ pictureHeight = picture.GetDestinationRect().GetHeight();
+ pictureWidth = picture.GetDestinationRect().GetWidth();
  } else {
  pictureHeight = picture.GetRowCount();
  pictureWidth = picture.GetColumnCount();
  }
  string textAfterPicture = element.Text().Substring(textBeforePicture.Length, element.Text().Length - textBeforePicture.Length);
- 헹 bounds = element.GetPixelBox();
+ IntRect bounds = element.GetPixelBox();
  int alignedTop = element.VerticalAlignment() == SpreadsheetGear.VAlign.Bottom ? this.GetTop() + this.GetRowCount() - pictureHeight : this.GetTop();
- 헹 pictureBounds;
- pictureBounds = default(헹);
+ IntRect pictureBounds;
+ pictureBounds = default(IntRect);
  // A picture with no text is placed by the part's alignment. For example, a picture 100 pixels
  // wide centered in a 600-pixel part starts 250 pixels in.
  if (string.IsNullOrEmpty(textBeforePicture) && string.IsNullOrEmpty(textAfterPicture)) {
  switch (element.HorizontalAlignment()) {
  case SpreadsheetGear.HAlign.Center:
- pictureBounds = new 헹(bounds.숨() + bounds.쎒() / 2 - pictureWidth / 2, alignedTop, pictureWidth, pictureHeight);
+ pictureBounds = new IntRect(bounds.GetLeft() + bounds.GetWidth() / 2 - pictureWidth / 2, alignedTop, pictureWidth, pictureHeight);
  break;
  case SpreadsheetGear.HAlign.Right:
- pictureBounds = new 헹(bounds.숨() + bounds.쎒() - pictureWidth, alignedTop, pictureWidth, pictureHeight);
+ pictureBounds = new IntRect(bounds.GetLeft() + bounds.GetWidth() - pictureWidth, alignedTop, pictureWidth, pictureHeight);
  break;
  default:
- pictureBounds = new 헹(bounds.숨(), alignedTop, pictureWidth, pictureHeight);
+ pictureBounds = new IntRect(bounds.GetLeft(), alignedTop, pictureWidth, pictureHeight);
  break;
  }
  this.DrawPicture(context, picture, pictureBounds, graphic);
@@ -473,7 +473,7 @@ using SpreadsheetGear.Charts;
  lastLeading.FitToElement(context, cache);
  // The first trailing line may use only the width left beside the picture and the last leading
  // line.
- this.SplitTrailingText(context, trailing, cache, (int)(bounds.쎒() - pictureWidth - lastLeading.TextWidth()), textAfterPicture, out trailingLines, out firstTrailingLine);
+ this.SplitTrailingText(context, trailing, cache, (int)(bounds.GetWidth() - pictureWidth - lastLeading.TextWidth()), textAfterPicture, out trailingLines, out firstTrailingLine);
  firstTrailing.SetText(firstTrailingLine);
  firstTrailing.FitToElement(context, cache);
  trailing.SetText(trailingLines);
@@ -483,39 +483,39 @@ using SpreadsheetGear.Charts;
  // text, the picture and the trailing text, plus one pixel.
  if (verticalAlignment == SpreadsheetGear.VAlign.Bottom) {
  int totalHeight = (int)(leading.TextHeight() + pictureHeight + trailing.TextHeight()) + 1;
- bounds = new 헹(bounds.숨(), bounds.삾() + bounds.식() - totalHeight, bounds.쎒(), totalHeight);
+ bounds = new IntRect(bounds.GetLeft(), bounds.GetTop() + bounds.GetHeight() - totalHeight, bounds.GetWidth(), totalHeight);
  }
  if (!string.IsNullOrEmpty(leadingLines)) {
  leading.SetPixelBox(bounds);
  leading.Draw(context, cache);
  }
- pictureTop = (int)(bounds.삾() + leading.TextHeight());
+ pictureTop = (int)(bounds.GetTop() + leading.TextHeight());
  if (!string.IsNullOrEmpty(lastLeadingLine)) {
  int lineLeft;
  // The line beside the picture is placed so its bottom meets the picture's bottom.
- int lineTop = (int)(bounds.삾() + leading.TextHeight() + pictureHeight - (int)lastLeading.TextHeight());
- int lineWidth = bounds.쎒() - pictureWidth - (int)firstTrailing.TextWidth();
- int lineHeight = bounds.식();
+ int lineTop = (int)(bounds.GetTop() + leading.TextHeight() + pictureHeight - (int)lastLeading.TextHeight());
+ int lineWidth = bounds.GetWidth() - pictureWidth - (int)firstTrailing.TextWidth();
+ int lineHeight = bounds.GetHeight();
  switch (lastLeading.HorizontalAlignment()) {
  case SpreadsheetGear.HAlign.Center:
  // Centered parts center the row made of the last leading line, the picture and the first trailing
  // line as one unit. In 600 pixels with widths 100, 50 and 150, the row starts at 150, the picture
  // at 251 and the trailing line at 300. The line is then left-aligned within those bounds.
- lineLeft = (int)(bounds.숨() + (bounds.쎒() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth) / 2f);
- lastLeading.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = (int)(bounds.GetLeft() + (bounds.GetWidth() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth) / 2f);
+ lastLeading.SetPixelBox(new IntRect(lineLeft, lineTop, lineWidth, lineHeight));
  lastLeading.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
- pictureBounds = new 헹((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
+ pictureBounds = new IntRect((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  case SpreadsheetGear.HAlign.Right:
- lineLeft = (int)(bounds.숨() + bounds.쎒() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth);
- lastLeading.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = (int)(bounds.GetLeft() + bounds.GetWidth() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth);
+ lastLeading.SetPixelBox(new IntRect(lineLeft, lineTop, lineWidth, lineHeight));
  lastLeading.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
- pictureBounds = new 헹((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
+ pictureBounds = new IntRect((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  default:
- lineLeft = bounds.숨();
- lastLeading.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
- pictureBounds = new 헹((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
+ lineLeft = bounds.GetLeft();
+ lastLeading.SetPixelBox(new IntRect(lineLeft, lineTop, lineWidth, lineHeight));
+ pictureBounds = new IntRect((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  }
  lastLeading.FitToElement(context, cache);
@@ -523,32 +523,32 @@ using SpreadsheetGear.Charts;
  }
  if (!string.IsNullOrEmpty(firstTrailingLine)) {
  int lineLeft;
- int lineTop = (int)(bounds.삾() + leading.TextHeight() + pictureHeight - (int)firstTrailing.TextHeight());
- int lineWidth = bounds.쎒() - pictureWidth - (int)lastLeading.TextWidth();
- int lineHeight = bounds.식();
+ int lineTop = (int)(bounds.GetTop() + leading.TextHeight() + pictureHeight - (int)firstTrailing.TextHeight());
+ int lineWidth = bounds.GetWidth() - pictureWidth - (int)lastLeading.TextWidth();
+ int lineHeight = bounds.GetHeight();
  switch (firstTrailing.HorizontalAlignment()) {
  case SpreadsheetGear.HAlign.Center:
- lineLeft = (int)(bounds.숨() + (bounds.쎒() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth) / 2f + lastLeading.TextWidth() + pictureWidth);
- firstTrailing.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = (int)(bounds.GetLeft() + (bounds.GetWidth() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth) / 2f + lastLeading.TextWidth() + pictureWidth);
+ firstTrailing.SetPixelBox(new IntRect(lineLeft, lineTop, lineWidth, lineHeight));
  firstTrailing.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
  if (string.IsNullOrEmpty(lastLeadingLine)) {
  // With no leading line on the picture row, the picture sits one pixel left of the trailing line.
- pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
+ pictureBounds = new IntRect(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
  }
  break;
  case SpreadsheetGear.HAlign.Right:
- lineLeft = (int)(bounds.숨() + bounds.쎒() - firstTrailing.TextWidth());
- firstTrailing.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = (int)(bounds.GetLeft() + bounds.GetWidth() - firstTrailing.TextWidth());
+ firstTrailing.SetPixelBox(new IntRect(lineLeft, lineTop, lineWidth, lineHeight));
  firstTrailing.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
  if (string.IsNullOrEmpty(lastLeadingLine)) {
- pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
+ pictureBounds = new IntRect(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
  }
  break;
  default:
- lineLeft = bounds.숨() + (int)lastLeading.TextWidth() + pictureWidth;
- firstTrailing.SetPixelBox(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = bounds.GetLeft() + (int)lastLeading.TextWidth() + pictureWidth;
+ firstTrailing.SetPixelBox(new IntRect(lineLeft, lineTop, lineWidth, lineHeight));
  if (string.IsNullOrEmpty(lastLeadingLine)) {
- pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
+ pictureBounds = new IntRect(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
  }
  break;
  }
@@ -556,14 +556,14 @@ using SpreadsheetGear.Charts;
  firstTrailing.Draw(context, cache);
  }
  if (!string.IsNullOrEmpty(trailingLines)) {
- trailing.SetPixelBox(new 헹(bounds.숨(), (int)(bounds.삾() + leading.TextHeight() + pictureHeight), bounds.쎒(), (int)(trailing.TextHeight() + 1f)));
+ trailing.SetPixelBox(new IntRect(bounds.GetLeft(), (int)(bounds.GetTop() + leading.TextHeight() + pictureHeight), bounds.GetWidth(), (int)(trailing.TextHeight() + 1f)));
  trailing.Draw(context, cache);
  }
  this.DrawPicture(context, picture, pictureBounds, graphic);
  }
- private void DrawPicture(RenderContext context, PictureRenderer picture, 헹 bounds, SpreadsheetGear.Printing.IGraphic graphic) {
- picture.SetColumn(bounds.숨());
- picture.SetRow(bounds.삾());
+ private void DrawPicture(RenderContext context, PictureRenderer picture, IntRect bounds, SpreadsheetGear.Printing.IGraphic graphic) {
+ picture.SetColumn(bounds.GetLeft());
+ picture.SetRow(bounds.GetTop());
  // A cropped picture's shape is sized to the uncropped image and shifted up and left by the crop
  // amounts, so only the visible area lands at bounds. Image bounds are local or page-relative
  // depending on the group origin.
@@ -571,11 +571,11 @@ using SpreadsheetGear.Charts;
  RenderDevice metrics = context.GetDevice();
  int cropLeft = metrics.PointsToPixelsX(graphic.CropLeft);
  int cropTop = metrics.PointsToPixelsY(graphic.CropTop);
- picture.SetBounds(new 헹(bounds.숨() - cropLeft, bounds.삾() - cropTop, metrics.PointsToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.PointsToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom)));
+ picture.SetBounds(new IntRect(bounds.GetLeft() - cropLeft, bounds.GetTop() - cropTop, metrics.PointsToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.PointsToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom)));
  if (context.GetGraphicsState(this) == RenderPassState.셳) {
  picture.SetDestinationRect(cropLeft, cropTop, metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
  } else {
- picture.SetDestinationRect(bounds.숨(), bounds.삾(), metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
+ picture.SetDestinationRect(bounds.GetLeft(), bounds.GetTop(), metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
  }
  context.BeginGroup();
  context.EndSeries(picture);
@@ -589,8 +589,8 @@ using SpreadsheetGear.Charts;
  }
  private void SplitLeadingText(RenderContext context, TextBlock element, ScanContext cache, int pictureWidth, string text, out string leadingLines, out string lastLine) {
  int availableWidth = element.GetColumnCount();
- 헹 bounds = element.GetPixelBox();
- element.SetPixelBox(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ IntRect bounds = element.GetPixelBox();
+ element.SetPixelBox(new IntRect(bounds.GetLeft(), bounds.GetTop(), int.MaxValue, bounds.GetHeight()));
  leadingLines = null;
  lastLine = null;
  element.SetText(text);
@@ -612,7 +612,7 @@ using SpreadsheetGear.Charts;
  }
  buffer.Append(words[i]);
  element.SetText(buffer.ToString());
- element.SetPixelBox(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ element.SetPixelBox(new IntRect(bounds.GetLeft(), bounds.GetTop(), int.MaxValue, bounds.GetHeight()));
  element.FitToElement(context, cache);
  if (element.TextWidth() <= availableWidth) {
  line = element.Text();
@@ -627,7 +627,7 @@ using SpreadsheetGear.Charts;
  // The last line must also leave room for the picture.
  availableWidth -= pictureWidth;
  element.SetText(line);
- element.SetPixelBox(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ element.SetPixelBox(new IntRect(bounds.GetLeft(), bounds.GetTop(), int.MaxValue, bounds.GetHeight()));
  element.FitToElement(context, cache);
  if (element.TextWidth() <= availableWidth) {
  lastLine = line;
@@ -641,8 +641,8 @@ using SpreadsheetGear.Charts;
  element.SetPixelBox(bounds);
  }
  private void SplitTrailingText(RenderContext context, TextBlock element, ScanContext cache, int availableWidth, string text, out string remainder, out string firstLine) {
- 헹 bounds = element.GetPixelBox();
- element.SetPixelBox(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ IntRect bounds = element.GetPixelBox();
+ element.SetPixelBox(new IntRect(bounds.GetLeft(), bounds.GetTop(), int.MaxValue, bounds.GetHeight()));
  remainder = null;
  element.SetText(text);
  element.FitToElement(context, cache);
@@ -654,7 +654,7 @@ using SpreadsheetGear.Charts;
  element.SetText(null);
  for (int i = 0; i < words.Length; i++) {
  element.SetText(string.IsNullOrEmpty(element.Text()) ? words[i] : element.Text() + " " + words[i]);
- element.SetPixelBox(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ element.SetPixelBox(new IntRect(bounds.GetLeft(), bounds.GetTop(), int.MaxValue, bounds.GetHeight()));
  element.FitToElement(context, cache);
  if (!(element.TextWidth() <= availableWidth)) {
  break;
@@ -741,8 +741,8 @@ using SpreadsheetGear.Charts;
  double chartHeight = chartArea.GetHeight();
  int widthPixels = metrics.PointsToPixelsX(chartWidth);
  int heightPixels = metrics.PointsToPixelsY(chartHeight);
- 헹 chartBounds = new 헹(0, 0, widthPixels, heightPixels);
- 헹 fittedBounds;
+ IntRect chartBounds = new IntRect(0, 0, widthPixels, heightPixels);
+ IntRect fittedBounds;
  float scale;
  this.FitToBounds(chartBounds, this.printableBounds, out fittedBounds, out scale);
  // Zoom is divided by the fit scale for this page only and restored below, and each change
@@ -753,9 +753,9 @@ using SpreadsheetGear.Charts;
  zoom = fittedZoom;
  base.GetContext().InvalidateLayout();
  }
- this.SetOffsetX(fittedBounds.숨());
- base.SetOffsetY(fittedBounds.삾());
- renderer.SetSize(fittedBounds.쎒(), fittedBounds.식());
+ this.SetOffsetX(fittedBounds.GetLeft());
+ base.SetOffsetY(fittedBounds.GetTop());
+ renderer.SetSize(fittedBounds.GetWidth(), fittedBounds.GetHeight());
  if (base.HasOffset()) {
  context.SetOffset(this.GetOffsetX(), this.GetOffsetY());
  }
@@ -779,21 +779,21 @@ using SpreadsheetGear.Charts;
  private ChartImpl GetChartImpl() {
  return (ChartImpl)this.GetChart();
  }
- private void FitToBounds(헹 source, 헹 target, out 헹 fitted, out float scale) {
- float width = source.쎒();
- float height = source.식();
- float targetWidth = target.쎒();
- float targetHeight = target.식();
+ private void FitToBounds(IntRect source, IntRect target, out IntRect fitted, out float scale) {
+ float width = source.GetWidth();
+ float height = source.GetHeight();
+ float targetWidth = target.GetWidth();
+ float targetHeight = target.GetHeight();
  FloatPoint size;
  this.ScaleToFit(width, height, targetWidth, targetHeight, out size, out scale);
  float fittedWidth = size.X;
  float fittedHeight = size.Y;
  // The fitted size never exceeds the target, so half the difference centers it. In the example
  // above the chart sits 100 pixels below the target's top.
- float left = target.숨() + System.Math.Abs(fittedWidth - targetWidth) / 2f;
- float top = target.삾() + System.Math.Abs(fittedHeight - targetHeight) / 2f;
- 횮 rect = new 횮(left, top, fittedWidth, fittedHeight);
- fitted = 헹.뽔(rect);
+ float left = target.GetLeft() + System.Math.Abs(fittedWidth - targetWidth) / 2f;
+ float top = target.GetTop() + System.Math.Abs(fittedHeight - targetHeight) / 2f;
+ FloatRect rect = new FloatRect(left, top, fittedWidth, fittedHeight);
+ fitted = IntRect.FromRect(rect);
  }
  private void ScaleToFit(float width, float height, float targetWidth, float targetHeight, out FloatPoint size, out float scale) {
  // Takes the larger of the two ratios, so the scaled chart fits in both directions and keeps its
@@ -818,10 +818,10 @@ using SpreadsheetGear.Charts;
  LockableShapeTool IChartHost.CreateLockedTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) {
  return null;
  }
- 헹 IChartHost.GetBounds() {
- return 헹.fvz;
+ IntRect IChartHost.GetBounds() {
+ return IntRect.fvz;
  }
- 헹 IChartHost.Transform(헹 bounds, ShapeViewArea adjustment) {
+ IntRect IChartHost.Transform(IntRect bounds, ShapeViewArea adjustment) {
  return bounds;
  }
  ShapeSelection2 IChartHost.GetSelection() {
@@ -838,11 +838,11 @@ using SpreadsheetGear.Charts;
  internal class RangePagePrinter : PagePrinter, IWorksheetViewHost {
  private readonly System.Collections.Generic.List<GridView> views;
  private GridRect printArea;
- private 헹 titleCornerBounds;
- private 헹 titleRowsBounds;
- private 헹 titleColumnsBounds;
- private 헹 bodyBounds;
- private 헹 currentBounds;
+ private IntRect titleCornerBounds;
+ private IntRect titleRowsBounds;
+ private IntRect titleColumnsBounds;
+ private IntRect bodyBounds;
+ private IntRect currentBounds;
  private PrintRegion currentRegion;
  private bool expandColumns;
  private int titleFirstRow;
@@ -915,7 +915,7 @@ using SpreadsheetGear.Charts;
  internal PrintRegion GetCurrentRegion() {
  return this.currentRegion;
  }
- internal 헹 GetCurrentBounds() {
+ internal IntRect GetCurrentBounds() {
  return this.currentBounds;
  }
  protected override void PaginateCore(RenderContext context) {
@@ -941,40 +941,40 @@ using SpreadsheetGear.Charts;
  this.MeasureRegion(context, PrintRegion.Corner, bodyBounds, rowHeadingWidth, columnHeadingHeight);
  int titleWidth = this.GetView().ViewRight() + rowHeadingWidth;
  int titleHeight = this.GetView().ViewBottom() + columnHeadingHeight;
- int remainingWidth = bodyBounds.쎒() - titleWidth;
- int remainingHeight = bodyBounds.식() - titleHeight;
- this.titleColumnsBounds.셳(titleWidth);
- titleCornerBounds.셳(titleWidth);
- titleRowsBounds.삾(titleHeight);
- titleCornerBounds.삾(titleHeight);
+ int remainingWidth = bodyBounds.GetWidth() - titleWidth;
+ int remainingHeight = bodyBounds.GetHeight() - titleHeight;
+ this.titleColumnsBounds.SetWidth(titleWidth);
+ titleCornerBounds.SetWidth(titleWidth);
+ titleRowsBounds.SetHeight(titleHeight);
+ titleCornerBounds.SetHeight(titleHeight);
  // The body starts one pixel inside the title corner, so the two regions share a border line
  // instead of drawing two.
- bodyBounds.식(titleCornerBounds.셳() - 1);
- titleRowsBounds.식(bodyBounds.숨());
- bodyBounds.셳(remainingWidth);
- titleRowsBounds.셳(remainingWidth);
- bodyBounds.숨(titleCornerBounds.쀉() - 1);
- this.titleColumnsBounds.숨(bodyBounds.삾());
- bodyBounds.삾(remainingHeight);
- this.titleColumnsBounds.삾(remainingHeight);
+ bodyBounds.SetX(titleCornerBounds.GetRight() - 1);
+ titleRowsBounds.SetX(bodyBounds.GetLeft());
+ bodyBounds.SetWidth(remainingWidth);
+ titleRowsBounds.SetWidth(remainingWidth);
+ bodyBounds.SetY(titleCornerBounds.GetBottom() - 1);
+ this.titleColumnsBounds.SetY(bodyBounds.GetTop());
+ bodyBounds.SetHeight(remainingHeight);
+ this.titleColumnsBounds.SetHeight(remainingHeight);
  // With both kinds of titles, the headings belong to the title regions, so the body gets none.
  bodyHeadingWidth = bodyHeadingHeight = 0;
  } else {
  this.MeasureRegion(context, PrintRegion.TitleRows, bodyBounds, rowHeadingWidth, columnHeadingHeight);
- titleRowsBounds.삾(this.GetView().ViewBottom() + columnHeadingHeight);
- bodyBounds.숨(titleRowsBounds.쀉() - 1);
- bodyBounds.삾(bodyBounds.식() - titleRowsBounds.식());
+ titleRowsBounds.SetHeight(this.GetView().ViewBottom() + columnHeadingHeight);
+ bodyBounds.SetY(titleRowsBounds.GetBottom() - 1);
+ bodyBounds.SetHeight(bodyBounds.GetHeight() - titleRowsBounds.GetHeight());
  bodyHeadingHeight = 0;
  }
  } else if (titleColumnCount != 0) {
  this.MeasureRegion(context, PrintRegion.TitleColumns, bodyBounds, rowHeadingWidth, columnHeadingHeight);
- this.titleColumnsBounds.셳(this.GetView().ViewRight() + rowHeadingWidth);
- bodyBounds.식(this.titleColumnsBounds.셳() - 1);
- bodyBounds.셳(bodyBounds.쎒() - this.titleColumnsBounds.쎒());
+ this.titleColumnsBounds.SetWidth(this.GetView().ViewRight() + rowHeadingWidth);
+ bodyBounds.SetX(this.titleColumnsBounds.GetRight() - 1);
+ bodyBounds.SetWidth(bodyBounds.GetWidth() - this.titleColumnsBounds.GetWidth());
  bodyHeadingWidth = 0;
  }
  // If margins, headings or titles leave no body area, pagination cannot go on.
- if (bodyBounds.쎒() <= 0 || bodyBounds.식() <= 0) {
+ if (bodyBounds.GetWidth() <= 0 || bodyBounds.GetHeight() <= 0) {
  throw new System.Exception("Page margins or titles are too large for paper.");
  }
  pagesDown = 1;
@@ -985,7 +985,7 @@ using SpreadsheetGear.Charts;
  // row. The page total is therefore the first strip's height in pages times the number of strips.
  // Cancellation ends the count early with whatever was counted so far.
  while (!base.IsCancellationRequested()) {
- 헹 pageBody = bodyBounds;
+ IntRect pageBody = bodyBounds;
  int headingWidth = bodyHeadingWidth;
  int headingHeight = bodyHeadingHeight;
  // titleFirstRow is 0 without title rows, so this holds only on pages that start above the title
@@ -993,13 +993,13 @@ using SpreadsheetGear.Charts;
  // with the full column heading.
  if (currentRow < this.titleFirstRow) {
  headingHeight = columnHeadingHeight;
- pageBody.숨(titleRowsBounds.삾());
- pageBody.삾(pageBody.식() + titleRowsBounds.식());
+ pageBody.SetY(titleRowsBounds.GetTop());
+ pageBody.SetHeight(pageBody.GetHeight() + titleRowsBounds.GetHeight());
  }
  if (currentColumn < titleFirstColumn) {
  headingWidth = rowHeadingWidth;
- pageBody.식(this.titleColumnsBounds.숨());
- pageBody.셳(pageBody.쎒() + this.titleColumnsBounds.쎒());
+ pageBody.SetX(this.titleColumnsBounds.GetLeft());
+ pageBody.SetWidth(pageBody.GetWidth() + this.titleColumnsBounds.GetWidth());
  }
  // While expanding, the print area gains one column whenever the body still fits with the current
  // last column, and the count down restarts from the first row. Widening stops at column 16383 and
@@ -1070,27 +1070,27 @@ using SpreadsheetGear.Charts;
  bool morePages = true;
  SpreadsheetGear.IPageSetup setup = base.GetPageSetup();
  context.GetDevice();
- 헹 rowTitles = titleRowsBounds;
- 헹 columnTitles = this.titleColumnsBounds;
- 헹 body = bodyBounds;
+ IntRect rowTitles = titleRowsBounds;
+ IntRect columnTitles = this.titleColumnsBounds;
+ IntRect body = bodyBounds;
  int headingWidth = bodyHeadingWidth;
  int headingHeight = bodyHeadingHeight;
  int titleRows = this.titleRowCount;
  int titleColumns = titleColumnCount;
  if (currentRow < this.titleFirstRow) {
  headingHeight = columnHeadingHeight;
- body.숨(rowTitles.삾());
- columnTitles.숨(rowTitles.삾());
- body.삾(body.식() + rowTitles.식());
- columnTitles.삾(body.식());
+ body.SetY(rowTitles.GetTop());
+ columnTitles.SetY(rowTitles.GetTop());
+ body.SetHeight(body.GetHeight() + rowTitles.GetHeight());
+ columnTitles.SetHeight(body.GetHeight());
  titleRows = 0;
  }
  if (currentColumn < titleFirstColumn) {
  headingWidth = rowHeadingWidth;
- body.식(this.titleColumnsBounds.숨());
- rowTitles.식(this.titleColumnsBounds.숨());
- body.셳(body.쎒() + this.titleColumnsBounds.쎒());
- rowTitles.셳(body.쎒());
+ body.SetX(this.titleColumnsBounds.GetLeft());
+ rowTitles.SetX(this.titleColumnsBounds.GetLeft());
+ body.SetWidth(body.GetWidth() + this.titleColumnsBounds.GetWidth());
+ rowTitles.SetWidth(body.GetWidth());
  titleColumns = 0;
  }
  // Offsets are cleared before measuring, so a centering offset from the previous page does not
@@ -1102,10 +1102,10 @@ using SpreadsheetGear.Charts;
  // body 1000 pixels wide holding 600 pixels of cells and a 40-pixel heading gets an offset of 180.
  if (setup.CenterHorizontally | setup.CenterVertically) {
  if (setup.CenterHorizontally) {
- this.SetOffsetX(System.Math.Max((bodyBounds.쎒() - (this.GetView().RowScrollOffset() + headingWidth)) / 2, 0));
+ this.SetOffsetX(System.Math.Max((bodyBounds.GetWidth() - (this.GetView().RowScrollOffset() + headingWidth)) / 2, 0));
  }
  if (setup.CenterVertically) {
- base.SetOffsetY(System.Math.Max((bodyBounds.식() - (this.GetView().ColumnScrollOffset() + headingHeight)) / 2, 0));
+ base.SetOffsetY(System.Math.Max((bodyBounds.GetHeight() - (this.GetView().ColumnScrollOffset() + headingHeight)) / 2, 0));
  }
  }
  if (!measureOnly) {
@@ -1133,7 +1133,7 @@ using SpreadsheetGear.Charts;
  RenderPen pen = context.CreatePen(SpreadsheetGear.Colors.Black, context.GetLineScale());
  // The border box runs from the corner's top left to the content's right and bottom. Adding 0.5
  // before truncating rounds to the nearest pixel.
- context.DrawBox(pen, (int)(titleCornerBounds.숨() + 0.5f), (int)(titleCornerBounds.삾() + 0.5f), this.GetView().ContentRight() - titleCornerBounds.숨(), this.GetView().ContentBottom() - titleCornerBounds.삾());
+ context.DrawBox(pen, (int)(titleCornerBounds.GetLeft() + 0.5f), (int)(titleCornerBounds.GetTop() + 0.5f), this.GetView().ContentRight() - titleCornerBounds.GetLeft(), this.GetView().ContentBottom() - titleCornerBounds.GetTop());
  }
  if (base.HasOffset()) {
  context.SetOffset(-base.GetOffsetX(), -base.GetOffsetY());
@@ -1189,31 +1189,31 @@ using SpreadsheetGear.Charts;
  private SheetViewLayout GetView() {
  return this.GetCurrentView().GetLayout();
  }
- private void PrepareRegion(PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
+ private void PrepareRegion(PrintRegion region, IntRect bounds, int headingWidth, int headingHeight) {
  this.currentRegion = region;
  this.currentBounds = bounds;
- this.GetCurrentView().SetBounds(bounds.숨(), bounds.삾(), bounds.숨() + headingWidth, bounds.삾() + headingHeight, bounds.쎒() - headingWidth, bounds.식() - headingHeight);
+ this.GetCurrentView().SetBounds(bounds.GetLeft(), bounds.GetTop(), bounds.GetLeft() + headingWidth, bounds.GetTop() + headingHeight, bounds.GetWidth() - headingWidth, bounds.GetHeight() - headingHeight);
  this.GetCurrentView().GetScroller().AddFlags(InvalidatedViewParts.Layout, ChangeFlags.All, (PendingParts)InvalidateFlags.All);
  }
- private void MeasureRegion(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
+ private void MeasureRegion(RenderContext context, PrintRegion region, IntRect bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
  this.SetSurface(context, false);
  this.GetView().UpdateLayout(context.GetDevice());
  this.ResetSurface(context, false);
  }
- private bool RegionFits(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
+ private bool RegionFits(RenderContext context, PrintRegion region, IntRect bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
  this.SetSurface(context, false);
  bool fits = this.GetCurrentView().FitsInViewport(context);
  this.ResetSurface(context, false);
  return fits;
  }
- private void RenderRegion(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
+ private void RenderRegion(RenderContext context, PrintRegion region, IntRect bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
  this.SetSurface(context, true);
- context.SetOffset(bounds.숨(), bounds.삾());
+ context.SetOffset(bounds.GetLeft(), bounds.GetTop());
  this.GetCurrentView().Paint(context);
- context.SetOffset(-bounds.숨(), -bounds.삾());
+ context.SetOffset(-bounds.GetLeft(), -bounds.GetTop());
  this.ResetSurface(context, true);
  }
  RenderDevice IWorksheetViewHost.Ớ() {
@@ -1296,8 +1296,8 @@ using SpreadsheetGear.Charts;
  return printArea.MinRow;
  }
  }
- 偝 IWorksheetViewHost.bmd() {
- return 偝.뽔;
+ LastLineFit IWorksheetViewHost.bmd() {
+ return LastLineFit.WholeLinesOnly;
  }
  int IWorksheetViewHost.GetLeftColumn(bool frozen) {
  return 0;

@@ -16,12 +16,12 @@ state.Stats.NextStatistical(value);
 internal override void PostProcess(ref CalcEngine.CalcContext state) {
 state.Stats.NextStatistical();
 }
-internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 if (this.HasArrayArguments() || state.InJumpMode()) {
 bool savedFlag = state.IsJumping();
 int stackBase = state.SegmentIndex;
 state.PushSlot();
-凇 lookupValue = state.ActiveSegment;
+FormulaResult lookupValue = state.ActiveSegment;
 Formula2 argument = this.dji[0];
 if (argument.NeedsArrayCalc()) {
 argument.CalcArray(ref state, lookupValue);
@@ -36,9 +36,9 @@ state.RestoreIsJumping(savedFlag);
 }else {
 bool isArray = IsArrayResult(ref state, argument, lookupValue);
 state.PushSlot();
-凇 values = state.ActiveSegment;
+FormulaResult values = state.ActiveSegment;
 this.dji[1].Calc(ref state, values);
-凇 order = null;
+FormulaResult order = null;
 if (this.ChildCount() == 3) {
 state.PushSlot();
 order = state.ActiveSegment;
@@ -84,12 +84,12 @@ this.FindPosition(ref state, (CalcValue)state.ActiveSegment, state.ActiveSegment
 internal override bool SupportsOperator(int index) {
 return index == 1;
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 this.dji[0].Calc(ref state, result);
 state.PushSlot();
-凇 values = state.ActiveSegment;
+FormulaResult values = state.ActiveSegment;
 this.dji[1].Calc(ref state, values);
-凇 order = null;
+FormulaResult order = null;
 if (this.ChildCount() == 3) {
 state.PushSlot();
 order = state.ActiveSegment;
@@ -103,7 +103,7 @@ state.PopSlots(this.ChildCount() - 1);
 /// sorted in place on the Stats stack. A null or zero order counts from the largest value down; a
 /// non-zero order counts from the smallest value up.
 /// </summary>
-private void FindPosition(ref CalcEngine.CalcContext state, CalcValue result, 凇 lookupValue, 凇 values, 凇 order) {
+private void FindPosition(ref CalcEngine.CalcContext state, CalcValue result, FormulaResult lookupValue, FormulaResult values, FormulaResult order) {
 if (state.HasError) {
 result.SetValue(state.Error);
 }

@@ -3,66 +3,66 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// Integer pair value type; the default value counts as empty.
 /// </summary>
-internal struct sg_쫛
+internal struct IntPair
 {
 	private int eoc;
 
 	private int eod;
 
-	internal static readonly sg_쫛 eoe;
+	internal static readonly IntPair eoe;
 
 	[SpecialName]
-	public static bool 비(sg_쫛 A_0, sg_쫛 A_1)
+	public static bool AreEqual(IntPair A_0, IntPair A_1)
 	{
-		if (A_0.비() == A_1.비())
+		if (A_0.GetSecond() == A_1.GetSecond())
 		{
-			return A_0.빏() == A_1.빏();
+			return A_0.GetFirst() == A_1.GetFirst();
 		}
 		return false;
 	}
 
 	[SpecialName]
-	public static bool 븹(sg_쫛 A_0, sg_쫛 A_1)
+	public static bool AreNotEqual(IntPair A_0, IntPair A_1)
 	{
-		if (A_0.비() == A_1.비())
+		if (A_0.GetSecond() == A_1.GetSecond())
 		{
-			return A_0.빏() != A_1.빏();
+			return A_0.GetFirst() != A_1.GetFirst();
 		}
 		return true;
 	}
 
-	internal sg_쫛(int A_0, int A_1)
+	internal IntPair(int A_0, int A_1)
 	{
 		eoc = A_0;
 		eod = A_1;
 	}
 
 	[SpecialName]
-	internal int 빏()
+	internal int GetFirst()
 	{
 		return eoc;
 	}
 
 	[SpecialName]
-	internal void 비(int A_0)
+	internal void SetFirst(int A_0)
 	{
 		eoc = A_0;
 	}
 
 	[SpecialName]
-	internal int 비()
+	internal int GetSecond()
 	{
 		return eod;
 	}
 
 	[SpecialName]
-	internal void 븹(int A_0)
+	internal void SetSecond(int A_0)
 	{
 		eod = A_0;
 	}
 
 	[SpecialName]
-	internal bool 븹()
+	internal bool IsEmpty()
 	{
 		// Empty only when both fields are zero.
 		return eod == 0 && eoc == 0;

@@ -369,12 +369,12 @@ internal partial class FormulaCore
         return argument.EvaluateAsBool(ref state);
     }
 
-    internal static int EvaluateInt(ref CalcEngine.CalcContext state, 凇 argument)
+    internal static int EvaluateInt(ref CalcEngine.CalcContext state, FormulaResult argument)
     {
         return argument.ToInt(ref state);
     }
 
-    internal static double EvaluateDouble(ref CalcEngine.CalcContext state, 凇 argument)
+    internal static double EvaluateDouble(ref CalcEngine.CalcContext state, FormulaResult argument)
     {
         return argument.ToNumber(ref state);
     }
@@ -382,12 +382,12 @@ internal partial class FormulaCore
     /// <summary>
     /// defaultValue is not passed to dmc here, unlike the Formula2 overload.
     /// </summary>
-    internal static double EvaluateDouble(ref CalcEngine.CalcContext state, 凇 argument, double defaultValue)
+    internal static double EvaluateDouble(ref CalcEngine.CalcContext state, FormulaResult argument, double defaultValue)
     {
         return argument.ToNumber(ref state);
     }
 
-    internal static bool EvaluateBool(ref CalcEngine.CalcContext state, 凇 argument)
+    internal static bool EvaluateBool(ref CalcEngine.CalcContext state, FormulaResult argument)
     {
         return argument.ToBool(ref state);
     }

@@ -75,13 +75,13 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>The value as 矰 computes it, into the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			((CalcValue)result).SetValue(this.EvaluateBeta(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].EvaluateNumberOr(ref state, ref DefaultScale) : 1.0));
 		}
 
 		/// <summary>The array form: BETADIST or BETAINV spread over an array argument (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -89,7 +89,7 @@ internal partial class FormulaCore
 		/// <summary>The value from the arguments' slots, an omitted upper bound 1 as 菺 gives it.</summary>
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			凇[] values = state.SegmentArray;
+			FormulaResult[] values = state.SegmentArray;
 			result.SetValue(this.EvaluateBeta(ref state, values[index].ToNumber(ref state), values[index + 1].ToNumber(ref state), values[index + 2].ToNumber(ref state), (this.ChildCount() > 3) ? values[index + 3].ToNumber(ref state) : 0.0, (this.ChildCount() > 4 && !(this.GetChild(4) is BlankNode)) ? values[index + 4].ToNumber(ref state) : 1.0));
 		}
 		
@@ -112,7 +112,7 @@ internal partial class FormulaCore
 			return 273;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			((CalcValue)result).SetValue(BinomialDistribution(ref state, this.firstOperand.EvaluateAsInt(ref state), this.secondOperand.EvaluateAsInt(ref state), this.thirdOperand.EvaluateNumber(ref state), this.fourthOperand.EvaluateAsBool(ref state)));
 		}
@@ -215,7 +215,7 @@ internal partial class FormulaCore
 			}
 		}
 		
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			this.鳮(ref state, result, this.firstOperand, this.secondOperand, this.thirdOperand, this.fourthOperand);
 		}
@@ -227,7 +227,7 @@ internal partial class FormulaCore
 		/// function is spread over it (UpdateJumpOperators) and the array is the result, else the
 		/// function is evaluated once from the slots (CalcFromStack). An operand's error is the result.
 		/// </summary>
-		private void 鳮(ref CalcEngine.CalcContext state, 凇 result, Formula2 first, Formula2 second, Formula2 third, Formula2 fourth)
+		private void 鳮(ref CalcEngine.CalcContext state, FormulaResult result, Formula2 first, Formula2 second, Formula2 third, Formula2 fourth)
 		{
 			bool wasJumping = state.IsJumping();
 			int stackBase = state.SegmentIndex;
@@ -302,18 +302,18 @@ internal partial class FormulaCore
 			return 288;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			((CalcValue)result).SetValue(state.Ceiling(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
 		}
 		
-		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 left, 凇 right, CalcValue result)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult left, FormulaResult right, CalcValue result)
 		{
 			result.SetValue(state.Ceiling(left.ToNumber(ref state), right.ToNumber(ref state)));
 		}
 		
 		/// <summary>The array form: each argument in a slot of its own, CEILING spread over an array (搼 for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -364,15 +364,15 @@ internal partial class FormulaCore
 			return 125;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			// The info-type slot, and the reference slot when present, are taken from the state
 			// before evaluation. They are released again by the call at the end of this method.
 			state.PushSlot();
-			凇 infoType = state.ActiveSegment;
+			FormulaResult infoType = state.ActiveSegment;
 			infoType.MarkText();
 			state.PushSlot();
-			凇 reference = state.ActiveSegment;
+			FormulaResult reference = state.ActiveSegment;
 			dji[0].EvaluateText(ref state, ref infoType.dnp);
 			// With only one argument there is no reference, and EvaluateInfo then reports #N/A.
 			if (this.ChildCount() == 2)
@@ -401,11 +401,11 @@ internal partial class FormulaCore
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			state.PushSlot();
-			凇 infoType = state.ActiveSegment;
+			FormulaResult infoType = state.ActiveSegment;
 			infoType.MarkText();
 			state.SegmentArray[index].ToText(ref state, ref infoType.dnp);
 			state.PushSlot();
-			凇 reference = null;
+			FormulaResult reference = null;
 			if (this.ChildCount() == 2)
 			{
 				reference = state.SegmentArray[(index + 1)];
@@ -420,7 +420,7 @@ internal partial class FormulaCore
 		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
-		private void EvaluateInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer infoType, 凇 reference, CalcValue result)
+		private void EvaluateInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer infoType, FormulaResult reference, CalcValue result)
 		{
 			if (state.HasError)
 			{
@@ -429,7 +429,7 @@ internal partial class FormulaCore
 			Worksheet sheet;
 			// A missing reference, missing reference target or missing worksheet gives #N/A before
 			// any other check is made.
-			if (reference == null || reference.퉫() == null || (sheet = reference.퉫().cke) == null)
+			if (reference == null || reference.GetCells() == null || (sheet = reference.GetCells().cke) == null)
 			{
 				result.SetError(ref state, SpreadsheetGear.ValueError.NA);
 				return;
@@ -462,7 +462,7 @@ internal partial class FormulaCore
 				case 0:
 				{
 					result.SetValue("");
-					Worksheet owner = reference.퉫().cke;
+					Worksheet owner = reference.GetCells().cke;
 					// The workbook and sheet prefix is added only when the referenced sheet
 					// differs from the sheet returned by state.ActiveReferences.
 					if ((owner != null) && (owner != state.ActiveReferences))
@@ -671,18 +671,18 @@ internal partial class FormulaCore
 			return 274;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			((CalcValue)result).SetValue(state.ChiDist(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
 		
-		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 left, 凇 right, CalcValue result)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult left, FormulaResult right, CalcValue result)
 		{
 			result.SetValue(state.ChiDist(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
 		}
 		
 		/// <summary>The array form: each argument in a slot of its own, CHIDIST spread over an array (搼 for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -711,18 +711,18 @@ internal partial class FormulaCore
 			return 275;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			((CalcValue)result).SetValue(state.ChiInv(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
 		
-		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 left, 凇 right, CalcValue result)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult left, FormulaResult right, CalcValue result)
 		{
 			result.SetValue(state.ChiInv(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
 		}
 		
 		/// <summary>The array form: each argument in a slot of its own, CHIINV spread over an array (搼 for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
@@ -751,21 +751,21 @@ internal partial class FormulaCore
 			return 306;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			this.djn.Calc(ref state, result);
 			state.PushSlot();
-			凇 expected = state.ActiveSegment;
+			FormulaResult expected = state.ActiveSegment;
 			this.djo.Calc(ref state, expected);
 			((CalcValue)result).SetValue(鳮(ref state, result, expected));
 			state.PopSlot();
 		}
 		
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			this.djn.CalcArray(ref state, result);
 			state.PushSlot();
-			凇 expected = state.ActiveSegment;
+			FormulaResult expected = state.ActiveSegment;
 			this.djo.CalcArray(ref state, expected);
 			((CalcValue)result).SetValue(鳮(ref state, result, expected));
 			state.PopSlot();
@@ -773,7 +773,7 @@ internal partial class FormulaCore
 		
 		internal override void OnJump(ref CalcEngine.CalcContext state)
 		{
-			凇 actual;
+			FormulaResult actual;
 			if (this.IsJumpAble(ref state, false))
 			{
 				actual = state.SegmentArray[state.SegmentIndex - 1];
@@ -782,14 +782,14 @@ internal partial class FormulaCore
 			}
 		}
 
-		internal static double 鳮(ref CalcEngine.CalcContext state, 凇 actualRange, 凇 expectedRange)
+		internal static double 鳮(ref CalcEngine.CalcContext state, FormulaResult actualRange, FormulaResult expectedRange)
 		{
 			int actualRows = 1;
 			int actualColumns = 1;
-			actualRange.뽔(ref actualRows, ref actualColumns);
+			actualRange.GetSize(ref actualRows, ref actualColumns);
 			int expectedRows = 1;
 			int expectedColumns = 1;
-			expectedRange.뽔(ref expectedRows, ref expectedColumns);
+			expectedRange.GetSize(ref expectedRows, ref expectedColumns);
 			// A single-cell actual range, or a range whose cell count differs from the expected
 			// range, gives #N/A.
 			if ((actualRows > 1) || (actualColumns > 1))
@@ -797,8 +797,8 @@ internal partial class FormulaCore
 				if ((actualRows * actualColumns) == (expectedRows * expectedColumns))
 				{
 					state.PushPair();
-					凇 actualValue = state.SegmentArray[state.SegmentIndex - 1];
-					凇 expectedValue = state.ActiveSegment;
+					FormulaResult actualValue = state.SegmentArray[state.SegmentIndex - 1];
+					FormulaResult expectedValue = state.ActiveSegment;
 					double sum = 0.0;
 					bool sameShape = (actualRows == expectedRows) && (actualColumns == expectedColumns);
 					int count = 0;
@@ -806,10 +806,10 @@ internal partial class FormulaCore
 					{
 						for (int row = 0; row < actualRows; row++)
 						{
-							actualRange.쀉(ref state, row, column, (CalcValue)actualValue);
+							actualRange.GetItem(ref state, row, column, (CalcValue)actualValue);
 							if (sameShape)
 							{
-								expectedRange.쀉(ref state, row, column, (CalcValue)expectedValue);
+								expectedRange.GetItem(ref state, row, column, (CalcValue)expectedValue);
 							}
 							else
 							{
@@ -818,7 +818,7 @@ internal partial class FormulaCore
 								// against a 3x2 expected range maps row 1, column 0 to position 3,
 								// which is expected row 1, column 1.
 								int position = (row * actualColumns) + column;
-								expectedRange.쀉(ref state, position / expectedColumns, position % expectedColumns, (CalcValue)expectedValue);
+								expectedRange.GetItem(ref state, position / expectedColumns, position % expectedColumns, (CalcValue)expectedValue);
 							}
 							if (actualValue.IsNumberValue() && expectedValue.IsNumberValue())
 							{
@@ -860,7 +860,7 @@ internal partial class FormulaCore
 		{
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			// The selector is read as a number in 1..ChildCount-1, so it picks directly among
 			// dji[1] onward; a selector that gives an array spreads CHOOSE as its array form does.
@@ -885,7 +885,7 @@ internal partial class FormulaCore
 		
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			凇 selector = state.SegmentArray[index];
+			FormulaResult selector = state.SegmentArray[index];
 			int choice = selector.ToIntInRange(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
@@ -910,7 +910,7 @@ internal partial class FormulaCore
 			}
 		}
 		
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			Formula2 selector = dji[0];
 			selector.CalcArray(ref state, result);
@@ -925,7 +925,7 @@ internal partial class FormulaCore
 					for (int i = 1; i < this.ChildCount(); i++)
 					{
 						state.PushSlot();
-						凇 value = state.ActiveSegment;
+						FormulaResult value = state.ActiveSegment;
 						Formula2 argument = dji[i];
 						argument.CalcArray(ref state, value);
 						IsArrayResult(ref state, argument, value);
@@ -960,7 +960,7 @@ internal partial class FormulaCore
 			{
 				// V3 stored the state's error in the cell (state.龻(ref cell)); V1 stores a value through StoreTo.
 				state.PushSlot();
-				凇 error = state.ActiveSegment;
+				FormulaResult error = state.ActiveSegment;
 				error.SetErrorFrom(ref state);
 				error.StoreTo(ref state, ref cell, ref slot);
 				state.PopSlot();
@@ -1003,7 +1003,7 @@ internal partial class FormulaCore
 		
 		internal override void OnJump(ref CalcEngine.CalcContext state)
 		{
-			凇 selector = state.ActiveSegment;
+			FormulaResult selector = state.ActiveSegment;
 			if (this.IsSlotJumpAble(ref state, selector))
 			{
 				state.PopToken();
@@ -1098,12 +1098,12 @@ internal partial class FormulaCore
 		{
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			this.CalcArray(ref state, result);
 		}
 		
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			// With no arguments, the column numbers come from the current formula's own range. An
 			// array formula gets one entry per column, for example columns 4 to 6 give 5, 6 and 7.
@@ -1125,7 +1125,7 @@ internal partial class FormulaCore
 						range = new GridRect(0, state.currentCol);
 					}
 					int rowCount = range.ColumnCount;
-					ValueTable values = result.삾(1, rowCount);
+					ValueTable values = result.CreateArray(1, rowCount);
 					for (int i = 0; i < rowCount; i++)
 					{
 						values.GetItem(values.GetIndex(0, i)).SetValue((double) (range.MinColumn + i + 1));

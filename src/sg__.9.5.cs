@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 internal partial class FormulaCore {
 
-	internal sealed partial class IfFunction : 䒿 {
+	internal sealed partial class IfFunction : IfNode {
 		internal IfFunction(FormulaTokens.FormulaTokenCode token, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse) : base(token, 0, condition, whenTrue, whenFalse) {
 		}
 
@@ -57,7 +57,7 @@ internal partial class FormulaCore {
 		internal IndexFunction(FormulaTokens.FormulaTokenCode token, Formula2[] arguments) : base(token, (NodeFlags)16386, arguments, 29) {
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 			this.EvaluateArguments(ref state, result, false);
 		}
 
@@ -77,7 +77,7 @@ internal partial class FormulaCore {
 			state.SegmentArray[index].Index(ref state, row, column, area, this.ChildCount());
 		}
 
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 			this.EvaluateArguments(ref state, result, true);
 		}
 
@@ -112,7 +112,7 @@ internal partial class FormulaCore {
 			return false;
 		}
 
-		private void EvaluateArguments(ref CalcEngine.CalcContext state, 凇 result, bool asArray) {
+		private void EvaluateArguments(ref CalcEngine.CalcContext state, FormulaResult result, bool asArray) {
 			// A reference of several areas (a union, a name) gives its area-th area (Formula2.CalcArea),
 			// the first unless the area is given, which is evaluated before it; that area is area 1.
 			int areaLeft = 1;
@@ -124,7 +124,7 @@ internal partial class FormulaCore {
 			double area = 1.0;
 			if (this.ChildCount() >= 2) {
 				state.PushSlot();
-				凇 argument = state.ActiveSegment;
+				FormulaResult argument = state.ActiveSegment;
 				if (!asArray) {
 					this.dji[1].Calc(ref state, argument);
 				}
@@ -171,10 +171,10 @@ internal partial class FormulaCore {
 		internal IndirectFunction(FormulaTokens.FormulaTokenCode token, Formula2[] arguments) : base(token, (NodeFlags)57367, arguments, 148) {
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 			bool a1Style = true;
 			this.dji[0].Calc(ref state, result);
-			result.쟐(ref state);
+			result.ResolveToSingleValue(ref state);
 			if (this.ChildCount() > 1) {
 				a1Style = this.dji[1].EvaluateBoolOr(ref state, true);
 			}
@@ -192,13 +192,13 @@ internal partial class FormulaCore {
 		/// pause of the context (똣()/뺊() asked, eee()/eeg() around it; no build shows their bodies,
 		/// left out). Written as V1's 櫅 array paths do (TTestFunction.CalcArray).
 		/// </summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 			bool wasJumping = state.IsJumping();
 			int stackBase = state.SegmentIndex;
 			bool spread = false;
 			for (int i = 0; i < this.ChildCount(); i++) {
 				state.PushSlot();
-				凇 value = state.ActiveSegment;
+				FormulaResult value = state.ActiveSegment;
 				if (this.dji[i].NeedsArrayCalc()) {
 					this.dji[i].CalcArray(ref state, value);
 				}
@@ -227,8 +227,8 @@ internal partial class FormulaCore {
 		}
 
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target) {
-			凇 text = state.SegmentArray[index];
-			text.쟐(ref state);
+			FormulaResult text = state.SegmentArray[index];
+			text.ResolveToSingleValue(ref state);
 			bool a1Style = (this.ChildCount() > 1) ? state.SegmentArray[index + 1].ToBoolOr(ref state, true) : true;
 			if (!state.IsSuccess()) {
 				return;
@@ -238,7 +238,7 @@ internal partial class FormulaCore {
 				return;
 			}
 			state.PushSlot();
-			凇 reference = state.ActiveSegment;
+			FormulaResult reference = state.ActiveSegment;
 			((CalcValue)reference).SetValue(ref text.dnp);
 			if (state.IsSuccess()) {
 				EvaluateReference(ref state, reference, a1Style, true);
@@ -264,7 +264,7 @@ internal partial class FormulaCore {
 			return book.FindSheetByName(text);
 		}
 
-		private static void EvaluateReference(ref CalcEngine.CalcContext state, 凇 result, bool a1Style, bool asArray) {
+		private static void EvaluateReference(ref CalcEngine.CalcContext state, FormulaResult result, bool a1Style, bool asArray) {
 			꼖 workbooks = state.Engine;
 			Worksheet currentSheet = state.ActiveReferences;
 			Workbook currentBook = currentSheet.ckd;
@@ -389,9 +389,9 @@ internal partial class FormulaCore {
 			return 244;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 			state.PushSlot();
-			凇 key = state.ActiveSegment;
+			FormulaResult key = state.ActiveSegment;
 			key.MarkText();
 			djk.EvaluateText(ref state, ref key.dnp);
 			this.ReturnInfo(ref state, key.GetText(), result);
@@ -400,7 +400,7 @@ internal partial class FormulaCore {
 
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target) {
 			state.PushSlot();
-			凇 key = state.ActiveSegment;
+			FormulaResult key = state.ActiveSegment;
 			key.MarkText();
 			state.SegmentArray[index].ToText(ref state, ref key.dnp);
 			this.ReturnInfo(ref state, state.SegmentArray[index].GetText(), target);
@@ -518,16 +518,16 @@ internal partial class FormulaCore {
 			return 25;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 			((CalcValue)result).SetValue(state.Int(djk.EvaluateNumber(ref state)));
 		}
 
-		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 value, CalcValue target) {
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target) {
 			target.SetValue(state.Int(value.ToNumber(ref state)));
 		}
 
 		/// <summary>The array form: the argument in a slot of its own, INT spread over an array (柸 for each item).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 			CalcFromArguments(ref state, true, result);
 		}
 
@@ -546,7 +546,7 @@ internal partial class FormulaCore {
 		internal PaymentPartFunction(FormulaTokens.FormulaTokenCode token, Formula2[] arguments, int functionId) : base(token, (NodeFlags)16512, arguments, functionId) {
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 			((CalcValue)result).SetValue(this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
 		}
 
@@ -555,7 +555,7 @@ internal partial class FormulaCore {
 		}
 
 		/// <summary>The array form: each argument in a slot of its own, the function spread over an array (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 			CalcFromArguments(ref state, true, result);
 		}
 
@@ -619,14 +619,14 @@ internal partial class FormulaCore {
 			state.Stats.NextStatistical();
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 			this.dji[0].Calc(ref state, result);
 			this.ComputeRate(ref state, result, (this.ChildCount() == 2) ? this.dji[1].EvaluateNumber(ref state) : 0.1);
 			((CalcValue)result).SetValue(state.Accumulator);
 		}
 
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target) {
-			凇 values = state.SegmentArray[index];
+			FormulaResult values = state.SegmentArray[index];
 			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? state.SegmentArray[index + 1].ToNumber(ref state) : 0.1);
 			target.SetValue(state.Accumulator);
 		}
@@ -644,19 +644,19 @@ internal partial class FormulaCore {
 		}
 
 		/// <summary>The array form: spread over an array of guesses (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 			CalcFromArguments(ref state, true, result);
 		}
 
 		private void EvaluateRate(ref CalcEngine.CalcContext state) {
 			state.PushSlot();
-			凇 values = state.ActiveSegment;
+			FormulaResult values = state.ActiveSegment;
 			this.dji[0].Calc(ref state, values);
 			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? this.dji[1].EvaluateNumber(ref state) : 0.1);
 			state.PopSlot();
 		}
 
-		private void ComputeRate(ref CalcEngine.CalcContext state, 凇 values, double guess) {
+		private void ComputeRate(ref CalcEngine.CalcContext state, FormulaResult values, double guess) {
 			if (guess <= -1.0) {
 				state.Error = SpreadsheetGear.ValueError.Value;
 			}
@@ -672,16 +672,16 @@ internal partial class FormulaCore {
 			int start = state.Stats.Evaluations();
 			int rows = 1;
 			int columns = 1;
-			values.뽔(ref rows, ref columns);
+			values.GetSize(ref rows, ref columns);
 			if (rows == 1 || columns == 1) {
 				values.CalcArrayValue(ref state);
 			}
 			else {
 				state.PushSlot();
-				凇 cell = state.ActiveSegment;
+				FormulaResult cell = state.ActiveSegment;
 				for (int row = 0; row < rows; row++) {
 					for (int column = 0; column < columns; column++) {
-						values.쀉(ref state, row, column, (CalcValue)cell);
+						values.GetItem(ref state, row, column, (CalcValue)cell);
 						if (cell.IsNumberValue()) {
 							state.Stats.NextStatistical(cell.dno);
 						}

@@ -270,20 +270,20 @@ internal partial class Worksheet
 			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				return FormulaCore.凇.뽔(ref value);
+				return FormulaCore.FormulaResult.HashNumber(ref value);
 			case Worksheet.CellAlignmentKind.None:
 				return 0;
 			case Worksheet.CellAlignmentKind.Text:
-				return FormulaCore.凇.뽔(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
+				return FormulaCore.FormulaResult.HashText(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return 0;
 			case Worksheet.CellAlignmentKind.Logical:
-				return FormulaCore.凇.뽔(this.ToLogical(ref value));
+				return FormulaCore.FormulaResult.HashLogical(this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.ReportError(valueError);
-				return FormulaCore.凇.뽔(valueError);
+				return FormulaCore.FormulaResult.HashError(valueError);
 			}
 			default:
 				return 0;
@@ -454,52 +454,52 @@ internal partial class Worksheet
 			}
 		}
 
-		internal int 셳(ref CalcEngine.CalcContext context, FormulaCore.凇 operand, ref double value)
+		internal int 셳(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult operand, ref double value)
 		{
 			this.RefreshValue(ref context);
 			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				return -operand.쀉(ref context, ref value);
+				return -operand.CompareWithNumber(ref context, ref value);
 			case Worksheet.CellAlignmentKind.None:
-				return -operand.톶(ref context);
+				return -operand.CompareWithEmpty(ref context);
 			case Worksheet.CellAlignmentKind.Text:
-				return -operand.셳(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
+				return -operand.CompareWithText(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
-				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
+				return -operand.CompareWithEmptyText(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return -operand.셳(ref context, this.ToLogical(ref value));
+				return -operand.CompareWithLogical(ref context, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.ReportError(valueError);
-				return -operand.뽔(ref context, valueError);
+				return -operand.CompareWithError(ref context, valueError);
 			}
 			default:
 				return 0;
 			}
 		}
 
-		internal int 삾(ref CalcEngine.CalcContext context, FormulaCore.凇 operand, ref double value)
+		internal int 삾(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult operand, ref double value)
 		{
 			this.RefreshValue(ref context);
 			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				return -operand.뽔(ref context, ref value);
+				return -operand.CompareWithNumberForMatch(ref context, ref value);
 			case Worksheet.CellAlignmentKind.None:
-				return -operand.톶(ref context);
+				return -operand.CompareWithEmpty(ref context);
 			case Worksheet.CellAlignmentKind.Text:
-				return -operand.셳(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
+				return -operand.CompareWithText(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
-				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
+				return -operand.CompareWithEmptyText(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return -operand.셳(ref context, this.ToLogical(ref value));
+				return -operand.CompareWithLogical(ref context, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.ReportError(valueError);
-				return -operand.뽔(ref context, valueError);
+				return -operand.CompareWithError(ref context, valueError);
 			}
 			default:
 				return 0;
@@ -510,50 +510,50 @@ internal partial class Worksheet
 		/// These two variants skip this.식(ref context), so the caller must have refreshed the cell
 		/// first.
 		/// </summary>
-		internal int 쀉(ref CalcEngine.CalcContext context, FormulaCore.凇 operand, ref double value)
+		internal int 쀉(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult operand, ref double value)
 		{
 			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				return -operand.쀉(ref context, ref value);
+				return -operand.CompareWithNumber(ref context, ref value);
 			case Worksheet.CellAlignmentKind.None:
-				return -operand.톶(ref context);
+				return -operand.CompareWithEmpty(ref context);
 			case Worksheet.CellAlignmentKind.Text:
-				return -operand.셳(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
+				return -operand.CompareWithText(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
-				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
+				return -operand.CompareWithEmptyText(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return -operand.셳(ref context, this.ToLogical(ref value));
+				return -operand.CompareWithLogical(ref context, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.ReportError(valueError);
-				return -operand.뽔(ref context, valueError);
+				return -operand.CompareWithError(ref context, valueError);
 			}
 			default:
 				return 0;
 			}
 		}
 
-		internal int 뽔(ref CalcEngine.CalcContext context, FormulaCore.凇 operand, ref double value)
+		internal int 뽔(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult operand, ref double value)
 		{
 			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				return -operand.뽔(ref context, ref value);
+				return -operand.CompareWithNumberForMatch(ref context, ref value);
 			case Worksheet.CellAlignmentKind.None:
-				return -operand.톶(ref context);
+				return -operand.CompareWithEmpty(ref context);
 			case Worksheet.CellAlignmentKind.Text:
-				return -operand.셳(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
+				return -operand.CompareWithText(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
-				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
+				return -operand.CompareWithEmptyText(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return -operand.셳(ref context, this.ToLogical(ref value));
+				return -operand.CompareWithLogical(ref context, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.ReportError(valueError);
-				return -operand.뽔(ref context, valueError);
+				return -operand.CompareWithError(ref context, valueError);
 			}
 			default:
 				return 0;
@@ -665,7 +665,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal void 뽔(ref CalcEngine.CalcContext context, FormulaCore.凇 operand, FormulaCore.Formula2 writer, ref double value)
+		internal void 뽔(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult operand, FormulaCore.Formula2 writer, ref double value)
 		{
 			switch (this.GetValueKind())
 			{
@@ -1224,7 +1224,7 @@ internal partial class Worksheet
 			{
 				Worksheet sheet = target.Context;
 				bool shared;
-				矰 table = this.GetDependencyKind(source.Dependencies(), out shared);
+				FormulaScope table = this.GetDependencyKind(source.Dependencies(), out shared);
 				FormulaCore.Formula2 adjusted = copier.CopyFormula(formula, sourceRow, source.Epoch, targetRow, target.Epoch, table, sheet, shared);
 				if (adjusted == null)
 				{

@@ -464,7 +464,7 @@ internal static class MathUtil
         double difference = Math.Abs(left - right);
         // An absolute tolerance built from the decimal place count. Values closer than that
         // compare as equal, so this is not a total order.
-        double tolerance = 윛.쀉(decimals);
+        double tolerance = PowersOfTen.GetReciprocal(decimals);
         if (difference > tolerance)
         {
             // The negated comparison means a NaN operand that passes the tolerance check reports
@@ -886,7 +886,7 @@ internal static class MathUtil
         double difference = Math.Abs(left - right);
         // A relative tolerance, so the cutoff scales with the larger magnitude. With 1e6 and
         // 10^-digits equal to 1e-9, differences up to 1e-3 count as equal.
-        double tolerance = Math.Max(Math.Abs(left), Math.Abs(right)) * 윛.쀉(digits);
+        double tolerance = Math.Max(Math.Abs(left), Math.Abs(right)) * PowersOfTen.GetReciprocal(digits);
         if (difference > tolerance)
         {
             if (!(left < right))
@@ -1079,7 +1079,7 @@ internal static class MathUtil
         {
             exponent = Log10FromLog2((int)(highWord >> 20) - ExponentBias);
             // The binary estimate can fall one short, so the next power of ten decides.
-            if (value >= 윛.뽔(exponent + 1))
+            if (value >= PowersOfTen.Get(exponent + 1))
             {
                 exponent++;
             }
@@ -1088,7 +1088,7 @@ internal static class MathUtil
         exponent = Log10FromLog2(ExponentBias - (int)(highWord >> 20));
         // Below 1, the count starts low and climbs until the value is no longer below
         // 10^-exponent.
-        for (; value < 윛.쀉(exponent); exponent++)
+        for (; value < PowersOfTen.GetReciprocal(exponent); exponent++)
         {
         }
         return -exponent;
@@ -1358,13 +1358,13 @@ internal static class MathUtil
             {
                 return 0.0;
             }
-            return 윛.쀉(-exponent);
+            return PowersOfTen.GetReciprocal(-exponent);
         }
         if (exponent > 308)
         {
             return double.PositiveInfinity;
         }
-        return 윛.뽔(exponent);
+        return PowersOfTen.Get(exponent);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -1878,22 +1878,22 @@ internal static class MathUtil
             if (exponent < -308)
             {
                 // 10^-n for n past 308 underflows, so the division is done in two steps.
-                return value / 1.0E+308 / 윛.뽔(-exponent - 308);
+                return value / 1.0E+308 / PowersOfTen.Get(-exponent - 308);
             }
-            return value / 윛.뽔(-exponent);
+            return value / PowersOfTen.Get(-exponent);
         }
         if (exponent > 308)
         {
             // Multiplied in two steps so that 10^n is never built past double.MaxValue.
-            return value * 1.0E+308 * 윛.뽔(exponent - 308);
+            return value * 1.0E+308 * PowersOfTen.Get(exponent - 308);
         }
-        return value * 윛.뽔(exponent);
+        return value * PowersOfTen.Get(exponent);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void ScaleByPow10InPlace(ref double value, int exponent)
     {
-        value = ((exponent >= 0) ? ((exponent <= 308) ? (value * 윛.뽔(exponent)) : (value * 1.0E+308 * 윛.뽔(exponent - 308))) : ((exponent >= -308) ? (value / 윛.뽔(-exponent)) : (value / 1.0E+308 / 윛.뽔(-exponent - 308))));
+        value = ((exponent >= 0) ? ((exponent <= 308) ? (value * PowersOfTen.Get(exponent)) : (value * 1.0E+308 * PowersOfTen.Get(exponent - 308))) : ((exponent >= -308) ? (value / PowersOfTen.Get(-exponent)) : (value / 1.0E+308 / PowersOfTen.Get(-exponent - 308))));
     }
 
     /// <summary>

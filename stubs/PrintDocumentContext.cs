@@ -9,7 +9,7 @@ internal class PrintDocumentContext : PrintContext
 {
 	private readonly RenderContext context;
 
-	private readonly 헹 pageArea;
+	private readonly IntRect pageArea;
 
 	private readonly int hardMarginX;
 
@@ -21,7 +21,7 @@ internal class PrintDocumentContext : PrintContext
 
 	internal int LayoutInvalidations;
 
-	internal PrintDocumentContext(RenderContext context, 헹 pageArea, int hardMarginX, int hardMarginY)
+	internal PrintDocumentContext(RenderContext context, IntRect pageArea, int hardMarginX, int hardMarginY)
 	{
 		this.context = context;
 		this.pageArea = pageArea;
@@ -54,7 +54,7 @@ internal class PrintDocumentContext : PrintContext
 		return PageCount;
 	}
 
-	public void GetPageArea(out 헹 area, out int hardMarginX, out int hardMarginY)
+	public void GetPageArea(out IntRect area, out int hardMarginX, out int hardMarginY)
 	{
 		area = pageArea;
 		hardMarginX = this.hardMarginX;

@@ -32,5 +32,5 @@ internal class SystemDrawingDevice : MeasuringRenderDevice
 	internal override ShapeCanvas CreateAutoShapeCanvas(AutoShapeType autoShapeType) => Figure(autoShapeType.ToString());
 	internal override ShapeCanvas CreateAutoShapeCanvas(AutoShapeType autoShapeType, bool flip) => Figure(autoShapeType.ToString());
 	internal override ShapeCanvas CreateShapeCanvas(ShapeType shapeType) => Figure(shapeType.ToString());
-	internal override void DrawCanvas(ShapeCanvas canvas, 헹 bounds, double rotation, bool flipHorizontal, bool flipVertical) => canvas.AddRectangle(bounds);
+	internal override void DrawCanvas(ShapeCanvas canvas, IntRect bounds, double rotation, bool flipHorizontal, bool flipVertical) => canvas.AddRectangle(bounds);
 }

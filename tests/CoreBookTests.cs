@@ -70,9 +70,9 @@ public class CoreBookTests
 	[Fact]
 	public void PowersOfTenAreTheNearestDoublesNotReciprocalsOfThePowers()
 	{
-		Assert.Equal(1e308, 윛.뽔(308));
-		Assert.Equal(1e-23, 윛.쀉(23));
-		Assert.NotEqual(1.0 / 윛.뽔(23), 윛.쀉(23));
+		Assert.Equal(1e308, PowersOfTen.Get(308));
+		Assert.Equal(1e-23, PowersOfTen.GetReciprocal(23));
+		Assert.NotEqual(1.0 / PowersOfTen.Get(23), PowersOfTen.GetReciprocal(23));
 	}
 
 	[Fact]

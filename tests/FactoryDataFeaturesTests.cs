@@ -128,7 +128,7 @@ public class FactoryDataFeaturesTests
 			{
 				// The public hyperlink interface names no members; its address and tip are read inside.
 				Assert.Equal(2, s.Hyperlinks.Count);
-				羷 link = (羷)s.Cells["B2"].Hyperlinks[0];
+				Hyperlink link = (Hyperlink)s.Cells["B2"].Hyperlinks[0];
 				Assert.Equal("https://example.com/", link.address);
 				Assert.Equal("Open the site", link.screenTip);
 				Assert.Equal("Site", link.textToDisplay);

@@ -35,10 +35,10 @@ public class FactoryDrawingTests
 		var texts = context.Drawn.Where(item => item.Operation == "Text").ToList();
 		int height = worksheet.GetRowHeightPixels(device, 0);
 		Assert.Equal(new[] { "1,234.50", "Bold", "Third" }, texts.Select(item => item.Text));
-		Assert.InRange(texts[0].Bounds.숨(), lefts[0], lefts[1]);
-		Assert.InRange(texts[1].Bounds.숨(), lefts[1], lefts[2]);
-		Assert.InRange(texts[2].Bounds.숨(), lefts[0], lefts[1]);
-		Assert.InRange(texts[2].Bounds.삾(), 2 * height, 3 * height);
+		Assert.InRange(texts[0].Bounds.GetLeft(), lefts[0], lefts[1]);
+		Assert.InRange(texts[1].Bounds.GetLeft(), lefts[1], lefts[2]);
+		Assert.InRange(texts[2].Bounds.GetLeft(), lefts[0], lefts[1]);
+		Assert.InRange(texts[2].Bounds.GetTop(), 2 * height, 3 * height);
 	}
 
 	[Fact]
@@ -86,7 +86,7 @@ public class FactoryDrawingTests
 		// The fill covers B2 and the gridlines on its right and bottom, before the text is drawn.
 		int width = worksheet.GetColumnWidthPixels(device, 0), height = worksheet.GetRowHeightPixels(device, 0);
 		var fill = context.Drawn.Single(item => item.Color.ToArgb() == Colors.Blue.ToArgb());
-		Assert.Equal(new 헹(width, height, width + 1, height + 1), fill.Bounds);
+		Assert.Equal(new IntRect(width, height, width + 1, height + 1), fill.Bounds);
 		Assert.True(context.Drawn.IndexOf(fill) < context.Drawn.FindIndex(item => item.Text == "Blue"));
 	}
 
@@ -126,11 +126,11 @@ public class FactoryDrawingTests
 
 		var texts = context.Drawn.Where(item => item.Operation == "Text").ToList();
 		Assert.Equal(new[] { "Cell", "Note" }, texts.Select(item => item.Text));
-		Assert.Equal(PixelBounds(device, box).숨(), texts[1].Bounds.숨());
-		Assert.Equal(PixelBounds(device, box).삾(), texts[1].Bounds.삾());
+		Assert.Equal(PixelBounds(device, box).GetLeft(), texts[1].Bounds.GetLeft());
+		Assert.Equal(PixelBounds(device, box).GetTop(), texts[1].Bounds.GetTop());
 		// The sheet places a shape by its cell anchor: to a pixel of its place in points.
-		헹 drawn = context.Drawn.Single(item => item.Text == "Oval").Bounds, place = PixelBounds(device, oval);
-		Assert.All(new[] { drawn.숨() - place.숨(), drawn.삾() - place.삾(), drawn.쎒() - place.쎒(), drawn.식() - place.식() }, offset => Assert.InRange(offset, -1, 1));
+		IntRect drawn = context.Drawn.Single(item => item.Text == "Oval").Bounds, place = PixelBounds(device, oval);
+		Assert.All(new[] { drawn.GetLeft() - place.GetLeft(), drawn.GetTop() - place.GetTop(), drawn.GetWidth() - place.GetWidth(), drawn.GetHeight() - place.GetHeight() }, offset => Assert.InRange(offset, -1, 1));
 	}
 
 	[Fact]
@@ -153,17 +153,17 @@ public class FactoryDrawingTests
 		RenderDevice device = ((Worksheet)sheet).getZoomState();
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
-		헹 boxBounds = PixelBounds(device, box);
-		헹 chartBounds = PixelBounds(device, chartShape);
-		new ChartShapeHost(box).Render(context, new 헹(0, 0, 2000, 2000), boxBounds);
-		new ChartShapeHost(chartShape).Render(context, new 헹(0, 0, 2000, 2000), chartBounds);
+		IntRect boxBounds = PixelBounds(device, box);
+		IntRect chartBounds = PixelBounds(device, chartShape);
+		new ChartShapeHost(box).Render(context, new IntRect(0, 0, 2000, 2000), boxBounds);
+		new ChartShapeHost(chartShape).Render(context, new IntRect(0, 0, 2000, 2000), chartBounds);
 
 		var note = context.Drawn.Single(item => item.Text == "Note");
-		Assert.Equal(boxBounds.숨(), note.Bounds.숨());
-		Assert.Equal(boxBounds.삾(), note.Bounds.삾());
+		Assert.Equal(boxBounds.GetLeft(), note.Bounds.GetLeft());
+		Assert.Equal(boxBounds.GetTop(), note.Bounds.GetTop());
 		var title = context.Drawn.Single(item => item.Text == "Totals");
-		Assert.InRange(title.Bounds.숨() + title.Bounds.쎒() / 2, chartBounds.숨() + chartBounds.쎒() / 2 - 2, chartBounds.숨() + chartBounds.쎒() / 2 + 2);
-		Assert.InRange(title.Bounds.삾(), chartBounds.삾(), chartBounds.삾() + chartBounds.식() / 4);
+		Assert.InRange(title.Bounds.GetLeft() + title.Bounds.GetWidth() / 2, chartBounds.GetLeft() + chartBounds.GetWidth() / 2 - 2, chartBounds.GetLeft() + chartBounds.GetWidth() / 2 + 2);
+		Assert.InRange(title.Bounds.GetTop(), chartBounds.GetTop(), chartBounds.GetTop() + chartBounds.GetHeight() / 4);
 		// The plot is drawn before the title and the legend: its three columns stand on one
 		// baseline inside the chart, as tall as 1, 2 and 3; the legend's key has their colour.
 		int titleIndex = context.Drawn.IndexOf(title);
@@ -172,11 +172,11 @@ public class FactoryDrawingTests
 		Assert.Equal(3, columns.Count);
 		Assert.All(columns, column => Assert.Equal(key.Color, column.Color));
 		Assert.NotEqual(0, key.Color.ToArgb());
-		Assert.True(key.Bounds.식() > 0);
-		Assert.All(columns, column => Assert.True(chartBounds.삾(column.Bounds.숨(), column.Bounds.삾())));
-		Assert.All(columns, column => Assert.Equal(columns[0].Bounds.쀉(), column.Bounds.쀉()));
-		Assert.InRange(columns[1].Bounds.식(), 2 * columns[0].Bounds.식() - 2, 2 * columns[0].Bounds.식() + 2);
-		Assert.InRange(columns[2].Bounds.식(), 3 * columns[0].Bounds.식() - 2, 3 * columns[0].Bounds.식() + 2);
+		Assert.True(key.Bounds.GetHeight() > 0);
+		Assert.All(columns, column => Assert.True(chartBounds.Contains(column.Bounds.GetLeft(), column.Bounds.GetTop())));
+		Assert.All(columns, column => Assert.Equal(columns[0].Bounds.GetBottom(), column.Bounds.GetBottom()));
+		Assert.InRange(columns[1].Bounds.GetHeight(), 2 * columns[0].Bounds.GetHeight() - 2, 2 * columns[0].Bounds.GetHeight() + 2);
+		Assert.InRange(columns[2].Bounds.GetHeight(), 3 * columns[0].Bounds.GetHeight() - 2, 3 * columns[0].Bounds.GetHeight() + 2);
 	}
 
 	[Fact]
@@ -198,12 +198,12 @@ public class FactoryDrawingTests
 		RenderDevice device = ((Worksheet)sheet).getZoomState();
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
-		헹 chartBounds = PixelBounds(device, chartShape);
-		new ChartShapeHost(chartShape).Render(context, new 헹(0, 0, 2000, 2000), chartBounds);
+		IntRect chartBounds = PixelBounds(device, chartShape);
+		new ChartShapeHost(chartShape).Render(context, new IntRect(0, 0, 2000, 2000), chartBounds);
 		var columns = context.Drawn.Where(item => item.Operation == "FillShape").ToList();
 		Assert.Equal(2, columns.Count);
-		Assert.All(columns, column => Assert.InRange(column.Bounds.숨(), chartBounds.숨() + chartBounds.쎒() / 2, chartBounds.숨() + chartBounds.쎒() * 5 / 6));
-		Assert.All(columns, column => Assert.InRange(column.Bounds.숨() + column.Bounds.쎒(), chartBounds.숨() + chartBounds.쎒() / 2, chartBounds.숨() + chartBounds.쎒() * 5 / 6));
+		Assert.All(columns, column => Assert.InRange(column.Bounds.GetLeft(), chartBounds.GetLeft() + chartBounds.GetWidth() / 2, chartBounds.GetLeft() + chartBounds.GetWidth() * 5 / 6));
+		Assert.All(columns, column => Assert.InRange(column.Bounds.GetLeft() + column.Bounds.GetWidth(), chartBounds.GetLeft() + chartBounds.GetWidth() / 2, chartBounds.GetLeft() + chartBounds.GetWidth() * 5 / 6));
 		Assert.Equal(150, chart.PlotArea.Left, 1);
 		Assert.Equal(100, chart.PlotArea.Width, 1);
 	}
@@ -228,7 +228,7 @@ public class FactoryDrawingTests
 		context.Initialize(device, false, false);
 		foreach (IShape shape in shapes)
 		{
-			new ChartShapeHost(shape).Render(context, new 헹(0, 0, 2000, 2000), PixelBounds(device, shape));
+			new ChartShapeHost(shape).Render(context, new IntRect(0, 0, 2000, 2000), PixelBounds(device, shape));
 		}
 
 		var drawn = context.Drawn.Where(item => item.Operation == "FillPath" || item.Text == "PictureRenderer").ToList();
@@ -236,9 +236,9 @@ public class FactoryDrawingTests
 		Assert.Equal(shapes.Select(shape => PixelBounds(device, shape)), drawn.Select(item => item.Bounds));
 	}
 
-	private static 헹 PixelBounds(RenderDevice device, IShape shape)
+	private static IntRect PixelBounds(RenderDevice device, IShape shape)
 	{
-		return new 헹(device.PointsToPixelsX(shape.Left), device.PointsToPixelsY(shape.Top), device.PointsToPixelsX(shape.Width), device.PointsToPixelsY(shape.Height));
+		return new IntRect(device.PointsToPixelsX(shape.Left), device.PointsToPixelsY(shape.Top), device.PointsToPixelsX(shape.Width), device.PointsToPixelsY(shape.Height));
 	}
 
 	[Fact]
@@ -263,7 +263,7 @@ public class FactoryDrawingTests
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
 		context.SetResolution(device.GetDpiX(), device.GetDpiY());
-		헹 paper = new 헹(0, 0, (int)(11 * context.GetDpiX()), (int)(8.5 * context.GetDpiY()));
+		IntRect paper = new IntRect(0, 0, (int)(11 * context.GetDpiX()), (int)(8.5 * context.GetDpiY()));
 		PrintDocumentContext printContext = new PrintDocumentContext(context, paper, 0, 0);
 		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, printContext, false);
 		printer.Paginate(context);
@@ -277,7 +277,7 @@ public class FactoryDrawingTests
 
 		// Rows 41 to 100 do not fit one page: the body holds as many whole rows as its height
 		// allows (the page less the top and bottom margins).
-		int body = paper.식() - (int)System.Math.Round(54 * context.GetDpiY() / 72) - (int)System.Math.Round(setup.BottomMargin * context.GetDpiY() / 72);
+		int body = paper.GetHeight() - (int)System.Math.Round(54 * context.GetDpiY() / 72) - (int)System.Math.Round(setup.BottomMargin * context.GetDpiY() / 72);
 		int split = 40 + body / worksheet.GetRowHeightPixels(device, 0);
 		string[] rows = { "1:20", "21:40", "41:" + split, split + 1 + ":100" };
 		string[] expected = new[] { "A:D", "E:H" }.SelectMany(columns => rows.Select(span => columns.Split(':')[0] + span.Split(':')[0] + ":" + columns.Split(':')[1] + span.Split(':')[1])).ToArray();
@@ -307,7 +307,7 @@ public class FactoryDrawingTests
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
 		context.SetResolution(device.GetDpiX(), device.GetDpiY());
-		PrintDocumentContext printContext = new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0);
+		PrintDocumentContext printContext = new PrintDocumentContext(context, new IntRect(0, 0, 816, 1056), 0, 0);
 		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, printContext, false);
 		printer.Paginate(context);
 		printer.Reset();
@@ -317,13 +317,13 @@ public class FactoryDrawingTests
 		var texts = context.Drawn.Where(item => item.Operation == "Text").ToList();
 		var one = texts.Single(item => item.Text == "One");
 		var quarter = texts.Single(item => item.Text == "25%");
-		Assert.InRange(one.Bounds.숨(), inch, inch + width);
-		Assert.InRange(one.Bounds.삾(), inch, inch + height);
-		Assert.InRange(quarter.Bounds.셳(), inch + 2 * width, inch + 3 * width);
-		Assert.InRange(quarter.Bounds.삾(), inch + height, inch + 2 * height);
+		Assert.InRange(one.Bounds.GetLeft(), inch, inch + width);
+		Assert.InRange(one.Bounds.GetTop(), inch, inch + height);
+		Assert.InRange(quarter.Bounds.GetRight(), inch + 2 * width, inch + 3 * width);
+		Assert.InRange(quarter.Bounds.GetTop(), inch + height, inch + 2 * height);
 		var title = texts.Single(item => item.Text == "Totals");
-		Assert.InRange(title.Bounds.숨(), inch + device.PointsToPixelsX(20), inch + device.PointsToPixelsX(220));
-		Assert.InRange(title.Bounds.삾(), inch + device.PointsToPixelsY(60), inch + device.PointsToPixelsY(180));
+		Assert.InRange(title.Bounds.GetLeft(), inch + device.PointsToPixelsX(20), inch + device.PointsToPixelsX(220));
+		Assert.InRange(title.Bounds.GetTop(), inch + device.PointsToPixelsY(60), inch + device.PointsToPixelsY(180));
 	}
 
 	[Fact]
@@ -345,7 +345,7 @@ public class FactoryDrawingTests
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
 		context.SetResolution(device.GetDpiX(), device.GetDpiY());
-		PrintDocumentContext printContext = new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0);
+		PrintDocumentContext printContext = new PrintDocumentContext(context, new IntRect(0, 0, 816, 1056), 0, 0);
 		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, printContext, false);
 		printer.Paginate(context);
 		printer.Reset();
@@ -374,17 +374,17 @@ public class FactoryDrawingTests
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
 		context.SetResolution(device.GetDpiX(), device.GetDpiY());
-		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0), false);
+		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, new PrintDocumentContext(context, new IntRect(0, 0, 816, 1056), 0, 0), false);
 		printer.Paginate(context);
 		printer.Reset();
 		printer.RenderPage(context);
 
 		int inch = (int)device.GetDpiX(), width = worksheet.GetColumnWidthPixels(device, 0), height = worksheet.GetRowHeightPixels(device, 0);
-		헹 frame = context.Drawn.Single(item => item.Operation == "DrawBox").Bounds;
-		Assert.Equal(inch, frame.숨());
-		Assert.Equal(inch, frame.삾());
-		Assert.InRange(frame.쎒(), 2 * width, 2 * width + 1);
-		Assert.InRange(frame.식(), 3 * height, 3 * height + 1);
+		IntRect frame = context.Drawn.Single(item => item.Operation == "DrawBox").Bounds;
+		Assert.Equal(inch, frame.GetLeft());
+		Assert.Equal(inch, frame.GetTop());
+		Assert.InRange(frame.GetWidth(), 2 * width, 2 * width + 1);
+		Assert.InRange(frame.GetHeight(), 3 * height, 3 * height + 1);
 	}
 
 	[Fact]
@@ -402,7 +402,7 @@ public class FactoryDrawingTests
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
 		context.SetResolution(device.GetDpiX(), device.GetDpiY());
-		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0), false);
+		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, new PrintDocumentContext(context, new IntRect(0, 0, 816, 1056), 0, 0), false);
 		printer.Paginate(context);
 		printer.Reset();
 		printer.RenderPage(context);
@@ -410,12 +410,12 @@ public class FactoryDrawingTests
 		// Each line is a box of its colour: grey gridlines down the column edges, B2's red border round B2.
 		int inch = (int)device.GetDpiX(), width = worksheet.GetColumnWidthPixels(device, 0), height = worksheet.GetRowHeightPixels(device, 0);
 		var lines = context.Drawn.Where(item => item.Text == "LayoutElement").ToList();
-		var grid = lines.Where(line => line.Color.ToArgb() == ChartUtil.DefaultGrayColor.ToArgb() && line.Bounds.쎒() == 1);
-		Assert.Equal(new[] { inch, inch + width, inch + 2 * width }, grid.Select(line => line.Bounds.숨()).Distinct());
+		var grid = lines.Where(line => line.Color.ToArgb() == ChartUtil.DefaultGrayColor.ToArgb() && line.Bounds.GetWidth() == 1);
+		Assert.Equal(new[] { inch, inch + width, inch + 2 * width }, grid.Select(line => line.Bounds.GetLeft()).Distinct());
 		var red = lines.Where(line => line.Color.ToArgb() == Colors.Red.ToArgb()).ToList();
 		Assert.Equal(4, red.Count);
-		Assert.Equal((inch + width, inch + 2 * width), (red.Min(line => line.Bounds.숨()), red.Max(line => line.Bounds.숨())));
-		Assert.Equal((inch + height, inch + 2 * height), (red.Min(line => line.Bounds.삾()), red.Max(line => line.Bounds.삾())));
+		Assert.Equal((inch + width, inch + 2 * width), (red.Min(line => line.Bounds.GetLeft()), red.Max(line => line.Bounds.GetLeft())));
+		Assert.Equal((inch + height, inch + 2 * height), (red.Min(line => line.Bounds.GetTop()), red.Max(line => line.Bounds.GetTop())));
 	}
 
 	// A page ends where the next page of its strip starts, or at the print area's end (H100).

@@ -198,7 +198,7 @@ public class FactoryRangeTests
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
 		context.SetResolution(device.GetDpiX(), device.GetDpiY());
-		PrintDocumentContext printContext = new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0);
+		PrintDocumentContext printContext = new PrintDocumentContext(context, new IntRect(0, 0, 816, 1056), 0, 0);
 		IRange printArea = sheet.Names["Print_Area"].RefersToRange;
 		Assert.Equal(2, printArea.AreaCount);
 		string[][] pages = { new[] { "A1", "A2", "A3", "A4", "C1", "C2", "C3", "C4" }, new[] { "A1", "A2", "A6", "A7", "E1", "E2", "E6", "E7" } };

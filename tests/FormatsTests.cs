@@ -7,37 +7,37 @@ public class FormatsTests
 	[Fact]
 	public void DateSerial1900CountsItsLeapDayAndDayZero()
 	{
-		浕 date = default(浕);
-		date.숨(60.0, false);
-		Assert.Equal((1900, 2, 29), (date.식(), date.쟐(), date.쵸()));
-		date.숨(61.0, false);
-		Assert.Equal((1900, 3, 1, 4), (date.식(), date.쟐(), date.쵸(), date.쎒()));
-		date.숨(0.0, false);
-		Assert.Equal((1900, 1, 0, 6), (date.식(), date.쟐(), date.쵸(), date.쎒()));
-		date.숨(0.0, true);
-		Assert.Equal((1904, 1, 1, 5), (date.식(), date.쟐(), date.쵸(), date.쎒()));
+		DateSerial date = default(DateSerial);
+		date.SplitToMillisecond(60.0, false);
+		Assert.Equal((1900, 2, 29), (date.GetYear(), date.GetMonth(), date.GetDay()));
+		date.SplitToMillisecond(61.0, false);
+		Assert.Equal((1900, 3, 1, 4), (date.GetYear(), date.GetMonth(), date.GetDay(), date.GetDayOfWeek()));
+		date.SplitToMillisecond(0.0, false);
+		Assert.Equal((1900, 1, 0, 6), (date.GetYear(), date.GetMonth(), date.GetDay(), date.GetDayOfWeek()));
+		date.SplitToMillisecond(0.0, true);
+		Assert.Equal((1904, 1, 1, 5), (date.GetYear(), date.GetMonth(), date.GetDay(), date.GetDayOfWeek()));
 	}
 
 	[Fact]
 	public void DateSerialTimeRoundsToTheSecondOrMillisecond()
 	{
-		浕 date = default(浕);
-		date.쀉(0.99999999, false);
-		Assert.Equal((1900, 1, 1, 0, 0, 0), (date.식(), date.쟐(), date.쵸(), date.쭙(), date.줺(), date.왦()));
-		date.숨(45000.5 + 1.5 / 86400.0, false);
-		Assert.Equal((2023, 3, 15, 12, 0, 1, 500), (date.식(), date.쟐(), date.쵸(), date.쭙(), date.줺(), date.왦(), date.짯()));
-		Assert.Equal(1, date.윛());
+		DateSerial date = default(DateSerial);
+		date.SplitToSecond(0.99999999, false);
+		Assert.Equal((1900, 1, 1, 0, 0, 0), (date.GetYear(), date.GetMonth(), date.GetDay(), date.GetHour(), date.GetMinute(), date.GetSecond()));
+		date.SplitToMillisecond(45000.5 + 1.5 / 86400.0, false);
+		Assert.Equal((2023, 3, 15, 12, 0, 1, 500), (date.GetYear(), date.GetMonth(), date.GetDay(), date.GetHour(), date.GetMinute(), date.GetSecond(), date.GetMillisecond()));
+		Assert.Equal(1, date.GetQuarter());
 	}
 
 	[Fact]
 	public void DateSerialFromTicksAndFromParts()
 	{
-		Assert.Equal(61.0, 浕.뽔(new DateTime(1900, 3, 1).Ticks, false));
-		Assert.Equal(59.0, 浕.뽔(new DateTime(1900, 2, 28).Ticks, false));
-		Assert.Equal(-1, 浕.뽔(2023, 2, 29, false, false));
-		Assert.Equal(9137, 浕.뽔(25, 1, 5, false, true));
-		Assert.False(浕.삾(2958466.0, false));
-		Assert.False(浕.삾(-1.0, true));
+		Assert.Equal(61.0, DateSerial.FromTicks(new DateTime(1900, 3, 1).Ticks, false));
+		Assert.Equal(59.0, DateSerial.FromTicks(new DateTime(1900, 2, 28).Ticks, false));
+		Assert.Equal(-1, DateSerial.FromDate(2023, 2, 29, false, false));
+		Assert.Equal(9137, DateSerial.FromDate(25, 1, 5, false, true));
+		Assert.False(DateSerial.IsValid(2958466.0, false));
+		Assert.False(DateSerial.IsValid(-1.0, true));
 	}
 
 	[Fact]

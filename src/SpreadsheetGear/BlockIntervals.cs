@@ -505,8 +505,8 @@ using System.Diagnostics;
 				return;
 			int _next = 0;
 			int _written = 0;
-			叡<RangeBit> builder = default(叡<RangeBit>);
-			builder.쎒();
+			StructList<RangeBit> builder = default(StructList<RangeBit>);
+			builder.Initialize();
 			for (int i = 0; i < this.count; i++)
 			{
 				RangeBit block = this.blocks[Map(i)];
@@ -524,9 +524,9 @@ using System.Diagnostics;
 				// position.
 				AppendRange(context, position, _next, MaxIndex, BitVal, newDefault, this.blocks.Length - 1, ref _written, ref builder);
 			}
-			if (builder.얱() != 0)
+			if (builder.GetCount() != 0)
 			{
-				this.blocks = builder.쓼();
+				this.blocks = builder.GetItems();
 			}
 			gapStart = this.count = _written;
 			gapSize = this.blocks.Length - _written;
@@ -538,19 +538,19 @@ using System.Diagnostics;
 			}
 		}
 
-		internal void AppendRange(SheetContext context, int position, int start, int end, bool value, bool newDefault, int readIndex, ref int written, ref 叡<RangeBit> builder)
+		internal void AppendRange(SheetContext context, int position, int start, int end, bool value, bool newDefault, int readIndex, ref int written, ref StructList<RangeBit> builder)
 		{
 			if (value == newDefault)
 				return;
 			// Writes go to the front of the same array while reading continues at Map(i). This
 			// only holds while the write position stays at or behind the read position.
-			RangeBit[] target = builder.얱() != 0 ? builder.쓼() : this.blocks;
-			if (written > readIndex && builder.얱() == 0)
+			RangeBit[] target = builder.GetCount() != 0 ? builder.GetItems() : this.blocks;
+			if (written > readIndex && builder.GetCount() == 0)
 			{
 				// Writing would overtake reading, so continue in a separate array.
-				builder.셳(written + 1);
-				builder.숨(written);
-				target = builder.쓼();
+				builder.EnsureCapacity(written + 1);
+				builder.SetCount(written);
+				target = builder.GetItems();
 				ArrayUtil.Copy(this.blocks, target, written);
 			}
 			// A range that touches the previously written block with the same value extends it
@@ -561,9 +561,9 @@ using System.Diagnostics;
 				return;
 			}
 			Diff(value);
-			if (builder.얱() != 0)
+			if (builder.GetCount() != 0)
 			{
-				builder.식(new RangeBit(start, end, value));
+				builder.Add(new RangeBit(start, end, value));
 			}
 			else
 			{

@@ -588,9 +588,9 @@ using SpreadsheetGear;
 
                 CalcEngine.CompilerState compiler = workbook.calcEngine.GetFrame();
                 compiler.state.PushSlot();
-                FormulaCore.凇 pattern = compiler.state.ActiveSegment;
+                FormulaCore.FormulaResult pattern = compiler.state.ActiveSegment;
                 compiler.state.PushSlot();
-                FormulaCore.凇 output = compiler.state.ActiveSegment;
+                FormulaCore.FormulaResult output = compiler.state.ActiveSegment;
                 CellRange.AreaEnumerator areas = new CellRange.AreaEnumerator(this);
                 areas.WrapAround = true;
 

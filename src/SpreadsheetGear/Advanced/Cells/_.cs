@@ -510,10 +510,10 @@ internal partial class CellTable : ChannelCollection
 	}//void 븹(ref 狽.CalcContext,韁)
 #endif
 	///<exclude/>
-	internal void 쀉(ref CalcEngine.CalcContext range, FormulaCore.凇 value)
+	internal void 쀉(ref CalcEngine.CalcContext range, FormulaCore.FormulaResult value)
 	{
-		value.빏(range.EndRow - range.StartRow + 1, range.EndCol - range.StartCol + 1);
-		this.뽔(ref range, value.뺑(), 0, 0);
+		value.SetArraySize(range.EndRow - range.StartRow + 1, range.EndCol - range.StartCol + 1);
+		this.뽔(ref range, value.GetArray(), 0, 0);
 	}//void 쀉(ref 狽.CalcContext,壔.凇)
 	///<exclude/>
 #if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
@@ -659,7 +659,7 @@ internal partial class CellTable : ChannelCollection
 				end--;
 			for (int column = start; column < end; column++)
 			{
-				FormulaCore.凇 value = writer.RecordBuffer;
+				FormulaCore.FormulaResult value = writer.RecordBuffer;
 				CellColumn cells = columns[column];
 				if (cells.TryCopyAt(row, value, false))
 				{
@@ -702,7 +702,7 @@ internal partial class CellTable : ChannelCollection
 						}
 						if (++column > lastRun)
 							break;
-						FormulaCore.凇 next = value;
+						FormulaCore.FormulaResult next = value;
 						columns[column].TryCopyAt(row, next, false);
 					}
 					writer.EndRecord();
@@ -725,7 +725,7 @@ internal partial class CellTable : ChannelCollection
 	internal void WriteCells(XmlPartWriter writer)
 	{
 		int maxRows = 0, i, end, length;
-		FormulaCore.凇 value = new FormulaCore.凇();
+		FormulaCore.FormulaResult value = new FormulaCore.FormulaResult();
 		GridRect reference;
 		CellColumn[] columns = ckf;
 		end = columns.Length;

@@ -128,7 +128,7 @@ using System.Threading.Tasks;
       return TaskHelpers.CompletedTask;
     }
 
-    internal virtual void Paint(RenderContext g, 더 brush, RenderPen pen) => g.Prepare(this, brush, pen);
+    internal virtual void Paint(RenderContext g, RenderBrush brush, RenderPen pen) => g.Prepare(this, brush, pen);
 
     internal virtual void RemoveUIElements(RenderContext g, UIElementsMode mode)
     {
@@ -277,7 +277,7 @@ using System.Threading.Tasks;
           this.items[index].Paint(g);
       }
 
-      internal virtual void Paint(RenderContext g, 더 brush, RenderPen pen)
+      internal virtual void Paint(RenderContext g, RenderBrush brush, RenderPen pen)
       {
         for (int index = 0; index < this.Count(); ++index)
           this.items[index].Paint(g, brush, pen);
