@@ -69,7 +69,7 @@ internal abstract partial class AxisLayout
 
                 /// <summary>
                 /// Refreshes the bounds of each line and merges them into one box. The box stays
-                /// 헹.fvz when there are no lines.
+                /// IntRect.fvz when there are no lines.
                 /// </summary>
                 internal void ComputeBounds(ChartRenderState A_0)
                 {

@@ -1,6 +1,6 @@
 /// <summary>
 /// Kind of a calculation chain (readable name PoolType): a scope (column 4, worksheet 8, workbook
-/// 12, engine 16) plus a class (determinant 0, volatile 1, circular 2). 鲴 takes the volatile and
+/// 12, engine 16) plus a class (determinant 0, volatile 1, circular 2). ChainGroup takes the volatile and
 /// circular kinds as the determinant kind plus 1 and plus 2, CalcChain orders chains by these
 /// values, masks the class with 종 and the scope with 쳃, and refreshes volatile formulas only
 /// below 17.
@@ -39,7 +39,7 @@ internal enum CalcChainKind
 
 /// <summary>
 /// State bits of a calculation chain (readable name ChainFlags), kept in a byte by CalcChain. The
-/// three low bits give the chain's class (鲴 builds its determinant, volatile and circular chains
+/// three low bits give the chain's class (ChainGroup builds its determinant, volatile and circular chains
 /// with 삾, 셳 and 숨) and are the only ones a clear keeps; CalcChain tests 식 before it clears
 /// 16 and 얱 before it clears 128, and clears 식 and 쎒 together (-49).
 /// </summary>

@@ -427,7 +427,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		else
 		{
 			group.Circular.ClearDirty();
-			// With its last list empty the group itself is clean (鲴.줺 is what CollectNodes asks
+			// With its last list empty the group itself is clean (ChainGroup.IsMarkedDirty is what CollectNodes asks
 			// before it visits a group), so later collections stop visiting it.
 			group.ClearDirty();
 		}

@@ -1050,7 +1050,7 @@ internal sealed partial class CalcEngine : ChainGroup
 			wildcardFunction = null;
 
 		// Recalculation and formula invalidation are requested only when the host has at least one
-		// worksheet. The chains are invalidated as RegisterFunction invalidates them (鲴.InvalidateAll;
+		// worksheet. The chains are invalidated as RegisterFunction invalidates them (ChainGroup.InvalidateAll;
 		// the readable copy's InvalidateFormulas is declared nowhere).
 		if (Host.GetWorksheetCount() != 0)
 		{

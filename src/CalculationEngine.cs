@@ -312,7 +312,7 @@ internal sealed partial class CalcEngine : ChainGroup
 
 	/// <summary>
 	/// Called at the end of EnsureUpToDate when the workbook recalculates. No build holds a body: the
-	/// volatile cells are invalidated by Calculate (鲴.InvalidateVolatile) already, so nothing is left to do here.
+	/// volatile cells are invalidated by Calculate (ChainGroup.InvalidateVolatile) already, so nothing is left to do here.
 	/// </summary>
 	private void ApplyVolatile(ref CalcEngine.CalcContext context)
 	{
@@ -615,7 +615,7 @@ internal sealed partial class CalcEngine : ChainGroup
 		else if (needsRefresh)
 		{
 			// The readable copy's base.Reset() after a calculation (RefreshChains set needsRefresh):
-			// the engine's own chains take back their depth slots (鲴.식), keeping their links and
+			// the engine's own chains take back their depth slots (ChainGroup.식), keeping their links and
 			// marking nothing. ResetAll cleared every chain, so a formula moved onto its sheet's chain
 			// was dropped; ClearAll marked the tree dirty again after every
 			// calculation, so HasPendingRecalc never settled and chart series never refreshed

@@ -20,7 +20,7 @@ internal partial class CellDecoration : UIElement.Appearance
         VerticalOffset = 1
     }
     /// <summary>
-    /// The cell a decoration sits in (V0 sg_춦.abb; V1's cell 䪵 implements it).
+    /// The cell a decoration sits in (V0 sg_춦.abb; V1's cell CellTextLayout implements it).
     /// </summary>
     internal interface ICellAlignment
     {
@@ -82,7 +82,7 @@ internal partial class CellDecoration : UIElement.Appearance
         return CellFormat().GetVerticalAlign();
     }
     /// <summary>
-    /// The element kind: V0 sg_쥏.비 = 1, which 샃 does not name yet.
+    /// The element kind: V0 sg_쥏.비 = 1, which UIElementKind does not name yet.
     /// </summary>
     internal override UIElementKind GetElementKind()
     {

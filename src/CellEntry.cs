@@ -1,7 +1,7 @@
 /// <summary>
 /// A cell layout which also serves as a row block over a span of columns (V1 䜬; joined from the
-/// V6 copy of this file, base and interfaces under V1's names: 䪵 = the cell layout, 䗂 = a row
-/// block, 䙷 = a row's block list; V0 sg_춅 : sg_춼 in sg__.2.7.cs has the same members).
+/// V6 copy of this file, base and interfaces under V1's names: CellTextLayout = the cell layout, ILayoutBlock = a row
+/// block, ILayoutBlockList = a row's block list; V0 sg_춅 : sg_춼 in sg__.2.7.cs has the same members).
 /// The span's first and last columns hide LayoutElement's X/width accessors (V1 callers cast to
 /// LayoutElement for those: ThisFileGetsRenamed.cs SegmentCollection.뽔(另, CellEntry)).
 /// </summary>

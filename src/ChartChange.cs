@@ -257,7 +257,7 @@ internal enum WallKind
 }
 
 /// <summary>
-/// What a chart reset brings back (沥.뽔(options)): 뽔 the defaults (a legend, the value axis
+/// What a chart reset brings back (ChartImpl.뽔(options)): 뽔 the defaults (a legend, the value axis
 /// line), 쀉 the default formats, 삾 hides only what is visible.
 /// </summary>
 [Flags]
@@ -283,7 +283,7 @@ internal enum ChartSheetPropertyFlags
 }
 
 /// <summary>
-/// A chart's pending refresh state (沥.refreshFlags): 뽔 none, 쀉 and 삾 set by change flags,
+/// A chart's pending refresh state (ChartImpl.refreshFlags): 뽔 none, 쀉 and 삾 set by change flags,
 /// 셳 a refresh is pending.
 /// </summary>
 [Flags]
@@ -296,7 +296,7 @@ internal enum ChartRefreshFlags
 }
 
 /// <summary>
-/// Why a chart asks for a refresh (沥.뽔(reason)); 삾 checks the plot-area layout.
+/// Why a chart asks for a refresh (ChartImpl.뽔(reason)); 삾 checks the plot-area layout.
 /// </summary>
 internal enum ChartRefreshReason
 {
@@ -306,7 +306,7 @@ internal enum ChartRefreshReason
 }
 
 /// <summary>
-/// What kind of chart 沥.쓼() reports: 셳 for a classic chart, 뽔 for a chartEx.
+/// What kind of chart ChartImpl.쓼() reports: 셳 for a classic chart, 뽔 for a chartEx.
 /// </summary>
 internal enum ChartPartKind
 {

@@ -30,7 +30,7 @@ internal class ChartElementTarget
     }
 
     /// <summary>
-    /// Reset stores 铲.뽔; this check treats any kind whose underlying value is non-zero as a real
+    /// Reset stores ChartElementKind.None; this check treats any kind whose underlying value is non-zero as a real
     /// target.
     /// </summary>
     internal bool HasTarget()

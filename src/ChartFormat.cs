@@ -711,7 +711,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	/// <summary>
 	/// Binary line-format record. Bit 0 of the flags means automatic and bit 2 means axis on. The
-	/// weight is read as a signed value and cast to 证.
+	/// weight is read as a signed value and cast to ChartLineWeight.
 	/// </summary>
 	internal void ReadLineFormat(BiffRecordStream A_0)
 	{

@@ -10,7 +10,7 @@ internal enum PendingFillDefault
 }
 
 /// <summary>
-/// A chart element's line default still to be applied (ChartFormat.EnsureLine), as 瑬 for the
+/// A chart element's line default still to be applied (ChartFormat.EnsureLine), as PendingFillDefault for the
 /// fill.
 /// </summary>
 internal enum PendingLineDefault

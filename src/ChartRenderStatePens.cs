@@ -3,8 +3,8 @@ using SpreadsheetGear.Shapes;
 /// <summary>
 /// The two-argument pen overload that the legend symbols call (LegendPanel: line 1.5, marker and
 /// square outline 2). Its readable twin (ChartLayoutRenderer.cs:309/329/337) passes a round cap and
-/// a miter join; 꼛/꿐 number caps and joins as GDI+ does (꼛.삾 = 2 = Round, Miter = 0, which
-/// 꿐 does not name yet).
+/// a miter join; PenLineCap/LineJoinStyle number caps and joins as GDI+ does (PenLineCap.Round = 2 = Round, Miter = 0, which
+/// LineJoinStyle does not name yet).
 /// </summary>
 internal static class ChartRenderStatePens
 {

@@ -471,7 +471,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             ClampToBounds(ref innerRect);
             _frame.SetClientBounds(innerRect);
         }
-        // The frame lays itself out while ㇶ.쓼 is pending and clears it (ChartFrame.Layout).
+        // The frame lays itself out while PendingParts.PlotAreaLayout is pending and clears it (ChartFrame.Layout).
         _frame.Layout(pass);
         dirty.Clear(PendingParts.윛);
         ResetSurface(context, false);
@@ -715,7 +715,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     // The shape sink interface of this decompile (OnShapeChanged(workbook, shape, GridRect): nothing;
     // OnShapeMoved(workbook, shape, old, new): add to the shape list) is declared by no build; it is
     // V0's IShapeVisitor (ChartCanvas.Visit x2). Its one used callback is PlaceShape below, which
-    // 沥.VisitShapes calls directly.
+    // ChartImpl.VisitShapes calls directly.
 
     /// <summary>
     /// The chart title label. Its selection kind and format come from the chart's title.

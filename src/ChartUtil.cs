@@ -593,7 +593,7 @@ internal class ChartUtil
     switch (pattern)
     {
       // Automatic takes preset 9 (pct75), as DrawingUtil.GetHatchStyle does; the preset values
-      // follow 깦's order, so the two the enum does not name are cast.
+      // follow PresetHatchPattern's order, so the two the enum does not name are cast.
       case SpreadsheetGear.Pattern.Automatic:
         return PresetHatchPattern.Percent75;
       case SpreadsheetGear.Pattern.Gray50:

@@ -149,7 +149,7 @@ internal enum SeriesFormatScope
 
 /// <summary>
 /// What a series format takes its defaults from (DataSeriesFormat.ISeriesHost.GetGroupType): none
-/// first, then alphabetical, as 铲: 뽔 none, 쀉 error bar, 삾 fill (automatic fill colour), 셳 line
+/// first, then alphabetical, as ChartElementKind: 뽔 none, 쀉 error bar, 삾 fill (automatic fill colour), 셳 line
 /// (automatic line colour, cycled markers), 숨 trendline, 식 wireframe.
 /// </summary>
 internal enum SeriesFormatKind

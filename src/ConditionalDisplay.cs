@@ -1,13 +1,13 @@
-// V1 뒾 and 땳 (V0 sg_좔 / sg_좟, V3 sg_띓 / sg_롂): what the conditional formats show in one cell
+// V1 CellDataBar and CellIconState (V0 sg_좔 / sg_좟, V3 sg_띓 / sg_롂): what the conditional formats show in one cell
 // besides font/fill/border. No build declares them; written from their callers:
-// Worksheet.RuleComparer.뽔(row, column, ref 뒾, ref 땳, ref bool show, ref bool) (Worksheet.9.cs:681,
+// Worksheet.RuleComparer.뽔(row, column, ref CellDataBar, ref CellIconState, ref bool show, ref bool) (Worksheet.9.cs:681,
 // Worksheet.ResolveBorders in _.3.cs) fills them through the data bar and icon set rules
 // (Worksheet.10.cs FillBarInfo/FillIconInfo); the grid renderer (_.16.cs ApplyCellStyle), the row
 // and column auto-fit (WorksheetImpl.cs, Worksheet.12.cs) and the icon filter (WorksheetImpl.3.cs)
 // read them. Each caller starts from Default.
 
 /// <summary>
-/// The data bar of a cell (V1 뒾): min/max are the bar's start and end as the data bar rule
+/// The data bar of a cell (V1 CellDataBar): min/max are the bar's start and end as the data bar rule
 /// computed them (rounded to 4 places), the flags and colours are the rule's settings.
 /// </summary>
 internal struct CellDataBar
@@ -50,7 +50,7 @@ internal struct CellDataBar
 }
 
 /// <summary>
-/// The icon of a cell (V1 땳): the icon set rule sets icon (Worksheet.10.cs FillIconInfo); no icon
+/// The icon of a cell (V1 CellIconState): the icon set rule sets icon (Worksheet.10.cs FillIconInfo); no icon
 /// is Icon.NoCellIcon (WorksheetImpl.3.cs icon filter). 삾 is the icon's width, filled in by the
 /// grid renderer (_.16.cs) before it lays out the cell.
 /// </summary>

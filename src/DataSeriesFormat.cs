@@ -392,7 +392,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         _smooth.WriteRecord(writer);
 
         // The extra format record is written only when the pattern step wrote nothing and the
-        // group type is 潹.삾. Any other group type never gets it.
+        // group type is SeriesFormatKind.Fill. Any other group type never gets it.
         if (!used_pattern && this.GetGroupType() == SeriesFormatKind.Fill)
             _format.WriteShapePropertiesRecord(writer);
 
@@ -1081,7 +1081,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             return result;
         }
         /// <summary>
-        /// Only group type 潹.셳 cycles the styles by colour index modulo the array length, so
+        /// Only group type SeriesFormatKind.Line cycles the styles by colour index modulo the array length, so
         /// neighbouring series get different symbols. All other group types get Diamond.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
@@ -1178,10 +1178,10 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         /// <summary>
         /// This resolves automatic marker values lazily, and every getter calls it before reading
-        /// style or size. 迿.쀉 means the values are automatic and need recomputing, so the style and
-        /// size are derived again and the marker stays automatic. 迿.삾 marks an automatic marker
+        /// style or size. PendingMarkerWork.DeriveAgain means the values are automatic and need recomputing, so the style and
+        /// size are derived again and the marker stays automatic. PendingMarkerWork.MadeExplicit marks an automatic marker
         /// loaded from a file: it is resolved once and then turned into a fixed marker, which is
-        /// why _isAutoMarker is cleared. Both paths end in 迿.뽔, so nothing is recomputed until
+        /// why _isAutoMarker is cleared. Both paths end in PendingMarkerWork.None, so nothing is recomputed until
         /// InvalidateAutomatic or SetAutomatic(true) re-arms it.
         /// </summary>
         private void Update()

@@ -29,7 +29,7 @@ internal class DefaultHandler : RenderDeviceFactory
 }
 
 /// <summary>
-/// Makes the render devices that a workbook set draws with (봺), and tells whether a device made
+/// Makes the render devices that a workbook set draws with (TextElementFlags), and tells whether a device made
 /// before still fits the given options and fonts (뷯).
 /// </summary>
 internal abstract class RenderDeviceFactory

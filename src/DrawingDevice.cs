@@ -7,7 +7,7 @@ using SpreadsheetGear.Printing;
 using SpreadsheetGear.Shapes;
 
 /// <summary>
-/// The environment a drawing device is made for (V1 屢, the one argument of 曽's constructor;
+/// The environment a drawing device is made for (V1 RenderEnvironment, the one argument of MeasuringRenderDevice's constructor;
 /// DefaultHandler makes its devices with 뽔). No build declares its values; the readable copy
 /// stores it as the device's environment option.
 /// </summary>
@@ -17,12 +17,12 @@ internal enum RenderEnvironment
 }
 
 /// <summary>
-/// The render device a workbook set measures with when there is no screen (V1 曽, made by
+/// The render device a workbook set measures with when there is no screen (V1 MeasuringRenderDevice, made by
 /// DefaultHandler). Joined from the readable copy DrawingImpl.cs (its names: TextShaper =
 /// RenderDevice, ShapedFont = FontInfo, FontKey = FontProperties, FontFile = FontManager, FontFileKey
 /// = FontFile, TextLayout(.FittedTextBlock) = TextBlock(.FittedTextBlock), TextMeasurer =
-/// ScanContext, RenderCache = GraphicsTransform, RenderPath = ShapeCanvas, TextContent = 샃,
-/// TextStyle = FontRecord, WorkbookHost = 꼖, RenderEnvironment = 屢). It measures text through
+/// ScanContext, RenderCache = GraphicsTransform, RenderPath = ShapeCanvas, TextContent = UIElementKind,
+/// TextStyle = FontRecord, WorkbookHost = 꼖, RenderEnvironment = RenderEnvironment). It measures text through
 /// the font metrics shipped as resources (FontManager.GetStream) and has no graphics: every
 /// drawing member throws.
 /// </summary>

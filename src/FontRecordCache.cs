@@ -1,7 +1,7 @@
 /// <summary>
-/// V1 搩 (V0 sg_켽, called in CoreGraphics.GetFont; readable copies CustomScales.cs and
+/// V1 DeviceFontData (V0 sg_켽, called in CoreGraphics.GetFont; readable copies CustomScales.cs and
 /// ConcreteTypeFace.cs): the font a RenderDevice builds for a FontRecord, kept in the record's
-/// extra data (쑌): ctor(device, font), 뽔() the font; the base fields 뽔/쀉 hold the zoom scale and
+/// extra data (FontRenderData): ctor(device, font), 뽔() the font; the base fields 뽔/쀉 hold the zoom scale and
 /// dpiY it was built for. 뽙 is empty, as in both copies: the device's font cache shares the font
 /// with every other record.
 /// </summary>

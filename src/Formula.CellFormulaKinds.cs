@@ -17,7 +17,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>
-		/// True when the formula calls SUBTOTAL anywhere: SUBTOTAL skips such cells (ValueList.츭)
+		/// True when the formula calls SUBTOTAL anywhere: SUBTOTAL skips such cells (ValueList.SkipSubtotalCells)
 		/// and a region extended down stops at them (Worksheet.ExtendDown). V1 name; my reading of
 		/// its callers (no build holds the body).
 		/// </summary>
@@ -27,7 +27,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>
-		/// True when the formula holds a nested subtotal that AGGREGATE skips (ValueList.컢): a
+		/// True when the formula holds a nested subtotal that AGGREGATE skips (ValueList.SkipNestedAggregates): a
 		/// SUBTOTAL call. AGGREGATE calls (code 255 with the function's name) are not detected yet.
 		/// V1 name; my reading of its caller (__.cs PushCells).
 		/// </summary>

@@ -275,7 +275,7 @@ internal partial class FormulaCore
 
 		/// <summary>
 		/// A sheet of a closed book (no live sheet, GetSheet's #REF!) gives the cell of the values
-		/// that its link has cached (AreaEndPtg.읎(), as 宨 reads them); else as any sheet's cell.
+		/// that its link has cached (AreaEndPtg.GetValues(), as 宨 reads them); else as any sheet's cell.
 		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{

@@ -495,7 +495,7 @@ internal partial class FormulaCore
 	/// <summary>
 	/// SUBTOTAL (344): function_num 1-11 (AVERAGE, COUNT, COUNTA, MAX, MIN, PRODUCT, STDEV, STDEVP,
 	/// SUM, VAR, VARP) over the values of the references, skipping cells whose formula calls SUBTOTAL
-	/// (Formula2.헴) and, for 101-111, hidden rows; another number: #VALUE!. An error among the
+	/// (Formula2.CallsSubtotal) and, for 101-111, hidden rows; another number: #VALUE!. An error among the
 	/// values is the result. The references are taken whole (a union or a name of several areas
 	/// area by area); in an array context the function is spread over an array of function_num.
 	/// </summary>

@@ -39,7 +39,7 @@ internal partial class FormulaCore
 					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.GetNameText());
 					// V4 compared with a second workbook accessor of the target sheet (ᭋ()) that V1's
 					// Worksheet lacks; guess: the entry is bound to the live name when
-					// the name is the source workbook's own (always so for a 㬧 holding a defined name).
+					// the name is the source workbook's own (always so for a ExternalNameNode holding a defined name).
 					entry = area.GetBook().EnsureNames().GetOrAdd(index, key, null, null, (name.千() == sourceSheet.ckd) ? name : null, default(ExternalName.NameFlags));
 					GetTargetEngine().Position.Add((IReferenceCounted)entry);
 					name = null;

@@ -6,8 +6,8 @@ internal partial class FormulaCore
 	/// (CalcEngine.CreateFunction's 255 path asks this first). The built-in's node, made as
 	/// CalcEngine.CreateFunction makes it (in the normal context, 矰.뽔: guess); an add-in function
 	/// (a FunctionEntry of CalcEngine.NumberStyle) that the engine calculates gets its
-	/// AddInFunctionCall. Null when the name node gives no name (a defined-name node, 㩲, or an
-	/// add-in name, 㬧 over its 䭥 entry, gives one), names no such function, or the argument count
+	/// AddInFunctionCall. Null when the name node gives no name (a defined-name node, DefinedNameNode, or an
+	/// add-in name, ExternalNameNode over its 䭥 entry, gives one), names no such function, or the argument count
 	/// does not fit it. No build declares it; written from its caller.
 	/// </summary>
 	internal static Formula2 ResolveNamedFunction(Workbook book, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 nameNode)
@@ -109,9 +109,9 @@ internal partial class FormulaCore
 	/// add-in or custom function, or an unknown name. The name node comes before the arguments in
 	/// the token stream (Emit). No build declares the class; written from its caller
 	/// (CalcEngine.CreateFunction). It calculates through the registered custom function of its
-	/// name (EvaluateCustomFunction): a name of another workbook (㬧 over a 䭥 name entry, the
+	/// name (EvaluateCustomFunction): a name of another workbook (ExternalNameNode over a 䭥 name entry, the
 	/// add-in form) asks the entry (䭥.욇(): CalcEngine.FindFunction of its full name), a defined
-	/// name's text (㩲) asks CalcEngine.FindFunction; FindFunction falls back to the function
+	/// name's text (DefinedNameNode) asks CalcEngine.FindFunction; FindFunction falls back to the function
 	/// registered as "*". #NAME? when none is registered (or the name node gives no name).
 	/// </summary>
 	internal class CustomFunctionCall : VariableArgumentFunction
@@ -237,7 +237,7 @@ internal partial class FormulaCore
 		/// The call's formula text: the function's name (the name entry's full text, "_xlfn." kept
 		/// so the text reads back the same: guess; or the defined name's text; else the name node's
 		/// own text), then the arguments in parentheses, separated by the context's list separator
-		/// (the 櫅 form, AppendFunctionText, has no built-in name for code 255).
+		/// (the VariableArgumentFunction form, AppendFunctionText, has no built-in name for code 255).
 		/// </summary>
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{

@@ -115,7 +115,7 @@ internal partial class FormulaCore
 		/// <summary>
 		/// The link's externalLink part (xa.WriteLinks; V3 ExternalLink.Write and WriteExternalBook,
 		/// sg__.11.4.cs): the book's path as the part's external relationship, its sheet names, its
-		/// external names and, with SaveLinkValues, each sheet's cached values (AreaEndPtg.정(), 戅.삾)
+		/// external names and, with SaveLinkValues, each sheet's cached values (AreaEndPtg.GetValuesToSave(), 戅.삾)
 		/// numbered by the sheet's place. V1's links are workbook links only.
 		/// </summary>
 		internal void Write(XmlPartWriter writer)
@@ -215,7 +215,7 @@ internal partial class FormulaCore
 
 		/// <summary>
 		/// The sheet names that a SupBook record gives after the book's path (坪.ReadSupBook), as
-		/// xo.쐲 writes them: each takes its entry, in index order; a link bound to an open workbook
+		/// xo.WriteLink writes them: each takes its entry, in index order; a link bound to an open workbook
 		/// keeps that book's sheets.
 		/// </summary>
 		internal void ReadSheetNames(BiffRecordStream reader, int count)
@@ -361,9 +361,9 @@ internal partial class FormulaCore
 
 			/// <summary>
 			/// Before the links are written with their values (SaveLinkValues): each sheet of a link
-			/// to another open book drops its snapshot (AreaEndPtg.쯸), then takes the cells that the
+			/// to another open book drops its snapshot (AreaEndPtg.ClearLinkValues), then takes the cells that the
 			/// formulas of the workbook's sheets name there (Formula2.KeepLinkValues, each formula
-			/// placed at its cell; 䰚.엀), which the writers give as its cached values (AreaEndPtg.정).
+			/// placed at its cell; 䰚.엀), which the writers give as its cached values (AreaEndPtg.GetValuesToSave).
 			/// No build holds a caller of the snapshot code: written here.
 			/// </summary>
 			private void KeepLinkValues()
@@ -914,7 +914,7 @@ internal partial class FormulaCore
 
 			/// <summary>
 			/// Whether the formula cells of the context's area on the sheet are calculated (V4
-			/// Worksheet.삾(ref ctx, 凇), declared in no V1 file; the V0 sheet base's uncalled 븹(ref ctx,
+			/// Worksheet.FindEdgeInRow(ref ctx, 凇), declared in no V1 file; the V0 sheet base's uncalled 븹(ref ctx,
 			/// columns, cursor) walks the columns the same way): each column's CellColumn.CheckRange, which
 			/// records the first cell not calculated yet in target (its row; the column here) and stops.
 			/// </summary>

@@ -8,12 +8,12 @@ internal partial class FormulaCore
 	/// what the one-sheet form does over the context's area (StartRow..EndRow, StartCol..EndCol).
 	/// Guesses: a sheet index with no entry reports #REF! (as the one-sheet forms do for a sheet
 	/// with no cells); the walk stops at the first error the context holds. Also here: the entry of
-	/// a live sheet, the stored path, and the pool's link of a book (xa.쐲), which Wwf_fdh.cs asks.
+	/// a live sheet, the stored path, and the pool's link of a book (xa.GetLink), which Wwf_fdh.cs asks.
 	/// </summary>
 	internal sealed partial class AreaReferencePtg
 	{
 		/// <summary>
-		/// Fills a spare link for a book (xa.쐲): the own workbook and the add-ins are links without
+		/// Fills a spare link for a book (xa.GetLink): the own workbook and the add-ins are links without
 		/// a path (internal), another open book is linked by its full name; with bindSheets every
 		/// sheet of the book gets its entry, bound to the live sheet.
 		/// </summary>
@@ -57,7 +57,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>
-		/// The link's entry of a live sheet (the one bound to it, AreaEndPtg.셳()), or null when none
+		/// The link's entry of a live sheet (the one bound to it, AreaEndPtg.GetWorksheet()), or null when none
 		/// is (V4 a0.뽔(Worksheet), as 䰚.QuoteEntry asks it for a sheet span's two ends).
 		/// </summary>
 		internal AreaEndPtg FindBoundSheet(Worksheet sheet)
@@ -123,7 +123,7 @@ internal partial class FormulaCore
 			}
 		}
 
-		/// <summary>The span form of AreaEndPtg.엀(ref ctx) (keeps the linked cells' values of the area), sheet by sheet; a missing sheet is skipped, as the one-sheet form reports nothing.</summary>
+		/// <summary>The span form of AreaEndPtg.KeepLinkValues(ref ctx) (keeps the linked cells' values of the area), sheet by sheet; a missing sheet is skipped, as the one-sheet form reports nothing.</summary>
 		internal void KeepSpanLinkValues(ref CalcEngine.CalcContext context, int first, int last)
 		{
 			for (int index = first; index <= last; index++)
@@ -136,7 +136,7 @@ internal partial class FormulaCore
 			}
 		}
 
-		/// <summary>The span form of AreaEndPtg.욇(ref ctx), sheet by sheet.</summary>
+		/// <summary>The span form of AreaEndPtg.GetIdentityHash(ref ctx), sheet by sheet.</summary>
 		internal void 욇(ref CalcEngine.CalcContext context, int first, int last)
 		{
 			for (int index = first; index <= last; index++)

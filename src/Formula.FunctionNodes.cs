@@ -467,7 +467,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>
-		/// A function through its item form (CalcFromStack; uw's 柸, 伄's 搼): each argument in a slot
+		/// A function through its item form (CalcFromStack; uw's 柸, BinaryFunction's 搼): each argument in a slot
 		/// of its own, taken as one value (Calc); as the array form (asArray) through EvaluateIntoSlot,
 		/// an error of one kept there as its value as an array's items are (IFERROR takes them), and
 		/// spread over an array argument; then CalcFromSlots (the array forms of INT, CEILING and others).
@@ -724,7 +724,7 @@ internal partial class FormulaCore
 
 	/// <summary>
 	/// A function of a fixed number of operands; the node's options take in the operands'
-	/// options (as ꝴ passes them).
+	/// options (as FourOperandFunction passes them).
 	/// </summary>
 	internal abstract partial class FixedArgumentFunction : Formula2
 	{

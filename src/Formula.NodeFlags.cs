@@ -48,7 +48,7 @@ internal partial class FormulaCore
 	}
 
 	/// <summary>
-	/// The mode a node is prepared in (Formula2.枭); modes compare by their order.
+	/// The mode a node is prepared in (Formula2.Prepare); modes compare by their order.
 	/// </summary>
 	internal enum PrepareMode
 	{

@@ -2,7 +2,7 @@ internal partial class FormulaCore
 {
 	/// <summary>
 	/// An operand evaluated into a new slot (CalcArray where it asks for it), as the arithmetic
-	/// nodes do: true when its value is an array the operator is spread over (櫅.IsArrayResult).
+	/// nodes do: true when its value is an array the operator is spread over (VariableArgumentFunction.IsArrayResult).
 	/// </summary>
 	internal static bool EvaluateIntoSlot(ref CalcEngine.CalcContext state, Formula2 operand)
 	{

@@ -3,7 +3,7 @@ using System;
 internal partial class FormulaCore
 {
 	/// <summary>
-	/// A node over one inner formula (parentheses 㵆, the single-value wrapper 弱, a text argument
+	/// A node over one inner formula (parentheses ParenNode, the single-value wrapper 弱, a text argument
 	/// taken as a number): the one child, a copy that wraps the inner formula's copy (Wrap), and
 	/// the binding that goes on to the inner formula. It has no flag of its own, only those it
 	/// takes from the inner formula, so =(A1+1) is not volatile and =(RAND()) is.

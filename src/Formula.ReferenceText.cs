@@ -276,7 +276,7 @@ internal partial class FormulaCore
 
 		/// <summary>
 		/// NameX: the token, the sheet entry, the name's number plus one (another workbook's name:
-		/// its place among its link's ExternName records; this workbook's: as 㩲's), 16 reserved bits.
+		/// its place among its link's ExternName records; this workbook's: as DefinedNameNode's), 16 reserved bits.
 		/// </summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
@@ -295,7 +295,7 @@ internal partial class FormulaCore
 	/// the other kinds before the operand's text (guesses from the
 	/// file format's kinds: 0/2/4/6 spaces, 1/3/5 line breaks). Tokens: the attribute token (Attr,
 	/// option 0x40, the 16-bit spacing) stands before the token it belongs to: after the operand's
-	/// own operands (as the operand's tail, 庢), or for kinds 4/5 after the whole operand, as the
+	/// own operands (as the operand's tail, ITokenTail), or for kinds 4/5 after the whole operand, as the
 	/// token reader (DependencyNode.ParseFormula) attaches it.
 	/// </summary>
 	internal partial class SpacingNode : ITokenTail
@@ -346,7 +346,7 @@ internal partial class FormulaCore
 			operand.AppendText(ref state, tail, ref text);
 		}
 
-		/// <summary>The attribute token itself (庢.鳮, and EmitToken).</summary>
+		/// <summary>The attribute token itself (ITokenTail.EmitTail, and EmitToken).</summary>
 		void ITokenTail.EmitTail(ref CalcEngine.CalcContext state)
 		{
 			EmitToken(ref state);

@@ -362,7 +362,7 @@ internal partial class FormulaCore
 		{
 		}
 
-		/// <summary>As 㬧: the node's first use holds its name entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
+		/// <summary>As ExternalNameNode: the node's first use holds its name entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
 		internal override void AddUse()
 		{
 			if (VisitCount() == 0)

@@ -92,7 +92,7 @@ internal partial class FormulaCore
 			SetKind(FormulaValueKind.Array);
 		}
 
-		/// <summary>Makes the value the array values (results of a function spread over an array, 櫅.UpdateJumpOperators).</summary>
+		/// <summary>Makes the value the array values (results of a function spread over an array, VariableArgumentFunction.UpdateJumpOperators).</summary>
 		internal void SetTable(ValueTable values)
 		{
 			array = values;

@@ -2,7 +2,7 @@ internal partial class FormulaCore
 {
 	/// <summary>
 	/// What a node's emitter writes after the last operand of a function that jumps (IF, CHOOSE),
-	/// before that operand's closing goto (V3 庢, its 鳮): a space attribute standing before the
+	/// before that operand's closing goto (V3 ITokenTail, its 鳮): a space attribute standing before the
 	/// closing parenthesis must be written there, so that the goto still lands on the function
 	/// token. The space attribute node (悛, Formula.ReferenceText.cs) is one: it passes itself to its operand.
 	/// </summary>

@@ -25,10 +25,10 @@ internal partial class FormulaCore
 		/// <summary>Numeric mode: text, FALSE and errors are entries of their own (AVERAGEA-like).</summary>
 		internal bool numericMode;
 
-		/// <summary>SUBTOTAL's option: cells whose formula calls SUBTOTAL are skipped (Formula2.헴).</summary>
+		/// <summary>SUBTOTAL's option: cells whose formula calls SUBTOTAL are skipped (Formula2.CallsSubtotal).</summary>
 		internal bool SkipSubtotalCells;
 
-		/// <summary>AGGREGATE's option: cells with nested subtotals are skipped (Formula2.픿).</summary>
+		/// <summary>AGGREGATE's option: cells with nested subtotals are skipped (Formula2.HasNestedSubtotal).</summary>
 		internal bool SkipNestedAggregates;
 
 		/// <summary>The numeric mode (see numericMode).</summary>

@@ -23,7 +23,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 	private int qgm;
 
 	/// <summary>
-	/// One header cell or the corner: a drawn shape (LayoutShape) or a live cell layout (䪵).
+	/// One header cell or the corner: a drawn shape (LayoutShape) or a live cell layout (CellTextLayout).
 	/// </summary>
 	internal interface HeaderItem
 	{
@@ -276,7 +276,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		RenderBrush hs2 = A_0.GetBackgroundBrush((BackgroundKind)13);
 		RenderPen rgn = A_0.GetBorderPen((BorderPenKind)2);
 		// V6 qgc.qxy().qwq() = V0 owner.뼠().뺧(): the areas waiting to be drawn (the view's
-		// invalidation tracker, 咛.InvalidRanges(); V6 reads its neighbour qwr() = SecondaryRanges()):
+		// invalidation tracker, InvalidationTracker.InvalidRanges(); V6 reads its neighbour qwr() = SecondaryRanges()):
 		// only the headers of rows and columns in them are drawn, the corner always.
 		Render(A_0, hs, hs2, rgn, qgc.GetPendingAreas().InvalidRanges(), true, false);
 	}
@@ -655,7 +655,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal SheetViewLayout WindowInfo()
 	{
-		// V6 owner.qye() = V0 owner.뺧() = V1 啐.종(): the view's layout (V6 냼 = V1 SheetViewLayout).
+		// V6 owner.qye() = V0 owner.뺧() = V1 GridView.GetLayout(): the view's layout (V6 냼 = V1 SheetViewLayout).
 		return qgc.GetLayout();
 	}
 

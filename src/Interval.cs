@@ -109,7 +109,7 @@ internal class Interval
 			count = keptCount;
 		}
 
-		/// <summary>Keeps a copy of the current lines for the restoring 뽔(ref, int, 偝).</summary>
+		/// <summary>Keeps a copy of the current lines for the restoring 뽔(ref, int, LastLineFit).</summary>
 		internal void Save()
 		{
 			saved = new List<Interval>(count);

@@ -198,7 +198,7 @@ internal class LayoutElement : UIElement
 		{
 			LayoutElement element = Acquire();
 			// Bounds are set before painting, so it runs on an already placed box (row = y, column = x,
-			// as 뽔(헹) sets them).
+			// as 뽔(IntRect) sets them).
 			element.SetBounds(y, x, height, width);
 			element.Paint(context, fill, null);
 		}

@@ -80,7 +80,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			}
 		}
 
-		// V1 㯜 is DataLabelDrawObject (selection kind 顶 = SelectionKind; 뽔 = Init/Draw, as below).
+		// V1 㯜 is DataLabelDrawObject (selection kind ModuleSheetImpl = SelectionKind; 뽔 = Init/Draw, as below).
 		internal class SeriesLabelLayout : DataLabelDrawObject
 		{
 			[System.Runtime.CompilerServices.SpecialName]

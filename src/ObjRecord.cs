@@ -616,7 +616,7 @@ internal class ObjRecord
 					if (!this.loadingInternalItems)
 					{
 						this.loadingInternalItems = true;
-						// This copy asked the sheet to refill the list here (Worksheet.숨(shape));
+						// This copy asked the sheet to refill the list here (Worksheet.ReadBinary(shape));
 						// no build holds that sheet member. The owners
 						// push an internal list's items themselves (the autofilter button empties
 						// it in PositionButton, the validation drop-down sets them), so the items
@@ -928,7 +928,7 @@ internal class ObjRecord
 			this.ThrowInvalidOperation();
 			break;
 		}
-		// Builds an absolute reference to the cell on this sheet. (The hidden node 壔.䑘 taken with
+		// Builds an absolute reference to the cell on this sheet. (The hidden node 壔.ICellLayoutItem taken with
 		// (kind, sheet, row, true, column, true, false) is declared nowhere; the engine's
 		// CreateReference builds the same cell node, its bools meaning "relative", so false/false
 		// gives the absolute link the comment asks for.)

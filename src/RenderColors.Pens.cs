@@ -1,12 +1,12 @@
 /// <summary>
-/// Pen comparison and text-run helpers (V0 DrawingUtil); a separate part of 셸 because RenderColors.cs
+/// Pen comparison and text-run helpers (V0 DrawingUtil); a separate part of RenderColors because RenderColors.cs
 /// is on no start list.
 /// </summary>
 internal partial class RenderColors
 {
 	/// <summary>
 	/// Whether two pens draw alike: the same object, or both non-null and equal by
-	/// 퉰.EqualsReference. Two nulls are equal. BorderRun joins chart line runs whose pens match.
+	/// RenderPen.EqualsReference. Two nulls are equal. BorderRun joins chart line runs whose pens match.
 	/// </summary>
 	internal static bool PensEqual(RenderPen first, RenderPen second)
 	{
@@ -14,7 +14,7 @@ internal partial class RenderColors
 	}
 	/// <summary>
 	/// The text and runs of a text frame's first text body (V0 DrawingUtil.GetTextRuns). The frame
-	/// must be the shape-range frame 새; any other frame makes the cast null.
+	/// must be the shape-range frame ShapeTextFrame; any other frame makes the cast null.
 	/// </summary>
 	internal static void GetTextRuns(SpreadsheetGear.Shapes.ITextFrame textFrame, out EscapedNameBuffer text, out EscapedNameBuffer.NameEntry[] runs)
 	{

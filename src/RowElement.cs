@@ -1,10 +1,10 @@
 using SpreadsheetGear;
 
 /// <summary>
-/// One visible row of a sheet view's cells: the row's cell items (the row list 䔍, here
-/// 䪵.CellLayoutList), each laid out from its cell's value and format and measured, then drawn as
+/// One visible row of a sheet view's cells: the row's cell items (the row list ICellBlock, here
+/// CellTextLayout.CellLayoutList), each laid out from its cell's value and format and measured, then drawn as
 /// one item of the pass. No build declares it; written from the view's paint that calls it
-/// (WorksheetRenderer.cs DrawCells/PaintCore, joined into 啐 in SheetHost.cs).
+/// (WorksheetRenderer.cs DrawCells/PaintCore, joined into GridView in SheetHost.cs).
 /// </summary>
 internal class RowElement : UIElement.Appearance
 {

@@ -598,7 +598,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		return this.GetContainer().GetCache();
 	}
 
-	// The shape kind is 16 (V0 sg_쥏.뻩 = 16 by the value order of 샃; V1's name for it is not declared).
+	// The shape kind is 16 (V0 sg_쥏.뻩 = 16 by the value order of UIElementKind; V1's name for it is not declared).
 	internal override UIElementKind GetElementKind() {
 		return (UIElementKind)16;
 	}
@@ -655,11 +655,11 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		RenderPen pen = context.CreateLinePen( line );
 		// The last pen's width is cached for hit-test tolerance, and is zero when no pen is
 		// created.
-		this.lineWidth = pen != null ? (int)pen.GetWidth() : 0; // 셽(): the pen width (퉰's one float)
+		this.lineWidth = pen != null ? (int)pen.GetWidth() : 0; // 셽(): the pen width (RenderPen's one float)
 		return pen;
 	}
 
-	// Handle points (묛, SelectionHandles.cs; V0 sg_죷 in member order): 얱 = all eight (the frame),
+	// Handle points (HandleOptions, SelectionHandles.cs; V0 sg_죷 in member order): 얱 = all eight (the frame),
 	// 쀉/쓼 = top left/bottom right, 셳/쎒 = top right/bottom left, 왦 = locked (not hit-tested).
 	internal virtual void DrawSelectionHandles( RenderContext context, SelectionHandles handles ) {
 		handles.ResetPoints( this.GetHandleMode() );

@@ -418,7 +418,7 @@ internal partial class ShapeFactory : IDrawingNode
 				SpreadsheetGear.IO.Packaging.IPackagePart part = package.GetPart(uri);
 				ImageFormat format;
 				// Only PNG, JPEG, EMF and WMF are accepted. Any other content type marks the shape
-				// through 烣 and stops, and nothing is added to the cache.
+				// through AxisSide and stops, and nothing is added to the cache.
 				switch (part.ContentType)
 				{
 					case "image/png":

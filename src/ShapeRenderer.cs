@@ -264,7 +264,7 @@ internal class ShapeRenderer : ShapeBase {
 		// TextBlock.GetPixelBounds) for a text box (guess).
 		textRenderer.SetOptionA(textRenderer.GetElementKind() == UIElementKind.ShapeText);
 		// The V6 copy (ShapeBase+ShapeXXX.cs, 隐) sets osf(text box), osb(true), osj(wrap), ose(wrap)
-		// with wrap = !㒆(); V6 CellLayout.SetAlignmentFlags (ose, osj, osb, osd) = V1 䪵.뽔(wrap,
+		// with wrap = !㒆(); V6 CellLayout.SetAlignmentFlags (ose, osj, osb, osd) = V1 CellTextLayout.뽔(wrap,
 		// enabled) (SetOptionM, B, J, N) gives osb = J, osj = B, ose = M. osf (the standard-box flag)
 		// is paired by guess (option A, above).
 		textRenderer.SetOptionJ(true);

@@ -1,5 +1,5 @@
 /// <summary>
-/// What changed in a worksheet, passed with the sheet's change notification (Worksheet.뽔(迺)).
+/// What changed in a worksheet, passed with the sheet's change notification (Worksheet.뽔(SheetChangeKind)).
 /// The sheet's own setters pass bare values: 0 a refresh (selection enabled), 1 the name,
 /// 2 the tab colour, 3 a display option (automatic calculation, right to left), 4 the visibility.
 /// </summary>
@@ -18,8 +18,8 @@ internal enum SheetChangeKind
 /// <summary>
 /// What changed in a range, passed with the range's change notification (Worksheet.OnRangeChanged)
 /// and returned by the cell copy (CopyRange). The hidden names follow the build's order
-/// (뽔 0, 쀉 1, 삾 2, ...), the readable names take free places of that order; the casts (躐)2 for an
-/// interior change and (躐)10 for a removed autofilter agree with it.
+/// (뽔 0, 쀉 1, 삾 2, ...), the readable names take free places of that order; the casts (RangeChangeKind)2 for an
+/// interior change and (RangeChangeKind)10 for a removed autofilter agree with it.
 /// </summary>
 internal enum RangeChangeKind
 {

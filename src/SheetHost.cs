@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using SpreadsheetGear;
 
 /// <summary>
-/// The host of one sheet view (V1 啐; V0 sg_칖, V6 낣, readable GridView): it owns the view's layout,
+/// The host of one sheet view (V1 GridView; V0 sg_칖, V6 낣, readable GridView): it owns the view's layout,
 /// scroll state, header metrics, window settings and gridline painter, and knows where the view
 /// stands on its surface. No build declares it; written from its callers (SheetViewLayout.cs,
 /// OutlineRenderer.cs, WPFGridlinesDrawingBrush.cs, _.4.2.cs, _.17.cs, RenderPass.cs). As the
@@ -445,7 +445,7 @@ internal class GridView : ShapeBoundsSink, IViewHost
 }
 
 /// <summary>
-/// The host of a sheet view's window (V1 儒; V0 쬳; readable IWorksheetViewHost): first row and
+/// The host of a sheet view's window (V1 IWorksheetViewHost; V0 쬳; readable IWorksheetViewHost): first row and
 /// column shown, the row and column limits, the measuring device and the gridline settings. The
 /// page printer implements it for each printed region; SheetWindow is the on-screen settings.
 /// </summary>
@@ -491,7 +491,7 @@ internal interface IWorksheetViewHost
 }
 
 /// <summary>
-/// The window settings of a sheet view (the 儒 of a view on a surface): first row and column shown, the row and
+/// The window settings of a sheet view (the IWorksheetViewHost of a view on a surface): first row and column shown, the row and
 /// column limits, header sizes, the fit mode of the last line, the gridline settings and the
 /// measuring device. No build declares it; written from its callers (SheetViewLayout.cs,
 /// WPFGridlinesDrawingBrush.cs, _LOC.cs).

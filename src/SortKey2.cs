@@ -24,7 +24,7 @@ internal class SortKey2
     private double secondaryC;
 
     /// <summary>
-    /// Kinds are compared by their underlying enum value, so the declaration order of 鈞 decides
+    /// Kinds are compared by their underlying enum value, so the declaration order of PointValueState decides
     /// which kind wins.
     /// </summary>
     private PointValueState primaryKind;

@@ -71,8 +71,8 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 
                 internal void Commit()
                 {
-                    // Non-border setters refresh with 躐.Format. The border setters call the
-                    // overload directly with 躐.FormatAndBorders.
+                    // Non-border setters refresh with RangeChangeKind.Format. The border setters call the
+                    // overload directly with RangeChangeKind.FormatAndBorders.
                     Commit(RangeChangeKind.Format);
                 }
 

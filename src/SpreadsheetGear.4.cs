@@ -389,7 +389,7 @@ internal sealed partial class CalcEngine : ChainGroup {
 
         /// <summary>
         /// Set while a function is evaluated item by item over an array argument (the "jump" mode
-        /// of 櫅.UpdateJumpOperators), so that a function inside it takes its array path too.
+        /// of VariableArgumentFunction.UpdateJumpOperators), so that a function inside it takes its array path too.
         /// </summary>
         private bool jumping;
 

@@ -304,10 +304,10 @@ internal interface IIndexedList<T> {
     int GetCount();
 }
 internal delegate void RefAction<T>(ref T value);
-// The readable copies of V1's row-item interfaces 䑘 (ILayoutRow) and 䔍 (ILayoutRowList) that stood
-// here had no caller and repeat _.16.cs: dropped. The block interfaces below are V1's 䗂 and 䙷
-// (readable ILayoutBlock/ILayoutBlockList), named as their V1 implementers 䟡 and
-// 䟡.SegmentCollection (ThisFileGetsRenamed.cs) and the block list of _.4.2.cs call them.
+// The readable copies of V1's row-item interfaces ICellLayoutItem (ILayoutRow) and ICellBlock (ILayoutRowList) that stood
+// here had no caller and repeat _.16.cs: dropped. The block interfaces below are V1's ILayoutBlock and ILayoutBlockList
+// (readable ILayoutBlock/ILayoutBlockList), named as their V1 implementers CellTextSegment and
+// CellTextSegment.SegmentCollection (ThisFileGetsRenamed.cs) and the block list of _.4.2.cs call them.
 /// <summary>
 /// A block of a row's cell items: its anchor, first and last column (쳃/쵸/츭), itself as a segment
 /// (쾗), its underlying entry if any (컢), its outer box (큌), measuring and drawing.
@@ -329,7 +329,7 @@ internal interface ILayoutBlock : ICellLayoutItem {
 }
 /// <summary>
 /// The list of a row's blocks: its segments (쑇()), entries (쓼()), count (얱()), the block at an
-/// index (쑇(int)) and its setter (쑇(int, 䗂)), the entry found for a pass (쑇(另)), shifting
+/// index (쑇(int)) and its setter (쑇(int, ILayoutBlock)), the entry found for a pass (쑇(另)), shifting
 /// (쑇(int, int)) and resetting.
 /// </summary>
 [DefaultMember("Item")]

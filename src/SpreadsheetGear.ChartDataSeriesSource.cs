@@ -2151,7 +2151,7 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 			formats[index] = format;
 		}
 
-		/// <summary>The number of a point and how it plots (鈞.뽔: a plotted value); 0 for points outside the cache.</summary>
+		/// <summary>The number of a point and how it plots (PointValueState.Plotted: a plotted value); 0 for points outside the cache.</summary>
 		internal double GetNumber(int index, out PointValueState state)
 		{
 			if (index < 0 || index >= count)

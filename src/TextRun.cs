@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using System.Text;
 
 /// <summary>
-/// V1 얶 (V6 褁; readable map: TextRun): one run of a text element's text, with its font name,
+/// V1 TextElementRun (V6 褁; readable map: TextRun): one run of a text element's text, with its font name,
 /// style, size and colour. No build holds the class; written from its callers: TextElement (the V1
-/// hidden names below), RenderDevice.GetFont(얶) (쓼 name, 식 style, 쑇 size) and TextBlock (Text, 종
+/// hidden names below), RenderDevice.GetFont(TextElementRun) (쓼 name, 식 style, 쑇 size) and TextBlock (Text, 종
 /// colour, the paragraph list). The font readers repeat ChartUtil.GetFontStyle/GetFontColor (ChartUtil is not built).
 /// </summary>
 internal sealed class TextElementRun

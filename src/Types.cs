@@ -343,7 +343,7 @@ internal class SheetContext
   private GridRect gridRect;
 
   /// <summary>
-  /// Command 윛 always counts as simple; command 왦 counts only when kindD is 邯.뽔. Every simple
+  /// Command 윛 always counts as simple; command 왦 counts only when kindD is WorkbookChangeKind.뽔. Every simple
   /// command is also reported as non-editing by IsEditingCommand.
   /// </summary>
   internal bool IsSimpleCommand()
@@ -366,7 +366,7 @@ internal class SheetContext
       case CommandId.쳃:
       case CommandId.톶:
       case CommandId.팠: return false;
-      // Command 짯 is non-editing only when kindF is 鎃.Display; with any other kindF it counts as
+      // Command 짯 is non-editing only when kindF is WindowChangeKind.Display; with any other kindF it counts as
       // editing.
       case CommandId.짯: {
         if (this.GetKindF() == WindowChangeKind.Display)
@@ -377,7 +377,7 @@ internal class SheetContext
         break;
       }
 
-      // Command 왦 is non-editing only when kindD is 邯.뽔, matching the condition in
+      // Command 왦 is non-editing only when kindD is WorkbookChangeKind.뽔, matching the condition in
       // IsSimpleCommand.
       case CommandId.왦: {
         if (this.GetKindD() == WorkbookChangeKind.뽔)

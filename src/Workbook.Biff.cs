@@ -147,7 +147,7 @@ internal partial class Workbook
 				break;
 			case BiffRecordStream.RecordType.Xct:
 				// The count of Crn records, then the sheet's place in the link (the link writer's
-				// xo.쐲): a sheet of a closed book takes the values; a bound one keeps its sheet's.
+				// xo.WriteLink): a sheet of a closed book takes the values; a bound one keeps its sheet's.
 				cachedSheet = null;
 				if (!otherBooks)
 				{
@@ -169,7 +169,7 @@ internal partial class Workbook
 				cachedSheet?.ReadCachedRow(reader);
 				break;
 			case BiffRecordStream.RecordType.ExternName:
-				// A name of the last SupBook's link (the link writer's xo.쐲 writes them after it),
+				// A name of the last SupBook's link (the link writer's xo.WriteLink writes them after it),
 				// in the order that NameX tokens number them.
 				if (!otherBooks)
 				{

@@ -5,7 +5,7 @@ using SpreadsheetGear.Data.Core.Icons;
 
 /// <summary>
 /// A workbook: its worksheets in tab order, and its place in the workbook set. It is the calculation
-/// parent of its sheets (戅 passes it as their 鲴), below the set's engine.
+/// parent of its sheets (戅 passes it as their ChainGroup), below the set's engine.
 /// </summary>
 internal partial class Workbook : ChainGroup, IWorkbook
 {
@@ -762,7 +762,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 		{
 			sheets[i].SetCachedRowIndex(i);
 		}
-		// The sheets are the workbook's calculation groups (鲴 children), as the workbook set gives
+		// The sheets are the workbook's calculation groups (ChainGroup children), as the workbook set gives
 		// its engine the workbooks after every add (꼖.AddWorkbook): else CalcEngine.CollectNodes
 		// never reaches a sheet's chains and a formula moved onto them is not calculated again.
 		SetChildren(sheets, sheetCount);
@@ -1157,7 +1157,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 		workbookSet.GetActiveCommandManager()?.OnWorkbookChanging(this, change);
 	}
 
-	/// <summary>The workbook was changed by an edit (its sheets, its document properties): told as 뽔(邯).</summary>
+	/// <summary>The workbook was changed by an edit (its sheets, its document properties): told as 뽔(WorkbookChangeKind).</summary>
 	internal void NotifyEdited(WorkbookChangeKind change)
 	{
 		NotifyChanged(change);
@@ -1172,7 +1172,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 		workbookSet.GetActiveCommandManager()?.OnWorkbookChanged(this, change);
 	}
 
-	/// <summary>A sheet's settings changed (Worksheet.뽔(迺)); the command manager is told.</summary>
+	/// <summary>A sheet's settings changed (Worksheet.뽔(SheetChangeKind)); the command manager is told.</summary>
 	internal void NotifySheetChanged(Worksheet sheet, SheetChangeKind change)
 	{
 		workbookSet.ResetUniqueId();

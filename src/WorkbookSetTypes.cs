@@ -44,7 +44,7 @@ internal enum CalculationEndReason
 }
 
 /// <summary>
-/// What is about to change in a workbook, as its changing notification (坪.뽔(酤)) tells the
+/// What is about to change in a workbook, as its changing notification (坪.뽔(WorkbookChangingKind)) tells the
 /// command manager: 뽔, its sheets (copied, deleted or moved).
 /// </summary>
 internal enum WorkbookChangingKind
@@ -54,7 +54,7 @@ internal enum WorkbookChangingKind
 
 /// <summary>
 /// What changed in a workbook window, as a command's sheet context carries it (between the workbook
-/// change 邯 and the worksheet window change 鎃); no caller names a value yet.
+/// change WorkbookChangeKind and the worksheet window change WindowChangeKind); no caller names a value yet.
 /// </summary>
 internal enum 鋎
 {
@@ -108,10 +108,10 @@ internal interface ICommandManager
 	/// <summary>Sets up the image handler that drawing uses.</summary>
 	void SetupImageHandler();
 
-	/// <summary>A workbook is about to change (坪.뽔(酤)).</summary>
+	/// <summary>A workbook is about to change (坪.뽔(WorkbookChangingKind)).</summary>
 	void OnWorkbookChanging(Workbook workbook, WorkbookChangingKind change);
 
-	/// <summary>A workbook has changed (坪.쀉(邯), 坪.뽔(邯)).</summary>
+	/// <summary>A workbook has changed (坪.쀉(WorkbookChangeKind), 坪.뽔(WorkbookChangeKind)).</summary>
 	void OnWorkbookChanged(Workbook workbook, WorkbookChangeKind change);
 
 	/// <summary>A sheet's settings have changed.</summary>

@@ -242,7 +242,7 @@ internal partial class Worksheet {
 						context.BarMaximum = end;
 						context.쎒 = hasAxis;
 						context.IsNegative = isNegative;
-						// The rule applies when 뒾.뽔 accepts the bar geometry, or when the value is
+						// The rule applies when CellDataBar.IsDrawn accepts the bar geometry, or when the value is
 						// hidden, so a hidden-value cell still applies.
 						return (CellDataBar.IsDrawn(hasAxis, start, end) || !showValue);
 					}

@@ -864,7 +864,7 @@ internal partial class FormulaCore
                 flag3 = sg굯.TryParseRange(0, 0, out sgꣅ, A_0.referenceMode, false, false);
             }
             // The whole reference from i to the end is wrapped in single quotes as one unit. Then
-            // the sheet/cell separator char (霌.eyz) is appended.
+            // the sheet/cell separator char (WorkbookCulture.eyz) is appended.
             if (flag3)
             {
                 A_2.QuoteRange(i, A_2.CharCount() - i, '\u0027');

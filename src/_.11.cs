@@ -1288,7 +1288,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     {
                         this.italicDefined = false;
                     }
-                    // Names use the 霌.屝 comparison, not reference or ordinal equality.
+                    // Names use the WorkbookCulture.Invariant comparison, not reference or ordinal equality.
                     if (WorkbookCulture.Invariant.CompareIgnoreCase(this.name, font.GetName()) != 0)
                     {
                         this.nameDefined = false;

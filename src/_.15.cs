@@ -80,7 +80,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					EnsureOwnSettings();
 					if (value == Calculation.Automatic && GetCalcSettings().calculation == Calculation.SemiAutomatic)
 					{
-						// V1 calls 鲴.셳() (declared nowhere): data tables, left out of the calculation
+						// V1 calls ChainGroup.셳() (declared nowhere): data tables, left out of the calculation
 						// while semi-automatic, are stale, so everything is invalidated (guess).
 						((ChainGroup)calcEngine).InvalidateAll();
 					}
@@ -1800,7 +1800,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		engine.SetChildren(workbooks, workbookCount);
 		// V1 calls CalcEngine.쳃() and 풊() here (declared nowhere): the new workbook's chains must be
 		// reached by the next flush and calculation, so the pending and dirty marks are set up the
-		// tree (鲴.쑇 and 鲴.쎒; guess).
+		// tree (ChainGroup.MarkPending and ChainGroup.MarkDirtyToRoot; guess).
 		engine.MarkPending();
 		engine.MarkDirtyToRoot();
 	}

@@ -1465,7 +1465,7 @@ internal enum 䭪
 	윛 = 0x400,
 	쟐 = 0x800,
 	/// <summary>
-	/// The clip bit of a cell's text segment (CellText.cs, V1 䋮, which copies these flags): V0's
+	/// The clip bit of a cell's text segment (CellText.cs, V1 CellTextElement, which copies these flags): V0's
 	/// flag set has a 13th member that V0's cell layout never reads.
 	/// </summary>
 	Clip = 0x1000
@@ -1498,7 +1498,7 @@ internal interface ICellLayoutItem
 
 /// <summary>
 /// A row's list of cell items as the sheet's cell blocks reach it: its columns and count, its
-/// items, resetting, moving, refreshing and drawing (䪵.CellLayoutList's explicit members).
+/// items, resetting, moving, refreshing and drawing (CellTextLayout.CellLayoutList's explicit members).
 /// </summary>
 internal interface ICellBlock
 {

@@ -126,7 +126,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 	public void Protect(string password, bool protectDrawingObjects, bool protectContents, bool protectScenarios, bool userInterfaceOnly, bool allowFormattingCells, bool allowFormattingColumns, bool allowFormattingRows, bool allowInsertingColumns, bool allowInsertingRows, bool allowInsertingHyperlinks, bool allowDeletingColumns, bool allowDeletingRows, bool allowSorting, bool allowFiltering, bool allowUsingPivotTables)
 	{
-		// Options start from 鸞.뽔, and each true argument ORs in its own flag. Arguments set to
+		// Options start from SheetProtectionFlags.None, and each true argument ORs in its own flag. Arguments set to
 		// false add nothing.
 		SheetProtectionFlags protectMask = (SheetProtectionFlags)4026533887u;
 		SheetProtectionFlags options = SheetProtectionFlags.None;
@@ -381,7 +381,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 	internal bool isSheetProtected()
 	{
-		// The protection word's high bits (鸞.쳃, the ones Unprotect clears) mark a protected sheet.
+		// The protection word's high bits (SheetProtectionFlags.ProtectionBits, the ones Unprotect clears) mark a protected sheet.
 		return evalContext.HasAny(SheetProtectionFlags.ProtectionBits);
 	}
 
@@ -684,7 +684,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 	private static void NotifyColumnRows(CellColumn column, int firstRow, int lastRow)
 	{
-		column.VisitFormulas(firstRow, lastRow, defaultCallback); // V1 뽔(int, int, 걂) (guess)
+		column.VisitFormulas(firstRow, lastRow, defaultCallback); // V1 뽔(int, int, CellVisitor) (guess)
 	}
 
 	private static void NotifyColumnRows(CellColumn column, int firstRow, int lastRow, CellVisitor callback)

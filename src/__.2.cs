@@ -395,7 +395,7 @@ internal partial class CellColumn : IStorageRelocator {
             previous.Retreat(GetNodeLink());
             return previous;
         }
-        /// <summary>CalcContext.AttachChain: the cell is not moved into another chain when this is true. ArrayGuard.쳃() is declared nowhere.</summary>
+        /// <summary>CalcContext.AttachChain: the cell is not moved into another chain when this is true. ArrayGuard.IsEvaluating() is declared nowhere.</summary>
         [System.Runtime.CompilerServices.SpecialName]
         internal bool Ớ() {
             return this.GetCells()[this.GetDataIndex()].IsEvaluating();
@@ -449,7 +449,7 @@ internal partial class CellColumn : IStorageRelocator {
         }
         /// <summary>
         /// Gives the cell its own chain link before it is evaluated out of turn (CalcContext.PrepareCurrent):
-        /// V1 calls ArrayGuard.쓼(book, row), declared nowhere; ArrayGuard.쑇 splits the single row off
+        /// V1 calls ArrayGuard.ToBoolean(book, row), declared nowhere; ArrayGuard.쑇 splits the single row off
         /// a shared link, which is what the evaluation needs (guess).
         /// </summary>
         internal void Collapse() {

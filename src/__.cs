@@ -954,7 +954,7 @@ internal partial class CellColumn : IStorageRelocator
 										{
 											// A formula whose referenced range starts before the
 											// link's start is marked volatile and the hit is
-											// dropped (V0 壔.䋮 = the cell reference, dqi = its
+											// dropped (V0 壔.CellTextElement = the cell reference, dqi = its
 											// relative row).
 											if (dimension.IsRowRelative() && dimension.ResolveRow(rangeStart) < rangeStart)
 											{

@@ -8,7 +8,7 @@ internal static class GradientStopError
 {
 	/// <summary>
 	/// Throws rather than returns; the Exception return type only lets callers write "throw
-	/// sg_펉.븹()".
+	/// GradientStopError.븹()".
 	/// </summary>
 	internal static Exception 븹()
 	{

@@ -221,7 +221,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>
-		/// The array form (V3 鳮, body not in this copy; written as V1's 櫅 array paths do, e.g.
+		/// The array form (V3 鳮, body not in this copy; written as V1's VariableArgumentFunction array paths do, e.g.
 		/// TTestFunction/PercentRank CalcArray): the four operands into slots of their own (CalcArray
 		/// where an operand asks for it); when one gives an array (Formula2.IsArrayResult), the
 		/// function is spread over it (UpdateJumpOperators) and the array is the result, else the

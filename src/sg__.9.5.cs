@@ -96,7 +96,7 @@ internal partial class FormulaCore {
 		/// <summary>
 		/// Prepares the arguments (V3 鳮(ref, index, mode, 0, MaxOf(叡.쀉, mode)), body not in this copy):
 		/// guess: the first argument, the array or reference INDEX reads, in at least mode 쀉, the
-		/// others in mode; the answer as ꝴ's 枭 combines its operands'.
+		/// others in mode; the answer as FourOperandFunction's 枭 combines its operands'.
 		/// </summary>
 		internal override Formula2.qw Prepare(ref CalcEngine.CalcContext state, int index, PrepareMode mode, bool isArray = false) {
 			Formula2.qw result = Formula2.GetEvalResult(this.GetFlags());
@@ -190,7 +190,7 @@ internal partial class FormulaCore {
 		/// <summary>
 		/// The array form: V3 spread the function over array arguments (鳮(ref, result, dji)) inside a
 		/// pause of the context (똣()/뺊() asked, eee()/eeg() around it; no build shows their bodies,
-		/// left out). Written as V1's 櫅 array paths do (TTestFunction.CalcArray).
+		/// left out). Written as V1's VariableArgumentFunction array paths do (TTestFunction.CalcArray).
 		/// </summary>
 		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 			bool wasJumping = state.IsJumping();

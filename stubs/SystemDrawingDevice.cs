@@ -1,7 +1,7 @@
 // Stand-in for the drawing device that the library's host makes and hands to a sheet
-// (RenderDevice.Initialize(sheet, ...)) and to its render context. The library's only device, 曽
+// (RenderDevice.Initialize(sheet, ...)) and to its render context. The library's only device, MeasuringRenderDevice
 // (src/DrawingDevice.cs), measures text and has no graphics: its canvases and picture renderers
-// throw. This class measures as 曽 does (it derives from it) and hands out canvases that record the
+// throw. This class measures as MeasuringRenderDevice does (it derives from it) and hands out canvases that record the
 // figure of their shape and the box it is drawn into (SystemDrawingRenderContext.RecordedPath, so
 // the recording render context records both), and picture renderers that keep their picture and
 // draw nothing themselves. Not part of the original code.

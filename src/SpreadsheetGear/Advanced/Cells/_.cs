@@ -70,7 +70,7 @@ internal partial class CellTable : ChannelCollection
 		else
 			ckc = new SharedStringTable(ckb);
 		ckf = emptyColumns;
-	}//戅(坪,鲴)
+	}//戅(坪,ChainGroup)
 	#endregion//Constructors
 	#region Item
 	///<exclude/>
