@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The engine's side of a cell read or cleared outside a running calculation (the cell's
-/// ArrayGuard in _.6.cs). The readable copy's CalculateNavigator (CalculationEngine.cs, kept out
+/// ArrayGuard in Worksheet.MergedCells.cs). The readable copy's CalculateNavigator (CalculationEngine.cs, kept out
 /// there as uncalled) tracks the one cell through the frame's observer hook, which no V1 type
 /// has; here the cell is brought up to date by calculating what is pending, as the sheet's column
 /// loads do (CalculatePending).

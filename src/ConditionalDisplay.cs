@@ -1,9 +1,9 @@
 // V1 CellDataBar and CellIconState (V0 sg_좔 / sg_좟, V3 sg_띓 / sg_롂): what the conditional formats show in one cell
 // besides font/fill/border. No build declares them; written from their callers:
-// Worksheet.RuleComparer.뽔(row, column, ref CellDataBar, ref CellIconState, ref bool show, ref bool) (Worksheet.9.cs:681,
-// Worksheet.ResolveBorders in _.3.cs) fills them through the data bar and icon set rules
-// (Worksheet.10.cs FillBarInfo/FillIconInfo); the grid renderer (_.16.cs ApplyCellStyle), the row
-// and column auto-fit (WorksheetImpl.cs, Worksheet.12.cs) and the icon filter (WorksheetImpl.3.cs)
+// Worksheet.RuleComparer.뽔(row, column, ref CellDataBar, ref CellIconState, ref bool show, ref bool) (Worksheet.RuleCollection.cs:681,
+// Worksheet.ResolveBorders in Worksheet.SheetState.cs) fills them through the data bar and icon set rules
+// (Worksheet.DataBarRule.cs FillBarInfo/FillIconInfo); the grid renderer (_.16.cs ApplyCellStyle), the row
+// and column auto-fit (WorksheetImpl.cs, CellRange.FillAndClear.cs) and the icon filter (Worksheet.FilterCriteria.cs)
 // read them. Each caller starts from Default.
 
 /// <summary>
@@ -16,7 +16,7 @@ internal struct CellDataBar
 
 	internal double min;
 	internal double max;
-	/// <summary>The bar has an axis (Worksheet.10.cs: context.쎒 = hasAxis).</summary>
+	/// <summary>The bar has an axis (Worksheet.DataBarRule.cs: context.쎒 = hasAxis).</summary>
 	internal bool hasAxis;
 	/// <summary>The bar has a border.</summary>
 	internal bool hasBorder;
@@ -39,7 +39,7 @@ internal struct CellDataBar
 	}
 
 	/// <summary>
-	/// Whether a bar from start to end is drawn (Worksheet.10.cs:247: the rule applies when this
+	/// Whether a bar from start to end is drawn (Worksheet.DataBarRule.cs:247: the rule applies when this
 	/// accepts the geometry). Guess from the caller: a bar of some length; hasAxis is passed along
 	/// by the caller and left unused here.
 	/// </summary>
@@ -50,8 +50,8 @@ internal struct CellDataBar
 }
 
 /// <summary>
-/// The icon of a cell (V1 CellIconState): the icon set rule sets icon (Worksheet.10.cs FillIconInfo); no icon
-/// is Icon.NoCellIcon (WorksheetImpl.3.cs icon filter). 삾 is the icon's width, filled in by the
+/// The icon of a cell (V1 CellIconState): the icon set rule sets icon (Worksheet.DataBarRule.cs FillIconInfo); no icon
+/// is Icon.NoCellIcon (Worksheet.FilterCriteria.cs icon filter). 삾 is the icon's width, filled in by the
 /// grid renderer (_.16.cs) before it lays out the cell.
 /// </summary>
 internal struct CellIconState

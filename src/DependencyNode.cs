@@ -26,7 +26,7 @@ internal sealed partial class CalcEngine : ChainGroup {
     /// The expression of a BIFF FORMULA (or SHRFMLA-referring) cell record, of length bytes, for
     /// the cell the record stands at (record.Mark/Limit): a plain cell formula, as the readable
     /// copy's ParseFormula(formulaIndex, block) passes (no names table, absolute tokens, normal
-    /// operand mode, the record's sheet, wrapped as a cell formula). Decompiled.cs:194/300.
+    /// operand mode, the record's sheet, wrapped as a cell formula). Worksheet.ReadBiff.cs:194/300.
     /// </summary>
     internal Formula2 ParseCellFormula(int length, BiffRecordStream record) {
         return ParseFormula(length, record, (ExternalName)null, false, false, FormulaScope.Cell, record.CurrentContext, false, false, true, false);

@@ -8,8 +8,8 @@ internal partial class FormulaCore
 	/// TABLE record): one node shared by the block range (뽔()), with the row/column input cells
 	/// (쎒() r1, 식() r2), which inputs are used (셳() the row input r1, 숨() the column input; both
 	/// = two-dimensional) and whether each input reference was deleted (dqt, dqu).
-	/// Written from its callers (Worksheet.5.cs/Worksheet.13.cs/Decompiled.cs create it through
-	/// CalcEngine.뽔(13 args), Worksheet.7.cs writes it back); no build holds it.
+	/// Written from its callers (Worksheet.EnterValues.cs/Worksheet.13.cs/Decompiled.cs create it through
+	/// CalcEngine.뽔(13 args), Worksheet.WriteSheetData.cs writes it back); no build holds it.
 	/// The node is volatile (the record's fAlwaysCalc): a table is calculated again with every
 	/// calculation, as a spreadsheet does, its cells taking the results of the what-if pass (Fill).
 	/// </summary>
@@ -58,7 +58,7 @@ internal partial class FormulaCore
 		/// <summary>
 		/// The table's range with the row and column of its inputs above and left of the block, as
 		/// the array-formula range member's callers read a data table (the .xls writer and the edit
-		/// check, Worksheet.6.cs and ArrayFormulaCheck.Verify, take the block one row and column in).
+		/// check, Worksheet.SaveBiff.cs and ArrayFormulaCheck.Verify, take the block one row and column in).
 		/// </summary>
 		internal override GridRect GetRange()
 		{
@@ -212,7 +212,7 @@ internal partial class FormulaCore
 		/// <summary>
 		/// TABLE(r1,r2): the row input, the list separator, the column input, either left empty when
 		/// the table has none (a one-input table keeps its input in 쎒()). The cells are written as
-		/// the file's r1/r2 hold them (Worksheet.7.cs, GetCellAddress): no $ in A1 style, and in
+		/// the file's r1/r2 hold them (Worksheet.WriteSheetData.cs, GetCellAddress): no $ in A1 style, and in
 		/// R1C1 style their own row and column.
 		/// </summary>
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)

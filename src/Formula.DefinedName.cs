@@ -985,7 +985,7 @@ internal partial class FormulaCore
 			}
 
 #if CALC_UNCALLED_READABLE
-			// Uncalled (Worksheet.3.cs's InvalidateRange is a cell column's); DirtyRange is declared nowhere.
+			// Uncalled (Worksheet.FormatRuns.cs's InvalidateRange is a cell column's); DirtyRange is declared nowhere.
 			internal void InvalidateRange(int first, int last)
 			{
 				DirtyRange range = new DirtyRange();

@@ -67,7 +67,7 @@ internal partial class FormulaCore
 
 		/// <summary>
 		/// The area, placed from the cell being calculated, becomes a reference in the target (as
-		/// V1's readers expect: ROW/COLUMN/CELL/OFFSET, MATCH's column cache, _.9.cs kinds 5/7);
+		/// V1's readers expect: ROW/COLUMN/CELL/OFFSET, MATCH's column cache, Worksheet.DataValidation.cs kinds 5/7);
 		/// 凇 reads its cells on demand (size, items, 쟐). V0's copy of the values into an array
 		/// (戅.쀉(ref ctx, 凇)) is no longer used here.
 		/// </summary>

@@ -4,7 +4,7 @@ internal partial class FormulaCore
 	/// The value a formula node is evaluated into (Formula2.Calc): a 匬 whose kinds past error
 	/// it handles itself: a one-cell reference (匱.식: row dre, column dra), an area reference
 	/// (匱.쑇: first row drf, first column drb, 쑇() rows, 톶() columns), both on the cells 퉫(),
-	/// as V1's _.9.cs reads them; and an array of values (匱.윛, 뺑()).
+	/// as V1's Worksheet.DataValidation.cs reads them; and an array of values (匱.윛, 뺑()).
 	/// </summary>
 	internal partial class FormulaResult : CalcValue
 	{

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// A sheet's protection options, one flag word (the sheet protection object keeps it). The allow
 /// flags take the bits that callers' masks show: the row flags 셳, 식 and 쓼 are 0x94 and the
-/// column flags 삾, 숨 and 쑇 are 0x4A (_.3.cs); Protect's mask 0xF0007FFF covers bits 0 to 14
+/// column flags 삾, 숨 and 쑇 are 0x4A (Worksheet.SheetState.cs); Protect's mask 0xF0007FFF covers bits 0 to 14
 /// and 28 to 31, which the remaining flags take in their declared order (쳃 is all four high bits).
 /// </summary>
 [Flags]

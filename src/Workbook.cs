@@ -1247,7 +1247,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 
 	/// <summary>
 	/// Which Excel versions' features a package being read carries, as the worksheet reader
-	/// passes them on (filer.cs: sheet data from 2007, borders and comments from 2010).
+	/// passes them on (Worksheet.SheetReaders.cs: sheet data from 2007, borders and comments from 2010).
 	/// </summary>
 	[Flags]
 	internal enum AppVersionFlags

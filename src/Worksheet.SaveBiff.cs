@@ -871,7 +871,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		borderResolver.Save(writer);
 
 		// The hyperlinks (cellRules) write no records here: no build holds the HLINK record
-		// writer (nor its reader, Decompiled.cs).
+		// writer (nor its reader, Worksheet.ReadBiff.cs).
 
 		if (codeName.GetLength() != 0)
 		{

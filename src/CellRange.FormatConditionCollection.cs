@@ -1086,7 +1086,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		// Release members of the validation entry that the range-edit undo above calls on its
 		// copies (ChartEntry.Clone() clones). Written from those callers, after the conditional-format
 		// rule's pair the same undo uses (ConditionRule.쎒() calls 식(), which gives back its
-		// formats). Kept in this file (not the entry's own, _.9.cs / _.CommentCollection.cs) so
+		// formats). Kept in this file (not the entry's own, Worksheet.DataValidation.cs / Worksheet.DataValidationCollection.cs) so
 		// they build only together with their one caller.
 		internal partial class ChartEntry
 		{

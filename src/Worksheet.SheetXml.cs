@@ -94,7 +94,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
         this.objectsHost().WriteHeaderFooter(writer, null);
         this.writeDrawing(writer);
         // This copy called this.쪤().뽔(writer) here (no build names it). The chart sheet reader
-        // (filer.cs ChartSheetContext) reads back drawing and legacyDrawing and skips
+        // (Worksheet.SheetReaders.cs ChartSheetContext) reads back drawing and legacyDrawing and skips
         // legacyDrawingHF, so the trailing element is taken to be the legacy drawing (guess).
         this.writeLegacyDrawing(writer);
         xmlWriter.WriteEndElement();

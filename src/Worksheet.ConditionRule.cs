@@ -362,7 +362,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 					while (i < length)
 					{
-						// V0/V3 ḥ(): the saved rule copies are dropped (net.dll.cs, with the saved
+						// V0/V3 ḥ(): the saved rule copies are dropped (CellRange.FormatConditionCollection.cs, with the saved
 						// hyperlinks and shapes), so each format lets go of its formulas and style (guess).
 						formats[i].Release();
 						i++;

@@ -1035,7 +1035,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 	/// <summary>
 	/// V1 name of AdjustShapes, as V1 callers use it before a row height or column width change
-	/// (WorksheetImpl.cs AutoFitRows, net.dll.cs RangeNode).
+	/// (WorksheetImpl.cs AutoFitRows, CellRange.FormatConditionCollection.cs RangeNode).
 	/// </summary>
 	internal void 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn, bool shiftDown, bool shiftRight, bool notify)
 	{

@@ -974,7 +974,7 @@ internal partial class Worksheet
                     lastRow = 1048575;
                 }
                 // V1 Worksheet.뽔(4 ints, 3 bools), called before a row height/column width change
-                // (V1 AutoFitRows, net.dll.cs): the drawing layer re-anchors its shapes.
+                // (V1 AutoFitRows, CellRange.FormatConditionCollection.cs): the drawing layer re-anchors its shapes.
                 worksheet.AdjustShapes(firstRow, firstColumn, lastRow, lastColumn, rows, columns, cells);
                 if ((index = index + 1) == GetAreaCount())
                     break;

@@ -564,7 +564,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			CalcEngine.CompilerState compiler = worksheet.ckb.calcEngine.GetFrame();
 			// Measuring formats each cell's value into a value slot of the calc frame, so one slot
 			// is pushed for the whole loop and popped afterwards (the GetFrame/PushSlot pattern of
-			// Worksheet.3.cs GetCellText). An exception thrown inside the loop skips the PopSlot.
+			// Worksheet.FormatRuns.cs GetCellText). An exception thrown inside the loop skips the PopSlot.
 			compiler.state.PushSlot();
 			FormulaCore.CalcValue value = (FormulaCore.CalcValue)compiler.state.ActiveSegment;
 			RenderDevice metrics = worksheet.getZoomState();
@@ -622,7 +622,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								{
 									// MoveTo only sets the row; Locate finds the segment and
 									// the kind (as cursor.SetRow(column, row).Locate(ref cursor)
-									// in _.CellRange.CellFormatAccess.cs).
+									// in CellRange.CellFormatAccess.cs).
 									cursor.MoveTo(cells, row).Locate(ref cursor);
 									if (format.WrapText() && cursor.Kind != CellColumn.CellKind.Empty && cells.GetAlignment(ref cursor) == CellAlignmentKind.Text)
 									{

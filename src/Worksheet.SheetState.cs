@@ -1082,7 +1082,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		fullRecalcPending = true;
 	}
 
-	/// <summary>V1 흞() (V0 뾯): the auto-filter's change notice calls it too (SpreadsheetGear.cs NotifyChanged).</summary>
+	/// <summary>V1 흞() (V0 뾯): the auto-filter's change notice calls it too (Worksheet.AutoFilter.cs NotifyChanged).</summary>
 	internal void RefreshFiltersIfNeeded()
 	{
 		꼖 workbookSet = ckb;

@@ -653,7 +653,7 @@ internal partial class Worksheet {
 						get {
 							base.CheckAccess();
 							GridRect range = base.GetOwner().Range2();
-							// As the color scale/data bar rules do (_.RuleComparer.cs).
+							// As the color scale/data bar rules do (Worksheet.ColorScaleRule.cs).
 							return base.GetOwner().GetScaleFormulaText(range.MinRow, range.MinColumn);
 						}
 						set {

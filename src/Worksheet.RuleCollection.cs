@@ -737,7 +737,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						// so a higher-priority format wins, and the walk ends when nothing is
 						// left.
 						// The five parts a conditional format may set: the bits ConditionalFormat.ApplyFont
-						// (SpreadsheetGear_9.expanded.cs) tests and clears (V1 皆.FontFlags 쭙 찎 쳃 쾗 턁, order assumed).
+						// (Worksheet.RuleComparer.cs) tests and clears (V1 皆.FontFlags 쭙 찎 쳃 쾗 턁, order assumed).
 						FontRecord.FontFlags pending = FontRecord.FontFlags.BoldSet | FontRecord.FontFlags.ItalicSet | FontRecord.FontFlags.StrikethroughSet | FontRecord.FontFlags.UnderlineSet | FontRecord.FontFlags.ColorSet;
 						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
