@@ -13,9 +13,9 @@ internal partial class FormulaCore
 	/// call by name (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
 	/// (ResolveNamedFunction), as the functions are documented to behave. Create also makes the
 	/// add-in nodes of Formula.WorkdayFunctions.cs and those of the coupon and
-	/// bond functions (FormulaFunctions.2.cs, FunctionLibrary.cs) and of the collecting functions
+	/// bond functions (Formula.CouponFunctions.cs, FunctionLibrary.cs) and of the collecting functions
 	/// of Formula.CollectingFunctions.cs. PERCENTRANK.EXC and .INC, RANK.AVG and .EQ, MODE.SNGL and
-	/// T.TEST are calculated by the node of the function they vary (Functions.2.cs, sg__.10.5.cs),
+	/// T.TEST are calculated by the node of the function they vary (Formula.RankAndTestFunctions.cs, Formula.RankFunction.cs),
 	/// ISO.CEILING by CEILING.PRECISE's.
 	/// </summary>
 	internal sealed class AddInFunctionCall : CustomFunctionCall

@@ -6,7 +6,7 @@ internal partial class FormulaCore
 	/// The flag tests of CalcEngine.OptimizeCells (the argument preparation of a function call).
 	/// The other readable copy names them IsNumber, IsFoldable and IsText: an argument of number
 	/// type, one whose value can be computed once, one of text type. V1 keeps no such flag in
-	/// NodeFlags (no node sets the bits they would test; V3's sg__.6.5.cs holds four uncalled mask
+	/// NodeFlags (no node sets the bits they would test; V3's Formula.FunctionEntry.cs holds four uncalled mask
 	/// tests and which of them these are cannot be told). Until that is known no argument counts as
 	/// any of them, so OptimizeCells leaves the arguments as they are: the nodes then evaluate as
 	/// written, which gives the same values (folding and text wrapping only save work).

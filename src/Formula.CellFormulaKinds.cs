@@ -29,7 +29,7 @@ internal partial class FormulaCore
 		/// <summary>
 		/// True when the formula holds a nested subtotal that AGGREGATE skips (ValueList.SkipNestedAggregates): a
 		/// SUBTOTAL call. AGGREGATE calls (code 255 with the function's name) are not detected yet.
-		/// V1 name; my reading of its caller (__.cs PushCells).
+		/// V1 name; my reading of its caller (CellColumn.Calculation.cs PushCells).
 		/// </summary>
 		internal bool HasNestedSubtotal()
 		{

@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-// The statistical functions of the readable Functions.2.cs that V1's function factory (Calculation.cs) does
+// The statistical functions of the readable Formula.RankAndTestFunctions.cs that V1's function factory (Calculation.cs) does
 // not name (Z.TEST's statistic, MODE.MULT, the PERCENTILE/QUARTILE .INC/.EXC variants), moved here: functions
 // made by name (AddInFunctionCall.Create). The readable QuartileFunction (plain QUARTILE, whose node V1's
 // factory makes as RankedStatisticFunction) stays out.

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-// The rest of the copy context 䶄 (Wwf_fdh.cs), moved whole out of the V4 file sg__.6.6.cs (class 嬉 : 䳏 there):
+// The rest of the copy context 䶄 (Formula.ExternSheetEntry.cs), moved whole out of the V4 file sg__.6.6.cs (class 嬉 : 䳏 there):
 // the rewriting of the other reference nodes, defined names and external sheet entries.
 internal partial class FormulaCore
 {

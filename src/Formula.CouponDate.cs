@@ -30,7 +30,7 @@ internal partial class FormulaCore
 	/// the coupon functions share. Coupon dates fall every 12 / frequency months back from
 	/// maturity, on maturity's day of the month (the month's last day where the month is shorter,
 	/// or where maturity is the last day of its month). No build declares it; written from its
-	/// callers (FormulaFunctions.2.cs, FunctionLibrary.cs), as the coupon functions are documented.
+	/// callers (Formula.CouponFunctions.cs, FunctionLibrary.cs), as the coupon functions are documented.
 	/// </summary>
 	internal struct CouponDate
 	{

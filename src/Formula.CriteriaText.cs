@@ -21,7 +21,7 @@ internal partial class FormulaCore
 	/// Takes a comparison operator from the start of a criterion's text (COUNTIF and its kin,
 	/// CalcEngine.CellRule.Init): the operator is cut from the text and its code given, with
 	/// marked = true; a text with no operator is left as it is, current is given and marked is
-	/// false. As V3's uncalled TryParseCode (sg__.6.5.cs), through TextCursor.TryParseComparison.
+	/// false. As V3's uncalled TryParseCode (Formula.FunctionEntry.cs), through TextCursor.TryParseComparison.
 	/// </summary>
 	internal static FormulaTokens.FormulaTokenCode ParseComparison(WorkbookCulture culture, ref EscapedNameBuffer text, FormulaTokens.FormulaTokenCode current, out bool marked)
 	{

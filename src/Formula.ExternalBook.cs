@@ -755,7 +755,7 @@ internal partial class FormulaCore
 				}
 				context.삾(ValueError.Ref);
 #else
-				// Uncalled: its only callers, 䰚.쓹(ref ctx) (Wwf_fdh.cs) and the span
+				// Uncalled: its only callers, 䰚.쓹(ref ctx) (Formula.ExternSheetEntry.cs) and the span
 				// form (Formula.ExternalBookSpan.cs), have no caller; V1 holds no such sheet walk.
 				throw new NotSupportedException();
 #endif
@@ -944,7 +944,7 @@ internal partial class FormulaCore
 				}
 				context.삾(ValueError.Ref);
 #else
-				// Uncalled: its only callers, 䰚.욇(ref ctx) (Wwf_fdh.cs) and the span
+				// Uncalled: its only callers, 䰚.욇(ref ctx) (Formula.ExternSheetEntry.cs) and the span
 				// form (Formula.ExternalBookSpan.cs), have no caller; V1 holds no such sheet walk.
 				throw new NotSupportedException();
 #endif

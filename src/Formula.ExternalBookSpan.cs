@@ -2,13 +2,13 @@ internal partial class FormulaCore
 {
 	/// <summary>
 	/// The sheet-span forms of an external link's evaluation operations (a 3-D reference
-	/// Sheet1:Sheet3!A1:B2 through 䰚, Wwf_fdh.cs): 䰚 hands a span to the link with the first and
+	/// Sheet1:Sheet3!A1:B2 through 䰚, Formula.ExternSheetEntry.cs): 䰚 hands a span to the link with the first and
 	/// last sheet index, one sheet to that sheet's entry (AreaEndPtg). No build holds the link's
 	/// bodies of these; written from the one-sheet forms: each sheet of the span, in order, does
 	/// what the one-sheet form does over the context's area (StartRow..EndRow, StartCol..EndCol).
 	/// Guesses: a sheet index with no entry reports #REF! (as the one-sheet forms do for a sheet
 	/// with no cells); the walk stops at the first error the context holds. Also here: the entry of
-	/// a live sheet, the stored path, and the pool's link of a book (xa.GetLink), which Wwf_fdh.cs asks.
+	/// a live sheet, the stored path, and the pool's link of a book (xa.GetLink), which Formula.ExternSheetEntry.cs asks.
 	/// </summary>
 	internal sealed partial class AreaReferencePtg
 	{

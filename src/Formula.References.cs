@@ -611,7 +611,7 @@ internal partial class FormulaCore
 
 	/// <summary>
 	/// A number constant (Num token); the parser may negate it in place while it is still its own
-	/// (CalcEngine.2.cs folds -5 into the literal -5).
+	/// (CalcEngine.FormulaParser.cs folds -5 into the literal -5).
 	/// </summary>
 	internal partial class NumberLiteral : Formula2
 	{

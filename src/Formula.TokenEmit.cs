@@ -78,7 +78,7 @@ internal partial class FormulaCore
 		}
 
 		/// <summary>
-		/// A token code put in a class (the name its callers use, Wwf_fdh.cs: a reference that cannot
+		/// A token code put in a class (the name its callers use, Formula.ExternSheetEntry.cs: a reference that cannot
 		/// be moved becomes the #REF! token 43 or 61 of the reference's class): code's base (its low
 		/// five bits) with the class bits of category (GetCategory: 0, 0x20, 0x40 or 0x60).
 		/// </summary>

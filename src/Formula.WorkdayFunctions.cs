@@ -2,7 +2,7 @@ using System;
 using SpreadsheetGear;
 using double_ = System.Double;
 
-// The working-day and precise rounding functions of the V3 file sg__.10.5.cs (WORKDAY.INTL,
+// The working-day and precise rounding functions of the V3 file Formula.RankFunction.cs (WORKDAY.INTL,
 // NETWORKDAYS.INTL, FLOOR.PRECISE, CEILING.PRECISE), moved here whole: add-in functions called by
 // name, made by AddInFunctionCall.Create; V3's base 똣 (DayCountBase, the call by name with its name
 // node) is V1's CustomFunctionCall; its date system (V3 黌()) is DateBasedFunction's.

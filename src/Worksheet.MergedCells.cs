@@ -587,7 +587,7 @@ internal partial class Worksheet
       return (Worksheet.ArrayGuard.CellFlags)flags;
     }
 
-    /// <summary>The cell's flag bits, for the column walks (__.cs CopyValues skips flagged cells; V1 찎()).</summary>
+    /// <summary>The cell's flag bits, for the column walks (CellColumn.Calculation.cs CopyValues skips flagged cells; V1 찎()).</summary>
     internal Worksheet.ArrayGuard.CellFlags GetFlags()
     {
       return (Worksheet.ArrayGuard.CellFlags)flags;

@@ -309,7 +309,7 @@ internal partial class FormulaCore
 			}
 		}
 
-#if V0_NO_V1_CALLER // V3 copy: no caller in any build file; 콘 (= V0 struct 삋, the array writer of __.cs WriteArray(ref ArrayWriter2)) is declared nowhere
+#if V0_NO_V1_CALLER // V3 copy: no caller in any build file; 콘 (= V0 struct 삋, the array writer of CellColumn.Calculation.cs WriteArray(ref ArrayWriter2)) is declared nowhere
 		internal void WriteTo(ref CalcEngine.CalcContext state, ref 콘 target)
 		{
 			if (Kind() == 匱.쀉)
@@ -1374,7 +1374,7 @@ internal partial class FormulaCore
 			// a node with no dependency check of its own lets the chain go on, as CheckChain's 쀉 | 삾)
 			// when its operands do: each operand is checked (a reference asks its sheet's chains,
 			// Worksheet.AdvanceChains), and any operand that diverts the link diverts it, as the
-			// operator and function copies (sg__.8.5.cs, IndexFunction) combine theirs with &.
+			// operator and function copies (Formula.BetaToColumnFunctions.cs, IndexFunction) combine theirs with &.
 			qw result = qw.쀉 | qw.삾;
 			for (int i = 0; i < ChildCount(); i++)
 			{
@@ -1498,7 +1498,7 @@ internal partial class FormulaCore
 		{
 			// Keeps only bits 5 and 6 of the node code, so the category is one of 0, 32, 64 or 96:
 			// the operand class bits of a token code (0x20 reference, 0x40 value, 0x60 array), which
-			// callers (Wwf_fdh.cs) put back on another code such as 43 (a #REF! reference).
+			// callers (Formula.ExternSheetEntry.cs) put back on another code such as 43 (a #REF! reference).
 			return (FormulaTokens.FormulaTokenCode)((int)GetCode() & 96);
 		}
 

@@ -9,7 +9,7 @@ private readonly int rankMode;
 internal RankFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int mode) : base(kind, (NodeFlags)16512, arguments, 216){
 this.rankMode = mode;
 }
-// The collecting half of the class (Functions.2.cs, MatchFunction : FunctionBase).
+// The collecting half of the class (Formula.RankAndTestFunctions.cs, MatchFunction : FunctionBase).
 internal override void PostProcess(ref CalcEngine.CalcContext state, double_ value) {
 state.Stats.NextStatistical(value);
 }
