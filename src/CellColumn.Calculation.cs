@@ -680,7 +680,7 @@ internal partial class CellColumn : IStorageRelocator
 		Segments.Storage[FindSegmentIndex(index)].AppendText(ref context, this, index, ref buffer, style, quote);
 	}
 
-#if V0_NO_V1_CALLER // only callers: V0 methods of SpreadsheetGear/Advanced/Cells/_.cs under this guard; ArrayWriter (= 壔.Formula2) / ArrayWriter2 (V0 struct 삋) declared nowhere
+#if V0_NO_V1_CALLER // only callers: V0 methods of SpreadsheetGear/Advanced/Cells/CellTable.cs under this guard; ArrayWriter (= 壔.Formula2) / ArrayWriter2 (V0 struct 삋) declared nowhere
 	internal void WriteArray(ref CalcEngine.CalcContext context, 壔.凇 evaluator, 壔.ArrayWriter writer)
 	{
 		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
@@ -733,7 +733,7 @@ internal partial class CellColumn : IStorageRelocator
 	}
 #endif
 
-#if V0_NO_V1_CALLER // only callers: V0 methods of SpreadsheetGear/Advanced/Cells/_.cs under this guard; ArrayWriter (= 壔.Formula2) / ArrayWriter2 (V0 struct 삋) declared nowhere
+#if V0_NO_V1_CALLER // only callers: V0 methods of SpreadsheetGear/Advanced/Cells/CellTable.cs under this guard; ArrayWriter (= 壔.Formula2) / ArrayWriter2 (V0 struct 삋) declared nowhere
 	internal void WriteArray(ref CalcEngine.CalcContext context, 壔.凇 evaluator, ref 壔.ArrayWriter2 writer)
 	{
 		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))

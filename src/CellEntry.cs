@@ -3,7 +3,7 @@
 /// V6 copy of this file, base and interfaces under V1's names: CellTextLayout = the cell layout, ILayoutBlock = a row
 /// block, ILayoutBlockList = a row's block list; V0 sg_춅 : sg_춼 in sg__.2.7.cs has the same members).
 /// The span's first and last columns hide LayoutElement's X/width accessors (V1 callers cast to
-/// LayoutElement for those: ThisFileGetsRenamed.cs SegmentCollection.뽔(另, CellEntry)).
+/// LayoutElement for those: CellTextSegment.cs SegmentCollection.뽔(另, CellEntry)).
 /// </summary>
 internal class CellEntry : CellTextLayout, ILayoutBlock, ICellLayoutItem
 {
@@ -28,7 +28,7 @@ internal class CellEntry : CellTextLayout, ILayoutBlock, ICellLayoutItem
 		return firstColumn;
 	}
 
-	/// <summary>Sets the span's first column (V0 비(int); _.4.2.cs sets it after the cell).</summary>
+	/// <summary>Sets the span's first column (V0 비(int); CellEntryAppearance.cs sets it after the cell).</summary>
 	internal new void SetSpanFirstColumn(int value)
 	{
 		firstColumn = value;
@@ -154,13 +154,13 @@ internal class CellEntry : CellTextLayout, ILayoutBlock, ICellLayoutItem
 			return Add(state);
 		}
 
-		/// <summary>Trims count entries off the end (_.4.2.cs after compacting).</summary>
+		/// <summary>Trims count entries off the end (CellEntryAppearance.cs after compacting).</summary>
 		void ILayoutBlockList.RemoveBlocks(int index, int count)
 		{
 			RemoveRange(index, count);
 		}
 
-		/// <summary>Drops the entries down to count (_.4.2.cs Reset(0): all at once).</summary>
+		/// <summary>Drops the entries down to count (CellEntryAppearance.cs Reset(0): all at once).</summary>
 		void ILayoutBlockList.Reset(int count)
 		{
 			Truncate(count);

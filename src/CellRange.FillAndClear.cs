@@ -678,7 +678,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 											{
 												width += worksheet.GetClippedRowHeight(metrics, row, i, true);
 											}
-											// CellIconState.HasIcon() = an icon is shown (_.16.cs ApplyCellStyle).
+											// CellIconState.HasIcon() = an icon is shown (CellTextLayout.cs ApplyCellStyle).
 											if (icon.HasIcon())
 											{
 												width += worksheet.IconWidth(metrics, format.Font().GetSize());

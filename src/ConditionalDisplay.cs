@@ -2,7 +2,7 @@
 // besides font/fill/border. No build declares them; written from their callers:
 // Worksheet.RuleComparer.뽔(row, column, ref CellDataBar, ref CellIconState, ref bool show, ref bool) (Worksheet.RuleCollection.cs:681,
 // Worksheet.ResolveBorders in Worksheet.SheetState.cs) fills them through the data bar and icon set rules
-// (Worksheet.DataBarRule.cs FillBarInfo/FillIconInfo); the grid renderer (_.16.cs ApplyCellStyle), the row
+// (Worksheet.DataBarRule.cs FillBarInfo/FillIconInfo); the grid renderer (CellTextLayout.cs ApplyCellStyle), the row
 // and column auto-fit (WorksheetImpl.cs, CellRange.FillAndClear.cs) and the icon filter (Worksheet.FilterCriteria.cs)
 // read them. Each caller starts from Default.
 
@@ -30,7 +30,7 @@ internal struct CellDataBar
 	internal SpreadsheetGear.Color borderColor;
 
 	/// <summary>
-	/// True when a bar is shown (_.16.cs: style.쀉()). A bar with no length draws nothing, which is
+	/// True when a bar is shown (CellTextLayout.cs: style.쀉()). A bar with no length draws nothing, which is
 	/// also what Default holds.
 	/// </summary>
 	internal bool IsShown()
@@ -52,7 +52,7 @@ internal struct CellDataBar
 /// <summary>
 /// The icon of a cell (V1 CellIconState): the icon set rule sets icon (Worksheet.DataBarRule.cs FillIconInfo); no icon
 /// is Icon.NoCellIcon (Worksheet.FilterCriteria.cs icon filter). 삾 is the icon's width, filled in by the
-/// grid renderer (_.16.cs) before it lays out the cell.
+/// grid renderer (CellTextLayout.cs) before it lays out the cell.
 /// </summary>
 internal struct CellIconState
 {
@@ -61,7 +61,7 @@ internal struct CellIconState
 	internal SpreadsheetGear.Icon icon;
 	internal double width;
 
-	/// <summary>True when an icon is shown (_.16.cs: overlay.쀉()).</summary>
+	/// <summary>True when an icon is shown (CellTextLayout.cs: overlay.쀉()).</summary>
 	internal bool HasIcon()
 	{
 		return icon != SpreadsheetGear.Icon.NoCellIcon;

@@ -3,7 +3,7 @@ internal partial class WorkbookCulture
 	/// <summary>
 	/// Adds this culture's built-in custom lists to the set's parsed lists, in Excel's order:
 	/// abbreviated day names, full day names, abbreviated month names, full month names (the set
-	/// makes room for these four before its own lists, _.15.cs GetParsedCustomLists). No build
+	/// makes room for these four before its own lists, WorkbookSet.cs GetParsedCustomLists). No build
 	/// holds the body; written from that caller.
 	/// </summary>
 	internal void AddBuiltInCustomLists(꼖 set)

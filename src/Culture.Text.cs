@@ -73,7 +73,7 @@ internal partial class WorkbookCulture
 	/// its start, or -1, with matchEnd one past its end (IRange.Find/Replace). With wildcards on,
 	/// '*' stands for any run (greedy: the longest match from the leftmost start), '?' for one
 	/// character and '~' makes the next '*', '?' or '~' plain. No build holds the body; written
-	/// from the caller (SpreadsheetGear/_.CellRange.cs) and the V0 call shapes.
+	/// from the caller (SpreadsheetGear/CellRange.Operations.cs) and the V0 call shapes.
 	/// </summary>
 	internal int FindMatch(ref EscapedNameBuffer text, int from, out int matchEnd, ref EscapedNameBuffer pattern, int patternStart, bool caseSensitive, bool wildcards)
 	{

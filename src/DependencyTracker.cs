@@ -2,7 +2,7 @@
 /// The calculation engine's dependency cache (CalcEngine.Tracker; the other readable copy's
 /// CalcCache, made on first use by GetTracker). No build holds the class: only its callers show
 /// it. It is cleared before a full recalculation (Reset), told when a running calculation is asked
-/// to stop (삾, _.15.cs RequestCancel) and when the pending navigator updates were applied (쀉), and
+/// to stop (삾, WorkbookSet.cs RequestCancel) and when the pending navigator updates were applied (쀉), and
 /// shut down with the engine (Shutdown). It holds nothing yet, so each of these only records the
 /// state the callers leave it in.
 /// </summary>

@@ -6,7 +6,7 @@ using SpreadsheetGear.Advanced.Cells;
 /// The state of one drawing pass over a sheet view: the surface drawn on and its device, the
 /// worksheet and its cells, the per-cell overflow budgets and the reusable cell elements.
 /// V1's 另, joined from V0's copy (CellRenderContext.cs) with V1's names where V1's callers use
-/// them (_.16.cs, _.4.2.cs, ThisFileGetsRenamed.cs, WPFGridlinesDrawingBrush.cs, OutlineRenderer.cs);
+/// them (CellTextLayout.cs, CellEntryAppearance.cs, CellTextSegment.cs, WPFGridlinesDrawingBrush.cs, OutlineRenderer.cs);
 /// the readable copy is UpdateImageImpl.cs (Out).
 /// </summary>
 internal class RenderPass

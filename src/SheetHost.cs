@@ -5,7 +5,7 @@ using SpreadsheetGear;
 /// The host of one sheet view (V1 GridView; V0 sg_칖, V6 낣, readable GridView): it owns the view's layout,
 /// scroll state, header metrics, window settings and gridline painter, and knows where the view
 /// stands on its surface. No build declares it; written from its callers (SheetViewLayout.cs,
-/// OutlineRenderer.cs, WPFGridlinesDrawingBrush.cs, _.4.2.cs, _.17.cs, RenderPass.cs). As the
+/// OutlineRenderer.cs, WPFGridlinesDrawingBrush.cs, CellEntryAppearance.cs, ShapeMarkerLayer.cs, RenderPass.cs). As the
 /// readable copy (WorksheetRenderer.cs) is, it is the host of the sheet's shapes layer and the sink
 /// the sheet places its shapes into.
 /// </summary>
@@ -256,7 +256,7 @@ internal class GridView : ShapeBoundsSink, IViewHost
 	/// Lays out and draws the view's cells, then its shapes, onto a surface (readable copy:
 	/// WorksheetRenderer.PaintCore, the rows and PaintShapesAsync); the invalid areas are cleared
 	/// only after painting. The gridline painter takes the edges of the laid-out cells before the
-	/// rows are drawn (a row clears the edges under its overflowing text, _.16.cs) and draws the
+	/// rows are drawn (a row clears the edges under its overflowing text, CellTextLayout.cs) and draws the
 	/// gridlines and borders left after them.
 	/// </summary>
 	internal void Paint(RenderContext context)
@@ -494,7 +494,7 @@ internal interface IWorksheetViewHost
 /// The window settings of a sheet view (the IWorksheetViewHost of a view on a surface): first row and column shown, the row and
 /// column limits, header sizes, the fit mode of the last line, the gridline settings and the
 /// measuring device. No build declares it; written from its callers (SheetViewLayout.cs,
-/// WPFGridlinesDrawingBrush.cs, _LOC.cs).
+/// WPFGridlinesDrawingBrush.cs, ViewTracker.cs).
 /// </summary>
 internal class SheetWindow : IWorksheetViewHost
 {

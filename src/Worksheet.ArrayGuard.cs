@@ -698,7 +698,7 @@ internal partial class Worksheet
 			}
 		}
 
-#if V0_NO_V1_CALLER // only caller: CellColumn.Calculation.cs WriteArray(ref 壔.ArrayWriter2), whose one caller is V0's (SpreadsheetGear/Advanced/Cells/_.cs:433, itself under this guard); no build declares ArrayWriter2 (V0 struct 삋)
+#if V0_NO_V1_CALLER // only caller: CellColumn.Calculation.cs WriteArray(ref 壔.ArrayWriter2), whose one caller is V0's (SpreadsheetGear/Advanced/Cells/CellTable.cs:433, itself under this guard); no build declares ArrayWriter2 (V0 struct 삋)
 		/// <summary>
 		/// An error kind writes the context error after recording the operand's error. A logical is
 		/// written as ValueError.Value here and is not converted.

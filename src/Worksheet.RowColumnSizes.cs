@@ -653,13 +653,13 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
 		return metrics.TwipsToPixelsY(fontTwips + 24);
 	}
 
-	/// <summary>V1 name of ResolveFont (the conditional-format font override), as the grid renderer (_.16.cs) calls it.</summary>
+	/// <summary>V1 name of ResolveFont (the conditional-format font override), as the grid renderer (CellTextLayout.cs) calls it.</summary>
 	internal void 뽔(int row, int column, ref FontRecord.FontFlags fontFlags, ref SpreadsheetGear.UnderlineStyle underline, ref SpreadsheetGear.Color color, ref bool overridden, ref bool rowDirty)
 	{
 		ResolveFont(row, column, ref fontFlags, ref underline, ref color, ref overridden, ref rowDirty);
 	}
 
-	/// <summary>V1 name of IconWidth, as the grid renderer (_.16.cs) calls it.</summary>
+	/// <summary>V1 name of IconWidth, as the grid renderer (CellTextLayout.cs) calls it.</summary>
 	internal int 식(RenderDevice metrics, int fontTwips)
 	{
 		return IconWidth(metrics, fontTwips);

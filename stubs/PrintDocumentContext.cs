@@ -1,4 +1,4 @@
-// Stand-in for the print device that the page printer (PagePrinter, src/result_206200.cs) prints
+// Stand-in for the print device that the page printer (PagePrinter, src/PagePrinter.cs) prints
 // through: the library's callers hand it a printing document whose pages come from a printer
 // driver, which does not exist here. This class prints nothing: it gives the printer a render
 // context (a recording SystemDrawingRenderContext), a fixed page area with its hard margins, the

@@ -195,7 +195,7 @@ internal partial class CellTable : ChannelCollection
 		state.Kind = CellColumn.CellKind.Empty;
 		return false;
 	}//bool 븹(ref 慐.qx,int,int)
-	/// <summary>V1 name of 븹(ref Probe, int, int), as the set's change notice (_.15.cs) calls it.</summary>
+	/// <summary>V1 name of 븹(ref Probe, int, int), as the set's change notice (WorkbookSet.cs) calls it.</summary>
 	internal bool 뽔(ref CellColumn.Probe state, int row, int column)
 	{
 		return ProbeCell(ref state, row, column);

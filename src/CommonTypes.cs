@@ -81,7 +81,7 @@ internal interface Cell {
     void SetText(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries);
 }
 internal interface LayerInfo {
-    /// <summary>The layer's anchor point (V1 name 뽔: _.17.cs ShapeElement, Arrowhead.2.cs call it so).</summary>
+    /// <summary>The layer's anchor point (V1 name 뽔: ShapeMarkerLayer.cs ShapeElement, Arrowhead.ArrowheadPair.cs call it so).</summary>
     PixelPoint 뽔();
 }
 internal interface IViewHost {
@@ -115,7 +115,7 @@ internal enum PrintRegion : int {
     /// <summary>
     /// None is -1, so default(PrintRegion) is Body, not None. Fields and arrays start out as
     /// Body unless they are set to None explicitly. The names are the page printer's
-    /// (result_206200.cs, which indexes its four views by them); their order is a guess.
+    /// (PagePrinter.cs, which indexes its four views by them); their order is a guess.
     /// </summary>
     None = -1,
     Body = 0,
@@ -305,9 +305,9 @@ internal interface IIndexedList<T> {
 }
 internal delegate void RefAction<T>(ref T value);
 // The readable copies of V1's row-item interfaces ICellLayoutItem (ILayoutRow) and ICellBlock (ILayoutRowList) that stood
-// here had no caller and repeat _.16.cs: dropped. The block interfaces below are V1's ILayoutBlock and ILayoutBlockList
+// here had no caller and repeat CellTextLayout.cs: dropped. The block interfaces below are V1's ILayoutBlock and ILayoutBlockList
 // (readable ILayoutBlock/ILayoutBlockList), named as their V1 implementers CellTextSegment and
-// CellTextSegment.SegmentCollection (ThisFileGetsRenamed.cs) and the block list of _.4.2.cs call them.
+// CellTextSegment.SegmentCollection (CellTextSegment.cs) and the block list of CellEntryAppearance.cs call them.
 /// <summary>
 /// A block of a row's cell items: its anchor, first and last column (쳃/쵸/츭), itself as a segment
 /// (쾗), its underlying entry if any (컢), its outer box (큌), measuring and drawing.
