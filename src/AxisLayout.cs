@@ -23,9 +23,9 @@ internal abstract partial class AxisLayout
     private SpreadsheetGear.Charts.TickMark majorTickMark;
     private SpreadsheetGear.Charts.TickMark minorTickMark;
     private SpreadsheetGear.Charts.TickLabelPosition tickLabelPosition;
-    private 헹 plotBounds;
-    private 헹 axisBounds;
-    private 헹 innerBounds;
+    private IntRect plotBounds;
+    private IntRect axisBounds;
+    private IntRect innerBounds;
     private bool isSuppressed;
     private bool isReversed;
     private bool labelsOnFarSide;
@@ -37,7 +37,7 @@ internal abstract partial class AxisLayout
     /// Returns the strip a label line occupies, given the line's offset from the axis and its
     /// thickness.
     /// </summary>
-    protected abstract 헹 GetLabelLineBounds(int A_0, int A_1);
+    protected abstract IntRect GetLabelLineBounds(int A_0, int A_1);
 
     /// <summary>
     /// Returns the end points of the gridline at a scale fraction, as left, top, right, bottom.
@@ -63,12 +63,12 @@ internal abstract partial class AxisLayout
 
     internal bool IsDateAxis()
     {
-        return GetActiveScale().GetScaleKind() == 鐽.삾;
+        return GetActiveScale().GetScaleKind() == AxisScaleKind.TimeCategory;
     }
 
     internal bool IsLogAxis()
     {
-        return GetActiveScale().GetScaleKind() == 鐽.쀉;
+        return GetActiveScale().GetScaleKind() == AxisScaleKind.Value;
     }
 
     internal AxisTickLayout GetTickLayout()
@@ -167,13 +167,13 @@ internal abstract partial class AxisLayout
     /// axis, drop tick marks wherever the matching gridlines are shown, and get no title. A
     /// reversed cross axis mirrors which side the axis and its labels sit on.
     /// </summary>
-    internal void Initialize(沥.ChartTypeState.AxisUsage A_0)
+    internal void Initialize(ChartImpl.ChartTypeState.AxisUsage A_0)
     {
         SpreadsheetGear.Charts.AxisType type = axis.Type;
         ChartAxis.AxisOptions options = axis.GetOptions();
-        鐽 kind = axis.GetAxisKind();
-        bool categoryIsVertical = A_0.쓼();
-        isSuppressed = A_0.얱();
+        AxisScaleKind kind = axis.GetAxisKind();
+        bool categoryIsVertical = A_0.IsHorizontal();
+        isSuppressed = A_0.HasRadarLabels();
         isReversed = options.GetReversePlotOrder();
         isVisible = axis.IsVisible();
         majorTickMark = axis.MajorTickMark;
@@ -262,7 +262,7 @@ internal abstract partial class AxisLayout
         // matches, scale stays unset and SetOptions below fails.
         switch (kind)
         {
-        case 鐽.쀉:
+        case AxisScaleKind.Value:
             switch (options.GetScaleType())
             {
             case SpreadsheetGear.Charts.ScaleType.Linear:
@@ -273,10 +273,10 @@ internal abstract partial class AxisLayout
                 break;
             }
             break;
-        case 鐽.삾:
+        case AxisScaleKind.TimeCategory:
             scale = new AxisScale.AxisScaleBase.DateScale(this);
             break;
-        case 鐽.뽔:
+        case AxisScaleKind.Category:
             if (type == SpreadsheetGear.Charts.AxisType.Series)
             {
                 scale = new AxisScale.AxisScaleBase.CategoryScale2(this);
@@ -342,41 +342,41 @@ internal abstract partial class AxisLayout
     {
         switch (A_1)
         {
-        case AxisStyleOptions.삾:
+        case AxisStyleOptions.MeasureLabels:
             labelMetrics.Measure(A_0, GetAxis(), IsVertical(), LabelsOnFarSide());
-            scale.RunPhase(A_0, 㛩.쀉);
+            scale.RunPhase(A_0, AxisScalePhase.LoadOptions);
             break;
-        case AxisStyleOptions.쎒:
+        case AxisStyleOptions.ArrangeTitle:
             if (HasTitle())
             {
-                GetTitleLayout().Arrange(A_0, れ.쀉);
+                GetTitleLayout().Arrange(A_0, AxisTitleLayoutStep.Measure);
             }
             break;
         // Both stages run the same fitting loop. IsScaleStage lets only one of them act: the log
         // stage for log axes and the other stage for everything else. This lets log axes settle at
         // a different point in the pipeline.
-        case AxisStyleOptions.식:
-        case AxisStyleOptions.숨:
+        case AxisStyleOptions.FitLogLabels:
+        case AxisStyleOptions.FitLabels:
             if (IsScaleStage(A_1))
             {
                 // The first adjust call resets the ticks. The loop then re-lays out the labels
                 // until AdjustForLabels reports that they fit, which happens when it returns true.
                 // Each false return has already changed the rotation or the step, so the loop
                 // moves toward a stop.
-                scale.AdjustForLabels(A_0, 㞞.뽔);
-                scale.RunPhase(A_0, 㛩.삾);
-                while (!scale.AdjustForLabels(A_0, 㞞.쀉))
+                scale.AdjustForLabels(A_0, AxisFitStep.ResetTicks);
+                scale.RunPhase(A_0, AxisScalePhase.LayoutLabels);
+                while (!scale.AdjustForLabels(A_0, AxisFitStep.AdjustToFit))
                 {
-                    scale.RunPhase(A_0, 㛩.삾);
+                    scale.RunPhase(A_0, AxisScalePhase.LayoutLabels);
                 }
             }
             break;
-        case AxisStyleOptions.셳:
-            scale.RunPhase(A_0, 㛩.뽔);
+        case AxisStyleOptions.PlaceTicksAndLabels:
+            scale.RunPhase(A_0, AxisScalePhase.PlaceLabels);
             labelLines.ComputeBounds(A_0);
             if (HasTitle())
             {
-                GetTitleLayout().Arrange(A_0, れ.뽔);
+                GetTitleLayout().Arrange(A_0, AxisTitleLayoutStep.Place);
             }
             // The measured font is cleared once placement is done, so no later pass uses a stale
             // font.
@@ -402,32 +402,32 @@ internal abstract partial class AxisLayout
         // top.
         switch (A_1)
         {
-        case LegendStyleOptions.삾:
+        case LegendStyleOptions.Labels:
             labelLines.Draw(A_0);
             if (HasTitle())
             {
                 GetTitleLayout().Paint(A_0);
             }
             break;
-        case LegendStyleOptions.뽔:
+        case LegendStyleOptions.AxisLine:
             if (IsVisible())
             {
                 RenderContext renderer = A_0.Renderer;
-                퉰 format = A_0.CreatePen(axis.Format);
+                RenderPen format = A_0.CreatePen(axis.Format);
                 GetTickLayout().DrawAxisLine(renderer, format);
             }
             break;
-        case LegendStyleOptions.쀉:
+        case LegendStyleOptions.Gridlines:
             if (HasMinorGridlines())
             {
                 RenderContext renderer = A_0.Renderer;
-                퉰 minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
+                RenderPen minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
                 GetTickLayout().DrawMinorGridlines(renderer, minorFormat);
             }
             if (HasMajorGridlines())
             {
                 RenderContext renderer = A_0.Renderer;
-                퉰 majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
+                RenderPen majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
                 GetTickLayout().DrawMajorGridlines(renderer, majorFormat);
             }
             break;
@@ -484,7 +484,7 @@ internal abstract partial class AxisLayout
         return GetTickLayout().GetWidth();
     }
 
-    private 沥 GetChartState()
+    private ChartImpl GetChartState()
     {
         return GetChartContext().GetHost();
     }
@@ -496,32 +496,32 @@ internal abstract partial class AxisLayout
 
     private int GetPlotBottom()
     {
-        return plotBounds.쀉();
+        return plotBounds.GetBottom();
     }
 
     private int GetPlotHeight()
     {
-        return plotBounds.식();
+        return plotBounds.GetHeight();
     }
 
     private int GetPlotLeft()
     {
-        return plotBounds.숨();
+        return plotBounds.GetLeft();
     }
 
     private int GetPlotRight()
     {
-        return plotBounds.셳();
+        return plotBounds.GetRight();
     }
 
     private int GetPlotTop()
     {
-        return plotBounds.삾();
+        return plotBounds.GetTop();
     }
 
     private int GetPlotWidth()
     {
-        return plotBounds.쎒();
+        return plotBounds.GetWidth();
     }
 
     private ChartLayout.AxisGroup2 GetAxisGroup()
@@ -608,37 +608,37 @@ internal abstract partial class AxisLayout
 
     private int GetAxisBottom()
     {
-        return axisBounds.쀉();
+        return axisBounds.GetBottom();
     }
 
     private int GetAxisHeight()
     {
-        return axisBounds.식();
+        return axisBounds.GetHeight();
     }
 
     private int GetAxisLeft()
     {
-        return axisBounds.숨();
+        return axisBounds.GetLeft();
     }
 
     private int GetAxisRight()
     {
-        return axisBounds.셳();
+        return axisBounds.GetRight();
     }
 
     private int GetAxisTop()
     {
-        return axisBounds.삾();
+        return axisBounds.GetTop();
     }
 
     private int GetAxisWidth()
     {
-        return axisBounds.쎒();
+        return axisBounds.GetWidth();
     }
 
     private int GetInnerWidth()
     {
-        return innerBounds.쎒();
+        return innerBounds.GetWidth();
     }
 
     private ChartFrame GetChartContext()
@@ -709,8 +709,8 @@ internal abstract partial class AxisLayout
     {
         return A_0 switch
         {
-            AxisStyleOptions.숨 => !IsLogAxis(),
-            AxisStyleOptions.식 => IsLogAxis(),
+            AxisStyleOptions.FitLabels => !IsLogAxis(),
+            AxisStyleOptions.FitLogLabels => IsLogAxis(),
             _ => false,
         };
     }

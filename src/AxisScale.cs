@@ -48,14 +48,14 @@ internal abstract partial class AxisLayout
             /// or label step, so the caller lays out again, and true once labels fit or nothing
             /// more can change.
             /// </summary>
-            internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
+            internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
             {
                 switch (A_1)
                 {
-                case 㞞.뽔:
+                case AxisFitStep.ResetTicks:
                     AdjustTickCount(100);
                     break;
-                case 㞞.쀉:
+                case AxisFitStep.AdjustToFit:
                 {
                     if (!CanRotateLabels() && !IsAutoLabelStep())
                     {
@@ -139,7 +139,7 @@ internal abstract partial class AxisLayout
             /// </summary>
             protected override void GetLabelLayout(RenderContext A_0, int A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
             {
-                A_2 = TextFormatFlags.쀉 | TextFormatFlags.셳;
+                A_2 = TextFormatFlags.AutoSize | TextFormatFlags.셳;
                 A_3 = (A_4 = 0f);
                 if (A_1 != 0)
                 {
@@ -152,7 +152,7 @@ internal abstract partial class AxisLayout
                     return;
                 }
                 bool vertical = IsVertical();
-                bool fitToPlot = GetChartContext().GetPlotAreaImpl().셳().IsInnerTarget;
+                bool fitToPlot = GetChartContext().GetPlotAreaImpl().GetLayout().IsInnerTarget;
                 if (vertical)
                 {
                     // Each label gets an equal share of the band along the axis. Across the axis
@@ -161,16 +161,16 @@ internal abstract partial class AxisLayout
                     A_4 = GetOwner().GetTickHeight() / itemCount;
                     if (fitToPlot)
                     {
-                        헹 rendererBounds = GetOwner().GetRenderer().Bounds;
+                        IntRect rendererBounds = GetOwner().GetRenderer().Bounds;
                         int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.GetDevice());
                         if (LabelsOnFarSide())
                         {
-                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.셳();
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetRight();
                             A_3 = System.Math.Max(0, GetOwner().GetPlotRight() - edge - fontPixels);
                         }
                         else
                         {
-                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.숨();
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetLeft();
                             A_3 = System.Math.Max(0, edge - GetOwner().GetPlotLeft() - fontPixels);
                         }
                         A_3 = System.Math.Min((float)(GetOwner().GetPlotWidth() / 2), A_3);
@@ -185,16 +185,16 @@ internal abstract partial class AxisLayout
                     A_3 = GetOwner().GetTickWidth() / itemCount;
                     if (fitToPlot)
                     {
-                        헹 rendererBounds = GetOwner().GetRenderer().Bounds;
+                        IntRect rendererBounds = GetOwner().GetRenderer().Bounds;
                         int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.GetDevice());
                         if (LabelsOnFarSide())
                         {
-                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.삾();
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetTop();
                             A_4 = System.Math.Max(0, edge - GetOwner().GetPlotTop() - fontPixels);
                         }
                         else
                         {
-                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.쀉();
+                            int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetBottom();
                             A_4 = System.Math.Max(0, GetOwner().GetPlotBottom() - edge - fontPixels);
                         }
                         A_4 = System.Math.Min((float)(GetOwner().GetPlotHeight() / 2), A_4);
@@ -229,11 +229,11 @@ internal abstract partial class AxisLayout
                         {
                             if (vertical)
                             {
-                                A_2 |= TextFormatFlags.식 | TextFormatFlags.쑇;
+                                A_2 |= TextFormatFlags.식 | TextFormatFlags.ShrinkToFit;
                             }
                             else
                             {
-                                A_2 |= TextFormatFlags.쎒;
+                                A_2 |= TextFormatFlags.WordWrap;
                             }
                         }
                         ChartUtil.FitRotatedSize((double)labelRotation, ref A_3, ref A_4);
@@ -241,7 +241,7 @@ internal abstract partial class AxisLayout
                 }
                 else if (GetLabelMetrics().IsStacked())
                 {
-                    A_2 = TextFormatFlags.쀉;
+                    A_2 = TextFormatFlags.AutoSize;
                     if (vertical)
                     {
                         A_2 |= TextFormatFlags.숨;
@@ -251,11 +251,11 @@ internal abstract partial class AxisLayout
                 {
                     if (vertical)
                     {
-                        A_2 |= TextFormatFlags.쎒;
+                        A_2 |= TextFormatFlags.WordWrap;
                     }
                     else
                     {
-                        A_2 |= TextFormatFlags.쑇;
+                        A_2 |= TextFormatFlags.ShrinkToFit;
                     }
                 }
                 A_3 = System.Math.Max(A_3, 1f);
@@ -307,7 +307,7 @@ internal abstract partial class AxisLayout
                 return ValueToCenterFraction(A_0);
             }
 
-            protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+            protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
             {
                 intervalSpacing = options.GetTickMarkSpacing();
                 autoLabelStep = options.GetTickLabelSpacingIsAuto();
@@ -352,7 +352,7 @@ internal abstract partial class AxisLayout
                     return 2;
                 }
 
-                internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
+                internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
                 {
                     return true;
                 }
@@ -367,14 +367,14 @@ internal abstract partial class AxisLayout
                     return A_0;
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
                 {
-                    A_2 = new 壔.匬(false);
+                    A_2 = new FormulaCore.CalcValue(false);
                     A_2.SetValue((double)(A_1 + 1));
                     A_3 = labelFormat;
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     labelFormat = GetTickLabels().GetNumberFormat();
@@ -492,12 +492,12 @@ internal abstract partial class AxisLayout
                     return A_0;
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
                 {
                     labelSource.GetLabel(A_0, A_1, out A_2, out A_3);
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     labelSource.Load(GetAxis());
@@ -509,7 +509,7 @@ internal abstract partial class AxisLayout
                     }
                     // Between-category placement can be turned off only under these usage and
                     // group conditions. Otherwise the base default of true remains.
-                    if (A_0.식() && A_1.IsCategoryDataClean())
+                    if (A_0.SupportsDropLines() && A_1.IsCategoryDataClean())
                     {
                         betweenCategories = options.GetAxisBetweenCategories();
                     }
@@ -537,9 +537,9 @@ internal abstract partial class AxisLayout
             /// </summary>
             internal class DateScale : AxisScaleBase
             {
-                private readonly 咖<壔.匬> dateValues;
+                private readonly FastList<FormulaCore.CalcValue> dateValues;
 
-                private 鸣 dateRange;
+                private DateAxisScale dateRange;
 
                 private NumberFormat labelFormat;
 
@@ -556,7 +556,7 @@ internal abstract partial class AxisLayout
                 internal DateScale(AxisLayout A_0)
                     : base(A_0)
                 {
-                    dateValues = new 咖<壔.匬>();
+                    dateValues = new FastList<FormulaCore.CalcValue>();
                 }
 
                 protected override int GetBaseItemCount()
@@ -566,7 +566,7 @@ internal abstract partial class AxisLayout
 
                 protected override int GetTickValueCount()
                 {
-                    return dateValues.쓼();
+                    return dateValues.GetCount();
                 }
 
                 /// <summary>
@@ -623,19 +623,19 @@ internal abstract partial class AxisLayout
                         }
                         // Recomputes the dates for the new step. The loop also runs while the list
                         // is empty, so the first call always fills it.
-                        dateRange.뽔(dateValues, stepUnit, step);
+                        dateRange.FillTicks(dateValues, stepUnit, step);
                     }
                 }
 
-                internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
+                internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
                 {
-                    if (A_1 == 㞞.뽔)
+                    if (A_1 == AxisFitStep.ResetTicks)
                     {
                         // Reset starts from a step of 1 in the data's base unit and clears the
                         // dates, so AdjustTickCount always rebuilds them.
                         step = 1;
                         stepUnit = GetBaseUnit();
-                        dateValues.식();
+                        dateValues.RemoveAll();
                     }
                     return base.AdjustForLabels(A_0, A_1);
                 }
@@ -674,16 +674,16 @@ internal abstract partial class AxisLayout
 
                 internal override double GetItemValue(int A_0)
                 {
-                    return ToDateIndex(dateValues.셳(A_0).GetNumber());
+                    return ToDateIndex(dateValues.GetItem(A_0).GetNumber());
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
                 {
-                    A_2 = dateValues.셳(A_1);
+                    A_2 = dateValues.GetItem(A_1);
                     A_3 = labelFormat;
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     labelFormat = GetTickLabels().GetNumberFormat();
@@ -694,7 +694,7 @@ internal abstract partial class AxisLayout
                     labelStep = 1;
                     intervalSpacing = 1;
                     autoLabelStep = autoMajorUnit;
-                    if (A_0.식() && A_1.IsCategoryDataClean())
+                    if (A_0.SupportsDropLines() && A_1.IsCategoryDataClean())
                     {
                         betweenCategories = options.GetAxisBetweenCategories();
                     }
@@ -707,22 +707,22 @@ internal abstract partial class AxisLayout
 
                 private SpreadsheetGear.Charts.TimeUnit GetBaseUnit()
                 {
-                    return dateRange.쑇();
+                    return dateRange.GetBaseUnit();
                 }
 
                 private double GetMaxDate()
                 {
-                    return dateRange.삾();
+                    return dateRange.GetMaximum();
                 }
 
                 private double GetMinDate()
                 {
-                    return dateRange.쀉();
+                    return dateRange.GetMinimum();
                 }
 
                 private double ToDateIndex(double A_0)
                 {
-                    return dateRange.쀉(A_0);
+                    return dateRange.GetUnitIndex(A_0);
                 }
             }
         }
@@ -733,11 +733,11 @@ internal abstract partial class AxisLayout
         /// </summary>
         internal abstract class NumericScaleBase : AxisScale
         {
-            private readonly 咖<壔.匬> tickValues;
+            private readonly FastList<FormulaCore.CalcValue> tickValues;
 
-            private readonly 咖<double> minorValues;
+            private readonly FastList<double> minorValues;
 
-            private 魏 chartKind;
+            private AxisSetKind chartKind;
 
             private NumberFormat labelFormat;
 
@@ -782,29 +782,29 @@ internal abstract partial class AxisLayout
             internal NumericScaleBase(AxisLayout A_0)
                 : base(A_0)
             {
-                tickValues = new 咖<壔.匬>();
-                minorValues = new 咖<double>();
+                tickValues = new FastList<FormulaCore.CalcValue>();
+                minorValues = new FastList<double>();
             }
 
             protected override int GetExtraTicks()
             {
-                return minorValues.쓼();
+                return minorValues.GetCount();
             }
 
             protected override int GetItemCount()
             {
-                return tickValues.쓼();
+                return tickValues.GetCount();
             }
 
-            internal override bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1)
+            internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
             {
                 switch (A_1)
                 {
-                case 㞞.뽔:
+                case AxisFitStep.ResetTicks:
                     majorMultiplier = 1;
                     ComputeNumericTicks();
                     break;
-                case 㞞.쀉:
+                case AxisFitStep.AdjustToFit:
                 {
                     // Only an automatic major unit can be coarsened. The multiplier stops at the
                     // subclass maximum.
@@ -914,7 +914,7 @@ internal abstract partial class AxisLayout
 
             internal override double GetMinorValue(int A_0)
             {
-                return minorValues.셳(A_0);
+                return minorValues.GetItem(A_0);
             }
 
             internal override double ValueToCenterFraction(double A_0)
@@ -934,7 +934,7 @@ internal abstract partial class AxisLayout
 
             internal override double GetItemValue(int A_0)
             {
-                return tickValues.셳(A_0).GetNumber();
+                return tickValues.GetItem(A_0).GetNumber();
             }
 
             internal override void ClampScaleRange(ref double A_0, ref double A_1)
@@ -966,13 +966,13 @@ internal abstract partial class AxisLayout
                 return IsWithinScale(A_0, A_1, A_2);
             }
 
-            protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
+            protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
             {
-                A_2 = tickValues.셳(A_1);
+                A_2 = tickValues.GetItem(A_1);
                 A_3 = labelFormat;
             }
 
-            protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+            protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
             {
                 SpreadsheetGear.Charts.AxisType type = options.GetAxisType();
                 switch (type)
@@ -1000,7 +1000,7 @@ internal abstract partial class AxisLayout
                 minorUnit = options.GetMinorUnit();
                 // paddingRatio is 0.165% of the group value.
                 paddingRatio = A_1.GetChartGroupValue() * 0.165 / 100.0;
-                chartKind = A_0.뽔();
+                chartKind = A_0.GetLayout();
             }
 
             protected virtual double ToScaleValue(double A_0)
@@ -1025,14 +1025,14 @@ internal abstract partial class AxisLayout
 
             private void AddTickValue(double A_0)
             {
-                壔.匬 value = new 壔.匬(false);
+                FormulaCore.CalcValue value = new FormulaCore.CalcValue(false);
                 value.SetValue(A_0);
-                tickValues.식(value);
+                tickValues.Add(value);
             }
 
             private void AddMinorValue(double A_0)
             {
-                minorValues.식(A_0);
+                minorValues.Add(A_0);
             }
 
             /// <summary>
@@ -1072,12 +1072,12 @@ internal abstract partial class AxisLayout
 
             private void ClearTickValues()
             {
-                tickValues.식();
+                tickValues.RemoveAll();
             }
 
             private void ClearMinorValues()
             {
-                minorValues.식();
+                minorValues.RemoveAll();
             }
 
             /// <summary>
@@ -1168,7 +1168,7 @@ internal abstract partial class AxisLayout
                         double span = System.Math.Abs(max - min);
                         double largest = System.Math.Max(System.Math.Abs(min), System.Math.Abs(max));
                         double extent = System.Math.Max(span, largest);
-                        bool padded = chartKind == 魏.뽔;
+                        bool padded = chartKind == AxisSetKind.Bubble;
                         double newMin = min;
                         double newMax = max;
                         // An all-zero range shows 0 to 1. With only the minimum automatic it
@@ -1419,14 +1419,14 @@ internal abstract partial class AxisLayout
                     double ratio;
                     switch (chartKind)
                     {
-                    case 魏.뽔:
+                    case AxisSetKind.Bubble:
                         ratio = 0.0;
                         break;
-                    case 魏.쀉:
-                    case 魏.삾:
+                    case AxisSetKind.Stacked100:
+                    case AxisSetKind.Radar:
                         ratio = (A_2 ? 0.0 : large);
                         break;
-                    case 魏.셳:
+                    case AxisSetKind.Scatter:
                         ratio = small;
                         break;
                     default:
@@ -1460,14 +1460,14 @@ internal abstract partial class AxisLayout
             /// </summary>
             internal class LogarithmicScale : NumericScaleBase
             {
-                private readonly 壔.匬 labelValue;
+                private readonly FormulaCore.CalcValue labelValue;
 
                 private double logBase;
 
                 internal LogarithmicScale(AxisLayout A_0)
                     : base(A_0)
                 {
-                    labelValue = new 壔.匬(false);
+                    labelValue = new FormulaCore.CalcValue(false);
                 }
 
                 protected override int GetNumericMaxTicks()
@@ -1501,14 +1501,14 @@ internal abstract partial class AxisLayout
                     return IsWithinScale(ToScaleValue(A_0), A_1, A_2);
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
                 {
                     base.GetLabelSource(A_0, A_1, out A_2, out A_3);
                     labelValue.SetValue(FromScaleValue(A_2.GetNumber()));
                     A_2 = labelValue;
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     logBase = options.GetLogBase();
@@ -1552,7 +1552,7 @@ internal abstract partial class AxisLayout
                         major = System.Math.Max(majorUnit, logBase);
                         major = ToScaleValue(major);
                     }
-                    if (autoMaximum && chartKind == 魏.뽔)
+                    if (autoMaximum && chartKind == AxisSetKind.Bubble)
                     {
                         double span = System.Math.Abs(max - min);
                         span = System.Math.Max(span, 1.0);
@@ -1614,15 +1614,15 @@ internal abstract partial class AxisLayout
                     ClearMinorValues();
                     if (GetOwner().HasMinorTicks() || GetOwner().HasMinorGridlines())
                     {
-                        int lastIndex = tickValues.쓼() - 1;
+                        int lastIndex = tickValues.GetCount() - 1;
                         double minorSize = FromScaleValue(scaleMinor);
                         double majorSize = FromScaleValue(scaleMajor);
                         double step = global::MathUtil.Normalize(minorSize / majorSize);
                         for (int i = 0; i < lastIndex; i++)
                         {
-                            double tick = tickValues.셳(i).GetNumber();
-                            int minorCount = minorValues.쓼();
-                            double start = ((minorCount > 0) ? minorValues.셳(minorCount - 1) : tick);
+                            double tick = tickValues.GetItem(i).GetNumber();
+                            int minorCount = minorValues.GetCount();
+                            double start = ((minorCount > 0) ? minorValues.GetItem(minorCount - 1) : tick);
                             int steps = (int)logBase;
                             for (int j = 1; j <= steps; j++)
                             {
@@ -1642,7 +1642,7 @@ internal abstract partial class AxisLayout
 
         private ChartAxis.AxisOptions options;
 
-        private 鐽 scaleKind;
+        private AxisScaleKind scaleKind;
 
         private double crossesAt;
 
@@ -1676,7 +1676,7 @@ internal abstract partial class AxisLayout
 
         protected abstract int GetItemCount();
 
-        internal abstract bool AdjustForLabels(ChartRenderState A_0, 㞞 A_1);
+        internal abstract bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1);
 
         internal abstract double GetCrossesAt();
 
@@ -1690,9 +1690,9 @@ internal abstract partial class AxisLayout
 
         internal abstract double GetItemValue(int A_0);
 
-        protected abstract void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3);
+        protected abstract void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3);
 
-        protected abstract void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1);
+        protected abstract void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1);
 
         protected abstract void SaveScaleData();
 
@@ -1701,7 +1701,7 @@ internal abstract partial class AxisLayout
             owner = A_0;
         }
 
-        internal 鐽 GetScaleKind()
+        internal AxisScaleKind GetScaleKind()
         {
             return scaleKind;
         }
@@ -1730,20 +1730,20 @@ internal abstract partial class AxisLayout
             return true;
         }
 
-        internal void SetOptions(ChartAxis.AxisOptions A_0, 鐽 A_1)
+        internal void SetOptions(ChartAxis.AxisOptions A_0, AxisScaleKind A_1)
         {
             options = A_0;
             scaleKind = A_1;
         }
 
-        internal void RunPhase(ChartRenderState A_0, 㛩 A_1)
+        internal void RunPhase(ChartRenderState A_0, AxisScalePhase A_1)
         {
             switch (A_1)
             {
-            case 㛩.쀉:
+            case AxisScalePhase.LoadOptions:
                 LoadOptions(GetUsage(), GetAxisGroup());
                 break;
-            case 㛩.삾:
+            case AxisScalePhase.LayoutLabels:
             {
                 AxisLabelItem.AxisLabelLine.AxisLabelLineCollection lines = GetOwner().GetLabelLines();
                 if (!GetOwner().HasTickLabels())
@@ -1751,7 +1751,7 @@ internal abstract partial class AxisLayout
                     lines.Clear();
                     break;
                 }
-                坪 state = GetChartState().턁();
+                Workbook state = GetChartState().GetWorkbook();
                 RenderContext renderer = A_0.Renderer;
                 ScanContext style = A_0.Target;
                 RenderDevice units = A_0.DataIsEmpty;
@@ -1782,8 +1782,8 @@ internal abstract partial class AxisLayout
                         {
                             label.SetFillColor(label.lineLayout.GetColor());
                         }
-                        maxWidth = System.Math.Max(label.삾(), maxWidth);
-                        maxHeight = System.Math.Max(label.짯(), maxHeight);
+                        maxWidth = System.Math.Max(label.GetWidth(), maxWidth);
+                        maxHeight = System.Math.Max(label.GetHeight(), maxHeight);
                     }
                     int thickness = gap + (vertical ? maxWidth : maxHeight);
                     line.SetMetrics(offset, thickness, gap, maxWidth, maxHeight);
@@ -1791,7 +1791,7 @@ internal abstract partial class AxisLayout
                 }
                 break;
             }
-            case 㛩.뽔:
+            case AxisScalePhase.PlaceLabels:
             {
                 AxisLabelItem.AxisLabelLine.AxisLabelLineCollection lines = GetOwner().GetLabelLines();
                 bool vertical = IsVertical();
@@ -1840,8 +1840,8 @@ internal abstract partial class AxisLayout
                             {
                                 GetOwner().GetLabelAnchor(ValueToCenterFraction(value), out var anchorX, out var anchorY);
                                 LayoutElement label = line.GetItem(labelIndex);
-                                int width = label.삾();
-                                int height = label.짯();
+                                int width = label.GetWidth();
+                                int height = label.GetHeight();
                                 int x;
                                 int y;
                                 if (vertical)
@@ -1870,8 +1870,8 @@ internal abstract partial class AxisLayout
                                     GetLabelMetrics().SplitExtent(width, out var before, out _);
                                     x = anchorX - before;
                                 }
-                                label.쀉(x);
-                                label.뽔(y);
+                                label.SetX(x);
+                                label.SetY(y);
                                 labelIndex++;
                             }
                         }
@@ -1920,12 +1920,12 @@ internal abstract partial class AxisLayout
             return options;
         }
 
-        protected 沥 GetChartState()
+        protected ChartImpl GetChartState()
         {
             return GetChartContext().GetHost();
         }
 
-        protected 沥.ChartTypeState.AxisUsage GetUsage()
+        protected ChartImpl.ChartTypeState.AxisUsage GetUsage()
         {
             return GetOptions().GetAxisUsage();
         }
@@ -1982,7 +1982,7 @@ internal abstract partial class AxisLayout
 
         protected virtual void GetLabelLayout(RenderContext A_0, int A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
         {
-            A_2 = TextFormatFlags.쀉 | TextFormatFlags.숨;
+            A_2 = TextFormatFlags.AutoSize | TextFormatFlags.숨;
             A_3 = (A_4 = 0f);
         }
 
@@ -2147,67 +2147,67 @@ internal abstract partial class AxisLayout
     {
         internal class AxisTickLayoutCollection
         {
-            private 咖<AxisTickLayout> items;
+            private FastList<AxisTickLayout> items;
 
             internal AxisTickLayoutCollection()
             {
-                items = new 咖<AxisTickLayout>();
+                items = new FastList<AxisTickLayout>();
             }
 
             internal AxisTickLayout GetItem(int A_0)
             {
-                return items.셳(A_0);
+                return items.GetItem(A_0);
             }
 
             internal int GetCount()
             {
-                return items.쓼();
+                return items.GetCount();
             }
 
             internal AxisTickLayout Add()
             {
                 AxisTickLayout item = new AxisTickLayout();
-                items.식(item);
+                items.Add(item);
                 return item;
             }
 
             internal void Clear()
             {
-                items.식();
+                items.RemoveAll();
             }
 
-            internal void DrawAxisLines(RenderContext A_0, 퉰 A_1)
+            internal void DrawAxisLines(RenderContext A_0, RenderPen A_1)
             {
                 if (A_1 != null)
                 {
-                    int count = items.쓼();
+                    int count = items.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        items.셳(i).DrawAxisLine(A_0, A_1);
+                        items.GetItem(i).DrawAxisLine(A_0, A_1);
                     }
                 }
             }
 
-            internal void DrawMajorGridlines(RenderContext A_0, 퉰 A_1)
+            internal void DrawMajorGridlines(RenderContext A_0, RenderPen A_1)
             {
                 if (A_1 != null)
                 {
-                    int count = items.쓼();
+                    int count = items.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        items.셳(i).DrawMajorGridlines(A_0, A_1);
+                        items.GetItem(i).DrawMajorGridlines(A_0, A_1);
                     }
                 }
             }
 
-            internal void DrawMinorGridlines(RenderContext A_0, 퉰 A_1)
+            internal void DrawMinorGridlines(RenderContext A_0, RenderPen A_1)
             {
                 if (A_1 != null)
                 {
-                    int count = items.쓼();
+                    int count = items.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        items.셳(i).DrawMinorGridlines(A_0, A_1);
+                        items.GetItem(i).DrawMinorGridlines(A_0, A_1);
                     }
                 }
             }
@@ -2215,7 +2215,7 @@ internal abstract partial class AxisLayout
             internal void Reset(int A_0)
             {
                 Clear();
-                items.쀉(A_0);
+                items.EnsureCapacity(A_0);
             }
         }
 
@@ -2310,19 +2310,19 @@ internal abstract partial class AxisLayout
         /// <summary>
         /// Minor ticks are drawn before majors, then the axis line on top.
         /// </summary>
-        internal void DrawAxisLine(RenderContext A_0, 퉰 A_1)
+        internal void DrawAxisLine(RenderContext A_0, RenderPen A_1)
         {
             minorTicks.Draw(A_0, A_1);
             majorTicks.Draw(A_0, A_1);
             A_0.DrawLine(A_1, bounds);
         }
 
-        internal void DrawMajorGridlines(RenderContext A_0, 퉰 A_1)
+        internal void DrawMajorGridlines(RenderContext A_0, RenderPen A_1)
         {
             majorGridlines.Draw(A_0, A_1);
         }
 
-        internal void DrawMinorGridlines(RenderContext A_0, 퉰 A_1)
+        internal void DrawMinorGridlines(RenderContext A_0, RenderPen A_1)
         {
             minorGridlines.Draw(A_0, A_1);
         }
@@ -2340,9 +2340,9 @@ internal abstract partial class AxisLayout
             owner = A_0;
         }
 
-        internal override 샃 숨()
+        internal override UIElementKind GetElementKind()
         {
-            return 샃.큌;
+            return UIElementKind.AxisTitle;
         }
 
         /// <summary>
@@ -2352,7 +2352,7 @@ internal abstract partial class AxisLayout
         internal void ReserveSpace(ChartRenderState A_0)
         {
             ChartAxis.AxisTitleElement title = GetTitle();
-            title.윛().CheckLayout();
+            title.GetLayout().CheckLayout();
             if (!title.IncludeInLayout)
             {
                 return;
@@ -2360,7 +2360,7 @@ internal abstract partial class AxisLayout
             int offset = GetLabelOffset(A_0);
             if (IsVertical())
             {
-                int size = offset + 삾();
+                int size = offset + GetWidth();
                 if (CrossesAtFarSide())
                 {
                     A_0.EnsureRightMargin(size);
@@ -2371,7 +2371,7 @@ internal abstract partial class AxisLayout
                 }
                 return;
             }
-            int height = offset + 짯();
+            int height = offset + GetHeight();
             if (CrossesAtFarSide())
             {
                 A_0.EnsureTopMargin(height);
@@ -2382,28 +2382,28 @@ internal abstract partial class AxisLayout
             }
         }
 
-        internal void Arrange(ChartRenderState A_0, れ A_1)
+        internal void Arrange(ChartRenderState A_0, AxisTitleLayoutStep A_1)
         {
             switch (A_1)
             {
-            case れ.뽔:
+            case AxisTitleLayoutStep.Place:
             {
                 ChartRenderer renderer = GetRenderer();
                 ChartFrame context = GetChartContext();
-                헹 tickBounds = A_0.ChartBounds;
-                헹 plotBounds = A_0.PlotBounds;
+                IntRect tickBounds = A_0.ChartBounds;
+                IntRect plotBounds = A_0.PlotBounds;
                 ChartAxis.AxisTitleElement title = GetTitle();
-                ElementLayout layout = title.윛();
+                ElementLayout layout = title.GetLayout();
                 layout.CheckLayout();
-                float width = 삾();
-                float height = 짯();
-                횮 rect;
+                float width = GetWidth();
+                float height = GetHeight();
+                FloatRect rect;
                 if (layout.IsSpecialCustom)
                 {
                     // An auto-positioned title sits beyond the labels. A title excluded from
                     // layout overlaps the plot from the opposite edge, when the chart setting
                     // allows that. It is centred along the plot.
-                    bool included = title.IncludeInLayout || !context.GetPlotAreaImpl().셳().IsSpecialCustom;
+                    bool included = title.IncludeInLayout || !context.GetPlotAreaImpl().GetLayout().IsSpecialCustom;
                     float offset = (included ? GetLabelOffset(A_0) : 0);
                     float left;
                     float top;
@@ -2414,12 +2414,12 @@ internal abstract partial class AxisLayout
                         if (CrossesAtFarSide())
                         {
                             outward = included;
-                            edge = tickBounds.셳();
+                            edge = tickBounds.GetRight();
                         }
                         else
                         {
                             outward = !included;
-                            edge = tickBounds.숨();
+                            edge = tickBounds.GetLeft();
                         }
                         if (outward)
                         {
@@ -2429,7 +2429,7 @@ internal abstract partial class AxisLayout
                         {
                             left = edge - width - offset;
                         }
-                        top = plotBounds.삾() + (plotBounds.식() - height) / 2f;
+                        top = plotBounds.GetTop() + (plotBounds.GetHeight() - height) / 2f;
                     }
                     else
                     {
@@ -2438,12 +2438,12 @@ internal abstract partial class AxisLayout
                         if (CrossesAtFarSide())
                         {
                             outward = !included;
-                            edge = tickBounds.삾();
+                            edge = tickBounds.GetTop();
                         }
                         else
                         {
                             outward = included;
-                            edge = tickBounds.쀉();
+                            edge = tickBounds.GetBottom();
                         }
                         if (outward)
                         {
@@ -2453,24 +2453,24 @@ internal abstract partial class AxisLayout
                         {
                             top = edge - height - offset;
                         }
-                        left = plotBounds.숨() + (plotBounds.쎒() - width) / 2f;
+                        left = plotBounds.GetLeft() + (plotBounds.GetWidth() - width) / 2f;
                     }
                     float right = left + width;
                     float bottom = top + height;
-                    rect = 횮.뽔(left, top, right, bottom);
+                    rect = FloatRect.FromLTRB(left, top, right, bottom);
                     renderer.StoreLayout(layout, rect);
                 }
                 else
                 {
                     rect = renderer.ToRect(layout);
-                    rect.쀉(width);
-                    rect.뽔(height);
+                    rect.SetWidth(width);
+                    rect.SetHeight(height);
                 }
                 renderer.ClampToBounds(ref rect);
-                뽔(헹.뽔(rect));
+                SetPixelBox(IntRect.FromRect(rect));
                 break;
             }
-            case れ.쀉:
+            case AxisTitleLayoutStep.Measure:
             {
                 RenderContext context = A_0.Renderer;
                 ScanContext style = A_0.Target;
@@ -2479,8 +2479,8 @@ internal abstract partial class AxisLayout
                 bool vertical = IsVertical();
                 int maxWidth = A_0.GetMaxWidth(vertical);
                 int maxHeight = A_0.GetMaxHeight(vertical);
-                SpreadsheetGear.Shapes.ITextFrame textFrame = ((龍)title).쀉();
-                Init(context, style, textFrame, orientation, (float)maxWidth, (float)maxHeight, TextFormatFlags.쎒);
+                SpreadsheetGear.Shapes.ITextFrame textFrame = ((ChartTextLabel)title).CreateTextFrame();
+                Init(context, style, textFrame, orientation, (float)maxWidth, (float)maxHeight, TextFormatFlags.WordWrap);
                 break;
             }
             }
@@ -2491,11 +2491,11 @@ internal abstract partial class AxisLayout
             return GetAxisTitle().Format;
         }
 
-        protected override 铲 SelectionKind
+        protected override ChartElementKind SelectionKind
         {
             get
             {
-                return 铲.삾;
+                return ChartElementKind.AxisTitle;
             }
         }
 

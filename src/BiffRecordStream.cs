@@ -12,7 +12,7 @@ internal abstract class BiffStreamBase {
 	internal const int MaxByteValue = 255;
 	internal EscapedNameBuffer TextBuilder;
 	internal bool IsFinished;
-	internal 壔.凇 RecordBuffer;
+	internal FormulaCore.FormulaResult RecordBuffer;
 	private List<ChartSeries2.SeriesData> seriesDataList;
 	protected byte[] Buffer;
 	protected int SavedLimit;
@@ -25,13 +25,13 @@ internal abstract class BiffStreamBase {
 	protected int Position;
 	protected int SavedMark;
 	protected System.IO.Stream BaseStream;
-	protected 叡<int> Offsets;
+	protected StructList<int> Offsets;
 	protected byte[] ScratchBuffer;
 	protected Worksheet Context;
-	protected 坪 workbook;
+	protected Workbook workbook;
 	protected 꼖 document;
 	protected CellFormat settings;
-	protected 沥 handler;
+	protected ChartImpl handler;
 	readonly internal int Capacity = 8224;
 	internal BiffStreamBase(int capacity) {
 		Capacity = capacity;
@@ -58,7 +58,7 @@ internal abstract class BiffStreamBase {
 			Position = DataEnd - value;
 		}
 	}
-	internal 沥 Handler {
+	internal ChartImpl Handler {
 		get {
 			return handler;
 		}
@@ -88,7 +88,7 @@ internal abstract class BiffStreamBase {
 			return Context;
 		}
 	}
-	internal 坪 Workbook {
+	internal Workbook Workbook {
 		get {
 			return workbook;
 		}
@@ -107,8 +107,8 @@ internal abstract class BiffStreamBase {
 	/// Indexes outside Offsets report corrupt data. If OnCorruptData returns, the result is 0.
 	/// </summary>
 	internal int GetOffset(int index) {
-		if (index < Offsets.얱()) {
-			int offset = Offsets.식(index);
+		if (index < Offsets.GetCount()) {
+			int offset = Offsets.GetItem(index);
 			workbook.GetExternalLinksInternal().AddReference(offset);
 			return offset;
 		}
@@ -133,8 +133,8 @@ internal abstract class BiffStreamBase {
 			ReadAhead.Close();
 		}
 	}
-	internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> GetBlipList(ShapeFactory.종 kind) {
-		if (kind == ShapeFactory.종.쀉) {
+	internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> GetBlipList(ShapeFactory.ShapeClientKind kind) {
+		if (kind == ShapeFactory.ShapeClientKind.쀉) {
 			return Cache.AmkSecondaryList;
 		}
 		return Cache.AmkPrimaryList;
@@ -142,7 +142,7 @@ internal abstract class BiffStreamBase {
 	internal void FlushCache() {
 		Cache.ReleaseAll();
 		workbook.GetExternalLinksInternal().Load(Offsets);
-		Offsets.쎒();
+		Offsets.Initialize();
 	}
 	/// <summary>
 	/// Replaces Buffer when it is too small and drops its contents. With read-ahead, the reader's
@@ -163,27 +163,27 @@ internal abstract class BiffStreamBase {
 	/// With read-ahead, Buffer is shared with the BlockStreamReader. Without it, a private 16 KB
 	/// buffer is used and output goes to stream through Flush.
 	/// </summary>
-	internal void Initialize(꼖 document, 坪 workbook, System.IO.Stream stream, bool useReadAhead) {
+	internal void Initialize(꼖 document, Workbook workbook, System.IO.Stream stream, bool useReadAhead) {
 		this.document = document;
 		this.workbook = workbook;
 		BlockIndex = -1;
 		if (useReadAhead) {
-			ReadAhead = new BlockStreamReader(stream, ReadAheadCount, 16384, Capacity);
+			ReadAhead = new BlockStreamReader(stream, ReadAheadCount, DefaultBufferSize, Capacity);
 			Buffer = ReadAhead.Buffer;
 			if (workbook != null) {
 				Cache = new WorkbookPools(workbook);
 			}
 		} else {
 			BaseStream = stream;
-			Buffer = new byte[16384];
-			RecordBuffer = new 壔.凇();
+			Buffer = new byte[DefaultBufferSize];
+			RecordBuffer = new FormulaCore.FormulaResult();
 		}
 		ScratchBuffer = new byte[8];
 	}
 	internal void SetContext(Worksheet context) {
 		Context = context;
 	}
-	internal void SetHandler(沥 value) {
+	internal void SetHandler(ChartImpl value) {
 		handler = value;
 	}
 	/// <summary>
@@ -216,11 +216,11 @@ internal abstract class BiffStreamBase {
 		this.Read(result, 0, count);
 		return result;
 	}
-	internal void ReadBlock(int length, out 壔.儍.삾 block, 壔.䭥 kind) {
+	internal void ReadBlock(int length, out FormulaCore.FormulaTokens.TokenReader block, FormulaCore.ExternalName kind) {
 		if (length > Remaining) {
 			this.OnCorruptData();
 		}
-		block = new 壔.儍.삾(Buffer, length, Position, kind);
+		block = new FormulaCore.FormulaTokens.TokenReader(Buffer, length, Position, kind);
 		Position += length;
 	}
 	internal byte ReadByte() {
@@ -330,7 +330,7 @@ internal abstract class BiffStreamBase {
 		return ((Buffer[offset + 3] << 8 | Buffer[offset + 2]) << 8 | Buffer[offset + 1]) << 8 | Buffer[offset];
 	}
 	internal SpreadsheetGear.Color ReadColor() {
-		return workbook.삾(ReadUInt16());
+		return workbook.GetPaletteColor(ReadUInt16());
 	}
 	/// <summary>
 	/// Same decoding as RkNumber.Decode, reading 4 bytes at Position+offset without advancing. The
@@ -385,7 +385,7 @@ internal abstract class BiffStreamBase {
 			return "";
 		}
 		char c = (char)this.ReadByte();
-		TextBuilder.쀉(c);
+		TextBuilder.SetText(c);
 		while ((length = length - 1) != 0) {
 			c = (char)this.ReadByte();
 			TextBuilder.삾(c);
@@ -397,7 +397,7 @@ internal abstract class BiffStreamBase {
 	/// the stream stays positioned after the full field.
 	/// </summary>
 	internal string ReadUnicodeString(int length) {
-		TextBuilder.윛(0);
+		TextBuilder.Resize(0);
 		while (length != 0) {
 			length--;
 			char c = this.ReadChar();
@@ -813,7 +813,7 @@ internal abstract class BiffStreamBase {
 		/// Background fill loop. The lock is released while reading from the stream. Any exception
 		/// ends the loop, and finished is then set so that waiters wake and stop.
 		/// </summary>
-		public void 稏() {
+		public void Run() {
 			Monitor.Enter(this);
 			bool locked = true;
 			try {

@@ -6,14 +6,14 @@ internal class BuiltinDocumentProperties
   : SpreadsheetGear.IBuiltinDocumentProperties
   , SpreadsheetGear.IDocumentProperties
 {
-  private 坪 workbook;
-  private 叡<DocumentProperty> items;
+  private Workbook workbook;
+  private StructList<DocumentProperty> items;
   private int activeCount;
 
-  internal BuiltinDocumentProperties(坪 A_0)
+  internal BuiltinDocumentProperties(Workbook A_0)
   {
     workbook = A_0;
-    items.쎒();
+    items.Initialize();
   }
 
   [System.Runtime.CompilerServices.MethodImpl(
@@ -132,8 +132,8 @@ internal class BuiltinDocumentProperties
   {
     if (!IsEmpty())
     {
-      int count = items.얱();
-      var properties = items.쓼();
+      int count = items.GetCount();
+      var properties = items.GetItems();
       for (int i = 0; i < count; ++i)
         properties[i].ClearValue();
       MarkChanged();
@@ -160,7 +160,7 @@ internal class BuiltinDocumentProperties
   internal void SetDefaults(bool A_0, bool A_1)
   {
     bool fChanged = A_1;
-    items.셳(4);
+    items.EnsureCapacity(4);
 
     var author = GetOrAdd(BuiltinPropertyIds.AuthorId);
     var user = workbook.workbookSet.GetUserName() ?? "SpreadsheetGear User";
@@ -275,15 +275,15 @@ internal class BuiltinDocumentProperties
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-  internal ref 叡<DocumentProperty> GetProperties()
+  internal ref StructList<DocumentProperty> GetProperties()
   {
     return ref items;
   }
 
   internal bool HasProperties(bool A_0)
   {
-    var count = items.얱();
-    var properties = items.쓼();
+    var count = items.GetCount();
+    var properties = items.GetItems();
     for (int i = 0; i < count; ++i)
     {
       var property = properties[i];
@@ -295,8 +295,8 @@ internal class BuiltinDocumentProperties
 
   internal DocumentProperty Find(int A_0)
   {
-    var count = items.얱();
-    var properties = items.쓼();
+    var count = items.GetCount();
+    var properties = items.GetItems();
     for (int i = 0; i < count; ++i)
     {
       var property = properties[i];
@@ -312,8 +312,8 @@ internal class BuiltinDocumentProperties
 
   internal DocumentProperty GetOrAdd(int A_0)
   {
-    var count = items.얱();
-    var properties = items.쓼();
+    var count = items.GetCount();
+    var properties = items.GetItems();
     int index;
     for (index = 0; index < count; ++index)
     {
@@ -326,7 +326,7 @@ internal class BuiltinDocumentProperties
       }
     }
     var newProperty = new DocumentProperty(workbook, A_0);
-    items.뽔(index, newProperty);
+    items.Insert(index, newProperty);
     return newProperty;
   }
 
@@ -338,8 +338,8 @@ internal class BuiltinDocumentProperties
       if ((index < 0) || (index >= activeCount))
         throw new System.IndexOutOfRangeException("index");
 
-      var properties = items.쓼();
-      int count = items.얱();
+      var properties = items.GetItems();
+      int count = items.GetCount();
       for (int i = 0; i < count; ++i)
       {
         var property = properties[i];
@@ -358,7 +358,7 @@ internal class BuiltinDocumentProperties
     var count = BuiltinDefinitions.Length;
     for (int i = 0; i < count; ++i)
     {
-      if (FormatWin.NamesEqual((string)BuiltinDefinitions[i].Name, A_0))
+      if (FormatWin.NamesEqual(BuiltinDefinitions[i].Name, A_0))
         return GetOrAdd(i);
     }
 
@@ -384,12 +384,12 @@ internal class BuiltinDocumentProperties
 
   internal void MarkChanged()
   {
-    workbook.쀉(邯.DocumentProperties);
+    workbook.NotifyEdited(WorkbookChangeKind.DocumentProperties);
   }
 
   internal void NotifyChanged()
   {
-    workbook.뽔(邯.DocumentProperties);
+    workbook.NotifyChanged(WorkbookChangeKind.DocumentProperties);
   }
 
   SpreadsheetGear.IDocumentProperty SpreadsheetGear.IDocumentProperties.Add(string A_0, object A_1)
@@ -469,7 +469,7 @@ internal class BuiltinDocumentProperties
   {
     object value = Find(A_3)?.GetValue();
     if (value != null)
-      A_0.WriteTextElement(A_1, A_2, FormatDateTime((System.DateTime)(DateTime)value));
+      A_0.WriteTextElement(A_1, A_2, FormatDateTime((DateTime)value));
   }
 
   private void WriteW3cDate(XmlPartWriter A_0, string A_1, int A_2)
@@ -479,7 +479,7 @@ internal class BuiltinDocumentProperties
     {
       A_0.WriteStartElement("dcterms", A_1, OpenXmlPackage.DcTermsNamespace);
       A_0.GetXmlWriter().WriteAttributeString("xsi", "type", OpenXmlPackage.XsiNamespace, "dcterms:W3CDTF");
-      var str = FormatDateTime((System.DateTime)(DateTime)value);
+      var str = FormatDateTime((DateTime)value);
       A_0.GetXmlWriter().WriteString(str);
       A_0.WriteEndElement();
     }

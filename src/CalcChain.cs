@@ -91,25 +91,25 @@ internal class CalcChain
 			int next;
 			do
 			{
-				links[index].쟐();
-				next = links[index].헴();
+				links[index].JoinMainList();
+				next = links[index].GetChildLink();
 				index = next;
 			}
 			while (next > 0);
 			if (head != 0)
 			{
-				links[tail].줺(first);
-				links[first].종(tail);
+				links[tail].SetChildLink(first);
+				links[first].SetParentLink(tail);
 			}
 			else
 			{
 				head = first;
-				links[head].종(0);
+				links[head].SetParentLink(0);
 			}
 			tail = last;
 			// Ends the merged list with 0 in place of the negative marker, and clears first and
 			// last so the run reads as empty.
-			links[tail].줺(first = (last = 0));
+			links[tail].SetChildLink(first = (last = 0));
 		}
 
 		/// <summary>
@@ -121,9 +121,9 @@ internal class CalcChain
 		{
 			CellColumn.ChainLink[] links = chain.GetLinks();
 			first = (last = index);
-			links[index].줺(-slotIndex);
-			links[index].종(-slotIndex);
-			links[index].뽔(chain, generation);
+			links[index].SetChildLink(-slotIndex);
+			links[index].SetParentLink(-slotIndex);
+			links[index].SetSource(chain, generation);
 		}
 	}
 
@@ -137,7 +137,7 @@ internal class CalcChain
 
 	private int tail;
 
-	private 鲴 owner;
+	private ChainGroup owner;
 
 	private 꼖 store;
 
@@ -147,7 +147,7 @@ internal class CalcChain
 
 	internal static readonly CalcChain[] emptyNodes;
 
-	internal CalcChain(꼖 store, 鲴 owner, 鵩 kind, 魊 flags, int order)
+	internal CalcChain(꼖 store, ChainGroup owner, CalcChainKind kind, ChainFlags flags, int order)
 	{
 		this.store = store;
 		this.owner = owner;
@@ -160,11 +160,11 @@ internal class CalcChain
 	[SpecialName]
 	internal bool HasBitOne()
 	{
-		return (ReadFlags() & 魊.쀉) != 0;
+		return (ReadFlags() & ChainFlags.None) != 0;
 	}
 
 	[SpecialName]
-	internal 魊 GetFlags()
+	internal ChainFlags GetFlags()
 	{
 		return ReadFlags();
 	}
@@ -241,15 +241,15 @@ internal class CalcChain
 			}
 			// Hangs the old main list after the merged runs. If the old list was empty, the merged
 			// tail becomes the list's tail.
-			links[mergedTail].줺(head);
+			links[mergedTail].SetChildLink(head);
 			int index = head;
 			if (index != 0)
 			{
-				links[index].종(mergedTail);
+				links[index].SetParentLink(mergedTail);
 				do
 				{
 					links[index].SetLevel(0);
-					index = links[index].헴();
+					index = links[index].GetChildLink();
 				}
 				while (index != 0);
 			}
@@ -279,31 +279,31 @@ internal class CalcChain
 		int step;
 		switch (chain.GetKind())
 		{
-		case 鵩.쀉:
+		case CalcChainKind.ColumnDeterminant:
 			step = 0;
 			break;
-		case 鵩.삾:
+		case CalcChainKind.WorksheetDeterminant:
 			step = 1;
 			break;
-		case 鵩.셳:
+		case CalcChainKind.WorksheetVolatile:
 			step = 2;
 			break;
-		case 鵩.숨:
+		case CalcChainKind.WorksheetCircular:
 			step = 3;
 			break;
-		case 鵩.식:
+		case CalcChainKind.WorkbookDeterminant:
 			step = 4;
 			break;
-		case 鵩.쎒:
+		case CalcChainKind.WorkbookVolatile:
 			step = 5;
 			break;
-		case 鵩.쑇:
+		case CalcChainKind.WorkbookCircular:
 			step = 6;
 			break;
-		case 鵩.쓼:
+		case CalcChainKind.EngineDeterminant:
 			step = 7;
 			break;
-		case 鵩.얱:
+		case CalcChainKind.EngineVolatile:
 			step = 8;
 			break;
 		default:
@@ -320,7 +320,7 @@ internal class CalcChain
 				chain = chain.owner.Shadowed;
 				break;
 			default:
-				chain = chain.owner.삾;
+				chain = chain.owner.Circular;
 				break;
 			}
 			chain.MergeSlots(synchronize);
@@ -347,43 +347,43 @@ internal class CalcChain
 		{
 			return store.GetChains()[index].ToCursor();
 		}
-		return CellColumn.Navigator.왦();
+		return CellColumn.Navigator.GetEmpty();
 	}
 
 	[SpecialName]
 	internal bool HasBitSeven()
 	{
-		return (ReadFlags() & 魊.쓼) != 0;
+		return (ReadFlags() & ChainFlags.Marked) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasBitEight()
 	{
-		return (ReadFlags() & 魊.숨) != 0;
+		return (ReadFlags() & ChainFlags.Circular) != 0;
 	}
 
 	[SpecialName]
 	internal bool IsRoot()
 	{
-		return ReadKind() == 鵩.뽔;
+		return ReadKind() == CalcChainKind.Constant;
 	}
 
 	[SpecialName]
 	internal bool HasBitThree()
 	{
-		return (ReadFlags() & 魊.삾) != 0;
+		return (ReadFlags() & ChainFlags.Determinant) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasBitFour()
 	{
-		return (ReadFlags() & 魊.쎒) != 0;
+		return (ReadFlags() & ChainFlags.AllDirty) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasBitFive()
 	{
-		return (ReadFlags() & 魊.쑇) != 0;
+		return (ReadFlags() & ChainFlags.Changed) != 0;
 	}
 
 	[SpecialName]
@@ -403,25 +403,25 @@ internal class CalcChain
 	[SpecialName]
 	internal bool HasBitTwo()
 	{
-		return (ReadFlags() & 魊.식) != 0;
+		return (ReadFlags() & ChainFlags.Dirty) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasBitSix()
 	{
-		return (ReadFlags() & 魊.얱) != 0;
+		return (ReadFlags() & ChainFlags.RecalcRequested) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasBitZero()
 	{
-		return (ReadFlags() & 魊.셳) != 0;
+		return (ReadFlags() & ChainFlags.Volatile) != 0;
 	}
 
 	[SpecialName]
 	internal bool IsBitOneSet()
 	{
-		return (ReadFlags() & 魊.쀉) != 0;
+		return (ReadFlags() & ChainFlags.None) != 0;
 	}
 
 	[SpecialName]
@@ -450,7 +450,7 @@ internal class CalcChain
 			int last = slots[slot].GetCount() - 1;
 			return GetLinks()[slots[slot].GetItems()[last].last].ToEndCursor();
 		}
-		return CellColumn.Navigator.왦();
+		return CellColumn.Navigator.GetEmpty();
 	}
 
 	[SpecialName]
@@ -458,67 +458,67 @@ internal class CalcChain
 	{
 		switch (GetKind())
 		{
-		case 鵩.쀉:
+		case CalcChainKind.ColumnDeterminant:
 			return owner.Primary;
-		case 鵩.삾:
+		case CalcChainKind.WorksheetDeterminant:
 			return owner.Parent.Primary;
-		case 鵩.셳:
+		case CalcChainKind.WorksheetVolatile:
 			return owner.Parent.Shadowed;
-		case 鵩.숨:
-			return owner.Parent.삾;
-		case 鵩.식:
+		case CalcChainKind.WorksheetCircular:
+			return owner.Parent.Circular;
+		case CalcChainKind.WorkbookDeterminant:
 			return owner.Parent.Primary;
-		case 鵩.쎒:
+		case CalcChainKind.WorkbookVolatile:
 			return owner.Parent.Shadowed;
-		case 鵩.쑇:
-			return owner.Parent.삾;
+		case CalcChainKind.WorkbookCircular:
+			return owner.Parent.Circular;
 		default:
 			return null;
 		}
 	}
 
 	[SpecialName]
-	internal 鲴 GetOwner()
+	internal ChainGroup GetOwner()
 	{
 		return owner;
 	}
 
 	[SpecialName]
-	internal 鵩 GetKindGroup()
+	internal CalcChainKind GetKindGroup()
 	{
-		return ReadKind() & 鵩.쳃;
+		return ReadKind() & CalcChainKind.ScopeMask;
 	}
 
 	[SpecialName]
-	internal 鵩 GetKind()
+	internal CalcChainKind GetKind()
 	{
 		return ReadKind();
 	}
 
 	[SpecialName]
-	internal 鵩 GetKindClass()
+	internal CalcChainKind GetKindClass()
 	{
-		return ReadKind() & 鵩.종;
+		return ReadKind() & CalcChainKind.Circular;
 	}
 
 	internal void SetBitSix()
 	{
-		SetFlags(ReadFlags() | 魊.얱);
+		SetFlags(ReadFlags() | ChainFlags.RecalcRequested);
 	}
 
 	internal void SetBitFive()
 	{
-		SetFlags(ReadFlags() | 魊.쑇);
+		SetFlags(ReadFlags() | ChainFlags.Changed);
 	}
 
 	internal void MoveToEnd(int index)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
-		int next = links[index].헴();
-		int previous = links[index].픿();
+		int next = links[index].GetChildLink();
+		int previous = links[index].GetParentLink();
 		if (previous != 0)
 		{
-			links[previous].줺(next);
+			links[previous].SetChildLink(next);
 		}
 		else
 		{
@@ -526,10 +526,10 @@ internal class CalcChain
 		}
 		// Assumes the cell is not the tail already. links[next] is written even when next is 0,
 		// and index must not be 0 either.
-		links[next].종(previous);
-		links[tail].줺(index);
-		links[index].종(tail);
-		links[index].줺(0);
+		links[next].SetParentLink(previous);
+		links[tail].SetChildLink(index);
+		links[index].SetParentLink(tail);
+		links[index].SetChildLink(0);
 		tail = index;
 	}
 
@@ -549,18 +549,18 @@ internal class CalcChain
 		int index = first;
 		while (true)
 		{
-			links[index].뽔(this);
+			links[index].SetSource(this);
 			if (index == last)
 			{
 				break;
 			}
-			index = links[index].헴();
+			index = links[index].GetChildLink();
 		}
 		int oldTail = tail;
 		if (oldTail != 0)
 		{
-			links[oldTail].줺(first);
-			links[first].종(oldTail);
+			links[oldTail].SetChildLink(first);
+			links[first].SetParentLink(oldTail);
 		}
 		else
 		{
@@ -568,7 +568,7 @@ internal class CalcChain
 		}
 		tail = last;
 		SetDirtyFlag();
-		((鲴)store.calcEngine).쎒();
+		((ChainGroup)store.calcEngine).MarkDirtyToRoot();
 	}
 
 	internal void Append(int index, bool dirty)
@@ -580,8 +580,8 @@ internal class CalcChain
 		}
 		else
 		{
-			links[tail].줺(index);
-			links[index].종(tail);
+			links[tail].SetChildLink(index);
+			links[index].SetParentLink(tail);
 			tail = index;
 		}
 		links[index].뽔(this, index, dirty);
@@ -604,12 +604,12 @@ internal class CalcChain
 	internal void ResetLinkGuards()
 	{
 		CellColumn.ChainLink[] nodes = GetLinks();
-		ForEach(index => nodes[index].뽔((꼖 engine, ref Worksheet.ArrayGuard guard) => guard.얱()));
+		ForEach(index => nodes[index].ForEachCell((꼖 engine, ref Worksheet.ArrayGuard guard) => guard.ClearEvaluating()));
 	}
 
-	internal void ForEachLink(걂 callback)
+	internal void ForEachLink(CellVisitor callback)
 	{
-		ForEach(index => GetLinks()[index].뽔(callback));
+		ForEach(index => GetLinks()[index].ForEachCell(callback));
 	}
 
 	internal int CompareTo(CalcChain other)
@@ -624,12 +624,12 @@ internal class CalcChain
 		return result;
 	}
 
-	internal void Visit(壔.䳏 visitor)
+	internal void Visit(FormulaCore.FormulaAdjuster visitor)
 	{
 		CellColumn.Navigator cursor = GetFirstCursor();
-		while (!cursor.흞())
+		while (!cursor.IsDetached())
 		{
-			visitor.䧻(ref cursor);
+			visitor.VisitCell(ref cursor);
 		}
 	}
 
@@ -638,24 +638,24 @@ internal class CalcChain
 		CalcChain result = default(CalcChain);
 		switch (GetKind())
 		{
-		case 鵩.쀉:
-		case 鵩.셳:
-			result = owner.삾;
+		case CalcChainKind.ColumnDeterminant:
+		case CalcChainKind.WorksheetVolatile:
+			result = owner.Circular;
 			break;
-		case 鵩.삾:
-			result = owner.삾;
+		case CalcChainKind.WorksheetDeterminant:
+			result = owner.Circular;
 			break;
-		case 鵩.식:
-			result = owner.삾;
+		case CalcChainKind.WorkbookDeterminant:
+			result = owner.Circular;
 			break;
-		case 鵩.쎒:
-			result = owner.삾;
+		case CalcChainKind.WorkbookVolatile:
+			result = owner.Circular;
 			break;
-		case 鵩.쓼:
-			result = owner.삾;
+		case CalcChainKind.EngineDeterminant:
+			result = owner.Circular;
 			break;
-		case 鵩.얱:
-			result = owner.삾;
+		case CalcChainKind.EngineVolatile:
+			result = owner.Circular;
 			break;
 		default:
 			result = this;
@@ -712,8 +712,8 @@ internal class CalcChain
 
 	internal bool Precedes(CalcChain other)
 	{
-		鲴 current = GetOwner();
-		鲴 otherOwner = other.GetOwner();
+		ChainGroup current = GetOwner();
+		ChainGroup otherOwner = other.GetOwner();
 		if (this == other)
 		{
 			return true;
@@ -746,7 +746,7 @@ internal class CalcChain
 	internal void MoveItem(in CellColumn.Navigator position, in CellColumn.Navigator item)
 	{
 		CellColumn.Navigator cursor = item;
-		if (cursor.얱() == this)
+		if (cursor.GetChain() == this)
 		{
 			ReorderItem(position, item);
 			return;
@@ -758,9 +758,9 @@ internal class CalcChain
 	{
 		CellColumn.Navigator cursor = item;
 		int index = cursor.CountRun();
-		GetLinks()[index].폕().Remove(index);
+		GetLinks()[index].GetSource().Remove(index);
 		cursor = position;
-		if (cursor.흞())
+		if (cursor.IsDetached())
 		{
 			Append(index, true);
 			return;
@@ -768,13 +768,13 @@ internal class CalcChain
 		cursor = position;
 		int target = cursor.CountItems();
 		CellColumn.ChainLink[] links = GetLinks();
-		int previous = links[target].픿();
-		links[target].종(index);
-		links[index].줺(target);
-		links[index].종(previous);
+		int previous = links[target].GetParentLink();
+		links[target].SetParentLink(index);
+		links[index].SetChildLink(target);
+		links[index].SetParentLink(previous);
 		if (previous != 0)
 		{
-			links[previous].줺(index);
+			links[previous].SetChildLink(index);
 		}
 		else
 		{
@@ -788,7 +788,7 @@ internal class CalcChain
 		CellColumn.Navigator cursor = item;
 		int index = cursor.CountRun();
 		cursor = position;
-		if (cursor.흞())
+		if (cursor.IsDetached())
 		{
 			Remove(index);
 			Append(index, false);
@@ -796,18 +796,18 @@ internal class CalcChain
 		}
 		cursor = item;
 		// Leaves the list as it is when the cell already sits at the given position.
-		if (cursor.삾(position))
+		if (cursor.IsSamePosition(position))
 		{
 			return;
 		}
 		cursor = position;
 		int target = cursor.CountItems();
 		CellColumn.ChainLink[] links = GetLinks();
-		int next = links[index].헴();
-		int previous = links[index].픿();
+		int next = links[index].GetChildLink();
+		int previous = links[index].GetParentLink();
 		if (previous != 0)
 		{
-			links[previous].줺(next);
+			links[previous].SetChildLink(next);
 		}
 		else
 		{
@@ -815,25 +815,25 @@ internal class CalcChain
 		}
 		if (next != 0)
 		{
-			links[next].종(previous);
+			links[next].SetParentLink(previous);
 		}
 		else
 		{
 			tail = previous;
 		}
-		previous = links[target].픿();
-		links[target].종(index);
+		previous = links[target].GetParentLink();
+		links[target].SetParentLink(index);
 		if (previous != 0)
 		{
-			links[previous].줺(index);
+			links[previous].SetChildLink(index);
 		}
 		else
 		{
 			head = index;
 		}
-		links[index].줺(target);
-		links[index].종(previous);
-		links[index].쓼(index);
+		links[index].SetChildLink(target);
+		links[index].SetParentLink(previous);
+		links[index].MergeWithNeighbours(index);
 	}
 
 	internal void AddToSlot(int generation, int index)
@@ -857,12 +857,12 @@ internal class CalcChain
 	{
 		Remove(index);
 		CellColumn.ChainLink[] links = GetLinks();
-		int next = links[after].헴();
-		links[index].종(after);
-		links[index].줺(next);
+		int next = links[after].GetChildLink();
+		links[index].SetParentLink(after);
+		links[index].SetChildLink(next);
 		if (next > 0)
 		{
-			links[next].종(index);
+			links[next].SetParentLink(index);
 		}
 		else if (next != 0)
 		{
@@ -874,8 +874,8 @@ internal class CalcChain
 		{
 			tail = index;
 		}
-		links[after].줺(index);
-		links[index].뽔(this, generation);
+		links[after].SetChildLink(index);
+		links[index].SetSource(this, generation);
 	}
 
 	internal int GetLastUsedSlot()
@@ -896,31 +896,31 @@ internal class CalcChain
 	internal void MoveBefore(int target, int index)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
-		int previous = links[index].픿();
-		int next = links[index].헴();
+		int previous = links[index].GetParentLink();
+		int next = links[index].GetChildLink();
 		// Expects index to have a cell before it, since links[previous] is written even when
 		// previous is 0.
-		links[previous].줺(next);
+		links[previous].SetChildLink(next);
 		if (next != 0)
 		{
-			links[next].종(previous);
+			links[next].SetParentLink(previous);
 		}
 		else
 		{
 			tail = previous;
 		}
-		previous = links[target].픿();
-		links[target].종(index);
+		previous = links[target].GetParentLink();
+		links[target].SetParentLink(index);
 		if (previous != 0)
 		{
-			links[previous].줺(index);
+			links[previous].SetChildLink(index);
 		}
 		else
 		{
 			head = index;
 		}
-		links[index].줺(target);
-		links[index].종(previous);
+		links[index].SetChildLink(target);
+		links[index].SetParentLink(previous);
 	}
 
 	internal void Clear()
@@ -939,7 +939,7 @@ internal class CalcChain
 		flags = (byte)((int)GetFlags() & 7);
 	}
 
-	internal void ForEachLinkRef(곷 visitor)
+	internal void ForEachLinkRef(ChainLinkVisitor visitor)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
 		for (int i = 0; i < slots.Length; i++)
@@ -954,7 +954,7 @@ internal class CalcChain
 				{
 					ref CellColumn.ChainLink link = ref links[index];
 					visitor(ref link, index, i, j);
-					index = link.헴();
+					index = link.GetChildLink();
 				}
 			}
 		}
@@ -963,11 +963,11 @@ internal class CalcChain
 		{
 			ref CellColumn.ChainLink link = ref links[current];
 			visitor(ref link, current, 0, 0);
-			current = link.헴();
+			current = link.GetChildLink();
 		}
 	}
 
-	internal void RemoveAll(坪 source)
+	internal void RemoveAll(Workbook source)
 	{
 		if (!IsRoot())
 		{
@@ -980,8 +980,8 @@ internal class CalcChain
 			int index = i;
 			// The next index is read before Remove, because Remove changes the links of the cell
 			// it takes out.
-			i = links[i].헴();
-			if ((object)links[index].쵸() == (object)source)
+			i = links[i].GetChildLink();
+			if ((object)links[index].GetWorkbook() == (object)source)
 			{
 				Remove(index);
 			}
@@ -991,7 +991,7 @@ internal class CalcChain
 	internal void TakeItem(CellColumn.Navigator item)
 	{
 		int index = item.CountRun();
-		GetLinks()[index].폕().Remove(index);
+		GetLinks()[index].GetSource().Remove(index);
 		Append(index, true);
 	}
 
@@ -1016,15 +1016,15 @@ internal class CalcChain
 		}
 		// Moves the cursor forward count - 1 places and removes the cell it then points at.
 		item.CountItems();
-		item.뽔(count - 1);
+		item.MoveBy(count - 1);
 		Remove(item.GetRunKind());
 	}
 
 	internal void InsertAfter(int index, int after, bool dirty, bool value)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
-		links[index].종(after);
-		int next = links[after].헴();
+		links[index].SetParentLink(after);
+		int next = links[after].GetChildLink();
 		byte generation = links[after].Generation;
 		if (next == 0)
 		{
@@ -1032,27 +1032,27 @@ internal class CalcChain
 		}
 		else if (next > 0)
 		{
-			links[index].줺(next);
-			links[next].종(index);
+			links[index].SetChildLink(next);
+			links[next].SetParentLink(index);
 		}
 		else
 		{
 			slots[generation].GetItems()[-next].last = index;
-			links[index].줺(next);
+			links[index].SetChildLink(next);
 		}
-		links[after].줺(index);
-		links[index].뽔(this, value, generation);
+		links[after].SetChildLink(index);
+		links[index].SetSource(this, value, generation);
 		if (dirty)
 		{
-			links[index].쓼(index);
+			links[index].MergeWithNeighbours(index);
 		}
 	}
 
 	internal void InsertBefore(int index, int before, bool dirty, bool value)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
-		links[index].줺(before);
-		int previous = links[before].픿();
+		links[index].SetChildLink(before);
+		int previous = links[before].GetParentLink();
 		int generation = links[before].Generation;
 		if (previous == 0)
 		{
@@ -1060,41 +1060,41 @@ internal class CalcChain
 		}
 		else if (previous > 0)
 		{
-			links[index].종(previous);
-			links[previous].줺(index);
+			links[index].SetParentLink(previous);
+			links[previous].SetChildLink(index);
 		}
 		else
 		{
 			// A negative previous means before was the first cell of a run, so the run's first
 			// entry has to point to the new cell.
 			slots[generation].GetItems()[-previous].first = index;
-			links[index].종(previous);
+			links[index].SetParentLink(previous);
 		}
-		links[before].종(index);
-		links[index].뽔(this, value, generation);
+		links[before].SetParentLink(index);
+		links[index].SetSource(this, value, generation);
 		if (dirty)
 		{
-			links[index].쓼(index);
+			links[index].MergeWithNeighbours(index);
 		}
 	}
 
 	internal void Remove(int index)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
-		int next = links[index].헴();
-		int previous = links[index].픿();
+		int next = links[index].GetChildLink();
+		int previous = links[index].GetParentLink();
 		// The AND of two ints is negative only when both are negative, that is when the cell is
 		// the only cell of a slot run; merging first moves it into the main list so unlinking
 		// never leaves a run with no cells.
 		if ((next & previous) < 0)
 		{
 			MergeSlots(false);
-			next = links[index].헴();
-			previous = links[index].픿();
+			next = links[index].GetChildLink();
+			previous = links[index].GetParentLink();
 		}
 		if (previous > 0)
 		{
-			links[previous].줺(next);
+			links[previous].SetChildLink(next);
 		}
 		else if (previous != 0)
 		{
@@ -1106,7 +1106,7 @@ internal class CalcChain
 		}
 		if (next > 0)
 		{
-			links[next].종(previous);
+			links[next].SetParentLink(previous);
 		}
 		else if (next != 0)
 		{
@@ -1116,39 +1116,39 @@ internal class CalcChain
 		{
 			tail = previous;
 		}
-		links[index].풊();
+		links[index].Detach();
 	}
 
 	internal void ClearFlag64()
 	{
 		// Each negative mask clears one bit: -65 clears 64, -17 clears 16, -33 clears 32, -129
 		// clears 128, -9 clears 8, and -49 clears both 16 and 32.
-		SetFlags(ReadFlags() & (魊)(-65));
+		SetFlags(ReadFlags() & (ChainFlags)(-65));
 	}
 
 	internal void ClearDirty()
 	{
-		SetFlags(ReadFlags() & (魊)(-17));
+		SetFlags(ReadFlags() & (ChainFlags)(-17));
 	}
 
 	internal void ClearBitFive()
 	{
-		SetFlags(ReadFlags() & (魊)(-33));
+		SetFlags(ReadFlags() & (ChainFlags)(-33));
 	}
 
 	internal void ClearBitSix()
 	{
-		SetFlags(ReadFlags() & (魊)(-129));
+		SetFlags(ReadFlags() & (ChainFlags)(-129));
 	}
 
 	internal void ClearDirtyAndBitFive()
 	{
-		SetFlags(ReadFlags() & (魊)(-49));
+		SetFlags(ReadFlags() & (ChainFlags)(-49));
 	}
 
 	internal void ClearFlag8()
 	{
-		SetFlags(ReadFlags() & (魊)(-9));
+		SetFlags(ReadFlags() & (ChainFlags)(-9));
 	}
 
 	internal bool CollectRanges(CalcEngine handler, int generation)
@@ -1174,22 +1174,22 @@ internal class CalcChain
 
 	internal void SetBitSeven()
 	{
-		SetFlags(ReadFlags() | 魊.쓼);
+		SetFlags(ReadFlags() | ChainFlags.Marked);
 	}
 
 	internal void SetBitFour()
 	{
-		SetFlags(ReadFlags() | 魊.쎒);
+		SetFlags(ReadFlags() | ChainFlags.AllDirty);
 	}
 
 	internal void MarkPendingClean()
 	{
-		SetFlags((ReadFlags() | 魊.쑇 | 魊.식) & (魊)(-17));
+		SetFlags((ReadFlags() | ChainFlags.Changed | ChainFlags.Dirty) & (ChainFlags)(-17));
 	}
 
 	internal void MarkPending()
 	{
-		SetFlags((ReadFlags() | 魊.쑇) & (魊)(-17));
+		SetFlags((ReadFlags() | ChainFlags.Changed) & (ChainFlags)(-17));
 	}
 
 	internal void Invalidate(bool merge)
@@ -1206,20 +1206,20 @@ internal class CalcChain
 		SetBitSix();
 		if (owner != null)
 		{
-			owner.쑇();
+			owner.MarkPending();
 		}
 	}
 
 	internal void MarkDirty()
 	{
-		SetFlags(ReadFlags() | 魊.식);
-		if (owner != null && !owner.줺())
+		SetFlags(ReadFlags() | ChainFlags.Dirty);
+		if (owner != null && !owner.IsMarkedDirty())
 		{
-			owner.쎒();
+			owner.MarkDirtyToRoot();
 		}
 	}
 
-	internal void ForEachRange(깡 visitor)
+	internal void ForEachRange(ChainRunAction visitor)
 	{
 		for (int i = 0; i < slots.Length; i++)
 		{
@@ -1257,7 +1257,7 @@ internal class CalcChain
 				do
 				{
 					action(index);
-					next = links[index].헴();
+					next = links[index].GetChildLink();
 					index = next;
 				}
 				while (next > 0);
@@ -1267,13 +1267,13 @@ internal class CalcChain
 		while (current != 0)
 		{
 			action(current);
-			current = links[current].헴();
+			current = links[current].GetChildLink();
 		}
 	}
 
 	internal void SetDirtyFlag()
 	{
-		SetFlags(ReadFlags() | 魊.식);
+		SetFlags(ReadFlags() | ChainFlags.Dirty);
 	}
 
 	internal void RefreshIfBitSix()
@@ -1293,9 +1293,9 @@ internal class CalcChain
 		}
 		// Work is done only when either bit of 식 or 쎒 is still clear; once both are set, a
 		// repeated call changes nothing.
-		if ((ReadFlags() & (魊.식 | 魊.쎒)) != (魊.식 | 魊.쎒))
+		if ((ReadFlags() & (ChainFlags.Dirty | ChainFlags.AllDirty)) != (ChainFlags.Dirty | ChainFlags.AllDirty))
 		{
-			SetFlags(ReadFlags() | (魊.식 | 魊.쎒));
+			SetFlags(ReadFlags() | (ChainFlags.Dirty | ChainFlags.AllDirty));
 			ClearBitSix();
 			CellColumn.ChainLink[] links = GetLinks();
 			for (int i = 0; i < slots.Length; i++)
@@ -1344,25 +1344,25 @@ internal class CalcChain
 		int index = GetHead();
 		while (index != 0)
 		{
-			壔.Formula2 formula = links[index].퉫();
+			FormulaCore.Formula2 formula = links[index].GetFormula();
 			bool refresh = false;
 			if (formula.DependsOnContext())
 			{
-				壔.NodeFlags oldState = formula.GetFlags();
-				formula.浕(engine);
+				FormulaCore.NodeFlags oldState = formula.GetFlags();
+				formula.Rebind(engine);
 				// Bit 4096 of the state changed during the refresh, so the formula is replaced
 				// with the wrapped or rebuilt form and stored back in its link.
-				if ((((ushort)oldState ^ (ushort)formula.GetFlags()) & 4096) != 0 && !壔.Formula2.뽔(formula.屝()))
+				if ((((ushort)oldState ^ (ushort)formula.GetFlags()) & 4096) != 0 && !FormulaCore.Formula2.IsArrayOrDataTable(formula.GetArrayFormulaFlags()))
 				{
-					if ((oldState & 壔.NodeFlags.종) == 0)
+					if ((oldState & FormulaCore.NodeFlags.종) == 0)
 					{
-						formula = engine.InternAlways((壔.Formula2)new 壔.弱(formula));
+						formula = engine.InternAlways((FormulaCore.Formula2)new FormulaCore.SingleValueNode(formula));
 					}
 					else
 					{
-						formula = formula.妉(0);
+						formula = formula.GetChild(0);
 					}
-					links[index].뽔(formula);
+					links[index].SetFormula(formula);
 				}
 				refresh = true;
 			}
@@ -1373,13 +1373,13 @@ internal class CalcChain
 			if (refresh)
 			{
 				links[index].Begin();
-				links[index].쭙().MarkColumnChanged(links[index].큌(), true);
+				links[index].GetWorksheet().MarkColumnChanged(links[index].GetEpoch(), true);
 				if (!HasBitTwo())
 				{
 					SetDirtyFlag();
 				}
 			}
-			index = links[index].헴();
+			index = links[index].GetChildLink();
 		}
 	}
 
@@ -1390,19 +1390,19 @@ internal class CalcChain
 	}
 
 	[SpecialName]
-	private 鵩 ReadKind()
+	private CalcChainKind ReadKind()
 	{
-		return (鵩)kind;
+		return (CalcChainKind)kind;
 	}
 
 	[SpecialName]
-	private 魊 ReadFlags()
+	private ChainFlags ReadFlags()
 	{
-		return (魊)flags;
+		return (ChainFlags)flags;
 	}
 
 	[SpecialName]
-	private void SetFlags(魊 value)
+	private void SetFlags(ChainFlags value)
 	{
 		flags = (byte)value;
 	}

@@ -1,21 +1,21 @@
-internal sealed partial class CalcEngine : 鲴
+internal sealed partial class CalcEngine : ChainGroup
 {
-	internal readonly 壔.Formula2 EmptyArgument = new 壔.BlankNode();
+	internal readonly FormulaCore.Formula2 EmptyArgument = new FormulaCore.BlankNode();
 
-	internal readonly 壔.ErrorValue[] ErrorValues = new 壔.ErrorValue[7]
+	internal readonly FormulaCore.ErrorValue[] ErrorValues = new FormulaCore.ErrorValue[7]
 	{
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Null),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Div0),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Value),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Ref),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Name),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.Num),
-		new 壔.ErrorValue(SpreadsheetGear.ValueError.NA)
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Null),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Div0),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Value),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Ref),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Name),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.Num),
+		new FormulaCore.ErrorValue(SpreadsheetGear.ValueError.NA)
 	};
 
-	internal readonly 壔.BoolValue FalseValue = new 壔.BoolValue(false);
+	internal readonly FormulaCore.BoolValue FalseValue = new FormulaCore.BoolValue(false);
 
-	internal readonly 壔.BoolValue TrueValue = new 壔.BoolValue(true);
+	internal readonly FormulaCore.BoolValue TrueValue = new FormulaCore.BoolValue(true);
 
 	internal const bool NoFlag = false;
 
@@ -31,23 +31,23 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal readonly 꼖 Host;
 
-	internal readonly 壔.IntegerLiteral ZeroValue = new 壔.IntegerLiteral.Zero();
+	internal readonly FormulaCore.IntegerLiteral ZeroValue = new FormulaCore.IntegerLiteral.Zero();
 
-	internal readonly 壔.BlankNode blankValue = new 壔.BlankNode();
+	internal readonly FormulaCore.BlankNode blankValue = new FormulaCore.BlankNode();
 
 	internal CalcChain ColumnRange;
 
 	internal CalcChain RootUnit;
 
-	internal static 壔.侣[] FormatTables;
+	internal static FormulaCore.FunctionInfo[] FormatTables;
 
-	internal static 壔.侣 DefaultFormat;
+	internal static FormulaCore.FunctionInfo DefaultFormat;
 
-	internal static 壔.侣.KernelQueue FormatKind;
+	internal static FormulaCore.FunctionInfo.KernelQueue FormatKind;
 
-	internal static 壔.FunctionEntry.ResultFactory NumberStyle;
+	internal static FormulaCore.FunctionEntry.ResultFactory NumberStyle;
 
-	internal readonly 壔.Formula2[] cells;
+	internal readonly FormulaCore.Formula2[] cells;
 
 	internal readonly CalcEngine.FormulaParser.OperatorInfo Context;
 
@@ -67,7 +67,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	private System.Func<int, System.Threading.Tasks.ParallelLoopState, CalcEngine.CompilerState, CalcEngine.CompilerState> parallelReduce;
 
-	private static readonly 鵩[] Passes;
+	private static readonly CalcChainKind[] Passes;
 
 	private CalcEngine.ChainPosition[] ranges = new CalcEngine.ChainPosition[1];
 
@@ -115,11 +115,11 @@ internal sealed partial class CalcEngine : 鲴
 
 	private bool needsFullRecalc;
 
-	private 綘<壔.Formula2>.뽔 dirtyCells;
+	private HashedItem<FormulaCore.Formula2>.ItemHashSet dirtyCells;
 
 	/// <summary>The defined names interned by InternName (V1 names the type 偘 there; the readable copy's NameNode, and the
 	/// other readable copy's Formula.Definition: the defined name, 另, the only 糣 class of its kind).</summary>
-	private 綘<壔.另>.뽔 definedNameCache;
+	private HashedItem<FormulaCore.DefinedName>.ItemHashSet definedNameCache;
 
 	private CalcEngine.CalcPhase phase;
 
@@ -151,26 +151,26 @@ internal sealed partial class CalcEngine : 鲴
 		if (!Host.NeverRecalc)
 		{
 			this.EnsureUpToDate();
-			return base.줺();
+			return base.IsMarkedDirty();
 		}
 		return false;
 	}
 
 	internal CalcEngine(꼖 workbook)
-		: base(workbook, (鲴)null, 鵩.쓼)
+		: base(workbook, (ChainGroup)null, CalcChainKind.EngineDeterminant)
 	{
 		Host = workbook;
-		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().ListSeparator().ToString(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Binary, 壔.儍.쀉.쪤);
+		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().ListSeparator().ToString(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Binary, FormulaCore.FormulaTokens.FormulaTokenCode.Union);
 		functionsByName = new System.Collections.Generic.Dictionary<string, SpreadsheetGear.CustomFunctions.Function>();
 		frameStack = new ThreadSlot<CalcEngine.CompilerState>(null);
 		// The recalculation depth starts at 1.
 		recalcDepth = 1;
 		autoRecalc = true;
-		cells = new 壔.Formula2[512];
-		dirtyCells = new 綘<壔.Formula2>.뽔(7);
-		definedNameCache = new 綘<壔.另>.뽔(7);
-		ColumnRange = new CalcChain(workbook, this, 鵩.짯, 魊.쀉, 0);
-		RootUnit = new CalcChain(workbook, this, 鵩.뽔, 魊.쀉, 0);
+		cells = new FormulaCore.Formula2[512];
+		dirtyCells = new HashedItem<FormulaCore.Formula2>.ItemHashSet(7);
+		definedNameCache = new HashedItem<FormulaCore.DefinedName>.ItemHashSet(7);
+		ColumnRange = new CalcChain(workbook, this, CalcChainKind.New, ChainFlags.None, 0);
+		RootUnit = new CalcChain(workbook, this, CalcChainKind.Constant, ChainFlags.None, 0);
 		Position = default(PendingWork);
 		Scope = default(CalcEngine.FormulaParser);
 		this.navigators = new System.Collections.Generic.LinkedList<CellColumn.Navigator>();
@@ -213,12 +213,12 @@ internal sealed partial class CalcEngine : 鲴
 	/// Queues a chain link that belongs to no chain yet on the chain of new formulas (ColumnRange,
 	/// kind 짯); ChainLink.뽔(CellColumn, int, int) later hands such links to their column's chain.
 	/// </summary>
-	internal void 쀉(int link)
+	internal void QueueNewFormulaLink(int link)
 	{
 		ColumnRange.Append(link, true);
 	}
 
-	internal void AddDirtyCell(壔.Formula2 formula)
+	internal void AddDirtyCell(FormulaCore.Formula2 formula)
 	{
 		dirtyCells.Add(formula);
 	}
@@ -249,7 +249,7 @@ internal sealed partial class CalcEngine : 鲴
 	}
 #endif
 
-	internal void AddDefinedName(壔.另 name)
+	internal void AddDefinedName(FormulaCore.DefinedName name)
 	{
 		definedNameCache.Add(name);
 	}
@@ -266,7 +266,7 @@ internal sealed partial class CalcEngine : 鲴
 				// formulas entered since the last calculation join the root chain (RefreshChains).
 				this.EnsureUpToDate();
 				this.Recalculate(force);
-				Host.RaiseEndCalculate(账.숨);
+				Host.RaiseEndCalculate(CalculationEndReason.숨);
 			}
 		}
 		else
@@ -289,7 +289,7 @@ internal sealed partial class CalcEngine : 鲴
 			{
 				this.EnsureUpToDate();
 				this.Recalculate(force);
-				Host.RaiseEndCalculate(账.숨);
+				Host.RaiseEndCalculate(CalculationEndReason.숨);
 			}
 		}
 		else
@@ -312,7 +312,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	/// <summary>
 	/// Called at the end of EnsureUpToDate when the workbook recalculates. No build holds a body: the
-	/// volatile cells are invalidated by Calculate (鲴.InvalidateVolatile) already, so nothing is left to do here.
+	/// volatile cells are invalidated by Calculate (ChainGroup.InvalidateVolatile) already, so nothing is left to do here.
 	/// </summary>
 	private void ApplyVolatile(ref CalcEngine.CalcContext context)
 	{
@@ -340,9 +340,9 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			// The Calculated event is raised only when there was work to do and
 			// CompleteCalculation returned false.
-			if (base.줺() && !this.Recalculate(force))
+			if (base.IsMarkedDirty() && !this.Recalculate(force))
 			{
-				Host.RaiseEndCalculate(账.숨);
+				Host.RaiseEndCalculate(CalculationEndReason.숨);
 			}
 		}
 		else
@@ -385,14 +385,14 @@ internal sealed partial class CalcEngine : 鲴
 	}
 #endif
 
-	internal string EvaluateToText(Worksheet sheet, 壔.Formula2 formula, int row, int column)
+	internal string EvaluateToText(Worksheet sheet, FormulaCore.Formula2 formula, int row, int column)
 	{
 		// The flag makes IsRecalcActive report true while the text is produced. It is always
 		// cleared, even when evaluation throws.
 		isEvaluating = true;
 		try
 		{
-			壔.凇 result = this.Evaluate(sheet, formula, row, column, true);
+			FormulaCore.FormulaResult result = this.Evaluate(sheet, formula, row, column, true);
 			CalcEngine.CompilerState frame = this.GetFrame();
 			ref CalcEngine.CalcContext context = ref frame.state;
 			// The result was resolved to a single value by Evaluate (resolve: true); its text is read
@@ -411,7 +411,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal 壔.凇 Evaluate(Worksheet sheet, 壔.Formula2 formula, int row, int column, bool resolve = false)
+	internal FormulaCore.FormulaResult Evaluate(Worksheet sheet, FormulaCore.Formula2 formula, int row, int column, bool resolve = false)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -436,7 +436,7 @@ internal sealed partial class CalcEngine : 鲴
 			frame.state.SetColumn(value = column);
 			columnContext.SetBaseColumn(value);
 			frame.state.PushSlot();
-			壔.凇 result = frame.state.ActiveSegment;
+			FormulaCore.FormulaResult result = frame.state.ActiveSegment;
 			frame.state.ResetStatus();
 			formula.Calc(ref frame.state, result);
 			// An error recorded in the context is copied onto the result, so callers see it as the
@@ -447,7 +447,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			if (resolve)
 			{
-				result.쟐(ref frame.state);
+				result.ResolveToSingleValue(ref frame.state);
 			}
 			// Sheet and unit are cleared so the shared frame holds no reference after this call.
 			frame.state.SetSheet((Worksheet)null);
@@ -461,7 +461,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal void EvaluateForChart(Worksheet sheet, 壔.Formula2 formula, ChartSeries.ChartCache cache, bool flag, int index)
+	internal void EvaluateForChart(Worksheet sheet, FormulaCore.Formula2 formula, ChartSeries.ChartCache cache, bool flag, int index)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -491,7 +491,7 @@ internal sealed partial class CalcEngine : 鲴
 			rowContext.SetRow(row = baseColumn);
 			baseRowContext.SetBaseRow(row);
 			frame.state.PushSlot();
-			壔.凇 result = frame.state.ActiveSegment;
+			FormulaCore.FormulaResult result = frame.state.ActiveSegment;
 			frame.state.ResetStatus();
 			formula.Calc(ref frame.state, result);
 			if (frame.state.HasError)
@@ -520,16 +520,16 @@ internal sealed partial class CalcEngine : 鲴
 		int wrapCount = 0;
 		for (int index = start; index < start + count; index++)
 		{
-			壔.NodeFlags flags = cells[index].GetFlags();
-			if (壔.HasConstantFlag(flags))
+			FormulaCore.NodeFlags flags = cells[index].GetFlags();
+			if (FormulaCore.HasConstantFlag(flags))
 			{
 				constantCount++;
 			}
-			if (壔.HasFoldFlag(flags))
+			if (FormulaCore.HasFoldFlag(flags))
 			{
 				foldableCount++;
 			}
-			if (壔.HasWrapFlag(flags))
+			if (FormulaCore.HasWrapFlag(flags))
 			{
 				wrapCount++;
 			}
@@ -546,10 +546,10 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		for (int position = start; position < start + count; position++)
 		{
-			壔.Formula2 formula = cells[position];
+			FormulaCore.Formula2 formula = cells[position];
 			// Only the first successful fold is applied; the break below also ends wrapping for
 			// the cells after it.
-			if ((formula.GetFlags() & 壔.FoldableFlags) != 0 && 壔.HasFoldFlag(formula.GetFlags()))
+			if ((formula.GetFlags() & FormulaCore.FoldableFlags) != 0 && FormulaCore.HasFoldFlag(formula.GetFlags()))
 			{
 				CalcEngine.CompilerState frame = this.GetFrame();
 				frame.state.ResetStatus();
@@ -560,18 +560,18 @@ internal sealed partial class CalcEngine : 鲴
 					// carries 0.0.
 					if (value != 0.0)
 					{
-						cells[position] = this.Intern(new 壔.ScaledNode(formula, value));
+						cells[position] = this.Intern(new FormulaCore.ScaledNode(formula, value));
 					}
 					else
 					{
-						cells[position] = this.Intern(new 壔.ScaledNode.Zero(formula));
+						cells[position] = this.Intern(new FormulaCore.ScaledNode.Zero(formula));
 					}
 					break;
 				}
 			}
-			if (壔.HasWrapFlag(formula.GetFlags()))
+			if (FormulaCore.HasWrapFlag(formula.GetFlags()))
 			{
-				cells[position] = this.Intern(new 壔.WrappedNode(formula));
+				cells[position] = this.Intern(new FormulaCore.WrappedNode(formula));
 			}
 		}
 	}
@@ -592,7 +592,7 @@ internal sealed partial class CalcEngine : 鲴
 			int sheetCount = Host.GetWorksheetCount();
 			for (int sheetIndex = 0; sheetIndex < sheetCount; sheetIndex++)
 			{
-				坪 sheet = Host.GetWorkbook(sheetIndex);
+				Workbook sheet = Host.GetWorkbook(sheetIndex);
 				// isRebinding is true only while defined names are rebuilt, and it is reset before
 				// the per-sheet ResetCalc loop runs.
 				this.isRebinding = true;
@@ -602,24 +602,24 @@ internal sealed partial class CalcEngine : 鲴
 				int innerCount = sheet.GetSheetCountInternal();
 				for (int innerIndex = 0; innerIndex < innerCount; innerIndex++)
 				{
-					sheet.식(innerIndex).ResetCells();
+					sheet.GetSheet(innerIndex).ResetCells();
 				}
 			}
 			RootUnit.Clear();
 			// ClearAll, not ResetAll: ResetAll cleared every chain, so after a full rebuild
 			// (CalculateFullRebuild, function registration) B1 "=C1+1" no longer followed C1.
-			// ClearAll keeps the links and marks the tree dirty (guess by effect, runtime-rebuild).
+			// ClearAll keeps the links and marks the tree dirty (guess by effect).
 			base.ClearAll();
 			Primary.Invalidate(true);
 		}
 		else if (needsRefresh)
 		{
 			// The readable copy's base.Reset() after a calculation (RefreshChains set needsRefresh):
-			// the engine's own chains take back their depth slots (鲴.식), keeping their links and
+			// the engine's own chains take back their depth slots (ChainGroup.식), keeping their links and
 			// marking nothing. ResetAll cleared every chain, so a formula moved onto its sheet's chain
-			// was dropped (runtime-calc 2); ClearAll marked the tree dirty again after every
+			// was dropped; ClearAll marked the tree dirty again after every
 			// calculation, so HasPendingRecalc never settled and chart series never refreshed
-			// (guess by effect, runtime-charts2).
+			// (guess by effect).
 			RootUnit.Clear();
 			base.식();
 		}
@@ -648,7 +648,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal bool IsDirtyCell(壔.Formula2 formula)
+	internal bool IsDirtyCell(FormulaCore.Formula2 formula)
 	{
 		// While suspended, no cell counts as dirty and no name as cached.
 		if (!isSuspended)
@@ -658,7 +658,7 @@ internal sealed partial class CalcEngine : 鲴
 		return false;
 	}
 
-	internal bool IsCachedName(壔.另 name)
+	internal bool IsCachedName(FormulaCore.DefinedName name)
 	{
 		if (!isSuspended)
 		{
@@ -669,26 +669,26 @@ internal sealed partial class CalcEngine : 鲴
 		return false;
 	}
 
-	internal bool TryFoldPair(ref 壔.Formula2 left, ref 壔.Formula2 right, int index, out bool leftConstant, out bool rightConstant, ref double value)
+	internal bool TryFoldPair(ref FormulaCore.Formula2 left, ref FormulaCore.Formula2 right, int index, out bool leftConstant, out bool rightConstant, ref double value)
 	{
 		if (SuppressAdjust)
 		{
 			leftConstant = (rightConstant = false);
 			return false;
 		}
-		bool rightWraps = 壔.HasWrapFlag(right.GetFlags());
-		if (壔.HasWrapFlag(left.GetFlags()))
+		bool rightWraps = FormulaCore.HasWrapFlag(right.GetFlags());
+		if (FormulaCore.HasWrapFlag(left.GetFlags()))
 		{
 			// Only the side that wraps is wrapped and written back to cells[index]; when both
 			// sides wrap, neither is changed.
 			if (!rightWraps)
 			{
-				left = (cells[index] = this.Intern(new 壔.WrappedNode(left)));
+				left = (cells[index] = this.Intern(new FormulaCore.WrappedNode(left)));
 			}
 		}
 		else if (rightWraps)
 		{
-			right = (cells[index] = this.Intern(new 壔.WrappedNode(right)));
+			right = (cells[index] = this.Intern(new FormulaCore.WrappedNode(right)));
 		}
 		leftConstant = left.IsConstant();
 		rightConstant = right.IsConstant();
@@ -700,7 +700,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		CalcEngine.CompilerState frame = this.GetFrame();
 		ref CalcEngine.CalcContext context = ref frame.state;
-		壔.Formula2 formula = (leftConstant ? left : right);
+		FormulaCore.Formula2 formula = (leftConstant ? left : right);
 		context.ResetStatus();
 		value = formula.EvaluateNumber(ref context);
 		return frame.state.IsSuccess();
@@ -717,7 +717,7 @@ internal sealed partial class CalcEngine : 鲴
 		return wildcardFunction;
 	}
 
-	internal 壔.BoolValue GetBoolValue(bool value)
+	internal FormulaCore.BoolValue GetBoolValue(bool value)
 	{
 		if (!value)
 		{
@@ -726,7 +726,7 @@ internal sealed partial class CalcEngine : 鲴
 		return TrueValue;
 	}
 
-	internal 壔.ErrorValue GetErrorValue(SpreadsheetGear.ValueError error)
+	internal FormulaCore.ErrorValue GetErrorValue(SpreadsheetGear.ValueError error)
 	{
 		// ErrorValues is ordered Null, Div0, Value, Ref, Name, Num, NA, so the error's numeric
 		// value minus one is its index. An error value of zero or above seven throws
@@ -734,16 +734,16 @@ internal sealed partial class CalcEngine : 鲴
 		return ErrorValues[(int)(error - 1)];
 	}
 
-	internal 壔.Formula2 GetIntValue(int value)
+	internal FormulaCore.Formula2 GetIntValue(int value)
 	{
 		if (value == 0)
 		{
 			return ZeroValue;
 		}
-		return new 壔.IntegerLiteral(value);
+		return new FormulaCore.IntegerLiteral(value);
 	}
 
-	internal 壔.Formula2 GetNumberValue(double value)
+	internal FormulaCore.Formula2 GetNumberValue(double value)
 	{
 		// The cast truncates toward zero, so only whole numbers from 0 through 65535 compare equal
 		// and become shared integer nodes. For example, 3.0 gives GetIntValue(3), while 3.5 and -2
@@ -753,7 +753,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			return this.GetIntValue((int)small);
 		}
-		return new 壔.NumberLiteral(value);
+		return new FormulaCore.NumberLiteral(value);
 	}
 
 #if CALC_UNCALLED_READABLE
@@ -776,19 +776,19 @@ internal sealed partial class CalcEngine : 鲴
 	}
 #endif
 
-	internal 壔.Formula2 ParseFormula(ref TextCursor cursor, Worksheet sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
+	internal FormulaCore.Formula2 ParseFormula(ref TextCursor cursor, Worksheet sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
 	{
-		return this.Parse(ref cursor, sheet, row, column, 矰.뽔, style, sheet, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
+		return this.Parse(ref cursor, sheet, row, column, FormulaScope.Cell, style, sheet, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
 	}
 
-	internal 壔.Formula2 ParseSharedFormula(ref TextCursor cursor, Worksheet sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
+	internal FormulaCore.Formula2 ParseSharedFormula(ref TextCursor cursor, Worksheet sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
 	{
-		壔.Formula2 formula = this.Parse(ref cursor, sheet, range.MinRow, range.MinColumn, 矰.삾, style, sheet, CalcEngine.FormulaParser.ExecState.Suspended, false, false, true, !range.IsSingleCell);
+		FormulaCore.Formula2 formula = this.Parse(ref cursor, sheet, range.MinRow, range.MinColumn, FormulaScope.Array, style, sheet, CalcEngine.FormulaParser.ExecState.Suspended, false, false, true, !range.IsSingleCell);
 		if (formula == null)
 		{
 			return null;
 		}
-		return new 壔.忦(sheet, range, formula);
+		return new FormulaCore.RangeFormula(sheet, range, formula);
 	}
 
 #if CALC_UNCALLED_READABLE

@@ -1,8 +1,8 @@
 using System;
 
-internal partial class CellColumn : 㡎
+internal partial class CellColumn : IStorageRelocator
 {
-    internal int FindMatch(ref CalcEngine.CalcContext ctx, 壔.凇 criterion)
+    internal int FindMatch(ref CalcEngine.CalcContext ctx, FormulaCore.FormulaResult criterion)
     {
         for (int count = FirstRun(ref ctx); count != 0; count = NextRun(ref ctx))
         {
@@ -12,7 +12,7 @@ internal partial class CellColumn : 㡎
                 case CellKind.Number:
                     for (int i = 0; i < count; i++)
                     {
-                        if (criterion.쀉(ref ctx, ref DoubleValues.Items[ctx.ParseCursor.Column + i]) == 0)
+                        if (criterion.CompareWithNumber(ref ctx, ref DoubleValues.Items[ctx.ParseCursor.Column + i]) == 0)
                             return ctx.ParseCursor.Row + i;
                     }
                     break;
@@ -20,8 +20,8 @@ internal partial class CellColumn : 㡎
                     int done = 0;
                     while (done < count)
                     {
-                        if (!ctx.얱())
-                            Cells.Items[ctx.ParseCursor.Column].식(ref ctx);
+                        if (!ctx.SkipEvaluation())
+                            Cells.Items[ctx.ParseCursor.Column].RefreshValue(ref ctx);
                         int link = Cells.Items[ctx.ParseCursor.Column].CellIndex;
                         // Formula cells sharing one link are handled as a block: the step runs
                         // from the cursor row to the link's Cursor row, clipped to what is left of
@@ -60,7 +60,7 @@ internal partial class CellColumn : 㡎
                     break;
                 case CellKind.Text:
                     // A criterion that is not text skips string cells entirely.
-                    if (criterion.쎒() == 壔.匱.삾)
+                    if (criterion.GetResultKind() == FormulaCore.FormulaValueKind.Text)
                     {
                         for (int i = 0; i < count; i++)
                         {
@@ -77,10 +77,10 @@ internal partial class CellColumn : 㡎
                     break;
                 default:
                     {
-                        壔.匱 type = criterion.쎒();
+                        FormulaCore.FormulaValueKind type = criterion.GetResultKind();
                         // Coded cells are only tested against logical or error criteria. Any
                         // other criterion type never matches a coded cell.
-                        if (type == 壔.匱.숨 || type == 壔.匱.셳)
+                        if (type == FormulaCore.FormulaValueKind.Error || type == FormulaCore.FormulaValueKind.Logical)
                         {
                             for (int i = 0; i < count; i++)
                             {
@@ -125,8 +125,8 @@ internal partial class CellColumn : 㡎
                         int done = 0;
                         while (done < count)
                         {
-                            if (!ctx.얱())
-                                Cells.Items[ctx.ParseCursor.Column].식(ref ctx);
+                            if (!ctx.SkipEvaluation())
+                                Cells.Items[ctx.ParseCursor.Column].RefreshValue(ref ctx);
                             int link = Cells.Items[ctx.ParseCursor.Column].CellIndex;
                             // This is the same link-block stepping as in FindMatch: at least 1
                             // row, and at most what remains of the run.
@@ -143,7 +143,7 @@ internal partial class CellColumn : 㡎
                             {
                                 for (int i = 0; i < step; i++)
                                 {
-                                    if (Cells.Items[ctx.ParseCursor.Column + i].쀉(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i], ref value) == 0)
+                                    if (Cells.Items[ctx.ParseCursor.Column + i].CompareWith(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i], ref value) == 0)
                                         return ctx.ParseCursor.Row + i;
                                 }
                             }
@@ -308,7 +308,7 @@ internal partial class CellColumn : 㡎
                 if (cursor.Kind == CellKind.Formula)
                 {
                     for (int i = 0; i < count; i++)
-                        ChainLinks()[Cells.Items[cursor.Column + i].CellIndex].뽔(this, firstRow, lastRow);
+                        ChainLinks()[Cells.Items[cursor.Column + i].CellIndex].Rebind(this, firstRow, lastRow);
                 }
                 cursor.Row += count;
                 if (cursor.Row > lastRow)
@@ -327,12 +327,12 @@ internal partial class CellColumn : 㡎
         if (HasCells())
         {
             Navigator navigator = GetNavigator(firstRow);
-            if (!navigator.흞())
+            if (!navigator.IsDetached())
                 navigator.CountItems();
             if (firstRow < lastRow)
             {
                 navigator = GetNavigator(firstRow);
-                if (!navigator.흞())
+                if (!navigator.IsDetached())
                     navigator.GetRunKind();
             }
         }
@@ -358,7 +358,7 @@ internal partial class CellColumn : 㡎
                     break;
                 case CellKind.Formula:
                     for (int i = 0; i < count; i++)
-                        Cells.Items[cursor.Column + i].뽔(pending);
+                        Cells.Items[cursor.Column + i].SetPrecisionAsDisplayed(pending);
                     break;
             }
             cursor.Row += count;
@@ -373,7 +373,7 @@ internal partial class CellColumn : 㡎
     /// overwrite, rows that are already occupied are skipped. The anchor cell itself is never
     /// overwritten.
     /// </summary>
-    internal void AttachFormula(壔.Formula2 formula, int anchorRow, int anchorColumn, bool overwrite, int firstRow, int lastRow)
+    internal void AttachFormula(FormulaCore.Formula2 formula, int anchorRow, int anchorColumn, bool overwrite, int firstRow, int lastRow)
     {
         int column = Epoch;
         while (firstRow <= lastRow)
@@ -420,8 +420,8 @@ internal partial class CellColumn : 㡎
                 guards[index].InitializeEmpty(Context, link, ref slots[index]);
                 links[link].End = firstRow;
                 // A link with no frame yet is queued once for every cell attached to it.
-                if (links[link].폕() == null)
-                    Calculator().쀉(link);
+                if (links[link].GetSource() == null)
+                    Calculator().QueueNewFormulaLink(link);
                 index++;
                 firstRow++;
             } while (firstRow <= endRow);
@@ -441,7 +441,7 @@ internal partial class CellColumn : 㡎
         } while (segment < Segments.Storage.Length);
     }
 
-    internal void Visit(int firstRow, int lastRow, 抺 visitor)
+    internal void Visit(int firstRow, int lastRow, INumberSink visitor)
     {
         int segment = FindSegmentIndex(firstRow);
         do
@@ -452,7 +452,7 @@ internal partial class CellColumn : 㡎
         } while (segment < Segments.Storage.Length);
     }
 
-    internal void Visit(int firstRow, int lastRow, 捯 sink)
+    internal void Visit(int firstRow, int lastRow, INonNumericValueVisitor sink)
     {
         int segment = FindSegmentIndex(firstRow);
         do
@@ -687,7 +687,7 @@ internal partial class CellColumn : 㡎
                             {
                                 for (int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref k, count); k < end; k++)
                                 {
-                                    if (!Cells.Items[cursor.Column + k].뽔(ref ctx, ref range.RuleState, ref CellSlots.Items[cursor.Column + k], true))
+                                    if (!Cells.Items[cursor.Column + k].MatchesRule(ref ctx, ref range.RuleState, ref CellSlots.Items[cursor.Column + k], true))
                                         range.Blocks.Mark(cursor.Row + k - ctx.StartRow);
                                 }
                             }
@@ -855,17 +855,17 @@ internal partial class CellColumn : 㡎
                 break;
             case CellKind.Formula:
                 ref Worksheet.ArrayGuard guard = ref Cells.Items[ctx.ParseCursor.Column];
-                if (!ctx.얱())
-                    guard.식(ref ctx);
+                if (!ctx.SkipEvaluation())
+                    guard.RefreshValue(ref ctx);
                 if (slot.CollectAndCount && slot.Target != null)
                 {
-                    if (guard.뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], true))
+                    if (guard.MatchesRule(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], true))
                     {
                         slot.CountMatch(ref ctx, 0);
                         return;
                     }
                 }
-                else if (guard.뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], !slot.CollectAndCount) && slot.VisitMatch(ref ctx, 0))
+                else if (guard.MatchesRule(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], !slot.CollectAndCount) && slot.VisitMatch(ref ctx, 0))
                 {
                     guard.삾(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column]);
                     return;
@@ -969,7 +969,7 @@ internal partial class CellColumn : 㡎
                         // When the context is already settled, the settled prefix is only
                         // measured. Otherwise ResolveRows is called, which works from
                         // ctx.ParseCursor, so the cursor is set to this run first.
-                        if (ctx.얱())
+                        if (ctx.SkipEvaluation())
                         {
                             settled = CountReadyRows(Cells.Items, ChainLinks(), cursor.Row, cursor.Column, count);
                         }
@@ -984,7 +984,7 @@ internal partial class CellColumn : 㡎
                         {
                             for (int i = settled; i < count; i++)
                             {
-                                if (Cells.Items[cursor.Column + i].뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], true))
+                                if (Cells.Items[cursor.Column + i].MatchesRule(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], true))
                                     slot.CountMatch(ref ctx, cursor.Row + i - ctx.StartRow);
                             }
                         }
@@ -992,7 +992,7 @@ internal partial class CellColumn : 㡎
                         {
                             for (int i = settled; i < count; i++)
                             {
-                                if (Cells.Items[cursor.Column + i].뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], !slot.CollectAndCount) && slot.VisitMatch(ref ctx, cursor.Row + i - ctx.StartRow))
+                                if (Cells.Items[cursor.Column + i].MatchesRule(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], !slot.CollectAndCount) && slot.VisitMatch(ref ctx, cursor.Row + i - ctx.StartRow))
                                     Cells.Items[cursor.Column + i].삾(ref ctx, ref CellSlots.Items[cursor.Column + i]);
                             }
                         }

@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// The conditional-format decoration of a cell (V1 䥋, V0 sg_춦): its data bar and its icon set,
 /// laid out against the host cell (ICellAlignment) and drawn under the cell text.
 /// </summary>
-internal partial class 䥋 : UIElement.Appearance
+internal partial class CellDecoration : UIElement.Appearance
 {
     /// <summary>
     /// Flags of the host cell (V0 sg_춦.aba). VerticalOffset: in print state the decoration is also
@@ -20,12 +20,12 @@ internal partial class 䥋 : UIElement.Appearance
         VerticalOffset = 1
     }
     /// <summary>
-    /// The cell a decoration sits in (V0 sg_춦.abb; V1's cell 䪵 implements it).
+    /// The cell a decoration sits in (V0 sg_춦.abb; V1's cell CellTextLayout implements it).
     /// </summary>
     internal interface ICellAlignment
     {
         AlignmentFlags GetFlags();
-        헹 GetBounds();
+        IntRect GetBounds();
         HAlign GetHorizontalAlign();
         VAlign GetVerticalAlign();
     }
@@ -33,7 +33,7 @@ internal partial class 䥋 : UIElement.Appearance
     private IconSetRenderer iconSet;
     private DataBarRenderer dataBar;
 
-    internal 䥋(ICellAlignment format)
+    internal CellDecoration(ICellAlignment format)
     {
         cellFormat = format;
     }
@@ -61,7 +61,7 @@ internal partial class 䥋 : UIElement.Appearance
         }
         return iconSet.IconLevel();
     }
-    internal 헹 CellBounds()
+    internal IntRect CellBounds()
     {
         return CellFormat().GetBounds();
     }
@@ -82,11 +82,11 @@ internal partial class 䥋 : UIElement.Appearance
         return CellFormat().GetVerticalAlign();
     }
     /// <summary>
-    /// The element kind: V0 sg_쥏.비 = 1, which 샃 does not name yet.
+    /// The element kind: V0 sg_쥏.비 = 1, which UIElementKind does not name yet.
     /// </summary>
-    internal override 샃 숨()
+    internal override UIElementKind GetElementKind()
     {
-        return (샃)1;
+        return (UIElementKind)1;
     }
     internal void ClearStyles()
     {
@@ -104,7 +104,7 @@ internal partial class 䥋 : UIElement.Appearance
         base.CopyFrom(other);
         // This assumes other is a 䥋. Any other type gives a null source, which fails
         // on the next call.
-        䥋 source = other as 䥋;
+        CellDecoration source = other as CellDecoration;
         if (source.HasDataBar())
         {
             // Only the style or state is copied. Cached geometry is rebuilt by Layout on the next
@@ -129,20 +129,20 @@ internal partial class 䥋 : UIElement.Appearance
     internal void DrawIcon(RenderContext context, Icon icon, int level)
     {
         // Draws only an icon. The empty bar style leaves any existing data bar untouched.
-        뒾 style = 뒾.Default;
-        땳 state = 땳.Default;
+        CellDataBar style = CellDataBar.Default;
+        CellIconState state = CellIconState.Default;
         state.icon = icon;
-        state.삾 = level;
+        state.width = level;
         DrawStyle(context, ref style, ref state);
     }
-    internal void DrawStyle(RenderContext context, ref 뒾 style, ref 땳 state)
+    internal void DrawStyle(RenderContext context, ref CellDataBar style, ref CellIconState state)
     {
-        if (style.쀉())
+        if (style.IsShown())
         {
             EnsureDataBar().SetStyle(style);
         }
         // Setting a new state resets the cached shapes, so the next Paint lays them out again.
-        if (state.쀉())
+        if (state.HasIcon())
         {
             EnsureIconSet().SetState(state);
         }
@@ -164,18 +164,18 @@ internal partial class 䥋 : UIElement.Appearance
         // inside its own BeginRender/EndRender scope.
         switch (context.GetGraphicsState(this))
         {
-            case 룼.삾:
-                offsetX = CellBounds().숨();
+            case RenderPassState.삾:
+                offsetX = CellBounds().GetLeft();
                 if ((RenderFlags() & AlignmentFlags.VerticalOffset) != 0)
                 {
-                    offsetY = CellBounds().삾();
+                    offsetY = CellBounds().GetTop();
                 }
                 break;
-            case 룼.Skip:
-                offsetX = CellBounds().숨();
-                offsetY = CellBounds().삾();
+            case RenderPassState.Skip:
+                offsetX = CellBounds().GetLeft();
+                offsetY = CellBounds().GetTop();
                 break;
-            case 룼.셳:
+            case RenderPassState.셳:
                 isolated = true;
                 break;
         }
@@ -203,13 +203,13 @@ internal partial class 䥋 : UIElement.Appearance
     /// A bar whose start lies past its end grows from the right (V0 sg_좔.빏(), a method of the bar
     /// settings beside its fields; read as start &gt; end, guess).
     /// </summary>
-    internal static bool IsReversed(뒾 style)
+    internal static bool IsReversed(CellDataBar style)
     {
         return style.min > style.max;
     }
-    internal static 횮 ToRectF(헹 rect)
+    internal static FloatRect ToRectF(IntRect rect)
     {
-        return new 횮(rect.숨(), rect.삾(), rect.쎒(), rect.식());
+        return new FloatRect(rect.GetLeft(), rect.GetTop(), rect.GetWidth(), rect.GetHeight());
     }
     private DataBarRenderer EnsureDataBar()
     {
@@ -229,12 +229,12 @@ internal partial class 䥋 : UIElement.Appearance
     }
     internal class DataBarRenderer
     {
-        private 䥋 owner;
-        private 헹 barBounds;
+        private CellDecoration owner;
+        private IntRect barBounds;
         private IntBounds barBorder;
-        private 뒾 barStyle;
+        private CellDataBar barStyle;
 
-        internal DataBarRenderer(䥋 decoration)
+        internal DataBarRenderer(CellDecoration decoration)
         {
             owner = decoration;
         }
@@ -244,7 +244,7 @@ internal partial class 䥋 : UIElement.Appearance
         }
         internal bool HasBarBounds()
         {
-            return !barBounds.뽔();
+            return !barBounds.IsEmpty();
         }
         internal bool HasFill()
         {
@@ -252,20 +252,20 @@ internal partial class 䥋 : UIElement.Appearance
         }
         internal bool HasStyle()
         {
-            return barStyle.쀉();
+            return barStyle.IsShown();
         }
         internal void ResetState()
         {
-            barBounds = default(헹);
+            barBounds = default(IntRect);
             barBorder = IntBounds.Empty;
-            barStyle = 뒾.Default;
+            barStyle = CellDataBar.Default;
         }
         internal void CopyFrom(DataBarRenderer source)
         {
             ResetState();
             barStyle = source.barStyle;
         }
-        internal void SetStyle(뒾 style)
+        internal void SetStyle(CellDataBar style)
         {
             ResetState();
             barStyle = style;
@@ -278,26 +278,26 @@ internal partial class 䥋 : UIElement.Appearance
             {
                 // The offset is applied only for this draw and undone afterwards, so the cached
                 // geometry stays relative to the cell.
-                barBounds.뽔(offsetX, offsetY);
+                barBounds.Offset(offsetX, offsetY);
                 barBorder.Offset(offsetX, offsetY);
             }
             if (HasBorder())
             {
                 context.DrawLine(CreateAxisPen(context), barBorder);
             }
-            if (HasBarBounds() && barBounds.쎒() > 0 && barBounds.식() > 0)
+            if (HasBarBounds() && barBounds.GetWidth() > 0 && barBounds.GetHeight() > 0)
             {
                 context.FillArea(CreateFillBrush(context), barBounds);
-                if (barStyle.숨)
+                if (barStyle.hasBorder)
                 {
-                    헹 outline = barBounds;
-                    int length = outline.쎒();
+                    IntRect outline = barBounds;
+                    int length = outline.GetWidth();
                     // One pixel is taken off the width and height so that the hairline border lies
                     // inside the filled area. Bars 1 pixel wide or tall get no border.
-                    outline.셳(length - 1);
-                    length = outline.식();
-                    outline.삾(length - 1);
-                    if (outline.쎒() > 0 && outline.식() > 0)
+                    outline.SetWidth(length - 1);
+                    length = outline.GetHeight();
+                    outline.SetHeight(length - 1);
+                    if (outline.GetWidth() > 0 && outline.GetHeight() > 0)
                     {
                         context.DrawOutline(CreateBorderPen(context), outline);
                     }
@@ -305,39 +305,39 @@ internal partial class 䥋 : UIElement.Appearance
             }
             if (offset)
             {
-                barBounds.뽔(-offsetX, -offsetY);
+                barBounds.Offset(-offsetX, -offsetY);
                 barBorder.Offset(-offsetX, -offsetY);
             }
         }
-        private 퉰 CreateAxisPen(RenderContext context)
+        private RenderPen CreateAxisPen(RenderContext context)
         {
-            return context.CreateStyledPen(barStyle.얱, 1d, 꼛.삾, (꿐)0, LineDashStyle.SysDash);
+            return context.CreateStyledPen(barStyle.axisColor, 1d, PenLineCap.Round, (LineJoinStyle)0, LineDashStyle.SysDash);
         }
-        private 퉰 CreateBorderPen(RenderContext context)
+        private RenderPen CreateBorderPen(RenderContext context)
         {
-            return context.CreatePen(barStyle.쓼);
+            return context.CreatePen(barStyle.borderColor);
         }
-        private 더 CreateFillBrush(RenderContext context)
+        private RenderBrush CreateFillBrush(RenderContext context)
         {
-            Color fill = barStyle.쑇;
-            if (barStyle.식)
+            Color fill = barStyle.barColor;
+            if (barStyle.gradient)
             {
                 // The white stop at 1.25 lies past the end of the bar, so the bar fades only part
                 // of the way toward white.
-                쟕[] stops = new 쟕[] { new 쟕(fill, 0f), new 쟕(Colors.White, 1.25f) };
+                GradientBrushStop[] stops = new GradientBrushStop[] { new GradientBrushStop(fill, 0f), new GradientBrushStop(Colors.White, 1.25f) };
                 // A reversed bar turns the gradient by 180° so that it fades away from the axis
                 // side.
                 int angle = IsReversed(barStyle) ? 180 : 0;
                 // V0: new sg_즧(unit rect, sg_풑.aob.빥 (pad, 4), degrees, sg_즧.xx.비 (absolute angle, 1)).
-                유 gradient = new 유(new 횮(0f, 0f, 1f, 1f), 4, angle, 1);
-                횮 region = ToRectF(barBounds);
-                bool fitToShape = context.GetGraphicsState(Owner()) != 룼.삾;
+                GradientGeometry gradient = new GradientGeometry(new FloatRect(0f, 0f, 1f, 1f), 4, angle, 1);
+                FloatRect region = ToRectF(barBounds);
+                bool fitToShape = context.GetGraphicsState(Owner()) != RenderPassState.삾;
                 ShapeGeometry.Data area = new ShapeGeometry.Data(region, region, fitToShape);
                 return context.CreateGradientBrush(ShapeFill.GradientPathKind.LINEAR, stops, gradient, area);
             }
             return context.CreateSolidBrush(fill, false);
         }
-        private 䥋 Owner()
+        private CellDecoration Owner()
         {
             return owner;
         }
@@ -349,9 +349,9 @@ internal partial class 䥋 : UIElement.Appearance
             {
                 int margin = 2;
                 int axisTop = 1;
-                헹 cell = Owner().CellBounds();
-                int cellWidth = cell.쎒();
-                int cellHeight = cell.식();
+                IntRect cell = Owner().CellBounds();
+                int cellWidth = cell.GetWidth();
+                int cellHeight = cell.GetHeight();
                 // The bar spans the cell minus a 2-pixel margin on each side, plus one pixel.
                 // Example: a width of 20 gives 17.
                 int barWidth = cellWidth - margin * 2 + 1;
@@ -360,7 +360,7 @@ internal partial class 䥋 : UIElement.Appearance
                 // Example: 17 × 0.5 gives 8.5.
                 double start = barWidth * barStyle.min;
                 double end = barWidth * barStyle.max;
-                bool showAxis = barStyle.셳;
+                bool showAxis = barStyle.hasAxis;
                 bool reversed = IsReversed(barStyle);
                 // A reversed bar swaps start and end so that it grows from the right. The axis
                 // then sits on the right edge.
@@ -392,7 +392,7 @@ internal partial class 䥋 : UIElement.Appearance
                 // empty and is skipped by Draw.
                 left = Math.Max(left, margin);
                 right = Math.Min(right, margin + barWidth);
-                barBounds = 헹.뽔(left, top, right, bottom);
+                barBounds = IntRect.FromLTRB(left, top, right, bottom);
             }
         }
     }
@@ -421,13 +421,13 @@ internal partial class 䥋 : UIElement.Appearance
         private static readonly Color Charcoal;
         private static readonly Color Black2;
 
-        private 䥋 owner;
+        private CellDecoration owner;
         private List<IconShape> shapes;
-        private 땳 state;
-        private 헹 bounds;
+        private CellIconState state;
+        private IntRect bounds;
         private int spacing;
 
-        internal IconSetRenderer(䥋 decoration)
+        internal IconSetRenderer(CellDecoration decoration)
         {
             owner = decoration;
             shapes = new List<IconShape>();
@@ -446,17 +446,17 @@ internal partial class 䥋 : UIElement.Appearance
         }
         internal int IconLevel()
         {
-            return (int)state.삾;
+            return (int)state.width;
         }
         internal bool IsSet()
         {
-            return state.쀉();
+            return state.HasIcon();
         }
         internal void Reset()
         {
             shapes.Clear();
-            bounds = default(헹);
-            state = 땳.Default;
+            bounds = default(IntRect);
+            state = CellIconState.Default;
             spacing = 0;
         }
         internal void CopyFrom(IconSetRenderer source)
@@ -464,7 +464,7 @@ internal partial class 䥋 : UIElement.Appearance
             Reset();
             state = source.state;
         }
-        internal void SetState(땳 newState)
+        internal void SetState(CellIconState newState)
         {
             Reset();
             state = newState;
@@ -487,7 +487,7 @@ internal partial class 䥋 : UIElement.Appearance
                 }
             }
         }
-        private 䥋 Owner()
+        private CellDecoration Owner()
         {
             return owner;
         }
@@ -495,7 +495,7 @@ internal partial class 䥋 : UIElement.Appearance
         {
             return spacing;
         }
-        private 헹 Bounds()
+        private IntRect Bounds()
         {
             return bounds;
         }
@@ -521,7 +521,7 @@ internal partial class 䥋 : UIElement.Appearance
                 // stroke width of every shape. Example: size 30 gives Round(1.2), which is 1, and
                 // size 50 gives 2.
                 spacing = Math.Max((int)Math.Round(size * 0.04), 1);
-                헹 cell = Owner().CellBounds();
+                IntRect cell = Owner().CellBounds();
                 // Spacing is added to the margin only after it has been worked out from the size,
                 // so the inset used for alignment is the font margin plus the stroke width.
                 margin += spacing;
@@ -533,10 +533,10 @@ internal partial class 䥋 : UIElement.Appearance
                     case HAlign.Center:
                         // Centring ignores the margin, so a centred icon is not inset by the font
                         // margin. Integer division rounds any odd leftover pixel down.
-                        x = (cell.쎒() - size) / 2;
+                        x = (cell.GetWidth() - size) / 2;
                         break;
                     case HAlign.Right:
-                        x = cell.쎒() - size - margin;
+                        x = cell.GetWidth() - size - margin;
                         break;
                     default:
                         x = margin;
@@ -549,17 +549,17 @@ internal partial class 䥋 : UIElement.Appearance
                         y = margin;
                         break;
                     case VAlign.Center:
-                        y = (cell.식() - size) / 2;
+                        y = (cell.GetHeight() - size) / 2;
                         break;
                     // Any vertical alignment other than Top or Center puts the icon at the bottom
                     // of the cell, inset by the margin.
                     default:
-                        y = cell.식() - size - margin;
+                        y = cell.GetHeight() - size - margin;
                         break;
                 }
                 // Every shape factory below reads these bounds through Bounds(), so they must be
                 // assigned before the switch that adds the shapes.
-                bounds = new 헹(x, y, size, size);
+                bounds = new IntRect(x, y, size, size);
                 switch (IconKind())
                 {
                     case Icon.GrayUpArrow:
@@ -755,7 +755,7 @@ internal partial class 䥋 : UIElement.Appearance
                 // The first two boxes go on the lower row, so boxes fill from the bottom-left,
                 // then bottom-right, then upward.
                 float top = i < 2 ? offset : 0f;
-                횮 box = new 횮(left, top, boxSize, boxSize);
+                FloatRect box = new FloatRect(left, top, boxSize, boxSize);
                 // The first `filled` items take the blue palette and the rest take gray, so any
                 // filled count of 4 or more colours them all.
                 Color fill = filled > i ? SteelBlue : LightGray;
@@ -826,7 +826,7 @@ internal partial class 䥋 : UIElement.Appearance
             // The start and sweep angles travel in the rounding parameters and are used by
             // RectangleShape as pie angles. The white pie is drawn over the black disc, and an
             // outline-only circle is drawn last so that it stays on top.
-            AddRectangle(new 횮(0f, 0f, 1f, 1f), White2, null, null, startAngle, sweepAngle);
+            AddRectangle(new FloatRect(0f, 0f, 1f, 1f), White2, null, null, startAngle, sweepAngle);
             AddCircle(null, null, Black2);
         }
         private void AddBars(int filled)
@@ -843,7 +843,7 @@ internal partial class 䥋 : UIElement.Appearance
                 // Heights rise from 0.2 by steps of 0.8/3, giving 0.2, 0.47, 0.73 and 1.0 after
                 // rounding. Each bar sits on the bottom edge because its top is 1 − height.
                 float height = (float)Math.Round(minHeight + i * step, 2);
-                횮 bar = new 횮(i * (barWidth + gapWidth), 1f - height, barWidth, height);
+                FloatRect bar = new FloatRect(i * (barWidth + gapWidth), 1f - height, barWidth, height);
                 Color fill = filled > i ? SteelBlue : LightGray;
                 Color gradient = filled > i ? DeepBlue : LightGray;
                 Color stroke = filled > i ? NavyBlue : Gray;
@@ -852,7 +852,7 @@ internal partial class 䥋 : UIElement.Appearance
         }
         private void AddFullEllipse(Color? fill, Color? gradient, Color? stroke)
         {
-            AddEllipse(new 횮(0f, 0f, 1f, 1f), fill, gradient, stroke);
+            AddEllipse(new FloatRect(0f, 0f, 1f, 1f), fill, gradient, stroke);
         }
         private void AddStar(Color? fill, Color? gradient, Color? stroke, bool half)
         {
@@ -878,7 +878,7 @@ internal partial class 䥋 : UIElement.Appearance
                 // to 1.
                 points[i] = new UnitPoint((float)(x * 0.5 + 0.5), (float)(y * 0.5 + 0.5));
             }
-            AddPolygon(points, fill, gradient, stroke).SetLineStyle(꿐.삾);
+            AddPolygon(points, fill, gradient, stroke).SetLineStyle(LineJoinStyle.Round);
         }
         private void AddTrafficLight(Color? fill, Color? gradient, Color? stroke)
         {
@@ -901,7 +901,7 @@ internal partial class 䥋 : UIElement.Appearance
         }
         private void AddDash(Color? fill, Color? gradient, Color? stroke)
         {
-            횮 dash = new 횮(0f, 0.4f, 1f, 0.2f);
+            FloatRect dash = new FloatRect(0f, 0.4f, 1f, 0.2f);
             AddEllipse(dash, fill, gradient, stroke);
         }
         private IconShape.ArcShape AddArc(UnitPoint center, double radiusX, double radiusY, Color? fill, Color? gradient, Color? stroke)
@@ -916,7 +916,7 @@ internal partial class 䥋 : UIElement.Appearance
             shapes.Add(shape);
             return shape;
         }
-        private IconShape.RectangleShape AddRectangle(횮 area, Color? fill, Color? gradient, Color? stroke, float roundX, float roundY)
+        private IconShape.RectangleShape AddRectangle(FloatRect area, Color? fill, Color? gradient, Color? stroke, float roundX, float roundY)
         {
             IconShape.RectangleShape shape = new IconShape.RectangleShape(this, area, fill, gradient, stroke, Bounds(), roundX, roundY);
             shapes.Add(shape);
@@ -928,7 +928,7 @@ internal partial class 䥋 : UIElement.Appearance
             shapes.Add(shape);
             return shape;
         }
-        private IconShape.EllipseShape AddEllipse(횮 area, Color? fill, Color? gradient, Color? stroke)
+        private IconShape.EllipseShape AddEllipse(FloatRect area, Color? fill, Color? gradient, Color? stroke)
         {
             IconShape.EllipseShape shape = new IconShape.EllipseShape(this, fill, gradient, stroke, area, Bounds());
             shapes.Add(shape);
@@ -982,48 +982,48 @@ internal partial class 䥋 : UIElement.Appearance
             private Color? secondaryColor;
             private Color? tertiaryColor;
             private float angle;
-            private 꿐 lineStyle;
+            private LineJoinStyle lineStyle;
 
             internal abstract void Offset(int dx, int dy);
             internal abstract void Draw(RenderContext context);
             /// <summary>
             /// The bounding box of a point list (V0 sg_쥚.븹&lt;sg_쩢&gt;), for the polygon's gradient.
             /// </summary>
-            protected static 헹 PointBounds(팥[] points)
+            protected static IntRect PointBounds(PixelPoint[] points)
             {
                 if (points.Length == 0)
                 {
-                    return default(헹);
+                    return default(IntRect);
                 }
-                int left = points[0].삾();
-                int top = points[0].쀉();
+                int left = points[0].GetX();
+                int top = points[0].GetY();
                 int right = left;
                 int bottom = top;
                 for (int i = 1; i < points.Length; i++)
                 {
-                    left = Math.Min(left, points[i].삾());
-                    top = Math.Min(top, points[i].쀉());
-                    right = Math.Max(right, points[i].삾());
-                    bottom = Math.Max(bottom, points[i].쀉());
+                    left = Math.Min(left, points[i].GetX());
+                    top = Math.Min(top, points[i].GetY());
+                    right = Math.Max(right, points[i].GetX());
+                    bottom = Math.Max(bottom, points[i].GetY());
                 }
-                return 헹.뽔(left, top, right, bottom);
+                return IntRect.FromLTRB(left, top, right, bottom);
             }
             /// <summary>
             /// A pie as GDI draws it: angles in degrees, clockwise from the x axis (y down).
             /// </summary>
-            protected static 팥[] PiePoints(헹 rect, float startAngle, float sweepAngle)
+            protected static PixelPoint[] PiePoints(IntRect rect, float startAngle, float sweepAngle)
             {
-                double rx = rect.쎒() / 2d;
-                double ry = rect.식() / 2d;
-                double cx = rect.숨() + rx;
-                double cy = rect.삾() + ry;
+                double rx = rect.GetWidth() / 2d;
+                double ry = rect.GetHeight() / 2d;
+                double cx = rect.GetLeft() + rx;
+                double cy = rect.GetTop() + ry;
                 int steps = Math.Max(1, (int)Math.Ceiling(Math.Abs(sweepAngle) / 5d));
-                팥[] points = new 팥[steps + 2];
-                points[0] = new 팥((int)Math.Round(cx), (int)Math.Round(cy));
+                PixelPoint[] points = new PixelPoint[steps + 2];
+                points[0] = new PixelPoint((int)Math.Round(cx), (int)Math.Round(cy));
                 for (int i = 0; i <= steps; i++)
                 {
                     double a = (startAngle + sweepAngle * i / steps) * Math.PI / 180d;
-                    points[i + 1] = new 팥((int)Math.Round(cx + rx * Math.Cos(a)), (int)Math.Round(cy + ry * Math.Sin(a)));
+                    points[i + 1] = new PixelPoint((int)Math.Round(cx + rx * Math.Cos(a)), (int)Math.Round(cy + ry * Math.Sin(a)));
                 }
                 return points;
             }
@@ -1036,7 +1036,7 @@ internal partial class 䥋 : UIElement.Appearance
                 // The default gradient angle of 45 applies unless a factory calls SetAngle. Bars
                 // and boxes use 90, and the flag uses 0.
                 angle = 45f;
-                lineStyle = (꿐)0;
+                lineStyle = (LineJoinStyle)0;
             }
             internal float Angle()
             {
@@ -1046,11 +1046,11 @@ internal partial class 䥋 : UIElement.Appearance
             {
                 angle = value;
             }
-            internal 꿐 LineStyle()
+            internal LineJoinStyle LineStyle()
             {
                 return lineStyle;
             }
-            internal void SetLineStyle(꿐 value)
+            internal void SetLineStyle(LineJoinStyle value)
             {
                 lineStyle = value;
             }
@@ -1070,18 +1070,18 @@ internal partial class 䥋 : UIElement.Appearance
             {
                 return tertiaryColor;
             }
-            protected 더 CreateFillForRect(RenderContext context, 헹 rect)
+            protected RenderBrush CreateFillForRect(RenderContext context, IntRect rect)
             {
                 return CreateFillForRegion(context, ToRectF(rect));
             }
-            protected 더 CreateFillForRegion(RenderContext context, 횮 region)
+            protected RenderBrush CreateFillForRegion(RenderContext context, FloatRect region)
             {
                 // Outside Export mode the brush area is fitted to the shape. In Export mode it is
                 // not.
-                bool fitToShape = context.GetGraphicsState(Owner().Owner()) != 룼.삾;
+                bool fitToShape = context.GetGraphicsState(Owner().Owner()) != RenderPassState.삾;
                 return CreateGradientFill(context, new ShapeGeometry.Data(region, region, fitToShape));
             }
-            protected 더 CreateGradientFill(RenderContext context, ShapeGeometry.Data area)
+            protected RenderBrush CreateGradientFill(RenderContext context, ShapeGeometry.Data area)
             {
                 if (PrimaryColor().HasValue)
                 {
@@ -1093,9 +1093,9 @@ internal partial class 䥋 : UIElement.Appearance
                         // no primary colour, null is returned, which leaves the shape unfilled.
                         if (end != start)
                         {
-                            쟕[] stops = new 쟕[] { new 쟕(start, 0f), new 쟕(end, 1f) };
+                            GradientBrushStop[] stops = new GradientBrushStop[] { new GradientBrushStop(start, 0f), new GradientBrushStop(end, 1f) };
                             // V0: the same gradient with the angle mode (sg_즧.xx)5 (scaled with the shape).
-                            유 gradient = new 유(new 횮(0f, 0f, 1f, 1f), 4, Angle(), 5);
+                            GradientGeometry gradient = new GradientGeometry(new FloatRect(0f, 0f, 1f, 1f), 4, Angle(), 5);
                             return context.CreateGradientBrush(ShapeFill.GradientPathKind.LINEAR, stops, gradient, area);
                         }
                     }
@@ -1103,26 +1103,26 @@ internal partial class 䥋 : UIElement.Appearance
                 }
                 return null;
             }
-            protected 퉰 CreateStroke(RenderContext context)
+            protected RenderPen CreateStroke(RenderContext context)
             {
                 if (TertiaryColor().HasValue)
                 {
                     // Stroke width equals the renderer's spacing, so strokes grow with the icon
                     // size. When there is no tertiary colour, null is returned and no outline is
                     // drawn.
-                    return context.CreateStyledPen(TertiaryColor().Value, Owner().Spacing(), 꼛.삾, LineStyle(), LineDashStyle.Solid);
+                    return context.CreateStyledPen(TertiaryColor().Value, Owner().Spacing(), PenLineCap.Round, LineStyle(), LineDashStyle.Solid);
                 }
                 return null;
             }
             internal class ArcShape : IconShape
             {
-                private 헹 bounds;
+                private IntRect bounds;
 
-                internal ArcShape(IconSetRenderer renderer, UnitPoint center, double radiusX, double radiusY, Color? fill, Color? gradient, Color? stroke, 헹 area) : base(renderer, fill, gradient, stroke)
+                internal ArcShape(IconSetRenderer renderer, UnitPoint center, double radiusX, double radiusY, Color? fill, Color? gradient, Color? stroke, IntRect area) : base(renderer, fill, gradient, stroke)
                 {
                     // Only the width is used to scale both axes. This relies on the icon bounds
                     // being square.
-                    double size = area.쎒();
+                    double size = area.GetWidth();
                     float centerX = center.X();
                     float centerY = center.Y();
                     double left = centerX - radiusX;
@@ -1131,15 +1131,15 @@ internal partial class 䥋 : UIElement.Appearance
                     // Bottom. Truncation then rounds the ellipse inward on all four sides.
                     double right = 1d - (centerX + radiusX);
                     double bottom = 1d - (centerY + radiusY);
-                    int x1 = area.숨() + (int)(left * size);
-                    int y1 = area.삾() + (int)(top * size);
-                    int x2 = area.셳() - (int)(right * size);
-                    int y2 = area.쀉() - (int)(bottom * size);
-                    bounds = 헹.뽔(x1, y1, x2, y2);
+                    int x1 = area.GetLeft() + (int)(left * size);
+                    int y1 = area.GetTop() + (int)(top * size);
+                    int x2 = area.GetRight() - (int)(right * size);
+                    int y2 = area.GetBottom() - (int)(bottom * size);
+                    bounds = IntRect.FromLTRB(x1, y1, x2, y2);
                 }
                 internal override void Offset(int dx, int dy)
                 {
-                    bounds.뽔(dx, dy);
+                    bounds.Offset(dx, dy);
                 }
                 internal override void Draw(RenderContext context)
                 {
@@ -1158,14 +1158,14 @@ internal partial class 䥋 : UIElement.Appearance
             }
             internal class LineShape : IconShape
             {
-                private 팥 startPoint;
-                private 팥 endPoint;
+                private PixelPoint startPoint;
+                private PixelPoint endPoint;
 
-                internal LineShape(IconSetRenderer renderer, UnitPoint start, UnitPoint end, Color? stroke, 헹 area) : base(renderer, null, null, stroke)
+                internal LineShape(IconSetRenderer renderer, UnitPoint start, UnitPoint end, Color? stroke, IntRect area) : base(renderer, null, null, stroke)
                 {
-                    int size = area.쎒();
-                    startPoint = new 팥(area.숨() + (int)Math.Round(start.X() * size), area.삾() + (int)Math.Round(start.Y() * size));
-                    endPoint = new 팥(area.숨() + (int)Math.Round(end.X() * size), area.삾() + (int)Math.Round(end.Y() * size));
+                    int size = area.GetWidth();
+                    startPoint = new PixelPoint(area.GetLeft() + (int)Math.Round(start.X() * size), area.GetTop() + (int)Math.Round(start.Y() * size));
+                    endPoint = new PixelPoint(area.GetLeft() + (int)Math.Round(end.X() * size), area.GetTop() + (int)Math.Round(end.Y() * size));
                 }
                 internal override void Offset(int dx, int dy)
                 {
@@ -1174,31 +1174,31 @@ internal partial class 䥋 : UIElement.Appearance
                 }
                 internal override void Draw(RenderContext context)
                 {
-                    context.DrawLine(CreateStroke(context), startPoint.삾(), startPoint.쀉(), endPoint.삾(), endPoint.쀉());
+                    context.DrawLine(CreateStroke(context), startPoint.GetX(), startPoint.GetY(), endPoint.GetX(), endPoint.GetY());
                 }
             }
             internal class RectangleShape : IconShape
             {
-                private 헹 bounds;
+                private IntRect bounds;
                 private float roundX;
                 private float roundY;
 
-                internal RectangleShape(IconSetRenderer renderer, 횮 shapeArea, Color? fill, Color? gradient, Color? stroke, 헹 area, float startAngle, float sweepAngle) : base(renderer, fill, gradient, stroke)
+                internal RectangleShape(IconSetRenderer renderer, FloatRect shapeArea, Color? fill, Color? gradient, Color? stroke, IntRect area, float startAngle, float sweepAngle) : base(renderer, fill, gradient, stroke)
                 {
-                    int size = area.쎒();
-                    bounds = new 헹(area.숨() + (int)Math.Round(shapeArea.쑇() * size), area.삾() + (int)Math.Round(shapeArea.쎒() * size), (int)Math.Round(shapeArea.식() * size), (int)Math.Round(shapeArea.숨() * size));
+                    int size = area.GetWidth();
+                    bounds = new IntRect(area.GetLeft() + (int)Math.Round(shapeArea.GetX() * size), area.GetTop() + (int)Math.Round(shapeArea.GetY() * size), (int)Math.Round(shapeArea.GetWidth() * size), (int)Math.Round(shapeArea.GetHeight() * size));
                     roundX = startAngle;
                     roundY = sweepAngle;
                 }
                 internal override void Offset(int dx, int dy)
                 {
-                    bounds.뽔(dx, dy);
+                    bounds.Offset(dx, dy);
                 }
                 internal override void Draw(RenderContext context)
                 {
                     // V0 fills and outlines a pie path (AddPie); V1's path has no pie, so the pie is
                     // drawn as a polygon: the centre, then the arc in steps of at most 5 degrees.
-                    팥[] points = PiePoints(bounds, roundX, roundY);
+                    PixelPoint[] points = PiePoints(bounds, roundX, roundY);
                     try
                     {
                         context.PushState();
@@ -1212,15 +1212,15 @@ internal partial class 䥋 : UIElement.Appearance
             }
             internal class PolygonShape : IconShape
             {
-                private 팥[] points;
+                private PixelPoint[] points;
 
-                internal PolygonShape(IconSetRenderer renderer, UnitPoint[] shapePoints, Color? fill, Color? gradient, Color? stroke, 헹 area) : base(renderer, fill, gradient, stroke)
+                internal PolygonShape(IconSetRenderer renderer, UnitPoint[] shapePoints, Color? fill, Color? gradient, Color? stroke, IntRect area) : base(renderer, fill, gradient, stroke)
                 {
-                    int size = area.쎒();
-                    points = new 팥[shapePoints.Length];
+                    int size = area.GetWidth();
+                    points = new PixelPoint[shapePoints.Length];
                     for (int i = 0; i < shapePoints.Length; i++)
                     {
-                        points[i] = new 팥(area.숨() + (int)Math.Round(shapePoints[i].X() * size), area.삾() + (int)Math.Round(shapePoints[i].Y() * size));
+                        points[i] = new PixelPoint(area.GetLeft() + (int)Math.Round(shapePoints[i].X() * size), area.GetTop() + (int)Math.Round(shapePoints[i].Y() * size));
                     }
                 }
                 internal override void Offset(int dx, int dy)
@@ -1248,16 +1248,16 @@ internal partial class 䥋 : UIElement.Appearance
             }
             internal class EllipseShape : IconShape
             {
-                private 헹 bounds;
+                private IntRect bounds;
 
-                internal EllipseShape(IconSetRenderer renderer, Color? fill, Color? gradient, Color? stroke, 횮 shapeArea, 헹 area) : base(renderer, fill, gradient, stroke)
+                internal EllipseShape(IconSetRenderer renderer, Color? fill, Color? gradient, Color? stroke, FloatRect shapeArea, IntRect area) : base(renderer, fill, gradient, stroke)
                 {
-                    int size = area.쎒();
-                    bounds = new 헹(area.숨() + (int)Math.Round(shapeArea.쑇() * size), area.삾() + (int)Math.Round(shapeArea.쎒() * size), (int)Math.Round(shapeArea.식() * size), (int)Math.Round(shapeArea.숨() * size));
+                    int size = area.GetWidth();
+                    bounds = new IntRect(area.GetLeft() + (int)Math.Round(shapeArea.GetX() * size), area.GetTop() + (int)Math.Round(shapeArea.GetY() * size), (int)Math.Round(shapeArea.GetWidth() * size), (int)Math.Round(shapeArea.GetHeight() * size));
                 }
                 internal override void Offset(int dx, int dy)
                 {
-                    bounds.뽔(dx, dy);
+                    bounds.Offset(dx, dy);
                 }
                 internal override void Draw(RenderContext context)
                 {

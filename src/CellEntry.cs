@@ -1,11 +1,11 @@
 /// <summary>
 /// A cell layout which also serves as a row block over a span of columns (V1 䜬; joined from the
-/// V6 copy of this file, base and interfaces under V1's names: 䪵 = the cell layout, 䗂 = a row
-/// block, 䙷 = a row's block list; V0 sg_춅 : sg_춼 in sg__.2.7.cs has the same members).
+/// V6 copy of this file, base and interfaces under V1's names: CellTextLayout = the cell layout, ILayoutBlock = a row
+/// block, ILayoutBlockList = a row's block list; V0 sg_춅 : sg_춼 in sg__.2.7.cs has the same members).
 /// The span's first and last columns hide LayoutElement's X/width accessors (V1 callers cast to
-/// LayoutElement for those: ThisFileGetsRenamed.cs SegmentCollection.뽔(另, CellEntry)).
+/// LayoutElement for those: CellTextSegment.cs SegmentCollection.뽔(另, CellEntry)).
 /// </summary>
-internal class CellEntry : 䪵, 䗂, 䑘
+internal class CellEntry : CellTextLayout, ILayoutBlock, ICellLayoutItem
 {
 	private int firstColumn;
 	private int lastColumn;
@@ -23,25 +23,25 @@ internal class CellEntry : 䪵, 䗂, 䑘
 	}
 
 	/// <summary>The span's first column (V0 빏()).</summary>
-	internal new int 삾()
+	internal new int GetSpanFirstColumn()
 	{
 		return firstColumn;
 	}
 
-	/// <summary>Sets the span's first column (V0 비(int); _.4.2.cs sets it after the cell).</summary>
-	internal new void 쀉(int value)
+	/// <summary>Sets the span's first column (V0 비(int); CellEntryAppearance.cs sets it after the cell).</summary>
+	internal new void SetSpanFirstColumn(int value)
 	{
 		firstColumn = value;
 	}
 
 	/// <summary>The span's last column (V0 비()).</summary>
-	internal new int 쀉()
+	internal new int GetSpanLastColumn()
 	{
 		return lastColumn;
 	}
 
 	/// <summary>Sets the span's last column (V0 븹(int)).</summary>
-	internal new void 뽔(int value)
+	internal new void SetSpanLastColumn(int value)
 	{
 		lastColumn = value;
 	}
@@ -50,9 +50,9 @@ internal class CellEntry : 䪵, 䗂, 䑘
 	/// Cast to LayoutElement to get the base bounds, so this call cannot be redirected through the
 	/// block's own bounds accessor.
 	/// </summary>
-	internal 헹 GetEntryBounds()
+	internal IntRect GetEntryBounds()
 	{
-		return ((LayoutElement)this).윛();
+		return ((LayoutElement)this).GetPixelBox();
 	}
 
 	/// <summary>A cell entry is a layout entry (V0 죖() override).</summary>
@@ -61,43 +61,43 @@ internal class CellEntry : 䪵, 䗂, 䑘
 		return true;
 	}
 
-	int 䗂.쳃()
+	int ILayoutBlock.GetAnchorRow()
 	{
-		return 쟐();
+		return GetCellRow();
 	}
 
-	int 䗂.쵸()
+	int ILayoutBlock.쵸()
 	{
-		return 삾();
+		return GetSpanFirstColumn();
 	}
 
-	int 䗂.츭()
+	int ILayoutBlock.츭()
 	{
-		return 쀉();
+		return GetSpanLastColumn();
 	}
 
-	䟡 䗂.쾗()
+	CellTextSegment ILayoutBlock.GetSegment()
 	{
 		// Cell entries carry no segment; callers must handle null.
 		return null;
 	}
 
-	CellEntry 䗂.컢()
+	CellEntry ILayoutBlock.GetEntry()
 	{
 		return this;
 	}
 
-	헹 䗂.큌()
+	IntRect ILayoutBlock.GetOuterBounds()
 	{
 		return GetEntryBounds();
 	}
 
-	bool 䗂.쪤(另 state)
+	bool ILayoutBlock.RefreshBlock(RenderPass state)
 	{
-		return 삾(state);
+		return HasChanged(state);
 	}
 
-	void 䗂.뽔(RenderContext context, ScanContext target)
+	void ILayoutBlock.DrawBlock(RenderContext context, ScanContext target)
 	{
 		Draw(context, target);
 	}
@@ -105,32 +105,32 @@ internal class CellEntry : 䪵, 䗂, 䑘
 	/// <summary>
 	/// A row's cell entries kept as UI elements (V1 䜬.EntryList; V0 sg_춅.aaw).
 	/// </summary>
-	internal class EntryList : UIElement.UIList<CellEntry>, 䙷
+	internal class EntryList : UIElement.UIList<CellEntry>, ILayoutBlockList
 	{
-		䗂 䙷.쑇(int index)
+		ILayoutBlock ILayoutBlockList.GetItem(int index)
 		{
 			return this[index];
 		}
 
-		void 䙷.쑇(int index, 䗂 item)
+		void ILayoutBlockList.SetItem(int index, ILayoutBlock item)
 		{
 			// Setting null stores null; any other value stores its entry, so entries from other
 			// lists can be placed here.
-			this[index] = item != null ? item.컢() : null;
+			this[index] = item != null ? item.GetEntry() : null;
 		}
 
-		䟡.SegmentCollection 䙷.쑇()
+		CellTextSegment.SegmentCollection ILayoutBlockList.GetSegments()
 		{
 			// This list keeps no segments; the segment view is always null.
 			return null;
 		}
 
-		CellEntry.EntryList 䙷.쓼()
+		CellEntry.EntryList ILayoutBlockList.GetEntries()
 		{
 			return this;
 		}
 
-		int 䙷.얱()
+		int ILayoutBlockList.GetCount()
 		{
 			return Count();
 		}
@@ -144,24 +144,24 @@ internal class CellEntry : 䪵, 䗂, 䑘
 		/// The pass is not used; a fresh entry comes from the pooled Acquire, and callers set its
 		/// cell themselves.
 		/// </summary>
-		internal CellEntry Add(另 state)
+		internal CellEntry Add(RenderPass state)
 		{
 			return Acquire();
 		}
 
-		CellEntry 䙷.쑇(另 state)
+		CellEntry ILayoutBlockList.AcquireEntry(RenderPass state)
 		{
 			return Add(state);
 		}
 
-		/// <summary>Trims count entries off the end (_.4.2.cs after compacting).</summary>
-		void 䙷.쑇(int index, int count)
+		/// <summary>Trims count entries off the end (CellEntryAppearance.cs after compacting).</summary>
+		void ILayoutBlockList.RemoveBlocks(int index, int count)
 		{
 			RemoveRange(index, count);
 		}
 
-		/// <summary>Drops the entries down to count (_.4.2.cs Reset(0): all at once).</summary>
-		void 䙷.Reset(int count)
+		/// <summary>Drops the entries down to count (CellEntryAppearance.cs Reset(0): all at once).</summary>
+		void ILayoutBlockList.Reset(int count)
 		{
 			Truncate(count);
 		}

@@ -4,14 +4,14 @@ partial class Worksheet
     {
         partial class AutoFilterColumn
         {
-            internal partial class CellInterior : CriteriaBase, 菵, SpreadsheetGear.IInterior
+            internal partial class CellInterior : CriteriaBase, IStoredInterior, SpreadsheetGear.IInterior
             {
                 /// <summary>
                 /// colorOperator is one of CellColor, FontColor, AutomaticFontColor or NoFill.
                 /// cellFormat holds the colour to match as a differential format.
                 /// </summary>
                 private SpreadsheetGear.AutoFilterOperator colorOperator;
-                private 潴 cellFormat;
+                private DifferentialFormat cellFormat;
 
                 internal CellInterior(AutoFilterColumn column, SpreadsheetGear.AutoFilterOperator filterOperator, SpreadsheetGear.Color color) : base(column)
                 {
@@ -27,10 +27,10 @@ partial class Worksheet
                     if (filterOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
                     { Initialize(filterOperator, source.Color); return; }
                     colorOperator = filterOperator;
-                    var formats = column.owner.owner.ckd.횩();
+                    var formats = column.owner.owner.ckd.GetDifferentialFormats();
                     var format = formats.TakeSpare();
                     format.쓼();
-                    var fill = format.쎒();
+                    var fill = format.GetOrCreateFill();
                     fill.AddFlags(Fill.FillFlags.All);
                     fill.ApplyPattern(source.Pattern);
                     switch (source.Pattern)
@@ -39,14 +39,14 @@ partial class Worksheet
                             // No fill: the same layout Initialize writes for the NoFill operator
                             // (the decompiled helper call is declared by no build; guess).
                             fill.SetPattern(SpreadsheetGear.Pattern.None);
-                            fill.SetColor(毫.eeh);
-                            fill.SetPatternColor(毫.eei);
+                            fill.SetColor(ColorSpec.eeh);
+                            fill.SetPatternColor(ColorSpec.eei);
                             break;
                         case SpreadsheetGear.Pattern.Solid:
                             // For a solid fill the match colour goes in 삾, beside white in 셳,
                             // which is the same layout Initialize uses for CellColor.
-                            fill.SetColor(毫.뽔(255, 255, 255));
-                            fill.SetPatternColor(毫.뽔(source.Color));
+                            fill.SetColor(ColorSpec.FromRgb(255, 255, 255));
+                            fill.SetPatternColor(ColorSpec.FromColor(source.Color));
                             break;
 
                         case SpreadsheetGear.Pattern.LinearGradient:
@@ -55,8 +55,8 @@ partial class Worksheet
                             break;
 
                         default:
-                            fill.SetColor(毫.뽔(source.Color));
-                            fill.SetPatternColor(毫.뽔(source.PatternColor));
+                            fill.SetColor(ColorSpec.FromColor(source.Color));
+                            fill.SetPatternColor(ColorSpec.FromColor(source.PatternColor));
                             break;
                     }
 
@@ -66,10 +66,10 @@ partial class Worksheet
                 private void Initialize(SpreadsheetGear.AutoFilterOperator filterOperator, SpreadsheetGear.Color color)
                 {
                     colorOperator = filterOperator;
-                    var formats = cmy.owner.owner.ckd.횩();
+                    var formats = cmy.owner.owner.ckd.GetDifferentialFormats();
                     var format = formats.TakeSpare();
                     format.쓼();
-                    var fill = format.쎒();
+                    var fill = format.GetOrCreateFill();
                     fill.AddFlags(Fill.FillFlags.All);
                     // FontColor stores its colour in the fill with the same layout as CellColor.
                     // MatchesCell and GetFilterColor then read it back from 윛 with a font flag.
@@ -77,23 +77,23 @@ partial class Worksheet
                     {
                         case SpreadsheetGear.AutoFilterOperator.CellColor:
                             fill.SetPattern(SpreadsheetGear.Pattern.Solid);
-                            fill.SetColor(毫.뽔(255, 255, 255));
-                            fill.SetPatternColor(毫.뽔(color));
+                            fill.SetColor(ColorSpec.FromRgb(255, 255, 255));
+                            fill.SetPatternColor(ColorSpec.FromColor(color));
                             break;
                         case SpreadsheetGear.AutoFilterOperator.FontColor:
                             fill.SetPattern(SpreadsheetGear.Pattern.Solid);
-                            fill.SetColor(毫.뽔(255, 255, 255));
-                            fill.SetPatternColor(毫.뽔(color));
+                            fill.SetColor(ColorSpec.FromRgb(255, 255, 255));
+                            fill.SetPatternColor(ColorSpec.FromColor(color));
                             break;
                         case SpreadsheetGear.AutoFilterOperator.AutomaticFontColor:
                             fill.SetPattern(SpreadsheetGear.Pattern.Solid);
-                            fill.SetColor(毫.eeh);
-                            fill.SetPatternColor(毫.eef);
+                            fill.SetColor(ColorSpec.eeh);
+                            fill.SetPatternColor(ColorSpec.eef);
                             break;
                         case SpreadsheetGear.AutoFilterOperator.NoFill:
                             fill.SetPattern(SpreadsheetGear.Pattern.None);
-                            fill.SetColor(毫.eeh);
-                            fill.SetPatternColor(毫.eei);
+                            fill.SetColor(ColorSpec.eeh);
+                            fill.SetPatternColor(ColorSpec.eei);
                             break;
                     }
                     cellFormat = formats.Intern(format);
@@ -116,18 +116,18 @@ partial class Worksheet
 
                 internal override void cmz()
                 {
-                    ((SharedItem<潴, 潴.DifferentialFormatCollection>)cellFormat).AddReference();
+                    ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)cellFormat).AddReference();
                 }
 
                 /// <summary>
                 /// The copy gets its own format registered in the target column's workbook, so the
                 /// two filters do not share cellFormat.
                 /// </summary>
-                internal override CriteriaBase 흞(AutoFilterColumn column)
+                internal override CriteriaBase CopyFor(AutoFilterColumn column)
                 {
                     var copy = new CellInterior(column);
                     copy.colorOperator = colorOperator;
-                    var formats = column.owner.owner.ckd.횩();
+                    var formats = column.owner.owner.ckd.GetDifferentialFormats();
                     var format = formats.CreateCopy(cellFormat);
                     copy.cellFormat = formats.Intern(format);
                     return copy;
@@ -135,7 +135,7 @@ partial class Worksheet
 
                 internal override void bda()
                 {
-                    ((SharedItem<潴, 潴.DifferentialFormatCollection>)cellFormat).Release();
+                    ((SharedItem<DifferentialFormat, DifferentialFormat.DifferentialFormatCollection>)cellFormat).Release();
                 }
 
                 /// <summary>
@@ -147,17 +147,17 @@ partial class Worksheet
                 /// </summary>
                 internal void ReadBinary(BiffRecordStream reader, bool fontColor)
                 {
-                    var formats = reader.Workbook.횩();
+                    var formats = reader.Workbook.GetDifferentialFormats();
                     var format = formats.TakeSpare();
                     format.삾(reader);
                     cellFormat = formats.Intern(format);
-                    var fill = cellFormat.셳();
+                    var fill = cellFormat.GetFill();
                     if (fontColor)
                         colorOperator = (fill != null && fill.GetPattern() == SpreadsheetGear.Pattern.Solid &&
-                            fill.GetPatternColor().윛()) ? SpreadsheetGear.AutoFilterOperator.AutomaticFontColor :
+                            fill.GetPatternColor().IsAutomatic()) ? SpreadsheetGear.AutoFilterOperator.AutomaticFontColor :
                             SpreadsheetGear.AutoFilterOperator.FontColor;
                     else
-                        colorOperator = (fill == null || fill.GetPattern() == SpreadsheetGear.Pattern.None || fill.GetColor().쓼()) ?
+                        colorOperator = (fill == null || fill.GetPattern() == SpreadsheetGear.Pattern.None || fill.GetColor().IsEmpty()) ?
                             SpreadsheetGear.AutoFilterOperator.NoFill :
                             SpreadsheetGear.AutoFilterOperator.CellColor;
                 }
@@ -166,20 +166,20 @@ partial class Worksheet
                 {
                     var state = new ColorReadState();
                     state.reader = reader;
-                    state.쀉 = this;
+                    state.Filter = this;
                     // Starts as CellColor. Reading the attributes can change it to FontColor
                     // before the fill checks below.
                     colorOperator = SpreadsheetGear.AutoFilterOperator.CellColor;
-                    state.reader.ForEachAttribute(new SimpleCallback(state.뽔));
+                    state.reader.ForEachAttribute(new SimpleCallback(state.OnAttribute));
                     // The reader's 쭙 is called when no format was read. cellFormat is used right
                     // after this.
                     if (cellFormat == null)
                         state.reader.ThrowCorrupt();
 
-                    var fill = cellFormat.쎒();
+                    var fill = cellFormat.GetOrCreateFill();
                     if (colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
                     {
-                        if (fill.GetPatternColor().쑇() == 0)
+                        if (fill.GetPatternColor().GetKind() == 0)
                             colorOperator = SpreadsheetGear.AutoFilterOperator.AutomaticFontColor;
                     }
                     else
@@ -194,7 +194,7 @@ partial class Worksheet
                 internal override SpreadsheetGear.AutoFilterOperator bmc() { return colorOperator; }
 
                 /// <summary>Colour filters live in the AutoFilter12 record only (bmi writes its body).</summary>
-                internal override bool 횩() { return true; }
+                internal override bool NeedsAutoFilter12Record() { return true; }
 
                 [System.Runtime.CompilerServices.SpecialName]
                 private bool IsFontColorFilter()
@@ -205,13 +205,13 @@ partial class Worksheet
 
                 private SpreadsheetGear.Color GetFilterColor()
                 {
-                    return GetFill().GetPatternColor().숨(GetWorkbook(), IsFontColorFilter());
+                    return GetFill().GetPatternColor().GetDisplayColor(GetWorkbook(), IsFontColorFilter());
                 }
 
                 internal override object bmd()
                 {
                     if (IsFontColorFilter())
-                        return (SpreadsheetGear.Color)GetFilterColor();
+                        return GetFilterColor();
                     return this;
                 }
 
@@ -257,15 +257,15 @@ partial class Worksheet
                         var fontFlags = FontRecord.FontFlags.None;
                         var underline = SpreadsheetGear.UnderlineStyle.None;
                         var fontColor = font.GetColor();
-                        var color = fontColor.숨(workbook, true);
+                        var color = fontColor.GetDisplayColor(workbook, true);
                         bool strike = false;
                         bool outline = false;
-                        worksheet.borderResolver.뽔(row, column, ref fontFlags, ref underline, ref color, ref strike, ref outline);
+                        worksheet.borderResolver.ResolveFont(row, column, ref fontFlags, ref underline, ref color, ref strike, ref outline);
                         if (this.colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
-                            return GetFill().GetPatternColor().삾(workbook, true) == color.ToArgb();
+                            return GetFill().GetPatternColor().GetDisplayArgb(workbook, true) == color.ToArgb();
                         // Automatic font colour matches only when the font has no explicit colour
                         // and the resolved colour is WindowText.
-                        return fontColor.종() == false && color == SpreadsheetGear.SystemColors.WindowText;
+                        return fontColor.IsExplicit() == false && color == SpreadsheetGear.SystemColors.WindowText;
                     }
                     else
                     {
@@ -275,12 +275,12 @@ partial class Worksheet
                         var foreColor = fill.GetPatternColor();
                         // An unset back colour counts as Window and an unset fore colour as
                         // WindowText before comparing.
-                        var cellColor = backColor.윛() ? SpreadsheetGear.SystemColors.Window : backColor.숨(workbook, false);
-                        var patternColor = foreColor.윛() ? SpreadsheetGear.SystemColors.WindowText : foreColor.숨(workbook, true);
+                        var cellColor = backColor.IsAutomatic() ? SpreadsheetGear.SystemColors.Window : backColor.GetDisplayColor(workbook, false);
+                        var patternColor = foreColor.IsAutomatic() ? SpreadsheetGear.SystemColors.WindowText : foreColor.GetDisplayColor(workbook, true);
                         var gradient = fill.Gradient();
                         var conditional = false;
 
-                        worksheet.borderResolver.뽔(row, column, ref pattern, ref cellColor, ref patternColor, ref gradient, ref conditional);
+                        worksheet.borderResolver.ResolveFill(row, column, ref pattern, ref cellColor, ref patternColor, ref gradient, ref conditional);
                         var filterFill = this.GetFill();
                         // The patterns must agree first. For NoFill, a match therefore means the
                         // cell also has no pattern.
@@ -291,12 +291,12 @@ partial class Worksheet
                                 switch (pattern)
                                 {
                                     case SpreadsheetGear.Pattern.Solid:
-                                        return filterFill.GetPatternColor().삾(workbook, false) == cellColor.ToArgb();
+                                        return filterFill.GetPatternColor().GetDisplayArgb(workbook, false) == cellColor.ToArgb();
                                     case SpreadsheetGear.Pattern.LinearGradient:
                                     case SpreadsheetGear.Pattern.RectangularGradient:
                                         return filterFill.Gradient().IsEquivalent(gradient);
                                     default:
-                                        return (filterFill.GetColor().삾(workbook, false) == cellColor.ToArgb()) && (filterFill.GetPatternColor().삾(workbook, true) == patternColor.ToArgb());
+                                        return (filterFill.GetColor().GetDisplayArgb(workbook, false) == cellColor.ToArgb()) && (filterFill.GetPatternColor().GetDisplayArgb(workbook, true) == patternColor.ToArgb());
                                 }
                             }
                             else

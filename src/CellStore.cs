@@ -72,7 +72,7 @@ internal partial class CellColumn {
 		/// <summary>
 		/// Returns the link to its initial state: level 0, cursor before Start, inactive.
 		/// </summary>
-		internal void 윛() {
+		internal void ResetState() {
 			this.SetLevel(0);
 			Cursor = Start - 1;
 			Generation = 255;
@@ -108,8 +108,8 @@ internal partial class CellColumn {
 		/// masks out its field before OR-ing in the new value, so values wider than the field spill
 		/// into the neighbouring bits.
 		/// </summary>
-		internal 玲 GetState() { return (玲)(Flags >> 6); }
-		internal void SetState(玲 value) { Flags = (byte)((Flags & ~0xc0) | ((int)value << 6)); }
+		internal ChainLinkState GetState() { return (ChainLinkState)(Flags >> 6); }
+		internal void SetState(ChainLinkState value) { Flags = (byte)((Flags & ~0xc0) | ((int)value << 6)); }
 		internal int GetLevel() { return (Flags >> 3) & 0x7; }
 		internal void SetLevel(int value) { Flags = (byte)((Flags & ~0x38) | (value << 3)); }
 		internal int GetMode() { return (Flags >> 1) & 0x3; }
@@ -168,13 +168,13 @@ internal partial class CellColumn {
 			/// order. First it counts the used slots: the length minus slot 0 minus every free
 			/// entry.
 			/// </summary>
-			internal void 삾() {
+			internal void Compact() {
 				ChainLink[] source = Nodes;
 				int count = source.Length - 1;
 				int free = Head;
 				while (free != 0) {
 					count--;
-					free = source[free].헴();
+					free = source[free].GetChildLink();
 				}
 				// No links are in use, so the store falls back to the shared one-slot array.
 				if (count == 0) {
@@ -193,21 +193,21 @@ internal partial class CellColumn {
 				// less ends the chain.
 				Context.calcEngine.RemapLinks((ref int first, ref int last) => {
 					int sourceIndex = first;
-					int previous = source[sourceIndex].픿();
+					int previous = source[sourceIndex].GetParentLink();
 					first = nextIndex;
 					while (true) {
 						ref ChainLink link = ref target[nextIndex];
 						link = source[sourceIndex];
-						link.종(previous);
+						link.SetParentLink(previous);
 						previous = nextIndex;
-						sourceIndex = link.헴();
+						sourceIndex = link.GetChildLink();
 						link.DetachCells(nextIndex, link.Owner.FindSegmentIndex(link.Start));
 						nextIndex++;
 						if (sourceIndex <= 0) {
 							last = nextIndex - 1;
 							return;
 						}
-						link.줺(nextIndex);
+						link.SetChildLink(nextIndex);
 					}
 				});
 			}
@@ -217,7 +217,7 @@ internal partial class CellColumn {
 			/// index.
 			/// </summary>
 			internal void Free(int index) {
-				Nodes[index].줺(Head);
+				Nodes[index].SetChildLink(Head);
 				Head = index;
 			}
 
@@ -232,9 +232,9 @@ internal partial class CellColumn {
 				Head = length;
 				ChainLink[] nodes = Nodes;
 				for (int i = length; i < nodes.Length; i++) {
-					nodes[i].줺(i + 1);
+					nodes[i].SetChildLink(i + 1);
 				}
-				nodes[nodes.Length - 1].줺(0);
+				nodes[nodes.Length - 1].SetChildLink(0);
 			}
 
 			/// <summary>
@@ -243,7 +243,7 @@ internal partial class CellColumn {
 			internal void Clear() {
 				ChainLink[] nodes = Nodes;
 				for (int i = 0; i < nodes.Length; i++) {
-					nodes[i].풊();
+					nodes[i].Detach();
 				}
 			}
 
@@ -272,7 +272,7 @@ internal partial class CellColumn {
 		/// Writes this value into the target row. Returns true only for a formula copied with
 		/// copyFormulas set.
 		/// </summary>
-		internal bool CopyTo(CellColumn source, int sourceRow, CellColumn target, int targetRow, bool copyFormulas, 壔.䶄 mode, bool notify, bool reserved) {
+		internal bool CopyTo(CellColumn source, int sourceRow, CellColumn target, int targetRow, bool copyFormulas, FormulaCore.CopyContext mode, bool notify, bool reserved) {
 			switch (Kind) {
 				case CellKind.Number:
 					target.SetNumber(targetRow, Number, notify);
@@ -295,11 +295,11 @@ internal partial class CellColumn {
 			}
 		}
 
-		internal 壔.Formula2 GetFormula(ChainLink[] links) {
-			return links[Cell.CellIndex].퉫();
+		internal FormulaCore.Formula2 GetFormula(ChainLink[] links) {
+			return links[Cell.CellIndex].GetFormula();
 		}
 
-		internal 壔.Formula2 ToFormula(CellColumn store, 坪 workbook) {
+		internal FormulaCore.Formula2 ToFormula(CellColumn store, Workbook workbook) {
 			CalcEngine engine = workbook.ḥ();
 			switch (Kind) {
 				case CellKind.Number:
@@ -308,7 +308,7 @@ internal partial class CellColumn {
 					store.StringTable().AddDependencies(Index, ref workbook.workbookSet.addressBuffer);
 					return engine.CreateText(ref store.Dependencies().addressBuffer, workbook);
 				case CellKind.Formula:
-					return Cell.숨(workbook.workbookSet, ref Number);
+					return Cell.ToValueNode(workbook.workbookSet, ref Number);
 				case CellKind.LogicalOrError:
 					// Error cells also hold booleans; IsBooleanCode tells the two apart.
 					if (!CellColumn.IsBooleanCode(this.GetIndex()))
@@ -326,7 +326,7 @@ internal partial class CellColumn {
 				case CellKind.Text:
 					return Worksheet.CellAlignmentKind.Text;
 				case CellKind.Formula:
-					return Cell.식();
+					return Cell.GetValueKind();
 				default:
 					if (!CellColumn.IsBooleanCode(this.GetIndex()))
 						return Worksheet.CellAlignmentKind.Error;
@@ -347,7 +347,7 @@ internal partial class CellColumn {
 				case CellKind.Number:
 					return Number;
 				case CellKind.Formula:
-					if (Cell.식() != Worksheet.CellAlignmentKind.Number)
+					if (Cell.GetValueKind() != Worksheet.CellAlignmentKind.Number)
 						return 0d;
 					return Number;
 				default:
@@ -459,7 +459,7 @@ internal partial class CellColumn {
 			int epoch = store.Epoch;
 			// On a protected sheet, hidden cells yield the shared empty scratch text instead of
 			// their value.
-			if (!sheet.㞙() || !sheet.GetFormat(row, epoch).Hidden()) {
+			if (!sheet.GetProtectContents() || !sheet.GetFormat(row, epoch).Hidden()) {
 				int offset = row - FirstIndex;
 				if (offset < Length) {
 					switch (Kind) {
@@ -473,7 +473,7 @@ internal partial class CellColumn {
 							if (!sheet.GetFormat(row, epoch).QuotePrefix()) {
 								store.StringTable().AddDependencies(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
 							} else {
-								workbookSet.addressBuffer.쭙(); workbookSet.addressBuffer.Append('\'');
+								workbookSet.addressBuffer.Clear(); workbookSet.addressBuffer.Append('\'');
 								store.StringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
 							}
 							// The returned text is the shared address buffer, so the next call
@@ -481,10 +481,10 @@ internal partial class CellColumn {
 							text = workbookSet.addressBuffer;
 							return;
 						case CellKind.Formula:
-							store.Cells.Items[DataOffset + offset].뽔(sheet.ckb, row, flag, out text);
+							store.Cells.Items[DataOffset + offset].WriteFormulaToBuffer(sheet.ckb, row, flag, out text);
 							return;
 						default:
-							sheet.ckb.addressBuffer.숨(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
+							sheet.ckb.addressBuffer.SetText(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
 							text = sheet.ckb.addressBuffer;
 							return;
 					}
@@ -500,13 +500,13 @@ internal partial class CellColumn {
 			if (offset < Length) {
 				switch (Kind) {
 					case CellKind.Number:
-						buffer.삾(store.DoubleValues.Items[DataOffset + offset], workbookSet.GetLocale());
+						buffer.AppendRoundTripNumber(store.DoubleValues.Items[DataOffset + offset], workbookSet.GetLocale());
 						return;
 					case CellKind.Text:
 						store.StringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref buffer);
 						return;
 					case CellKind.Formula:
-						store.Cells.Items[DataOffset + offset].뽔(workbookSet, ref context, row, ref buffer, style, flag);
+						store.Cells.Items[DataOffset + offset].WriteFormulaText(workbookSet, ref context, row, ref buffer, style, flag);
 						return;
 					default:
 						buffer.Append(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
@@ -559,7 +559,7 @@ internal partial class CellColumn {
 					int link = cells[DataOffset + i].CellIndex;
 					ChainLink[] links = store.ChainLinks();
 					i += links[link].End - links[link].Start;
-					links[link].쪤(delta);
+					links[link].ShiftDown(delta);
 				}
 			}
 		}
@@ -631,7 +631,7 @@ internal partial class CellColumn {
 		/// from the middle splits the run, and the tail becomes a new segment that segmentIndex
 		/// then points to.
 		/// </summary>
-		internal void RemoveItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, 㤃 {
+		internal void RemoveItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, IFreeListLimits {
 			if (offset == 0) {
 				list.Free(DataOffset, count);
 				if (Length != count) {
@@ -661,7 +661,7 @@ internal partial class CellColumn {
 		/// Cuts the values out of the list, and the value list may move the run's data. Formula
 		/// runs also cut their matching CellSlots so the two stay aligned.
 		/// </summary>
-		internal void CutItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, 㤃 {
+		internal void CutItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, IFreeListLimits {
 			int newOffset = list.RemoveRange(DataOffset, Length, offset, count);
 			if (typeof(T) == typeof(Worksheet.ArrayGuard)) {
 				store.CellSlots.RemoveRange(DataOffset, Length, offset, count);
@@ -680,7 +680,7 @@ internal partial class CellColumn {
 				Worksheet.ArrayGuard[] cells = store.Cells.Items;
 				double[] slots = store.CellSlots.Items;
 				for (int i = 0; i < length; i++) {
-					cells[DataOffset + i].쀉(store.Dependencies(), FirstIndex + i, ref slots[DataOffset + i]);
+					cells[DataOffset + i].RemoveCell(store.Dependencies(), FirstIndex + i, ref slots[DataOffset + i]);
 				}
 			}
 		}
@@ -693,7 +693,7 @@ internal partial class CellColumn {
 					Worksheet.ArrayGuard[] cells = store.Cells.Items;
 					double[] slots = store.CellSlots.Items;
 					for (; first <= last; first++) {
-						cells[DataOffset + first].쀉(store.Dependencies(), FirstIndex + first, ref slots[DataOffset + first]);
+						cells[DataOffset + first].RemoveCell(store.Dependencies(), FirstIndex + first, ref slots[DataOffset + first]);
 					}
 					return;
 				case CellKind.Text:
@@ -718,8 +718,8 @@ internal partial class CellColumn {
 				Navigator navigator = new Navigator(store, FirstIndex, DataOffset);
 				context.SetNavigator(in navigator);
 				while (true) {
-					context.ChainHead.폕()[context.ChainHead.퉫()].Evaluate(ref context);
-					if (context.ChainHead.턁() == this.GetLastIndex())
+					context.ChainHead.GetCells()[context.ChainHead.GetDataIndex()].Evaluate(ref context);
+					if (context.ChainHead.GetRow() == this.GetLastIndex())
 						break;
 					context.Advance();
 				}
@@ -753,7 +753,7 @@ internal partial class CellColumn {
 							Worksheet.ArrayGuard[] cells = store.Cells.Items;
 							double[] slots = store.CellSlots.Items;
 							for (int i = 0; i < count; i++) {
-								cells[DataOffset + first + i].쀉(store.Dependencies(), FirstIndex + first + i, ref slots[DataOffset + first + i]);
+								cells[DataOffset + first + i].RemoveCell(store.Dependencies(), FirstIndex + first + i, ref slots[DataOffset + first + i]);
 							}
 						}
 						this.RemoveItems<Worksheet.ArrayGuard, Block>(store, ref store.Cells, first, count, ref segmentIndex);
@@ -797,7 +797,7 @@ internal partial class CellColumn {
 						int link = cells[DataOffset + i].CellIndex;
 						// Each chain is shifted once, then the loop skips over its remaining
 						// cells.
-						store.ChainLinks()[link].쭙(count);
+						store.ChainLinks()[link].ShiftUp(count);
 						i += store.ChainLinks()[link].End - store.ChainLinks()[link].Start;
 					}
 				}
@@ -843,7 +843,7 @@ internal partial class CellColumn {
 			return true;
 		}
 
-		internal bool Accumulate(CellColumn store, int from, int to, 抺 accumulator) {
+		internal bool Accumulate(CellColumn store, int from, int to, INumberSink accumulator) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -859,7 +859,7 @@ internal partial class CellColumn {
 				last += DataOffset;
 				switch (Kind) {
 					case CellKind.Number:
-						accumulator.臖(store.DoubleValues.Items, first, length);
+						accumulator.AddNumbers(store.DoubleValues.Items, first, length);
 						break;
 					case CellKind.Formula:
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
@@ -868,11 +868,11 @@ internal partial class CellColumn {
 						int plain = CellColumn.CountReadyRows(cells, store.ChainLinks(), from, first, length);
 						double[] slots = store.CellSlots.Items;
 						if (plain != 0) {
-							accumulator.臖(slots, first, plain);
+							accumulator.AddNumbers(slots, first, plain);
 							first += plain;
 						}
 						while (first <= last) {
-							cells[first].뽔(accumulator, ref slots[first]);
+							cells[first].AddNumberTo(accumulator, ref slots[first]);
 							first++;
 						}
 						break;
@@ -881,7 +881,7 @@ internal partial class CellColumn {
 			return true;
 		}
 
-		internal bool Visit(CellColumn store, int from, int to, 捯 visitor) {
+		internal bool Visit(CellColumn store, int from, int to, INonNumericValueVisitor visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -897,12 +897,12 @@ internal partial class CellColumn {
 				last += DataOffset;
 				switch (Kind) {
 					case CellKind.Text:
-						if (visitor.繍()) {
+						if (visitor.WantsTexts()) {
 							ItemRef item = new ItemRef(store.StringTable());
 							int[] values = store.IntValues.Items;
 							while (first <= last) {
-								item.뽔(values[first++]);
-								visitor.羷(ref item);
+								item.SetIndex(values[first++]);
+								visitor.VisitSharedText(ref item);
 							}
 						}
 						break;
@@ -916,10 +916,10 @@ internal partial class CellColumn {
 						}
 						break;
 					case CellKind.LogicalOrError:
-						if (visitor.綘()) {
+						if (visitor.WantsCodes()) {
 							int[] codes = store.IntValues.Items;
 							while (first <= last) {
-								visitor.缂(codes[first++]);
+								visitor.VisitCode(codes[first++]);
 							}
 						}
 						break;
@@ -968,7 +968,7 @@ internal partial class CellColumn {
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						double[] slots = store.CellSlots.Items;
 						for (; first <= last; first++) {
-							cells[first].뽔(store.Dependencies(), FirstIndex + first - DataOffset, action, ref slots[first]);
+							cells[first].VisitNumber(store.Dependencies(), FirstIndex + first - DataOffset, action, ref slots[first]);
 						}
 						break;
 				}
@@ -976,7 +976,7 @@ internal partial class CellColumn {
 			return true;
 		}
 
-		internal bool VisitChains(CellColumn store, int from, int to, 걂 visitor) {
+		internal bool VisitChains(CellColumn store, int from, int to, CellVisitor visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -1007,7 +1007,7 @@ internal partial class CellColumn {
 			return true;
 		}
 
-		internal bool VisitCells(CellColumn store, int from, int to, 걂 visitor) {
+		internal bool VisitCells(CellColumn store, int from, int to, CellVisitor visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -1052,7 +1052,7 @@ internal partial class CellColumn {
 					Navigator navigator = new Navigator(store, from, first);
 					while (true) {
 						visitor(ref navigator);
-						if (navigator.퉫() == last)
+						if (navigator.GetDataIndex() == last)
 							break;
 						navigator.MoveNext();
 					}

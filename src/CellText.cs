@@ -1,14 +1,14 @@
 using System;
 
-class 䋮 : 䑘, TextCollector
+class CellTextElement : ICellLayoutItem, TextCollector
 {
     /// <summary>
     /// Per-row list of cell elements, kept sorted by column; it also owns the glyph storage those
     /// elements' text segments point into.
     /// </summary>
-    internal class CellBlockList : 咖<䑘>, 快, 㡎, 䔍
+    internal class CellBlockList : FastList<ICellLayoutItem>, IGlyphStore, IStorageRelocator, ICellBlock
     {
-        FreeListArray<CharacterInfo, 㦸> glyphs;
+        FreeListArray<CharacterInfo, GlyphStoreLimits> glyphs;
         ScanContext cache;
         internal CellBlockList()
         {
@@ -18,10 +18,10 @@ class 䋮 : 䑘, TextCollector
         /// Returns -1 when the row holds no elements, so callers must treat a negative column as
         /// empty rather than as a real column.
         /// </summary>
-        internal int FirstColumn { get { return this.쓼() <= 0 ? -1 : this.셳(0).쪤(); } }
-        internal int LastColumn { get { return this.쓼() <= 0 ? -1 : this.셳(this.쓼() - 1).쪤(); } }
-        internal 䑘 FirstElement { get { return this.쓼() <= 0 ? null : this.셳(0); } }
-        internal 䑘 LastElement { get { return this.쓼() <= 0 ? null : this.셳(this.쓼() - 1); } }
+        internal int FirstColumn { get { return this.GetCount() <= 0 ? -1 : this.GetItem(0).GetItemColumn(); } }
+        internal int LastColumn { get { return this.GetCount() <= 0 ? -1 : this.GetItem(this.GetCount() - 1).GetItemColumn(); } }
+        internal ICellLayoutItem FirstElement { get { return this.GetCount() <= 0 ? null : this.GetItem(0); } }
+        internal ICellLayoutItem LastElement { get { return this.GetCount() <= 0 ? null : this.GetItem(this.GetCount() - 1); } }
 
         ScanContext Cache { get { return this.cache; } set { this.cache = value; } }
 
@@ -29,12 +29,12 @@ class 䋮 : 䑘, TextCollector
         /// Realigns the row after a horizontal scroll: elements still in view are shifted by the
         /// scroll delta, and the rest release their glyphs and are dropped.
         /// </summary>
-        internal void Update(另 renderer)
+        internal void Update(RenderPass renderer)
         {
             // Begin runs before the shift check, so the cache is opened even when nothing moved;
             // the caller is expected to close it with End.
             this.Begin(renderer);
-            ViewTracker.AxisTracker tracker = renderer.컢().Tracker().GetColumnTracker();
+            ViewTracker.AxisTracker tracker = renderer.GetLayout().Tracker().GetColumnTracker();
             if (!tracker.HasMoved()) return;
 
             int first = tracker.GetCurrentStart();
@@ -48,77 +48,77 @@ class 䋮 : 䑘, TextCollector
             if (delta < 0)
             {
                 kept = 0;
-                for (index = 0; index < this.쓼(); index++)
+                for (index = 0; index < this.GetCount(); index++)
                 {
-                    䑘 element = this.셳(index);
-                    if (element.쪤() >= first)
+                    ICellLayoutItem element = this.GetItem(index);
+                    if (element.GetItemColumn() >= first)
                     {
                         // kept never exceeds index, so the write target is always a slot that was
                         // already visited or is the current one.
                         int target = kept++;
-                        䑘 moved = this.셳(target);
+                        ICellLayoutItem moved = this.GetItem(target);
                         if (!object.ReferenceEquals(moved, element))
                         {
                             moved = element;
-                            this.쀉(target, element);
+                            this.SetItem(target, element);
                             // The old slot is nulled after the element moves forward, so the
                             // trailing RemoveRange drops only empty slots and no element appears
                             // twice.
-                            this.쀉(index, null);
+                            this.SetItem(index, null);
                         }
                         // Survivors shift by delta whether or not they moved, so every kept
                         // element ends up with the same horizontal offset.
-                        moved.랒(delta, 0);
+                        moved.MoveItem(delta, 0);
                     }
                     else
                     {
                         // Glyphs are released into this list before the reference is dropped, so
                         // their shared slots can be reused.
-                        element.쪤((快)this);
-                        this.쀉(index, null);
+                        element.ReleaseItemGlyphs((IGlyphStore)this);
+                        this.SetItem(index, null);
                     }
                 }
-                this.뽔(kept, this.쓼() - kept);
+                this.RemoveRange(kept, this.GetCount() - kept);
             }
             else if (delta > 0)
             {
-                index = this.쓼() - 1;
+                index = this.GetCount() - 1;
                 int removed = 0;
                 for (; index >= 0; index--)
                 {
-                    䑘 element = this.셳(index);
-                    if (element.쪤() <= last)
-                        element.랒(delta, 0);
+                    ICellLayoutItem element = this.GetItem(index);
+                    if (element.GetItemColumn() <= last)
+                        element.MoveItem(delta, 0);
                     else
                     {
-                        element.쪤((快)this);
-                        this.쀉(index, null);
+                        element.ReleaseItemGlyphs((IGlyphStore)this);
+                        this.SetItem(index, null);
                         removed++;
                     }
                 }
-                this.뽔(this.쓼() - removed, removed);
+                this.RemoveRange(this.GetCount() - removed, removed);
             }
             else
             {
                 // With no shift, the row is trimmed to the layout's column count, so a layout that
                 // shrank leaves no stale tail elements. For example, 12 elements with 10 columns
                 // release entries 10 and 11.
-                int limit = renderer.컢().ColumnIntervals().쓼();
-                if (limit < this.쓼())
+                int limit = renderer.GetLayout().ColumnIntervals().GetCount();
+                if (limit < this.GetCount())
                 {
-                    for (int i = limit; i < this.쓼(); i++)
+                    for (int i = limit; i < this.GetCount(); i++)
                     {
-                        this.셳(i).쪤((快)this);
-                        this.쀉(i, null);
+                        this.GetItem(i).ReleaseItemGlyphs((IGlyphStore)this);
+                        this.SetItem(i, null);
                     }
-                    this.뽔(limit, this.쓼() - limit);
+                    this.RemoveRange(limit, this.GetCount() - limit);
                 }
             }
         }
 
-        internal void Begin(另 renderer)
+        internal void Begin(RenderPass renderer)
         {
-            this.Cache = renderer.쪤();
+            this.Cache = renderer.GetScan();
             this.Cache.SwapPrimaryCollector(this);
         }
 
@@ -133,51 +133,51 @@ class 䋮 : 䑘, TextCollector
         /// forces a redraw; any other layout is flattened into a lightweight CellText that keeps
         /// only its column, position, flags and rendered text.
         /// </summary>
-        internal void AddLayout(另 renderer, 䪵 layout, bool insert)
+        internal void AddLayout(RenderPass renderer, CellTextLayout layout, bool insert)
         {
             // The layout is registered with the open cache before Prepare, so glyphs it produces
             // are tracked by this list. This requires that Begin has already been called.
             this.Cache.UseSource(layout);
-            layout.뽔(renderer);
-            䑘 element;
-            if (layout.윛())
+            layout.Measure(renderer);
+            ICellLayoutItem element;
+            if (layout.NeedsFullLayout())
             {
-                renderer.셳();
+                renderer.ReleaseSecondaryElement();
                 element = layout;
             }
             else
             {
                 RenderContext context = renderer.GetSelection();
-                䋮 text = new 䋮();
-                text.Column = layout.픿();
+                CellTextElement text = new CellTextElement();
+                text.Column = layout.GetCellColumn();
                 text.Left = ((LayoutElement)layout).GetLeft();
-                text.Width = ((LayoutElement)layout).삾();
-                text.Flags = layout.팠();
+                text.Width = ((LayoutElement)layout).GetWidth();
+                text.Flags = layout.GetStateFlags();
                 layout.CollectText(context, this.Cache, text);
                 element = text;
             }
             // Inserting at the renderer's index keeps the column order that Update depends on.
             // Elements at or past the insert limit are appended instead.
-            if (insert && element.쪤() < renderer.츭())
-                this.Insert(renderer.쳃(), element);
+            if (insert && element.GetItemColumn() < renderer.CurrentColumn())
+                this.Insert(renderer.NextSequence(), element);
             else
-                this.식(element);
+                this.Add(element);
         }
 
         /// <summary>
         /// Puts the element at index and moves the later ones up by one.
         /// </summary>
-        void Insert(int index, 䑘 element)
+        void Insert(int index, ICellLayoutItem element)
         {
-            this.식(element);
-            䑘[] items = this.쑇();
-            Array.Copy(items, index, items, index + 1, this.쓼() - 1 - index);
+            this.Add(element);
+            ICellLayoutItem[] items = this.GetItems();
+            Array.Copy(items, index, items, index + 1, this.GetCount() - 1 - index);
             items[index] = element;
         }
 
-        internal 䪵 CreateLayout(另 renderer, int row)
+        internal CellTextLayout CreateLayout(RenderPass renderer, int row)
         {
-            䪵 layout = renderer.쑇();
+            CellTextLayout layout = renderer.GetPrimaryElement();
             this.Cache.UseSource(layout);
             return layout;
         }
@@ -186,18 +186,18 @@ class 䋮 : 䑘, TextCollector
         /// Returns true as soon as any element reports a change. The remaining elements are skipped
         /// because the caller treats true as a reason to rebuild the row.
         /// </summary>
-        internal bool Refresh(另 renderer, int row, int top, int height)
+        internal bool Refresh(RenderPass renderer, int row, int top, int height)
         {
             bool changed = false;
 
-            ScanContext glyphCache = renderer.쪤();
+            ScanContext glyphCache = renderer.GetScan();
             // This list is the secondary store for the whole loop (its elements' glyphs live here,
             // while a rebuilt layout writes into the primary one), cleared after it even when the
             // loop exits early.
             glyphCache.UseSecondaryCollector(this);
-            for (int i = 0; i < this.쓼(); i++)
+            for (int i = 0; i < this.GetCount(); i++)
             {
-                if (this.셳(i).쪤(renderer, row, top, height))
+                if (this.GetItem(i).RefreshItem(renderer, row, top, height))
                 {
                     changed = true;
                     break;
@@ -210,31 +210,31 @@ class 䋮 : 䑘, TextCollector
 
         internal void Move(int dx, int dy)
         {
-            for (int i = 0; i < this.쓼(); i++)
-                this.셳(i).랒(dx, dy);
+            for (int i = 0; i < this.GetCount(); i++)
+                this.GetItem(i).MoveItem(dx, dy);
         }
 
         /// <summary>
         /// Draws the row and records the bounds of spilling text in the view's clip list, so
         /// neighbouring cells do not paint over it.
         /// </summary>
-        internal void Render(另 renderer, int top, int height)
+        internal void Render(RenderPass renderer, int top, int height)
         {
             this.Begin(renderer);
 
             RenderContext context = renderer.GetSelection();
-            䢖 clip = renderer.큌().풊();
-            坯 visible = renderer.폕();
+            GridlinesAppearance clip = renderer.GetOwner().GetGridlines();
+            AreaList visible = renderer.InvalidRanges();
 
-            bool draw = renderer.풊();
+            bool draw = renderer.IsFullRedraw();
             bool drawAll;
             int drawTop;
             // Row or column selections draw every element from the top of the band. Other kinds
             // draw only visible columns at the row's own top.
             switch(renderer.GetSelectionKind())
             {
-            case (룼)2:
-            case (룼)3:
+            case (RenderPassState)2:
+            case (RenderPassState)3:
                 drawAll = true;
                 drawTop = 0;
                 break;
@@ -244,23 +244,23 @@ class 䋮 : 䑘, TextCollector
                 break;
             }
 
-            for (int i =0; i < this.쓼(); i++)
+            for (int i =0; i < this.GetCount(); i++)
             {
-                䑘 element = this.셳(i);
-                if (element.찎())
+                ICellLayoutItem element = this.GetItem(i);
+                if (element.ItemSpills())
                 {
                     if (draw)
                     {
-                        element.쪤(context, this.Cache, drawTop, height);
+                        element.DrawItem(context, this.Cache, drawTop, height);
                     }
                     // The clip region is added even when drawing is off, because later cells still
                     // need to know about the overflow area.
-                    clip.뽔(renderer, element.쪤(top, height));
+                    clip.뽔(renderer, element.GetItemBounds(top, height));
                 }
                 else if (draw)
                 {
-                    if (drawAll || visible.뽔(renderer.CurrentRow(), element.쪤()))
-                        element.쪤(context, this.Cache, drawTop, height);
+                    if (drawAll || visible.Contains(renderer.CurrentRow(), element.GetItemColumn()))
+                        element.DrawItem(context, this.Cache, drawTop, height);
                 }
             }
 
@@ -269,60 +269,60 @@ class 䋮 : 䑘, TextCollector
 
         internal void Reset(int row)
         {
-            base.식();
+            base.RemoveAll();
             glyphs.ResetAllocation();
         }
 
-        bool 快.줺() { return true; }
-        int 䔍.줺() { return this.FirstColumn; }
-        int 䔍.짯() { return this.LastColumn; }
-        䑘 䔍.쪤() { return this.LastElement; }
-        int 䔍.쭙() { return this.쓼(); }
-        䑘 䔍.줺(int index) { return this.셳(index); }
+        bool IGlyphStore.KeepsGlyphs() { return true; }
+        int ICellBlock.GetFirstColumn() { return this.FirstColumn; }
+        int ICellBlock.GetLastColumn() { return this.LastColumn; }
+        ICellLayoutItem ICellBlock.GetLastElement() { return this.LastElement; }
+        int ICellBlock.GetCount() { return this.GetCount(); }
+        ICellLayoutItem ICellBlock.GetItem(int index) { return this.GetItem(index); }
 
         /// <summary>
         /// Reserves room in the shared array and returns the base slot. The entry is written at
         /// base plus offset, so a multi-glyph run shares one base index.
         /// </summary>
-        int 快.줺(ref CharacterInfo entry, int index, int offset)
+        int IGlyphStore.AddGlyph(ref CharacterInfo entry, int index, int offset)
         {
             int slot = glyphs.Resize(index, offset, offset + 1, this);
             glyphs[slot + offset] = entry;
             return slot;
         }
 
-        void 快.줺(int index, out CharacterInfo entry)
+        void IGlyphStore.GetGlyph(int index, out CharacterInfo entry)
         {
             entry = glyphs[index];
         }
 
-        void 快.줺(int index, out int codePoint, out double value)
+        void IGlyphStore.GetGlyph(int index, out int codePoint, out double value)
         {
             CharacterInfo[] items = glyphs.Items;
             codePoint = items[index].CodePoint;
             value = items[index].NumericValue;
         }
 
-        void 快.줺(int index, out ushort charValue, out double value)
+        void IGlyphStore.GetGlyph(int index, out ushort charValue, out double value)
         {
             CharacterInfo[] items = glyphs.Items;
             charValue = items[index].CharValue;
             value = items[index].NumericValue;
         }
 
-        void 快.줺(int index, out double value, out bool hasValue)
+        void IGlyphStore.GetWidth(int index, out double value, out bool hasValue)
         {
             CharacterInfo[] items = glyphs.Items;
             value = items[index].NumericValue;
             hasValue = items[index].IsNumeric();
         }
 
-        void 快.줺(int start, int count)
+        void IGlyphStore.ReleaseRun(int start, int count)
         {
             glyphs.Free(start, count);
         }
 
-        int 快.줺(ref int start, ref int count, CharacterInfo[] items, int offset, int length, ref int position, int first, int last)
+        int IGlyphStore.CopyRun(ref int start, ref int count, CharacterInfo[] items, int offset, int length, ref int position, int first, int last)
         {
             return glyphs.CopyBlock(ref start, ref count, items, offset, length, ref position, first, last, true);
         }
@@ -332,24 +332,24 @@ class 䋮 : 䑘, TextCollector
         /// glyphs into the new array. The start index is threaded through so each one continues
         /// where the previous stopped.
         /// </summary>
-        void 㡎.삾<TItem, TTag>(ref FreeListArray<TItem, TTag> table, TItem[] items, int start, int count, ref int position, int first, int last)
+        void IStorageRelocator.MoveItems<TItem, TTag>(ref FreeListArray<TItem, TTag> table, TItem[] items, int start, int count, ref int position, int first, int last)
         {
             CharacterInfo[] entries = (CharacterInfo[])(object)items;
-            for (int i = 0; i < this.쓼(); i++)
-                start = this.셳(i).쪤((快)this, entries, start, count, ref position, first, last);
+            for (int i = 0; i < this.GetCount(); i++)
+                start = this.GetItem(i).CopyItemGlyphs((IGlyphStore)this, entries, start, count, ref position, first, last);
 
-            start = this.Cache.GetSource().쪤((快)this, entries, start, count, ref position, first, last);
+            start = this.Cache.GetSource().CopyItemGlyphs((IGlyphStore)this, entries, start, count, ref position, first, last);
         }
 
-        void 䔍.Reset(int row) { this.Reset(row); }
-        void 䔍.줺(另 renderer) { this.Update(renderer); }
-        void 䔍.찎() { this.End(); }
-        䪵 䔍.줺(另 renderer, int row) { return this.CreateLayout(renderer, row); }
-        䪵.CellLayoutList 䔍.쳃() { return null; }
-        䋮.CellBlockList 䔍.쵸() { return this; }
-        void 䔍.줺(int dx, int dy) { this.Move(dx, dy); }
-        bool 䔍.줺(另 renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
-        void 䔍.줺(另 renderer, int top, int height) { this.Render(renderer, top, height); }
+        void ICellBlock.Reset(int row) { this.Reset(row); }
+        void ICellBlock.UpdateItems(RenderPass renderer) { this.Update(renderer); }
+        void ICellBlock.EndItems() { this.End(); }
+        CellTextLayout ICellBlock.CreateItemLayout(RenderPass renderer, int row) { return this.CreateLayout(renderer, row); }
+        CellTextLayout.CellLayoutList ICellBlock.AsLayoutList() { return null; }
+        CellTextElement.CellBlockList ICellBlock.AsBlockList() { return this; }
+        void ICellBlock.MoveItems(int dx, int dy) { this.Move(dx, dy); }
+        bool ICellBlock.RefreshItems(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+        void ICellBlock.RenderItems(RenderPass renderer, int top, int height) { this.Render(renderer, top, height); }
     }
 
     int column;
@@ -373,41 +373,41 @@ class 䋮 : 䑘, TextCollector
     internal bool SpillsLeft { get { return (this.Flags & 䭪.숨) != 0; } }
     internal bool SpillsRight { get { return (this.Flags & 䭪.셳) != 0; } }
     internal bool Clipped { get { return (this.Flags & 䭪.Clip) != 0; } set { this.Flags = value ? (this.Flags | 䭪.Clip) : (this.Flags & ~(䭪.Clip)); } }
-    internal 헹 GetBounds(int top, int height) { return new 헹(this.Left, top, this.Width, height); }
+    internal IntRect GetBounds(int top, int height) { return new IntRect(this.Left, top, this.Width, height); }
 
     /// <summary>
     /// For formula cells, re-evaluates the current value and lays its text out again. It returns
     /// true when the new text differs, so the whole row is redone, and otherwise returns true only
     /// if the renderer marks this row as changed.
     /// </summary>
-    internal bool Refresh(另 renderer, int row, int top, int height)
+    internal bool Refresh(RenderPass renderer, int row, int top, int height)
     {
         if (this.IsFormula)
         {
-            SpreadsheetGear.Advanced.Cells.IValue value = renderer.종()[row, this.Column];
+            SpreadsheetGear.Advanced.Cells.IValue value = renderer.GetValues()[row, this.Column];
             // Non-formula values, or a cell with no value, skip the rebuild and fall through to
             // the row-state check.
             if (value != null && value.HasFormula)
             {
                 SpreadsheetGear.IRange range = renderer.GetCellRange()[row, this.Column];
 
-                䪵 layout = renderer.쑇();
-                layout.뽔(row, this.Column);
+                CellTextLayout layout = renderer.GetPrimaryElement();
+                layout.SetCell(row, this.Column);
                 layout.SetBounds(this.Left, top, this.Width, height);
 
-                layout.뽔(renderer, range, value);
+                layout.ApplyAlignment(renderer, range, value);
 
-                layout.뽔(renderer, range);
+                layout.LayoutText(renderer, range);
 
                 // The rebuilt text's glyphs are in the primary store and this element's in the
                 // secondary one (this row's list); a mismatch means the text changed.
-                ScanContext cache = renderer.쪤();
-                快 primary = cache.GetPrimaryCollector(), secondary = cache.GetSecondaryCollector();
+                ScanContext cache = renderer.GetScan();
+                IGlyphStore primary = cache.GetPrimaryCollector(), secondary = cache.GetSecondaryCollector();
                 if (!layout.GetFirstSegment().Matches(primary, secondary, ref evaluator))
                     return true;
             }
         }
-        return renderer.쾗().InBand(row);
+        return renderer.GetInvalidationTracker().InBand(row);
     }
 
     internal virtual void Move(int dx, int dy)
@@ -431,15 +431,15 @@ class 䋮 : 䑘, TextCollector
         }
     }
 
-    int 䑘.쪤() { return this.Column; }
-    bool 䑘.쭙() { return this.HasOverflow; }
-    bool 䑘.찎() { return this.Spills; }
-    헹 䑘.쪤(int top, int height) { return this.GetBounds(top, height); }
-    bool 䑘.쪤(另 renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
-    void 䑘.랒(int dx, int dy) { this.Move(dx, dy); }
-    void 䑘.쪤(RenderContext context, ScanContext cache, int top, int height) { this.Draw(context, cache, top, height); }
-    void 䑘.쪤(快 store) { evaluator.ReleaseGlyphs(store); }
-    int 䑘.쪤(快 store, CharacterInfo[] items, int start, int count, ref int position, int first, int last) { return evaluator.CopyGlyphs(store, items, start, count, ref position, first, last); }
+    int ICellLayoutItem.GetItemColumn() { return this.Column; }
+    bool ICellLayoutItem.HasItemOverflow() { return this.HasOverflow; }
+    bool ICellLayoutItem.ItemSpills() { return this.Spills; }
+    IntRect ICellLayoutItem.GetItemBounds(int top, int height) { return this.GetBounds(top, height); }
+    bool ICellLayoutItem.RefreshItem(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+    void ICellLayoutItem.MoveItem(int dx, int dy) { this.Move(dx, dy); }
+    void ICellLayoutItem.DrawItem(RenderContext context, ScanContext cache, int top, int height) { this.Draw(context, cache, top, height); }
+    void ICellLayoutItem.ReleaseItemGlyphs(IGlyphStore store) { evaluator.ReleaseGlyphs(store); }
+    int ICellLayoutItem.CopyItemGlyphs(IGlyphStore store, CharacterInfo[] items, int start, int count, ref int position, int first, int last) { return evaluator.CopyGlyphs(store, items, start, count, ref position, first, last); }
 
     void TextCollector.Add(TextBlock.TextSegment segment, double offsetX, double offsetY, bool clip)
     {

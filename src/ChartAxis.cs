@@ -23,17 +23,17 @@ internal abstract class ChartAxis : IAxis
     {
         get
         {
-            if (!this.GetAxisUsage().식())
+            if (!this.GetAxisUsage().SupportsDropLines())
                 ChartHelper.ThrowInvalidForChartType();
             return this.GetOptions().GetAxisBetweenCategories();
         }
         set
         {
             this.CheckWrite();
-            if (!this.GetAxisUsage().식())
+            if (!this.GetAxisUsage().SupportsDropLines())
                 ChartHelper.ThrowInvalidForChartType();
             this.GetOptions().SetAxisBetweenCategories(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -59,7 +59,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetBaseUnit(value);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -73,7 +73,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetBaseUnitIsAuto(value);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -91,14 +91,14 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             ChartHelper.Validate(value);
-            if (!this.GetAxisUsage().쎒())
+            if (!this.GetAxisUsage().IsCategoryBased())
                 ChartHelper.ThrowInvalidForChartType();
             if (!this.GetAxisGroup(false).AreCategoriesClean())
                 ChartHelper.ThrowInvalidForAxisType();
             if (this.GetOptions().GetCategoryType() != value)
             {
                 this.GetOptions().SetCategoryType(value);
-                this.OnChanged(跛.CategoryType, 着.쀉 | 着.셳);
+                this.OnChanged(ChartChangeKind.CategoryType, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
             }
         }
     }
@@ -114,7 +114,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetCrosses(value);
-            this.OnChanged(跛.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Layout);
         }
     }
 
@@ -133,7 +133,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetCrossesAt(value, true);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -154,16 +154,16 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            if (!this.GetAxisUsage().삾())
+            if (!this.GetAxisUsage().HasChartGroups())
                 ChartHelper.ThrowInvalidForChartType();
             // Gridline changes notify only on an actual transition, so repeated sets are quiet.
             if (this.HasMajorGridlines != value)
             {
                 if (value)
-                    this.GetLines(瀮.쀉, true);
+                    this.GetLines(AxisLineKind.MajorGridlines, true);
                 else
-                    this.RemoveLines(瀮.쀉);
-                this.OnChanged(跛.Axis, 着.뽔);
+                    this.RemoveLines(AxisLineKind.MajorGridlines);
+                this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Appearance);
             }
         }
     }
@@ -177,15 +177,15 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            if (!this.GetAxisUsage().삾())
+            if (!this.GetAxisUsage().HasChartGroups())
                 ChartHelper.ThrowInvalidForChartType();
             if (this.HasMinorGridlines != value)
             {
                 if (value)
-                    this.GetLines(瀮.삾, true);
+                    this.GetLines(AxisLineKind.MinorGridlines, true);
                 else
-                    this.RemoveLines(瀮.삾);
-                this.OnChanged(跛.Axis, 着.뽔);
+                    this.RemoveLines(AxisLineKind.MinorGridlines);
+                this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Appearance);
             }
         }
     }
@@ -199,7 +199,7 @@ internal abstract class ChartAxis : IAxis
         set
         {
             this.CheckWrite();
-            if (!this.GetAxisUsage().쀉())
+            if (!this.GetAxisUsage().HasAxisTitles())
                 ChartHelper.ThrowInvalidForChartType();
             // Turning the title on creates it with default formatting, font and orientation;
             // turning it off detaches it.
@@ -209,7 +209,7 @@ internal abstract class ChartAxis : IAxis
                     this.EnsureTitle(true, true);
                 else
                     this.RemoveTitle();
-                this.OnChanged(跛.AxisTitle, 着.쀉 | 着.숨);
+                this.OnChanged(ChartChangeKind.AxisTitle, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
             }
         }
     }
@@ -224,7 +224,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetLogBase(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -247,7 +247,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             tickLabels.SetMajorTickMark(value);
-            this.OnChanged(跛.AxisPosition, 着.뽔);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -262,7 +262,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMajorUnit(value, true);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -276,7 +276,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMajorUnitIsAuto(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -292,7 +292,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetMajorUnitScale(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -307,7 +307,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMaximumScale(value, true);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -321,7 +321,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMaximumScaleIsAuto(value);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -336,7 +336,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinimumScale(value, true);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -350,7 +350,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinimumScaleIsAuto(value);
-            this.OnChanged(跛.AxisScale, 着.쀉 | 着.셳);
+            this.OnChanged(ChartChangeKind.AxisScale, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         }
     }
 
@@ -373,7 +373,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             tickLabels.SetMinorTickMark(value);
-            this.OnChanged(跛.AxisPosition, 着.뽔);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -388,7 +388,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinorUnit(value, true);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -402,7 +402,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetMinorUnitIsAuto(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -418,7 +418,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetMinorUnitScale(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -432,7 +432,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetReversePlotOrder(value);
-            this.OnChanged(跛.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Layout);
         }
     }
 
@@ -447,7 +447,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             this.GetOptions().SetScaleType(value);
-            this.OnChanged(跛.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Layout);
         }
     }
 
@@ -462,7 +462,7 @@ internal abstract class ChartAxis : IAxis
             this.CheckWrite();
             ChartHelper.Validate(value);
             tickLabels.SetPosition(value);
-            this.OnChanged(跛.AxisPosition, 着.쀉);
+            this.OnChanged(ChartChangeKind.AxisPosition, ModifyTypeInternal.Layout);
         }
     }
 
@@ -485,7 +485,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetTickLabelSpacing(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -499,7 +499,7 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetTickLabelSpacingIsAuto(value);
-            this.OnChanged(跛.Axis, 着.쀉);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
         }
     }
 
@@ -513,18 +513,18 @@ internal abstract class ChartAxis : IAxis
         {
             this.CheckWrite();
             this.GetOptions().SetTickMarkSpacing(value);
-            this.OnChanged(跛.Axis, 着.뽔);
+            this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Appearance);
         }
     }
 
     internal int GetAxisGroupIndex() { return owner.GetIndex(); }
-    internal 沥 GetChart() { return owner.GetChart(); }
+    internal ChartImpl GetChart() { return owner.GetChart(); }
     internal ChartGroup GetChartGroup() { return owner.GetChartGroup(); }
     internal ChartGroup.ChartGroupCollection GetChartGroups() { return owner.GetChartGroups(); }
     /// <summary>
     /// Owner accessors. Callers must not use them after Detach, which clears owner.
     /// </summary>
-    internal 沥.ChartTypeState.AxisUsage GetAxisUsage() { return owner.GetAxisUsage(); }
+    internal ChartImpl.ChartTypeState.AxisUsage GetAxisUsage() { return owner.GetAxisUsage(); }
     internal ChartLayout.AxisGroup2 GetAxisGroup(bool create) { return owner.GetAxisGroupData(create); }
     internal bool IsView3DRightAngle() { return this.GetChart().IsView3DRightAngle(); }
 
@@ -546,11 +546,11 @@ internal abstract class ChartAxis : IAxis
     /// <summary>
     /// A date kind is downgraded to plain category when the axis group no longer holds time data.
     /// </summary>
-    internal 鐽 GetAxisKind()
+    internal AxisScaleKind GetAxisKind()
     {
-        鐽 kind = this.GetOptions().GetKind();
-        if (kind == 鐽.삾 && !this.GetAxisGroup(false).HasCategoryScale())
-            kind = 鐽.뽔;
+        AxisScaleKind kind = this.GetOptions().GetKind();
+        if (kind == AxisScaleKind.TimeCategory && !this.GetAxisGroup(false).HasCategoryScale())
+            kind = AxisScaleKind.Category;
         return kind;
     }
 
@@ -575,7 +575,7 @@ internal abstract class ChartAxis : IAxis
     {
         tickLabels.ApplyFont(font);
         if (axisTitle != null)
-            axisTitle.뽔(font);
+            axisTitle.ApplyRunFormat(font);
     }
 
     internal void EnsureTitleFont()
@@ -589,7 +589,7 @@ internal abstract class ChartAxis : IAxis
         tickLabels.ResetText();
         if (axisTitle != null)
         {
-            ((龍)axisTitle).숨();
+            ((ChartTextLabel)axisTitle).ResetLabelText();
             axisTitle.EnsureFont();
         }
     }
@@ -600,38 +600,38 @@ internal abstract class ChartAxis : IAxis
     internal virtual void Detach(Worksheet context)
     {
         tickLabels.Detach(context);
-        this.RemoveLines(瀮.쀉);
-        this.RemoveLines(瀮.삾);
+        this.RemoveLines(AxisLineKind.MajorGridlines);
+        this.RemoveLines(AxisLineKind.MinorGridlines);
         this.RemoveTitle();
         owner = null;
         format = null;
         tickLabels = null;
     }
 
-    internal void Apply(壔.䳏 source)
+    internal void Apply(FormulaCore.FormulaAdjuster source)
     {
         tickLabels.Apply(source);
         if (axisTitle != null)
-            axisTitle.뽔(source);
+            axisTitle.UpdateReferences(source);
     }
 
     internal void Refresh()
     {
         tickLabels.Refresh();
         if (axisTitle != null)
-            axisTitle.쓼();
+            axisTitle.ActivateSeries();
     }
 
     internal void Update()
     {
         tickLabels.Update();
         if (axisTitle != null)
-            axisTitle.쑇();
+            axisTitle.DeactivateSeries();
     }
 
     internal bool IsVertical()
     {
-        return this.IsVertical(this.GetAxisUsage().쓼());
+        return this.IsVertical(this.GetAxisUsage().IsHorizontal());
     }
 
     internal bool IsVertical(bool horizontalBars)
@@ -645,13 +645,13 @@ internal abstract class ChartAxis : IAxis
         }
     }
 
-    internal LinesFormat GetLines(瀮 which, bool initialize)
+    internal LinesFormat GetLines(AxisLineKind which, bool initialize)
     {
         switch (which)
         {
-            case 瀮.뽔:
+            case AxisLineKind.AxisLine:
                 return format;
-            case 瀮.쀉:
+            case AxisLineKind.MajorGridlines:
                 if (majorGridlines == null)
                 {
                     majorGridlines = new LinesFormat(this.GetChart());
@@ -659,7 +659,7 @@ internal abstract class ChartAxis : IAxis
                         majorGridlines.Reset();
                 }
                 return majorGridlines;
-            case 瀮.삾:
+            case AxisLineKind.MinorGridlines:
                 if (minorGridlines == null)
                 {
                     minorGridlines = new LinesFormat(this.GetChart());
@@ -672,18 +672,18 @@ internal abstract class ChartAxis : IAxis
         }
     }
 
-    internal void RemoveLines(瀮 which)
+    internal void RemoveLines(AxisLineKind which)
     {
         switch (which)
         {
-            case 瀮.쀉:
+            case AxisLineKind.MajorGridlines:
                 if (majorGridlines != null)
                 {
                     majorGridlines.Dispose();
                     majorGridlines = null;
                 }
                 break;
-            case 瀮.삾:
+            case AxisLineKind.MinorGridlines:
                 if (minorGridlines != null)
                 {
                     minorGridlines.Dispose();
@@ -709,20 +709,20 @@ internal abstract class ChartAxis : IAxis
     /// Gridlines and title are created or removed to mirror the source exactly. Passing false
     /// leaves their defaults unapplied, because the source format overwrites them.
     /// </summary>
-    internal void CopyFrom(ChartAxis source, 壔.䶄 context)
+    internal void CopyFrom(ChartAxis source, FormulaCore.CopyContext context)
     {
         format.CopyFrom(source.format);
         if (source.majorGridlines != null)
-            this.GetLines(瀮.쀉, false).CopyFrom(source.majorGridlines);
+            this.GetLines(AxisLineKind.MajorGridlines, false).CopyFrom(source.majorGridlines);
         else
-            this.RemoveLines(瀮.쀉);
+            this.RemoveLines(AxisLineKind.MajorGridlines);
         if (source.minorGridlines != null)
-            this.GetLines(瀮.삾, false).CopyFrom(source.minorGridlines);
+            this.GetLines(AxisLineKind.MinorGridlines, false).CopyFrom(source.minorGridlines);
         else
-            this.RemoveLines(瀮.삾);
+            this.RemoveLines(AxisLineKind.MinorGridlines);
         tickLabels.CopyFrom(source.tickLabels, context);
         if (source.axisTitle != null)
-            this.EnsureTitle(false, false).뽔((龍)source.axisTitle, context);
+            this.EnsureTitle(false, false).CopyFrom((ChartTextLabel)source.axisTitle, context);
         else
             this.RemoveTitle();
     }
@@ -750,7 +750,7 @@ internal abstract class ChartAxis : IAxis
                 case ChartType.Radar:
                 case ChartType.RadarFilled:
                 case ChartType.RadarMarkers:
-                    this.GetLines(瀮.쀉, true);
+                    this.GetLines(AxisLineKind.MajorGridlines, true);
                     break;
                 default:
                     if (this.GetAxisGroupIndex() == 1)
@@ -798,14 +798,14 @@ internal abstract class ChartAxis : IAxis
     internal void Write(XmlPartWriter writer)
     {
         AxisElementKind kind = this.GetElementKind();
-        簳 flags = this.GetElementFlags(kind);
+        AxisChildElements flags = this.GetElementFlags(kind);
         ChartAxis crossAxis = this.GetCrossingAxis();
         // Crossing settings are written on this axis but read from the crossing axis's options,
         // because the crosses value describes where the other axis meets this one.
         ChartAxis.AxisOptions crossOptions = crossAxis.GetOptions();
         string elementName = this.GetElementName(kind);
-        bool hasTimeUnits = (flags & 簳.줺) != 0;
-        bool hasUnits = (flags & 簳.쓼) != 0;
+        bool hasTimeUnits = (flags & AxisChildElements.TimeUnits) != 0;
+        bool hasUnits = (flags & AxisChildElements.Units) != 0;
         bool visible = this.IsVisible();
 
         writer.WriteStartElement("c", elementName);
@@ -819,7 +819,7 @@ internal abstract class ChartAxis : IAxis
         if (minorGridlines != null)
             minorGridlines.Write(writer, "minorGridlines");
         if (axisTitle != null)
-            axisTitle.삾(writer);
+            axisTitle.WriteTitle(writer);
 
         tickLabels.GetSeries().WriteNumberFormat(writer, false, false);
 
@@ -853,7 +853,7 @@ internal abstract class ChartAxis : IAxis
 
         writer.WriteCountValElement("c", "crossAx", crossAxis.GetAxisId());
 
-        if ((flags & 簳.삾) != 0)
+        if ((flags & AxisChildElements.Crosses) != 0)
         {
             string crosses = null;
             double crossesAt = 0;
@@ -881,26 +881,26 @@ internal abstract class ChartAxis : IAxis
             else
                 writer.WriteDoubleValElement("c", "crossesAt", crossesAt);
         }
-        if ((flags & 簳.셳) != 0)
+        if ((flags & AxisChildElements.CrossBetween) != 0)
         {
             bool between = crossOptions.GetCrossBetween();
             writer.WriteValElement("c", "crossBetween", between ? "between" : "midCat");
         }
-        if ((flags & 簳.쀉) != 0)
+        if ((flags & AxisChildElements.Auto) != 0)
         {
             writer.WriteExplicitBoolElement("c", "auto", this.GetOptions().GetCategoryType() == CategoryType.AutomaticScale);
         }
-        if ((flags & 簳.식) != 0)
+        if ((flags & AxisChildElements.LabelAlignment) != 0)
         {
             writer.WriteValElement("c", "lblAlgn", "ctr");
         }
-        if ((flags & 簳.쎒) != 0)
+        if ((flags & AxisChildElements.LabelOffset) != 0)
         {
             // Label offset is always written as 100 and alignment always as centred; neither is
             // modelled on the axis.
             writer.WriteNumberValElement("c", "lblOffset", 100);
         }
-        if ((flags & 簳.종) != 0)
+        if ((flags & AxisChildElements.TickSkip) != 0)
         {
             if (!this.GetOptions().GetTickLabelSpacingIsAuto())
                 writer.WriteNumberValElement("c", "tickLblSkip", this.GetOptions().GetTickLabelSpacing());
@@ -931,18 +931,18 @@ internal abstract class ChartAxis : IAxis
         scalingReader.Element.ReadElement(new SimpleCallback(scalingReader.ReadElement));
     }
 
-    private void WriteScaling(XmlPartWriter writer, 簳 flags)
+    private void WriteScaling(XmlPartWriter writer, AxisChildElements flags)
     {
         writer.WriteStartElement("c", "scaling");
 
-        if ((flags & 簳.쑇) != 0 && this.GetOptions().GetScaleType() == ScaleType.Logarithmic)
+        if ((flags & AxisChildElements.LogBase) != 0 && this.GetOptions().GetScaleType() == ScaleType.Logarithmic)
         {
             writer.WriteDoubleValElement("c", "logBase", this.GetOptions().GetLogBase());
         }
 
         writer.WriteValElement("c", "orientation", this.GetOptions().GetReversePlotOrder() ? "maxMin" : "minMax");
 
-        if ((flags & 簳.얱) != 0)
+        if ((flags & AxisChildElements.MinMax) != 0)
         {
             if (!this.GetOptions().GetMaximumScaleIsAuto())
                 writer.WriteDoubleValElement("c", "max", this.GetOptions().GetMaximumScale());
@@ -1047,13 +1047,13 @@ internal abstract class ChartAxis : IAxis
         string position;
         switch (this.GetAxisPosition())
         {
-            case 烣.뽔:
+            case AxisSide.Left:
                 position = "l";
                 break;
-            case 烣.쀉:
+            case AxisSide.Top:
                 position = "t";
                 break;
-            case 烣.삾:
+            case AxisSide.Right:
                 position = "r";
                 break;
             default:
@@ -1063,24 +1063,24 @@ internal abstract class ChartAxis : IAxis
         writer.WriteValElement("c", "axPos", position);
     }
 
-    internal 簳 GetElementFlags(AxisElementKind kind)
+    internal AxisChildElements GetElementFlags(AxisElementKind kind)
     {
         // Every kind gets the common flags. Each element kind then adds the child elements its
         // schema allows, and Write emits only the children whose flag is set.
-        簳 flags = 簳.윛 | 簳.쟐 | 簳.짯;
+        AxisChildElements flags = AxisChildElements.윛 | AxisChildElements.쟐 | AxisChildElements.짯;
         switch (kind)
         {
             case AxisElementKind.CatAx:
-                flags |= 簳.쀉 | 簳.삾 | 簳.식 | 簳.쎒 | 簳.왦 | 簳.종;
+                flags |= AxisChildElements.Auto | AxisChildElements.Crosses | AxisChildElements.LabelAlignment | AxisChildElements.LabelOffset | AxisChildElements.왦 | AxisChildElements.TickSkip;
                 break;
             case AxisElementKind.DateAx:
-                flags |= 簳.쀉 | 簳.삾 | 簳.쎒 | 簳.쓼 | 簳.얱 | 簳.줺;
+                flags |= AxisChildElements.Auto | AxisChildElements.Crosses | AxisChildElements.LabelOffset | AxisChildElements.Units | AxisChildElements.MinMax | AxisChildElements.TimeUnits;
                 break;
             case AxisElementKind.SerAx:
-                flags |= 簳.종;
+                flags |= AxisChildElements.TickSkip;
                 break;
             case AxisElementKind.ValAx:
-                flags |= 簳.삾 | 簳.셳 | 簳.숨 | 簳.쑇 | 簳.쓼 | 簳.얱;
+                flags |= AxisChildElements.Crosses | AxisChildElements.CrossBetween | AxisChildElements.숨 | AxisChildElements.LogBase | AxisChildElements.Units | AxisChildElements.MinMax;
                 break;
         }
         return flags;
@@ -1105,9 +1105,9 @@ internal abstract class ChartAxis : IAxis
         // ApplyChartType has settled the options.
         switch (this.GetOptions().GetKind())
         {
-            case 鐽.쀉:
+            case AxisScaleKind.Value:
                 return AxisElementKind.ValAx;
-            case 鐽.삾:
+            case AxisScaleKind.TimeCategory:
                 return AxisElementKind.DateAx;
             default:
                 return AxisElementKind.CatAx;
@@ -1153,7 +1153,7 @@ internal abstract class ChartAxis : IAxis
     /// axis's plot order swaps minimum and maximum, so Maximum on a reversed axis lands at the
     /// minimum side.
     /// </summary>
-    private 烣 GetAxisPosition()
+    private AxisSide GetAxisPosition()
     {
         ChartAxis.AxisOptions crossOptions = this.GetCrossingAxis().GetOptions();
         bool atMaximum = crossOptions.GetCrosses() == AxisCrosses.Maximum;
@@ -1161,11 +1161,11 @@ internal abstract class ChartAxis : IAxis
             atMaximum = !atMaximum;
 
         if (this.IsVertical())
-            return atMaximum ? 烣.삾 : 烣.뽔;
+            return atMaximum ? AxisSide.Right : AxisSide.Left;
         else if (atMaximum)
-            return 烣.쀉;
+            return AxisSide.Top;
         else
-            return 烣.셳;
+            return AxisSide.Bottom;
     }
 
     /// <summary>
@@ -1183,18 +1183,18 @@ internal abstract class ChartAxis : IAxis
         this.GetOptions().Save(writer);
         tickLabels.Save(writer);
 
-        this.WriteLinesHeader(writer, 瀮.뽔);
+        this.WriteLinesHeader(writer, AxisLineKind.AxisLine);
         format.WriteBiff(writer);
 
         if (majorGridlines != null)
         {
-            this.WriteLinesHeader(writer, 瀮.쀉);
+            this.WriteLinesHeader(writer, AxisLineKind.MajorGridlines);
             majorGridlines.WriteBiff(writer);
         }
 
         if (minorGridlines != null)
         {
-            this.WriteLinesHeader(writer, 瀮.삾);
+            this.WriteLinesHeader(writer, AxisLineKind.MinorGridlines);
             minorGridlines.WriteBiff(writer);
         }
 
@@ -1203,12 +1203,12 @@ internal abstract class ChartAxis : IAxis
             switch (this.Type)
             {
                 case AxisType.Category:
-                    this.WriteLinesHeader(writer, 瀮.셳);
-                    this.GetChart().GetBackWall().셳().Write(writer);
+                    this.WriteLinesHeader(writer, AxisLineKind.WallsAndFloor);
+                    this.GetChart().GetBackWall().GetFormat().Write(writer);
                     break;
                 case AxisType.Value:
-                    this.WriteLinesHeader(writer, 瀮.셳);
-                    this.GetChart().GetFloor().셳().Write(writer);
+                    this.WriteLinesHeader(writer, AxisLineKind.WallsAndFloor);
+                    this.GetChart().GetFloor().GetFormat().Write(writer);
                     break;
             }
         }
@@ -1220,20 +1220,20 @@ internal abstract class ChartAxis : IAxis
     {
         if (axisTitle != null)
         {
-            邴 kind;
+            TextLinkTarget kind;
             switch (this.Type)
             {
                 case AxisType.Value:
-                    kind = 邴.삾;
+                    kind = TextLinkTarget.ValueAxisTitle;
                     break;
                 case AxisType.Series:
-                    kind = 邴.식;
+                    kind = TextLinkTarget.SeriesAxisTitle;
                     break;
                 default:
-                    kind = 邴.셳;
+                    kind = TextLinkTarget.CategoryAxisTitle;
                     break;
             }
-            axisTitle.얱().WriteBiff(writer, kind, 0, 0);
+            axisTitle.GetFormat().WriteBiff(writer, kind, 0, 0);
         }
     }
 
@@ -1243,19 +1243,19 @@ internal abstract class ChartAxis : IAxis
     /// </summary>
     private void CheckRead(bool isAuto)
     {
-        this.GetChart().쪤();
+        this.GetChart().CheckReadable();
         if (isAuto)
-            this.GetChart().뽔(竉.뽔);
+            this.GetChart().FireChanged(ChartRefreshReason.뽔);
     }
 
     private void CheckWrite()
     {
-        this.GetChart().짯();
+        this.GetChart().CheckWritable();
     }
 
-    private void OnChanged(跛 change, 着 flags)
+    private void OnChanged(ChartChangeKind change, ModifyTypeInternal flags)
     {
-        this.GetChart().뽔(change, flags);
+        this.GetChart().NotifyChanged(change, flags);
     }
 
     /// <summary>
@@ -1286,12 +1286,12 @@ internal abstract class ChartAxis : IAxis
     {
         if (axisTitle != null)
         {
-            axisTitle.槑(this.GetChart().쾗());
+            axisTitle.Destroy(this.GetChart().GetSheet());
             axisTitle = null;
         }
     }
 
-    private void WriteLinesHeader(BiffRecordStream writer, 瀮 which)
+    private void WriteLinesHeader(BiffRecordStream writer, AxisLineKind which)
     {
         writer.BeginRecord(BiffRecordStream.RecordType.AxisLine);
         ((BiffStreamBase)writer).WriteUInt16((int)which);
@@ -1334,7 +1334,7 @@ internal abstract class ChartAxis : IAxis
             this.ReleaseValueOptions();
         }
 
-        internal void CopyFrom(ChartAxis.CategoryAxis source, 壔.䶄 context)
+        internal void CopyFrom(ChartAxis.CategoryAxis source, FormulaCore.CopyContext context)
         {
             base.CopyFrom(source, context);
             if (source.valueOptions != null)
@@ -1434,7 +1434,7 @@ internal abstract class ChartAxis : IAxis
             this.ReleaseOptions();
         }
 
-        internal void CopyFrom(ChartAxis.ValueAxis source, 壔.䶄 context)
+        internal void CopyFrom(ChartAxis.ValueAxis source, FormulaCore.CopyContext context)
         {
             base.CopyFrom(source, context);
             options.CopyFrom(source.options);
@@ -1487,7 +1487,7 @@ internal abstract class ChartAxis : IAxis
             this.ReleaseOptions();
         }
 
-        internal void CopyFrom(ChartAxis.SeriesAxis source, 壔.䶄 context)
+        internal void CopyFrom(ChartAxis.SeriesAxis source, FormulaCore.CopyContext context)
         {
             base.CopyFrom(source, context);
             options.CopyFrom(source.options);
@@ -1524,7 +1524,7 @@ internal abstract class ChartAxis : IAxis
 
         internal abstract double GetCategoryOffset();
 
-        internal abstract 鐽 GetKind();
+        internal abstract AxisScaleKind GetKind();
 
         internal abstract void ApplyChartType(ChartType chartType);
 
@@ -1549,7 +1549,7 @@ internal abstract class ChartAxis : IAxis
         internal virtual CategoryType GetCategoryType() { ChartHelper.ThrowInvalidForAxisType(); return CategoryType.AutomaticScale; }
         internal virtual void SetCategoryType(CategoryType value) { ChartHelper.ThrowInvalidForAxisType(); }
 
-        internal 沥 GetChart()
+        internal ChartImpl GetChart()
         {
             return axis.GetChart();
         }
@@ -1559,7 +1559,7 @@ internal abstract class ChartAxis : IAxis
             return axis.GetChartGroups();
         }
 
-        internal 沥.ChartTypeState.AxisUsage GetAxisUsage()
+        internal ChartImpl.ChartTypeState.AxisUsage GetAxisUsage()
         {
             return axis.GetAxisUsage();
         }
@@ -1743,9 +1743,9 @@ internal abstract class ChartAxis : IAxis
                 return 0.5;
             }
 
-            internal override 鐽 GetKind()
+            internal override AxisScaleKind GetKind()
             {
-                return 鐽.뽔;
+                return AxisScaleKind.Category;
             }
 
             internal override void Detach()
@@ -2017,10 +2017,10 @@ internal abstract class ChartAxis : IAxis
                     minorUnitIsAuto = false;
                 }
 
-                internal override 鐽 GetKind()
+                internal override AxisScaleKind GetKind()
                 {
                     if (this.IsTimeScale())
-                        return 鐽.삾;
+                        return AxisScaleKind.TimeCategory;
                     return base.GetKind();
                 }
 
@@ -2325,7 +2325,7 @@ internal abstract class ChartAxis : IAxis
                         }
 
                         // month is zero-based here, so 1 is added to get a calendar month.
-                        int serial = 浕.뽔(year, month + 1, 1, this.GetChart().턁().Date1904, true);
+                        int serial = DateSerial.FromDate(year, month + 1, 1, this.GetChart().GetWorkbook().Date1904, true);
                         if (serial != -1)
                             value = serial;
                     }
@@ -2342,15 +2342,15 @@ internal abstract class ChartAxis : IAxis
                 {
                     if (unit == TimeUnit.Months || unit == TimeUnit.Years)
                     {
-                        bool date1904 = this.GetChart().턁().Date1904;
-                        if (浕.삾(value, date1904))
+                        bool date1904 = this.GetChart().GetWorkbook().Date1904;
+                        if (DateSerial.IsValid(value, date1904))
                         {
-                            浕 date = default(浕);
-                            date.숨(value, date1904);
-                            int years = Math.Max(0, date.식() - 1900);
+                            DateSerial date = default(DateSerial);
+                            date.SplitToMillisecond(value, date1904);
+                            int years = Math.Max(0, date.GetYear() - 1900);
                             if (unit == TimeUnit.Months)
                             {
-                                int month = date.쟐();
+                                int month = date.GetMonth();
                                 value = years * 12 + (month - 1);
                             }
                             else
@@ -2403,8 +2403,8 @@ internal abstract class ChartAxis : IAxis
             {
                 // Percent-usage axes take the chart's percent format instead of the axis group
                 // default.
-                if (this.GetUsageKind() == 魏.쀉)
-                    return this.GetChart().얱();
+                if (this.GetUsageKind() == AxisSetKind.Stacked100)
+                    return this.GetChart().GetPercentFormat();
 
                 return base.GetDefaultNumberFormat();
             }
@@ -2521,9 +2521,9 @@ internal abstract class ChartAxis : IAxis
                 return double.MaxValue;
             }
 
-            internal override 鐽 GetKind()
+            internal override AxisScaleKind GetKind()
             {
-                return 鐽.쀉;
+                return AxisScaleKind.Value;
             }
 
             internal override void Detach()
@@ -2633,7 +2633,7 @@ internal abstract class ChartAxis : IAxis
                 writer.BeginRecord(BiffRecordStream.RecordType.ValueRange);
 
                 bool logarithmic = this.GetScaleType() == ScaleType.Logarithmic;
-                bool percent = this.GetUsageKind() == 魏.쀉;
+                bool percent = this.GetUsageKind() == AxisSetKind.Stacked100;
                 bool rightAngle = base.IsView3DRightAngle();
                 bool autoCrossesAt = true;
                 bool crossesAtMaximum = false;
@@ -2778,9 +2778,9 @@ internal abstract class ChartAxis : IAxis
                 minorUnitIsAuto = false;
             }
 
-            private 魏 GetUsageKind()
+            private AxisSetKind GetUsageKind()
             {
-                return this.GetAxisUsage().뽔();
+                return this.GetAxisUsage().GetLayout();
             }
 
             /// <summary>
@@ -2828,7 +2828,7 @@ internal abstract class ChartAxis : IAxis
         private TickMark majorTickMark;
         private TickMark minorTickMark;
         private TickLabelPosition position;
-        private 餰 flags;
+        private TickLabelFlags flags;
 
         public IFont Font { get { return format.Font; } }
 
@@ -2837,13 +2837,13 @@ internal abstract class ChartAxis : IAxis
             get
             {
                 this.CheckRead();
-                return this.GetChart().뽔(this.GetNumberFormat(), false).ToString();
+                return this.GetChart().GetFormatCode(this.GetNumberFormat(), false).ToString();
             }
             set
             {
                 this.CheckWrite();
-                this.GetSeries().SetNumberFormat(this.GetChart().뽔(value));
-                this.OnChanged(跛.Axis, 着.쀉);
+                this.GetSeries().SetNumberFormat(this.GetChart().GetFormat(value));
+                this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
             }
         }
 
@@ -2864,8 +2864,8 @@ internal abstract class ChartAxis : IAxis
                     if (value)
                         this.GetSeries().SetNumberFormat((NumberFormat)null);
                     else
-                        this.GetSeries().SetNumberFormat(this.GetChart().뽔(this.GetDefaultNumberFormat()));
-                    this.OnChanged(跛.Axis, 着.쀉);
+                        this.GetSeries().SetNumberFormat(this.GetChart().InternFormat(this.GetDefaultNumberFormat()));
+                    this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
                 }
             }
         }
@@ -2888,7 +2888,7 @@ internal abstract class ChartAxis : IAxis
                     orientation = 0;
                 ChartHelper.CheckOrientation(orientation);
                 format.Rotation = orientation;
-                this.OnChanged(跛.Axis, 着.쀉);
+                this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout);
             }
         }
 
@@ -2919,20 +2919,20 @@ internal abstract class ChartAxis : IAxis
         bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool value) { return false; }
         bool DataLabelFormat.IDataLabelOptions.HasManualLayout { get { return false; } }
         bool DataLabelFormat.IDataLabelOptions.AlwaysWriteRotation { get { return true; } }
-        void DataLabelFormat.IDataLabelOptions.OnTextChanged() { this.OnChanged(跛.Axis, 着.쀉); }
+        void DataLabelFormat.IDataLabelOptions.OnTextChanged() { this.OnChanged(ChartChangeKind.Axis, ModifyTypeInternal.Layout); }
         void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord font) { }
 
-        internal bool IsAutoOrientation() { return (flags & 餰.셳) != 0; }
+        internal bool IsAutoOrientation() { return (flags & TickLabelFlags.AutoRotation) != 0; }
 
         internal void SetAutoOrientation(bool value)
         {
             if (value)
-                flags |= 餰.셳;
+                flags |= TickLabelFlags.AutoRotation;
             else
-                flags &= ~餰.셳;
+                flags &= ~TickLabelFlags.AutoRotation;
         }
 
-        internal 沥 GetChart() { return axis.GetChart(); }
+        internal ChartImpl GetChart() { return axis.GetChart(); }
         internal ChartSeries GetSeries() { return format.Series; }
         internal AxisType GetAxisType() { return axis.Type; }
 
@@ -2962,7 +2962,7 @@ internal abstract class ChartAxis : IAxis
             format = null;
         }
 
-        internal void Apply(壔.䳏 source)
+        internal void Apply(FormulaCore.FormulaAdjuster source)
         {
             format.UpdateReferences(source);
         }
@@ -2977,7 +2977,7 @@ internal abstract class ChartAxis : IAxis
             format.DeactivateSeries();
         }
 
-        internal void CopyFrom(ChartAxis.TickLabelSet source, 壔.䶄 context)
+        internal void CopyFrom(ChartAxis.TickLabelSet source, FormulaCore.CopyContext context)
         {
             flags = source.flags;
             majorTickMark = source.majorTickMark;
@@ -2991,7 +2991,7 @@ internal abstract class ChartAxis : IAxis
             majorTickMark = TickMark.Cross;
             minorTickMark = TickMark.None;
             position = TickLabelPosition.NextToAxis;
-            flags = 餰.셳;
+            flags = TickLabelFlags.AutoRotation;
             format.SetDefaults(false);
         }
 
@@ -3020,9 +3020,9 @@ internal abstract class ChartAxis : IAxis
             format.SetStyleIndex((ushort)((BiffStreamBase)reader).ReadByte());
             reader.Skip(4);
             reader.Skip(16);
-            flags = (餰)((BiffStreamBase)reader).ReadUInt16();
-            format.SetVisible((flags & 餰.뽔) != 0);
-            format.SetOverlay((flags & 餰.쀉) != 0);
+            flags = (TickLabelFlags)((BiffStreamBase)reader).ReadUInt16();
+            format.SetVisible((flags & TickLabelFlags.AutoColor) != 0);
+            format.SetOverlay((flags & TickLabelFlags.AutoMode) != 0);
             format.TextColor = ((BiffStreamBase)reader).ReadColor().ToArgb();
             format.RawRotation = ((BiffStreamBase)reader).ReadUInt16();
             if (format.IsVisible())
@@ -3043,9 +3043,9 @@ internal abstract class ChartAxis : IAxis
 
             // The two colour-auto bits are computed by the format writer, so they are cleared from
             // the saved flags.
-            餰 savedFlags = flags;
-            savedFlags &= ~餰.뽔;
-            savedFlags &= ~餰.쀉;
+            TickLabelFlags savedFlags = flags;
+            savedFlags &= ~TickLabelFlags.AutoColor;
+            savedFlags &= ~TickLabelFlags.AutoMode;
 
             writer.WriteByte((int)(byte)majorTickMark);
             writer.WriteByte((int)(byte)minorTickMark);
@@ -3063,17 +3063,17 @@ internal abstract class ChartAxis : IAxis
 
         private void CheckRead()
         {
-            this.GetChart().쪤();
+            this.GetChart().CheckReadable();
         }
 
         private void CheckWrite()
         {
-            this.GetChart().짯();
+            this.GetChart().CheckWritable();
         }
 
-        private void OnChanged(跛 change, 着 changeFlags)
+        private void OnChanged(ChartChangeKind change, ModifyTypeInternal changeFlags)
         {
-            this.GetChart().뽔(change, changeFlags);
+            this.GetChart().NotifyChanged(change, changeFlags);
         }
 
         internal TickLabelSet(ChartAxis axis)
@@ -3083,42 +3083,42 @@ internal abstract class ChartAxis : IAxis
         }
     }
 
-    internal class AxisTitleElement : 龍, IAxisTitle
+    internal class AxisTitleElement : ChartTextLabel, IAxisTitle
     {
         private ChartAxis axis;
 
         public IFont Font
         {
-            get { return this.얱().Font; }
+            get { return this.GetFormat().Font; }
         }
 
         public IChartFormat Format
         {
-            get { return this.쵸(); }
+            get { return this.GetChartFormat(); }
         }
 
         public bool IncludeInLayout
         {
-            get { return this.윛().IsOverlay; }
-            set { this.윛().IsOverlay = value; }
+            get { return this.GetLayout().IsOverlay; }
+            set { this.GetLayout().IsOverlay = value; }
         }
 
         public double Left
         {
-            get { return this.윛().OffsetX; }
-            set { this.윛().OffsetX = value; }
+            get { return this.GetLayout().OffsetX; }
+            set { this.GetLayout().OffsetX = value; }
         }
 
         public int Orientation
         {
-            get { return this.왦(); }
-            set { base.뽔(value); }
+            get { return this.GetTextRotation(); }
+            set { base.SetTextRotation(value); }
         }
 
         public ChartElementPosition Position
         {
-            get { return this.윛().Position; }
-            set { this.윛().Position = value; }
+            get { return this.GetLayout().Position; }
+            set { this.GetLayout().Position = value; }
         }
 
         /// <summary>
@@ -3127,11 +3127,11 @@ internal abstract class ChartAxis : IAxis
         /// </summary>
         public string Text
         {
-            get { return base.쀉(false); }
+            get { return base.GetText(false); }
             set
             {
                 if (value != null && value.Length > 0)
-                    this.쀉(value);
+                    this.SetLabelText(value);
                 else
                     axis.HasTitle = false;
             }
@@ -3139,20 +3139,20 @@ internal abstract class ChartAxis : IAxis
 
         public double Top
         {
-            get { return this.윛().OffsetY; }
-            set { this.윛().OffsetY = value; }
+            get { return this.GetLayout().OffsetY; }
+            set { this.GetLayout().OffsetY = value; }
         }
 
-        internal override FontRecord 晈(bool flag) { return this.쳃().ḥ(); }
+        internal override FontRecord GetDefaultFont(bool flag) { return this.GetModel().ḥ(); }
 
         internal override int 曽() { return this.GetRotation(axis.IsVertical()); }
-        internal override string 枲() { return "Axis Title"; }
-        internal override bool 桧() { return true; }
-        internal override bool 検(bool flag) { return true; }
+        internal override string GetDefaultText() { return "Axis Title"; }
+        internal override bool HasDefaultText() { return true; }
+        internal override bool ResolveAutoScale(bool flag) { return true; }
 
         internal string GetRawText()
         {
-            return base.쀉(true);
+            return base.GetText(true);
         }
 
         internal void SetText(string text)
@@ -3162,11 +3162,11 @@ internal abstract class ChartAxis : IAxis
 
         internal bool EnsureFont()
         {
-            if (!this.얱().HasTextProperties)
+            if (!this.GetFormat().HasTextProperties)
             {
                 FontRecord font = this.CreateFont();
                 ((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
-                this.얱().GetOrCreateTextBody().SetFont(font);
+                this.GetFormat().GetOrCreateTextBody().SetFont(font);
                 return true;
             }
             return false;
@@ -3174,27 +3174,27 @@ internal abstract class ChartAxis : IAxis
 
         internal void ApplyOrientation()
         {
-            this.얱().RawRotation = (ushort)this.曽();
+            this.GetFormat().RawRotation = (ushort)this.曽();
         }
 
         internal void ApplyOrientation(bool horizontalBars)
         {
             bool vertical = axis.IsVertical(horizontalBars);
-            this.얱().RawRotation = (ushort)this.GetRotation(vertical);
+            this.GetFormat().RawRotation = (ushort)this.GetRotation(vertical);
         }
 
-        internal override void 槑(Worksheet context)
+        internal override void Destroy(Worksheet context)
         {
-            base.槑(context);
+            base.Destroy(context);
             axis = null;
         }
 
-        internal override void 檆()
+        internal override void OnFontChanged()
         {
-            this.뽔(跛.AxisTitle, 着.쀉 | 着.숨);
+            this.뽔(ChartChangeKind.AxisTitle, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
         }
 
-        internal override void 欻(FontRecord font)
+        internal override void ApplyFontDefaults(FontRecord font)
         {
             if (!font.IsBoldSet())
             {
@@ -3205,8 +3205,8 @@ internal abstract class ChartAxis : IAxis
 
         private FontRecord CreateFont()
         {
-            沥 chart = this.쳃();
-            FontRecord.FontTable fonts = chart.턁().ᾏ();
+            ChartImpl chart = this.GetModel();
+            FontRecord.FontTable fonts = chart.GetWorkbook().ᾏ();
             FontRecord font = fonts.TakeSpare();
             font.CopyFrom(chart.ḥ());
             font.ClearExplicitFlags();
@@ -3267,16 +3267,16 @@ internal abstract class ChartAxis : IAxis
                         Axis.SetVisible(false);
                     break;
                 case "majorGridlines":
-                    Axis.GetLines(瀮.쀉, true).Read(Element);
+                    Axis.GetLines(AxisLineKind.MajorGridlines, true).Read(Element);
                     break;
                 case "minorGridlines":
-                    Axis.GetLines(瀮.삾, true).Read(Element);
+                    Axis.GetLines(AxisLineKind.MinorGridlines, true).Read(Element);
                     break;
                 case "title":
                     {
                         ChartAxis.AxisTitleElement title = Axis.EnsureTitle(true, false);
                         ChartConverter.AxisAdapter.AxisTitleAdapter titleAdapter = Adapter.CreateTitle(title);
-                        title.셳(Element);
+                        title.ReadTitle(Element);
                         titleAdapter.EndReading();
                         break;
                     }

@@ -39,7 +39,7 @@ internal class ChartAxisGroup
         return _index;
     }
 
-    internal 沥 GetChart()
+    internal ChartImpl GetChart()
     {
         return _owner.GetChart();
     }
@@ -54,14 +54,14 @@ internal class ChartAxisGroup
         return GetChart().GetChartGroups();
     }
 
-    internal 沥.ChartTypeState.AxisUsage GetAxisUsage()
+    internal ChartImpl.ChartTypeState.AxisUsage GetAxisUsage()
     {
-        return GetChart().뽔(GetIndex());
+        return GetChart().GetAxisUsage(GetIndex());
     }
 
     internal ChartLayout.AxisGroup2 GetAxisGroupData(bool create)
     {
-        return GetChart().쀉(GetIndex(), create);
+        return GetChart().GetAxisGroup(GetIndex(), create);
     }
 
     internal void Release(Worksheet context)
@@ -75,7 +75,7 @@ internal class ChartAxisGroup
         _owner = null;
     }
 
-    internal void Relocate(壔.䳏 relocator)
+    internal void Relocate(FormulaCore.FormulaAdjuster relocator)
     {
         _categoryAxis.Apply(relocator);
         _valueAxis.Apply(relocator);
@@ -96,7 +96,7 @@ internal class ChartAxisGroup
         _seriesAxis.Update();
     }
 
-    internal void CopyFrom(ChartAxisGroup source, 壔.䶄 map)
+    internal void CopyFrom(ChartAxisGroup source, FormulaCore.CopyContext map)
     {
         // The index is copied before the axes so they see the right group while copying.
         _index = source._index;
@@ -166,12 +166,12 @@ internal class ChartAxisGroup
     /// </summary>
     internal void WriteRecords(BiffRecordStream writer)
     {
-        沥.ChartTypeState.AxisUsage usage = GetAxisUsage();
+        ChartImpl.ChartTypeState.AxisUsage usage = GetAxisUsage();
 
-        bool hasCategory = usage.뽔(AxisType.Category, false);
-        bool hasValue = usage.뽔(AxisType.Value, false);
-        bool hasSeries = usage.뽔(AxisType.Series, false);
-        bool requiresCategory = usage.숨();
+        bool hasCategory = usage.HasAxis(AxisType.Category, false);
+        bool hasValue = usage.HasAxis(AxisType.Value, false);
+        bool hasSeries = usage.HasAxis(AxisType.Series, false);
+        bool requiresCategory = usage.IsRadar();
         bool writeCategory = hasCategory | requiresCategory;
 
         switch (GetIndex())
@@ -229,12 +229,12 @@ internal class ChartAxisGroup
 
     internal void WriteXml(XmlPartWriter writer)
     {
-        沥.ChartTypeState.AxisUsage usage = GetAxisUsage();
+        ChartImpl.ChartTypeState.AxisUsage usage = GetAxisUsage();
 
-        bool hasCategory = usage.뽔(AxisType.Category, false);
-        bool hasValue = usage.뽔(AxisType.Value, false);
-        bool hasSeries = usage.뽔(AxisType.Series, false);
-        bool requiresCategory = usage.숨();
+        bool hasCategory = usage.HasAxis(AxisType.Category, false);
+        bool hasValue = usage.HasAxis(AxisType.Value, false);
+        bool hasSeries = usage.HasAxis(AxisType.Series, false);
+        bool requiresCategory = usage.IsRadar();
 
         // As WriteRecords: the secondary group writes its value axis before its category axis,
         // the order in which ReadAxisXml takes a secondary group's axes.
@@ -279,8 +279,8 @@ internal class ChartAxisGroup
     /// </summary>
     internal class AxisGroups : IAxes, IHasAxis
     {
-        private 沥 _chart;
-        private 咖<ChartAxisGroup> _groups;
+        private ChartImpl _chart;
+        private FastList<ChartAxisGroup> _groups;
 
         public IAxis this[AxisType type]
         {
@@ -349,24 +349,24 @@ internal class ChartAxisGroup
                         axis.GetCrossingAxis().GetOptions().SetCrosses(AxisCrosses.Maximum);
                     }
 
-                    OnChanged(着.쀉);
+                    OnChanged(ModifyTypeInternal.Layout);
                 }
             }
         }
 
         internal ChartAxisGroup GetGroup(int index)
         {
-            return _groups.셳(index);
+            return _groups.GetItem(index);
         }
 
-        internal 沥 GetChart()
+        internal ChartImpl GetChart()
         {
             return _chart;
         }
 
         internal int GetCount()
         {
-            return _groups.쓼();
+            return _groups.GetCount();
         }
 
         internal bool IsView3DRightAngle()
@@ -374,32 +374,32 @@ internal class ChartAxisGroup
             return _chart.IsView3DRightAngle();
         }
 
-        internal 咖<ChartAxisGroup> GetGroups()
+        internal FastList<ChartAxisGroup> GetGroups()
         {
             return _groups;
         }
 
         internal void ApplyDefaults(FontRecord defaults)
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).ApplyDefaults(defaults);
+                _groups.GetItem(i).ApplyDefaults(defaults);
             }
         }
 
         internal void Suspend()
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Suspend();
+                _groups.GetItem(i).Suspend();
             }
         }
 
         internal void Resume()
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Resume();
+                _groups.GetItem(i).Resume();
             }
         }
 
@@ -410,27 +410,27 @@ internal class ChartAxisGroup
             _chart = null;
         }
 
-        internal void Relocate(壔.䳏 relocator)
+        internal void Relocate(FormulaCore.FormulaAdjuster relocator)
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Relocate(relocator);
+                _groups.GetItem(i).Relocate(relocator);
             }
         }
 
         internal void Invalidate()
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Invalidate();
+                _groups.GetItem(i).Invalidate();
             }
         }
 
         internal void Update()
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Update();
+                _groups.GetItem(i).Update();
             }
         }
 
@@ -438,27 +438,27 @@ internal class ChartAxisGroup
         {
             if (groupIndex < GetCount())
             {
-                return _groups.셳(groupIndex).GetAxis(axisType);
+                return _groups.GetItem(groupIndex).GetAxis(axisType);
             }
 
             return null;
         }
 
-        internal void CopyFrom(AxisGroups source, 壔.䶄 map)
+        internal void CopyFrom(AxisGroups source, FormulaCore.CopyContext map)
         {
             // Groups are rebuilt rather than copied in place, so the count always matches the
             // source.
-            _groups.식();
-            咖<ChartAxisGroup> sourceGroups = source._groups;
-            int count = sourceGroups.쓼();
-            _groups.쀉(count);
+            _groups.RemoveAll();
+            FastList<ChartAxisGroup> sourceGroups = source._groups;
+            int count = sourceGroups.GetCount();
+            _groups.EnsureCapacity(count);
 
             for (int i = 0; i < count; ++i)
             {
-                ChartAxisGroup sourceGroup = sourceGroups.셳(i);
+                ChartAxisGroup sourceGroup = sourceGroups.GetItem(i);
                 ChartAxisGroup group = new ChartAxisGroup(this);
                 group.CopyFrom(sourceGroup, map);
-                _groups.식(group);
+                _groups.Add(group);
             }
         }
 
@@ -473,7 +473,7 @@ internal class ChartAxisGroup
             // trimmed.
             while (count < GetCount())
             {
-                Remove(_groups.셳(count));
+                Remove(_groups.GetItem(count));
             }
         }
 
@@ -482,7 +482,7 @@ internal class ChartAxisGroup
         /// </summary>
         internal void Reset()
         {
-            ReleaseAll(_chart.쾗());
+            ReleaseAll(_chart.GetSheet());
             GetOrCreate(0);
         }
 
@@ -495,7 +495,7 @@ internal class ChartAxisGroup
             // categories.
             for (int i = 0; i < chartGroups.Count; ++i)
             {
-                switch (chartGroups.GetList().셳(i).GetPlotKind())
+                switch (chartGroups.GetList().GetItem(i).GetPlotKind())
                 {
                     case ChartGroupType.Line:
                     case ChartGroupType.Bar:
@@ -504,9 +504,9 @@ internal class ChartAxisGroup
                 }
             }
 
-            for (int j = 0; j < _groups.쓼(); ++j)
+            for (int j = 0; j < _groups.GetCount(); ++j)
             {
-                _groups.셳(j).GetAxis(AxisType.Category).GetOptions().SetCrossBetween(betweenCategories);
+                _groups.GetItem(j).GetAxis(AxisType.Category).GetOptions().SetCrossBetween(betweenCategories);
             }
 
             GetGroup(groupIndex).ApplyChartType(chartType);
@@ -528,10 +528,10 @@ internal class ChartAxisGroup
             {
                 ChartAxisGroup group = new ChartAxisGroup(this);
                 group.SetIndex(GetCount());
-                _groups.식(group);
+                _groups.Add(group);
             }
 
-            return _groups.셳(index);
+            return _groups.GetItem(index);
         }
 
         internal void ReadAxisXml(StyleElementReader reader)
@@ -539,32 +539,32 @@ internal class ChartAxisGroup
             // Guess: the decompile's first call on the base reader is XmlPartReader's debug-only
             // state check ([Conditional("DEBUG")] CheckNotEof); no build declares ElementReader.
             ((XmlPartReader)reader).CheckNotEof();
-            沥 chart = GetChart();
+            ChartImpl chart = GetChart();
             AxisType axisType;
-            鐽 scaleKind;
+            AxisScaleKind scaleKind;
             AxisElementKind elementKind = ChartAxis.ParseElementKind(reader.LocalName());
 
             switch (elementKind)
             {
                 case AxisElementKind.CatAx:
                     axisType = AxisType.Category;
-                    scaleKind = 鐽.뽔;
+                    scaleKind = AxisScaleKind.Category;
                     break;
 
                 case AxisElementKind.DateAx:
                     axisType = AxisType.Category;
-                    scaleKind = 鐽.삾;
+                    scaleKind = AxisScaleKind.TimeCategory;
                     break;
 
                 case AxisElementKind.SerAx:
                     axisType = AxisType.Series;
-                    scaleKind = 鐽.뽔;
+                    scaleKind = AxisScaleKind.Category;
                     break;
 
                 case AxisElementKind.ValAx:
                 default:
                     axisType = AxisType.Value;
-                    scaleKind = 鐽.쀉;
+                    scaleKind = AxisScaleKind.Value;
                     break;
             }
 
@@ -581,7 +581,7 @@ internal class ChartAxisGroup
                 // read, later axes go to group 1.
                 groupIndex = GetCount() - 1;
                 ChartConverter converter = reader.GetChartConverter();
-                int axisCount = converter.GetAxes().쓼();
+                int axisCount = converter.GetAxes().GetCount();
 
                 if (axisCount > 1)
                 {
@@ -620,15 +620,15 @@ internal class ChartAxisGroup
 
             switch (scaleKind)
             {
-                case 鐽.뽔:
+                case AxisScaleKind.Category:
                     axis.GetOptions().ApplyCategoryType(CategoryType.CategoryScale);
                     break;
 
-                case 鐽.삾:
+                case AxisScaleKind.TimeCategory:
                     axis.GetOptions().ApplyCategoryType(CategoryType.TimeScale);
                     break;
 
-                case 鐽.쀉:
+                case AxisScaleKind.Value:
                     axis.EnsureValueOptions(true);
                     break;
             }
@@ -638,17 +638,17 @@ internal class ChartAxisGroup
 
         internal void WriteXml(XmlPartWriter writer)
         {
-            for (int count = _groups.쓼(), i = 0; i < count; ++i)
+            for (int count = _groups.GetCount(), i = 0; i < count; ++i)
             {
-                _groups.셳(i).WriteXml(writer);
+                _groups.GetItem(i).WriteXml(writer);
             }
         }
 
         internal void WriteRecords(BiffRecordStream writer)
         {
-            for (int count = _groups.쓼(), i = 0; i < count; ++i)
+            for (int count = _groups.GetCount(), i = 0; i < count; ++i)
             {
-                _groups.셳(i).WriteRecords(writer);
+                _groups.GetItem(i).WriteRecords(writer);
             }
         }
 
@@ -658,11 +658,11 @@ internal class ChartAxisGroup
         /// </summary>
         private ChartAxis FindAxisForRead(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
         {
-            _chart.쪤();
+            _chart.CheckReadable();
             ChartHelper.Validate(group);
             ChartHelper.Validate(axisType);
             int groupIndex = (int)group;
-            hasAxis = _chart.뽔(groupIndex).뽔(axisType, false);
+            hasAxis = _chart.GetAxisUsage(groupIndex).HasAxis(axisType, false);
 
             if (!hasAxis)
             {
@@ -674,11 +674,11 @@ internal class ChartAxisGroup
 
         private ChartAxis FindAxisForWrite(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
         {
-            _chart.짯();
+            _chart.CheckWritable();
             ChartHelper.Validate(group);
             ChartHelper.Validate(axisType);
             int groupIndex = (int)group;
-            hasAxis = _chart.뽔(groupIndex).뽔(axisType, false);
+            hasAxis = _chart.GetAxisUsage(groupIndex).HasAxis(axisType, false);
 
             if (!hasAxis)
             {
@@ -690,29 +690,29 @@ internal class ChartAxisGroup
 
         private void ReleaseAll(Worksheet context)
         {
-            for (int i = 0; i < _groups.쓼(); ++i)
+            for (int i = 0; i < _groups.GetCount(); ++i)
             {
-                _groups.셳(i).Release(context);
+                _groups.GetItem(i).Release(context);
             }
 
-            _groups.식();
+            _groups.RemoveAll();
         }
 
         private void Remove(ChartAxisGroup group)
         {
-            group.Release(_chart.쾗());
+            group.Release(_chart.GetSheet());
             _groups.Remove(group);
         }
 
-        private void OnChanged(着 flags)
+        private void OnChanged(ModifyTypeInternal flags)
         {
-            _chart.뽔(flags);
+            _chart.MarkChanged(flags);
         }
 
-        internal AxisGroups(沥 chart)
+        internal AxisGroups(ChartImpl chart)
         {
             _chart = chart;
-            _groups = new 咖<ChartAxisGroup>();
+            _groups = new FastList<ChartAxisGroup>();
         }
     }
 }

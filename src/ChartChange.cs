@@ -7,7 +7,7 @@ using System;
 /// copies of ChartGroup and ChartSeries2 pass. 13 is a change to the whole chart, named
 /// CategoryType, SeriesList and Colors by its callers.
 /// </summary>
-internal enum 跛
+internal enum ChartChangeKind
 {
 	Axis = 0,
 	AxisPosition = 1,
@@ -33,59 +33,59 @@ internal enum 跛
 /// (drops the series cache), 숨 render; 식 all of them.
 /// </summary>
 [Flags]
-internal enum 着
+internal enum ModifyTypeInternal
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 4,
-	숨 = 8,
-	식 = 15
+	Appearance = 0,
+	Layout = 1,
+	ChartType = 2,
+	Series = 4,
+	Render = 8,
+	All = 15
 }
 
 /// <summary>
 /// The parts of a chart format: 쀉 the fill, 삾 the line (ChartFormat.InvalidateAutomatic).
 /// </summary>
 [Flags]
-internal enum 痖
+internal enum ChartFormatParts
 {
-	쀉 = 1,
-	삾 = 2
+	Fill = 1,
+	Line = 2
 }
 
 /// <summary>
 /// Line pattern of a chart format, as the binary line-format record stores it (ChartFormat.
 /// WriteLineFormat): 뽔 solid, 쀉 dash, 삾 dot, 셳 dash-dot, 숨 dash-dot-dot, 식 none.
 /// </summary>
-internal enum 謌
+internal enum ChartLinePattern
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3,
-	숨 = 4,
-	식 = 5
+	Solid = 0,
+	Dash = 1,
+	Dot = 2,
+	DashDot = 3,
+	DashDotDot = 4,
+	None = 5
 }
 
 /// <summary>
 /// Line weight of a chart format, as the binary line-format record stores it (a signed value):
 /// 뽔 hairline, 쀉 narrow, 삾 medium, 셳 wide.
 /// </summary>
-internal enum 证
+internal enum ChartLineWeight
 {
-	뽔 = -1,
-	쀉 = 0,
-	삾 = 1,
-	셳 = 2
+	Hairline = -1,
+	Narrow = 0,
+	Medium = 1,
+	Wide = 2
 }
 
 /// <summary>
 /// Whether a chart format's fill shows: 뽔 none, 쀉 solid.
 /// </summary>
-internal enum 酩
+internal enum ChartFillKind
 {
-	뽔 = 0,
-	쀉 = 1
+	None = 0,
+	Solid = 1
 }
 
 /// <summary>
@@ -93,12 +93,12 @@ internal enum 酩
 /// 삾 automatic scaling, 셳 not a pie chart.
 /// </summary>
 [Flags]
-internal enum 駥 : ushort
+internal enum Chart3DFlags : ushort
 {
-	뽔 = 0x1,
-	쀉 = 0x2,
-	삾 = 0x4,
-	셳 = 0x10
+	Perspective = 0x1,
+	Clustered = 0x2,
+	AutoScaling = 0x4,
+	NotPie = 0x10
 }
 
 /// <summary>
@@ -106,34 +106,34 @@ internal enum 駥 : ushort
 /// borders, 삾 vertical borders, 셳 outline, 숨 legend keys; 뽔 none, 식 all.
 /// </summary>
 [Flags]
-internal enum 菺 : ushort
+internal enum DataTableFlags : ushort
 {
-	뽔 = 0,
-	쀉 = 0x1,
-	삾 = 0x2,
-	셳 = 0x4,
-	숨 = 0x8,
-	식 = 0xF
+	None = 0,
+	HorizontalBorders = 0x1,
+	VerticalBorders = 0x2,
+	Outline = 0x4,
+	LegendKeys = 0x8,
+	All = 0xF
 }
 
 /// <summary>
 /// Base shape of a 3-D bar as the binary bar-shape record stores it: 뽔 box, 쀉 cylinder.
 /// </summary>
-internal enum 熘 : byte
+internal enum BarBaseShape : byte
 {
-	뽔 = 0,
-	쀉 = 1
+	Box = 0,
+	Cylinder = 1
 }
 
 /// <summary>
 /// Taper of a 3-D bar as the binary bar-shape record stores it: 뽔 none, 쀉 to a point, 삾 to the
 /// maximum.
 /// </summary>
-internal enum 牍 : byte
+internal enum BarTaper : byte
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2
+	None = 0,
+	ToPoint = 1,
+	ToMaximum = 2
 }
 
 /// <summary>
@@ -143,27 +143,27 @@ internal enum 牍 : byte
 /// 줺 high-low lines, 쪤 legend, 쭙 legend entry, 쳃 plot area, 츭 radar axis labels, 컢 series,
 /// 큌 trendline, 톶 up bars.
 /// </summary>
-internal enum 铲
+internal enum ChartElementKind
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3,
-	숨 = 4,
-	쑇 = 7,
-	쓼 = 8,
-	얱 = 9,
-	왦 = 10,
-	쟐 = 12,
-	종 = 13,
-	줺 = 14,
-	쪤 = 16,
-	쭙 = 17,
-	쳃 = 19,
-	츭 = 21,
-	컢 = 22,
-	큌 = 24,
-	톶 = 26
+	None = 0,
+	Axis = 1,
+	AxisTitle = 2,
+	ChartArea = 3,
+	ChartTitle = 4,
+	DownBars = 7,
+	DropLines = 8,
+	XErrorBars = 9,
+	YErrorBars = 10,
+	MajorGridlines = 12,
+	MinorGridlines = 13,
+	HighLowLines = 14,
+	Legend = 16,
+	LegendEntry = 17,
+	PlotArea = 19,
+	RadarAxisLabels = 21,
+	Series = 22,
+	Trendline = 24,
+	UpBars = 26
 }
 
 /// <summary>
@@ -172,12 +172,12 @@ internal enum 铲
 /// as zero when blanks are drawn as zero and not at all otherwise, 삾 is never plotted and 뽔 is
 /// a value that is plotted.
 /// </summary>
-internal enum 鈞
+internal enum PointValueState
 {
-	쀉 = 0,
-	셳 = 1,
-	삾 = 2,
-	뽔 = 3
+	Blank = 0,
+	NonNumeric = 1,
+	Excluded = 2,
+	Plotted = 3
 }
 
 /// <summary>
@@ -188,13 +188,13 @@ internal enum 鈞
 /// </summary>
 internal enum AxisStyleOptions
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨,
-	식,
-	쎒
+	MoveTickBandToCross,
+	SetTickBand,
+	MeasureLabels,
+	PlaceTicksAndLabels,
+	FitLabels,
+	FitLogLabels,
+	ArrangeTitle
 }
 
 /// <summary>
@@ -203,9 +203,9 @@ internal enum AxisStyleOptions
 /// </summary>
 internal enum LegendStyleOptions
 {
-	뽔,
-	쀉,
-	삾
+	AxisLine,
+	Gridlines,
+	Labels
 }
 
 /// <summary>
@@ -213,59 +213,59 @@ internal enum LegendStyleOptions
 /// 삾 the value axis title, 셳 the category axis title, 숨 a series or data point label, 식 the
 /// series axis title.
 /// </summary>
-internal enum 邴
+internal enum TextLinkTarget
 {
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3,
-	숨 = 4,
-	식 = 7
+	ChartTitle = 1,
+	ValueAxisTitle = 2,
+	CategoryAxisTitle = 3,
+	DataLabel = 4,
+	SeriesAxisTitle = 7
 }
 
 /// <summary>
 /// Which lines of a chart group a binary chart-line record formats: 뽔 drop lines, 쀉 high-low
 /// lines, 삾 series lines, 셳 leader lines.
 /// </summary>
-internal enum 矵
+internal enum ChartLineRecordKind
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3
+	DropLines = 0,
+	HiLoLines = 1,
+	SeriesLines = 2,
+	LeaderLines = 3
 }
 
 /// <summary>
 /// Which default text a binary default-text record introduces: 뽔 and 쀉 the chart group's data
 /// label defaults, 삾 all text of the chart area.
 /// </summary>
-internal enum 蕤
+internal enum DefaultTextKind
 {
 	뽔 = 0,
 	쀉 = 1,
-	삾 = 2
+	AllText = 2
 }
 
 /// <summary>
 /// Which surface a 3-D wall format belongs to (WallFloorImpl): 뽔 the floor, 쀉 the back wall,
 /// 삾 the side wall.
 /// </summary>
-internal enum 霑
+internal enum WallKind
 {
-	뽔,
-	쀉,
-	삾
+	Floor,
+	BackWall,
+	SideWall
 }
 
 /// <summary>
-/// What a chart reset brings back (沥.뽔(options)): 뽔 the defaults (a legend, the value axis
+/// What a chart reset brings back (ChartImpl.뽔(options)): 뽔 the defaults (a legend, the value axis
 /// line), 쀉 the default formats, 삾 hides only what is visible.
 /// </summary>
 [Flags]
-internal enum 裭
+internal enum ChartResetOptions
 {
-	뽔 = 0x1,
-	쀉 = 0x2,
-	삾 = 0x4
+	Defaults = 0x1,
+	DefaultFormats = 0x2,
+	PlotHiddenCells = 0x4
 }
 
 /// <summary>
@@ -273,32 +273,32 @@ internal enum 裭
 /// 셳 do not size with the window, 숨 manual plot area, 식 always automatic plot area.
 /// </summary>
 [Flags]
-internal enum 閧
+internal enum ChartSheetPropertyFlags
 {
-	쀉 = 0x1,
-	삾 = 0x2,
-	셳 = 0x4,
-	숨 = 0x8,
-	식 = 0x10
+	ManualSeriesAllocation = 0x1,
+	PlotVisibleOnly = 0x2,
+	NoSizeWithWindow = 0x4,
+	ManualPlotArea = 0x8,
+	AlwaysAutoPlotArea = 0x10
 }
 
 /// <summary>
-/// A chart's pending refresh state (沥.refreshFlags): 뽔 none, 쀉 and 삾 set by change flags,
+/// A chart's pending refresh state (ChartImpl.refreshFlags): 뽔 none, 쀉 and 삾 set by change flags,
 /// 셳 a refresh is pending.
 /// </summary>
 [Flags]
-internal enum 稔
+internal enum ChartRefreshFlags
 {
-	뽔 = 0,
+	None = 0,
 	쀉 = 0x1,
 	삾 = 0x2,
-	셳 = 0x4
+	Suspended = 0x4
 }
 
 /// <summary>
-/// Why a chart asks for a refresh (沥.뽔(reason)); 삾 checks the plot-area layout.
+/// Why a chart asks for a refresh (ChartImpl.뽔(reason)); 삾 checks the plot-area layout.
 /// </summary>
-internal enum 竉
+internal enum ChartRefreshReason
 {
 	뽔,
 	쀉,
@@ -306,36 +306,36 @@ internal enum 竉
 }
 
 /// <summary>
-/// What kind of chart 沥.쓼() reports: 셳 for a classic chart, 뽔 for a chartEx.
+/// What kind of chart ChartImpl.쓼() reports: 셳 for a classic chart, 뽔 for a chartEx.
 /// </summary>
-internal enum 糨
+internal enum ChartPartKind
 {
-	뽔 = 0,
-	셳 = 3
+	ChartEx = 0,
+	Classic = 3
 }
 
 /// <summary>
 /// How an axis set is used by its chart groups: 뽔 bubble, 쀉 100% stacked, 삾 radar, 셳 scatter,
 /// 숨 the other category charts.
 /// </summary>
-internal enum 魏
+internal enum AxisSetKind
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨
+	Bubble,
+	Stacked100,
+	Radar,
+	Scatter,
+	Other
 }
 
 /// <summary>
 /// The side an axis is drawn on (c:axPos): 뽔 left, 쀉 top, 삾 right, 셳 bottom.
 /// </summary>
-internal enum 烣
+internal enum AxisSide
 {
-	뽔,
-	쀉,
-	삾,
-	셳
+	Left,
+	Top,
+	Right,
+	Bottom
 }
 
 /// <summary>
@@ -368,9 +368,9 @@ internal enum CategoryKind
 /// labels are made (ChartSeries2 ApplyPendingLabelFlags); 뽔 is none.
 /// </summary>
 [Flags]
-internal enum 滄 : ushort
+internal enum AttachedLabelFlags : ushort
 {
-	뽔 = 0,
+	None = 0,
 	Value = 0x1,
 	Percentage = 0x2,
 	CategoryAndPercentage = 0x4,

@@ -6,20 +6,20 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal interface IFormatSource
 	{
 		[System.Runtime.CompilerServices.SpecialName]
-		沥 GetChart();
+		ChartImpl GetChart();
 
 		[System.Runtime.CompilerServices.SpecialName]
-		痖 GetParts();
+		ChartFormatParts GetParts();
 
-		void Prepare(痖 A_0);
+		void Prepare(ChartFormatParts A_0);
 
-		void GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1);
+		void GetFillColorDefaults(out SpreadsheetGear.Color A_0, out ChartFillKind A_1);
 
-		void GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2);
+		void GetLineColorDefaults(out SpreadsheetGear.Color A_0, out ChartLinePattern A_1, out ChartLineWeight A_2);
 
-		void GetFillDefaults(out ThemeColor A_0, out 酩 A_1);
+		void GetFillDefaults(out ThemeColor A_0, out ChartFillKind A_1);
 
-		void GetLineDefaults(out ThemeColor A_0, out 謌 A_1, out float A_2);
+		void GetLineDefaults(out ThemeColor A_0, out ChartLinePattern A_1, out float A_2);
 
 		void OnChanged(PropertyCategory A_0);
 	}
@@ -30,21 +30,21 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		internal interface IFormatOwner
 		{
 			[System.Runtime.CompilerServices.SpecialName]
-			沥 GetChart();
+			ChartImpl GetChart();
 
 			[System.Runtime.CompilerServices.SpecialName]
 			long GetVersion();
 
-			void LoadFormats(咖<ChartFormat> A_0, 玷 A_1);
+			void LoadFormats(FastList<ChartFormat> A_0, SeriesFormatScope A_1);
 
-			void OnChanged(PropertyCategory A_0, 玷 A_1);
+			void OnChanged(PropertyCategory A_0, SeriesFormatScope A_1);
 		}
 
 		private readonly IFormatOwner owner;
 
-		private readonly 玷 context;
+		private readonly SeriesFormatScope context;
 
-		private readonly 咖<ChartFormat> formats;
+		private readonly FastList<ChartFormat> formats;
 
 		private long version;
 
@@ -55,14 +55,14 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		[System.Runtime.CompilerServices.SpecialName]
 		private ChartFormat GetItem(int A_0)
 		{
-			return formats.셳(A_0);
+			return formats.GetItem(A_0);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		private int GetCount()
 		{
 			Refresh();
-			return formats.쓼();
+			return formats.GetCount();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -183,7 +183,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		坪 IShapePropertySource.GetWorkbook()
+		Workbook IShapePropertySource.GetWorkbook()
 		{
 			return GetColorContext();
 		}
@@ -199,15 +199,15 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		private 沥 GetChart()
+		private ChartImpl GetChart()
 		{
 			return owner.GetChart();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		private 坪 GetColorContext()
+		private Workbook GetColorContext()
 		{
-			return GetChart().턁();
+			return GetChart().GetWorkbook();
 		}
 
 		/// <summary>
@@ -218,7 +218,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			if (owner.GetVersion() != version)
 			{
-				formats.식();
+				formats.RemoveAll();
 				owner.LoadFormats(formats, context);
 				version = owner.GetVersion();
 			}
@@ -226,12 +226,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 		private void Validate()
 		{
-			this.GetChart().쪤();
+			this.GetChart().CheckReadable();
 		}
 
 		internal void MarkDirty()
 		{
-			this.GetChart().셳(true);
+			this.GetChart().CheckUnprotected(true);
 		}
 
 		private void NotifyChanged(PropertyCategory A_0)
@@ -239,7 +239,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			owner.OnChanged(A_0, context);
 			if (A_0 == PropertyCategory.Fill || A_0 == PropertyCategory.Line)
 			{
-				this.GetChart().뽔((跛)8, 着.뽔);
+				this.GetChart().NotifyChanged((ChartChangeKind)8, ModifyTypeInternal.Appearance);
 			}
 		}
 
@@ -261,11 +261,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			}
 		}
 
-		internal ChartFormatCollection(IFormatOwner A_0, 玷 A_1)
+		internal ChartFormatCollection(IFormatOwner A_0, SeriesFormatScope A_1)
 		{
 			owner = A_0;
 			context = A_1;
-			formats = new 咖<ChartFormat>();
+			formats = new FastList<ChartFormat>();
 		}
 	}
 
@@ -378,9 +378,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	private readonly IFormatSource source;
 
-	private 瑬 fillState;
+	private PendingFillDefault fillState;
 
-	private 甡 lineState;
+	private PendingLineDefault lineState;
 
 	private bool fillAutomatic;
 
@@ -486,7 +486,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool IsFillPendingDefault()
 	{
-		return fillState == 瑬.삾;
+		return fillState == PendingFillDefault.ColorDefaults;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -526,7 +526,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool IsLinePendingDefault()
 	{
-		return lineState == 甡.삾;
+		return lineState == PendingLineDefault.ColorDefaults;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -643,7 +643,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	internal double GetDefaultLineWeight()
 	{
-		source.GetLineDefaults(out ThemeColor _, out 謌 _, out float weight);
+		source.GetLineDefaults(out ThemeColor _, out ChartLinePattern _, out float weight);
 		return weight;
 	}
 
@@ -674,17 +674,17 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void ReadAreaFormat(BiffRecordStream A_0)
 	{
 		A_0.Skip(8);
-		酩 pattern = (酩)((BiffStreamBase)A_0).ReadUInt16();
+		ChartFillKind pattern = (ChartFillKind)((BiffStreamBase)A_0).ReadUInt16();
 		ushort num = ((BiffStreamBase)A_0).ReadUInt16();
 		fillAutomatic = (num & 1) != 0;
 		invertIfNegative = (num & 2) != 0;
 		if (fillAutomatic)
 		{
-			fillState = 瑬.삾;
+			fillState = PendingFillDefault.ColorDefaults;
 			A_0.Skip(4);
 			return;
 		}
-		fillState = 瑬.뽔;
+		fillState = PendingFillDefault.None;
 		SpreadsheetGear.Color color2 = ((BiffStreamBase)A_0).ReadColor();
 		A_0.Skip(2);
 		base.SetLegacyFill(color2, pattern);
@@ -711,23 +711,23 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	/// <summary>
 	/// Binary line-format record. Bit 0 of the flags means automatic and bit 2 means axis on. The
-	/// weight is read as a signed value and cast to 证.
+	/// weight is read as a signed value and cast to ChartLineWeight.
 	/// </summary>
 	internal void ReadLineFormat(BiffRecordStream A_0)
 	{
 		A_0.Skip(4);
-		謌 lineStyle = (謌)((BiffStreamBase)A_0).ReadUInt16();
-		证 weight = (证)((BiffStreamBase)A_0).ReadInt16();
+		ChartLinePattern lineStyle = (ChartLinePattern)((BiffStreamBase)A_0).ReadUInt16();
+		ChartLineWeight weight = (ChartLineWeight)((BiffStreamBase)A_0).ReadInt16();
 		ushort num = ((BiffStreamBase)A_0).ReadUInt16();
 		lineAutomatic = (num & 1) != 0;
 		axisOn = (num & 4) != 0;
 		if (lineAutomatic)
 		{
-			lineState = 甡.삾;
+			lineState = PendingLineDefault.ColorDefaults;
 			A_0.Skip(2);
 			return;
 		}
-		lineState = 甡.뽔;
+		lineState = PendingLineDefault.None;
 		SpreadsheetGear.Color color2 = ((BiffStreamBase)A_0).ReadColor();
 		base.SetLegacyLine(color2, lineStyle, weight);
 	}
@@ -751,7 +751,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		int A_5 = SystemColors.WindowText.ToArgb();
 		int A_6 = 77;
 		// The pattern written is 0 when base.뽔 reports A_3 and 1 otherwise.
-		酩 A_7 = (酩)(A_3 ? 0 : 1);
+		ChartFillKind A_7 = (ChartFillKind)(A_3 ? 0 : 1);
 		A_0.BeginRecord(BiffRecordStream.RecordType.AreaFormat);
 		((BiffStreamBase)A_0).WriteRgb(A_4);
 		((BiffStreamBase)A_0).WriteRgb(A_5);
@@ -795,8 +795,8 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		this.EnsureLine();
 		SpreadsheetGear.Color A_ = SystemColors.WindowText;
 		int A_2 = 77;
-		謌 A_3 = 謌.뽔;
-		证 A_4 = 证.뽔;
+		ChartLinePattern A_3 = ChartLinePattern.Solid;
+		ChartLineWeight A_4 = ChartLineWeight.Hairline;
 		base.GetLegacyLine(ref A_, ref A_2, ref A_3, ref A_4);
 		int A_5 = A_.ToArgb();
 		A_0.BeginRecord(BiffRecordStream.RecordType.LineFormat);
@@ -950,11 +950,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		if (fillAutomatic = A_0)
 		{
-			fillState = 瑬.쀉;
+			fillState = PendingFillDefault.ThemeDefaults;
 		}
 		else
 		{
-			fillState = 瑬.뽔;
+			fillState = PendingFillDefault.None;
 		}
 	}
 
@@ -965,7 +965,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetFillAutomaticDefault()
 	{
 		fillAutomatic = true;
-		fillState = 瑬.삾;
+		fillState = PendingFillDefault.ColorDefaults;
 	}
 
 	internal void SetAutomaticDefaults()
@@ -987,11 +987,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		if (lineAutomatic = A_0)
 		{
-			lineState = 甡.쀉;
+			lineState = PendingLineDefault.ThemeDefaults;
 		}
 		else
 		{
-			lineState = 甡.뽔;
+			lineState = PendingLineDefault.None;
 		}
 		lineWidthPending = false;
 	}
@@ -999,7 +999,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetLineAutomaticDefault()
 	{
 		lineAutomatic = true;
-		lineState = 甡.삾;
+		lineState = PendingLineDefault.ColorDefaults;
 		lineWidthPending = false;
 	}
 
@@ -1024,15 +1024,15 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Drops a resolved automatic fill or line back to the recompute state, so the next Ensure call
 	/// pulls fresh defaults. Explicit formats and pending-default states are left alone.
 	/// </summary>
-	internal void InvalidateAutomatic(痖 A_0)
+	internal void InvalidateAutomatic(ChartFormatParts A_0)
 	{
-		if ((A_0 & 痖.쀉) != 0 && fillAutomatic && fillState == 0)
+		if ((A_0 & ChartFormatParts.Fill) != 0 && fillAutomatic && fillState == 0)
 		{
-			fillState = 瑬.쀉;
+			fillState = PendingFillDefault.ThemeDefaults;
 		}
-		if ((A_0 & 痖.삾) != 0 && lineAutomatic && lineState == 0)
+		if ((A_0 & ChartFormatParts.Line) != 0 && lineAutomatic && lineState == 0)
 		{
-			lineState = 甡.쀉;
+			lineState = PendingLineDefault.ThemeDefaults;
 		}
 	}
 
@@ -1043,7 +1043,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	坪 IDrawingNode.GetWorkbook()
+	Workbook IDrawingNode.GetWorkbook()
 	{
 		return GetColorContext();
 	}
@@ -1068,7 +1068,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	void IDrawingNode.MarkUnsupported()
 	{
-		GetChart().쑇();
+		GetChart().InvalidateChartObject();
 	}
 
 		ShapeProperty.ShapePropertyList IShapePropertySource.this[int A_0]
@@ -1085,14 +1085,14 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	坪 IShapePropertySource.GetWorkbook()
+	Workbook IShapePropertySource.GetWorkbook()
 	{
 		return GetColorContext();
 	}
 
 	void IShapePropertySource.CheckRead()
 	{
-		GetChart().쪤();
+		GetChart().CheckReadable();
 	}
 
 	void IShapePropertySource.CheckWrite()
@@ -1102,11 +1102,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	internal void MarkDirty()
 	{
-		GetChart().셳(true);
+		GetChart().CheckUnprotected(true);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	private 沥 GetChart()
+	private ChartImpl GetChart()
 	{
 		return source.GetChart();
 	}
@@ -1114,7 +1114,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	private bool SupportsFill()
 	{
-		return (source.GetParts() & 痖.쀉) != 0;
+		return (source.GetParts() & ChartFormatParts.Fill) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1130,7 +1130,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	private bool SupportsLine()
 	{
-		return (source.GetParts() & 痖.삾) != 0;
+		return (source.GetParts() & ChartFormatParts.Line) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1144,9 +1144,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	private 坪 GetColorContext()
+	private Workbook GetColorContext()
 	{
-		return GetChart().턁();
+		return GetChart().GetWorkbook();
 	}
 
 	/// <summary>
@@ -1157,7 +1157,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		source.OnChanged(A_0);
 		if (A_0 == PropertyCategory.Fill || A_0 == PropertyCategory.Line)
 		{
-			GetChart().뽔((跛)8, 着.뽔);
+			GetChart().NotifyChanged((ChartChangeKind)8, ModifyTypeInternal.Appearance);
 		}
 	}
 
@@ -1168,18 +1168,18 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// </summary>
 	private void EnsureFill()
 	{
-		source.Prepare(痖.쀉);
+		source.Prepare(ChartFormatParts.Fill);
 		if (fillState != 0)
 		{
-			瑬 a = fillState;
-			if (a != 瑬.쀉)
+			PendingFillDefault a = fillState;
+			if (a != PendingFillDefault.ThemeDefaults)
 			{
 				// A pending default turns the automatic fill into explicit properties from the
 				// source's color defaults and clears fillAutomatic, so the element reads back as
 				// explicitly formatted.
-				if (a == 瑬.삾)
+				if (a == PendingFillDefault.ColorDefaults)
 				{
-					source.GetFillColorDefaults(out SpreadsheetGear.Color A_, out 酩 A_2);
+					source.GetFillColorDefaults(out SpreadsheetGear.Color A_, out ChartFillKind A_2);
 					base.SetLegacyFill(A_, A_2);
 					fillAutomatic = false;
 				}
@@ -1187,12 +1187,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			else
 			{
 				ThemeColor A_3;
-				酩 A_4;
+				ChartFillKind A_4;
 				source.GetFillDefaults(out A_3, out A_4);
 				ShapeFill A_5 = base.GetFill();
 				// Only this pattern value puts the default color into the fill; any other pattern
 				// clears the fill.
-				if (A_4 == 酩.쀉)
+				if (A_4 == ChartFillKind.Solid)
 				{
 					A_5.SetSolid(A_3);
 				}
@@ -1201,7 +1201,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 					A_5.Clear();
 				}
 			}
-			fillState = 瑬.뽔;
+			fillState = PendingFillDefault.None;
 		}
 	}
 
@@ -1211,15 +1211,15 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// </summary>
 	private void EnsureLine()
 	{
-		source.Prepare(痖.삾);
+		source.Prepare(ChartFormatParts.Line);
 		if (lineState != 0)
 		{
-			甡 a = lineState;
-			if (a != 甡.쀉)
+			PendingLineDefault a = lineState;
+			if (a != PendingLineDefault.ThemeDefaults)
 			{
-				if (a == 甡.삾)
+				if (a == PendingLineDefault.ColorDefaults)
 				{
-					source.GetLineColorDefaults(out SpreadsheetGear.Color A_, out 謌 A_2, out 证 A_3);
+					source.GetLineColorDefaults(out SpreadsheetGear.Color A_, out ChartLinePattern A_2, out ChartLineWeight A_3);
 					base.SetLegacyLine(A_, A_2, A_3);
 					lineAutomatic = false;
 				}
@@ -1227,7 +1227,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			else
 			{
 				ThemeColor A_4;
-				謌 A_5;
+				ChartLinePattern A_5;
 				float A_6;
 				source.GetLineDefaults(out A_4, out A_5, out A_6);
 				LineFormatImpl A_7 = base.GetLine();
@@ -1242,12 +1242,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 					A_7.GetFill().ConvertToNoFill();
 				}
 			}
-			lineState = 甡.뽔;
+			lineState = PendingLineDefault.None;
 		}
 		else if (lineWidthPending)
 		{
 			ThemeColor A_8;
-			謌 A_9;
+			ChartLinePattern A_9;
 			float A_10;
 			source.GetLineDefaults(out A_8, out A_9, out A_10);
 			LineFormatImpl A_11 = base.GetLine();

@@ -112,15 +112,15 @@ internal abstract class ChartGroupRenderer
 	/// </summary>
 	protected void PaintUnsupportedMessage(ChartRenderState args, string message)
 	{
-		if (args.Phase == RenderPhase.Rendering && args.ChartTheme == default(ㅁ))
+		if (args.Phase == RenderPhase.Rendering && args.ChartTheme == default(ChartGroupLayer))
 		{
 			RenderContext context = args.Renderer;
 			ScanContext clip = args.Target;
-			헹 bounds = this.GetFrame().GetPlotBounds();
+			IntRect bounds = this.GetFrame().GetPlotBounds();
 			TextBlock.GlyphBlock text = new TextBlock.GlyphBlock();
 			text.SetFont("Calibri", 10d, FontStyleFlags.None, SpreadsheetGear.SystemColors.WindowText);
 			((TextElement)text).SetText(message);
-			((LayoutElement)text).뽔(bounds);
+			((LayoutElement)text).SetPixelBox(bounds);
 			text.PerformLayout(context, clip);
 			text.Draw(context, clip);
 		}
@@ -321,7 +321,7 @@ internal abstract class ChartGroupRenderer
 		/// </summary>
 		internal override void PaintLayer(ChartRenderState args)
 		{
-			ㅁ layer = args.ChartTheme;
+			ChartGroupLayer layer = args.ChartTheme;
 			if (args.Phase != RenderPhase.Rendering)
 			{
 				return;
@@ -330,12 +330,12 @@ internal abstract class ChartGroupRenderer
 			bool interactive = seriesData.HasItems;
 			switch (layer)
 			{
-			case ㅁ.쀉:
-			case ㅁ.삾:
+			case ChartGroupLayer.Front:
+			case ChartGroupLayer.Back:
 			{
 				// Lines and bars are drawn only in the front layer, between the two series passes,
 				// so series drawn in the second pass sit over them.
-				bool isFront = layer == ㅁ.쀉;
+				bool isFront = layer == ChartGroupLayer.Front;
 				bool paintSeries = interactive && this.GetBaseLayer() == layer;
 				bool paintDropLines = isFront && this.HasDropLines();
 				bool paintHighLow = isFront && this.HasHighLowLines();
@@ -354,7 +354,7 @@ internal abstract class ChartGroupRenderer
 					{
 						context.BeginGroup();
 					}
-					seriesData.Render(args, 㤈.셳);
+					seriesData.Render(args, SeriesDrawLayer.Series);
 					if (save)
 					{
 						context.EndGroup();
@@ -362,12 +362,12 @@ internal abstract class ChartGroupRenderer
 				}
 				if (paintDropLines)
 				{
-					퉰 stroke = args.CreatePen(this.GetChartGroup().DropLines.Format);
+					RenderPen stroke = args.CreatePen(this.GetChartGroup().DropLines.Format);
 					dropLines.Draw(context, stroke);
 				}
 				if (paintHighLow)
 				{
-					퉰 stroke = args.CreatePen(this.GetChartGroup().HiLoLines.Format);
+					RenderPen stroke = args.CreatePen(this.GetChartGroup().HiLoLines.Format);
 					highLowLines.Draw(context, stroke);
 				}
 				if (paintBars)
@@ -382,7 +382,7 @@ internal abstract class ChartGroupRenderer
 					{
 						context.BeginGroup();
 					}
-					seriesData.Render(args, 㤈.숨);
+					seriesData.Render(args, SeriesDrawLayer.Markers);
 					if (save)
 					{
 						context.EndGroup();
@@ -394,43 +394,43 @@ internal abstract class ChartGroupRenderer
 				}
 				return;
 			}
-			case ㅁ.셳:
-			case ㅁ.숨:
+			case ChartGroupLayer.셳:
+			case ChartGroupLayer.숨:
 			{
 				// Each of these layers serves the series whose base layer is the opposite pair; X
 				// and Y passes are offset along one axis each.
-				bool matches = interactive && (layer == ㅁ.숨 ? this.GetBaseLayer() == ㅁ.삾 : this.GetBaseLayer() == ㅁ.쀉);
+				bool matches = interactive && (layer == ChartGroupLayer.숨 ? this.GetBaseLayer() == ChartGroupLayer.Back : this.GetBaseLayer() == ChartGroupLayer.Front);
 				bool paintX = matches && seriesData.HasErrorBars;
 				bool paintY = matches && seriesData.HasVerticalErrorBars;
 				if (paintX)
 				{
 					args.BeginPlotClip(0, args.ExtraLargeGap);
-					seriesData.Render(args, 㤈.쀉);
+					seriesData.Render(args, SeriesDrawLayer.XErrorBars);
 					args.EndPlotClip();
 				}
 				if (paintY)
 				{
 					args.BeginPlotClip(args.ExtraLargeGap, 0);
-					seriesData.Render(args, 㤈.삾);
+					seriesData.Render(args, SeriesDrawLayer.YErrorBars);
 					args.EndPlotClip();
 				}
 				return;
 			}
-			case ㅁ.식:
+			case ChartGroupLayer.식:
 				if (interactive && seriesData.HasSeriesLines)
 				{
 					context.BeginGroup();
 					args.BeginPlotClip(0, 0);
-					seriesData.Render(args, 㤈.식);
+					seriesData.Render(args, SeriesDrawLayer.SeriesLines);
 					args.EndPlotClip();
 					context.EndGroup();
-					seriesData.Render(args, 㤈.쎒);
+					seriesData.Render(args, SeriesDrawLayer.SeriesLineLabels);
 				}
 				return;
-			case ㅁ.뽔:
+			case ChartGroupLayer.뽔:
 				if (interactive)
 				{
-					seriesData.Render(args, 㤈.뽔);
+					seriesData.Render(args, SeriesDrawLayer.DataLabels);
 				}
 				return;
 			default:
@@ -442,7 +442,7 @@ internal abstract class ChartGroupRenderer
 		/// Line and scatter groups draw series in the front layer; radar depends on the group; all others
 		/// use the back layer.
 		/// </summary>
-		private ㅁ GetBaseLayer()
+		private ChartGroupLayer GetBaseLayer()
 		{
 			switch (plotType)
 			{
@@ -450,18 +450,18 @@ internal abstract class ChartGroupRenderer
 			case ChartGroupType.Bar:
 			case ChartGroupType.BopPop:
 			case ChartGroupType.Pie:
-				return ㅁ.삾;
+				return ChartGroupLayer.Back;
 			case ChartGroupType.Line:
 			case ChartGroupType.Scatter:
-				return ㅁ.쀉;
+				return ChartGroupLayer.Front;
 			case ChartGroupType.Radar:
 				if (this.GetChartGroup().IsFilled())
 				{
-					return ㅁ.삾;
+					return ChartGroupLayer.Back;
 				}
-				return ㅁ.쀉;
+				return ChartGroupLayer.Front;
 			default:
-				return ㅁ.삾;
+				return ChartGroupLayer.Back;
 			}
 		}
 
@@ -811,16 +811,16 @@ internal abstract class ChartGroupRenderer
 	internal class BarRectangleSet
 	{
 		private readonly ChartGroupRenderer owner;
-		private readonly 咖<헹> rectangles;
+		private readonly FastList<IntRect> rectangles;
 
 		internal int GetCount()
 		{
-			return rectangles.쓼();
+			return rectangles.GetCount();
 		}
 
 		internal void Clear()
 		{
-			rectangles.식();
+			rectangles.RemoveAll();
 		}
 		/// <summary>
 		/// Clears before resizing so rectangles from the previous layout are never painted.
@@ -828,7 +828,7 @@ internal abstract class ChartGroupRenderer
 		internal void Initialize(int capacity)
 		{
 			this.Clear();
-			rectangles.쀉(capacity);
+			rectangles.EnsureCapacity(capacity);
 		}
 		/// <summary>
 		/// The isDown flag is passed to brush creation so up and down bars share code but can
@@ -839,23 +839,23 @@ internal abstract class ChartGroupRenderer
 			SpreadsheetGear.Shapes.IFillFormat fill = format.Fill;
 			SpreadsheetGear.Shapes.ILineFormat line = format.Line;
 			RenderContext context = args.Renderer;
-			for (int count = rectangles.쓼(), i = 0; i < count; i++)
+			for (int count = rectangles.GetCount(), i = 0; i < count; i++)
 			{
-				헹 rectangle = rectangles.셳(i);
-				더 brush = args.CreateBrush(fill, rectangle, isDown);
-				퉰 stroke = args.CreatePen(line);
+				IntRect rectangle = rectangles.GetItem(i);
+				RenderBrush brush = args.CreateBrush(fill, rectangle, isDown);
+				RenderPen stroke = args.CreatePen(line);
 				context.FillShape(brush, stroke, rectangle);
 			}
 		}
 		internal void Add(int x, int y, int width, int height)
 		{
-			rectangles.식(new 헹(x, y, width, height));
+			rectangles.Add(new IntRect(x, y, width, height));
 		}
 
 		internal BarRectangleSet(ChartGroupRenderer renderer)
 		{
 			owner = renderer;
-			rectangles = new 咖<헹>();
+			rectangles = new FastList<IntRect>();
 		}
 	}
 
@@ -863,17 +863,17 @@ internal abstract class ChartGroupRenderer
 	internal class GroupRendererCollection
 	{
 		private readonly ChartFrame frame;
-		private readonly 咖<ChartGroupRenderer> renderers;
+		private readonly FastList<ChartGroupRenderer> renderers;
 
 		internal GroupRendererCollection(ChartFrame owner)
 		{
 			frame = owner;
-			renderers = new 咖<ChartGroupRenderer>();
+			renderers = new FastList<ChartGroupRenderer>();
 		}
 
 		internal ChartGroupRenderer GetItem(int index)
 		{
-			return renderers.셳(index);
+			return renderers.GetItem(index);
 		}
 
 		internal SpreadsheetGear.Charts.IChart GetChart()
@@ -882,7 +882,7 @@ internal abstract class ChartGroupRenderer
 		}
 		internal int GetCount()
 		{
-			return renderers.쓼();
+			return renderers.GetCount();
 		}
 		internal ChartFrame GetFrame()
 		{
@@ -890,9 +890,9 @@ internal abstract class ChartGroupRenderer
 		}
 		internal bool RequiresSquarePlot()
 		{
-			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			for (int count = renderers.GetCount(), i = 0; i < count; i++)
 			{
-				if (renderers.셳(i).RequiresSquarePlot())
+				if (renderers.GetItem(i).RequiresSquarePlot())
 				{
 					return true;
 				}
@@ -906,7 +906,7 @@ internal abstract class ChartGroupRenderer
 		/// </summary>
 		internal void Build(SpreadsheetGear.Charts.IChartGroups chartGroups)
 		{
-			renderers.식();
+			renderers.RemoveAll();
 			for (int count = chartGroups.Count, i = 0; i < count; i++)
 			{
 				ChartGroup chartGroup = (ChartGroup) chartGroups[i];
@@ -965,34 +965,34 @@ internal abstract class ChartGroupRenderer
 					break;
 				}
 				renderer.SetGroup(chartGroup, plotType, groupKind);
-				renderers.식(renderer);
+				renderers.Add(renderer);
 			}
 		}
 
 		internal void Reset()
 		{
-			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			for (int count = renderers.GetCount(), i = 0; i < count; i++)
 			{
-				renderers.셳(i).GetSeriesData().Build();
+				renderers.GetItem(i).GetSeriesData().Build();
 			}
 		}
 		internal void Prepare(ChartRenderState args)
 		{
-			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			for (int count = renderers.GetCount(), i = 0; i < count; i++)
 			{
-				renderers.셳(i).Prepare(args);
+				renderers.GetItem(i).Prepare(args);
 			}
 		}
 		/// <summary>
 		/// The layer is set on the arguments before each renderer runs, so every renderer reads it
 		/// from there.
 		/// </summary>
-		internal void PaintLayer(ChartRenderState args, ㅁ layer)
+		internal void PaintLayer(ChartRenderState args, ChartGroupLayer layer)
 		{
 			args.ChartTheme = layer;
-			for (int count = renderers.쓼(), i = 0; i < count; i++)
+			for (int count = renderers.GetCount(), i = 0; i < count; i++)
 			{
-				renderers.셳(i).PaintLayer(args);
+				renderers.GetItem(i).PaintLayer(args);
 			}
 		}
 	}

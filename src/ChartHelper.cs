@@ -471,8 +471,8 @@ internal class ChartHelper {
 	internal static bool AreEqual(TextBody first, TextBody second) {
 		return ReferenceEquals(first, second) || (first != null && second != null && first.IsSameAs(second));
 	}
-	internal static bool AreEqual(默 first, 默 second) {
-		return ReferenceEquals(first, second) || (first != null && second != null && first.뽔(second));
+	internal static bool AreEqual(ChartFrameFormat first, ChartFrameFormat second) {
+		return ReferenceEquals(first, second) || (first != null && second != null && first.FrameEquals(second));
 	}
 	/// <summary>
 	/// The double overload caps at 31999, while the int overload caps at 32000. The cast truncates
@@ -496,8 +496,8 @@ internal class ChartHelper {
 	/// <summary>
 	/// True if either the NewerVersion or the NewestVersion flag is set on the item.
 	/// </summary>
-	internal static bool UsesNewerVersionFeatures(坪 item) {
-		return (item.GetVersionFlags() & (坪.AppVersionFlags.Excel2007 | 坪.AppVersionFlags.Excel2010)) != 0;
+	internal static bool UsesNewerVersionFeatures(Workbook item) {
+		return (item.GetVersionFlags() & (Workbook.AppVersionFlags.Excel2007 | Workbook.AppVersionFlags.Excel2010)) != 0;
 	}
 	/// <summary>
 	/// Removes floating-point noise from a division. If the quotient rounds to an integer n and
@@ -816,15 +816,15 @@ internal class ChartHelper {
 	/// <summary>
 	/// Unknown kinds return an empty string.
 	/// </summary>
-	internal static string GetElementName(铲 kind) {
+	internal static string GetElementName(ChartElementKind kind) {
 		switch (kind) {
-			case 铲.셳:
+			case ChartElementKind.ChartArea:
 				return ChartHelper.ChartAreaName;
-			case 铲.숨:
+			case ChartElementKind.ChartTitle:
 				return "Chart Title";
-			case 铲.쪤:
+			case ChartElementKind.Legend:
 				return ChartHelper.LegendName;
-			case 铲.쳃:
+			case ChartElementKind.PlotArea:
 				return ChartHelper.PlotAreaName;
 			default:
 				return "";

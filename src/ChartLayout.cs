@@ -3,13 +3,13 @@ using SpreadsheetGear.Charts;
 
 internal class ChartLayout
 {
-    private readonly 沥 chart;
+    private readonly ChartImpl chart;
     private readonly SeriesLayout.SeriesLayoutList seriesLayouts;
     private readonly AxisGroup2.AxisGroupList axisGroups;
     private readonly LegendLayout.LegendEntry.LegendEntryList legendEntries;
     private bool computed;
 
-    internal ChartLayout(沥 chart)
+    internal ChartLayout(ChartImpl chart)
     {
         this.chart = chart;
         seriesLayouts = new SeriesLayout.SeriesLayoutList(this);
@@ -54,7 +54,7 @@ internal class ChartLayout
             legendEntries.Build(context);
     }
 
-    private 沥 GetChart() => chart;
+    private ChartImpl GetChart() => chart;
 
     private SeriesLayout.SeriesLayoutList GetSeriesLayouts() => seriesLayouts;
 
@@ -69,7 +69,7 @@ internal class ChartLayout
         private NumberFormat categoryFormat;
         private NumberFormat valueFormat;
         private NumberFormat seriesFormat;
-        private 鸣 categoryScale;
+        private DateAxisScale categoryScale;
         private double maxValue;
         private double minValue;
         private double maxCategory;
@@ -94,7 +94,7 @@ internal class ChartLayout
 
         internal SeriesLayout.SeriesLayoutList GetSeriesLayouts() => owner.GetLayout().GetSeriesLayouts();
 
-        internal 沥 GetChart() => owner.GetChart();
+        internal ChartImpl GetChart() => owner.GetChart();
 
         internal ChartSeries GetCategoryData() => categoryData;
 
@@ -119,7 +119,7 @@ internal class ChartLayout
 
         internal double GetMinValue() => minValue;
 
-        internal 鸣 GetCategoryScale() => categoryScale;
+        internal DateAxisScale GetCategoryScale() => categoryScale;
 
         internal bool HasRange() => hasRange;
 
@@ -131,7 +131,7 @@ internal class ChartLayout
 
         internal int GetCategoryLevels() => categoryLevels;
 
-        internal bool HasActiveCategoryScale() => HasCategoryScale() && !categoryScale.셳();
+        internal bool HasActiveCategoryScale() => HasCategoryScale() && !categoryScale.IsSequence();
 
         internal bool AreCategoriesClean() => !dirtyCategories;
 
@@ -143,8 +143,8 @@ internal class ChartLayout
             if (other.categoryScale != null)
             {
                 if (categoryScale == null)
-                    categoryScale = new 鸣();
-                categoryScale.뽔(other.categoryScale);
+                    categoryScale = new DateAxisScale();
+                categoryScale.CopyFrom(other.categoryScale);
             }
             else
             {
@@ -175,29 +175,29 @@ internal class ChartLayout
         internal void FormatCategoryLabel(int level, int pointIndex, ref EscapedNameBuffer text)
         {
             ChartSeries.ChartCache cache = GetCategoryData().GetCache();
-            壔.匬 value = cache.GetValue(level, pointIndex);
+            FormulaCore.CalcValue value = cache.GetValue(level, pointIndex);
             NumberFormat format = cache.GetNumberFormat(pointIndex);
-            text.윛(0);
-            GetChart().뽔(value, format, ref text);
+            text.Resize(0);
+            GetChart().AppendFormattedValue(value, format, ref text);
         }
 
-        internal void GetCategoryPosition(int pointIndex, out double start, out double end, out 鈞 state)
+        internal void GetCategoryPosition(int pointIndex, out double start, out double end, out PointValueState state)
         {
             if (HasCategoryScale())
             {
-                start = categoryScale.뽔(pointIndex, out state);
-                end = categoryScale.뽔(categoryScale.쑇(), start);
+                start = categoryScale.GetNumber(pointIndex, out state);
+                end = categoryScale.TruncateToUnit(categoryScale.GetBaseUnit(), start);
                 return;
             }
             start = end = pointIndex;
-            state = 鈞.뽔;
+            state = PointValueState.Plotted;
         }
 
         internal void GetCategoryRange(int pointCount, out double min, out double max)
         {
             if (HasCategoryScale())
             {
-                categoryScale.뽔(pointCount, out min, out max);
+                categoryScale.GetRange(pointCount, out min, out max);
                 return;
             }
             min = 1.0;
@@ -223,7 +223,7 @@ internal class ChartLayout
         {
             SeriesLayout.SeriesLayoutList layouts = GetSeriesLayouts();
             ChartAxis axis = null;
-            NumberFormat format = GetChart().왦();
+            NumberFormat format = GetChart().GetGeneralFormat();
             categoryFormat = format;
             valueFormat = format;
             seriesFormat = format;
@@ -261,7 +261,7 @@ internal class ChartLayout
                         categoryData = categories;
                         axis = group.GetCategoryAxis();
                         ChartAxis.AxisOptions options = axis.GetOptions();
-                        if (options.IsValueScale() || !options.GetAxisUsage().쎒() || options.GetCategoryType() == CategoryType.CategoryScale || categories.GetSourceMode() != ChartSeries.SourceMode.Reference || categories.GetDataMode() != ChartSeries.SeriesValueType.Number || (categories.GetValueKinds() & ChartSeries.ValueKinds.Number) == 0 || categories.HasDirtyCache())
+                        if (options.IsValueScale() || !options.GetAxisUsage().IsCategoryBased() || options.GetCategoryType() == CategoryType.CategoryScale || categories.GetSourceMode() != ChartSeries.SourceMode.Reference || categories.GetDataMode() != ChartSeries.SeriesValueType.Number || (categories.GetValueKinds() & ChartSeries.ValueKinds.Number) == 0 || categories.HasDirtyCache())
                             continue;
                         switch (options.GetCategoryType())
                         {
@@ -296,18 +296,18 @@ internal class ChartLayout
                     {
                         ChartSeries.ChartCache valueCache = valueData.GetCache();
                         if (valueCache != null)
-                            flag = valueCache.줺();
+                            flag = valueCache.IsVertical();
                     }
                     ChartSeries.ChartCache categoriesCache = categoryData.GetCache();
                     if (categoriesCache != null)
-                        categoriesCache.쀉(flag);
+                        categoriesCache.MatchValueDirection(flag);
                     categoryLevels = categoryData.LevelCount();
                 }
             }
             if (useScale)
             {
-                categoryScale = new 鸣();
-                if (!categoryScale.뽔(axis, categoryData, maxPointCount))
+                categoryScale = new DateAxisScale();
+                if (!categoryScale.Bind(axis, categoryData, maxPointCount))
                     categoryScale = null;
             }
         }
@@ -362,7 +362,7 @@ internal class ChartLayout
         {
             if (!HasCategoryScale())
                 return;
-            categoryScale.삾(minCategory, maxCategory);
+            categoryScale.ApplyManualRange(minCategory, maxCategory);
             SeriesLayout.SeriesLayoutList layouts = GetSeriesLayouts();
             int layoutCount = layouts.GetCount();
             for (int i = 0; i < layoutCount; i++)
@@ -379,19 +379,19 @@ internal class ChartLayout
         internal class AxisGroupList
         {
             private readonly ChartLayout layout;
-            private readonly 咖<AxisGroup2> groups;
+            private readonly FastList<AxisGroup2> groups;
 
             internal AxisGroupList(ChartLayout layout)
             {
                 this.layout = layout;
-                groups = new 咖<AxisGroup2>();
+                groups = new FastList<AxisGroup2>();
             }
 
-            internal AxisGroup2 this[int index] => groups.셳(index);
+            internal AxisGroup2 this[int index] => groups.GetItem(index);
 
-            internal 沥 GetChart() => layout.GetChart();
+            internal ChartImpl GetChart() => layout.GetChart();
 
-            internal int GetCount() => groups.쓼();
+            internal int GetCount() => groups.GetCount();
 
             internal ChartLayout GetLayout() => layout;
 
@@ -406,21 +406,21 @@ internal class ChartLayout
                 {
                     otherAxis = GetChart().GetAxes().GetAxis(axisType, 1);
                     if (otherAxis != null && otherAxis.IsVisible())
-                        other = groups.셳(1);
+                        other = groups.GetItem(1);
                 }
                 else
                 {
                     otherAxis = GetChart().GetAxes().GetAxis(axisType, 0);
                     if (otherAxis != null)
-                        other = groups.셳(0);
+                        other = groups.GetItem(0);
                 }
                 if (other == null)
                     return;
-                沥.ChartTypeState.AxisUsage usage = axis.GetAxisUsage();
-                沥.ChartTypeState.AxisUsage otherUsage = otherAxis.GetAxisUsage();
-                if (!usage.뽔(axisType, false) || !otherUsage.뽔(axisType, false) || usage.쓼() != otherUsage.쓼() || usage.얱() != otherUsage.얱())
+                ChartImpl.ChartTypeState.AxisUsage usage = axis.GetAxisUsage();
+                ChartImpl.ChartTypeState.AxisUsage otherUsage = otherAxis.GetAxisUsage();
+                if (!usage.HasAxis(axisType, false) || !otherUsage.HasAxis(axisType, false) || usage.IsHorizontal() != otherUsage.IsHorizontal() || usage.HasRadarLabels() != otherUsage.HasRadarLabels())
                     return;
-                AxisGroup2 group = groups.셳(index);
+                AxisGroup2 group = groups.GetItem(index);
                 switch (axisType)
                 {
                     case AxisType.Category:
@@ -448,7 +448,7 @@ internal class ChartLayout
                 {
                     AxisGroup2 group = new AxisGroup2(this, i);
                     group.Initialize();
-                    groups.식(group);
+                    groups.Add(group);
                 }
                 for (int index = 0; index < GetCount(); index++)
                 {
@@ -460,20 +460,20 @@ internal class ChartLayout
             internal void ComputeRanges(LayoutContext context)
             {
                 for (int i = 0; i < GetCount(); i++)
-                    groups.셳(i).ComputeRanges(context);
+                    groups.GetItem(i).ComputeRanges(context);
                 for (int i = 0; i < GetCount(); i++)
                 {
-                    AxisGroup2 group = groups.셳(i);
+                    AxisGroup2 group = groups.GetItem(i);
                     int sharedIndex;
                     if (group.TryGetSharedIndex(AxisType.Category, out sharedIndex) && group.HasRange())
                     {
-                        AxisGroup2 shared = groups.셳(sharedIndex);
+                        AxisGroup2 shared = groups.GetItem(sharedIndex);
                         group.minCategory = shared.minCategory = Math.Min(group.minCategory, shared.minCategory);
                         group.maxCategory = shared.maxCategory = Math.Max(group.maxCategory, shared.maxCategory);
                     }
                     if (group.TryGetSharedIndex(AxisType.Value, out sharedIndex) && group.HasRange())
                     {
-                        AxisGroup2 shared = groups.셳(sharedIndex);
+                        AxisGroup2 shared = groups.GetItem(sharedIndex);
                         group.minValue = shared.minValue = Math.Min(group.minValue, shared.minValue);
                         group.maxValue = shared.maxValue = Math.Max(group.maxValue, shared.maxValue);
                     }
@@ -483,7 +483,7 @@ internal class ChartLayout
             internal void ApplyCategoryScales(LayoutContext context)
             {
                 for (int i = 0; i < GetCount(); i++)
-                    groups.셳(i).ApplyCategoryScale(context);
+                    groups.GetItem(i).ApplyCategoryScale(context);
             }
         }
     }
@@ -517,7 +517,7 @@ internal class ChartLayout
 
         internal ChartGroup GetChartGroup() => chartGroup;
 
-        internal 沥 GetChart() => owner.GetChart();
+        internal ChartImpl GetChart() => owner.GetChart();
 
         internal ChartLayout GetLayout() => owner.GetLayout();
 
@@ -630,7 +630,7 @@ internal class ChartLayout
                             for (int p = 0; p < pointCount; p++)
                             {
                                 SortKey2 key = keys.TryGetItem(p);
-                                鈞 state;
+                                PointValueState state;
                                 double value;
                                 if (key != null)
                                 {
@@ -639,14 +639,14 @@ internal class ChartLayout
                                 }
                                 else
                                 {
-                                    state = 鈞.쀉;
+                                    state = PointValueState.Blank;
                                     value = 0.0;
                                 }
                                 bool plotted;
                                 switch (state)
                                 {
-                                    case 鈞.쀉:
-                                    case 鈞.셳:
+                                    case PointValueState.Blank:
+                                    case PointValueState.NonNumeric:
                                         if (blanksAsZero)
                                         {
                                             plotted = true;
@@ -657,7 +657,7 @@ internal class ChartLayout
                                             value = double.NaN;
                                         }
                                         break;
-                                    case 鈞.삾:
+                                    case PointValueState.Excluded:
                                         plotted = false;
                                         value = double.NaN;
                                         break;
@@ -715,7 +715,7 @@ internal class ChartLayout
                                     {
                                         if (key != null)
                                             hiLoKey.CopyPrimaryFrom(key);
-                                        if (hiLoKey.GetSecondaryKind() == 鈞.뽔)
+                                        if (hiLoKey.GetSecondaryKind() == PointValueState.Plotted)
                                         {
                                             if (value < hiLoKey.GetSecondaryC())
                                                 hiLoKey.SetSecondaryC(value);
@@ -726,23 +726,23 @@ internal class ChartLayout
                                         {
                                             hiLoKey.SetSecondaryC(value);
                                             hiLoKey.SetSecondaryA(value);
-                                            hiLoKey.SetSecondaryKind(鈞.뽔);
+                                            hiLoKey.SetSecondaryKind(PointValueState.Plotted);
                                         }
                                     }
                                 }
                                 if (needsUpDown)
                                 {
                                     SortKey2 upDownKey = upDownKeys.GetOrAdd(p);
-                                    if (state == 鈞.셳)
+                                    if (state == PointValueState.NonNumeric)
                                         plotted = false;
                                     if (isFirst && plotted)
                                     {
                                         if (key != null)
                                             upDownKey.CopyPrimaryFrom(key);
                                         upDownKey.SetSecondaryA(value);
-                                        upDownKey.SetSecondaryKind(鈞.뽔);
+                                        upDownKey.SetSecondaryKind(PointValueState.Plotted);
                                     }
-                                    if (isLast && upDownKey.GetSecondaryKind() == 鈞.뽔)
+                                    if (isLast && upDownKey.GetSecondaryKind() == PointValueState.Plotted)
                                     {
                                         if (plotted)
                                         {
@@ -808,7 +808,7 @@ internal class ChartLayout
             seriesList.ApplyCategoryScale(context);
             if (hiLoKeys != null)
             {
-                鸣 scale = context.GetCategoryScale();
+                DateAxisScale scale = context.GetCategoryScale();
                 for (int i = 0; i < hiLoKeys.GetCount(); i++)
                 {
                     SortKey2 key = hiLoKeys.GetItem(i);
@@ -817,7 +817,7 @@ internal class ChartLayout
             }
             if (upDownKeys != null)
             {
-                鸣 scale = context.GetCategoryScale();
+                DateAxisScale scale = context.GetCategoryScale();
                 for (int i = 0; i < upDownKeys.GetCount(); i++)
                 {
                     SortKey2 key = upDownKeys.GetItem(i);
@@ -838,23 +838,23 @@ internal class ChartLayout
         internal class SeriesLayoutList
         {
             private readonly ChartLayout layout;
-            private readonly 咖<SeriesLayout> items;
+            private readonly FastList<SeriesLayout> items;
 
             internal SeriesLayoutList(ChartLayout layout)
             {
                 this.layout = layout;
-                items = new 咖<SeriesLayout>();
+                items = new FastList<SeriesLayout>();
             }
 
-            internal SeriesLayout this[int index] => items.셳(index);
+            internal SeriesLayout this[int index] => items.GetItem(index);
 
-            internal 沥 GetChart() => layout.GetChart();
+            internal ChartImpl GetChart() => layout.GetChart();
 
-            internal int GetCount() => items.쓼();
+            internal int GetCount() => items.GetCount();
 
             internal ChartLayout GetLayout() => layout;
 
-            internal SeriesLayout GetFirst() => items.셳(0);
+            internal SeriesLayout GetFirst() => items.GetItem(0);
 
             internal void Initialize()
             {
@@ -862,17 +862,17 @@ internal class ChartLayout
                 int count = groups.Count;
                 for (int index = 0; index < count; index++)
                 {
-                    ChartGroup chartGroup = groups.GetList().셳(index);
+                    ChartGroup chartGroup = groups.GetList().GetItem(index);
                     SeriesLayout seriesLayout = new SeriesLayout(this, chartGroup);
                     seriesLayout.Initialize();
-                    items.식(seriesLayout);
+                    items.Add(seriesLayout);
                 }
             }
 
             internal void ComputeRanges(LayoutContext context)
             {
                 for (int index = 0; index < GetCount(); index++)
-                    items.셳(index).ComputeRanges(context);
+                    items.GetItem(index).ComputeRanges(context);
             }
         }
     }
@@ -897,7 +897,7 @@ internal class ChartLayout
             internal bool IsRemoved()
             {
                 ChartLegend.akv options = source.GetEntryOptions(index);
-                return options != null && options.식();
+                return options != null && options.IsDeleted();
             }
 
             internal ChartLegend GetLegend() => list.GetLegend();
@@ -911,31 +911,31 @@ internal class ChartLayout
                 ChartLegend.akv options = source.GetEntryOptions(index);
                 if (options != null)
                 {
-                    DataLabelFormat format = options.셳();
+                    DataLabelFormat format = options.GetText();
                     if (format != null)
                         return format;
                 }
-                return GetLegend().식();
+                return GetLegend().GetText();
             }
 
             internal class LegendEntryList
             {
                 private readonly ChartLayout layout;
-                private readonly 咖<LegendEntry> entries;
+                private readonly FastList<LegendEntry> entries;
 
                 internal LegendEntryList(ChartLayout layout)
                 {
                     this.layout = layout;
-                    entries = new 咖<LegendEntry>();
+                    entries = new FastList<LegendEntry>();
                 }
 
-                internal 沥 GetChart() => layout.GetChart();
+                internal ChartImpl GetChart() => layout.GetChart();
 
-                internal int GetCount() => entries.쓼();
+                internal int GetCount() => entries.GetCount();
 
-                internal 咖<LegendEntry> GetEntries() => entries;
+                internal FastList<LegendEntry> GetEntries() => entries;
 
-                internal ChartLegend GetLegend() => GetChart().픿();
+                internal ChartLegend GetLegend() => GetChart().GetLegend();
 
                 internal void Build(LayoutContext context)
                 {
@@ -970,7 +970,7 @@ internal class ChartLayout
                                 if (group.VaryByCategories)
                                     entryPerPoint = !onlySeries.HasTrendlines();
                                 else
-                                    entryPerPoint = !onlySeries.GetChartSeries().GetPoints().쪤();
+                                    entryPerPoint = !onlySeries.GetChartSeries().GetPoints().HasNoPointLabels();
                                 break;
                             }
                             case ChartGroupType.Pie:
@@ -1065,9 +1065,9 @@ internal class ChartLayout
 
                 private void AddEntry(ILegendEntrySource source)
                 {
-                    int index = entries.쓼();
+                    int index = entries.GetCount();
                     LegendEntry entry = new LegendEntry(this, source, index);
-                    entries.식(entry);
+                    entries.Add(entry);
                 }
             }
 
@@ -1175,19 +1175,19 @@ internal class ChartLayout
 
         internal Matrix GetStackedMatrix() => stackedMatrix;
 
-        internal void GetPoint(int pointIndex, out double x, out double y, out 鈞 state)
+        internal void GetPoint(int pointIndex, out double x, out double y, out PointValueState state)
         {
             x = ValueMatrix()[pointIndex, 0];
             y = GetYMatrix()[pointIndex, 0];
             if (double.IsNaN(x) || double.IsNaN(y))
             {
-                state = 鈞.쀉;
+                state = PointValueState.Blank;
                 return;
             }
-            state = 鈞.뽔;
+            state = PointValueState.Plotted;
         }
 
-        internal void GetPoint(int pointIndex, out double x, out double y, out double stacked, out 鈞 state)
+        internal void GetPoint(int pointIndex, out double x, out double y, out double stacked, out PointValueState state)
         {
             GetPoint(pointIndex, out x, out y, out state);
             stacked = GetStackedMatrix()[pointIndex, 0];
@@ -1230,8 +1230,8 @@ internal class ChartLayout
                     int row = 0;
                     for (int i = 0; i < count; i++)
                     {
-                        GetPoint(i, out double x, out double y, out 鈞 state);
-                        if (state != 鈞.뽔)
+                        GetPoint(i, out double x, out double y, out PointValueState state);
+                        if (state != PointValueState.Plotted)
                             continue;
                         if (offsetX)
                             x++;
@@ -1312,8 +1312,8 @@ internal class ChartLayout
                 for (int i = 0; i < pointCount; i++)
                 {
                     SortKey2 key = keys.Add();
-                    鈞 xState;
-                    鈞 yState;
+                    PointValueState xState;
+                    PointValueState yState;
                     double x;
                     double xEnd;
                     double position = i;
@@ -1350,7 +1350,7 @@ internal class ChartLayout
         {
             if (!isCategoryBased)
                 return;
-            鸣 scale = context.GetCategoryScale();
+            DateAxisScale scale = context.GetCategoryScale();
             for (int i = 0; i < pointCount; i++)
             {
                 SortKey2 key = keys.GetItem(i);
@@ -1404,14 +1404,14 @@ internal class ChartLayout
                     bool breaksLine;
                     switch (key.GetEffectiveKind())
                     {
-                        case 鈞.쀉:
+                        case PointValueState.Blank:
                             plotted = blanks == DisplayBlanksAs.Zero;
                             breaksLine = blanks == DisplayBlanksAs.NotPlotted;
                             break;
-                        case 鈞.셳:
+                        case PointValueState.NonNumeric:
                             plotted = breaksLine = false;
                             break;
-                        case 鈞.삾:
+                        case PointValueState.Excluded:
                             plotted = true;
                             breaksLine = blanks == DisplayBlanksAs.NotPlotted;
                             break;
@@ -1433,9 +1433,9 @@ internal class ChartLayout
                         }
                         else
                         {
-                            if (key.GetPrimaryKind() != 鈞.뽔)
+                            if (key.GetPrimaryKind() != PointValueState.Plotted)
                                 matrixX = double.NaN;
-                            if (key.GetSecondaryKind() != 鈞.뽔)
+                            if (key.GetSecondaryKind() != PointValueState.Plotted)
                             {
                                 matrixY = double.NaN;
                                 matrixStacked = double.NaN;
@@ -1527,37 +1527,37 @@ internal class ChartLayout
         internal class DataSeriesList
         {
             private readonly SeriesLayout seriesLayout;
-            private readonly 咖<DataSeries> items;
+            private readonly FastList<DataSeries> items;
             private int maxPointCount;
 
             internal DataSeriesList(SeriesLayout seriesLayout)
             {
                 this.seriesLayout = seriesLayout;
-                items = new 咖<DataSeries>();
+                items = new FastList<DataSeries>();
             }
 
-            internal DataSeries this[int index] => items.셳(index);
+            internal DataSeries this[int index] => items.GetItem(index);
 
             internal ChartGroup GetChartGroup() => GetSeriesLayout().GetChartGroup();
 
             internal SeriesLayout GetSeriesLayout() => seriesLayout;
 
-            internal 沥 GetChart() => GetSeriesLayout().GetChart();
+            internal ChartImpl GetChart() => GetSeriesLayout().GetChart();
 
-            internal int GetCount() => items.쓼();
+            internal int GetCount() => items.GetCount();
 
             internal int GetMaxPointCount() => maxPointCount;
 
             internal void SetMaxPointCount(int value) => maxPointCount = value;
 
-            internal DataSeries GetFirst() => GetCount() > 0 ? items.셳(0) : null;
+            internal DataSeries GetFirst() => GetCount() > 0 ? items.GetItem(0) : null;
 
             internal DataSeries Find(ChartSeries2 chartSeries)
             {
                 int count = GetCount();
                 for (int index = 0; index < count; index++)
                 {
-                    DataSeries series = items.셳(index);
+                    DataSeries series = items.GetItem(index);
                     if (ReferenceEquals(series.GetChartSeries(), chartSeries))
                         return series;
                 }
@@ -1566,19 +1566,19 @@ internal class ChartLayout
 
             internal void Initialize()
             {
-                咖<ChartSeries2> list = GetChartGroup().GetSeries().GetList();
+                FastList<ChartSeries2> list = GetChartGroup().GetSeries().GetList();
                 bool visibleOnly = GetChart().GetPlotVisibleOnly();
                 int maxPoints = 0;
-                int count = list.쓼();
+                int count = list.GetCount();
                 for (int index = 0; index < count; index++)
                 {
-                    ChartSeries2 chartSeries = list.셳(index);
+                    ChartSeries2 chartSeries = list.GetItem(index);
                     if (!visibleOnly || chartSeries.GetData().GetValuesRef().HasValues())
                     {
                         DataSeries series = new DataSeries(this, chartSeries, GetCount());
                         series.Initialize();
                         maxPoints = Math.Max(maxPoints, series.GetPointCount());
-                        items.식(series);
+                        items.Add(series);
                     }
                 }
                 maxPointCount = maxPoints;
@@ -1587,19 +1587,19 @@ internal class ChartLayout
             internal void ComputeRanges(LayoutContext context)
             {
                 for (int index = 0; index < GetCount(); index++)
-                    items.셳(index).ComputeRanges(context);
+                    items.GetItem(index).ComputeRanges(context);
             }
 
             internal void ComputeStatistics(LayoutContext context)
             {
                 for (int index = 0; index < GetCount(); index++)
-                    items.셳(index).ComputeStatistics(context);
+                    items.GetItem(index).ComputeStatistics(context);
             }
 
             internal void ApplyCategoryScale(LayoutContext context)
             {
                 for (int index = 0; index < GetCount(); index++)
-                    items.셳(index).ApplyCategoryScale(context);
+                    items.GetItem(index).ApplyCategoryScale(context);
             }
         }
 
@@ -1615,17 +1615,17 @@ internal class ChartLayout
 
             internal DataSeries GetSeries() => list.GetSeries();
 
-            internal void GetPoint(int pointIndex, out double start, out double end, out 鈞 state)
+            internal void GetPoint(int pointIndex, out double start, out double end, out PointValueState state)
             {
                 start = points[pointIndex, 0];
                 if (double.IsNaN(start))
                 {
                     start = end = 0.0;
-                    state = 鈞.쀉;
+                    state = PointValueState.Blank;
                     return;
                 }
                 end = points[pointIndex, 1];
-                state = 鈞.뽔;
+                state = PointValueState.Plotted;
             }
 
             internal void SetErrorBar(ChartSeries2.ErrorBar2 errorBar) => this.errorBar = errorBar;
@@ -1670,10 +1670,10 @@ internal class ChartLayout
                 {
                     double start = double.NaN;
                     double end = double.NaN;
-                    series.GetPoint(i, out double x, out double y, out double stacked, out 鈞 state);
-                    if (state == 鈞.뽔)
+                    series.GetPoint(i, out double x, out double y, out double stacked, out PointValueState state);
+                    if (state == PointValueState.Plotted)
                     {
-                        鈞 valid = 鈞.쀉;
+                        PointValueState valid = PointValueState.Blank;
                         double origin = 0.0;
                         double delta = 0.0;
                         switch (type)
@@ -1689,7 +1689,7 @@ internal class ChartLayout
                                     origin = x;
                                     delta = x * amount / 100.0;
                                 }
-                                valid = 鈞.뽔;
+                                valid = PointValueState.Plotted;
                                 break;
                             case ErrorBarType.StDev:
                                 if (!hasStatistics)
@@ -1705,7 +1705,7 @@ internal class ChartLayout
                                     delta = stdDevX;
                                 }
                                 delta *= amount;
-                                valid = 鈞.뽔;
+                                valid = PointValueState.Plotted;
                                 break;
                             case ErrorBarType.StError:
                                 if (!hasStatistics)
@@ -1720,13 +1720,13 @@ internal class ChartLayout
                                     origin = x;
                                     delta = stdErrX;
                                 }
-                                valid = 鈞.뽔;
+                                valid = PointValueState.Plotted;
                                 break;
                             case ErrorBarType.Custom:
                                 if (customValues != null)
                                 {
                                     double customValue = customValues.GetNumber(i, out valid);
-                                    if (valid == 鈞.뽔)
+                                    if (valid == PointValueState.Plotted)
                                     {
                                         origin = alongY ? stacked : x;
                                         delta = customValue;
@@ -1736,12 +1736,12 @@ internal class ChartLayout
                             default:
                                 origin = alongY ? stacked : x;
                                 delta = amount;
-                                valid = 鈞.뽔;
+                                valid = PointValueState.Plotted;
                                 break;
                         }
                         if (scaleToPercent && !seriesLayout.ScaleToPercent(i, ref delta))
-                            valid = 鈞.쀉;
-                        if (valid == 鈞.뽔)
+                            valid = PointValueState.Blank;
+                        if (valid == PointValueState.Plotted)
                         {
                             if (!positive)
                                 delta = -delta;
@@ -1761,7 +1761,7 @@ internal class ChartLayout
             internal class ErrorBarList
             {
                 private readonly DataSeries dataSeries;
-                private readonly 咖<ErrorBarSet> errorBars;
+                private readonly FastList<ErrorBarSet> errorBars;
                 private double stdDevX;
                 private double stdDevY;
                 private double stdErrX;
@@ -1772,12 +1772,12 @@ internal class ChartLayout
                 internal ErrorBarList(DataSeries dataSeries)
                 {
                     this.dataSeries = dataSeries;
-                    errorBars = new 咖<ErrorBarSet>();
+                    errorBars = new FastList<ErrorBarSet>();
                 }
 
-                internal ErrorBarSet this[int index] => errorBars.셳(index);
+                internal ErrorBarSet this[int index] => errorBars.GetItem(index);
 
-                internal int GetCount() => errorBars.쓼();
+                internal int GetCount() => errorBars.GetCount();
 
                 internal double GetStdDevX() => stdDevX;
 
@@ -1802,16 +1802,16 @@ internal class ChartLayout
                     ChartSeries2 chartSeries = GetChartSeries();
                     if (!chartSeries.HasErrorBarCollection() || !GetSeries().HasPoints())
                         return;
-                    咖<ChartSeries2.ErrorBar2> list = chartSeries.GetErrorBars().GetItems();
-                    int count = list.쓼();
+                    FastList<ChartSeries2.ErrorBar2> list = chartSeries.GetErrorBars().GetItems();
+                    int count = list.GetCount();
                     for (int index = 0; index < count; index++)
                     {
-                        ChartSeries2.ErrorBar2 errorBar = list.셳(index);
+                        ChartSeries2.ErrorBar2 errorBar = list.GetItem(index);
                         if (errorBar == null)
                             continue;
                         ErrorBarSet set = new ErrorBarSet(this);
                         set.SetErrorBar(errorBar);
-                        errorBars.식(set);
+                        errorBars.Add(set);
                         switch (errorBar.GetBarType())
                         {
                             case ErrorBarType.StDev:
@@ -1839,8 +1839,8 @@ internal class ChartLayout
                             double sumY = 0.0;
                             for (int index = 0; index < count; index++)
                             {
-                                series.GetPoint(index, out double x, out double _, out double stacked, out 鈞 state);
-                                if (state == 鈞.뽔)
+                                series.GetPoint(index, out double x, out double _, out double stacked, out PointValueState state);
+                                if (state == PointValueState.Plotted)
                                 {
                                     double deltaX = x - meanX;
                                     double deltaY = stacked - meanY;
@@ -1857,7 +1857,7 @@ internal class ChartLayout
                     }
                     int setCount = GetCount();
                     for (int index = 0; index < setCount; index++)
-                        errorBars.셳(index).Compute(context);
+                        errorBars.GetItem(index).Compute(context);
                 }
             }
         }
@@ -1880,7 +1880,7 @@ internal class ChartLayout
 
             internal TrendlineModel(TrendlineList list) => this.list = list;
 
-            internal 沥 GetChart() => GetTrendline().GetChart();
+            internal ChartImpl GetChart() => GetTrendline().GetChart();
 
             internal double GetEnd() => end;
 
@@ -1894,7 +1894,7 @@ internal class ChartLayout
 
             internal bool ShowsRSquared() => GetTrendline().DisplayRSquared && GetTrendline().HasLabel();
 
-            internal bool RequiresFitStatistics() => ShowsRSquared() && GetTrendline().GetLabel().얱().IsDeleted();
+            internal bool RequiresFitStatistics() => ShowsRSquared() && GetTrendline().GetLabel().GetFormat().IsDeleted();
 
             internal bool HasFit() => hasFit;
 
@@ -1952,10 +1952,10 @@ internal class ChartLayout
             internal string GetLabelText(DataLabelFormat labelFormat, out SpreadsheetGear.Color color)
             {
                 TrendlineType trendlineType = GetEffectiveType();
-                沥 chart = GetChart();
-                EscapedNameBuffer richText = chart.큌().addressBuffer;
-                richText.윛(0);
-                NumberFormat format = labelFormat.Series.GetNumberFormat() ?? chart.왦();
+                ChartImpl chart = GetChart();
+                EscapedNameBuffer richText = chart.GetWorkbookSet().addressBuffer;
+                richText.Resize(0);
+                NumberFormat format = labelFormat.Series.GetNumberFormat() ?? chart.GetGeneralFormat();
                 color = SpreadsheetGear.Colors.Empty;
                 bool flag = false;
                 if (ShowsEquation())
@@ -2118,7 +2118,7 @@ internal class ChartLayout
                     int produced = 0;
                     for (int i = 0; i < pointCount; i++)
                     {
-                        series.GetPoint(i, out double x, out double y, out 鈞 _);
+                        series.GetPoint(i, out double x, out double y, out PointValueState _);
                         if (!double.IsNaN(y))
                             sum += y;
                         else
@@ -2162,7 +2162,7 @@ internal class ChartLayout
                 {
                     start = minX;
                     if (forward > 0.0)
-                        end = axisGroup.GetCategoryScale().셳(maxX, forward);
+                        end = axisGroup.GetCategoryScale().AddUnits(maxX, forward);
                 }
                 double span = Math.Abs(end - start);
                 isSmooth = true;
@@ -2301,7 +2301,7 @@ internal class ChartLayout
             {
                 if (!HasFit())
                     return;
-                鸣 scale = context.GetCategoryScale();
+                DateAxisScale scale = context.GetCategoryScale();
                 if (GetTrendlineType() == TrendlineType.MovingAvg)
                 {
                     int rows = movingAverage.Rows;
@@ -2310,18 +2310,18 @@ internal class ChartLayout
                         double x = movingAverage[index, 0];
                         double y = movingAverage[index, 1];
                         if (!double.IsNaN(x) && !double.IsNaN(y))
-                            movingAverage[index, 0] = scale.쀉(x);
+                            movingAverage[index, 0] = scale.GetUnitIndex(x);
                     }
                     return;
                 }
-                scaledStart = scale.쀉(scaledStart);
-                scaledEnd = scale.쀉(scaledEnd);
+                scaledStart = scale.GetUnitIndex(scaledStart);
+                scaledEnd = scale.GetUnitIndex(scaledEnd);
             }
 
             private void EvaluateCurve(LayoutContext context, Matrix curve, int count, double curveStart, double curveEnd)
             {
                 DataSeries series = GetSeries();
-                鸣 scale = series.GetSeriesLayout().GetAxisGroup().GetCategoryScale();
+                DateAxisScale scale = series.GetSeriesLayout().GetAxisGroup().GetCategoryScale();
                 TrendlineType type = GetEffectiveType();
                 double span = Math.Abs(curveEnd - curveStart);
                 int intervals = count - 1;
@@ -2367,7 +2367,7 @@ internal class ChartLayout
                         if (categoryBased)
                         {
                             if (scale != null)
-                                x = scale.뽔(x);
+                                x = scale.ToUnitPosition(x);
                             else
                                 x--;
                         }
@@ -2405,23 +2405,23 @@ internal class ChartLayout
                     numDigits = Math.Max(numDigits, 1);
                     global::MathUtil.RoundSignificant(ref value, numDigits);
                 }
-                GetChart().뽔(value, format, digits, ref text);
+                GetChart().AppendFormattedNumber(value, format, digits, ref text);
             }
 
             internal class TrendlineList
             {
                 private readonly DataSeries series;
-                private readonly 咖<TrendlineModel> items;
+                private readonly FastList<TrendlineModel> items;
 
                 internal TrendlineList(DataSeries series)
                 {
                     this.series = series;
-                    items = new 咖<TrendlineModel>();
+                    items = new FastList<TrendlineModel>();
                 }
 
-                internal TrendlineModel this[int index] => items.셳(index);
+                internal TrendlineModel this[int index] => items.GetItem(index);
 
-                internal int GetCount() => items.쓼();
+                internal int GetCount() => items.GetCount();
 
                 internal bool HasTrendlines() => GetCount() > 0;
 
@@ -2434,7 +2434,7 @@ internal class ChartLayout
                     int count = GetCount();
                     for (int index = 0; index < count; index++)
                     {
-                        TrendlineModel model = items.셳(index);
+                        TrendlineModel model = items.GetItem(index);
                         if (ReferenceEquals(model.GetTrendline(), trendline))
                             return model;
                     }
@@ -2445,16 +2445,16 @@ internal class ChartLayout
                 {
                     if (!context.GetChartGroup().GetFlags().SupportsTrendlines())
                         return;
-                    咖<ChartSeries2.Trendline> list = GetChartSeries().GetTrendlines().GetItems();
-                    int count = list.쓼();
+                    FastList<ChartSeries2.Trendline> list = GetChartSeries().GetTrendlines().GetItems();
+                    int count = list.GetCount();
                     if (count <= 0)
                         return;
                     for (int index = 0; index < count; index++)
                     {
-                        ChartSeries2.Trendline trendline = list.셳(index);
+                        ChartSeries2.Trendline trendline = list.GetItem(index);
                         TrendlineModel model = new TrendlineModel(this);
                         model.SetTrendline(trendline);
-                        items.식(model);
+                        items.Add(model);
                     }
                 }
 
@@ -2462,13 +2462,13 @@ internal class ChartLayout
                 {
                     int count = GetCount();
                     for (int index = 0; index < count; index++)
-                        items.셳(index).Compute(context);
+                        items.GetItem(index).Compute(context);
                 }
 
                 internal void ApplyCategoryScale(LayoutContext context)
                 {
                     for (int index = 0; index < GetCount(); index++)
-                        items.셳(index).ApplyCategoryScale(context);
+                        items.GetItem(index).ApplyCategoryScale(context);
                 }
             }
         }
@@ -2502,9 +2502,9 @@ internal class ChartLayout
 
         internal SeriesLayout GetSeriesLayout() => seriesLayout;
 
-        internal 沥 GetChart() => GetSeriesLayout().GetChart();
+        internal ChartImpl GetChart() => GetSeriesLayout().GetChart();
 
-        internal 鸣 GetCategoryScale() => GetAxisGroup().GetCategoryScale();
+        internal DateAxisScale GetCategoryScale() => GetAxisGroup().GetCategoryScale();
 
         internal bool HasLogScale() => HasCategoryLogScale() || HasValueLogScale();
 

@@ -39,52 +39,52 @@ internal struct PlotMargins
 /// A phase of an axis scale's layout (AxisScaleBase.RunPhase): 쀉 loads the axis options,
 /// 삾 lays out the tick labels, 뽔 places them.
 /// </summary>
-internal enum 㛩
+internal enum AxisScalePhase
 {
-	뽔,
-	쀉,
-	삾
+	PlaceLabels,
+	LoadOptions,
+	LayoutLabels
 }
 
 /// <summary>
 /// A step of fitting an axis scale to its labels (AdjustForLabels): 뽔 resets the ticks,
 /// 쀉 adjusts rotation or step until the labels fit.
 /// </summary>
-internal enum 㞞
+internal enum AxisFitStep
 {
-	뽔,
-	쀉
+	ResetTicks,
+	AdjustToFit
 }
 
 /// <summary>
 /// A step of laying out an axis title (AxisTitleLayout.Arrange): 쀉 measures it, 뽔 places it.
 /// </summary>
-internal enum れ
+internal enum AxisTitleLayoutStep
 {
-	뽔,
-	쀉
+	Place,
+	Measure
 }
 
 /// <summary>
 /// A step of laying out the legend (LegendPanel.Update): 삾 resets its bounds and picks the
 /// arrangement, 뽔 measures the entries, 쀉 arranges them.
 /// </summary>
-internal enum 㐕
+internal enum LegendLayoutStep
 {
-	뽔,
-	쀉,
-	삾
+	Measure,
+	Arrange,
+	Size
 }
 
 /// <summary>
 /// A layer chart groups are painted in (ChartFrame paints 삾, 숨, 셳, 쀉, 뽔 and 식 in that
 /// order); a group's series go to the back layer 삾 or the front layer 쀉.
 /// </summary>
-internal enum ㅁ
+internal enum ChartGroupLayer
 {
 	뽔,
-	쀉,
-	삾,
+	Front,
+	Back,
 	셳,
 	숨,
 	식
@@ -94,11 +94,11 @@ internal enum ㅁ
 /// The kind of scale an axis has (ChartAxis.AxisOptions.GetKind): 뽔 category, 쀉 value,
 /// 삾 time-scale category.
 /// </summary>
-internal enum 鐽
+internal enum AxisScaleKind
 {
-	뽔,
-	쀉,
-	삾
+	Category,
+	Value,
+	TimeCategory
 }
 
 /// <summary>
@@ -106,13 +106,13 @@ internal enum 鐽
 /// elements): 뽔 data labels, 쀉 and 삾 the X and Y error bars, 셳 the series, 숨 their markers,
 /// 식 the series lines and 쎒 the labels of those lines.
 /// </summary>
-internal enum 㤈
+internal enum SeriesDrawLayer
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨,
-	식,
-	쎒
+	DataLabels,
+	XErrorBars,
+	YErrorBars,
+	Series,
+	Markers,
+	SeriesLines,
+	SeriesLineLabels
 }

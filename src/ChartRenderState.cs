@@ -11,8 +11,8 @@ internal class ChartRenderState
 	private readonly ChartRenderer _host;
 	private readonly PendingChanges _labelCache;
 	private readonly HitTester _hitTester;
-	private readonly 咖<팥> _pointList1;
-	private readonly 咖<팥> _pointList2;
+	private readonly FastList<PixelPoint> _pointList1;
+	private readonly FastList<PixelPoint> _pointList2;
 	private readonly BorderRun.BorderRunBuilder _borderRunBuilder;
 	private readonly AxisLayout.AxisLabelItem _labelItem;
 	private readonly Matrix.MatrixPool _matrixPool;
@@ -21,20 +21,20 @@ internal class ChartRenderState
 	private AxisLayout _valueAxis;
 	private DefaultAppearance _appearance;
 	private RenderContext _renderer;
-	private 헹 _chartBounds;
-	private 헹 _plotBounds;
-	private 횮 _plotArea;
-	private 팥 _hitPoint;
+	private IntRect _chartBounds;
+	private IntRect _plotBounds;
+	private FloatRect _plotArea;
+	private PixelPoint _hitPoint;
 	private PlotMargins _margins;
 	private HitTestMode _hitTestMode;
-	private 铲 _hitTestElement;
+	private ChartElementKind _hitTestElement;
 	private RenderPhase _phase;
 	private ChartPart _part;
 	private AxisStyleOptions _axisStyle;
 	private LegendStyleOptions _legendStyle;
-	private ㅁ _chartTheme;
-	private 㤈 _pass;
-	private 룼 _transformKind;
+	private ChartGroupLayer _chartTheme;
+	private SeriesDrawLayer _pass;
+	private RenderPassState _transformKind;
 	private int _smallGap;
 	private int _mediumGap;
 	private int _largeGap;
@@ -45,12 +45,12 @@ internal class ChartRenderState
 	{
 		_host = host;
 		_phase = RenderPhase.None;
-		_transformKind = 룼.뽔;
+		_transformKind = RenderPassState.뽔;
 		_labelCache = new PendingChanges();
 		_hitTester = new HitTester();
 		_labelItem = new AxisLayout.AxisLabelItem(null);
-		_pointList1 = new 咖<팥>();
-		_pointList2 = new 咖<팥>();
+		_pointList1 = new FastList<PixelPoint>();
+		_pointList2 = new FastList<PixelPoint>();
 		_borderRunBuilder = new BorderRun.BorderRunBuilder();
 		_matrixPool = new Matrix.MatrixPool();
 		_resources = new ScanContext();
@@ -74,7 +74,7 @@ internal class ChartRenderState
 		set { _legendStyle = value; }
 	}
 
-	internal ㅁ ChartTheme
+	internal ChartGroupLayer ChartTheme
 	{
 		get { return _chartTheme; }
 		set { _chartTheme = value; }
@@ -90,13 +90,13 @@ internal class ChartRenderState
 
 	internal RenderContext Renderer => _renderer;
 
-	internal 룼 TransformKind => _transformKind;
+	internal RenderPassState TransformKind => _transformKind;
 
-	internal bool IsKindA => TransformKind == 룼.삾;
+	internal bool IsKindA => TransformKind == RenderPassState.삾;
 
-	internal bool IsKindB => TransformKind == 룼.Skip;
+	internal bool IsKindB => TransformKind == RenderPassState.Skip;
 
-	internal bool IsKindC => TransformKind == 룼.셳;
+	internal bool IsKindC => TransformKind == RenderPassState.셳;
 
 	internal bool IsRendererPhase => this.Phase == RenderPhase.Rendering;
 
@@ -119,9 +119,9 @@ internal class ChartRenderState
 	/// <summary>
 	/// The layer the series elements draw in this pass.
 	/// </summary>
-	internal 㤈 Layer => _pass;
+	internal SeriesDrawLayer Layer => _pass;
 
-	internal void SetLayer(㤈 layer)
+	internal void SetLayer(SeriesDrawLayer layer)
 	{
 		_pass = layer;
 	}
@@ -165,7 +165,7 @@ internal class ChartRenderState
 	{
 		get
 		{
-			double size = Math.Min(_plotArea.식(), _plotArea.숨());
+			double size = Math.Min(_plotArea.GetWidth(), _plotArea.GetHeight());
 			// Clamped so that a plot area with negative size yields 0 rather than a negative
 			// quarter.
 			size = Math.Max(0d, size);
@@ -189,21 +189,21 @@ internal class ChartRenderState
 
 	internal RenderPhase Phase => _phase;
 
-	internal 횮 PlotArea
+	internal FloatRect PlotArea
 	{
 		get { return _plotArea; }
 		set { _plotArea = value; }
 	}
 
-	internal 헹 ChartBounds => _chartBounds;
+	internal IntRect ChartBounds => _chartBounds;
 
-	internal 헹 PlotBounds => _plotBounds;
+	internal IntRect PlotBounds => _plotBounds;
 
-	internal 沥 Model => this.Host.ChartInternal;
+	internal ChartImpl Model => this.Host.ChartInternal;
 
 	internal HitTester HitTester => _hitTester;
 
-	internal 㤈 Pass
+	internal SeriesDrawLayer Pass
 	{
 		get { return _pass; }
 		set { _pass = value; }
@@ -217,20 +217,20 @@ internal class ChartRenderState
 	/// Inset shrinks the rect by the margins; otherwise it grows by them. Calling it once each way
 	/// returns the original rect.
 	/// </summary>
-	internal void ApplyMargins(ref 횮 rect, bool inset)
+	internal void ApplyMargins(ref FloatRect rect, bool inset)
 	{
 		if (inset)
 		{
-			rect.SetX(rect.쑇() + _margins.Left);
-			rect.SetY(rect.쎒() + _margins.Top);
-			rect.쀉(rect.식() - (_margins.Left + _margins.Right));
-			rect.뽔(rect.숨() - (_margins.Top + _margins.Bottom));
+			rect.SetX(rect.GetX() + _margins.Left);
+			rect.SetY(rect.GetY() + _margins.Top);
+			rect.SetWidth(rect.GetWidth() - (_margins.Left + _margins.Right));
+			rect.SetHeight(rect.GetHeight() - (_margins.Top + _margins.Bottom));
 			return;
 		}
-		rect.SetX(rect.쑇() - _margins.Left);
-		rect.SetY(rect.쎒() - _margins.Top);
-		rect.쀉(rect.식() + (_margins.Left + _margins.Right));
-		rect.뽔(rect.숨() + (_margins.Top + _margins.Bottom));
+		rect.SetX(rect.GetX() - _margins.Left);
+		rect.SetY(rect.GetY() - _margins.Top);
+		rect.SetWidth(rect.GetWidth() + (_margins.Left + _margins.Right));
+		rect.SetHeight(rect.GetHeight() + (_margins.Top + _margins.Bottom));
 	}
 
 	/// <summary>
@@ -261,7 +261,7 @@ internal class ChartRenderState
 		switch (_hitTestMode)
 		{
 			case HitTestMode.Point:
-				return this.HitTester.HitTest(request, _hitPoint.삾(), _hitPoint.쀉());
+				return this.HitTester.HitTest(request, _hitPoint.GetX(), _hitPoint.GetY());
 			case HitTestMode.Element:
 				return this.HitTester.HitTest(request, _hitTestElement);
 			case HitTestMode.None:
@@ -272,34 +272,34 @@ internal class ChartRenderState
 
 	internal void ClipToChart()
 	{
-		헹 rect = _host.Bounds;
+		IntRect rect = _host.Bounds;
 		// One extra pixel on width and height keeps the right and bottom edge strokes inside the
 		// clip.
-		rect.셳(rect.쎒() + 1);
-		rect.삾(rect.식() + 1);
+		rect.SetWidth(rect.GetWidth() + 1);
+		rect.SetHeight(rect.GetHeight() + 1);
 		this.IntersectClip(rect);
 	}
 
 	internal void ClipToPlotArea()
 	{
-		헹 rect = _host.Frame.GetPlotBounds();
+		IntRect rect = _host.Frame.GetPlotBounds();
 		if (IsKindA)
 		{
 			// For KindA the plot rect is clipped at the origin, keeping only its size.
-			rect.식(0);
-			rect.숨(0);
+			rect.SetX(0);
+			rect.SetY(0);
 		}
-		rect.셳(rect.쎒() + 1);
-		rect.삾(rect.식() + 1);
+		rect.SetWidth(rect.GetWidth() + 1);
+		rect.SetHeight(rect.GetHeight() + 1);
 		this.IntersectClip(rect);
 	}
 
 	internal void BeginPlotClip(int dx, int dy)
 	{
-		헹 rect = _host.Frame.GetPlotBounds();
-		rect.셳(rect.쎒() + 1);
-		rect.삾(rect.식() + 1);
-		rect.쀉(dx, dy);
+		IntRect rect = _host.Frame.GetPlotBounds();
+		rect.SetWidth(rect.GetWidth() + 1);
+		rect.SetHeight(rect.GetHeight() + 1);
+		rect.Inflate(dx, dy);
 		// For KindC the current appearance is captured here and restored in EndPlotClip, so these
 		// two calls must be paired.
 		if (IsKindC)
@@ -327,23 +327,23 @@ internal class ChartRenderState
 		}
 	}
 
-	internal 헹 GetCenteredSquare(헹 rect)
+	internal IntRect GetCenteredSquare(IntRect rect)
 	{
-		int width = rect.쎒();
-		int height = rect.식();
+		int width = rect.GetWidth();
+		int height = rect.GetHeight();
 		int size = Math.Min(width, height);
 		int halfSize = size / 2;
 		// Centers the square in the rect: for a 100x60 rect at (0,0) this gives 60x60 at (20,0).
-		int x = rect.쓼() + width / 2 - halfSize;
-		int y = rect.쑇() + height / 2 - halfSize;
-		return new 헹(x, y, size, size);
+		int x = rect.GetX() + width / 2 - halfSize;
+		int y = rect.GetY() + height / 2 - halfSize;
+		return new IntRect(x, y, size, size);
 	}
 
 	/// <summary>
 	/// The clip methods do nothing outside the rendering phase, so layout and hit-test passes can
 	/// call them freely.
 	/// </summary>
-	internal void IntersectClip(헹 rect)
+	internal void IntersectClip(IntRect rect)
 	{
 		if (IsRendererPhase)
 		{
@@ -359,7 +359,7 @@ internal class ChartRenderState
 		}
 	}
 
-	internal void SetClip(헹 rect)
+	internal void SetClip(IntRect rect)
 	{
 		if (IsRendererPhase)
 		{
@@ -371,16 +371,16 @@ internal class ChartRenderState
 	{
 		_renderer = null;
 		_phase = RenderPhase.None;
-		_transformKind = 룼.뽔;
+		_transformKind = RenderPassState.뽔;
 	}
 
 	internal bool EndHitTest()
 	{
 		bool result = this.HitTester.Finish();
 		_hitTestMode = HitTestMode.None;
-		_hitTestElement = 铲.뽔;
+		_hitTestElement = ChartElementKind.None;
 		_phase = RenderPhase.None;
-		_transformKind = 룼.뽔;
+		_transformKind = RenderPassState.뽔;
 		return result;
 	}
 
@@ -412,17 +412,17 @@ internal class ChartRenderState
 		return _valueAxis.ValueToPosition(value);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, ShapeCanvas path, bool invert = false)
+	internal RenderBrush CreateBrush(IFillFormat fill, ShapeCanvas path, bool invert = false)
 	{
 		return _renderer.CreatePathFill(fill, path, invert);
 	}
 
-	internal 더 CreateBrush(IChartFormat format, 헹 bounds, bool invert = false)
+	internal RenderBrush CreateBrush(IChartFormat format, IntRect bounds, bool invert = false)
 	{
 		return this.CreateBrush(format.Fill, bounds, invert);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, 헹 bounds, bool invert = false)
+	internal RenderBrush CreateBrush(IFillFormat fill, IntRect bounds, bool invert = false)
 	{
 		// For KindA the fill does not rotate with the shape.
 		if (IsKindA)
@@ -432,38 +432,38 @@ internal class ChartRenderState
 		return this.CreateBrush(fill, bounds, true, true, false, invert);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, 헹 bounds, bool fitToBounds, bool rotateWithShape, bool invertIfNegative, bool invert = false)
+	internal RenderBrush CreateBrush(IFillFormat fill, IntRect bounds, bool fitToBounds, bool rotateWithShape, bool invertIfNegative, bool invert = false)
 	{
 		return _renderer.CreateRectangleFill(fill, bounds, fitToBounds, rotateWithShape, invertIfNegative, invert);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, 팥[] points, bool fitToBounds, bool invert = false)
+	internal RenderBrush CreateBrush(IFillFormat fill, PixelPoint[] points, bool fitToBounds, bool invert = false)
 	{
 		return _renderer.CreatePolygonFill(fill, points, fitToBounds, invert);
 	}
 
-	internal 퉰 CreatePen(IChartFormat format)
+	internal RenderPen CreatePen(IChartFormat format)
 	{
 		return this.CreatePen(format.Line);
 	}
 
-	internal 퉰 CreatePen(ILineFormat line)
+	internal RenderPen CreatePen(ILineFormat line)
 	{
 		return _renderer.CreateLinePen(line);
 	}
 
-	internal 퉰 CreatePen(ILineFormat line, float width, 꼛 lineCap, 꿐 lineJoin)
+	internal RenderPen CreatePen(ILineFormat line, float width, PenLineCap lineCap, LineJoinStyle lineJoin)
 	{
 		return _renderer.CreateLinePen(line, width, lineCap, lineJoin);
 	}
 
-	internal 咖<팥> GetPointList(int listIndex, int capacity)
+	internal FastList<PixelPoint> GetPointList(int listIndex, int capacity)
 	{
 		// Two reusable scratch lists; any index other than 1 selects the first list. Each call
 		// clears the list, so a caller must not hold it across another call for the same index.
-		咖<팥> list = listIndex == 1 ? _pointList2 : _pointList1;
-		list.식();
-		list.쀉(capacity);
+		FastList<PixelPoint> list = listIndex == 1 ? _pointList2 : _pointList1;
+		list.RemoveAll();
+		list.EnsureCapacity(capacity);
 		return list;
 	}
 
@@ -502,15 +502,15 @@ internal class ChartRenderState
 		_extraLargeGap = metrics.PointsToPixelsX(8d);
 	}
 
-	internal void BeginHitTest(HitTestMode mode, 铲 element, int x, int y)
+	internal void BeginHitTest(HitTestMode mode, ChartElementKind element, int x, int y)
 	{
 		_hitTestMode = mode;
 		_hitTestElement = element;
-		_hitPoint.쀉(x);
-		_hitPoint.뽔(y);
+		_hitPoint.SetX(x);
+		_hitPoint.SetY(y);
 		_hitTester.Reset();
 		_phase = RenderPhase.HitTesting;
-		_transformKind = 룼.뽔;
+		_transformKind = RenderPassState.뽔;
 	}
 
 	internal void ResetMargins()
@@ -522,10 +522,10 @@ internal class ChartRenderState
 	/// The plot (inner: the data area the axes and series draw on) comes first, then the frame's
 	/// outer box, as ChartFrame.Layout passes them (V1 뽔(inner, outer)).
 	/// </summary>
-	internal void SetBounds(횮 plotBounds, 횮 chartBounds)
+	internal void SetBounds(FloatRect plotBounds, FloatRect chartBounds)
 	{
-		_chartBounds = 헹.뽔(chartBounds);
-		_plotBounds = 헹.뽔(plotBounds);
+		_chartBounds = IntRect.FromRect(chartBounds);
+		_plotBounds = IntRect.FromRect(plotBounds);
 	}
 
 	/// <summary>

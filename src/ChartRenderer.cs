@@ -29,21 +29,21 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// <summary>
     /// Returns the bottom edge of the layout. The clamp methods use it as the lower limit.
     /// </summary>
-    internal int GetModelWidth() => _layout.쪤();
+    internal int GetModelWidth() => _layout.GetBottom();
 
     internal IChart Chart => Container.GetChart();
 
     internal IChartArea ChartArea => Chart.ChartArea;
 
-    internal 沥.ChartAreaImpl ChartAreaInternal => (沥.ChartAreaImpl)ChartArea;
+    internal ChartImpl.ChartAreaImpl ChartAreaInternal => (ChartImpl.ChartAreaImpl)ChartArea;
 
-    internal 沥 ChartInternal => (沥)Chart;
+    internal ChartImpl ChartInternal => (ChartImpl)Chart;
 
     internal IChartHost Container => _container;
 
     internal IChartTitle ChartTitle => Chart.ChartTitle;
 
-    internal 沥.ChartTitleImpl ChartTitleInternal => (沥.ChartTitleImpl)ChartTitle;
+    internal ChartImpl.ChartTitleImpl ChartTitleInternal => (ChartImpl.ChartTitleImpl)ChartTitle;
 
     internal bool CheckFormatState
     {
@@ -57,7 +57,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal bool HasTitle => Title != null;
 
-    internal int Height => _layout.짯();
+    internal int Height => _layout.GetHeight();
 
     internal PendingChanges Dirty => _pass.GetDirtyState();
 
@@ -73,13 +73,13 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal IPlotArea PlotArea => Chart.PlotArea;
 
-    internal 沥.PlotAreaImpl PlotAreaInternal => (沥.PlotAreaImpl)PlotArea;
+    internal ChartImpl.PlotAreaImpl PlotAreaInternal => (ChartImpl.PlotAreaImpl)PlotArea;
 
     internal ChartFrame Frame => _frame;
 
-    internal 헹 Bounds => _layout.윛();
+    internal IntRect Bounds => _layout.GetPixelBox();
 
-    internal int Right => _layout.식();
+    internal int Right => _layout.GetRight();
 
     internal HitTester Selection => _pass.HitTester;
 
@@ -89,13 +89,13 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal int Top => _layout.GetTop();
 
-    internal int Width => _layout.삾();
+    internal int Width => _layout.GetWidth();
 
     internal void ClampToBounds(DataLabelDrawObject element)
     {
-        헹 bounds = element.윛();
+        IntRect bounds = element.GetPixelBox();
         ClampToBounds(ref bounds);
-        element.뽔(bounds);
+        element.SetPixelBox(bounds);
     }
 
     /// <summary>
@@ -103,55 +103,55 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// shift, and right and bottom are checked before left and top. Example: with Right=100, x=80
     /// and width 40, the right edge is 120, so x becomes 60.
     /// </summary>
-    internal void ClampToBounds(ref 헹 bounds)
+    internal void ClampToBounds(ref IntRect bounds)
     {
-        int left = bounds.숨();
-        int top = bounds.삾();
-        int right = bounds.셳();
-        int bottom = bounds.쀉();
+        int left = bounds.GetLeft();
+        int top = bounds.GetTop();
+        int right = bounds.GetRight();
+        int bottom = bounds.GetBottom();
         if (right > Right)
-            bounds.식(bounds.쓼() - (right - Right));
+            bounds.SetX(bounds.GetX() - (right - Right));
         if (left < Left)
-            bounds.식(Left);
+            bounds.SetX(Left);
         if (bottom > GetModelWidth())
-            bounds.숨(bounds.쑇() - (bottom - GetModelWidth()));
+            bounds.SetY(bounds.GetY() - (bottom - GetModelWidth()));
         if (top < Top)
-            bounds.숨(Top);
+            bounds.SetY(Top);
     }
 
     /// <summary>
     /// Unlike the integer version, an element wider or taller than the chart is moved to 0 and cut
     /// to the chart's size instead of shifted. Edges are truncated to int for the comparisons.
     /// </summary>
-    internal void ClampToBounds(ref 횮 rect)
+    internal void ClampToBounds(ref FloatRect rect)
     {
-        int left = (int)rect.쑇();
-        int top = (int)rect.쎒();
-        int right = (int)(rect.쑇() + rect.식());
-        int bottom = (int)(rect.쎒() + rect.숨());
-        int width = (int)rect.식();
-        int height = (int)rect.숨();
+        int left = (int)rect.GetX();
+        int top = (int)rect.GetY();
+        int right = (int)(rect.GetX() + rect.GetWidth());
+        int bottom = (int)(rect.GetY() + rect.GetHeight());
+        int width = (int)rect.GetWidth();
+        int height = (int)rect.GetHeight();
         if (width > Width)
         {
             rect.SetX(0f);
-            rect.쀉(Width);
+            rect.SetWidth(Width);
         }
         else
         {
             if (right > Right)
-                rect.SetX(rect.쑇() - (right - Right));
+                rect.SetX(rect.GetX() - (right - Right));
             if (left < Left)
                 rect.SetX(Left);
         }
         if (height > Height)
         {
             rect.SetY(0f);
-            rect.뽔(Height);
+            rect.SetHeight(Height);
             // The rect already spans the full height, so the vertical shifts are skipped.
             return;
         }
         if (bottom > GetModelWidth())
-            rect.SetY(rect.쎒() - (bottom - GetModelWidth()));
+            rect.SetY(rect.GetY() - (bottom - GetModelWidth()));
         if (top < Top)
             rect.SetY(Top);
     }
@@ -207,11 +207,11 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         HitTester selection = Selection;
         if (CheckFormatState)
         {
-            沥.ChartFormatState state = Container.GetFormatState();
+            ChartImpl.ChartFormatState state = Container.GetFormatState();
             if (state != null)
             {
-                if (state.셳() != selection.GetSelectedKind())
-                    Select(HitTestMode.Element, state.셳(), 0, 0);
+                if (state.GetStyle() != selection.GetSelectedKind())
+                    Select(HitTestMode.Element, state.GetStyle(), 0, 0);
             }
             else
                 selection.Clear();
@@ -222,7 +222,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// Runs a full Process so the pass visits every element and can apply the selection. Returns
     /// whether the selection changed.
     /// </summary>
-    internal bool Select(HitTestMode action, 铲 kind, int x, int y)
+    internal bool Select(HitTestMode action, ChartElementKind kind, int x, int y)
     {
         _pass.BeginHitTest(action, kind, x, y);
         Process(_pass);
@@ -234,13 +234,13 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// </summary>
     internal void SetSize(int width, int height)
     {
-        헹 bounds = new 헹(0, 0, width, height);
+        IntRect bounds = new IntRect(0, 0, width, height);
         if (!Bounds.Equals(bounds))
         {
-            _layout.뽔(bounds);
+            _layout.SetPixelBox(bounds);
             // A size change raises the bit the chart's shapes (ShapeBase) read as Layout: Value4
-            // (files-shapes, from the V0 twin's member order; Value8 = Rebuild).
-            Dirty.Add(ㇶ.얱 | ㇶ.쓼 | ㇶ.쑇 | ㇶ.쎒, ChangeFlags.Value4);
+            // (from the V0 twin's member order; Value8 = Rebuild).
+            Dirty.Add(PendingParts.얱 | PendingParts.PlotAreaLayout | PendingParts.Title | PendingParts.LegendLayout, ChangeFlags.Value4);
         }
     }
 
@@ -252,11 +252,11 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     private void PerformLayout(ChartRenderState pass)
     {
         RenderContext context = pass.Renderer;
-        坪 workbook = ChartInternal.턁();
+        Workbook workbook = ChartInternal.GetWorkbook();
         // Captured here and set back at the end of layout.
         Calculation calculation = workbook.workbookSet.SuspendCalculation();
         PendingChanges dirty = pass.GetDirtyState();
-        沥 chart = ChartInternal;
+        ChartImpl chart = ChartInternal;
         if (pass.IsKindC)
             AddUIElement(context);
         chart.hdt();
@@ -269,38 +269,38 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             else
                 _frame = new ChartFrame.PlotAreaFrame(this);
             _frame.Invalidate();
-            dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.쀉);
+            dirty.Add(PendingParts.PlotAreaLayout);
+            dirty.Clear(PendingParts.Frame);
         }
         if (dirty.HasFlag2())
         {
             _frame.GetAxes().Rebuild(chart.Axes);
-            dirty.Clear(ㇶ.삾);
+            dirty.Clear(PendingParts.Axes);
         }
         if (dirty.HasFlag3())
         {
             _frame.GetGroupRenderers().Build(chart.ChartGroups);
-            dirty.Clear(ㇶ.셳);
+            dirty.Clear(PendingParts.ChartGroups);
         }
         if (dirty.HasFlag4())
         {
             _frame.GetGroupRenderers().Reset();
-            dirty.Clear(ㇶ.숨);
+            dirty.Clear(PendingParts.숨);
         }
         if (dirty.HasFlag5())
         {
             EnsureLegend(pass);
             if (HasLegend)
                 LegendView.Load(Chart.Legend);
-            dirty.Clear(ㇶ.식);
+            dirty.Clear(PendingParts.Legend);
         }
         if (dirty.HasFlag6())
         {
             EnsureLegend(pass);
             if (HasLegend)
-                LegendView.Update(pass, 㐕.뽔);
-            dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.쎒);
+                LegendView.Update(pass, LegendLayoutStep.Measure);
+            dirty.Add(PendingParts.PlotAreaLayout);
+            dirty.Clear(PendingParts.LegendLayout);
         }
         // SetSurface and ResetSurface bracket the title, axis, positioning and frame layout steps.
         SetSurface(context, false);
@@ -309,14 +309,14 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             EnsureTitle();
             if (HasTitle)
                 Title.Layout(pass);
-            dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.쑇);
+            dirty.Add(PendingParts.PlotAreaLayout);
+            dirty.Clear(PendingParts.Title);
         }
         if (dirty.HasFlag9())
         {
-            _frame.GetAxes().Draw(pass, AxisStyleOptions.삾);
-            dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.얱);
+            _frame.GetAxes().Draw(pass, AxisStyleOptions.MeasureLabels);
+            dirty.Add(PendingParts.PlotAreaLayout);
+            dirty.Clear(PendingParts.얱);
         }
         // The plot starts inset by the margin on every side. The title and legend then take space
         // from it only when they are included in layout.
@@ -324,7 +324,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             int width = Width;
             int height = Height;
-            ChartAreaInternal.뽔(pass.DataIsEmpty.PixelsToPointsX(width), pass.DataIsEmpty.PixelsToPointsY(height));
+            ChartAreaInternal.SetSize(pass.DataIsEmpty.PixelsToPointsX(width), pass.DataIsEmpty.PixelsToPointsY(height));
             bool titleInLayout = false;
             bool legendInLayout = false;
             int margin = pass.LargeGap;
@@ -338,33 +338,33 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             int titleBottom = 0;
             if (HasTitle)
             {
-                ElementLayout titleLayout = ChartTitleInternal.윛();
+                ElementLayout titleLayout = ChartTitleInternal.GetLayout();
                 titleLayout.CheckLayout();
                 titleInLayout = titleLayout.IsOverlay;
-                int titleWidth = Title.삾();
-                int titleHeight = Title.짯();
+                int titleWidth = Title.GetWidth();
+                int titleHeight = Title.GetHeight();
                 // The title is centred horizontally. Example: width 400 and title width 100 give
                 // left 150.
                 int titleLeft = (width - titleWidth) / 2;
                 int titleRight = titleLeft + titleWidth;
                 titleBottom = titleTop + titleHeight;
-                횮 titleRect;
+                FloatRect titleRect;
                 // An automatic title stores its computed rect back as fractions. A manual title
                 // takes its position from the stored fractions but its size from the measured
                 // text.
                 if (titleLayout.Position == ChartElementPosition.Automatic)
                 {
-                    titleRect = 횮.뽔(titleLeft, titleTop, titleRight, titleBottom);
+                    titleRect = FloatRect.FromLTRB(titleLeft, titleTop, titleRight, titleBottom);
                     StoreLayout(titleLayout, titleRect);
                 }
                 else
                 {
                     titleRect = ToRect(titleLayout);
-                    titleRect.쀉(titleWidth);
-                    titleRect.뽔(titleHeight);
+                    titleRect.SetWidth(titleWidth);
+                    titleRect.SetHeight(titleHeight);
                 }
                 ClampToBounds(ref titleRect);
-                Title.뽔(헹.뽔(titleRect));
+                Title.SetPixelBox(IntRect.FromRect(titleRect));
                 // A title left out of layout does not push the plot down, so the two may overlap.
                 if (titleInLayout)
                     plotTop = titleBottom + margin;
@@ -375,7 +375,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 ElementLayout legendLayout = legend.GetLayout();
                 legendLayout.CheckLayout();
                 legendInLayout = legendLayout.IsOverlay;
-                LegendView.Update(pass, 㐕.삾);
+                LegendView.Update(pass, LegendLayoutStep.Size);
                 int legendWidth = LegendView.GetWidth();
                 int legendHeight = LegendView.GetHeight();
                 int legendLeft, legendTop;
@@ -427,16 +427,16 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                     legendLeft = legendTop = 0;
                 int legendRight = legendLeft + legendWidth;
                 int legendBottom = legendTop + legendHeight;
-                횮 legendRect;
+                FloatRect legendRect;
                 if (legendLayout.Position == ChartElementPosition.Automatic)
-                    legendRect = 횮.뽔(legendLeft, legendTop, legendRight, legendBottom);
+                    legendRect = FloatRect.FromLTRB(legendLeft, legendTop, legendRight, legendBottom);
                 else
                 {
                     legendRect = ToRect(legendLayout);
                     if (legendLayout.IsSpecialWH)
                     {
-                        legendRect.쀉(legendWidth);
-                        legendRect.뽔(legendHeight);
+                        legendRect.SetWidth(legendWidth);
+                        legendRect.SetHeight(legendHeight);
                     }
                 }
                 // The legend layout is stored before clamping, in both the automatic and manual
@@ -444,16 +444,16 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 StoreLayout(legendLayout, legendRect);
                 ClampToBounds(ref legendRect);
                 LegendView.SetBounds(legendRect);
-                LegendView.Update(pass, 㐕.쀉);
+                LegendView.Update(pass, LegendLayoutStep.Arrange);
             }
-            횮 plotRect = 횮.뽔(plotLeft, plotTop, plotRight, plotBottom);
+            FloatRect plotRect = FloatRect.FromLTRB(plotLeft, plotTop, plotRight, plotBottom);
             pass.PlotArea = plotRect;
             // The plot area's own layout: ChartFrame.Layout reads its outer box from it.
-            ElementLayout plotLayout = PlotAreaInternal.셳();
+            ElementLayout plotLayout = PlotAreaInternal.GetLayout();
             plotLayout.CheckLayout();
             bool automatic = plotLayout.Position == ChartElementPosition.Automatic;
             bool useDefault = plotLayout.IsCustom;
-            횮 innerRect;
+            FloatRect innerRect;
             if (automatic)
             {
                 // For an automatic plot area, the axes are measured against the plot rect, and the
@@ -471,9 +471,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             ClampToBounds(ref innerRect);
             _frame.SetClientBounds(innerRect);
         }
-        // The frame lays itself out while ㇶ.쓼 is pending and clears it (ChartFrame.Layout).
+        // The frame lays itself out while PendingParts.PlotAreaLayout is pending and clears it (ChartFrame.Layout).
         _frame.Layout(pass);
-        dirty.Clear(ㇶ.윛);
+        dirty.Clear(PendingParts.윛);
         ResetSurface(context, false);
         // Shapes are laid out after Leave, synchronously, over the whole chart. When there are no
         // shapes, the pending change bits are validated so they do not stay pending. Any change
@@ -497,7 +497,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// <summary>
     /// Layout values are fractions of the chart size. Example: x=0.25 with width 400 gives 100.
     /// </summary>
-    internal 횮 ToRect(ElementLayout layout)
+    internal FloatRect ToRect(ElementLayout layout)
     {
         layout.CheckLayout();
         double width = Width;
@@ -506,23 +506,23 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         float y = (float)(layout.YFactor * height);
         float w = (float)(layout.WidthFactor * width);
         float h = (float)(layout.HeightFactor * height);
-        return new 횮(x, y, w, h);
+        return new FloatRect(x, y, w, h);
     }
 
     /// <summary>
     /// This is the inverse of ToRect. Example: left 100 with width 400 stores 0.25. Nothing is
     /// stored at zero width or height, which avoids dividing by zero.
     /// </summary>
-    internal void StoreLayout(ElementLayout layout, 횮 rect)
+    internal void StoreLayout(ElementLayout layout, FloatRect rect)
     {
         double width = Width;
         double height = Height;
         if (width > 0d && height > 0d)
         {
-            layout.XFactor = rect.쑇() / width;
-            layout.WidthFactor = rect.식() / width;
-            layout.YFactor = rect.쎒() / height;
-            layout.HeightFactor = rect.숨() / height;
+            layout.XFactor = rect.GetX() / width;
+            layout.WidthFactor = rect.GetWidth() / width;
+            layout.YFactor = rect.GetY() / height;
+            layout.HeightFactor = rect.GetHeight() / height;
             layout.CheckFactors();
         }
     }
@@ -552,7 +552,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     private void EnsureShapes(ChartRenderState pass)
     {
-        if (ChartInternal.쀉())
+        if (ChartInternal.HasUserShapes())
         {
             if (!HasShapes)
             {
@@ -615,7 +615,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             SetSurface(context, true);
             context.BeginGroup();
             format = ChartArea.Format;
-            더 fill = pass.CreateBrush(format, Bounds, false);
+            RenderBrush fill = pass.CreateBrush(format, Bounds, false);
             context.FillArea(fill, Bounds);
             pass.ClipToChart();
         }
@@ -630,7 +630,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         if (rendering)
         {
             pass.ResetClip();
-            퉰 line = pass.CreatePen(format);
+            RenderPen line = pass.CreatePen(format);
             context.DrawOutline(line, Bounds);
             ResetSurface(context, true);
             // Shapes are drawn last, on top of the chart, outside the SetSurface and ResetSurface group.
@@ -639,20 +639,20 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
     }
 
-    铲 ISelectable.쀉() => 铲.셳;
+    ChartElementKind ISelectable.GetSelectionKind() => ChartElementKind.ChartArea;
 
-    void ISelectable.쀉(RenderContext context, SelectionHandles handles)
+    void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles)
     {
-        묛 options = 묛.얱;
+        HandleOptions options = HandleOptions.All;
         // Locked handles are drawn when the chart's formatting is protected.
         if (Chart.ProtectFormatting)
-            options |= 묛.왦;
+            options |= HandleOptions.Locked;
         handles.Add(context, Bounds, options);
     }
 
-    bool ISelectable.쀉(int x, int y) => Contains(x, y);
+    bool ISelectable.HitTest(int x, int y) => Contains(x, y);
 
-    void IViewHost.Invalidate(InvalidateFlags parts) => Dirty.Clear((ㇶ)parts);
+    void IViewHost.Invalidate(InvalidateFlags parts) => Dirty.Clear((PendingParts)parts);
 
     void IViewHost.Invalidate(ChangeFlags changes) => Dirty.Clear(changes);
 
@@ -664,7 +664,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     LockableShapeTool IViewHost.CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape) => Container.CreateLockedTool(shapes, shape);
 
-    헹 IViewHost.Transform(헹 bounds, 뛝 mode) => Container.Transform(bounds, mode);
+    IntRect IViewHost.Transform(IntRect bounds, ShapeViewArea mode) => Container.Transform(bounds, mode);
 
     RenderDevice IViewHost.GetMetrics() => _pass.DataIsEmpty;
 
@@ -706,7 +706,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// One visited shape: added to (or refreshed in) the shape list with its frame and clip frame
     /// (V0 IShapeVisitor.Visit(workbook, shape, oldBounds, newBounds)).
     /// </summary>
-    internal void PlaceShape(IShape shape, 헹 frame, 헹 clipFrame) => Shapes.AddShape(shape, frame, clipFrame);
+    internal void PlaceShape(IShape shape, IntRect frame, IntRect clipFrame) => Shapes.AddShape(shape, frame, clipFrame);
 
     bool IViewHost.IsSelected(IShape shape) => shape.PrintObject;
 
@@ -715,7 +715,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     // The shape sink interface of this decompile (OnShapeChanged(workbook, shape, GridRect): nothing;
     // OnShapeMoved(workbook, shape, old, new): add to the shape list) is declared by no build; it is
     // V0's IShapeVisitor (ChartCanvas.Visit x2). Its one used callback is PlaceShape below, which
-    // 沥.VisitShapes calls directly.
+    // ChartImpl.VisitShapes calls directly.
 
     /// <summary>
     /// The chart title label. Its selection kind and format come from the chart's title.
@@ -729,7 +729,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             _renderer = renderer;
         }
 
-        internal override 샃 숨() => 샃.큌;
+        internal override UIElementKind GetElementKind() => UIElementKind.AxisTitle;
 
         /// <summary>
         /// Measures the title text with word wrap, within the pass's maximum text size and the
@@ -739,20 +739,20 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             RenderContext context = pass.Renderer;
             ScanContext matrix = pass.Target;
-            龍 text = TitleInternal;
+            ChartTextLabel text = TitleInternal;
             int xm = TitleInternal.Orientation;
             int maxWidth = pass.MaxTitleWidth;
             int maxHeight = pass.MaxTitleHeight;
-            ITextFrame textFrame = text.쀉();
-            Init(context, matrix, textFrame, xm, maxWidth, maxHeight, TextFormatFlags.쎒);
+            ITextFrame textFrame = text.CreateTextFrame();
+            Init(context, matrix, textFrame, xm, maxWidth, maxHeight, TextFormatFlags.WordWrap);
         }
 
         protected override IChartFormat GetChartFormat() => ChartTitle.Format;
 
-        protected override 铲 SelectionKind => 铲.숨;
+        protected override ChartElementKind SelectionKind => ChartElementKind.ChartTitle;
 
         private IChartTitle ChartTitle => _renderer.ChartTitle;
 
-        private 沥.ChartTitleImpl TitleInternal => _renderer.ChartTitleInternal;
+        private ChartImpl.ChartTitleImpl TitleInternal => _renderer.ChartTitleInternal;
     }
 }

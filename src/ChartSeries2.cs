@@ -9,7 +9,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     /// </summary>
     internal interface IStyleSet
     {
-        潹 GetFormatStyle();
+        SeriesFormatKind GetFormatStyle();
 
         ChartGroup GetChartGroup();
 
@@ -47,7 +47,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 if (AxisGroup != value)
                 {
                     GetGroups().SetSeriesChartType(this, group.GetChartType(), (int)value, false);
-                    OnChanged(跛.SeriesList, 着.식);
+                    OnChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.All);
                 }
             }
             else
@@ -75,7 +75,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 ApplyBarShape(value);
             }
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.ChartType, InvalidateScope.Series);
         }
     }
 
@@ -92,7 +92,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.BubbleSizes);
             data.GetBubbleSizesRef().SetValue(value, true);
-            OnChanged(跛.SeriesData, 着.쀉);
+            OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
         }
     }
 
@@ -141,7 +141,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int explosion = (int)Math.Round(value);
             GetStyle().GetExplosion().SetValue(explosion);
             GetPoints().SetExplosion(explosion);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.ChartType, InvalidateScope.Series);
         }
     }
 
@@ -149,7 +149,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         get
         {
-            return GetPoints().CreateFormatCollection(玷.Series);
+            return GetPoints().CreateFormatCollection(SeriesFormatScope.Series);
         }
     }
 
@@ -164,7 +164,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetSmooth().SetBubble3D(value);
             GetPoints().SetHas3DEffect(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.ChartType, InvalidateScope.Series);
         }
     }
 
@@ -180,7 +180,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChartGroup().SupportsLabels();
             BeginEdit();
             GetPoints().SetHasDataLabels(value);
-            OnChanged(跛.SeriesFormat, 着.뽔);
+            OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -214,7 +214,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             else
             {
                 DisposeErrorBars();
-                OnChanged(跛.ErrorBars, 着.쀉 | 着.셳);
+                OnChanged(ChartChangeKind.ErrorBars, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
             }
         }
     }
@@ -247,7 +247,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetFormat().SetInvertIfNegative(value);
             GetPoints().SetInvertIfNegative(value);
-            OnChanged(跛.SeriesFormat, 着.뽔);
+            OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -270,7 +270,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetBackColor(value);
             GetPoints().SetMarkerBackgroundColor(value);
-            OnChanged(跛.Marker, 着.뽔);
+            OnChanged(ChartChangeKind.Marker, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -285,7 +285,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetForeColor(value);
             GetPoints().SetMarkerForegroundColor(value);
-            OnChanged(跛.Marker, 着.뽔);
+            OnChanged(ChartChangeKind.Marker, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -302,7 +302,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int size = (int)Math.Round(value);
             GetStyle().GetMarker().SetSize(size);
             GetPoints().SetMarkerSize(size);
-            OnChanged(跛.SeriesFormat, 着.뽔);
+            OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
         }
     }
 
@@ -318,7 +318,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartHelper.Validate(value);
             GetStyle().GetMarker().SetStyle(value);
             GetPoints().SetMarkerStyle(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.ChartType, InvalidateScope.Series);
         }
     }
 
@@ -340,7 +340,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.Name);
             data.GetNameRef().SetTextOrFormula(value, true);
-            OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
+            OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
         }
     }
 
@@ -354,7 +354,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         set
         {
             BeginEdit();
-            GetChartGroup().OnChanged(跛.SeriesList, 着.쀉 | 着.삾 | 着.숨, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.Layout | ModifyTypeInternal.ChartType | ModifyTypeInternal.Render, InvalidateScope.Series);
         }
     }
 
@@ -381,7 +381,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetSmooth().SetSmooth(value);
             GetPoints().SetSmooth(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉 | 着.삾 | 着.셳, InvalidateScope.Series);
+            GetChartGroup().OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Layout | ModifyTypeInternal.ChartType | ModifyTypeInternal.Series, InvalidateScope.Series);
         }
     }
 
@@ -403,10 +403,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
         set
         {
-            GetChart().셳(false);
+            GetChart().CheckUnprotected(false);
             GetChartGroup().CheckDataKind(SeriesDataKind.Values);
             data.GetValuesRef().SetValue(value, false);
-            OnChanged(跛.SeriesData, 着.쀉);
+            OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
         }
     }
 
@@ -420,19 +420,19 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
         set
         {
-            GetChart().셳(false);
+            GetChart().CheckUnprotected(false);
             GetChartGroup().CheckDataKind(SeriesDataKind.Categories);
             data.GetCategoriesRef().SetValue(value, true);
-            OnChanged(跛.SeriesData, 着.쀉);
+            OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
         }
     }
 
     public void Delete()
     {
-        沥 chart = GetChart();
-        chart.짯();
+        ChartImpl chart = GetChart();
+        chart.CheckWritable();
         collection.Remove(this);
-        chart.뽔(跛.SeriesList, 着.쀉 | 着.숨);
+        chart.NotifyChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
     }
 
     public IErrorBars ErrorBar(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount)
@@ -445,7 +445,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(跛.ErrorBars, 着.쀉 | 着.셳);
+        OnChanged(ChartChangeKind.ErrorBars, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         return errorBars;
     }
 
@@ -459,7 +459,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(跛.ErrorBars, 着.쀉 | 着.셳);
+        OnChanged(ChartChangeKind.ErrorBars, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
         return errorBars;
     }
 
@@ -468,7 +468,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         return GetChartGroup().GetAxisGroup();
     }
 
-    internal 沥 GetChart()
+    internal ChartImpl GetChart()
     {
         return data.GetChart();
     }
@@ -477,7 +477,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         if (chartGroup == null)
         {
-            chartGroup = GetGroups().GetList().셳(groupIndex);
+            chartGroup = GetGroups().GetList().GetItem(groupIndex);
         }
         return chartGroup;
     }
@@ -548,7 +548,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetBubbleSizesRef().SetFormulaText(formula, true);
-        OnChanged(跛.SeriesData, 着.쀉);
+        OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
     }
 
     internal string GetNameFormula()
@@ -561,7 +561,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetNameRef().SetTextOrFormula(formula, true);
-        OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
+        OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
     }
 
     internal string GetXValuesFormula()
@@ -574,7 +574,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetCategoriesRef().SetFormulaText(formula, true);
-        OnChanged(跛.SeriesData, 着.쀉);
+        OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
     }
 
     internal string GetValuesFormula()
@@ -587,7 +587,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetValuesRef().SetFormulaText(formula, false);
-        OnChanged(跛.SeriesData, 着.쀉);
+        OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout);
     }
 
     internal SeriesData.DataPoint.DataPointCollection GetPoints()
@@ -617,7 +617,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         chartGroup = null;
     }
 
-    internal void UpdateReferences(壔.䳏 update)
+    internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
     {
         data.UpdateReferences(update);
         if (errorBars != null)
@@ -692,7 +692,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         return GetChartGroup().GetAxis(axisType);
     }
 
-    internal void CopyFrom(ChartSeries2 source, 壔.䶄 context)
+    internal void CopyFrom(ChartSeries2 source, FormulaCore.CopyContext context)
     {
         chartGroup = null;
         groupIndex = source.groupIndex;
@@ -741,7 +741,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
         if (!flags.SupportsTrendlines())
         {
-            trendlines.Clear(GetChart().쾗());
+            trendlines.Clear(GetChart().GetSheet());
         }
     }
 
@@ -777,7 +777,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         if (errorBars != null)
         {
-            errorBars.Dispose(GetChart().쾗());
+            errorBars.Dispose(GetChart().GetSheet());
             errorBars = null;
         }
     }
@@ -966,7 +966,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         ChartHelper.Validate(chartType, true);
-        if (GetChart().횩() && GetChart().헴())
+        if (GetChart().HasSingleChartGroup() && GetChart().HasSingleSeries())
         {
             GetChart().ChartType = chartType;
             return;
@@ -974,7 +974,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         if (ChartHelper.Is2DNonScatterLayout(ChartHelper.GetAxisLayout(chartType)))
         {
             GetGroups().SetSeriesChartType(this, chartType, GetAxisGroupIndex(), true);
-            OnChanged(跛.SeriesList, 着.식);
+            OnChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.All);
             return;
         }
         if (applyToChart)
@@ -1001,20 +1001,20 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
     private void BeginRead()
     {
-        GetChart().쪤();
+        GetChart().CheckReadable();
     }
 
     private void BeginEdit()
     {
-        GetChart().짯();
+        GetChart().CheckWritable();
     }
 
-    private void OnChanged(跛 kind, 着 flags)
+    private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
     {
-        GetChart().뽔(kind, flags);
+        GetChart().NotifyChanged(kind, flags);
     }
 
-    潹 IStyleSet.GetFormatStyle()
+    SeriesFormatKind IStyleSet.GetFormatStyle()
     {
         return GetChartGroup().GetChartFormat();
     }
@@ -1061,14 +1061,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
     internal class SeriesCollection2 : ISeriesCollection
     {
-        private 沥 chart;
-        private 咖<ChartSeries2> items;
+        private ChartImpl chart;
+        private FastList<ChartSeries2> items;
 
         public int Count
         {
             get
             {
-                return items.쓼();
+                return items.GetCount();
             }
         }
 
@@ -1076,60 +1076,60 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return items.셳(index);
+                return items.GetItem(index);
             }
         }
 
         ISeries ISeriesCollection.Add()
         {
-            chart.짯();
+            chart.CheckWritable();
             ChartHelper.CheckSeriesCount(Count);
             ChartSeries2 series, unused;
             AddSeries(Count, 0, out series, out unused);
             SeriesData seriesData = series.GetData();
             seriesData.GetValuesRef().SetNumber(1d);
             seriesData.GetCategoriesRef().SetAutomatic();
-            OnChanged(跛.SeriesList, 着.쀉 | 着.숨);
+            OnChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
             return series;
         }
 
         internal void RemoveEmpty()
         {
-            for (int i = items.쓼() - 1; i >= 0; i--)
+            for (int i = items.GetCount() - 1; i >= 0; i--)
             {
-                if (items.셳(i) == null)
+                if (items.GetItem(i) == null)
                 {
-                    items.삾(i);
+                    items.RemoveAt(i);
                 }
             }
         }
 
-        internal 咖<ChartSeries2> GetItems()
+        internal FastList<ChartSeries2> GetItems()
         {
             return items;
         }
 
         internal void ApplyDefaultFont(FontRecord font)
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).ApplyDefaultFont(font);
+                items.GetItem(i).ApplyDefaultFont(font);
             }
         }
 
         internal void ReleaseLayouts()
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).ReleaseLayouts();
+                items.GetItem(i).ReleaseLayouts();
             }
         }
 
         internal void ReleaseLegendEntries()
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).ReleaseLegendEntries();
+                items.GetItem(i).ReleaseLegendEntries();
             }
         }
 
@@ -1147,57 +1147,57 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartGroup.ChartGroupCollection groups = chart.GetChartGroups();
             for (int end = index + removeCount, i = index; i < end; i++)
             {
-                items.셳(i).Dispose(chart.쾗());
+                items.GetItem(i).Dispose(chart.GetSheet());
             }
-            items.뽔(index, removeCount);
+            items.RemoveRange(index, removeCount);
             groups.Invalidate(InvalidateScope.All);
             groups.Reorder(false);
         }
 
-        internal void UpdateReferences(壔.䳏 update)
+        internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).UpdateReferences(update);
+                items.GetItem(i).UpdateReferences(update);
             }
         }
 
         internal void SaveState()
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).SaveState();
+                items.GetItem(i).SaveState();
             }
         }
 
         internal void RestoreState()
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).RestoreState();
+                items.GetItem(i).RestoreState();
             }
         }
 
         internal void EvaluateReferences()
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).EvaluateReferences();
+                items.GetItem(i).EvaluateReferences();
             }
         }
 
-        internal void CopyFrom(SeriesCollection2 source, 壔.䶄 context)
+        internal void CopyFrom(SeriesCollection2 source, FormulaCore.CopyContext context)
         {
-            items.식();
-            咖<ChartSeries2> sourceItems = source.items;
-            int count = sourceItems.쓼();
-            items.쀉(count);
+            items.RemoveAll();
+            FastList<ChartSeries2> sourceItems = source.items;
+            int count = sourceItems.GetCount();
+            items.EnsureCapacity(count);
             for (int i = 0; i < count; i++)
             {
-                ChartSeries2 sourceSeries = sourceItems.셳(i);
+                ChartSeries2 sourceSeries = sourceItems.GetItem(i);
                 ChartSeries2 series = CreateEmpty();
                 series.CopyFrom(sourceSeries, context);
-                items.식(series);
+                items.Add(series);
             }
         }
 
@@ -1211,18 +1211,18 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal void Clear()
         {
-            DisposeAll(chart.쾗());
+            DisposeAll(chart.GetSheet());
         }
 
         internal int GetFirstUnusedIndex()
         {
-            int count = items.쓼();
+            int count = items.GetCount();
             for (int index = 0; index < count; index++)
             {
                 bool used = false;
                 for (int i = 0; i < count; i++)
                 {
-                    if (items.셳(i).GetStyle().GetSeriesIndex() == index)
+                    if (items.GetItem(i).GetStyle().GetSeriesIndex() == index)
                     {
                         used = true;
                         break;
@@ -1242,7 +1242,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int next = count;
             for (int i = 0; i < count; i++)
             {
-                DataSeriesFormat style = items.셳(i).GetStyle();
+                DataSeriesFormat style = items.GetItem(i).GetStyle();
                 if (style.GetSeriesIndex() + 1 > next)
                 {
                     next = style.GetSeriesIndex() + 1;
@@ -1268,7 +1268,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 Add(null, groupIndex);
             }
-            return items.셳(index);
+            return items.GetItem(index);
         }
 
         internal ChartSeries2 Add(SeriesData seriesData, int groupIndex)
@@ -1279,7 +1279,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             if (seriesData == null)
             {
                 seriesData = new SeriesData(chart);
-                ChartGroup group = groups.GetList().셳(groupIndex);
+                ChartGroup group = groups.GetList().GetItem(groupIndex);
                 ChartGroupType plotKind = group.GetPlotKind();
                 if (plotKind == ChartGroupType.BopPop || plotKind == ChartGroupType.Pie)
                 {
@@ -1294,11 +1294,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             }
             series = new ChartSeries2(this, seriesData);
             series.Initialize(groupIndex);
-            items.식(series);
+            items.Add(series);
             if (created)
             {
                 groups.Invalidate(InvalidateScope.All);
-                chart.뽔(着.삾 | 着.셳);
+                chart.MarkChanged(ModifyTypeInternal.ChartType | ModifyTypeInternal.Series);
             }
             return series;
         }
@@ -1306,7 +1306,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         internal void SetAt(ChartSeries2 series, int position)
         {
             EnsureCount(position + 1);
-            items.쀉(position, series);
+            items.SetItem(position, series);
         }
 
         internal void SetCount(int count)
@@ -1317,25 +1317,25 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             }
             while (count < Count)
             {
-                Remove(items.셳(count));
+                Remove(items.GetItem(count));
             }
         }
 
         internal void WriteSeriesRecords(BiffRecordStream stream)
         {
             int index = 0;
-            int count = items.쓼();
+            int count = items.GetCount();
             for (int i = 0; i < count; i++)
             {
-                items.셳(i).data.WriteRecords(stream, index++);
+                items.GetItem(i).data.WriteRecords(stream, index++);
             }
             for (int i = 0; i < count; i++)
             {
-                index = items.셳(i).trendlines.WriteRecords(stream, index);
+                index = items.GetItem(i).trendlines.WriteRecords(stream, index);
             }
             for (int i = 0; i < count; i++)
             {
-                ChartSeries2 series = items.셳(i);
+                ChartSeries2 series = items.GetItem(i);
                 if (series.errorBars != null)
                 {
                     index = series.errorBars.WriteRecords(stream, index);
@@ -1346,26 +1346,26 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         internal void WriteLabelRecords(BiffRecordStream stream)
         {
             int index = 0;
-            int count = items.쓼();
+            int count = items.GetCount();
             for (int i = 0; i < count; i++)
             {
-                items.셳(i).GetPoints().WriteLabelRecords(stream, index++);
+                items.GetItem(i).GetPoints().WriteLabelRecords(stream, index++);
             }
             for (int i = 0; i < count; i++)
             {
-                index = items.셳(i).trendlines.WriteLabelRecords(stream, index);
+                index = items.GetItem(i).trendlines.WriteLabelRecords(stream, index);
             }
         }
 
         private void EnsureCount(int count)
         {
-            if (items.쓼() < count)
+            if (items.GetCount() < count)
             {
-                items.쀉(count);
+                items.EnsureCapacity(count);
             }
-            while (items.쓼() < count)
+            while (items.GetCount() < count)
             {
-                items.식(null);
+                items.Add(null);
             }
         }
 
@@ -1375,31 +1375,31 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return new ChartSeries2(this, seriesData);
         }
 
-        private void OnChanged(跛 kind, 着 flags)
+        private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
         {
-            chart.뽔(kind, flags);
+            chart.NotifyChanged(kind, flags);
         }
 
         private void DisposeAll(Worksheet context)
         {
-            for (int count = items.쓼(), i = 0; i < count; i++)
+            for (int count = items.GetCount(), i = 0; i < count; i++)
             {
-                items.셳(i).Dispose(context);
+                items.GetItem(i).Dispose(context);
             }
-            items.식();
+            items.RemoveAll();
         }
 
-        internal SeriesCollection2(沥 owner)
+        internal SeriesCollection2(ChartImpl owner)
         {
             chart = owner;
-            items = new 咖<ChartSeries2>();
+            items = new FastList<ChartSeries2>();
         }
     }
 
     internal class SeriesData : ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource, ChartSeries.IChartHost, DataSeriesFormat.ISeriesHost
     {
         private IStyleSet owner;
-        private 沥 chart;
+        private ChartImpl chart;
         private SeriesData.DataPoint.DataPointCollection points;
         private ChartSeries nameRef;
         private ChartSeries valuesRef;
@@ -1423,12 +1423,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return GetPoints().GetLegendEntry();
         }
 
-        潹 DataSeriesFormat.ISeriesHost.GetGroupType()
+        SeriesFormatKind DataSeriesFormat.ISeriesHost.GetGroupType()
         {
             return GetFormatStyle();
         }
 
-        沥 DataSeriesFormat.ISeriesHost.GetPalette()
+        ChartImpl DataSeriesFormat.ISeriesHost.GetPalette()
         {
             return chart;
         }
@@ -1444,7 +1444,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetPoints().ClearStyleCache();
         }
 
-        沥 ChartSeries.IChartHost.GetChart()
+        ChartImpl ChartSeries.IChartHost.GetChart()
         {
             return chart;
         }
@@ -1478,7 +1478,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return false;
         }
 
-        private 潹 GetFormatStyle()
+        private SeriesFormatKind GetFormatStyle()
         {
             return owner.GetFormatStyle();
         }
@@ -1488,7 +1488,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return owner.GetChartGroup();
         }
 
-        internal 沥 GetChart()
+        internal ChartImpl GetChart()
         {
             return chart;
         }
@@ -1581,7 +1581,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             chart = null;
         }
 
-        internal void UpdateReferences(壔.䳏 update)
+        internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
         {
             nameRef.Remap(update);
             valuesRef.Remap(update);
@@ -1702,7 +1702,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             nameRef.ClearCache();
         }
 
-        internal void CopyFrom(SeriesData source, 壔.䶄 context)
+        internal void CopyFrom(SeriesData source, FormulaCore.CopyContext context)
         {
             bubbleSizesRef.CopyFrom(source.bubbleSizesRef, context);
             categoriesRef.CopyFrom(source.categoriesRef, context);
@@ -1783,7 +1783,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             stream.WriteEnd();
         }
 
-        internal SeriesData(沥 owner)
+        internal SeriesData(ChartImpl owner)
         {
             chart = owner;
             nameRef = new ChartSeries(this, SeriesDataKind.Name);
@@ -1828,7 +1828,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (Explosion != explosion)
                     {
                         GetOrCreateStyle().GetExplosion().SetValue(explosion);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1864,7 +1864,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         label = GetOrCreateLabel();
                         label.SetVisible(value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1881,7 +1881,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (InvertIfNegative != value)
                     {
                         GetOrCreateStyle().GetFormat().SetInvertIfNegative(value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1898,7 +1898,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerBackgroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetBackColor(value);
-                        OnChanged(跛.Marker, 着.뽔);
+                        OnChanged(ChartChangeKind.Marker, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1915,7 +1915,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerForegroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetForeColor(value);
-                        OnChanged(跛.Marker, 着.뽔);
+                        OnChanged(ChartChangeKind.Marker, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1934,7 +1934,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerSize != size)
                     {
                         GetOrCreateStyle().GetMarker().SetSize(size);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1952,7 +1952,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerStyle != value)
                     {
                         GetOrCreateStyle().GetMarker().SetStyle(value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1969,7 +1969,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetChartGroup().SplitType == ChartSplitType.Custom)
                     {
                         inSecondaryPlot = value;
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -1993,7 +1993,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetOrCreateLabel().얱().Font;
+                    return GetOrCreateLabel().GetFormat().Font;
                 }
             }
 
@@ -2001,7 +2001,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetOrCreateLabel().쵸();
+                    return GetOrCreateLabel().GetChartFormat();
                 }
             }
 
@@ -2010,13 +2010,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 get
                 {
                     BeginRead();
-                    return GetChart().뽔(GetEffectiveNumberFormat(), false).ToString();
+                    return GetChart().GetFormatCode(GetEffectiveNumberFormat(), false).ToString();
                 }
                 set
                 {
                     BeginEdit();
-                    GetOrCreateLabel().Series.SetNumberFormat(GetChart().뽔(value));
-                    OnChanged(跛.SeriesFormat, 着.뽔);
+                    GetOrCreateLabel().Series.SetNumberFormat(GetChart().GetFormat(value));
+                    OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                 }
             }
 
@@ -2039,9 +2039,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         }
                         else
                         {
-                            pointLabel.Series.SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
+                            pointLabel.Series.SetNumberFormat(GetChart().InternFormat(GetDefaultNumberFormat()));
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2065,13 +2065,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().왦();
+                    return GetEffectiveLabel().GetTextRotation();
                 }
                 set
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetOrientation(value, true);
-                    OnChanged(跛.SeriesFormat, 着.뽔);
+                    OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                 }
             }
 
@@ -2086,7 +2086,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetPosition(value, true);
-                    OnChanged(跛.SeriesFormat, 着.뽔);
+                    OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                 }
             }
 
@@ -2094,15 +2094,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().얱().ShowBubbleSize;
+                    return GetEffectiveLabel().GetFormat().ShowBubbleSize;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().얱().ShowBubbleSize != value)
+                    if (GetEffectiveLabel().GetFormat().ShowBubbleSize != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.BubbleSize, value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2111,15 +2111,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().얱().ShowCategoryName;
+                    return GetEffectiveLabel().GetFormat().ShowCategoryName;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().얱().ShowCategoryName != value)
+                    if (GetEffectiveLabel().GetFormat().ShowCategoryName != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.CategoryName, value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2128,15 +2128,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().얱().ShowLegendKey;
+                    return GetEffectiveLabel().GetFormat().ShowLegendKey;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().얱().ShowLegendKey != value)
+                    if (GetEffectiveLabel().GetFormat().ShowLegendKey != value)
                     {
-                        GetOrCreateLabel().얱().ShowLegendKey = value;
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        GetOrCreateLabel().GetFormat().ShowLegendKey = value;
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2145,15 +2145,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().얱().ShowPercentage;
+                    return GetEffectiveLabel().GetFormat().ShowPercentage;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().얱().ShowPercentage != value)
+                    if (GetEffectiveLabel().GetFormat().ShowPercentage != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Percentage, value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2162,15 +2162,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().얱().ShowValue;
+                    return GetEffectiveLabel().GetFormat().ShowValue;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().얱().ShowValue != value)
+                    if (GetEffectiveLabel().GetFormat().ShowValue != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Value, value);
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
             }
@@ -2183,16 +2183,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     DataLabelBase effective = GetEffectiveLabel();
                     if (effective.IsDeleted)
                     {
-                        return GetAutoText(effective.얱());
+                        return GetAutoText(effective.GetFormat());
                     }
-                    return effective.쀉(false);
+                    return effective.GetText(false);
                 }
                 set
                 {
                     BeginEdit();
                     if (value != null && value.Length > 0)
                     {
-                        GetOrCreateLabel().쀉(value);
+                        GetOrCreateLabel().SetLabelText(value);
                         return;
                     }
                     HasDataLabel = false;
@@ -2204,7 +2204,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return points.GetChartGroup();
             }
 
-            internal 沥 GetChart()
+            internal ChartImpl GetChart()
             {
                 return points.GetChart();
             }
@@ -2242,17 +2242,17 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return legendEntry;
             }
 
-            internal 坪 GetSettings()
+            internal Workbook GetSettings()
             {
-                return GetChart().턁();
+                return GetChart().GetWorkbook();
             }
 
-            潹 DataSeriesFormat.ISeriesHost.GetGroupType()
+            SeriesFormatKind DataSeriesFormat.ISeriesHost.GetGroupType()
             {
                 return points.GetData().GetFormatStyle();
             }
 
-            沥 DataSeriesFormat.ISeriesHost.GetPalette()
+            ChartImpl DataSeriesFormat.ISeriesHost.GetPalette()
             {
                 return GetChart();
             }
@@ -2280,7 +2280,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.뽔(entryFont);
+                    legendEntry.ApplyRunFormat(entryFont);
                 }
             }
 
@@ -2294,7 +2294,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.숨();
+                    label.ResetLabelText();
                 }
             }
 
@@ -2314,15 +2314,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 points = null;
             }
 
-            internal void UpdateReferences(壔.䳏 update)
+            internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
             {
                 if (label != null)
                 {
-                    label.뽔(update);
+                    label.UpdateReferences(update);
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.뽔(update);
+                    legendEntry.UpdateReferences(update);
                 }
             }
 
@@ -2330,11 +2330,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.쓼();
+                    label.ActivateSeries();
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.삾();
+                    legendEntry.ActivateSeries();
                 }
             }
 
@@ -2342,11 +2342,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.쑇();
+                    label.DeactivateSeries();
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.쀉();
+                    legendEntry.DeactivateSeries();
                 }
             }
 
@@ -2379,7 +2379,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     legendEntry = new ChartLegend.akv(GetChart());
                     if (applyDefaults)
                     {
-                        legendEntry.뽔();
+                        legendEntry.Reset();
                     }
                 }
                 return legendEntry;
@@ -2469,7 +2469,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         info.SetDeleted(true);
                         return;
                     case "layout":
-                        label.윛().ReadLayoutXML(reader);
+                        label.GetLayout().ReadLayoutXML(reader);
                         return;
                     case "tx":
                         if (label.ReadText(reader))
@@ -2492,7 +2492,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 writer.WriteIndexValElement("c", "idx", index);
                 if (label.IsVisible())
                 {
-                    label.윛().WriteLayoutXML(writer);
+                    label.GetLayout().WriteLayoutXML(writer);
                     if (label.WriteText(writer))
                     {
                         defaultFormat = null;
@@ -2508,24 +2508,24 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             private void BeginRead()
             {
-                GetChart().쪤();
+                GetChart().CheckReadable();
             }
 
             private void BeginEdit()
             {
-                GetChart().짯();
+                GetChart().CheckWritable();
             }
 
-            private void OnChanged(跛 kind, 着 flags)
+            private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
             {
-                GetChart().뽔(kind, flags);
+                GetChart().NotifyChanged(kind, flags);
             }
 
             private void DisposeLabel(Worksheet context)
             {
                 if (label != null)
                 {
-                    label.槑(context);
+                    label.Destroy(context);
                     label = null;
                 }
             }
@@ -2534,15 +2534,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (legendEntry != null)
                 {
-                    legendEntry.쀉(context);
+                    legendEntry.Release(context);
                     legendEntry = null;
                 }
             }
 
-            private void CopyFrom(SeriesData.DataPoint source, 壔.䶄 context)
+            private void CopyFrom(SeriesData.DataPoint source, FormulaCore.CopyContext context)
             {
-                沥 chart = GetChart();
-                Worksheet disposeContext = chart.쾗();
+                ChartImpl chart = GetChart();
+                Worksheet disposeContext = chart.GetSheet();
                 index = source.index;
                 inSecondaryPlot = source.inSecondaryPlot;
                 DataSeriesFormat sourceStyle = source.style;
@@ -2559,7 +2559,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     DataLabelFormat format = new DataLabelFormat(chart);
                     label = new SeriesData.DataPoint.PointDataLabel(this, format);
-                    label.뽔(sourceLabel, context);
+                    label.CopyFrom(sourceLabel, context);
                 }
                 else
                 {
@@ -2568,7 +2568,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 ChartLegend.akv sourceEntry = source.legendEntry;
                 if (sourceEntry != null)
                 {
-                    EnsureLegendEntry(false).뽔(sourceEntry, context);
+                    EnsureLegendEntry(false).CopyFrom(sourceEntry, context);
                     return;
                 }
                 DisposeLegendEntry(disposeContext);
@@ -2611,7 +2611,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     DataLabelBase defaults = points.GetDefaultLabels();
                     if (defaults != null)
                     {
-                        label.뽔(defaults, null);
+                        label.CopyFrom(defaults, null);
                     }
                     else
                     {
@@ -2631,7 +2631,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             internal class DataPointCollection : IPoints, IDataLabels, ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource, DataSeriesFormat.ISeriesHost, ChartFormat.ChartFormatCollection.IFormatOwner
             {
                 private SeriesData data;
-                private 咖<SeriesData.DataPoint> items;
+                private FastList<SeriesData.DataPoint> items;
                 private SeriesData.DataPoint.DataPointCollection.CollectionDataLabels labels;
                 private ChartLegend.akv legendEntry;
                 private DataSeriesFormat sharedStyle;
@@ -2685,7 +2685,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 private int GetCheckedPointCount()
                 {
-                    GetChart().셳(false);
+                    GetChart().CheckUnprotected(false);
                     return GetPointCount();
                 }
 
@@ -2703,9 +2703,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         }
                         BeginEdit();
                         GetDefaultLabels().ResetText();
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2715,7 +2715,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2723,7 +2723,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().Font;
+                        return GetDefaultLabels().GetFormat().Font;
                     }
                 }
 
@@ -2731,7 +2731,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return CreateFormatCollection(玷.DataLabels);
+                        return CreateFormatCollection(SeriesFormatScope.DataLabels);
                     }
                 }
 
@@ -2740,16 +2740,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     get
                     {
                         BeginRead();
-                        return GetChart().뽔(GetEffectiveNumberFormat(), false).ToString();
+                        return GetChart().GetFormatCode(GetEffectiveNumberFormat(), false).ToString();
                     }
                     set
                     {
                         BeginEdit();
-                        NumberFormat format = GetChart().뽔(value);
+                        NumberFormat format = GetChart().GetFormat(value);
                         GetDefaultLabels().Series.SetNumberFormat(format);
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2759,7 +2759,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2773,7 +2773,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     set
                     {
                         BeginEdit();
-                        int count = items.쓼();
+                        int count = items.GetCount();
                         NumberFormat format;
                         if (value)
                         {
@@ -2782,12 +2782,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         else
                         {
                             ChartHelper.CheckDataPointCount(count);
-                            format = GetChart().뽔(GetDefaultNumberFormat());
+                            format = GetChart().InternFormat(GetDefaultNumberFormat());
                         }
                         GetDefaultLabels().Series.SetNumberFormat(format);
                         for (int i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2797,7 +2797,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2820,15 +2820,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().왦();
+                        return GetDefaultLabels().GetTextRotation();
                     }
                     set
                     {
                         BeginEdit();
                         GetDefaultLabels().SetOrientation(value, true);
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2838,7 +2838,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2853,9 +2853,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         BeginEdit();
                         GetDefaultLabels().SetPosition(value, true);
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2865,7 +2865,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2873,28 +2873,28 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().ShowBubbleSize;
+                        return GetDefaultLabels().GetFormat().ShowBubbleSize;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().얱().ShowBubbleSize != value)
+                        if (GetDefaultLabels().GetFormat().ShowBubbleSize != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.BubbleSize, value);
                         }
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.얱().ShowBubbleSize = value;
+                                    pointLabel.GetFormat().ShowBubbleSize = value;
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2902,28 +2902,28 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().ShowCategoryName;
+                        return GetDefaultLabels().GetFormat().ShowCategoryName;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().얱().ShowCategoryName != value)
+                        if (GetDefaultLabels().GetFormat().ShowCategoryName != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.CategoryName, value);
                         }
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.얱().ShowCategoryName = value;
+                                    pointLabel.GetFormat().ShowCategoryName = value;
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2931,25 +2931,25 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().ShowLegendKey;
+                        return GetDefaultLabels().GetFormat().ShowLegendKey;
                     }
                     set
                     {
                         BeginEdit();
-                        GetDefaultLabels().얱().ShowLegendKey = value;
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        GetDefaultLabels().GetFormat().ShowLegendKey = value;
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.얱().ShowLegendKey = value;
+                                    pointLabel.GetFormat().ShowLegendKey = value;
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2957,28 +2957,28 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().ShowPercentage;
+                        return GetDefaultLabels().GetFormat().ShowPercentage;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().얱().ShowPercentage != value)
+                        if (GetDefaultLabels().GetFormat().ShowPercentage != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.Percentage, value);
                         }
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.얱().ShowPercentage = value;
+                                    pointLabel.GetFormat().ShowPercentage = value;
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
@@ -2986,36 +2986,36 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().ShowValue;
+                        return GetDefaultLabels().GetFormat().ShowValue;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().얱().ShowValue != value)
+                        if (GetDefaultLabels().GetFormat().ShowValue != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.Value, value);
                         }
-                        for (int count = items.쓼(), i = 0; i < count; i++)
+                        for (int count = items.GetCount(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.얱().ShowValue = value;
+                                    pointLabel.GetFormat().ShowValue = value;
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.뽔);
+                        OnChanged(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
                 }
 
                 internal void SetBarShape(BarShape shape)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3033,7 +3033,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return data.GetChartGroup();
                 }
 
-                internal 沥 GetChart()
+                internal ChartImpl GetChart()
                 {
                     return data.GetChart();
                 }
@@ -3069,14 +3069,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         return null;
                     }
-                    return labels.쵸();
+                    return labels.GetChartFormat();
                 }
 
                 internal void SetExplosion(int explosion)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3091,9 +3091,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetHas3DEffect(bool value)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3117,7 +3117,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetHasDataLabels(bool value)
                 {
-                    Worksheet context = GetChart().쾗();
+                    Worksheet context = GetChart().GetSheet();
                     if (value)
                     {
                         EnsureLabels(DataLabelScope.Series).SetVisible(true);
@@ -3126,9 +3126,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         DisposeLabels(context);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.DisposeLabel(context);
@@ -3138,9 +3138,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetInvertIfNegative(bool value)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3155,7 +3155,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal int GetStoredCount()
                 {
-                    return items.쓼();
+                    return items.GetCount();
                 }
 
                 /// <summary>
@@ -3163,12 +3163,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 /// points past the end do not count (the legend gives a single-series chart an entry
                 /// per point only when one has).
                 /// </summary>
-                internal bool 쪤()
+                internal bool HasNoPointLabels()
                 {
-                    int count = System.Math.Min(GetCheckedPointCount(), items.쓼());
+                    int count = System.Math.Min(GetCheckedPointCount(), items.GetCount());
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null && point.label != null)
                         {
                             return false;
@@ -3177,7 +3177,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return true;
                 }
 
-                internal 咖<SeriesData.DataPoint> GetItems()
+                internal FastList<SeriesData.DataPoint> GetItems()
                 {
                     return items;
                 }
@@ -3189,9 +3189,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetMarkerBackgroundColor(SpreadsheetGear.Color color)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3206,9 +3206,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetMarkerForegroundColor(SpreadsheetGear.Color color)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3223,9 +3223,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetMarkerSize(int size)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3240,9 +3240,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetMarkerStyle(MarkerStyle markerStyle)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3257,9 +3257,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void SetSmooth(bool value)
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3284,9 +3284,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return varies;
                 }
 
-                internal 坪 GetSettings()
+                internal Workbook GetSettings()
                 {
-                    return GetChart().턁();
+                    return GetChart().GetWorkbook();
                 }
 
                 DataSeriesFormat ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetHost(int index)
@@ -3302,7 +3302,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 string ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetText(int index)
                 {
                     ChartSeries.ChartCache cache = data.GetCategoriesRef().GetCache();
-                    壔.匬 value = null;
+                    FormulaCore.CalcValue value = null;
                     NumberFormat format = null;
                     if (cache != null)
                     {
@@ -3312,7 +3312,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             format = cache.GetNumberFormat(index);
                         }
                     }
-                    return GetChart().뽔(value, format).ToString();
+                    return GetChart().FormatValue(value, format).ToString();
                 }
 
                 ChartLegend.akv ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetEntryOptions(int index)
@@ -3325,12 +3325,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return point.GetLegendEntry();
                 }
 
-                潹 DataSeriesFormat.ISeriesHost.GetGroupType()
+                SeriesFormatKind DataSeriesFormat.ISeriesHost.GetGroupType()
                 {
                     return GetData().GetFormatStyle();
                 }
 
-                沥 DataSeriesFormat.ISeriesHost.GetPalette()
+                ChartImpl DataSeriesFormat.ISeriesHost.GetPalette()
                 {
                     return GetChart();
                 }
@@ -3344,7 +3344,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                 }
 
-                沥 ChartFormat.ChartFormatCollection.IFormatOwner.GetChart()
+                ChartImpl ChartFormat.ChartFormatCollection.IFormatOwner.GetChart()
                 {
                     return GetChart();
                 }
@@ -3361,39 +3361,39 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return next;
                 }
 
-                void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(咖<ChartFormat> formats, 玷 target)
+                void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(FastList<ChartFormat> formats, SeriesFormatScope target)
                 {
                     switch (target)
                     {
-                        case 玷.DataLabels:
+                        case SeriesFormatScope.DataLabels:
                             if (labels != null)
                             {
-                                formats.식(labels.쵸());
+                                formats.Add(labels.GetChartFormat());
                             }
-                            for (int count = items.쓼(), i = 0; i < count; i++)
+                            for (int count = items.GetCount(), i = 0; i < count; i++)
                             {
-                                SeriesData.DataPoint point = items.셳(i);
+                                SeriesData.DataPoint point = items.GetItem(i);
                                 if (point != null)
                                 {
                                     DataLabelBase pointLabel = point.label;
                                     if (pointLabel != null)
                                     {
-                                        formats.식(pointLabel.쵸());
+                                        formats.Add(pointLabel.GetChartFormat());
                                     }
                                 }
                             }
                             return;
-                        case 玷.Series:
-                            formats.식(GetData().GetStyle().GetFormat());
-                            for (int count = items.쓼(), i = 0; i < count; i++)
+                        case SeriesFormatScope.Series:
+                            formats.Add(GetData().GetStyle().GetFormat());
+                            for (int count = items.GetCount(), i = 0; i < count; i++)
                             {
-                                SeriesData.DataPoint point = items.셳(i);
+                                SeriesData.DataPoint point = items.GetItem(i);
                                 if (point != null)
                                 {
                                     DataSeriesFormat pointStyle = point.style;
                                     if (pointStyle != null)
                                     {
-                                        formats.식(pointStyle.GetFormat());
+                                        formats.Add(pointStyle.GetFormat());
                                     }
                                 }
                             }
@@ -3401,9 +3401,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                 }
 
-                void ChartFormat.ChartFormatCollection.IFormatOwner.OnChanged(PropertyCategory change, 玷 target)
+                void ChartFormat.ChartFormatCollection.IFormatOwner.OnChanged(PropertyCategory change, SeriesFormatScope target)
                 {
-                    if (target == 玷.Series)
+                    if (target == SeriesFormatScope.Series)
                     {
                         ClearStyleCache();
                     }
@@ -3417,9 +3417,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 [Conditional("DEBUG")]
                 internal void CheckState()
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        items.셳(i);
+                        items.GetItem(i);
                     }
                 }
 
@@ -3427,33 +3427,33 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     DisposeLabels(context);
                     DisposeLegendEntry(context);
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.Dispose(context);
                         }
                     }
-                    items.식();
+                    items.RemoveAll();
                     items = null;
                     data = null;
                     sharedStyle = null;
                 }
 
-                internal void UpdateReferences(壔.䳏 update)
+                internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
                 {
                     if (labels != null)
                     {
-                        labels.뽔(update);
+                        labels.UpdateReferences(update);
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.뽔(update);
+                        legendEntry.UpdateReferences(update);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.UpdateReferences(update);
@@ -3465,15 +3465,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (labels != null)
                     {
-                        labels.쓼();
+                        labels.ActivateSeries();
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.삾();
+                        legendEntry.ActivateSeries();
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.SaveState();
@@ -3485,15 +3485,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (labels != null)
                     {
-                        labels.쑇();
+                        labels.DeactivateSeries();
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.쀉();
+                        legendEntry.DeactivateSeries();
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.RestoreState();
@@ -3501,35 +3501,35 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                 }
 
-                internal void CopyFrom(SeriesData.DataPoint.DataPointCollection source, 壔.䶄 context)
+                internal void CopyFrom(SeriesData.DataPoint.DataPointCollection source, FormulaCore.CopyContext context)
                 {
-                    items.식();
-                    咖<SeriesData.DataPoint> sourceItems = source.items;
-                    int count = sourceItems.쓼();
-                    items.쀉(count);
-                    沥 chart;
+                    items.RemoveAll();
+                    FastList<SeriesData.DataPoint> sourceItems = source.items;
+                    int count = sourceItems.GetCount();
+                    items.EnsureCapacity(count);
+                    ChartImpl chart;
                     Worksheet disposeContext;
                     DataLabelBase sourceLabels;
                     ChartLegend.akv sourceEntry;
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint sourcePoint = sourceItems.셳(i);
+                        SeriesData.DataPoint sourcePoint = sourceItems.GetItem(i);
                         SeriesData.DataPoint point = null;
                         if (sourcePoint != null)
                         {
                             point = CreatePoint();
                             point.CopyFrom(sourcePoint, context);
                         }
-                        items.식(point);
+                        items.Add(point);
                     }
                     chart = GetChart();
-                    disposeContext = chart.쾗();
+                    disposeContext = chart.GetSheet();
                     sourceLabels = source.labels;
                     if (sourceLabels != null)
                     {
                         DataLabelFormat format = new DataLabelFormat(chart);
                         labels = new SeriesData.DataPoint.DataPointCollection.CollectionDataLabels(this, format);
-                        labels.뽔(sourceLabels, context);
+                        labels.CopyFrom(sourceLabels, context);
                     }
                     else
                     {
@@ -3538,7 +3538,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     sourceEntry = source.legendEntry;
                     if (sourceEntry != null)
                     {
-                        EnsureLegendEntry(false).뽔(sourceEntry, context);
+                        EnsureLegendEntry(false).CopyFrom(sourceEntry, context);
                     }
                     else
                     {
@@ -3553,7 +3553,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     GetData().GetStyle();
                     for (int count = Math.Min(GetStoredCount(), GetPointCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null && point.style != null)
                         {
                             return false;
@@ -3567,11 +3567,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     FontRecord labelFont = font;
                     FontRecord labelFallbackFont = font;
                     FontRecord entryFont = font;
-                    if (labels != null && labels.얱().HasTextProperties)
+                    if (labels != null && labels.GetFormat().HasTextProperties)
                     {
                         if (ChartHelper.UsesNewerVersionFeatures(GetSettings()))
                         {
-                            labelFont = labels.얱().TextRunFormat;
+                            labelFont = labels.GetFormat().TextRunFormat;
                         }
                         else
                         {
@@ -3580,11 +3580,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.뽔(font);
+                        legendEntry.ApplyRunFormat(font);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.ApplyFonts(labelFont, labelFallbackFont, entryFont);
@@ -3592,24 +3592,24 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (labels != null)
                     {
-                        labels.뽔(font);
+                        labels.ApplyRunFormat(font);
                     }
                 }
 
                 internal void ReleaseLayouts()
                 {
-                    Worksheet context = GetChart().쾗();
+                    Worksheet context = GetChart().GetSheet();
                     if (labels != null)
                     {
-                        labels.숨();
+                        labels.ResetLabelText();
                     }
                     if (legendEntry != null)
                     {
                         legendEntry.삾(context);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.ReleaseLayouts(context);
@@ -3619,14 +3619,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void ReleaseLegendEntries()
                 {
-                    Worksheet context = GetChart().쾗();
+                    Worksheet context = GetChart().GetSheet();
                     if (legendEntry != null)
                     {
                         legendEntry.삾(context);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.ReleaseLegendEntry(context);
@@ -3636,9 +3636,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void ReleaseLabelLayouts()
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.ReleaseLabelLayout();
@@ -3648,9 +3648,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void ResetStyleCaches()
                 {
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3662,7 +3662,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                 }
 
-                internal ChartFormat.ChartFormatCollection CreateFormatCollection(玷 target)
+                internal ChartFormat.ChartFormatCollection CreateFormatCollection(SeriesFormatScope target)
                 {
                     return new ChartFormat.ChartFormatCollection(this, target);
                 }
@@ -3674,11 +3674,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal SeriesData.DataPoint TryGetPoint(int index)
                 {
-                    if (index >= items.쓼())
+                    if (index >= items.GetCount())
                     {
                         return null;
                     }
-                    return items.셳(index);
+                    return items.GetItem(index);
                 }
 
                 internal DataSeriesFormat GetPointStyle(int index)
@@ -3801,7 +3801,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         DataLabelBase pointLabel = point.label;
                         if (pointLabel != null)
                         {
-                            return pointLabel.쵸();
+                            return pointLabel.GetChartFormat();
                         }
                     }
                     return null;
@@ -3819,8 +3819,8 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal string BuildLabelText(DataLabelFormat format, int index, out SpreadsheetGear.Color color)
                 {
-                    沥 chart = GetChart();
-                    EscapedNameBuffer buffer = chart.큌().addressBuffer;
+                    ChartImpl chart = GetChart();
+                    EscapedNameBuffer buffer = chart.GetWorkbookSet().addressBuffer;
                     buffer.SetLength(0);
                     NumberFormat numberFormat = format.Series.GetNumberFormat();
                     color = SpreadsheetGear.Colors.Empty;
@@ -3835,13 +3835,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         ChartSeries categories = data.GetCategoriesRef();
                         ChartSeries.ChartCache categoryCache = categories.GetCache();
-                        壔.匬 categoryValue = categoryCache.GetValue(index);
+                        FormulaCore.CalcValue categoryValue = categoryCache.GetValue(index);
                         bool isText = categories.GetDataMode() == ChartSeries.SeriesValueType.String;
                         if (useSourceFormat && categoryValue != null)
                         {
                             numberFormat = categoryCache.GetNumberFormat(index);
                         }
-                        chart.뽔(categoryValue, numberFormat, isText, ref buffer, ref color);
+                        chart.AppendFormattedValue(categoryValue, numberFormat, isText, ref buffer, ref color);
                         hasText = true;
                     }
                     if (showValue)
@@ -3851,13 +3851,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             buffer.Append(separator);
                         }
                         ChartSeries.ChartCache valueCache = data.GetValuesRef().GetCache();
-                        壔.匬 value = valueCache.GetValue(index);
+                        FormulaCore.CalcValue value = valueCache.GetValue(index);
                         bool isText = true;
                         if (useSourceFormat && value != null)
                         {
                             numberFormat = valueCache.GetNumberFormat(index);
                         }
-                        chart.뽔(value, numberFormat, isText, ref buffer, ref color);
+                        chart.AppendFormattedValue(value, numberFormat, isText, ref buffer, ref color);
                         hasText = true;
                     }
                     if (showBubbleSize)
@@ -3867,12 +3867,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             buffer.Append(separator);
                         }
                         ChartSeries.ChartCache bubbleCache = data.GetBubbleSizesRef().GetCache();
-                        壔.匬 bubbleSize = bubbleCache.GetValue(index);
+                        FormulaCore.CalcValue bubbleSize = bubbleCache.GetValue(index);
                         if (useSourceFormat && bubbleSize != null)
                         {
                             numberFormat = bubbleCache.GetNumberFormat(index);
                         }
-                        chart.뽔(bubbleSize, numberFormat, ref buffer);
+                        chart.AppendFormattedValue(bubbleSize, numberFormat, ref buffer);
                         hasText = true;
                     }
                     if (showPercentage)
@@ -3885,13 +3885,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         double total = valueCache.GetSum();
                         if (total > 0d)
                         {
-                            鈞 kind;
+                            PointValueState kind;
                             double percentage = Math.Abs(valueCache.GetNumber(index, out kind)) / total;
                             if (useSourceFormat)
                             {
-                                numberFormat = chart.얱();
+                                numberFormat = chart.GetPercentFormat();
                             }
-                            chart.뽔(percentage, numberFormat, 11, ref buffer);
+                            chart.AppendFormattedNumber(percentage, numberFormat, 11, ref buffer);
                         }
                         hasText = true;
                     }
@@ -3901,12 +3901,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal SeriesData.DataPoint GetOrCreate(int index)
                 {
                     EnsureCount(index + 1);
-                    SeriesData.DataPoint point = items.셳(index);
+                    SeriesData.DataPoint point = items.GetItem(index);
                     if (point == null)
                     {
                         point = CreatePoint();
                         point.Initialize(index);
-                        items.쀉(index, point);
+                        items.SetItem(index, point);
                     }
                     return point;
                 }
@@ -3952,7 +3952,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void DeleteLabels()
                 {
-                    DisposeLabels(GetChart().쾗());
+                    DisposeLabels(GetChart().GetSheet());
                 }
 
                 internal ChartLegend.akv EnsureLegendEntry(bool applyDefaults)
@@ -3962,7 +3962,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         legendEntry = new ChartLegend.akv(GetChart());
                         if (applyDefaults)
                         {
-                            legendEntry.뽔();
+                            legendEntry.Reset();
                         }
                     }
                     return legendEntry;
@@ -3974,9 +3974,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         labels.OnChartTypeChanged(chartType);
                     }
-                    for (int count = items.쓼(), i = 0; i < count; i++)
+                    for (int count = items.GetCount(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3997,7 +3997,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal void SetPoint(SeriesData.DataPoint point, int index)
                 {
                     EnsureCount(index + 1);
-                    items.쀉(index, point);
+                    items.SetItem(index, point);
                     point.index = index;
                     if (point.style != null)
                     {
@@ -4018,7 +4018,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     writer.WriteStartElement("c", "custSplit");
                     for (int count = Math.Min(GetStoredCount(), GetPointCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null && point.inSecondaryPlot)
                         {
                             writer.WriteIndexValElement("c", "secondPiePt", point.GetIndex());
@@ -4042,13 +4042,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     int count = Math.Min(GetStoredCount(), GetPointCount());
                     bool hasDefaults = labels != null && labels.IsVisible();
-                    DataLabelFormat defaultFormat = labels != null ? labels.얱() : null;
+                    DataLabelFormat defaultFormat = labels != null ? labels.GetFormat() : null;
                     bool hasAny = hasDefaults;
                     if (!hasAny)
                     {
                         for (int i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null && point.label != null && point.label.IsVisible())
                             {
                                 hasAny = true;
@@ -4068,13 +4068,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         }
                         for (int i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    DataLabelFormat pointFormat = pointLabel.얱();
+                                    DataLabelFormat pointFormat = pointLabel.GetFormat();
                                     if (defaultFormat == null || !defaultFormat.IsEqual(pointFormat))
                                     {
                                         bool writeText = defaultFormat != null && !defaultFormat.IsTextBodyEqual(pointFormat);
@@ -4127,7 +4127,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     DataSeriesFormat seriesStyle = GetData().GetStyle();
                     for (int count = Math.Min(GetStoredCount(), GetPointCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             point.WriteXml(writer, elements, seriesStyle, isThinLine, lineWidth);
@@ -4159,7 +4159,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     int offset = (bits.Length * 8 - count) % 8;
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null && point.inSecondaryPlot)
                         {
                             int bitIndex = offset + i;
@@ -4175,7 +4175,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal void ApplyPendingLabelFlags()
                 {
                     DataSeriesFormat seriesStyle;
-                    滄 flags;
+                    AttachedLabelFlags flags;
                     if (data.owner.IsSeries() && VaryColors())
                     {
                         DataSeriesFormat style = GetData().GetStyle();
@@ -4194,13 +4194,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     seriesStyle = data.style;
                     flags = seriesStyle.GetKind();
-                    if (flags != 滄.뽔)
+                    if (flags != AttachedLabelFlags.None)
                     {
-                        bool categoryAndPercentage = (flags & 滄.CategoryAndPercentage) != 0;
-                        bool showBubbleSize = (flags & 滄.BubbleSize) != 0;
-                        bool showCategory = categoryAndPercentage || (flags & 滄.CategoryName) != 0;
-                        bool showPercentage = categoryAndPercentage || (flags & 滄.Percentage) != 0;
-                        bool showValue = (flags & 滄.Value) != 0;
+                        bool categoryAndPercentage = (flags & AttachedLabelFlags.CategoryAndPercentage) != 0;
+                        bool showBubbleSize = (flags & AttachedLabelFlags.BubbleSize) != 0;
+                        bool showCategory = categoryAndPercentage || (flags & AttachedLabelFlags.CategoryName) != 0;
+                        bool showPercentage = categoryAndPercentage || (flags & AttachedLabelFlags.Percentage) != 0;
+                        bool showValue = (flags & AttachedLabelFlags.Value) != 0;
                         if (showBubbleSize | showPercentage | showValue | showCategory)
                         {
                             DataLabelScope kind;
@@ -4212,13 +4212,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             {
                                 kind = DataLabelScope.Series;
                             }
-                            DataLabelFormat format = EnsureLabels(kind).얱();
+                            DataLabelFormat format = EnsureLabels(kind).GetFormat();
                             format.ShowBubbleSize = showBubbleSize;
                             format.ShowCategoryName = showCategory;
                             format.ShowPercentage = showPercentage;
                             format.ShowValue = showValue;
                         }
-                        seriesStyle.SetKind(滄.뽔);
+                        seriesStyle.SetKind(AttachedLabelFlags.None);
                     }
                 }
 
@@ -4258,7 +4258,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         }
                         for (int count = Math.Min(GetStoredCount(), GetRecordCount()), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.셳(i);
+                            SeriesData.DataPoint point = items.GetItem(i);
                             if (point != null)
                             {
                                 DataSeriesFormat pointStyle = point.style;
@@ -4273,22 +4273,22 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void WriteLabelRecords(BiffRecordStream stream, int seriesIndex)
                 {
-                    DataLabelFormat defaultFormat = labels != null ? labels.얱() : null;
+                    DataLabelFormat defaultFormat = labels != null ? labels.GetFormat() : null;
                     if (defaultFormat != null && labels.IsVisible())
                     {
-                        defaultFormat.WriteBiff(stream, 邴.숨, seriesIndex, 65535);
+                        defaultFormat.WriteBiff(stream, TextLinkTarget.DataLabel, seriesIndex, 65535);
                     }
                     for (int count = Math.Min(GetStoredCount(), GetRecordCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
-                            DataLabelFormat pointFormat = point.label != null ? point.label.얱() : null;
+                            DataLabelFormat pointFormat = point.label != null ? point.label.GetFormat() : null;
                             if (pointFormat != null)
                             {
                                 if (defaultFormat == null || !defaultFormat.IsEqual(pointFormat))
                                 {
-                                    pointFormat.WriteBiff(stream, 邴.숨, seriesIndex, point.index);
+                                    pointFormat.WriteBiff(stream, TextLinkTarget.DataLabel, seriesIndex, point.index);
                                 }
                             }
                         }
@@ -4304,54 +4304,54 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.셳(i);
+                        SeriesData.DataPoint point = items.GetItem(i);
                         if (point != null)
                         {
                             ChartLegend.akv entry = point.legendEntry;
                             if (entry != null)
                             {
-                                entry.뽔(stream, i);
+                                entry.WriteBiff(stream, i);
                             }
                         }
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.뽔(stream, 65535);
+                        legendEntry.WriteBiff(stream, 65535);
                     }
                 }
 
                 private void EnsureCount(int count)
                 {
-                    if (items.쓼() < count)
+                    if (items.GetCount() < count)
                     {
-                        items.쀉(count);
+                        items.EnsureCapacity(count);
                     }
-                    while (items.쓼() < count)
+                    while (items.GetCount() < count)
                     {
-                        items.식(null);
+                        items.Add(null);
                     }
                 }
 
                 private void BeginRead()
                 {
-                    GetChart().쪤();
+                    GetChart().CheckReadable();
                 }
 
                 private void BeginEdit()
                 {
-                    GetChart().짯();
+                    GetChart().CheckWritable();
                 }
 
-                private void OnChanged(跛 kind, 着 flags)
+                private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
                 {
-                    GetChart().뽔(kind, flags);
+                    GetChart().NotifyChanged(kind, flags);
                 }
 
                 private void DisposeLabels(Worksheet context)
                 {
                     if (labels != null)
                     {
-                        labels.槑(context);
+                        labels.Destroy(context);
                         labels = null;
                     }
                 }
@@ -4360,7 +4360,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (legendEntry != null)
                     {
-                        legendEntry.쀉(context);
+                        legendEntry.Release(context);
                         legendEntry = null;
                     }
                 }
@@ -4368,7 +4368,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal DataPointCollection(SeriesData owner)
                 {
                     data = owner;
-                    items = new 咖<SeriesData.DataPoint>();
+                    items = new FastList<SeriesData.DataPoint>();
                     labels = null;
                     legendEntry = null;
                     sharedStyle = null;
@@ -4383,33 +4383,33 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         return points.GetChartGroup();
                     }
 
-                    internal override FontRecord 晈(bool ignoreDefaults)
+                    internal override FontRecord GetDefaultFont(bool ignoreDefaults)
                     {
-                        return 쳃().ḥ();
+                        return GetModel().ḥ();
                     }
 
-                    internal override string 枲()
+                    internal override string GetDefaultText()
                     {
                         return null;
                     }
 
-                    internal override bool 桧()
+                    internal override bool HasDefaultText()
                     {
                         return false;
                     }
 
-                    internal override bool 検(bool value)
+                    internal override bool ResolveAutoScale(bool value)
                     {
                         return false;
                     }
 
-                    internal override void 檆()
+                    internal override void OnFontChanged()
                     {
                         points.ReleaseLabelLayouts();
-                        뽔(跛.SeriesFormat, 着.뽔);
+                        뽔(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                     }
 
-                    internal override void 欻(FontRecord font)
+                    internal override void ApplyFontDefaults(FontRecord font)
                     {
                     }
 
@@ -4507,40 +4507,40 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return point.GetChartGroup();
                 }
 
-                internal override FontRecord 晈(bool ignoreDefaults)
+                internal override FontRecord GetDefaultFont(bool ignoreDefaults)
                 {
                     if (!ignoreDefaults)
                     {
                         DataLabelBase defaults = point.points.GetDefaultLabels();
                         if (defaults != null && defaults.IsVisible())
                         {
-                            return defaults.얱().TextRunFormat;
+                            return defaults.GetFormat().TextRunFormat;
                         }
                     }
-                    return 쳃().ḥ();
+                    return GetModel().ḥ();
                 }
 
-                internal override string 枲()
+                internal override string GetDefaultText()
                 {
-                    return point.GetAutoText(얱());
+                    return point.GetAutoText(GetFormat());
                 }
 
-                internal override bool 桧()
+                internal override bool HasDefaultText()
                 {
                     return true;
                 }
 
-                internal override bool 検(bool value)
+                internal override bool ResolveAutoScale(bool value)
                 {
                     return false;
                 }
 
-                internal override void 檆()
+                internal override void OnFontChanged()
                 {
-                    뽔(跛.SeriesFormat, 着.뽔);
+                    뽔(ChartChangeKind.SeriesFormat, ModifyTypeInternal.Appearance);
                 }
 
-                internal override void 欻(FontRecord font)
+                internal override void ApplyFontDefaults(FontRecord font)
                 {
                 }
 
@@ -4621,19 +4621,19 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
     }
 
-    internal abstract class DataLabelBase : 龍
+    internal abstract class DataLabelBase : ChartTextLabel
     {
         internal abstract ChartGroup GetChartGroup();
 
         internal bool ShowsAnyContent()
         {
-            DataLabelFormat format = 얱();
+            DataLabelFormat format = GetFormat();
             return format.ShowValue | format.ShowCategoryName | format.ShowPercentage | format.ShowBubbleSize;
         }
 
         internal void SetShowsContent(bool value)
         {
-            DataLabelFormat format = 얱();
+            DataLabelFormat format = GetFormat();
             if (value)
             {
                 if (!ShowsAnyContent())
@@ -4667,30 +4667,30 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             }
             IsDeleted = true;
             SetShowsContent(false);
-            얱().SetDeleted(true);
+            GetFormat().SetDeleted(true);
         }
 
         internal void OnChartTypeChanged(ChartType chartType)
         {
             ChartGroup group = GetChartGroup();
-            if (!group.IsLabelPositionValid(얱().Position))
+            if (!group.IsLabelPositionValid(GetFormat().Position))
             {
-                얱().Position = DataLabelPosition.Automatic;
+                GetFormat().Position = DataLabelPosition.Automatic;
             }
             if (!group.IsLabelContentValid(LabelContent.BubbleSize))
             {
-                얱().ShowBubbleSize = false;
+                GetFormat().ShowBubbleSize = false;
             }
             if (!group.IsLabelContentValid(LabelContent.Percentage))
             {
-                얱().ShowPercentage = false;
+                GetFormat().ShowPercentage = false;
             }
         }
 
         internal DataLabelPosition GetPosition(bool resolveCustom)
         {
-            DataLabelPosition position = 얱().Position;
-            if (resolveCustom && !얱().Layout.IsSpecialCustom)
+            DataLabelPosition position = GetFormat().Position;
+            if (resolveCustom && !GetFormat().Layout.IsSpecialCustom)
             {
                 position = DataLabelPosition.Custom;
             }
@@ -4706,7 +4706,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             IsDeleted = true;
             SetShowsContent(true);
             ClearRichText();
-            檆();
+            OnFontChanged();
         }
 
         internal void SetAutoText(bool value)
@@ -4718,9 +4718,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             }
             else if (IsDeleted)
             {
-                SetTextCore(枲());
+                SetTextCore(GetDefaultText());
             }
-            檆();
+            OnFontChanged();
         }
 
         internal void SetOrientation(int orientation, bool validate)
@@ -4729,7 +4729,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 ChartHelper.CheckOrientation(orientation);
             }
-            얱().Rotation = orientation;
+            GetFormat().Rotation = orientation;
         }
 
         internal void SetPosition(DataLabelPosition position, bool validate)
@@ -4742,8 +4742,8 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     ChartHelper.ThrowInvalidForChartType();
                 }
             }
-            얱().Position = position;
-            얱().Layout.IsSpecialCustom = true;
+            GetFormat().Position = position;
+            GetFormat().Layout.IsSpecialCustom = true;
         }
 
         internal void SetContent(LabelContent content, bool value)
@@ -4755,16 +4755,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             switch (content)
             {
                 case LabelContent.BubbleSize:
-                    얱().ShowBubbleSize = value;
+                    GetFormat().ShowBubbleSize = value;
                     return;
                 case LabelContent.CategoryName:
-                    얱().ShowCategoryName = value;
+                    GetFormat().ShowCategoryName = value;
                     return;
                 case LabelContent.Percentage:
-                    얱().ShowPercentage = value;
+                    GetFormat().ShowPercentage = value;
                     return;
                 case LabelContent.Value:
-                    얱().ShowValue = value;
+                    GetFormat().ShowValue = value;
                     return;
                 default:
                     return;
@@ -4863,7 +4863,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             amount = value;
         }
 
-        internal void UpdateReferences(壔.䳏 update)
+        internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
         {
             data.UpdateReferences(update);
         }
@@ -4938,9 +4938,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return kind == SeriesDataKind.Categories || kind == SeriesDataKind.Values;
         }
 
-        潹 IStyleSet.GetFormatStyle()
+        SeriesFormatKind IStyleSet.GetFormatStyle()
         {
-            return 潹.쀉;
+            return SeriesFormatKind.ErrorBar;
         }
 
         ChartGroup IStyleSet.GetChartGroup()
@@ -4948,7 +4948,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return collection.GetSeries().GetChartGroup();
         }
 
-        private void CopyFrom(ErrorBar2 source, 壔.䶄 context)
+        private void CopyFrom(ErrorBar2 source, FormulaCore.CopyContext context)
         {
             data.CopyFrom(source.data, context);
             endStyle = source.endStyle;
@@ -4986,7 +4986,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         internal class ErrorBarCollection : IErrorBars, ChartFormat.ChartFormatCollection.IFormatOwner
         {
             private ChartSeries2 series;
-            private 咖<ErrorBar2> bars;
+            private FastList<ErrorBar2> bars;
             private long version;
             private long versionCounter;
 
@@ -4998,17 +4998,17 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 set
                 {
-                    GetChart().짯();
+                    GetChart().CheckWritable();
                     ChartHelper.Validate(value);
-                    for (int count = bars.쓼(), i = 0; i < count; i++)
+                    for (int count = bars.GetCount(), i = 0; i < count; i++)
                     {
-                        ErrorBar2 bar = bars.셳(i);
+                        ErrorBar2 bar = bars.GetItem(i);
                         if (bar != null)
                         {
                             bar.SetEndStyle(value);
                         }
                     }
-                    OnChanged(跛.ErrorBars, 着.뽔);
+                    OnChanged(ChartChangeKind.ErrorBars, ModifyTypeInternal.Appearance);
                 }
             }
 
@@ -5016,25 +5016,25 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return CreateFormatCollection(玷.ErrorBars);
+                    return CreateFormatCollection(SeriesFormatScope.ErrorBars);
                 }
             }
 
-            internal 沥 GetChart()
+            internal ChartImpl GetChart()
             {
                 return series.GetChart();
             }
 
             internal int GetSlotCount()
             {
-                return bars.쓼();
+                return bars.GetCount();
             }
 
             internal ErrorBar2 GetFirst()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         return bar;
@@ -5043,7 +5043,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return null;
             }
 
-            internal 咖<ErrorBar2> GetItems()
+            internal FastList<ErrorBar2> GetItems()
             {
                 return bars;
             }
@@ -5053,7 +5053,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return series;
             }
 
-            沥 ChartFormat.ChartFormatCollection.IFormatOwner.GetChart()
+            ChartImpl ChartFormat.ChartFormatCollection.IFormatOwner.GetChart()
             {
                 return GetChart();
             }
@@ -5070,36 +5070,36 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return next;
             }
 
-            void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(咖<ChartFormat> formats, 玷 target)
+            void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(FastList<ChartFormat> formats, SeriesFormatScope target)
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bool include = false;
                         ErrorBarSide barSide = bar.GetSide();
                         if (barSide == ErrorBarSide.XPlus || barSide == ErrorBarSide.XMinus)
                         {
-                            include = target == 玷.ErrorBars || target == 玷.XErrorBars;
+                            include = target == SeriesFormatScope.ErrorBars || target == SeriesFormatScope.XErrorBars;
                         }
                         else if (barSide == ErrorBarSide.YPlus || barSide == ErrorBarSide.YMinus)
                         {
-                            include = target == 玷.ErrorBars || target == 玷.YErrorBars;
+                            include = target == SeriesFormatScope.ErrorBars || target == SeriesFormatScope.YErrorBars;
                         }
                         if (include)
                         {
-                            formats.식(bar.GetFormat());
+                            formats.Add(bar.GetFormat());
                         }
                     }
                 }
             }
 
-            void ChartFormat.ChartFormatCollection.IFormatOwner.OnChanged(PropertyCategory change, 玷 target)
+            void ChartFormat.ChartFormatCollection.IFormatOwner.OnChanged(PropertyCategory change, SeriesFormatScope target)
             {
             }
 
-            internal ChartFormat.ChartFormatCollection CreateFormatCollection(玷 target)
+            internal ChartFormat.ChartFormatCollection CreateFormatCollection(SeriesFormatScope target)
             {
                 if (HasFormatTarget(target))
                 {
@@ -5116,23 +5116,23 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             [Conditional("DEBUG")]
             internal void CheckState()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    bars.셳(i);
+                    bars.GetItem(i);
                 }
             }
 
             internal void Dispose(Worksheet context)
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.Dispose(context);
                     }
                 }
-                bars.식();
+                bars.RemoveAll();
                 bars = null;
                 series = null;
             }
@@ -5142,11 +5142,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 int slot = (int)barSide - 1;
                 if (slot < GetSlotCount())
                 {
-                    ErrorBar2 bar = bars.셳(slot);
+                    ErrorBar2 bar = bars.GetItem(slot);
                     if (bar != null)
                     {
-                        bar.Dispose(GetChart().쾗());
-                        bars.쀉(slot, null);
+                        bar.Dispose(GetChart().GetSheet());
+                        bars.SetItem(slot, null);
                         ResetVersion();
                     }
                 }
@@ -5167,11 +5167,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
 
-            internal void UpdateReferences(壔.䳏 update)
+            internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.UpdateReferences(update);
@@ -5181,9 +5181,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void SaveState()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.SaveState();
@@ -5193,9 +5193,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void RestoreState()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.RestoreState();
@@ -5203,31 +5203,31 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
 
-            internal void CopyFrom(ErrorBar2.ErrorBarCollection source, 壔.䶄 context)
+            internal void CopyFrom(ErrorBar2.ErrorBarCollection source, FormulaCore.CopyContext context)
             {
-                bars.식();
-                咖<ErrorBar2> sourceBars = source.bars;
-                int count = sourceBars.쓼();
-                bars.쀉(count);
+                bars.RemoveAll();
+                FastList<ErrorBar2> sourceBars = source.bars;
+                int count = sourceBars.GetCount();
+                bars.EnsureCapacity(count);
                 for (int i = 0; i < count; i++)
                 {
-                    ErrorBar2 sourceBar = sourceBars.셳(i);
+                    ErrorBar2 sourceBar = sourceBars.GetItem(i);
                     ErrorBar2 bar = null;
                     if (sourceBar != null)
                     {
                         bar = CreateEmpty();
                         bar.CopyFrom(sourceBar, context);
                     }
-                    bars.식(bar);
+                    bars.Add(bar);
                 }
                 ResetVersion();
             }
 
             internal void FinishLoading()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.data.FinishLoading(null);
@@ -5237,9 +5237,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void EvaluateReferences()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.GetReference().Refresh();
@@ -5251,10 +5251,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 ErrorBar2 plusBar = null;
                 ErrorBar2 minusBar = null;
-                int count = bars.쓼();
+                int count = bars.GetCount();
                 for (int i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         switch (bar.GetSide())
@@ -5326,9 +5326,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal bool HasAny()
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    if (bars.셳(i) != null)
+                    if (bars.GetItem(i) != null)
                     {
                         return true;
                     }
@@ -5336,15 +5336,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return false;
             }
 
-            internal bool HasFormatTarget(玷 target)
+            internal bool HasFormatTarget(SeriesFormatScope target)
             {
                 switch (target)
                 {
-                    case 玷.ErrorBars:
+                    case SeriesFormatScope.ErrorBars:
                         return HasAny();
-                    case 玷.XErrorBars:
+                    case SeriesFormatScope.XErrorBars:
                         return HasDirection(ErrorBarDirection.X);
-                    case 玷.YErrorBars:
+                    case SeriesFormatScope.YErrorBars:
                         return HasDirection(ErrorBarDirection.Y);
                     default:
                         return false;
@@ -5353,9 +5353,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal bool HasDirection(ErrorBarDirection direction)
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         ErrorBarSide barSide = bar.GetSide();
@@ -5382,20 +5382,20 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 int slot = (int)barSide - 1;
                 EnsureCount(slot + 1);
-                ErrorBar2 bar = bars.셳(slot);
+                ErrorBar2 bar = bars.GetItem(slot);
                 if (bar == null)
                 {
                     bar = new ErrorBar2(this, barData);
                     bar.Initialize(barSide);
-                    bars.쀉(slot, bar);
+                    bars.SetItem(slot, bar);
                     ResetVersion();
                 }
                 return bar;
             }
 
-            internal 咖<ErrorBar2> Set(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount, string plusValues, string minusValues, bool applyValues)
+            internal FastList<ErrorBar2> Set(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount, string plusValues, string minusValues, bool applyValues)
             {
-                咖<ErrorBar2> created = new 咖<ErrorBar2>();
+                FastList<ErrorBar2> created = new FastList<ErrorBar2>();
                 if (include == ErrorBarInclude.None)
                 {
                     RemoveDirection(direction);
@@ -5434,7 +5434,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         minusBar.SetValues(amount, minusValues);
                     }
-                    created.식(minusBar);
+                    created.Add(minusBar);
                 }
                 else
                 {
@@ -5447,7 +5447,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         plusBar.SetValues(amount, plusValues);
                     }
-                    created.식(plusBar);
+                    created.Add(plusBar);
                 }
                 else
                 {
@@ -5492,9 +5492,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 ErrorBar2 yMinus = null;
                 ErrorBarInclude xInclude = ErrorBarInclude.None;
                 ErrorBarInclude yInclude = ErrorBarInclude.None;
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         switch (bar.GetSide())
@@ -5601,9 +5601,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal int WriteRecords(BiffRecordStream stream, int index)
             {
-                for (int count = bars.쓼(), i = 0; i < count; i++)
+                for (int count = bars.GetCount(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.셳(i);
+                    ErrorBar2 bar = bars.GetItem(i);
                     if (bar != null)
                     {
                         bar.data.WriteRecords(stream, index);
@@ -5615,13 +5615,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             private void EnsureCount(int count)
             {
-                if (bars.쓼() < count)
+                if (bars.GetCount() < count)
                 {
-                    bars.쀉(count);
+                    bars.EnsureCapacity(count);
                 }
-                while (bars.쓼() < count)
+                while (bars.GetCount() < count)
                 {
-                    bars.식(null);
+                    bars.Add(null);
                 }
             }
 
@@ -5631,9 +5631,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return new ErrorBar2(this, barData);
             }
 
-            private void OnChanged(跛 kind, 着 flags)
+            private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
             {
-                GetChart().뽔(kind, flags);
+                GetChart().NotifyChanged(kind, flags);
             }
 
             private ErrorBar2 Create(ErrorBarSide barSide, ErrorBarType type)
@@ -5649,7 +5649,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             internal ErrorBarCollection(ChartSeries2 owner)
             {
                 series = owner;
-                bars = new 咖<ErrorBar2>();
+                bars = new FastList<ErrorBar2>();
             }
 
             private sealed class ErrorBarReader
@@ -5660,7 +5660,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 public bool isHorizontal;
                 public ErrorBarInclude include;
                 public ErrorBarType type;
-                public 咖<ErrorBar2> created;
+                public FastList<ErrorBar2> created;
                 public ErrorBar2.ErrorBarCollection collection;
 
                 internal void Read()
@@ -5735,9 +5735,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             {
                                 return;
                             }
-                            for (int i = 0; i < created.쓼(); i++)
+                            for (int i = 0; i < created.GetCount(); i++)
                             {
-                                created.셳(i).SetEndStyle(EndStyleCap.NoCap);
+                                created.GetItem(i).SetEndStyle(EndStyleCap.NoCap);
                             }
                             return;
                         case "plus":
@@ -5747,9 +5747,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                     return;
                                 }
                                 int readCount = 0;
-                                for (int i = 0; i < created.쓼(); i++)
+                                for (int i = 0; i < created.GetCount(); i++)
                                 {
-                                    ErrorBar2 bar = created.셳(i);
+                                    ErrorBar2 bar = created.GetItem(i);
                                     if (bar.GetBarType() == ErrorBarType.Custom)
                                     {
                                         ErrorBarSide barSide = bar.GetSide();
@@ -5773,9 +5773,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                     return;
                                 }
                                 int readCount = 0;
-                                for (int i = 0; i < created.쓼(); i++)
+                                for (int i = 0; i < created.GetCount(); i++)
                                 {
-                                    ErrorBar2 bar = created.셳(i);
+                                    ErrorBar2 bar = created.GetItem(i);
                                     if (bar.GetBarType() == ErrorBarType.Custom)
                                     {
                                         ErrorBarSide barSide = bar.GetSide();
@@ -5800,9 +5800,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                                 bool applied = false;
                                 double value = reader.ReadSingleValDouble();
-                                for (int i = 0; i < created.쓼(); i++)
+                                for (int i = 0; i < created.GetCount(); i++)
                                 {
-                                    ErrorBar2 bar = created.셳(i);
+                                    ErrorBar2 bar = created.GetItem(i);
                                     ErrorBarType barType = bar.GetBarType();
                                     if (barType == ErrorBarType.FixedValue || barType == ErrorBarType.Percent || barType == ErrorBarType.StDev)
                                     {
@@ -5823,9 +5823,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                     return;
                                 }
                                 ChartFormat format = null;
-                                for (int i = 0; i < created.쓼(); i++)
+                                for (int i = 0; i < created.GetCount(); i++)
                                 {
-                                    ErrorBar2 bar = created.셳(i);
+                                    ErrorBar2 bar = created.GetItem(i);
                                     if (format == null)
                                     {
                                         format = bar.GetFormat();
@@ -5875,7 +5875,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 BeginEdit();
                 ChartHelper.CheckRange(value, 0d, GetMaximumBackward(), "Backward");
                 backward = value;
-                OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
             }
         }
 
@@ -5901,7 +5901,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 SetDisplayEquation(value);
-                OnChanged(跛.Trendline, 着.뽔);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Appearance);
             }
         }
 
@@ -5915,7 +5915,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 SetDisplayRSquared(value);
-                OnChanged(跛.Trendline, 着.셳);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Series);
             }
         }
 
@@ -5938,7 +5938,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 BeginEdit();
                 ChartHelper.CheckMinimum(value, 0d, "Forward");
                 forward = value;
-                OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
             }
         }
 
@@ -5968,7 +5968,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     intercept = value;
                     interceptIsAuto = false;
-                    OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                    OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
                 }
             }
         }
@@ -5990,7 +5990,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         intercept = 0d;
                     }
-                    OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                    OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
                 }
             }
         }
@@ -6033,7 +6033,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetNameRef().SetLiteralText(value);
-                OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
+                OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
             }
         }
 
@@ -6057,7 +6057,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         GetNameRef().SetLiteralText(null);
                     }
                 }
-                OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
+                OnChanged(ChartChangeKind.SeriesData, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
             }
         }
 
@@ -6079,7 +6079,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     case TrendlineType.Polynomial:
                         ChartHelper.CheckRange(value, 2, 6, "Order");
                         orderOrPeriod = (byte)value;
-                        OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                        OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
                         return;
                     case TrendlineType.MovingAvg:
                         ChartHelper.ThrowInvalidForTrendlineType();
@@ -6105,7 +6105,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     ChartHelper.CheckRange(value, 2, GetMaximumPeriod(), "Period");
                     orderOrPeriod = (byte)value;
-                    OnChanged(跛.Trendline, 着.쀉 | 着.셳);
+                    OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series);
                     return;
                 }
                 ChartHelper.ThrowInvalidForTrendlineType();
@@ -6130,10 +6130,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         public void Delete()
         {
-            沥 chart = GetChart();
-            chart.짯();
+            ChartImpl chart = GetChart();
+            chart.CheckWritable();
             collection.Remove(this);
-            chart.뽔(跛.SeriesList, 着.쀉 | 着.셳 | 着.숨);
+            chart.NotifyChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.Layout | ModifyTypeInternal.Series | ModifyTypeInternal.Render);
         }
 
         bool IDataLabel.AutoText
@@ -6155,7 +6155,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().얱().Font;
+                return GetLabel().GetFormat().Font;
             }
         }
 
@@ -6163,7 +6163,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().쵸();
+                return GetLabel().GetChartFormat();
             }
         }
 
@@ -6172,13 +6172,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             get
             {
                 BeginRead();
-                return GetChart().뽔(GetEffectiveNumberFormat(), false).ToString();
+                return GetChart().GetFormatCode(GetEffectiveNumberFormat(), false).ToString();
             }
             set
             {
                 BeginEdit();
-                GetLabel().Series.SetNumberFormat(GetChart().뽔(value));
-                OnChanged(跛.Trendline, 着.뽔);
+                GetLabel().Series.SetNumberFormat(GetChart().GetFormat(value));
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Appearance);
             }
         }
 
@@ -6200,16 +6200,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     else
                     {
-                        GetLabel().Series.SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
+                        GetLabel().Series.SetNumberFormat(GetChart().InternFormat(GetDefaultNumberFormat()));
                     }
-                    OnChanged(跛.Trendline, 着.뽔);
+                    OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Appearance);
                 }
             }
         }
 
         private NumberFormat GetDefaultNumberFormat()
         {
-            return GetChart().왦();
+            return GetChart().GetGeneralFormat();
         }
 
         private NumberFormat GetEffectiveNumberFormat()
@@ -6226,13 +6226,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().왦();
+                return GetLabel().GetTextRotation();
             }
             set
             {
                 BeginEdit();
                 GetLabel().SetOrientation(value, true);
-                OnChanged(跛.Trendline, 着.뽔);
+                OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Appearance);
             }
         }
 
@@ -6330,18 +6330,18 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (model != null)
                     {
                         SpreadsheetGear.Color color;
-                        return model.GetLabelText(label.얱(), out color);
+                        return model.GetLabelText(label.GetFormat(), out color);
                     }
                     return "";
                 }
-                return label.쀉(false);
+                return label.GetText(false);
             }
             set
             {
                 BeginEdit();
                 if (value != null && value.Length > 0)
                 {
-                    GetLabel().쀉(value);
+                    GetLabel().SetLabelText(value);
                     return;
                 }
                 SetHasLabel(false);
@@ -6358,7 +6358,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return collection.GetChartGroup();
         }
 
-        internal 沥 GetChart()
+        internal ChartImpl GetChart()
         {
             return collection.GetChart();
         }
@@ -6436,7 +6436,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             collection = null;
         }
 
-        internal void UpdateReferences(壔.䳏 update)
+        internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
         {
             data.UpdateReferences(update);
         }
@@ -6456,7 +6456,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             ChartHelper.Validate(type);
             ApplyType(type, reset);
-            OnChanged(跛.Trendline, 着.쀉 | 着.셳 | 着.숨);
+            OnChanged(ChartChangeKind.Trendline, ModifyTypeInternal.Layout | ModifyTypeInternal.Series | ModifyTypeInternal.Render);
         }
 
         internal void ReadXml(StyleElementReader reader)
@@ -6597,9 +6597,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return kind == SeriesDataKind.Name;
         }
 
-        潹 IStyleSet.GetFormatStyle()
+        SeriesFormatKind IStyleSet.GetFormatStyle()
         {
-            return 潹.숨;
+            return SeriesFormatKind.Trendline;
         }
 
         ChartGroup IStyleSet.GetChartGroup()
@@ -6631,20 +6631,20 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         private void BeginRead()
         {
-            GetChart().쪤();
+            GetChart().CheckReadable();
         }
 
         private void BeginEdit()
         {
-            GetChart().짯();
+            GetChart().CheckWritable();
         }
 
-        private void OnChanged(跛 kind, 着 flags)
+        private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
         {
-            GetChart().뽔(kind, flags);
+            GetChart().NotifyChanged(kind, flags);
         }
 
-        private void CopyFrom(Trendline source, 壔.䶄 context)
+        private void CopyFrom(Trendline source, FormulaCore.CopyContext context)
         {
             data.CopyFrom(source.data, context);
             backward = source.backward;
@@ -6700,13 +6700,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         internal class TrendlineCollection : ITrendlines
         {
             private ChartSeries2 series;
-            private 咖<Trendline> items;
+            private FastList<Trendline> items;
 
             public int Count
             {
                 get
                 {
-                    return items.쓼();
+                    return items.GetCount();
                 }
             }
 
@@ -6714,18 +6714,18 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return items.셳(index);
+                    return items.GetItem(index);
                 }
             }
 
             ITrendline ITrendlines.Add(TrendlineType type)
             {
-                GetChart().짯();
+                GetChart().CheckWritable();
                 GetChartGroup().CheckTrendlines();
                 ChartHelper.Validate(type);
                 ChartHelper.CheckTrendlineCount(Count);
                 Trendline trendline = Add(null, type, true);
-                OnChanged(跛.SeriesList, 着.쀉 | 着.셳 | 着.숨);
+                OnChanged(ChartChangeKind.SeriesList, ModifyTypeInternal.Layout | ModifyTypeInternal.Series | ModifyTypeInternal.Render);
                 return trendline;
             }
 
@@ -6734,12 +6734,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return GetSeries().GetChartGroup();
             }
 
-            internal 沥 GetChart()
+            internal ChartImpl GetChart()
             {
                 return series.GetChart();
             }
 
-            internal 咖<Trendline> GetItems()
+            internal FastList<Trendline> GetItems()
             {
                 return items;
             }
@@ -6751,17 +6751,17 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void Remove(Trendline trendline)
             {
-                trendline.Dispose(GetChart().쾗());
+                trendline.Dispose(GetChart().GetSheet());
                 items.Remove(trendline);
             }
 
             internal void Clear(Worksheet context)
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).Dispose(context);
+                    items.GetItem(i).Dispose(context);
                 }
-                items.식();
+                items.RemoveAll();
             }
 
             internal void Dispose(Worksheet context)
@@ -6771,50 +6771,50 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 series = null;
             }
 
-            internal void UpdateReferences(壔.䳏 update)
+            internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).UpdateReferences(update);
+                    items.GetItem(i).UpdateReferences(update);
                 }
             }
 
             internal void SaveState()
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).SaveState();
+                    items.GetItem(i).SaveState();
                 }
             }
 
             internal void RestoreState()
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).RestoreState();
+                    items.GetItem(i).RestoreState();
                 }
             }
 
-            internal void CopyFrom(Trendline.TrendlineCollection source, 壔.䶄 context)
+            internal void CopyFrom(Trendline.TrendlineCollection source, FormulaCore.CopyContext context)
             {
-                items.식();
-                咖<Trendline> sourceItems = source.items;
-                int count = sourceItems.쓼();
-                items.쀉(count);
+                items.RemoveAll();
+                FastList<Trendline> sourceItems = source.items;
+                int count = sourceItems.GetCount();
+                items.EnsureCapacity(count);
                 for (int i = 0; i < count; i++)
                 {
-                    Trendline sourceTrendline = sourceItems.셳(i);
+                    Trendline sourceTrendline = sourceItems.GetItem(i);
                     Trendline trendline = CreateEmpty();
                     trendline.CopyFrom(sourceTrendline, context);
-                    items.식(trendline);
+                    items.Add(trendline);
                 }
             }
 
             internal void FinishLoading()
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).data.FinishLoading(null);
+                    items.GetItem(i).data.FinishLoading(null);
                 }
             }
 
@@ -6828,7 +6828,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 Trendline trendline = new Trendline(this, trendlineData);
                 trendline.Initialize(Count, type, applyType);
-                items.식(trendline);
+                items.Add(trendline);
                 return trendline;
             }
 
@@ -6839,17 +6839,17 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal void WriteXml(XmlPartWriter writer)
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).WriteXml(writer);
+                    items.GetItem(i).WriteXml(writer);
                 }
             }
 
             internal int WriteRecords(BiffRecordStream stream, int index)
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).data.WriteRecords(stream, index);
+                    items.GetItem(i).data.WriteRecords(stream, index);
                     index++;
                 }
                 return index;
@@ -6857,9 +6857,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             internal int WriteLabelRecords(BiffRecordStream stream, int index)
             {
-                for (int count = items.쓼(), i = 0; i < count; i++)
+                for (int count = items.GetCount(), i = 0; i < count; i++)
                 {
-                    items.셳(i).GetPoints().WriteLabelRecords(stream, index);
+                    items.GetItem(i).GetPoints().WriteLabelRecords(stream, index);
                     index++;
                 }
                 return index;
@@ -6871,15 +6871,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return new Trendline(this, trendlineData);
             }
 
-            private void OnChanged(跛 kind, 着 flags)
+            private void OnChanged(ChartChangeKind kind, ModifyTypeInternal flags)
             {
-                GetChart().뽔(kind, flags);
+                GetChart().NotifyChanged(kind, flags);
             }
 
             internal TrendlineCollection(ChartSeries2 owner)
             {
                 series = owner;
-                items = new 咖<Trendline>();
+                items = new FastList<Trendline>();
             }
         }
 

@@ -90,7 +90,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 		}
 	}
 
-	private 沥 chart;
+	private ChartImpl chart;
 
 	SpreadsheetGear.IFactory SpreadsheetGear.IFactoryChild.Factory
 	{
@@ -116,11 +116,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().getProtection().HasAny(鸞.쪤);
+			return base.GetWorksheet().getProtection().HasAny(SheetProtectionFlags.ProtectContents);
 		}
 		set
 		{
-			base.뽔().getProtection().SetFlag(value, 鸞.쪤, true);
+			base.GetWorksheet().getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, true);
 		}
 	}
 
@@ -128,11 +128,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().getProtection().HasAny(鸞.쭙);
+			return base.GetWorksheet().getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
 		}
 		set
 		{
-			base.뽔().getProtection().SetFlag(value, 鸞.쭙, true);
+			base.GetWorksheet().getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, true);
 		}
 	}
 
@@ -140,11 +140,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().getProtection().HasAny(鸞.짯);
+			return base.GetWorksheet().getProtection().HasAny(SheetProtectionFlags.UserInterfaceOnly);
 		}
 		set
 		{
-			base.뽔().getProtection().SetFlag(value, 鸞.짯, true);
+			base.GetWorksheet().getProtection().SetFlag(value, SheetProtectionFlags.UserInterfaceOnly, true);
 		}
 	}
 
@@ -168,7 +168,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().WindowInfos.Count;
+			return base.GetWorksheet().WindowInfos.Count;
 		}
 	}
 
@@ -184,9 +184,9 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			base.뽔().cjl();
+			base.GetWorksheet().cjl();
 			// The index is checked against the current window count, after the call just above.
-			bool flag = index < 0 || index >= base.뽔().WindowInfos.Count;
+			bool flag = index < 0 || index >= base.GetWorksheet().WindowInfos.Count;
 			if (flag)
 			{
 				throw new IndexOutOfRangeException("Invalid IChartSheetWindowInfo index.");
@@ -195,44 +195,44 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 		}
 	}
 
-	internal ChartSheetImpl(Worksheet sheet, 沥 chart) : base(sheet)
+	internal ChartSheetImpl(Worksheet sheet, ChartImpl chart) : base(sheet)
 	{
 		this.chart = chart;
 	}
 
 	internal bool GetProtectContents()
 	{
-		return base.뽔().getProtection().HasAny(鸞.쪤);
+		return base.GetWorksheet().getProtection().HasAny(SheetProtectionFlags.ProtectContents);
 	}
 
 	internal void SetProtectContents(bool value)
 	{
-		base.뽔().getProtection().SetFlag(value, 鸞.쪤, false);
+		base.GetWorksheet().getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, false);
 	}
 
 	internal bool GetProtectDrawingObjects()
 	{
-		return base.뽔().getProtection().HasAny(鸞.쭙);
+		return base.GetWorksheet().getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
 	}
 
 	internal void SetProtectDrawingObjects(bool value)
 	{
-		base.뽔().getProtection().SetFlag(value, 鸞.쭙, false);
+		base.GetWorksheet().getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, false);
 	}
 
 	public void Protect(string password, bool protectDrawingObjects, bool protectContents, bool userInterfaceOnly)
 	{
 		// Protect passes this full mask together with the chosen flags; flags that are not
 		// requested go through with their bits clear.
-		鸞 allFlags = (鸞)4026533887u;
-		鸞 flags = 鸞.뽔;
-		ChartSheetImpl.AddFlag(鸞.쭙, protectDrawingObjects, ref flags);
-		ChartSheetImpl.AddFlag(鸞.쪤, protectContents, ref flags);
-		ChartSheetImpl.AddFlag(鸞.짯, userInterfaceOnly, ref flags);
-		base.뽔().getProtection().Update(password, allFlags, flags, true, true);
+		SheetProtectionFlags allFlags = (SheetProtectionFlags)4026533887u;
+		SheetProtectionFlags flags = SheetProtectionFlags.None;
+		ChartSheetImpl.AddFlag(SheetProtectionFlags.ProtectDrawingObjects, protectDrawingObjects, ref flags);
+		ChartSheetImpl.AddFlag(SheetProtectionFlags.ProtectContents, protectContents, ref flags);
+		ChartSheetImpl.AddFlag(SheetProtectionFlags.UserInterfaceOnly, userInterfaceOnly, ref flags);
+		base.GetWorksheet().getProtection().Update(password, allFlags, flags, true, true);
 	}
 
-	private static void AddFlag(鸞 flag, bool enabled, ref 鸞 flags)
+	private static void AddFlag(SheetProtectionFlags flag, bool enabled, ref SheetProtectionFlags flags)
 	{
 		bool isEnabled = enabled;
 		if (isEnabled)
@@ -246,8 +246,8 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	/// </summary>
 	public void Unprotect(string password)
 	{
-		base.뽔().UpdateProtectionFlags();
-		base.뽔().getProtection().Update(password, 鸞.쳃, 鸞.뽔, false, true);
+		base.GetWorksheet().UpdateProtectionFlags();
+		base.GetWorksheet().getProtection().Update(password, SheetProtectionFlags.ProtectionBits, SheetProtectionFlags.None, false, true);
 	}
 
 	/// <summary>
@@ -256,11 +256,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	/// </summary>
 	internal ChartSheetImpl.WindowInfo2 GetActiveWindowInfo()
 	{
-		return new ChartSheetImpl.WindowInfo2(this, base.뽔().GetWindowInfo());
+		return new ChartSheetImpl.WindowInfo2(this, base.GetWorksheet().GetWindowInfo());
 	}
 
 	internal ChartSheetImpl.WindowInfo2 GetWindowInfo(int index)
 	{
-		return new ChartSheetImpl.WindowInfo2(this, base.뽔().GetWindowState(index));
+		return new ChartSheetImpl.WindowInfo2(this, base.GetWorksheet().GetWindowState(index));
 	}
 }

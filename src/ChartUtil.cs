@@ -105,7 +105,7 @@ internal class ChartUtil
   /// Returns the area a rect covers when rotated about its centre. The out parameter is the rect's
   /// centre.
   /// </summary>
-  internal static 횮 GetRotatedBounds(횮 rect, double angle, out UnitPoint center)
+  internal static FloatRect GetRotatedBounds(FloatRect rect, double angle, out UnitPoint center)
   {
     center = GetCenter(rect);
     angle = AngleMath.ToRadians(angle);
@@ -117,20 +117,20 @@ internal class ChartUtil
       // centre. Quadrants -3, -1 and 0 need no change.
       case -4:
       case -2:
-        double rotatedWidth = rect.숨();
-        double rotatedHeight = rect.식();
-        return new 횮((float) ((double) center.X() - rotatedWidth * 0.5), (float) ((double) center.Y() - rotatedHeight / 2.0), (float) rotatedWidth, (float) rotatedHeight);
+        double rotatedWidth = rect.GetHeight();
+        double rotatedHeight = rect.GetWidth();
+        return new FloatRect((float) ((double) center.X() - rotatedWidth * 0.5), (float) ((double) center.Y() - rotatedHeight / 2.0), (float) rotatedWidth, (float) rotatedHeight);
       case -3:
       case -1:
       case 0:
         return rect;
       case 1:
       case 3:
-        corner = new UnitPoint((float) -rect.식() / 2f, (float) -rect.숨() / 2f);
+        corner = new UnitPoint((float) -rect.GetWidth() / 2f, (float) -rect.GetHeight() / 2f);
         break;
       case 2:
       case 4:
-        corner = new UnitPoint((float) rect.식() / 2f, (float) -rect.숨() / 2f);
+        corner = new UnitPoint((float) rect.GetWidth() / 2f, (float) -rect.GetHeight() / 2f);
         break;
       default:
         return rect;
@@ -141,7 +141,7 @@ internal class ChartUtil
     vector.SetAngle(vector.Angle() - angle);
     corner = vector.PointF();
     float radius = Math.Max(Math.Abs(corner.X()), Math.Abs(corner.Y()));
-    return new 횮(center.X() - radius, center.Y() - radius, radius * 2f, radius * 2f);
+    return new FloatRect(center.X() - radius, center.Y() - radius, radius * 2f, radius * 2f);
   }
 
   internal static int Clamp(int minimum, int value, int maximum) => value < minimum ? minimum : (value > maximum ? maximum : value);
@@ -356,7 +356,7 @@ internal class ChartUtil
   /// Each margin kind is a fixed size scaled to the device. Custom values are used as given,
   /// without scaling. Unknown kinds give zero margins.
   /// </summary>
-  internal static TextMargins GetMargins(RenderDevice device, 샃 kind, float customX, float customY)
+  internal static TextMargins GetMargins(RenderDevice device, UIElementKind kind, float customX, float customY)
   {
     float left;
     float top;
@@ -364,27 +364,27 @@ internal class ChartUtil
     float bottom;
     switch (kind)
     {
-      case 샃.츭:
+      case UIElementKind.츭:
         left = right = device.TwipsToPixelsX(144);
         top = bottom = device.TwipsToPixelsY(72);
         break;
-      case 샃.컢:
+      case UIElementKind.ShapeText:
         left = right = device.TwipsToPixelsX(36);
         top = (bottom = 0.0f);
         break;
-      case 샃.쾗:
+      case UIElementKind.Cell:
         left = right = customX;
         top = bottom = customY;
         break;
-      case 샃.큌:
+      case UIElementKind.AxisTitle:
         left = right = device.TwipsToPixelsX(45);
         top = bottom = device.TwipsToPixelsY(30);
         break;
-      case 샃.턁:
+      case UIElementKind.LegendAndAxisLabels:
         left = right = device.TwipsToPixelsX(45);
         top = (bottom = 0.0f);
         break;
-      case 샃.쭙:
+      case UIElementKind.쭙:
         left = right = device.TwipsToPixelsX(40);
         top = (bottom = 0.0f);
         break;
@@ -438,7 +438,7 @@ internal class ChartUtil
   /// Assumes at least one point; an empty array throws. Width and height are max - min, so a single
   /// point gives a zero-size rect.
   /// </summary>
-  internal static 횮 GetBounds(IntPoint[] points)
+  internal static FloatRect GetBounds(IntPoint[] points)
   {
     IntPoint point = points[0];
     int minX = point.GetX();
@@ -457,16 +457,16 @@ internal class ChartUtil
       else if (point.GetY() > maxY)
         maxY = point.GetY();
     }
-    return new 횮((float) minX, (float) minY, (float) (maxX - minX), (float) (maxY - minY));
+    return new FloatRect((float) minX, (float) minY, (float) (maxX - minX), (float) (maxY - minY));
   }
 
-  internal static UnitPoint GetCenter(횮 rect) => new UnitPoint(rect.쑇() + rect.식() / 2f, rect.쎒() + rect.숨() / 2f);
+  internal static UnitPoint GetCenter(FloatRect rect) => new UnitPoint(rect.GetX() + rect.GetWidth() / 2f, rect.GetY() + rect.GetHeight() / 2f);
 
   /// <summary>
   /// Insets are fractions of the rect. With width 200 and left and right of 0.1, the result starts
   /// 20 in and is 160 wide.
   /// </summary>
-  internal static 횮 ApplyInsets(횮 rect, TextMargins insets) => new 횮(rect.쑇() + rect.식() * insets.Left, rect.쎒() + rect.숨() * insets.Top, rect.식() * (1f - insets.Left - insets.Right), rect.숨() * (1f - insets.Top - insets.Bottom));
+  internal static FloatRect ApplyInsets(FloatRect rect, TextMargins insets) => new FloatRect(rect.GetX() + rect.GetWidth() * insets.Left, rect.GetY() + rect.GetHeight() * insets.Top, rect.GetWidth() * (1f - insets.Left - insets.Right), rect.GetHeight() * (1f - insets.Top - insets.Bottom));
 
   internal static string GetText(SpreadsheetGear.IWorkbookSet workbookSet, int id) => 関.뽔(workbookSet).GetColumnName(id);
 
@@ -524,7 +524,7 @@ internal class ChartUtil
   /// </summary>
   internal static SpreadsheetGear.Color GetFontColor(IFont font) => font.ColorIndex == (short) -1 ? ChartUtil.DefaultFontColor : font.Color;
 
-  internal static SpreadsheetGear.Color GetFontColor(FontRecord font) => font.GetColor().셳(font.GetWorkbook(), true) == (short) -1 ? ChartUtil.DefaultFontColor : font.GetColor().숨(font.GetWorkbook(), true);
+  internal static SpreadsheetGear.Color GetFontColor(FontRecord font) => font.GetColor().GetColorIndex(font.GetWorkbook(), true) == (short) -1 ? ChartUtil.DefaultFontColor : font.GetColor().GetDisplayColor(font.GetWorkbook(), true);
 
   internal static FontStyleFlags GetFontStyle(IFont font)
   {
@@ -588,53 +588,53 @@ internal class ChartUtil
     }
   }
 
-  internal static 깦 GetHatchPattern(SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color foreColor, ref SpreadsheetGear.Color backColor)
+  internal static PresetHatchPattern GetHatchPattern(SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color foreColor, ref SpreadsheetGear.Color backColor)
   {
     switch (pattern)
     {
       // Automatic takes preset 9 (pct75), as DrawingUtil.GetHatchStyle does; the preset values
-      // follow 깦's order, so the two the enum does not name are cast.
+      // follow PresetHatchPattern's order, so the two the enum does not name are cast.
       case SpreadsheetGear.Pattern.Automatic:
-        return 깦.얱;
+        return PresetHatchPattern.Percent75;
       case SpreadsheetGear.Pattern.Gray50:
-        return 깦.쎒;
+        return PresetHatchPattern.Percent50;
       case SpreadsheetGear.Pattern.Gray25:
-        return 깦.셳;
+        return PresetHatchPattern.Percent25;
       case SpreadsheetGear.Pattern.Gray16:
-        return 깦.삾;
+        return PresetHatchPattern.Percent20;
       case SpreadsheetGear.Pattern.Gray8:
-        return 깦.쀉;
+        return PresetHatchPattern.Percent10;
       case SpreadsheetGear.Pattern.Horizontal:
-        return 깦.쪤;
+        return PresetHatchPattern.DarkHorizontal;
       case SpreadsheetGear.Pattern.Vertical:
-        return 깦.쭙;
+        return PresetHatchPattern.DarkVertical;
       case SpreadsheetGear.Pattern.Down:
-        return 깦.퉫;
+        return PresetHatchPattern.DarkDownwardDiagonal;
       case SpreadsheetGear.Pattern.Up:
-        return 깦.팠;
+        return PresetHatchPattern.DarkUpwardDiagonal;
       case SpreadsheetGear.Pattern.Checker:
-        return 깦.흞;
+        return PresetHatchPattern.SmallCheck;
       case SpreadsheetGear.Pattern.SemiGray75:
-        return (깦)52 /* trellis */;
+        return (PresetHatchPattern)52 /* trellis */;
       case SpreadsheetGear.Pattern.LightHorizontal:
-        return 깦.줺;
+        return PresetHatchPattern.LightHorizontal;
       case SpreadsheetGear.Pattern.LightVertical:
-        return 깦.짯;
+        return PresetHatchPattern.LightVertical;
       case SpreadsheetGear.Pattern.LightDown:
-        return 깦.턁;
+        return PresetHatchPattern.LightDownwardDiagonal;
       case SpreadsheetGear.Pattern.LightUp:
-        return 깦.톶;
+        return PresetHatchPattern.LightUpwardDiagonal;
       case SpreadsheetGear.Pattern.Grid:
-        return (깦)36 /* smGrid */;
+        return (PresetHatchPattern)36 /* smGrid */;
       case SpreadsheetGear.Pattern.CrissCross:
-        return 깦.ᵰ;
+        return PresetHatchPattern.ᵰ;
       // Any pattern not listed swaps the fore and back colours and draws Gray25. Callers must pass
       // colours they expect to be swapped.
       default:
         SpreadsheetGear.Color swap = foreColor;
         foreColor = backColor;
         backColor = swap;
-        return 깦.셳;
+        return PresetHatchPattern.Percent25;
     }
   }
 
@@ -714,7 +714,7 @@ internal class ChartUtil
     out EscapedNameBuffer text,
     out EscapedNameBuffer.NameEntry[] runs)
   {
-    (textFrame as 새).GetTextBody(0).GetRichText(out text, out runs);
+    (textFrame as ShapeTextFrame).GetTextBody(0).GetRichText(out text, out runs);
   }
 
   /// <summary>
@@ -723,15 +723,15 @@ internal class ChartUtil
   internal static void GetCellTextRuns(Worksheet sheet, int row, int column, out EscapedNameBuffer.NameEntry[] runs)
   {
     CellColumn.ItemRef item = default(CellColumn.ItemRef);
-    if (((戅) sheet).븹(row, column, ref item))
+    if (((CellTable) sheet).TryGetItem(row, column, ref item))
     {
-      runs = item.셳();
+      runs = item.GetEntries();
       if (runs != null)
       {
         int length = runs.Length;
         // If the first run starts after position 0, the leading characters have no run. A run at 0
         // with the cell's font is therefore inserted, so runs at 3 and 7 become 0, 3 and 7.
-        if (length > 0 && runs[0].뽔() > 0)
+        if (length > 0 && runs[0].GetPosition() > 0)
         {
           FontRecord font = sheet.GetFont(row, column);
           EscapedNameBuffer.NameEntry[] expanded = new EscapedNameBuffer.NameEntry[++length];
@@ -754,7 +754,7 @@ internal class ChartUtil
     if (runs == null)
       return;
     int length = runs.Length;
-    if (length <= 0 || runs[0].뽔() <= 0)
+    if (length <= 0 || runs[0].GetPosition() <= 0)
       return;
     EscapedNameBuffer.NameEntry[] expanded = new EscapedNameBuffer.NameEntry[++length];
     Array.Copy((Array) runs, 0, (Array) expanded, 1, length - 1);
@@ -784,7 +784,7 @@ internal class ChartUtil
   /// <summary>
   /// Reference equality first, so two nulls count as equal.
   /// </summary>
-  internal static bool AreEqual(퉰 first, 퉰 second) => (object) first == (object) second || first != null && second != null && first.EqualsReference(second);
+  internal static bool AreEqual(RenderPen first, RenderPen second) => (object) first == (object) second || first != null && second != null && first.EqualsReference(second);
 
   internal static float ToFloat(double value) => (float) value;
 

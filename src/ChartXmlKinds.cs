@@ -138,7 +138,7 @@ internal enum InvalidateScope
 /// the series' own, its data labels', or its error bars' (both directions, X only, Y only). X and
 /// Y error bars are 2 and 3, as ChartElementTarget casts them; the other values are free.
 /// </summary>
-internal enum 玷
+internal enum SeriesFormatScope
 {
 	Series = 0,
 	ErrorBars = 1,
@@ -149,17 +149,17 @@ internal enum 玷
 
 /// <summary>
 /// What a series format takes its defaults from (DataSeriesFormat.ISeriesHost.GetGroupType): none
-/// first, then alphabetical, as 铲: 뽔 none, 쀉 error bar, 삾 fill (automatic fill colour), 셳 line
+/// first, then alphabetical, as ChartElementKind: 뽔 none, 쀉 error bar, 삾 fill (automatic fill colour), 셳 line
 /// (automatic line colour, cycled markers), 숨 trendline, 식 wireframe.
 /// </summary>
-internal enum 潹
+internal enum SeriesFormatKind
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3,
-	숨 = 4,
-	식 = 5
+	None = 0,
+	ErrorBar = 1,
+	Fill = 2,
+	Line = 3,
+	Trendline = 4,
+	Wireframe = 5
 }
 
 /// <summary>
@@ -251,9 +251,9 @@ internal enum DataLabelFlags
 /// mode and automatic rotation.
 /// </summary>
 [Flags]
-internal enum 餰
+internal enum TickLabelFlags
 {
-	뽔 = 0x1,
-	쀉 = 0x2,
-	셳 = 0x20
+	AutoColor = 0x1,
+	AutoMode = 0x2,
+	AutoRotation = 0x20
 }

@@ -1,4 +1,4 @@
-internal partial class CellColumn : 㡎
+internal partial class CellColumn : IStorageRelocator
 {
 	/// <summary>
 	/// Storage class of one run of cells; each kind keeps its data in a different backing list
@@ -20,7 +20,7 @@ internal partial class CellColumn : 㡎
 		/// in this segment; returns false only when lastIndex lies before the segment, which tells
 		/// the caller to stop scanning later segments.
 		/// </summary>
-		internal bool VisitChainLinks(CellColumn store, int firstIndex, int lastIndex, 곷 callback)
+		internal bool VisitChainLinks(CellColumn store, int firstIndex, int lastIndex, ChainLinkVisitor callback)
 		{
 			int last = lastIndex - this.FirstIndex;
 			bool result;
@@ -173,7 +173,7 @@ internal partial class CellColumn : 㡎
 			}
 			else
 			{
-				result = CellColumn.Navigator.왦();
+				result = CellColumn.Navigator.GetEmpty();
 			}
 			return result;
 		}
@@ -184,7 +184,7 @@ internal partial class CellColumn : 㡎
 			bool result;
 			if (offset < this.Length && this.Kind == CellColumn.CellKind.Text)
 			{
-				itemRef.뽔(store.StringTable(), store.IntValues.Items[this.DataOffset + offset]);
+				itemRef.Set(store.StringTable(), store.IntValues.Items[this.DataOffset + offset]);
 				result = true;
 			}
 			else
@@ -194,10 +194,10 @@ internal partial class CellColumn : 㡎
 			return result;
 		}
 
-		internal 壔.Formula2 GetFormula(CellColumn store, int index)
+		internal FormulaCore.Formula2 GetFormula(CellColumn store, int index)
 		{
 			int offset = index - this.FirstIndex;
-			壔.Formula2 result;
+			FormulaCore.Formula2 result;
 			if (offset < this.Length && this.Kind == CellColumn.CellKind.Formula)
 			{
 				result = store.Cells.Items[this.DataOffset + offset].GetFormula(store.Dependencies());
@@ -213,7 +213,7 @@ internal partial class CellColumn : 㡎
 		/// Searches from startIndex toward endIndex in steps of +1 or -1 and reports the first cell
 		/// whose value class equals target.
 		/// </summary>
-		internal bool FindMatch(ref CalcEngine.CalcContext context, CellColumn store, int startIndex, int endIndex, 壔.匱 target, ref int matchIndex, int step)
+		internal bool FindMatch(ref CalcEngine.CalcContext context, CellColumn store, int startIndex, int endIndex, FormulaCore.FormulaValueKind target, ref int matchIndex, int step)
 		{
 			int i = startIndex - this.FirstIndex;
 			int end = endIndex - this.FirstIndex;
@@ -251,7 +251,7 @@ internal partial class CellColumn : 㡎
 				{
 				case CellColumn.CellKind.Number:
 				{
-					bool flag = target == 壔.匱.쀉;
+					bool flag = target == FormulaCore.FormulaValueKind.Number;
 					if (flag)
 					{
 						// Every cell of a Number or Text segment has the same class, so a match is
@@ -286,7 +286,7 @@ internal partial class CellColumn : 㡎
 				}
 				case CellColumn.CellKind.Text:
 				{
-					bool flag = target == 壔.匱.삾;
+					bool flag = target == FormulaCore.FormulaValueKind.Text;
 					if (flag)
 					{
 						matchIndex = startIndex;
@@ -296,7 +296,7 @@ internal partial class CellColumn : 㡎
 				}
 				default:
 				{
-					bool flag = target == 壔.匱.숨 || target == 壔.匱.셳;
+					bool flag = target == FormulaCore.FormulaValueKind.Error || target == FormulaCore.FormulaValueKind.Logical;
 					if (flag)
 					{
 						int[] packedValues = store.IntValues.Items;
@@ -331,7 +331,7 @@ internal partial class CellColumn : 㡎
 		/// Streams the stored value into writer; past the end the writer receives its empty call
 		/// and false is returned.
 		/// </summary>
-		internal bool WriteValue(CellColumn store, int index, 壔.匬 writer, bool evaluate)
+		internal bool WriteValue(CellColumn store, int index, FormulaCore.CalcValue writer, bool evaluate)
 		{
 			int offset = index - this.FirstIndex;
 			bool result;
@@ -344,7 +344,7 @@ internal partial class CellColumn : 㡎
 					break;
 				case CellColumn.CellKind.Formula:
 					// Formula cells pass their cached slot by ref so evaluation can refresh it.
-					store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), index, writer, evaluate, ref store.CellSlots.Items[this.DataOffset + offset]);
+					store.Cells.Items[this.DataOffset + offset].WriteValue(store.Dependencies(), index, writer, evaluate, ref store.CellSlots.Items[this.DataOffset + offset]);
 					break;
 				case CellColumn.CellKind.Text:
 					store.StringTable().SetComputedValue(store.IntValues.Items[this.DataOffset + offset], writer);
@@ -363,13 +363,13 @@ internal partial class CellColumn : 㡎
 			return result;
 		}
 
-		internal void WriteFormula(CellColumn store, int index, 壔.匬 writer)
+		internal void WriteFormula(CellColumn store, int index, FormulaCore.CalcValue writer)
 		{
 			int offset = index - this.FirstIndex;
 			bool flag = offset < this.Length && this.Kind == CellColumn.CellKind.Formula;
 			if (flag)
 			{
-				store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), writer, index, ref store.CellSlots.Items[this.DataOffset + offset]);
+				store.Cells.Items[this.DataOffset + offset].StoreResult(store.Dependencies(), writer, index, ref store.CellSlots.Items[this.DataOffset + offset]);
 			}
 		}
 
@@ -402,7 +402,7 @@ internal partial class CellColumn : 㡎
 					result = true;
 					break;
 				case CellColumn.CellKind.Formula:
-					result = store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), index, ref store.CellSlots.Items[this.DataOffset + offset], ref value, evaluate);
+					result = store.Cells.Items[this.DataOffset + offset].TryGetNumber(store.Dependencies(), index, ref store.CellSlots.Items[this.DataOffset + offset], ref value, evaluate);
 					break;
 				default:
 					result = false;
@@ -445,11 +445,11 @@ internal partial class CellColumn : 㡎
 			bool result;
 			if (CellColumn.CellKind.LogicalOrError != this.Kind)
 			{
-				result = store.Cells.Items[this.DataOffset + offset].삾(ref store.CellSlots.Items[this.DataOffset + offset]);
+				result = store.Cells.Items[this.DataOffset + offset].ToLogical(ref store.CellSlots.Items[this.DataOffset + offset]);
 			}
 			else
 			{
-				result = CellColumn.ToBoolean((int)store.IntValues.Items[this.DataOffset + offset]);
+				result = CellColumn.ToBoolean(store.IntValues.Items[this.DataOffset + offset]);
 			}
 			return result;
 		}
@@ -475,9 +475,9 @@ internal partial class CellColumn : 㡎
 					{
 						// When evaluate is set, the formula is recalculated before its text is
 						// read.
-						store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), index);
+						store.Cells.Items[this.DataOffset + offset].RecalculateIfNeeded(store.Dependencies(), index);
 					}
-					result = store.Cells.Items[this.DataOffset + offset].식(store.Dependencies(), ref store.CellSlots.Items[this.DataOffset + offset]);
+					result = store.Cells.Items[this.DataOffset + offset].GetTextOrEmpty(store.Dependencies(), ref store.CellSlots.Items[this.DataOffset + offset]);
 					return result;
 				}
 				case CellColumn.CellKind.Text:
@@ -505,13 +505,13 @@ internal partial class CellColumn : 㡎
 					result = store.DoubleValues.Items[offset];
 					return result;
 				case CellColumn.CellKind.Formula:
-					result = store.Cells.Items[offset].삾(store.Dependencies(), index, ref store.CellSlots.Items[offset]);
+					result = store.Cells.Items[offset].GetBoxedValue(store.Dependencies(), index, ref store.CellSlots.Items[offset]);
 					return result;
 				case CellColumn.CellKind.Text:
 					result = store.StringTable().GetString(store.IntValues.Items[offset]);
 					return result;
 				default:
-					packed = (int)store.IntValues.Items[offset];
+					packed = store.IntValues.Items[offset];
 					if (CellColumn.IsBooleanCode(packed))
 					{
 						bool flag = CellColumn.ToBoolean(packed);
@@ -519,11 +519,11 @@ internal partial class CellColumn : 㡎
 						{
 							// Boxed true and false are reused instead of boxing a new bool on
 							// every call.
-							result = CellColumn.Segment.쟐;
+							result = CellColumn.Segment.TrueValue;
 						}
 						else
 						{
-							result = CellColumn.Segment.종;
+							result = CellColumn.Segment.FalseValue;
 						}
 					}
 					else
@@ -545,7 +545,7 @@ internal partial class CellColumn : 㡎
 		/// </summary>
 		private static readonly object[] CacheKeys;
 
-		private static readonly object ChangedKey, Div0Error, RowKey, ColumnKey, NameError, 왦, 윛, 쟐, 종;
+		private static readonly object ChangedKey, Div0Error, RowKey, ColumnKey, NameError, NumError, NAError, TrueValue, FalseValue;
 
 		static Segment()
 		{
@@ -558,18 +558,18 @@ internal partial class CellColumn : 㡎
 				CellColumn.Segment.RowKey = SpreadsheetGear.ValueError.Value,
 				CellColumn.Segment.ColumnKey = SpreadsheetGear.ValueError.Ref,
 				CellColumn.Segment.NameError = SpreadsheetGear.ValueError.Name,
-				CellColumn.Segment.왦 = SpreadsheetGear.ValueError.Num,
-				CellColumn.Segment.윛 = SpreadsheetGear.ValueError.NA
+				CellColumn.Segment.NumError = SpreadsheetGear.ValueError.Num,
+				CellColumn.Segment.NAError = SpreadsheetGear.ValueError.NA
 			};
-			CellColumn.Segment.쟐 = true;
-			CellColumn.Segment.종 = false;
+			CellColumn.Segment.TrueValue = true;
+			CellColumn.Segment.FalseValue = false;
 		}
 
 		/// <summary>
 		/// Moves this segment's slice to a new length; when cells move, their cached doubles in
 		/// CellSlots are copied alongside so each cell keeps its slot.
 		/// </summary>
-		internal int Resize<T, TTraits>(CellColumn store, ref FreeListArray<T, TTraits> items, int newLength) where TTraits : struct, 㤃
+		internal int Resize<T, TTraits>(CellColumn store, ref FreeListArray<T, TTraits> items, int newLength) where TTraits : struct, IFreeListLimits
 		{
 			int offset = items.Resize(this.DataOffset, this.Length, newLength, store);
 			bool flag = typeof(T) == typeof(Worksheet.ArrayGuard) && offset != this.DataOffset;
@@ -586,7 +586,7 @@ internal partial class CellColumn : 㡎
 		/// Extends the segment toward lower indexes by count cells: existing data moves up by
 		/// count, the freed front is cleared, and FirstIndex drops so old cells keep their indexes.
 		/// </summary>
-		internal int GrowFront<T, TTraits>(CellColumn store, ref FreeListArray<T, TTraits> items, int count) where TTraits : struct, 㤃
+		internal int GrowFront<T, TTraits>(CellColumn store, ref FreeListArray<T, TTraits> items, int count) where TTraits : struct, IFreeListLimits
 		{
 			int length = this.Length;
 			int added = count;

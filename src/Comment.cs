@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
 /// <summary>Represents a comment associated with a cell in the worksheet.</summary>
-internal class Comment : TextBody, IComment, 糣<Comment>
+internal class Comment : TextBody, IComment, IBaseEquatable<Comment>
 {
     /// <summary>Bit values for the <see cref="flags"/> member.</summary>
     internal enum CommentFlags : ushort
@@ -125,24 +125,24 @@ internal class Comment : TextBody, IComment, 糣<Comment>
         return that.Row == this.Row && that.Column == this.Column;
     }
 
-    bool 糣<Comment>.壔(Comment other)
+    bool IBaseEquatable<Comment>.BaseEquals(Comment other)
     {
         return IsSameCell(other);
     }
 
-    int 糣<Comment>.GetBaseHashCode()
+    int IBaseEquatable<Comment>.GetBaseHashCode()
     {
         return GetHashCode();
     }
 
     /// <summary>Moves this comment along with its cell when the sheet is edited.</summary>
-    internal override void AdjustReferences(壔.䳏 change, Worksheet sheet)
+    internal override void AdjustReferences(FormulaCore.FormulaAdjuster change, Worksheet sheet)
     {
         GridRect rect = new GridRect(position.GetRow(), position.GetColumn());
-        壔.丹 move = change as 壔.丹;
+        FormulaCore.CellMoveChange move = change as FormulaCore.CellMoveChange;
         // Reference comparison: only edits on this very sheet move the comment. The move returns
         // false when the cell is not moved.
-        if (move != null && (object)move.뽔() == (object)sheet && move.뽔(ref rect))
+        if (move != null && (object)move.GetSheet() == (object)sheet && move.MoveRect(ref rect))
         {
             ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection comments = this.Comments;
             // Removed before the position changes and added afterwards, so the collection files
@@ -158,7 +158,7 @@ internal class Comment : TextBody, IComment, 糣<Comment>
     {
         // Built from the same row and column that IsSameCell compares, so comments at one cell
         // hash alike.
-        return 繍.뽔(this.Column.GetHashCode(), this.Row);
+        return HashHelper.Combine(this.Column.GetHashCode(), this.Row);
     }
 
     /// <summary>Sets the first flag when this comment is visible, otherwise the second.</summary>
@@ -249,7 +249,7 @@ internal class Comment : TextBody, IComment, 糣<Comment>
         // record layout is the same either way.
         if (this.author != null && this.author.Length != 0)
         {
-            bine.TextBuilder.쭙();
+            bine.TextBuilder.Clear();
             bine.TextBuilder.식(author);
             bine.WriteString(ref bine.TextBuilder);
             bine.WriteZeros(1);
@@ -258,7 +258,7 @@ internal class Comment : TextBody, IComment, 糣<Comment>
         {
             // Clearing the builder stops text left from an earlier record from being written as
             // this author.
-            bine.TextBuilder.쭙();
+            bine.TextBuilder.Clear();
             bine.WriteString(ref bine.TextBuilder);
             bine.WriteZeros(1);
         }

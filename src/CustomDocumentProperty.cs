@@ -2,8 +2,8 @@ using System;
 using System.Diagnostics;
 
 internal class CustomDocumentProperty
-  : 綘<CustomDocumentProperty>
-  , 糣<CustomDocumentProperty>
+  : HashedItem<CustomDocumentProperty>
+  , IBaseEquatable<CustomDocumentProperty>
   , SpreadsheetGear.IDocumentProperty
 {
   private object propertyValue;
@@ -27,7 +27,7 @@ internal class CustomDocumentProperty
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-  internal 坪 GetWorkbook() { return collection.Workbook; }
+  internal Workbook GetWorkbook() { return collection.Workbook; }
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
@@ -87,7 +87,7 @@ internal class CustomDocumentProperty
     if (A_0.Kind != System.DateTimeKind.Utc)
       A_0 = A_0.ToUniversalTime();
 
-    if ((A_0.Ticks < 599581440000000000L) || (A_0.Ticks > 3154748255990000000L))
+    if ((A_0.Ticks < MinDateTicks) || (A_0.Ticks > MaxDateTicks))
     {
       if (A_1)
         throw new System.ArgumentException($"Document property dates must be between {MinDate.ToString()} and {MaxDate.ToString()} inclusive.");
@@ -302,15 +302,15 @@ internal class CustomDocumentProperty
 
   public override int GetHashCode()
   {
-    return 繍.뽔(this.GetName());
+    return HashHelper.HashIgnoreCase(this.GetName());
   }
 
-  int 糣<CustomDocumentProperty>.GetBaseHashCode()
+  int IBaseEquatable<CustomDocumentProperty>.GetBaseHashCode()
   {
     return GetBaseHashCode();
   }
 
-  bool 糣<CustomDocumentProperty>.壔(CustomDocumentProperty A_0)
+  bool IBaseEquatable<CustomDocumentProperty>.BaseEquals(CustomDocumentProperty A_0)
   {
     return FormatWin.NamesEqual(this.GetName(), A_0.GetName());
   }

@@ -10,7 +10,7 @@ using SpreadsheetGear.Shapes;
 /// </summary>
 internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 {
-    protected abstract 铲 SelectionKind { get; }
+    protected abstract ChartElementKind SelectionKind { get; }
 
     internal void Init(ITextFrame textFrame, int xm, TextFormatFlags alignments)
     {
@@ -40,13 +40,13 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         bool smallRotation = HasSmallRotation(), autoRotation = IsAutoRotation();
 
         bool wordWrap = false;
-        bool autoSize = (alignments & TextFormatFlags.쀉) != 0;
+        bool autoSize = (alignments & TextFormatFlags.AutoSize) != 0;
         // An explicit WordWrap flag always wraps. ShrinkToFit wraps only when the text has a break
         // point, which is whitespace or a dash. Text with no break point can grow only if AutoSize
         // is also set.
-        if ((alignments & TextFormatFlags.쎒) != 0)
+        if ((alignments & TextFormatFlags.WordWrap) != 0)
             wordWrap = true;
-        else if ((alignments & TextFormatFlags.쑇) != 0)
+        else if ((alignments & TextFormatFlags.ShrinkToFit) != 0)
         {
             string s = Text();
             for (int i = 0; !wordWrap && i < s.Length; i++)
@@ -54,7 +54,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
                 char c = s[i];
                 if (Char.IsWhiteSpace(c))
                     wordWrap = true;
-                else if (霌.GetCharCategory(c) == UnicodeCategory.DashPunctuation)
+                else if (WorkbookCulture.GetCharCategory(c) == UnicodeCategory.DashPunctuation)
                     wordWrap = true;
             }
 
@@ -65,8 +65,8 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         // however, reflects only the flag-driven wrap.
         bool autoText = wordWrap || smallRotation || autoRotation;
         // The seven options in the V0 twin's order (ChartElement.ApplyTextFrame: fixed width, fixed
-        // height, overflow, shrink, clip, auto-scale, word wrap). A, B, C and M agreed with
-        // render-grid (requests 301/332); G, H, I follow the bit order after C (guess; cells set I
+        // height, overflow, shrink, clip, auto-scale, word wrap). A, B, C and M are
+        // certain; G, H, I follow the bit order after C (guess; cells set I
         // off, as text that does not scale with the chart).
         SetOptionA(autoText);
         SetOptionB(autoText);
@@ -97,7 +97,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         // extents are not cut off.
         if (!IsOptionA())
         {
-            // LayoutElement bounds: w = column count, h = row count (render-grid).
+            // LayoutElement bounds: w = column count, h = row count.
             SetColumnCount((int)Math.Ceiling(TopSpread()));
             SetRowCount((int)Math.Ceiling(TopValue()));
         }
@@ -147,8 +147,8 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
     {
         RenderContext surface = pass.Renderer;
         ScanContext matrix = pass.Target;
-        더 drawFill = pass.CreateBrush(fill, 윛(), false);
-        퉰 drawLine = pass.CreatePen(defaultLine);
+        RenderBrush drawFill = pass.CreateBrush(fill, GetPixelBox(), false);
+        RenderPen drawLine = pass.CreatePen(defaultLine);
         Draw(surface, matrix, drawFill, drawLine);
     }
 
@@ -160,7 +160,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         base.Draw(surface, matrix);
     }
     
-    internal override void Draw(RenderContext surface, ScanContext matrix, 더 fill, 퉰 line)
+    internal override void Draw(RenderContext surface, ScanContext matrix, RenderBrush fill, RenderPen line)
     {
         SetAddToDirty(false);
         base.Draw(surface, matrix, fill, line);
@@ -168,9 +168,9 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 
     protected virtual IChartFormat GetChartFormat() => null;
 
-    铲 ISelectable.쀉() => SelectionKind;
+    ChartElementKind ISelectable.GetSelectionKind() => SelectionKind;
 
-    void ISelectable.쀉(RenderContext context, SelectionHandles handles) => handles.Add(context, 윛(), 묛.얱, false);
+    void ISelectable.AddSelectionHandles(RenderContext context, SelectionHandles handles) => handles.Add(context, GetPixelBox(), HandleOptions.All, false);
 
-    bool ISelectable.쀉(int x, int y) => GetBounds().Contains(x, y);
+    bool ISelectable.HitTest(int x, int y) => GetBounds().Contains(x, y);
 }

@@ -3,7 +3,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	private DataLabelFormat.IDataLabelOptions options;
 	private TextBody textBody;
 	private ChartSeries series;
-	private 默 shapeFormat;
+	private ChartFrameFormat shapeFormat;
 	private ElementLayout layout;
 	private ushort styleIndex;
 	private int textColor;
@@ -13,7 +13,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	#region ChartSeries.IChartHost Members
 
-	沥 ChartSeries.IChartHost.GetChart()
+	ChartImpl ChartSeries.IChartHost.GetChart()
 	{
 		return this.Model;
 	}
@@ -53,7 +53,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	#region ElementLayout.ILayoutHost Members
 
-	沥 ElementLayout.ILayoutHost.Chart
+	ChartImpl ElementLayout.ILayoutHost.Chart
 	{
 		get { return this.Model; }
 	}
@@ -90,7 +90,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	Worksheet TextBody.ITextBodyHost.GetSheet()
 	{
-		return this.Model.쾗();
+		return this.Model.GetSheet();
 	}
 
 	void TextBody.ITextBodyHost.NotifyChanged(TextBody.ChangeKind change)
@@ -174,7 +174,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	void ITextBodySource.CheckRead()
 	{
-		this.Model.쪤();
+		this.Model.CheckReadable();
 	}
 
 	void ITextBodySource.CheckWrite()
@@ -300,12 +300,12 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal ChartFormat GetGeometry()
 	{
-		return shapeFormat.쓼();
+		return shapeFormat.GetFormat();
 	}
 
-	internal 沥 Model
+	internal ChartImpl Model
 	{
-		get { return shapeFormat.쑇(); }
+		get { return shapeFormat.GetOwnerChart(); }
 	}
 
 	internal string Text
@@ -348,7 +348,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		get { return this.CreateDataLabels().Characters.Font; }
 	}
 
-	internal 默 Format
+	internal ChartFrameFormat Format
 	{
 		get { return shapeFormat; }
 	}
@@ -516,9 +516,9 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		set { options = value; }
 	}
 
-	internal 坪 Palette
+	internal Workbook Palette
 	{
-		get { return this.Model.턁(); }
+		get { return this.Model.GetWorkbook(); }
 	}
 
 	internal void ResetText()
@@ -536,14 +536,14 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	{
 		this.DeleteTextBody();
 		series.Detach(context);
-		shapeFormat.셳();
+		shapeFormat.Detach();
 		layout.Reset();
 		series = null;
 		shapeFormat = null;
 		layout = null;
 	}
 
-	internal void UpdateReferences(壔.䳏 update)
+	internal void UpdateReferences(FormulaCore.FormulaAdjuster update)
 	{
 		series.Remap(update);
 	}
@@ -575,7 +575,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		position = SpreadsheetGear.Charts.DataLabelPosition.Automatic;
 		rawRotation = 0;
 		series.Reset();
-		shapeFormat.삾();
+		shapeFormat.ResetToDefaults();
 		layout.ClearPositionValues();
 	}
 
@@ -583,7 +583,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// This copies all state. An existing text body is disposed first, and the source body is
 	/// cloned with this instance as its host so that the two never share one.
 	/// </summary>
-	internal void CopyFrom(DataLabelFormat source, 壔.䶄 context)
+	internal void CopyFrom(DataLabelFormat source, FormulaCore.CopyContext context)
 	{
 		styleIndex = source.styleIndex;
 		textColor = source.textColor;
@@ -591,7 +591,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		position = source.position;
 		rawRotation = source.rawRotation;
 		series.CopyFrom(source.series, context);
-		shapeFormat.쀉(source.shapeFormat);
+		shapeFormat.CopyFrom(source.shapeFormat);
 		layout.CopyFrom(source.layout);
 		this.DeleteTextBody();
 		if (source.textBody != null)
@@ -613,7 +613,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 			&& ChartHelper.AreEqual(layout, other.layout)
 			&& this.IsSeriesEqual(other)
 			&& this.IsTextBodyEqual(other)
-			&& shapeFormat.뽔(other.shapeFormat);
+			&& shapeFormat.FrameEquals(other.shapeFormat);
 	}
 
 	internal bool IsTextBodyEqual(DataLabelFormat other)
@@ -676,9 +676,9 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		}
 	}
 
-	internal 새 CreateDataLabels()
+	internal ShapeTextFrame CreateDataLabels()
 	{
-		return new 새(this);
+		return new ShapeTextFrame(this);
 	}
 
 	internal TextBody GetOrCreateTextBody()
@@ -951,7 +951,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal void WriteBiff(BiffStreamBase stream)
 	{
-		this.WriteBiff(stream, (邴)0, 0, 0);
+		this.WriteBiff(stream, (TextLinkTarget)0, 0, 0);
 	}
 
 	/// <summary>
@@ -959,7 +959,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// before writing. Category plus percentage gets its extra combined flag. The position is
 	/// written as Custom only for a data point's label with a manual, non-automatic layout.
 	/// </summary>
-	internal void WriteBiff(BiffStreamBase stream, 邴 linkType, int linkIndex, int linkSubIndex)
+	internal void WriteBiff(BiffStreamBase stream, TextLinkTarget linkType, int linkIndex, int linkSubIndex)
 	{
 		BiffRecordStream record = (BiffRecordStream)stream;
 		record.BeginRecord(BiffRecordStream.RecordType.Text);
@@ -1003,7 +1003,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		record.WriteUInt16((int)writtenFlags);
 		record.WriteUInt16(colorIndex);
 		SpreadsheetGear.Charts.DataLabelPosition writtenPosition = position;
-		if (manualLayout && linkType == 邴.숨 && !this.Layout.IsSpecialCustom)
+		if (manualLayout && linkType == TextLinkTarget.DataLabel && !this.Layout.IsSpecialCustom)
 		{
 			writtenPosition = SpreadsheetGear.Charts.DataLabelPosition.Custom;
 		}
@@ -1022,7 +1022,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		// type writes neither.
 		if ((int)linkType != 0)
 		{
-			shapeFormat.뽔((BiffRecordStream)stream);
+			shapeFormat.WriteFrame((BiffRecordStream)stream);
 			record.BeginRecord(BiffRecordStream.RecordType.ObjectLink);
 			record.WriteUInt16((int)linkType);
 			record.WriteUInt16(linkIndex);
@@ -1043,31 +1043,31 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal void GetBiffTextColor(BiffStreamBase stream, out int argb, out int colorIndex)
 	{
-		坪 palette = stream.Workbook;
+		Workbook palette = stream.Workbook;
 		SpreadsheetGear.Color color;
 		if (this.HasTextProperties)
 		{
-			color = this.TextRunFormat.GetColor().숨(palette, true);
+			color = this.TextRunFormat.GetColor().GetDisplayColor(palette, true);
 		}
 		else
 		{
 			color = SpreadsheetGear.SystemColors.WindowText;
 		}
-		colorIndex = palette.뽔(color);
-		argb = palette.삾(colorIndex).ToArgb();
+		colorIndex = palette.GetNearestPaletteIndex(color);
+		argb = palette.GetPaletteColor(colorIndex).ToArgb();
 	}
 
 	private void NotifyChanged()
 	{
-		this.Model.뽔(着.숨);
+		this.Model.MarkChanged(ModifyTypeInternal.Render);
 	}
 
 	private void NotifyLayoutChanged()
 	{
-		this.Model.뽔(着.쀉 | 着.숨);
+		this.Model.MarkChanged(ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
 	}
 
-	internal DataLabelFormat(沥 model) : this(model, null)
+	internal DataLabelFormat(ChartImpl model) : this(model, null)
 	{
 	}
 
@@ -1075,10 +1075,10 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// The options are not checked for null here. The rotation, serialization and run-format paths
 	/// use them without a check, so callers that reach those paths must supply options.
 	/// </summary>
-	internal DataLabelFormat(沥 model, DataLabelFormat.IDataLabelOptions options)
+	internal DataLabelFormat(ChartImpl model, DataLabelFormat.IDataLabelOptions options)
 	{
 		series = new ChartSeries(this, SeriesDataKind.Name);
-		shapeFormat = new 默(model, 蠸.숨);
+		shapeFormat = new ChartFrameFormat(model, FrameOwnerKind.DataLabel);
 		layout = new ElementLayout(this);
 		this.options = options;
 	}

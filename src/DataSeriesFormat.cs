@@ -13,14 +13,14 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     private readonly ushort _seriesIndex;
     private ushort _pointIndex;
     private ushort _recordFlags;
-    private 滄 _kind;
+    private AttachedLabelFlags _kind;
 
     internal interface ISeriesHost
     {
         [System.Runtime.CompilerServices.SpecialName]
-        潹 GetGroupType();
+        SeriesFormatKind GetGroupType();
         [System.Runtime.CompilerServices.SpecialName]
-        沥 GetPalette();
+        ChartImpl GetPalette();
         void ApplyFillFormat(PropertyCategory fillFormat);
         bool TryGetPointCount(out int count);
     }
@@ -42,84 +42,84 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    沥 ChartFormat.IFormatSource.GetChart()
+    ChartImpl ChartFormat.IFormatSource.GetChart()
     {
         return this.GetPalette();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    痖 ChartFormat.IFormatSource.GetParts()
+    ChartFormatParts ChartFormat.IFormatSource.GetParts()
     {
-        return 痖.쀉 | 痖.삾;
+        return ChartFormatParts.Fill | ChartFormatParts.Line;
     }
 
-    void ChartFormat.IFormatSource.Prepare(痖 options)
+    void ChartFormat.IFormatSource.Prepare(ChartFormatParts options)
     {
         this.Refresh();
     }
 
-    void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out 酩 availability)
+    void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out ChartFillKind availability)
     {
-        if (this.GetGroupType() == 潹.삾)
+        if (this.GetGroupType() == SeriesFormatKind.Fill)
         {
             color = this.GetAutomaticColor(true);
-            availability = 酩.쀉;
+            availability = ChartFillKind.Solid;
         }
         else
         {
             color = SystemColors.Window;
-            availability = 酩.뽔;
+            availability = ChartFillKind.None;
         }
     }
 
-    void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out 謌 pattern, out 证 compound)
+    void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out ChartLinePattern pattern, out ChartLineWeight compound)
     {
         color = Colors.Black;
-        pattern = 謌.뽔;
-        compound = 证.쀉;
+        pattern = ChartLinePattern.Solid;
+        compound = ChartLineWeight.Narrow;
 
         switch (this.GetGroupType())
         {
-            case 潹.셳:
+            case SeriesFormatKind.Line:
                 color = this.GetAutomaticColor(false);
                 break;
-            case 潹.식:
-                compound = 证.삾;
+            case SeriesFormatKind.Wireframe:
+                compound = ChartLineWeight.Medium;
                 break;
         }
     }
 
-    void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out 酩 availability)
+    void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out ChartFillKind availability)
     {
-        if (this.GetGroupType() == 潹.삾)
+        if (this.GetGroupType() == SeriesFormatKind.Fill)
         {
             fillMode = this.GetAutomaticFill();
-            availability = 酩.쀉;
+            availability = ChartFillKind.Solid;
         }
         else
         {
             fillMode = new ThemeColor(ThemeColor.SystemColorKind.Window);
-            availability = 酩.뽔;
+            availability = ChartFillKind.None;
         }
     }
 
-    void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out 謌 pattern, out float transparency)
+    void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out ChartLinePattern pattern, out float transparency)
     {
         fillMode = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
-        pattern = 謌.뽔;
+        pattern = ChartLinePattern.Solid;
         transparency = .75f;
         switch (this.GetGroupType())
         {
             default:
                 return;
-            case 潹.삾:
-                pattern = 謌.식;
+            case SeriesFormatKind.Fill:
+                pattern = ChartLinePattern.None;
                 return;
-            case 潹.셳:
+            case SeriesFormatKind.Line:
                 fillMode = this.GetAutomaticFill();
                 transparency = 2.25f;
                 return;
-            case 潹.숨:
+            case SeriesFormatKind.Trendline:
                 transparency = 1.0f;
                 return;
         }
@@ -137,11 +137,11 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         this.ApplyFillFormat(fillFormat);
     }
 
-    [System.Runtime.CompilerServices.SpecialName] internal 滄 GetKind() { return _kind; }
-    [System.Runtime.CompilerServices.SpecialName] internal void SetKind(滄 value) { _kind = value; }
+    [System.Runtime.CompilerServices.SpecialName] internal AttachedLabelFlags GetKind() { return _kind; }
+    [System.Runtime.CompilerServices.SpecialName] internal void SetKind(AttachedLabelFlags value) { _kind = value; }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal 潹 GetGroupType()
+    internal SeriesFormatKind GetGroupType()
     {
         return _host.GetGroupType();
     }
@@ -188,7 +188,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     internal void ResetAutomatic()
     {
-        _format.InvalidateAutomatic(痖.쀉 | 痖.삾);
+        _format.InvalidateAutomatic(ChartFormatParts.Fill | ChartFormatParts.Line);
         _marker.ResetAutomatic();
     }
 
@@ -225,7 +225,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         _explosion.Reset();
         _smooth.Reset();
         _marker.Reset();
-        _kind = 滄.뽔;
+        _kind = AttachedLabelFlags.None;
         _recordFlags = 0;
     }
 
@@ -361,12 +361,12 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     internal void ReadFlags(BiffRecordStream reader)
     {
-        _recordFlags = (ushort)((BiffStreamBase)reader).ReadUInt16();
+        _recordFlags = ((BiffStreamBase)reader).ReadUInt16();
     }
 
     internal void ReadKind(BiffRecordStream reader)
     {
-        _kind = (滄)((BiffStreamBase)reader).ReadUInt16();
+        _kind = (AttachedLabelFlags)((BiffStreamBase)reader).ReadUInt16();
     }
 
     /// <summary>
@@ -392,8 +392,8 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         _smooth.WriteRecord(writer);
 
         // The extra format record is written only when the pattern step wrote nothing and the
-        // group type is 潹.삾. Any other group type never gets it.
-        if (!used_pattern && this.GetGroupType() == 潹.삾)
+        // group type is SeriesFormatKind.Fill. Any other group type never gets it.
+        if (!used_pattern && this.GetGroupType() == SeriesFormatKind.Fill)
             _format.WriteShapePropertiesRecord(writer);
 
         _marker.WriteRecord(writer);
@@ -436,11 +436,11 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         else
         {
             index = _seriesIndex;
-            count = this.GetPalette().폕().Count;
+            count = this.GetPalette().GetSeriesCollection().Count;
         }
 
         int support = index % 6;
-        ColorSchemeIndex schemeIndex = (ColorSchemeIndex)(ColorSchemeIndex.Accent1 + support);
+        ColorSchemeIndex schemeIndex = ColorSchemeIndex.Accent1 + support;
         ThemeColor.ColorBuilder bandedColors = new ThemeColor.ColorBuilder(schemeIndex);
         double osieIndex = (index / 6) + 1;
         double osieCount = (count / 6) + 2;
@@ -449,14 +449,14 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         return bandedColors.Build();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    private 沥 GetPalette()
+    private ChartImpl GetPalette()
     {
         return _host.GetPalette();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    private 坪 GetColorScheme()
+    private Workbook GetColorScheme()
     {
-        return this.GetPalette().턁();
+        return this.GetPalette().GetWorkbook();
     }
 
     private void Refresh()
@@ -479,7 +479,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         else
             argb = (themeColor + 24) % 55;
         argb += 8;
-        return this.GetColorScheme().삾(argb);
+        return this.GetColorScheme().GetPaletteColor(argb);
     }
 
     private void ApplyFillFormat(PropertyCategory pattern)
@@ -489,8 +489,8 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     internal class BarShapeState
     {
-        private 熘 _shape;
-        private 牍 _direction;
+        private BarBaseShape _shape;
+        private BarTaper _direction;
 
         /// <summary>
         /// Two fields encode the six shapes, and this must stay the inverse of SetShape. An unknown
@@ -501,16 +501,16 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         {
             switch (_shape)
             {
-                case 熘.쀉:
+                case BarBaseShape.Cylinder:
                     switch (_direction) {
-                        case 牍.쀉: return BarShape.ConeToPoint;
-                        case 牍.삾: return BarShape.ConeToMax;
+                        case BarTaper.ToPoint: return BarShape.ConeToPoint;
+                        case BarTaper.ToMaximum: return BarShape.ConeToMax;
                         default: return BarShape.Cylinder;
                     }
                 default:
                     switch (_direction) {
-                        case 牍.쀉: return BarShape.PyramidToPoint;
-                        case 牍.삾: return BarShape.PyramidToMax;
+                        case BarTaper.ToPoint: return BarShape.PyramidToPoint;
+                        case BarTaper.ToMaximum: return BarShape.PyramidToMax;
                         default: return BarShape.Box;
                     }
             }
@@ -524,12 +524,12 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             switch (value)
             {
                 default: break;
-                case BarShape.Box: _shape = 熘.뽔; _direction = 牍.뽔; break;
-                case BarShape.PyramidToPoint: _shape = 熘.뽔; _direction = 牍.쀉; break;
-                case BarShape.PyramidToMax: _shape = 熘.뽔; _direction = 牍.삾; break;
-                case BarShape.Cylinder: _shape = 熘.쀉; _direction = 牍.뽔; break;
-                case BarShape.ConeToPoint: _shape = 熘.쀉; _direction = 牍.쀉; break;
-                case BarShape.ConeToMax: _shape = 熘.쀉; _direction = 牍.삾; break;
+                case BarShape.Box: _shape = BarBaseShape.Box; _direction = BarTaper.None; break;
+                case BarShape.PyramidToPoint: _shape = BarBaseShape.Box; _direction = BarTaper.ToPoint; break;
+                case BarShape.PyramidToMax: _shape = BarBaseShape.Box; _direction = BarTaper.ToMaximum; break;
+                case BarShape.Cylinder: _shape = BarBaseShape.Cylinder; _direction = BarTaper.None; break;
+                case BarShape.ConeToPoint: _shape = BarBaseShape.Cylinder; _direction = BarTaper.ToPoint; break;
+                case BarShape.ConeToMax: _shape = BarBaseShape.Cylinder; _direction = BarTaper.ToMaximum; break;
             }
         }
         internal void CopyFrom(DataSeriesFormat.BarShapeState other)
@@ -541,7 +541,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         {
             return (_shape == other._shape) && (_direction == other._direction);
         }
-        internal void Reset() { _shape = 熘.뽔; _direction = 牍.뽔; }
+        internal void Reset() { _shape = BarBaseShape.Box; _direction = BarTaper.None; }
 
         /// <summary>
         /// An unknown name is reported through element.쭙() and stored as Box. A missing value
@@ -580,20 +580,20 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         internal void ReadRecord(BiffRecordStream reader)
         {
-            _shape = (熘)((BiffStreamBase)reader).ReadByte();
-            _direction = (牍)((BiffStreamBase)reader).ReadByte();
+            _shape = (BarBaseShape)((BiffStreamBase)reader).ReadByte();
+            _direction = (BarTaper)((BiffStreamBase)reader).ReadByte();
         }
         /// <summary>
         /// When alwaysWriteLongPart is set, the record holds Box values whatever shape is stored.
         /// </summary>
         internal void WriteRecord(BiffRecordStream writer, bool alwaysWriteLongPart)
         {
-            熘 shape;
-            牍 direction;
+            BarBaseShape shape;
+            BarTaper direction;
             if (alwaysWriteLongPart)
             {
-                shape = 熘.뽔;
-                direction = 牍.뽔;
+                shape = BarBaseShape.Box;
+                direction = BarTaper.None;
             }
             else
             {
@@ -612,7 +612,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     {
         private readonly DataSeriesFormat _dataSeries;
         private readonly ChartFormat _shapeProperties;
-        private 迿 _automatic;
+        private PendingMarkerWork _automatic;
         private MarkerStyle _markerStyle;
         private short _size;
         private bool _isAutoMarker;
@@ -700,55 +700,55 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        沥 ChartFormat.IFormatSource.GetChart()
+        ChartImpl ChartFormat.IFormatSource.GetChart()
         {
             return this.GetPalette();
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        痖 ChartFormat.IFormatSource.GetParts()
+        ChartFormatParts ChartFormat.IFormatSource.GetParts()
         {
-            return 痖.쀉 | 痖.삾;
+            return ChartFormatParts.Fill | ChartFormatParts.Line;
         }
 
-        void ChartFormat.IFormatSource.Prepare(痖 options)
+        void ChartFormat.IFormatSource.Prepare(ChartFormatParts options)
         {
             _dataSeries.Refresh();
         }
 
-        void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out 酩 availability)
+        void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out ChartFillKind availability)
         {
-            if (this.GetGroupType() == 潹.셳)
+            if (this.GetGroupType() == SeriesFormatKind.Line)
             {
                 color = _dataSeries.GetAutomaticColor(false);
-                availability = 酩.쀉;
+                availability = ChartFillKind.Solid;
             }
             else
             {
                 color = SystemColors.Window;
-                availability = 酩.뽔;
+                availability = ChartFillKind.None;
             }
         }
 
-        void ChartFormat.IFormatSource.GetLineColorDefaults(out Color foreground, out 謌 pattern, out 证 compound)
+        void ChartFormat.IFormatSource.GetLineColorDefaults(out Color foreground, out ChartLinePattern pattern, out ChartLineWeight compound)
         {
-            compound = 证.뽔;
-            if (this.GetGroupType() == 潹.셳)
+            compound = ChartLineWeight.Hairline;
+            if (this.GetGroupType() == SeriesFormatKind.Line)
             {
                 foreground = _dataSeries.GetAutomaticColor(false);
-                pattern = 謌.뽔;
+                pattern = ChartLinePattern.Solid;
             }
             else
             {
                 foreground = SystemColors.WindowText;
-                pattern = 謌.식;
+                pattern = ChartLinePattern.None;
             }
         }
 
-        void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out 酩 availability)
+        void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor fillMode, out ChartFillKind availability)
         {
-            availability = 酩.뽔;
-            if (this.GetGroupType() == 潹.셳)
+            availability = ChartFillKind.None;
+            if (this.GetGroupType() == SeriesFormatKind.Line)
             {
                 fillMode = _dataSeries.GetAutomaticFill();
                 switch (this.GetActualStyle())
@@ -759,7 +759,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                     case MarkerStyle.Dot:
                     case MarkerStyle.Dash:
                     case MarkerStyle.Circle:
-                        availability = 酩.쀉;
+                        availability = ChartFillKind.Solid;
                         return;
                 }
             }
@@ -769,18 +769,18 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             }
         }
 
-        void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out 謌 pattern, out float transparency)
+        void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out ChartLinePattern pattern, out float transparency)
         {
             transparency = 0.75f;
-            if (this.GetGroupType() == 潹.셳)
+            if (this.GetGroupType() == SeriesFormatKind.Line)
             {
                 fillMode = _dataSeries.GetAutomaticFill();
-                pattern = 謌.뽔;
+                pattern = ChartLinePattern.Solid;
             }
             else
             {
                 fillMode = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
-                pattern = 謌.식;
+                pattern = ChartLinePattern.None;
             }
         }
 
@@ -798,7 +798,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         {
             if (other._isAutoMarker)
             {
-                if (other._automatic == 迿.삾)
+                if (other._automatic == PendingMarkerWork.MadeExplicit)
                     SetLoadedAutomatic();
                 else
                     SetAutomatic(true);
@@ -863,9 +863,9 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         internal void SetAutomatic(bool automatic)
         {
             if (_isAutoMarker = automatic)
-                _automatic = 迿.쀉;
+                _automatic = PendingMarkerWork.DeriveAgain;
             else
-                _automatic = 迿.뽔;
+                _automatic = PendingMarkerWork.None;
         }
 
         internal void Read(StyleElementReader element)
@@ -990,24 +990,24 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             bool autoData = ((flags & 0x20) != 0);
             if (_isAutoMarker)
             {
-                _automatic = 迿.삾;
+                _automatic = PendingMarkerWork.MadeExplicit;
                 _shapeProperties.SetAutomaticDefaults();
 
                 reader.Skip(4);
             }
             else
             {
-                _automatic = 迿.뽔;
+                _automatic = PendingMarkerWork.None;
                 _shapeProperties.SetFillAutomatic(false);
                 _shapeProperties.SetLineAutomatic(false);
 
                 Color foreground = ((BiffStreamBase)reader).ReadColor();
                 Color background = ((BiffStreamBase)reader).ReadColor();
 
-                謌 pattern = autoData ? 謌.식 : 謌.뽔;
-                酩 availability = invertIfNegative ? 酩.뽔 : 酩.쀉;
+                ChartLinePattern pattern = autoData ? ChartLinePattern.None : ChartLinePattern.Solid;
+                ChartFillKind availability = invertIfNegative ? ChartFillKind.None : ChartFillKind.Solid;
 
-                ((ShapeProperty.ShapePropertyList)_shapeProperties).SetLegacyLine(foreground, pattern, 证.뽔);
+                ((ShapeProperty.ShapePropertyList)_shapeProperties).SetLegacyLine(foreground, pattern, ChartLineWeight.Hairline);
                 _shapeProperties.SetLegacyFill(background, availability);
             }
             _size = (short)((BiffStreamBase)reader).ReadUInt32();
@@ -1025,12 +1025,12 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             Color background = SystemColors.WindowText;
             int foreIndex = 77;
             int backIndex = 77;
-            謌 pattern = 謌.뽔;
-            证 compound = 证.뽔;
+            ChartLinePattern pattern = ChartLinePattern.Solid;
+            ChartLineWeight compound = ChartLineWeight.Hairline;
             _shapeProperties.GetLegacyLine(ref foreground, ref foreIndex, ref pattern, ref compound);
             bool invertIfNegative, autoData;
             _shapeProperties.GetLegacyFill(ref background, ref backIndex, out invertIfNegative);
-            autoData = (pattern == 謌.식);
+            autoData = (pattern == ChartLinePattern.None);
 
             int foreColor = foreground.ToArgb();
             int backColor = background.ToArgb();
@@ -1052,7 +1052,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private 潹 GetGroupType()
+        private SeriesFormatKind GetGroupType()
         {
             return _dataSeries.GetGroupType();
         }
@@ -1081,13 +1081,13 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             return result;
         }
         /// <summary>
-        /// Only group type 潹.셳 cycles the styles by colour index modulo the array length, so
+        /// Only group type SeriesFormatKind.Line cycles the styles by colour index modulo the array length, so
         /// neighbouring series get different symbols. All other group types get Diamond.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
         private MarkerStyle GetAutomaticStyle()
         {
-            if (this.GetGroupType() == 潹.셳)
+            if (this.GetGroupType() == SeriesFormatKind.Line)
             {
                 int index = GetColorIndex();
                 MarkerStyle[] styles = ChartHelper.AutoMarkerStyles;
@@ -1100,7 +1100,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             }
         }
         [System.Runtime.CompilerServices.SpecialName]
-        private 沥 GetPalette()
+        private ChartImpl GetPalette()
         {
             return _dataSeries.GetPalette();
         }
@@ -1119,7 +1119,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             return _size / 20;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        private 坪 GetColorScheme()
+        private Workbook GetColorScheme()
         {
             return _dataSeries.GetColorScheme();
         }
@@ -1127,7 +1127,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         private void SetLoadedAutomatic()
         {
             _isAutoMarker = true;
-            _automatic = 迿.삾;
+            _automatic = PendingMarkerWork.MadeExplicit;
         }
         /// <summary>
         /// Size is stored in twentieths, so 7 becomes 140. An automatic marker first takes a
@@ -1163,7 +1163,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         internal void ResetAutomatic()
         {
-            _shapeProperties.InvalidateAutomatic(痖.쀉 | 痖.삾);
+            _shapeProperties.InvalidateAutomatic(ChartFormatParts.Fill | ChartFormatParts.Line);
             this.InvalidateAutomatic();
         }
         /// <summary>
@@ -1172,30 +1172,30 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         /// </summary>
         internal void InvalidateAutomatic()
         {
-            if (_isAutoMarker && (_automatic == 迿.뽔))
-                _automatic = 迿.쀉;
+            if (_isAutoMarker && (_automatic == PendingMarkerWork.None))
+                _automatic = PendingMarkerWork.DeriveAgain;
         }
 
         /// <summary>
         /// This resolves automatic marker values lazily, and every getter calls it before reading
-        /// style or size. 迿.쀉 means the values are automatic and need recomputing, so the style and
-        /// size are derived again and the marker stays automatic. 迿.삾 marks an automatic marker
+        /// style or size. PendingMarkerWork.DeriveAgain means the values are automatic and need recomputing, so the style and
+        /// size are derived again and the marker stays automatic. PendingMarkerWork.MadeExplicit marks an automatic marker
         /// loaded from a file: it is resolved once and then turned into a fixed marker, which is
-        /// why _isAutoMarker is cleared. Both paths end in 迿.뽔, so nothing is recomputed until
+        /// why _isAutoMarker is cleared. Both paths end in PendingMarkerWork.None, so nothing is recomputed until
         /// InvalidateAutomatic or SetAutomatic(true) re-arms it.
         /// </summary>
         private void Update()
         {
             _dataSeries.Refresh();
-            if (_automatic != 迿.뽔)
+            if (_automatic != PendingMarkerWork.None)
             {
                 switch (_automatic)
                 {
-                    case 迿.쀉:
+                    case PendingMarkerWork.DeriveAgain:
                         _markerStyle = this.GetAutomaticStyle();
                         _size = this.GetAutomaticSize();
                         break;
-                    case 迿.삾:
+                    case PendingMarkerWork.MadeExplicit:
                         _markerStyle = this.GetAutomaticStyle();
                         // In the loaded case the size falls back to 100 (5 points) instead of the
                         // derived size when the series format reports 컢().
@@ -1206,7 +1206,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                         _isAutoMarker = false;
                         break;
                 }
-                _automatic = 迿.뽔;
+                _automatic = PendingMarkerWork.None;
             }
         }
         private void Prepare()
@@ -1276,27 +1276,27 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     internal class SmoothState
     {
-        private 陜 _flags;
+        private SeriesFormatFlags _flags;
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool IsBubble3D() { return (_flags & 陜.삾) != 0; }
+        internal bool IsBubble3D() { return (_flags & SeriesFormatFlags.Bubbles3D) != 0; }
         [System.Runtime.CompilerServices.SpecialName]
         internal void SetBubble3D(bool set)
         {
             if (set)
-                _flags |= 陜.삾;
+                _flags |= SeriesFormatFlags.Bubbles3D;
             else
-                _flags &= ~陜.삾;
+                _flags &= ~SeriesFormatFlags.Bubbles3D;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal bool IsSmooth() { return (_flags & 陜.쀉) != 0; }
+        internal bool IsSmooth() { return (_flags & SeriesFormatFlags.Smoothed) != 0; }
         [System.Runtime.CompilerServices.SpecialName]
         internal void SetSmooth(bool set)
         {
             if (set)
-                _flags |= 陜.쀉;
+                _flags |= SeriesFormatFlags.Smoothed;
             else
-                _flags &= ~陜.쀉;
+                _flags &= ~SeriesFormatFlags.Smoothed;
         }
 
         internal void CopyFrom(DataSeriesFormat.SmoothState other)
@@ -1311,7 +1311,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         internal void Reset()
         {
-            _flags = 陜.뽔;
+            _flags = SeriesFormatFlags.None;
         }
 
         internal void ReadBubble3D(StyleElementReader element)
@@ -1340,7 +1340,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         internal void ReadRecord(BiffRecordStream reader)
         {
-            _flags = (陜)((BiffStreamBase)reader).ReadUInt16();
+            _flags = (SeriesFormatFlags)((BiffStreamBase)reader).ReadUInt16();
         }
 
         /// <summary>
@@ -1349,7 +1349,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         /// </summary>
         internal void WriteRecord(BiffRecordStream writer)
         {
-            if (_flags != 陜.뽔)
+            if (_flags != SeriesFormatFlags.None)
             {
                 writer.BeginRecord(BiffRecordStream.RecordType.SerFmt);
                 ((BiffStreamBase)writer).WriteUInt16((int)_flags);

@@ -521,9 +521,9 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 
 	internal static bool TryParse(string text, out DoubleDouble result)
 	{
-		TextCursor cursor = new TextCursor(霌.屝, text);
-		// Digit count 33 matches DigitLimit, the decimal precision kept for text input.
-		return cursor.TryParseExact<DoubleDouble, ulong>(out result, 33);
+		TextCursor cursor = new TextCursor(WorkbookCulture.Invariant, text);
+		// DigitLimit is the decimal precision kept for text input.
+		return cursor.TryParseExact<DoubleDouble, ulong>(out result, DigitLimit);
 	}
 
 	internal string ToDebugString()
@@ -1142,7 +1142,7 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 	{
 		// Hashes both parts, so equal pairs that are built differently may hash differently unless
 		// they are normalized.
-		return 繍.뽔(繍.뽔(ref hi), ref lo);
+		return HashHelper.Combine(HashHelper.Combine(ref hi), ref lo);
 	}
 
 	public override bool Equals(object obj)
@@ -1163,12 +1163,12 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		if (GetLow() != 0.0)
 		{
 			BigDecimal<UInt128> formatter = new BigDecimal<UInt128>(this);
-			formatter.뽔(33, MathUtil.RoundingMode.HalfEven);
+			formatter.RoundToSignificantDigits(33, MathUtil.RoundingMode.HalfEven);
 			buffer.Append(formatter.ToString());
 		}
 		else
 		{
-			buffer.쀉(GetHigh());
+			buffer.AppendXmlNumber(GetHigh());
 		}
 		return buffer.ToString();
 	}
@@ -1629,8 +1629,8 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 				{
 					// 10^308 is the largest finite table entry; bigger powers are applied in
 					// chunks of at most 308, for example 500 becomes 308 and then 192.
-					Multiply(PowersOfTen[Math.Min(308, power)]);
-					power -= 308;
+					Multiply(PowersOfTen[Math.Min(MaxDecimalExponent, power)]);
+					power -= MaxDecimalExponent;
 				}
 				while (power > 0);
 			}
@@ -1638,8 +1638,8 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 			{
 				do
 				{
-					Divide(PowersOfTen[Math.Min(308, -power)]);
-					power += 308;
+					Divide(PowersOfTen[Math.Min(MaxDecimalExponent, -power)]);
+					power += MaxDecimalExponent;
 				}
 				while (power < 0);
 			}

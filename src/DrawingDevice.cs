@@ -7,26 +7,26 @@ using SpreadsheetGear.Printing;
 using SpreadsheetGear.Shapes;
 
 /// <summary>
-/// The environment a drawing device is made for (V1 屢, the one argument of 曽's constructor;
+/// The environment a drawing device is made for (V1 RenderEnvironment, the one argument of MeasuringRenderDevice's constructor;
 /// DefaultHandler makes its devices with 뽔). No build declares its values; the readable copy
 /// stores it as the device's environment option.
 /// </summary>
-internal enum 屢
+internal enum RenderEnvironment
 {
-	뽔
+	Default
 }
 
 /// <summary>
-/// The render device a workbook set measures with when there is no screen (V1 曽, made by
+/// The render device a workbook set measures with when there is no screen (V1 MeasuringRenderDevice, made by
 /// DefaultHandler). Joined from the readable copy DrawingImpl.cs (its names: TextShaper =
 /// RenderDevice, ShapedFont = FontInfo, FontKey = FontProperties, FontFile = FontManager, FontFileKey
 /// = FontFile, TextLayout(.FittedTextBlock) = TextBlock(.FittedTextBlock), TextMeasurer =
-/// ScanContext, RenderCache = GraphicsTransform, RenderPath = ShapeCanvas, TextContent = 샃,
-/// TextStyle = FontRecord, WorkbookHost = 꼖, RenderEnvironment = 屢). It measures text through
+/// ScanContext, RenderCache = GraphicsTransform, RenderPath = ShapeCanvas, TextContent = UIElementKind,
+/// TextStyle = FontRecord, WorkbookHost = 꼖, RenderEnvironment = RenderEnvironment). It measures text through
 /// the font metrics shipped as resources (FontManager.GetStream) and has no graphics: every
 /// drawing member throws.
 /// </summary>
-internal class 曽 : RenderDevice
+internal class MeasuringRenderDevice : RenderDevice
 {
 	// Both caches are shared by every device, so fonts and metric files are loaded once.
 	private static readonly object sharedLock = new object();
@@ -38,9 +38,9 @@ internal class 曽 : RenderDevice
 	private TextBlock.FittedTextBlock fittedText;
 	private ScanContext measurer;
 	private FontFile lookupKey = new FontFile();
-	private readonly 屢 environment;
+	private readonly RenderEnvironment environment;
 
-	internal 曽(屢 environment) : base(true)
+	internal MeasuringRenderDevice(RenderEnvironment environment) : base(true)
 	{
 		// Each check-and-create runs under one lock, so two devices made at once cannot each
 		// install a separate dictionary and split the cache.
@@ -62,7 +62,7 @@ internal class 曽 : RenderDevice
 		this.environment = environment;
 	}
 
-	internal 屢 Environment()
+	internal RenderEnvironment Environment()
 	{
 		return environment;
 	}
@@ -245,7 +245,7 @@ internal class 曽 : RenderDevice
 		return new FontInfo(this, fontKey, fontFile);
 	}
 
-	internal override int MeasureHeight(샃 kind, FontRecord font)
+	internal override int MeasureHeight(UIElementKind kind, FontRecord font)
 	{
 		return FittedText().GetLineHeightInPixels(this, kind, font);
 	}
@@ -319,22 +319,22 @@ internal class 曽 : RenderDevice
 		}
 	}
 
-	internal override void MeasureString(샃 kind, string text, FontRecord font, out double width, out double height)
+	internal override void MeasureString(UIElementKind kind, string text, FontRecord font, out double width, out double height)
 	{
 		FittedText().Measure(this, Measurer(), kind, font, text, false, false, 0d, 0d, out width, out height);
 	}
 
-	internal override void MeasureWrappedString(샃 kind, string text, FontRecord font, double wrapWidth, out double width, out double height)
+	internal override void MeasureWrappedString(UIElementKind kind, string text, FontRecord font, double wrapWidth, out double width, out double height)
 	{
 		FittedText().Measure(this, Measurer(), kind, font, text, false, true, wrapWidth, 0d, out width, out height);
 	}
 
-	internal override void MeasureRichText(샃 kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, FontRecord font, int orientation, double wrapWidth, out double width, out double height)
+	internal override void MeasureRichText(UIElementKind kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, FontRecord font, int orientation, double wrapWidth, out double width, out double height)
 	{
 		FittedText().Measure(this, Measurer(), kind, runs, ref buffer, font, orientation, wrapWidth, out width, out height);
 	}
 
-	internal override void MeasureStackedString(샃 kind, string text, FontRecord font, out double width, out double height)
+	internal override void MeasureStackedString(UIElementKind kind, string text, FontRecord font, out double width, out double height)
 	{
 		FittedText().Measure(this, Measurer(), kind, font, text, true, true, 0d, 0d, out width, out height);
 	}
@@ -350,7 +350,7 @@ internal class 曽 : RenderDevice
 		return true;
 	}
 
-	internal override void DrawCanvas(ShapeCanvas canvas, 헹 bounds, double rotation, bool flipHorizontal, bool flipVertical)
+	internal override void DrawCanvas(ShapeCanvas canvas, IntRect bounds, double rotation, bool flipHorizontal, bool flipVertical)
 	{
 		ThrowNoGraphics();
 	}

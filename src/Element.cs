@@ -123,29 +123,29 @@ internal abstract class Element
 	{
 		switch (par.Layer)
 		{
-			case 㤈.뽔:
+			case SeriesDrawLayer.DataLabels:
 				this.DataLabels.Render(par);
 				return;
-			case 㤈.쀉:
-			case 㤈.삾:
+			case SeriesDrawLayer.XErrorBars:
+			case SeriesDrawLayer.YErrorBars:
 				if (this.HasErrorBars)
 				{
 					errorBars.Render(par);
 					return;
 				}
 				break;
-			case 㤈.셳:
-			case 㤈.숨:
+			case SeriesDrawLayer.Series:
+			case SeriesDrawLayer.Markers:
 				this.OnRenderShapes(par);
 				return;
-			case 㤈.식:
+			case SeriesDrawLayer.SeriesLines:
 				if (this.HasSeriesLines)
 				{
 					seriesLines.RenderLines(par);
 					return;
 				}
 				break;
-			case 㤈.쎒:
+			case SeriesDrawLayer.SeriesLineLabels:
 				if (this.HasSeriesLines)
 				{
 					seriesLines.RenderLabels(par);
@@ -162,15 +162,15 @@ internal abstract class Element
 	/// </summary>
 	private void ResetDataLabelLayouts()
 	{
-		咖<ChartSeries2.SeriesData.DataPoint> items = this.DataPoints.GetItems();
-		for (int count = items.쓼(), i = 0; i < count; i++)
+		FastList<ChartSeries2.SeriesData.DataPoint> items = this.DataPoints.GetItems();
+		for (int count = items.GetCount(), i = 0; i < count; i++)
 		{
-			if (items.셳(i) != null)
+			if (items.GetItem(i) != null)
 			{
-				ChartSeries2.DataLabelBase label = items.셳(i).GetLabel();
+				ChartSeries2.DataLabelBase label = items.GetItem(i).GetLabel();
 				if (label != null && label.IsVisible())
 				{
-					label.윛().CheckLayout();
+					label.GetLayout().CheckLayout();
 				}
 			}
 		}
@@ -221,8 +221,8 @@ internal abstract class Element
 				double horizontalIntercept = valueAxis.GetScaleBound(stacked);
 				int seriesCount = keys.GetCount();
 				seriesCount = categoryAxis.ClampScaleIndex(seriesCount);
-				咖<팥> topPoints = par.GetPointList(0, seriesCount);
-				咖<팥> basePoints = par.GetPointList(1, seriesCount);
+				FastList<PixelPoint> topPoints = par.GetPointList(0, seriesCount);
+				FastList<PixelPoint> basePoints = par.GetPointList(1, seriesCount);
 
 				pointSets.Reset(1);
 				dataLabels.Reset(seriesCount);
@@ -240,7 +240,7 @@ internal abstract class Element
 
 					// On a date axis only number keys are plotted. A key that is not plotted
 					// closes the current run, so the area splits into separate polygons around it.
-					if ((!dateAxis || key.GetPrimaryKind() == 鈞.뽔) && (key.IsKindD() || renderZeros))
+					if ((!dateAxis || key.GetPrimaryKind() == PointValueState.Plotted) && (key.IsKindD() || renderZeros))
 					{
 						double x = key.GetPrimaryA();
 						double value = key.GetSecondaryA();
@@ -259,8 +259,8 @@ internal abstract class Element
 							continue;
 						}
 
-						topPoints.식(new 팥(ptX, ptY));
-						basePoints.식(new 팥(ptX, ptStartY));
+						topPoints.Add(new PixelPoint(ptX, ptY));
+						basePoints.Add(new PixelPoint(ptX, ptStartY));
 
 						lastOppositePtX = ptX;
 						lastOppositePtY = ptY;
@@ -285,8 +285,8 @@ internal abstract class Element
 							continue;
 						}
 
-						int dataLabelWidth = dataLabel.삾();
-						int dataLabelHeight = dataLabel.짯();
+						int dataLabelWidth = dataLabel.GetWidth();
+						int dataLabelHeight = dataLabel.GetHeight();
 						int markX = ptX;
 						// The label is centred halfway between the area's top edge and its base; a
 						// top at y 40 and a base at y 200 put the mark at y 120.
@@ -298,8 +298,8 @@ internal abstract class Element
 					else
 					{
 						pointSets.AddBand(topPoints, basePoints);
-						topPoints.식();
-						basePoints.식();
+						topPoints.RemoveAll();
+						basePoints.RemoveAll();
 					}
 				}
 				// Flushes the run still open after the last key.
@@ -313,7 +313,7 @@ internal abstract class Element
 			internal override void OnRenderShapes(ChartRenderState par)
 			{
 				// Area shapes are painted only on the Series layer and only in paint mode.
-				if (par.Layer == 㤈.숨)
+				if (par.Layer == SeriesDrawLayer.Markers)
 					return;
 
 				if (par.Phase != RenderPhase.Rendering)
@@ -460,8 +460,8 @@ internal abstract class Element
 						if (dataLabel != null)
 						{
 							DataLabelPosition position = dataLabel.Position;
-							int dataLabelWidth = dataLabel.삾();
-							int dataLabelHeight = dataLabel.짯();
+							int dataLabelWidth = dataLabel.GetWidth();
+							int dataLabelHeight = dataLabel.GetHeight();
 
 							int markX = left + width / 2;
 							int markY = top + height / 2;
@@ -535,7 +535,7 @@ internal abstract class Element
 			/// <param name="par">param</param>
 			internal override void OnRenderShapes(ChartRenderState par)
 			{
-				if (par.Layer == 㤈.숨)
+				if (par.Layer == SeriesDrawLayer.Markers)
 					return;
 
 				if (par.Phase != RenderPhase.Rendering)
@@ -826,8 +826,8 @@ internal abstract class Element
 								if (dataLabel != null)
 								{
 									DataLabelPosition position = dataLabel.Position;
-									int dataLabelWidth = dataLabel.삾();
-									int dataLabelHeight = dataLabel.짯();
+									int dataLabelWidth = dataLabel.GetWidth();
+									int dataLabelHeight = dataLabel.GetHeight();
 									int dataLabelX = x - dataLabelWidth / 2;
 									int dataLabelY = y - dataLabelHeight / 2;
 									// Labels beside the marker clear half its width plus the label
@@ -924,11 +924,11 @@ internal abstract class Element
 				SortKey2.KeyCollection2 keys = this.PointKeys;
 				ChartSeries2.SeriesData.DataPoint.DataPointCollection points = this.DataPoints;
 				bool renderBlanks = this.RenderZeros;
-				헹 plotArea = par.PlotBounds;
-				int centerX = (plotArea.숨() + plotArea.셳()) / 2;
-				int centerY = (plotArea.삾() + plotArea.쀉()) / 2;
+				IntRect plotArea = par.PlotBounds;
+				int centerX = (plotArea.GetLeft() + plotArea.GetRight()) / 2;
+				int centerY = (plotArea.GetTop() + plotArea.GetBottom()) / 2;
 				// The radius comes from the plot area's half width only.
-				int maxRadius = global::MathUtil.Abs(centerX - plotArea.숨());
+				int maxRadius = global::MathUtil.Abs(centerX - plotArea.GetLeft());
 
 				double explosion = series.Explosion;
 				double scaleFactor = 1d;
@@ -1000,8 +1000,8 @@ internal abstract class Element
 						DataLabel dataLabel = dataLabels.Create(par, key);
 						if (dataLabel != null)
 						{
-							int dataLabelWidth = dataLabel.삾();
-							int dataLabelHeight = dataLabel.짯();
+							int dataLabelWidth = dataLabel.GetWidth();
+							int dataLabelHeight = dataLabel.GetHeight();
 							// The label sits half the pie radius out from the slice's own centre
 							// along its middle angle, so it moves with an exploded slice.
 							double labelDistance = 0.5 * factor;
@@ -1024,7 +1024,7 @@ internal abstract class Element
 			/// <param name="par">param</param>
 			internal override void OnRenderShapes(ChartRenderState par)
 			{
-				if (par.Layer == 㤈.숨)
+				if (par.Layer == SeriesDrawLayer.Markers)
 					return;
 
 				if (par.Phase != RenderPhase.Rendering)
@@ -1066,8 +1066,8 @@ internal abstract class Element
 				DataLabel dataLabel = dataLabels.Create(par, key);
 				if (dataLabel != null)
 				{
-					int dataLabelWidth = dataLabel.삾();
-					int dataLabelHeight = dataLabel.짯();
+					int dataLabelWidth = dataLabel.GetWidth();
+					int dataLabelHeight = dataLabel.GetHeight();
 					int dataLabelX = x - dataLabelWidth / 2;
 					int dataLabelY = y - dataLabelHeight / 2;
 					dataLabels.Add(dataLabel, dataLabelX, dataLabelY);
@@ -1093,7 +1093,7 @@ internal abstract class Element
 					SortKey2.KeyCollection2 keys = this.PointKeys;
 					bool renderZeros = this.RenderZeros;
 					int count = keys.GetCount();
-					咖<팥> points = par.GetPointList(0, count);
+					FastList<PixelPoint> points = par.GetPointList(0, count);
 					pointSets.Reset(1);
 					dataLabels.Reset(count);
 					for (int i = 0; i < count; i++)
@@ -1106,7 +1106,7 @@ internal abstract class Element
 							int x, y, labelX, labelY;
 							double value = key.GetSecondaryA();
 							axis.GetSpokeSegment(context, i, value, out x, out y, out labelX, out labelY);
-							points.식(new 팥(x, y));
+							points.Add(new PixelPoint(x, y));
 							this.AddDataLabel(par, key, labelX, labelY);
 						}
 					}
@@ -1115,7 +1115,7 @@ internal abstract class Element
 
 				internal override void OnRenderShapes(ChartRenderState par)
 				{
-					if (par.Layer == 㤈.숨)
+					if (par.Layer == SeriesDrawLayer.Markers)
 						return;
 
 					if (par.Phase != RenderPhase.Rendering)
@@ -1227,7 +1227,7 @@ internal abstract class Element
 
 				internal override void OnRenderShapes(ChartRenderState par)
 				{
-					if (par.Layer == 㤈.숨)
+					if (par.Layer == SeriesDrawLayer.Markers)
 						return;
 
 					if (par.Phase != RenderPhase.Rendering)
@@ -1358,7 +1358,7 @@ internal abstract class Element
 	internal class SeriesCollection2
 	{
 		private readonly ChartGroupRenderer groupData;
-		private readonly 咖<Element> items;
+		private readonly FastList<Element> items;
 		private bool hasErrorBars;
 		private bool hasVerticalErrorBars;
 		private bool hasSeriesLines;
@@ -1366,10 +1366,10 @@ internal abstract class Element
 		internal SeriesCollection2(ChartGroupRenderer groupData)
 		{
 			this.groupData = groupData;
-			this.items = new 咖<Element>();
+			this.items = new FastList<Element>();
 		}
 
-		internal Element this[int index] { get { return items.셳(index); } }
+		internal Element this[int index] { get { return items.GetItem(index); } }
 
 		internal ChartGroup ChartGroup { get { return this.GroupData.GetChartGroup(); } }
 
@@ -1379,7 +1379,7 @@ internal abstract class Element
 
 		internal ChartLayout.SeriesLayout SeriesLayout { get { return this.GroupData.GetSeriesLayout(); } }
 
-		internal int Count { get { return items.쓼(); } }
+		internal int Count { get { return items.GetCount(); } }
 
 		internal bool HasItems { get { return this.Count > 0; } }
 
@@ -1393,7 +1393,7 @@ internal abstract class Element
 
 		internal void Build()
 		{
-			items.식();
+			items.RemoveAll();
 			hasErrorBars = hasVerticalErrorBars = false;
 			hasSeriesLines = false;
 			bool firstSeriesOnly = false;
@@ -1426,7 +1426,7 @@ internal abstract class Element
 				{
 					hasSeriesLines = true;
 				}
-				items.식(element);
+				items.Add(element);
 				if (firstSeriesOnly)
 				{
 					break;
@@ -1436,20 +1436,20 @@ internal abstract class Element
 
 		internal void Calculate(ChartRenderState par)
 		{
-			for (int count = items.쓼(), i = 0; i < count; i++)
+			for (int count = items.GetCount(), i = 0; i < count; i++)
 			{
-				items.셳(i).Calculate(par);
+				items.GetItem(i).Calculate(par);
 			}
 		}
 
-		internal void Render(ChartRenderState par, 㤈 layer)
+		internal void Render(ChartRenderState par, SeriesDrawLayer layer)
 		{
 			// Each Element.Render chooses what to draw from the pass's layer, so the layer must be
 			// set first.
 			par.SetLayer(layer);
-			for (int count = items.쓼(), i = 0; i < count; i++)
+			for (int count = items.GetCount(), i = 0; i < count; i++)
 			{
-				items.셳(i).Render(par);
+				items.GetItem(i).Render(par);
 			}
 		}
 	}
@@ -1479,7 +1479,7 @@ internal abstract class Element
 		internal void Place(int x, int y, bool flipX, bool flipY)
 		{
 			ChartRenderer renderer = this.ChartRenderer;
-			ElementLayout layout = this.Source.윛();
+			ElementLayout layout = this.Source.GetLayout();
 			if (layout.Position != ChartElementPosition.Automatic)
 			{
 				double left = layout.XFactor;
@@ -1495,8 +1495,8 @@ internal abstract class Element
 				x += (int)(left * renderer.Width);
 				y += (int)(top * renderer.Height);
 			}
-			this.쀉(x);
-			this.뽔(y);
+			this.SetX(x);
+			this.SetY(y);
 			renderer.ClampToBounds(this);
 		}
 
@@ -1506,7 +1506,7 @@ internal abstract class Element
 			this.index = index;
 		}
 
-		protected override 铲 SelectionKind { get { return (铲)5; } }
+		protected override ChartElementKind SelectionKind { get { return (ChartElementKind)5; } }
 
 		private ChartRenderer ChartRenderer { get { return owner.ChartRenderer; } }
 
@@ -1515,22 +1515,22 @@ internal abstract class Element
 		internal class DataLabelCollection
 		{
 			private readonly Element owner;
-			private readonly 咖<DataLabel> labels;
+			private readonly FastList<DataLabel> labels;
 
 			internal DataLabelCollection(Element owner)
 			{
 				this.owner = owner;
-				this.labels = new 咖<DataLabel>();
+				this.labels = new FastList<DataLabel>();
 			}
 
 			internal ChartRenderer ChartRenderer { get { return this.Owner.ChartRenderer; } }
 
-			internal int Count { get { return labels.쓼(); } }
+			internal int Count { get { return labels.GetCount(); } }
 
 			internal void Reset(int capacity)
 			{
 				this.Clear();
-				labels.쀉(capacity);
+				labels.EnsureCapacity(capacity);
 			}
 
 			internal DataLabel Create(ChartRenderState par, SortKey2 key)
@@ -1550,8 +1550,8 @@ internal abstract class Element
 				ChartSeries2.DataLabelBase source = points.GetEffectiveLabel(index);
 				if (source != null && source.IsVisible())
 				{
-					source.윛().CheckLayout();
-					DataLabelFormat format = source.얱();
+					source.GetLayout().CheckLayout();
+					DataLabelFormat format = source.GetFormat();
 					ITextFrame textFrame = null;
 					string text = null;
 					Color color = Colors.Empty;
@@ -1561,11 +1561,11 @@ internal abstract class Element
 					}
 					else if (source.HasCustomText)
 					{
-						textFrame = source.쀉();
+						textFrame = source.CreateTextFrame();
 					}
 					else
 					{
-						text = source.쀉(false);
+						text = source.GetText(false);
 					}
 					if (!string.IsNullOrEmpty(text) || textFrame != null)
 					{
@@ -1573,19 +1573,19 @@ internal abstract class Element
 						dataLabel.Attach(source, index);
 						RenderContext context = par.Renderer;
 						ScanContext fonts = par.Resources;
-						int rotation = source.왦();
+						int rotation = source.GetTextRotation();
 						// As the V0 copy has it: the width limit is 18% of the chart height (MaxTitleHeight)
 						// and the height limit half the chart width (MaxTitleWidth).
 						int maxWidth = par.MaxTitleHeight;
 						int maxHeight = par.MaxTitleWidth;
 						if (textFrame != null)
 						{
-							dataLabel.Init(context, fonts, textFrame, rotation, maxWidth, maxHeight, TextFormatFlags.쎒);
+							dataLabel.Init(context, fonts, textFrame, rotation, maxWidth, maxHeight, TextFormatFlags.WordWrap);
 						}
 						else
 						{
 							IFont font = format.Font;
-							dataLabel.Init(context, fonts, font, text, rotation, maxWidth, maxHeight, TextFormatFlags.쎒);
+							dataLabel.Init(context, fonts, font, text, rotation, maxWidth, maxHeight, TextFormatFlags.WordWrap);
 							if (!color.IsEmpty)
 							{
 								dataLabel.SetFillColor(color);
@@ -1604,7 +1604,7 @@ internal abstract class Element
 			internal void Add(DataLabel dataLabel, int x, int y, bool flipX, bool flipY)
 			{
 				dataLabel.Place(x, y, flipX, flipY);
-				labels.식(dataLabel);
+				labels.Add(dataLabel);
 			}
 
 			internal void Render(ChartRenderState par)
@@ -1618,7 +1618,7 @@ internal abstract class Element
 					ILineFormat defaultLine = defaultFormat != null ? defaultFormat.Line : null;
 					for (int i = 0; i < count; i++)
 					{
-						DataLabel dataLabel = labels.셳(i);
+						DataLabel dataLabel = labels.GetItem(i);
 						IFillFormat fill;
 						ILineFormat line;
 						// A point's own label format wins; otherwise the series default is used,
@@ -1643,7 +1643,7 @@ internal abstract class Element
 
 			private void Clear()
 			{
-				labels.식();
+				labels.RemoveAll();
 			}
 		}
 	}
@@ -1656,7 +1656,7 @@ internal abstract class Element
 		private readonly ErrorBarCollection owner;
 		private readonly IntBounds.BoundsList bounds;
 		private ChartLayout.DataSeries.ErrorBarSet errorBarSet;
-		private 㤈 layer;
+		private SeriesDrawLayer layer;
 		private bool vertical;
 		private bool horizontalChart;
 		private int lastX1;
@@ -1672,7 +1672,7 @@ internal abstract class Element
 
 		internal int Count { get { return bounds.Count; } }
 
-		internal 㤈 Layer { get { return layer; } }
+		internal SeriesDrawLayer Layer { get { return layer; } }
 
 		private ChartSeries2.ErrorBar2 ErrorBar { get { return errorBarSet.GetErrorBar(); } }
 
@@ -1696,10 +1696,10 @@ internal abstract class Element
 			// on the shared error bar layer.
 			if (this.vertical && !this.horizontalChart)
 			{
-				layer = 㤈.삾;
+				layer = SeriesDrawLayer.YErrorBars;
 				return;
 			}
-			layer = 㤈.쀉;
+			layer = SeriesDrawLayer.XErrorBars;
 		}
 
 		/// <summary>
@@ -1709,11 +1709,11 @@ internal abstract class Element
 		private void AddPoint(ChartRenderState par, int index, int x, int y)
 		{
 			double low, high;
-			鈞 status;
+			PointValueState status;
 			// Points whose error value is not valid add no segment and do not update the duplicate
 			// check.
 			errorBarSet.GetPoint(index, out low, out high, out status);
-			if (status == 鈞.뽔)
+			if (status == PointValueState.Plotted)
 			{
 				int x2 = x;
 				int y2 = y;
@@ -1756,7 +1756,7 @@ internal abstract class Element
 			{
 				RenderContext context = par.Renderer;
 				ChartSeries2.ErrorBar2 errorBar = this.ErrorBar;
-				퉰 pen = par.CreatePen((IChartFormat)errorBar.GetFormat());
+				RenderPen pen = par.CreatePen((IChartFormat)errorBar.GetFormat());
 				if (errorBar.GetEndStyle() == EndStyleCap.Cap)
 				{
 					bounds.DrawExtended(context, pen, par.LargeGap);
@@ -1781,19 +1781,19 @@ internal abstract class Element
 		internal class ErrorBarCollection
 		{
 			private readonly Element owner;
-			private readonly 咖<ErrorBars> items;
+			private readonly FastList<ErrorBars> items;
 			private bool hasErrorBarLayer;
 			private bool hasVerticalErrorBarLayer;
 
 			internal ErrorBarCollection(Element owner)
 			{
 				this.owner = owner;
-				this.items = new 咖<ErrorBars>();
+				this.items = new FastList<ErrorBars>();
 			}
 
-			internal int Count { get { return items.쓼(); } }
+			internal int Count { get { return items.GetCount(); } }
 
-			internal 咖<ErrorBars> Items { get { return items; } }
+			internal FastList<ErrorBars> Items { get { return items; } }
 
 			internal ChartLayout.DataSeries Model { get { return owner.Model; } }
 
@@ -1815,14 +1815,14 @@ internal abstract class Element
 					errorBars.Initialize(errorBarSet);
 					switch (errorBars.Layer)
 					{
-						case 㤈.쀉:
+						case SeriesDrawLayer.XErrorBars:
 							hasErrorBarLayer = true;
 							break;
-						case 㤈.삾:
+						case SeriesDrawLayer.YErrorBars:
 							hasVerticalErrorBarLayer = true;
 							break;
 					}
-					items.식(errorBars);
+					items.Add(errorBars);
 				}
 			}
 
@@ -1830,7 +1830,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).AddPoint(par, index, x, y);
+					items.GetItem(i).AddPoint(par, index, x, y);
 				}
 			}
 
@@ -1838,7 +1838,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).Render(par);
+					items.GetItem(i).Render(par);
 				}
 			}
 
@@ -1846,7 +1846,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).Reset(capacity);
+					items.GetItem(i).Reset(capacity);
 				}
 			}
 		}
@@ -1863,7 +1863,7 @@ internal abstract class Element
 		private AxisLayout categoryAxis;
 		private AxisLayout valueAxis;
 		private Matrix curve;
-		private 팥[] points;
+		private PixelPoint[] points;
 		private double lastX;
 		private bool swapAxes;
 		private bool useCategoryCenter;
@@ -1946,7 +1946,7 @@ internal abstract class Element
 				double fromX = minX;
 				double toX = maxX;
 				int count;
-				咖<팥> list;
+				FastList<PixelPoint> list;
 				int lastPixelX, lastPixelY;
 				// A straight trend line needs only its two end points. A curved one gets one point
 				// per pixel across its visible span, or that span converted to logical units above
@@ -1988,25 +1988,25 @@ internal abstract class Element
 						// Neighbouring curve points on the same pixel are merged.
 						if (lastPixelX != x || lastPixelY != y)
 						{
-							list.식(new 팥(x, y));
+							list.Add(new PixelPoint(x, y));
 						}
 						lastPixelX = x;
 						lastPixelY = y;
 					}
 				}
 				// A line needs at least two distinct pixels; otherwise nothing is drawn.
-				if (list.쓼() > 1)
+				if (list.GetCount() > 1)
 				{
-					this.points = list.쀉();
+					this.points = list.ToArray();
 					bool hasLabel = false;
 					if (this.Model.ShowsLabel())
 					{
 						ChartSeries2.DataLabelBase source = trendline.GetLabel();
 						if (source != null && source.IsVisible())
 						{
-							source.윛().CheckLayout();
+							source.GetLayout().CheckLayout();
 							Color color;
-							DataLabelFormat format = source.얱();
+							DataLabelFormat format = source.GetFormat();
 							string text;
 							// When the label format is marked deleted the text and its color come
 							// from the model; otherwise the label's own text is used without a
@@ -2017,7 +2017,7 @@ internal abstract class Element
 							}
 							else
 							{
-								text = source.쀉(false);
+								text = source.GetText(false);
 								color = Colors.Empty;
 							}
 							if (!string.IsNullOrEmpty(text))
@@ -2029,13 +2029,13 @@ internal abstract class Element
 								}
 								label.Attach(source);
 								IFont font = format.Font;
-								헹 plotArea = par.PlotBounds;
-								int top = plotArea.삾();
-								int width = plotArea.쎒();
-								int height = plotArea.식();
-								int bottom = plotArea.쀉();
-								int rotation = source.왦();
-								label.Init(context, fonts, font, text, rotation, width, height, TextFormatFlags.쎒);
+								IntRect plotArea = par.PlotBounds;
+								int top = plotArea.GetTop();
+								int width = plotArea.GetWidth();
+								int height = plotArea.GetHeight();
+								int bottom = plotArea.GetBottom();
+								int rotation = source.GetTextRotation();
+								label.Init(context, fonts, font, text, rotation, width, height, TextFormatFlags.WordWrap);
 								if (!color.IsEmpty)
 								{
 									label.SetFillColor(color);
@@ -2054,8 +2054,8 @@ internal abstract class Element
 									this.TryGetPoint(1, out endX, out endY);
 								}
 								int gap = par.LargeGap;
-								int labelWidth = label.삾();
-								int labelHeight = label.짯();
+								int labelWidth = label.GetWidth();
+								int labelHeight = label.GetHeight();
 								// The label goes left of the end point by the gap, vertically
 								// centred on it, then kept inside the plot area. endY 100 with
 								// height 20 gives y 90, which is held no higher than top + gap and
@@ -2067,16 +2067,16 @@ internal abstract class Element
 								{
 									labelY = bottom - labelHeight;
 								}
-								label.쀉(labelX);
-								label.뽔(labelY);
+								label.SetX(labelX);
+								label.SetY(labelY);
 								renderer.ClampToBounds(label);
-								ElementLayout manualLayout = source.윛();
+								ElementLayout manualLayout = source.GetLayout();
 								if (manualLayout.Position != ChartElementPosition.Automatic)
 								{
 									double offsetLeft = manualLayout.XFactor;
 									double offsetTop = manualLayout.YFactor;
-									label.쀉(label.쀉() + (int)(offsetLeft * renderer.Width));
-									label.뽔(label.뽔() + (int)(offsetTop * renderer.Height));
+									label.SetX(label.GetX() + (int)(offsetLeft * renderer.Width));
+									label.SetY(label.GetY() + (int)(offsetTop * renderer.Height));
 									renderer.ClampToBounds(label);
 								}
 							}
@@ -2108,7 +2108,7 @@ internal abstract class Element
 			if (this.HasPoints)
 			{
 				RenderContext context = par.Renderer;
-				퉰 pen = par.CreatePen(this.Trendline.Format.Line, 1584f, 꼛.뽔, 꿐.삾);
+				RenderPen pen = par.CreatePen(this.Trendline.Format.Line, 1584f, PenLineCap.Flat, LineJoinStyle.Round);
 				context.DrawPointRange(pen, this.points, 0, this.points.Length);
 			}
 		}
@@ -2125,17 +2125,17 @@ internal abstract class Element
 		internal class SeriesLineCollection
 		{
 			private readonly Element owner;
-			private readonly 咖<SeriesLine> items;
+			private readonly FastList<SeriesLine> items;
 
 			internal SeriesLineCollection(Element owner)
 			{
 				this.owner = owner;
-				this.items = new 咖<SeriesLine>();
+				this.items = new FastList<SeriesLine>();
 			}
 
 			internal ChartRenderer ChartRenderer { get { return this.Owner.ChartRenderer; } }
 
-			internal int Count { get { return items.쓼(); } }
+			internal int Count { get { return items.GetCount(); } }
 
 			internal ChartLayout.DataSeries Model { get { return owner.Model; } }
 
@@ -2152,7 +2152,7 @@ internal abstract class Element
 					{
 						SeriesLine line = new SeriesLine(this);
 						line.Initialize(trendlineModel);
-						items.식(line);
+						items.Add(line);
 					}
 				}
 			}
@@ -2161,7 +2161,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).Calculate(par);
+					items.GetItem(i).Calculate(par);
 				}
 			}
 
@@ -2169,7 +2169,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).DrawLine(par);
+					items.GetItem(i).DrawLine(par);
 				}
 			}
 
@@ -2177,7 +2177,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.셳(i).DrawLabel(par);
+					items.GetItem(i).DrawLabel(par);
 				}
 			}
 		}
@@ -2197,7 +2197,7 @@ internal abstract class Element
 				this.source = source;
 			}
 
-			protected override 铲 SelectionKind { get { return (铲)25; } }
+			protected override ChartElementKind SelectionKind { get { return (ChartElementKind)25; } }
 
 			private ChartRenderer ChartRenderer { get { return owner.ChartRenderer; } }
 

@@ -2,8 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 
 /// <summary>
-/// A whole number written with a fixed count of digits (joined from the V0 copy, sg__.21.cs:
-/// 븹(ulong, int) and its two WriteDigits).
+/// A whole number written with a fixed count of digits.
 /// </summary>
 internal partial struct EscapedNameBuffer
 {
@@ -11,10 +10,10 @@ internal partial struct EscapedNameBuffer
 	/// Appends value as digitCount decimal digits, padded with leading zeros (NumberMath.AppendTo).
 	/// </summary>
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	internal void 뽔(ulong value, int digitCount)
+	internal void AppendZeroPadded(ulong value, int digitCount)
 	{
-		int length = 찎();
-		윛(length + digitCount);
+		int length = CharCount();
+		Resize(length + digitCount);
 		WriteDigits(chars, length, digitCount, value);
 	}
 

@@ -4,8 +4,8 @@ using System.Text;
 using System.Xml;
 
 /// <summary>
-/// Writing the buffer to XML and appending the numbers the XML writer puts in parts (joined from
-/// V0's sg_잗). Characters that XML cannot hold are written as _xHHHH_, and a literal _xHHHH_ has
+/// Writing the buffer to XML and appending the numbers the XML writer puts in parts.
+/// Characters that XML cannot hold are written as _xHHHH_, and a literal _xHHHH_ has
 /// its underscore written as _x005f_ so that reading gives back the text.
 /// </summary>
 internal partial struct EscapedNameBuffer
@@ -39,8 +39,8 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>
-	/// Decodes the _xHHHH_ escapes of the text in place, _x005f_ giving back '_' (joined from V0's
-	/// sg_잗): the reverse of Escape. The text never grows; a sequence with a bad hex digit is
+	/// Decodes the _xHHHH_ escapes of the text in place, _x005f_ giving back '_':
+	/// the reverse of Escape. The text never grows; a sequence with a bad hex digit is
 	/// kept as it is.
 	/// </summary>
 	internal void Unescape()
@@ -123,16 +123,16 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Writes the characters as they are.</summary>
-	internal void 뽔(XmlWriter writer)
+	internal void WriteTo(XmlWriter writer)
 	{
-		if (찎() != 0)
+		if (CharCount() != 0)
 		{
-			writer.WriteChars(chars, 1, 찎());
+			writer.WriteChars(chars, 1, CharCount());
 		}
 	}
 
 	/// <summary>Writes count characters from offset as they are.</summary>
-	internal void 뽔(XmlWriter writer, int offset, int count)
+	internal void WriteTo(XmlWriter writer, int offset, int count)
 	{
 		if (count != 0)
 		{
@@ -141,7 +141,7 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Writes count characters from offset, escaped as XML text needs.</summary>
-	internal void 쀉(XmlWriter writer, int offset, int count)
+	internal void WriteEscaped(XmlWriter writer, int offset, int count)
 	{
 		if (count <= 0)
 		{
@@ -157,13 +157,13 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>Appends an unsigned integer in decimal digits.</summary>
-	internal void 뽔(uint value)
+	internal void AppendInteger(uint value)
 	{
 		식(value.ToString(CultureInfo.InvariantCulture));
 	}
 
 	/// <summary>Appends a long in decimal digits, with '-' when negative.</summary>
-	internal void 뽔(long value)
+	internal void AppendInteger(long value)
 	{
 		식(value.ToString(CultureInfo.InvariantCulture));
 	}
@@ -172,7 +172,7 @@ internal partial struct EscapedNameBuffer
 	/// Appends a number as XML holds it: the shortest text that reads back as the same double,
 	/// with an exponent written as E+NN or E-NN.
 	/// </summary>
-	internal void 쀉(double value)
+	internal void AppendXmlNumber(double value)
 	{
 		식(value.ToString("R", CultureInfo.InvariantCulture));
 	}

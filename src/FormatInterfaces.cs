@@ -1,66 +1,66 @@
 /// <summary>
 /// A format's colour slot (a colour scale or data bar colour), read and set as stored.
 /// </summary>
-internal interface 芋
+internal interface IColorSlot
 {
-    毫 뽔();
+    ColorSpec GetStoredColor();
 
-    void 뽔(毫 value);
+    void SetStoredColor(ColorSpec value);
 }
 
 /// <summary>
 /// An interior as stored: its colour (bdu, bdv), its pattern colour (㐐, 㓅) and its gradient.
 /// </summary>
-internal interface 菵
+internal interface IStoredInterior
 {
-    Fill.GradientFill 쀉();
+    Fill.GradientFill GetGradient();
 
-    void 쀉(蒪 update);
+    void EditGradient(IGradientFillEdit update);
 
-    毫 bdu();
+    ColorSpec bdu();
 
-    void bdv(毫 color);
+    void bdv(ColorSpec color);
 
-    毫 㐐();
+    ColorSpec GetPatternColor();
 
-    void 㓅(毫 color);
+    void SetPatternColor(ColorSpec color);
 }
 
 /// <summary>
 /// A font's colour as stored.
 /// </summary>
-internal interface 臖
+internal interface IStoredFontColor
 {
-    毫 삾();
+    ColorSpec GetInternalColor();
 
-    void 셳(毫 color);
+    void SetInternalColor(ColorSpec color);
 }
 
 /// <summary>
 /// A border's colour as stored.
 /// </summary>
-internal interface 聬
+internal interface IBorderColor
 {
-    毫 bdt();
+    ColorSpec bdt();
 
-    void ょ(毫 color);
+    void SetBorderColor(ColorSpec color);
 }
 
 /// <summary>
 /// An edit applied to each gradient fill that an interior changes.
 /// </summary>
-internal interface 蒪
+internal interface IGradientFillEdit
 {
-    void 뽔(Fill.GradientFill gradient);
+    void Apply(Fill.GradientFill gradient);
 }
 
 /// <summary>
 /// A conditional format seen through IFormatCondition: the rule it stands for, and the swap of
 /// its priority with another condition's.
 /// </summary>
-internal interface 荀
+internal interface IFormatConditionRule
 {
-    Worksheet.RuleComparer.ConditionalFormat 쀉();
+    Worksheet.RuleComparer.ConditionalFormat GetRule();
 
-    void 쀉(SpreadsheetGear.IFormatCondition other);
+    void SwapPriority(SpreadsheetGear.IFormatCondition other);
 }

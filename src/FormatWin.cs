@@ -4,19 +4,19 @@ using SpreadsheetGear;
 internal class FormatWin : IDocumentProperties
 {
     private const int FirstPropertyId = 2;
-    private 坪 workbook;
+    private Workbook workbook;
     private GapBuffer<CustomDocumentProperty> properties;
-    private 綘<CustomDocumentProperty>.뽔 propertyTable;
+    private HashedItem<CustomDocumentProperty>.ItemHashSet propertyTable;
     private CustomDocumentProperty probe;
 
-    internal FormatWin(坪 owner) {
+    internal FormatWin(Workbook owner) {
         workbook = owner;
         properties.Clear();
     }
 
-    internal 綘<CustomDocumentProperty>.뽔 GetTable() {
+    internal HashedItem<CustomDocumentProperty>.ItemHashSet GetTable() {
         if (propertyTable == null)
-            propertyTable = new 綘<CustomDocumentProperty>.뽔(1);
+            propertyTable = new HashedItem<CustomDocumentProperty>.ItemHashSet(1);
         return propertyTable;
     }
 
@@ -32,7 +32,7 @@ internal class FormatWin : IDocumentProperties
         }
     }
 
-    internal 坪 Workbook {
+    internal Workbook Workbook {
         get {
             return workbook;
         }
@@ -54,7 +54,7 @@ internal class FormatWin : IDocumentProperties
     // Takes over the given properties and removes those whose names are invalid
     // or already taken by an earlier property.
     internal void Load(CustomDocumentProperty[] items, ref GapBuffer<int> ids) {
-        propertyTable = new 綘<CustomDocumentProperty>.뽔(items.Length);
+        propertyTable = new HashedItem<CustomDocumentProperty>.ItemHashSet(items.Length);
         properties.Assign(items);
 
         for (int i = 0; i < properties.Count; ++i) {
@@ -87,7 +87,7 @@ internal class FormatWin : IDocumentProperties
 
     internal static bool NamesEqual(string first, string second)
     {
-        return 霌.屝.NamesEqual(first, second);
+        return WorkbookCulture.Invariant.NamesEqual(first, second);
     }
 
     /// <summary>
@@ -116,7 +116,7 @@ internal class FormatWin : IDocumentProperties
     }
 
     internal void MarkChanged() {
-        workbook.쀉(邯.DocumentProperties);
+        workbook.NotifyEdited(WorkbookChangeKind.DocumentProperties);
     }
 
     internal bool Owns(CustomDocumentProperty property) {

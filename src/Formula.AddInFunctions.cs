@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A call of an add-in or newer function (function code 255, its name node before the
@@ -12,12 +12,11 @@ internal partial class 壔
 	/// and NETWORKDAYS (through their .INTL nodes). The text, tokens and copies are those of the
 	/// call by name (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
 	/// (ResolveNamedFunction), as the functions are documented to behave. Create also makes the
-	/// add-in nodes another build holds (Formula.WorkdayFunctions.cs) and those of the coupon and
-	/// bond functions (FormulaFunctions.2.cs, FunctionLibrary.cs) and of the collecting functions
+	/// add-in nodes of Formula.WorkdayFunctions.cs and those of the coupon and
+	/// bond functions (Formula.CouponFunctions.cs, FunctionLibrary.cs) and of the collecting functions
 	/// of Formula.CollectingFunctions.cs. PERCENTRANK.EXC and .INC, RANK.AVG and .EQ, MODE.SNGL and
-	/// T.TEST are calculated by the node of the function they vary (Functions.2.cs, sg__.10.5.cs;
-	/// the first commit's constructors took the name node and the variant), ISO.CEILING by
-	/// CEILING.PRECISE's.
+	/// T.TEST are calculated by the node of the function they vary (Formula.RankAndTestFunctions.cs, Formula.RankFunction.cs),
+	/// ISO.CEILING by CEILING.PRECISE's.
 	/// </summary>
 	internal sealed class AddInFunctionCall : CustomFunctionCall
 	{
@@ -26,7 +25,7 @@ internal partial class 壔
 		/// <summary>WORKDAY, NETWORKDAYS: the .INTL node that calculates the call; PERCENTRANK.EXC and .INC, RANK.AVG and .EQ, MODE.SNGL, T.TEST: the node of the function they vary.</summary>
 		private Formula2 intl;
 
-		internal AddInFunctionCall(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
+		internal AddInFunctionCall(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
 			: base(engine, kind, arguments, nameNode)
 		{
 			this.function = function;
@@ -38,7 +37,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The node of an add-in function the engine calculates, or null (the call stays a call by name).</summary>
-		internal static Formula2 Create(坪 book, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
+		internal static Formula2 Create(Workbook book, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
 		{
 			CalcEngine engine = book.ḥ();
 			switch (function)
@@ -155,7 +154,7 @@ internal partial class 壔
 			}
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			switch (function)
 			{
@@ -196,7 +195,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The item form of the functions of one value per argument: the function on one place's items, the first at index.</summary>
-		private void OfOneValues(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void OfOneValues(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			switch (function)
 			{
@@ -248,7 +247,7 @@ internal partial class 壔
 		/// 10 digits of two's complement, a positive one padded to places digits. A digit of
 		/// another base, a number past the 10 digits of base to, or too few places is #NUM!.
 		/// </summary>
-		private void ConvertBase(ref CalcEngine.CalcContext state, int index, 匬 result, int from, int to)
+		private void ConvertBase(ref CalcEngine.CalcContext state, int index, CalcValue result, int from, int to)
 		{
 			double number;
 			if (from == 10)
@@ -317,7 +316,7 @@ internal partial class 壔
 		/// last; EOMONTH(start, months): the last day of that month. A start or a result outside the
 		/// book's date system is #NUM!.
 		/// </summary>
-		private void AddMonths(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void AddMonths(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double start = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
 			double months = Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state));
@@ -357,32 +356,32 @@ internal partial class 壔
 		{
 			System.Collections.Generic.List<double> values = new System.Collections.Generic.List<double>();
 			state.PushSlot();
-			凇 argument = state.ActiveSegment;
+			FormulaResult argument = state.ActiveSegment;
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			for (int i = 0; i < dji.Length && !state.HasError; i++)
 			{
 				dji[i].CalcArray(ref state, argument);
-				bool many = argument.IsReference() || argument.GetKind() == 匱.윛;
+				bool many = argument.IsReference() || argument.GetKind() == FormulaValueKind.Array;
 				int rows = 1;
 				int columns = 1;
-				argument.뽔(ref rows, ref columns);
+				argument.GetSize(ref rows, ref columns);
 				for (int column = 0; column < columns && !state.HasError; column++)
 				{
 					int used = ConditionalAggregateFunction.UsedRows(argument, column, rows);
 					for (int row = 0; row < used && !state.HasError; row++)
 					{
-						argument.쀉(ref state, row, column, item);
-						匱 kind = item.GetKind();
-						if (kind == 匱.숨)
+						argument.GetItem(ref state, row, column, item);
+						FormulaValueKind kind = item.GetKind();
+						if (kind == FormulaValueKind.Error)
 						{
-							state.Error = item.큌();
+							state.Error = item.GetErrorCode();
 						}
-						else if (kind == 匱.셳 && !logical)
+						else if (kind == FormulaValueKind.Logical && !logical)
 						{
 							state.Error = ValueError.Value;
 						}
-						else if (kind != 匱.뽔 && (kind != 匱.삾 || !many || !logical))
+						else if (kind != FormulaValueKind.Empty && (kind != FormulaValueKind.Text || !many || !logical))
 						{
 							values.Add(logical ? (item.ToBool(ref state) ? 1.0 : 0.0) : Math.Truncate(item.ToNumber(ref state)));
 						}
@@ -398,7 +397,7 @@ internal partial class 壔
 		/// ...): their least common multiple (0 where one is 0). A number below 0 or from 2^53 on,
 		/// or a multiple from 2^53 on, is #NUM!.
 		/// </summary>
-		private void Divisors(ref CalcEngine.CalcContext state, 凇 result)
+		private void Divisors(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			System.Collections.Generic.List<double> numbers = Values(ref state, false);
 			bool gcd = function == CalcEngine.ATFuncNum.GCD;
@@ -430,7 +429,7 @@ internal partial class 壔
 		}
 
 		/// <summary>XOR(logical1, ...): TRUE where an odd number of the values is TRUE; no value is #VALUE!.</summary>
-		private void ExclusiveOr(ref CalcEngine.CalcContext state, 凇 result)
+		private void ExclusiveOr(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			System.Collections.Generic.List<double> values = Values(ref state, true);
 			if (!state.HasError && values.Count == 0)
@@ -456,7 +455,7 @@ internal partial class 壔
 		/// (#DIV/0! by 0); RANDBETWEEN, a whole number from bottom to top (none #NUM!); ERF, the
 		/// error function from 0 to the number, or from the first to the second; ERFC, 1 less ERF.
 		/// </summary>
-		private void OfNumbers(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void OfNumbers(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double number = state.SegmentArray[index].ToNumber(ref state);
 			double other = dji.Length > 1 ? state.SegmentArray[index + 1].ToNumber(ref state) : 0.0;
@@ -524,7 +523,7 @@ internal partial class 壔
 		/// first holding 1 January; type 21 the ISO week (from Monday, the year of its Thursday). A
 		/// date outside the book's dates or another type is #NUM!. ISOWEEKNUM(date): type 21.
 		/// </summary>
-		private void WeekNumber(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void WeekNumber(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double serial = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
 			double type = function == CalcEngine.ATFuncNum.ISOWEEKNUM ? 21.0 : dji.Length > 1 ? Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
@@ -556,7 +555,7 @@ internal partial class 壔
 		/// basis (0 US 30/360, 1 actual/actual, 2 actual/360, 3 actual/365, 4 European 30/360;
 		/// BondHelper.YearFraction). A date outside the book's dates or another basis is #NUM!.
 		/// </summary>
-		private void YearFraction(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void YearFraction(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double start = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
 			double end = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
@@ -574,15 +573,15 @@ internal partial class 壔
 		}
 
 		/// <summary>IFERROR(value, value_if_error): the value (a reference gives its cell's), or the second argument's where the value is an error.</summary>
-		private void IfError(ref CalcEngine.CalcContext state, 凇 result)
+		private void IfError(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			dji[0].Calc(ref state, result);
-			result.쟐(ref state);
+			result.ResolveToSingleValue(ref state);
 			if (state.HasError || result.IsError())
 			{
 				state.ResetStatus();
 				dji[1].Calc(ref state, result);
-				result.쟐(ref state);
+				result.ResolveToSingleValue(ref state);
 			}
 		}
 
@@ -592,7 +591,7 @@ internal partial class 壔
 		/// and NETWORKDAYS through their .INTL node's item form; the functions over ranges through Calc
 		/// (SUMIFS ... AVERAGEIFS spread over their criteria, GCD, LCM and XOR take theirs whole).
 		/// </summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			switch (function)
 			{
@@ -618,7 +617,7 @@ internal partial class 壔
 		}
 
 		/// <summary>IFERROR on one place's items: the value, or the value if error where the value is an error; SUMIFS and its kin on one place's criteria; the other functions through OfOneValues.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			switch (function)
 			{
@@ -657,20 +656,20 @@ internal partial class 壔
 		/// #DIV/0!). Ranges of another size than the first are #VALUE!; an error summed is the result.
 		/// The arguments stand in the slots from index on.
 		/// </summary>
-		private void Aggregate(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void Aggregate(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			bool averageIf = function == CalcEngine.ATFuncNum.AVERAGEIF;
 			int first = function == CalcEngine.ATFuncNum.COUNTIFS || averageIf ? 0 : 1;
 			int pairs = averageIf ? 1 : (dji.Length - first) / 2;
-			凇[] ranges = new 凇[pairs];
+			FormulaResult[] ranges = new FormulaResult[pairs];
 			ConditionalAggregateFunction.Criterion[] tests = new ConditionalAggregateFunction.Criterion[pairs];
 			int rows = 1;
 			int columns = 1;
 			for (int i = 0; i < pairs; i++)
 			{
 				ranges[i] = state.SegmentArray[index + first + i * 2];
-				凇 criterion = state.SegmentArray[index + first + i * 2 + 1];
-				criterion.쟐(ref state);
+				FormulaResult criterion = state.SegmentArray[index + first + i * 2 + 1];
+				criterion.ResolveToSingleValue(ref state);
 				if (criterion.IsError())
 				{
 					// An error criterion is a value the cells compare with, not the result (as COUNTIF's).
@@ -679,7 +678,7 @@ internal partial class 壔
 				tests[i] = new ConditionalAggregateFunction.Criterion(ref state, criterion);
 				int rangeRows = 1;
 				int rangeColumns = 1;
-				ranges[i].뽔(ref rangeRows, ref rangeColumns);
+				ranges[i].GetSize(ref rangeRows, ref rangeColumns);
 				if (i == 0)
 				{
 					rows = rangeRows;
@@ -690,17 +689,17 @@ internal partial class 壔
 					state.Error = ValueError.Value;
 				}
 			}
-			凇 values = null;
+			FormulaResult values = null;
 			if (function != CalcEngine.ATFuncNum.COUNTIFS && (!averageIf || dji.Length > 2))
 			{
 				values = state.SegmentArray[index + (averageIf ? 2 : 0)];
 				int valueRows = 1;
 				int valueColumns = 1;
-				values.뽔(ref valueRows, ref valueColumns);
+				values.GetSize(ref valueRows, ref valueColumns);
 				if (averageIf && values.IsReference())
 				{
 					GridRect area = new GridRect(values.drf, values.drb, values.drf + rows - 1, values.drb + columns - 1);
-					values.SetReference(values.퉫(), ref area);
+					values.SetReference(values.GetCells(), ref area);
 				}
 				else if (valueRows != rows || valueColumns != columns)
 				{
@@ -712,7 +711,7 @@ internal partial class 壔
 				values = ranges[0];
 			}
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			double total = 0.0;
 			int count = 0;
 			int numbers = 0;
@@ -740,7 +739,7 @@ internal partial class 壔
 					bool matches = true;
 					for (int i = 0; i < pairs && matches; i++)
 					{
-						ranges[i].쀉(ref state, row, column, item);
+						ranges[i].GetItem(ref state, row, column, item);
 						if (item.IsError())
 						{
 							// An error read from a range is a value its criterion compares, not the result.
@@ -755,12 +754,12 @@ internal partial class 壔
 					count++;
 					if (values != null)
 					{
-						values.쀉(ref state, row, column, item);
+						values.GetItem(ref state, row, column, item);
 						if (item.IsError())
 						{
-							state.Error = item.큌();
+							state.Error = item.GetErrorCode();
 						}
-						else if (item.쵸())
+						else if (item.IsNumberValue())
 						{
 							total += item.GetNumber();
 							numbers++;

@@ -1,17 +1,17 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// Addition (CalcEngine.BuildAddition): the sum of the operands djn and djo taken as numbers,
 	/// item by item over an array operand; an error of either becomes the result.
 	/// </summary>
-	internal partial class 嘀 : Formula2
+	internal partial class AdditionNode : Formula2
 	{
 		protected Formula2 djn;
 
 		protected Formula2 djo;
 
-		internal 嘀(Formula2 left, Formula2 right)
-			: base(儍.쀉.셳, (NodeFlags)16512, left.GetFlags() | right.GetFlags(), 2)
+		internal AdditionNode(Formula2 left, Formula2 right)
+			: base(FormulaTokens.FormulaTokenCode.Add, (NodeFlags)16512, left.GetFlags() | right.GetFlags(), 2)
 		{
 			djn = left;
 			djo = right;
@@ -22,7 +22,7 @@ internal partial class 壔
 			return left + right;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return index == 0 ? djn : djo;
 		}
@@ -39,13 +39,13 @@ internal partial class 壔
 			}
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			嘀 node = other as 嘀;
+			AdditionNode node = other as AdditionNode;
 			return node != null && node.GetType() == GetType() && node.djn == djn && node.djo == djo;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateOperand(ref state, djn);
@@ -60,7 +60,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The sum of the operands' values in the slots index and index + 1, taken as numbers.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double left = state.SegmentArray[index].ToNumber(ref state);
 			double right = state.SegmentArray[index + 1].ToNumber(ref state);
@@ -72,43 +72,43 @@ internal partial class 壔
 			result.SetNumber(ref state, Add(left, right));
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 left = djn;
 			Formula2 right = djo;
-			if (!context.쐲(ref left, ref right))
+			if (!context.CloneBoth(ref left, ref right))
 			{
 				return this;
 			}
-			return context.쓹(Create(left, right));
+			return context.Intern(Create(left, right));
 		}
 
 		protected virtual Formula2 Create(Formula2 left, Formula2 right)
 		{
-			return new 嘀(left, right);
+			return new AdditionNode(left, right);
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			djn.浕(owner);
-			djo.浕(owner);
+			djn.Rebind(owner);
+			djo.Rebind(owner);
 		}
 	}
 
 	/// <summary>Addition whose right operand is a number constant, folded into constant when the formula was compiled.</summary>
-	internal partial class 堟 : 嘀
+	internal partial class AddConstantNode : AdditionNode
 	{
 		protected readonly double constant;
 
-		internal 堟(Formula2 left, Formula2 right, double constant)
+		internal AddConstantNode(Formula2 left, Formula2 right, double constant)
 			: base(left, right)
 		{
 			this.constant = constant;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((堟)other).constant == constant;
+			return base.BaseEquals(other) && ((AddConstantNode)other).constant == constant;
 		}
 
 		/// <summary>The operand that is not the constant as 嘀's; the constant's slot holds the number.</summary>
@@ -131,7 +131,7 @@ internal partial class 壔
 
 		protected override Formula2 Create(Formula2 left, Formula2 right)
 		{
-			return new 堟(left, right, constant);
+			return new AddConstantNode(left, right, constant);
 		}
 	}
 
@@ -139,7 +139,7 @@ internal partial class 壔
 	/// Addition whose left operand is a number constant (V1 壔.坪, renamed: a nested 坪 would hide
 	/// the workbook class 坪 inside 壔).
 	/// </summary>
-	internal sealed class ConstantPlusNode : 堟
+	internal sealed class ConstantPlusNode : AddConstantNode
 	{
 		internal ConstantPlusNode(Formula2 left, Formula2 right, double constant)
 			: base(left, right, constant)

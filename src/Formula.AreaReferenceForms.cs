@@ -1,13 +1,13 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The value form (AreaV) of an area reference on a sheet (CalcEngine.CreateAreaReference; V1 壔.嫳,
 	/// a name that Formula2's range member 嫳() also has).
 	/// </summary>
-	internal sealed class AreaReferenceValue : 娾
+	internal sealed class AreaReferenceValue : SheetAreaReference
 	{
-		internal AreaReferenceValue(Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
-			: base(儍.쀉.AreaV, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
+		internal AreaReferenceValue(Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, FormulaScope referenceMode)
+			: base(FormulaTokens.FormulaTokenCode.AreaV, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
 		{
 		}
 	}
@@ -16,10 +16,10 @@ internal partial class 壔
 	/// The value form (Area3dV) of an area reference through an external sheet entry
 	/// (CalcEngine.CreateExternalAreaReference; V1 壔.屝, a name that Formula2's 屝() also has).
 	/// </summary>
-	internal sealed class ExternalAreaReferenceValue : 宨
+	internal sealed class ExternalAreaReferenceValue : ExternalAreaReferenceNode
 	{
-		internal ExternalAreaReferenceValue(䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
-			: base(儍.쀉.Area3dV, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
+		internal ExternalAreaReferenceValue(ExternSheetEntry externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, FormulaScope referenceMode)
+			: base(FormulaTokens.FormulaTokenCode.Area3dV, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
 		{
 		}
 	}
@@ -28,23 +28,23 @@ internal partial class 壔
 	/// An area reference made without a sheet (CalcEngine.CreateAreaReference with no sheet): it is
 	/// to the sheet being calculated (state.ActiveReferences), as CellReference is for one cell.
 	/// </summary>
-	internal class PairArgument : 娾
+	internal class PairArgument : SheetAreaReference
 	{
-		internal PairArgument(儍.쀉 token, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
-			: base(token, null, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, global::矰.뽔)
+		internal PairArgument(FormulaTokens.FormulaTokenCode token, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
+			: base(token, null, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, global::FormulaScope.Cell)
 		{
 		}
 
 		/// <summary>The area, placed from the cell being calculated, in the context's row and column bounds.</summary>
 		private void PlaceArea(ref CalcEngine.CalcContext state)
 		{
-			state.StartRow = 첿() ? (쬱() + state.currentRow) & 1048575 : 쬱();
-			state.StartCol = 읎() ? (욇() + state.currentCol) & 16383 : 욇();
-			state.EndRow = 칍() ? (춆() + state.currentRow) & 1048575 : 춆();
-			state.EndCol = 죜() ? (정() + state.currentCol) & 16383 : 정();
+			state.StartRow = IsFirstRowRelative() ? (GetFirstRow() + state.currentRow) & 1048575 : GetFirstRow();
+			state.StartCol = IsFirstColumnRelative() ? (GetFirstColumn() + state.currentCol) & 16383 : GetFirstColumn();
+			state.EndRow = IsLastRowRelative() ? (GetLastRow() + state.currentRow) & 1048575 : GetLastRow();
+			state.EndCol = IsLastColumnRelative() ? (GetLastColumn() + state.currentCol) & 16383 : GetLastColumn();
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			Worksheet sheet = state.ActiveReferences;
 			if (sheet == null)
@@ -72,7 +72,7 @@ internal partial class 壔
 	internal sealed class PairArgumentValue : PairArgument
 	{
 		internal PairArgumentValue(int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
-			: base(儍.쀉.AreaV, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative)
+			: base(FormulaTokens.FormulaTokenCode.AreaV, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative)
 		{
 		}
 	}

@@ -1,12 +1,12 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The flag tests of CalcEngine.OptimizeCells (the argument preparation of a function call).
 	/// The other readable copy names them IsNumber, IsFoldable and IsText: an argument of number
 	/// type, one whose value can be computed once, one of text type. V1 keeps no such flag in
-	/// NodeFlags (no node sets the bits they would test; V3's sg__.6.5.cs holds four uncalled mask
+	/// NodeFlags (no node sets the bits they would test; V3's Formula.FunctionEntry.cs holds four uncalled mask
 	/// tests and which of them these are cannot be told). Until that is known no argument counts as
 	/// any of them, so OptimizeCells leaves the arguments as they are: the nodes then evaluate as
 	/// written, which gives the same values (folding and text wrapping only save work).
@@ -42,7 +42,7 @@ internal partial class 壔
 		private readonly double value;
 
 		internal ScaledNode(Formula2 inner, double value)
-			: base(inner.턁(), NodeFlags.쀉, inner.GetFlags(), 1)
+			: base(inner.GetCode(), NodeFlags.쀉, inner.GetFlags(), 1)
 		{
 			this.inner = inner;
 			this.value = value;
@@ -53,7 +53,7 @@ internal partial class 壔
 			return value;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return inner;
 		}
@@ -63,13 +63,13 @@ internal partial class 壔
 			inner = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ScaledNode node = other as ScaledNode;
 			return node != null && node.GetType() == GetType() && node.inner == inner && node.value.Equals(value);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetNumber(ref state, value);
 		}
@@ -79,21 +79,21 @@ internal partial class 壔
 			return value;
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
-			inner.蛇(ref state, tail);
+			inner.EmitTokens(ref state, tail);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			inner.AppendText(ref state, tail, ref text);
 		}
@@ -115,11 +115,11 @@ internal partial class 壔
 	internal sealed class WrappedNode : InnerNode
 	{
 		internal WrappedNode(Formula2 inner)
-			: base(inner.턁(), inner)
+			: base(inner.GetCode(), inner)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			double number = inner.EvaluateNumber(ref state);
 			target.SetNumber(ref state, number);
@@ -135,12 +135,12 @@ internal partial class 壔
 			return new WrappedNode(mapped);
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
-			inner.蛇(ref state, tail);
+			inner.EmitTokens(ref state, tail);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			inner.AppendText(ref state, tail, ref text);
 		}

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The formula of an array formula's cells (<f t="array">; the readable copy names it
@@ -7,7 +7,7 @@ internal partial class 壔
 	/// range: a result of one row or one column is repeated across, one past the result's size is
 	/// #N/A. Written from its callers; no build holds it.
 	/// </summary>
-	internal sealed class 忦 : Formula2
+	internal sealed class RangeFormula : Formula2
 	{
 		private readonly Worksheet sheet;
 
@@ -18,8 +18,8 @@ internal partial class 壔
 		/// <summary>Calculation generation stamp (CalcEngine.ResetGenerations sets it to 0).</summary>
 		internal int doo;
 
-		internal 忦(Worksheet sheet, GridRect range, Formula2 formula)
-			: base(儍.쀉.쀉, 0, formula.GetFlags(), 1)
+		internal RangeFormula(Worksheet sheet, GridRect range, Formula2 formula)
+			: base(FormulaTokens.FormulaTokenCode.Exp, 0, formula.GetFlags(), 1)
 		{
 			this.sheet = sheet;
 			this.range = range;
@@ -28,22 +28,22 @@ internal partial class 壔
 		}
 
 		/// <summary>True when the array formula stands in one cell (GetDependencyKind: otherwise shared).</summary>
-		internal bool 뽔()
+		internal bool IsSingleCell()
 		{
 			return range.IsSingleCell;
 		}
 
-		internal override GridRect 嫳()
+		internal override GridRect GetRange()
 		{
 			return range;
 		}
 
-		internal override ArrayFormulaFlags 屝()
+		internal override ArrayFormulaFlags GetArrayFormulaFlags()
 		{
-			return ArrayFormulaFlags.뽔;
+			return ArrayFormulaFlags.ArrayFormula;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return formula;
 		}
@@ -53,9 +53,9 @@ internal partial class 壔
 			formula = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			忦 array = other as 忦;
+			RangeFormula array = other as RangeFormula;
 			return array != null && array.sheet == sheet && array.range.Equals(range) && array.formula == formula;
 		}
 
@@ -63,12 +63,12 @@ internal partial class 壔
 		/// The formula is evaluated as in the range's first cell (its relative references are
 		/// offsets from there); the item at the calculated cell's place goes to the target.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int row = state.currentRow;
 			int column = state.currentCol;
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			state.currentRow = range.MinRow;
 			state.currentCol = range.MinColumn;
 			if (formula.NeedsArrayCalc())
@@ -83,8 +83,8 @@ internal partial class 壔
 			state.currentCol = column;
 			int rows = 1;
 			int columns = 1;
-			value.뽔(ref rows, ref columns);
-			value.쀉(ref state, rows == 1 ? 0 : row - range.MinRow, columns == 1 ? 0 : column - range.MinColumn, target);
+			value.GetSize(ref rows, ref columns);
+			value.GetItem(ref state, rows == 1 ? 0 : row - range.MinRow, columns == 1 ? 0 : column - range.MinColumn, target);
 			state.PopSlot();
 		}
 
@@ -93,32 +93,32 @@ internal partial class 壔
 		/// (丹) moves the range with the cells and the formula from its first cell; a cell copy (䶄)
 		/// places the range over the copied cells on its target sheet (CopyArray).
 		/// </summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			丹 move = context as 丹;
+			CellMoveChange move = context as CellMoveChange;
 			if (move != null)
 			{
 				return move.MoveArray(this, sheet, range, formula);
 			}
-			䶄 copy = context as 䶄;
+			CopyContext copy = context as CopyContext;
 			if (copy != null)
 			{
 				return copy.CopyArray(range, formula);
 			}
 			Formula2 mapped = formula.Clone(context);
-			return mapped == formula ? this : context.쓹(new 忦(sheet, range, mapped));
+			return mapped == formula ? this : context.Intern(new RangeFormula(sheet, range, mapped));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			formula.浕(owner);
+			formula.Rebind(owner);
 		}
 
 		/// <summary>
 		/// The text is the formula's, written as in the range's first cell (where it was parsed), as
 		/// Calc evaluates it; the caller adds the braces of an array formula.
 		/// </summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			int row = state.currentRow;
 			int column = state.currentCol;
@@ -130,13 +130,13 @@ internal partial class 壔
 		}
 
 		/// <summary>The tokens are the formula's, as in the range's first cell (guess: the array record's token stream).</summary>
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			int row = state.currentRow;
 			int column = state.currentCol;
 			state.currentRow = range.MinRow;
 			state.currentCol = range.MinColumn;
-			formula.蛇(ref state, tail);
+			formula.EmitTokens(ref state, tail);
 			state.currentRow = row;
 			state.currentCol = column;
 		}
@@ -147,41 +147,41 @@ internal partial class 壔
 	/// 뽔() gives the node that takes its place (CalcContext.ConvertTopToken). 삾 is the marker
 	/// pushed under a cell's evaluation (CalcContext.EvaluateCurrent); nothing follows it.
 	/// </summary>
-	internal sealed class 書 : Formula2
+	internal sealed class ChainedFormula : Formula2
 	{
-		internal static readonly 書 삾 = new 書(null);
+		internal static readonly ChainedFormula EvaluationMarker = new ChainedFormula(null);
 
 		private readonly Formula2 next;
 
-		internal 書(Formula2 next)
-			: base(儍.쀉.뽔, 0, 0)
+		internal ChainedFormula(Formula2 next)
+			: base(FormulaTokens.FormulaTokenCode.뽔, 0, 0)
 		{
 			this.next = next;
 		}
 
-		internal Formula2 뽔()
+		internal Formula2 GetNext()
 		{
 			return next;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			書 node = other as 書;
+			ChainedFormula node = other as ChainedFormula;
 			return node != null && node.next == next;
 		}
 
 		/// <summary>A stack marker has no value of its own.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetEmpty();
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}

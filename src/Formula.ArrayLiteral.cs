@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// An array constant of a formula ({1,2;3,4}: the Compiler's array operand, the tArray token of
@@ -8,33 +8,33 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class ArrayLiteral : Formula2
 	{
-		private readonly 剼 array;
+		private readonly ValueTable array;
 
-		internal ArrayLiteral(儍.쀉 code, 剼 array)
+		internal ArrayLiteral(FormulaTokens.FormulaTokenCode code, ValueTable array)
 			: base(code, 0, 0)
 		{
 			this.array = array;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ArrayLiteral literal = other as ArrayLiteral;
-			return literal != null && literal.턁() == 턁() && literal.array == array;
+			return literal != null && literal.GetCode() == GetCode() && literal.array == array;
 		}
 
 		/// <summary>The constant array is the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetTable(array);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
 		/// <summary>A constant has nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
@@ -43,37 +43,37 @@ internal partial class 壔
 		/// between the items of a row and its row separator (종) between rows, as the Compiler
 		/// reads them; each item as its constant node writes it (an empty one as nothing).
 		/// </summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.삾('{');
 			for (int row = 0; row < array.Rows; row++)
 			{
 				if (row != 0)
 				{
-					text.삾(state.DefaultContext.종());
+					text.삾(state.DefaultContext.ArrayRowSeparator());
 				}
 				for (int column = 0; column < array.Columns; column++)
 				{
 					if (column != 0)
 					{
-						text.삾(state.DefaultContext.줺());
+						text.삾(state.DefaultContext.ArrayColumnSeparator());
 					}
-					匬 item = array.셳(column, row);
+					CalcValue item = array.GetItemAt(column, row);
 					switch (item.GetKind())
 					{
-					case 匱.쀉:
+					case FormulaValueKind.Number:
 						text.AppendDouble(item.dno, 15, state.DefaultContext);
 						break;
-					case 匱.삾:
+					case FormulaValueKind.Text:
 						text.삾('"');
 						text.식(item.dnp.ToString().Replace("\"", "\"\""));
 						text.삾('"');
 						break;
-					case 匱.셳:
-						text.식(state.DefaultContext.뽔(item.dnn));
+					case FormulaValueKind.Logical:
+						text.식(state.DefaultContext.LogicalText(item.dnn));
 						break;
-					case 匱.숨:
-						text.식(state.DefaultContext.ErrorText(item.큌()));
+					case FormulaValueKind.Error:
+						text.식(state.DefaultContext.ErrorText(item.GetErrorCode()));
 						break;
 					}
 				}
@@ -90,7 +90,7 @@ internal partial class 壔
 		/// </summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			for (int i = 0; i < 7; i++)
 			{
 				state.emitter.WriteByte(0);
@@ -101,26 +101,26 @@ internal partial class 壔
 			{
 				for (int column = 0; column < array.Columns; column++)
 				{
-					匬 item = array.셳(column, row);
+					CalcValue item = array.GetItemAt(column, row);
 					int type;
 					int first = 0;
 					switch (item.GetKind())
 					{
-					case 匱.쀉:
+					case FormulaValueKind.Number:
 						state.opState.WriteByte(0x01);
-						state.opState.鳮(ref item.dno);
+						state.opState.WriteDouble(ref item.dno);
 						continue;
-					case 匱.삾:
+					case FormulaValueKind.Text:
 						state.opState.WriteByte(0x02);
-						state.opState.鳮(ref item.dnp, false);
+						state.opState.WriteString(ref item.dnp, false);
 						continue;
-					case 匱.셳:
+					case FormulaValueKind.Logical:
 						type = 0x04;
 						first = item.dnn ? 1 : 0;
 						break;
-					case 匱.숨:
+					case FormulaValueKind.Error:
 						type = 0x10;
-						first = (int)Worksheet.ToErrorCode(item.큌());
+						first = (int)Worksheet.ToErrorCode(item.GetErrorCode());
 						break;
 					default:
 						type = 0x00;

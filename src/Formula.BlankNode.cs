@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A missing argument (Missing token, F(1,,2)) or an empty cell's value (CalcEngine.blankValue):
@@ -7,26 +7,26 @@ internal partial class 壔
 	internal sealed class BlankNode : Formula2
 	{
 		internal BlankNode()
-			: base(儍.쀉.컢, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.MissArg, 0, 0)
 		{
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			return other is BlankNode;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetEmpty();
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal abstract partial class Formula2
 	{
@@ -11,27 +11,27 @@ internal partial class 壔
 		/// (callers: Worksheet.6.2, _.CellRange, the array-formula text writer, which puts the
 		/// braces around it).
 		/// </summary>
-		internal bool 쵸()
+		internal bool IsArrayOrDataTable()
 		{
-			return 뽔(屝());
+			return IsArrayOrDataTable(GetArrayFormulaFlags());
 		}
 
 		/// <summary>
-		/// True when the formula calls SUBTOTAL anywhere: SUBTOTAL skips such cells (ValueList.츭)
+		/// True when the formula calls SUBTOTAL anywhere: SUBTOTAL skips such cells (ValueList.SkipSubtotalCells)
 		/// and a region extended down stops at them (Worksheet.ExtendDown). V1 name; my reading of
 		/// its callers (no build holds the body).
 		/// </summary>
-		internal bool 헴()
+		internal bool CallsSubtotal()
 		{
 			return CallsFunction(this, SubtotalFunctionCode);
 		}
 
 		/// <summary>
-		/// True when the formula holds a nested subtotal that AGGREGATE skips (ValueList.컢): a
+		/// True when the formula holds a nested subtotal that AGGREGATE skips (ValueList.SkipNestedAggregates): a
 		/// SUBTOTAL call. AGGREGATE calls (code 255 with the function's name) are not detected yet.
-		/// V1 name; my reading of its caller (__.cs PushCells).
+		/// V1 name; my reading of its caller (CellColumn.Calculation.cs PushCells).
 		/// </summary>
-		internal bool 픿()
+		internal bool HasNestedSubtotal()
 		{
 			return CallsFunction(this, SubtotalFunctionCode);
 		}
@@ -42,13 +42,13 @@ internal partial class 壔
 			{
 				return false;
 			}
-			if ((node is 櫅 list && list.蓩() == code) || (node is 窤 fixedFunction && fixedFunction.蓩() == code))
+			if ((node is VariableArgumentFunction list && list.GetFunctionNumber() == code) || (node is FixedArgumentFunction fixedFunction && fixedFunction.GetFunctionNumber() == code))
 			{
 				return true;
 			}
 			for (int i = 0; i < node.ChildCount(); i++)
 			{
-				if (CallsFunction(node.妉(i), code))
+				if (CallsFunction(node.GetChild(i), code))
 				{
 					return true;
 				}
@@ -66,8 +66,8 @@ internal partial class 壔
 		/// <summary>V1 䰚(ref ctx, ref double): compare with a number.</summary>
 		internal int CompareValueWithNumber(ref CalcEngine.CalcContext state, ref double number)
 		{
-			凇 value = EvaluateForCompare(ref state);
-			int result = value.쀉(ref state, ref number);
+			FormulaResult value = EvaluateForCompare(ref state);
+			int result = value.CompareWithNumber(ref state, ref number);
 			state.PopSlot();
 			return result;
 		}
@@ -75,8 +75,8 @@ internal partial class 壔
 		/// <summary>V1 䳏(ref ctx): compare with an empty cell.</summary>
 		internal int CompareValueWithBlank(ref CalcEngine.CalcContext state)
 		{
-			凇 value = EvaluateForCompare(ref state);
-			int result = value.톶(ref state);
+			FormulaResult value = EvaluateForCompare(ref state);
+			int result = value.CompareWithEmpty(ref state);
 			state.PopSlot();
 			return result;
 		}
@@ -84,8 +84,8 @@ internal partial class 壔
 		/// <summary>V1 儍(ref ctx, ref EscapedNameBuffer): compare with a text.</summary>
 		internal int CompareValueWithText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
-			凇 value = EvaluateForCompare(ref state);
-			int result = value.셳(ref state, ref text);
+			FormulaResult value = EvaluateForCompare(ref state);
+			int result = value.CompareWithText(ref state, ref text);
 			state.PopSlot();
 			return result;
 		}
@@ -93,8 +93,8 @@ internal partial class 壔
 		/// <summary>V1 뽔(ref ctx, EscapedNameBuffer): compare with an empty text.</summary>
 		internal int CompareValueWithEmptyText(ref CalcEngine.CalcContext state, EscapedNameBuffer text)
 		{
-			凇 value = EvaluateForCompare(ref state);
-			int result = value.뽔(ref state, text);
+			FormulaResult value = EvaluateForCompare(ref state);
+			int result = value.CompareWithEmptyText(ref state, text);
 			state.PopSlot();
 			return result;
 		}
@@ -102,19 +102,19 @@ internal partial class 壔
 		/// <summary>V1 偘(ref ctx, bool): compare with a logical.</summary>
 		internal int CompareValueWithLogical(ref CalcEngine.CalcContext state, bool logical)
 		{
-			凇 value = EvaluateForCompare(ref state);
-			int result = value.셳(ref state, logical);
+			FormulaResult value = EvaluateForCompare(ref state);
+			int result = value.CompareWithLogical(ref state, logical);
 			state.PopSlot();
 			return result;
 		}
 
 		/// <summary>Evaluates the node into a pushed slot (the caller pops it) as one value.</summary>
-		private 凇 EvaluateForCompare(ref CalcEngine.CalcContext state)
+		private FormulaResult EvaluateForCompare(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			return value;
 		}
 	}

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The change of a cell move (insert/delete cells, rows or columns; V0 sg_썋.쌉): the cells of
@@ -10,7 +10,7 @@ internal partial class 壔
 	/// (MoveArray) on the sheet moved; not done yet: the name overrides (湸/漿 of 䳏, as 䶄 has them
 	/// for copies).
 	/// </summary>
-	internal class 丹 : 䳏
+	internal class CellMoveChange : FormulaAdjuster
 	{
 		private const int MaxRow = 1048575;
 
@@ -44,7 +44,7 @@ internal partial class 壔
 
 		private readonly System.Collections.Generic.List<Formula2> changedFormulas = new System.Collections.Generic.List<Formula2>();
 
-		internal 丹(Worksheet sheet, int top, int left, int bottom, int right, int rowOffset, int columnOffset)
+		internal CellMoveChange(Worksheet sheet, int top, int left, int bottom, int right, int rowOffset, int columnOffset)
 			: base(sheet.ckd.ḥ(), sheet.ckd)
 		{
 			this.sheet = sheet;
@@ -57,7 +57,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The sheet whose cells move.</summary>
-		internal Worksheet 뽔()
+		internal Worksheet GetSheet()
 		{
 			return sheet;
 		}
@@ -68,17 +68,17 @@ internal partial class 壔
 		/// formulas, names, shapes). Until the moved cells' formulas are set, a moved name marks what
 		/// uses it and calculates nothing (isMoving): that waits for a read after the move.
 		/// </summary>
-		internal void 쀉()
+		internal void Apply()
 		{
-			죜().ColumnRange.Visit(this);
-			죜().RootUnit.Visit(this);
-			죜().isMoving = true;
-			죜().Host.BroadcastFormulaUpdate(this);
+			GetSourceEngine().ColumnRange.Visit(this);
+			GetSourceEngine().RootUnit.Visit(this);
+			GetSourceEngine().isMoving = true;
+			GetSourceEngine().Host.BroadcastFormulaUpdate(this);
 			for (int i = 0; i < changedCells.Count; i++)
 			{
-				changedCells[i].뽔(changedFormulas[i]);
+				changedCells[i].SetFormula(changedFormulas[i]);
 			}
-			죜().isMoving = false;
+			GetSourceEngine().isMoving = false;
 		}
 
 		/// <summary>
@@ -86,12 +86,12 @@ internal partial class 壔
 		/// cell had before the move and cloned through this change; a changed one is set once the
 		/// walk is done. The cursor steps to the next cell.
 		/// </summary>
-		internal override void 䧻(ref CellColumn.Navigator cursor)
+		internal override void VisitCell(ref CellColumn.Navigator cursor)
 		{
 			CellColumn.Navigator cell = cursor;
 			cursor = cursor.Next();
-			Place(cell.쎒(), cell.턁(), cell.쾗(), true);
-			Formula2 formula = cell.삾();
+			Place(cell.GetWorksheet(), cell.GetRow(), cell.GetEpoch(), true);
+			Formula2 formula = cell.GetFormula();
 			Formula2 moved = formula.Clone(this);
 			if (moved != formula)
 			{
@@ -106,10 +106,10 @@ internal partial class 壔
 		/// this change as a cell's formula there, with the given scope. A relative place stands where
 		/// the move put it.
 		/// </summary>
-		internal override Formula2 䪰(Worksheet target, int row, int column, int count, bool relative, 矰 scope, Formula2 formula)
+		internal override Formula2 AdjustFormulaAt(Worksheet target, int row, int column, int count, bool relative, FormulaScope scope, Formula2 formula)
 		{
 			Place(target, row, column, relative);
-			矰 cellScope = djb;
+			FormulaScope cellScope = djb;
 			djb = scope;
 			Formula2 moved = formula.Clone(this);
 			djb = cellScope;
@@ -147,42 +147,42 @@ internal partial class 壔
 			{
 				return MoveCell(reference, external.externalSheet, row, rowRelative, column, columnRelative, option);
 			}
-			int oldRow = rowRelative ? (row + cellRow) & 1048575 : row;
-			int oldColumn = columnRelative ? (column + cellColumn) & 16383 : column;
+			int oldRow = rowRelative ? (row + cellRow) & MaxRow : row;
+			int oldColumn = columnRelative ? (column + cellColumn) & MaxColumn : column;
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
-			if ((target ?? cellSheet) == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			if ((target ?? cellSheet) == sheet && MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
-				return 쓹(new 䢖(Formula2.GetBaseHashCode((儍.쀉)42, reference.GetCategory())));
+				return Intern(new DeletedCellNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)42, reference.GetCategory())));
 			}
-			int newCellRow = rowRelative ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
-			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
+			int newCellRow = rowRelative ? (rect.MinRow - newRow) & MaxRow : rect.MinRow;
+			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & MaxColumn : rect.MinColumn;
 			if (newCellRow == row && newCellColumn == column)
 			{
 				return reference;
 			}
-			return 쓹(얱().CreateReference(reference.턁(), target, newCellRow, rowRelative, newCellColumn, columnRelative, option));
+			return Intern(GetTargetEngine().CreateReference(reference.GetCode(), target, newCellRow, rowRelative, newCellColumn, columnRelative, option));
 		}
 
 		/// <summary>
 		/// A cell reference through a sheet entry: as the other MoveCell when the entry names the one
 		/// sheet whose cells move; a deleted one keeps its entry (#REF!).
 		/// </summary>
-		internal Formula2 MoveCell(SheetCellReference reference, 䰚 entry, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal Formula2 MoveCell(SheetCellReference reference, ExternSheetEntry entry, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
-			int oldRow = rowRelative ? (row + cellRow) & 1048575 : row;
-			int oldColumn = columnRelative ? (column + cellColumn) & 16383 : column;
+			int oldRow = rowRelative ? (row + cellRow) & MaxRow : row;
+			int oldColumn = columnRelative ? (column + cellColumn) & MaxColumn : column;
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
-			if (entry.쯸() == sheet && entry.첿() == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			if (entry.GetFirstWorksheet() == sheet && entry.GetLastWorksheet() == sheet && MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
-				return 쓹(new NumericLiteralNode(Formula2.GetBaseHashCode((儍.쀉)60, reference.GetCategory()), entry));
+				return Intern(new NumericLiteralNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)60, reference.GetCategory()), entry));
 			}
-			int newCellRow = rowRelative ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
-			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
+			int newCellRow = rowRelative ? (rect.MinRow - newRow) & MaxRow : rect.MinRow;
+			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & MaxColumn : rect.MinColumn;
 			if (newCellRow == row && newCellColumn == column)
 			{
 				return reference;
 			}
-			return 쓹(얱().CreateReference(reference.턁(), entry, newCellRow, rowRelative, newCellColumn, columnRelative, option));
+			return Intern(GetTargetEngine().CreateReference(reference.GetCode(), entry, newCellRow, rowRelative, newCellColumn, columnRelative, option));
 		}
 
 		/// <summary>
@@ -190,12 +190,12 @@ internal partial class 壔
 		/// move does with its array node), and its formula, seen from the range's first cell, moves
 		/// as a cell's formula does from there.
 		/// </summary>
-		internal Formula2 MoveArray(忦 array, Worksheet target, GridRect range, Formula2 formula)
+		internal Formula2 MoveArray(RangeFormula array, Worksheet target, GridRect range, Formula2 formula)
 		{
 			GridRect moved = range;
 			if (target == sheet)
 			{
-				뽔(ref moved);
+				MoveRect(ref moved);
 			}
 			int row = cellRow, column = cellColumn, movedRow = newRow, movedColumn = newColumn;
 			cellRow = range.MinRow;
@@ -211,44 +211,44 @@ internal partial class 壔
 			{
 				return array;
 			}
-			return 쓹(new 忦(target, moved, mapped));
+			return Intern(new RangeFormula(target, moved, mapped));
 		}
 
 		/// <summary>
 		/// An area on the formula's own sheet: its edges move with the cells (MoveArea); an area
 		/// whose cells were all deleted becomes #REF!.
 		/// </summary>
-		internal override Formula2 氣(娾 area)
+		internal override Formula2 AdjustArea(SheetAreaReference area)
 		{
-			int firstRow = area.쬱(), firstColumn = area.욇(), lastRow = area.춆(), lastColumn = area.정();
-			if (!MoveArea(cellSheet, area.첿(), ref firstRow, area.읎(), ref firstColumn, area.칍(), ref lastRow, area.죜(), ref lastColumn))
+			int firstRow = area.GetFirstRow(), firstColumn = area.GetFirstColumn(), lastRow = area.GetLastRow(), lastColumn = area.GetLastColumn();
+			if (!MoveArea(cellSheet, area.IsFirstRowRelative(), ref firstRow, area.IsFirstColumnRelative(), ref firstColumn, area.IsLastRowRelative(), ref lastRow, area.IsLastColumnRelative(), ref lastColumn))
 			{
-				return 쓹(new 崒(Formula2.GetBaseHashCode((儍.쀉)43, area.GetCategory())));
+				return Intern(new DeletedAreaReferenceNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)43, area.GetCategory())));
 			}
-			if (firstRow == area.쬱() && firstColumn == area.욇() && lastRow == area.춆() && lastColumn == area.정())
+			if (firstRow == area.GetFirstRow() && firstColumn == area.GetFirstColumn() && lastRow == area.GetLastRow() && lastColumn == area.GetLastColumn())
 			{
 				return area;
 			}
-			return 쓹(얱().CreateAreaReference(area.턁(), cellSheet, firstRow, area.첿(), firstColumn, area.읎(), lastRow, area.칍(), lastColumn, area.죜(), djb));
+			return Intern(GetTargetEngine().CreateAreaReference(area.GetCode(), cellSheet, firstRow, area.IsFirstRowRelative(), firstColumn, area.IsFirstColumnRelative(), lastRow, area.IsLastRowRelative(), lastColumn, area.IsLastColumnRelative(), djb));
 		}
 
 		/// <summary>
 		/// An area through a sheet entry: as 氣 on the entry's sheet when it names one sheet (a span
 		/// of sheets keeps its cells); a deleted one keeps its entry (#REF!).
 		/// </summary>
-		internal override Formula2 泪(宨 area)
+		internal override Formula2 AdjustExternalArea(ExternalAreaReferenceNode area)
 		{
-			䰚 entry = area.엀();
-			int firstRow = area.쬱(), firstColumn = area.욇(), lastRow = area.춆(), lastColumn = area.정();
-			if (!MoveArea(entry.쯸() == entry.첿() ? entry.쯸() : null, area.첿(), ref firstRow, area.읎(), ref firstColumn, area.칍(), ref lastRow, area.죜(), ref lastColumn))
+			ExternSheetEntry entry = area.GetExternalSheet();
+			int firstRow = area.GetFirstRow(), firstColumn = area.GetFirstColumn(), lastRow = area.GetLastRow(), lastColumn = area.GetLastColumn();
+			if (!MoveArea(entry.GetFirstWorksheet() == entry.GetLastWorksheet() ? entry.GetFirstWorksheet() : null, area.IsFirstRowRelative(), ref firstRow, area.IsFirstColumnRelative(), ref firstColumn, area.IsLastRowRelative(), ref lastRow, area.IsLastColumnRelative(), ref lastColumn))
 			{
-				return 쓹(new NumericLiteralNode(Formula2.GetBaseHashCode((儍.쀉)61, area.GetCategory()), entry));
+				return Intern(new NumericLiteralNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)61, area.GetCategory()), entry));
 			}
-			if (firstRow == area.쬱() && firstColumn == area.욇() && lastRow == area.춆() && lastColumn == area.정())
+			if (firstRow == area.GetFirstRow() && firstColumn == area.GetFirstColumn() && lastRow == area.GetLastRow() && lastColumn == area.GetLastColumn())
 			{
 				return area;
 			}
-			return 쓹(얱().CreateExternalAreaReference(area.턁(), entry, firstRow, area.첿(), firstColumn, area.읎(), lastRow, area.칍(), lastColumn, area.죜(), djb));
+			return Intern(GetTargetEngine().CreateExternalAreaReference(area.GetCode(), entry, firstRow, area.IsFirstRowRelative(), firstColumn, area.IsFirstColumnRelative(), lastRow, area.IsLastRowRelative(), lastColumn, area.IsLastColumnRelative(), djb));
 		}
 
 		/// <summary>
@@ -258,22 +258,22 @@ internal partial class 壔
 		/// </summary>
 		private bool MoveArea(Worksheet target, bool firstRowRelative, ref int firstRow, bool firstColumnRelative, ref int firstColumn, bool lastRowRelative, ref int lastRow, bool lastColumnRelative, ref int lastColumn)
 		{
-			GridRect rect = new GridRect(firstRowRelative ? (firstRow + cellRow) & 1048575 : firstRow, firstColumnRelative ? (firstColumn + cellColumn) & 16383 : firstColumn, lastRowRelative ? (lastRow + cellRow) & 1048575 : lastRow, lastColumnRelative ? (lastColumn + cellColumn) & 16383 : lastColumn);
-			if (target == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			GridRect rect = new GridRect(firstRowRelative ? (firstRow + cellRow) & MaxRow : firstRow, firstColumnRelative ? (firstColumn + cellColumn) & MaxColumn : firstColumn, lastRowRelative ? (lastRow + cellRow) & MaxRow : lastRow, lastColumnRelative ? (lastColumn + cellColumn) & MaxColumn : lastColumn);
+			if (target == sheet && MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
 				return false;
 			}
-			firstRow = firstRowRelative ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
-			firstColumn = firstColumnRelative ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
-			lastRow = lastRowRelative ? (rect.MaxRow - newRow) & 1048575 : rect.MaxRow;
-			lastColumn = lastColumnRelative ? (rect.MaxColumn - newColumn) & 16383 : rect.MaxColumn;
+			firstRow = firstRowRelative ? (rect.MinRow - newRow) & MaxRow : rect.MinRow;
+			firstColumn = firstColumnRelative ? (rect.MinColumn - newColumn) & MaxColumn : rect.MinColumn;
+			lastRow = lastRowRelative ? (rect.MaxRow - newRow) & MaxRow : rect.MaxRow;
+			lastColumn = lastColumnRelative ? (rect.MaxColumn - newColumn) & MaxColumn : rect.MaxColumn;
 			return true;
 		}
 
 		/// <summary>Moves a rectangle with the cells; false when the move does not touch it.</summary>
-		internal bool 뽔(ref GridRect rect)
+		internal bool MoveRect(ref GridRect rect)
 		{
-			return 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped);
+			return MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped);
 		}
 
 		/// <summary>
@@ -282,7 +282,7 @@ internal partial class 壔
 		/// border (the out flag says so); a move on both axes moves the rectangle only when it lies
 		/// wholly in the area. False when the rectangle is not touched.
 		/// </summary>
-		internal bool 뽔(ref GridRect rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped)
+		internal bool MoveRect(ref GridRect rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped)
 		{
 			topClipped = leftClipped = bottomClipped = rightClipped = false;
 			if (rowOffset != 0 && columnOffset != 0)

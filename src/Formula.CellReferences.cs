@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A reference to one cell of a sheet of this workbook (CalcEngine.CreateReference): a relative
@@ -19,7 +19,7 @@ internal partial class 壔
 
 		private readonly bool option;
 
-		internal SheetCellReference(儍.쀉 kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal SheetCellReference(FormulaTokens.FormulaTokenCode kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 			: base(kind, 0, 0)
 		{
 			this.sheet = sheet;
@@ -30,12 +30,12 @@ internal partial class 壔
 			this.option = option;
 		}
 
-		internal override bool 퉫() => rowRelative || columnRelative;
+		internal override bool HasRelativeReferences() => rowRelative || columnRelative;
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			SheetCellReference cell = other as SheetCellReference;
-			return cell != null && cell.GetType() == GetType() && cell.턁() == 턁() && cell.sheet == sheet && cell.row == row && cell.column == column && cell.rowRelative == rowRelative && cell.columnRelative == columnRelative && cell.option == option;
+			return cell != null && cell.GetType() == GetType() && cell.GetCode() == GetCode() && cell.sheet == sheet && cell.row == row && cell.column == column && cell.rowRelative == rowRelative && cell.columnRelative == columnRelative && cell.option == option;
 		}
 
 		/// <summary>
@@ -44,7 +44,7 @@ internal partial class 壔
 		/// reference, callers that want a value turn it into its value (凇.쟐, or the To* readers of
 		/// 匬, which do so themselves). No sheet: the error in the state.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			Worksheet cells = GetSheet(ref state);
 			if (cells == null)
@@ -81,7 +81,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The cell's value itself (CellColumn.CopyValueTo); a cell past the sheet's columns is empty.</summary>
-		private void ReadValue(ref CalcEngine.CalcContext state, 凇 target)
+		private void ReadValue(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			Worksheet cells = GetSheet(ref state);
 			if (cells == null)
@@ -113,21 +113,21 @@ internal partial class 壔
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			ReadValue(ref state, value);
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				function.PostProcess(ref state, value.GetNumber());
 				break;
-			case 匱.셳:
-				function.AddBool(ref state, value.줺());
+			case FormulaValueKind.Logical:
+				function.AddBool(ref state, value.GetBool());
 				break;
-			case 匱.숨:
-				state.Error = value.큌();
+			case FormulaValueKind.Error:
+				state.Error = value.GetErrorCode();
 				break;
-			case 匱.뽔:
+			case FormulaValueKind.Empty:
 				break;
 			default:
 				function.PostProcess(ref state);
@@ -141,14 +141,14 @@ internal partial class 壔
 		/// the target sheet where this names the source one (䶄.瀆); one through a sheet entry maps
 		/// the entry too (䶄.烍).
 		/// </summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			丹 move = context as 丹;
+			CellMoveChange move = context as CellMoveChange;
 			if (move != null)
 			{
 				return move.MoveCell(this, sheet, row, rowRelative, column, columnRelative, option);
 			}
-			䶄 copy = context as 䶄;
+			CopyContext copy = context as CopyContext;
 			if (copy == null)
 			{
 				return this;
@@ -156,20 +156,20 @@ internal partial class 壔
 			ExternalReference external = this as ExternalReference;
 			if (external != null)
 			{
-				return copy.烍(external, row, rowRelative, column, columnRelative, option);
+				return copy.CopyExternalCellReference(external, row, rowRelative, column, columnRelative, option);
 			}
-			return copy.瀆(this, sheet, row, rowRelative, column, columnRelative, option);
+			return copy.CopyCellReference(this, sheet, row, rowRelative, column, columnRelative, option);
 		}
 
 		/// <summary>A reference holds its sheet and cell itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
 
 	internal sealed class SheetReference : SheetCellReference
 	{
-		internal SheetReference(儍.쀉 kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal SheetReference(FormulaTokens.FormulaTokenCode kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 			: base(kind, sheet, row, rowRelative, column, columnRelative, option)
 		{
 		}
@@ -179,7 +179,7 @@ internal partial class 壔
 	internal sealed class SheetReferenceValue : SheetCellReference
 	{
 		internal SheetReferenceValue(Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
-			: base(儍.쀉.RefV, sheet, row, rowRelative, column, columnRelative, option)
+			: base(FormulaTokens.FormulaTokenCode.RefV, sheet, row, rowRelative, column, columnRelative, option)
 		{
 		}
 	}
@@ -187,7 +187,7 @@ internal partial class 壔
 	/// <summary>A reference whose row and column are both relative.</summary>
 	internal sealed class SheetRelativeReference : SheetCellReference
 	{
-		internal SheetRelativeReference(儍.쀉 kind, Worksheet sheet, int row, int column, bool option)
+		internal SheetRelativeReference(FormulaTokens.FormulaTokenCode kind, Worksheet sheet, int row, int column, bool option)
 			: base(kind, sheet, row, true, column, true, option)
 		{
 		}
@@ -197,7 +197,7 @@ internal partial class 壔
 	internal sealed class SheetRelativeReferenceValue : SheetCellReference
 	{
 		internal SheetRelativeReferenceValue(Worksheet sheet, int row, int column, bool option)
-			: base(儍.쀉.RefV, sheet, row, true, column, true, option)
+			: base(FormulaTokens.FormulaTokenCode.RefV, sheet, row, true, column, true, option)
 		{
 		}
 	}
@@ -208,7 +208,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class CellReference : SheetCellReference
 	{
-		internal CellReference(儍.쀉 kind, int row, bool rowRelative, int column, bool columnRelative)
+		internal CellReference(FormulaTokens.FormulaTokenCode kind, int row, bool rowRelative, int column, bool columnRelative)
 			: base(kind, null, row, rowRelative, column, columnRelative, false)
 		{
 		}
@@ -218,7 +218,7 @@ internal partial class 壔
 	internal sealed class CellReferenceValue : SheetCellReference
 	{
 		internal CellReferenceValue(int row, bool rowRelative, int column, bool columnRelative)
-			: base(儍.쀉.RefV, null, row, rowRelative, column, columnRelative, false)
+			: base(FormulaTokens.FormulaTokenCode.RefV, null, row, rowRelative, column, columnRelative, false)
 		{
 		}
 	}
@@ -229,43 +229,43 @@ internal partial class 壔
 	/// </summary>
 	internal partial class ExternalReference : SheetCellReference
 	{
-		internal readonly 䰚 externalSheet;
+		internal readonly ExternSheetEntry externalSheet;
 
-		internal ExternalReference(儍.쀉 kind, 䰚 externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal ExternalReference(FormulaTokens.FormulaTokenCode kind, ExternSheetEntry externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 			: base(kind, null, row, rowRelative, column, columnRelative, option)
 		{
 			this.externalSheet = externalSheet;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((ExternalReference)other).externalSheet == externalSheet;
+			return base.BaseEquals(other) && ((ExternalReference)other).externalSheet == externalSheet;
 		}
 
 		/// <summary>The node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 				externalSheet.AddReference();
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 				externalSheet.Release();
 		}
 
 		protected override Worksheet GetSheet(ref CalcEngine.CalcContext state)
 		{
-			Worksheet first = externalSheet.쯸();
+			Worksheet first = externalSheet.GetFirstWorksheet();
 			if (first == null)
 			{
 				state.Error = SpreadsheetGear.ValueError.Ref;
 				return null;
 			}
-			if (first != externalSheet.첿())
+			if (first != externalSheet.GetLastWorksheet())
 			{
 				state.Error = SpreadsheetGear.ValueError.Value;
 				return null;
@@ -275,14 +275,14 @@ internal partial class 壔
 
 		/// <summary>
 		/// A sheet of a closed book (no live sheet, GetSheet's #REF!) gives the cell of the values
-		/// that its link has cached (AreaEndPtg.읎(), as 宨 reads them); else as any sheet's cell.
+		/// that its link has cached (AreaEndPtg.GetValues(), as 宨 reads them); else as any sheet's cell.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
-			AreaReferencePtg.AreaEndPtg entry = externalSheet.쩪();
-			if (entry != null && entry == externalSheet.쬱() && entry.셳() == null && entry.읎() != null)
+			AreaReferencePtg.AreaEndPtg entry = externalSheet.GetFirstSheet();
+			if (entry != null && entry == externalSheet.GetLastSheet() && entry.GetWorksheet() == null && entry.GetValues() != null)
 			{
-				target.SetReference(entry.읎(), PlacedRow(ref state), PlacedColumn(ref state));
+				target.SetReference(entry.GetValues(), PlacedRow(ref state), PlacedColumn(ref state));
 				return;
 			}
 			base.Calc(ref state, target);
@@ -291,7 +291,7 @@ internal partial class 壔
 		/// <summary>The cell, placed as in Calc, is kept in its link's snapshot (䰚.쐲(ref ctx, row, column)).</summary>
 		internal override void KeepLinkValues(ref CalcEngine.CalcContext state)
 		{
-			externalSheet.쐲(ref state, PlacedRow(ref state), PlacedColumn(ref state));
+			externalSheet.KeepLinkValueAt(ref state, PlacedRow(ref state), PlacedColumn(ref state));
 		}
 
 		/// <summary>
@@ -302,15 +302,15 @@ internal partial class 壔
 		{
 			state.StartRow = state.EndRow = PlacedRow(ref state);
 			state.StartCol = state.EndCol = PlacedColumn(ref state);
-			externalSheet.쐲(ref state);
+			externalSheet.CollectValues(ref state);
 		}
 	}
 
 	/// <summary>The value form (Ref3dV) of ExternalReference.</summary>
 	internal sealed class ExternalReferenceValue : ExternalReference
 	{
-		internal ExternalReferenceValue(䰚 externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
-			: base(儍.쀉.Ref3dV, externalSheet, row, rowRelative, column, columnRelative, option)
+		internal ExternalReferenceValue(ExternSheetEntry externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+			: base(FormulaTokens.FormulaTokenCode.Ref3dV, externalSheet, row, rowRelative, column, columnRelative, option)
 		{
 		}
 	}

@@ -1,10 +1,10 @@
 using SpreadsheetGear;
 
-// The statistical functions of the readable Functions.2.cs that V1's function factory (Calculation.cs) does
+// The statistical functions of the readable Formula.RankAndTestFunctions.cs that V1's function factory (Calculation.cs) does
 // not name (Z.TEST's statistic, MODE.MULT, the PERCENTILE/QUARTILE .INC/.EXC variants), moved here: functions
 // made by name (AddInFunctionCall.Create). The readable QuartileFunction (plain QUARTILE, whose node V1's
 // factory makes as RankedStatisticFunction) stays out.
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// Z.TEST: the standard normal distribution of the one-sample statistic sqrt(n)*(x - mean)/sigma
@@ -13,7 +13,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class TStatisticFunction : CustomFunctionCall
 	{
-		internal TStatisticFunction(CalcEngine A_0, 儍.쀉 A_1, Formula2[] A_2, Formula2 A_3) : base(A_0, A_1, A_2, A_3)
+		internal TStatisticFunction(CalcEngine A_0, FormulaTokens.FormulaTokenCode A_1, Formula2[] A_2, Formula2 A_3) : base(A_0, A_1, A_2, A_3)
 		{
 		}
 		/// <summary>
@@ -58,13 +58,13 @@ internal partial class 壔
 			}
 			A_0.Stats.EvaluateSum2 += A_0.Stats.EvaluateSum * A_0.Stats.EvaluateSum;
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			dji[0].Calc(ref A_0, A_1);
 			A_0.PushSlot();
-			凇 value = A_0.ActiveSegment;
+			FormulaResult value = A_0.ActiveSegment;
 			dji[1].Calc(ref A_0, value);
-			凇 a_ = null;
+			FormulaResult a_ = null;
 			if (this.ChildCount() == 3)
 			{
 				A_0.PushSlot();
@@ -75,11 +75,11 @@ internal partial class 壔
 			// Pops the scratch values pushed for the second and optional third arguments.
 			A_0.PopSlots(this.ChildCount() - 1);
 		}
-		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 匬 A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, CalcValue A_2)
 		{
 			this.Process(ref A_0, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_1 + 2] : null, A_2);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			// The slow path is needed only when some argument can yield an array or a jump is in
 			// progress. Otherwise it is a plain scalar Calc.
@@ -88,7 +88,7 @@ internal partial class 壔
 				bool wasJumping = A_0.IsJumping();
 				int calcStackIndex = A_0.SegmentIndex;
 				A_0.PushSlot();
-				凇 a_ = A_0.ActiveSegment;
+				FormulaResult a_ = A_0.ActiveSegment;
 				dji[0].Calc(ref A_0, a_);
 				// An error or early result from the first argument short-circuits before any other
 				// argument is evaluated.
@@ -100,7 +100,7 @@ internal partial class 壔
 					return;
 				}
 				A_0.PushSlot();
-				凇 a_2 = A_0.ActiveSegment;
+				FormulaResult a_2 = A_0.ActiveSegment;
 				Formula2 function = dji[1];
 				if (function.NeedsArrayCalc())
 				{
@@ -114,7 +114,7 @@ internal partial class 壔
 				if (this.ChildCount() == 3)
 				{
 					A_0.PushSlot();
-					凇 a_3 = A_0.ActiveSegment;
+					FormulaResult a_3 = A_0.ActiveSegment;
 					function = dji[2];
 					if (function.NeedsArrayCalc())
 					{
@@ -159,7 +159,7 @@ internal partial class 壔
 		{
 			return A_0 == 0;
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, 凇 A_3, 匬 A_4)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaResult A_1, FormulaResult A_2, FormulaResult A_3, CalcValue A_4)
 		{
 			Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
@@ -216,7 +216,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class ModeListFunction : CustomFunctionCall
 	{
-		internal ModeListFunction(CalcEngine A_0, 儍.쀉 A_1, Formula2[] A_2, Formula2 A_3) : base(A_0, A_1, A_2, A_3)
+		internal ModeListFunction(CalcEngine A_0, FormulaTokens.FormulaTokenCode A_1, Formula2[] A_2, Formula2 A_3) : base(A_0, A_1, A_2, A_3)
 		{
 		}
 		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
@@ -227,11 +227,11 @@ internal partial class 壔
 		{
 			this.PostProcess(ref A_0, 0.0);
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			this.Process(ref A_0, false, A_1);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			this.Process(ref A_0, true, A_1);
 		}
@@ -249,7 +249,7 @@ internal partial class 壔
 				A_0.Stats.CurrentFunction = this;
 				A_0.Stats.EvaluateCount = 0;
 				this.EvaluateJumpArguments(ref A_0, 1);
-				凇 value = A_0.ActiveSegment;
+				FormulaResult value = A_0.ActiveSegment;
 				this.Process(ref A_0, evaluations, value);
 				A_0.Stats.EvaluateCount = evaluateCount;
 				A_0.Stats.SetFrequencyCount(frequencyCount);
@@ -259,7 +259,7 @@ internal partial class 壔
 				A_0.Stats.EndScope();
 			}
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, bool A_1, 凇 A_2)
+		private void Process(ref CalcEngine.CalcContext A_0, bool A_1, FormulaResult A_2)
 		{
 			A_0.Stats.BeginScope();
 			Formula2 previousFunction = A_0.Stats.CurrentFunction;
@@ -293,7 +293,7 @@ internal partial class 壔
 		/// First pass finds the top frequency and how many entries share it. A new maximum resets
 		/// the tie count to 1. If no value occurs twice, the result is #N/A.
 		/// </summary>
-		private void Process(ref CalcEngine.CalcContext A_0, int A_1, 凇 A_2)
+		private void Process(ref CalcEngine.CalcContext A_0, int A_1, FormulaResult A_2)
 		{
 			int evaluateCount = A_0.Stats.EvaluateCount;
 			int num = -1;
@@ -319,13 +319,13 @@ internal partial class 壔
 			{
 				// The output column has exactly num3 rows, filled in the order the values were
 				// collected.
-				剼 values = A_2.삾(num3, 1);
+				ValueTable values = A_2.CreateArray(num3, 1);
 				int num6 = 0;
 				for (int j = 0; j < evaluateCount; j++)
 				{
 					if (flags[num4 + j] == num2)
 					{
-						values.뽔(values.삾(num6++, 0)).SetValue(A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + j]);
+						values.GetItem(values.GetIndex(num6++, 0)).SetValue(A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + j]);
 					}
 				}
 				return;
@@ -342,7 +342,7 @@ internal partial class 壔
 	internal sealed class PercentileFunction : CustomFunctionCall
 	{
 		private int variantCode;
-		internal PercentileFunction(CalcEngine A_0, 儍.쀉 A_1, Formula2[] A_2, Formula2 A_3, int A_4) : base(A_0, A_1, A_2, A_3)
+		internal PercentileFunction(CalcEngine A_0, FormulaTokens.FormulaTokenCode A_1, Formula2[] A_2, Formula2 A_3, int A_4) : base(A_0, A_1, A_2, A_3)
 		{
 			this.variantCode = A_4;
 		}
@@ -362,20 +362,20 @@ internal partial class 壔
 		{
 			A_0.Stats.NextStatistical();
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			dji[0].Calc(ref A_0, A_1);
 			A_0.PushSlot();
-			凇 value = A_0.ActiveSegment;
+			FormulaResult value = A_0.ActiveSegment;
 			dji[1].Calc(ref A_0, value);
 			this.Process(ref A_0, A_1, value, A_1);
 			A_0.PopSlot();
 		}
-		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 匬 A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, CalcValue A_2)
 		{
 			this.Process(ref A_0, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], A_2);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaResult A_1)
 		{
 			this.Process(ref A_0, A_1, dji[0], dji[1]);
 		}
@@ -383,7 +383,7 @@ internal partial class 壔
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
-				凇 value = A_0.ActiveSegment;
+				FormulaResult value = A_0.ActiveSegment;
 				this.Process(ref A_0, value, A_0.SegmentArray[A_0.SegmentIndex + 1], value);
 			}
 		}
@@ -397,15 +397,15 @@ internal partial class 壔
 		/// CalcArray spreads): the values, then the fraction evaluated for an array; a fraction that
 		/// is an array spreads the function over its items, else the one percentile.
 		/// </summary>
-		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, Formula2 A_2, Formula2 A_3)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaResult A_1, Formula2 A_2, Formula2 A_3)
 		{
 			bool wasJumping = A_0.IsJumping();
 			int calcStackIndex = A_0.SegmentIndex;
 			A_0.PushSlot();
-			凇 list = A_0.ActiveSegment;
+			FormulaResult list = A_0.ActiveSegment;
 			A_2.Calc(ref A_0, list);
 			A_0.PushSlot();
-			凇 fraction = A_0.ActiveSegment;
+			FormulaResult fraction = A_0.ActiveSegment;
 			if (A_3.NeedsArrayCalc())
 			{
 				A_3.CalcArray(ref A_0, fraction);
@@ -421,7 +421,7 @@ internal partial class 壔
 			}
 			else
 			{
-				this.Process(ref A_0, list, fraction, (匬)A_1);
+				this.Process(ref A_0, list, fraction, (CalcValue)A_1);
 			}
 			A_0.PopSlots(A_0.SegmentIndex - calcStackIndex);
 			A_0.RestoreIsJumping(wasJumping);
@@ -430,7 +430,7 @@ internal partial class 壔
 		/// Sorts the values it collected (from the evaluation stack's height at entry) and reads
 		/// them by position for the percentile lookup and the interpolation.
 		/// </summary>
-		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, 匬 A_3)
+		private void Process(ref CalcEngine.CalcContext A_0, FormulaResult A_1, FormulaResult A_2, CalcValue A_3)
 		{
 			if (A_0.HasError)
 			{

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// What a comparison operator makes of the order of its operands (CalcEngine.CreateOperation's
@@ -62,12 +62,12 @@ internal partial class 壔
 
 		protected readonly double constant;
 
-		internal Operation(儍.쀉 kind, Formula2 left, Formula2 right)
+		internal Operation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right)
 			: this(kind, left, right, false, false, 0.0)
 		{
 		}
 
-		protected Operation(儍.쀉 kind, Formula2 left, Formula2 right, bool folded, bool constantLeft, double constant)
+		protected Operation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right, bool folded, bool constantLeft, double constant)
 			: base(kind, 0, left, right)
 		{
 			this.folded = folded;
@@ -75,13 +75,13 @@ internal partial class 壔
 			this.constant = constant;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			Operation<TOperator> node = other as Operation<TOperator>;
-			return node != null && node.GetType() == GetType() && node.턁() == 턁() && node.left == left && node.right == right && node.constant == constant;
+			return node != null && node.GetType() == GetType() && node.GetCode() == GetCode() && node.left == left && node.right == right && node.constant == constant;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = Evaluate(ref state, left, folded && constantLeft);
@@ -101,35 +101,35 @@ internal partial class 壔
 		}
 
 		/// <summary>The comparison of the operands' values in the slots index and index + 1.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			凇 a = state.SegmentArray[index];
-			凇 b = state.SegmentArray[index + 1];
+			FormulaResult a = state.SegmentArray[index];
+			FormulaResult b = state.SegmentArray[index + 1];
 			// A reference (a cell or an area) is compared through its value.
-			a.쟐(ref state);
-			b.쟐(ref state);
+			a.ResolveToSingleValue(ref state);
+			b.ResolveToSingleValue(ref state);
 			if (a.IsError() || b.IsError())
 			{
-				state.Error = a.IsError() ? a.큌() : b.큌();
+				state.Error = a.IsError() ? a.GetErrorCode() : b.GetErrorCode();
 				result.SetErrorFrom(ref state);
 				return;
 			}
 			result.SetValue(TOperator.Test(Order(ref state, a, b)));
 		}
 
-		private static int Order(ref CalcEngine.CalcContext state, 凇 a, 凇 b)
+		private static int Order(ref CalcEngine.CalcContext state, FormulaResult a, FormulaResult b)
 		{
-			匱 kindA = a.GetKind();
-			匱 kindB = b.GetKind();
-			if (kindA == 匱.뽔 && kindB == 匱.뽔)
+			FormulaValueKind kindA = a.GetKind();
+			FormulaValueKind kindB = b.GetKind();
+			if (kindA == FormulaValueKind.Empty && kindB == FormulaValueKind.Empty)
 			{
 				return 0;
 			}
-			if (kindA == 匱.뽔)
+			if (kindA == FormulaValueKind.Empty)
 			{
 				kindA = kindB;
 			}
-			else if (kindB == 匱.뽔)
+			else if (kindB == FormulaValueKind.Empty)
 			{
 				kindB = kindA;
 			}
@@ -139,10 +139,10 @@ internal partial class 壔
 			}
 			switch (kindA)
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				return a.IsEmpty() ? 0.0.CompareTo(b.GetNumber()) : b.IsEmpty() ? a.GetNumber().CompareTo(0.0) : a.GetNumber().CompareTo(b.GetNumber());
-			case 匱.셳:
-				return (a.IsEmpty() ? false : a.줺()).CompareTo(b.IsEmpty() ? false : b.줺());
+			case FormulaValueKind.Logical:
+				return (a.IsEmpty() ? false : a.GetBool()).CompareTo(b.IsEmpty() ? false : b.GetBool());
 			default:
 				{
 					string textA = a.IsEmpty() ? string.Empty : a.GetText().ToString();
@@ -152,59 +152,59 @@ internal partial class 壔
 			}
 		}
 
-		private static int Rank(匱 kind)
+		private static int Rank(FormulaValueKind kind)
 		{
-			return kind == 匱.쀉 ? 0 : kind == 匱.셳 ? 2 : 1;
+			return kind == FormulaValueKind.Number ? 0 : kind == FormulaValueKind.Logical ? 2 : 1;
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mappedLeft = left;
 			Formula2 mappedRight = right;
-			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			if (!context.CloneBoth(ref mappedLeft, ref mappedRight))
 			{
 				return this;
 			}
-			return context.쓹(Create(mappedLeft, mappedRight));
+			return context.Intern(Create(mappedLeft, mappedRight));
 		}
 
 		protected virtual Formula2 Create(Formula2 l, Formula2 r)
 		{
-			return new Operation<TOperator>(턁(), l, r);
+			return new Operation<TOperator>(GetCode(), l, r);
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			left.浕(owner);
-			right.浕(owner);
+			left.Rebind(owner);
+			right.Rebind(owner);
 		}
 	}
 
 	/// <summary>A comparison with 0 as the right operand, folded in.</summary>
 	internal sealed class FoldedOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
-		internal FoldedOperation(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, left, right, true, false, 0.0) { }
-		protected override Formula2 Create(Formula2 l, Formula2 r) { return new FoldedOperation<TOperator>(턁(), l, r); }
+		internal FoldedOperation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right) : base(kind, left, right, true, false, 0.0) { }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new FoldedOperation<TOperator>(GetCode(), l, r); }
 	}
 
 	/// <summary>A comparison with a number other than 0 as the right operand, folded in.</summary>
 	internal sealed class ConstantOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
-		internal ConstantOperation(儍.쀉 kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, false, constant) { }
-		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ConstantOperation<TOperator>(턁(), l, r, constant); }
+		internal ConstantOperation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, false, constant) { }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ConstantOperation<TOperator>(GetCode(), l, r, constant); }
 	}
 
 	/// <summary>A comparison with 0 as the left operand, folded in.</summary>
 	internal sealed class ReversedOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
-		internal ReversedOperation(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, left, right, true, true, 0.0) { }
-		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedOperation<TOperator>(턁(), l, r); }
+		internal ReversedOperation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right) : base(kind, left, right, true, true, 0.0) { }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedOperation<TOperator>(GetCode(), l, r); }
 	}
 
 	/// <summary>A comparison with a number other than 0 as the left operand, folded in.</summary>
 	internal sealed class ReversedConstantOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
 	{
-		internal ReversedConstantOperation(儍.쀉 kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, true, constant) { }
-		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedConstantOperation<TOperator>(턁(), l, r, constant); }
+		internal ReversedConstantOperation(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, true, constant) { }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedConstantOperation<TOperator>(GetCode(), l, r, constant); }
 	}
 }

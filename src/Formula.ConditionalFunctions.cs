@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// SUMIF (345) and COUNTIF (346): the cells of range that meet the criterion, summed from the
@@ -12,9 +12,9 @@ internal partial class 壔
 	/// none matches empty cells. An error in a summed cell is the result. The ranges are taken
 	/// whole; the function is spread over an array of criteria.
 	/// </summary>
-	internal sealed class ConditionalAggregateFunction : 櫅
+	internal sealed class ConditionalAggregateFunction : VariableArgumentFunction
 	{
-		internal ConditionalAggregateFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal ConditionalAggregateFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}
@@ -28,38 +28,38 @@ internal partial class 壔
 		/// The arguments in slots as for the array form: a criterion's error is kept there as the value
 		/// the cells compare with, and an array of criteria is spread over (CalcFromStack for each place's criterion).
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
 		/// <summary>The item form: the range, the criterion and the sum range in the slots from index on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			凇 range = state.SegmentArray[index];
-			凇 criterion = state.SegmentArray[index + 1];
-			criterion.쟐(ref state);
+			FormulaResult range = state.SegmentArray[index];
+			FormulaResult criterion = state.SegmentArray[index + 1];
+			criterion.ResolveToSingleValue(ref state);
 			if (criterion.IsError())
 			{
 				// An error criterion is a value the cells compare with, not the result.
 				state.ResetStatus();
 			}
-			凇 sumRange = range;
-			bool summing = 蓩() == 345;
+			FormulaResult sumRange = range;
+			bool summing = GetFunctionNumber() == 345;
 			int rows = 1;
 			int columns = 1;
-			range.뽔(ref rows, ref columns);
+			range.GetSize(ref rows, ref columns);
 			if (summing && ChildCount() > 2)
 			{
 				sumRange = state.SegmentArray[index + 2];
 				if (sumRange.IsReference())
 				{
 					GridRect area = new GridRect(sumRange.drf, sumRange.drb, sumRange.drf + rows - 1, sumRange.drb + columns - 1);
-					sumRange.SetReference(sumRange.퉫(), ref area);
+					sumRange.SetReference(sumRange.GetCells(), ref area);
 				}
 			}
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			double total = 0.0;
 			int count = 0;
 			if (state.IsSuccess())
@@ -67,7 +67,7 @@ internal partial class 壔
 				Criterion test = new Criterion(ref state, criterion);
 				int sumRows = 1;
 				int sumColumns = 1;
-				sumRange.뽔(ref sumRows, ref sumColumns);
+				sumRange.GetSize(ref sumRows, ref sumColumns);
 				for (int column = 0; column < columns && state.IsSuccess(); column++)
 				{
 					// Rows past the last used cell of both columns are empty: they are counted at once.
@@ -82,7 +82,7 @@ internal partial class 壔
 					}
 					for (int row = 0; row < used && state.IsSuccess(); row++)
 					{
-						range.쀉(ref state, row, column, item);
+						range.GetItem(ref state, row, column, item);
 						if (item.IsError())
 						{
 							// An error read from the range is a value the criterion compares, not the result.
@@ -95,12 +95,12 @@ internal partial class 壔
 						count++;
 						if (summing && row < sumRows && column < sumColumns)
 						{
-							sumRange.쀉(ref state, row, column, item);
+							sumRange.GetItem(ref state, row, column, item);
 							if (item.IsError())
 							{
-								state.Error = item.큌();
+								state.Error = item.GetErrorCode();
 							}
-							else if (item.쵸())
+							else if (item.IsNumberValue())
 							{
 								total += item.GetNumber();
 							}
@@ -118,13 +118,13 @@ internal partial class 壔
 		}
 
 		/// <summary>How many rows of a column of the value can hold something: a reference ends at its sheet's last used row.</summary>
-		internal static int UsedRows(凇 value, int column, int rows)
+		internal static int UsedRows(FormulaResult value, int column, int rows)
 		{
-			if (!value.IsReference() || value.퉫() == null)
+			if (!value.IsReference() || value.GetCells() == null)
 			{
 				return rows;
 			}
-			Worksheet sheet = value.퉫().cke;
+			Worksheet sheet = value.GetCells().cke;
 			int index = value.drb + column;
 			int limit = index < sheet.ckf.Length ? sheet.ckf[index].GetRowLimit() : 0;
 			return System.Math.Max(0, System.Math.Min(rows, limit - value.drf));
@@ -136,7 +136,7 @@ internal partial class 壔
 			/// <summary>0 =, 1 &lt;&gt;, 2 &lt;, 3 &lt;=, 4 &gt;, 5 &gt;=.</summary>
 			private int operation;
 
-			private 匱 kind;
+			private FormulaValueKind kind;
 
 			private double number;
 
@@ -146,7 +146,7 @@ internal partial class 壔
 
 			private EscapedNameBuffer text;
 
-			private 霌.ArgFlags flags;
+			private WorkbookCulture.ArgFlags flags;
 
 			/// <summary>An empty criterion text with no operator, or with "=": empty cells match too.</summary>
 			private bool matchesEmpty;
@@ -154,33 +154,33 @@ internal partial class 壔
 			/// <summary>The criterion "=": only cells with nothing in them match, not empty texts.</summary>
 			private bool strictEmpty;
 
-			internal Criterion(ref CalcEngine.CalcContext state, 凇 criterion)
+			internal Criterion(ref CalcEngine.CalcContext state, FormulaResult criterion)
 			{
 				this = default(Criterion);
 				kind = criterion.GetKind();
 				switch (kind)
 				{
-				case 匱.쀉:
+				case FormulaValueKind.Number:
 					number = criterion.GetNumber();
 					return;
-				case 匱.셳:
-					logical = criterion.줺();
+				case FormulaValueKind.Logical:
+					logical = criterion.GetBool();
 					return;
-				case 匱.숨:
-					error = criterion.큌();
+				case FormulaValueKind.Error:
+					error = criterion.GetErrorCode();
 					return;
-				case 匱.삾:
+				case FormulaValueKind.Text:
 					break;
 				default:
-					kind = 匱.삾;
+					kind = FormulaValueKind.Text;
 					matchesEmpty = true;
 					return;
 				}
 				EscapedNameBuffer source = criterion.dnp;
-				int length = source.찎();
+				int length = source.CharCount();
 				int skip = 0;
-				char first = length > 0 ? source.짯(0) : '\0';
-				char second = length > 1 ? source.짯(1) : '\0';
+				char first = length > 0 ? source.GetChar(0) : '\0';
+				char second = length > 1 ? source.GetChar(1) : '\0';
 				if (first == '<' && second == '>')
 				{
 					operation = 1;
@@ -197,8 +197,8 @@ internal partial class 壔
 					skip = 1;
 				}
 				text = default(EscapedNameBuffer);
-				text.쀉(source.컢(), 1 + skip, length - skip);
-				if (text.찎() == 0)
+				text.AppendText(source.GetCharArray(), 1 + skip, length - skip);
+				if (text.CharCount() == 0)
 				{
 					matchesEmpty = operation == 0;
 					strictEmpty = skip == 1;
@@ -209,34 +209,34 @@ internal partial class 壔
 				reader.TrimEnd();
 				if (reader.ParseNumber(ref value, false, false) != TextCursor.NumberFlags.Invalid)
 				{
-					kind = 匱.쀉;
+					kind = FormulaValueKind.Number;
 					number = value;
 					return;
 				}
-				if (state.DefaultContext.뽔(ref text, "TRUE") || state.DefaultContext.뽔(ref text, "FALSE"))
+				if (state.DefaultContext.EqualsIgnoreCase(ref text, "TRUE") || state.DefaultContext.EqualsIgnoreCase(ref text, "FALSE"))
 				{
-					kind = 匱.셳;
-					logical = state.DefaultContext.뽔(ref text, "TRUE");
+					kind = FormulaValueKind.Logical;
+					logical = state.DefaultContext.EqualsIgnoreCase(ref text, "TRUE");
 					return;
 				}
 				if (reader.TryParseError(out error) && reader.IsAtEndAfterSpaces())
 				{
-					kind = 匱.숨;
+					kind = FormulaValueKind.Error;
 					return;
 				}
-				霌.뽔(ref text, ref flags);
+				WorkbookCulture.PrepareCriterion(ref text, ref flags);
 			}
 
-			internal bool Matches(ref CalcEngine.CalcContext state, 匬 item)
+			internal bool Matches(ref CalcEngine.CalcContext state, CalcValue item)
 			{
-				匱 itemKind = item.GetKind();
+				FormulaValueKind itemKind = item.GetKind();
 				int comparison;
-				if (itemKind == 匱.뽔 || (itemKind == 匱.삾 && item.dnp.찎() == 0))
+				if (itemKind == FormulaValueKind.Empty || (itemKind == FormulaValueKind.Text && item.dnp.CharCount() == 0))
 				{
-					if (kind == 匱.삾 && text.찎() == 0)
+					if (kind == FormulaValueKind.Text && text.CharCount() == 0)
 					{
 						// "" and "=" take empty cells (only "" takes empty texts too); "<>" takes the others.
-						return matchesEmpty && (!strictEmpty || itemKind == 匱.뽔);
+						return matchesEmpty && (!strictEmpty || itemKind == FormulaValueKind.Empty);
 					}
 					return operation == 1;
 				}
@@ -246,22 +246,22 @@ internal partial class 壔
 				}
 				switch (kind)
 				{
-				case 匱.쀉:
+				case FormulaValueKind.Number:
 					comparison = item.GetNumber().CompareTo(number);
 					break;
-				case 匱.셳:
-					comparison = item.줺() == logical ? 0 : (item.줺() ? 1 : -1);
+				case FormulaValueKind.Logical:
+					comparison = item.GetBool() == logical ? 0 : (item.GetBool() ? 1 : -1);
 					break;
-				case 匱.숨:
-					comparison = item.큌() == error ? 0 : 1;
+				case FormulaValueKind.Error:
+					comparison = item.GetErrorCode() == error ? 0 : 1;
 					break;
 				default:
 					if (operation <= 1)
 					{
-						bool equal = 霌.뽔(flags) ? state.DefaultContext.쀉(ref text, ref item.dnp) : state.DefaultContext.뽔(ref text, ref item.dnp, flags);
+						bool equal = WorkbookCulture.IsExactMatch(flags) ? state.DefaultContext.EqualsIgnoreCase(ref text, ref item.dnp) : state.DefaultContext.MatchesCriterion(ref text, ref item.dnp, flags);
 						return equal == (operation == 0);
 					}
-					comparison = state.DefaultContext.삾(ref item.dnp, ref text);
+					comparison = state.DefaultContext.CompareIgnoreCase(ref item.dnp, ref text);
 					break;
 				}
 				switch (operation)
@@ -293,41 +293,41 @@ internal partial class 壔
 	/// numbers only, but DCOUNTA counts the non-empty ones; DGET wants exactly one row (none:
 	/// #VALUE!, more: #NUM!).
 	/// </summary>
-	internal sealed class DatabaseFunction : 櫅
+	internal sealed class DatabaseFunction : VariableArgumentFunction
 	{
-		internal DatabaseFunction(儍.쀉 kind, Formula2 database, Formula2 field, Formula2 criteria, int functionId)
+		internal DatabaseFunction(FormulaTokens.FormulaTokenCode kind, Formula2 database, Formula2 field, Formula2 criteria, int functionId)
 			: base(kind, (NodeFlags)16512, new Formula2[] { database, field, criteria }, functionId)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			state.PushSlot();
-			凇 database = state.ActiveSegment;
+			FormulaResult database = state.ActiveSegment;
 			dji[0].CalcArray(ref state, database);
 			state.PushSlot();
-			凇 criteria = state.ActiveSegment;
+			FormulaResult criteria = state.ActiveSegment;
 			dji[2].CalcArray(ref state, criteria);
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			state.PushSlot();
-			凇 other = state.ActiveSegment;
+			FormulaResult other = state.ActiveSegment;
 			int rows = 1;
 			int columns = 1;
-			database.뽔(ref rows, ref columns);
+			database.GetSize(ref rows, ref columns);
 			int criteriaRows = 1;
 			int criteriaColumns = 1;
-			criteria.뽔(ref criteriaRows, ref criteriaColumns);
+			criteria.GetSize(ref criteriaRows, ref criteriaColumns);
 			int field = -1;
 			if (state.IsSuccess())
 			{
 				dji[1].Calc(ref state, item);
-				item.쟐(ref state);
+				item.ResolveToSingleValue(ref state);
 				field = FindColumn(ref state, database, columns, item, other);
 			}
 			if (state.IsSuccess() && field < 0)
@@ -339,12 +339,12 @@ internal partial class 壔
 			ConditionalAggregateFunction.Criterion[,] tests = new ConditionalAggregateFunction.Criterion[criteriaRows, criteriaColumns];
 			for (int column = 0; column < criteriaColumns && state.IsSuccess(); column++)
 			{
-				criteria.쀉(ref state, 0, column, item);
+				criteria.GetItem(ref state, 0, column, item);
 				int target = FindColumn(ref state, database, columns, item, other);
 				for (int row = 1; row < criteriaRows; row++)
 				{
-					criteria.쀉(ref state, row, column, item);
-					bool empty = item.IsEmpty() || (item.짯() && item.dnp.찎() == 0);
+					criteria.GetItem(ref state, row, column, item);
+					bool empty = item.IsEmpty() || (item.IsTextValue() && item.dnp.CharCount() == 0);
 					tested[row, column] = empty ? -1 : target;
 					if (!empty)
 					{
@@ -352,7 +352,7 @@ internal partial class 壔
 					}
 				}
 			}
-			int id = 蓩();
+			int id = GetFunctionNumber();
 			int count = 0;
 			double sum = 0.0;
 			System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
@@ -373,15 +373,15 @@ internal partial class 壔
 					continue;
 				}
 				matches++;
-				database.쀉(ref state, row, field, item);
+				database.GetItem(ref state, row, field, item);
 				if (id == 235)
 				{
 					item.CopyTo(ref state, result);
 					continue;
 				}
-				if (id == 199 ? !item.IsEmpty() : item.쵸())
+				if (id == 199 ? !item.IsEmpty() : item.IsNumberValue())
 				{
-					double value = item.쵸() ? item.GetNumber() : 0.0;
+					double value = item.IsNumberValue() ? item.GetNumber() : 0.0;
 					count++;
 					sum += value;
 					numbers.Add(value);
@@ -445,21 +445,21 @@ internal partial class 壔
 		}
 
 		/// <summary>The database column a field or criteria label names (a label, or a number from 1 for a field), or -1.</summary>
-		private static int FindColumn(ref CalcEngine.CalcContext state, 凇 database, int columns, 凇 label, 凇 header)
+		private static int FindColumn(ref CalcEngine.CalcContext state, FormulaResult database, int columns, FormulaResult label, FormulaResult header)
 		{
-			if (label.쵸())
+			if (label.IsNumberValue())
 			{
 				int index = (int)label.GetNumber() - 1;
 				return index >= 0 && index < columns ? index : -1;
 			}
-			if (!label.짯())
+			if (!label.IsTextValue())
 			{
 				return -1;
 			}
 			for (int column = 0; column < columns; column++)
 			{
-				database.쀉(ref state, 0, column, header);
-				if (header.짯() && state.DefaultContext.쀉(ref header.dnp, ref label.dnp))
+				database.GetItem(ref state, 0, column, header);
+				if (header.IsTextValue() && state.DefaultContext.EqualsIgnoreCase(ref header.dnp, ref label.dnp))
 				{
 					return column;
 				}
@@ -468,7 +468,7 @@ internal partial class 壔
 		}
 
 		/// <summary>Whether a database row meets one of the criteria rows.</summary>
-		private static bool Matches(ref CalcEngine.CalcContext state, 凇 database, int row, 凇 criteria, int criteriaRows, int criteriaColumns, int[,] tested, ConditionalAggregateFunction.Criterion[,] tests, 凇 item)
+		private static bool Matches(ref CalcEngine.CalcContext state, FormulaResult database, int row, FormulaResult criteria, int criteriaRows, int criteriaColumns, int[,] tested, ConditionalAggregateFunction.Criterion[,] tests, FormulaResult item)
 		{
 			for (int criteriaRow = 1; criteriaRow < criteriaRows; criteriaRow++)
 			{
@@ -480,7 +480,7 @@ internal partial class 壔
 					{
 						continue;
 					}
-					database.쀉(ref state, row, target, item);
+					database.GetItem(ref state, row, target, item);
 					all = tests[criteriaRow, column].Matches(ref state, item);
 				}
 				if (all)
@@ -495,13 +495,13 @@ internal partial class 壔
 	/// <summary>
 	/// SUBTOTAL (344): function_num 1-11 (AVERAGE, COUNT, COUNTA, MAX, MIN, PRODUCT, STDEV, STDEVP,
 	/// SUM, VAR, VARP) over the values of the references, skipping cells whose formula calls SUBTOTAL
-	/// (Formula2.헴) and, for 101-111, hidden rows; another number: #VALUE!. An error among the
+	/// (Formula2.CallsSubtotal) and, for 101-111, hidden rows; another number: #VALUE!. An error among the
 	/// values is the result. The references are taken whole (a union or a name of several areas
 	/// area by area); in an array context the function is spread over an array of function_num.
 	/// </summary>
-	internal sealed class SubtotalFunction : 櫅
+	internal sealed class SubtotalFunction : VariableArgumentFunction
 	{
-		internal SubtotalFunction(꼖 workbookSet, 儍.쀉 kind, Formula2[] arguments)
+		internal SubtotalFunction(꼖 workbookSet, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 344)
 		{
 		}
@@ -512,25 +512,25 @@ internal partial class 壔
 		}
 
 		/// <summary>A reference of several areas (a union, a name) stands in its slot by its first area (Formula2.CalcArea).</summary>
-		internal override void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
+		internal override void CalcWhole(ref CalcEngine.CalcContext state, int index, FormulaResult target)
 		{
 			int area = 1;
-			妉(index).CalcArea(ref state, target, ref area, true);
+			GetChild(index).CalcArea(ref state, target, ref area, true);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, false, result);
 		}
 
 		/// <summary>The array form: spread over an array of function_num (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
 		/// <summary>The item form: function_num and the references in the slots from index on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			int function = (int)state.SegmentArray[index].ToNumber(ref state);
 			bool skipHidden = function > 100;
@@ -543,17 +543,17 @@ internal partial class 壔
 				state.Error = ValueError.Value;
 			}
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
 			int nonEmpty = 0;
 			int area = 1;
 			for (int i = 1; i < ChildCount() && state.IsSuccess(); i++)
 			{
-				凇 values = state.SegmentArray[index + i];
+				FormulaResult values = state.SegmentArray[index + i];
 				int rows = 1;
 				int columns = 1;
-				values.뽔(ref rows, ref columns);
-				Worksheet sheet = values.IsReference() && values.퉫() != null ? values.퉫().cke : null;
+				values.GetSize(ref rows, ref columns);
+				Worksheet sheet = values.IsReference() && values.GetCells() != null ? values.GetCells().cke : null;
 				if (sheet != null && skipHidden)
 				{
 					// Hiding or showing a row of the sheet calculates its formulas again (RefreshFiltersIfNeeded).
@@ -576,17 +576,17 @@ internal partial class 壔
 						if (sheet != null && values.drb + column < sheet.ckf.Length)
 						{
 							Formula2 formula = sheet.ckf[values.drb + column].GetFormula(values.drf + row);
-							if (formula != null && formula.헴())
+							if (formula != null && formula.CallsSubtotal())
 							{
 								continue;
 							}
 						}
-						values.쀉(ref state, row, column, item);
+						values.GetItem(ref state, row, column, item);
 						if (item.IsError())
 						{
-							state.Error = item.큌();
+							state.Error = item.GetErrorCode();
 						}
-						else if (item.쵸())
+						else if (item.IsNumberValue())
 						{
 							numbers.Add(item.GetNumber());
 						}
@@ -598,7 +598,7 @@ internal partial class 壔
 				}
 				// The argument's next area, where it has one, takes its slot and is walked in turn.
 				int next = ++area;
-				妉(i).CalcArea(ref state, values, ref next, true);
+				GetChild(i).CalcArea(ref state, values, ref next, true);
 				if (next == 0)
 				{
 					i--;

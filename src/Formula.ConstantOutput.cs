@@ -1,6 +1,6 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
-	// The token and text writers of the constant nodes (request 339's constants; no build holds the
+	// The token and text writers of the constant nodes (no build holds the
 	// nodes' writers): the token is the code and the value as the file format stores it (Num: 8 IEEE
 	// bytes, Int: 16 bits, Bool: one byte, Err: the error's byte code, Str: a short-count string, as
 	// the token reader (儍.삾 / DependencyNode.ParseFormula) reads them back); the text is the value
@@ -12,12 +12,12 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			double number = value;
-			state.emitter.鳮(ref number);
+			state.emitter.WriteDouble(ref number);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.AppendDouble(value, 15, state.DefaultContext);
 		}
@@ -27,11 +27,11 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteUInt16(value);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
@@ -41,13 +41,13 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteByte(value ? 1 : 0);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			text.식(state.DefaultContext.뽔(value));
+			text.식(state.DefaultContext.LogicalText(value));
 		}
 	}
 
@@ -55,11 +55,11 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteByte((int)Worksheet.ToErrorCode(error));
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식(state.DefaultContext.ErrorText(error));
 		}
@@ -69,12 +69,12 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			EscapedNameBuffer buffer = new EscapedNameBuffer(text);
-			state.emitter.鳮(ref buffer, true);
+			state.emitter.WriteString(ref buffer, true);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.삾('"');
 			text.식(this.text.Replace("\"", "\"\""));

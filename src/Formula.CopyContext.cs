@@ -1,11 +1,11 @@
 using System;
 using System.Runtime.CompilerServices;
 
-// The rest of the copy context 䶄 (Wwf_fdh.cs), moved whole out of the V4 file sg__.6.6.cs (class 嬉 : 䳏 there):
+// The rest of the copy context 䶄 (Formula.ExternSheetEntry.cs), moved whole out of the V4 file sg__.6.6.cs (class 嬉 : 䳏 there):
 // the rewriting of the other reference nodes, defined names and external sheet entries.
-internal partial class 壔
+internal partial class FormulaCore
 {
-	internal partial class 䶄
+	internal partial class CopyContext
 	{
 		/// <summary>The sheet a copied reference names: the target sheet for the source sheet, else the same sheet.</summary>
 		internal Worksheet MapSheet(Worksheet sheet)
@@ -13,7 +13,7 @@ internal partial class 壔
 			return sheet == sourceSheet ? targetSheet : sheet;
 		}
 
-		internal override Formula2 漿(㬧 A_0)
+		internal override Formula2 AdjustExternalName(ExternalNameNode A_0)
 		{
 			// When source and destination sheets are the same object, a defined-name token needs
 			// no rewriting.
@@ -21,35 +21,35 @@ internal partial class 壔
 			{
 				return A_0;
 			}
-			坪 ckl = targetSheet.ckd;
-			另 name = A_0.GetDefinedName();
-			䰚 area = A_0.GetExternalSheet();
-			䭥 entry = A_0.GetExternalName();
+			Workbook ckl = targetSheet.ckd;
+			DefinedName name = A_0.GetDefinedName();
+			ExternSheetEntry area = A_0.GetExternalSheet();
+			ExternalName entry = A_0.GetExternalName();
 			if (name != null)
 			{
-				name = 쐲(name, true);
-				Worksheet owner = name.쭙();
+				name = MapName(name, true);
+				Worksheet owner = name.GetSheet();
 				int index = ((owner != null) ? owner.Index : -1);
-				area = ckl.GetPivotCachesInternal().쐲(name.千(), null, null, false, area.죜());
-				얱().Position.뽔((覝)area);
+				area = ckl.GetPivotCachesInternal().GetEntryForSheets(name.千(), null, null, false, area.IsInvalid());
+				GetTargetEngine().Position.Add((IReferenceCounted)area);
 				// A name resolved in another workbook cannot be referenced directly, so it becomes
 				// an external-name entry and the local name is cleared.
 				if (name.千() != targetSheet.ckd)
 				{
-					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.찎());
+					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.GetNameText());
 					// V4 compared with a second workbook accessor of the target sheet (ᭋ()) that V1's
-					// Worksheet lacks; guess (calc-engine s5-4): the entry is bound to the live name when
-					// the name is the source workbook's own (always so for a 㬧 holding a defined name).
-					entry = area.얱().셳().뽔(index, key, null, null, (name.千() == sourceSheet.ckd) ? name : null, default(䭥.NameFlags));
-					얱().Position.뽔((覝)entry);
+					// Worksheet lacks; guess: the entry is bound to the live name when
+					// the name is the source workbook's own (always so for a ExternalNameNode holding a defined name).
+					entry = area.GetBook().EnsureNames().GetOrAdd(index, key, null, null, (name.千() == sourceSheet.ckd) ? name : null, default(ExternalName.NameFlags));
+					GetTargetEngine().Position.Add((IReferenceCounted)entry);
 					name = null;
 				}
 			}
 			else
 			{
-				area = 牛(area);
-				AreaReferencePtg source = area.얱();
-				if (source.쑇() != targetSheet.ckd)
+				area = AdjustSheetEntry(area);
+				AreaReferencePtg source = area.GetBook();
+				if (source.GetOpenBook() != targetSheet.ckd)
 				{
 					if (area == A_0.GetExternalSheet())
 					{
@@ -57,7 +57,7 @@ internal partial class 壔
 					}
 					entry = 쐲(source, entry);
 				}
-				else if (source.쪤())
+				else if (source.IsAddIn())
 				{
 					if (area == A_0.GetExternalSheet())
 					{
@@ -67,15 +67,15 @@ internal partial class 壔
 				}
 				else
 				{
-					Worksheet sheet = area.쯸();
+					Worksheet sheet = area.GetFirstWorksheet();
 					// The sheet index is checked against the entry count before lookup, so a stale
 					// or out-of-range index leaves the sheet unresolved rather than throwing.
-					if (sheet == null && entry.쩪() >= 0 && entry.쩪() < A_0.GetExternalSheet().얱().GetSheetCount())
+					if (sheet == null && entry.GetSheetIndex() >= 0 && entry.GetSheetIndex() < A_0.GetExternalSheet().GetBook().GetSheetCount())
 					{
-						sheet = A_0.GetExternalSheet().얱().뽔(entry.쩪()).셳();
+						sheet = A_0.GetExternalSheet().GetBook().GetSheet(entry.GetSheetIndex()).GetWorksheet();
 						if (sheet == null)
 						{
-							sheet = ckl.뽔(A_0.GetExternalSheet().얱().뽔(entry.쩪()).즣());
+							sheet = ckl.FindSheetByName(A_0.GetExternalSheet().GetBook().GetSheet(entry.GetSheetIndex()).GetName());
 						}
 						else if (sheet.ckd != targetSheet.ckd)
 						{
@@ -83,17 +83,17 @@ internal partial class 壔
 						}
 						if (sheet != null)
 						{
-							area = ckl.GetPivotCachesInternal().쐲(ckl, sheet, sheet, false, false);
-							얱().Position.뽔((覝)area);
+							area = ckl.GetPivotCachesInternal().GetEntryForSheets(ckl, sheet, sheet, false, false);
+							GetTargetEngine().Position.Add((IReferenceCounted)area);
 						}
 					}
-					name = ckl.GetDefinedNamesInternal().쐲(entry.즣(), sheet, false);
+					name = ckl.GetDefinedNamesInternal().Find(entry.GetNameBuffer(), sheet, false);
 					// When no matching name exists in the destination, one is created so the
 					// formula still has something to reference.
 					if (name == null)
 					{
-						name = ckl.GetDefinedNamesInternal().Create(entry.즣(), sheet, true);
-						얱().Position.뽔((覝)name);
+						name = ckl.GetDefinedNamesInternal().Create(entry.GetNameBuffer(), sheet, true);
+						GetTargetEngine().Position.Add((IReferenceCounted)name);
 					}
 					entry = null;
 				}
@@ -102,7 +102,7 @@ internal partial class 壔
 			// returned so callers can test for change by reference equality.
 			if (area != A_0.GetExternalSheet() || name != A_0.GetDefinedName() || entry != A_0.GetExternalName())
 			{
-				return 쓹(new 㬧(A_0.턁(), area, entry, name));
+				return Intern(new ExternalNameNode(A_0.GetCode(), area, entry, name));
 			}
 			return A_0;
 		}
@@ -111,21 +111,21 @@ internal partial class 壔
 		/// A cell reference (SheetCellReference.Clone hands it here): its row and column move, or are
 		/// transposed, as an area's corners are (氣); one moved off the sheet becomes #REF!.
 		/// </summary>
-		internal Formula2 瀆(SheetCellReference A_0, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal Formula2 CopyCellReference(SheetCellReference A_0, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
 			int num = row;
 			int num2 = column;
-			if (쐲(ref num, ref num2, rowRelative, columnRelative))
+			if (MoveCell(ref num, ref num2, rowRelative, columnRelative))
 			{
 				// Even unchanged coordinates need a new token when the sheet changes or 읎()
 				// requests a copy.
-				if (읎() || MapSheet(sheet) != sheet || num != row || num2 != column)
+				if (IsCrossWorkbook() || MapSheet(sheet) != sheet || num != row || num2 != column)
 				{
-					return 쓹(얱().CreateReference(A_0.턁(), MapSheet(sheet), num, rowRelative, num2, columnRelative, option));
+					return Intern(GetTargetEngine().CreateReference(A_0.GetCode(), MapSheet(sheet), num, rowRelative, num2, columnRelative, option));
 				}
 				return A_0;
 			}
-			return 쓹(new 䢖(Formula2.GetBaseHashCode((儍.쀉)42, A_0.GetCategory())));
+			return Intern(new DeletedCellNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)42, A_0.GetCategory())));
 		}
 
 		/// <summary>
@@ -133,20 +133,20 @@ internal partial class 壔
 		/// is mapped (牛) as 泪 maps a 3-D area's, the cell moved or transposed as 瀆 does; one moved
 		/// off the sheet becomes #REF! through the entry (䥋).
 		/// </summary>
-		internal Formula2 烍(ExternalReference A_0, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal Formula2 CopyExternalCellReference(ExternalReference A_0, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
-			䰚 area = 牛(A_0.externalSheet);
+			ExternSheetEntry area = AdjustSheetEntry(A_0.externalSheet);
 			int num = row;
 			int num2 = column;
-			if (쐲(ref num, ref num2, rowRelative, columnRelative))
+			if (MoveCell(ref num, ref num2, rowRelative, columnRelative))
 			{
-				if (읎() || area != A_0.externalSheet || num != row || num2 != column)
+				if (IsCrossWorkbook() || area != A_0.externalSheet || num != row || num2 != column)
 				{
-					return 쓹(얱().CreateReference(A_0.턁(), area, num, rowRelative, num2, columnRelative, option));
+					return Intern(GetTargetEngine().CreateReference(A_0.GetCode(), area, num, rowRelative, num2, columnRelative, option));
 				}
 				return A_0;
 			}
-			return 쓹(new 䥋(Formula2.GetBaseHashCode((儍.쀉)60, A_0.GetCategory()), area));
+			return Intern(new DeletedExternalCellReference(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)60, A_0.GetCategory()), area));
 		}
 
 		/// <summary>
@@ -170,12 +170,12 @@ internal partial class 壔
 			}
 			else
 			{
-				쐲(ref firstRow, true, ref firstColumn, true);
-				쐲(ref lastRow, true, ref lastColumn, true);
+				TransposeCell(ref firstRow, true, ref firstColumn, true);
+				TransposeCell(ref lastRow, true, ref lastColumn, true);
 			}
 			GridRect target = new GridRect(firstRow, firstColumn, lastRow, lastColumn);
 			target.Intersect(secondRange);
-			종 = target.MaxRow - djl + 1;
+			RowLimit = target.MaxRow - djl + 1;
 			int row = sourceRow, column = sourceColumn, newRow = djl, newColumn = targetColumn;
 			sourceRow = source.MinRow;
 			sourceColumn = source.MinColumn;
@@ -186,7 +186,7 @@ internal partial class 壔
 			sourceColumn = column;
 			djl = newRow;
 			targetColumn = newColumn;
-			return 쓹(new 忦(targetSheet, target, mapped));
+			return Intern(new RangeFormula(targetSheet, target, mapped));
 		}
 
 #if V4_REFERENCE_NODES // V4 reference node 湀 has no V1 type
@@ -216,24 +216,24 @@ internal partial class 壔
 			return formula.TryGetRange(sheet, ref area);
 		}
 
-		internal 另 쐲(另 A_0, bool A_1)
+		internal DefinedName MapName(DefinedName A_0, bool A_1)
 		{
-			坪 ckl = sourceSheet.ckd;
-			坪 ckl2 = targetSheet.ckd;
+			Workbook ckl = sourceSheet.ckd;
+			Workbook ckl2 = targetSheet.ckd;
 			// A name already mapped during this operation is reused, so each source name is copied
 			// at most once.
-			另 result = A_0.GetShared();
+			DefinedName result = A_0.GetShared();
 			if (result != null)
 			{
 				return result;
 			}
-			// V4 핌(): guess (calc-engine s5-4) the function-name flag: a function name is matched at
+			// V4 핌(): guess: the function-name flag; a function name is matched at
 			// workbook level only, never recreated per sheet.
 			bool 핌 = A_0.IsFunctionName();
 			bool resolved = false;
 			if (!핌)
 			{
-				Worksheet owner = A_0.쭙();
+				Worksheet owner = A_0.GetSheet();
 				if (owner != null)
 				{
 					resolved = true;
@@ -241,7 +241,7 @@ internal partial class 壔
 					// destination sheet.
 					if (firstOption && owner == sourceSheet)
 					{
-						result = 쐲(A_0, targetSheet);
+						result = CreateTargetName(A_0, targetSheet);
 					}
 					else
 					{
@@ -262,7 +262,7 @@ internal partial class 壔
 								{
 									// Across workbooks the owner sheet is matched by name; if no
 									// such sheet exists the name is left unchanged.
-									target = ckl2.뽔(owner.getDefaultStyle());
+									target = ckl2.FindSheetByName(owner.getDefaultStyle());
 									if (target == null)
 									{
 										skip = true;
@@ -271,10 +271,10 @@ internal partial class 壔
 							}
 							if (!skip)
 							{
-								result = ckl2.GetDefinedNamesInternal().쐲(A_0.찎(), target, false);
+								result = ckl2.GetDefinedNamesInternal().Find(A_0.GetNameText(), target, false);
 								if (result == null)
 								{
-									result = 쐲(A_0, target);
+									result = CreateTargetName(A_0, target);
 								}
 							}
 						}
@@ -291,23 +291,23 @@ internal partial class 壔
 				{
 					if (!핌)
 					{
-						result = ckl2.GetDefinedNamesInternal().쐲(A_0.찎(), targetSheet, false);
+						result = ckl2.GetDefinedNamesInternal().Find(A_0.GetNameText(), targetSheet, false);
 						if (result == null && firstOption && A_0.ᝨ() != null && (ckl2 != ckl || RefersToSheet(A_0.ᝨ(), sourceSheet)))
 						{
-							result = 쐲(A_0, targetSheet);
+							result = CreateTargetName(A_0, targetSheet);
 						}
 					}
 					if (result == null)
 					{
-						result = ckl2.GetDefinedNamesInternal().쐲(A_0.찎(), null, false);
+						result = ckl2.GetDefinedNamesInternal().Find(A_0.GetNameText(), null, false);
 						if (result == null)
 						{
-							result = 쐲(A_0, null);
+							result = CreateTargetName(A_0, null);
 						}
 					}
 				}
 			}
-			((SharedItem<另, 另.CellReferenceState>)A_0).SetShared(result);
+			((SharedItem<DefinedName, DefinedName.CellReferenceState>)A_0).SetShared(result);
 			if (result != A_0)
 			{
 				Formula2 formula = 쐲(A_0.ᝨ());
@@ -320,18 +320,18 @@ internal partial class 壔
 				}
 				if (formula != null)
 				{
-					formula.啋();
-					formula.堟(얱());
+					formula.AddUse();
+					formula.ReleaseUse(GetTargetEngine());
 				}
 			}
 			return result;
 		}
 
-		internal 另 쐲(另 A_0, Worksheet A_1)
+		internal DefinedName CreateTargetName(DefinedName A_0, Worksheet A_1)
 		{
-			另 created = targetSheet.ckd.GetDefinedNamesInternal().TakeSpare();
-			created.뽔(A_0.찎(), A_1, null, A_0.IsShown, false, null, 0);
-			얱().Position.뽔((覝)created);
+			DefinedName created = targetSheet.ckd.GetDefinedNamesInternal().TakeSpare();
+			created.Initialize(A_0.GetNameText(), A_1, null, A_0.IsShown, false, null, 0);
+			GetTargetEngine().Position.Add((IReferenceCounted)created);
 			return created;
 		}
 
@@ -350,68 +350,68 @@ internal partial class 壔
 		}
 
 		[SpecialName]
-		internal void 쐲(bool A_0)
+		internal void SetExtraOption(bool A_0)
 		{
 			extraOption = A_0;
 		}
 
-		internal 䭥 쐲(AreaReferencePtg A_0, 䭥 A_1)
+		internal ExternalName 쐲(AreaReferencePtg A_0, ExternalName A_1)
 		{
 			// extraOption makes 牛 use the alternate area factory while the external entry's formula is
 			// rewritten, and is cleared afterward.
 			extraOption = true;
-			TextCursor key = new TextCursor(얱().Host.GetLocale(), A_1.즣());
-			Formula2 formula = A_1.쯸();
+			TextCursor key = new TextCursor(GetTargetEngine().Host.GetLocale(), A_1.GetNameBuffer());
+			Formula2 formula = A_1.GetFormula();
 			if (formula != null)
 			{
 				formula = formula.Clone(this);
 			}
-			A_1 = A_0.셳().뽔(A_1.쩪(), key, null, formula, (죜() != 얱()) ? null : A_1.정(), A_1.쿛());
-			얱().Position.뽔((覝)A_1);
+			A_1 = A_0.EnsureNames().GetOrAdd(A_1.GetSheetIndex(), key, null, formula, (GetSourceEngine() != GetTargetEngine()) ? null : A_1.GetTarget(), A_1.GetNameFlags());
+			GetTargetEngine().Position.Add((IReferenceCounted)A_1);
 			extraOption = false;
 			return A_1;
 		}
 
-		internal override 䰚 牛(䰚 A_0)
+		internal override ExternSheetEntry AdjustSheetEntry(ExternSheetEntry A_0)
 		{
-			坪 ckl = targetSheet.ckd;
+			Workbook ckl = targetSheet.ckd;
 			// V4 took a second sheet-reference table (ᦽ()) while an external name's formula is
-			// copied (extraOption); V1's workbook holds one table, so both use it (guess, calc-engine s5-4).
-			䰚.QuoteEntry uj = ckl.GetPivotCachesInternal();
+			// copied (extraOption); V1's workbook holds one table, so both use it (guess).
+			ExternSheetEntry.QuoteEntry uj = ckl.GetPivotCachesInternal();
 			꼖 cby = ckl.workbookSet;
-			AreaReferencePtg source = A_0.얱();
-			AreaReferencePtg.AreaEndPtg first = A_0.쩪();
-			AreaReferencePtg.AreaEndPtg last = A_0.쬱();
-			bool unrestricted = A_0.죜();
+			AreaReferencePtg source = A_0.GetBook();
+			AreaReferencePtg.AreaEndPtg first = A_0.GetFirstSheet();
+			AreaReferencePtg.AreaEndPtg last = A_0.GetLastSheet();
+			bool unrestricted = A_0.IsInvalid();
 			Worksheet firstSheet = null;
 			Worksheet lastSheet = null;
-			䰚 result = A_0;
+			ExternSheetEntry result = A_0;
 			bool done = false;
 			if (firstOption || dji)
 			{
 				if (first != null)
 				{
-					firstSheet = first.셳();
-					lastSheet = last.셳();
+					firstSheet = first.GetWorksheet();
+					lastSheet = last.GetWorksheet();
 					// A reference whose first and last sheet are both the source sheet is
 					// redirected to the destination sheet.
 					if (firstSheet == sourceSheet && lastSheet == sourceSheet)
 					{
-						result = uj.쐲(ckl, targetSheet, targetSheet, source.쪤(), result.죜());
+						result = uj.GetEntryForSheets(ckl, targetSheet, targetSheet, source.IsAddIn(), result.IsInvalid());
 						done = true;
 					}
 				}
-				else if (source.왦() && source.쑇() == sourceSheet.ckd && !unrestricted)
+				else if (source.IsInternal() && source.GetOpenBook() == sourceSheet.ckd && !unrestricted)
 				{
-					result = uj.뽔(source.쪤());
+					result = uj.GetBookOnlyEntry(source.IsAddIn());
 					done = true;
 				}
 			}
 			if (!done)
 			{
-				if (source.쪤())
+				if (source.IsAddIn())
 				{
-					result = uj.뽔(true);
+					result = uj.GetBookOnlyEntry(true);
 				}
 				else
 				{
@@ -422,11 +422,11 @@ internal partial class 壔
 					AreaReferencePtg mapped = null;
 					if (first != null)
 					{
-						if (firstSheet != null && 얱() == 죜())
+						if (firstSheet != null && GetTargetEngine() == GetSourceEngine())
 						{
 							if (dji && !firstOption)
 							{
-								Worksheet mappedFirst = ckl.뽔(firstSheet.getDefaultStyle());
+								Worksheet mappedFirst = ckl.FindSheetByName(firstSheet.getDefaultStyle());
 								if (mappedFirst != null)
 								{
 									// A single-sheet reference maps both ends to the same matched
@@ -437,7 +437,7 @@ internal partial class 壔
 									}
 									else
 									{
-										Worksheet mappedLast = ckl.뽔(lastSheet.getDefaultStyle());
+										Worksheet mappedLast = ckl.FindSheetByName(lastSheet.getDefaultStyle());
 										if (mappedLast != null)
 										{
 											// Sheet order in the destination may differ, so the
@@ -457,29 +457,29 @@ internal partial class 壔
 									}
 								}
 							}
-							result = uj.쐲(firstSheet.ckd, firstSheet, lastSheet, source.쪤(), A_0.죜());
+							result = uj.GetEntryForSheets(firstSheet.ckd, firstSheet, lastSheet, source.IsAddIn(), A_0.IsInvalid());
 							done = true;
 						}
 						else
 						{
 							mapped = ckl.GetExternalReferencesInternal().Share(source);
-							TextCursor key = new TextCursor(cby.GetLocale(), first.즣());
+							TextCursor key = new TextCursor(cby.GetLocale(), first.GetName());
 							first = mapped.FindSheet(key);
 							if (first != null)
 							{
-								key = new TextCursor(cby.GetLocale(), last.즣());
+								key = new TextCursor(cby.GetLocale(), last.GetName());
 								last = mapped.FindSheet(key);
 								if (last != null)
 								{
 									// External sheet entries are ordered the same way, lower one
 									// first.
-									if (first.쎒() <= last.쎒())
+									if (first.GetIndex() <= last.GetIndex())
 									{
-										result = uj.뽔(mapped, first, last, false);
+										result = uj.GetEntry(mapped, first, last, false);
 									}
 									else
 									{
-										result = uj.뽔(mapped, last, first, false);
+										result = uj.GetEntry(mapped, last, first, false);
 									}
 									done = true;
 								}
@@ -494,9 +494,9 @@ internal partial class 壔
 					}
 					if (!done)
 					{
-						if (mapped == null && source.쑇() != null && source.쑇().workbookSet == cby)
+						if (mapped == null && source.GetOpenBook() != null && source.GetOpenBook().workbookSet == cby)
 						{
-							result = uj.쐲(source.쑇(), null, null, source.쪤(), unrestricted);
+							result = uj.GetEntryForSheets(source.GetOpenBook(), null, null, source.IsAddIn(), unrestricted);
 						}
 						else
 						{
@@ -504,16 +504,16 @@ internal partial class 壔
 							{
 								mapped = ckl.GetExternalReferencesInternal().Share(source);
 							}
-							result = uj.뽔(mapped, null, null, unrestricted);
+							result = uj.GetEntry(mapped, null, null, unrestricted);
 						}
 					}
 				}
 			}
-			얱().Position.뽔((覝)result);
+			GetTargetEngine().Position.Add((IReferenceCounted)result);
 			return result;
 		}
 
-		private bool 쐲(ref int A_0, ref int A_1, bool A_2, bool A_3)
+		private bool MoveCell(ref int A_0, ref int A_1, bool A_2, bool A_3)
 		{
 			int num = A_0;
 			int num2 = A_1;
@@ -543,13 +543,13 @@ internal partial class 壔
 			}
 			else
 			{
-				쐲(ref num, A_2, ref num2, A_3);
+				TransposeCell(ref num, A_2, ref num2, A_3);
 			}
 			// Tracks the smallest room left below any referenced row; for example a reference that
 			// lands on row 1048570 leaves 6 rows.
-			if (1048576 - num < 종)
+			if (1048576 - num < RowLimit)
 			{
-				종 = 1048576 - num;
+				RowLimit = 1048576 - num;
 			}
 			// The row is converted back to an offset relative to the destination origin and masked
 			// again, so a relative reference keeps wrapped encoding while an absolute one keeps
@@ -561,7 +561,7 @@ internal partial class 壔
 			return secondOption | Validation.IsValidCell(num, num2); // V4 죜: ctor A_6, accept out-of-sheet results
 		}
 
-		private bool 쐲(ref int A_0, ref int A_1, ref int A_2, ref int A_3, ref bool A_4, ref bool A_5, ref bool A_6, ref bool A_7)
+		private bool MoveArea(ref int A_0, ref int A_1, ref int A_2, ref int A_3, ref bool A_4, ref bool A_5, ref bool A_6, ref bool A_7)
 		{
 			int num = A_0;
 			int num2 = A_2;
@@ -613,8 +613,8 @@ internal partial class 壔
 			}
 			else
 			{
-				쐲(ref num, A_4, ref num3, A_5);
-				쐲(ref num2, A_6, ref num4, A_7);
+				TransposeCell(ref num, A_4, ref num3, A_5);
+				TransposeCell(ref num2, A_6, ref num4, A_7);
 			}
 			// Rotation or shifting can invert an area's corners, so they are put back in order and
 			// the relative/absolute flags are swapped with them to stay paired with their
@@ -624,9 +624,9 @@ internal partial class 壔
 				Utilities.Swap(ref num, ref num2);
 				Utilities.Swap(ref A_4, ref A_6);
 			}
-			if (1048576 - num2 < 종)
+			if (1048576 - num2 < RowLimit)
 			{
-				종 = 1048576 - num2;
+				RowLimit = 1048576 - num2;
 			}
 			if (num3 > num4)
 			{
@@ -640,7 +640,7 @@ internal partial class 壔
 			return secondOption | Validation.IsValidCells(num, num3, num2, num4);
 		}
 
-		private void 쐲(ref int A_0, bool A_1, ref int A_2, bool A_3)
+		private void TransposeCell(ref int A_0, bool A_1, ref int A_2, bool A_3)
 		{
 			int num;
 			// A cell inside the rotated source block is transposed: its row offset inside the
@@ -666,22 +666,22 @@ internal partial class 壔
 			A_0 = num;
 		}
 	}
-	internal partial class 㬧
+	internal partial class ExternalNameNode
 	{
 		/// <summary>The external sheet entry the name is reached through.</summary>
-		internal 䰚 GetExternalSheet()
+		internal ExternSheetEntry GetExternalSheet()
 		{
 			return externalSheet;
 		}
 
 		/// <summary>The other workbook's name, or null.</summary>
-		internal 䭥 GetExternalName()
+		internal ExternalName GetExternalName()
 		{
 			return externalName;
 		}
 
 		/// <summary>This workbook's defined name of the other sheet, or null.</summary>
-		internal 另 GetDefinedName()
+		internal DefinedName GetDefinedName()
 		{
 			return definedName;
 		}

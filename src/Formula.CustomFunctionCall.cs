@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The built-in function an add-in call (function code 255) names, when it names one: a
@@ -6,14 +6,14 @@ internal partial class 壔
 	/// (CalcEngine.CreateFunction's 255 path asks this first). The built-in's node, made as
 	/// CalcEngine.CreateFunction makes it (in the normal context, 矰.뽔: guess); an add-in function
 	/// (a FunctionEntry of CalcEngine.NumberStyle) that the engine calculates gets its
-	/// AddInFunctionCall. Null when the name node gives no name (a defined-name node, 㩲, or an
-	/// add-in name, 㬧 over its 䭥 entry, gives one), names no such function, or the argument count
+	/// AddInFunctionCall. Null when the name node gives no name (a defined-name node, DefinedNameNode, or an
+	/// add-in name, ExternalNameNode over its 䭥 entry, gives one), names no such function, or the argument count
 	/// does not fit it. No build declares it; written from its caller.
 	/// </summary>
-	internal static Formula2 ResolveNamedFunction(坪 book, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode)
+	internal static Formula2 ResolveNamedFunction(Workbook book, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 nameNode)
 	{
-		㬧 external = nameNode as 㬧;
-		string name = external != null && external.GetExternalName() != null ? external.GetExternalName().쐲(true) : CustomFunctionCall.NameOf(nameNode);
+		ExternalNameNode external = nameNode as ExternalNameNode;
+		string name = external != null && external.GetExternalName() != null ? external.GetExternalName().GetNameText(true) : CustomFunctionCall.NameOf(nameNode);
 		if (name == null || book == null)
 		{
 			return null;
@@ -22,10 +22,10 @@ internal partial class 壔
 		{
 			name = name.Substring(6);
 		}
-		侣 function = CalcEngine.FormatKind.Lookup(new TextCursor(霌.屝, name));
+		FunctionInfo function = CalcEngine.FormatKind.Lookup(new TextCursor(WorkbookCulture.Invariant, name));
 		if (function == null)
 		{
-			function = CalcEngine.NumberStyle.Create(new TextCursor(霌.屝, name));
+			function = CalcEngine.NumberStyle.Create(new TextCursor(WorkbookCulture.Invariant, name));
 		}
 		if (function == null || function.Index > 379 || arguments.Length < function.MinArgs || arguments.Length > function.MaxArgs)
 		{
@@ -35,7 +35,7 @@ internal partial class 壔
 		{
 			return AddInFunctionCall.Create(book, kind, arguments, nameNode, (CalcEngine.ATFuncNum)((FunctionEntry)function).FunctionIndex);
 		}
-		return book.ḥ().CreateFunction(kind, function.Index, arguments, global::矰.뽔, book);
+		return book.ḥ().CreateFunction(kind, function.Index, arguments, global::FormulaScope.Cell, book);
 	}
 
 	/// <summary>
@@ -51,14 +51,14 @@ internal partial class 壔
 	/// 匬.SetError does for the built-ins; an exception of the function is not caught (the slots
 	/// and the name are restored on the way out).
 	/// </summary>
-	internal static void EvaluateCustomFunction(ref CalcEngine.CalcContext state, SpreadsheetGear.CustomFunctions.Function function, 䭥 entry, string name, Formula2[] arguments, 凇 result)
+	internal static void EvaluateCustomFunction(ref CalcEngine.CalcContext state, SpreadsheetGear.CustomFunctions.Function function, ExternalName entry, string name, Formula2[] arguments, FormulaResult result)
 	{
 		int first = state.SegmentIndex + 1;
 		int count = arguments.Length;
 		for (int i = 0; i < count; i++)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Formula2 argument = arguments[i];
 			if (argument.NeedsArrayCalc())
 			{
@@ -77,9 +77,9 @@ internal partial class 壔
 				state.ResetStatus();
 			}
 		}
-		䭥 previousEntry = state.㬢;
+		ExternalName previousEntry = state.FunctionEntry;
 		string previousName = state.customFunctionName;
-		state.㬢 = entry;
+		state.FunctionEntry = entry;
 		state.customFunctionName = name;
 		SpreadsheetGear.CustomFunctions.IArguments values = state.GetArguments(first, count);
 		try
@@ -92,13 +92,13 @@ internal partial class 壔
 			}
 			else if (result.IsError())
 			{
-				state.삾(result.큌());
+				state.ReportError(result.GetErrorCode());
 			}
 		}
 		finally
 		{
 			state.ReleaseArguments(values);
-			state.㬢 = previousEntry;
+			state.FunctionEntry = previousEntry;
 			state.customFunctionName = previousName;
 			state.PopSlots(count);
 		}
@@ -109,18 +109,18 @@ internal partial class 壔
 	/// add-in or custom function, or an unknown name. The name node comes before the arguments in
 	/// the token stream (Emit). No build declares the class; written from its caller
 	/// (CalcEngine.CreateFunction). It calculates through the registered custom function of its
-	/// name (EvaluateCustomFunction): a name of another workbook (㬧 over a 䭥 name entry, the
+	/// name (EvaluateCustomFunction): a name of another workbook (ExternalNameNode over a 䭥 name entry, the
 	/// add-in form) asks the entry (䭥.욇(): CalcEngine.FindFunction of its full name), a defined
-	/// name's text (㩲) asks CalcEngine.FindFunction; FindFunction falls back to the function
+	/// name's text (DefinedNameNode) asks CalcEngine.FindFunction; FindFunction falls back to the function
 	/// registered as "*". #NAME? when none is registered (or the name node gives no name).
 	/// </summary>
-	internal class CustomFunctionCall : 櫅
+	internal class CustomFunctionCall : VariableArgumentFunction
 	{
 		private readonly CalcEngine engine;
 
 		private Formula2 nameNode;
 
-		internal CustomFunctionCall(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode)
+		internal CustomFunctionCall(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 nameNode)
 			: base(kind, (NodeFlags)16512, arguments, 255)
 		{
 			this.engine = engine;
@@ -135,14 +135,14 @@ internal partial class 壔
 		/// of more than one cell is spread over as an array is. An argument taken whole
 		/// (SupportsOperator) stays as it is.
 		/// </summary>
-		internal void CalcFromItems(ref CalcEngine.CalcContext state, 凇 target)
+		internal void CalcFromItems(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = false;
 			for (int i = 0; i < dji.Length; i++)
 			{
 				state.PushSlot();
-				凇 value = state.ActiveSegment;
+				FormulaResult value = state.ActiveSegment;
 				if (dji[i].NeedsArrayCalc())
 				{
 					dji[i].CalcArray(ref state, value);
@@ -160,8 +160,8 @@ internal partial class 壔
 				{
 					int rows = 1;
 					int columns = 1;
-					value.뽔(ref rows, ref columns);
-					spread |= value.GetKind() == 匱.윛 || (value.IsReference() && rows * columns > 1);
+					value.GetSize(ref rows, ref columns);
+					spread |= value.GetKind() == FormulaValueKind.Array || (value.IsReference() && rows * columns > 1);
 				}
 			}
 			CalcFromSlots(ref state, first, dji.Length, spread, target);
@@ -170,12 +170,12 @@ internal partial class 壔
 		/// <summary>The name a name node gives (a defined name's text), or null.</summary>
 		internal static string NameOf(Formula2 nameNode)
 		{
-			㩲 name = nameNode as 㩲;
-			if (name == null || name.욇() == null)
+			DefinedNameNode name = nameNode as DefinedNameNode;
+			if (name == null || name.GetDefinedName() == null)
 			{
 				return null;
 			}
-			return name.욇().찎().ToString();
+			return name.GetDefinedName().GetNameText().ToString();
 		}
 
 		/// <summary>The function's name node.</summary>
@@ -185,40 +185,40 @@ internal partial class 壔
 		}
 
 		/// <summary>The name node is no child (the arguments are): the call's first use holds it too (its name entry, which the parse lets go at EndParse), and the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 			{
-				nameNode.啋();
+				nameNode.AddUse();
 			}
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 			{
-				nameNode.堟(owner);
+				nameNode.ReleaseUse(owner);
 			}
 		}
 
 		/// <summary>The name entry (䭥) the call goes through, when its name node is a name of another workbook (the add-in form), else null.</summary>
-		internal 䭥 GetNameEntry()
+		internal ExternalName GetNameEntry()
 		{
-			㬧 external = nameNode as 㬧;
+			ExternalNameNode external = nameNode as ExternalNameNode;
 			return external != null ? external.GetExternalName() : null;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
-			䭥 entry = GetNameEntry();
+			ExternalName entry = GetNameEntry();
 			string name;
 			SpreadsheetGear.CustomFunctions.Function function;
 			if (entry != null)
 			{
-				name = entry.쐲(true);
-				function = entry.욇();
+				name = entry.GetNameText(true);
+				function = entry.GetFunction();
 			}
 			else
 			{
@@ -227,7 +227,7 @@ internal partial class 壔
 			}
 			if (function == null)
 			{
-				((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
+				((CalcValue)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
 				return;
 			}
 			EvaluateCustomFunction(ref state, function, entry, name, dji, result);
@@ -237,12 +237,12 @@ internal partial class 壔
 		/// The call's formula text: the function's name (the name entry's full text, "_xlfn." kept
 		/// so the text reads back the same: guess; or the defined name's text; else the name node's
 		/// own text), then the arguments in parentheses, separated by the context's list separator
-		/// (the 櫅 form, AppendFunctionText, has no built-in name for code 255).
+		/// (the VariableArgumentFunction form, AppendFunctionText, has no built-in name for code 255).
 		/// </summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			䭥 entry = GetNameEntry();
-			string name = entry != null ? entry.쐲(true) : NameOf(nameNode);
+			ExternalName entry = GetNameEntry();
+			string name = entry != null ? entry.GetNameText(true) : NameOf(nameNode);
 			if (name != null)
 			{
 				text.식(name);
@@ -267,31 +267,31 @@ internal partial class 壔
 			text.삾(')');
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((CustomFunctionCall)other).nameNode == nameNode;
+			return base.BaseEquals(other) && ((CustomFunctionCall)other).nameNode == nameNode;
 		}
 
 		/// <summary>The name node and the arguments are mapped; unchanged ones keep this node.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			Formula2[] arguments = context.쐲(dji);
+			Formula2[] arguments = context.CloneArray(dji);
 			Formula2 name = nameNode.Clone(context);
 			if (arguments == dji && name == nameNode)
 			{
 				return this;
 			}
-			return context.쓹(ResolveNamedFunction(context.욇(), 턁(), arguments, name) ?? new CustomFunctionCall(engine, 턁(), arguments, name));
+			return context.Intern(ResolveNamedFunction(context.GetTargetWorkbook(), GetCode(), arguments, name) ?? new CustomFunctionCall(engine, GetCode(), arguments, name));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			nameNode.浕(owner);
-			base.浕(owner);
+			nameNode.Rebind(owner);
+			base.Rebind(owner);
 		}
 
 		/// <summary>The name node, the arguments, the tail, then FuncVar with the argument count (the name counts) and code 255.</summary>
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			nameNode.Emit(ref state);
 			for (int i = 0; i < dji.Length; i++)
@@ -300,9 +300,9 @@ internal partial class 壔
 			}
 			if (tail != null)
 			{
-				tail.鳮(ref state);
+				tail.EmitTail(ref state);
 			}
-			state.emitter.WriteToken(똣());
+			state.emitter.WriteToken(GetFuncVarCode());
 			state.emitter.WriteByte(dji.Length + 1);
 			state.emitter.WriteUInt16(255);
 		}

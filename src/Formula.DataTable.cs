@@ -1,27 +1,27 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The formula of a data table's result cells (Excel's TABLE(r1, r2), <f t="dataTable">, BIFF
 	/// TABLE record): one node shared by the block range (뽔()), with the row/column input cells
 	/// (쎒() r1, 식() r2), which inputs are used (셳() the row input r1, 숨() the column input; both
 	/// = two-dimensional) and whether each input reference was deleted (dqt, dqu).
-	/// Written from its callers (Worksheet.5.cs/Worksheet.13.cs/Decompiled.cs create it through
-	/// CalcEngine.뽔(13 args), Worksheet.7.cs writes it back); no build holds it.
+	/// Written from its callers (Worksheet.EnterValues.cs/Worksheet.13.cs/Decompiled.cs create it through
+	/// CalcEngine.뽔(13 args), Worksheet.WriteSheetData.cs writes it back); no build holds it.
 	/// The node is volatile (the record's fAlwaysCalc): a table is calculated again with every
 	/// calculation, as a spreadsheet does, its cells taking the results of the what-if pass (Fill).
 	/// </summary>
-	internal sealed class 䶉 : Formula2
+	internal sealed class DataTableFormula : Formula2
 	{
 		private readonly Worksheet sheet;
 
 		private readonly GridRect range;
 
-		private readonly 龈 firstInput;
+		private readonly CellAddress firstInput;
 
-		private readonly 龈 secondInput;
+		private readonly CellAddress secondInput;
 
 		private readonly bool usesFirstInput;
 
@@ -34,10 +34,10 @@ internal partial class 壔
 		internal readonly bool dqu;
 
 		/// <summary>The results of the last what-if pass, row by row over the block (null: none yet).</summary>
-		private 匬[] results;
+		private CalcValue[] results;
 
-		internal 䶉(Worksheet sheet, GridRect range, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
-			: base(儍.쀉.삾, NodeFlags.삾, 0)
+		internal DataTableFormula(Worksheet sheet, GridRect range, CellAddress firstInput, CellAddress secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
+			: base(FormulaTokens.FormulaTokenCode.Tbl, NodeFlags.삾, 0)
 		{
 			this.sheet = sheet;
 			this.range = range;
@@ -50,7 +50,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The table's result block.</summary>
-		internal GridRect 뽔()
+		internal GridRect GetResultRange()
 		{
 			return range;
 		}
@@ -58,45 +58,45 @@ internal partial class 壔
 		/// <summary>
 		/// The table's range with the row and column of its inputs above and left of the block, as
 		/// the array-formula range member's callers read a data table (the .xls writer and the edit
-		/// check, Worksheet.6.cs and ArrayFormulaCheck.Verify, take the block one row and column in).
+		/// check, Worksheet.SaveBiff.cs and ArrayFormulaCheck.Verify, take the block one row and column in).
 		/// </summary>
-		internal override GridRect 嫳()
+		internal override GridRect GetRange()
 		{
 			return new GridRect(range.MinRow - 1, range.MinColumn - 1, range.MaxRow, range.MaxColumn);
 		}
 
 		/// <summary>The first input cell (r1).</summary>
-		internal 龈 쎒()
+		internal CellAddress GetFirstInput()
 		{
 			return firstInput;
 		}
 
 		/// <summary>The second input cell (r2, two-dimensional tables).</summary>
-		internal 龈 식()
+		internal CellAddress GetSecondInput()
 		{
 			return secondInput;
 		}
 
 		/// <summary>The row input is used (dtr, or dt2D together with 숨()).</summary>
-		internal bool 셳()
+		internal bool UsesFirstInput()
 		{
 			return usesFirstInput;
 		}
 
 		/// <summary>The column input is used (!dtr, or dt2D together with 셳()).</summary>
-		internal bool 숨()
+		internal bool UsesSecondInput()
 		{
 			return usesSecondInput;
 		}
 
-		internal override ArrayFormulaFlags 屝()
+		internal override ArrayFormulaFlags GetArrayFormulaFlags()
 		{
-			return ArrayFormulaFlags.쀉;
+			return ArrayFormulaFlags.DataTable;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			䶉 table = other as 䶉;
+			DataTableFormula table = other as DataTableFormula;
 			return table != null && table.sheet == sheet && table.range.Equals(range) && table.firstInput.Equals(firstInput) && table.secondInput.Equals(secondInput)
 				&& table.usesFirstInput == usesFirstInput && table.usesSecondInput == usesSecondInput && table.dqt == dqt && table.dqu == dqu;
 		}
@@ -107,10 +107,10 @@ internal partial class 壔
 		/// takes the result of the last what-if pass (#N/A before the first) and asks the engine for
 		/// a pass after this calculation (CalcEngine.RequestDataTable).
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			state.Engine.calcEngine.RequestDataTable(this);
-			匬[] values = results;
+			CalcValue[] values = results;
 			if (values == null || !range.Contains(state.currentRow, state.currentCol))
 			{
 				target.SetError(ref state, SpreadsheetGear.ValueError.NA);
@@ -130,7 +130,7 @@ internal partial class 壔
 		/// </summary>
 		internal bool Fill(CalcEngine engine)
 		{
-			if (((戅)sheet).쎒(range.MinRow, range.MinColumn) != this)
+			if (((CellTable)sheet).GetFormula(range.MinRow, range.MinColumn) != this)
 			{
 				results = null;
 				sheet.MarkColumnChanged(range.MinColumn, false);
@@ -138,10 +138,10 @@ internal partial class 壔
 			}
 			int top = range.MinRow - 1;
 			int left = range.MinColumn - 1;
-			龈 columnInput = usesFirstInput ? secondInput : firstInput;
+			CellAddress columnInput = usesFirstInput ? secondInput : firstInput;
 			CellColumn savedRow = usesFirstInput ? Save(firstInput) : null;
 			CellColumn savedColumn = usesSecondInput ? Save(columnInput) : null;
-			匬[] values = new 匬[range.RowCount * range.ColumnCount];
+			CalcValue[] values = new CalcValue[range.RowCount * range.ColumnCount];
 			bool cancelled = false;
 			for (int row = range.MinRow, index = 0; row <= range.MaxRow && !cancelled; row++)
 			{
@@ -149,26 +149,26 @@ internal partial class 壔
 				{
 					if (usesFirstInput)
 					{
-						Put(firstInput, ((戅)sheet).쀉(column)[column], top, false);
+						Put(firstInput, ((CellTable)sheet).EnsureColumns(column)[column], top, false);
 					}
 					if (usesSecondInput)
 					{
-						Put(columnInput, ((戅)sheet).쀉(left)[left], row, false);
+						Put(columnInput, ((CellTable)sheet).EnsureColumns(left)[left], row, false);
 					}
 					cancelled = engine.CalculateDataTableStep();
-					values[index] = new 匬(false);
-					((戅)sheet).뽔(usesSecondInput ? top : row, usesFirstInput ? left : column, values[index], false);
+					values[index] = new CalcValue(false);
+					((CellTable)sheet).TryCopyAt(usesSecondInput ? top : row, usesFirstInput ? left : column, values[index], false);
 				}
 			}
 			if (usesFirstInput)
 			{
-				Put(firstInput, savedRow, firstInput.삾(), true);
-				savedRow.ClearRows(firstInput.삾(), 1, false);
+				Put(firstInput, savedRow, firstInput.GetRow(), true);
+				savedRow.ClearRows(firstInput.GetRow(), 1, false);
 			}
 			if (usesSecondInput)
 			{
-				Put(columnInput, savedColumn, columnInput.삾(), true);
-				savedColumn.ClearRows(columnInput.삾(), 1, false);
+				Put(columnInput, savedColumn, columnInput.GetRow(), true);
+				savedColumn.ClearRows(columnInput.GetRow(), 1, false);
 			}
 			if (!cancelled)
 			{
@@ -178,11 +178,11 @@ internal partial class 壔
 		}
 
 		/// <summary>A copy of the input cell, value or formula, in a column of its own.</summary>
-		private CellColumn Save(龈 cell)
+		private CellColumn Save(CellAddress cell)
 		{
-			int column = cell.쑇();
+			int column = cell.GetColumn();
 			CellColumn saved = new CellColumn(sheet, column);
-			saved.CopyRange(((戅)sheet).쀉(column)[column], cell.삾(), cell.삾(), 1, 1, true, true, null, false, false);
+			saved.CopyRange(((CellTable)sheet).EnsureColumns(column)[column], cell.GetRow(), cell.GetRow(), 1, 1, true, true, null, false, false);
 			return saved;
 		}
 
@@ -192,30 +192,30 @@ internal partial class 壔
 		/// Goal Seek sets its input (as holding a formula when one is put back, as the formula
 		/// setter marks it).
 		/// </summary>
-		private void Put(龈 cell, CellColumn source, int sourceRow, bool formulas)
+		private void Put(CellAddress cell, CellColumn source, int sourceRow, bool formulas)
 		{
-			int column = cell.쑇();
-			((戅)sheet).쀉(column)[column].CopyRange(source, sourceRow, cell.삾(), 1, 1, true, formulas, null, true, formulas);
+			int column = cell.GetColumn();
+			((CellTable)sheet).EnsureColumns(column)[column].CopyRange(source, sourceRow, cell.GetRow(), 1, 1, true, formulas, null, true, formulas);
 			sheet.MarkColumnChanged(column, formulas && source.GetFormula(sourceRow) != null);
 		}
 
 		/// <summary>A copy keeps the node (its references are not moved by a copy context yet).</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
 		/// <summary>
 		/// TABLE(r1,r2): the row input, the list separator, the column input, either left empty when
 		/// the table has none (a one-input table keeps its input in 쎒()). The cells are written as
-		/// the file's r1/r2 hold them (Worksheet.7.cs, GetCellAddress): no $ in A1 style, and in
+		/// the file's r1/r2 hold them (Worksheet.WriteSheetData.cs, GetCellAddress): no $ in A1 style, and in
 		/// R1C1 style their own row and column.
 		/// </summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식("TABLE(");
 			if (usesFirstInput)
@@ -230,10 +230,10 @@ internal partial class 壔
 			text.삾(')');
 		}
 
-		private static void AppendInput(ref CalcEngine.CalcContext state, 龈 cell, ref EscapedNameBuffer text)
+		private static void AppendInput(ref CalcEngine.CalcContext state, CellAddress cell, ref EscapedNameBuffer text)
 		{
 			bool absolute = state.referenceMode != SpreadsheetGear.ReferenceStyle.A1;
-			state.Engine.AppendCellReference(cell.삾(), cell.쑇(), state.currentRow, state.currentCol, absolute, absolute, false, false, state.referenceMode, ref text);
+			state.Engine.AppendCellReference(cell.GetRow(), cell.GetColumn(), state.currentRow, state.currentCol, absolute, absolute, false, false, state.referenceMode, ref text);
 		}
 	}
 }
@@ -246,20 +246,20 @@ internal sealed partial class CalcEngine
 	/// block's first cell), firstInput/secondInput the input cells, usesFirstInput/usesSecondInput
 	/// which are used, firstDeleted/secondDeleted their deleted flags.
 	/// </summary>
-	internal 壔.Formula2 뽔(Worksheet sheet, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
+	internal FormulaCore.Formula2 CreateTableFormula(Worksheet sheet, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, CellAddress firstInput, CellAddress secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
 	{
 		sheet.markDirty();
-		return Intern(new 壔.䶉(sheet, new GridRect(firstRow, firstColumn, lastRow, lastColumn), firstInput, secondInput, usesFirstInput, usesSecondInput, firstDeleted, secondDeleted));
+		return Intern(new FormulaCore.DataTableFormula(sheet, new GridRect(firstRow, firstColumn, lastRow, lastColumn), firstInput, secondInput, usesFirstInput, usesSecondInput, firstDeleted, secondDeleted));
 	}
 
 	/// <summary>The data tables whose cells were calculated since the last what-if pass.</summary>
-	private List<壔.䶉> dataTables;
+	private List<FormulaCore.DataTableFormula> dataTables;
 
 	/// <summary>A what-if pass runs: the table cells it calculates ask for no other.</summary>
 	private bool dataTablePass;
 
 	/// <summary>Asks for the table's what-if pass after this calculation (cells calculate in parallel).</summary>
-	internal void RequestDataTable(壔.䶉 table)
+	internal void RequestDataTable(FormulaCore.DataTableFormula table)
 	{
 		if (dataTablePass)
 		{
@@ -267,7 +267,7 @@ internal sealed partial class CalcEngine
 		}
 		lock (this)
 		{
-			dataTables = dataTables ?? new List<壔.䶉>();
+			dataTables = dataTables ?? new List<FormulaCore.DataTableFormula>();
 			if (!dataTables.Contains(table))
 			{
 				dataTables.Add(table);
@@ -293,7 +293,7 @@ internal sealed partial class CalcEngine
 	/// </summary>
 	private bool RunDataTables()
 	{
-		List<壔.䶉> tables = dataTables;
+		List<FormulaCore.DataTableFormula> tables = dataTables;
 		if (tables == null)
 		{
 			return false;
@@ -302,7 +302,7 @@ internal sealed partial class CalcEngine
 		dataTablePass = true;
 		try
 		{
-			foreach (壔.䶉 table in tables)
+			foreach (FormulaCore.DataTableFormula table in tables)
 			{
 				if (table.Fill(this))
 				{

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
-	internal sealed partial class AreaReferencePtg : SharedItem<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>, 糣<壔.AreaReferencePtg>
+	internal sealed partial class AreaReferencePtg : SharedItem<FormulaCore.AreaReferencePtg, FormulaCore.AreaReferencePtg.xa>, IBaseEquatable<FormulaCore.AreaReferencePtg>
 	{
-		private 坪 book;
+		private Workbook book;
 
 		private AreaEndPtg[] sheets = new AreaEndPtg[0];
 
-		private 壔.䭥.NameTable2 names;
+		private FormulaCore.ExternalName.NameTable2 names;
 
 		private EscapedNameBuffer path;
 
@@ -20,25 +20,25 @@ internal partial class 壔
 
 		private int linkIndex;
 
-		internal AreaReferencePtg(壔.AreaReferencePtg.xa pool)
+		internal AreaReferencePtg(FormulaCore.AreaReferencePtg.xa pool)
 			: base(pool)
 		{
 			path = EscapedNameBuffer.EmptyValue;
 		}
 
-		internal override 壔.AreaReferencePtg GetSelf()
+		internal override FormulaCore.AreaReferencePtg GetSelf()
 		{
 			return this;
 		}
 
 		/// <summary>The open workbook the link points at, or null while that book is closed.</summary>
-		internal 坪 쑇()
+		internal Workbook GetOpenBook()
 		{
 			return book;
 		}
 
 		/// <summary>True for a link without a path: the own workbook or the add-in functions.</summary>
-		internal bool 왦()
+		internal bool IsInternal()
 		{
 			return isInternal;
 		}
@@ -47,13 +47,13 @@ internal partial class 壔
 		/// True for a DDE or OLE link (V4 쬱(): its names are items, which give #REF! rather than #NAME?
 		/// when unresolved). V1's links are workbook links only (no reader makes another kind): false.
 		/// </summary>
-		internal bool 쬱()
+		internal bool IsDdeOrOleLink()
 		{
 			return false;
 		}
 
 		/// <summary>True for the add-in functions' link (its names are functions).</summary>
-		internal bool 쪤()
+		internal bool IsAddIn()
 		{
 			return isAddIn;
 		}
@@ -64,7 +64,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The link's sheet at index.</summary>
-		internal new AreaEndPtg 뽔(int index)
+		internal new AreaEndPtg GetSheet(int index)
 		{
 			return sheets[index];
 		}
@@ -76,8 +76,8 @@ internal partial class 壔
 			name.CopyTo(ref text);
 			for (int i = 0; i < sheets.Length; i++)
 			{
-				EscapedNameBuffer sheetName = sheets[i].즣();
-				if (this.GetCulture().욇(ref text, ref sheetName))
+				EscapedNameBuffer sheetName = sheets[i].GetName();
+				if (this.GetCulture().NameBuffersEqual(ref text, ref sheetName))
 				{
 					return sheets[i];
 				}
@@ -86,17 +86,17 @@ internal partial class 壔
 		}
 
 		/// <summary>The link's external names, made on first use.</summary>
-		internal 壔.䭥.NameTable2 셳()
+		internal FormulaCore.ExternalName.NameTable2 EnsureNames()
 		{
 			if (names == null)
 			{
-				names = new 壔.䭥.NameTable2(this);
+				names = new FormulaCore.ExternalName.NameTable2(this);
 			}
 			return names;
 		}
 
 		/// <summary>The link's external names, or null while it has none.</summary>
-		internal 壔.䭥.NameTable2 찎()
+		internal FormulaCore.ExternalName.NameTable2 GetNames()
 		{
 			return names;
 		}
@@ -115,7 +115,7 @@ internal partial class 壔
 		/// <summary>
 		/// The link's externalLink part (xa.WriteLinks; V3 ExternalLink.Write and WriteExternalBook,
 		/// sg__.11.4.cs): the book's path as the part's external relationship, its sheet names, its
-		/// external names and, with SaveLinkValues, each sheet's cached values (AreaEndPtg.정(), 戅.삾)
+		/// external names and, with SaveLinkValues, each sheet's cached values (AreaEndPtg.GetValuesToSave(), 戅.삾)
 		/// numbered by the sheet's place. V1's links are workbook links only.
 		/// </summary>
 		internal void Write(XmlPartWriter writer)
@@ -133,21 +133,21 @@ internal partial class 壔
 				for (int i = 0; i < sheets.Length; i++)
 				{
 					writer.WriteStartElement("sheetName");
-					writer.WriteTextAttribute("val", sheets[i].즣());
+					writer.WriteTextAttribute("val", sheets[i].GetName());
 					writer.WriteEndElement();
 				}
 				writer.WriteEndElement();
 			}
 			if (names != null)
 			{
-				names.엀(writer);
+				names.WriteDefinedNames(writer);
 			}
 			if (GetWorkbook().SaveLinkValues)
 			{
 				bool started = false;
 				for (int i = 0; i < sheets.Length; i++)
 				{
-					戅 values = sheets[i].정();
+					CellTable values = sheets[i].GetValuesToSave();
 					if (values != null)
 					{
 						if (!started)
@@ -157,7 +157,7 @@ internal partial class 壔
 						}
 						writer.WriteStartElement("sheetData");
 						writer.WriteIntAttribute("sheetId", i);
-						values.삾(writer);
+						values.WriteCells(writer);
 						writer.WriteEndElement();
 					}
 				}
@@ -184,16 +184,16 @@ internal partial class 壔
 				case "sheetNames":
 					xt sheetReader = new xt();
 					sheetReader.dul = reader;
-					sheetReader.쓹 = this;
-					sheetReader.엀 = new List<AreaEndPtg>();
-					reader.ReadChildren(new SimpleCallback(sheetReader.쐲));
+					sheetReader.Link = this;
+					sheetReader.Sheets = new List<AreaEndPtg>();
+					reader.ReadChildren(new SimpleCallback(sheetReader.ReadSheetName));
 					if (book == null)
 					{
-						sheets = sheetReader.엀.ToArray();
+						sheets = sheetReader.Sheets.ToArray();
 					}
 					break;
 				case "definedNames":
-					셳().엀(reader);
+					EnsureNames().ReadDefinedNames(reader);
 					break;
 				case "sheetDataSet":
 					if (book != null)
@@ -203,8 +203,8 @@ internal partial class 壔
 					}
 					xu dataReader = new xu();
 					dataReader.dum = reader;
-					dataReader.쓹 = this;
-					reader.ReadChildren(new SimpleCallback(dataReader.쐲));
+					dataReader.Link = this;
+					reader.ReadChildren(new SimpleCallback(dataReader.ReadSheetData));
 					break;
 				default:
 					((XmlPartReader)reader).SkipIgnorable();
@@ -215,7 +215,7 @@ internal partial class 壔
 
 		/// <summary>
 		/// The sheet names that a SupBook record gives after the book's path (坪.ReadSupBook), as
-		/// xo.쐲 writes them: each takes its entry, in index order; a link bound to an open workbook
+		/// xo.WriteLink writes them: each takes its entry, in index order; a link bound to an open workbook
 		/// keeps that book's sheets.
 		/// </summary>
 		internal void ReadSheetNames(BiffRecordStream reader, int count)
@@ -244,7 +244,7 @@ internal partial class 壔
 			linkIndex = 0;
 		}
 
-		internal override void CopyFrom(壔.AreaReferencePtg other)
+		internal override void CopyFrom(FormulaCore.AreaReferencePtg other)
 		{
 			book = other.book;
 			isInternal = other.isInternal;
@@ -253,17 +253,17 @@ internal partial class 壔
 			sheets = new AreaEndPtg[other.sheets.Length];
 			for (int i = 0; i < sheets.Length; i++)
 			{
-				Worksheet sheet = other.sheets[i].셳();
-				sheets[i] = (sheet != null) ? new AreaEndPtg(this, sheet, i) : new AreaEndPtg(this, other.sheets[i].즣(), i);
+				Worksheet sheet = other.sheets[i].GetWorksheet();
+				sheets[i] = (sheet != null) ? new AreaEndPtg(this, sheet, i) : new AreaEndPtg(this, other.sheets[i].GetName(), i);
 				// A closed book's sheet keeps its cached values (a bound one its live sheet), as the
 				// copy context keeps the cached values of the link's names (䶄.쐲(AreaReferencePtg, 䭥)).
-				sheets[i].SetValues(other.sheets[i].읎());
+				sheets[i].SetValues(other.sheets[i].GetValues());
 			}
 		}
 
-		bool 糣<壔.AreaReferencePtg>.壔(壔.AreaReferencePtg other)
+		bool IBaseEquatable<FormulaCore.AreaReferencePtg>.BaseEquals(FormulaCore.AreaReferencePtg other)
 		{
-			return isInternal == other.isInternal && isAddIn == other.isAddIn && (object)book == (object)other.book && this.GetCulture().욇(ref path, ref other.path);
+			return isInternal == other.isInternal && isAddIn == other.isAddIn && (object)book == (object)other.book && this.GetCulture().NameBuffersEqual(ref path, ref other.path);
 		}
 
 		public override int GetHashCode()
@@ -276,16 +276,16 @@ internal partial class 壔
 			return base.Equals(obj);
 		}
 
-		internal sealed partial class xa : SharedItem<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>.Pool
+		internal sealed partial class xa : SharedItem<FormulaCore.AreaReferencePtg, FormulaCore.AreaReferencePtg.xa>.Pool
 		{
-			internal xa(坪 workbook)
+			internal xa(Workbook workbook)
 				: base(workbook, 0)
 			{
 			}
 
-			internal override 壔.AreaReferencePtg CreateItem()
+			internal override FormulaCore.AreaReferencePtg CreateItem()
 			{
-				return new 壔.AreaReferencePtg(this);
+				return new FormulaCore.AreaReferencePtg(this);
 			}
 
 			/// <summary>
@@ -297,9 +297,9 @@ internal partial class 壔
 			{
 				KeepLinkValues();
 				int index = 1;
-				foreach (壔.AreaReferencePtg link in GetValuesOrdered())
+				foreach (FormulaCore.AreaReferencePtg link in GetValuesOrdered())
 				{
-					if (link.왦())
+					if (link.IsInternal())
 					{
 						continue;
 					}
@@ -353,17 +353,17 @@ internal partial class 壔
 							path = fullName.Substring(0, 2) + path.Replace('/', '\\');
 						}
 					}
-					壔.AreaReferencePtg link = FindBook(new TextCursor(GetCulture(), path), true);
-					reader.GetPackage().폕.AreaReferenceList.AddAndReference(link);
+					FormulaCore.AreaReferencePtg link = FindBook(new TextCursor(GetCulture(), path), true);
+					reader.GetPackage().StyleTables.AreaReferenceList.AddAndReference(link);
 					link.ReadContent(reader);
 				});
 			}
 
 			/// <summary>
 			/// Before the links are written with their values (SaveLinkValues): each sheet of a link
-			/// to another open book drops its snapshot (AreaEndPtg.쯸), then takes the cells that the
+			/// to another open book drops its snapshot (AreaEndPtg.ClearLinkValues), then takes the cells that the
 			/// formulas of the workbook's sheets name there (Formula2.KeepLinkValues, each formula
-			/// placed at its cell; 䰚.엀), which the writers give as its cached values (AreaEndPtg.정).
+			/// placed at its cell; 䰚.엀), which the writers give as its cached values (AreaEndPtg.GetValuesToSave).
 			/// No build holds a caller of the snapshot code: written here.
 			/// </summary>
 			private void KeepLinkValues()
@@ -373,14 +373,14 @@ internal partial class 壔
 					return;
 				}
 				bool open = false;
-				foreach (壔.AreaReferencePtg link in GetValuesOrdered())
+				foreach (FormulaCore.AreaReferencePtg link in GetValuesOrdered())
 				{
-					if (!link.왦() && link.쑇() != null)
+					if (!link.IsInternal() && link.GetOpenBook() != null)
 					{
 						open = true;
 						for (int i = 0; i < link.GetSheetCount(); i++)
 						{
-							link.뽔(i).쯸();
+							link.GetSheet(i).ClearLinkValues();
 						}
 					}
 				}
@@ -391,12 +391,12 @@ internal partial class 壔
 				CalcEngine.CalcContext state = default(CalcEngine.CalcContext);
 				for (int sheet = 0; sheet < GetWorkbook().GetSheetCountInternal(); sheet++)
 				{
-					CellColumn[] columns = GetWorkbook().식(sheet).ckf;
+					CellColumn[] columns = GetWorkbook().GetSheet(sheet).ckf;
 					for (int column = 0; column < columns.Length; column++)
 					{
 						for (int row = 0; row < columns[column].GetRowLimit(); row++)
 						{
-							壔.Formula2 formula = columns[column].GetFormula(row);
+							FormulaCore.Formula2 formula = columns[column].GetFormula(row);
 							if (formula != null)
 							{
 								state.currentRow = row;
@@ -416,30 +416,30 @@ internal partial class 壔
 			{
 				KeepLinkValues();
 				xo state = new xo();
-				state.쓹 = writer;
+				state.Writer = writer;
 				state.dua = 0;
-				state.엀 = this;
-				this.ForEachOrdered(new Action<壔.AreaReferencePtg>(state.쐲));
+				state.Pool = this;
+				this.ForEachOrdered(new Action<FormulaCore.AreaReferencePtg>(state.WriteLink));
 			}
 
 			private sealed partial class xo
 			{
 				/// <summary>The stream the links are written to.</summary>
-				internal BiffRecordStream 쓹;
+				internal BiffRecordStream Writer;
 
 				/// <summary>The index the next written link takes.</summary>
 				internal int dua;
 
 				/// <summary>The pool whose links are written.</summary>
-				internal 壔.AreaReferencePtg.xa 엀;
+				internal FormulaCore.AreaReferencePtg.xa Pool;
 
 				/// <summary>
 				/// The link's SupBook record (xa.WriteBiff, the binary workbook's globals), then its
 				/// external names and the cached values of its sheets.
 				/// </summary>
-				internal void 쐲(壔.AreaReferencePtg link)
+				internal void WriteLink(FormulaCore.AreaReferencePtg link)
 				{
-					BiffRecordStream writer = this.쓹;
+					BiffRecordStream writer = this.Writer;
 					// The link takes its index before any bytes are written, so indices follow
 					// write order.
 					int sheetIndex = this.dua;
@@ -450,9 +450,9 @@ internal partial class 壔
 					writer.WriteUInt16(sheetCount);
 					// Links for which 왦() holds get one marker value instead of a path and
 					// sheet names. They also never get cached values below.
-					if (link.왦())
+					if (link.IsInternal())
 					{
-						writer.WriteUInt16(link.쪤() ? 14849 : 1025);
+						writer.WriteUInt16(link.IsAddIn() ? 14849 : 1025);
 					}
 					else
 					{
@@ -462,7 +462,7 @@ internal partial class 壔
 						bool flag = false;
 						EscapedNameBuffer text;
 						int length;
-						if (link.쬱())
+						if (link.IsDdeOrOleLink())
 						{
 #if CALC_UNCALLED_READABLE
 							// A DDE or OLE link's topic (V4 dtc); V1's links are workbook links only.
@@ -477,7 +477,7 @@ internal partial class 壔
 							// flag is set by any encoding done below. When set, one marker unit
 							// precedes the text. (V4 started it from a flag of the link that V1's
 							// links do not hold.)
-							char c = (length == 0) ? '\0' : this.엀.GetCulture().ToUpper(text.CharAt(0));
+							char c = (length == 0) ? '\0' : this.Pool.GetCulture().ToUpper(text.CharAt(0));
 							if (length >= 3 && c >= 'A' && c <= 'Z' && text.CharAt(1) == ':' && text.CharAt(2) == '\\')
 							{
 								writer.TextBuilder.Append('\u0001');
@@ -543,31 +543,31 @@ internal partial class 壔
 						// One sheet name per sheet, in index order, directly after the path.
 						for (int j = 0; j < sheetCount; j++)
 						{
-							text = link.뽔(j).즣();
+							text = link.GetSheet(j).GetName();
 							writer.WriteString(ref text);
 						}
 					}
 					// This ends the link record. Defined names and cached values follow as
 					// separate records.
 					writer.EndRecord();
-					壔.䭥.NameTable2 names = link.찎();
+					FormulaCore.ExternalName.NameTable2 names = link.GetNames();
 					if (names != null)
 					{
 						// Names are numbered from zero in index order.
 						NameWriter nameWriter = new NameWriter();
 						nameWriter.parent = this;
 						nameWriter.index = 0;
-						names.ForEachOrdered(new Action<壔.䭥>(nameWriter.Write));
+						names.ForEachOrdered(new Action<FormulaCore.ExternalName>(nameWriter.Write));
 					}
 					// The cached values of the link's sheets: an Xct record each, then its Crn
 					// records (戅.븹).
-					if (!link.왦() && this.엀.GetWorkbook().SaveLinkValues)
+					if (!link.IsInternal() && this.Pool.GetWorkbook().SaveLinkValues)
 					{
 						// Sheets without values are skipped, but k still writes the original
 						// sheet index.
 						for (int k = 0; k < sheetCount; k++)
 						{
-							戅 values = link.뽔(k).정();
+							CellTable values = link.GetSheet(k).GetValuesToSave();
 							if (values != null)
 							{
 								writer.BeginRecord(BiffRecordStream.RecordType.Xct);
@@ -578,7 +578,7 @@ internal partial class 壔
 								writer.WriteUInt16(0);
 								writer.WriteUInt16(k);
 								writer.EndRecord();
-								writer.PatchUInt16(position, values.븹(writer));
+								writer.PatchUInt16(position, values.WriteCells(writer));
 							}
 						}
 					}
@@ -591,12 +591,12 @@ internal partial class 壔
 
 				public xo parent;
 
-				internal void Write(壔.䭥 name)
+				internal void Write(FormulaCore.ExternalName name)
 				{
-					BiffRecordStream writer = this.parent.쓹;
+					BiffRecordStream writer = this.parent.Writer;
 					int current = this.index;
 					this.index = current + 1;
-					name.쐲(writer, current);
+					name.WriteExternName(writer, current);
 				}
 			}
 		}
@@ -607,13 +607,13 @@ internal partial class 壔
 		/// </summary>
 		internal sealed class AreaEndPtg
 		{
-			private 戅 values;
+			private CellTable values;
 
-			private 戅 linkValues;
+			private CellTable linkValues;
 
 			private Worksheet sheet;
 
-			private 壔.AreaReferencePtg owner;
+			private FormulaCore.AreaReferencePtg owner;
 
 			private EscapedNameBuffer name;
 
@@ -625,7 +625,7 @@ internal partial class 壔
 				// wipe that sheet. Only unbound caches are cleared.
 				if (this.Values() != null && this.sheet == null)
 				{
-					this.Values().숨();
+					this.Values().ReleaseCells();
 				}
 				this.SetValues(null);
 				this.linkValues = null;
@@ -634,26 +634,26 @@ internal partial class 壔
 				this.name = EscapedNameBuffer.EmptyValue;
 			}
 
-			internal int 욇()
+			internal int GetIdentityHash()
 			{
 				return base.GetHashCode();
 			}
 
-			internal AreaEndPtg(壔.AreaReferencePtg owner, EscapedNameBuffer name, int index)
+			internal AreaEndPtg(FormulaCore.AreaReferencePtg owner, EscapedNameBuffer name, int index)
 			{
 				this.owner = owner;
 				this.name = new EscapedNameBuffer(ref name);
 				this.index = index;
 			}
 
-			internal AreaEndPtg(壔.AreaReferencePtg owner, string name, int index)
+			internal AreaEndPtg(FormulaCore.AreaReferencePtg owner, string name, int index)
 			{
 				this.owner = owner;
 				this.name = new EscapedNameBuffer(name);
 				this.index = index;
 			}
 
-			internal AreaEndPtg(壔.AreaReferencePtg owner, Worksheet sheet, int index)
+			internal AreaEndPtg(FormulaCore.AreaReferencePtg owner, Worksheet sheet, int index)
 			{
 				this.owner = owner;
 				this.sheet = sheet;
@@ -674,7 +674,7 @@ internal partial class 壔
 			}
 #endif
 
-			internal 戅 읎()
+			internal CellTable GetValues()
 			{
 				return this.Values();
 			}
@@ -684,7 +684,7 @@ internal partial class 壔
 			/// cache when unbound. A bound sheet with no snapshot yields null and writes
 			/// nothing.
 			/// </summary>
-			internal 戅 정()
+			internal CellTable GetValuesToSave()
 			{
 				if (this.linkValues != null)
 				{
@@ -697,17 +697,17 @@ internal partial class 壔
 				return null;
 			}
 
-			internal int 쎒()
+			internal int GetIndex()
 			{
 				return this.index;
 			}
 
-			internal void 쐲(int index)
+			internal void SetIndex(int index)
 			{
 				this.index = index;
 			}
 
-			internal EscapedNameBuffer 즣()
+			internal EscapedNameBuffer GetName()
 			{
 				// When bound, the live sheet's name is returned, so renames follow the sheet.
 				if (this.sheet == null)
@@ -717,22 +717,22 @@ internal partial class 壔
 				return this.sheet.getDefaultStyle();
 			}
 
-			internal 壔.AreaReferencePtg 쩪()
+			internal FormulaCore.AreaReferencePtg GetOwner()
 			{
 				return this.owner;
 			}
 
-			internal Worksheet 셳()
+			internal Worksheet GetWorksheet()
 			{
 				return this.sheet;
 			}
 
-			internal void 쯸()
+			internal void ClearLinkValues()
 			{
 				this.linkValues = null;
 			}
 
-			internal void 쐲(ref CalcEngine.CalcContext context)
+			internal void CollectValues(ref CalcEngine.CalcContext context)
 			{
 				if (this.Values() != null)
 				{
@@ -741,7 +741,7 @@ internal partial class 壔
 					this.Values().CollectValues(ref context);
 					return;
 				}
-				context.삾(ValueError.Ref);
+				context.ReportError(ValueError.Ref);
 			}
 
 			internal void 쓹(ref CalcEngine.CalcContext context)
@@ -755,23 +755,23 @@ internal partial class 壔
 				}
 				context.삾(ValueError.Ref);
 #else
-				// Uncalled (calc-engine s5-4): its only callers, 䰚.쓹(ref ctx) (Wwf_fdh.cs) and the span
+				// Uncalled: its only callers, 䰚.쓹(ref ctx) (Formula.ExternSheetEntry.cs) and the span
 				// form (Formula.ExternalBookSpan.cs), have no caller; V1 holds no such sheet walk.
 				throw new NotSupportedException();
 #endif
 			}
 
-			internal void 엀(ref CalcEngine.CalcContext context)
+			internal void KeepLinkValues(ref CalcEngine.CalcContext context)
 			{
 				// The rows are clamped to the existing row count. This assumes Values() is
 				// non-null, and LinkValues() needs a bound sheet.
-				int last = Math.Min(context.EndCol, this.Values().식() - 1);
+				int last = Math.Min(context.EndCol, this.Values().GetColumnCount() - 1);
 				for (int i = context.StartCol; i <= last; i++)
 				{
-					CellColumn row = this.Values().삾(i);
+					CellColumn row = this.Values().GetColumn(i);
 					if (row.HasAny(context.StartRow, context.EndRow))
 					{
-						this.LinkValues().쀉(i)[i].FillGapsFrom(row, context.StartRow, context.StartRow, context.EndRow - context.StartRow + 1, false);
+						this.LinkValues().EnsureColumns(i)[i].FillGapsFrom(row, context.StartRow, context.StartRow, context.EndRow - context.StartRow + 1, false);
 					}
 				}
 			}
@@ -789,7 +789,7 @@ internal partial class 壔
 			}
 #endif
 
-			internal void 쐲(ref CalcEngine.CalcContext context, 壔.凇 target)
+			internal void MakeReference(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult target)
 			{
 				if (this.Values() != null)
 				{
@@ -797,7 +797,7 @@ internal partial class 壔
 					target.SetReference(this.Values(), ref area);
 					return;
 				}
-				((壔.匬)target).SetError(ref context, ValueError.Ref);
+				((FormulaCore.CalcValue)target).SetError(ref context, ValueError.Ref);
 			}
 
 			internal void 쐲(Worksheet sheet)
@@ -820,7 +820,7 @@ internal partial class 壔
 				}
 			}
 
-			internal bool 쐲(BiffRecordStream reader)
+			internal bool CreateCachedValues(BiffRecordStream reader)
 			{
 				// A second load for the same sheet returns false rather than replacing
 				// existing values.
@@ -828,13 +828,13 @@ internal partial class 壔
 				{
 					return false;
 				}
-				this.SetValues(new 戅(reader.Workbook, (鲴)null));
+				this.SetValues(new CellTable(reader.Workbook, (ChainGroup)null));
 				return true;
 			}
 
-			internal void 쓹(BiffRecordStream reader)
+			internal void ReadCachedRow(BiffRecordStream reader)
 			{
-				if (this.Values() == null || this.Values().GetType() != this.읎().GetType())
+				if (this.Values() == null || this.Values().GetType() != this.GetValues().GetType())
 				{
 					reader.OnCorruptData();
 				}
@@ -858,11 +858,11 @@ internal partial class 壔
 						reader.EnsureAvailable(8);
 						if (reader.TryPeekDouble(0))
 						{
-							this.Values().뽔(row, column, reader.DoubleValue, false);
+							this.Values().SetNumberNormalized(row, column, reader.DoubleValue, false);
 						}
 						else
 						{
-							this.Values().뽔(row, column, ValueError.Num);
+							this.Values().SetError(row, column, ValueError.Num);
 						}
 						reader.Advance(8);
 						break;
@@ -872,15 +872,15 @@ internal partial class 壔
 						int flags = reader.ReadByte();
 						reader.ReadStringChars(count, flags, ref reader.TextBuilder);
 						int stringIndex = this.Values().ckc.Add(ref reader.TextBuilder);
-						this.Values().뽔(row, column, stringIndex);
+						this.Values().SetSharedText(row, column, stringIndex);
 						break;
 					}
 					case 4:
-						this.Values().뽔(row, column, reader.PeekByte(0) != 0);
+						this.Values().SetLogical(row, column, reader.PeekByte(0) != 0);
 						reader.Skip(8);
 						break;
 					case 16:
-						this.Values().뽔(row, column, Worksheet.ToValueError((瑧)(int)reader.PeekByte(0)));
+						this.Values().SetError(row, column, Worksheet.ToValueError((CellErrorCode)(int)reader.PeekByte(0)));
 						reader.Skip(8);
 						break;
 					default:
@@ -890,7 +890,7 @@ internal partial class 壔
 				}
 			}
 
-			internal void 쐲(StyleElementReader reader)
+			internal void ReadSheetData(StyleElementReader reader)
 			{
 				SheetDataReader sheetDataReader = new SheetDataReader();
 				sheetDataReader.reader = reader;
@@ -902,23 +902,23 @@ internal partial class 壔
 				{
 					sheetDataReader.reader.ThrowCorrupt();
 				}
-				this.SetValues(new 戅(this.owner.GetWorkbook(), (鲴)null));
+				this.SetValues(new CellTable(this.owner.GetWorkbook(), (ChainGroup)null));
 				sheetDataReader.reader.ForEachAttribute(new SimpleCallback(sheetDataReader.ReadAttribute));
 				sheetDataReader.reader.ReadChildren(new SimpleCallback(sheetDataReader.ReadRow));
 			}
 
-			internal bool 쓹(ref CalcEngine.CalcContext context, 壔.凇 target)
+			internal bool IsCalculated(ref CalcEngine.CalcContext context, FormulaCore.FormulaResult target)
 			{
 				return this.sheet == null || CheckSheet(ref context, this.sheet, target);
 			}
 
 			/// <summary>
 			/// Whether the formula cells of the context's area on the sheet are calculated (V4
-			/// Worksheet.삾(ref ctx, 凇), declared in no V1 file; the V0 sheet base's uncalled 븹(ref ctx,
+			/// Worksheet.FindEdgeInRow(ref ctx, 凇), declared in no V1 file; the V0 sheet base's uncalled 븹(ref ctx,
 			/// columns, cursor) walks the columns the same way): each column's CellColumn.CheckRange, which
 			/// records the first cell not calculated yet in target (its row; the column here) and stops.
 			/// </summary>
-			private static bool CheckSheet(ref CalcEngine.CalcContext context, Worksheet sheet, 壔.凇 target)
+			private static bool CheckSheet(ref CalcEngine.CalcContext context, Worksheet sheet, FormulaCore.FormulaResult target)
 			{
 				CellColumn[] columns = sheet.ckf;
 				int last = Math.Min(context.EndCol, columns.Length - 1);
@@ -944,26 +944,26 @@ internal partial class 壔
 				}
 				context.삾(ValueError.Ref);
 #else
-				// Uncalled (calc-engine s5-4): its only callers, 䰚.욇(ref ctx) (Wwf_fdh.cs) and the span
+				// Uncalled: its only callers, 䰚.욇(ref ctx) (Formula.ExternSheetEntry.cs) and the span
 				// form (Formula.ExternalBookSpan.cs), have no caller; V1 holds no such sheet walk.
 				throw new NotSupportedException();
 #endif
 			}
 
-			private 戅 LinkValues()
+			private CellTable LinkValues()
 			{
 				if (this.linkValues != null)
 				{
 					return this.linkValues;
 				}
-				return this.linkValues = new 戅(this.sheet.ckd, (鲴)null);
+				return this.linkValues = new CellTable(this.sheet.ckd, (ChainGroup)null);
 			}
 
 			/// <summary>
 			/// 65535 maps to -1 and 65534 to -2. Every other value is returned as is, for
 			/// example 7 stays 7.
 			/// </summary>
-			internal static int 쐲(ushort value)
+			internal static int ToSheetIndex(ushort value)
 			{
 				if (value == 65535)
 				{
@@ -976,12 +976,12 @@ internal partial class 壔
 				return value;
 			}
 
-			private 戅 Values()
+			private CellTable Values()
 			{
 				return this.values;
 			}
 
-			internal void SetValues(戅 values)
+			internal void SetValues(CellTable values)
 			{
 				this.values = values;
 			}
@@ -992,7 +992,7 @@ internal partial class 壔
 
 				public GridRect cellReference;
 
-				public 壔.AreaReferencePtg.AreaEndPtg owner;
+				public FormulaCore.AreaReferencePtg.AreaEndPtg owner;
 
 				internal void ReadAttribute()
 				{
@@ -1085,28 +1085,28 @@ internal partial class 壔
 							case "n":
 							{
 								double number = reader.ReadDouble();
-								this.parent.owner.Values().뽔(this.row, this.column, number, false);
+								this.parent.owner.Values().SetNumberNormalized(this.row, this.column, number, false);
 								return;
 							}
 							case "str":
 							{
 								int stringIndex = this.parent.owner.Values().ckc.Add(new EscapedNameBuffer(value));
-								this.parent.owner.Values().뽔(this.row, this.column, stringIndex);
+								this.parent.owner.Values().SetSharedText(this.row, this.column, stringIndex);
 								return;
 							}
 							case "b":
 								// Only "1" and "0" are booleans. Any other text becomes #N/A.
 								if (value == "1")
 								{
-									this.parent.owner.Values().뽔(this.row, this.column, true);
+									this.parent.owner.Values().SetLogical(this.row, this.column, true);
 								}
 								else if (value == "0")
 								{
-									this.parent.owner.Values().뽔(this.row, this.column, false);
+									this.parent.owner.Values().SetLogical(this.row, this.column, false);
 								}
 								else
 								{
-									this.parent.owner.Values().뽔(this.row, this.column, ValueError.NA);
+									this.parent.owner.Values().SetError(this.row, this.column, ValueError.NA);
 								}
 								return;
 							case "e":
@@ -1119,7 +1119,7 @@ internal partial class 壔
 								{
 									error = ValueError.NA;
 								}
-								this.parent.owner.Values().뽔(this.row, this.column, error);
+								this.parent.owner.Values().SetError(this.row, this.column, error);
 								return;
 							}
 							default:
@@ -1140,18 +1140,18 @@ internal partial class 壔
 		{
 			public StyleElementReader dul;
 
-			public 壔.AreaReferencePtg 쓹;
+			public FormulaCore.AreaReferencePtg Link;
 
-			public List<壔.AreaReferencePtg.AreaEndPtg> 엀;
+			public List<FormulaCore.AreaReferencePtg.AreaEndPtg> Sheets;
 
-			internal void 쐲()
+			internal void ReadSheetName()
 			{
 				if (this.dul.LocalName() == "sheetName")
 				{
 					// The index is the list count, so it always matches the position in the
 					// list.
-					壔.AreaReferencePtg.AreaEndPtg item = new 壔.AreaReferencePtg.AreaEndPtg(this.쓹, this.dul.ReadAttribute("val"), this.엀.Count);
-					this.엀.Add(item);
+					FormulaCore.AreaReferencePtg.AreaEndPtg item = new FormulaCore.AreaReferencePtg.AreaEndPtg(this.Link, this.dul.ReadAttribute("val"), this.Sheets.Count);
+					this.Sheets.Add(item);
 					return;
 				}
 				((XmlPartReader)this.dul).SkipIgnorable();
@@ -1162,19 +1162,19 @@ internal partial class 壔
 		{
 			public StyleElementReader dum;
 
-			public 壔.AreaReferencePtg 쓹;
+			public FormulaCore.AreaReferencePtg Link;
 
-			internal void 쐲()
+			internal void ReadSheetData()
 			{
 				if (this.dum.LocalName() == "sheetData")
 				{
 					int index;
 					// sheetId must lie in 0..GetSheetCount()-1, or the file is corrupt.
-					if (!this.dum.TryGetIntAttribute("sheetId", out index) || index < 0 || index >= this.쓹.GetSheetCount())
+					if (!this.dum.TryGetIntAttribute("sheetId", out index) || index < 0 || index >= this.Link.GetSheetCount())
 					{
 						this.dum.ThrowCorrupt();
 					}
-					this.쓹.뽔(index).쐲(this.dum);
+					this.Link.GetSheet(index).ReadSheetData(this.dum);
 					return;
 				}
 				((XmlPartReader)this.dum).SkipIgnorable();

@@ -1,23 +1,23 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The sheet-span forms of an external link's evaluation operations (a 3-D reference
-	/// Sheet1:Sheet3!A1:B2 through 䰚, Wwf_fdh.cs): 䰚 hands a span to the link with the first and
+	/// Sheet1:Sheet3!A1:B2 through 䰚, Formula.ExternSheetEntry.cs): 䰚 hands a span to the link with the first and
 	/// last sheet index, one sheet to that sheet's entry (AreaEndPtg). No build holds the link's
 	/// bodies of these; written from the one-sheet forms: each sheet of the span, in order, does
 	/// what the one-sheet form does over the context's area (StartRow..EndRow, StartCol..EndCol).
 	/// Guesses: a sheet index with no entry reports #REF! (as the one-sheet forms do for a sheet
 	/// with no cells); the walk stops at the first error the context holds. Also here: the entry of
-	/// a live sheet, the stored path, and the pool's link of a book (xa.쐲), which Wwf_fdh.cs asks.
+	/// a live sheet, the stored path, and the pool's link of a book (xa.GetLink), which Formula.ExternSheetEntry.cs asks.
 	/// </summary>
 	internal sealed partial class AreaReferencePtg
 	{
 		/// <summary>
-		/// Fills a spare link for a book (xa.쐲): the own workbook and the add-ins are links without
+		/// Fills a spare link for a book (xa.GetLink): the own workbook and the add-ins are links without
 		/// a path (internal), another open book is linked by its full name; with bindSheets every
 		/// sheet of the book gets its entry, bound to the live sheet.
 		/// </summary>
-		private void SetTarget(坪 target, bool internalLink, bool addIn, bool bindSheets)
+		private void SetTarget(Workbook target, bool internalLink, bool addIn, bool bindSheets)
 		{
 			isInternal = internalLink || addIn;
 			isAddIn = addIn;
@@ -29,7 +29,7 @@ internal partial class 壔
 				sheets = new AreaEndPtg[count];
 				for (int i = 0; i < count; i++)
 				{
-					sheets[i] = new AreaEndPtg(this, book.식(i), i);
+					sheets[i] = new AreaEndPtg(this, book.GetSheet(i), i);
 				}
 			}
 		}
@@ -42,9 +42,9 @@ internal partial class 壔
 			/// (SetTarget) and interned, so an equal link already pooled is given instead. The fourth
 			/// argument (false at every call) is not used.
 			/// </summary>
-			internal 壔.AreaReferencePtg 쐲(坪 target, bool internalLink, bool addIn, bool unused, bool bindSheets)
+			internal FormulaCore.AreaReferencePtg GetLink(Workbook target, bool internalLink, bool addIn, bool unused, bool bindSheets)
 			{
-				壔.AreaReferencePtg link = TakeSpare();
+				FormulaCore.AreaReferencePtg link = TakeSpare();
 				link.SetTarget(target, internalLink, addIn, bindSheets);
 				return Intern(link);
 			}
@@ -57,10 +57,10 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// The link's entry of a live sheet (the one bound to it, AreaEndPtg.셳()), or null when none
+		/// The link's entry of a live sheet (the one bound to it, AreaEndPtg.GetWorksheet()), or null when none
 		/// is (V4 a0.뽔(Worksheet), as 䰚.QuoteEntry asks it for a sheet span's two ends).
 		/// </summary>
-		internal AreaEndPtg 뽔(Worksheet sheet)
+		internal AreaEndPtg FindBoundSheet(Worksheet sheet)
 		{
 			if (sheet == null)
 			{
@@ -68,8 +68,8 @@ internal partial class 壔
 			}
 			for (int index = 0; index < GetSheetCount(); index++)
 			{
-				AreaEndPtg entry = 뽔(index);
-				if (entry != null && entry.셳() == sheet)
+				AreaEndPtg entry = GetSheet(index);
+				if (entry != null && entry.GetWorksheet() == sheet)
 				{
 					return entry;
 				}
@@ -82,21 +82,21 @@ internal partial class 壔
 		/// ctx)); each sheet is given the area's columns afresh, as the sheet's walk moves StartCol
 		/// past EndCol.
 		/// </summary>
-		internal void 쐲(ref CalcEngine.CalcContext context, int first, int last)
+		internal void CollectSpanValues(ref CalcEngine.CalcContext context, int first, int last)
 		{
 			int startColumn = context.StartCol;
 			int endColumn = context.EndCol;
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
+				AreaEndPtg sheet = GetSheet(index);
 				if (sheet == null)
 				{
-					context.삾(SpreadsheetGear.ValueError.Ref);
+					context.ReportError(SpreadsheetGear.ValueError.Ref);
 					return;
 				}
 				context.StartCol = startColumn;
 				context.EndCol = endColumn;
-				sheet.쐲(ref context);
+				sheet.CollectValues(ref context);
 				if (context.HasError)
 				{
 					return;
@@ -109,10 +109,10 @@ internal partial class 壔
 		{
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
+				AreaEndPtg sheet = GetSheet(index);
 				if (sheet == null)
 				{
-					context.삾(SpreadsheetGear.ValueError.Ref);
+					context.ReportError(SpreadsheetGear.ValueError.Ref);
 					return;
 				}
 				sheet.쓹(ref context);
@@ -123,28 +123,28 @@ internal partial class 壔
 			}
 		}
 
-		/// <summary>The span form of AreaEndPtg.엀(ref ctx) (keeps the linked cells' values of the area), sheet by sheet; a missing sheet is skipped, as the one-sheet form reports nothing.</summary>
-		internal void 엀(ref CalcEngine.CalcContext context, int first, int last)
+		/// <summary>The span form of AreaEndPtg.KeepLinkValues(ref ctx) (keeps the linked cells' values of the area), sheet by sheet; a missing sheet is skipped, as the one-sheet form reports nothing.</summary>
+		internal void KeepSpanLinkValues(ref CalcEngine.CalcContext context, int first, int last)
 		{
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
+				AreaEndPtg sheet = GetSheet(index);
 				if (sheet != null)
 				{
-					sheet.엀(ref context);
+					sheet.KeepLinkValues(ref context);
 				}
 			}
 		}
 
-		/// <summary>The span form of AreaEndPtg.욇(ref ctx), sheet by sheet.</summary>
+		/// <summary>The span form of AreaEndPtg.GetIdentityHash(ref ctx), sheet by sheet.</summary>
 		internal void 욇(ref CalcEngine.CalcContext context, int first, int last)
 		{
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
+				AreaEndPtg sheet = GetSheet(index);
 				if (sheet == null)
 				{
-					context.삾(SpreadsheetGear.ValueError.Ref);
+					context.ReportError(SpreadsheetGear.ValueError.Ref);
 					return;
 				}
 				sheet.욇(ref context);
@@ -160,12 +160,12 @@ internal partial class 壔
 		/// true (a sheet with no live sheet or no entry counts as true, as the one-sheet form's
 		/// "no sheet" does).
 		/// </summary>
-		internal bool 쐲(ref CalcEngine.CalcContext context, int first, int last, 凇 target)
+		internal bool IsSpanCalculated(ref CalcEngine.CalcContext context, int first, int last, FormulaResult target)
 		{
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
-				if (sheet != null && !sheet.쓹(ref context, target))
+				AreaEndPtg sheet = GetSheet(index);
+				if (sheet != null && !sheet.IsCalculated(ref context, target))
 				{
 					return false;
 				}
@@ -178,12 +178,12 @@ internal partial class 壔
 		/// of the span diverts the link (Worksheet.AdvanceChains), as the one-sheet form; a sheet with
 		/// no live sheet gives false there, so it is passed over.
 		/// </summary>
-		internal bool 쐲(ref CalcEngine.CalcContext context, int first, int last, Formula2 formula, 叡 mode)
+		internal bool AdvanceSpanChains(ref CalcEngine.CalcContext context, int first, int last, Formula2 formula, PrepareMode mode)
 		{
 			for (int index = first; index <= last; index++)
 			{
-				AreaEndPtg sheet = 뽔(index);
-				if (sheet != null && sheet.셳() != null && sheet.셳().AdvanceChains(ref context, formula, mode))
+				AreaEndPtg sheet = GetSheet(index);
+				if (sheet != null && sheet.GetWorksheet() != null && sheet.GetWorksheet().AdvanceChains(ref context, formula, mode))
 				{
 					return true;
 				}

@@ -1,14 +1,14 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// + as the last operation of a formula (the parser's top-level sum, the reader's last token):
 	/// a sum that is only rounding residue of its operands becomes 0 (CalcContext.CleanSum), so
 	/// =0.1+0.2-0.3 style results show 0.
 	/// </summary>
-	internal sealed class 嚵 : ArithmeticNode
+	internal sealed class FinalSumNode : ArithmeticNode
 	{
-		internal 嚵(Formula2 left, Formula2 right)
-			: base(儍.쀉.셳, left, right, false, false, 0.0)
+		internal FinalSumNode(Formula2 left, Formula2 right)
+			: base(FormulaTokens.FormulaTokenCode.Add, left, right, false, false, 0.0)
 		{
 		}
 
@@ -19,7 +19,7 @@ internal partial class 壔
 
 		protected override ArithmeticNode Create(Formula2 left, Formula2 right)
 		{
-			return new 嚵(left, right);
+			return new FinalSumNode(left, right);
 		}
 	}
 
@@ -27,10 +27,10 @@ internal partial class 壔
 	/// - as the last operation of a formula: a difference far smaller than its operands becomes 0
 	/// and an infinite one #NUM! (CalcContext.Subtract).
 	/// </summary>
-	internal sealed class 䭪 : ArithmeticNode
+	internal sealed class FinalSubtractionNode : ArithmeticNode
 	{
-		internal 䭪(Formula2 left, Formula2 right)
-			: base(儍.쀉.숨, left, right, false, false, 0.0)
+		internal FinalSubtractionNode(Formula2 left, Formula2 right)
+			: base(FormulaTokens.FormulaTokenCode.Sub, left, right, false, false, 0.0)
 		{
 		}
 
@@ -41,7 +41,7 @@ internal partial class 壔
 
 		protected override ArithmeticNode Create(Formula2 left, Formula2 right)
 		{
-			return new 䭪(left, right);
+			return new FinalSubtractionNode(left, right);
 		}
 	}
 }

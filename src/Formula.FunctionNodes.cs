@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal abstract partial class Formula2
 	{
@@ -9,7 +9,7 @@ internal partial class 壔
 		internal virtual double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			double number = value.ToNumber(ref state);
 			state.PopSlot();
@@ -17,10 +17,10 @@ internal partial class 壔
 		}
 
 		/// <summary>The node's value as a whole number (V3 脭).</summary>
-		internal virtual int 脭(ref CalcEngine.CalcContext state)
+		internal virtual int EvaluateAsInt(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			int number = value.ToInt(ref state);
 			state.PopSlot();
@@ -28,10 +28,10 @@ internal partial class 壔
 		}
 
 		/// <summary>The node's value as a logical (V3 敛).</summary>
-		internal virtual bool 敛(ref CalcEngine.CalcContext state)
+		internal virtual bool EvaluateAsBool(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			bool flag = value.ToBool(ref state);
 			state.PopSlot();
@@ -42,10 +42,10 @@ internal partial class 壔
 		/// The node's value as a logical, where an empty value (an omitted argument) gives the
 		/// default (V3 铈, as 匬.ToBoolOr).
 		/// </summary>
-		internal bool 铈(ref CalcEngine.CalcContext state, bool defaultValue)
+		internal bool EvaluateBoolOr(ref CalcEngine.CalcContext state, bool defaultValue)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			bool flag = value.ToBoolOr(ref state, defaultValue);
 			state.PopSlot();
@@ -53,10 +53,10 @@ internal partial class 壔
 		}
 
 		/// <summary>The node's value as text, into the buffer (V3 冐).</summary>
-		internal virtual void 冐(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		internal virtual void EvaluateText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			value.ToText(ref state, ref text);
 			state.PopSlot();
@@ -66,10 +66,10 @@ internal partial class 壔
 		/// The node's value as a whole number from minimum to maximum; outside them #VALUE! (V3
 		/// 舜, as 匬.ToIntInRange).
 		/// </summary>
-		internal int 舜(ref CalcEngine.CalcContext state, int minimum, int maximum)
+		internal int EvaluateIntInRange(ref CalcEngine.CalcContext state, int minimum, int maximum)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			int number = value.ToIntInRange(ref state, minimum, maximum);
 			state.PopSlot();
@@ -83,9 +83,9 @@ internal partial class 壔
 		/// </summary>
 		internal bool NeedsArrayCalc()
 		{
-			if (this is 㵆 || this is 悛)
+			if (this is ParenNode || this is SpacingNode)
 			{
-				return 妉(0).NeedsArrayCalc();
+				return GetChild(0).NeedsArrayCalc();
 			}
 			return (options & NodeFlags.종) != 0;
 		}
@@ -94,10 +94,10 @@ internal partial class 壔
 		/// The node's value as a number, where an empty value (an omitted argument) gives the
 		/// default (V3 菺).
 		/// </summary>
-		internal virtual double 菺(ref CalcEngine.CalcContext state, ref double defaultValue)
+		internal virtual double EvaluateNumberOr(ref CalcEngine.CalcContext state, ref double defaultValue)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			double number = value.IsEmpty() ? defaultValue : value.ToNumber(ref state);
 			state.PopSlot();
@@ -108,10 +108,10 @@ internal partial class 壔
 		/// Evaluates the node from its operands already on the state's slot stack, the first at
 		/// index (V3 䳥; EvaluateInto calls it). A node with no such form evaluates itself.
 		/// </summary>
-		internal virtual void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal virtual void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			value.CopyTo(ref state, result);
 			state.PopSlot();
@@ -121,7 +121,7 @@ internal partial class 壔
 		/// Evaluates the node where an array result is wanted (V3 譲; the callers ask
 		/// NeedsArrayCalc first); a node with no array form evaluates itself.
 		/// </summary>
-		internal virtual void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal virtual void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			Calc(ref state, result);
 		}
@@ -134,9 +134,9 @@ internal partial class 壔
 		internal virtual void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			value.StoreTo(ref state, ref cell, ref slot);
 			state.PopSlot();
 		}
@@ -152,7 +152,7 @@ internal partial class 壔
 		internal virtual void CollectValues(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			if (NeedsArrayCalc())
 			{
 				CalcArray(ref state, value);
@@ -169,32 +169,32 @@ internal partial class 壔
 		/// Hands an evaluated value to the function that collects values, as CollectValues hands
 		/// the node's (a function's item form collects an argument's slot so).
 		/// </summary>
-		internal static void CollectValue(ref CalcEngine.CalcContext state, 凇 value)
+		internal static void CollectValue(ref CalcEngine.CalcContext state, FormulaResult value)
 		{
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				function.PostProcess(ref state, value.GetNumber());
 				break;
-			case 匱.셳:
-				function.PostProcess(ref state, value.줺() ? 1.0 : 0.0);
+			case FormulaValueKind.Logical:
+				function.PostProcess(ref state, value.GetBool() ? 1.0 : 0.0);
 				break;
-			case 匱.숨:
-				state.Error = value.큌();
+			case FormulaValueKind.Error:
+				state.Error = value.GetErrorCode();
 				break;
-			case 匱.뽔:
+			case FormulaValueKind.Empty:
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				double number = value.ToNumber(ref state);
 				if (!state.HasError)
 				{
 					function.PostProcess(ref state, number);
 				}
 				break;
-			case 匱.식:
-			case 匱.쑇:
-			case 匱.윛:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
+			case FormulaValueKind.Array:
 				// A reference (a name, OFFSET, INDEX, CHOOSE) hands its cells' values, an array its items.
 				value.CalcArrayValue(ref state);
 				break;
@@ -210,7 +210,7 @@ internal partial class 壔
 		/// holds its operands' areas, parentheses and a name their formula's; any other node is one
 		/// area, its value (asArray: CalcArray's).
 		/// </summary>
-		internal virtual void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal virtual void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			if (--area == 0)
 			{
@@ -234,7 +234,7 @@ internal partial class 壔
 		{
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				妉(i)?.KeepLinkValues(ref state);
+				GetChild(i)?.KeepLinkValues(ref state);
 			}
 		}
 
@@ -242,26 +242,26 @@ internal partial class 壔
 		/// Evaluates the node into the cell being calculated (the chain's current cell, as
 		/// CalcContext.Write* address it; V3 象): the value goes to the writer of its kind.
 		/// </summary>
-		internal virtual void 矰(ref CalcEngine.CalcContext state)
+		internal virtual void EvaluateIntoCell(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
 			// A reference (=A1, =A1:A3) writes its value: the cell, or the one in the calculated cell's row or column; an empty cell gives 0.
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				state.WriteNumber(value.GetNumber());
 				break;
-			case 匱.셳:
-				state.WriteBoolean(value.줺());
+			case FormulaValueKind.Logical:
+				state.WriteBoolean(value.GetBool());
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				state.WriteText(ref value.dnp);
 				break;
-			case 匱.숨:
-				state.WriteErrorValue(value.큌());
+			case FormulaValueKind.Error:
+				state.WriteErrorValue(value.GetErrorCode());
 				break;
 			default:
 				// An empty value (an empty cell, an omitted argument) is the number 0, as StoreTo keeps it.
@@ -277,7 +277,7 @@ internal partial class 壔
 		/// (OnJump) pushes itself and then its arguments; the default evaluates the node at once
 		/// into a new slot.
 		/// </summary>
-		internal virtual void 溿(ref CalcEngine.CalcContext state)
+		internal virtual void ScheduleEvaluation(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
 			Calc(ref state, state.ActiveSegment);
@@ -304,7 +304,7 @@ internal partial class 壔
 		/// OnJump's check of the one slot a node evaluates from (CHOOSE's selector; V3 ꜳ): an error
 		/// stays in the slot as the result, the node's token is popped, and false.
 		/// </summary>
-		internal bool IsSlotJumpAble(ref CalcEngine.CalcContext state, 凇 slot)
+		internal bool IsSlotJumpAble(ref CalcEngine.CalcContext state, FormulaResult slot)
 		{
 			if (slot.IsError())
 			{
@@ -319,7 +319,7 @@ internal partial class 壔
 		/// spreads over becomes the result in the first argument's slot; the node's token and the
 		/// other arguments' slots are popped, and false.
 		/// </summary>
-		internal bool IsArgumentJumpAble(ref CalcEngine.CalcContext state, 凇 slot, int index)
+		internal bool IsArgumentJumpAble(ref CalcEngine.CalcContext state, FormulaResult slot, int index)
 		{
 			if (SupportsOperator(index) || !slot.IsError())
 			{
@@ -345,7 +345,7 @@ internal partial class 壔
 			state.PopToken();
 			for (int i = 0; i < count; i++)
 			{
-				凇 value = state.SegmentArray[first + i];
+				FormulaResult value = state.SegmentArray[first + i];
 				if (!SupportsOperator(i) && value.IsError())
 				{
 					if (i > 0)
@@ -388,26 +388,26 @@ internal partial class 壔
 				{
 					int r = 1;
 					int c = 1;
-					state.SegmentArray[first + i].뽔(ref r, ref c);
+					state.SegmentArray[first + i].GetSize(ref r, ref c);
 					rows = System.Math.Max(rows, r);
 					columns = System.Math.Max(columns, c);
 				}
 			}
-			剼 results = new 剼(rows, columns);
+			ValueTable results = new ValueTable(rows, columns);
 			bool wasJumping = state.IsJumping();
 			state.RestoreIsJumping(true);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					匬 item = results.뽔(results.삾(row, column));
+					CalcValue item = results.GetItem(results.GetIndex(row, column));
 					int stackBase = state.SegmentIndex + 1;
 					bool outside = false;
 					for (int i = 0; i < count; i++)
 					{
-						凇 argument = state.SegmentArray[first + i];
+						FormulaResult argument = state.SegmentArray[first + i];
 						state.PushSlot();
-						凇 slot = state.ActiveSegment;
+						FormulaResult slot = state.ActiveSegment;
 						if (SupportsOperator(i))
 						{
 							slot.SetOperator(ref state, argument, false);
@@ -415,13 +415,13 @@ internal partial class 壔
 						}
 						int r = 1;
 						int c = 1;
-						argument.뽔(ref r, ref c);
+						argument.GetSize(ref r, ref c);
 						if ((r > 1 && row >= r) || (c > 1 && column >= c))
 						{
 							outside = true;
 							continue;
 						}
-						argument.쀉(ref state, r == 1 ? 0 : row, c == 1 ? 0 : column, slot);
+						argument.GetItem(ref state, r == 1 ? 0 : row, c == 1 ? 0 : column, slot);
 					}
 					if (outside)
 					{
@@ -448,7 +448,7 @@ internal partial class 壔
 		/// (壔.EvaluateIntoSlot): the state's error, the operator spread over an array operand
 		/// (UpdateJumpOperators), or CalcFromStack on the slots; then the slots are popped.
 		/// </summary>
-		internal void CalcFromSlots(ref CalcEngine.CalcContext state, int first, int count, bool spread, 凇 target)
+		internal void CalcFromSlots(ref CalcEngine.CalcContext state, int first, int count, bool spread, FormulaResult target)
 		{
 			if (state.HasError)
 			{
@@ -467,7 +467,7 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// A function through its item form (CalcFromStack; uw's 柸, 伄's 搼): each argument in a slot
+		/// A function through its item form (CalcFromStack; uw's 柸, BinaryFunction's 搼): each argument in a slot
 		/// of its own, taken as one value (Calc); as the array form (asArray) through EvaluateIntoSlot,
 		/// an error of one kept there as its value as an array's items are (IFERROR takes them), and
 		/// spread over an array argument; then CalcFromSlots (the array forms of INT, CEILING and others).
@@ -475,7 +475,7 @@ internal partial class 壔
 		/// MATCH's array) is evaluated for an array (CalcArray, as those functions read it), never
 		/// spread over (UpdateJumpOperators hands it whole to each place), and its error is the result.
 		/// </summary>
-		internal void CalcFromArguments(ref CalcEngine.CalcContext state, bool asArray, 凇 target)
+		internal void CalcFromArguments(ref CalcEngine.CalcContext state, bool asArray, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = false;
@@ -485,7 +485,7 @@ internal partial class 壔
 				bool keepError = asArray && !whole && !state.HasError;
 				if (asArray && !whole)
 				{
-					spread |= EvaluateIntoSlot(ref state, 妉(i));
+					spread |= EvaluateIntoSlot(ref state, GetChild(i));
 				}
 				else if (whole)
 				{
@@ -495,7 +495,7 @@ internal partial class 壔
 				else
 				{
 					state.PushSlot();
-					妉(i).Calc(ref state, state.ActiveSegment);
+					GetChild(i).Calc(ref state, state.ActiveSegment);
 				}
 				if (keepError && state.HasError)
 				{
@@ -507,9 +507,9 @@ internal partial class 壔
 		}
 
 		/// <summary>An argument the function takes whole, evaluated for an array (SUBTOTAL: a union's first area).</summary>
-		internal virtual void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
+		internal virtual void CalcWhole(ref CalcEngine.CalcContext state, int index, FormulaResult target)
 		{
-			妉(index).CalcArray(ref state, target);
+			GetChild(index).CalcArray(ref state, target);
 		}
 	}
 
@@ -517,13 +517,13 @@ internal partial class 壔
 	/// A function over an argument array (INDEX, CHOOSE, CELL...): dji the arguments, djj the
 	/// function's code.
 	/// </summary>
-	internal abstract partial class 櫅 : Formula2
+	internal abstract partial class VariableArgumentFunction : Formula2
 	{
 		protected readonly Formula2[] dji;
 
 		protected readonly int djj;
 
-		internal 櫅(儍.쀉 kind, NodeFlags flags, Formula2[] arguments, int functionId)
+		internal VariableArgumentFunction(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, Formula2[] arguments, int functionId)
 			: base(kind, flags, ArgumentFlags(arguments), arguments.Length)
 		{
 			dji = arguments;
@@ -546,12 +546,12 @@ internal partial class 壔
 		}
 
 		/// <summary>The function's code (its BIFF function number).</summary>
-		internal virtual int 蓩()
+		internal virtual int GetFunctionNumber()
 		{
 			return djj;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return dji[index];
 		}
@@ -561,10 +561,10 @@ internal partial class 壔
 			dji[index] = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			櫅 function = other as 櫅;
-			if (function == null || function.GetType() != GetType() || function.턁() != 턁() || function.蓩() != 蓩() || function.dji.Length != dji.Length)
+			VariableArgumentFunction function = other as VariableArgumentFunction;
+			if (function == null || function.GetType() != GetType() || function.GetCode() != GetCode() || function.GetFunctionNumber() != GetFunctionNumber() || function.dji.Length != dji.Length)
 			{
 				return false;
 			}
@@ -579,21 +579,21 @@ internal partial class 壔
 		}
 
 		/// <summary>The arguments are mapped; unchanged arguments keep this node, others make a new call of the function.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			Formula2[] arguments = context.쐲(dji);
+			Formula2[] arguments = context.CloneArray(dji);
 			if (arguments == dji)
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), arguments, global::矰.뽔, context.욇()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), GetFunctionNumber(), arguments, global::FormulaScope.Cell, context.GetTargetWorkbook()));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 			for (int i = 0; i < dji.Length; i++)
 			{
-				dji[i].浕(owner);
+				dji[i].Rebind(owner);
 			}
 		}
 
@@ -602,18 +602,18 @@ internal partial class 壔
 		/// them): changed arguments go through the engine's operand slots, as its CreateFunction
 		/// overloads do.
 		/// </summary>
-		protected Formula2 CloneFixedArity(䳏 context)
+		protected Formula2 CloneFixedArity(FormulaAdjuster context)
 		{
-			Formula2[] arguments = context.쐲(dji);
+			Formula2[] arguments = context.CloneArray(dji);
 			if (arguments == dji)
 			{
 				return this;
 			}
-			CalcEngine engine = context.얱();
+			CalcEngine engine = context.GetTargetEngine();
 			ArrayHelper<Formula2>.Copy(arguments, 0, engine.cells, 0, arguments.Length);
-			Formula2 node = engine.CreateFunction(턁(), 蓩(), 0, arguments.Length, context.욇());
+			Formula2 node = engine.CreateFunction(GetCode(), GetFunctionNumber(), 0, arguments.Length, context.GetTargetWorkbook());
 			ArrayHelper<Formula2>.Clear(engine.cells, 0, arguments.Length);
-			return context.쓹(node);
+			return context.Intern(node);
 		}
 
 		/// <summary>
@@ -641,7 +641,7 @@ internal partial class 壔
 			}
 			for (int i = 0; i < node.ChildCount(); i++)
 			{
-				if (node.妉(i) != null && CanGiveArray(node.妉(i)))
+				if (node.GetChild(i) != null && CanGiveArray(node.GetChild(i)))
 				{
 					return true;
 				}
@@ -654,9 +654,9 @@ internal partial class 壔
 		/// a reference to more than one cell of an argument evaluated for an array; any other
 		/// reference gives its one value (凇.쟐).
 		/// </summary>
-		internal static bool IsArrayResult(ref CalcEngine.CalcContext state, Formula2 argument, 凇 value)
+		internal static bool IsArrayResult(ref CalcEngine.CalcContext state, Formula2 argument, FormulaResult value)
 		{
-			if (value.GetKind() == 匱.윛)
+			if (value.GetKind() == FormulaValueKind.Array)
 			{
 				return true;
 			}
@@ -666,12 +666,12 @@ internal partial class 壔
 			}
 			int rows = 1;
 			int columns = 1;
-			value.뽔(ref rows, ref columns);
+			value.GetSize(ref rows, ref columns);
 			if (argument.NeedsArrayCalc() && rows * columns > 1)
 			{
 				return true;
 			}
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			return false;
 		}
 
@@ -685,7 +685,7 @@ internal partial class 壔
 			for (int i = 0; i < dji.Length; i += stride)
 			{
 				state.PushSlot();
-				凇 value = state.ActiveSegment;
+				FormulaResult value = state.ActiveSegment;
 				if (asArray)
 				{
 					dji[i].CalcArray(ref state, value);
@@ -714,9 +714,9 @@ internal partial class 壔
 	}
 
 	/// <summary>A function over an argument array whose values it collects as numbers (IRR).</summary>
-	internal abstract partial class 驢 : 櫅
+	internal abstract partial class NumberArrayFunction : VariableArgumentFunction
 	{
-		internal 驢(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal NumberArrayFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}
@@ -724,28 +724,28 @@ internal partial class 壔
 
 	/// <summary>
 	/// A function of a fixed number of operands; the node's options take in the operands'
-	/// options (as ꝴ passes them).
+	/// options (as FourOperandFunction passes them).
 	/// </summary>
-	internal abstract partial class 窤 : Formula2
+	internal abstract partial class FixedArgumentFunction : Formula2
 	{
-		internal 窤(儍.쀉 kind, NodeFlags flags, NodeFlags operandFlags, int count)
+		internal FixedArgumentFunction(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, NodeFlags operandFlags, int count)
 			: base(kind, flags, operandFlags, count)
 		{
 		}
 
 		/// <summary>The function's code (its BIFF function number).</summary>
-		internal abstract int 蓩();
+		internal abstract int GetFunctionNumber();
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			窤 function = other as 窤;
-			if (function == null || function.GetType() != GetType() || function.턁() != 턁() || function.蓩() != 蓩())
+			FixedArgumentFunction function = other as FixedArgumentFunction;
+			if (function == null || function.GetType() != GetType() || function.GetCode() != GetCode() || function.GetFunctionNumber() != GetFunctionNumber())
 			{
 				return false;
 			}
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				if (function.妉(i) != 妉(i))
+				if (function.GetChild(i) != GetChild(i))
 				{
 					return false;
 				}
@@ -753,27 +753,27 @@ internal partial class 壔
 			return true;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				妉(i).浕(owner);
+				GetChild(i).Rebind(owner);
 			}
 		}
 	}
 
 	/// <summary>A function of one operand, djk.</summary>
-	internal abstract partial class uw : 窤
+	internal abstract partial class uw : FixedArgumentFunction
 	{
 		protected Formula2 djk;
 
-		internal uw(儍.쀉 kind, NodeFlags flags, Formula2 operand)
+		internal uw(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, Formula2 operand)
 			: base(kind, flags, operand.GetFlags(), 1)
 		{
 			djk = operand;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return djk;
 		}
@@ -783,27 +783,27 @@ internal partial class 壔
 			djk = child;
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 operand = djk.Clone(context);
 			if (operand == djk)
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), operand, context.욇()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), GetFunctionNumber(), operand, context.GetTargetWorkbook()));
 		}
 
 		/// <summary>Evaluates the function from its operand's slot (index) on the state's stack, through 柸.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			柸(ref state, state.SegmentArray[index], result);
+			CalcFromValue(ref state, state.SegmentArray[index], result);
 		}
 
 		/// <summary>
 		/// The function of an operand value already evaluated (V3 柸); a function with no such form
 		/// evaluates itself.
 		/// </summary>
-		internal virtual void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
+		internal virtual void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue result)
 		{
 			base.CalcFromStack(ref state, 0, result);
 		}
@@ -820,14 +820,14 @@ internal partial class 壔
 
 		protected Formula2 right;
 
-		internal BinaryNode(儍.쀉 code, NodeFlags flags, Formula2 left, Formula2 right)
+		internal BinaryNode(FormulaTokens.FormulaTokenCode code, NodeFlags flags, Formula2 left, Formula2 right)
 			: base(code, flags, left.GetFlags() | right.GetFlags(), 2)
 		{
 			this.left = left;
 			this.right = right;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return index == 0 ? left : right;
 		}
@@ -845,20 +845,20 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract partial class 伄 : 窤
+	internal abstract partial class BinaryFunction : FixedArgumentFunction
 	{
 		protected Formula2 djn;
 
 		protected Formula2 djo;
 
-		internal 伄(儍.쀉 kind, NodeFlags flags, Formula2 left, Formula2 right)
+		internal BinaryFunction(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, Formula2 left, Formula2 right)
 			: base(kind, flags, left.GetFlags() | right.GetFlags(), 2)
 		{
 			djn = left;
 			djo = right;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return index == 0 ? djn : djo;
 		}
@@ -875,28 +875,28 @@ internal partial class 壔
 			}
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 left = djn;
 			Formula2 right = djo;
-			if (!context.쐲(ref left, ref right))
+			if (!context.CloneBoth(ref left, ref right))
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), left, right, context.욇()));
+			return context.Intern(context.GetTargetEngine().CreateFunction(GetCode(), GetFunctionNumber(), left, right, context.GetTargetWorkbook()));
 		}
 
 		/// <summary>Evaluates the function from its operands' slots (index, index + 1) on the state's stack, through 搼.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			搼(ref state, state.SegmentArray[index], state.SegmentArray[index + 1], result);
+			CalcFromValues(ref state, state.SegmentArray[index], state.SegmentArray[index + 1], result);
 		}
 
 		/// <summary>
 		/// The function of two operand values already evaluated (V3 搼); a function with no such
 		/// form evaluates itself.
 		/// </summary>
-		internal virtual void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
+		internal virtual void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult left, FormulaResult right, CalcValue result)
 		{
 			base.CalcFromStack(ref state, 0, result);
 		}
@@ -905,7 +905,7 @@ internal partial class 壔
 	/// <summary>
 	/// IF: the condition djr, the value when true djs and, when given, the value when false djt.
 	/// </summary>
-	internal abstract partial class 䒿 : Formula2
+	internal abstract partial class IfNode : Formula2
 	{
 		protected Formula2 djr;
 
@@ -913,7 +913,7 @@ internal partial class 壔
 
 		protected Formula2 djt;
 
-		internal 䒿(儍.쀉 kind, NodeFlags flags, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse)
+		internal IfNode(FormulaTokens.FormulaTokenCode kind, NodeFlags flags, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse)
 			: base(kind, flags, condition.GetFlags() | whenTrue.GetFlags() | (whenFalse != null ? whenFalse.GetFlags() : 0), whenFalse == null ? 2 : 3)
 		{
 			djr = condition;
@@ -927,7 +927,7 @@ internal partial class 壔
 			return 1;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			switch (index)
 			{
@@ -963,7 +963,7 @@ internal partial class 壔
 		/// does: each branch in a slot of its own, an error of one kept there, CalcFromStack on each
 		/// place's items (CalcFromSlots).
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			if (EvaluateIntoSlot(ref state, djr) && state.IsSuccess())
@@ -971,7 +971,7 @@ internal partial class 壔
 				for (int i = 1; i < ChildCount(); i++)
 				{
 					state.PushSlot();
-					妉(i).CalcArray(ref state, state.ActiveSegment);
+					GetChild(i).CalcArray(ref state, state.ActiveSegment);
 					if (state.HasError)
 					{
 						state.ActiveSegment.SetErrorFrom(ref state);
@@ -1002,7 +1002,7 @@ internal partial class 壔
 		}
 
 		/// <summary>IF on one place's items in the slots from index on: the condition's, the value when true and, when given, when false.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			bool condition = state.SegmentArray[index].ToBool(ref state);
 			if (!state.HasError && (condition || djt != null))
@@ -1015,19 +1015,19 @@ internal partial class 壔
 			}
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			䒿 function = other as 䒿;
-			return function != null && function.턁() == 턁() && function.djr == djr && function.djs == djs && function.djt == djt;
+			IfNode function = other as IfNode;
+			return function != null && function.GetCode() == GetCode() && function.djr == djr && function.djs == djs && function.djt == djt;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			djr.浕(owner);
-			djs.浕(owner);
+			djr.Rebind(owner);
+			djs.Rebind(owner);
 			if (djt != null)
 			{
-				djt.浕(owner);
+				djt.Rebind(owner);
 			}
 		}
 	}

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A call of a function the engine has no node of its own for (CalcEngine.CreateFunction's
@@ -10,20 +10,20 @@ internal partial class 壔
 	/// know the function, so the wildcard serves it as it serves unknown names. #NAME? when none
 	/// is registered or the code has no name.
 	/// </summary>
-	internal sealed class GenericFunction : 櫅
+	internal sealed class GenericFunction : VariableArgumentFunction
 	{
-		internal GenericFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal GenericFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
-			string name = 侣.BuiltInName(djj);
+			string name = FunctionInfo.BuiltInName(djj);
 			SpreadsheetGear.CustomFunctions.Function function = name != null ? state.Owner.FindFunction(name) : null;
 			if (function == null)
 			{
-				((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
+				((CalcValue)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
 				return;
 			}
 			EvaluateCustomFunction(ref state, function, null, name, dji, result);

@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A function that tells what its argument's value is (IS*, TYPE, ERROR.TYPE, N, T): the
@@ -9,20 +9,20 @@ internal partial class 壔
 	/// </summary>
 	internal abstract class InfoTypeFunction : uw
 	{
-		internal InfoTypeFunction(儍.쀉 kind, Formula2 argument)
+		internal InfoTypeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument)
 			: base(kind, (NodeFlags)16512, argument)
 		{
 		}
 
-		protected abstract void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target);
+		protected abstract void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target);
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			djk.Calc(ref state, value);
 			// A reference (a cell or an area, as 娾/SheetCellReference evaluate) is looked at through its value.
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			state.ResetStatus();
 			Inspect(ref state, value, target);
 			state.PopSlot();
@@ -34,7 +34,7 @@ internal partial class 壔
 		/// (the argument through EvaluateIntoSlot; its error is the value looked at):
 		/// {=ISNUMBER(A1:A3)}, SUMPRODUCT(--ISTEXT(A1:A3)).
 		/// </summary>
-		protected void CalcItems(ref CalcEngine.CalcContext state, 凇 target)
+		protected void CalcItems(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			if (EvaluateIntoSlot(ref state, djk) && !state.HasError)
@@ -44,14 +44,14 @@ internal partial class 壔
 			}
 			else
 			{
-				柸(ref state, state.SegmentArray[first], target);
+				CalcFromValue(ref state, state.SegmentArray[first], target);
 			}
 			state.PopSlot();
 		}
 
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue result)
 		{
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			state.ResetStatus();
 			Inspect(ref state, value, result);
 		}
@@ -62,57 +62,57 @@ internal partial class 壔
 	{
 		private readonly int functionId;
 
-		internal IsTypeFunction(儍.쀉 kind, Formula2 argument, int functionId)
+		internal IsTypeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument, int functionId)
 			: base(kind, argument)
 		{
 			this.functionId = functionId;
 		}
 
-		internal override int 蓩()
+		internal override int GetFunctionNumber()
 		{
 			return functionId;
 		}
 
 		/// <summary>As InfoTypeFunction, but spread over an array (CalcItems).</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcItems(ref state, target);
 		}
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
 			target.SetValue(Test(value));
 		}
 
-		private bool Test(凇 value)
+		private bool Test(FormulaResult value)
 		{
-			匱 kind = value.GetKind();
+			FormulaValueKind kind = value.GetKind();
 			bool result;
 			switch (functionId)
 			{
 			case 2:
-				result = kind == 匱.숨 && value.큌() == ValueError.NA;
+				result = kind == FormulaValueKind.Error && value.GetErrorCode() == ValueError.NA;
 				break;
 			case 3:
-				result = kind == 匱.숨;
+				result = kind == FormulaValueKind.Error;
 				break;
 			case 126:
-				result = kind == 匱.숨 && value.큌() != ValueError.NA;
+				result = kind == FormulaValueKind.Error && value.GetErrorCode() != ValueError.NA;
 				break;
 			case 127:
-				result = kind == 匱.삾;
+				result = kind == FormulaValueKind.Text;
 				break;
 			case 128:
-				result = kind == 匱.쀉;
+				result = kind == FormulaValueKind.Number;
 				break;
 			case 129:
-				result = kind == 匱.뽔;
+				result = kind == FormulaValueKind.Empty;
 				break;
 			case 190:
-				result = kind != 匱.삾;
+				result = kind != FormulaValueKind.Text;
 				break;
 			default:
-				result = kind == 匱.셳;
+				result = kind == FormulaValueKind.Logical;
 				break;
 			}
 			return result;
@@ -122,26 +122,26 @@ internal partial class 壔
 	/// <summary>TYPE (86): 1 number (and blank), 2 text, 4 logical, 16 error, 64 array.</summary>
 	internal sealed class TypeFunction : InfoTypeFunction
 	{
-		internal TypeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal TypeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 
-		internal override int 蓩() { return 86; }
+		internal override int GetFunctionNumber() { return 86; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
 			double type;
 			switch (value.GetKind())
 			{
-			case 匱.뽔:
-			case 匱.쀉:
+			case FormulaValueKind.Empty:
+			case FormulaValueKind.Number:
 				type = 1.0;
 				break;
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				type = 2.0;
 				break;
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				type = 4.0;
 				break;
-			case 匱.숨:
+			case FormulaValueKind.Error:
 				type = 16.0;
 				break;
 			default:
@@ -155,24 +155,24 @@ internal partial class 壔
 	/// <summary>ERROR.TYPE (261): 1 #NULL! ... 7 #N/A (the order of ValueError); #N/A for a value that is no error.</summary>
 	internal sealed class ErrorTypeFunction : InfoTypeFunction
 	{
-		internal ErrorTypeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal ErrorTypeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 
-		internal override int 蓩() { return 261; }
+		internal override int GetFunctionNumber() { return 261; }
 
 		/// <summary>As InfoTypeFunction, but spread over an array (CalcItems), as the IS functions.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcItems(ref state, target);
 		}
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
 			if (!value.IsError())
 			{
 				target.SetError(ref state, ValueError.NA);
 				return;
 			}
-			switch (value.큌())
+			switch (value.GetErrorCode())
 			{
 			case ValueError.Null:
 				target.SetNumber(ref state, 1.0);
@@ -202,22 +202,22 @@ internal partial class 壔
 	/// <summary>N (131): a number as it is, TRUE 1, an error stays; anything else 0.</summary>
 	internal sealed class NFunction : InfoTypeFunction
 	{
-		internal NFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal NFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 
-		internal override int 蓩() { return 131; }
+		internal override int GetFunctionNumber() { return 131; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				target.SetNumber(ref state, value.GetNumber());
 				break;
-			case 匱.셳:
-				target.SetNumber(ref state, value.줺() ? 1.0 : 0.0);
+			case FormulaValueKind.Logical:
+				target.SetNumber(ref state, value.GetBool() ? 1.0 : 0.0);
 				break;
-			case 匱.숨:
-				target.SetError(ref state, value.큌());
+			case FormulaValueKind.Error:
+				target.SetError(ref state, value.GetErrorCode());
 				break;
 			default:
 				target.SetNumber(ref state, 0.0);
@@ -229,19 +229,19 @@ internal partial class 壔
 	/// <summary>T (130): text as it is, an error stays; anything else empty text.</summary>
 	internal sealed class TFunction : InfoTypeFunction
 	{
-		internal TFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal TFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
 
-		internal override int 蓩() { return 130; }
+		internal override int GetFunctionNumber() { return 130; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
 			switch (value.GetKind())
 			{
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				target.CopyFrom(value);
 				break;
-			case 匱.숨:
-				target.SetError(ref state, value.큌());
+			case FormulaValueKind.Error:
+				target.SetError(ref state, value.GetErrorCode());
 				break;
 			default:
 				target.SetEmptyText();
@@ -258,35 +258,35 @@ internal partial class 壔
 	{
 		private readonly bool columns;
 
-		internal AreaSizeFunction(儍.쀉 kind, Formula2 argument, bool columns)
+		internal AreaSizeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument, bool columns)
 			: base(kind, (NodeFlags)16512, argument)
 		{
 			this.columns = columns;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			double size = 1.0;
-			娾 area = djk as 娾;
-			宨 external = djk as 宨;
+			SheetAreaReference area = djk as SheetAreaReference;
+			ExternalAreaReferenceNode external = djk as ExternalAreaReferenceNode;
 			if (area != null)
 			{
-				size = columns ? Span(area.욇(), area.읎(), area.정(), area.죜(), state.currentCol, 16383) : Span(area.쬱(), area.첿(), area.춆(), area.칍(), state.currentRow, 1048575);
+				size = columns ? Span(area.GetFirstColumn(), area.IsFirstColumnRelative(), area.GetLastColumn(), area.IsLastColumnRelative(), state.currentCol, 16383) : Span(area.GetFirstRow(), area.IsFirstRowRelative(), area.GetLastRow(), area.IsLastRowRelative(), state.currentRow, 1048575);
 			}
 			else if (external != null)
 			{
-				size = columns ? Span(external.욇(), external.읎(), external.정(), external.죜(), state.currentCol, 16383) : Span(external.쬱(), external.첿(), external.춆(), external.칍(), state.currentRow, 1048575);
+				size = columns ? Span(external.GetFirstColumn(), external.IsFirstColumnRelative(), external.GetLastColumn(), external.IsLastColumnRelative(), state.currentCol, 16383) : Span(external.GetFirstRow(), external.IsFirstRowRelative(), external.GetLastRow(), external.IsLastRowRelative(), state.currentRow, 1048575);
 			}
 			else
 			{
 				// Any other argument (a name, OFFSET, INDEX, an array) gives the size of its value:
 				// a reference or an array its rows or columns, a simple value one.
 				state.PushSlot();
-				凇 value = state.ActiveSegment;
+				FormulaResult value = state.ActiveSegment;
 				djk.CalcArray(ref state, value);
 				int rows = 1;
 				int cols = 1;
-				value.뽔(ref rows, ref cols);
+				value.GetSize(ref rows, ref cols);
 				state.PopSlot();
 				if (state.HasError)
 				{
@@ -308,29 +308,29 @@ internal partial class 壔
 
 	internal sealed class RowsFunction : AreaSizeFunction
 	{
-		internal RowsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument, false) { }
-		internal override int 蓩() { return 76; }
+		internal RowsFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument, false) { }
+		internal override int GetFunctionNumber() { return 76; }
 	}
 
 	internal sealed class ColumnsFunction : AreaSizeFunction
 	{
-		internal ColumnsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument, true) { }
-		internal override int 蓩() { return 77; }
+		internal ColumnsFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument, true) { }
+		internal override int GetFunctionNumber() { return 77; }
 	}
 
 	/// <summary>ISREF (105): TRUE when the argument is a reference to cells (an area or a cell of a sheet).</summary>
 	internal sealed class IsRefFunction : uw
 	{
-		internal IsRefFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+		internal IsRefFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
 
-		internal override int 蓩() { return 105; }
+		internal override int GetFunctionNumber() { return 105; }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			// A reference of several areas (a union, a name of one) is one too (Formula2.CalcArea counts them).
 			int areas = int.MaxValue;
 			djk.CalcArea(ref state, target, ref areas, false);
-			if (djk is 娾 || djk is 宨 || djk is SheetCellReference || areas < int.MaxValue - 1)
+			if (djk is SheetAreaReference || djk is ExternalAreaReferenceNode || djk is SheetCellReference || areas < int.MaxValue - 1)
 			{
 				target.SetValue(true);
 				return;
@@ -338,7 +338,7 @@ internal partial class 壔
 			// Any other argument (a name, OFFSET, INDEX, CHOOSE) is a reference when its value is one;
 			// an error of its evaluation is what is looked at, not kept.
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			djk.Calc(ref state, value);
 			bool reference = value.IsReference();
 			state.PopSlot();

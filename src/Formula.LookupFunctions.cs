@@ -1,13 +1,13 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// MATCH(value, array[, type]) (64): the one-based position of value in a one-row or
 	/// one-column array or reference, by CalcContext.Match (type 0 exact, 1 the default, -1).
 	/// The array is taken whole; in an array context the function is spread over an array of values.
 	/// </summary>
-	internal sealed class MatchFunction : 櫅
+	internal sealed class MatchFunction : VariableArgumentFunction
 	{
-		internal MatchFunction(儍.쀉 kind, Formula2[] arguments)
+		internal MatchFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 64)
 		{
 		}
@@ -17,19 +17,19 @@ internal partial class 壔
 			return index == 1;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, false, result);
 		}
 
 		/// <summary>The array form: spread over an array of values (CalcFromStack for each place's value).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
 		/// <summary>The item form: the value, the array and the type in the slots from index on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			int matchType = ChildCount() > 2 ? state.TruncateToInt(state.SegmentArray[index + 2].ToNumber(ref state)) : 1;
 			int position = LookupFunctions.Find(ref state, state.SegmentArray[index], state.SegmentArray[index + 1], System.Math.Sign(matchType), 64);
@@ -48,9 +48,9 @@ internal partial class 壔
 	/// column (row) is the result; index below 1 gives #VALUE!, past the table #REF!. The table is
 	/// taken whole; in an array context the function is spread over an array of values (or indexes).
 	/// </summary>
-	internal sealed class LookupTableFunction : 櫅
+	internal sealed class LookupTableFunction : VariableArgumentFunction
 	{
-		internal LookupTableFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal LookupTableFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}
@@ -60,27 +60,27 @@ internal partial class 壔
 			return index == 1;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, false, result);
 		}
 
 		/// <summary>The array form: spread over an array of values (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
 		/// <summary>The item form: the value, the table, the index and the match kind in the slots from first on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, CalcValue result)
 		{
-			bool vertical = 蓩() == 102;
-			凇 table = state.SegmentArray[first + 1];
+			bool vertical = GetFunctionNumber() == 102;
+			FormulaResult table = state.SegmentArray[first + 1];
 			int index = state.TruncateToInt(state.SegmentArray[first + 2].ToNumber(ref state));
-			bool approximate = ChildCount() <= 3 || state.SegmentArray[first + 3].ToBoolOr(ref state, 妉(3) is BlankNode);
+			bool approximate = ChildCount() <= 3 || state.SegmentArray[first + 3].ToBoolOr(ref state, GetChild(3) is BlankNode);
 			int rows = 1;
 			int columns = 1;
-			table.뽔(ref rows, ref columns);
+			table.GetSize(ref rows, ref columns);
 			if (state.IsSuccess() && index < 1)
 			{
 				state.Error = SpreadsheetGear.ValueError.Value;
@@ -95,17 +95,17 @@ internal partial class 壔
 				return;
 			}
 			state.PushSlot();
-			凇 keys = state.ActiveSegment;
+			FormulaResult keys = state.ActiveSegment;
 			keys.SetOperator(ref state, table, false);
 			keys.Index(ref state, vertical ? 0 : 1, vertical ? 1 : 0, 1, 3);
-			int position = LookupFunctions.Find(ref state, state.SegmentArray[first], keys, approximate ? 1 : 0, 蓩());
+			int position = LookupFunctions.Find(ref state, state.SegmentArray[first], keys, approximate ? 1 : 0, GetFunctionNumber());
 			state.PopSlot();
 			if (position < 0)
 			{
 				result.SetErrorFrom(ref state);
 				return;
 			}
-			table.쀉(ref state, vertical ? position : index - 1, vertical ? index - 1 : position, result);
+			table.GetItem(ref state, vertical ? position : index - 1, vertical ? index - 1 : position, result);
 		}
 	}
 
@@ -116,9 +116,9 @@ internal partial class 壔
 	/// The vector and result are taken whole; in an array context the function is spread over an
 	/// array of values.
 	/// </summary>
-	internal sealed class LookupFunction : 櫅
+	internal sealed class LookupFunction : VariableArgumentFunction
 	{
-		internal LookupFunction(儍.쀉 kind, Formula2[] arguments)
+		internal LookupFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 28)
 		{
 		}
@@ -128,31 +128,31 @@ internal partial class 壔
 			return index > 0;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, false, result);
 		}
 
 		/// <summary>The array form: spread over an array of values (CalcFromStack for each place's value).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
 		/// <summary>The item form: the value, the vector and the result in the slots from first on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, CalcValue result)
 		{
-			凇 vector = state.SegmentArray[first + 1];
+			FormulaResult vector = state.SegmentArray[first + 1];
 			state.PushSlot();
-			凇 values = state.ActiveSegment;
+			FormulaResult values = state.ActiveSegment;
 			int rows = 1;
 			int columns = 1;
-			vector.뽔(ref rows, ref columns);
+			vector.GetSize(ref rows, ref columns);
 			bool vertical = rows >= columns;
 			if (ChildCount() > 2)
 			{
 				values.SetOperator(ref state, state.SegmentArray[first + 2], false);
-				values.뽔(ref rows, ref columns);
+				values.GetSize(ref rows, ref columns);
 				vertical = rows > 1;
 			}
 			else
@@ -164,7 +164,7 @@ internal partial class 壔
 			int position = LookupFunctions.Find(ref state, state.SegmentArray[first], vector, 1, 28);
 			if (position >= 0)
 			{
-				values.쀉(ref state, vertical ? position : 0, vertical ? 0 : position, result);
+				values.GetItem(ref state, vertical ? position : 0, vertical ? 0 : position, result);
 			}
 			else
 			{
@@ -175,14 +175,14 @@ internal partial class 壔
 	}
 
 	/// <summary>ROW([reference]) (8): the one-based row of the reference (each row for an array formula), or of the calculated cell.</summary>
-	internal sealed class RowFunction : 櫅
+	internal sealed class RowFunction : VariableArgumentFunction
 	{
-		internal RowFunction(儍.쀉 kind, Formula2[] arguments)
+		internal RowFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16 | (arguments.Length == 0 ? NodeFlags.쓼 : (NodeFlags)0) | (NodeFlags)16384, arguments, 8)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			if (ChildCount() == 0)
 			{
@@ -195,32 +195,32 @@ internal partial class 壔
 	}
 
 	/// <summary>TRANSPOSE(array) (83): the array with its rows made columns.</summary>
-	internal sealed class TransposeFunction : 櫅
+	internal sealed class TransposeFunction : VariableArgumentFunction
 	{
-		internal TransposeFunction(儍.쀉 kind, Formula2 argument)
+		internal TransposeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument)
 			: base(kind, (NodeFlags)16384, new Formula2[] { argument }, 83)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			state.PushSlot();
-			凇 source = state.ActiveSegment;
+			FormulaResult source = state.ActiveSegment;
 			dji[0].CalcArray(ref state, source);
 			int rows = 1;
 			int columns = 1;
-			source.뽔(ref rows, ref columns);
-			剼 values = result.삾(columns, rows);
+			source.GetSize(ref rows, ref columns);
+			ValueTable values = result.CreateArray(columns, rows);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					source.쀉(ref state, row, column, values.뽔(values.삾(column, row)));
+					source.GetItem(ref state, row, column, values.GetItem(values.GetIndex(column, row)));
 				}
 			}
 			state.PopSlot();
@@ -233,11 +233,11 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class AreasFunction : uw
 	{
-		internal AreasFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+		internal AreasFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
 
-		internal override int 蓩() { return 75; }
+		internal override int GetFunctionNumber() { return 75; }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int area = int.MaxValue;
 			djk.CalcArea(ref state, target, ref area, false);
@@ -261,17 +261,17 @@ internal partial class 壔
 	}
 
 	/// <summary>COUNTBLANK(range) (347): the number of empty items of the range, empty texts included.</summary>
-	internal sealed class CountBlankFunction : 櫅
+	internal sealed class CountBlankFunction : VariableArgumentFunction
 	{
-		internal CountBlankFunction(儍.쀉 kind, Formula2[] arguments)
+		internal CountBlankFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 347)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			state.PushSlot();
-			凇 range = state.ActiveSegment;
+			FormulaResult range = state.ActiveSegment;
 			dji[0].CalcArray(ref state, range);
 			if (state.HasError)
 			{
@@ -281,19 +281,19 @@ internal partial class 壔
 			}
 			int rows = 1;
 			int columns = 1;
-			range.뽔(ref rows, ref columns);
+			range.GetSize(ref rows, ref columns);
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			int count = 0;
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					range.쀉(ref state, row, column, item);
+					range.GetItem(ref state, row, column, item);
 					// Reading a cell's error reports it (ArrayGuard's copy of a value): here it is a
 					// cell that is not blank (the V3 walk, Worksheet.18.2.cs CountBlanks, reads no values).
 					state.ResetStatus();
-					if (item.IsEmpty() || (item.짯() && item.GetText().ToString().Length == 0))
+					if (item.IsEmpty() || (item.IsTextValue() && item.GetText().ToString().Length == 0))
 					{
 						count++;
 					}
@@ -308,14 +308,14 @@ internal partial class 壔
 	/// SUMPRODUCT(array, ...) (228): the sum of the products of the arrays' items place by place;
 	/// arrays of different sizes give #VALUE!, an error item its error, an item that is no number 0.
 	/// </summary>
-	internal sealed class SumProductFunction : 櫅
+	internal sealed class SumProductFunction : VariableArgumentFunction
 	{
-		internal SumProductFunction(儍.쀉 kind, Formula2[] arguments)
+		internal SumProductFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments)
 			: base(kind, (NodeFlags)16512, arguments, 228)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			int first = state.SegmentIndex + 1;
 			int rows = 0;
@@ -326,7 +326,7 @@ internal partial class 壔
 				dji[i].CalcArray(ref state, state.ActiveSegment);
 				int r = 1;
 				int c = 1;
-				state.ActiveSegment.뽔(ref r, ref c);
+				state.ActiveSegment.GetSize(ref r, ref c);
 				if (i > 0 && (r != rows || c != columns))
 				{
 					state.Error = SpreadsheetGear.ValueError.Value;
@@ -335,7 +335,7 @@ internal partial class 壔
 				columns = c;
 			}
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			double sum = 0.0;
 			for (int row = 0; row < rows && state.IsSuccess(); row++)
 			{
@@ -344,13 +344,13 @@ internal partial class 壔
 					double product = 1.0;
 					for (int i = 0; i < dji.Length; i++)
 					{
-						state.SegmentArray[first + i].쀉(ref state, row, column, item);
+						state.SegmentArray[first + i].GetItem(ref state, row, column, item);
 						if (item.IsError())
 						{
-							state.Error = item.큌();
+							state.Error = item.GetErrorCode();
 							break;
 						}
-						product *= item.쵸() ? item.GetNumber() : 0.0;
+						product *= item.IsNumberValue() ? item.GetNumber() : 0.0;
 					}
 					sum += product;
 				}
@@ -369,19 +369,19 @@ internal partial class 壔
 	/// MMULT(a, b) (165): the matrix product; a's columns must be b's rows, and every item a
 	/// number, else #VALUE!.
 	/// </summary>
-	internal sealed class MMultFunction : 櫅
+	internal sealed class MMultFunction : VariableArgumentFunction
 	{
-		internal MMultFunction(儍.쀉 kind, Formula2 left, Formula2 right)
+		internal MMultFunction(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right)
 			: base(kind, (NodeFlags)16384, new Formula2[] { left, right }, 165)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			double[,] a = ReadNumbers(ref state, dji[0]);
 			double[,] b = ReadNumbers(ref state, dji[1]);
@@ -394,7 +394,7 @@ internal partial class 壔
 				result.SetErrorFrom(ref state);
 				return;
 			}
-			剼 values = result.삾(a.GetLength(0), b.GetLength(1));
+			ValueTable values = result.CreateArray(a.GetLength(0), b.GetLength(1));
 			for (int row = 0; row < a.GetLength(0); row++)
 			{
 				for (int column = 0; column < b.GetLength(1); column++)
@@ -404,7 +404,7 @@ internal partial class 壔
 					{
 						sum += a[row, k] * b[k, column];
 					}
-					values.뽔(values.삾(row, column)).SetValue(sum);
+					values.GetItem(values.GetIndex(row, column)).SetValue(sum);
 				}
 			}
 		}
@@ -413,24 +413,24 @@ internal partial class 壔
 		internal static double[,] ReadNumbers(ref CalcEngine.CalcContext state, Formula2 argument)
 		{
 			state.PushSlot();
-			凇 source = state.ActiveSegment;
+			FormulaResult source = state.ActiveSegment;
 			argument.CalcArray(ref state, source);
 			state.PushSlot();
-			凇 item = state.ActiveSegment;
+			FormulaResult item = state.ActiveSegment;
 			int rows = 1;
 			int columns = 1;
-			source.뽔(ref rows, ref columns);
+			source.GetSize(ref rows, ref columns);
 			double[,] numbers = new double[rows, columns];
 			for (int row = 0; row < rows && state.IsSuccess(); row++)
 			{
 				for (int column = 0; column < columns && state.IsSuccess(); column++)
 				{
-					source.쀉(ref state, row, column, item);
+					source.GetItem(ref state, row, column, item);
 					if (item.IsError())
 					{
-						state.Error = item.큌();
+						state.Error = item.GetErrorCode();
 					}
-					else if (!item.쵸())
+					else if (!item.IsNumberValue())
 					{
 						state.Error = SpreadsheetGear.ValueError.Value;
 					}
@@ -450,14 +450,14 @@ internal partial class 壔
 	/// right columns and sized height by width (the reference's own size when left out; a negative
 	/// size reaches up or left). Not a reference: #VALUE!; a size of 0 or off the sheet: #REF!.
 	/// </summary>
-	internal sealed class OffsetFunction : 櫅
+	internal sealed class OffsetFunction : VariableArgumentFunction
 	{
-		internal OffsetFunction(儍.쀉 kind, Formula2[] arguments, 矰 scope)
+		internal OffsetFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, FormulaScope scope)
 			: base(kind, (NodeFlags)57367, arguments, 78)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			dji[0].Calc(ref state, result);
 			if (state.IsSuccess() && !result.IsReference())
@@ -469,9 +469,9 @@ internal partial class 壔
 				result.SetErrorFrom(ref state);
 				return;
 			}
-			int[] numbers = new int[] { 0, 0, result.쑇(), result.톶() };
+			int[] numbers = new int[] { 0, 0, result.GetRowCount(), result.GetColumnCount() };
 			state.PushSlot();
-			凇 argument = state.ActiveSegment;
+			FormulaResult argument = state.ActiveSegment;
 			for (int i = 1; i < ChildCount() && state.IsSuccess(); i++)
 			{
 				dji[i].Calc(ref state, argument);
@@ -507,10 +507,10 @@ internal partial class 壔
 			GridRect area = new GridRect(top, left, top + height - 1, left + width - 1);
 			if (height == 1 && width == 1)
 			{
-				result.SetReference(result.퉫(), top, left);
+				result.SetReference(result.GetCells(), top, left);
 				return;
 			}
-			result.SetReference(result.퉫(), ref area);
+			result.SetReference(result.GetCells(), ref area);
 		}
 	}
 
@@ -520,7 +520,7 @@ internal partial class 壔
 		/// The zero-based position of value in a one-row or one-column array, or -1 with the error
 		/// in the state (#N/A for an array of more rows and more columns).
 		/// </summary>
-		internal static int Find(ref CalcEngine.CalcContext state, 凇 value, 凇 array, int matchType, int functionId)
+		internal static int Find(ref CalcEngine.CalcContext state, FormulaResult value, FormulaResult array, int matchType, int functionId)
 		{
 			if (!state.IsSuccess())
 			{
@@ -528,7 +528,7 @@ internal partial class 壔
 			}
 			int rows = 1;
 			int columns = 1;
-			array.뽔(ref rows, ref columns);
+			array.GetSize(ref rows, ref columns);
 			if (rows > 1 && columns > 1)
 			{
 				state.Error = SpreadsheetGear.ValueError.NA;

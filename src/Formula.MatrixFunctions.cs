@@ -1,22 +1,22 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// MDETERM(array) (163): the determinant of a square array of numbers (#VALUE! for another
 	/// shape or an item that is no number), from its LU factors.
 	/// </summary>
-	internal sealed class MDetermFunction : 櫅
+	internal sealed class MDetermFunction : VariableArgumentFunction
 	{
-		internal MDetermFunction(儍.쀉 kind, Formula2 array)
+		internal MDetermFunction(FormulaTokens.FormulaTokenCode kind, Formula2 array)
 			: base(kind, (NodeFlags)16384, new Formula2[] { array }, 163)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			Matrix.Permutation permutation;
 			int parity;
@@ -33,19 +33,19 @@ internal partial class 壔
 	/// MINVERSE(array) (164): the inverse of a square array of numbers: #VALUE! for another shape
 	/// or an item that is no number, #NUM! when the array is singular.
 	/// </summary>
-	internal sealed class MInverseFunction : 櫅
+	internal sealed class MInverseFunction : VariableArgumentFunction
 	{
-		internal MInverseFunction(儍.쀉 kind, Formula2 array)
+		internal MInverseFunction(FormulaTokens.FormulaTokenCode kind, Formula2 array)
 			: base(kind, (NodeFlags)16384, new Formula2[] { array }, 164)
 		{
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return CloneFixedArity(context);
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			Matrix.Permutation permutation;
 			int parity;
@@ -63,12 +63,12 @@ internal partial class 壔
 			}
 			Matrix inverse = new Matrix(n, n);
 			matrix.LuInverse(permutation, inverse);
-			剼 values = result.삾(n, n);
+			ValueTable values = result.CreateArray(n, n);
 			for (int row = 0; row < n; row++)
 			{
 				for (int column = 0; column < n; column++)
 				{
-					values.뽔(values.삾(row, column)).SetValue(inverse[row, column]);
+					values.GetItem(values.GetIndex(row, column)).SetValue(inverse[row, column]);
 				}
 			}
 		}
@@ -103,7 +103,7 @@ internal partial class 壔
 		/// The argument as a square matrix in its LU factors (row permutation and parity out), or
 		/// null with the error set on the result.
 		/// </summary>
-		internal static Matrix ReadFactored(ref CalcEngine.CalcContext state, Formula2 argument, 凇 result, out Matrix.Permutation permutation, out int parity)
+		internal static Matrix ReadFactored(ref CalcEngine.CalcContext state, Formula2 argument, FormulaResult result, out Matrix.Permutation permutation, out int parity)
 		{
 			Matrix matrix = ReadSquare(ref state, argument);
 			if (matrix == null)

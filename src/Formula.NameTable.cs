@@ -3,25 +3,25 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
-	internal sealed partial class 䭥 : SharedItem<壔.䭥, 壔.䭥.NameTable2>, 糣<壔.䭥>
+	internal sealed partial class ExternalName : SharedItem<FormulaCore.ExternalName, FormulaCore.ExternalName.NameTable2>, IBaseEquatable<FormulaCore.ExternalName>
 	{
 		[DefaultMember("Item")]
-		internal sealed partial class NameTable2 : SharedItem<壔.䭥, 壔.䭥.NameTable2>.Pool
+		internal sealed partial class NameTable2 : SharedItem<FormulaCore.ExternalName, FormulaCore.ExternalName.NameTable2>.Pool
 		{
 			private int dhy;
 
-			internal readonly 壔.AreaReferencePtg dhz;
+			internal readonly FormulaCore.AreaReferencePtg dhz;
 
-			internal NameTable2(壔.AreaReferencePtg A_0)
+			internal NameTable2(FormulaCore.AreaReferencePtg A_0)
 				: base(A_0.GetWorkbook(), 0)
 			{
 				dhz = A_0;
 				this.AllowDuplicates = true;
 			}
 
-			internal 壔.䭥 뽔(BiffStreamBase A_0, int A_1)
+			internal FormulaCore.ExternalName GetByIndex(BiffStreamBase A_0, int A_1)
 			{
 				// An out-of-range index goes through A_0.OnCorruptData() before the lookup. The collection's
 				// items start at offset dhy in the shared list.
@@ -32,14 +32,14 @@ internal partial class 壔
 				return A_0.Cache.NameList[dhy + A_1];
 			}
 
-			internal 壔.䭥 뽔(int A_0, TextCursor A_1)
+			internal FormulaCore.ExternalName Find(int A_0, TextCursor A_1)
 			{
-				壔.䭥 A_2 = this.TakeSpare();
+				FormulaCore.ExternalName A_2 = this.TakeSpare();
 				A_1.CopyTo(ref A_2.dht);
 				A_2.dhu = A_0;
 				// First try the name scoped to the given sheet, then fall back to the unscoped
 				// (-1) entry. The probe item is released afterwards in either case.
-				壔.䭥 item = this[A_2];
+				FormulaCore.ExternalName item = this[A_2];
 				if (item == null && A_0 != -1)
 				{
 					A_2.dhu = -1;
@@ -49,16 +49,16 @@ internal partial class 壔
 				return item;
 			}
 
-			internal override 壔.䭥 CreateItem()
+			internal override FormulaCore.ExternalName CreateItem()
 			{
-				return new 壔.䭥(this);
+				return new FormulaCore.ExternalName(this);
 			}
 
 			/// <summary>
 			/// An ExternName record of the link's SupBook (V4's read, called by the .xls globals
 			/// reader): the name's flags, sheet, text and, for a workbook link, its formula.
 			/// </summary>
-			internal void 쐲(BiffRecordStream A_0)
+			internal void ReadExternName(BiffRecordStream A_0)
 			{
 				// The offset is recorded only when the first item is read. It marks where this
 				// collection's items begin in the shared list.
@@ -66,30 +66,30 @@ internal partial class 壔
 				{
 					dhy = A_0.Cache.NameList.Count;
 				}
-				壔.䭥.NameFlags uf = (壔.䭥.NameFlags) A_0.ReadUInt16();
+				FormulaCore.ExternalName.NameFlags uf = (FormulaCore.ExternalName.NameFlags) A_0.ReadUInt16();
 				// The file stores the sheet 1-based, with 0 for none. Subtracting 1 gives the -1
 				// "no sheet" value.
 				int sheetIndex = A_0.ReadUInt16() - 1;
 				A_0.Skip(2);
 				int nameLength = A_0.ReadByte();
 				int nameOptions = A_0.ReadByte();
-				壔.Formula2 ur = null;
-				壔.䭥 item = this.TakeSpare();
+				FormulaCore.Formula2 ur = null;
+				FormulaCore.ExternalName item = this.TakeSpare();
 				A_0.ReadStringChars(nameLength, nameOptions, ref item.dht);
-				this.GetCulture().읎(ref item.dht);
+				this.GetCulture().ExpandBuiltInName(ref item.dht);
 				byte[] bytes = null;
 				if (A_0.RemainingLength() > 0)
 				{
 					// A formula that is not kept is still skipped by its length. Otherwise the
 					// reader would be misaligned for the next record.
-					if (!this.dhz.쬱())
+					if (!this.dhz.IsDdeOrOleLink())
 					{
 						int formulaLength = A_0.ReadUInt16();
 						if (formulaLength > 0)
 						{
-							if (A_0.Workbook.SaveLinkValues || this.dhz.쪤())
+							if (A_0.Workbook.SaveLinkValues || this.dhz.IsAddIn())
 							{
-								ur = A_0.Document.calcEngine.ParseFormula(formulaLength, A_0, item, false, true, 矰.쀉, null, true, false, false, false);
+								ur = A_0.Document.calcEngine.ParseFormula(formulaLength, A_0, item, false, true, FormulaScope.Default, null, true, false, false, false);
 							}
 							else
 							{
@@ -104,23 +104,23 @@ internal partial class 壔
 						bytes = A_0.ReadBytes(A_0.RemainingLength());
 					}
 				}
-				item.쐲(sheetIndex, ur, uf, bytes);
-				if (!this.dhz.쬱())
+				item.SetData(sheetIndex, ur, uf, bytes);
+				if (!this.dhz.IsDdeOrOleLink())
 				{
 					TextCursor parser = new TextCursor(this.GetWorkbookSet().GetLocale(), item.dht);
-					龈 reference;
+					CellAddress reference;
 					// A name that reads as an A1 reference would be confused with a cell address.
 					// A '_' is put at index 0 to prevent this.
 					if (parser.TryParseCell(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
 					{
-						item.dht.쀉(0, '_');
+						item.dht.SetChar(0, '_');
 					}
 				}
 				item = this.Intern(item);
 				A_0.Cache.NameList.AddAndReference(item);
 			}
 
-			internal void 쐲(StyleElementReader A_0)
+			internal void ReadDdeItems(StyleElementReader A_0)
 			{
 				A_0.ReadChildren(new SimpleCallback(delegate
 				{
@@ -130,10 +130,10 @@ internal partial class 壔
 						{
 							if (A_0.LocalName() == "ddeItem")
 							{
-								壔.䭥 item = this.TakeSpare();
-								item.쐲(A_0);
+								FormulaCore.ExternalName item = this.TakeSpare();
+								item.ReadDdeItem(A_0);
 								item = this.Intern(item);
-								A_0.GetPackage().폕.NameList.AddAndReference(item);
+								A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
 								this.GetContext().EndParse();
 								return;
 							}
@@ -145,17 +145,17 @@ internal partial class 壔
 				}));
 			}
 
-			internal void 쐲(XmlPartWriter A_0)
+			internal void WriteDdeItems(XmlPartWriter A_0)
 			{
 				A_0.WriteStartElement("ddeItems");
-				this.ForEachOrdered(delegate(壔.䭥 xk)
+				this.ForEachOrdered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.쐲(A_0);
+					xk.WriteDdeItem(A_0);
 				});
 				A_0.WriteEndElement();
 			}
 
-			internal void 쓹(StyleElementReader A_0)
+			internal void ReadOleItems(StyleElementReader A_0)
 			{
 				A_0.ReadChildren(new SimpleCallback(delegate
 				{
@@ -165,10 +165,10 @@ internal partial class 壔
 						{
 							if (A_0.LocalName() == "oleItem")
 							{
-								壔.䭥 item = this.TakeSpare();
-								item.쓹(A_0);
+								FormulaCore.ExternalName item = this.TakeSpare();
+								item.ReadOleItem(A_0);
 								item = this.Intern(item);
-								A_0.GetPackage().폕.NameList.AddAndReference(item);
+								A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
 								this.GetContext().EndParse();
 								return;
 							}
@@ -180,17 +180,17 @@ internal partial class 壔
 				}));
 			}
 
-			internal void 쓹(XmlPartWriter A_0)
+			internal void WriteOleItems(XmlPartWriter A_0)
 			{
 				A_0.WriteStartElement("oleItems");
-				this.ForEachOrdered(delegate(壔.䭥 xk)
+				this.ForEachOrdered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.쓹(A_0);
+					xk.WriteOleItem(A_0);
 				});
 				A_0.WriteEndElement();
 			}
 
-			internal void 엀(StyleElementReader A_0)
+			internal void ReadDefinedNames(StyleElementReader A_0)
 			{
 				// The owning link is set only for the duration of the read, so items can resolve
 				// against it. It is then cleared again.
@@ -199,52 +199,52 @@ internal partial class 壔
 				{
 					if (A_0.LocalName() == "definedName")
 					{
-						壔.䭥 item = this.TakeSpare();
-						item.엀(A_0);
+						FormulaCore.ExternalName item = this.TakeSpare();
+						item.ReadDefinedName(A_0);
 						item = this.Intern(item);
-						A_0.GetPackage().폕.NameList.AddAndReference(item);
+						A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
 						this.GetContext().EndParse();
 						return;
 					}
 					((XmlPartReader)A_0).SkipIgnorable();
 				}));
-				this.GetWorkbookSet().SetCurrentAreaReference((壔.AreaReferencePtg) null);
+				this.GetWorkbookSet().SetCurrentAreaReference((FormulaCore.AreaReferencePtg) null);
 			}
 
-			internal void 엀(XmlPartWriter A_0)
+			internal void WriteDefinedNames(XmlPartWriter A_0)
 			{
 				if (this.Count != 0)
 				{
 					this.GetWorkbookSet().SetCurrentAreaReference(dhz);
 					A_0.WriteStartElement("definedNames");
-					this.ForEachOrdered(delegate(壔.䭥 xk)
+					this.ForEachOrdered(delegate(FormulaCore.ExternalName xk)
 					{
-						xk.엀(A_0);
+						xk.WriteDefinedName(A_0);
 					});
 					A_0.WriteEndElement();
-					this.GetWorkbookSet().SetCurrentAreaReference((壔.AreaReferencePtg) null);
+					this.GetWorkbookSet().SetCurrentAreaReference((FormulaCore.AreaReferencePtg) null);
 				}
 			}
 
-			internal void 쐲()
+			internal void RebindAll()
 			{
-				this.ForEachUnordered(delegate(壔.䭥 xk)
+				this.ForEachUnordered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.쓹(true);
+					xk.Rebind(true);
 				});
 			}
 
-			internal void 쐲(坪 A_0)
+			internal void RebindAllIfSource(Workbook A_0)
 			{
-				this.ForEachUnordered(delegate(壔.䭥 xk)
+				this.ForEachUnordered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.쐲(A_0);
+					xk.RebindIfSource(A_0);
 				});
 			}
 
-			internal 壔.䭥 뽔(int A_0, TextCursor A_1, string A_2, 壔.Formula2 A_3, 壔.另 A_4, 壔.䭥.NameFlags A_5)
+			internal FormulaCore.ExternalName GetOrAdd(int A_0, TextCursor A_1, string A_2, FormulaCore.Formula2 A_3, FormulaCore.DefinedName A_4, FormulaCore.ExternalName.NameFlags A_5)
 			{
-				壔.䭥 item = this.TakeSpare();
+				FormulaCore.ExternalName item = this.TakeSpare();
 				if (A_2 != null)
 				{
 					item.dht.식(A_2);
@@ -253,21 +253,21 @@ internal partial class 壔
 				{
 					A_1.CopyTo(ref item.dht);
 				}
-				item.쐲(A_0, A_3, A_5, null);
+				item.SetData(A_0, A_3, A_5, null);
 				item = this.Intern(item);
 				// An existing entry is rebound unless it is already bound to this same target.
 				if (item.GetRefCount() != 0 && (object) item.dhr == (object) A_4)
 					return item;
-				item.쓹(false);
+				item.Rebind(false);
 				return item;
 			}
 		}
 
-		private 壔.䭥.NameFlags dhp;
+		private FormulaCore.ExternalName.NameFlags dhp;
 
 		private bool dhq;
 
-		private 壔.另 dhr;
+		private FormulaCore.DefinedName dhr;
 
 		private int dhs;
 
@@ -275,35 +275,35 @@ internal partial class 壔
 
 		private int dhu;
 
-		private 壔.Formula2 dhv;
+		private FormulaCore.Formula2 dhv;
 
 		private int dhw;
 
 		private byte[] dhx;
 
-		bool 糣<壔.䭥>.壔(壔.䭥 A_0)
+		bool IBaseEquatable<FormulaCore.ExternalName>.BaseEquals(FormulaCore.ExternalName A_0)
 		{
-			return 쐲(A_0);
+			return NameEquals(A_0);
 		}
 
-		internal 䭥(壔.䭥.NameTable2 A_0)
+		internal ExternalName(FormulaCore.ExternalName.NameTable2 A_0)
 			: base(A_0)
 		{
 			dhs = -1;
 			dht = EscapedNameBuffer.EmptyValue;
 		}
 
-		internal SpreadsheetGear.CustomFunctions.Function 욇()
+		internal SpreadsheetGear.CustomFunctions.Function GetFunction()
 		{
-			return this.GetWorkbookSet().calcEngine.FindFunction(쐲(true));
+			return this.GetWorkbookSet().calcEngine.FindFunction(GetNameText(true));
 		}
 
-		internal bool 읎()
+		internal bool IsGuardClaimed()
 		{
 			return dhs >= 0;
 		}
 
-		internal string 쐲(bool A_0)
+		internal string GetNameText(bool A_0)
 		{
 			// The argument picks between the full text and the text from offset 6. The offset form
 			// is only used when the name has the _xlfn. prefix.
@@ -311,27 +311,27 @@ internal partial class 壔
 			return dht.Substring(offset, dht.GetLength() - offset);
 		}
 
-		internal 壔.另 정()
+		internal FormulaCore.DefinedName GetTarget()
 		{
 			return dhr;
 		}
 
-		internal 壔.AreaReferencePtg 쬱()
+		internal FormulaCore.AreaReferencePtg GetLink()
 		{
 			return this.GetPool().dhz;
 		}
 
-		internal bool 죜()
+		internal bool IsDdeOrOleLink()
 		{
-			return this.쬱().쬱();
+			return this.GetLink().IsDdeOrOleLink();
 		}
 
-		internal 壔.Formula2 쯸()
+		internal FormulaCore.Formula2 GetFormula()
 		{
 			return dhv;
 		}
 
-		internal 壔.矌 첿()
+		internal FormulaCore.矌 GetNodeFlags()
 		{
 			if (dhr != null)
 			{
@@ -341,60 +341,60 @@ internal partial class 壔
 			{
 				// 矌 is V4's name of NodeFlags (same bits: V4's flag tests in sg__.4.9.cs and its function
 				// nodes' 쩪 | 쿛 = V1's 16512), 쿛() its GetFlags(); the two high V1 bits do not fit in 矌.
-				return (壔.矌)(ushort)dhv.GetFlags();
+				return (FormulaCore.矌)(ushort)dhv.GetFlags();
 			}
-			return 壔.矌.쐲;
+			return FormulaCore.矌.쐲;
 		}
 
-		internal override 壔.䭥 GetSelf()
+		internal override FormulaCore.ExternalName GetSelf()
 		{
 			return this;
 		}
 
 		internal override void OnFirstReference()
 		{
-			this.쬱().AddReference();
+			this.GetLink().AddReference();
 			if (dhv != null)
 			{
-				dhv.啋();
+				dhv.AddUse();
 			}
 		}
 
-		internal EscapedNameBuffer 즣()
+		internal EscapedNameBuffer GetNameBuffer()
 		{
 			return dht;
 		}
 
-		internal void 쐲(ref EscapedNameBuffer A_0, bool A_1)
+		internal void AppendNameText(ref EscapedNameBuffer A_0, bool A_1)
 		{
 			if (A_1 || !dht.HasFutureFunctionPrefix())
 			{
-				A_0.쀉(ref dht);
+				A_0.SetText(ref dht);
 			}
 			else
 			{
-				A_0.숨(dht.Substring(6, dht.GetLength() - 6));
+				A_0.SetText(dht.Substring(6, dht.GetLength() - 6));
 			}
 		}
 
-		internal int 쩪()
+		internal int GetSheetIndex()
 		{
 			return dhu;
 		}
 
-		internal 壔.Formula2.qw 쐲(ref CalcEngine.CalcContext A_0, int A_1, 壔.叡 A_2, bool A_3)
+		internal FormulaCore.Formula2.qw 쐲(ref CalcEngine.CalcContext A_0, int A_1, FormulaCore.PrepareMode A_2, bool A_3)
 		{
 			if (dhr != null)
 			{
-				return dhr.쐲(ref A_0, A_1, A_2, A_3);
+				return dhr.CheckDependencies(ref A_0, A_1, A_2, A_3);
 			}
 			if (dhv != null && A_0.EnterVisit((object) dhv))
 			{
-				壔.Formula2.qw result = dhv.枭(ref A_0, A_1, A_2, A_3);
+				FormulaCore.Formula2.qw result = dhv.Prepare(ref A_0, A_1, A_2, A_3);
 				A_0.ExitVisit((object) dhv);
 				return result;
 			}
-			return 壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾;
+			return FormulaCore.Formula2.qw.쀉 | FormulaCore.Formula2.qw.삾;
 		}
 
 		internal override void Reset()
@@ -403,23 +403,23 @@ internal partial class 壔
 			dhr = null;
 			dht = EscapedNameBuffer.EmptyValue;
 			dhv = null;
-			dhp = 壔.䭥.NameFlags.쐲;
+			dhp = FormulaCore.ExternalName.NameFlags.None;
 			dhq = false;
 			dhu = 0;
 		}
 
-		internal override void CopyFrom(壔.䭥 A_0)
+		internal override void CopyFrom(FormulaCore.ExternalName A_0)
 		{
-			this.쐲(ref A_0.dht, A_0.dhu, A_0.dhv, A_0.dhp, (A_0.dhx == null ? null : (byte[])A_0.dhx.Clone()) /* V4 sg_㣕.쐲: a copy of the kept record bytes (guess) */);
+			this.SetData(ref A_0.dht, A_0.dhu, A_0.dhv, A_0.dhp, (A_0.dhx == null ? null : (byte[])A_0.dhx.Clone()) /* V4 sg_㣕.쐲: a copy of the kept record bytes (guess) */);
 		}
 
-		internal void 쐲(ref EscapedNameBuffer A_0, int A_1, 壔.Formula2 A_2, 壔.䭥.NameFlags A_3, byte[] A_4)
+		internal void SetData(ref EscapedNameBuffer A_0, int A_1, FormulaCore.Formula2 A_2, FormulaCore.ExternalName.NameFlags A_3, byte[] A_4)
 		{
 			dht = new EscapedNameBuffer(ref A_0);
-			this.쐲(A_1, A_2, A_3, A_4);
+			this.SetData(A_1, A_2, A_3, A_4);
 		}
 
-		internal void 쐲(int A_0, 壔.Formula2 A_1, 壔.䭥.NameFlags A_2, byte[] A_3)
+		internal void SetData(int A_0, FormulaCore.Formula2 A_1, FormulaCore.ExternalName.NameFlags A_2, byte[] A_3)
 		{
 			dhp = A_2;
 			dhu = A_0;
@@ -428,23 +428,23 @@ internal partial class 壔
 			this.MarkModified();
 		}
 
-		internal 壔.矌 춆()
+		internal FormulaCore.矌 춆()
 		{
-			쓹(false);
-			return this.첿();
+			Rebind(false);
+			return this.GetNodeFlags();
 		}
 
-		internal 壔.䰚 쐲(坪 A_0, int A_1, int A_2)
+		internal FormulaCore.ExternSheetEntry GetExternSheetEntry(Workbook A_0, int A_1, int A_2)
 		{
-			壔.AreaReferencePtg owner = this.쬱();
-			壔.AreaReferencePtg.AreaEndPtg first = null;
-			壔.AreaReferencePtg.AreaEndPtg last = null;
+			FormulaCore.AreaReferencePtg owner = this.GetLink();
+			FormulaCore.AreaReferencePtg.AreaEndPtg first = null;
+			FormulaCore.AreaReferencePtg.AreaEndPtg last = null;
 			if (A_1 >= 0 && A_2 >= 0)
 			{
-				first = owner.뽔(A_1);
-				last = owner.뽔(A_2);
+				first = owner.GetSheet(A_1);
+				last = owner.GetSheet(A_2);
 			}
-			return A_0.GetPivotCachesInternal().뽔(owner, first, last, false);
+			return A_0.GetPivotCachesInternal().GetEntry(owner, first, last, false);
 		}
 
 		internal override void OnLastRelease()
@@ -452,35 +452,35 @@ internal partial class 壔
 			dht = EscapedNameBuffer.EmptyValue;
 			if (dhv != null)
 			{
-				dhv.堟(this.쬱().GetContext());
+				dhv.ReleaseUse(this.GetLink().GetContext());
 			}
-			this.쬱().Release();
+			this.GetLink().Release();
 		}
 
-		internal void 쐲(坪 A_0)
+		internal void RebindIfSource(Workbook A_0)
 		{
 			if (dhr != null && (object) dhr.千() == (object) A_0)
 			{
-				쓹(true);
+				Rebind(true);
 			}
 		}
 
-		internal void 쓹(bool A_0)
+		internal void Rebind(bool A_0)
 		{
-			壔.䭥.NameTable2 collection = this.GetPool();
+			FormulaCore.ExternalName.NameTable2 collection = this.GetPool();
 			CalcEngine calc = collection.GetWorkbookSet().calcEngine;
-			壔.AreaReferencePtg link = collection.dhz;
-			坪 source = link.쑇();
-			壔.另 target = null;
+			FormulaCore.AreaReferencePtg link = collection.dhz;
+			Workbook source = link.GetOpenBook();
+			FormulaCore.DefinedName target = null;
 			int sheet = dhu;
-			壔.Formula2 formula = dhv;
+			FormulaCore.Formula2 formula = dhv;
 			// Rebinding first tries a name on the recorded sheet, then a workbook-level name. On
 			// the fallback the sheet becomes -1.
-			if (source != null && !link.쪤())
+			if (source != null && !link.IsAddIn())
 			{
 				if (sheet >= 0 && sheet < source.GetSheetCountInternal())
 				{
-					target = source.GetDefinedNamesInternal().쐲(dht, source.식(sheet), true);
+					target = source.GetDefinedNamesInternal().Find(dht, source.GetSheet(sheet), true);
 				}
 				else
 				{
@@ -488,7 +488,7 @@ internal partial class 壔
 				}
 				if (target == null)
 				{
-					target = source.GetDefinedNamesInternal().쐲(dht, (Worksheet) null, true);
+					target = source.GetDefinedNamesInternal().Find(dht, (Worksheet) null, true);
 					if (target != null)
 					{
 						sheet = -1;
@@ -505,7 +505,7 @@ internal partial class 壔
 			if ((object) target != (object) dhr || sheet != dhu || (object) formula != (object) dhv)
 			{
 				bool recalculate = false;
-				壔.矌 previousKind = this.첿();
+				FormulaCore.矌 previousKind = this.GetNodeFlags();
 				uint state = this.DetachReferences();
 				if ((object) target != (object) dhr)
 				{
@@ -513,19 +513,19 @@ internal partial class 壔
 					{
 						bool savedFlag = calc.ExitSuppressingStaleRepairNow();
 						formula = null;
-						壔.Formula2 sourceFormula = target.ᝨ();
+						FormulaCore.Formula2 sourceFormula = target.ᝨ();
 						if (sourceFormula != null)
 						{
 							// The source name's formula is copied into this workbook's context.
 							// When no copy results, a #REF! formula is used instead.
-							壔.䶄 copier = new 壔.䶄(source.식(0), collection.dhz.GetWorkbook().식(0), false, default(GridRect), default(GridRect), false, false);
+							FormulaCore.CopyContext copier = new FormulaCore.CopyContext(source.GetSheet(0), collection.dhz.GetWorkbook().GetSheet(0), false, default(GridRect), default(GridRect), false, false);
 							recalculate = calc.Position.Count() == 0 && state != 0u;
-							copier.쐲(true);
-							formula = copier.뽔(sourceFormula, 0, 0, 0, 0, 矰.쀉, (Worksheet) null, false);
+							copier.SetExtraOption(true);
+							formula = copier.CopyFormula(sourceFormula, 0, 0, 0, 0, FormulaScope.Default, (Worksheet) null, false);
 						}
 						if (formula == null)
 						{
-							formula = calc.Intern((壔.Formula2) calc.GetErrorValue(SpreadsheetGear.ValueError.Ref));
+							formula = calc.Intern((FormulaCore.Formula2) calc.GetErrorValue(SpreadsheetGear.ValueError.Ref));
 						}
 						// This restores the calc flag that was saved before the copy.
 						calc.EnterSuppressingStaleRepairNow(savedFlag);
@@ -539,11 +539,11 @@ internal partial class 壔
 					{
 						if (formula != null)
 						{
-							formula.啋();
+							formula.AddUse();
 						}
 						if (dhv != null)
 						{
-							dhv.堟(this.GetWorkbookSet().calcEngine);
+							dhv.ReleaseUse(this.GetWorkbookSet().calcEngine);
 						}
 					}
 					dhv = formula;
@@ -556,7 +556,7 @@ internal partial class 壔
 					// when a name's formula changes (guess): a formula that was volatile (the flag test of
 					// Formula2.IsVolatile, 矌 being NodeFlags) marks the engine dirty, then what is pending is
 					// calculated (CalculatePending: formulas entered since the last calculation too).
-					if (((壔.NodeFlags)previousKind & (壔.NodeFlags.쀉 | 壔.NodeFlags.삾 | 壔.NodeFlags.셳 | 壔.NodeFlags.쪤)) != 0)
+					if (((FormulaCore.NodeFlags)previousKind & (FormulaCore.NodeFlags.쀉 | FormulaCore.NodeFlags.삾 | FormulaCore.NodeFlags.셳 | FormulaCore.NodeFlags.쪤)) != 0)
 					{
 						calc.MarkDirty();
 					}
@@ -574,12 +574,12 @@ internal partial class 壔
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return 繍.뽔(繍.HashFolded(dht.GetChars(), 1, dht.GetLength()), dhu);
+			return HashHelper.Combine(HashHelper.HashFolded(dht.GetChars(), 1, dht.GetLength()), dhu);
 		}
 
-		internal bool 쐲(壔.䭥 A_0)
+		internal bool NameEquals(FormulaCore.ExternalName A_0)
 		{
-			return this.GetCulture().욇(ref dht, ref A_0.dht) && dhu == A_0.dhu;
+			return this.GetCulture().NameBuffersEqual(ref dht, ref A_0.dht) && dhu == A_0.dhu;
 		}
 
 		/// <summary>
@@ -597,11 +597,11 @@ internal partial class 壔
 			return false;
 		}
 
-		internal void 쐲(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal void Evaluate(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
 		{
 			if (dhr != null)
 			{
-				dhr.쐲(ref A_0, A_1);
+				dhr.Calc(ref A_0, A_1);
 				return;
 			}
 			bool flag;
@@ -615,15 +615,15 @@ internal partial class 壔
 				A_0.UnmarkVisited((object) this, ref dhs, flag, num2);
 				return;
 			}
-			((壔.匬) A_1).SetError(ref A_0, this.엀());
+			((FormulaCore.CalcValue) A_1).SetError(ref A_0, this.GetUnresolvedError());
 		}
 
 		/// <summary>
 		/// An unresolved name gives #NAME?. For a link where 죜() holds, it gives #REF! instead.
 		/// </summary>
-		private SpreadsheetGear.ValueError 엀()
+		private SpreadsheetGear.ValueError GetUnresolvedError()
 		{
-			if (!this.죜())
+			if (!this.IsDdeOrOleLink())
 			{
 				return SpreadsheetGear.ValueError.Name;
 			}
@@ -658,27 +658,27 @@ internal partial class 壔
 				dhr.엀(ref A_0);
 				return;
 			}
-			if (dhv != null && this.켔())
+			if (dhv != null && this.TryClaimGuard())
 			{
 				dhw = A_0.NodeCount();
-				dhv.溿(ref A_0);
+				dhv.ScheduleEvaluation(ref A_0);
 				return;
 			}
-			if (this.읎() && dhw > 0 && dhw == A_0.NodeCount())
+			if (this.IsGuardClaimed() && dhw > 0 && dhw == A_0.NodeCount())
 			{
 				dhw = 0;
-				this.칍();
+				this.ReleaseGuard();
 				A_0.PopToken();
 			}
 			else
 			{
 				A_0.PopToken();
 				A_0.PushSlot();
-				((壔.匬) A_0.ActiveSegment).SetError(ref A_0, this.엀());
+				((FormulaCore.CalcValue) A_0.ActiveSegment).SetError(ref A_0, this.GetUnresolvedError());
 			}
 		}
 
-		internal void 칍()
+		internal void ReleaseGuard()
 		{
 			dhs = -1;
 		}
@@ -687,7 +687,7 @@ internal partial class 壔
 		/// This claims the guard once. It returns false if evaluation is already in progress (dhs
 		/// is not -1).
 		/// </summary>
-		internal bool 켔()
+		internal bool TryClaimGuard()
 		{
 			if (dhs != -1)
 			{
@@ -709,73 +709,73 @@ internal partial class 壔
 		}
 #endif
 
-		internal void 쐲(out TextCursor A_0)
+		internal void CreateNameCursor(out TextCursor A_0)
 		{
 			A_0 = new TextCursor(this.GetWorkbookSet().GetLocale(), dht);
 		}
 
-		internal void 쐲(StyleElementReader A_0)
+		internal void ReadDdeItem(StyleElementReader A_0)
 		{
-			壔.䭥.ug ug = new 壔.䭥.ug();
+			FormulaCore.ExternalName.ug ug = new FormulaCore.ExternalName.ug();
 			ug.dil = A_0;
 			ug.dim = this;
-			dhp = 壔.䭥.NameFlags.죜;
-			ug.dil.ForEachAttribute(new SimpleCallback(ug.쐲));
-			ug.dil.ReadChildren(new SimpleCallback(ug.쓹));
+			dhp = FormulaCore.ExternalName.NameFlags.ClipboardFormat;
+			ug.dil.ForEachAttribute(new SimpleCallback(ug.ReadAttribute));
+			ug.dil.ReadChildren(new SimpleCallback(ug.ReadChild));
 			this.MarkModified();
 		}
 
-		internal void 쓹(StyleElementReader A_0)
+		internal void ReadOleItem(StyleElementReader A_0)
 		{
-			壔.䭥.uh uh = new 壔.䭥.uh();
+			FormulaCore.ExternalName.uh uh = new FormulaCore.ExternalName.uh();
 			uh.din = A_0;
-			uh.쓹 = this;
-			dhp = 壔.䭥.NameFlags.정;
-			uh.din.ForEachAttribute(new SimpleCallback(uh.쐲));
+			uh.Item = this;
+			dhp = FormulaCore.ExternalName.NameFlags.OleLink;
+			uh.din.ForEachAttribute(new SimpleCallback(uh.ReadAttribute));
 			uh.din.ReadNoChildren();
 			this.MarkModified();
 		}
 
-		internal void 엀(StyleElementReader A_0)
+		internal void ReadDefinedName(StyleElementReader A_0)
 		{
-			壔.䭥.ui ui = new 壔.䭥.ui();
+			FormulaCore.ExternalName.ui ui = new FormulaCore.ExternalName.ui();
 			ui.dio = A_0;
-			ui.쓹 = this;
+			ui.Item = this;
 			ui.욇 = this.GetWorkbookSet();
 			ui.욇.formulaBuffer.SetLength(0);
-			ui.엀 = -1;
-			ui.dio.ForEachAttribute(new SimpleCallback(ui.쐲));
-			壔.Formula2 ur = null;
+			ui.SheetId = -1;
+			ui.dio.ForEachAttribute(new SimpleCallback(ui.ReadAttribute));
+			FormulaCore.Formula2 ur = null;
 			if (ui.욇.formulaBuffer.Length() != 0)
 			{
 				TextCursor parser = new TextCursor(ui.dio.GetDefaultMode(), ui.욇.formulaBuffer);
 				CalcEngine fab = ui.욇.calcEngine;
 				parser.Skip('=');
-				ur = fab.Parse(ref parser, this.GetWorkbook().식(0), 0, 0, 矰.쀉, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
+				ur = fab.Parse(ref parser, this.GetWorkbook().GetSheet(0), 0, 0, FormulaScope.Default, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
 			}
-			this.쐲(ui.엀, ur, (壔.䭥.NameFlags) 0, null);
+			this.SetData(ui.SheetId, ur, (FormulaCore.ExternalName.NameFlags) 0, null);
 		}
 
-		internal void 쐲(XmlPartWriter A_0)
+		internal void WriteDdeItem(XmlPartWriter A_0)
 		{
 			A_0.WriteStartElement("ddeItem");
 			A_0.WriteTextAttribute("name", ref dht);
-			if ((dhp & 壔.䭥.NameFlags.읎) != 0)
+			if ((dhp & FormulaCore.ExternalName.NameFlags.Ole) != 0)
 			{
 				A_0.WriteBoolAttribute("ole", true);
 			}
-			if ((dhp & 壔.䭥.NameFlags.엀) != 0)
+			if ((dhp & FormulaCore.ExternalName.NameFlags.Advise) != 0)
 			{
 				A_0.WriteBoolAttribute("advise", true);
 			}
-			if ((dhp & 壔.䭥.NameFlags.욇) != 0)
+			if ((dhp & FormulaCore.ExternalName.NameFlags.PreferPicture) != 0)
 			{
 				A_0.WriteBoolAttribute("preferPic", true);
 			}
 			A_0.WriteEndElement();
 		}
 
-		internal void 쓹(XmlPartWriter A_0)
+		internal void WriteOleItem(XmlPartWriter A_0)
 		{
 			A_0.WriteStartElement("oleItem");
 			A_0.WriteTextAttribute("name", ref dht);
@@ -783,79 +783,79 @@ internal partial class 壔
 			{
 				A_0.WriteBoolAttribute("icon", true);
 			}
-			if ((dhp & 壔.䭥.NameFlags.엀) != 0)
+			if ((dhp & FormulaCore.ExternalName.NameFlags.Advise) != 0)
 			{
 				A_0.WriteBoolAttribute("advise", true);
 			}
-			if ((dhp & 壔.䭥.NameFlags.욇) != 0)
+			if ((dhp & FormulaCore.ExternalName.NameFlags.PreferPicture) != 0)
 			{
 				A_0.WriteBoolAttribute("preferPic", true);
 			}
 			A_0.WriteEndElement();
 		}
 
-		internal void 엀(XmlPartWriter A_0)
+		internal void WriteDefinedName(XmlPartWriter A_0)
 		{
 			A_0.WriteStartElement("definedName");
 			A_0.WriteTextAttribute("name", ref dht);
-			if (dhv is 壔.ExternalReference || dhv is 壔.宨)
+			if (dhv is FormulaCore.ExternalReference || dhv is FormulaCore.ExternalAreaReferenceNode)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{
 					꼖 book = this.GetWorkbookSet();
 					book.formulaBuffer.SetLength(0);
 					book.formulaBuffer.Append('=');
-					book.calcEngine.WriteFormula(ref book.calcEngine.GetFrame().state, this.GetWorkbook().식(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.formulaBuffer);
+					book.calcEngine.WriteFormula(ref book.calcEngine.GetFrame().state, this.GetWorkbook().GetSheet(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.formulaBuffer);
 					A_0.WriteTextAttribute("refersTo", ref book.formulaBuffer);
 				}
 			}
-			if (dhu >= 0 && dhu < this.쬱().GetSheetCount())
+			if (dhu >= 0 && dhu < this.GetLink().GetSheetCount())
 			{
 				A_0.WriteIntAttribute("sheetId", dhu);
 			}
 			A_0.WriteEndElement();
 		}
 
-		internal void 쐲(BiffRecordStream A_0, int A_1)
+		internal void WriteExternName(BiffRecordStream A_0, int A_1)
 		{
-			((詒<壔.䭥>)this).뽔(A_1);
+			((IndexedItem<FormulaCore.ExternalName>)this).SetSlotIndex(A_1);
 			A_0.BeginRecord(BiffRecordStream.RecordType.ExternName);
 			A_0.WriteUInt16((int) dhp);
 			// This writes the sheet 1-based, with 0 meaning no sheet or out of range, mirroring
 			// the read above.
-			A_0.WriteUInt16((dhu >= 0 && dhu < this.쬱().GetSheetCount()) ? (dhu + 1) : 0);
+			A_0.WriteUInt16((dhu >= 0 && dhu < this.GetLink().GetSheetCount()) ? (dhu + 1) : 0);
 			A_0.WriteZeros(2);
-			A_0.TextBuilder.쀉(ref dht);
-			int builtInIndex = this.GetCulture().정(ref A_0.TextBuilder);
+			A_0.TextBuilder.SetText(ref dht);
+			int builtInIndex = this.GetCulture().IndexOfBuiltInName(ref A_0.TextBuilder);
 			// A built-in name is written as a single character holding its index instead of its
 			// text.
 			if (builtInIndex >= 0)
 			{
 				A_0.TextBuilder.SetLength(1);
-				A_0.TextBuilder.쀉(0, (char) builtInIndex);
+				A_0.TextBuilder.SetChar(0, (char) builtInIndex);
 			}
-			int length = A_0.TextBuilder.찎();
-			int wide = A_0.TextBuilder.쳃() ? 0 : 1;
+			int length = A_0.TextBuilder.CharCount();
+			int wide = A_0.TextBuilder.IsAllocated() ? 0 : 1;
 			A_0.WriteByte(length);
 			A_0.WriteByte(wide);
 			A_0.WriteStringChars(ref A_0.TextBuilder, length, wide);
-			if (dhv is 壔.ExternalReference || dhv is 壔.宨)
+			if (dhv is FormulaCore.ExternalReference || dhv is FormulaCore.ExternalAreaReferenceNode)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{
 					CalcEngine fab = A_0.Document.calcEngine;
-					壔.儍.셳 head;
-					壔.儍.셳 tail;
+					FormulaCore.FormulaTokens.TokenWriter head;
+					FormulaCore.FormulaTokens.TokenWriter tail;
 					A_0.Document.calcEngine.Compile(dhv, true, false, out head, out tail);
-					A_0.WriteUInt16(head.뽔());
-					A_0.Write(head.쀉(), 0, head.뽔());
-					if (tail.뽔() != 0)
+					A_0.WriteUInt16(head.GetLength());
+					A_0.Write(head.GetBuffer(), 0, head.GetLength());
+					if (tail.GetLength() != 0)
 					{
-						A_0.Write(tail.쀉(), 0, tail.뽔());
+						A_0.Write(tail.GetBuffer(), 0, tail.GetLength());
 					}
 				}
 			}
-			else if (!this.죜())
+			else if (!this.IsDdeOrOleLink())
 			{
 				A_0.WriteUInt16(0);
 			}
@@ -867,7 +867,7 @@ internal partial class 壔
 		}
 
 		[SpecialName]
-		internal 壔.䭥.NameFlags 쿛()
+		internal FormulaCore.ExternalName.NameFlags GetNameFlags()
 		{
 			return dhp;
 		}

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// Options of a formula node (Formula2.GetFlags; V1 also names the type 枭). No build declares
@@ -48,9 +48,9 @@ internal partial class 壔
 	}
 
 	/// <summary>
-	/// The mode a node is prepared in (Formula2.枭); modes compare by their order.
+	/// The mode a node is prepared in (Formula2.Prepare); modes compare by their order.
 	/// </summary>
-	internal enum 叡
+	internal enum PrepareMode
 	{
 		뽔,
 		쀉,
@@ -63,8 +63,8 @@ internal partial class 壔
 		[Flags]
 		internal enum ArrayFormulaFlags
 		{
-			뽔 = 0x1,
-			쀉 = 0x2
+			ArrayFormula = 0x1,
+			DataTable = 0x2
 		}
 
 		/// <summary>
@@ -74,7 +74,7 @@ internal partial class 壔
 		[Flags]
 		internal enum qw
 		{
-			뽔 = 0x1,
+			Prepared = 0x1,
 			쀉 = 0x2,
 			삾 = 0x4
 		}

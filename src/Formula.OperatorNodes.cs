@@ -1,13 +1,13 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// An operand evaluated into a new slot (CalcArray where it asks for it), as the arithmetic
-	/// nodes do: true when its value is an array the operator is spread over (櫅.IsArrayResult).
+	/// nodes do: true when its value is an array the operator is spread over (VariableArgumentFunction.IsArrayResult).
 	/// </summary>
 	internal static bool EvaluateIntoSlot(ref CalcEngine.CalcContext state, Formula2 operand)
 	{
 		state.PushSlot();
-		凇 value = state.ActiveSegment;
+		FormulaResult value = state.ActiveSegment;
 		if (operand.NeedsArrayCalc())
 		{
 			operand.CalcArray(ref state, value);
@@ -16,7 +16,7 @@ internal partial class 壔
 		{
 			operand.Calc(ref state, value);
 		}
-		return 櫅.IsArrayResult(ref state, operand, value);
+		return VariableArgumentFunction.IsArrayResult(ref state, operand, value);
 	}
 
 	/// <summary>
@@ -27,7 +27,7 @@ internal partial class 壔
 	{
 		protected Formula2 operand;
 
-		internal UnaryNode(儍.쀉 code, Formula2 operand)
+		internal UnaryNode(FormulaTokens.FormulaTokenCode code, Formula2 operand)
 			: base(code, (NodeFlags)16512, operand.GetFlags(), 1)
 		{
 			this.operand = operand;
@@ -42,7 +42,7 @@ internal partial class 壔
 			return operand;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return operand;
 		}
@@ -52,13 +52,13 @@ internal partial class 壔
 			operand = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			UnaryNode node = other as UnaryNode;
 			return node != null && node.GetType() == GetType() && node.operand == operand;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateIntoSlot(ref state, operand);
@@ -66,7 +66,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The operator applied to the operand's value in the slot index, taken as a number.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double value = state.SegmentArray[index].ToNumber(ref state);
 			if (state.HasError)
@@ -77,26 +77,26 @@ internal partial class 壔
 			result.SetNumber(ref state, Apply(value));
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mapped = operand.Clone(context);
 			if (mapped == operand)
 			{
 				return this;
 			}
-			return context.쓹(Create(mapped));
+			return context.Intern(Create(mapped));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			operand.浕(owner);
+			operand.Rebind(owner);
 		}
 	}
 
 	/// <summary>Unary minus.</summary>
 	internal sealed class NegationNode : UnaryNode
 	{
-		internal NegationNode(Formula2 operand) : base(儍.쀉.쳃, operand) { }
+		internal NegationNode(Formula2 operand) : base(FormulaTokens.FormulaTokenCode.Uminus, operand) { }
 		protected override double Apply(double value) { return -value; }
 		protected override UnaryNode Create(Formula2 operand) { return new NegationNode(operand); }
 	}
@@ -104,26 +104,26 @@ internal partial class 壔
 	/// <summary>-(-x), collapsed by the parser into one node over x: x taken as a number; its text and tokens are both minus signs.</summary>
 	internal sealed class DoubleNegationNode : UnaryNode
 	{
-		internal DoubleNegationNode(Formula2 operand) : base(儍.쀉.쳃, operand) { }
+		internal DoubleNegationNode(Formula2 operand) : base(FormulaTokens.FormulaTokenCode.Uminus, operand) { }
 		protected override double Apply(double value) { return value; }
 		protected override UnaryNode Create(Formula2 operand) { return new DoubleNegationNode(operand); }
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text) { text.삾('-'); base.AppendText(ref state, tail, ref text); }
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text) { text.삾('-'); base.AppendText(ref state, tail, ref text); }
 		internal override void EmitToken(ref CalcEngine.CalcContext state) { base.EmitToken(ref state); base.EmitToken(ref state); }
 	}
 
 	/// <summary>Unary plus: x's value unchanged (text and logicals stay as they are).</summary>
 	internal sealed class UnaryPlusNode : UnaryNode
 	{
-		internal UnaryPlusNode(Formula2 operand) : base(儍.쀉.찎, operand) { }
+		internal UnaryPlusNode(Formula2 operand) : base(FormulaTokens.FormulaTokenCode.Uplus, operand) { }
 		protected override double Apply(double value) { return value; }
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) { state.SegmentArray[index].CopyTo(ref state, result); }
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) { state.SegmentArray[index].CopyTo(ref state, result); }
 		protected override UnaryNode Create(Formula2 operand) { return new UnaryPlusNode(operand); }
 	}
 
 	/// <summary>Percent: x / 100.</summary>
 	internal sealed class PercentNode : UnaryNode
 	{
-		internal PercentNode(Formula2 operand) : base(儍.쀉.쵸, operand) { }
+		internal PercentNode(Formula2 operand) : base(FormulaTokens.FormulaTokenCode.Percent, operand) { }
 		protected override double Apply(double value) { return value / 100.0; }
 		protected override UnaryNode Create(Formula2 operand) { return new PercentNode(operand); }
 	}
@@ -132,17 +132,17 @@ internal partial class 壔
 	internal sealed class ConcatNode : BinaryNode
 	{
 		internal ConcatNode(Formula2 left, Formula2 right)
-			: base(儍.쀉.쓼, 0, left, right)
+			: base(FormulaTokens.FormulaTokenCode.Concat, 0, left, right)
 		{
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ConcatNode node = other as ConcatNode;
 			return node != null && node.left == left && node.right == right;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateIntoSlot(ref state, left);
@@ -151,7 +151,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The operands' values in the slots index and index + 1, as text, joined.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			EscapedNameBuffer left = default(EscapedNameBuffer);
 			EscapedNameBuffer right = default(EscapedNameBuffer);
@@ -165,21 +165,21 @@ internal partial class 壔
 			result.SetValue(left.ToString() + right.ToString());
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mappedLeft = left;
 			Formula2 mappedRight = right;
-			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			if (!context.CloneBoth(ref mappedLeft, ref mappedRight))
 			{
 				return this;
 			}
-			return context.쓹(new ConcatNode(mappedLeft, mappedRight));
+			return context.Intern(new ConcatNode(mappedLeft, mappedRight));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			left.浕(owner);
-			right.浕(owner);
+			left.Rebind(owner);
+			right.Rebind(owner);
 		}
 	}
 
@@ -189,13 +189,13 @@ internal partial class 壔
 		private readonly string text;
 
 		internal TextConstant(EscapedNameBuffer text)
-			: base(儍.쀉.쾗, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Str, 0, 0)
 		{
 			this.text = text.ToString();
 		}
 
 		internal TextConstant(ref TextCursor cursor)
-			: base(儍.쀉.쾗, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Str, 0, 0)
 		{
 			EscapedNameBuffer buffer = default(EscapedNameBuffer);
 			cursor.CopyTo(ref buffer);
@@ -203,28 +203,28 @@ internal partial class 壔
 		}
 
 		/// <summary>The constant's text.</summary>
-		internal EscapedNameBuffer 뽔()
+		internal EscapedNameBuffer GetTextBuffer()
 		{
 			return new EscapedNameBuffer(text);
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			TextConstant constant = other as TextConstant;
 			return constant != null && constant.GetType() == GetType() && constant.text == text;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetValue(text);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 

@@ -1,9 +1,9 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
-	/// A node over one inner formula (parentheses 㵆, the single-value wrapper 弱, a text argument
+	/// A node over one inner formula (parentheses ParenNode, the single-value wrapper 弱, a text argument
 	/// taken as a number): the one child, a copy that wraps the inner formula's copy (Wrap), and
 	/// the binding that goes on to the inner formula. It has no flag of its own, only those it
 	/// takes from the inner formula, so =(A1+1) is not volatile and =(RAND()) is.
@@ -12,13 +12,13 @@ internal partial class 壔
 	{
 		protected Formula2 inner;
 
-		protected InnerNode(儍.쀉 code, Formula2 inner)
+		protected InnerNode(FormulaTokens.FormulaTokenCode code, Formula2 inner)
 			: base(code, 0, inner.GetFlags(), 1)
 		{
 			this.inner = inner;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return inner;
 		}
@@ -28,7 +28,7 @@ internal partial class 壔
 			inner = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			InnerNode node = other as InnerNode;
 			return node != null && node.GetType() == GetType() && node.inner == inner;
@@ -37,19 +37,19 @@ internal partial class 壔
 		/// <summary>This kind of node over mapped, the copy of the inner formula.</summary>
 		protected abstract Formula2 Wrap(Formula2 mapped);
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mapped = inner.Clone(context);
 			if (mapped == inner)
 			{
 				return this;
 			}
-			return context.쓹(Wrap(mapped));
+			return context.Intern(Wrap(mapped));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			inner.浕(owner);
+			inner.Rebind(owner);
 		}
 	}
 
@@ -58,19 +58,19 @@ internal partial class 壔
 	/// pasted operand): the value, the array form, the reference and the collected values are the
 	/// inner formula's.
 	/// </summary>
-	internal sealed class 㵆 : InnerNode
+	internal sealed class ParenNode : InnerNode
 	{
-		internal 㵆(Formula2 inner)
-			: base(儍.쀉.츭, inner)
+		internal ParenNode(Formula2 inner)
+			: base(FormulaTokens.FormulaTokenCode.Paren, inner)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			inner.Calc(ref state, target);
 		}
 
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			inner.CalcArray(ref state, result);
 		}
@@ -80,7 +80,7 @@ internal partial class 壔
 			inner.CollectValues(ref state);
 		}
 
-		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal override void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			inner.CalcArea(ref state, target, ref area, asArray);
 		}
@@ -92,7 +92,7 @@ internal partial class 壔
 
 		protected override Formula2 Wrap(Formula2 mapped)
 		{
-			return new 㵆(mapped);
+			return new ParenNode(mapped);
 		}
 	}
 
@@ -101,31 +101,31 @@ internal partial class 壔
 	/// a cell's formula in it, and CalcChain wraps or unwraps a formula when a rebind changes that
 	/// flag. The inner value, when an array or a reference, becomes its single value (凇.쟐).
 	/// </summary>
-	internal sealed class 弱 : InnerNode
+	internal sealed class SingleValueNode : InnerNode
 	{
-		internal 弱(Formula2 inner)
-			: base(inner.턁(), inner)
+		internal SingleValueNode(Formula2 inner)
+			: base(inner.GetCode(), inner)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			inner.Calc(ref state, target);
-			target.쟐(ref state);
+			target.ResolveToSingleValue(ref state);
 		}
 
 		protected override Formula2 Wrap(Formula2 mapped)
 		{
-			return new 弱(mapped);
+			return new SingleValueNode(mapped);
 		}
 
 		/// <summary>The wrapper is not written: text and tokens are the inner formula's (it carries the inner code).</summary>
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
-			inner.蛇(ref state, tail);
+			inner.EmitTokens(ref state, tail);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			inner.AppendText(ref state, tail, ref text);
 		}

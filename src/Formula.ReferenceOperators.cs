@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// A reference operator (FormulaParser.ApplyBinary, the BIFF reader's tIsect, tUnion and tRange):
@@ -9,7 +9,7 @@ internal partial class 壔
 	/// </summary>
 	internal abstract class ReferenceOperatorNode : BinaryNode
 	{
-		internal ReferenceOperatorNode(儍.쀉 code, Formula2 left, Formula2 right)
+		internal ReferenceOperatorNode(FormulaTokens.FormulaTokenCode code, Formula2 left, Formula2 right)
 			: base(code, 0, left, right)
 		{
 		}
@@ -29,10 +29,10 @@ internal partial class 壔
 		/// The operator's token (tIsect, tUnion or tRange), from which the token reader makes the
 		/// node; the node's own code is the Mem token of its subexpression.
 		/// </summary>
-		protected abstract 儍.쀉 OperatorToken();
+		protected abstract FormulaTokens.FormulaTokenCode OperatorToken();
 
 		/// <summary>The operands with the operator's symbol between them, as a binary operator is written.</summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			left.AppendText(ref state, null, ref text);
 			text.식(OperatorSymbol(ref state, (int)OperatorToken()));
@@ -50,21 +50,21 @@ internal partial class 壔
 		/// reference (#VALUE!) or one on other cells than the first operand's (#VALUE!) puts the
 		/// error in target and gives false.
 		/// </summary>
-		private static bool TryGetArea(ref CalcEngine.CalcContext state, Formula2 operand, 凇 target, ref 戅 cells, out GridRect area)
+		private static bool TryGetArea(ref CalcEngine.CalcContext state, Formula2 operand, FormulaResult target, ref CellTable cells, out GridRect area)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			operand.Calc(ref state, value);
 			area = default(GridRect);
 			bool found = false;
 			switch (value.GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
-				if (cells == null || cells == value.퉫())
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
+				if (cells == null || cells == value.GetCells())
 				{
-					cells = value.퉫();
-					area = new GridRect(value.drf, value.drb, value.drf + value.쑇() - 1, value.drb + value.톶() - 1);
+					cells = value.GetCells();
+					area = new GridRect(value.drf, value.drb, value.drf + value.GetRowCount() - 1, value.drb + value.GetColumnCount() - 1);
 					found = true;
 				}
 				else
@@ -72,8 +72,8 @@ internal partial class 壔
 					target.SetError(ref state, ValueError.Value);
 				}
 				break;
-			case 匱.숨:
-				target.SetError(ref state, value.큌());
+			case FormulaValueKind.Error:
+				target.SetError(ref state, value.GetErrorCode());
 				break;
 			default:
 				target.SetError(ref state, ValueError.Value);
@@ -83,15 +83,15 @@ internal partial class 壔
 			return found;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ReferenceOperatorNode node = other as ReferenceOperatorNode;
-			return node != null && node.GetType() == GetType() && node.턁() == 턁() && node.left == left && node.right == right;
+			return node != null && node.GetType() == GetType() && node.GetCode() == GetCode() && node.left == left && node.right == right;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
-			戅 cells = null;
+			CellTable cells = null;
 			if (TryGetArea(ref state, left, target, ref cells, out GridRect first) && TryGetArea(ref state, right, target, ref cells, out GridRect second))
 			{
 				if (Combine(ref first, ref second, out GridRect result))
@@ -109,45 +109,45 @@ internal partial class 壔
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			Calc(ref state, value);
-			if (value.GetKind() == 匱.숨)
+			if (value.GetKind() == FormulaValueKind.Error)
 			{
-				state.Error = value.큌();
+				state.Error = value.GetErrorCode();
 			}
 			else
 			{
 				state.StartRow = value.drf;
 				state.StartCol = value.drb;
-				state.EndRow = value.drf + value.쑇() - 1;
-				state.EndCol = value.drb + value.톶() - 1;
-				value.퉫().CollectValues(ref state);
+				state.EndRow = value.drf + value.GetRowCount() - 1;
+				state.EndCol = value.drb + value.GetColumnCount() - 1;
+				value.GetCells().CollectValues(ref state);
 			}
 			state.PopSlot();
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mappedLeft = left;
 			Formula2 mappedRight = right;
-			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			if (!context.CloneBoth(ref mappedLeft, ref mappedRight))
 			{
 				return this;
 			}
-			return context.쓹(Create(mappedLeft, mappedRight));
+			return context.Intern(Create(mappedLeft, mappedRight));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			left.浕(owner);
-			right.浕(owner);
+			left.Rebind(owner);
+			right.Rebind(owner);
 		}
 	}
 
 	/// <summary>The intersection operator (a space): the cells both areas hold.</summary>
 	internal sealed class OffsetNode : ReferenceOperatorNode
 	{
-		internal OffsetNode(儍.쀉 code, Formula2 left, Formula2 right)
+		internal OffsetNode(FormulaTokens.FormulaTokenCode code, Formula2 left, Formula2 right)
 			: base(code, left, right)
 		{
 		}
@@ -160,19 +160,19 @@ internal partial class 壔
 
 		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
 		{
-			return new OffsetNode(턁(), left, right);
+			return new OffsetNode(GetCode(), left, right);
 		}
 
-		protected override 儍.쀉 OperatorToken()
+		protected override FormulaTokens.FormulaTokenCode OperatorToken()
 		{
-			return 儍.쀉.짯;
+			return FormulaTokens.FormulaTokenCode.Isect;
 		}
 	}
 
 	/// <summary>The range operator (:): the smallest area that holds both.</summary>
 	internal sealed class RangeNode : ReferenceOperatorNode
 	{
-		internal RangeNode(儍.쀉 code, Formula2 left, Formula2 right)
+		internal RangeNode(FormulaTokens.FormulaTokenCode code, Formula2 left, Formula2 right)
 			: base(code, left, right)
 		{
 		}
@@ -185,12 +185,12 @@ internal partial class 壔
 
 		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
 		{
-			return new RangeNode(턁(), left, right);
+			return new RangeNode(GetCode(), left, right);
 		}
 
-		protected override 儍.쀉 OperatorToken()
+		protected override FormulaTokens.FormulaTokenCode OperatorToken()
 		{
-			return 儍.쀉.쭙;
+			return FormulaTokens.FormulaTokenCode.Range;
 		}
 	}
 
@@ -201,7 +201,7 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class UnionNode : ReferenceOperatorNode
 	{
-		internal UnionNode(儍.쀉 code, Formula2 left, Formula2 right)
+		internal UnionNode(FormulaTokens.FormulaTokenCode code, Formula2 left, Formula2 right)
 			: base(code, left, right)
 		{
 		}
@@ -223,7 +223,7 @@ internal partial class 壔
 			right.CollectValues(ref state);
 		}
 
-		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal override void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			left.CalcArea(ref state, target, ref area, asArray);
 			if (area > 0)
@@ -234,12 +234,12 @@ internal partial class 壔
 
 		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
 		{
-			return new UnionNode(턁(), left, right);
+			return new UnionNode(GetCode(), left, right);
 		}
 
-		protected override 儍.쀉 OperatorToken()
+		protected override FormulaTokens.FormulaTokenCode OperatorToken()
 		{
-			return 儍.쀉.쪤;
+			return FormulaTokens.FormulaTokenCode.Union;
 		}
 	}
 }

@@ -1,6 +1,6 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
-	// The formula text of the reference nodes of this workbook (request 339's references; no build
+	// The formula text of the reference nodes of this workbook (no build
 	// holds the nodes' text writers): the cell or area placed from the cell the text is written for
 	// (CalcEngine.WriteFormula sets the context's row and column), in the context's reference style,
 	// through the workbook set's address writers (꼖.AppendCellReference / AppendRangeAddress:
@@ -15,7 +15,7 @@ internal partial class 壔
 
 	internal abstract partial class SheetCellReference
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			if (!AppendSheetText(ref state, ref text))
 			{
@@ -26,10 +26,10 @@ internal partial class 壔
 
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			EmitSheet(ref state);
 			state.emitter.WriteUInt16(PlacedRow(ref state));
-			state.emitter.WriteUInt16(娾.ColumnField(PlacedColumn(ref state), rowRelative, columnRelative));
+			state.emitter.WriteUInt16(SheetAreaReference.ColumnField(PlacedColumn(ref state), rowRelative, columnRelative));
 		}
 
 		/// <summary>The sheet entry before the cell: none for a reference of this workbook's sheets.</summary>
@@ -43,7 +43,7 @@ internal partial class 壔
 		/// </summary>
 		protected virtual bool AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
-			if (sheet != null && (IsThreeDToken(턁()) || sheet != state.ActiveReferences))
+			if (sheet != null && (IsThreeDToken(GetCode()) || sheet != state.ActiveReferences))
 			{
 				state.Engine.AppendSheetName(sheet, false, ref text);
 			}
@@ -51,7 +51,7 @@ internal partial class 壔
 		}
 
 		/// <summary>Whether a reference token is a 3-D one (Ref3d, Area3d, RefErr3d, AreaErr3d of any class).</summary>
-		internal static bool IsThreeDToken(儍.쀉 token)
+		internal static bool IsThreeDToken(FormulaTokens.FormulaTokenCode token)
 		{
 			int code = (int)token & 0x1F;
 			return code >= 0x1A && code <= 0x1D;
@@ -66,20 +66,20 @@ internal partial class 壔
 		/// </summary>
 		protected override bool AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
-			return externalSheet.쐲(ref state, ref text);
+			return externalSheet.AppendReferenceText(ref state, ref text);
 		}
 
 		protected override void EmitSheet(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.뽔(externalSheet);
+			state.emitter.WriteSheetEntry(externalSheet);
 		}
 	}
 
-	internal partial class 娾
+	internal partial class SheetAreaReference
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			if (sheet != null && (SheetCellReference.IsThreeDToken(턁()) || sheet != state.ActiveReferences))
+			if (sheet != null && (SheetCellReference.IsThreeDToken(GetCode()) || sheet != state.ActiveReferences))
 			{
 				state.Engine.AppendSheetName(sheet, false, ref text);
 			}
@@ -102,7 +102,7 @@ internal partial class 壔
 
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			EmitArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
 		}
 
@@ -122,29 +122,29 @@ internal partial class 壔
 		}
 	}
 
-	internal partial class 宨
+	internal partial class ExternalAreaReferenceNode
 	{
 		/// <summary>The external sheet entry's book and sheet part (䰚.쐲(ref ctx, ref text), with its separator), then the area as 娾 writes it.</summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			if (externalSheet.쐲(ref state, ref text))
+			if (externalSheet.AppendReferenceText(ref state, ref text))
 			{
-				娾.AppendArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, ref text);
+				SheetAreaReference.AppendArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, ref text);
 			}
 		}
 
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
-			state.emitter.뽔(externalSheet);
-			娾.EmitArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
+			state.emitter.WriteToken(GetCode());
+			state.emitter.WriteSheetEntry(externalSheet);
+			SheetAreaReference.EmitArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
 		}
 	}
 
 	/// <summary>A deleted area: #REF! in the context's culture.</summary>
-	internal partial class 崒
+	internal partial class DeletedAreaReferenceNode
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
 		}
@@ -152,7 +152,7 @@ internal partial class 壔
 		/// <summary>The token and the area's eight bytes, which the token reader skips, as zeros.</summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
@@ -161,9 +161,9 @@ internal partial class 壔
 	}
 
 	/// <summary>A deleted cell: #REF! in the context's culture.</summary>
-	internal partial class 䢖
+	internal partial class DeletedCellNode
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
 		}
@@ -171,18 +171,18 @@ internal partial class 壔
 		/// <summary>The token and the cell's four bytes, which the token reader skips, as zeros.</summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
 		}
 	}
 
 	/// <summary>A deleted cell through an external sheet entry: the entry's part, then #REF!.</summary>
-	internal partial class 䥋
+	internal partial class DeletedExternalCellReference
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			if (externalSheet.쐲(ref state, ref text))
+			if (externalSheet.AppendReferenceText(ref state, ref text))
 			{
 				text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
 			}
@@ -191,8 +191,8 @@ internal partial class 壔
 		/// <summary>The token, the sheet entry and the cell's four bytes, which the token reader skips, as zeros.</summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
-			state.emitter.뽔(externalSheet);
+			state.emitter.WriteToken(GetCode());
+			state.emitter.WriteSheetEntry(externalSheet);
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
 		}
@@ -201,9 +201,9 @@ internal partial class 壔
 	/// <summary>A deleted area through an external sheet entry: the entry's part, then #REF!.</summary>
 	internal partial class NumericLiteralNode
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			if (externalSheet.쐲(ref state, ref text))
+			if (externalSheet.AppendReferenceText(ref state, ref text))
 			{
 				text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
 			}
@@ -212,8 +212,8 @@ internal partial class 壔
 		/// <summary>The token, the sheet entry and the area's eight bytes, which the token reader skips, as zeros.</summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
-			state.emitter.뽔(externalSheet);
+			state.emitter.WriteToken(GetCode());
+			state.emitter.WriteSheetEntry(externalSheet);
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
 			state.emitter.WriteUInt16(0);
@@ -222,17 +222,17 @@ internal partial class 壔
 	}
 
 	/// <summary>A defined name of this workbook: its name.</summary>
-	internal partial class 㩲
+	internal partial class DefinedNameNode
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			text.식(definedName.찎().ToString());
+			text.식(definedName.GetNameText().ToString());
 		}
 
 		/// <summary>The token, the name's place among the workbook's sorted names plus one, 16 reserved bits.</summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteUInt16(System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName) + 1);
 			state.emitter.WriteUInt16(0);
 		}
@@ -245,44 +245,44 @@ internal partial class 壔
 	/// add-in or own-book name (the link's 왦(): a function name the parser did not know) is
 	/// written bare, as it was typed (guess).
 	/// </summary>
-	internal partial class 㬧
+	internal partial class ExternalNameNode
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			if (externalName != null)
 			{
-				if (!externalSheet.얱().왦())
+				if (!externalSheet.GetBook().IsInternal())
 				{
-					externalSheet.쓹(ref state, ref text);
+					externalSheet.AppendBookPrefix(ref state, ref text);
 				}
-				text.식(externalName.쐲(true));
+				text.식(externalName.GetNameText(true));
 				return;
 			}
-			if (externalSheet.쯸() == null && definedName.쭙() != null)
+			if (externalSheet.GetFirstWorksheet() == null && definedName.GetSheet() != null)
 			{
 				// A copied sheet's node (Formula.CopyContext.cs) holds the name through its book's
 				// entry, with no sheet: the sheet written is the name's own.
-				if (!externalSheet.쐲(ref state, definedName.쭙().Index, ref text, false))
+				if (!externalSheet.AppendReferenceText(ref state, definedName.GetSheet().Index, ref text, false))
 				{
 					return;
 				}
 			}
-			else if (!externalSheet.쐲(ref state, ref text))
+			else if (!externalSheet.AppendReferenceText(ref state, ref text))
 			{
 				return;
 			}
-			text.식(definedName.찎().ToString());
+			text.식(definedName.GetNameText().ToString());
 		}
 
 		/// <summary>
 		/// NameX: the token, the sheet entry, the name's number plus one (another workbook's name:
-		/// its place among its link's ExternName records; this workbook's: as 㩲's), 16 reserved bits.
+		/// its place among its link's ExternName records; this workbook's: as DefinedNameNode's), 16 reserved bits.
 		/// </summary>
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
-			state.emitter.뽔(externalSheet);
-			state.emitter.WriteUInt16((externalName != null ? ((詒<䭥>)externalName).뽔() : System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName)) + 1);
+			state.emitter.WriteToken(GetCode());
+			state.emitter.WriteSheetEntry(externalSheet);
+			state.emitter.WriteUInt16((externalName != null ? ((IndexedItem<ExternalName>)externalName).GetSlotIndex() : System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName)) + 1);
 			state.emitter.WriteUInt16(0);
 		}
 	}
@@ -295,10 +295,10 @@ internal partial class 壔
 	/// the other kinds before the operand's text (guesses from the
 	/// file format's kinds: 0/2/4/6 spaces, 1/3/5 line breaks). Tokens: the attribute token (Attr,
 	/// option 0x40, the 16-bit spacing) stands before the token it belongs to: after the operand's
-	/// own operands (as the operand's tail, 庢), or for kinds 4/5 after the whole operand, as the
+	/// own operands (as the operand's tail, ITokenTail), or for kinds 4/5 after the whole operand, as the
 	/// token reader (DependencyNode.ParseFormula) attaches it.
 	/// </summary>
-	internal partial class 悛 : 庢
+	internal partial class SpacingNode : ITokenTail
 	{
 		private int Kind => spacing & 0xFF;
 
@@ -313,7 +313,7 @@ internal partial class 壔
 			}
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			if (Kind == 4 || Kind == 5)
 			{
@@ -333,41 +333,41 @@ internal partial class 壔
 				}
 				return;
 			}
-			int code = (int)operand.턁();
+			int code = (int)operand.GetCode();
 			if (Kind <= 1 && operand.ChildCount() == 2 && OperatorSymbol(ref state, code) != null)
 			{
-				operand.妉(0).AppendText(ref state, null, ref text);
+				operand.GetChild(0).AppendText(ref state, null, ref text);
 				AppendSpacing(ref text);
 				text.식(OperatorSymbol(ref state, code));
-				operand.妉(1).AppendText(ref state, null, ref text);
+				operand.GetChild(1).AppendText(ref state, null, ref text);
 				return;
 			}
 			AppendSpacing(ref text);
 			operand.AppendText(ref state, tail, ref text);
 		}
 
-		/// <summary>The attribute token itself (庢.鳮, and EmitToken).</summary>
-		void 庢.鳮(ref CalcEngine.CalcContext state)
+		/// <summary>The attribute token itself (ITokenTail.EmitTail, and EmitToken).</summary>
+		void ITokenTail.EmitTail(ref CalcEngine.CalcContext state)
 		{
 			EmitToken(ref state);
 		}
 
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 			state.emitter.WriteByte(0x40);
 			state.emitter.WriteUInt16(spacing);
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			if (Kind == 4 || Kind == 5 || tail != null)
 			{
-				operand.蛇(ref state, tail);
+				operand.EmitTokens(ref state, tail);
 				EmitToken(ref state);
 				return;
 			}
-			operand.蛇(ref state, this);
+			operand.EmitTokens(ref state, this);
 		}
 	}
 }

@@ -1,10 +1,10 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// An area reference on a sheet of this workbook (CalcEngine.CreateAreaReference): relative
 	/// rows and columns are held as offsets from the cell that holds the formula.
 	/// </summary>
-	internal partial class 娾 : Formula2
+	internal partial class SheetAreaReference : Formula2
 	{
 		private readonly Worksheet sheet;
 
@@ -24,9 +24,9 @@ internal partial class 壔
 
 		private readonly bool lastColumnRelative;
 
-		private readonly 矰 referenceMode;
+		private readonly FormulaScope referenceMode;
 
-		internal 娾(儍.쀉 token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+		internal SheetAreaReference(FormulaTokens.FormulaTokenCode token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, FormulaScope referenceMode)
 			: base(token, 0, 0)
 		{
 			this.sheet = sheet;
@@ -41,37 +41,37 @@ internal partial class 壔
 			this.referenceMode = referenceMode;
 		}
 
-		internal int 쬱() => firstRow;
+		internal int GetFirstRow() => firstRow;
 
-		internal int 욇() => firstColumn;
+		internal int GetFirstColumn() => firstColumn;
 
-		internal int 춆() => lastRow;
+		internal int GetLastRow() => lastRow;
 
-		internal int 정() => lastColumn;
+		internal int GetLastColumn() => lastColumn;
 
-		internal bool 첿() => firstRowRelative;
+		internal bool IsFirstRowRelative() => firstRowRelative;
 
-		internal bool 읎() => firstColumnRelative;
+		internal bool IsFirstColumnRelative() => firstColumnRelative;
 
-		internal bool 칍() => lastRowRelative;
+		internal bool IsLastRowRelative() => lastRowRelative;
 
-		internal bool 죜() => lastColumnRelative;
+		internal bool IsLastColumnRelative() => lastColumnRelative;
 
-		internal override bool 퉫() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
+		internal override bool HasRelativeReferences() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			娾 area = other as 娾;
-			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.sheet == sheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
+			SheetAreaReference area = other as SheetAreaReference;
+			return area != null && area.GetType() == GetType() && area.GetCode() == GetCode() && area.sheet == sheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
 		}
 
 		/// <summary>
 		/// The area, placed from the cell being calculated, becomes a reference in the target (as
-		/// V1's readers expect: ROW/COLUMN/CELL/OFFSET, MATCH's column cache, _.9.cs kinds 5/7);
+		/// V1's readers expect: ROW/COLUMN/CELL/OFFSET, MATCH's column cache, Worksheet.DataValidation.cs kinds 5/7);
 		/// 凇 reads its cells on demand (size, items, 쟐). V0's copy of the values into an array
 		/// (戅.쀉(ref ctx, 凇)) is no longer used here.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			state.StartRow = firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow;
 			state.StartCol = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
@@ -105,13 +105,13 @@ internal partial class 壔
 			sheet.CollectValues(ref state);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			return context.氣(this);
+			return context.AdjustArea(this);
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -120,9 +120,9 @@ internal partial class 壔
 	/// An area reference through an external sheet entry (䰚): a 3-D reference, or one into
 	/// another workbook (CalcEngine.CreateExternalAreaReference).
 	/// </summary>
-	internal partial class 宨 : Formula2
+	internal partial class ExternalAreaReferenceNode : Formula2
 	{
-		private readonly 䰚 externalSheet;
+		private readonly ExternSheetEntry externalSheet;
 
 		private readonly int firstRow;
 
@@ -140,9 +140,9 @@ internal partial class 壔
 
 		private readonly bool lastColumnRelative;
 
-		private readonly 矰 referenceMode;
+		private readonly FormulaScope referenceMode;
 
-		internal 宨(儍.쀉 token, 䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+		internal ExternalAreaReferenceNode(FormulaTokens.FormulaTokenCode token, ExternSheetEntry externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, FormulaScope referenceMode)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -157,31 +157,31 @@ internal partial class 壔
 			this.referenceMode = referenceMode;
 		}
 
-		internal 䰚 엀() => externalSheet;
+		internal ExternSheetEntry GetExternalSheet() => externalSheet;
 
-		internal override bool 퉫() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
+		internal override bool HasRelativeReferences() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
 
-		internal int 쬱() => firstRow;
+		internal int GetFirstRow() => firstRow;
 
-		internal int 욇() => firstColumn;
+		internal int GetFirstColumn() => firstColumn;
 
-		internal int 춆() => lastRow;
+		internal int GetLastRow() => lastRow;
 
-		internal int 정() => lastColumn;
+		internal int GetLastColumn() => lastColumn;
 
-		internal bool 첿() => firstRowRelative;
+		internal bool IsFirstRowRelative() => firstRowRelative;
 
-		internal bool 읎() => firstColumnRelative;
+		internal bool IsFirstColumnRelative() => firstColumnRelative;
 
-		internal bool 칍() => lastRowRelative;
+		internal bool IsLastRowRelative() => lastRowRelative;
 
-		internal bool 죜() => lastColumnRelative;
+		internal bool IsLastColumnRelative() => lastColumnRelative;
 
 		/// <summary>
 		/// The area as seen from the cell at row, column: each relative part is an offset from
 		/// that cell, wrapped into the grid (1048576 rows, 16384 columns).
 		/// </summary>
-		internal void 뽔(int row, int column, out GridRect area)
+		internal void GetAreaAt(int row, int column, out GridRect area)
 		{
 			int top = firstRowRelative ? (firstRow + row) & 1048575 : firstRow;
 			int left = firstColumnRelative ? (firstColumn + column) & 16383 : firstColumn;
@@ -190,45 +190,45 @@ internal partial class 壔
 			area = new GridRect(top, left, bottom, right);
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			宨 area = other as 宨;
-			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.externalSheet == externalSheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
+			ExternalAreaReferenceNode area = other as ExternalAreaReferenceNode;
+			return area != null && area.GetType() == GetType() && area.GetCode() == GetCode() && area.externalSheet == externalSheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
 		}
 
 		/// <summary>
 		/// The area, placed from the cell being calculated, is put in the context and evaluated
 		/// through the sheet entry: one sheet gives its cells, a span #VALUE!, no sheet #REF!.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
-			뽔(state.currentRow, state.currentCol, out GridRect area);
+			GetAreaAt(state.currentRow, state.currentCol, out GridRect area);
 			state.StartRow = area.MinRow;
 			state.StartCol = area.MinColumn;
 			state.EndRow = area.MaxRow;
 			state.EndCol = area.MaxColumn;
-			externalSheet.쐲(ref state, target);
+			externalSheet.MakeReference(ref state, target);
 		}
 
 		/// <summary>The area, placed as in Calc, is kept in its link's snapshot (䰚.엀(ref ctx)).</summary>
 		internal override void KeepLinkValues(ref CalcEngine.CalcContext state)
 		{
-			뽔(state.currentRow, state.currentCol, out GridRect area);
+			GetAreaAt(state.currentRow, state.currentCol, out GridRect area);
 			state.StartRow = area.MinRow;
 			state.StartCol = area.MinColumn;
 			state.EndRow = area.MaxRow;
 			state.EndCol = area.MaxColumn;
-			externalSheet.엀(ref state);
+			externalSheet.KeepLinkValues(ref state);
 		}
 
 		/// <summary>As 娾: the area placed from A1, when the sheet entry is that one sheet.</summary>
 		internal override bool TryGetRange(Worksheet sheet, ref GridRect range)
 		{
-			if (externalSheet.쯸() != sheet || externalSheet.첿() != sheet)
+			if (externalSheet.GetFirstWorksheet() != sheet || externalSheet.GetLastWorksheet() != sheet)
 			{
 				return false;
 			}
-			뽔(0, 0, out range);
+			GetAreaAt(0, 0, out range);
 			return true;
 		}
 
@@ -238,108 +238,108 @@ internal partial class 壔
 		/// </summary>
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
-			뽔(state.currentRow, state.currentCol, out GridRect area);
+			GetAreaAt(state.currentRow, state.currentCol, out GridRect area);
 			state.StartRow = area.MinRow;
 			state.StartCol = area.MinColumn;
 			state.EndRow = area.MaxRow;
 			state.EndCol = area.MaxColumn;
-			externalSheet.쐲(ref state);
+			externalSheet.CollectValues(ref state);
 		}
 
 		/// <summary>As ExternalReference: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 				externalSheet.AddReference();
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 				externalSheet.Release();
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			return context.泪(this);
+			return context.AdjustExternalArea(this);
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
 
 	/// <summary>A deleted area (AreaErr token): it evaluates to #REF!.</summary>
-	internal partial class 崒 : Formula2
+	internal partial class DeletedAreaReferenceNode : Formula2
 	{
-		internal 崒(儍.쀉 token)
+		internal DeletedAreaReferenceNode(FormulaTokens.FormulaTokenCode token)
 			: base(token, 0, 0)
 		{
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return other is 崒 && other.턁() == 턁();
+			return other is DeletedAreaReferenceNode && other.GetCode() == GetCode();
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
 
 	/// <summary>A defined name of this workbook, used on a sheet (Name token).</summary>
-	internal partial class 㩲 : Formula2
+	internal partial class DefinedNameNode : Formula2
 	{
-		private readonly 另 definedName;
+		private readonly DefinedName definedName;
 
 		private readonly Worksheet sheet;
 
-		internal 㩲(儍.쀉 token, 另 definedName, Worksheet sheet)
+		internal DefinedNameNode(FormulaTokens.FormulaTokenCode token, DefinedName definedName, Worksheet sheet)
 			: base(token, 0, 0)
 		{
 			this.definedName = definedName;
 			this.sheet = sheet;
 		}
 
-		internal 另 욇() => definedName;
+		internal DefinedName GetDefinedName() => definedName;
 
-		internal Worksheet 읎() => sheet;
+		internal Worksheet GetSheet() => sheet;
 
 		/// <summary>
 		/// The name evaluated: the parse's entry or, while that is only used (no formula, the
 		/// workbook entry ParseName makes for an unknown name), the sheet's own name of that text
 		/// defined after the formula, which ParseName would now take first.
 		/// </summary>
-		private 另 Name()
+		private DefinedName Name()
 		{
-			return (definedName.쪤() == null && sheet != null ? definedName.GetPool().쐲(definedName.찎(), sheet, true) : null) ?? definedName;
+			return (definedName.GetFormula() == null && sheet != null ? definedName.GetPool().Find(definedName.GetNameText(), sheet, true) : null) ?? definedName;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			㩲 name = other as 㩲;
-			return name != null && name.턁() == 턁() && (object)name.definedName == definedName && name.sheet == sheet;
+			DefinedNameNode name = other as DefinedNameNode;
+			return name != null && name.GetCode() == GetCode() && (object)name.definedName == definedName && name.sheet == sheet;
 		}
 
 		/// <summary>The name's formula is evaluated into the target; a name without one gives #NAME?.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
-			Name().쐲(ref state, target);
+			Name().Calc(ref state, target);
 		}
 
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
@@ -347,32 +347,32 @@ internal partial class 壔
 			Name().CollectValues(ref state);
 		}
 
-		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal override void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			Name().CalcArea(ref state, target, ref area, asArray);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			return context.湸(this);
+			return context.AdjustDefinedName(this);
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
-		/// <summary>As 㬧: the node's first use holds its name entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
-		internal override void 啋()
+		/// <summary>As ExternalNameNode: the node's first use holds its name entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 				definedName.AddReference();
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 				definedName.Release();
 		}
@@ -382,15 +382,15 @@ internal partial class 壔
 	/// A name reached through an external sheet entry (NameX token): a name of another workbook
 	/// (䭥), or a defined name of this workbook that belongs to another sheet.
 	/// </summary>
-	internal partial class 㬧 : Formula2
+	internal partial class ExternalNameNode : Formula2
 	{
-		private readonly 䰚 externalSheet;
+		private readonly ExternSheetEntry externalSheet;
 
-		private readonly 䭥 externalName;
+		private readonly ExternalName externalName;
 
-		private readonly 另 definedName;
+		private readonly DefinedName definedName;
 
-		internal 㬧(儍.쀉 token, 䰚 externalSheet, 䭥 externalName, 另 definedName)
+		internal ExternalNameNode(FormulaTokens.FormulaTokenCode token, ExternSheetEntry externalSheet, ExternalName externalName, DefinedName definedName)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -398,21 +398,21 @@ internal partial class 壔
 			this.definedName = definedName;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			㬧 name = other as 㬧;
-			return name != null && name.턁() == 턁() && name.externalSheet == externalSheet && (object)name.externalName == externalName && (object)name.definedName == definedName;
+			ExternalNameNode name = other as ExternalNameNode;
+			return name != null && name.GetCode() == GetCode() && name.externalSheet == externalSheet && (object)name.externalName == externalName && (object)name.definedName == definedName;
 		}
 
 		/// <summary>The other workbook's name, or else this workbook's name of the other sheet, is evaluated into the target.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			if (externalName != null)
 			{
-				externalName.쐲(ref state, target);
+				externalName.Evaluate(ref state, target);
 				return;
 			}
-			definedName.쐲(ref state, target);
+			definedName.Calc(ref state, target);
 		}
 
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
@@ -428,7 +428,7 @@ internal partial class 壔
 			definedName.CollectValues(ref state);
 		}
 
-		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		internal override void CalcArea(ref CalcEngine.CalcContext state, FormulaResult target, ref int area, bool asArray)
 		{
 			if (externalName != null)
 			{
@@ -438,18 +438,18 @@ internal partial class 壔
 			definedName.CalcArea(ref state, target, ref area, asArray);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			return context.漿(this);
+			return context.AdjustExternalName(this);
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
 		/// <summary>As ExternalReference: the node's first use holds its sheet entry and its name entry, the other workbook's or this one's (the parse lets its own holds go at EndParse); the last use lets them go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 			{
@@ -457,12 +457,12 @@ internal partial class 壔
 				externalName?.AddReference();
 				definedName?.AddReference();
 			}
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 			{
 				externalSheet.Release();
@@ -473,31 +473,31 @@ internal partial class 壔
 	}
 
 	/// <summary>A deleted cell (RefErr token): it evaluates to #REF!.</summary>
-	internal partial class 䢖 : Formula2
+	internal partial class DeletedCellNode : Formula2
 	{
-		internal 䢖(儍.쀉 token)
+		internal DeletedCellNode(FormulaTokens.FormulaTokenCode token)
 			: base(token, 0, 0)
 		{
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return other is 䢖 && other.턁() == 턁();
+			return other is DeletedCellNode && other.GetCode() == GetCode();
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -505,52 +505,52 @@ internal partial class 壔
 	/// <summary>
 	/// A deleted cell through an external sheet entry (RefErr3d token): it evaluates to #REF!.
 	/// </summary>
-	internal partial class 䥋 : Formula2
+	internal partial class DeletedExternalCellReference : Formula2
 	{
-		private readonly 䰚 externalSheet;
+		private readonly ExternSheetEntry externalSheet;
 
-		internal 䥋(儍.쀉 token, 䰚 externalSheet)
+		internal DeletedExternalCellReference(FormulaTokens.FormulaTokenCode token, ExternSheetEntry externalSheet)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			䥋 reference = other as 䥋;
-			return reference != null && reference.턁() == 턁() && reference.externalSheet == externalSheet;
+			DeletedExternalCellReference reference = other as DeletedExternalCellReference;
+			return reference != null && reference.GetCode() == GetCode() && reference.externalSheet == externalSheet;
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 
 		/// <summary>The sheet entry is mapped as the adjuster maps it for 宨.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			䰚 sheet = context.牛(externalSheet);
-			return sheet == externalSheet ? this : context.쓹(new 䥋(턁(), sheet));
+			ExternSheetEntry sheet = context.AdjustSheetEntry(externalSheet);
+			return sheet == externalSheet ? this : context.Intern(new DeletedExternalCellReference(GetCode(), sheet));
 		}
 
 		/// <summary>As 宨: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 				externalSheet.AddReference();
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 				externalSheet.Release();
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -561,64 +561,64 @@ internal partial class 壔
 	/// </summary>
 	internal partial class NumericLiteralNode : Formula2
 	{
-		private readonly 䰚 externalSheet;
+		private readonly ExternSheetEntry externalSheet;
 
-		internal NumericLiteralNode(儍.쀉 token, 䰚 externalSheet)
+		internal NumericLiteralNode(FormulaTokens.FormulaTokenCode token, ExternSheetEntry externalSheet)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			NumericLiteralNode reference = other as NumericLiteralNode;
-			return reference != null && reference.턁() == 턁() && reference.externalSheet == externalSheet;
+			return reference != null && reference.GetCode() == GetCode() && reference.externalSheet == externalSheet;
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 
 		/// <summary>The sheet entry is mapped as the adjuster maps it for 宨.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
-			䰚 sheet = context.牛(externalSheet);
-			return sheet == externalSheet ? this : context.쓹(new NumericLiteralNode(턁(), sheet));
+			ExternSheetEntry sheet = context.AdjustSheetEntry(externalSheet);
+			return sheet == externalSheet ? this : context.Intern(new NumericLiteralNode(GetCode(), sheet));
 		}
 
 		/// <summary>As 宨: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
-		internal override void 啋()
+		internal override void AddUse()
 		{
 			if (VisitCount() == 0)
 				externalSheet.AddReference();
-			base.啋();
+			base.AddUse();
 		}
 
-		internal override void 堟(CalcEngine owner)
+		internal override void ReleaseUse(CalcEngine owner)
 		{
-			base.堟(owner);
+			base.ReleaseUse(owner);
 			if (VisitCount() == 0)
 				externalSheet.Release();
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
 
 	/// <summary>
 	/// A number constant (Num token); the parser may negate it in place while it is still its own
-	/// (CalcEngine.2.cs folds -5 into the literal -5).
+	/// (CalcEngine.FormulaParser.cs folds -5 into the literal -5).
 	/// </summary>
 	internal partial class NumberLiteral : Formula2
 	{
 		private double value;
 
 		internal NumberLiteral(double value)
-			: base(儍.쀉.폕, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Num, 0, 0)
 		{
 			this.value = value;
 		}
@@ -630,25 +630,25 @@ internal partial class 壔
 			this.value = value;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			NumberLiteral number = other as NumberLiteral;
-			return number != null && number.턁() == 턁() && number.value == value;
+			return number != null && number.GetCode() == GetCode() && number.value == value;
 		}
 
 		/// <summary>The constant is the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetNumber(ref state, value);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
 		/// <summary>A constant has nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -659,30 +659,30 @@ internal partial class 壔
 		private readonly SpreadsheetGear.ValueError error;
 
 		internal ErrorValue(SpreadsheetGear.ValueError error)
-			: base(儍.쀉.톶, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Err, 0, 0)
 		{
 			this.error = error;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ErrorValue value = other as ErrorValue;
 			return value != null && value.error == error;
 		}
 
 		/// <summary>The constant is the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetError(ref state, error);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
 		/// <summary>A constant has nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -693,30 +693,30 @@ internal partial class 壔
 		private readonly bool value;
 
 		internal BoolValue(bool value)
-			: base(儍.쀉.퉫, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Bool, 0, 0)
 		{
 			this.value = value;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			BoolValue logical = other as BoolValue;
 			return logical != null && logical.value == value;
 		}
 
 		/// <summary>The constant is the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetValue(value);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
 		/// <summary>A constant has nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -727,32 +727,32 @@ internal partial class 壔
 		private readonly int value;
 
 		internal IntegerLiteral(int value)
-			: base(儍.쀉.팠, 0, 0)
+			: base(FormulaTokens.FormulaTokenCode.Int, 0, 0)
 		{
 			this.value = value;
 		}
 
 		internal int Value() => value;
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			IntegerLiteral integer = other as IntegerLiteral;
 			return integer != null && integer.value == value;
 		}
 
 		/// <summary>The constant is the result.</summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			target.SetNumber(ref state, value);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return this;
 		}
 
 		/// <summary>A constant has nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
@@ -769,20 +769,20 @@ internal partial class 壔
 	/// Spaces written around an operand (space attribute token): the count in the high byte, the
 	/// kind in the low byte. It evaluates to its operand.
 	/// </summary>
-	internal partial class 悛 : Formula2
+	internal partial class SpacingNode : Formula2
 	{
 		private readonly ushort spacing;
 
 		private Formula2 operand;
 
-		internal 悛(ushort spacing, Formula2 operand)
-			: base(儍.쀉.턁, 0, operand.GetFlags(), 1)
+		internal SpacingNode(ushort spacing, Formula2 operand)
+			: base(FormulaTokens.FormulaTokenCode.Attr, 0, operand.GetFlags(), 1)
 		{
 			this.spacing = spacing;
 			this.operand = operand;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return operand;
 		}
@@ -792,27 +792,27 @@ internal partial class 壔
 			operand = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			悛 space = other as 悛;
+			SpacingNode space = other as SpacingNode;
 			return space != null && space.spacing == spacing && space.operand == operand;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			operand.Calc(ref state, target);
 		}
 
 		/// <summary>The operand is mapped; an unchanged operand keeps this node.</summary>
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			Formula2 mapped = operand.Clone(context);
-			return mapped == operand ? this : context.쓹(new 悛(spacing, mapped));
+			return mapped == operand ? this : context.Intern(new SpacingNode(spacing, mapped));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			operand.浕(owner);
+			operand.Rebind(owner);
 		}
 	}
 }

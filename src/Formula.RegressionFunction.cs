@@ -1,6 +1,6 @@
 using System;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// LINEST (49), TREND (50), LOGEST (51), GROWTH (52): the least-squares fit of known_y's on
@@ -12,24 +12,24 @@ internal partial class 壔
 	/// values at new_x's (known_x's when left out). Arguments that are no numbers: #VALUE!; sizes
 	/// that do not match: #REF!.
 	/// </summary>
-	internal sealed class RegressionFunction : 櫅
+	internal sealed class RegressionFunction : VariableArgumentFunction
 	{
-		internal RegressionFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal RegressionFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16384, arguments, functionId)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
-			int id = 蓩();
+			int id = GetFunctionNumber();
 			bool logarithmic = id == 51 || id == 52;
 			bool estimate = id == 49 || id == 51;
 			double[,] y = MMultFunction.ReadNumbers(ref state, dji[0]);
 			double[,] x = ReadOptional(ref state, 1);
 			double[,] newX = estimate ? null : ReadOptional(ref state, 2);
 			int constantIndex = estimate ? 2 : 3;
-			bool hasConstant = ChildCount() <= constantIndex || dji[constantIndex].铈(ref state, true);
-			bool stats = estimate && ChildCount() > 3 && dji[3].铈(ref state, false);
+			bool hasConstant = ChildCount() <= constantIndex || dji[constantIndex].EvaluateBoolOr(ref state, true);
+			bool stats = estimate && ChildCount() > 3 && dji[3].EvaluateBoolOr(ref state, false);
 			if (!state.IsSuccess())
 			{
 				result.SetErrorFrom(ref state);
@@ -123,7 +123,7 @@ internal partial class 壔
 				return;
 			}
 			int width = k + 1;
-			剼 values = result.삾(stats ? 5 : 1, width);
+			ValueTable values = result.CreateArray(stats ? 5 : 1, width);
 			for (int j = 0; j < k; j++)
 			{
 				SetNumber(values, 0, k - 1 - j, logarithmic ? Math.Exp(coefficients[j]) : coefficients[j]);
@@ -154,7 +154,7 @@ internal partial class 壔
 			{
 				for (int column = 0; column < width; column++)
 				{
-					values.뽔(values.삾(row, column)).SetValue(SpreadsheetGear.ValueError.NA);
+					values.GetItem(values.GetIndex(row, column)).SetValue(SpreadsheetGear.ValueError.NA);
 				}
 			}
 			for (int j = 0; j < k; j++)
@@ -181,7 +181,7 @@ internal partial class 壔
 				return null;
 			}
 			state.PushSlot();
-			凇 value = state.ActiveSegment;
+			FormulaResult value = state.ActiveSegment;
 			dji[index].CalcArray(ref state, value);
 			bool empty = value.IsEmpty();
 			state.PopSlot();
@@ -204,7 +204,7 @@ internal partial class 壔
 		}
 
 		/// <summary>TREND and GROWTH: the fitted value at each point of points, in its shape.</summary>
-		private static void WriteTrend(ref CalcEngine.CalcContext state, 凇 result, double[] coefficients, double constant, double[,] points, int k, bool byRow, bool logarithmic)
+		private static void WriteTrend(ref CalcEngine.CalcContext state, FormulaResult result, double[] coefficients, double constant, double[,] points, int k, bool byRow, bool logarithmic)
 		{
 			bool turned = byRow && k > 1;
 			if (k > 1 && (turned ? points.GetLength(0) : points.GetLength(1)) != k)
@@ -216,7 +216,7 @@ internal partial class 壔
 			double[,] design = Variables(points, k, turned);
 			int rows = k == 1 ? points.GetLength(0) : turned ? 1 : design.GetLength(0);
 			int columns = k == 1 ? points.GetLength(1) : turned ? design.GetLength(0) : 1;
-			剼 values = result.삾(rows, columns);
+			ValueTable values = result.CreateArray(rows, columns);
 			for (int i = 0; i < design.GetLength(0); i++)
 			{
 				double sum = constant;
@@ -228,9 +228,9 @@ internal partial class 壔
 			}
 		}
 
-		private static void SetNumber(剼 values, int row, int column, double number)
+		private static void SetNumber(ValueTable values, int row, int column, double number)
 		{
-			匬 item = values.뽔(values.삾(row, column));
+			CalcValue item = values.GetItem(values.GetIndex(row, column));
 			if (global::MathUtil.IsNumber(number))
 			{
 				item.SetValue(number);

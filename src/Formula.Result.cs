@@ -1,12 +1,12 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// The value a formula node is evaluated into (Formula2.Calc): a 匬 whose kinds past error
 	/// it handles itself: a one-cell reference (匱.식: row dre, column dra), an area reference
 	/// (匱.쑇: first row drf, first column drb, 쑇() rows, 톶() columns), both on the cells 퉫(),
-	/// as V1's _.9.cs reads them; and an array of values (匱.윛, 뺑()).
+	/// as V1's Worksheet.DataValidation.cs reads them; and an array of values (匱.윛, 뺑()).
 	/// </summary>
-	internal partial class 凇 : 匬
+	internal partial class FormulaResult : CalcValue
 	{
 		/// <summary>Column of a one-cell reference.</summary>
 		internal int dra;
@@ -24,109 +24,109 @@ internal partial class 壔
 
 		private int columnCount;
 
-		private 戅 source;
+		private CellTable source;
 
-		private 剼 array;
+		private ValueTable array;
 
-		internal 凇() : base(false)
+		internal FormulaResult() : base(false)
 		{
 		}
 
 		/// <summary>The cells a reference stands on.</summary>
-		internal 戅 퉫()
+		internal CellTable GetCells()
 		{
 			return source;
 		}
 
 		/// <summary>Rows of an area reference.</summary>
-		internal int 쑇()
+		internal int GetRowCount()
 		{
 			return rowCount;
 		}
 
 		/// <summary>Columns of an area reference.</summary>
-		internal int 톶()
+		internal int GetColumnCount()
 		{
 			return columnCount;
 		}
 
-		internal 匱 쎒()
+		internal FormulaValueKind GetResultKind()
 		{
 			return GetKind();
 		}
 
 		/// <summary>Makes the value a reference to one cell.</summary>
-		internal void SetReference(戅 cells, int row, int column)
+		internal void SetReference(CellTable cells, int row, int column)
 		{
 			source = cells;
 			dre = drf = row;
 			dra = drb = column;
 			rowCount = columnCount = 1;
-			SetKind(匱.식);
+			SetKind(FormulaValueKind.CellReference);
 		}
 
 		/// <summary>Makes the value a reference to an area.</summary>
-		internal void SetReference(戅 cells, ref GridRect range)
+		internal void SetReference(CellTable cells, ref GridRect range)
 		{
 			source = cells;
 			dre = drf = range.MinRow;
 			dra = drb = range.MinColumn;
 			rowCount = range.MaxRow - range.MinRow + 1;
 			columnCount = range.MaxColumn - range.MinColumn + 1;
-			SetKind(匱.쑇);
+			SetKind(FormulaValueKind.AreaReference);
 		}
 
 		/// <summary>Makes the value an array of rows by columns (its items empty) and gives it.</summary>
-		internal 剼 삾(int rows, int columns)
+		internal ValueTable CreateArray(int rows, int columns)
 		{
-			빏(rows, columns);
+			SetArraySize(rows, columns);
 			return array;
 		}
 
 		/// <summary>Makes the value an array of rows by columns, its items empty.</summary>
-		internal void 빏(int rows, int columns)
+		internal void SetArraySize(int rows, int columns)
 		{
-			array = new 剼(rows, columns);
+			array = new ValueTable(rows, columns);
 			rowCount = rows;
 			columnCount = columns;
-			SetKind(匱.윛);
+			SetKind(FormulaValueKind.Array);
 		}
 
-		/// <summary>Makes the value the array values (results of a function spread over an array, 櫅.UpdateJumpOperators).</summary>
-		internal void SetTable(剼 values)
+		/// <summary>Makes the value the array values (results of a function spread over an array, VariableArgumentFunction.UpdateJumpOperators).</summary>
+		internal void SetTable(ValueTable values)
 		{
 			array = values;
 			rowCount = values.Rows;
 			columnCount = values.Columns;
-			SetKind(匱.윛);
+			SetKind(FormulaValueKind.Array);
 		}
 
 		/// <summary>The array the value holds.</summary>
-		internal 剼 뺑()
+		internal ValueTable GetArray()
 		{
 			return array;
 		}
 
 		/// <summary>The number of areas a reference holds (one).</summary>
-		internal int 삾(int index)
+		internal int GetAreaCount(int index)
 		{
 			return 1;
 		}
 
 		/// <summary>The cells of a reference.</summary>
-		internal void 뽔(ref CalcEngine.CalcContext state, out 戅 cells)
+		internal void GetCells(ref CalcEngine.CalcContext state, out CellTable cells)
 		{
 			cells = source;
 		}
 
 		/// <summary>Rows and columns of an array or a reference; a simple value leaves them as they are (1 by 1).</summary>
-		internal void 뽔(ref int rows, ref int columns)
+		internal void GetSize(ref int rows, ref int columns)
 		{
 			switch (GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
-			case 匱.윛:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
+			case FormulaValueKind.Array:
 				rows = rowCount;
 				columns = columnCount;
 				break;
@@ -134,21 +134,21 @@ internal partial class 壔
 		}
 
 		/// <summary>The value at (row, column) of an array (past its size #N/A) or a reference into item; a simple value is its own only item.</summary>
-		internal void 쀉(ref CalcEngine.CalcContext state, int row, int column, 匬 item)
+		internal void GetItem(ref CalcEngine.CalcContext state, int row, int column, CalcValue item)
 		{
 			switch (GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
 				ReadCell(ref state, drf + row, drb + column, item);
 				break;
-			case 匱.윛:
+			case FormulaValueKind.Array:
 				if (row >= rowCount || column >= columnCount)
 				{
 					item.SetValue(SpreadsheetGear.ValueError.NA);
 					break;
 				}
-				item.CopyFrom(array.뽔(array.삾(row, column)));
+				item.CopyFrom(array.GetItem(array.GetIndex(row, column)));
 				break;
 			default:
 				item.CopyFrom(this);
@@ -156,7 +156,7 @@ internal partial class 壔
 			}
 		}
 
-		private void ReadCell(ref CalcEngine.CalcContext state, int row, int column, 匬 item)
+		private void ReadCell(ref CalcEngine.CalcContext state, int row, int column, CalcValue item)
 		{
 			if (source == null || column >= source.ckf.Length)
 			{
@@ -172,12 +172,12 @@ internal partial class 壔
 		/// a reference its one cell, or the cell in the calculated cell's row (a one-column area) or
 		/// column (a one-row area); any other area gives #VALUE!.
 		/// </summary>
-		internal void 쟐(ref CalcEngine.CalcContext state)
+		internal void ResolveToSingleValue(ref CalcEngine.CalcContext state)
 		{
 			switch (GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
 				int row = drf;
 				int column = drb;
 				if (rowCount > 1)
@@ -200,20 +200,20 @@ internal partial class 壔
 				}
 				ReadCell(ref state, row, column, this);
 				break;
-			case 匱.윛:
-				CopyFrom(array.뽔(0));
+			case FormulaValueKind.Array:
+				CopyFrom(array.GetItem(0));
 				break;
 			}
 		}
 
 		/// <summary>Takes the value of another slot; with resolve, a reference or array then becomes a simple value (쟐).</summary>
-		internal void SetOperator(ref CalcEngine.CalcContext state, 凇 other, bool resolve)
+		internal void SetOperator(ref CalcEngine.CalcContext state, FormulaResult other, bool resolve)
 		{
 			switch (other.GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
-			case 匱.윛:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
+			case FormulaValueKind.Array:
 				source = other.source;
 				array = other.array;
 				dra = other.dra;
@@ -225,7 +225,7 @@ internal partial class 壔
 				SetKind(other.GetKind());
 				if (resolve)
 				{
-					쟐(ref state);
+					ResolveToSingleValue(ref state);
 				}
 				break;
 			default:
@@ -235,90 +235,90 @@ internal partial class 壔
 		}
 
 		/// <summary>Compares the value with another (simple) value: numbers before text before logicals before errors; text ignores case. 0 when equal.</summary>
-		internal int 숨(ref CalcEngine.CalcContext state, 凇 other)
+		internal int CompareWith(ref CalcEngine.CalcContext state, FormulaResult other)
 		{
 			return Compare(this, other);
 		}
 
 		/// <summary>Compares the value with the first value of other (an array's or a reference's first item).</summary>
-		internal int 식(ref CalcEngine.CalcContext state, 凇 other)
+		internal int CompareWithFirst(ref CalcEngine.CalcContext state, FormulaResult other)
 		{
-			匬 first = new 匬(false);
-			other.쀉(ref state, 0, 0, first);
+			CalcValue first = new CalcValue(false);
+			other.GetItem(ref state, 0, 0, first);
 			return Compare(this, first);
 		}
 
 		/// <summary>The hash of a number, as 匬.ComputeHash gives it for a number value.</summary>
-		internal static int 뽔(ref double value)
+		internal static int HashNumber(ref double value)
 		{
-			return 繍.뽔((int)匱.쀉, ref value);
+			return HashHelper.Combine((int)FormulaValueKind.Number, ref value);
 		}
 
 		/// <summary>The hash of a text, as 匬.ComputeHash gives it.</summary>
-		internal static int 뽔(ref EscapedNameBuffer text)
+		internal static int HashText(ref EscapedNameBuffer text)
 		{
-			return 繍.뽔((int)匱.삾, text.GetHashCode());
+			return HashHelper.Combine((int)FormulaValueKind.Text, text.GetHashCode());
 		}
 
 		/// <summary>The hash of a logical, as 匬.ComputeHash gives it.</summary>
-		internal static int 뽔(bool value)
+		internal static int HashLogical(bool value)
 		{
-			return 繍.뽔((int)匱.셳, value ? 1 : 0);
+			return HashHelper.Combine((int)FormulaValueKind.Logical, value ? 1 : 0);
 		}
 
 		/// <summary>The hash of an error, as 匬.ComputeHash gives it.</summary>
-		internal static int 뽔(SpreadsheetGear.ValueError error)
+		internal static int HashError(SpreadsheetGear.ValueError error)
 		{
-			return 繍.뽔((int)匱.숨, (int)error);
+			return HashHelper.Combine((int)FormulaValueKind.Error, (int)error);
 		}
 
 		/// <summary>Compares the value with a number (a cell's, for sorting and lookups): as 숨 does.</summary>
-		internal int 쀉(ref CalcEngine.CalcContext state, ref double value)
+		internal int CompareWithNumber(ref CalcEngine.CalcContext state, ref double value)
 		{
-			return GetKind() != 匱.쀉 ? (GetKind() < 匱.쀉 ? -1 : 1) : dno.CompareTo(value);
+			return GetKind() != FormulaValueKind.Number ? (GetKind() < FormulaValueKind.Number ? -1 : 1) : dno.CompareTo(value);
 		}
 
 		/// <summary>Compares the value with a number for MATCH (the cell walk's match form): as 쀉.</summary>
-		internal int 뽔(ref CalcEngine.CalcContext state, ref double value)
+		internal int CompareWithNumberForMatch(ref CalcEngine.CalcContext state, ref double value)
 		{
-			return 쀉(ref state, ref value);
+			return CompareWithNumber(ref state, ref value);
 		}
 
 		/// <summary>Compares the value with an empty cell: 0 when the value is empty too.</summary>
-		internal int 톶(ref CalcEngine.CalcContext state)
+		internal int CompareWithEmpty(ref CalcEngine.CalcContext state)
 		{
-			return GetKind() == 匱.뽔 ? 0 : 1;
+			return GetKind() == FormulaValueKind.Empty ? 0 : 1;
 		}
 
 		/// <summary>Compares the value with a text, ignoring case.</summary>
-		internal int 셳(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		internal int CompareWithText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
-			if (GetKind() != 匱.삾)
+			if (GetKind() != FormulaValueKind.Text)
 			{
-				return GetKind() < 匱.삾 ? -1 : 1;
+				return GetKind() < FormulaValueKind.Text ? -1 : 1;
 			}
 			return System.Math.Sign(string.Compare(dnp.ToString(), text.ToString(), System.StringComparison.CurrentCultureIgnoreCase));
 		}
 
 		/// <summary>Compares the value with an empty text.</summary>
-		internal int 뽔(ref CalcEngine.CalcContext state, EscapedNameBuffer text)
+		internal int CompareWithEmptyText(ref CalcEngine.CalcContext state, EscapedNameBuffer text)
 		{
-			return 셳(ref state, ref text);
+			return CompareWithText(ref state, ref text);
 		}
 
 		/// <summary>Compares the value with a logical.</summary>
-		internal int 셳(ref CalcEngine.CalcContext state, bool value)
+		internal int CompareWithLogical(ref CalcEngine.CalcContext state, bool value)
 		{
-			return GetKind() != 匱.셳 ? (GetKind() < 匱.셳 ? -1 : 1) : dnn.CompareTo(value);
+			return GetKind() != FormulaValueKind.Logical ? (GetKind() < FormulaValueKind.Logical ? -1 : 1) : dnn.CompareTo(value);
 		}
 
 		/// <summary>Compares the value with an error.</summary>
-		internal int 뽔(ref CalcEngine.CalcContext state, SpreadsheetGear.ValueError error)
+		internal int CompareWithError(ref CalcEngine.CalcContext state, SpreadsheetGear.ValueError error)
 		{
-			return GetKind() != 匱.숨 ? (GetKind() < 匱.숨 ? -1 : 1) : ((int)큌()).CompareTo((int)error);
+			return GetKind() != FormulaValueKind.Error ? (GetKind() < FormulaValueKind.Error ? -1 : 1) : ((int)GetErrorCode()).CompareTo((int)error);
 		}
 
-		private static int Compare(匬 value, 匬 other)
+		private static int Compare(CalcValue value, CalcValue other)
 		{
 			if (value.GetKind() != other.GetKind())
 			{
@@ -326,14 +326,14 @@ internal partial class 壔
 			}
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				return value.dno.CompareTo(other.dno);
-			case 匱.삾:
+			case FormulaValueKind.Text:
 				return System.Math.Sign(string.Compare(value.dnp.ToString(), other.dnp.ToString(), System.StringComparison.CurrentCultureIgnoreCase));
-			case 匱.셳:
+			case FormulaValueKind.Logical:
 				return value.dnn.CompareTo(other.dnn);
-			case 匱.숨:
-				return ((int)value.큌()).CompareTo((int)other.큌());
+			case FormulaValueKind.Error:
+				return ((int)value.GetErrorCode()).CompareTo((int)other.GetErrorCode());
 			default:
 				return 0;
 			}
@@ -347,8 +347,8 @@ internal partial class 壔
 		{
 			switch (GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
 				if (source == null)
 				{
 					return;
@@ -359,10 +359,10 @@ internal partial class 壔
 				state.EndCol = drb + columnCount - 1;
 				source.CollectValues(ref state);
 				break;
-			case 匱.윛:
+			case FormulaValueKind.Array:
 				for (int i = 0; i < rowCount * columnCount; i++)
 				{
-					Hand(ref state, array.뽔(i));
+					Hand(ref state, array.GetItem(i));
 				}
 				break;
 			default:
@@ -372,10 +372,10 @@ internal partial class 壔
 		}
 
 		/// <summary>Turns the value into text in place (IArguments.GetText): a reference or array first gives its one value (쟐).</summary>
-		internal void 셳(ref CalcEngine.CalcContext state)
+		internal void ConvertToText(ref CalcEngine.CalcContext state)
 		{
-			쟐(ref state);
-			if (GetKind() != 匱.삾 && GetKind() != 匱.숨)
+			ResolveToSingleValue(ref state);
+			if (GetKind() != FormulaValueKind.Text && GetKind() != FormulaValueKind.Error)
 			{
 				ToText(ref state, ref dnp);
 				MarkText();
@@ -383,7 +383,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The sheet, row and column of a reference to one cell (a linked cell); false for any other value.</summary>
-		internal bool 뽔(out Worksheet sheet, out int row, out int column)
+		internal bool TryGetSingleCell(out Worksheet sheet, out int row, out int column)
 		{
 			sheet = source?.cke;
 			row = drf;
@@ -404,7 +404,7 @@ internal partial class 壔
 		{
 			int rows = 1;
 			int columns = 1;
-			뽔(ref rows, ref columns);
+			GetSize(ref rows, ref columns);
 			bool down = rows > 1 || columns == 1;
 			int length = down ? rows : columns;
 			int levels = down ? columns : rows;
@@ -425,7 +425,7 @@ internal partial class 壔
 				points[count++] = i;
 			}
 			cache.Resize(levels, count, levels);
-			// The cache keeps the direction the points were laid out in (request 378).
+			// The cache keeps the direction the points were laid out in.
 			cache.SetVertical(down);
 			for (int p = 0; p < count; p++)
 			{
@@ -435,10 +435,10 @@ internal partial class 壔
 					int across = levels - 1 - level;
 					int row = down ? point : across;
 					int column = down ? across : point;
-					匬 slot = cache.GetValue(level, p);
+					CalcValue slot = cache.GetValue(level, p);
 					if (slot != null)
 					{
-						쀉(ref state, row, column, slot);
+						GetItem(ref state, row, column, slot);
 					}
 					if (level == 0 && sheet != null)
 					{
@@ -462,12 +462,12 @@ internal partial class 壔
 			}
 			int rows = numbers.GetLength(0);
 			int columns = numbers.GetLength(1);
-			剼 table = 삾(rows, columns);
+			ValueTable table = CreateArray(rows, columns);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					table.뽔(table.삾(row, column)).SetValueChecked(numbers[row, column]);
+					table.GetItem(table.GetIndex(row, column)).SetValueChecked(numbers[row, column]);
 				}
 			}
 		}
@@ -488,17 +488,17 @@ internal partial class 壔
 			}
 			int rows = values.GetLength(0);
 			int columns = values.GetLength(1);
-			剼 table = 삾(rows, columns);
+			ValueTable table = CreateArray(rows, columns);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					SetArrayItem(table.뽔(table.삾(row, column)), values[row, column]);
+					SetArrayItem(table.GetItem(table.GetIndex(row, column)), values[row, column]);
 				}
 			}
 		}
 
-		private static void SetArrayItem(匬 item, object value)
+		private static void SetArrayItem(CalcValue item, object value)
 		{
 			switch (value)
 			{
@@ -544,8 +544,8 @@ internal partial class 壔
 
 		internal bool IsReference()
 		{
-			匱 kind = GetKind();
-			return kind >= 匱.식 && kind <= (匱)8;
+			FormulaValueKind kind = GetKind();
+			return kind >= FormulaValueKind.CellReference && kind <= (FormulaValueKind)8;
 		}
 
 		/// <summary>
@@ -562,7 +562,7 @@ internal partial class 壔
 			}
 			int rows = 1;
 			int columns = 1;
-			뽔(ref rows, ref columns);
+			GetSize(ref rows, ref columns);
 			int r = (int)row;
 			int c = (int)column;
 			if (argumentCount == 2 && rows == 1)
@@ -581,29 +581,29 @@ internal partial class 壔
 			int width = c == 0 ? columns : 1;
 			switch (GetKind())
 			{
-			case 匱.식:
-			case 匱.쑇:
+			case FormulaValueKind.CellReference:
+			case FormulaValueKind.AreaReference:
 				drf += firstRow;
 				drb += firstColumn;
 				dre = drf;
 				dra = drb;
 				rowCount = height;
 				columnCount = width;
-				SetKind(height == 1 && width == 1 ? 匱.식 : 匱.쑇);
+				SetKind(height == 1 && width == 1 ? FormulaValueKind.CellReference : FormulaValueKind.AreaReference);
 				break;
-			case 匱.윛:
-				剼 whole = array;
+			case FormulaValueKind.Array:
+				ValueTable whole = array;
 				if (r != 0 && c != 0)
 				{
-					CopyFrom(whole.뽔(whole.삾(firstRow, firstColumn)));
+					CopyFrom(whole.GetItem(whole.GetIndex(firstRow, firstColumn)));
 					break;
 				}
-				빏(height, width);
+				SetArraySize(height, width);
 				for (int i = 0; i < height; i++)
 				{
 					for (int j = 0; j < width; j++)
 					{
-						array.뽔(array.삾(i, j)).CopyFrom(whole.뽔(whole.삾(firstRow + i, firstColumn + j)));
+						array.GetItem(array.GetIndex(i, j)).CopyFrom(whole.GetItem(whole.GetIndex(firstRow + i, firstColumn + j)));
 					}
 				}
 				break;
@@ -632,10 +632,10 @@ internal partial class 壔
 				SetValue((double)(first + 1));
 				return;
 			}
-			빏(rows ? count : 1, rows ? 1 : count);
+			SetArraySize(rows ? count : 1, rows ? 1 : count);
 			for (int i = 0; i < count; i++)
 			{
-				array.뽔(i).SetValue((double)(first + i + 1));
+				array.GetItem(i).SetValue((double)(first + i + 1));
 			}
 		}
 
@@ -645,21 +645,21 @@ internal partial class 壔
 			CalcArrayValue(ref state);
 		}
 
-		private static void Hand(ref CalcEngine.CalcContext state, 匬 value)
+		private static void Hand(ref CalcEngine.CalcContext state, CalcValue value)
 		{
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
 			{
-			case 匱.쀉:
+			case FormulaValueKind.Number:
 				function.PostProcess(ref state, value.GetNumber());
 				break;
-			case 匱.셳:
-				function.AddBool(ref state, value.줺());
+			case FormulaValueKind.Logical:
+				function.AddBool(ref state, value.GetBool());
 				break;
-			case 匱.숨:
-				state.Error = value.큌();
+			case FormulaValueKind.Error:
+				state.Error = value.GetErrorCode();
 				break;
-			case 匱.뽔:
+			case FormulaValueKind.Empty:
 				break;
 			default:
 				function.PostProcess(ref state);

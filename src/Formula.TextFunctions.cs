@@ -2,13 +2,13 @@ using System;
 using System.Text;
 using SpreadsheetGear;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>The value of an argument as text (a number in its General form), evaluated into a scratch slot.</summary>
 	internal static string EvaluateText(ref CalcEngine.CalcContext state, Formula2 argument)
 	{
 		state.PushSlot();
-		凇 value = state.ActiveSegment;
+		FormulaResult value = state.ActiveSegment;
 		argument.Calc(ref state, value);
 		EscapedNameBuffer text = default(EscapedNameBuffer);
 		value.ToText(ref state, ref text);
@@ -19,18 +19,18 @@ internal partial class 壔
 	/// <summary>A function of one text: the argument is taken as text, an error of the state becomes the result.</summary>
 	internal abstract class UnaryTextFunction : uw
 	{
-		internal UnaryTextFunction(儍.쀉 kind, Formula2 argument)
+		internal UnaryTextFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument)
 			: base(kind, (NodeFlags)16512, argument)
 		{
 		}
 
-		protected abstract void Compute(ref CalcEngine.CalcContext state, string text, 匬 target);
+		protected abstract void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target);
 
 		/// <summary>
 		/// The argument goes into a slot of its own (EvaluateIntoSlot); its error is the result, an
 		/// array result is spread, else 柸 gives it (CalcFromSlots), as UnaryMathFunction does.
 		/// </summary>
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateIntoSlot(ref state, djk);
@@ -38,7 +38,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The function of the operand's value, taken as text; an error of the state becomes the result.</summary>
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue result)
 		{
 			EscapedNameBuffer text = default(EscapedNameBuffer);
 			value.ToText(ref state, ref text);
@@ -56,14 +56,14 @@ internal partial class 壔
 	{
 		private readonly int functionId;
 
-		internal LenFunction(儍.쀉 kind, Formula2 argument, int functionId) : base(kind, argument)
+		internal LenFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument, int functionId) : base(kind, argument)
 		{
 			this.functionId = functionId;
 		}
 
-		internal override int 蓩() { return functionId; }
+		internal override int GetFunctionNumber() { return functionId; }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
 			target.SetNumber(ref state, text.Length);
 		}
@@ -72,9 +72,9 @@ internal partial class 壔
 	/// <summary>CODE (121): the code of the first character; empty text gives #VALUE!.</summary>
 	internal sealed class CodeFunction : UnaryTextFunction
 	{
-		internal CodeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 121; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
+		internal CodeFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
+		internal override int GetFunctionNumber() { return 121; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
 			if (text.Length == 0)
 			{
@@ -88,20 +88,20 @@ internal partial class 壔
 	/// <summary>CHAR (111): the character of a code from 1 to 255 (a fraction is cut off); other codes give #VALUE!.</summary>
 	internal sealed class CharFunction : uw
 	{
-		internal CharFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
-		internal override int 蓩() { return 111; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal CharFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+		internal override int GetFunctionNumber() { return 111; }
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: CHAR spread over an array (柸 for each item).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 operand, 匬 target)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult operand, CalcValue target)
 		{
 			double value = operand.ToNumber(ref state);
 			if (!state.HasError && (value < 1.0 || value >= 256.0))
@@ -119,24 +119,24 @@ internal partial class 壔
 
 	internal sealed class LowerFunction : UnaryTextFunction
 	{
-		internal LowerFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 112; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target) { target.SetValue(text.ToLowerInvariant()); }
+		internal LowerFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
+		internal override int GetFunctionNumber() { return 112; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target) { target.SetValue(text.ToLowerInvariant()); }
 	}
 
 	internal sealed class UpperFunction : UnaryTextFunction
 	{
-		internal UpperFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 113; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target) { target.SetValue(text.ToUpperInvariant()); }
+		internal UpperFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
+		internal override int GetFunctionNumber() { return 113; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target) { target.SetValue(text.ToUpperInvariant()); }
 	}
 
 	/// <summary>PROPER: a letter after a non-letter upper case, every other letter lower case.</summary>
 	internal sealed class ProperFunction : UnaryTextFunction
 	{
-		internal ProperFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 114; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
+		internal ProperFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
+		internal override int GetFunctionNumber() { return 114; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
 			StringBuilder result = new StringBuilder(text.Length);
 			bool afterLetter = false;
@@ -152,9 +152,9 @@ internal partial class 壔
 	/// <summary>TRIM: spaces at either end dropped, runs of spaces inside cut to one.</summary>
 	internal sealed class TrimFunction : UnaryTextFunction
 	{
-		internal TrimFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 118; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
+		internal TrimFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
+		internal override int GetFunctionNumber() { return 118; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
 			StringBuilder result = new StringBuilder(text.Length);
 			foreach (char c in text)
@@ -175,9 +175,9 @@ internal partial class 壔
 	/// <summary>CLEAN: the control characters 0 to 31 dropped.</summary>
 	internal sealed class CleanFunction : UnaryTextFunction
 	{
-		internal CleanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 162; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
+		internal CleanFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
+		internal override int GetFunctionNumber() { return 162; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
 			StringBuilder result = new StringBuilder(text.Length);
 			foreach (char c in text)
@@ -192,22 +192,22 @@ internal partial class 壔
 	}
 
 	/// <summary>EXACT(text1, text2): equal texts, case counting.</summary>
-	internal sealed class ExactFunction : 伄
+	internal sealed class ExactFunction : BinaryFunction
 	{
-		internal ExactFunction(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, (NodeFlags)16512, left, right) { }
-		internal override int 蓩() { return 117; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal ExactFunction(FormulaTokens.FormulaTokenCode kind, Formula2 left, Formula2 right) : base(kind, (NodeFlags)16512, left, right) { }
+		internal override int GetFunctionNumber() { return 117; }
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: EXACT spread over an array (搼 for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 搼(ref CalcEngine.CalcContext state, 凇 leftValue, 凇 rightValue, 匬 target)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult leftValue, FormulaResult rightValue, CalcValue target)
 		{
 			EscapedNameBuffer text = default(EscapedNameBuffer);
 			leftValue.ToText(ref state, ref text);
@@ -224,22 +224,22 @@ internal partial class 壔
 	}
 
 	/// <summary>REPT(text, count): the text repeated (CalcContext.RepeatText).</summary>
-	internal sealed class ReptFunction : 伄
+	internal sealed class ReptFunction : BinaryFunction
 	{
-		internal ReptFunction(儍.쀉 kind, Formula2 text, Formula2 count) : base(kind, (NodeFlags)16512, text, count) { }
-		internal override int 蓩() { return 30; }
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal ReptFunction(FormulaTokens.FormulaTokenCode kind, Formula2 text, Formula2 count) : base(kind, (NodeFlags)16512, text, count) { }
+		internal override int GetFunctionNumber() { return 30; }
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: REPT spread over an array (搼 for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 搼(ref CalcEngine.CalcContext state, 凇 textValue, 凇 countValue, 匬 target)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult textValue, FormulaResult countValue, CalcValue target)
 		{
 			EscapedNameBuffer text = default(EscapedNameBuffer);
 			textValue.ToText(ref state, ref text);
@@ -258,18 +258,18 @@ internal partial class 壔
 	}
 
 	/// <summary>A function of an argument array whose values it takes as text or numbers, one by one.</summary>
-	internal abstract class TextArgumentsFunction : 櫅
+	internal abstract class TextArgumentsFunction : VariableArgumentFunction
 	{
 		private readonly bool fixedArity;
 
-		internal TextArgumentsFunction(儍.쀉 kind, Formula2[] arguments, int functionId, bool fixedArity)
+		internal TextArgumentsFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId, bool fixedArity)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 			this.fixedArity = fixedArity;
 		}
 
 		/// <summary>The result from the arguments' values in the slots from index on; an error it reports to the state becomes the result.</summary>
-		protected abstract void Compute(ref CalcEngine.CalcContext state, int index, 匬 target);
+		protected abstract void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target);
 
 		/// <summary>The value of argument (its slot index + argument) as text.</summary>
 		protected string Text(ref CalcEngine.CalcContext state, int index, int argument)
@@ -285,18 +285,18 @@ internal partial class 壔
 			return argument < dji.Length ? Math.Floor(state.SegmentArray[index + argument].ToNumber(ref state)) : defaultValue;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: the function spread over an array (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			Compute(ref state, index, result);
 			if (state.HasError)
@@ -305,7 +305,7 @@ internal partial class 壔
 			}
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		internal override Formula2 Clone(FormulaAdjuster context)
 		{
 			return fixedArity ? CloneFixedArity(context) : base.Clone(context);
 		}
@@ -314,9 +314,9 @@ internal partial class 壔
 	/// <summary>LEFT (115), RIGHT (116), LEFTB (208), RIGHTB (209): the first or last count characters (default 1).</summary>
 	internal sealed class SubstringFunction : TextArgumentsFunction
 	{
-		internal SubstringFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
+		internal SubstringFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			string text = Text(ref state, index, 0);
 			double count = Whole(ref state, index, 1, 1.0);
@@ -338,9 +338,9 @@ internal partial class 壔
 	/// <summary>MID (31) and MIDB (210): count characters from a one-based start; a start below 1 or a negative count is #VALUE!.</summary>
 	internal sealed class MidFunction : TextArgumentsFunction
 	{
-		internal MidFunction(儍.쀉 kind, Formula2 text, Formula2 start, Formula2 count, int functionId) : base(kind, new Formula2[] { text, start, count }, functionId, true) { }
+		internal MidFunction(FormulaTokens.FormulaTokenCode kind, Formula2 text, Formula2 start, Formula2 count, int functionId) : base(kind, new Formula2[] { text, start, count }, functionId, true) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			string text = Text(ref state, index, 0);
 			double start = Whole(ref state, index, 1, 1.0);
@@ -367,9 +367,9 @@ internal partial class 壔
 	/// <summary>REPLACE (119) and REPLACEB (207): count characters from a one-based start replaced by the new text.</summary>
 	internal sealed class ReplaceFunction : TextArgumentsFunction
 	{
-		internal ReplaceFunction(儍.쀉 kind, Formula2 text, Formula2 start, Formula2 count, Formula2 newText, int functionId) : base(kind, new Formula2[] { text, start, count, newText }, functionId, true) { }
+		internal ReplaceFunction(FormulaTokens.FormulaTokenCode kind, Formula2 text, Formula2 start, Formula2 count, Formula2 newText, int functionId) : base(kind, new Formula2[] { text, start, count, newText }, functionId, true) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			string text = Text(ref state, index, 0);
 			double start = Whole(ref state, index, 1, 1.0);
@@ -396,9 +396,9 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class SubstituteFunction : TextArgumentsFunction
 	{
-		internal SubstituteFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 120, false) { }
+		internal SubstituteFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 120, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			string text = Text(ref state, index, 0);
 			string oldText = Text(ref state, index, 1);
@@ -445,9 +445,9 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class FindFunction : TextArgumentsFunction
 	{
-		internal FindFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
+		internal FindFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			string find = Text(ref state, index, 0);
 			string within = Text(ref state, index, 1);
@@ -510,9 +510,9 @@ internal partial class 壔
 	/// <summary>CONCATENATE(text, ...): the texts joined.</summary>
 	internal sealed class ConcatenateFunction : TextArgumentsFunction
 	{
-		internal ConcatenateFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 336, false) { }
+		internal ConcatenateFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 336, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			StringBuilder result = new StringBuilder();
 			for (int i = 0; i < dji.Length && !state.HasError; i++)
@@ -531,17 +531,17 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class RomanFunction : TextArgumentsFunction
 	{
-		internal RomanFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 354, false) { }
+		internal RomanFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, arguments, 354, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double number = Whole(ref state, index, 0, 0.0);
 			double form = 0.0;
 			if (dji.Length > 1)
 			{
 				// A logical form is TRUE = classic (0), FALSE = simplest (4).
-				凇 value = state.SegmentArray[index + 1];
-				value.쟐(ref state);
+				FormulaResult value = state.SegmentArray[index + 1];
+				value.ResolveToSingleValue(ref state);
 				form = value.IsBool() ? (value.ToBool(ref state) ? 0.0 : 4.0) : Math.Floor(value.ToNumber(ref state));
 			}
 			if (state.HasError)
@@ -566,33 +566,33 @@ internal partial class 壔
 	/// </summary>
 	internal abstract class ParseTextFunction : uw
 	{
-		internal ParseTextFunction(儍.쀉 kind, Formula2 argument)
+		internal ParseTextFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument)
 			: base(kind, (NodeFlags)16512, argument)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: the text parsed for each item of an array (柸).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, FormulaResult value, CalcValue target)
 		{
-			value.쟐(ref state);
+			value.ResolveToSingleValue(ref state);
 			double number = 0.0;
-			if (value.짯())
+			if (value.IsTextValue())
 			{
 				EscapedNameBuffer text = default(EscapedNameBuffer);
 				value.ToText(ref state, ref text);
 				number = Parse(ref state, ref text);
 			}
-			else if (value.IsBool() || 蓩() != 33 && !value.IsError())
+			else if (value.IsBool() || GetFunctionNumber() != 33 && !value.IsError())
 			{
 				state.Error = ValueError.Value;
 			}
@@ -613,15 +613,15 @@ internal partial class 壔
 
 	internal sealed class ValueFunction : ParseTextFunction
 	{
-		internal ValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 33; }
+		internal ValueFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
+		internal override int GetFunctionNumber() { return 33; }
 		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text) { return state.ParseNumber(ref text); }
 	}
 
 	internal sealed class DateValueFunction : ParseTextFunction
 	{
-		internal DateValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 140; }
+		internal DateValueFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
+		internal override int GetFunctionNumber() { return 140; }
 		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			double serial = 0.0;
@@ -635,8 +635,8 @@ internal partial class 壔
 
 	internal sealed class TimeValueFunction : ParseTextFunction
 	{
-		internal TimeValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 141; }
+		internal TimeValueFunction(FormulaTokens.FormulaTokenCode kind, Formula2 argument) : base(kind, argument) { }
+		internal override int GetFunctionNumber() { return 141; }
 		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			double fraction = 0.0;
@@ -648,14 +648,14 @@ internal partial class 壔
 		}
 	}
 	/// <summary>HYPERLINK(link [, friendly name]): the cell shows the friendly name where given, else the link.</summary>
-	internal sealed class HyperlinkFunction : 櫅
+	internal sealed class HyperlinkFunction : VariableArgumentFunction
 	{
-		internal HyperlinkFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 359) { }
+		internal HyperlinkFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 359) { }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			dji[dji.Length > 1 ? 1 : 0].Calc(ref state, target);
-			target.쟐(ref state);
+			target.ResolveToSingleValue(ref state);
 		}
 	}
 
@@ -664,28 +664,28 @@ internal partial class 壔
 	/// number format (CalcContext.SpareText) and applied as a cell's format would be (General with
 	/// up to 11 digits); a format text that does not parse gives #VALUE!.
 	/// </summary>
-	internal sealed class TextFunction : 伄
+	internal sealed class TextFunction : BinaryFunction
 	{
-		internal TextFunction(儍.쀉 kind, Formula2 value, Formula2 format) : base(kind, (NodeFlags)16512, value, format) { }
+		internal TextFunction(FormulaTokens.FormulaTokenCode kind, Formula2 value, Formula2 format) : base(kind, (NodeFlags)16512, value, format) { }
 
-		internal override int 蓩() { return 48; }
+		internal override int GetFunctionNumber() { return 48; }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: TEXT spread over an array (搼 for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 搼(ref CalcEngine.CalcContext state, 凇 value, 凇 formatValue, 匬 target)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, FormulaResult value, FormulaResult formatValue, CalcValue target)
 		{
 			value.CopyTo(ref state, target);
 			state.PushSlot();
-			凇 format = state.ActiveSegment;
+			FormulaResult format = state.ActiveSegment;
 			formatValue.ToText(ref state, ref format.dnp);
 			if (state.HasError)
 			{
@@ -716,34 +716,34 @@ internal partial class 壔
 	/// parentheses (USDOLLAR: "$"). Decimals above 127: #VALUE!. The text comes from a number format
 	/// made for it and applied as TEXT applies one.
 	/// </summary>
-	internal sealed class DollarFormatFunction : 櫅
+	internal sealed class DollarFormatFunction : VariableArgumentFunction
 	{
-		internal DollarFormatFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, (NodeFlags)16512, arguments, functionId) { }
+		internal DollarFormatFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, int functionId) : base(kind, (NodeFlags)16512, arguments, functionId) { }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: the function spread over an array (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double number = state.SegmentArray[index].ToNumber(ref state);
 			double decimals = 2.0;
 			if (ChildCount() > 1)
 			{
-				凇 argument = state.SegmentArray[index + 1];
-				if (!(妉(1) is BlankNode))
+				FormulaResult argument = state.SegmentArray[index + 1];
+				if (!(GetChild(1) is BlankNode))
 				{
 					decimals = Math.Truncate(argument.ToNumber(ref state));
 				}
 			}
-			bool fixedFormat = 蓩() == 14;
+			bool fixedFormat = GetFunctionNumber() == 14;
 			bool noCommas = fixedFormat && ChildCount() > 2 && state.SegmentArray[index + 2].ToBoolOr(ref state, false);
 			if (!state.HasError && decimals > 127.0)
 			{
@@ -758,12 +758,12 @@ internal partial class 壔
 			string format = body;
 			if (!fixedFormat)
 			{
-				string symbol = "\"" + (蓩() == 204 ? "$" : state.DefaultContext.CurrencySymbol()) + "\"";
+				string symbol = "\"" + (GetFunctionNumber() == 204 ? "$" : state.DefaultContext.CurrencySymbol()) + "\"";
 				format = symbol + body + ";(" + symbol + body + ")";
 			}
 			target.SetValue(state.Round(number, decimals));
 			NumberFormat numberFormat = state.SpareText;
-			TextCursor cursor = new TextCursor(霌.屝, format);
+			TextCursor cursor = new TextCursor(WorkbookCulture.Invariant, format);
 			state.PushSlot();
 			bool parsed = numberFormat.Parse(state.Engine, ref cursor, ref state.ActiveSegment.dnp, false);
 			state.PopSlot();
@@ -783,36 +783,36 @@ internal partial class 壔
 	/// relative parts are offsets R[row]C[column]), after the sheet text and '!' when given
 	/// (quoted where the name needs it); anything out of range is #VALUE!.
 	/// </summary>
-	internal sealed class AddressFunction : 櫅
+	internal sealed class AddressFunction : VariableArgumentFunction
 	{
-		internal AddressFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 219) { }
+		internal AddressFunction(FormulaTokens.FormulaTokenCode kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 219) { }
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult target)
 		{
 			CalcFromArguments(ref state, false, target);
 		}
 
 		/// <summary>The array form: ADDRESS spread over an array (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double row = Math.Truncate(state.SegmentArray[index].ToNumber(ref state));
 			double column = Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state));
 			double mode = dji.Length > 2 && !(dji[2] is BlankNode) ? Math.Truncate(state.SegmentArray[index + 2].ToNumber(ref state)) : 1.0;
 			bool a1 = dji.Length <= 3 || state.SegmentArray[index + 3].ToBoolOr(ref state, dji[3] is BlankNode);
 			state.PushSlot();
-			凇 sheet = state.ActiveSegment;
+			FormulaResult sheet = state.ActiveSegment;
 			if (dji.Length > 4)
 			{
 				state.SegmentArray[index + 4].ToText(ref state, ref sheet.dnp);
 			}
 			else
 			{
-				sheet.dnp.윛(0);
+				sheet.dnp.Resize(0);
 			}
 			if (!state.HasError && !(row >= 1.0 && row <= 1048576.0 && column >= 1.0 && column <= 16384.0 && mode >= 1.0 && mode <= 4.0))
 			{
@@ -827,14 +827,14 @@ internal partial class 壔
 			bool rowAbsolute = mode == 1.0 || mode == 2.0;
 			bool columnAbsolute = mode == 1.0 || mode == 3.0;
 			target.SetValue("");
-			if (sheet.dnp.찎() != 0)
+			if (sheet.dnp.CharCount() != 0)
 			{
-				bool quote = global::壔.뽔(state.DefaultContext, ref sheet.dnp, false);
+				bool quote = global::FormulaCore.NeedsQuoting(state.DefaultContext, ref sheet.dnp, false);
 				if (quote)
 				{
 					target.dnp.삾('\'');
 				}
-				target.dnp.식(ref sheet.dnp);
+				target.dnp.AppendText(ref sheet.dnp);
 				if (quote)
 				{
 					target.dnp.삾('\'');

@@ -1,4 +1,4 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal abstract partial class Formula2
 	{
@@ -12,15 +12,15 @@ internal partial class 壔
 		/// override; until one does, writing it fails rather than giving wrong text. No build
 		/// holds the text writer of the nodes; the operator symbols are the file format's.
 		/// </summary>
-		internal virtual void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal virtual void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			int code = (int)턁();
+			int code = (int)GetCode();
 			string symbol = OperatorSymbol(ref state, code);
 			if (symbol != null && ChildCount() == 2)
 			{
-				妉(0).AppendText(ref state, null, ref text);
+				GetChild(0).AppendText(ref state, null, ref text);
 				text.식(symbol);
-				妉(1).AppendText(ref state, null, ref text);
+				GetChild(1).AppendText(ref state, null, ref text);
 				return;
 			}
 			switch (code)
@@ -28,15 +28,15 @@ internal partial class 壔
 			case 0x12:
 			case 0x13:
 				text.삾(code == 0x12 ? '+' : '-');
-				妉(0).AppendText(ref state, null, ref text);
+				GetChild(0).AppendText(ref state, null, ref text);
 				return;
 			case 0x14:
-				妉(0).AppendText(ref state, null, ref text);
+				GetChild(0).AppendText(ref state, null, ref text);
 				text.삾('%');
 				return;
 			case 0x15:
 				text.삾('(');
-				妉(0).AppendText(ref state, tail, ref text);
+				GetChild(0).AppendText(ref state, tail, ref text);
 				text.삾(')');
 				return;
 			case 0x16:
@@ -74,9 +74,9 @@ internal partial class 壔
 		/// the operands in parentheses, separated by the context's list separator; the tail stands
 		/// before the closing parenthesis.
 		/// </summary>
-		internal void AppendFunctionText(ref CalcEngine.CalcContext state, int functionId, 庢 tail, ref EscapedNameBuffer text)
+		internal void AppendFunctionText(ref CalcEngine.CalcContext state, int functionId, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			string name = 侣.BuiltInName(functionId);
+			string name = FunctionInfo.BuiltInName(functionId);
 			if (name == null)
 			{
 				throw new System.NotSupportedException("Function " + functionId + " has no built-in name.");
@@ -91,7 +91,7 @@ internal partial class 壔
 				{
 					text.삾(separator);
 				}
-				Formula2 operand = 妉(i);
+				Formula2 operand = GetChild(i);
 				if (operand != null)
 				{
 					operand.AppendText(ref state, null, ref text);
@@ -101,25 +101,25 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract partial class 櫅
+	internal abstract partial class VariableArgumentFunction
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			AppendFunctionText(ref state, 蓩(), tail, ref text);
+			AppendFunctionText(ref state, GetFunctionNumber(), tail, ref text);
 		}
 	}
 
-	internal abstract partial class 窤
+	internal abstract partial class FixedArgumentFunction
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			AppendFunctionText(ref state, 蓩(), tail, ref text);
+			AppendFunctionText(ref state, GetFunctionNumber(), tail, ref text);
 		}
 	}
 
-	internal abstract partial class 䒿
+	internal abstract partial class IfNode
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			AppendFunctionText(ref state, 蓩(), tail, ref text);
 		}

@@ -1,14 +1,14 @@
-internal partial class 壔
+internal partial class FormulaCore
 {
 	/// <summary>
 	/// What a node's emitter writes after the last operand of a function that jumps (IF, CHOOSE),
-	/// before that operand's closing goto (V3 庢, its 鳮): a space attribute standing before the
+	/// before that operand's closing goto (V3 ITokenTail, its 鳮): a space attribute standing before the
 	/// closing parenthesis must be written there, so that the goto still lands on the function
 	/// token. The space attribute node (悛, Formula.ReferenceText.cs) is one: it passes itself to its operand.
 	/// </summary>
-	internal interface 庢
+	internal interface ITokenTail
 	{
-		void 鳮(ref CalcEngine.CalcContext state);
+		void EmitTail(ref CalcEngine.CalcContext state);
 	}
 
 	internal abstract partial class Formula2
@@ -20,19 +20,19 @@ internal partial class 壔
 		/// </summary>
 		internal void Emit(ref CalcEngine.CalcContext state)
 		{
-			蛇(ref state, null);
+			EmitTokens(ref state, null);
 		}
 
 		/// <summary>
 		/// Writes the node's tokens (V3 蛇): every operand (妉), then the tail, when given, then the
 		/// node's own token (EmitToken). IF and CHOOSE write their jumps themselves.
 		/// </summary>
-		internal virtual void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal virtual void EmitTokens(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			int count = ChildCount();
 			for (int i = 0; i < count; i++)
 			{
-				Formula2 operand = 妉(i);
+				Formula2 operand = GetChild(i);
 				if (operand != null)
 				{
 					operand.Emit(ref state);
@@ -40,7 +40,7 @@ internal partial class 壔
 			}
 			if (tail != null)
 			{
-				tail.鳮(ref state);
+				tail.EmitTail(ref state);
 			}
 			EmitToken(ref state);
 		}
@@ -53,12 +53,12 @@ internal partial class 壔
 		/// </summary>
 		internal virtual void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			int code = (int)턁();
+			int code = (int)GetCode();
 			if (code < 0x03 || code > 0x16)
 			{
 				throw new System.NotSupportedException("The token of formula node " + GetType().Name + " (code " + code + ") is not written yet.");
 			}
-			state.emitter.WriteToken(턁());
+			state.emitter.WriteToken(GetCode());
 		}
 
 		/// <summary>
@@ -66,25 +66,25 @@ internal partial class 壔
 		/// code when it is one (FuncVar, of any class), else the FuncVar code of the node's class
 		/// (the value class when it has none).
 		/// </summary>
-		internal 儍.쀉 똣()
+		internal FormulaTokens.FormulaTokenCode GetFuncVarCode()
 		{
-			int code = (int)턁();
-			if ((code & 0x1F) == (int)儍.쀉.헴 - 0x20)
+			int code = (int)GetCode();
+			if ((code & 0x1F) == (int)FormulaTokens.FormulaTokenCode.FuncVar - 0x20)
 			{
-				return (儍.쀉)code;
+				return (FormulaTokens.FormulaTokenCode)code;
 			}
 			int tokenClass = code & 0x60;
-			return (儍.쀉)((tokenClass == 0 ? 0x40 : tokenClass) | ((int)儍.쀉.헴 - 0x20));
+			return (FormulaTokens.FormulaTokenCode)((tokenClass == 0 ? 0x40 : tokenClass) | ((int)FormulaTokens.FormulaTokenCode.FuncVar - 0x20));
 		}
 
 		/// <summary>
-		/// A token code put in a class (the name its callers use, Wwf_fdh.cs: a reference that cannot
+		/// A token code put in a class (the name its callers use, Formula.ExternSheetEntry.cs: a reference that cannot
 		/// be moved becomes the #REF! token 43 or 61 of the reference's class): code's base (its low
 		/// five bits) with the class bits of category (GetCategory: 0, 0x20, 0x40 or 0x60).
 		/// </summary>
-		internal static 儍.쀉 GetBaseHashCode(儍.쀉 code, 儍.쀉 category)
+		internal static FormulaTokens.FormulaTokenCode GetBaseHashCode(FormulaTokens.FormulaTokenCode code, FormulaTokens.FormulaTokenCode category)
 		{
-			return (儍.쀉)(((int)code & 0x1F) | ((int)category & 0x60));
+			return (FormulaTokens.FormulaTokenCode)(((int)code & 0x1F) | ((int)category & 0x60));
 		}
 
 		/// <summary>
@@ -93,36 +93,36 @@ internal partial class 壔
 		/// </summary>
 		internal void EmitFunctionToken(ref CalcEngine.CalcContext state, int functionId)
 		{
-			int code = (int)턁();
-			if ((code & 0x1F) == (int)儍.쀉.픿 - 0x20)
+			int code = (int)GetCode();
+			if ((code & 0x1F) == (int)FormulaTokens.FormulaTokenCode.Func - 0x20)
 			{
-				state.emitter.WriteToken((儍.쀉)code);
+				state.emitter.WriteToken((FormulaTokens.FormulaTokenCode)code);
 				state.emitter.WriteUInt16(functionId);
 				return;
 			}
-			state.emitter.WriteToken(똣());
+			state.emitter.WriteToken(GetFuncVarCode());
 			state.emitter.WriteByte(ChildCount());
 			state.emitter.WriteUInt16(functionId);
 		}
 	}
 
-	internal abstract partial class 櫅
+	internal abstract partial class VariableArgumentFunction
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			EmitFunctionToken(ref state, 蓩());
+			EmitFunctionToken(ref state, GetFunctionNumber());
 		}
 	}
 
-	internal abstract partial class 窤
+	internal abstract partial class FixedArgumentFunction
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			EmitFunctionToken(ref state, 蓩());
+			EmitFunctionToken(ref state, GetFunctionNumber());
 		}
 	}
 
-	internal abstract partial class 䒿
+	internal abstract partial class IfNode
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{

@@ -2,17 +2,17 @@ using System;
 using SpreadsheetGear;
 using double_ = System.Double;
 
-// The working-day and precise rounding functions of the V3 file sg__.10.5.cs (WORKDAY.INTL,
+// The working-day and precise rounding functions of the V3 file Formula.RankFunction.cs (WORKDAY.INTL,
 // NETWORKDAYS.INTL, FLOOR.PRECISE, CEILING.PRECISE), moved here whole: add-in functions called by
 // name, made by AddInFunctionCall.Create; V3's base 똣 (DayCountBase, the call by name with its name
 // node) is V1's CustomFunctionCall; its date system (V3 黌()) is DateBasedFunction's.
-internal partial class 壔 {
+internal partial class FormulaCore {
 /// <summary>
 /// This is the shared base for working-day functions. It holds the weekend pattern tables and the
 /// per-value filter used while collecting holidays.
 /// </summary>
 internal class WorkdayBase : DateBasedFunction {
-internal WorkdayBase(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
+internal WorkdayBase(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
 /// <summary>
 /// This is called once for each holiday value that is pushed during collection. Serials outside
@@ -47,24 +47,24 @@ state.Error = ValueError.Value;
 /// Returns the number of working days per week and rewrites the argument as a 7-character mask in
 /// which '0' marks a working day. On an error it returns 0 and stores the error in the argument.
 /// </summary>
-internal int ReadWeekend(ref CalcEngine.CalcContext state, 凇 argument) {
-argument.쟐(ref state);
-匱 valueKind = argument.GetKind();
+internal int ReadWeekend(ref CalcEngine.CalcContext state, FormulaResult argument) {
+argument.ResolveToSingleValue(ref state);
+FormulaValueKind valueKind = argument.GetKind();
 switch (valueKind) {
-case 匱.뽔:
+case FormulaValueKind.Empty:
 // An omitted or empty weekend argument falls back to pattern 1, "0000011", which gives 5 working
 // days.
 if (argument.IsEmpty()) {
 argument.SetValue(WeekendMasks[1]);
 return (int)WorkdaysPerWeek[1];
 }
-((匬)argument).SetError(ref state, ValueError.Num);
+((CalcValue)argument).SetError(ref state, ValueError.Num);
 return 0;
-case 匱.삾: {
+case FormulaValueKind.Text: {
 EscapedNameBuffer mask = argument.GetText();
 // A string mask must be exactly 7 characters, each '0' or '1'. Any other character yields #VALUE!.
 if (mask.GetLength() != 7) {
-((匬)argument).SetError(ref state, ValueError.Value);
+((CalcValue)argument).SetError(ref state, ValueError.Value);
 return 0;
 }
 int workdays = 0;
@@ -74,27 +74,27 @@ workdays++;
 }
 else {
 if (mask.CharAt(i) != '1') {
-((匬)argument).SetError(ref state, ValueError.Value);
+((CalcValue)argument).SetError(ref state, ValueError.Value);
 return 0;
 }
 }
 }
 return workdays;
 }
-case 匱.셳:
-((匬)argument).SetError(ref state, ValueError.Num);
+case FormulaValueKind.Logical:
+((CalcValue)argument).SetError(ref state, ValueError.Num);
 return 0;
-case 匱.쀉: {
+case FormulaValueKind.Number: {
 int code = (int)argument.GetNumber();
 if (code > 0 && code < 18 && !string.IsNullOrEmpty(WeekendMasks[code])) {
 argument.SetValue(WeekendMasks[code]);
 return (int)WorkdaysPerWeek[code];
 }
-((匬)argument).SetError(ref state, ValueError.Num);
+((CalcValue)argument).SetError(ref state, ValueError.Num);
 return 0;
 }
 }
-((匬)argument).SetError(ref state, ValueError.Num);
+((CalcValue)argument).SetError(ref state, ValueError.Num);
 return 0;
 }
 /// <summary>
@@ -157,15 +157,15 @@ internal static byte[] DayIndexMap = new byte[]{
 };
 internal static EscapedNameBuffer DefaultWeekend = new EscapedNameBuffer("0000011");
 }
-internal class WorkdayFunction : 壔.WorkdayBase {
-internal WorkdayFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
+internal class WorkdayFunction : FormulaCore.WorkdayBase {
+internal WorkdayFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -187,23 +187,23 @@ this.dji[3].Calc(ref state, result);
 }
 // When four arguments are given, the holidays argument is evaluated into result itself, which is
 // then used as the output.
-this.SetResult(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
+this.SetResult(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (CalcValue)result);
 if (this.ChildCount() > 2) {
 state.PopSlot();
 }
 }
 /// <summary>The array form: WORKDAY.INTL spread over an array or range argument, the holidays taken whole (CalcFromStack for each place's items).</summary>
-internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 CalcFromItems(ref state, result);
 }
 internal override bool SupportsOperator(int index) {
 return index == 3;
 }
-internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
-凇 weekendArgument = state.SegmentArray[index + 2];
+FormulaResult weekendArgument = state.SegmentArray[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
 weekend = weekendArgument.GetText();
@@ -212,12 +212,12 @@ weekend = weekendArgument.GetText();
 this.SetResult(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
 }
 internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
-凇 holidays = null;
+FormulaResult holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -239,16 +239,16 @@ this.dji[3].Calc(ref state, holidays);
 }
 }
 }
-result.뽔(ref state, ref slot, this.AddWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
+result.SetNumber(ref state, ref slot, this.AddWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
 state.PopSlots(this.ChildCount() - 2);
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
-凇 holidays = null;
+FormulaResult holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -274,14 +274,14 @@ double_ value = this.AddWorkdays(ref state, EvaluateDouble(ref state, this.dji[0
 state.PopSlots(this.ChildCount() - 2);
 return value;
 }
-private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, 匬 result) {
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, FormulaResult holidays, CalcValue result) {
 result.SetValue(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
 /// Moves from startDate by days working days, skipping weekend days and any holidays in the sorted
 /// list. The result is the serial date that is reached.
 /// </summary>
-private double_ AddWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
+private double_ AddWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, FormulaResult holidays) {
 bool use1904 = Use1904();
 int current = (int)startDate;
 int remaining = (int)days;
@@ -452,15 +452,15 @@ state.Error = ValueError.Num;
 return 0.0;
 }
 }
-internal class NetworkDaysFunction : 壔.WorkdayBase {
-internal NetworkDaysFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
+internal class NetworkDaysFunction : FormulaCore.WorkdayBase {
+internal NetworkDaysFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -480,23 +480,23 @@ this.dji[3].Calc(ref state, result);
 }
 }
 }
-this.SetResult(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
+this.SetResult(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (CalcValue)result);
 if (this.ChildCount() > 2) {
 state.PopSlot();
 }
 }
 /// <summary>The array form: NETWORKDAYS.INTL spread over an array or range argument, the holidays taken whole (CalcFromStack for each place's items).</summary>
-internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 CalcFromItems(ref state, result);
 }
 internal override bool SupportsOperator(int index) {
 return index == 3;
 }
-internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
-凇 weekendArgument = state.SegmentArray[index + 2];
+FormulaResult weekendArgument = state.SegmentArray[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
 weekend = weekendArgument.GetText();
@@ -505,12 +505,12 @@ weekend = weekendArgument.GetText();
 this.SetResult(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
 }
 internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
-凇 holidays = null;
+FormulaResult holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -532,16 +532,16 @@ this.dji[3].Calc(ref state, holidays);
 }
 }
 }
-result.뽔(ref state, ref slot, this.CountWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
+result.SetNumber(ref state, ref slot, this.CountWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
 state.PopSlots(this.ChildCount() - 2);
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
-凇 holidays = null;
+FormulaResult holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-凇 weekendArgument = state.ActiveSegment;
+FormulaResult weekendArgument = state.ActiveSegment;
 if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
@@ -567,14 +567,14 @@ double_ value = this.CountWorkdays(ref state, EvaluateDouble(ref state, this.dji
 state.PopSlots(this.ChildCount() - 2);
 return value;
 }
-private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, 匬 result) {
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, FormulaResult holidays, CalcValue result) {
 result.SetValue(this.CountWorkdays(ref state, startDate, endDate, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
 /// Counts working days from startDate to endDate, including both ends. Reversed dates give a
 /// negative count of the same magnitude.
 /// </summary>
-private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
+private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, FormulaResult holidays) {
 bool use1904 = Use1904();
 int startSerial = (int)startDate;
 int endSerial = (int)endDate;
@@ -653,23 +653,23 @@ return (double)count;
 }
 }
 internal class FloorPreciseFunction : CustomFunctionCall {
-internal FloorPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
+internal FloorPreciseFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
-((匬)result).SetValue(this.EvaluateNumber(ref state));
+internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
+((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
 }
-internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {
 result.SetValue(this.RoundDown(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
 /// <summary>The array form: FLOOR.PRECISE spread over an array or range argument (CalcFromStack for each place's items).</summary>
-internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 CalcFromItems(ref state, result);
 }
 internal override bool SupportsOperator(int index) {
 return false;
 }
 internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
-result.뽔(ref state, ref slot, this.RoundDown(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
+result.SetNumber(ref state, ref slot, this.RoundDown(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
 return this.RoundDown(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0);
@@ -696,28 +696,28 @@ return 0.0;
 }
 }
 internal partial class CeilingPreciseFunction : CustomFunctionCall {
-internal CeilingPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
+internal CeilingPreciseFunction(CalcEngine owner, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
-((匬)result).SetValue(this.EvaluateNumber(ref state));
+internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result) {
+((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
 }
 /// <summary>The array form: CEILING.PRECISE spread over an array or range argument (CalcFromStack for each place's items).</summary>
-internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaResult result) {
 CalcFromItems(ref state, result);
 }
-internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {
 if (!state.HasError) {
 result.SetValue(this.RoundToMultiple(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
 }
 internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
-result.뽔(ref state, ref slot, this.RoundToMultiple(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
+result.SetNumber(ref state, ref slot, this.RoundToMultiple(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
 return this.RoundToMultiple(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0);
 }
 /// <summary>
-/// Rounds number up to a multiple of |significance| (joined from V3 sg__.11.4.cs). A result whose
+/// Rounds number up to a multiple of |significance|. A result whose
 /// magnitude is outside the normal double range, or that is zero, returns 0.
 /// </summary>
 private double RoundToMultiple(ref CalcEngine.CalcContext state, double number, double significance) {

@@ -25,7 +25,7 @@ internal class FrameSelection
 
 	internal bool IsSpecialKindSelected()
 	{
-		return this.GetSelectedKind() == 铲.셳;
+		return this.GetSelectedKind() == ChartElementKind.ChartArea;
 	}
 	internal bool HasSelectionChanged()
 	{
@@ -33,18 +33,18 @@ internal class FrameSelection
 	}
 	internal bool HasSelection()
 	{
-		return GetSelectedKind() != default(铲);
+		return GetSelectedKind() != default(ChartElementKind);
 	}
 	/// <summary>
 	/// No selection reports the kind 뽔.
 	/// </summary>
-	internal 铲 GetSelectedKind()
+	internal ChartElementKind GetSelectedKind()
 	{
 		if (selected == null)
 		{
-			return 铲.뽔;
+			return ChartElementKind.None;
 		}
-		return selected.쀉();
+		return selected.GetSelectionKind();
 	}
 
 	#endregion
@@ -53,16 +53,16 @@ internal class FrameSelection
 
 	internal bool SelectAt(ISelectable frame, int x, int y)
 	{
-		if (frame.쀉(x, y))
+		if (frame.HitTest(x, y))
 		{
 			this.SetSelected(frame);
 			return true;
 		}
 		return false;
 	}
-	internal bool SelectIfKind(ISelectable frame, 铲 kind)
+	internal bool SelectIfKind(ISelectable frame, ChartElementKind kind)
 	{
-		if (frame.쀉() == kind)
+		if (frame.GetSelectionKind() == kind)
 		{
 			this.SetSelected(frame);
 			return true;
@@ -91,7 +91,7 @@ internal class FrameSelection
 		if (this.HasSelection())
 		{
 			handles.ResetPoints(SelectionHandles.HandleMode.Normal);
-			selected.쀉(context, handles);
+			selected.AddSelectionHandles(context, handles);
 			handles.Draw(context);
 		}
 	}

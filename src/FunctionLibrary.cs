@@ -2,7 +2,7 @@ using System;
 
 using static SpreadsheetGear.ValueError;
 
-internal partial class 壔
+internal partial class FormulaCore
 {
 	internal partial class BasisHolder
 	{
@@ -123,7 +123,7 @@ internal partial class 壔
 
 	internal abstract class OddBondBase : DateBasedFunction
 	{
-		internal OddBondBase(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddBondBase(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
@@ -512,16 +512,16 @@ internal partial class 壔
 
 	internal class PriceFunction : OddBondBase
 	{
-		internal PriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal PriceFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
-			((匬)result).SetValue(EvaluateNumber(ref state));
+			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			// The basis argument is optional; when only six arguments are given it defaults to 0.
 			result.SetValue(this.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, state.SegmentArray[index + 6]) : 0));
@@ -529,7 +529,7 @@ internal partial class 壔
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0));
+			value.SetNumber(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -601,23 +601,23 @@ internal partial class 壔
 
 	internal class YieldFunction : OddBondBase
 	{
-		internal YieldFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal YieldFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
-			((匬)result).SetValue(EvaluateNumber(ref state));
+			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			result.SetValue(Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, state.SegmentArray[index + 6]) : 0));
 		}
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.뽔(ref state, ref slot, Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0));
+			value.SetNumber(ref state, ref slot, Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -682,23 +682,23 @@ internal partial class 壔
 
 	internal class OddFirstPriceFunction : OddBondBase
 	{
-		internal OddFirstPriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddFirstPriceFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
-			((匬)result).SetValue(EvaluateNumber(ref state));
+			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			result.SetValue(this.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateInt(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), EvaluateDouble(ref state, state.SegmentArray[index + 6]), EvaluateInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, state.SegmentArray[index + 8]) : 0));
 		}
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0));
+			value.SetNumber(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -755,23 +755,23 @@ internal partial class 壔
 
 	internal class OddFirstYieldFunction : OddBondBase
 	{
-		internal OddFirstYieldFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddFirstYieldFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
-			((匬)result).SetValue(EvaluateNumber(ref state));
+			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			result.SetValue(Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateInt(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), EvaluateDouble(ref state, state.SegmentArray[index + 6]), EvaluateInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, state.SegmentArray[index + 8]) : 0));
 		}
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.뽔(ref state, ref slot, Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0));
+			value.SetNumber(ref state, ref slot, Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -813,23 +813,23 @@ internal partial class 壔
 
 	internal partial class OddLastPriceFunction : OddBondBase
 	{
-		internal OddLastPriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddLastPriceFunction(CalcEngine engine, FormulaTokens.FormulaTokenCode kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaResult result)
 		{
-			((匬)result).SetValue(EvaluateNumber(ref state));
+			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			result.SetValue(this.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), EvaluateInt(ref state, state.SegmentArray[index + 6]), (base.ChildCount() == 8) ? EvaluateInt(ref state, state.SegmentArray[index + 7]) : 0));
 		}
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateInt(ref state, dji[6]), (base.ChildCount() == 8) ? EvaluateInt(ref state, dji[7]) : 0));
+			value.SetNumber(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateInt(ref state, dji[6]), (base.ChildCount() == 8) ? EvaluateInt(ref state, dji[7]) : 0));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)

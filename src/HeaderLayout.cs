@@ -1,6 +1,6 @@
 internal partial class HeaderLayout : UIElement.Appearance
 {
-	private 啐 qgc;
+	private GridView qgc;
 
 	private HeaderCollection qgd;
 
@@ -8,11 +8,11 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	private HeaderItem qgf;
 
-	private 䪵 qgg;
+	private CellTextLayout qgg;
 
 	private ScanContext qgh;
 
-	private 샃 qgi;
+	private UIElementKind qgi;
 
 	private int qgj;
 
@@ -23,29 +23,29 @@ internal partial class HeaderLayout : UIElement.Appearance
 	private int qgm;
 
 	/// <summary>
-	/// One header cell or the corner: a drawn shape (LayoutShape) or a live cell layout (䪵).
+	/// One header cell or the corner: a drawn shape (LayoutShape) or a live cell layout (CellTextLayout).
 	/// </summary>
 	internal interface HeaderItem
 	{
-		int 삾();
+		int GetItemOffsetY();
 
-		int 쎒();
+		int GetItemOffsetX();
 
-		int 쓼();
+		int GetItemLeft();
 
-		int 얱();
+		int GetItemRight();
 
-		int 왦();
+		int GetItemTop();
 
-		int 쵸();
+		int GetItemBottom();
 
-		헹 쑇();
+		IntRect GetItemRect();
 
-		LayoutShape 츭();
+		LayoutShape AsLayoutShape();
 
-		䪵 컢();
+		CellTextLayout AsCellLayout();
 
-		void 삾(헹 value);
+		void SetItemRect(IntRect value);
 	}
 
 	/// <summary>
@@ -53,18 +53,18 @@ internal partial class HeaderLayout : UIElement.Appearance
 	/// </summary>
 	internal interface HeaderCollection
 	{
-		int 종();
+		int GetItemCount();
 
-		HeaderItem 종(int index);
+		HeaderItem GetHeaderItem(int index);
 
 		void Reset(int count);
 
-		LayoutShape.LayoutShapeList 줺();
+		LayoutShape.LayoutShapeList AsShapeList();
 
-		䪵.CellLayoutList 짯();
+		CellTextLayout.CellLayoutList AsCellLayoutList();
 	}
 
-	internal HeaderLayout(啐 A_0)
+	internal HeaderLayout(GridView A_0)
 	{
 		qgc = A_0;
 	}
@@ -96,7 +96,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int RowHeaderExtent()
 	{
-		return qgc.식() + WindowInfo().ViewRightEdge();
+		return qgc.GetOriginX() + WindowInfo().ViewRightEdge();
 	}
 
 	internal bool HasRowHeaders()
@@ -111,7 +111,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int RowHeaderScreenLeft()
 	{
-		return qgc.숨() + qgl;
+		return qgc.GetOriginY() + qgl;
 	}
 
 	internal int SheetHeight()
@@ -121,13 +121,13 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int SheetBottom()
 	{
-		return qgc.숨() + WindowInfo().ViewBottomEdge();
+		return qgc.GetOriginY() + WindowInfo().ViewBottomEdge();
 	}
 
-	internal 헹 ViewBounds()
+	internal IntRect ViewBounds()
 	{
 		SheetViewLayout w = WindowInfo();
-		return new 헹(w.ContentLeft() + ColumnHeaderLeft(), w.ContentTop(), ColumnHeaderHeight(), w.ColumnsStartY());
+		return new IntRect(w.ContentLeft() + ColumnHeaderLeft(), w.ContentTop(), ColumnHeaderHeight(), w.ColumnsStartY());
 	}
 
 	internal int ColumnHeaderRight()
@@ -152,12 +152,12 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int ColumnHeaderScreenLeft()
 	{
-		return qgc.식() + qgj;
+		return qgc.GetOriginX() + qgj;
 	}
 
-	internal 헹 HeaderBounds()
+	internal IntRect HeaderBounds()
 	{
-		return new 헹(qgj, qgl, qgk, qgm);
+		return new IntRect(qgj, qgl, qgk, qgm);
 	}
 
 	internal bool HasCorner()
@@ -169,7 +169,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		return false;
 	}
 
-	internal override 샃 숨()
+	internal override UIElementKind GetElementKind()
 	{
 		return qgi;
 	}
@@ -192,93 +192,93 @@ internal partial class HeaderLayout : UIElement.Appearance
 			}
 			// This branch builds shape-based elements, with a reusable scratch layout and writer;
 			// the other branch builds live cell layouts and drops both.
-			qgg = new 䪵();
+			qgg = new CellTextLayout();
 			qgh = new ScanContext();
 			qgd = new LayoutShape.LayoutShapeList();
 			qge = new LayoutShape.LayoutShapeList();
 			qgf = new LayoutShape();
 			return;
 		}
-		if (qgf is 䪵)
+		if (qgf is CellTextLayout)
 		{
 			return;
 		}
 		qgg = null;
 		qgh = null;
-		qgd = new 䪵.CellLayoutList();
-		qge = new 䪵.CellLayoutList();
-		qgf = new 䪵();
-		qgf.컢().뽔(샃.톶);
+		qgd = new CellTextLayout.CellLayoutList();
+		qge = new CellTextLayout.CellLayoutList();
+		qgf = new CellTextLayout();
+		qgf.AsCellLayout().SetKind(UIElementKind.CornerHeader);
 	}
 
 	internal void UpdateLayout(RenderContext A_0)
 	{
 		// Layout is redone only when the flag checked here is set; it is then reset with the call
 		// at the end.
-		if (qgc.팠().츭())
+		if (qgc.GetScroller().츭())
 		{
 			UpdateLayoutMode(A_0);
 			SetSurface(A_0, false);
 			EnsureElements(A_0.IsCompact());
 			if (HasCorner())
 			{
-				qgf.삾(HeaderBounds());
+				qgf.SetItemRect(HeaderBounds());
 			}
 			else if (!A_0.IsCompact())
 			{
-				qgf.컢().RemoveUIElements(A_0, (UIElementsMode)3);
+				qgf.AsCellLayout().RemoveUIElements(A_0, (UIElementsMode)3);
 			}
 			LayoutColumnHeaders(A_0);
 			LayoutRowHeaders(A_0);
 			ResetSurface(A_0, false);
-			qgc.팠().쀉(䶉.셳);
+			qgc.GetScroller().ClearInvalidateFlags(InvalidatedViewParts.Headers);
 		}
 	}
 
-	internal 헹 GetRowHeaderBounds(int A_0)
+	internal IntRect GetRowHeaderBounds(int A_0)
 	{
 		// Searched from the end; returns the empty rectangle when the row has no header in view.
-		int num = qge.종();
+		int num = qge.GetItemCount();
 		while (num-- > 0)
 		{
-			HeaderItem item = qge.종(num);
-			if (item.삾() == A_0)
+			HeaderItem item = qge.GetHeaderItem(num);
+			if (item.GetItemOffsetY() == A_0)
 			{
-				헹 result = item.쑇();
+				IntRect result = item.GetItemRect();
 				// Stored bounds are relative to the view; the origin offset turns them into
 				// absolute coordinates.
-				result.뽔(qgc.식(), qgc.숨());
+				result.Offset(qgc.GetOriginX(), qgc.GetOriginY());
 				return result;
 			}
 		}
-		return 헹.fvz;
+		return IntRect.fvz;
 	}
 
-	internal 헹 GetColumnHeaderBounds(int A_0)
+	internal IntRect GetColumnHeaderBounds(int A_0)
 	{
-		int num = qgd.종();
+		int num = qgd.GetItemCount();
 		while (num-- > 0)
 		{
-			HeaderItem item = qgd.종(num);
-			if (item.쎒() == A_0)
+			HeaderItem item = qgd.GetHeaderItem(num);
+			if (item.GetItemOffsetX() == A_0)
 			{
-				헹 result = item.쑇();
-				result.뽔(qgc.식(), qgc.숨());
+				IntRect result = item.GetItemRect();
+				result.Offset(qgc.GetOriginX(), qgc.GetOriginY());
 				return result;
 			}
 		}
-		return 헹.fvz;
+		return IntRect.fvz;
 	}
 
 	internal override void Paint(RenderContext A_0)
 	{
-		더 hs = A_0.GetBackgroundBrush((뺤)4);
-		더 hs2 = A_0.GetBackgroundBrush((뺤)13);
-		퉰 rgn = A_0.GetBorderPen((뷯)2);
+		RenderBrush hs = A_0.GetBackgroundBrush((BackgroundKind)4);
+		RenderBrush hs2 = A_0.GetBackgroundBrush((BackgroundKind)13);
+		RenderPen rgn = A_0.GetBorderPen((BorderPenKind)2);
 		// V6 qgc.qxy().qwq() = V0 owner.뼠().뺧(): the areas waiting to be drawn (the view's
-		// invalidation tracker, 咛.InvalidRanges(); V6 reads its neighbour qwr() = SecondaryRanges()):
+		// invalidation tracker, InvalidationTracker.InvalidRanges(); V6 reads its neighbour qwr() = SecondaryRanges()):
 		// only the headers of rows and columns in them are drawn, the corner always.
-		Render(A_0, hs, hs2, rgn, qgc.큌().InvalidRanges(), true, false);
+		Render(A_0, hs, hs2, rgn, qgc.GetPendingAreas().InvalidRanges(), true, false);
 	}
 
 	internal void RenderSelection(RenderContext A_0)
@@ -287,13 +287,13 @@ internal partial class HeaderLayout : UIElement.Appearance
 		// selectionState / hasSelection / selection / cornerSelected); V1's is SelectionState, loaded
 		// here from the sheet's window (guess). The pass highlights the selected headers.
 		SelectionState settings = SheetSelection();
-		더 hs = A_0.GetBackgroundBrush((뺤)5);
-		더 hs2 = A_0.GetBackgroundBrush((뺤)14);
-		퉰 item = A_0.GetBorderPen((뷯)3);
+		RenderBrush hs = A_0.GetBackgroundBrush((BackgroundKind)5);
+		RenderBrush hs2 = A_0.GetBackgroundBrush((BackgroundKind)14);
+		RenderPen item = A_0.GetBorderPen((BorderPenKind)3);
 		// Headers are highlighted only when the sheet has a selection; the corner also needs the
 		// state's flag.
 		bool include = settings.HasAreas();
-		坯 sheetHeaders = (include ? settings.GetAreas() : null);
+		AreaList sheetHeaders = (include ? settings.GetAreas() : null);
 		bool include2 = include && settings.IsFlagged();
 		Render(A_0, hs, hs2, item, sheetHeaders, include2, true);
 	}
@@ -306,7 +306,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		qgm = A_3;
 	}
 
-	private void Render(RenderContext A_0, 더 A_1, 더 A_2, 퉰 A_3, 坯 A_4, bool A_5, bool A_6)
+	private void Render(RenderContext A_0, RenderBrush A_1, RenderBrush A_2, RenderPen A_3, AreaList A_4, bool A_5, bool A_6)
 	{
 		UpdateLayout(A_0);
 		SetSurface(A_0, true);
@@ -331,24 +331,24 @@ internal partial class HeaderLayout : UIElement.Appearance
 				A_0.SetOffset(-num, 0.0);
 				// The clip grows upward by the vertical offset so the strip is not cut off after
 				// the shift.
-				A_0.SetClip(new 헹(0, WindowInfo().ViewTop() - num2, WindowInfo().ScrolledLeft(), WindowInfo().ColumnScrollOffset() + num2));
+				A_0.SetClip(new IntRect(0, WindowInfo().ViewTop() - num2, WindowInfo().ScrolledLeft(), WindowInfo().ColumnScrollOffset() + num2));
 			}
 			if (A_0.IsCompact())
 			{
-				qgh.SetPrimaryCollector((快)qgd.줺());
+				qgh.SetPrimaryCollector((IGlyphStore)qgd.AsShapeList());
 			}
 			// Headers are visited from last to first; for each one, the matching sheet-header
 			// setting decides whether it is drawn.
-			int num3 = qgd.종();
+			int num3 = qgd.GetItemCount();
 			while (num3-- > 0)
 			{
-				HeaderItem item = qgd.종(num3);
-				bool flag2 = A_4 != null && RowInAreas(A_4, item.쎒());
+				HeaderItem item = qgd.GetHeaderItem(num3);
+				bool flag2 = A_4 != null && RowInAreas(A_4, item.GetItemOffsetX());
 				if (A_0.IsCompact())
 				{
 					if (flag2)
 					{
-						item.츭().DrawShape(A_0, qgh, A_2, A_3);
+						item.AsLayoutShape().DrawShape(A_0, qgh, A_2, A_3);
 					}
 				}
 				else
@@ -370,22 +370,22 @@ internal partial class HeaderLayout : UIElement.Appearance
 			{
 				// Rows shift only vertically, mirroring the column strip.
 				A_0.SetOffset(0.0, -num2);
-				A_0.SetClip(new 헹(WindowInfo().ViewLeft() - num, 0, WindowInfo().RowScrollOffset() + num, WindowInfo().ScrolledTop()));
+				A_0.SetClip(new IntRect(WindowInfo().ViewLeft() - num, 0, WindowInfo().RowScrollOffset() + num, WindowInfo().ScrolledTop()));
 			}
 			if (A_0.IsCompact())
 			{
-				qgh.SetPrimaryCollector((快)qge.줺());
+				qgh.SetPrimaryCollector((IGlyphStore)qge.AsShapeList());
 			}
-			int num4 = qge.종();
+			int num4 = qge.GetItemCount();
 			while (num4-- > 0)
 			{
-				HeaderItem item2 = qge.종(num4);
-				bool flag3 = A_4 != null && ColumnInAreas(A_4, item2.삾());
+				HeaderItem item2 = qge.GetHeaderItem(num4);
+				bool flag3 = A_4 != null && ColumnInAreas(A_4, item2.GetItemOffsetY());
 				if (A_0.IsCompact())
 				{
 					if (flag3)
 					{
-						item2.츭().DrawShape(A_0, qgh, A_1, A_3);
+						item2.AsLayoutShape().DrawShape(A_0, qgh, A_1, A_3);
 					}
 				}
 				else
@@ -410,7 +410,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			{
 				if (A_5)
 				{
-					qgf.츭().DrawShape(A_0, null, A_1, A_3);
+					qgf.AsLayoutShape().DrawShape(A_0, null, A_1, A_3);
 				}
 			}
 			else
@@ -425,11 +425,11 @@ internal partial class HeaderLayout : UIElement.Appearance
 		ResetSurface(A_0, true);
 	}
 
-	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 더 A_2, 퉰 A_3, bool A_4, bool A_5)
+	private void RenderHeader(RenderContext A_0, HeaderItem A_1, RenderBrush A_2, RenderPen A_3, bool A_4, bool A_5)
 	{
-		䪵 layout = A_1.컢();
+		CellTextLayout layout = A_1.AsCellLayout();
 		// Computed once, before any visibility change, and reused by both branches.
-		bool flag = A_0.GetGraphicsState(layout) == (룼)3;
+		bool flag = A_0.GetGraphicsState(layout) == (RenderPassState)3;
 		if (A_4)
 		{
 			if (A_5)
@@ -459,12 +459,12 @@ internal partial class HeaderLayout : UIElement.Appearance
 	{
 		if (HasRowHeaders())
 		{
-			SpreadsheetGear.IWorkbookSet workbookSet = qgc.줺().bmj().Workbook.WorkbookSet;
-			嚺.IntervalList axis = RowAxis();
+			SpreadsheetGear.IWorkbookSet workbookSet = qgc.GetWindow().bmj().Workbook.WorkbookSet;
+			Interval.IntervalList axis = RowAxis();
 			// Row headers stack downward from the first visible row's top; each advances the
 			// position by its height.
 			int position = WindowInfo().ViewLeft();
-			int count = axis.쓼();
+			int count = axis.GetCount();
 			qge.Reset(count);
 			string fontName;
 			float fontSize;
@@ -472,10 +472,10 @@ internal partial class HeaderLayout : UIElement.Appearance
 			GetHeaderFont(A_0, out fontName, out fontSize, out color);
 			for (int i = 0; i < count; i++)
 			{
-				嚺 entry = axis.셳(i);
-				int index = entry.쀉();
-				int size = entry.뽔();
-				䪵 layout;
+				Interval entry = axis.GetAt(i);
+				int index = entry.GetIndex();
+				int size = entry.GetSize();
+				CellTextLayout layout;
 				if (A_0.IsCompact())
 				{
 					// In shape mode one scratch layout is cleared and reused, because its contents
@@ -485,12 +485,12 @@ internal partial class HeaderLayout : UIElement.Appearance
 				}
 				else
 				{
-					layout = qge.짯().Acquire();
+					layout = qge.AsCellLayoutList().Acquire();
 				}
-				layout.뽔((샃)4);
+				layout.SetKind((UIElementKind)4);
 				layout.SetBounds(position, qgl, size, qgm);
 				// -1 marks "no column" so the layout refers to a whole row.
-				layout.뽔(-1, index);
+				layout.SetCell(-1, index);
 				layout.SetText(ChartUtil.GetText(workbookSet, index));
 				layout.SetFontName(fontName);
 				layout.SetFontSize((double)fontSize);
@@ -507,7 +507,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			{
 				// After the loop, elements left from a previous pass beyond the new count are
 				// removed.
-				qge.짯().Release(A_0, (UIElementsMode)1);
+				qge.AsCellLayoutList().Release(A_0, (UIElementsMode)1);
 				return;
 			}
 		}
@@ -515,10 +515,10 @@ internal partial class HeaderLayout : UIElement.Appearance
 		{
 			if (A_0.IsCompact())
 			{
-				qge.줺().Clear();
+				qge.AsShapeList().Clear();
 				return;
 			}
-			qge.짯().Recycle(A_0, (UIElementsMode)3);
+			qge.AsCellLayoutList().Recycle(A_0, (UIElementsMode)3);
 		}
 	}
 
@@ -526,9 +526,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 	{
 		if (HasColumnHeaders())
 		{
-			嚺.IntervalList axis = ColumnAxis();
+			Interval.IntervalList axis = ColumnAxis();
 			int position = WindowInfo().ViewTop();
-			int count = axis.쓼();
+			int count = axis.GetCount();
 			qgd.Reset(count);
 			string fontName;
 			float fontSize;
@@ -536,10 +536,10 @@ internal partial class HeaderLayout : UIElement.Appearance
 			GetHeaderFont(A_0, out fontName, out fontSize, out color);
 			for (int i = 0; i < count; i++)
 			{
-				嚺 entry = axis.셳(i);
-				int index = entry.쀉();
-				int size = entry.뽔();
-				䪵 layout;
+				Interval entry = axis.GetAt(i);
+				int index = entry.GetIndex();
+				int size = entry.GetSize();
+				CellTextLayout layout;
 				if (A_0.IsCompact())
 				{
 					layout = qgg;
@@ -547,11 +547,11 @@ internal partial class HeaderLayout : UIElement.Appearance
 				}
 				else
 				{
-					layout = qgd.짯().Acquire();
+					layout = qgd.AsCellLayoutList().Acquire();
 				}
-				layout.뽔(샃.짯);
+				layout.SetKind(UIElementKind.RowHeader);
 				layout.SetBounds(qgj, position, qgk, size);
-				layout.뽔(index, -1);
+				layout.SetCell(index, -1);
 				layout.SetText(GetHeaderText(index));
 				layout.SetFontName(fontName);
 				layout.SetFontSize((double)fontSize);
@@ -567,7 +567,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			}
 			if (!A_0.IsCompact())
 			{
-				qgd.짯().Release(A_0, (UIElementsMode)1);
+				qgd.AsCellLayoutList().Release(A_0, (UIElementsMode)1);
 				return;
 			}
 		}
@@ -575,28 +575,28 @@ internal partial class HeaderLayout : UIElement.Appearance
 		{
 			if (A_0.IsCompact())
 			{
-				qgd.줺().Clear();
+				qgd.AsShapeList().Clear();
 				return;
 			}
-			qgd.짯().Recycle(A_0, (UIElementsMode)3);
+			qgd.AsCellLayoutList().Recycle(A_0, (UIElementsMode)3);
 		}
 	}
 
-	private void AddStaticShape(RenderContext A_0, HeaderCollection A_1, 䪵 A_2)
+	private void AddStaticShape(RenderContext A_0, HeaderCollection A_1, CellTextLayout A_2)
 	{
-		LayoutShape.LayoutShapeList shapes = A_1.줺();
+		LayoutShape.LayoutShapeList shapes = A_1.AsShapeList();
 		LayoutShape shape = new LayoutShape();
 		// The writer is pointed at this list before the layout is serialized into the shape.
-		qgh.SetPrimaryCollector((快)shapes);
-		shape.SetOffset(A_2.쟐(), A_2.픿());
-		shape.SetRect(((LayoutElement)A_2).윛());
+		qgh.SetPrimaryCollector((IGlyphStore)shapes);
+		shape.SetOffset(A_2.GetCellRow(), A_2.GetCellColumn());
+		shape.SetRect(((LayoutElement)A_2).GetPixelBox());
 		A_2.CollectText(A_0, qgh, shape);
-		shapes.식(shape);
+		shapes.Add(shape);
 	}
 
 	private void GetHeaderFont(RenderContext A_0, out string A_1, out float A_2, out SpreadsheetGear.Color A_3)
 	{
-		SpreadsheetGear.IWorkbook workbook = qgc.줺().bmj().Workbook;
+		SpreadsheetGear.IWorkbook workbook = qgc.GetWindow().bmj().Workbook;
 		A_1 = ChartUtil.GetDefaultFontName(workbook);
 		A_2 = ChartUtil.GetDefaultFontSize(workbook);
 		A_3 = ChartUtil.DefaultFontColor;
@@ -609,13 +609,13 @@ internal partial class HeaderLayout : UIElement.Appearance
 		if (A_0.IsMonochrome() && A_0.GetDevice().IsCompact)
 		{
 			// The mode depends on both context checks; all other cases use the default mode.
-			qgi = 샃.팠;
+			qgi = UIElementKind.팠;
 			return;
 		}
-		qgi = 샃.퉫;
+		qgi = UIElementKind.퉫;
 	}
 
-	private 嚺.IntervalList RowAxis()
+	private Interval.IntervalList RowAxis()
 	{
 		return WindowInfo().RowIntervals();
 	}
@@ -623,17 +623,17 @@ internal partial class HeaderLayout : UIElement.Appearance
 	/// <summary>
 	/// V6 놮.rbw(row) / V0 sg_칷.비(row): some area of the list meets the row.
 	/// </summary>
-	private static bool RowInAreas(坯 areas, int row)
+	private static bool RowInAreas(AreaList areas, int row)
 	{
-		return areas.뽔(row, 0, row, 16383);
+		return areas.Intersects(row, 0, row, 16383);
 	}
 
 	/// <summary>
 	/// V6 놮.rbz(column) / V0 sg_칷.빏(column): some area of the list meets the column.
 	/// </summary>
-	private static bool ColumnInAreas(坯 areas, int column)
+	private static bool ColumnInAreas(AreaList areas, int column)
 	{
-		return areas.뽔(0, column, 1048575, column);
+		return areas.Intersects(0, column, 1048575, column);
 	}
 
 	private SelectionState SheetSelection()
@@ -645,18 +645,18 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal Worksheet Worksheet()
 	{
-		return qgc.쓼();
+		return qgc.GetWorksheet();
 	}
 
-	private 嚺.IntervalList ColumnAxis()
+	private Interval.IntervalList ColumnAxis()
 	{
 		return WindowInfo().ColumnIntervals();
 	}
 
 	internal SheetViewLayout WindowInfo()
 	{
-		// V6 owner.qye() = V0 owner.뺧() = V1 啐.종(): the view's layout (V6 냼 = V1 SheetViewLayout).
-		return qgc.종();
+		// V6 owner.qye() = V0 owner.뺧() = V1 GridView.GetLayout(): the view's layout (V6 냼 = V1 SheetViewLayout).
+		return qgc.GetLayout();
 	}
 
 	private string GetHeaderText(int A_0)

@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
     internal sealed partial class PageSetup2 : SpreadsheetGear.IPageSetup, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
         public string PrintTitleRows {
             get {
@@ -341,7 +341,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             this.WriteSections(ref buffer, HeaderTexts);
         }
         internal void WriteSections(ref EscapedNameBuffer buffer, string[] sections) {
-            buffer.윛(0);
+            buffer.Resize(0);
             for (int i = 0; i < sections.Length; i++) {
                 AppendSection(ref buffer, sections[i], SectionCodes[i][0]);
             }
@@ -554,7 +554,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             TextCursor cursor = new TextCursor(this.worksheet.cjn(), buffer);
             int current = 1;
             int start = 0;
-            霌 host = this.worksheet.cjn();
+            WorkbookCulture host = this.worksheet.cjn();
             while (!cursor.AtEnd) {
                 // A section code is recognised only when the check on the cursor passes. A lone
                 // trailing '&' is copied as ordinary text.
@@ -641,7 +641,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             }
         }
         private void MarkChanged() {
-            this.worksheet.뽔(迺.Page);
+            this.worksheet.OnSheetChanged(SheetChangeKind.Page);
         }
         /// <summary>
         /// A null value is stored as an empty string. A change is raised only when the text
@@ -665,8 +665,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             }
             return new ShapeFactory.ShapeImpl.PictureGraphic(this.worksheet, shape, position);
         }
-        ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType {
-            get { return ShapeFactory.종.쀉; }
+        ShapeFactory.ShapeClientKind ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType {
+            get { return ShapeFactory.ShapeClientKind.쀉; }
         }
         WorkbookFormat ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Format {
             get { return WorkbookFormat.OpenXml; }
@@ -683,7 +683,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(bool value) {
         }
         ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.GetFactory(bool create) {
-            return this.worksheet.ckd.뽔(WorkbookFormat.OpenXml, create);
+            return this.worksheet.ckd.GetShapeFactory(WorkbookFormat.OpenXml, create);
         }
         void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, bool value, ObjRecord.ValueSourceKind source) {
         }
@@ -693,11 +693,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(double value) {
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal 沥 GetChartHost() {
+        internal ChartImpl GetChartHost() {
             return this.graphicsOwner;
         }
         [System.Runtime.CompilerServices.SpecialName]
-        internal void SetChartHost(沥 chart) {
+        internal void SetChartHost(ChartImpl chart) {
             this.graphicsOwner = chart;
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -948,12 +948,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         SpreadsheetGear.IHyperlink SpreadsheetGear.IHyperlinks.this[int index] {
             get {
                 this.CheckAccess();
-                羷.ConditionalRules rules = worksheet.cellRules;
+                Hyperlink.ConditionalRules rules = worksheet.cellRules;
                 // The index counts only hyperlinks that pass the area test against this range. If
                 // too few match, IndexOutOfRangeException is thrown.
-                for (int count = ((羷.RuleList<羷>)rules).쀉(), i = 0; i < count; i++) {
-                    羷 hyperlink = rules.뽔(i);
-                    if (hyperlink.식().Intersects(area)) {
+                for (int count = ((Hyperlink.RuleList<Hyperlink>)rules).GetCount(), i = 0; i < count; i++) {
+                    Hyperlink hyperlink = rules.GetItem(i);
+                    if (hyperlink.GetArea().Intersects(area)) {
                         if (index == 0) {
                             return hyperlink;
                         }
@@ -966,29 +966,29 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         int SpreadsheetGear.IHyperlinks.Count {
             get {
                 Worksheet.CellRange.ParallelSortWorker worker = new Worksheet.CellRange.ParallelSortWorker();
-                worker.쀉 = this;
+                worker.Range = this;
                 this.CheckAccess();
-                worker.count = ((羷.RuleList<羷>)worksheet.cellRules).쀉();
-                worker.삾 = 0;
+                worker.count = ((Hyperlink.RuleList<Hyperlink>)worksheet.cellRules).GetCount();
+                worker.Total = 0;
                 // Counting runs in parallel only for 4096 or more hyperlinks, split into blocks of
                 // 1024. For example, 5000 hyperlinks make 5 blocks.
                 if (worker.count >= 4096 && RuntimeConfig.ParallelEnabled) {
                     int blocks = worker.count + 1024 - 1 >> 10;
-                    System.Threading.Tasks.Parallel.For<int>(0, blocks, Worksheet.CellRange.ZeroProvider.쀉 ?? (Worksheet.CellRange.ZeroProvider.쀉 = new System.Func<int>(Worksheet.CellRange.ZeroProvider.Instance.뽔)), new System.Func<int, System.Threading.Tasks.ParallelLoopState, int, int>(worker.뽔), new System.Action<int>(worker.뽔));
-                    return worker.삾;
+                    System.Threading.Tasks.Parallel.For<int>(0, blocks, Worksheet.CellRange.ZeroProvider.CachedDelegate ?? (Worksheet.CellRange.ZeroProvider.CachedDelegate = new System.Func<int>(Worksheet.CellRange.ZeroProvider.Instance.GetZero)), new System.Func<int, System.Threading.Tasks.ParallelLoopState, int, int>(worker.CountBlock), new System.Action<int>(worker.AddSubtotal));
+                    return worker.Total;
                 }
-                return worksheet.cellRules.뽔(ref area, 0, worker.count);
+                return worksheet.cellRules.CountInArea(ref area, 0, worker.count);
             }
         }
         void SpreadsheetGear.IHyperlinks.Delete() {
             this.CheckAccess();
-            羷.ConditionalRules rules = worksheet.cellRules;
-            int index = ((羷.RuleList<羷>)rules).쀉();
+            Hyperlink.ConditionalRules rules = worksheet.cellRules;
+            int index = ((Hyperlink.RuleList<Hyperlink>)rules).GetCount();
             // The loop walks backwards, so deleting an entry does not shift the entries not yet
             // visited.
             while (index != 0) {
-                羷 hyperlink = rules.뽔(index = index - 1);
-                if (hyperlink.식().Intersects(area)) {
+                Hyperlink hyperlink = rules.GetItem(index = index - 1);
+                if (hyperlink.GetArea().Intersects(area)) {
                     hyperlink.Delete();
                 }
             }
@@ -1007,7 +1007,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             return false;
         }
         public override int GetHashCode() {
-            return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(繍.뽔(((糣<Worksheet>)worksheet).GetBaseHashCode(), (int)this.Kind), area.MinColumn), area.MaxColumn), area.MinRow), area.MaxRow);
+            return HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(HashHelper.Combine(((IBaseEquatable<Worksheet>)worksheet).GetBaseHashCode(), (int)this.Kind), area.MinColumn), area.MaxColumn), area.MinRow), area.MaxRow);
         }
         public override string ToString() {
             if (worksheet.ckb != null) {
@@ -1019,15 +1019,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         /// Counts the hyperlinks that meet the range, block by block of 1024, for the parallel count.
         /// </summary>
         internal sealed class ParallelSortWorker {
-            internal Worksheet.CellRange 쀉;
+            internal Worksheet.CellRange Range;
             internal int count;
-            internal int 삾;
-            internal int 뽔(int block, System.Threading.Tasks.ParallelLoopState state, int subtotal) {
+            internal int Total;
+            internal int CountBlock(int block, System.Threading.Tasks.ParallelLoopState state, int subtotal) {
                 int start = block << 10;
-                return subtotal + 쀉.worksheet.cellRules.뽔(ref 쀉.area, start, System.Math.Min(start + 1024, count));
+                return subtotal + Range.worksheet.cellRules.CountInArea(ref Range.area, start, System.Math.Min(start + 1024, count));
             }
-            internal void 뽔(int subtotal) {
-                System.Threading.Interlocked.Add(ref 삾, subtotal);
+            internal void AddSubtotal(int subtotal) {
+                System.Threading.Interlocked.Add(ref Total, subtotal);
             }
         }
         /// <summary>
@@ -1035,8 +1035,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         /// </summary>
         internal sealed class ZeroProvider {
             internal static readonly ZeroProvider Instance = new ZeroProvider();
-            internal static System.Func<int> 쀉;
-            internal int 뽔() {
+            internal static System.Func<int> CachedDelegate;
+            internal int GetZero() {
                 return 0;
             }
         }

@@ -6,17 +6,17 @@ using SpreadsheetGear;
 /// Collects changed cell areas until Resolve turns them into ranges and BuildRects into pixel
 /// rectangles. While suspended, added areas are ignored.
 /// </summary>
-internal class 咛
+internal class InvalidationTracker
 {
 	private AreaGrid pendingCells;
 
 	private AreaGrid pendingSecondary;
 
-	private 坯 invalidRanges;
+	private AreaList invalidRanges;
 
-	private 坯 secondaryRanges;
+	private AreaList secondaryRanges;
 
-	private List<헹> invalidRects;
+	private List<IntRect> invalidRects;
 
 	private PendingKind kind;
 
@@ -105,32 +105,32 @@ internal class 咛
 	}
 
 	[SpecialName]
-	internal 坯 InvalidRanges()
+	internal AreaList InvalidRanges()
 	{
 		return invalidRanges;
 	}
 
 	[SpecialName]
-	internal 坯 SecondaryRanges()
+	internal AreaList SecondaryRanges()
 	{
 		return secondaryRanges;
 	}
 
 	[SpecialName]
-	internal List<헹> InvalidRects()
+	internal List<IntRect> InvalidRects()
 	{
 		return invalidRects;
 	}
 
-	internal 咛()
+	internal InvalidationTracker()
 	{
 		// Capacity covers the full grid, 16384 columns by 1048576 rows; note the pending sets take
 		// column before row.
 		pendingCells = new AreaGrid(16383, 1048575);
 		pendingSecondary = new AreaGrid(16383, 1048575);
-		invalidRanges = new 坯(1);
-		secondaryRanges = new 坯(1);
-		invalidRects = new List<헹>(1);
+		invalidRanges = new AreaList(1);
+		secondaryRanges = new AreaList(1);
+		invalidRects = new List<IntRect>(1);
 		kind = PendingKind.None;
 		flags = RedrawFlags.None;
 	}
@@ -145,7 +145,7 @@ internal class 咛
 		if (!IsSuspended())
 		{
 			// Arguments are passed column first, the reverse of this method's parameters.
-			pendingCells.식(column1, row1, column2, row2);
+			pendingCells.AddArea(column1, row1, column2, row2);
 			kind = PendingKind.Partial;
 		}
 	}
@@ -154,14 +154,14 @@ internal class 咛
 	{
 		if (!IsSuspended())
 		{
-			pendingSecondary.식(column1, row1, column2, row2);
+			pendingSecondary.AddArea(column1, row1, column2, row2);
 			hasPendingSecondary = true;
 		}
 	}
 
-	internal void Resolve(另 context)
+	internal void Resolve(RenderPass context)
 	{
-		Resolve(context, context.윛());
+		Resolve(context, context.GetWorksheet());
 	}
 
 	internal void Resolve(IWorksheet worksheet)
@@ -169,7 +169,7 @@ internal class 咛
 		Resolve(null, worksheet);
 	}
 
-	private void Resolve(另 context, IWorksheet worksheet)
+	private void Resolve(RenderPass context, IWorksheet worksheet)
 	{
 		if (!HasPending())
 		{
@@ -180,11 +180,11 @@ internal class 咛
 			// Mapping is skipped when a context exists but its rows have no content; without a
 			// context the worksheet always maps.
 			bool map = context == null || context.RowsHaveContent();
-			invalidRanges.숨(1);
+			invalidRanges.Clear(1);
 			AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(pendingCells);
-			while (cursor.삾())
+			while (cursor.MoveNext())
 			{
-				cursor.뽔(out var range);
+				cursor.GetCurrent(out var range);
 				if (map)
 				{
 					if (context == null)
@@ -196,14 +196,14 @@ internal class 咛
 						context.MapRange(ref range);
 					}
 				}
-				invalidRanges.쀉(range);
+				invalidRanges.Add(range);
 			}
 		}
 		else
 		{
 			// Any pending state that is not partial resolves to the whole sheet.
-			invalidRanges.숨(1);
-			invalidRanges.쀉(0, 0, 1048575, 16383);
+			invalidRanges.Clear(1);
+			invalidRanges.Add(0, 0, 1048575, 16383);
 		}
 		// Pending work is consumed, so a second Resolve without new areas keeps the previous
 		// ranges.
@@ -216,12 +216,12 @@ internal class 咛
 		{
 			return;
 		}
-		secondaryRanges.숨(1);
+		secondaryRanges.Clear(1);
 		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(pendingSecondary);
-		while (cursor.삾())
+		while (cursor.MoveNext())
 		{
-			cursor.뽔(out var range);
-			secondaryRanges.쀉(range);
+			cursor.GetCurrent(out var range);
+			secondaryRanges.Add(range);
 		}
 		hasPendingSecondary = false;
 	}
@@ -231,22 +231,22 @@ internal class 咛
 		if (!IsAllInvalid())
 		{
 			invalidRects.Clear();
-			int count = invalidRanges.쀉();
+			int count = invalidRanges.GetCount();
 			for (int i = 0; i < count; i++)
 			{
-				GridRect range = invalidRanges.셳(i);
-				헹 rect = layout.GetBounds(range, false, SheetViewLayout.Axis.View);
+				GridRect range = invalidRanges.GetItem(i);
+				IntRect rect = layout.GetBounds(range, false, SheetViewLayout.Axis.View);
 				// Ranges that map to an empty rectangle are dropped.
-				if (!rect.뽔())
+				if (!rect.IsEmpty())
 				{
 					// Each rectangle is widened by one unit to the right and bottom so its edge
 					// pixels are included.
-					헹 view = layout.VisibleBounds();
-					rect = 헹.뽔(System.Math.Max(rect.쓼(), view.쓼()), System.Math.Max(rect.쑇(), view.쑇()), System.Math.Min(rect.셳(), view.셳()), System.Math.Min(rect.쀉(), view.쀉()));
-					int edge = rect.쎒();
-					rect.셳(edge + 1);
-					edge = rect.식();
-					rect.삾(edge + 1);
+					IntRect view = layout.VisibleBounds();
+					rect = IntRect.FromLTRB(System.Math.Max(rect.GetX(), view.GetX()), System.Math.Max(rect.GetY(), view.GetY()), System.Math.Min(rect.GetRight(), view.GetRight()), System.Math.Min(rect.GetBottom(), view.GetBottom()));
+					int edge = rect.GetWidth();
+					rect.SetWidth(edge + 1);
+					edge = rect.GetHeight();
+					rect.SetHeight(edge + 1);
 					invalidRects.Add(rect);
 				}
 			}
@@ -255,7 +255,7 @@ internal class 咛
 		{
 			invalidRects.Clear();
 			// Everything invalid is represented by a single unbounded rectangle.
-			invalidRects.Add(new 헹(0, 0, int.MaxValue, int.MaxValue));
+			invalidRects.Add(new IntRect(0, 0, int.MaxValue, int.MaxValue));
 		}
 	}
 
@@ -263,15 +263,15 @@ internal class 咛
 	{
 		kind = PendingKind.None;
 		flags = RedrawFlags.None;
-		pendingCells.쀉();
-		invalidRanges.숨(1);
+		pendingCells.Clear();
+		invalidRanges.Clear(1);
 		invalidRects.Clear();
 	}
 
 	internal void ClearSecondary()
 	{
-		pendingSecondary.쀉();
-		secondaryRanges.숨(1);
+		pendingSecondary.Clear();
+		secondaryRanges.Clear(1);
 		hasPendingSecondary = false;
 	}
 
@@ -303,7 +303,7 @@ internal class 咛
 	{
 		if (!IsSuspended())
 		{
-			pendingCells.식(column1, row1, column2, row2);
+			pendingCells.AddArea(column1, row1, column2, row2);
 			kind = PendingKind.Partial;
 		}
 	}

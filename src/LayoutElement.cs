@@ -52,9 +52,9 @@ internal class LayoutElement : UIElement
 	/// The element kind. No caller tests it for a plain layout element and no build's copy shows the
 	/// value: 0, a kind no other element returns (guess).
 	/// </summary>
-	internal override 샃 숨()
+	internal override UIElementKind GetElementKind()
 	{
-		return (샃)0;
+		return (UIElementKind)0;
 	}
 
 	internal int GetRowCount()
@@ -141,16 +141,16 @@ internal class LayoutElement : UIElement
 	/// The V1 pixel box over the same bounds: X is the column, Y the row, width the column count and
 	/// height the row count.
 	/// </summary>
-	internal int 쀉() => bounds.GetColumn();
+	internal int GetX() => bounds.GetColumn();
 
-	internal void 쀉(int value)
+	internal void SetX(int value)
 	{
 		bounds.SetColumn(value);
 	}
 
-	internal int 뽔() => bounds.GetRow();
+	internal int GetY() => bounds.GetRow();
 
-	internal void 뽔(int value)
+	internal void SetY(int value)
 	{
 		bounds.SetRow(value);
 	}
@@ -158,28 +158,28 @@ internal class LayoutElement : UIElement
 	/// <summary>
 	/// Width.
 	/// </summary>
-	internal int 삾() => bounds.GetColumnCount();
+	internal int GetWidth() => bounds.GetColumnCount();
 
 	/// <summary>
 	/// Height.
 	/// </summary>
-	internal int 짯() => bounds.GetRowCount();
+	internal int GetHeight() => bounds.GetRowCount();
 
 	/// <summary>
 	/// Right: X plus width.
 	/// </summary>
-	internal int 식() => bounds.GetColumn() + bounds.GetColumnCount();
+	internal int GetRight() => bounds.GetColumn() + bounds.GetColumnCount();
 
 	/// <summary>
 	/// Bottom: Y plus height.
 	/// </summary>
-	internal int 쪤() => bounds.GetRow() + bounds.GetRowCount();
+	internal int GetBottom() => bounds.GetRow() + bounds.GetRowCount();
 
-	internal 헹 윛() => new 헹(bounds.GetColumn(), bounds.GetRow(), bounds.GetColumnCount(), bounds.GetRowCount());
+	internal IntRect GetPixelBox() => new IntRect(bounds.GetColumn(), bounds.GetRow(), bounds.GetColumnCount(), bounds.GetRowCount());
 
-	internal void 뽔(헹 value)
+	internal void SetPixelBox(IntRect value)
 	{
-		SetBounds(value.쑇(), value.쓼(), value.식(), value.쎒());
+		SetBounds(value.GetY(), value.GetX(), value.GetHeight(), value.GetWidth());
 	}
 
 	internal class GridCellList : UIElement.UIList<LayoutElement>
@@ -194,11 +194,11 @@ internal class LayoutElement : UIElement
 		/// WPFGridlinesDrawingBrush): the element is taken from the list, placed, then painted with the
 		/// fill and no pen.
 		/// </summary>
-		internal void AddCell(RenderContext context, 더 fill, int x, int y, int width, int height)
+		internal void AddCell(RenderContext context, RenderBrush fill, int x, int y, int width, int height)
 		{
 			LayoutElement element = Acquire();
 			// Bounds are set before painting, so it runs on an already placed box (row = y, column = x,
-			// as 뽔(헹) sets them).
+			// as 뽔(IntRect) sets them).
 			element.SetBounds(y, x, height, width);
 			element.Paint(context, fill, null);
 		}

@@ -28,14 +28,14 @@ internal struct MarkerRenderStateS
 
 	internal int CenterY => _centerY;
 
-	internal 헹 Rect
+	internal IntRect Rect
 	{
 		get
 		{
 			// Integer halving truncates, so for odd sizes the rect begins half a pixel left and up
 			// of the true center: size 7 gives halfSize 3 and a left edge of CenterX - 3.
 			int halfSize = _markerSize / 2;
-			return new 헹(CenterX - halfSize, CenterY - halfSize, _markerSize, _markerSize);
+			return new IntRect(CenterX - halfSize, CenterY - halfSize, _markerSize, _markerSize);
 		}
 	}
 
@@ -61,11 +61,11 @@ internal struct MarkerRenderStateS
 	/// </summary>
 	internal bool HasFillOrLine => HasSize && IsFilled;
 
-	internal 팥 BitmapPoint => new 팥(CenterX, CenterY);
+	internal PixelPoint BitmapPoint => new PixelPoint(CenterX, CenterY);
 
 	internal int BitmapIndex => _bitmapIndex;
 
-	internal void Draw(RenderContext g, 더 brush, 퉰 pen)
+	internal void Draw(RenderContext g, RenderBrush brush, RenderPen pen)
 	{
 		// Shared half extent; for an even size, e.g. 8, the diamond and cross shapes span CenterX
 		// - 4 to CenterX + 4, which is one pixel wider than the square.
@@ -88,12 +88,12 @@ internal struct MarkerRenderStateS
 				int top = CenterY - halfSize;
 				int right = CenterX + halfSize;
 				int bottom = CenterY + halfSize;
-				팥[] points = new 팥[4]
+				PixelPoint[] points = new PixelPoint[4]
 				{
-					new 팥(left, CenterY),
-					new 팥(CenterX, top),
-					new 팥(right, CenterY),
-					new 팥(CenterX, bottom)
+					new PixelPoint(left, CenterY),
+					new PixelPoint(CenterX, top),
+					new PixelPoint(right, CenterY),
+					new PixelPoint(CenterX, bottom)
 				};
 				g.FillAndDrawPolygon(brush, pen, points, 0, points.Length);
 				return;
@@ -106,11 +106,11 @@ internal struct MarkerRenderStateS
 				int top = CenterY - halfSize;
 				int right = CenterX + halfSize;
 				int bottom = CenterY + halfSize;
-				팥[] points = new 팥[3]
+				PixelPoint[] points = new PixelPoint[3]
 				{
-					new 팥(left, bottom),
-					new 팥(CenterX, top),
-					new 팥(right, bottom)
+					new PixelPoint(left, bottom),
+					new PixelPoint(CenterX, top),
+					new PixelPoint(right, bottom)
 				};
 				g.FillAndDrawPolygon(brush, pen, points, 0, points.Length);
 				return;
@@ -127,8 +127,8 @@ internal struct MarkerRenderStateS
 				// two pixels on each side behind them.
 				if (brush != null)
 				{
-					헹 bounds = 헹.뽔(left, top, right, bottom);
-					bounds.쀉(2, 2);
+					IntRect bounds = IntRect.FromLTRB(left, top, right, bottom);
+					bounds.Inflate(2, 2);
 					g.FillArea(brush, bounds);
 				}
 				if (pen != null)
@@ -204,7 +204,7 @@ internal struct MarkerRenderStateS
 	{
 		private readonly Element.CategoryRenderer _owner;
 
-		private readonly 咖<MarkerRenderStateS> _pointsList;
+		private readonly FastList<MarkerRenderStateS> _pointsList;
 
 		private MarkerCollectionFlags _flags;
 
@@ -224,20 +224,20 @@ internal struct MarkerRenderStateS
 		internal DataPointMarkerCollection(Element.CategoryRenderer owner)
 		{
 			_owner = owner;
-			_pointsList = new 咖<MarkerRenderStateS>();
+			_pointsList = new FastList<MarkerRenderStateS>();
 		}
 
 		internal MarkerRenderStateS this[int index]
 		{
 			get
 			{
-				return _pointsList.셳(index);
+				return _pointsList.GetItem(index);
 			}
 		}
 
 		internal int Count
 		{
-			get { return _pointsList.쓼(); }
+			get { return _pointsList.GetCount(); }
 		}
 
 		internal bool HasFill => (_flags & MarkerCollectionFlags.HasFill) != 0;
@@ -268,19 +268,19 @@ internal struct MarkerRenderStateS
 				_flags |= MarkerCollectionFlags.HasConnectedPoints;
 			if (marker.HasFillOrLine)
 				_flags |= MarkerCollectionFlags.HasFillOrLine;
-			_pointsList.식(marker);
+			_pointsList.Add(marker);
 		}
 
 		internal void Clear()
 		{
-			_pointsList.식();
+			_pointsList.RemoveAll();
 		}
 
 		/// <summary>
 		/// Draws every visible marker with a single chart format and a pen supplied by the caller,
 		/// without looking up per-point formats.
 		/// </summary>
-		internal void Draw(ChartRenderState state, IChartFormat chartFormat, 퉰 pen)
+		internal void Draw(ChartRenderState state, IChartFormat chartFormat, RenderPen pen)
 		{
 			if (HasFillOrLine)
 			{
@@ -289,10 +289,10 @@ internal struct MarkerRenderStateS
 				IFillFormat fillFormat = chartFormat.Fill;
 				for (int i = 0; i < count; i++)
 				{
-					MarkerRenderStateS p = _pointsList.셳(i);
+					MarkerRenderStateS p = _pointsList.GetItem(i);
 					if (p.HasFillOrLine)
 					{
-						더 fill = state.CreateBrush(fillFormat, p.Rect, false, false, false, true);
+						RenderBrush fill = state.CreateBrush(fillFormat, p.Rect, false, false, false, true);
 						p.Draw(g, fill, pen);
 					}
 				}
@@ -306,36 +306,36 @@ internal struct MarkerRenderStateS
 		/// </summary>
 		internal void Draw(ChartRenderState state)
 		{
-			bool isPrimaryPass = state.Pass == 㤈.셳;
+			bool isPrimaryPass = state.Pass == SeriesDrawLayer.Series;
 			RenderContext g = state.Renderer;
 			int count = Count;
 			ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _owner.Series.GetPoints();
 			DataSeriesFormat seriesNode = points.GetData().GetStyle();
 			IChartFormat seriesFormat = seriesNode.GetFormat();
 			ILineFormat seriesLine = seriesFormat.Line;
-			퉰 seriesPen = state.CreatePen(seriesLine, 1584f, 꼛.뽔, 꿐.삾);
+			RenderPen seriesPen = state.CreatePen(seriesLine, 1584f, PenLineCap.Flat, LineJoinStyle.Round);
 
 			// At least two points are needed to form a segment.
 			if (HasConnectedPoints & isPrimaryPass && count > 1)
 			{
-				咖<팥> runPoints = state.GetPointList(0, count);
+				FastList<PixelPoint> runPoints = state.GetPointList(0, count);
 				BorderRun.BorderRunBuilder builder = state.GetBorderRunBuilder();
 				// A half-pixel offset is applied to the lines only when the collection has the
 				// HasLine flag.
 				float offset = HasLine ? 0.5f : 0f;
 				for (int j = 0; j < count; j++)
 				{
-					MarkerRenderStateS ptRenderState = _pointsList.셳(j);
+					MarkerRenderStateS ptRenderState = _pointsList.GetItem(j);
 					if (ptRenderState.HasLine)
 					{
-						퉰 linePen;
+						RenderPen linePen;
 						// A per-point format, if one exists, overrides the series pen for the
 						// segment that arrives at this point.
 						IChartFormat pointFormat = points.GetVariedFormat(ptRenderState.BitmapIndex, false, true, false);
 						if (pointFormat != null)
 						{
 							ILineFormat pointLine = pointFormat.Line;
-							linePen = state.CreatePen(pointLine, 1584f, 꼛.뽔, 꿐.삾);
+							linePen = state.CreatePen(pointLine, 1584f, PenLineCap.Flat, LineJoinStyle.Round);
 						}
 						else
 						{
@@ -348,9 +348,9 @@ internal struct MarkerRenderStateS
 						// A point without HasLine breaks the chain: the current run is flushed and
 						// a new one begins at this point.
 						builder.Flush(runPoints);
-						runPoints.식();
+						runPoints.RemoveAll();
 					}
-					runPoints.식(ptRenderState.BitmapPoint);
+					runPoints.Add(ptRenderState.BitmapPoint);
 				}
 				// Flushes the final run; the builder then draws all runs, clipped to the plot
 				// bounds.
@@ -368,7 +368,7 @@ internal struct MarkerRenderStateS
 					IFillFormat seriesFill = seriesFormat.Fill;
 					for (int j = 0; j < count; j++)
 					{
-						MarkerRenderStateS ptRenderState = _pointsList.셳(j);
+						MarkerRenderStateS ptRenderState = _pointsList.GetItem(j);
 						if (ptRenderState.HasFillOrLine)
 						{
 							IFillFormat fillFormat;
@@ -384,8 +384,8 @@ internal struct MarkerRenderStateS
 								fillFormat = seriesFill;
 								lineFormat = seriesLine;
 							}
-							더 fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
-							퉰 pen = state.CreatePen(lineFormat);
+							RenderBrush fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
+							RenderPen pen = state.CreatePen(lineFormat);
 							ptRenderState.Draw(g, fill, pen);
 						} // end if()
 					} // end for()
@@ -405,7 +405,7 @@ internal struct MarkerRenderStateS
 				ILineFormat markerLine = ((IChartFormat)markerFormat).Line;
 				for (int j = 0; j < count; j++)
 				{
-					MarkerRenderStateS ptRenderState = _pointsList.셳(j);
+					MarkerRenderStateS ptRenderState = _pointsList.GetItem(j);
 					if (ptRenderState.HasFillOrLine)
 					{
 						IFillFormat fillFormat;
@@ -422,8 +422,8 @@ internal struct MarkerRenderStateS
 							fillFormat = markerFill;
 							lineFormat = markerLine;
 						}
-						더 fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
-						퉰 pen = state.CreatePen(lineFormat);
+						RenderBrush fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
+						RenderPen pen = state.CreatePen(lineFormat);
 						ptRenderState.Draw(g, fill, pen);
 					}
 				}
@@ -442,7 +442,7 @@ internal struct MarkerRenderStateS
 			bool hasLine)
 		{
 			Clear();
-			_pointsList.쀉(capacity);
+			_pointsList.EnsureCapacity(capacity);
 			_flags = MarkerCollectionFlags.None;
 			if (hasFill)
 				_flags |= MarkerCollectionFlags.HasFill;

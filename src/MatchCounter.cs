@@ -1,7 +1,7 @@
 /// <summary>
 /// Counts cells in a range that equal the value read from one reference cell.
 /// </summary>
-internal class MatchCounter : 壔.匬, 捯
+internal class MatchCounter : FormulaCore.CalcValue, INonNumericValueVisitor
 {
 	private int matchCount;
 
@@ -24,33 +24,33 @@ internal class MatchCounter : 壔.匬, 捯
 		this.targetValue = int.MinValue;
 		// The reference cell writes its value into this object; the branch below then takes the
 		// target from whichever form was written.
-		sheet.뽔(rowIndex, columnIndex, this, false);
+		sheet.TryCopyAt(rowIndex, columnIndex, this, false);
 		bool flag = this.IsBool();
 		if (flag)
 		{
-			this.targetValue = CellColumn.EncodeBoolean(this.줺());
+			this.targetValue = CellColumn.EncodeBoolean(this.GetBool());
 		}
 		else
 		{
 			bool flag2 = this.IsError();
 			if (flag2)
 			{
-				this.targetValue = CellColumn.EncodeError(this.큌());
+				this.targetValue = CellColumn.EncodeError(this.GetErrorCode());
 			}
 		}
 	}
 
-	public bool 綘()
+	public bool WantsCodes()
 	{
 		return this.targetValue >= 0;
 	}
 
-	public bool 繍()
+	public bool WantsTexts()
 	{
-		return this.짯();
+		return this.IsTextValue();
 	}
 
-	public void 缂(int value)
+	public void VisitCode(int value)
 	{
 		bool flag = this.targetValue == value;
 		if (flag)
@@ -59,12 +59,12 @@ internal class MatchCounter : 壔.匬, 捯
 		}
 	}
 
-	public void 羷(ref CellColumn.ItemRef itemRef)
+	public void VisitSharedText(ref CellColumn.ItemRef itemRef)
 	{
-		bool flag = this.짯();
+		bool flag = this.IsTextValue();
 		if (flag)
 		{
-			bool flag2 = itemRef.뽔(ref this.dnp);
+			bool flag2 = itemRef.EqualsText(ref this.dnp);
 			if (flag2)
 			{
 				this.matchCount++;
@@ -72,12 +72,12 @@ internal class MatchCounter : 壔.匬, 捯
 		}
 	}
 
-	public void 聬(ref EscapedNameBuffer buffer)
+	public void VisitFormulaText(ref EscapedNameBuffer buffer)
 	{
-		bool flag = this.짯();
+		bool flag = this.IsTextValue();
 		if (flag)
 		{
-			bool flag2 = buffer.뽔(ref this.dnp);
+			bool flag2 = buffer.TextEquals(ref this.dnp);
 			if (flag2)
 			{
 				this.matchCount++;

@@ -16,55 +16,55 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void Prepare(UIElement item, 더 brush, 퉰 pen)
+	internal override void Prepare(UIElement item, RenderBrush brush, RenderPen pen)
 	{
 	}
 
-	internal override void FillEllipse(더 brush, 헹 rect)
+	internal override void FillEllipse(RenderBrush brush, IntRect rect)
 	{
 	}
 
-	internal override void FillEllipse(더 brush, int x, int y, int width, int height)
+	internal override void FillEllipse(RenderBrush brush, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void FillAndDrawEllipse(더 brush, 퉰 pen, 헹 rect)
+	internal override void FillAndDrawEllipse(RenderBrush brush, RenderPen pen, IntRect rect)
 	{
 	}
 
-	internal override void FillAndDrawEllipse(더 brush, 퉰 pen, int x, int y, int width, int height)
+	internal override void FillAndDrawEllipse(RenderBrush brush, RenderPen pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawEllipse(퉰 pen, 헹 rect)
+	internal override void DrawEllipse(RenderPen pen, IntRect rect)
 	{
 	}
 
-	internal override void DrawEllipse(퉰 pen, int x, int y, int width, int height)
+	internal override void DrawEllipse(RenderPen pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override 더 CreatePathFill(IFillFormat fillFormat, ShapeCanvas path, bool forTextFill = false)
-	{
-		return null;
-	}
-
-	internal override 더 CreateOutlineFill(IFillFormat fillFormat, ShapeGeometry geometry, bool forTextFill = false)
+	internal override RenderBrush CreatePathFill(IFillFormat fillFormat, ShapeCanvas path, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override 더 CreatePolygonFill(IFillFormat fillFormat, 팥[] points, bool closed, bool forTextFill = false)
+	internal override RenderBrush CreateOutlineFill(IFillFormat fillFormat, ShapeGeometry geometry, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override 더 CreateRectangleFill(IFillFormat fillFormat, 헹 rect, bool isDiagonal, bool isFlip, bool isVertical, bool forTextFill = false)
+	internal override RenderBrush CreatePolygonFill(IFillFormat fillFormat, PixelPoint[] points, bool closed, bool forTextFill = false)
 	{
 		return null;
 	}
 
-	internal override 더 CreateGradientBrush(ShapeFill.GradientPathKind pathKind, 쟕[] stops, 유 origin, ShapeGeometry.Data options)
+	internal override RenderBrush CreateRectangleFill(IFillFormat fillFormat, IntRect rect, bool isDiagonal, bool isFlip, bool isVertical, bool forTextFill = false)
+	{
+		return null;
+	}
+
+	internal override RenderBrush CreateGradientBrush(ShapeFill.GradientPathKind pathKind, GradientBrushStop[] stops, GradientGeometry origin, ShapeGeometry.Data options)
 	{
 		return null;
 	}
@@ -82,12 +82,12 @@ class NullRenderContext : RenderContext
 	/// Skip tells callers not to render any item, which keeps them from using the null pens and
 	/// brushes below.
 	/// </summary>
-	internal override 룼 GetGraphicsState(UIElement item)
+	internal override RenderPassState GetGraphicsState(UIElement item)
 	{
-		return 룼.Skip;
+		return RenderPassState.Skip;
 	}
 
-	internal override 더 CreatePatternBrush(깦 span, Color color1, Color color2)
+	internal override RenderBrush CreatePatternBrush(PresetHatchPattern span, Color color1, Color color2)
 	{
 		return null;
 	}
@@ -97,32 +97,32 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override 퉰 CreatePen(Color color)
+	internal override RenderPen CreatePen(Color color)
 	{
 		return null;
 	}
 
-	internal override 퉰 CreatePen(Color color, double width)
+	internal override RenderPen CreatePen(Color color, double width)
 	{
 		return null;
 	}
 
-	internal override 퉰 CreateStyledPen(Color color, double width, 꼛 cap, 꿐 join, LineDashStyle dash)
+	internal override RenderPen CreateStyledPen(Color color, double width, PenLineCap cap, LineJoinStyle join, LineDashStyle dash)
 	{
 		return null;
 	}
 
-	internal override 퉰 CreateLinePen(ILineFormat lineFormat)
+	internal override RenderPen CreateLinePen(ILineFormat lineFormat)
 	{
 		return null;
 	}
 
-	internal override 퉰 CreateLinePen(ILineFormat lineFormat, double defaultWidth, 꼛 cap, 꿐 join)
+	internal override RenderPen CreateLinePen(ILineFormat lineFormat, double defaultWidth, PenLineCap cap, LineJoinStyle join)
 	{
 		return null;
 	}
 
-	internal override 더 CreateSolidBrush(Color color, bool forTextFill = false)
+	internal override RenderBrush CreateSolidBrush(Color color, bool forTextFill = false)
 	{
 		return null;
 	}
@@ -139,11 +139,11 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void ExcludeClip(헹 rect)
+	internal override void ExcludeClip(IntRect rect)
 	{
 	}
 
-	internal override void ClipToRects(List<헹> rects)
+	internal override void ClipToRects(List<IntRect> rects)
 	{
 	}
 
@@ -151,20 +151,20 @@ class NullRenderContext : RenderContext
 	/// Reporting every rectangle as invisible lets callers skip work before they reach a drawing
 	/// call.
 	/// </summary>
-	internal override bool IsVisible(헹 rect)
+	internal override bool IsVisible(IntRect rect)
 	{
 		return false;
 	}
 
-	internal override void DrawLine(퉰 pen, int x1, int y1, int x2, int y2)
+	internal override void DrawLine(RenderPen pen, int x1, int y1, int x2, int y2)
 	{
 	}
 
-	internal override void DrawLine(퉰 pen, IntBounds line)
+	internal override void DrawLine(RenderPen pen, IntBounds line)
 	{
 	}
 
-	internal override void DrawPointRange(퉰 pen, 팥[] points, int startIndex, int count)
+	internal override void DrawPointRange(RenderPen pen, PixelPoint[] points, int startIndex, int count)
 	{
 	}
 
@@ -172,51 +172,51 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillPath(더 brush, ShapeCanvas path)
+	internal override void FillPath(RenderBrush brush, ShapeCanvas path)
 	{
 	}
 
-	internal override void FillPathWithPen(더 brush, 퉰 pen, ShapeCanvas path)
+	internal override void FillPathWithPen(RenderBrush brush, RenderPen pen, ShapeCanvas path)
 	{
 	}
 
-	internal override void DrawPath(퉰 pen, ShapeCanvas path)
+	internal override void DrawPath(RenderPen pen, ShapeCanvas path)
 	{
 	}
 
-	internal override void FillPolygon(더 brush, 팥[] points, int startIndex, int count)
+	internal override void FillPolygon(RenderBrush brush, PixelPoint[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void FillAndDrawPolygon(더 brush, 퉰 pen, 팥[] points, int startIndex, int count)
+	internal override void FillAndDrawPolygon(RenderBrush brush, RenderPen pen, PixelPoint[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void DrawPolygon(퉰 pen, 팥[] points, int startIndex, int count)
+	internal override void DrawPolygon(RenderPen pen, PixelPoint[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void FillArea(더 brush, 헹 rect)
+	internal override void FillArea(RenderBrush brush, IntRect rect)
 	{
 	}
 
-	internal override void FillBox(더 brush, int x, int y, int width, int height)
+	internal override void FillBox(RenderBrush brush, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void FillShape(더 brush, 퉰 pen, 헹 rect)
+	internal override void FillShape(RenderBrush brush, RenderPen pen, IntRect rect)
 	{
 	}
 
-	internal override void FillShapeRect(더 brush, 퉰 pen, int x, int y, int width, int height)
+	internal override void FillShapeRect(RenderBrush brush, RenderPen pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawOutline(퉰 pen, 헹 rect)
+	internal override void DrawOutline(RenderPen pen, IntRect rect)
 	{
 	}
 
-	internal override void DrawBox(퉰 pen, int x, int y, int width, int height)
+	internal override void DrawBox(RenderPen pen, int x, int y, int width, int height)
 	{
 	}
 
@@ -244,7 +244,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void SetClip(헹 rect)
+	internal override void SetClip(IntRect rect)
 	{
 	}
 

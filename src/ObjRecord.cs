@@ -471,7 +471,7 @@ internal class ObjRecord
 	/// </summary>
 	internal void Refresh(bool listItems, bool value, bool forWrite = false)
 	{
-		CalcEngine recalc = ((戅)this.worksheet).뽔();
+		CalcEngine recalc = ((CellTable)this.worksheet).GetCalcEngine();
 		if (recalc.GetRecalcDepth() != this.refreshStamp)
 		{
 			if (!recalc.HasPendingRecalc() || (short)recalc.Host.GetCalculation() == 0 || this.refreshStamp != -1 || !recalc.Host.IsRecalcAllowed())
@@ -529,12 +529,12 @@ internal class ObjRecord
 					{
 						if (this.IsInternal())
 						{
-							壔.匬[] itemValues = this.GetItemValues();
+							FormulaCore.CalcValue[] itemValues = this.GetItemValues();
 							if (itemValues != null)
 							{
 								// Internal lists write the item's stored value when it has one,
 								// and the item text otherwise.
-								壔.匬 itemValue = itemValues[current];
+								FormulaCore.CalcValue itemValue = itemValues[current];
 								cellValue = itemValue;
 								if (itemValue != null)
 								{
@@ -616,8 +616,8 @@ internal class ObjRecord
 					if (!this.loadingInternalItems)
 					{
 						this.loadingInternalItems = true;
-						// This copy asked the sheet to refill the list here (Worksheet.숨(shape));
-						// no build holds that sheet member (core-sheet, request 277). The owners
+						// This copy asked the sheet to refill the list here (Worksheet.ReadBinary(shape));
+						// no build holds that sheet member. The owners
 						// push an internal list's items themselves (the autofilter button empties
 						// it in PositionButton, the validation drop-down sets them), so the items
 						// are kept as they stand.
@@ -634,11 +634,11 @@ internal class ObjRecord
 		{
 			return;
 		}
-		CalcEngine.CompilerState compiler = ((戅)this.worksheet).뽔().GetFrame();
-		壔.凇 reference = this.GetLinkReference(forWrite);
+		CalcEngine.CompilerState compiler = ((CellTable)this.worksheet).GetCalcEngine().GetFrame();
+		FormulaCore.FormulaResult reference = this.GetLinkReference(forWrite);
 		if (reference != null)
 		{
-			reference.쟐(ref compiler.state);
+			reference.ResolveToSingleValue(ref compiler.state);
 			double newValue = -2147483648.0;
 			if (this.IsInternal())
 			{
@@ -648,7 +648,7 @@ internal class ObjRecord
 				if (this.objType == ObjType.ComboBox)
 				{
 					EscapedNameBuffer cellText;
-					if (((壔.匬)reference).짯())
+					if (((FormulaCore.CalcValue)reference).IsTextValue())
 					{
 						cellText = reference.dnp;
 					}
@@ -660,12 +660,12 @@ internal class ObjRecord
 					string[] items = this.GetItems();
 					if (items != null)
 					{
-						壔.匬[] itemValues = this.GetItemValues();
+						FormulaCore.CalcValue[] itemValues = this.GetItemValues();
 						for (int i = 0; i < items.Length; i++)
 						{
 							// (Guess: the hidden compare/tests here (쀉 of a 凇 with an item, 컢(), 쳃()) have no
 							// twin; taken as: a non-empty cell value equal to the item's value.)
-							if ((itemValues != null && itemValues[i] != null && !((壔.匬)reference).IsEmpty() && reference.ValueEquals(itemValues[i])) || (items[i] != null && cellText.뽔(items[i])))
+							if ((itemValues != null && itemValues[i] != null && !((FormulaCore.CalcValue)reference).IsEmpty() && reference.ValueEquals(itemValues[i])) || (items[i] != null && cellText.TextEquals(items[i])))
 							{
 								newValue = (double)i;
 								break;
@@ -741,10 +741,10 @@ internal class ObjRecord
 		ControlRecord.FormulaRecord link = this.GetLinkRecord(false);
 		if (link != null)
 		{
-			壔.凇 reference = link.GetReference();
+			FormulaCore.FormulaResult reference = link.GetReference();
 			if (reference != null)
 			{
-				return reference.뽔(out linkedSheet, out row, out column);
+				return reference.TryGetSingleCell(out linkedSheet, out row, out column);
 			}
 		}
 		linkedSheet = null;
@@ -786,7 +786,7 @@ internal class ObjRecord
 		}
 		return result;
 	}
-	internal 壔.凇 GetLinkReference(bool ownLink)
+	internal FormulaCore.FormulaResult GetLinkReference(bool ownLink)
 	{
 		ControlRecord.FormulaRecord link = null;
 		switch (objType)
@@ -816,11 +816,11 @@ internal class ObjRecord
 	{
 		this.GetListRecord().SetItems(items);
 	}
-	internal 壔.匬[] GetItemValues()
+	internal FormulaCore.CalcValue[] GetItemValues()
 	{
 		return this.GetListRecord().GetItemValues();
 	}
-	internal void SetItemValues(壔.匬[] values)
+	internal void SetItemValues(FormulaCore.CalcValue[] values)
 	{
 		this.GetListRecord().SetItemValues(values);
 	}
@@ -841,7 +841,7 @@ internal class ObjRecord
 		this.ClearRefreshStamp();
 		RecordKind kind = RecordKind.CheckBoxFormula;
 		꼖 workbookSet;
-		壔.Formula2 parsed;
+		FormulaCore.Formula2 parsed;
 		switch (this.objType)
 		{
 		case ObjType.OptionButton:
@@ -875,7 +875,7 @@ internal class ObjRecord
 		parsed = this.ParseFormula(formula, fileFormat);
 		if (parsed != null)
 		{
-			parsed.啋();
+			parsed.AddUse();
 			ControlRecord.FormulaRecord record = new ControlRecord.FormulaRecord(kind, parsed, this.worksheet);
 			this.ReplaceRecord(record, kind);
 			workbookSet.calcEngine.EndParse();
@@ -902,7 +902,7 @@ internal class ObjRecord
 	{
 		this.ClearRefreshStamp();
 		RecordKind kind = RecordKind.CheckBoxFormula;
-		壔.Formula2 formula;
+		FormulaCore.Formula2 formula;
 		ControlRecord.FormulaRecord record;
 		switch (this.objType)
 		{
@@ -928,13 +928,13 @@ internal class ObjRecord
 			this.ThrowInvalidOperation();
 			break;
 		}
-		// Builds an absolute reference to the cell on this sheet. (The hidden node 壔.䑘 taken with
+		// Builds an absolute reference to the cell on this sheet. (The hidden node 壔.ICellLayoutItem taken with
 		// (kind, sheet, row, true, column, true, false) is declared nowhere; the engine's
 		// CreateReference builds the same cell node, its bools meaning "relative", so false/false
 		// gives the absolute link the comment asks for.)
 		CalcEngine engine = this.worksheet.GetWorkbookSet().calcEngine;
-		formula = engine.Intern(engine.CreateReference(壔.儍.쀉.흞, this.worksheet, row, false, column, false, false));
-		formula.啋();
+		formula = engine.Intern(engine.CreateReference(FormulaCore.FormulaTokens.FormulaTokenCode.Ref, this.worksheet, row, false, column, false, false));
+		formula.AddUse();
 		record = new ControlRecord.FormulaRecord(kind, formula, this.worksheet);
 		this.ReplaceRecord(record, kind);
 		this.Refresh(false, true, false);
@@ -1000,7 +1000,7 @@ internal class ObjRecord
 	{
 		this.ClearRefreshStamp();
 		ControlRecord.ListRecord list = this.GetListRecord();
-		壔.Formula2 parsed = this.ParseFormula(formula, fileFormat);
+		FormulaCore.Formula2 parsed = this.ParseFormula(formula, fileFormat);
 		list.SetFormula(parsed);
 		this.worksheet.ckb.calcEngine.EndParse();
 	}
@@ -1408,7 +1408,7 @@ internal class ObjRecord
 	internal ObjRecord Clone(ShapeFactory.ShapeImpl targetShape, int newId)
 	{
 		Worksheet targetSheet = targetShape.Worksheet;
-		壔.䶄 copier = new 壔.䶄(this.worksheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
+		FormulaCore.CopyContext copier = new FormulaCore.CopyContext(this.worksheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
 		ObjRecord copy = new ObjRecord(targetShape);
 		copy.objType = this.objType;
 		if (newId == 0)
@@ -1448,7 +1448,7 @@ internal class ObjRecord
 			this.records[i].Release();
 		}
 	}
-	internal void UpdateReferences(壔.䳏 updater)
+	internal void UpdateReferences(FormulaCore.FormulaAdjuster updater)
 	{
 		for (int i = 0; i < this.records.Count; i++)
 		{
@@ -1491,19 +1491,19 @@ internal class ObjRecord
 			this.objectId = owner.ParentShapes.NextObjectNumber();
 		}
 	}
-	private 壔.Formula2 ParseFormula(string formula, bool fileFormat)
+	private FormulaCore.Formula2 ParseFormula(string formula, bool fileFormat)
 	{
 		if (formula == null || formula.Length == 0)
 		{
 			return null;
 		}
 		꼖 workbookSet = this.worksheet.ckb;
-		workbookSet.formulaBuffer.숨(formula);
+		workbookSet.formulaBuffer.SetText(formula);
 		// A leading '=' is accepted and skipped; fileFormat picks the file's formula syntax
 		// instead of the user's.
-		TextCursor cursor = new TextCursor(fileFormat ? 霌.屝 : workbookSet.GetLocale(), workbookSet.formulaBuffer);
+		TextCursor cursor = new TextCursor(fileFormat ? WorkbookCulture.Invariant : workbookSet.GetLocale(), workbookSet.formulaBuffer);
 		cursor.Skip('=');
-		壔.Formula2 result = workbookSet.calcEngine.Parse(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
+		FormulaCore.Formula2 result = workbookSet.calcEngine.Parse(ref cursor, this.worksheet, 0, 0, FormulaScope.Default, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
 		if (result != null)
 		{
 			return result;
@@ -1513,16 +1513,16 @@ internal class ObjRecord
 	internal string FormatFormula(ControlRecord record)
 	{
 		꼖 workbookSet = this.worksheet.ckb;
-		workbookSet.addressBuffer.윛(0);
+		workbookSet.addressBuffer.Resize(0);
 		if (record != null)
 		{
-			壔.Formula2 formula = record.GetFormula();
+			FormulaCore.Formula2 formula = record.GetFormula();
 			if (formula != null)
 			{
 				workbookSet.calcEngine.WriteFormula(ref workbookSet.calcEngine.GetFrame().state, this.worksheet, 0, 0, formula, workbookSet.GetReferenceStyle(), ref workbookSet.addressBuffer);
 			}
 		}
-		if (workbookSet.addressBuffer.찎() == 0)
+		if (workbookSet.addressBuffer.CharCount() == 0)
 		{
 			return "";
 		}
@@ -1868,7 +1868,7 @@ internal class ObjRecord
 		{
 			return this.kind;
 		}
-		internal virtual 壔.Formula2 GetFormula()
+		internal virtual FormulaCore.Formula2 GetFormula()
 		{
 			return null;
 		}
@@ -2038,14 +2038,14 @@ internal class ObjRecord
 		{
 			this.WriteUInt16(10, value);
 		}
-		internal virtual ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
+		internal virtual ObjRecord.ControlRecord CloneFor(FormulaCore.CopyContext copier, Worksheet targetSheet)
 		{
 			return new ObjRecord.ControlRecord(this.kind, (byte[])this.data.Clone());
 		}
 		internal virtual void Release()
 		{
 		}
-		internal virtual void UpdateReferences(壔.䳏 updater)
+		internal virtual void UpdateReferences(FormulaCore.FormulaAdjuster updater)
 		{
 		}
 		internal virtual void Revalidate()
@@ -2096,7 +2096,7 @@ internal class ObjRecord
 			writer.WriteTrueElement("x", "Horiz", this.IsHorizontal(), false);
 			((XmlPartWriter)writer).WriteIntTextElement("x", "Dx", (int)this.GetDx());
 		}
-		internal static int ReadFormula(BiffRecordStream reader, out 壔.Formula2 formula)
+		internal static int ReadFormula(BiffRecordStream reader, out FormulaCore.Formula2 formula)
 		{
 			// The top bit of the size word is masked off; the 6 counts the size word and 4
 			// reserved bytes.
@@ -2104,8 +2104,8 @@ internal class ObjRecord
 			reader.Skip(4);
 			if (size != 0)
 			{
-				formula = reader.Document.calcEngine.ParseFormula(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
-				formula.啋();
+				formula = reader.Document.calcEngine.ParseFormula(size, reader, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, reader.CurrentContext, true, false, false, false);
+				formula.AddUse();
 			}
 			else
 			{
@@ -2115,30 +2115,30 @@ internal class ObjRecord
 		}
 		internal struct FormulaHeader
 		{
-			private System.Nullable<壔.儍.셳> info;
+			private System.Nullable<FormulaCore.FormulaTokens.TokenWriter> info;
 			internal ushort GetFormulaSize()
 			{
 				if (!this.info.HasValue)
 				{
 					return 0;
 				}
-				return (ushort)this.info.Value.뽔();
+				return (ushort)this.info.Value.GetLength();
 			}
 			internal int GetSize()
 			{
 				return 6 + (int)this.GetFormulaSize();
 			}
-			internal FormulaHeader(BiffRecordStream writer, 壔.Formula2 formula)
+			internal FormulaHeader(BiffRecordStream writer, FormulaCore.Formula2 formula)
 			{
 				if (formula != null)
 				{
-					壔.儍.셳 encoded;
-					壔.儍.셳 extra;
+					FormulaCore.FormulaTokens.TokenWriter encoded;
+					FormulaCore.FormulaTokens.TokenWriter extra;
 					writer.Document.calcEngine.Compile(formula, false, false, out encoded, out extra);
-					this.info = new System.Nullable<壔.儍.셳>(encoded);
+					this.info = new System.Nullable<FormulaCore.FormulaTokens.TokenWriter>(encoded);
 					return;
 				}
-				this.info = default(System.Nullable<壔.儍.셳>);
+				this.info = default(System.Nullable<FormulaCore.FormulaTokens.TokenWriter>);
 			}
 			internal void Write(BiffRecordStream writer)
 			{
@@ -2146,14 +2146,14 @@ internal class ObjRecord
 				((BiffStreamBase)writer).WriteZeros(4);
 				if (this.info.HasValue)
 				{
-					writer.Write(this.info.Value.쀉(), 0, this.info.Value.뽔());
+					writer.Write(this.info.Value.GetBuffer(), 0, this.info.Value.GetLength());
 				}
 			}
 		}
 		internal struct FormulaHolder
 		{
-			internal 壔.Formula2 formula;
-			internal FormulaHolder(壔.Formula2 formula)
+			internal FormulaCore.Formula2 formula;
+			internal FormulaHolder(FormulaCore.Formula2 formula)
 			{
 				this.formula = formula;
 			}
@@ -2176,50 +2176,50 @@ internal class ObjRecord
 			{
 				if (this.formula != null)
 				{
-					this.formula.堟(recalc);
+					this.formula.ReleaseUse(recalc);
 				}
 				this.formula = null;
 			}
-			internal ObjRecord.ControlRecord.FormulaHolder Clone(壔.䶄 copier, Worksheet targetSheet)
+			internal ObjRecord.ControlRecord.FormulaHolder Clone(FormulaCore.CopyContext copier, Worksheet targetSheet)
 			{
-				壔.Formula2 copy = null;
+				FormulaCore.Formula2 copy = null;
 				if (this.formula != null)
 				{
-					copy = copier.뽔(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
-					copy.啋();
-					copier.얱().EndParse();
+					copy = copier.CopyFormula(this.formula, 0, 0, 0, 0, FormulaScope.Default, targetSheet, false);
+					copy.AddUse();
+					copier.GetTargetEngine().EndParse();
 				}
 				return new ObjRecord.ControlRecord.FormulaHolder(copy);
 			}
-			internal void UpdateReferences(壔.䳏 updater, Worksheet sheet)
+			internal void UpdateReferences(FormulaCore.FormulaAdjuster updater, Worksheet sheet)
 			{
 				if (this.formula != null)
 				{
-					this.SetFormula(updater.䪰(sheet, 0, 0, 1, false, 矰.쀉, this.formula), ((戅)sheet).뽔());
+					this.SetFormula(updater.AdjustFormulaAt(sheet, 0, 0, 1, false, FormulaScope.Default, this.formula), ((CellTable)sheet).GetCalcEngine());
 				}
 			}
 			internal void Revalidate(Worksheet sheet)
 			{
 				if (this.formula != null && this.formula.DependsOnContext())
 				{
-					this.formula.浕(((戅)sheet).뽔());
+					this.formula.Rebind(((CellTable)sheet).GetCalcEngine());
 				}
 			}
 			/// <summary>
 			/// Taking a new formula adds a use to it before the old one is released; the same
 			/// instance is ignored.
 			/// </summary>
-			internal void SetFormula(壔.Formula2 value, CalcEngine recalc)
+			internal void SetFormula(FormulaCore.Formula2 value, CalcEngine recalc)
 			{
 				if (!ReferenceEquals(this.formula, value))
 				{
 					if (value != null)
 					{
-						value.啋();
+						value.AddUse();
 					}
 					if (this.formula != null)
 					{
-						this.formula.堟(recalc);
+						this.formula.ReleaseUse(recalc);
 					}
 					this.formula = value;
 				}
@@ -2262,7 +2262,7 @@ internal class ObjRecord
 		}
 		internal class FormulaRecord : ObjRecord.ControlRecord
 		{
-			private 壔.Formula2 formula;
+			private FormulaCore.Formula2 formula;
 			private Worksheet worksheet;
 			internal FormulaRecord(ObjRecord.RecordKind kind, int length, BiffRecordStream reader) : this(reader.CurrentContext, kind)
 			{
@@ -2270,16 +2270,16 @@ internal class ObjRecord
 				{
 					int size = ((BiffStreamBase)reader).ReadUInt16();
 					reader.Skip(4);
-					this.formula = reader.Document.calcEngine.ParseFormula(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
-					this.formula.啋();
+					this.formula = reader.Document.calcEngine.ParseFormula(size, reader, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, reader.CurrentContext, true, false, false, false);
+					this.formula.AddUse();
 					reader.Skip(1);
 				}
 			}
-			internal FormulaRecord(ObjRecord.RecordKind kind, 壔.Formula2 formula, Worksheet sheet) : this(sheet, kind)
+			internal FormulaRecord(ObjRecord.RecordKind kind, FormulaCore.Formula2 formula, Worksheet sheet) : this(sheet, kind)
 			{
 				this.formula = formula;
 			}
-			internal override 壔.Formula2 GetFormula()
+			internal override FormulaCore.Formula2 GetFormula()
 			{
 				return this.formula;
 			}
@@ -2287,54 +2287,54 @@ internal class ObjRecord
 			{
 				if (this.formula != null)
 				{
-					this.formula.堟(((戅)this.worksheet).뽔());
+					this.formula.ReleaseUse(((CellTable)this.worksheet).GetCalcEngine());
 					this.formula = null;
 				}
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(FormulaCore.CopyContext copier, Worksheet targetSheet)
 			{
-				壔.Formula2 copy = null;
+				FormulaCore.Formula2 copy = null;
 				if (this.formula != null)
 				{
-					copy = copier.뽔(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
-					copy.啋();
-					copier.얱().EndParse();
+					copy = copier.CopyFormula(this.formula, 0, 0, 0, 0, FormulaScope.Default, targetSheet, false);
+					copy.AddUse();
+					copier.GetTargetEngine().EndParse();
 				}
 				return new ObjRecord.ControlRecord.FormulaRecord(this.GetKind(), copy, targetSheet);
 			}
-			internal override void UpdateReferences(壔.䳏 updater)
+			internal override void UpdateReferences(FormulaCore.FormulaAdjuster updater)
 			{
 				if (this.formula != null)
 				{
-					this.SetFormula(updater.䪰(this.worksheet, 0, 0, 1, false, 矰.쀉, this.formula));
+					this.SetFormula(updater.AdjustFormulaAt(this.worksheet, 0, 0, 1, false, FormulaScope.Default, this.formula));
 				}
 			}
 			internal override void Revalidate()
 			{
 				if (this.formula != null && this.formula.DependsOnContext())
 				{
-					this.formula.浕(((戅)this.worksheet).뽔());
+					this.formula.Rebind(((CellTable)this.worksheet).GetCalcEngine());
 				}
 			}
-			internal 壔.凇 GetReference()
+			internal FormulaCore.FormulaResult GetReference()
 			{
 				if (this.formula != null)
 				{
-					return ((戅)this.worksheet).뽔().Evaluate(this.worksheet, this.formula, 0, 0, false);
+					return ((CellTable)this.worksheet).GetCalcEngine().Evaluate(this.worksheet, this.formula, 0, 0, false);
 				}
 				return null;
 			}
-			internal void SetFormula(壔.Formula2 value)
+			internal void SetFormula(FormulaCore.Formula2 value)
 			{
 				if (!ReferenceEquals(this.formula, value))
 				{
 					if (value != null)
 					{
-						value.啋();
+						value.AddUse();
 					}
 					if (this.formula != null)
 					{
-						this.formula.堟(((戅)this.worksheet).뽔());
+						this.formula.ReleaseUse(((CellTable)this.worksheet).GetCalcEngine());
 					}
 					this.formula = value;
 				}
@@ -2346,13 +2346,13 @@ internal class ObjRecord
 				if (this.formula != null && !owner.IsInternal())
 				{
 					((BiffStreamBase)writer).WriteUInt16((int)this.GetKind());
-					壔.儍.셳 encoded;
-					壔.儍.셳 extra;
+					FormulaCore.FormulaTokens.TokenWriter encoded;
+					FormulaCore.FormulaTokens.TokenWriter extra;
 					writer.Document.calcEngine.Compile(this.formula, false, false, out encoded, out extra);
-					((BiffStreamBase)writer).WriteUInt16(encoded.뽔() + 7);
-					((BiffStreamBase)writer).WriteUInt16(encoded.뽔());
+					((BiffStreamBase)writer).WriteUInt16(encoded.GetLength() + 7);
+					((BiffStreamBase)writer).WriteUInt16(encoded.GetLength());
 					((BiffStreamBase)writer).WriteZeros(4);
-					writer.Write(encoded.쀉(), 0, encoded.뽔());
+					writer.Write(encoded.GetBuffer(), 0, encoded.GetLength());
 					((BiffStreamBase)writer).WriteZeros(1);
 				}
 				return false;
@@ -2377,7 +2377,7 @@ internal class ObjRecord
 			private ushort selection;
 			private int count;
 			private string[] items;
-			private 壔.匬[] itemValues;
+			private FormulaCore.CalcValue[] itemValues;
 			private ObjRecord.ControlRecord.ListRecord.SelectionMode selectionMode;
 			private byte[] selectedFlags;
 			private bool noThreeD;
@@ -2456,7 +2456,7 @@ internal class ObjRecord
 				}
 				catch
 				{
-					this.holder.Release(((戅)this.worksheet).뽔());
+					this.holder.Release(((CellTable)this.worksheet).GetCalcEngine());
 					throw;
 				}
 			}
@@ -2493,7 +2493,7 @@ internal class ObjRecord
 				}
 				this.dropLines = (ushort)lines;
 			}
-			internal override 壔.Formula2 GetFormula()
+			internal override FormulaCore.Formula2 GetFormula()
 			{
 				return this.holder.formula;
 			}
@@ -2539,11 +2539,11 @@ internal class ObjRecord
 				}
 				this.selectedFlags = null;
 			}
-			internal 壔.匬[] GetItemValues()
+			internal FormulaCore.CalcValue[] GetItemValues()
 			{
 				return this.itemValues;
 			}
-			internal void SetItemValues(壔.匬[] values)
+			internal void SetItemValues(FormulaCore.CalcValue[] values)
 			{
 				this.itemValues = values;
 			}
@@ -2669,13 +2669,13 @@ internal class ObjRecord
 			}
 			internal override void Release()
 			{
-				this.holder.Release(((戅)this.worksheet).뽔());
+				this.holder.Release(((CellTable)this.worksheet).GetCalcEngine());
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(FormulaCore.CopyContext copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.ListRecord(targetSheet, this.holder.Clone(copier, targetSheet), (int)this.dropLines, this.count, (int)this.selection, this.items, this.selectionMode, this.selectedFlags, this.valueSource);
 			}
-			internal override void UpdateReferences(壔.䳏 updater)
+			internal override void UpdateReferences(FormulaCore.FormulaAdjuster updater)
 			{
 				this.holder.UpdateReferences(updater, this.worksheet);
 			}
@@ -2683,11 +2683,11 @@ internal class ObjRecord
 			{
 				this.holder.Revalidate(this.worksheet);
 			}
-			internal 壔.凇 GetReference()
+			internal FormulaCore.FormulaResult GetReference()
 			{
 				if (this.holder.formula != null)
 				{
-					return ((戅)this.worksheet).뽔().Evaluate(this.worksheet, this.holder.formula, 0, 0, false);
+					return ((CellTable)this.worksheet).GetCalcEngine().Evaluate(this.worksheet, this.holder.formula, 0, 0, false);
 				}
 				return null;
 			}
@@ -2708,24 +2708,24 @@ internal class ObjRecord
 				}
 				int rows = 0;
 				int columns = 0;
-				壔.凇 reference = null;
-				壔.匬 cellValue = null;
+				FormulaCore.FormulaResult reference = null;
+				FormulaCore.CalcValue cellValue = null;
 				꼖 workbookSet = this.worksheet.ckb;
 				CalcEngine engine = workbookSet.calcEngine;
 				CalcEngine.CompilerState compiler = engine.GetFrame();
 				if (this.holder.formula != null)
 				{
 					reference = engine.Evaluate(this.worksheet, this.holder.formula, 0, 0, false);
-					int referenceKind = (int)reference.쎒();
+					int referenceKind = (int)reference.GetResultKind();
 					if (referenceKind == 5 || referenceKind == 6)
 					{
 						rows = 1;
 					}
 					else
 					{
-						reference.뽔(ref rows, ref columns);
+						reference.GetSize(ref rows, ref columns);
 					}
-					cellValue = new 壔.匬(false);
+					cellValue = new FormulaCore.CalcValue(false);
 				}
 				if (this.items == null || this.items.Length != rows)
 				{
@@ -2733,9 +2733,9 @@ internal class ObjRecord
 				}
 				for (int i = 0; i < rows; i++)
 				{
-					reference.쀉(ref compiler.state, i, 0, cellValue);
+					reference.GetItem(ref compiler.state, i, 0, cellValue);
 					string text = "";
-					if (cellValue.짯())
+					if (cellValue.IsTextValue())
 					{
 						text = cellValue.dnp.ToString();
 					}
@@ -2748,7 +2748,7 @@ internal class ObjRecord
 						}
 						else
 						{
-							text = workbookSet.GetLocale().ErrorText(cellValue.큌());
+							text = workbookSet.GetLocale().ErrorText(cellValue.GetErrorCode());
 						}
 					}
 					this.items[i] = text;
@@ -2775,9 +2775,9 @@ internal class ObjRecord
 				}
 				return this.items;
 			}
-			internal void SetFormula(壔.Formula2 formula)
+			internal void SetFormula(FormulaCore.Formula2 formula)
 			{
-				this.holder.SetFormula(formula, ((戅)this.worksheet).뽔());
+				this.holder.SetFormula(formula, ((CellTable)this.worksheet).GetCalcEngine());
 			}
 			internal override bool Write(BiffRecordStream writer, ObjRecord owner)
 			{
@@ -2805,7 +2805,7 @@ internal class ObjRecord
 						((BiffStreamBase)writer).WriteZeros(2);
 						((BiffStreamBase)writer).WriteUInt16((int)this.dropLines);
 						((BiffStreamBase)writer).WriteUInt16(0);
-						writer.TextBuilder.쭙();
+						writer.TextBuilder.Clear();
 						if ((writer.WriteString(ref writer.TextBuilder) & 1) != 0)
 						{
 							((BiffStreamBase)writer).WriteZeros(1);
@@ -2815,7 +2815,7 @@ internal class ObjRecord
 					{
 						for (int i = 0; i < this.count; i++)
 						{
-							writer.TextBuilder.숨(this.items[i]);
+							writer.TextBuilder.SetText(this.items[i]);
 							writer.WriteString(ref writer.TextBuilder);
 						}
 					}
@@ -2873,7 +2873,7 @@ internal class ObjRecord
 					((BiffStreamBase)writer).WriteUInt16(dropStyle);
 					((BiffStreamBase)writer).WriteUInt16(8);
 					((BiffStreamBase)writer).WriteUInt16(minWidth);
-					writer.TextBuilder.쭙();
+					writer.TextBuilder.Clear();
 					if ((writer.WriteString(ref writer.TextBuilder) & 1) != 0)
 					{
 						((BiffStreamBase)writer).WriteZeros(1);
@@ -3015,7 +3015,7 @@ internal class ObjRecord
 					this.group.SetActiveIndex(position);
 				}
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(FormulaCore.CopyContext copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.ObjectLinkRecord((byte[])this.data.Clone());
 			}
@@ -3031,7 +3031,7 @@ internal class ObjRecord
 			{
 				return this.text;
 			}
-			internal override ObjRecord.ControlRecord CloneFor(壔.䶄 copier, Worksheet targetSheet)
+			internal override ObjRecord.ControlRecord CloneFor(FormulaCore.CopyContext copier, Worksheet targetSheet)
 			{
 				return new ObjRecord.ControlRecord.TextRecord(this.GetKind(), this.text);
 			}

@@ -25,14 +25,14 @@ internal enum OperandClass
 /// Class in which an operand's value is taken once its argument class is applied (see
 /// 狽.FormulaParser.AdjustValueClass): a reference, a single value or an array.
 /// </summary>
-internal enum 祚
+internal enum OperandValueClass
 {
 	/// <summary>Reference.</summary>
-	쀉 = 1,
+	Reference = 1,
 	/// <summary>Value.</summary>
-	삾 = 2,
+	Value = 2,
 	/// <summary>Array.</summary>
-	셳 = 3
+	Array = 3
 }
 
 /// <summary>
@@ -40,9 +40,9 @@ internal enum 祚
 /// for a cell's own formula, 쀉 for the formulas of conditional formats and data validation; with
 /// 삾 the parser adds no implicit wrapper and the compiler takes operands as arrays.
 /// </summary>
-internal enum 矰
+internal enum FormulaScope
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2
+	Cell = 0,
+	Default = 1,
+	Array = 2
 }

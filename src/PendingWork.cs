@@ -7,22 +7,22 @@ using System;
 /// </summary>
 internal struct PendingWork
 {
-	private 覝[] items;
+	private IReferenceCounted[] items;
 
 	private int count;
 
 	/// <summary>Holds the item (覝.뽔) until Reset.</summary>
-	internal void 뽔(覝 item)
+	internal void Add(IReferenceCounted item)
 	{
 		if (items == null)
 		{
-			items = new 覝[8];
+			items = new IReferenceCounted[8];
 		}
 		else if (count == items.Length)
 		{
 			Array.Resize(ref items, count * 2);
 		}
-		item.뽔();
+		item.AddRef();
 		items[count++] = item;
 	}
 
@@ -37,7 +37,7 @@ internal struct PendingWork
 		while (count > 0)
 		{
 			count--;
-			items[count].쀉();
+			items[count].ReleaseRef();
 			items[count] = null;
 		}
 	}

@@ -12,37 +12,37 @@ internal struct PointFormatEntry
     /// </summary>
     internal static readonly PointFormatEntry Empty;
 
-    private 헹 _bounds;
+    private IntRect _bounds;
     private int _pointIndex;
 
-    internal 헹 Bounds => _bounds;
+    internal IntRect Bounds => _bounds;
 
     internal int PointIndex => _pointIndex;
 
     internal void Set(int x, int y, int width, int height, int pointIndex)
     {
-        _bounds = new 헹(x, y, width, height);
+        _bounds = new IntRect(x, y, width, height);
         _pointIndex = pointIndex;
     }
 
     internal class PointFormatList
     {
         private readonly Element.CategoryRenderer _category;
-        private readonly 咖<PointFormatEntry> _entries;
+        private readonly FastList<PointFormatEntry> _entries;
 
         internal PointFormatList(Element.CategoryRenderer category)
         {
             _category = category;
-            _entries = new 咖<PointFormatEntry>();
+            _entries = new FastList<PointFormatEntry>();
         }
 
-        internal PointFormatEntry this[int index] => _entries.셳(index);
+        internal PointFormatEntry this[int index] => _entries.GetItem(index);
 
-        internal int Count => _entries.쓼();
+        internal int Count => _entries.GetCount();
 
         internal void Clear()
         {
-            _entries.식();
+            _entries.RemoveAll();
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ internal struct PointFormatEntry
         internal void Reset(int capacity)
         {
             Clear();
-            _entries.쀉(capacity);
+            _entries.EnsureCapacity(capacity);
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ internal struct PointFormatEntry
                 ILineFormat defaultLine = defaultFormat.Line;
                 for (int i = 0; i < count; i++)
                 {
-                    PointFormatEntry entry = _entries.셳(i);
+                    PointFormatEntry entry = _entries.GetItem(i);
                     IFillFormat fill;
                     ILineFormat line;
                     IChartFormat format = points.GetVariedFormat(entry.PointIndex, true, false, false);
@@ -84,9 +84,9 @@ internal struct PointFormatEntry
                         fill = defaultFill;
                         line = defaultLine;
                     }
-                    헹 bounds = entry.Bounds;
-                    더 drawFill = pass.CreateBrush(fill, bounds, true);
-                    퉰 drawLine = pass.CreatePen(line);
+                    IntRect bounds = entry.Bounds;
+                    RenderBrush drawFill = pass.CreateBrush(fill, bounds, true);
+                    RenderPen drawLine = pass.CreatePen(line);
                     context.FillShape(drawFill, drawLine, bounds);
                 }
             }
@@ -96,7 +96,7 @@ internal struct PointFormatEntry
         {
             PointFormatEntry entry = PointFormatEntry.Empty;
             entry.Set(x, y, width, height, pointIndex);
-            _entries.식(entry);
+            _entries.Add(entry);
         }
     }
 }

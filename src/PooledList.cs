@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// A List class that has special behaviors needed for our collection classes.
 /// </summary>
-internal class PooledList<TItem, TPool> : List<TItem> where TItem : SharedItem<TItem, TPool>, 糣<TItem>, 覝, 裨 where TPool : SharedItem<TItem, TPool>.Pool
+internal class PooledList<TItem, TPool> : List<TItem> where TItem : SharedItem<TItem, TPool>, IBaseEquatable<TItem>, IReferenceCounted, IPendingItem where TPool : SharedItem<TItem, TPool>.Pool
 {
   꼖 thrower;
 
@@ -65,7 +65,7 @@ internal class PooledList<TItem, TPool> : List<TItem> where TItem : SharedItem<T
       // Formats still referenced after release that have no parent style are handed to the cell
       // style collection.
       if (((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).GetRefCount() != 0u && format.CellStyle() == null)
-        cellStyles.뽔(format);
+        cellStyles.AddForFormat(format);
     }
   }
 }

@@ -16,7 +16,7 @@ internal abstract partial class AxisLayout
             internal class RadarLabelCollection
             {
                 private readonly RadarAxisLayout owner;
-                private readonly 咖<RadarLabel> labels;
+                private readonly FastList<RadarLabel> labels;
                 private int maxWidth;
                 private int maxHeight;
                 private int margin;
@@ -24,17 +24,17 @@ internal abstract partial class AxisLayout
                 internal RadarLabelCollection(RadarAxisLayout A_0)
                 {
                     owner = A_0;
-                    labels = new 咖<RadarLabel>();
+                    labels = new FastList<RadarLabel>();
                 }
 
                 internal int GetCount()
                 {
-                    return labels.쓼();
+                    return labels.GetCount();
                 }
 
                 internal RadarLabel GetItem(int A_0)
                 {
-                    return labels.셳(A_0);
+                    return labels.GetItem(A_0);
                 }
 
                 internal int GetMargin()
@@ -55,13 +55,13 @@ internal abstract partial class AxisLayout
                 internal RadarLabel Add()
                 {
                     RadarLabel item = new RadarLabel(this);
-                    labels.식(item);
+                    labels.Add(item);
                     return item;
                 }
 
                 internal void Clear()
                 {
-                    labels.식();
+                    labels.RemoveAll();
                     margin = 0;
                     maxHeight = 0;
                     maxWidth = 0;
@@ -76,10 +76,10 @@ internal abstract partial class AxisLayout
 
                 internal void Draw(ChartRenderState A_0)
                 {
-                    int count = labels.쓼();
+                    int count = labels.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        labels.셳(i).Paint(A_0);
+                        labels.GetItem(i).Paint(A_0);
                     }
                 }
 
@@ -89,7 +89,7 @@ internal abstract partial class AxisLayout
                 internal void Reset(int A_0)
                 {
                     Clear();
-                    labels.쀉(A_0);
+                    labels.EnsureCapacity(A_0);
                 }
             }
 
@@ -100,9 +100,9 @@ internal abstract partial class AxisLayout
                 owner = A_0;
             }
 
-            internal override 샃 숨()
+            internal override UIElementKind GetElementKind()
             {
-                return 샃.턁;
+                return UIElementKind.LegendAndAxisLabels;
             }
 
             internal override void Paint(ChartRenderState A_0)
@@ -116,11 +116,11 @@ internal abstract partial class AxisLayout
                 base.Draw(renderer, style);
             }
 
-            protected override 铲 SelectionKind
+            protected override ChartElementKind SelectionKind
             {
                 get
                 {
-                    return 铲.츭;
+                    return ChartElementKind.RadarAxisLabels;
                 }
             }
         }
@@ -192,13 +192,13 @@ internal abstract partial class AxisLayout
         /// Radar labels always sit left of the unrotated value line, offset A_0, with thickness
         /// A_1.
         /// </summary>
-        protected override 헹 GetLabelLineBounds(int A_0, int A_1)
+        protected override IntRect GetLabelLineBounds(int A_0, int A_1)
         {
             int left = GetTickLeft() - (A_0 + A_1);
             int top = GetTickCount();
             int width = A_1;
             int height = GetTickHeight();
-            return new 헹(left, top, width, height);
+            return new IntRect(left, top, width, height);
         }
 
         protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
@@ -267,7 +267,7 @@ internal abstract partial class AxisLayout
             base.OnProcessStage(A_0, A_1);
             switch (A_1)
             {
-            case AxisStyleOptions.삾:
+            case AxisStyleOptions.MeasureLabels:
             {
                 ChartLayout.AxisGroup2 group = GetAxisGroup();
                 // One spoke per category, with angleStep = 360 / count. Example: 5 categories give
@@ -297,7 +297,7 @@ internal abstract partial class AxisLayout
                 radarLabelSource = null;
                 return;
             }
-            case AxisStyleOptions.쀉:
+            case AxisStyleOptions.SetTickBand:
             {
                 // The value line runs from the axis box top down to its vertical centre, at the
                 // horizontal centre. That is the 12 o'clock spoke before rotation.
@@ -308,7 +308,7 @@ internal abstract partial class AxisLayout
                 SetTickTop(GetAxisTop());
                 return;
             }
-            case AxisStyleOptions.식:
+            case AxisStyleOptions.FitLogLabels:
             {
                 // This case shares the label stage with non-radar axes, but it acts only when the
                 // stage passes IsScaleStage. Without that check, a log or non-log radar axis would
@@ -322,7 +322,7 @@ internal abstract partial class AxisLayout
                     RenderContext renderer = A_0.Renderer;
                     ScanContext style = A_0.Target;
                     RenderDevice units = A_0.DataIsEmpty;
-                    坪 state = GetChartState().턁();
+                    Workbook state = GetChartState().GetWorkbook();
                     SpreadsheetGear.IFont font = radarLabelMetrics.GetFont();
                     int rotation = radarLabelMetrics.GetRotation();
                     int maxWidth = 0;
@@ -343,8 +343,8 @@ internal abstract partial class AxisLayout
                         {
                             label.SetFillColor(label.lineLayout.GetColor());
                         }
-                        int labelWidth = label.삾();
-                        int labelHeight = label.짯();
+                        int labelWidth = label.GetWidth();
+                        int labelHeight = label.GetHeight();
                         maxWidth = System.Math.Max(labelWidth, maxWidth);
                         maxHeight = System.Math.Max(labelHeight, maxHeight);
                     }
@@ -359,7 +359,7 @@ internal abstract partial class AxisLayout
                 }
                 return;
             }
-            case AxisStyleOptions.셳:
+            case AxisStyleOptions.PlaceTicksAndLabels:
                 break;
             default:
                 return;
@@ -388,11 +388,11 @@ internal abstract partial class AxisLayout
         {
             switch (A_1)
             {
-            case LegendStyleOptions.뽔:
+            case LegendStyleOptions.AxisLine:
                 if (IsVisible())
                 {
                     RenderContext renderer = A_0.Renderer;
-                    퉰 format = A_0.CreatePen(axis.Format);
+                    RenderPen format = A_0.CreatePen(axis.Format);
                     // The renderer state is pushed and popped around each spoke batch, because the
                     // drawing changes that state.
                     renderer.BeginGroup();
@@ -400,11 +400,11 @@ internal abstract partial class AxisLayout
                     renderer.EndGroup();
                 }
                 break;
-            case LegendStyleOptions.쀉:
+            case LegendStyleOptions.Gridlines:
                 if (HasMinorGridlines())
                 {
                     RenderContext renderer = A_0.Renderer;
-                    퉰 minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
+                    RenderPen minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
                     renderer.BeginGroup();
                     spokeTicks.DrawMinorGridlines(renderer, minorFormat);
                     renderer.EndGroup();
@@ -412,13 +412,13 @@ internal abstract partial class AxisLayout
                 if (HasMajorGridlines())
                 {
                     RenderContext renderer = A_0.Renderer;
-                    퉰 majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
+                    RenderPen majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
                     renderer.BeginGroup();
                     spokeTicks.DrawMajorGridlines(renderer, majorFormat);
                     renderer.EndGroup();
                 }
                 break;
-            case LegendStyleOptions.삾:
+            case LegendStyleOptions.Labels:
                 // Value labels are drawn only when there is at least one spoke. Rim labels are
                 // drawn in every case.
                 if (HasSpokes())
@@ -521,7 +521,7 @@ internal abstract partial class AxisLayout
         /// </summary>
         private void GetRadarLabelLayout(RenderContext A_0, AxisLabelMetrics A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
         {
-            A_2 = TextFormatFlags.쀉 | TextFormatFlags.셳;
+            A_2 = TextFormatFlags.AutoSize | TextFormatFlags.셳;
             A_3 = GetAxisWidth() / 4;
             A_4 = GetAxisHeight() / (GetSpokeCount() / 2 + 1);
             if (A_1.IsRotated())
@@ -535,17 +535,17 @@ internal abstract partial class AxisLayout
                 }
                 else
                 {
-                    A_2 |= TextFormatFlags.쎒;
+                    A_2 |= TextFormatFlags.WordWrap;
                     ChartUtil.FitRotatedSize((double)rotation, ref A_3, ref A_4);
                 }
             }
             else if (A_1.IsStacked())
             {
-                A_2 = TextFormatFlags.쀉;
+                A_2 = TextFormatFlags.AutoSize;
             }
             else
             {
-                A_2 |= TextFormatFlags.쎒;
+                A_2 |= TextFormatFlags.WordWrap;
             }
             // The width is never below 1, so text measurement never gets an empty width.
             A_3 = System.Math.Max(A_3, 1f);
@@ -560,7 +560,7 @@ internal abstract partial class AxisLayout
             float angle = A_1 * angleStep;
             int left = GetAxisLeft();
             int top = GetAxisTop();
-            횮 bounds = new 횮((float)left, (float)top, (float)((GetTickLeft() - left) * 2), (float)((GetTickBottom() - top) * 2));
+            FloatRect bounds = new FloatRect((float)left, (float)top, (float)((GetTickLeft() - left) * 2), (float)((GetTickBottom() - top) * 2));
             GraphicsTransform transform = A_0.GetCache((double)angle, bounds);
             transform.Translate(GetPlotLeft(), GetPlotTop());
             return transform;
@@ -599,8 +599,8 @@ internal abstract partial class AxisLayout
             endX = GetEndX();
             endY = GetEndY();
             LayoutElement label = radarLabels.GetItem(index);
-            int width = label.삾();
-            int height = label.짯();
+            int width = label.GetWidth();
+            int height = label.GetHeight();
             int x = startX - width / 2;
             int y = startY - height / 2;
             // The label is placed on the side away from the centre. To the right of centre it
@@ -622,8 +622,8 @@ internal abstract partial class AxisLayout
             {
                 y = startY - height;
             }
-            label.쀉(x);
-            label.뽔(y);
+            label.SetX(x);
+            label.SetY(y);
         }
 
         /// <summary>

@@ -98,7 +98,7 @@ internal abstract class RenderDevice
     
     internal abstract GraphicsTransform CreateCache();
     
-    internal abstract int MeasureHeight(샃 kind, FontRecord font);
+    internal abstract int MeasureHeight(UIElementKind kind, FontRecord font);
     
     internal abstract GraphicRenderer CreatePictureRenderer(IPictureFormat pictureFormat);
     
@@ -122,19 +122,19 @@ internal abstract class RenderDevice
     
     internal abstract void PrepareChart(IChart chart);
     
-    internal abstract void MeasureString(샃 kind, string text, FontRecord font, out double width, out double height);
+    internal abstract void MeasureString(UIElementKind kind, string text, FontRecord font, out double width, out double height);
     
-    internal abstract void MeasureWrappedString(샃 kind, string text, FontRecord font, double wrapWidth, out double width, out double height);
+    internal abstract void MeasureWrappedString(UIElementKind kind, string text, FontRecord font, double wrapWidth, out double width, out double height);
     
-    internal abstract void MeasureRichText(샃 kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, FontRecord font, int orientation, double wrapWidth, out double width, out double height);
+    internal abstract void MeasureRichText(UIElementKind kind, EscapedNameBuffer.NameEntry[] runs, ref EscapedNameBuffer buffer, FontRecord font, int orientation, double wrapWidth, out double width, out double height);
     
     internal abstract void SetTextFormat(TextBlock format);
     
-    internal abstract void MeasureStackedString(샃 kind, string text, FontRecord font, out double width, out double height);
+    internal abstract void MeasureStackedString(UIElementKind kind, string text, FontRecord font, out double width, out double height);
     
     internal abstract bool IsPrinting();
     
-    internal abstract void DrawCanvas(ShapeCanvas canvas, 헹 bounds, double rotation, bool flipHorizontal, bool flipVertical);
+    internal abstract void DrawCanvas(ShapeCanvas canvas, IntRect bounds, double rotation, bool flipHorizontal, bool flipVertical);
     
     protected RenderDevice(bool isCompact)
     {
@@ -287,13 +287,13 @@ internal abstract class RenderDevice
         // digitWidth is the width of eight digits minus seven, so any fixed per-string padding
         // cancels. Example: 59 - 52 = 7 px. The one-digit width minus 7 then gives the padding,
         // e.g. 12 - 7 = 5.
-        this.MeasureString(샃.쾗, this.GetEightDigitSample(), font, out num2, out num3);
+        this.MeasureString(UIElementKind.Cell, this.GetEightDigitSample(), font, out num2, out num3);
         num = num2;
-        this.MeasureString(샃.쾗, this.GetSevenDigitSample(), font, out num2, out num3);
+        this.MeasureString(UIElementKind.Cell, this.GetSevenDigitSample(), font, out num2, out num3);
         this.digitWidth = num - num2;
-        this.MeasureString(샃.쾗, this.GetOneDigitSample(), font, out num2, out num3);
+        this.MeasureString(UIElementKind.Cell, this.GetOneDigitSample(), font, out num2, out num3);
         this.digitPadding = num2 - this.digitWidth;
-        this.defaultRowHeight = this.TwipsToPixelsY(this.MeasureHeight(샃.숨, font));
+        this.defaultRowHeight = this.TwipsToPixelsY(this.MeasureHeight(UIElementKind.숨, font));
         // A column unit is 1/256 of a digit width (0.00390625). With a 7 px digit, 256 units = 7
         // px.
         this.columnUnitToPixel = 0.00390625 * this.digitWidth;
@@ -365,31 +365,31 @@ internal abstract class RenderDevice
     /// </summary>
     internal FontInfo GetCachedFont(FontRecord font)
     {
-        쑌 cached = font.GetExtraData();
+        FontRenderData cached = font.GetExtraData();
         if (cached != null)
         {
-            if (cached.뽔 == this.GetZoomScale() && cached.쀉 == this.GetDpiY())
+            if (cached.ZoomScale == this.GetZoomScale() && cached.DpiY == this.GetDpiY())
             {
-                搩 fontCache = cached as 搩;
+                DeviceFontData fontCache = cached as DeviceFontData;
                 if (fontCache != null)
                 {
-                    FontInfo result = fontCache.뽔();
+                    FontInfo result = fontCache.GetFont();
                     if (result.Appearance == this.GetFontDescriptor().appearance)
                     {
                         return result;
                     }
                 }
             }
-            cached.뽙();
+            cached.Release();
         }
-        搩 created = new 搩(this, font);
+        DeviceFontData created = new DeviceFontData(this, font);
         font.SetExtraData(created);
-        return created.뽔();
+        return created.GetFont();
     }
     
-    internal FontInfo GetFont(얶 source)
+    internal FontInfo GetFont(TextElementRun source)
     {
-        return this.GetFont(source.쓼(), source.식(), source.쑇());
+        return this.GetFont(source.GetFontName(), source.GetFontStyle(), source.GetFontSize());
     }
     
     /// <summary>
@@ -430,18 +430,18 @@ internal abstract class RenderDevice
         CalcEngine.CompilerState compilerState = area.Calculator().GetFrame();
         // PushSlot and PopSlot bracket the measurement around the value taken from the compiler state.
         compilerState.state.PushSlot();
-        壔.匬 value = (壔.匬)compilerState.state.ActiveSegment;
+        FormulaCore.CalcValue value = (FormulaCore.CalcValue)compilerState.state.ActiveSegment;
         this.MeasureCell(area, ref cursor, format, formatter, value, wrapWidth, out width, out height, forDisplay);
         compilerState.state.PopSlot();
     }
     
-    internal virtual void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, CellFormat format, NumberFormat formatter, 壔.匬 value, int wrapWidth, out double width, out double height, bool forDisplay)
+    internal virtual void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, CellFormat format, NumberFormat formatter, FormulaCore.CalcValue value, int wrapWidth, out double width, out double height, bool forDisplay)
     {
         FontRecord font = format.Font();
         Worksheet sheet = area.Context;
-        坪 workbook = sheet.GetWorkbook();
+        Workbook workbook = sheet.GetWorkbook();
         꼖 workbookSet = workbook.workbookSet;
-        workbookSet.formatOutput.text.윛(0);
+        workbookSet.formatOutput.text.Resize(0);
         EscapedNameBuffer.NameEntry[] runs = null;
         int orientation = format.TextRotation();
         area.Segments.Storage[cursor.SegmentIndex].WriteValue(area, cursor.Row, value, forDisplay);
@@ -467,10 +467,10 @@ internal abstract class RenderDevice
             formatter.FormatValue(workbook, value, ref workbookSet.formatOutput, flags, 11, sheet.GetWindowInfo().DisplayZeros);
             // Rich-text runs are used only when the buffer check 뽔 accepts them. Otherwise they
             // are dropped and the formatted plain string is measured.
-            if (value.짯())
+            if (value.IsTextValue())
             {
                 runs = area.Segments.Storage[cursor.SegmentIndex].GetNameEntries(area, cursor.Row);
-                if (runs != null && !workbookSet.formatOutput.text.뽔(ref value.dnp))
+                if (runs != null && !workbookSet.formatOutput.text.TextEquals(ref value.dnp))
                 {
                     runs = null;
                 }
@@ -479,16 +479,16 @@ internal abstract class RenderDevice
         // An empty run array is measured as plain text, just like null.
         if (runs != null && runs.Length != 0)
         {
-            this.MeasureRichText(샃.쾗, runs, ref workbookSet.formatOutput.text, font, orientation, wrapWidth, out width, out height);
+            this.MeasureRichText(UIElementKind.Cell, runs, ref workbookSet.formatOutput.text, font, orientation, wrapWidth, out width, out height);
             return;
         }
         string text = workbookSet.formatOutput.text.ToString();
         if (orientation == 255)
         {
-            this.MeasureStackedString(샃.쾗, text, font, out width, out height);
+            this.MeasureStackedString(UIElementKind.Cell, text, font, out width, out height);
             return;
         }
-        this.MeasureWrappedString(샃.쾗, text, font, wrapWidth, out width, out height);
+        this.MeasureWrappedString(UIElementKind.Cell, text, font, wrapWidth, out width, out height);
         // Rotation comes after wrapping, so the wrap width applies to the unrotated text.
         this.ApplyRotation(orientation, ref width, ref height);
     }
@@ -499,9 +499,9 @@ internal abstract class RenderDevice
         EscapedNameBuffer.NameEntry[] runs;
         body.GetRichText(out buffer, out runs);
         // The first run supplies the font, so the body must yield at least one run.
-        FontRecord font = runs[0].쀉();
+        FontRecord font = runs[0].GetFont();
         int orientation = ShapeUtilities.ToTextRotation(body.Orientation);
-        this.MeasureRichText(샃.컢, runs, ref buffer, font, orientation, wrapWidth, out width, out height);
+        this.MeasureRichText(UIElementKind.ShapeText, runs, ref buffer, font, orientation, wrapWidth, out width, out height);
     }
     
     /// <summary>
@@ -536,7 +536,7 @@ internal abstract class RenderDevice
         return this.cache;
     }
     
-    internal GraphicsTransform GetCache(double angle, 횮 bounds)
+    internal GraphicsTransform GetCache(double angle, FloatRect bounds)
     {
         GraphicsTransform result = this.GetCache();
         result.RotateAtCenter(angle, bounds);
@@ -597,7 +597,7 @@ internal abstract class RenderDevice
             var commandManager = this.GetWorkbookSet().GetCommandManager();
             if (commandManager != null)
             {
-                commandManager.蛓();
+                commandManager.SetupImageHandler();
             }
         }
         if (RenderDevice.imageHandler == null)

@@ -6,18 +6,18 @@ using SpreadsheetGear.Advanced.Cells;
 /// The state of one drawing pass over a sheet view: the surface drawn on and its device, the
 /// worksheet and its cells, the per-cell overflow budgets and the reusable cell elements.
 /// V1's 另, joined from V0's copy (CellRenderContext.cs) with V1's names where V1's callers use
-/// them (_.16.cs, _.4.2.cs, ThisFileGetsRenamed.cs, WPFGridlinesDrawingBrush.cs, OutlineRenderer.cs);
+/// them (CellTextLayout.cs, CellEntryAppearance.cs, CellTextSegment.cs, WPFGridlinesDrawingBrush.cs, OutlineRenderer.cs);
 /// the readable copy is UpdateImageImpl.cs (Out).
 /// </summary>
-internal class 另
+internal class RenderPass
 {
-	private readonly 啐 owner;
+	private readonly GridView owner;
 
-	private readonly 凇 state;
+	private readonly ViewChangeState state;
 
 	private readonly ScanContext scan;
 
-	private 䪵 primaryElement;
+	private CellTextLayout primaryElement;
 
 	private CellEntry secondaryElement;
 
@@ -33,7 +33,7 @@ internal class 另
 
 	private UIElement.Appearance activeItem;
 
-	private 룼 graphicsState;
+	private RenderPassState graphicsState;
 
 	private bool fullRedraw;
 
@@ -69,10 +69,10 @@ internal class 另
 
 	private int sequence;
 
-	internal 另(啐 owner)
+	internal RenderPass(GridView owner)
 	{
 		this.owner = owner;
-		state = new 凇();
+		state = new ViewChangeState();
 		scan = new ScanContext();
 	}
 
@@ -95,7 +95,7 @@ internal class 另
 	}
 
 	/// <summary>The surface's state for the item being drawn (areas 2 and 3 draw every cell).</summary>
-	internal 룼 GetSelectionKind()
+	internal RenderPassState GetSelectionKind()
 	{
 		return graphicsState;
 	}
@@ -116,42 +116,42 @@ internal class 另
 	}
 
 	/// <summary>Formulas are shown instead of values (cells then ignore their formatting).</summary>
-	internal bool 횩()
+	internal bool ShowFormulas()
 	{
 		return showFormulas;
 	}
 
 	/// <summary>The second display option of the view, passed on to the cell formatting.</summary>
-	internal bool 헴()
+	internal bool ShowZeros()
 	{
 		return showZeros;
 	}
 
 	/// <summary>The surface draws only part of what it is given (V0: not both of its two flags).</summary>
-	internal bool 픿()
+	internal bool IsRestricted()
 	{
 		return restricted;
 	}
 
 	/// <summary>The item being drawn is drawn whole (everything flagged, or it meets an invalid area).</summary>
-	internal bool 풊()
+	internal bool IsFullRedraw()
 	{
 		return fullRedraw;
 	}
 
 	/// <summary>The areas that wait to be drawn again.</summary>
-	internal 坯 폕()
+	internal AreaList InvalidRanges()
 	{
-		return 쾗().InvalidRanges();
+		return GetInvalidationTracker().InvalidRanges();
 	}
 
-	internal 凇 GetState()
+	internal ViewChangeState GetState()
 	{
 		return state;
 	}
 
 	/// <summary>The overflow budget of unrotated text, in pixels.</summary>
-	internal int 톶()
+	internal int OverflowLimit()
 	{
 		return overflowLimit;
 	}
@@ -162,25 +162,25 @@ internal class 另
 	}
 
 	/// <summary>The sheet host the pass draws for.</summary>
-	internal 啐 큌()
+	internal GridView GetOwner()
 	{
 		return owner;
 	}
 
 	/// <summary>The invalid areas of the pass state.</summary>
-	internal 咛 쾗()
+	internal InvalidationTracker GetInvalidationTracker()
 	{
-		return state.윛();
+		return state.GetState();
 	}
 
 	/// <summary>The layout of the view drawn.</summary>
-	internal SheetViewLayout 컢()
+	internal SheetViewLayout GetLayout()
 	{
-		return owner.종();
+		return owner.GetLayout();
 	}
 
 	/// <summary>The column of the cell being drawn (set by BeginCell).</summary>
-	internal int 츭()
+	internal int CurrentColumn()
 	{
 		return currentColumn;
 	}
@@ -191,7 +191,7 @@ internal class 另
 	}
 
 	/// <summary>The next insertion index; BeginCell restarts it at 0.</summary>
-	internal int 쳃()
+	internal int NextSequence()
 	{
 		return sequence++;
 	}
@@ -207,7 +207,7 @@ internal class 另
 	}
 
 	/// <summary>The scan state that collects what the pass draws; kept across passes.</summary>
-	internal ScanContext 쪤()
+	internal ScanContext GetScan()
 	{
 		return scan;
 	}
@@ -223,13 +223,13 @@ internal class 另
 	}
 
 	/// <summary>The values of the worksheet drawn.</summary>
-	internal IValues 종()
+	internal IValues GetValues()
 	{
 		return values;
 	}
 
 	/// <summary>The worksheet drawn.</summary>
-	internal Worksheet 윛()
+	internal Worksheet GetWorksheet()
 	{
 		return worksheet;
 	}
@@ -259,9 +259,9 @@ internal class 另
 	}
 
 	/// <summary>The width of a column in pixels.</summary>
-	internal int 뽔(int column)
+	internal int GetColumnWidthPixels(int column)
 	{
-		return 윛().GetColumnWidthPixels(GetValueSet(), column);
+		return GetWorksheet().GetColumnWidthPixels(GetValueSet(), column);
 	}
 
 	/// <summary>
@@ -275,7 +275,7 @@ internal class 另
 		if (remaining > 0)
 		{
 			int used;
-			result = 윛().FindColumnWithinWidth(GetValueSet(), row, column, direction, remaining, out used);
+			result = GetWorksheet().FindColumnWithinWidth(GetValueSet(), row, column, direction, remaining, out used);
 			if (result != column)
 			{
 				if (direction < 0)
@@ -292,11 +292,11 @@ internal class 另
 	}
 
 	/// <summary>The reusable cell element, cleared on every call.</summary>
-	internal 䪵 쑇()
+	internal CellTextLayout GetPrimaryElement()
 	{
 		if (primaryElement == null)
 		{
-			primaryElement = new 䪵();
+			primaryElement = new CellTextLayout();
 		}
 		primaryElement.Reset();
 		primaryElement.ClearUIElements();
@@ -304,7 +304,7 @@ internal class 另
 	}
 
 	/// <summary>The reusable spill element, cleared on every call.</summary>
-	internal CellEntry 쎒()
+	internal CellEntry GetSecondaryElement()
 	{
 		if (secondaryElement == null)
 		{
@@ -321,41 +321,41 @@ internal class 另
 	}
 
 	/// <summary>The spill element was handed on (kept by its list): the next 쎒() makes a new one.</summary>
-	internal void 셳()
+	internal void ReleaseSecondaryElement()
 	{
 		secondaryElement = null;
 	}
 
 	internal IRange ResolveRange(IRange range)
 	{
-		return 윛().ResolveRange(range);
+		return GetWorksheet().ResolveRange(range);
 	}
 
 	internal void AdjustPosition(ref int row, ref int column)
 	{
 		if (worksheet != null)
 		{
-			윛().AdjustPosition(ref row, ref column);
+			GetWorksheet().AdjustPosition(ref row, ref column);
 		}
 	}
 
 	/// <summary>Whether the cell stands in a merged area (the worksheet's merged-cell store).</summary>
-	internal bool 뽔(int row, int column)
+	internal bool IsInMergedArea(int row, int column)
 	{
-		return 윛().HasCell(row, column);
+		return GetWorksheet().HasCell(row, column);
 	}
 
 	/// <summary>Trims a cell area as the worksheet's cell store does for ranges (the ref twin of ResolveRange).</summary>
 	internal void MapRange(ref GridRect range)
 	{
-		윛().AdjustRange(ref range);
+		GetWorksheet().AdjustRange(ref range);
 	}
 
 	/// <summary>Whether the laid-out rows hold any cell, in any column (0 through 16383).</summary>
 	internal bool RowsHaveContent()
 	{
-		嚺.IntervalList rows = 컢().RowIntervals();
-		return 윛().HasCellsIn(rows.식(), 0, rows.셳(), 16383);
+		Interval.IntervalList rows = GetLayout().RowIntervals();
+		return GetWorksheet().HasCellsIn(rows.GetFirstIndex(), 0, rows.GetLastIndex(), 16383);
 	}
 
 	/// <summary>
@@ -374,9 +374,9 @@ internal class 另
 		else
 		{
 			restricted = false;
-			graphicsState = 룼.뽔;
+			graphicsState = RenderPassState.뽔;
 		}
-		worksheet = owner.쓼();
+		worksheet = owner.GetWorksheet();
 		cells = worksheet.Cells;
 		values = worksheet;
 		this.showFormulas = showFormulas;
@@ -391,10 +391,10 @@ internal class 另
 	/// </summary>
 	internal void Prepare(int rotation)
 	{
-		嚺.IntervalList columns = 컢().ColumnIntervals();
-		firstColumn = columns.식();
-		lastColumn = columns.셳();
-		hasColumns = !columns.뽔();
+		Interval.IntervalList columns = GetLayout().ColumnIntervals();
+		firstColumn = columns.GetFirstIndex();
+		lastColumn = columns.GetLastIndex();
+		hasColumns = !columns.IsEmpty();
 		isRotated = rotation != 0 && rotation > -90 && rotation < 90;
 		if (isRotated)
 		{
@@ -426,8 +426,8 @@ internal class 另
 		graphicsState = GetSelection().GetGraphicsState(activeItem);
 		scan.SetMode(graphicsState);
 		// V0 also tests the item's bounds against the invalid areas; the caller passes that test.
-		fullRedraw = 쾗().IsFullyFlagged() || invalid;
-		itemOpened = fullRedraw || graphicsState == 룼.셳;
+		fullRedraw = GetInvalidationTracker().IsFullyFlagged() || invalid;
+		itemOpened = fullRedraw || graphicsState == RenderPassState.셳;
 		if (itemOpened)
 		{
 			activeItem.SetSurface(GetSelection(), true);
@@ -441,7 +441,7 @@ internal class 另
 			activeItem.ResetSurface(GetSelection(), true);
 		}
 		activeItem = null;
-		graphicsState = 룼.뽔;
+		graphicsState = RenderPassState.뽔;
 		fullRedraw = false;
 		itemOpened = false;
 	}

@@ -4,10 +4,10 @@
 /// </summary>
 internal class ScanContext
 {
-	private 룼 mode;
-	private 䑘 source;
-	private 快 primaryCollector;
-	private 快 secondaryCollector;
+	private RenderPassState mode;
+	private ICellLayoutItem source;
+	private IGlyphStore primaryCollector;
+	private IGlyphStore secondaryCollector;
 	private bool enabled;
 	private bool completed;
 	private int startIndex;
@@ -18,42 +18,42 @@ internal class ScanContext
 	private double endValue;
 	private bool active;
 
-	internal 룼 GetMode()
+	internal RenderPassState GetMode()
 	{
 		return this.mode;
 	}
 
-	internal void SetMode(룼 value)
+	internal void SetMode(RenderPassState value)
 	{
 		this.mode = value;
 	}
 
-	internal 䑘 GetSource()
+	internal ICellLayoutItem GetSource()
 	{
 		return this.source;
 	}
 
-	internal void SetSource(䑘 value)
+	internal void SetSource(ICellLayoutItem value)
 	{
 		this.source = value;
 	}
 
-	internal 快 GetPrimaryCollector()
+	internal IGlyphStore GetPrimaryCollector()
 	{
 		return this.primaryCollector;
 	}
 
-	internal void SetPrimaryCollector(快 value)
+	internal void SetPrimaryCollector(IGlyphStore value)
 	{
 		this.primaryCollector = value;
 	}
 
-	internal 快 GetSecondaryCollector()
+	internal IGlyphStore GetSecondaryCollector()
 	{
 		return this.secondaryCollector;
 	}
 
-	internal void SetSecondaryCollector(快 value)
+	internal void SetSecondaryCollector(IGlyphStore value)
 	{
 		this.secondaryCollector = value;
 	}
@@ -159,7 +159,7 @@ internal class ScanContext
 	/// </summary>
 	internal void Reset()
 	{
-		this.SetMode(룼.뽔);
+		this.SetMode(RenderPassState.뽔);
 		this.SetSource(null);
 		this.SetPrimaryCollector(null);
 		this.SetSecondaryCollector(null);
@@ -175,9 +175,9 @@ internal class ScanContext
 	/// <summary>
 	/// Returns the old collector so the caller can put it back afterwards.
 	/// </summary>
-	internal 快 SwapPrimaryCollector(快 collector)
+	internal IGlyphStore SwapPrimaryCollector(IGlyphStore collector)
 	{
-		快 previous = this.GetPrimaryCollector();
+		IGlyphStore previous = this.GetPrimaryCollector();
 		this.SetPrimaryCollector(collector);
 		return previous;
 	}
@@ -187,12 +187,12 @@ internal class ScanContext
 		this.SetSecondaryCollector(null);
 	}
 
-	internal void UseSecondaryCollector(快 collector)
+	internal void UseSecondaryCollector(IGlyphStore collector)
 	{
 		this.SetSecondaryCollector(collector);
 	}
 
-	internal void UseSource(䑘 value)
+	internal void UseSource(ICellLayoutItem value)
 	{
 		this.SetSource(value);
 	}

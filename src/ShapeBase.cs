@@ -15,7 +15,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		readonly IViewHost viewHost;
 		readonly ShapeDrawer drawer;
 		ScanContext cache;
-		헹 bounds;
+		IntRect bounds;
 		RenderContext renderContext;
 		bool mayHaveCharts;
 		bool mayHaveFormControls;
@@ -65,27 +65,27 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		}
 
 		[SpecialName] internal int GetX() {
-			return bounds.쓼();
+			return bounds.GetX();
 		}
 
 		[SpecialName] internal int GetY() {
-			return bounds.쑇();
+			return bounds.GetY();
 		}
 
 		[SpecialName] internal int GetWidth() {
-			return bounds.쎒();
+			return bounds.GetWidth();
 		}
 
 		[SpecialName] internal int GetHeight() {
-			return bounds.식();
+			return bounds.GetHeight();
 		}
 
 		[SpecialName] internal int GetRight() {
-			return bounds.셳();
+			return bounds.GetRight();
 		}
 
 		[SpecialName] internal int GetBottom() {
-			return bounds.쀉();
+			return bounds.GetBottom();
 		}
 
 		[SpecialName] internal ShapeSelection2 GetShapeSelection() {
@@ -107,7 +107,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			return cache;
 		}
 
-		internal ShapeBase AddShape( IShape shape, 헹 frame, 헹 clipFrame ) {
+		internal ShapeBase AddShape( IShape shape, IntRect frame, IntRect clipFrame ) {
 			ChangeFlags flags = GetViewHost().GetChanges();
 			ShapeFactory.ShapeImpl impl = (ShapeFactory.ShapeImpl)shape;
 
@@ -158,7 +158,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			if ( result == null )
 				return null;
 
-			ObjRecord.ObjType objType = impl.Obj != null ? (ObjRecord.ObjType)impl.Obj.GetObjType() : ObjRecord.ObjType.MSODrawing;
+			ObjRecord.ObjType objType = impl.Obj != null ? impl.Obj.GetObjType() : ObjRecord.ObjType.MSODrawing;
 			if ( isNew ) {
 
 				// To enable proper sort (rendering) order we don't always add at the end.
@@ -181,8 +181,8 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			// Frames arrive relative to the collection, and shapes keep bounds in the same space
 			// as the collection bounds. For example, a collection at (100, 50) turns a frame at
 			// (10, 10) into (110, 60).
-			frame.뽔( GetX(), GetY() );
-			clipFrame.뽔( GetX(), GetY() );
+			frame.Offset( GetX(), GetY() );
+			clipFrame.Offset( GetX(), GetY() );
 			result.SetBounds( frame );
 			result.SetClipBounds( clipFrame );
 			result.SetLive( true );
@@ -319,7 +319,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			return null;
 		}
 
-		internal 헹 GetAreaBounds( 뛝 kind ) {
+		internal IntRect GetAreaBounds( ShapeViewArea kind ) {
 			return this.GetViewHost().Transform( this.bounds, kind );
 		}
 
@@ -329,7 +329,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		/// </summary>
 		internal ShapeBase HitTest( int tolerance, int x, int y ) {
 			if ( !this.IsLayoutPending() ) {
-				if ( this.bounds.삾( x, y ) ) {
+				if ( this.bounds.Contains( x, y ) ) {
 					// The drawing context is acquired per call and released in finally, even when
 					// a shape is found and returned early.
 					RenderDevice drawingContext = this.GetViewHost().GetMetrics();
@@ -349,13 +349,13 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		}
 
 		internal ShapeBase HitTest( int x, int y ) {
-			if ( !this.IsLayoutPending() && this.bounds.삾( x, y ) )
+			if ( !this.IsLayoutPending() && this.bounds.Contains( x, y ) )
 				return this.GetDrawer().HitTest( x, y );
 			return null;
 		}
 
 		internal void HitTestHandle( int x, int y, bool selectedOnly, out EdgeHandle handle, out ShapeBase shape ) {
-			if ( !this.IsLayoutPending() && this.bounds.삾( x, y ) ) {
+			if ( !this.IsLayoutPending() && this.bounds.Contains( x, y ) ) {
 				this.GetDrawer().HitTestHandle( x, y, selectedOnly, out handle, out shape );
 			} else {
 				handle = EdgeHandle.Unset;
@@ -364,7 +364,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		}
 
 		internal bool IntersectsWith( ShapeBase shape ) {
-			return ! this.IsLayoutPending() && this.bounds.뽔( shape.GetBounds() );
+			return ! this.IsLayoutPending() && this.bounds.IntersectsWith( shape.GetBounds() );
 		}
 
 		internal override async Task PaintAsync( LockedObject lockedObject, RenderContext context ) {
@@ -375,7 +375,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			base.SetSurface( context, true );
 			int count = this.GetCount();
 			if ( count > 0 ) {
-				context.SetClip( this.GetAreaBounds( 뛝.삾 ) );
+				context.SetClip( this.GetAreaBounds( ShapeViewArea.ShapeClip ) );
 				bool printing = context.AdjustsColors();
 
 				// A popped up shape is drawn last so that it stays on top.
@@ -407,8 +407,8 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		}
 
 		internal void SetBounds( int left, int top, int right, int bottom ) {
-			this.bounds.식( left );
-			this.bounds.숨( top );
+			this.bounds.SetX( left );
+			this.bounds.SetY( top );
 			this.bounds.SetRight( right );
 			this.bounds.SetBottom( bottom );
 		}
@@ -457,8 +457,8 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	ShapeCollection container;
 	IShape userShape;
 	SGS.ShapeType shapeType;
-	헹 bounds;
-	헹 clipBounds;
+	IntRect bounds;
+	IntRect clipBounds;
 	bool disposed;
 	bool live;
 	bool fillVisible;
@@ -476,36 +476,36 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	#endregion
 
 	#region Properties
-	[SpecialName] internal 헹 GetBounds() {
+	[SpecialName] internal IntRect GetBounds() {
 		return this.bounds;
 	}
 
-	[SpecialName] internal 헹 GetLocalBounds() {
-		return new 헹( 0, 0, this.GetWidth(), this.GetHeight() );
+	[SpecialName] internal IntRect GetLocalBounds() {
+		return new IntRect( 0, 0, this.GetWidth(), this.GetHeight() );
 	}
 
 	[SpecialName] internal int GetX() {
-		return this.bounds.쓼();
+		return this.bounds.GetX();
 	}
 
 	[SpecialName] internal int GetY() {
-		return this.bounds.쑇();
+		return this.bounds.GetY();
 	}
 
 	[SpecialName] internal int GetWidth() {
-		return this.bounds.쎒();
+		return this.bounds.GetWidth();
 	}
 
 	[SpecialName] internal int GetHeight() {
-		return this.bounds.식();
+		return this.bounds.GetHeight();
 	}
 
 	[SpecialName] internal int GetBottom() {
-		return this.bounds.쀉();
+		return this.bounds.GetBottom();
 	}
 
 	[SpecialName] internal int GetRight() {
-		return this.bounds.셳();
+		return this.bounds.GetRight();
 	}
 
 	[SpecialName] internal bool IsFillVisible() {
@@ -553,13 +553,13 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	/// When the view is hosted inside a chart, bounds are relative to that chart and are shifted by
 	/// the chart's origin to give view coordinates.
 	/// </summary>
-	[SpecialName] internal virtual 헹 GetAbsoluteBounds() {
-		헹 result = this.bounds;
+	[SpecialName] internal virtual IntRect GetAbsoluteBounds() {
+		IntRect result = this.bounds;
 		IChartHost host = this.GetViewHost().GetChartHost();
 		if ( host != null ) {
-			헹 offset = host.GetBounds();
-			result.식( result.쓼() + offset.쓼() );
-			result.숨( result.쑇() + offset.쑇() );
+			IntRect offset = host.GetBounds();
+			result.SetX( result.GetX() + offset.GetX() );
+			result.SetY( result.GetY() + offset.GetY() );
 		}
 		return result;
 	}
@@ -598,9 +598,9 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		return this.GetContainer().GetCache();
 	}
 
-	// The shape kind is 16 (V0 sg_쥏.뻩 = 16 by the value order of 샃; V1's name for it is not declared).
-	internal override 샃 숨() {
-		return (샃)16;
+	// The shape kind is 16 (V0 sg_쥏.뻩 = 16 by the value order of UIElementKind; V1's name for it is not declared).
+	internal override UIElementKind GetElementKind() {
+		return (UIElementKind)16;
 	}
 
 	[SpecialName] internal bool IsFlippedVertically() {
@@ -644,46 +644,46 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		return drawingContext != null ? drawingContext : this.GetShapeImpl().Worksheet.getZoomState();
 	}
 
-	protected 더 CreateFillBrush( RenderContext context ) {
+	protected RenderBrush CreateFillBrush( RenderContext context ) {
 		SpreadsheetGear.Shapes.IFillFormat fill = this.GetShape().Fill;
 		this.fillVisible = fill.Visible;
 		return context.CreateRectangleFill( fill, this.GetLocalBounds(), true, true, false, false );
 	}
 
-	protected 퉰 CreateLinePen( RenderContext context ) {
+	protected RenderPen CreateLinePen( RenderContext context ) {
 		SpreadsheetGear.Shapes.ILineFormat line = this.GetShape().Line;
-		퉰 pen = context.CreateLinePen( line );
+		RenderPen pen = context.CreateLinePen( line );
 		// The last pen's width is cached for hit-test tolerance, and is zero when no pen is
 		// created.
-		this.lineWidth = pen != null ? (int)pen.셽() : 0; // 셽(): the pen width (퉰's one float)
+		this.lineWidth = pen != null ? (int)pen.GetWidth() : 0; // 셽(): the pen width (RenderPen's one float)
 		return pen;
 	}
 
-	// Handle points (묛, SelectionHandles.cs; V0 sg_죷 in member order): 얱 = all eight (the frame),
+	// Handle points (HandleOptions, SelectionHandles.cs; V0 sg_죷 in member order): 얱 = all eight (the frame),
 	// 쀉/쓼 = top left/bottom right, 셳/쎒 = top right/bottom left, 왦 = locked (not hit-tested).
 	internal virtual void DrawSelectionHandles( RenderContext context, SelectionHandles handles ) {
 		handles.ResetPoints( this.GetHandleMode() );
 
-		묛 flags = 묛.얱;
+		HandleOptions flags = HandleOptions.All;
 
 		if ( this.shapeType == SpreadsheetGear.Shapes.ShapeType.Line ) {
 			// A line's handles go on its two end points. When both axes are flipped or neither is,
 			// the line runs top-left to bottom-right; otherwise it runs top-right to bottom-left.
 			if ( this.IsFlippedVertically() == this.IsFlippedHorizontally() )
-				flags = 묛.쀉 | 묛.쓼;
+				flags = HandleOptions.TopLeft | HandleOptions.BottomRight;
 			else
-				flags = 묛.셳 | 묛.쎒;
+				flags = HandleOptions.TopRight | HandleOptions.BottomLeft;
 		} else {
 			// Either chart-level or client-chart formatting protection marks the handles as
 			// locked.
 			bool locked = this.userShape.HasChart && this.userShape.Chart.ProtectFormatting;
 			if ( !locked ) {
-				沥 chart = this.GetShapeImpl().ClientChart;
+				ChartImpl chart = this.GetShapeImpl().ClientChart;
 				locked = chart != null && chart.IsFormattingProtected();
 			}
 
 			if ( locked )
-				flags |= 묛.왦;
+				flags |= HandleOptions.Locked;
 		}
 		handles.Add( context, this.GetAbsoluteBounds(), flags );
 	}
@@ -740,11 +740,11 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	internal virtual void Update( RenderContext context, ChangeFlags changes ) {
 	}
 
-	internal virtual void SetBounds( 헹 value ) {
+	internal virtual void SetBounds( IntRect value ) {
 		this.bounds = value;
 	}
 
-	internal virtual void SetClipBounds( 헹 value ) {
+	internal virtual void SetClipBounds( IntRect value ) {
 		this.clipBounds = value;
 	}
 	#endregion
@@ -778,9 +778,9 @@ internal class ChartShape : ShapeBase, IChartHost {
 		return renderer;
 	}
 
-	[SpecialName] internal 沥.ChartFormatState GetChartFormatState() {
+	[SpecialName] internal ChartImpl.ChartFormatState GetChartFormatState() {
 		ShapeSelection2 selection = this.GetShapeSelection();
-		return selection != null && selection.IsSelectedChart( this.GetChart() ) ? selection.Chart().풊() : null;
+		return selection != null && selection.IsSelectedChart( this.GetChart() ) ? selection.Chart().GetFormatState() : null;
 	}
 
 	internal override void Dispose() {
@@ -796,18 +796,18 @@ internal class ChartShape : ShapeBase, IChartHost {
 		// The hit area grows by the larger of the tolerance and half the border width. For
 		// example, tolerance 2 with a line width of 6 inflates the bounds by 3.
 		int inflate = System.Math.Max( tolerance, this.GetLineWidth() / 2 );
-		헹 rect = this.GetBounds();
-		rect.쀉( inflate, inflate );
-		return rect.삾( x, y );
+		IntRect rect = this.GetBounds();
+		rect.Inflate( inflate, inflate );
+		return rect.Contains( x, y );
 	}
 
 	internal override void Initialize( IShape shape ) {
 		base.Initialize( shape );
-		this.GetChartUpdater().Add( (ㇶ)InvalidateFlags.All, ChangeFlags.All );
+		this.GetChartUpdater().Add( (PendingParts)InvalidateFlags.All, ChangeFlags.All );
 	}
 
 	internal override void ApplyFormatChanges( InvalidateFlags formatChanges, ChangeFlags changes ) {
-		this.GetChartUpdater().Add( (ㇶ)formatChanges, changes );
+		this.GetChartUpdater().Add( (PendingParts)formatChanges, changes );
 	}
 
 	internal override void DrawContent( RenderContext context ) {
@@ -824,10 +824,10 @@ internal class ChartShape : ShapeBase, IChartHost {
 			renderer.Shapes.QueueShapes( context, drawer );
 	}
 
-	internal override void SetBounds( 헹 value ) {
+	internal override void SetBounds( IntRect value ) {
 		base.SetBounds( value );
 		// The renderer's size tracks the shape bounds, so the chart lays out to the new frame.
-		renderer.SetSize( value.쎒(), value.식() );
+		renderer.SetSize( value.GetWidth(), value.GetHeight() );
 	}
 
 	// The chart's pending changes (V0 chartView.뼫(): the layout state given (changes, flags)).
@@ -839,7 +839,7 @@ internal class ChartShape : ShapeBase, IChartHost {
 	[SpecialName] SGC.IChart IChartHost.GetChart() {
 		return this.GetChart();
 	}
-	[SpecialName] 沥.ChartFormatState IChartHost.GetFormatState() {
+	[SpecialName] ChartImpl.ChartFormatState IChartHost.GetFormatState() {
 		return this.GetChartFormatState();
 	}
 	void IChartHost.Attach( object value ) {
@@ -854,17 +854,17 @@ internal class ChartShape : ShapeBase, IChartHost {
 	LockableShapeTool IChartHost.CreateLockedTool( ShapeCollection collection, IShape shape ) {
 		return base.GetViewHost().CreateLockedTool( collection, shape );
 	}
-	헹 IChartHost.GetBounds() {
+	IntRect IChartHost.GetBounds() {
 		return this.GetBounds();
 	}
-	헹 IChartHost.Transform( 헹 frame, 뛝 kind ) {
+	IntRect IChartHost.Transform( IntRect frame, ShapeViewArea kind ) {
 		// Areas 뽔, 쀉 and 셳 come from the outer collection, converted into this chart's
 		// local coordinates. Other kinds are passed on to the view host unchanged.
-		if ( kind == 뛝.뽔 || kind == 뛝.쀉 || kind == 뛝.셳 )
+		if ( kind == ShapeViewArea.뽔 || kind == ShapeViewArea.쀉 || kind == ShapeViewArea.DrawerClip )
 		{
-			헹 result = base.GetContainer().GetAreaBounds( kind );
-			result.식( result.쓼() - this.GetX() );
-			result.숨( result.쑇() - this.GetY() );
+			IntRect result = base.GetContainer().GetAreaBounds( kind );
+			result.SetX( result.GetX() - this.GetX() );
+			result.SetY( result.GetY() - this.GetY() );
 			return result;
 		} else {
 			return base.GetViewHost().Transform( frame, kind );

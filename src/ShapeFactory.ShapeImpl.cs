@@ -299,7 +299,7 @@ internal partial class ShapeFactory : IDrawingNode
             get { return new DoubleRectangle(this.Left, this.Top, this.Width, this.Height); }
         }
 
-        internal 沥 ChartImpl
+        internal ChartImpl ChartImpl
         {
             get { return _chart; }
         }
@@ -528,7 +528,7 @@ internal partial class ShapeFactory : IDrawingNode
                 double result = this.Left;
                 // For a chart's shapes (종.뽔) the control's x offset is taken off on read and added
                 // back on write, so a value read and written back does not move the shape.
-                if (this.ClientType == ShapeFactory.종.뽔)
+                if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
                 {
                     float dummy, yOffset;
                     ShapeFactory.GetMargins(Obj, out dummy, out yOffset);
@@ -539,7 +539,7 @@ internal partial class ShapeFactory : IDrawingNode
             set 
             {
                 this.BeginChange(true);
-                if (this.ClientType == ShapeFactory.종.뽔)
+                if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
                 {
                     float dummy, yOffset;
                     ShapeFactory.GetMargins(Obj, out dummy, out yOffset);
@@ -825,10 +825,10 @@ internal partial class ShapeFactory : IDrawingNode
                     // The sheet's shared address buffer is reused, so the name is copied out with
                     // ToString before anything else uses the buffer.
                     꼖 builder = this.Worksheet.GetWorkbookSet();
-                    builder.addressBuffer.쭙();
+                    builder.addressBuffer.Clear();
                     if (spaceBeforeCaps)
                     {
-                        霌 type = builder.GetLocale();
+                        WorkbookCulture type = builder.GetLocale();
                         for (int i = 0; i < name_.Length; i++)
                         {
                             char ch = name_[i];
@@ -850,7 +850,7 @@ internal partial class ShapeFactory : IDrawingNode
                         builder.addressBuffer.식(name_);
                     }
                     builder.addressBuffer.삾(' ');
-                    builder.addressBuffer.왦(this.NameID);
+                    builder.addressBuffer.AppendInteger(this.NameID);
                     name = builder.addressBuffer.ToString();
                 }
                 return name;
@@ -887,10 +887,10 @@ internal partial class ShapeFactory : IDrawingNode
                     if (type != null)
                     {
                         꼖 builder = this.Worksheet.GetWorkbookSet();
-                        builder.addressBuffer.쭙();
+                        builder.addressBuffer.Clear();
                         builder.addressBuffer.식(type);
                         builder.addressBuffer.삾(' ');
-                        builder.addressBuffer.왦(this.NameID);
+                        builder.addressBuffer.AppendInteger(this.NameID);
                         result = builder.addressBuffer.ToString();
                     }
                     else result = Name;
@@ -1006,7 +1006,7 @@ internal partial class ShapeFactory : IDrawingNode
 
         public ITextFrame TextFrame
         {
-            get { return new 새(this); }
+            get { return new ShapeTextFrame(this); }
         }
 
         internal double GetChildTop(bool flipped)
@@ -1055,7 +1055,7 @@ internal partial class ShapeFactory : IDrawingNode
             {
                 this.CheckSheetValid();
                 double result = this.Top;
-                if (this.ClientType == ShapeFactory.종.뽔)
+                if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
                 {
                     float xOffset, dummy;
                     ShapeFactory.GetMargins(Obj, out xOffset, out dummy);
@@ -1066,7 +1066,7 @@ internal partial class ShapeFactory : IDrawingNode
             set 
             {
                 this.BeginChange(true);
-                if (this.ClientType == ShapeFactory.종.뽔)
+                if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
                 {
                     float xOffset, dummy;
                     ShapeFactory.GetMargins(Obj, out xOffset, out dummy);
@@ -1376,7 +1376,7 @@ internal partial class ShapeFactory : IDrawingNode
 
             if (_chart != null)
             {
-                _chart.삾(notify);
+                _chart.Destroy(notify);
             }
 
             if (_obj != null)
@@ -1448,9 +1448,9 @@ internal partial class ShapeFactory : IDrawingNode
                     this._childShapes.RefreshBounds();
                     // Child bounds are adjusted for the default client only for nested groups, not
                     // for top-level groups.
-                    if (oldParentGroup != null && this.Client.ClientType == ShapeFactory.종.뽔)
+                    if (oldParentGroup != null && this.Client.ClientType == ShapeFactory.ShapeClientKind.Chart)
                     {
-                        this._childShapes.쑇();
+                        this._childShapes.RecomputeSortKeys();
                     }
                 }
 

@@ -5,8 +5,7 @@ using System.Runtime.CompilerServices;
 internal partial class ShapeFactory : IDrawingNode
 {
   /// <summary>
-  /// BlockMask, BlockShift and BlockSize describe the same 1024-ID block; the block code writes the
-  /// shift inline as 10.
+  /// BlockMask, BlockShift and BlockSize describe the same 1024-ID block.
   /// </summary>
   private const int BlockMask = 1023;
   private const int BlockShift = 10;
@@ -15,7 +14,7 @@ internal partial class ShapeFactory : IDrawingNode
   internal const int EmusPerPoint = 12700;
   internal const bool ApplyDefaults = true;
   /// <summary>Size of the tables indexed by shape code: one past the highest code, TextBox (202).</summary>
-  private const int 턁 = 203;
+  private const int ShapeCodeCount = 203;
   private static readonly byte[] DefaultOptionData;
   private static readonly byte[] DefaultRecordB;
   private static readonly SpreadsheetGear.Shapes.ShapeType[] ShapeTypes;
@@ -41,7 +40,7 @@ internal partial class ShapeFactory : IDrawingNode
   {
     this.context = context;
     this.format = format;
-    this.blipStore = new ShapeFactory.Blip.BlipCollection(this.context.숨(), 0, this.format);
+    this.blipStore = new ShapeFactory.Blip.BlipCollection(this.context.GetSerializerContext(), 0, this.format);
     this.defaultProperties = new global::ShapeProperty.ShapePropertyList((IDrawingNode) this);
     // Without defaults the property list stays empty and defaultRecord stays null.
     if (!applyDefaults)
@@ -90,7 +89,7 @@ internal partial class ShapeFactory : IDrawingNode
       // A free slot is reused only if its range ends above minShapeId; slot i covers IDs from
       // (i+1)<<10 up, e.g. slot 2 starts at 3072 and ends below 4096. With no match the block is
       // appended after the last slot.
-      if (this.idBlocks[index] == null && index + 1 << 10 > minShapeId)
+      if (this.idBlocks[index] == null && index + 1 << BlockShift > minShapeId)
       {
         slot = index;
         break;
@@ -116,7 +115,7 @@ internal partial class ShapeFactory : IDrawingNode
     this.idBlocks[index] = new ShapeFactory.IdBlock(drawingId, (byte) 0);
     // Returns the first shape ID of the block: slot 0 starts at 1024, so IDs below 1024 are never
     // handed out.
-    return index + 1 << 10;
+    return index + 1 << BlockShift;
   }
 
   internal int GetNextDrawingId()
@@ -139,10 +138,10 @@ internal partial class ShapeFactory : IDrawingNode
   {
     if (this.format == WorkbookFormat.OpenXml)
     {
-      坪 workbook = this.GetWorkbook();
+      Workbook workbook = this.GetWorkbook();
       for (int index = 0; index < workbook.GetSheetCountInternal(); ++index)
       {
-        Worksheet sheet = workbook.식(index);
+        Worksheet sheet = workbook.GetSheet(index);
         ShapeFactory.ShapeImpl.ShapeCollection shapes = sheet.getChartShapes();
         if (shapes != null)
         {
@@ -165,7 +164,7 @@ internal partial class ShapeFactory : IDrawingNode
       this.maxShapeId = shapeId + 1;
     // Inverse of CreateBlock's base: ID 3072 to 4095 maps to slot 2. The slot must already hold a
     // block, or this throws.
-    int index = (shapeId >> 10) - 1;
+    int index = (shapeId >> BlockShift) - 1;
     this.idBlocks[index].Register(count);
   }
 
@@ -180,7 +179,7 @@ internal partial class ShapeFactory : IDrawingNode
   internal int WriteBlips(OpenXmlPackage package, int index)
   {
     if (this.blipStore != null)
-      index = this.blipStore.뽔(package, index);
+      index = this.blipStore.WriteImageParts(package, index);
     return index;
   }
 
@@ -188,7 +187,7 @@ internal partial class ShapeFactory : IDrawingNode
   {
     if (this.blipStore == null)
       return;
-    this.blipStore.뽔();
+    this.blipStore.ClearSavedParts();
   }
 
   /// <summary>
@@ -379,7 +378,7 @@ internal interface IDrawingNode
 {
   ShapeStyle GetStyle();
 
-  坪 GetWorkbook();
+  Workbook GetWorkbook();
 
   void MarkUnsupported();
 
@@ -412,7 +411,7 @@ internal interface IShapePropertySource
 
   ShapeStyle GetStyle();
 
-  坪 GetWorkbook();
+  Workbook GetWorkbook();
 
   void CheckRead();
 

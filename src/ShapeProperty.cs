@@ -286,15 +286,15 @@ internal class ShapeProperty
 	/// </summary>
 	internal static class LineWeights
 	{
-		internal static double ToPoints(证 weight)
+		internal static double ToPoints(ChartLineWeight weight)
 		{
 			switch (weight)
 			{
-			case 证.뽔:
+			case ChartLineWeight.Hairline:
 				return 0.25;
-			case 证.쀉:
+			case ChartLineWeight.Narrow:
 				return 0.75;
-			case 证.삾:
+			case ChartLineWeight.Medium:
 				return 2.25;
 			default:
 				return 3.0;
@@ -438,7 +438,7 @@ internal class ShapeProperty
 	/// When the target is another workbook, the blip is imported into the target's drawing group.
 	/// In both cases the returned copy takes its own reference, which ReleaseBlip later balances.
 	/// </summary>
-	internal ShapeProperty Clone(坪 source, 坪 target)
+	internal ShapeProperty Clone(Workbook source, Workbook target)
 	{
 		object clonedData = data;
 		ShapeFactory.Blip blip = clonedData as ShapeFactory.Blip;
@@ -446,7 +446,7 @@ internal class ShapeProperty
 		{
 			if ((object)target != (object)source)
 			{
-				blip = target.뽔(blip.GetPool().쀉(), true).GetBlipStore().Share(blip);
+				blip = target.GetShapeFactory(blip.GetPool().GetFormat(), true).GetBlipStore().Share(blip);
 				clonedData = blip;
 			}
 			((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).AddReference();
@@ -1478,7 +1478,7 @@ internal class ShapeProperty
 					uint value = stream.ReadUInt32();
 					object data = null;
 					// Property 937 (0x3A9) is the metroBlob: the shape keeps its Office 2010 copy until
-					// the next change (files-shapes' answer, request 282).
+					// the next change.
 					if (header.Id == PropertyId.Prop937)
 					{
 						list.Shape.MarkMetroBlob();
@@ -1868,7 +1868,7 @@ internal class ShapeProperty
 			return null;
 		}
 
-		internal void SetColor(坪 workbook, PropertyGroup group, ThemeColor color, ThemeColor fallback, bool withOpacity = false)
+		internal void SetColor(Workbook workbook, PropertyGroup group, ThemeColor color, ThemeColor fallback, bool withOpacity = false)
 		{
 			// All four ids of the group are removed first, so a new colour never inherits an old
 			// opacity or extended colour.
@@ -1886,7 +1886,7 @@ internal class ShapeProperty
 			}
 		}
 
-		internal void SetColor(坪 workbook, PropertyId id, ThemeColor color, ThemeColor fallback)
+		internal void SetColor(Workbook workbook, PropertyId id, ThemeColor color, ThemeColor fallback)
 		{
 			uint raw;
 			if (color.Kind == ThemeColor.ColorKind.Indexed)
@@ -1902,17 +1902,17 @@ internal class ShapeProperty
 			SetUInt(id, raw);
 		}
 
-		internal ThemeColor GetColor(坪 workbook, PropertyId id)
+		internal ThemeColor GetColor(Workbook workbook, PropertyId id)
 		{
 			return GetColorBuilder(workbook, id).Build();
 		}
 
-		internal ThemeColor GetColor(坪 workbook, PropertyGroup group)
+		internal ThemeColor GetColor(Workbook workbook, PropertyGroup group)
 		{
 			return GetColorBuilder(workbook, group).Build();
 		}
 
-		private ThemeColor.ColorBuilder GetColorBuilder(坪 workbook, PropertyGroup group)
+		private ThemeColor.ColorBuilder GetColorBuilder(Workbook workbook, PropertyGroup group)
 		{
 			ThemeColor.ColorBuilder builder = GetColorBuilder(workbook, group.ColorId);
 			if (group.OpacityId != PropertyId.None)
@@ -1928,7 +1928,7 @@ internal class ShapeProperty
 			return builder;
 		}
 
-		private ThemeColor.ColorBuilder GetColorBuilder(坪 workbook, PropertyId id)
+		private ThemeColor.ColorBuilder GetColorBuilder(Workbook workbook, PropertyId id)
 		{
 			return ((ColorRef)this[id].rawValue).GetColorBuilder(this, workbook, 0);
 		}
@@ -2026,7 +2026,7 @@ internal class ShapeProperty
 		/// The fill of a colour group other than the shape fill (the line's, for LineFormatImpl):
 		/// the binary list keeps such a fill as the group's colour, so it reads back as solid.
 		/// </summary>
-		internal ShapeFill ReadFill(坪 workbook, PropertyGroup group)
+		internal ShapeFill ReadFill(Workbook workbook, PropertyGroup group)
 		{
 			ShapeFill result = new ShapeFill();
 			result.SetSolid(GetColor(workbook, group));
@@ -2037,7 +2037,7 @@ internal class ShapeProperty
 		/// Stores the fore colour of fill as the group's colour (ReadFill's inverse); baseColor is the
 		/// fallback a scheme colour resolves against, null for none.
 		/// </summary>
-		internal void WriteFill(坪 workbook, PropertyGroup group, ShapeFill fill, ThemeColor baseColor, bool withOpacity)
+		internal void WriteFill(Workbook workbook, PropertyGroup group, ShapeFill fill, ThemeColor baseColor, bool withOpacity)
 		{
 			SetColor(workbook, group, fill.GetForeColor(), baseColor, withOpacity);
 		}
@@ -2707,7 +2707,7 @@ internal class ShapeProperty
 
 		internal bool GetLegacyFill(ref SpreadsheetGear.Color color, ref int colorIndex, out bool isNone)
 		{
-			坪 workbook = owner.GetWorkbook();
+			Workbook workbook = owner.GetWorkbook();
 			if (fill != null)
 			{
 				return fill.TryGetPaletteColor(workbook, ref color, ref colorIndex, out isNone);
@@ -2726,14 +2726,14 @@ internal class ShapeProperty
 			return false;
 		}
 
-		internal void SetLegacyFill(SpreadsheetGear.Color color, 酩 mode)
+		internal void SetLegacyFill(SpreadsheetGear.Color color, ChartFillKind mode)
 		{
-			bool isDefault = mode == 酩.뽔;
+			bool isDefault = mode == ChartFillKind.None;
 			fill = ShapeFill.Create(color, isDefault);
 			fillState = ListState.Modified;
 		}
 
-		internal void GetLegacyLine(ref SpreadsheetGear.Color color, ref int colorIndex, ref 謌 style, ref 证 weight)
+		internal void GetLegacyLine(ref SpreadsheetGear.Color color, ref int colorIndex, ref ChartLinePattern style, ref ChartLineWeight weight)
 		{
 			LineFormatImpl lineFormat = GetLine();
 			// The weight is bucketed in quarter points. For example, 0.75 pt gives 3 (Narrow), 2
@@ -2742,68 +2742,68 @@ internal class ShapeProperty
 			{
 			case 0:
 			case 1:
-				weight = 证.뽔;
+				weight = ChartLineWeight.Hairline;
 				break;
 			case 2:
 			case 3:
 			case 4:
 			case 5:
-				weight = 证.쀉;
+				weight = ChartLineWeight.Narrow;
 				break;
 			case 6:
 			case 7:
 			case 8:
 			case 9:
-				weight = 证.삾;
+				weight = ChartLineWeight.Medium;
 				break;
 			default:
-				weight = 证.셳;
+				weight = ChartLineWeight.Wide;
 				break;
 			}
 			if (lineFormat.GetFill().GetVisible())
 			{
-				坪 workbook = Workbook;
+				Workbook workbook = Workbook;
 				color = lineFormat.GetColor(workbook);
-				colorIndex = workbook.뽔(color);
+				colorIndex = workbook.GetNearestPaletteIndex(color);
 				// Any dash style not listed maps to Solid.
 				switch (lineFormat.GetDashStyle())
 				{
 				case LineDashStyle.Dash:
 				case LineDashStyle.LongDash:
-					style = 謌.쀉;
+					style = ChartLinePattern.Dash;
 					break;
 				case LineDashStyle.DashDot:
 				case LineDashStyle.LongDashDot:
 				case LineDashStyle.SysDashDot:
-					style = 謌.셳;
+					style = ChartLinePattern.DashDot;
 					break;
 				case LineDashStyle.DashDotDot:
 				case LineDashStyle.LongDashDotDot:
-					style = 謌.숨;
+					style = ChartLinePattern.DashDotDot;
 					break;
 				case LineDashStyle.SquareDot:
 				case LineDashStyle.RoundDot:
 				case LineDashStyle.SysDash:
 				case LineDashStyle.SysDot:
-					style = 謌.삾;
+					style = ChartLinePattern.Dot;
 					break;
 				default:
-					style = 謌.뽔;
+					style = ChartLinePattern.Solid;
 					break;
 				}
 			}
 			else
 			{
-				style = 謌.식;
+				style = ChartLinePattern.None;
 			}
 		}
 
-		internal void SetLegacyLine(SpreadsheetGear.Color color, 謌 style, 证 weight)
+		internal void SetLegacyLine(SpreadsheetGear.Color color, ChartLinePattern style, ChartLineWeight weight)
 		{
 			LineFormatImpl lineFormat = new LineFormatImpl();
 			line = lineFormat;
 			double width = LineWeights.ToPoints(weight);
-			if (style == 謌.식)
+			if (style == ChartLinePattern.None)
 			{
 				// A "None" line still keeps its width. Only its fill is hidden.
 				lineFormat.SetWeight(width);
@@ -2814,16 +2814,16 @@ internal class ShapeProperty
 				LineDashStyle dashStyle = LineDashStyle.Solid;
 				switch (style)
 				{
-				case 謌.쀉:
+				case ChartLinePattern.Dash:
 					dashStyle = LineDashStyle.LongDash;
 					break;
-				case 謌.삾:
+				case ChartLinePattern.Dot:
 					dashStyle = LineDashStyle.SysDash;
 					break;
-				case 謌.셳:
+				case ChartLinePattern.DashDot:
 					dashStyle = LineDashStyle.LongDashDot;
 					break;
-				case 謌.숨:
+				case ChartLinePattern.DashDotDot:
 					dashStyle = LineDashStyle.LongDashDotDot;
 					break;
 				}
@@ -2832,7 +2832,7 @@ internal class ShapeProperty
 			lineState = ListState.Modified;
 		}
 
-		internal 坪 Workbook
+		internal Workbook Workbook
 		{
 			get
 			{
@@ -3164,7 +3164,7 @@ internal class ShapeProperty
 			raw = (uint)color;
 		}
 
-		internal RgbColorValue(坪 workbook, ThemeColor color, ThemeColor fallback)
+		internal RgbColorValue(Workbook workbook, ThemeColor color, ThemeColor fallback)
 		{
 			SpreadsheetGear.Color resolved = color.GetColor(workbook, fallback);
 			Red = resolved.R;
@@ -3572,7 +3572,7 @@ internal class ShapeProperty
 			this.raw = raw;
 		}
 
-		internal ColorRef(坪 workbook, ThemeColor color, ThemeColor fallback)
+		internal ColorRef(Workbook workbook, ThemeColor color, ThemeColor fallback)
 		{
 			raw = (uint)new RgbColorValue(workbook, color, fallback);
 		}
@@ -3631,22 +3631,22 @@ internal class ShapeProperty
 			}
 		}
 
-		internal ThemeColor GetColor(ShapePropertyList list, 坪 workbook)
+		internal ThemeColor GetColor(ShapePropertyList list, Workbook workbook)
 		{
 			return GetColor(list, workbook, 0);
 		}
 
-		internal ThemeColor.ColorBuilder GetColorBuilder(ShapePropertyList list, 坪 workbook)
+		internal ThemeColor.ColorBuilder GetColorBuilder(ShapePropertyList list, Workbook workbook)
 		{
 			return GetColorBuilder(list, workbook, 0);
 		}
 
-		internal ThemeColor GetColor(ShapePropertyList list, 坪 workbook, int visited)
+		internal ThemeColor GetColor(ShapePropertyList list, Workbook workbook, int visited)
 		{
 			return GetColorBuilder(list, workbook, visited).Build();
 		}
 
-		internal ThemeColor.ColorBuilder GetColorBuilder(ShapePropertyList list, 坪 workbook, int visited)
+		internal ThemeColor.ColorBuilder GetColorBuilder(ShapePropertyList list, Workbook workbook, int visited)
 		{
 			ThemeColor.ColorBuilder builder = default(ThemeColor.ColorBuilder);
 			switch (Kind)

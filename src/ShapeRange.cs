@@ -67,9 +67,9 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     public override int GetHashCode()
     {
         int count = Count;
-        int c = 繍.뽔(count);
+        int c = HashHelper.Combine(count);
         for (int i = 0; i < count; i++)
-            c = 繍.뽔(c, this[i].ID);
+            c = HashHelper.Combine(c, this[i].ID);
         return c;
     }
 
@@ -166,7 +166,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         get
         {
-            if (client.ClientType == ShapeFactory.종.뽔)
+            if (client.ClientType == ShapeFactory.ShapeClientKind.Chart)
             {
                 int count = Count;
                 IShapeList self = this;
@@ -397,7 +397,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
 
     public SpreadsheetGear.Shapes.ITextFrame TextFrame
     {
-        get { return new 새(this); }
+        get { return new ShapeTextFrame(this); }
     }
 
     public double Top
@@ -470,7 +470,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         GetClient().Update(this, change);
     }
 
-    public 坪 GetWorkbook()
+    public Workbook GetWorkbook()
     {
         return GetHost().GetWorkbook();
     }
@@ -680,7 +680,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         this.client = client;
         this.shapes = new List<ShapeImpl>(items.Length);
-        bool noCharts = validate && items.Length > 1 && client.ClientType == ShapeFactory.종.뽔;
+        bool noCharts = validate && items.Length > 1 && client.ClientType == ShapeFactory.ShapeClientKind.Chart;
         for (int i = 0; i < items.Length; i++)
         {
             ShapeImpl shape = items[i] as ShapeImpl;
@@ -707,7 +707,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     internal ShapeRange(ClientHandle client, List<ShapeImpl> items)
     {
         this.client = client;
-        bool noCharts = items.Count > 1 && client.ClientType == ShapeFactory.종.뽔;
+        bool noCharts = items.Count > 1 && client.ClientType == ShapeFactory.ShapeClientKind.Chart;
         foreach (ShapeImpl shape in items)
         {
             if (shape.Client != client || noCharts && shape.HasChart)
@@ -725,7 +725,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         ShapeRange a = Validation.ToImpl(first);
         ShapeRange b = Validation.ToImpl(second);
         client = a.client;
-        if (client.ClientType == ShapeFactory.종.뽔)
+        if (client.ClientType == ShapeFactory.ShapeClientKind.Chart)
         {
             if (a[0].HasChart || b[0].HasChart)
                 throw new InvalidOperationException(client.Worksheet.cjn().ShapeRangeInvalidShapes);
@@ -740,9 +740,9 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         return client;
     }
 
-    internal 沥 GetChartClient()
+    internal ChartImpl GetChartClient()
     {
-        return GetClient() as 沥;
+        return GetClient() as ChartImpl;
     }
 
     /// <summary>
@@ -768,7 +768,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     /// </summary>
     internal void CheckSelect()
     {
-        沥 chartClient = GetChartClient();
+        ChartImpl chartClient = GetChartClient();
         if (chartClient != null && chartClient.IsSelectionProtected())
             throw new InvalidOperationException(GetHost().cjn().ShapeSelectionProtected);
         for (int i = 0; i < shapes.Count; i++)
@@ -787,7 +787,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     private void CheckFormat()
     {
         int count = Count;
-        沥 chartClient = GetChartClient();
+        ChartImpl chartClient = GetChartClient();
         if (chartClient != null && chartClient.IsFormattingProtected())
             throw new InvalidOperationException(GetHost().cjn().ShapeFormattingProtected);
         for (int i = 0; i < count; i++)

@@ -53,9 +53,9 @@ internal class ShapeRenderer : ShapeBase {
 		// The bounding box grows by at least half the line width, so a click on the outer half of
 		// a thick outline still passes this first, cheap test.
 		int margin = Math.Max(tolerance, lineWidth / 2);
-		헹 bounds = GetBounds();
-		bounds.쀉(margin, margin);
-		bool hit = bounds.삾(x, y);
+		IntRect bounds = GetBounds();
+		bounds.Inflate(margin, margin);
+		bool hit = bounds.Contains(x, y);
 		if (hit) {
 			using (ShapeGeometry geometry = HasSeparateOutline ? CreateAutoShapeGeometry(device, IsFillVisible(), false) : CreateGeometry(device, false)) {
 				if (!geometry.IsEmpty()) {
@@ -116,8 +116,8 @@ internal class ShapeRenderer : ShapeBase {
 		using (ShapeGeometry geometry = CreateGeometry(context.GetDevice(), true)) {
 			if (!geometry.IsEmpty()) {
 				context.BeginGroup();
-				더 brush = context.CreateOutlineFill(GetShape().Fill, geometry);
-				퉰 pen = CreateLinePen(context);
+				RenderBrush brush = context.CreateOutlineFill(GetShape().Fill, geometry);
+				RenderPen pen = CreateLinePen(context);
 				if (GetShapeType() == ShapeType.Line) {
 					ILineFormat lineFormat;
 					// A line with an arrowhead at either end is drawn with its own canvas and
@@ -129,12 +129,12 @@ internal class ShapeRenderer : ShapeBase {
 							// The width is at least one pixel, so a zero-width line still gets
 							// visible arrowheads and line bounds.
 							int width = Math.Max(GetLineWidth(), 1);
-							헹 lineBounds = arrowheads.GetShortenedBounds((double)width);
+							IntRect lineBounds = arrowheads.GetShortenedBounds((double)width);
 							context.GetDevice().DrawCanvas(canvas, lineBounds, 0d, IsFlippedHorizontally(), IsFlippedVertically());
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetColor(lineFormat, false);
-							더 arrowBrush = context.CreateSolidBrush(color, true);
-							퉰 arrowPen = context.CreateStyledPen(color, width, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
+							RenderBrush arrowBrush = context.CreateSolidBrush(color, true);
+							RenderPen arrowPen = context.CreateStyledPen(color, width, PenLineCap.Round, LineJoinStyle.Round, LineDashStyle.Solid);
 							arrowheads.Draw(context, arrowBrush, arrowPen);
 							return;
 						} finally {
@@ -198,7 +198,7 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	internal override void SetBounds(헹 bounds) {
+	internal override void SetBounds(IntRect bounds) {
 		base.SetBounds(bounds);
 		if (pictureRenderer != null) {
 			pictureRenderer.SetBounds(GetLocalBounds());
@@ -210,7 +210,7 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	internal override void SetClipBounds(헹 bounds) {
+	internal override void SetClipBounds(IntRect bounds) {
 		ILineFormat lineFormat;
 		if (GetShapeType() == ShapeType.Line
 			&& TryGetArrowLine(out lineFormat)) {
@@ -262,9 +262,9 @@ internal class ShapeRenderer : ShapeBase {
 		// never carry over.
 		// Readable SetStandardBox = V6 osf(text box): taken as option A, the exact box (no extra pixel,
 		// TextBlock.GetPixelBounds) for a text box (guess).
-		textRenderer.SetOptionA(textRenderer.숨() == 샃.컢);
+		textRenderer.SetOptionA(textRenderer.GetElementKind() == UIElementKind.ShapeText);
 		// The V6 copy (ShapeBase+ShapeXXX.cs, 隐) sets osf(text box), osb(true), osj(wrap), ose(wrap)
-		// with wrap = !㒆(); V6 CellLayout.SetAlignmentFlags (ose, osj, osb, osd) = V1 䪵.뽔(wrap,
+		// with wrap = !㒆(); V6 CellLayout.SetAlignmentFlags (ose, osj, osb, osd) = V1 CellTextLayout.뽔(wrap,
 		// enabled) (SetOptionM, B, J, N) gives osb = J, osj = B, ose = M. osf (the standard-box flag)
 		// is paired by guess (option A, above).
 		textRenderer.SetOptionJ(true);
@@ -282,7 +282,7 @@ internal class ShapeRenderer : ShapeBase {
 
 	private ShapeGeometry CreateAutoShapeGeometry(RenderDevice device, bool forFill, bool local) {
 		ShapeCanvas path = device.CreateAutoShapeCanvas(GetShape().AutoShapeType, forFill);
-		헹 bounds = local ? GetLocalBounds() : GetBounds();
+		IntRect bounds = local ? GetLocalBounds() : GetBounds();
 		device.DrawCanvas(path, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
 		return device.CreateOutline(path, true, true);
 	}
@@ -312,7 +312,7 @@ internal class ShapeRenderer : ShapeBase {
 			fillPath = device.CreateShapeCanvas(GetShapeType());
 			break;
 		}
-		헹 bounds = local ? GetLocalBounds() : GetBounds();
+		IntRect bounds = local ? GetLocalBounds() : GetBounds();
 		if (fillPath != null) {
 			device.DrawCanvas(fillPath, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
 		}
@@ -337,11 +337,11 @@ internal class ShapeRenderer : ShapeBase {
 			// and CellDecoration read it), the pointer is shifted back by the shape's origin; else it
 			// keeps sheet coordinates (guess: readable GetLayoutDirection(this) == RightToLeft with
 			// the horizontal/vertical shifts = the shape's X/Y).
-			bool ownSurface = context.GetGraphicsState(this) == 룼.셳;
+			bool ownSurface = context.GetGraphicsState(this) == RenderPassState.셳;
 			commentConnector = Arrowhead.ArrowheadPair.UpdateCalloutArrowhead(this, commentConnector, ownSurface ? -GetX() : 0, ownSurface ? -GetY() : 0);
 			Color color = ShapeUtilities.GetColor(GetShape().Line, true);
-			더 brush = context.CreateSolidBrush(color, true);
-			퉰 pen = context.CreateStyledPen(color, 1d, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
+			RenderBrush brush = context.CreateSolidBrush(color, true);
+			RenderPen pen = context.CreateStyledPen(color, 1d, PenLineCap.Round, LineJoinStyle.Round, LineDashStyle.Solid);
 			commentConnector.Draw(context, brush, pen);
 		} else {
 			// The cached connector is dropped once the comment has no pointer, so a stale one is
@@ -360,11 +360,11 @@ internal class ShapeRenderer : ShapeBase {
 			frame = new LayoutElement();
 		}
 
-		internal override 샃 숨() {
+		internal override UIElementKind GetElementKind() {
 			if (owner.GetShapeType() == ShapeType.Comment) {
-				return 샃.Comment;
+				return UIElementKind.Comment;
 			}
-			return 샃.컢;
+			return UIElementKind.ShapeText;
 		}
 
 		/// <summary>
@@ -372,13 +372,13 @@ internal class ShapeRenderer : ShapeBase {
 		/// </summary>
 		internal void Layout(RenderContext context) {
 			ResetLayout();
-			헹 bounds = owner.GetLocalBounds();
-			frame.뽔(bounds);
+			IntRect bounds = owner.GetLocalBounds();
+			frame.SetPixelBox(bounds);
 			double lineWeight = owner.GetShape().Line.Weight;
 			int insetX = context.GetDevice().PointsToPixelsX(lineWeight) / 2;
 			int insetY = context.GetDevice().PointsToPixelsY(lineWeight) / 2;
-			bounds.쀉(-insetX, -insetY);
-			뽔(bounds);
+			bounds.Inflate(-insetX, -insetY);
+			SetPixelBox(bounds);
 			if (Rotation() != 0) {
 				float width;
 				float height;
@@ -386,21 +386,21 @@ internal class ShapeRenderer : ShapeBase {
 					// A quarter turn swaps width and height; other small rotations use a square
 					// sized by the smaller side so the text fits at any such angle.
 					if (IsQuarterTurn()) {
-						width = bounds.식();
-						height = bounds.쎒();
+						width = bounds.GetHeight();
+						height = bounds.GetWidth();
 					} else {
 						width = height = Math.Min(GetColumnCount(), GetRowCount());
 					}
 				} else {
-					width = bounds.쎒();
-					height = bounds.식();
+					width = bounds.GetWidth();
+					height = bounds.GetHeight();
 				}
 				SetTopSpread(width);
 				SetTopValue(height);
 			}
 		}
 
-		internal override void Draw(RenderContext context, ScanContext style, 더 brush, 퉰 pen) {
+		internal override void Draw(RenderContext context, ScanContext style, RenderBrush brush, RenderPen pen) {
 			frame.Paint(context, brush, pen);
 			// The frame already drew the fill and border, so the text pass gets no brush or pen to
 			// avoid painting them again.

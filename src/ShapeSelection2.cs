@@ -68,7 +68,7 @@ internal class ShapeSelection2 {
     internal string SelectionName() {
         if (IsSingle()) {
             if (IsChartSelected()) {
-                return ChartHelper.GetElementName(Chart().풊().셳());
+                return ChartHelper.GetElementName(Chart().GetFormatState().GetStyle());
             }
             return First().Name;
         }
@@ -79,8 +79,8 @@ internal class ShapeSelection2 {
         return shapes;
     }
 
-    internal 沥 Chart() {
-        return (沥)First().Chart;
+    internal ChartImpl Chart() {
+        return (ChartImpl)First().Chart;
     }
 
     internal bool ChartSelectionEnabled() {
@@ -99,7 +99,7 @@ internal class ShapeSelection2 {
             ShapeFactory.ShapeImpl first = First() as ShapeFactory.ShapeImpl;
             // A shape of the default client type can never share the selection with a chart, nor
             // join a selection that holds one.
-            bool defaultClient = added.ClientType == ShapeFactory.종.뽔;
+            bool defaultClient = added.ClientType == ShapeFactory.ShapeClientKind.Chart;
             // A shape from another client or another parent group replaces the selection instead
             // of extending it.
             if (added.Client != first.Client || added.ParentGroup != first.ParentGroup || (defaultClient && (added.HasChart || first.HasChart))) {
@@ -186,7 +186,7 @@ internal class ShapeSelection2 {
 
     private void ReleaseChart() {
         if (IsChartSelected()) {
-            Chart().풊().삾();
+            Chart().GetFormatState().Clear();
         }
     }
 }

@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// Static helpers the drawing layer shares for shape capabilities, protection locks, colour
 /// blending, outline points and text orientation.
 /// </summary>
-internal class ShapeUtilities : 셸
+internal class ShapeUtilities : RenderColors
 {
 	internal static bool Contains(IShapes shapes, IShape shape)
 	{
@@ -181,13 +181,13 @@ internal class ShapeUtilities : 셸
 	internal static bool IsLockedShape(IShape shape)
 	{
 		ShapeFactory.ShapeImpl workShape = shape as ShapeFactory.ShapeImpl;
-		if (workShape.Worksheet.㞙())
+		if (workShape.Worksheet.GetProtectContents())
 		{
 			if (shape.Locked && !IsPartOfChart(shape)) return true;//Part of a chart can't be locked by sheet protection.
 		}
 		if (workShape.HasChart && workShape.Chart.ProtectSelection)
 			return true;
-		if (workShape.ClientChart is 沥 clientChart)
+		if (workShape.ClientChart is ChartImpl clientChart)
 			return clientChart.IsSelectionProtected();
 
 		return false;
@@ -200,7 +200,7 @@ internal class ShapeUtilities : 셸
 	internal static bool IsLockedText(IShape shape)
 	{
 		ShapeFactory.ShapeImpl workShape = shape as ShapeFactory.ShapeImpl;
-		if (workShape.Worksheet.㞙())
+		if (workShape.Worksheet.GetProtectContents())
 		{
 			if (IsPartOfChart(shape)) return false;//Part of a chart can't have locked text.
 			return !workShape.HasText || workShape.TextFrame.LockText;
@@ -217,7 +217,7 @@ internal class ShapeUtilities : 셸
 		if (shape.HasChart &&
 			(shape.Chart.ProtectSelection || shape.Chart.ProtectFormatting))
 			return true;
-		if ((shape as ShapeFactory.ShapeImpl).ClientChart is 沥 clientChart)
+		if ((shape as ShapeFactory.ShapeImpl).ClientChart is ChartImpl clientChart)
 			return clientChart.IsAnyProtected();
 		return false;
 	}

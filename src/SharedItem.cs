@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-internal abstract class SharedItem<TV, TRow> : 詒<TV>, 覝, 裨
-where TV : SharedItem<TV, TRow>, 糣<TV>, 覝, 裨
+internal abstract class SharedItem<TV, TRow> : IndexedItem<TV>, IReferenceCounted, IPendingItem
+where TV : SharedItem<TV, TRow>, IBaseEquatable<TV>, IReferenceCounted, IPendingItem
 where TRow : SharedItem<TV, TRow>.Pool
 {
     private TRow pool;
@@ -51,23 +51,23 @@ where TRow : SharedItem<TV, TRow>.Pool
     }
     internal int GetIndex()
     {
-        return base.뽔();
+        return base.GetSlotIndex();
     }
     internal int GetIndexValue()
     {
-        return base.뽔();
+        return base.GetSlotIndex();
     }
     internal bool GetModified()
     {
         return ewu;
     }
-    internal 霌 GetCulture()
+    internal WorkbookCulture GetCulture()
     {
         return pool.GetCulture();
     }
     internal TV GetShared()
     {
-        return base.셳;
+        return base.SharedValue;
     }
     internal void SetShared(TV A_0)
     {
@@ -75,8 +75,8 @@ where TRow : SharedItem<TV, TRow>.Pool
         // reference. When the flag is clear, nothing is stored.
         if (GetWorkbookSet().IsFlagSet())
         {
-            base.셳 = A_0;
-            GetWorkbookSet().AddPendingItem((裨)this);
+            base.SharedValue = A_0;
+            GetWorkbookSet().AddPendingItem((IPendingItem)this);
             A_0.AddReference();
         }
     }
@@ -84,7 +84,7 @@ where TRow : SharedItem<TV, TRow>.Pool
     {
         return pool;
     }
-    internal 坪 GetWorkbook()
+    internal Workbook GetWorkbook()
     {
         return pool.GetWorkbook();
     }
@@ -161,21 +161,21 @@ where TRow : SharedItem<TV, TRow>.Pool
     {
         // ushort.MaxValue marks an item with no index yet. Only such items get the next index and
         // are collected.
-        if (base.뽔() == ushort.MaxValue)
+        if (base.GetSlotIndex() == ushort.MaxValue)
         {
             GetPool().AssignIndex(GetSelf());
             A_0.Add(GetSelf());
         }
     }
-    void 覝.뽔()
+    void IReferenceCounted.AddRef()
     {
         AddReference();
     }
-    void 覝.쀉()
+    void IReferenceCounted.ReleaseRef()
     {
         Release();
     }
-    uint 覝.삾()
+    uint IReferenceCounted.삾()
     {
         return GetRefCount();
     }
@@ -183,12 +183,12 @@ where TRow : SharedItem<TV, TRow>.Pool
     /// Drops this item's reference on its shared value, then clears the link so it is not released
     /// twice.
     /// </summary>
-    void 裨.뽔()
+    void IPendingItem.RunPendingWork()
     {
-        ((SharedItem<TV, TRow>)(object)base.셳).Release();
-        ((詒<TV>)this).셳 = default(TV);
+        ((SharedItem<TV, TRow>)(object)base.SharedValue).Release();
+        ((IndexedItem<TV>)this).SharedValue = default(TV);
     }
-    internal abstract class Pool : 綘<TV>.뽔
+    internal abstract class Pool : HashedItem<TV>.ItemHashSet
     {
         private static IndexComparer comparer = new IndexComparer();
 
@@ -196,11 +196,11 @@ where TRow : SharedItem<TV, TRow>.Pool
 
         private TV spare;
 
-        private readonly 坪 workbook;
+        private readonly Workbook workbook;
 
         internal abstract TV CreateItem();
 
-        internal Pool(坪 A_0, int A_1)
+        internal Pool(Workbook A_0, int A_1)
             : base(A_1)
         {
             workbook = A_0;
@@ -211,12 +211,12 @@ where TRow : SharedItem<TV, TRow>.Pool
             return workbook.ḥ();
         }
 
-        internal 霌 GetCulture()
+        internal WorkbookCulture GetCulture()
         {
             return workbook.GetWorkbookSetCulture();
         }
 
-        internal 坪 GetWorkbook()
+        internal Workbook GetWorkbook()
         {
             return workbook;
         }
@@ -246,7 +246,7 @@ where TRow : SharedItem<TV, TRow>.Pool
             TV[] valuesUnordered = ValuesUnordered;
             if (valuesUnordered.Length > 1)
             {
-                SortHelper.뽔(valuesUnordered, 0, valuesUnordered.Length, comparer, true);
+                SortHelper.Sort(valuesUnordered, 0, valuesUnordered.Length, comparer, true);
             }
             return valuesUnordered;
         }
@@ -265,7 +265,7 @@ where TRow : SharedItem<TV, TRow>.Pool
         {
             ForEachUnordered(delegate (TV A_0)
             {
-                ((詒<TV>)(object)A_0).삾 = ushort.MaxValue;
+                ((IndexedItem<TV>)(object)A_0).Index = ushort.MaxValue;
             });
             nextIndex = 0;
         }
@@ -342,10 +342,10 @@ where TRow : SharedItem<TV, TRow>.Pool
             // Numbers items from 0 in enumeration order, without sorting.
             ForEachUnordered(delegate (TV A_0)
             {
-                詒<TV> obj = (詒<TV>)(object)A_0;
+                IndexedItem<TV> obj = (IndexedItem<TV>)(object)A_0;
                 int num2 = num;
                 num = num2 + 1;
-                obj.뽔(num2);
+                obj.SetSlotIndex(num2);
             });
         }
 
@@ -356,12 +356,12 @@ where TRow : SharedItem<TV, TRow>.Pool
 
         internal void AssignIndex(TV A_0)
         {
-            詒<TV> obj = (詒<TV>)(object)A_0;
+            IndexedItem<TV> obj = (IndexedItem<TV>)(object)A_0;
             Pool pool = this;
             // Indexes are handed out in sequence from the counter that ResetIndexes sets to 0.
             ushort result = nextIndex;
             pool.nextIndex = (ushort)(result + 1);
-            obj.뽔(result);
+            obj.SetSlotIndex(result);
         }
 
         private class IndexComparer : IComparer<TV>

@@ -120,7 +120,7 @@ internal class SharedStringTable
     /// <summary>
     /// Copy string from one string table to another.
     /// </summary>
-    internal int Copy(坪 target, 坪 source, int index)
+    internal int Copy(Workbook target, Workbook source, int index)
     {
         var table = source.GetExternalLinksInternal();
         // Copying within the same table needs no new entry, so the index is returned unchanged.
@@ -175,7 +175,7 @@ internal class SharedStringTable
     /// <param name="record">The record of the source string.</param>
     /// <param name="sourceTable">The source string table.</param>
     /// <param name="sourceIndex">The source string index.</param>
-    internal int Copy(坪 target, 坪 source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex)
+    internal int Copy(Workbook target, Workbook source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex)
     {
         var hashcode = record.GetHash(sourceTable[sourceIndex], sourceIndex);
         return this.GetShardForHash(hashcode).Copy(target, source, ref record, sourceTable, sourceIndex, hashcode);
@@ -211,13 +211,13 @@ internal class SharedStringTable
     /// </summary>
     /// <param name="reader">The reader.</param>
     /// <param name="complete">Set to <b>false</b> when the table ends before all strings are read.</param>
-    internal 叡<int> ReadBinary(BiffRecordStream reader, ref bool complete)
+    internal StructList<int> ReadBinary(BiffRecordStream reader, ref bool complete)
     {
         reader.Skip(4);
         var count = ((BiffStreamBase)reader).ReadInt32();
-        var result = new 叡<int>();
-        result.삾(count);
-        result.숨(count);
+        var result = new StructList<int>();
+        result.Initialize(count);
+        result.SetCount(count);
         var value = EscapedNameBuffer.SharedScratch;
         for (var index = 0; index < count; index++)
         {
@@ -237,7 +237,7 @@ internal class SharedStringTable
                 // Any other record type ends the table early. The result is cut to the strings
                 // actually read, and the caller is told through the complete flag.
                 complete = false;
-                result.숨(index);
+                result.SetCount(index);
                 break;
             }
             int length = ((BiffStreamBase)reader).ReadUInt16();
@@ -258,7 +258,7 @@ internal class SharedStringTable
             // Each string read counts as one reference for the index it maps to, including
             // duplicates that collapse onto an existing entry.
             table.Records[GetLocalIndex(resultIndex)].AddReference(table, resultIndex);
-            result.쀉(index, resultIndex);
+            result.SetItem(index, resultIndex);
         }
         return result;
     }
@@ -277,7 +277,7 @@ internal class SharedStringTable
         for (var shard = 0; shard < shards.Length; shard++)
             shards[shard].Dump(ref uniqueStringCount, ref allStringCount, ref unusedStringCount, ref totalLength, ref totalHeapSize);
 
-        㷶.뽔($"unique={uniqueStringCount} total={allStringCount} unusedCells={unusedStringCount} totalLength={totalLength} totalHeapSize={totalHeapSize}");
+        StatsLog.WriteLine($"unique={uniqueStringCount} total={allStringCount} unusedCells={unusedStringCount} totalLength={totalLength} totalHeapSize={totalHeapSize}");
     }
 
     /// <summary>
@@ -291,10 +291,10 @@ internal class SharedStringTable
     /// <summary>
     /// Update the references of the strings held in the specified table.
     /// </summary>
-    internal void Load(叡<int> indices)
+    internal void Load(StructList<int> indices)
     {
-        var values = indices.쓼();
-        for (int count = indices.얱(), index = 0; index < count; index++)
+        var values = indices.GetItems();
+        for (int count = indices.GetCount(), index = 0; index < count; index++)
         {
             var value = values[index];
             var table = this[value];
@@ -306,13 +306,13 @@ internal class SharedStringTable
     /// Load the string table from the provided document part.
     /// </summary>
     /// <param name="reader">The XML document part containing the string table.</param>
-    internal 叡<int> Load(StyleElementReader reader)
+    internal StructList<int> Load(StyleElementReader reader)
     {
         var state = new SharedStringReader();
         state.Reader = reader;
         state.Table = this;
-        state.Indices = new 叡<int>();
-        state.Indices.쎒();
+        state.Indices = new StructList<int>();
+        state.Indices.Initialize();
 
         if (reader.GetReader().ReadToFollowing("sst", OpenXmlPackage.SharedStringsNamespace))
         {
@@ -328,7 +328,7 @@ internal class SharedStringTable
                 if (declared >= 0 && declared <= MaxIndex)
                     capacity = declared;
             }
-            state.Indices.셳(capacity);
+            state.Indices.EnsureCapacity(capacity);
             state.Value = EscapedNameBuffer.SharedScratch;
             state.Workbook = reader.GetPackage().Workbook;
 
@@ -411,7 +411,7 @@ internal class SharedStringTable
     /// <summary>
     /// Set the computed value for the formula at the specified index.
     /// </summary>
-    internal void SetComputedValue(int index, 壔.匬 value)
+    internal void SetComputedValue(int index, FormulaCore.CalcValue value)
     {
         var table = this[index];
         table.Records[GetLocalIndex(index)].LoadInto(table, value);
@@ -419,7 +419,7 @@ internal class SharedStringTable
     /// <summary>
     /// Evaluate the formula at the specified index.
     /// </summary>
-    internal int Evaluate(int index, ref CalcEngine.CalcContext context, 壔.凇 options)
+    internal int Evaluate(int index, ref CalcEngine.CalcContext context, FormulaCore.FormulaResult options)
     {
         var table = this[index];
         return table.Records[GetLocalIndex(index)].CompareWithValue(table, ref context, options);
@@ -427,7 +427,7 @@ internal class SharedStringTable
     /// <summary>
     /// Set the computed value for the formula at the specified index but don't store the value to the string-table, just attach it to a cell.
     /// </summary>
-    internal void AttachComputedValue(int index, 壔.匬 value)
+    internal void AttachComputedValue(int index, FormulaCore.CalcValue value)
     {
         var table = this[index];
         table.Records[GetLocalIndex(index)].CopyInto(table, value);
@@ -492,8 +492,8 @@ internal class SharedStringTable
             var t = shards[shard];
 
             var s = t.Records;
-            var gap = default(叡<int>);
-            gap.쎒();
+            var gap = default(StructList<int>);
+            gap.Initialize();
             var gapSize = 0;
             for (var i = 0; i < s.Length; i++)
                 if (!s[i].IsEmpty)
@@ -504,14 +504,14 @@ internal class SharedStringTable
                     if (emptyTableIndex != int.MaxValue)
                     {
                         while (0 != gapSize--)
-                            gap.식(item: int.MinValue);
+                            gap.Add(item: int.MinValue);
                     }
                     // For example, with used, unused, used at locals 0, 1 and 2, local 2 becomes
                     // new index base+1. The map starts at local 2 and holds the entry 1.
                     if (indexBase + i != index)
                     {
                         if (i < emptyTableIndex) emptyTableIndex = i;
-                        gap.식(item: index - indexBase);
+                        gap.Add(item: index - indexBase);
                     }
                     ++index;
                     stringLength += s[i].GetLength(t);
@@ -537,7 +537,7 @@ internal class SharedStringTable
 
         writer.SetTableSummary(table);
         writer.BeginRecord(BiffRecordStream.RecordType.Sst);
-        ((BiffStreamBase)writer).WriteUInt32((uint)(table.TotalLength <= uint.MaxValue ? (uint)table.TotalLength : uint.MaxValue));
+        ((BiffStreamBase)writer).WriteUInt32(table.TotalLength <= uint.MaxValue ? (uint)table.TotalLength : uint.MaxValue);
         ((BiffStreamBase)writer).WriteUInt32((uint)table.Count);
 
         // One entry per block of eight strings, rounded up, plus one spare. For example, 17
@@ -561,12 +561,12 @@ internal class SharedStringTable
                     }
                     s[y].CopyTo(t, ref writer.TextBuilder);
                     var value = writer.TextBuilder;
-                    var total = value.찎();
+                    var total = value.CharCount();
 
                     var args = s[y].GetEntries(this, MakeIndex(shard, y));
 
                     writer.EnsureSpace(null != args ? 5 : 3);
-                    ((BiffStreamBase)writer).WriteUInt16(value.찎());
+                    ((BiffStreamBase)writer).WriteUInt16(value.CharCount());
 
                     // Limits the text in this record so the string fits within the 8 * 1028 byte
                     // record limit. Two more bytes are reserved when a run count follows.
@@ -591,8 +591,8 @@ internal class SharedStringTable
                         for (var a = 0; a < args.Length; a++)
                         {
                             writer.EnsureSpace(4);
-                            ((BiffStreamBase)writer).WriteUInt16(args[a].뽔());
-                            writer.WriteFontIndex(args[a].쀉());
+                            ((BiffStreamBase)writer).WriteUInt16(args[a].GetPosition());
+                            writer.WriteFontIndex(args[a].GetFont());
                         }
                     }
                     ++run;
@@ -745,7 +745,7 @@ internal class SharedStringTable
         /// <param name="length">The length of the value to store, in bytes.</param>
         internal int Allocate(int length)
         {
-            return this.storage.Allocate(length, (㡎)null);
+            return this.storage.Allocate(length, (IStorageRelocator)null);
         }
 
         /// <summary>
@@ -814,7 +814,7 @@ internal class SharedStringTable
                 }
             }
 
-            㷶.뽔($"    [{this.BucketIndex}] unique={uniqueStringCount} ({(double)uniqueStringCount / (double)this.records.Length}%) length={stringLength} buckets: empty={(double)emptyBuckets / (double)this.buckets.Length}% max={longestList}");
+            StatsLog.WriteLine($"    [{this.BucketIndex}] unique={uniqueStringCount} ({(double)uniqueStringCount / (double)this.records.Length}%) length={stringLength} buckets: empty={(double)emptyBuckets / (double)this.buckets.Length}% max={longestList}");
         }
 
         /// <summary>
@@ -933,7 +933,7 @@ internal class SharedStringTable
         /// <param name="sourceTable">The string table being copied from.</param>
         /// <param name="sourceIndex">The source string index.</param>
         /// <param name="hashCode">The hash code.</param>
-        internal int Copy(坪 target, 坪 source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex, int hashCode)
+        internal int Copy(Workbook target, Workbook source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex, int hashCode)
         {
             // Find string if it already exists.
             int index;
@@ -1106,7 +1106,7 @@ internal class SharedStringTable
         /// <param name="baseIndex">The gap between this shard's index and indices from previous shards.</param>
         /// <param name="firstGap">The index of the first empty string within the shard or int.MaxValue if all strings are used.</param>
         /// <param name="map">The empty string map for this shard.</param>
-        internal void SetChunk(int shard, int baseIndex, int firstGap, ref 叡<int> map)
+        internal void SetChunk(int shard, int baseIndex, int firstGap, ref StructList<int> map)
         {
             this.chunks[shard].Set(baseIndex, firstGap, ref map);
         }
@@ -1133,7 +1133,7 @@ internal class SharedStringTable
         {
             private int baseIndex;
             private int firstGap;
-            private 叡<int> map;
+            private StructList<int> map;
 
             /// <summary>
             /// Set the remapping data for the shard.
@@ -1141,7 +1141,7 @@ internal class SharedStringTable
             /// <param name="baseIndex">The gap between this shard's base index and indices from previous shards.</param>
             /// <param name="firstGap">The index of the first empty string within the shard or int.MaxValue if all strings are used.</param>
             /// <param name="map">The empty string map for this shard.</param>
-            internal void Set(int baseIndex, int firstGap, ref 叡<int> map)
+            internal void Set(int baseIndex, int firstGap, ref StructList<int> map)
             {
                 this.baseIndex = baseIndex;
                 this.firstGap = firstGap;
@@ -1158,7 +1158,7 @@ internal class SharedStringTable
                 // Locals before the first moved entry keep their order, so they map to base plus
                 // local. Later locals use the gap map, which holds int.MinValue for slots that are
                 // unused.
-                return local < this.firstGap ? baseIndex + local : baseIndex + this.map.식(local - this.firstGap);
+                return local < this.firstGap ? baseIndex + local : baseIndex + this.map.GetItem(local - this.firstGap);
             }
         }
     }
@@ -1169,8 +1169,8 @@ internal class SharedStringTable
     {
         public StyleElementReader Reader;
         public SharedStringTable Table;
-        public 叡<int> Indices;
-        public 坪 Workbook;
+        public StructList<int> Indices;
+        public Workbook Workbook;
         public EscapedNameBuffer Value;
 
         internal void OnElement()
@@ -1194,12 +1194,12 @@ internal class SharedStringTable
                         if (local != freeHead && null != args)
                         {
                             for (var i = 0; i < args.Length; i++)
-                                ((SharedItem<FontRecord, FontRecord.FontTable>)args[i].쀉()).Release();
+                                ((SharedItem<FontRecord, FontRecord.FontTable>)args[i].GetFont()).Release();
                         }
                         t.Records[local].IncrementReference(t);
                         // Indices follow document order, so the n-th si element maps to the n-th
                         // entry, duplicates included.
-                        Indices.식(item: tableIndex);
+                        Indices.Add(item: tableIndex);
                         break;
                     }
                 case "extLst":

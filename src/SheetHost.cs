@@ -2,28 +2,28 @@ using System.Threading.Tasks;
 using SpreadsheetGear;
 
 /// <summary>
-/// The host of one sheet view (V1 啐; V0 sg_칖, V6 낣, readable GridView): it owns the view's layout,
+/// The host of one sheet view (V1 GridView; V0 sg_칖, V6 낣, readable GridView): it owns the view's layout,
 /// scroll state, header metrics, window settings and gridline painter, and knows where the view
 /// stands on its surface. No build declares it; written from its callers (SheetViewLayout.cs,
-/// OutlineRenderer.cs, WPFGridlinesDrawingBrush.cs, _.4.2.cs, _.17.cs, RenderPass.cs). As the
+/// OutlineRenderer.cs, WPFGridlinesDrawingBrush.cs, CellEntryAppearance.cs, ShapeMarkerLayer.cs, RenderPass.cs). As the
 /// readable copy (WorksheetRenderer.cs) is, it is the host of the sheet's shapes layer and the sink
 /// the sheet places its shapes into.
 /// </summary>
-internal class 啐 : 랗, IViewHost
+internal class GridView : ShapeBoundsSink, IViewHost
 {
 	private readonly Worksheet worksheet;
 
-	private readonly 儒 window;
+	private readonly IWorksheetViewHost window;
 
-	private readonly 凇 scroller;
+	private readonly ViewChangeState scroller;
 
 	private readonly SheetViewLayout layout;
 
 	private readonly HeaderLayout header;
 
-	private readonly 䢖 gridlines;
+	private readonly GridlinesAppearance gridlines;
 
-	private readonly 另 pass;
+	private readonly RenderPass pass;
 
 	private readonly RowElement.ElementList rowElements;
 
@@ -51,121 +51,121 @@ internal class 啐 : 랗, IViewHost
 
 	private int selectionOffsetY;
 
-	internal 啐(Worksheet worksheet, 儒 window)
+	internal GridView(Worksheet worksheet, IWorksheetViewHost window)
 	{
 		this.worksheet = worksheet;
 		this.window = window;
-		scroller = new 凇();
+		scroller = new ViewChangeState();
 		layout = new SheetViewLayout(this);
 		header = new HeaderLayout(this);
-		gridlines = new 䢖(this);
-		pass = new 另(this);
+		gridlines = new GridlinesAppearance(this);
+		pass = new RenderPass(this);
 		rowElements = new RowElement.ElementList();
 		shapes = new ShapeBase.ShapeCollection(this);
 		fills = new LayoutElement.GridCellList();
 		// A new view has everything to do: layout, shapes and parts (V0's pass state is made so,
 		// CellRenderContext's constructor).
-		scroller.뽔(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
+		scroller.AddFlags(InvalidatedViewParts.Layout, ChangeFlags.All, (PendingParts)InvalidateFlags.All);
 	}
 
 	/// <summary>The worksheet shown.</summary>
-	internal Worksheet 쓼()
+	internal Worksheet GetWorksheet()
 	{
 		return worksheet;
 	}
 
 	/// <summary>The window settings of the view (top row, left column, limits, gridlines).</summary>
-	internal 儒 줺()
+	internal IWorksheetViewHost GetWindow()
 	{
 		return window;
 	}
 
 	/// <summary>The scroll and invalidation state of the view.</summary>
-	internal 凇 팠()
+	internal ViewChangeState GetScroller()
 	{
 		return scroller;
 	}
 
 	/// <summary>The cell areas that wait to be drawn again (the scroll state's).</summary>
-	internal 咛 큌()
+	internal InvalidationTracker GetPendingAreas()
 	{
-		return scroller.윛();
+		return scroller.GetState();
 	}
 
 	/// <summary>The layout of the visible rows and columns.</summary>
-	internal SheetViewLayout 종()
+	internal SheetViewLayout GetLayout()
 	{
 		return layout;
 	}
 
 	/// <summary>The header metrics of the view.</summary>
-	internal HeaderLayout 폕()
+	internal HeaderLayout GetHeader()
 	{
 		return header;
 	}
 
 	/// <summary>The gridline painter of the view.</summary>
-	internal 䢖 풊()
+	internal GridlinesAppearance GetGridlines()
 	{
 		return gridlines;
 	}
 
 	/// <summary>The left of the view on its surface.</summary>
-	internal int 식()
+	internal int GetOriginX()
 	{
 		return originX;
 	}
 
 	/// <summary>A view x turned into a surface x.</summary>
-	internal int 식(int x)
+	internal int ToSurfaceX(int x)
 	{
 		return x + originX;
 	}
 
 	/// <summary>The top of the view on its surface.</summary>
-	internal int 숨()
+	internal int GetOriginY()
 	{
 		return originY;
 	}
 
 	/// <summary>A view y turned into a surface y.</summary>
-	internal int 숨(int y)
+	internal int ToSurfaceY(int y)
 	{
 		return y + originY;
 	}
 
 	/// <summary>The left of the cell area (past the row headers).</summary>
-	internal int 컢()
+	internal int GetContentLeft()
 	{
 		return contentLeft;
 	}
 
 	/// <summary>The top of the cell area (below the column headers).</summary>
-	internal int 츭()
+	internal int GetContentTop()
 	{
 		return contentTop;
 	}
 
 	/// <summary>The height available to rows.</summary>
-	internal int 찎()
+	internal int GetAvailableHeight()
 	{
 		return availableHeight;
 	}
 
 	/// <summary>The width available to columns.</summary>
-	internal int 쭙()
+	internal int GetAvailableWidth()
 	{
 		return availableWidth;
 	}
 
 	/// <summary>The height kept free below the rows (a full row must end above it).</summary>
-	internal int 쵸()
+	internal int GetBottomReserve()
 	{
 		return bottomReserve;
 	}
 
 	/// <summary>The width kept free right of the columns.</summary>
-	internal int 쳃()
+	internal int GetRightReserve()
 	{
 		return rightReserve;
 	}
@@ -183,7 +183,7 @@ internal class 啐 : 랗, IViewHost
 		availableWidth = width;
 		availableHeight = height;
 		shapes.SetBounds(left - x, top - y, left - x + width, top - y + height);
-		pass.쾗().InvalidateAll();
+		pass.GetInvalidationTracker().InvalidateAll();
 	}
 
 	/// <summary>
@@ -219,11 +219,11 @@ internal class 啐 : 랗, IViewHost
 	internal bool FitsInViewport(RenderContext context)
 	{
 		layout.UpdateLayout(context.GetDevice());
-		return layout.GetNextColumn() > window.왦();
+		return layout.GetNextColumn() > window.GetLastColumnLimit();
 	}
 
 	/// <summary>The drawing pass of the view.</summary>
-	internal 另 Pass()
+	internal RenderPass Pass()
 	{
 		return pass;
 	}
@@ -245,8 +245,8 @@ internal class 啐 : 랗, IViewHost
 		pass.Attach(context, null, worksheet.GetWindowInfo().DisplayFormulas, worksheet.GetWindowInfo().DisplayZeros);
 		layout.UpdateLayout(context.GetDevice());
 		pass.Prepare(0);
-		pass.쾗().Resolve(pass);
-		pass.쾗().BuildRects(layout);
+		pass.GetInvalidationTracker().Resolve(pass);
+		pass.GetInvalidationTracker().BuildRects(layout);
 		worksheet.ApplyAreaOperation(layout.FirstRow(), 0, layout.LastRow(), 16383, Worksheet.RuleComparer.AreaOperation.줺);
 		DrawCells(pass);
 		worksheet.resetFormatting();
@@ -256,7 +256,7 @@ internal class 啐 : 랗, IViewHost
 	/// Lays out and draws the view's cells, then its shapes, onto a surface (readable copy:
 	/// WorksheetRenderer.PaintCore, the rows and PaintShapesAsync); the invalid areas are cleared
 	/// only after painting. The gridline painter takes the edges of the laid-out cells before the
-	/// rows are drawn (a row clears the edges under its overflowing text, _.16.cs) and draws the
+	/// rows are drawn (a row clears the edges under its overflowing text, CellTextLayout.cs) and draws the
 	/// gridlines and borders left after them.
 	/// </summary>
 	internal void Paint(RenderContext context)
@@ -266,7 +266,7 @@ internal class 啐 : 랗, IViewHost
 		rowElements.Paint(pass);
 		gridlines.Paint(context);
 		TaskHelpers.Wait(shapes.PaintAsync(null, context));
-		pass.쾗().Clear();
+		pass.GetInvalidationTracker().Clear();
 		pass.ReleaseSurface();
 	}
 
@@ -275,36 +275,36 @@ internal class 啐 : 랗, IViewHost
 	/// lays out each cell inside the invalid areas in its row, and draws each cell's solid fill
 	/// (readable copy: WorksheetRenderer.DrawCells, the cells that are not merged).
 	/// </summary>
-	private void DrawCells(另 pass)
+	private void DrawCells(RenderPass pass)
 	{
 		fills.Trim(0);
 		rowElements.BeginDraw(pass);
 		IRange visibleRange = pass.GetCellRange();
-		嚺.IntervalList rowSpans = layout.RowIntervals();
-		嚺.IntervalList columnSpans = layout.ColumnIntervals();
-		坯 mask = pass.폕();
-		int rowCount = rowSpans.쓼();
-		int columnCount = columnSpans.쓼();
+		Interval.IntervalList rowSpans = layout.RowIntervals();
+		Interval.IntervalList columnSpans = layout.ColumnIntervals();
+		AreaList mask = pass.InvalidRanges();
+		int rowCount = rowSpans.GetCount();
+		int columnCount = columnSpans.GetCount();
 		int top = layout.ViewTop();
 		for (int visibleRowIndex = 0; visibleRowIndex < rowCount; visibleRowIndex++)
 		{
-			嚺 rowBounds = rowSpans.셳(visibleRowIndex);
-			int row = rowBounds.쀉();
+			Interval rowBounds = rowSpans.GetAt(visibleRowIndex);
+			int row = rowBounds.GetIndex();
 			int left = layout.ViewLeft();
-			int height = rowBounds.뽔();
+			int height = rowBounds.GetSize();
 			RowElement rowElement = rowElements[visibleRowIndex];
 			rowElement.Begin(pass, row, top, height);
 			int width;
 			for (int visibleColumnIndex = 0; visibleColumnIndex < columnCount; left += width, visibleColumnIndex++)
 			{
-				嚺 columnBounds = columnSpans.셳(visibleColumnIndex);
-				int column = columnBounds.쀉();
-				width = columnBounds.뽔();
+				Interval columnBounds = columnSpans.GetAt(visibleColumnIndex);
+				int column = columnBounds.GetIndex();
+				width = columnBounds.GetSize();
 				IRange range = visibleRange[row, column];
 				// A cell inside a merged area is drawn with its merge, whose layer is not joined.
-				if (!pass.뽔(row, column) && mask.뽔(row, column))
+				if (!pass.IsInMergedArea(row, column) && mask.Contains(row, column))
 				{
-					헹 cellClientBounds = new 헹(left, top, width, height);
+					IntRect cellClientBounds = new IntRect(left, top, width, height);
 					rowElement.DrawCell(pass, range, column, ref cellClientBounds);
 				}
 				// A solid fill grows a pixel right and down over the trailing gridlines (the copy's
@@ -328,7 +328,7 @@ internal class 啐 : 랗, IViewHost
 	}
 
 	/// <summary>A shape placed by the sheet: added to (or refreshed in) the shapes layer.</summary>
-	internal override void Add(RenderDevice scale, ShapeFactory.ShapeImpl shape, 헹 bounds, 헹 outerBounds)
+	internal override void Add(RenderDevice scale, ShapeFactory.ShapeImpl shape, IntRect bounds, IntRect outerBounds)
 	{
 		shapes.AddShape(shape, bounds, outerBounds);
 	}
@@ -337,12 +337,12 @@ internal class 啐 : 랗, IViewHost
 	// state is the scroll state's, as the printer raises it.
 	void IViewHost.Invalidate(InvalidateFlags flags)
 	{
-		scroller.쀉((ㇶ)flags);
+		scroller.ClearUpdateFlags((PendingParts)flags);
 	}
 
 	void IViewHost.Invalidate(ChangeFlags flags)
 	{
-		scroller.쀉(flags);
+		scroller.ClearChangeFlags(flags);
 	}
 
 	void IViewHost.Attach(object target)
@@ -363,7 +363,7 @@ internal class 啐 : 랗, IViewHost
 		return null;
 	}
 
-	헹 IViewHost.Transform(헹 rect, 뛝 mapping)
+	IntRect IViewHost.Transform(IntRect rect, ShapeViewArea mapping)
 	{
 		return rect;
 	}
@@ -385,7 +385,7 @@ internal class 啐 : 랗, IViewHost
 
 	InvalidateFlags IViewHost.GetPendingInvalidation()
 	{
-		return (InvalidateFlags)scroller.셳();
+		return (InvalidateFlags)scroller.GetUpdateFlags();
 	}
 
 	IChartHost IViewHost.GetChartHost()
@@ -395,12 +395,12 @@ internal class 啐 : 랗, IViewHost
 
 	Task<ChangeFlags> IViewHost.ProcessAsync(LockedObject lockedObject)
 	{
-		return TaskHelpers.FromResult(scroller.숨());
+		return TaskHelpers.FromResult(scroller.GetChangeFlags());
 	}
 
 	ChangeFlags IViewHost.GetChanges()
 	{
-		return scroller.숨();
+		return scroller.GetChangeFlags();
 	}
 
 	/// <summary>
@@ -445,11 +445,11 @@ internal class 啐 : 랗, IViewHost
 }
 
 /// <summary>
-/// The host of a sheet view's window (V1 儒; V0 쬳; readable IWorksheetViewHost): first row and
+/// The host of a sheet view's window (V1 IWorksheetViewHost; V0 쬳; readable IWorksheetViewHost): first row and
 /// column shown, the row and column limits, the measuring device and the gridline settings. The
 /// page printer implements it for each printed region; SheetWindow is the on-screen settings.
 /// </summary>
-internal interface 儒
+internal interface IWorksheetViewHost
 {
 	SpreadsheetGear.IWorksheet bmj();
 
@@ -457,25 +457,25 @@ internal interface 儒
 
 	void ᾏ();
 
-	int 쓼();
+	int GetTopRow();
 
-	void 쎒(int row);
+	void SetTopRow(int row);
 
-	int 쑇();
+	int GetLeftColumn();
 
-	void 식(int column);
+	void SetLeftColumn(int column);
 
-	int 식(bool scrollable);
+	int GetTopRow(bool scrollable);
 
-	int 쎒(bool scrollable);
+	int GetLeftColumn(bool scrollable);
 
 	int bmc();
 
-	int 횩();
+	int GetLastRowLimit();
 
-	int 흞();
+	int GetFirstColumnLimit();
 
-	int 왦();
+	int GetLastColumnLimit();
 
 	void ᰆ();
 
@@ -485,18 +485,18 @@ internal interface 儒
 
 	int bmh();
 
-	偝 bmd();
+	LastLineFit bmd();
 
-	void 식(out SpreadsheetGear.Color color, out int colorIndex, out bool show);
+	void GetGridlineSettings(out SpreadsheetGear.Color color, out int colorIndex, out bool show);
 }
 
 /// <summary>
-/// The window settings of a sheet view (the 儒 of a view on a surface): first row and column shown, the row and
+/// The window settings of a sheet view (the IWorksheetViewHost of a view on a surface): first row and column shown, the row and
 /// column limits, header sizes, the fit mode of the last line, the gridline settings and the
 /// measuring device. No build declares it; written from its callers (SheetViewLayout.cs,
-/// WPFGridlinesDrawingBrush.cs, _LOC.cs).
+/// WPFGridlinesDrawingBrush.cs, ViewTracker.cs).
 /// </summary>
-internal class SheetWindow : 儒
+internal class SheetWindow : IWorksheetViewHost
 {
 	private readonly SpreadsheetGear.IWorksheet worksheet;
 
@@ -518,7 +518,7 @@ internal class SheetWindow : 儒
 
 	private int headerHeight;
 
-	private 偝 fitMode = 偝.뽔;
+	private LastLineFit fitMode = LastLineFit.WholeLinesOnly;
 
 	private SpreadsheetGear.Color gridColor;
 
@@ -549,35 +549,35 @@ internal class SheetWindow : 儒
 	}
 
 	/// <summary>The first row shown.</summary>
-	public int 쓼()
+	public int GetTopRow()
 	{
 		return topRow;
 	}
 
-	public void 쎒(int row)
+	public void SetTopRow(int row)
 	{
 		topRow = Clamp(row, firstRowLimit, lastRowLimit);
 	}
 
 	/// <summary>The first column shown.</summary>
-	public int 쑇()
+	public int GetLeftColumn()
 	{
 		return leftColumn;
 	}
 
-	public void 식(int column)
+	public void SetLeftColumn(int column)
 	{
 		leftColumn = Clamp(column, firstColumnLimit, lastColumnLimit);
 	}
 
 	/// <summary>The first row shown (scrollable: past the row limit when asked).</summary>
-	public int 식(bool scrollable)
+	public int GetTopRow(bool scrollable)
 	{
 		return scrollable ? System.Math.Max(topRow, firstRowLimit) : topRow;
 	}
 
 	/// <summary>The first column shown (scrollable: past the column limit when asked).</summary>
-	public int 쎒(bool scrollable)
+	public int GetLeftColumn(bool scrollable)
 	{
 		return scrollable ? System.Math.Max(leftColumn, firstColumnLimit) : leftColumn;
 	}
@@ -589,19 +589,19 @@ internal class SheetWindow : 儒
 	}
 
 	/// <summary>The last row the view may show.</summary>
-	public int 횩()
+	public int GetLastRowLimit()
 	{
 		return lastRowLimit;
 	}
 
 	/// <summary>The first column the view may show.</summary>
-	public int 흞()
+	public int GetFirstColumnLimit()
 	{
 		return firstColumnLimit;
 	}
 
 	/// <summary>The last column the view may show.</summary>
-	public int 왦()
+	public int GetLastColumnLimit()
 	{
 		return lastColumnLimit;
 	}
@@ -647,18 +647,18 @@ internal class SheetWindow : 儒
 	}
 
 	/// <summary>How the last partly visible line is fitted.</summary>
-	public 偝 bmd()
+	public LastLineFit bmd()
 	{
 		return fitMode;
 	}
 
-	internal void SetFitMode(偝 mode)
+	internal void SetFitMode(LastLineFit mode)
 	{
 		fitMode = mode;
 	}
 
 	/// <summary>The gridline settings: colour, colour index (-1: automatic) and whether they show.</summary>
-	public void 식(out SpreadsheetGear.Color color, out int colorIndex, out bool show)
+	public void GetGridlineSettings(out SpreadsheetGear.Color color, out int colorIndex, out bool show)
 	{
 		color = gridColor;
 		colorIndex = gridColorIndex;

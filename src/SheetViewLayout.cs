@@ -6,36 +6,36 @@ internal class SheetViewLayout
 
 	private int rowScrollOffset;
 	private int columnScrollOffset;
-	private 嚺.IntervalList rowIntervals;
-	private 嚺.IntervalList columnIntervals;
+	private Interval.IntervalList rowIntervals;
+	private Interval.IntervalList columnIntervals;
 	private ViewTracker tracker;
-	internal readonly 啐 SheetHost;
-	private 헹 visibleBounds = 헹.fvz;
+	internal readonly GridView SheetHost;
+	private IntRect visibleBounds = IntRect.fvz;
 
 	#region Constructor
-	internal SheetViewLayout(啐 host)
+	internal SheetViewLayout(GridView host)
 	{
 		SheetHost = host;
-		rowIntervals = new 嚺.IntervalList(this, 0, true);
-		columnIntervals = new 嚺.IntervalList(this, 0, false);
+		rowIntervals = new Interval.IntervalList(this, 0, true);
+		columnIntervals = new Interval.IntervalList(this, 0, false);
 		tracker = new ViewTracker(this);
 	}
 	#endregion Constructor
 
 	#region Internal Properties
-	internal 헹 VisibleBounds()
+	internal IntRect VisibleBounds()
 	{
 		return visibleBounds;
 	}
 
 	internal int ViewLeft()
 	{
-		return visibleBounds.쓼();
+		return visibleBounds.GetX();
 	}
 
 	internal int ViewTop()
 	{
-		return visibleBounds.쑇();
+		return visibleBounds.GetY();
 	}
 
 	internal int RowScrollOffset()
@@ -45,7 +45,7 @@ internal class SheetViewLayout
 
 	internal int ViewRight()
 	{
-		return visibleBounds.쎒();
+		return visibleBounds.GetWidth();
 	}
 
 	internal int ColumnScrollOffset()
@@ -55,42 +55,42 @@ internal class SheetViewLayout
 
 	internal int ViewBottom()
 	{
-		return visibleBounds.식();
+		return visibleBounds.GetHeight();
 	}
 
 	internal int ScrolledTop()
 	{
-		return visibleBounds.쑇() + ColumnScrollOffset();
+		return visibleBounds.GetY() + ColumnScrollOffset();
 	}
 
 	internal int ScrolledLeft()
 	{
-		return visibleBounds.쓼() + RowScrollOffset();
+		return visibleBounds.GetX() + RowScrollOffset();
 	}
 
 	internal int ViewBottomEdge()
 	{
-		return visibleBounds.쑇() + ViewBottom();
+		return visibleBounds.GetY() + ViewBottom();
 	}
 
 	internal int ViewRightEdge()
 	{
-		return visibleBounds.쓼() + ViewRight();
+		return visibleBounds.GetX() + ViewRight();
 	}
 
-	internal 헹 ContentBounds()
+	internal IntRect ContentBounds()
 	{
-		return new 헹(this.ContentLeft(), ContentTop(), RowsStartX(), ColumnsStartY());
+		return new IntRect(this.ContentLeft(), ContentTop(), RowsStartX(), ColumnsStartY());
 	}
 
 	internal int ContentLeft()
 	{
-		return SheetHost.컢();
+		return SheetHost.GetContentLeft();
 	}
 
 	internal int ContentTop()
 	{
-		return SheetHost.츭();
+		return SheetHost.GetContentTop();
 	}
 
 	internal int HeaderWidth()
@@ -157,24 +157,24 @@ internal class SheetViewLayout
 	#endregion Point tests
 
 	#region Rows
-	internal 嚺.IntervalList ColumnIntervals()
+	internal Interval.IntervalList ColumnIntervals()
 	{
 		return columnIntervals;
 	}
 
-	internal 嚺.IntervalList RowIntervals()
+	internal Interval.IntervalList RowIntervals()
 	{
 		return rowIntervals;
 	}
 
 	internal int FirstRow()
 	{
-		return rowIntervals.식();
+		return rowIntervals.GetFirstIndex();
 	}
 
 	internal bool HasEmptyAxis()
 	{
-		return rowIntervals.뽔() || columnIntervals.뽔();
+		return rowIntervals.IsEmpty() || columnIntervals.IsEmpty();
 	}
 
 	internal int FirstFullRow()
@@ -183,13 +183,13 @@ internal class SheetViewLayout
 		// past zero is the first row that is fully shown. This holds when the header size is
 		// negative because the view has been scrolled partway into a row.
 		int offset = HeaderHeight();
-		嚺.IntervalList list = rowIntervals;
-		for (int i = 0; i < list.쓼(); i++)
+		Interval.IntervalList list = rowIntervals;
+		for (int i = 0; i < list.GetCount(); i++)
 		{
-			嚺 interval = list.셳(i);
+			Interval interval = list.GetAt(i);
 			if (offset >= 0)
-				return interval.쀉();
-			offset += interval.뽔();
+				return interval.GetIndex();
+			offset += interval.GetSize();
 		}
 		return -1;
 	}
@@ -197,15 +197,15 @@ internal class SheetViewLayout
 	internal int FirstShownRow()
 	{
 		int offset = HeaderHeight();
-		嚺.IntervalList list = rowIntervals;
-		for (int i = 0; i < list.쓼(); i++)
+		Interval.IntervalList list = rowIntervals;
+		for (int i = 0; i < list.GetCount(); i++)
 		{
-			嚺 interval = list.셳(i);
+			Interval interval = list.GetAt(i);
 			// This differs from the full-row walk in that the size is added before the test. A row
 			// that is only partly on screen counts as shown.
-			offset += interval.뽔();
+			offset += interval.GetSize();
 			if (offset > 0)
-				return interval.쀉();
+				return interval.GetIndex();
 		}
 		return -1;
 	}
@@ -215,7 +215,7 @@ internal class SheetViewLayout
 		int row = this.FirstRow();
 		if (row >= 0)
 			return row;
-		return this.SheetWindow().쓼();
+		return this.SheetWindow().GetTopRow();
 	}
 
 	internal int FirstFullRowOrDefault()
@@ -223,26 +223,26 @@ internal class SheetViewLayout
 		int row = this.FirstFullRow();
 		if (row >= 0)
 			return row;
-		return this.SheetWindow().쓼();
+		return this.SheetWindow().GetTopRow();
 	}
 	#endregion Rows
 
 	#region Columns
 	internal int FirstColumn()
 	{
-		return columnIntervals.식();
+		return columnIntervals.GetFirstIndex();
 	}
 
 	internal int FirstFullColumn()
 	{
 		int offset = this.HeaderWidth();
-		嚺.IntervalList list = columnIntervals;
-		for (int i = 0; i < list.쓼(); i++)
+		Interval.IntervalList list = columnIntervals;
+		for (int i = 0; i < list.GetCount(); i++)
 		{
-			嚺 interval = list.셳(i);
+			Interval interval = list.GetAt(i);
 			if (offset >= 0)
-				return interval.쀉();
-			offset += interval.뽔();
+				return interval.GetIndex();
+			offset += interval.GetSize();
 		}
 		return -1;
 	}
@@ -250,13 +250,13 @@ internal class SheetViewLayout
 	internal int FirstShownColumn()
 	{
 		int offset = this.HeaderWidth();
-		嚺.IntervalList list = columnIntervals;
-		for (int i = 0; i < list.쓼(); i++)
+		Interval.IntervalList list = columnIntervals;
+		for (int i = 0; i < list.GetCount(); i++)
 		{
-			嚺 interval = list.셳(i);
-			offset += interval.뽔();
+			Interval interval = list.GetAt(i);
+			offset += interval.GetSize();
 			if (offset > 0)
-				return interval.쀉();
+				return interval.GetIndex();
 		}
 		return -1;
 	}
@@ -266,7 +266,7 @@ internal class SheetViewLayout
 		int column = this.FirstColumn();
 		if (column >= 0)
 			return column;
-		return this.SheetWindow().쑇();
+		return this.SheetWindow().GetLeftColumn();
 	}
 
 	internal int FirstFullColumnOrDefault()
@@ -274,20 +274,20 @@ internal class SheetViewLayout
 		int column = this.FirstFullColumn();
 		if (column >= 0)
 			return column;
-		return this.SheetWindow().쑇();
+		return this.SheetWindow().GetLeftColumn();
 	}
 	#endregion Columns
 
 	#region Last rows
 	internal int LastRow()
 	{
-		return rowIntervals.셳();
+		return rowIntervals.GetLastIndex();
 	}
 
 	/// <summary>The row after the last laid-out row (where the next printed page starts).</summary>
 	internal int GetNextRow()
 	{
-		return rowIntervals.삾();
+		return rowIntervals.GetEnd();
 	}
 
 	internal int LastRowOrDefault()
@@ -295,7 +295,7 @@ internal class SheetViewLayout
 		int row = this.LastRow();
 		if (row >= 0)
 			return row;
-		return this.SheetWindow().쓼();
+		return this.SheetWindow().GetTopRow();
 	}
 
 	internal int AnchorRow()
@@ -308,7 +308,7 @@ internal class SheetViewLayout
 		int row = this.LastShownRow();
 		if (row >= 0)
 			return row;
-		return this.SheetWindow().쓼();
+		return this.SheetWindow().GetTopRow();
 	}
 
 	internal int LastFullRow()
@@ -317,17 +317,17 @@ internal class SheetViewLayout
 		// The walk counts down from the last interval. Full-row tests skip the partly clipped
 		// trailing row, and shown-row tests keep it. All of them return -1 when the list is empty
 		// or nothing fits.
-		int remaining = BottomWithHeader() - SheetHost.쵸();
-		int i = rowIntervals.쓼();
+		int remaining = BottomWithHeader() - SheetHost.GetBottomReserve();
+		int i = rowIntervals.GetCount();
 		while (i-- != 0)
 		{
-			嚺 interval = rowIntervals.셳(i);
+			Interval interval = rowIntervals.GetAt(i);
 			if (remaining <= 0)
 			{
-				result = interval.쀉();
+				result = interval.GetIndex();
 				break;
 			}
-			remaining -= interval.뽔();
+			remaining -= interval.GetSize();
 		}
 		return result;
 	}
@@ -335,15 +335,15 @@ internal class SheetViewLayout
 	internal int LastShownRow()
 	{
 		int result = -1;
-		int remaining = BottomWithHeader() - SheetHost.쵸();
-		int i = rowIntervals.쓼();
+		int remaining = BottomWithHeader() - SheetHost.GetBottomReserve();
+		int i = rowIntervals.GetCount();
 		while (i-- != 0)
 		{
-			嚺 interval = rowIntervals.셳(i);
-			remaining -= interval.뽔();
+			Interval interval = rowIntervals.GetAt(i);
+			remaining -= interval.GetSize();
 			if (remaining < 0)
 			{
-				result = interval.쀉();
+				result = interval.GetIndex();
 				break;
 			}
 		}
@@ -355,20 +355,20 @@ internal class SheetViewLayout
 		int row = this.LastFullRow();
 		if (row >= 0)
 			return row;
-		return this.SheetWindow().쓼();
+		return this.SheetWindow().GetTopRow();
 	}
 	#endregion Last rows
 
 	#region Last columns
 	internal int LastColumn()
 	{
-		return columnIntervals.셳();
+		return columnIntervals.GetLastIndex();
 	}
 
 	/// <summary>The column after the last laid-out column (where the next printed page starts).</summary>
 	internal int GetNextColumn()
 	{
-		return columnIntervals.삾();
+		return columnIntervals.GetEnd();
 	}
 
 	internal int LastColumnOrDefault()
@@ -376,7 +376,7 @@ internal class SheetViewLayout
 		int column = this.LastColumn();
 		if (column >= 0)
 			return column;
-		return this.SheetWindow().쑇();
+		return this.SheetWindow().GetLeftColumn();
 	}
 
 	internal int AnchorColumn()
@@ -387,17 +387,17 @@ internal class SheetViewLayout
 	internal int LastFullColumn()
 	{
 		int result = -1;
-		int remaining = RightWithHeader() - SheetHost.쳃();
-		int i = columnIntervals.쓼();
+		int remaining = RightWithHeader() - SheetHost.GetRightReserve();
+		int i = columnIntervals.GetCount();
 		while (i-- != 0)
 		{
-			嚺 interval = columnIntervals.셳(i);
+			Interval interval = columnIntervals.GetAt(i);
 			if (remaining <= 0)
 			{
-				result = interval.쀉();
+				result = interval.GetIndex();
 				break;
 			}
-			remaining -= interval.뽔();
+			remaining -= interval.GetSize();
 		}
 		return result;
 	}
@@ -405,15 +405,15 @@ internal class SheetViewLayout
 	internal int LastShownColumn()
 	{
 		int result = -1;
-		int remaining = RightWithHeader() - SheetHost.쳃();
-		int i = columnIntervals.쓼();
+		int remaining = RightWithHeader() - SheetHost.GetRightReserve();
+		int i = columnIntervals.GetCount();
 		while (i-- != 0)
 		{
-			嚺 interval = columnIntervals.셳(i);
-			remaining -= interval.뽔();
+			Interval interval = columnIntervals.GetAt(i);
+			remaining -= interval.GetSize();
 			if (remaining < 0)
 			{
-				result = interval.쀉();
+				result = interval.GetIndex();
 				break;
 			}
 		}
@@ -425,7 +425,7 @@ internal class SheetViewLayout
 		int column = this.LastShownColumn();
 		if (column >= 0)
 			return column;
-		return this.SheetWindow().쑇();
+		return this.SheetWindow().GetLeftColumn();
 	}
 
 	internal int LastFullColumnOrDefault()
@@ -433,14 +433,14 @@ internal class SheetViewLayout
 		int column = this.LastFullColumn();
 		if (column >= 0)
 			return column;
-		return this.SheetWindow().쑇();
+		return this.SheetWindow().GetLeftColumn();
 	}
 	#endregion Last columns
 
 	#region Collaborators
-	internal 凇 Scroller()
+	internal ViewChangeState Scroller()
 	{
-		return SheetHost.팠();
+		return SheetHost.GetScroller();
 	}
 
 	internal ViewTracker Tracker()
@@ -448,9 +448,9 @@ internal class SheetViewLayout
 		return tracker;
 	}
 
-	internal 儒 SheetWindow()
+	internal IWorksheetViewHost SheetWindow()
 	{
-		return SheetHost.줺();
+		return SheetHost.GetWindow();
 	}
 
 	internal SpreadsheetGear.IWorksheet Worksheet()
@@ -469,7 +469,7 @@ internal class SheetViewLayout
 	{
 		// A range is filled only when both axes have laid-out lines. Content uses the partly shown
 		// rows and columns, while View uses every laid-out line.
-		if (!columnIntervals.뽔() && !rowIntervals.뽔())
+		if (!columnIntervals.IsEmpty() && !rowIntervals.IsEmpty())
 		{
 			if (axis == SheetViewLayout.Axis.Content)
 			{
@@ -490,24 +490,24 @@ internal class SheetViewLayout
 		return false;
 	}
 
-	internal 헹 GetBounds(SpreadsheetGear.IRange range, bool exact, SheetViewLayout.Axis axis)
+	internal IntRect GetBounds(SpreadsheetGear.IRange range, bool exact, SheetViewLayout.Axis axis)
 	{
 		return this.GetBounds(range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1, exact, axis);
 	}
 
-	internal 헹 GetBounds(GridRect range, bool exact, SheetViewLayout.Axis axis)
+	internal IntRect GetBounds(GridRect range, bool exact, SheetViewLayout.Axis axis)
 	{
 		return this.GetBounds(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn, exact, axis);
 	}
 
-	internal 헹 GetBounds(龈 cell, bool exact, SheetViewLayout.Axis axis)
+	internal IntRect GetBounds(CellAddress cell, bool exact, SheetViewLayout.Axis axis)
 	{
-		return this.GetBounds(cell.삾(), cell.쑇(), cell.삾(), cell.쑇(), exact, axis);
+		return this.GetBounds(cell.GetRow(), cell.GetColumn(), cell.GetRow(), cell.GetColumn(), exact, axis);
 	}
 
-	internal 헹 GetBounds(int firstRowIndex, int firstColumnIndex, int lastRowIndex, int lastColumnIndex, bool exact, SheetViewLayout.Axis axis)
+	internal IntRect GetBounds(int firstRowIndex, int firstColumnIndex, int lastRowIndex, int lastColumnIndex, bool exact, SheetViewLayout.Axis axis)
 	{
-		헹 bounds;
+		IntRect bounds;
 		// A non-exact call returns the empty rectangle when the range is off screen on either
 		// axis. An exact call measures it whatever its position.
 		if (exact || this.RowsIntersect(firstRowIndex, lastRowIndex, axis) && this.ColumnsIntersect(firstColumnIndex, lastColumnIndex, axis))
@@ -550,11 +550,11 @@ internal class SheetViewLayout
 					// The bottom defaults to the view's far edge. The loop narrows it when the
 					// last row is found, or when it falls in a gap of hidden rows.
 					bottom = axis == SheetViewLayout.Axis.View ? this.ViewBottomEdge() : this.ContentBottomLimit();
-					for (int i = 0; i < rowIntervals.쓼(); i++)
+					for (int i = 0; i < rowIntervals.GetCount(); i++)
 					{
-						嚺 interval = rowIntervals.셳(i);
-						int index = interval.쀉();
-						int size = interval.뽔();
+						Interval interval = rowIntervals.GetAt(i);
+						int index = interval.GetIndex();
+						int size = interval.GetSize();
 						int end = rowEdge + size;
 						if (firstRowIndex == index)
 							top = rowEdge;
@@ -605,11 +605,11 @@ internal class SheetViewLayout
 				else
 				{
 					right = axis == SheetViewLayout.Axis.View ? this.ViewRightEdge() : this.ContentRightLimit();
-					for (int i = 0; i < columnIntervals.쓼(); i++)
+					for (int i = 0; i < columnIntervals.GetCount(); i++)
 					{
-						嚺 interval = columnIntervals.셳(i);
-						int index = interval.쀉();
-						int size = interval.뽔();
+						Interval interval = columnIntervals.GetAt(i);
+						int index = interval.GetIndex();
+						int size = interval.GetSize();
 						int end = columnEdge + size;
 						if (firstColumnIndex == index)
 							left = columnEdge;
@@ -640,7 +640,7 @@ internal class SheetViewLayout
 							right = columnEdge + OffscreenExtent;
 					}
 				}
-				bounds = new 헹(left, top, right - left, bottom - top);
+				bounds = new IntRect(left, top, right - left, bottom - top);
 			}
 			finally
 			{
@@ -650,7 +650,7 @@ internal class SheetViewLayout
 		}
 		else
 		{
-			return 헹.fvz;
+			return IntRect.fvz;
 		}
 		return bounds;
 	}
@@ -681,7 +681,7 @@ internal class SheetViewLayout
 		return this.FirstShownColumn() <= lastColumn && !(this.LastShownColumn() < firstColumn);
 	}
 
-	internal bool ClipToVisible(咛 target, int firstRow, int firstColumn, int lastRow, int lastColumn, bool widen)
+	internal bool ClipToVisible(InvalidationTracker target, int firstRow, int firstColumn, int lastRow, int lastColumn, bool widen)
 	{
 		if (widen)
 		{
@@ -703,9 +703,9 @@ internal class SheetViewLayout
 		return false;
 	}
 
-	internal void ClipRowsToVisible(咛 target, int firstRow, int lastRow)
+	internal void ClipRowsToVisible(InvalidationTracker target, int firstRow, int lastRow)
 	{
-		if (!this.ColumnIntervals().뽔() && this.RowsIntersect(firstRow, lastRow, SheetViewLayout.Axis.View))
+		if (!this.ColumnIntervals().IsEmpty() && this.RowsIntersect(firstRow, lastRow, SheetViewLayout.Axis.View))
 		{
 			firstRow = Math.Max(firstRow, this.FirstRow());
 			lastRow = Math.Min(lastRow, this.LastRow());
@@ -718,12 +718,12 @@ internal class SheetViewLayout
 	internal bool RowSizesChanged(RenderDevice access)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		for (int i = 0; i < rowIntervals.쓼(); i++)
+		for (int i = 0; i < rowIntervals.GetCount(); i++)
 		{
-			嚺 interval = rowIntervals.셳(i);
+			Interval interval = rowIntervals.GetAt(i);
 			// This returns true on the first laid-out row whose size no longer matches the
 			// worksheet, signalling that a relayout is needed.
-			if (worksheet.GetRowHeightPixels(access, interval.쀉()) != interval.뽔())
+			if (worksheet.GetRowHeightPixels(access, interval.GetIndex()) != interval.GetSize())
 				return true;
 		}
 		return false;
@@ -731,33 +731,33 @@ internal class SheetViewLayout
 	#endregion Intersection
 
 	#region Hit testing
-	internal 龈 HitTest(int x, int y)
+	internal CellAddress HitTest(int x, int y)
 	{
-		헹 cellBounds;
+		IntRect cellBounds;
 		return this.HitTest(x, y, out cellBounds);
 	}
 
-	internal 龈 HitTestClient(int x, int y, out 헹 cellBounds)
+	internal CellAddress HitTestClient(int x, int y, out IntRect cellBounds)
 	{
-		int hostX = SheetHost.식(x);
-		int hostY = SheetHost.숨(y);
-		龈 cell = this.HitTest(hostX, hostY, out cellBounds);
+		int hostX = SheetHost.ToSurfaceX(x);
+		int hostY = SheetHost.ToSurfaceY(y);
+		CellAddress cell = this.HitTest(hostX, hostY, out cellBounds);
 		// The hit test works in host coordinates, so the returned bounds are shifted back by the
 		// same offset to match the caller's client coordinates.
-		cellBounds.식(cellBounds.쓼() - (hostX - x));
-		cellBounds.숨(cellBounds.쑇() - (hostY - y));
+		cellBounds.SetX(cellBounds.GetX() - (hostX - x));
+		cellBounds.SetY(cellBounds.GetY() - (hostY - y));
 		return cell;
 	}
 
-	internal 龈 HitTestClient(int x, int y)
+	internal CellAddress HitTestClient(int x, int y)
 	{
-		헹 cellBounds;
+		IntRect cellBounds;
 		return this.HitTestClient(x, y, out cellBounds);
 	}
 
-	internal 龈 HitTest(int x, int y, out 헹 cellBounds)
+	internal CellAddress HitTest(int x, int y, out IntRect cellBounds)
 	{
-		cellBounds = 헹.fvz;
+		cellBounds = IntRect.fvz;
 		int top = ContentTop();
 		int row, left, column;
 		if (y < top)
@@ -771,17 +771,17 @@ internal class SheetViewLayout
 		{
 			top += HeaderHeight();
 			row = this.LastShownRowOrDefault();
-			for (int i = 0; i < rowIntervals.쓼(); i++)
+			for (int i = 0; i < rowIntervals.GetCount(); i++)
 			{
-				嚺 interval = rowIntervals.셳(i);
-				int size = interval.뽔();
+				Interval interval = rowIntervals.GetAt(i);
+				int size = interval.GetSize();
 				int bottom = top + size;
 				// Both edges are inclusive, so a point on a shared border goes to the earlier row.
 				if (y >= top && y <= bottom)
 				{
-					row = interval.쀉();
-					cellBounds.숨(top);
-					cellBounds.삾(size);
+					row = interval.GetIndex();
+					cellBounds.SetY(top);
+					cellBounds.SetHeight(size);
 					break;
 				}
 				top += size;
@@ -797,68 +797,68 @@ internal class SheetViewLayout
 		{
 			left += this.HeaderWidth();
 			column = this.LastShownColumnOrDefault();
-			for (int i = 0; i < columnIntervals.쓼(); i++)
+			for (int i = 0; i < columnIntervals.GetCount(); i++)
 			{
-				嚺 interval = columnIntervals.셳(i);
-				int size = interval.뽔();
+				Interval interval = columnIntervals.GetAt(i);
+				int size = interval.GetSize();
 				int right = left + size;
 				if (x >= left && x <= right)
 				{
-					column = interval.쀉();
-					cellBounds.식(left);
-					cellBounds.셳(size);
+					column = interval.GetIndex();
+					cellBounds.SetX(left);
+					cellBounds.SetWidth(size);
 					break;
 				}
 				left += size;
 			}
 		}
-		return new 龈(row, column);
+		return new CellAddress(row, column);
 	}
 	#endregion Hit testing
 
 	#region Scrolling
-	internal void Scroll(bool vertical, 폕 kind, bool byPage, int amount, bool fullLines)
+	internal void Scroll(bool vertical, AxisScrollKind kind, bool byPage, int amount, bool fullLines)
 	{
 		tracker.Save();
 		if (vertical)
 		{
 			// Scrolling is allowed with an empty interval list only if the host still has space on
 			// this axis.
-			if (!rowIntervals.뽔() || SheetHost.찎() > 0)
+			if (!rowIntervals.IsEmpty() || SheetHost.GetAvailableHeight() > 0)
 			{
 				int first = fullLines ? this.FirstFullRowOrDefault() : this.FirstRowOrDefault();
 				int last = this.LastRowOrDefault();
-				if (kind == 폕.셳)
+				if (kind == AxisScrollKind.ToIndex)
 				{
 					// An absolute target is turned into a relative move. For example, with the
 					// first row at 10 a target of 4 becomes back by 6 and a target of 25 becomes
 					// forward by 15.
 					if (amount < first)
 					{
-						kind = 폕.쀉;
+						kind = AxisScrollKind.Back;
 						amount = first - amount;
 					}
 					else
 					{
 						amount -= first;
-						kind = 폕.삾;
+						kind = AxisScrollKind.Forward;
 					}
 				}
-				if (kind == 폕.삾)
+				if (kind == AxisScrollKind.Forward)
 				{
-					int limit = this.SheetWindow().횩();
+					int limit = this.SheetWindow().GetLastRowLimit();
 					if (first < limit)
 					{
 						int target = first + amount;
 						if (target > last)
-							this.Scroller().뽔(this, 举.쀉, true, target, fullLines);
+							this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, true, target, fullLines);
 						else if (byPage)
-							this.Scroller().뽔(this, 举.쀉, true, last, fullLines);
+							this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, true, last, fullLines);
 						else
-							this.Scroller().뽔(this, 举.삾, true, target, fullLines);
+							this.Scroller().SetAxis(this, AxisLayoutAction.ShiftTo, true, target, fullLines);
 					}
 				}
-				else if (kind == 폕.쀉)
+				else if (kind == AxisScrollKind.Back)
 				{
 					int minimum = this.SheetWindow().bmc();
 					if (first > minimum)
@@ -870,32 +870,32 @@ internal class SheetViewLayout
 						RenderDevice access = this.SheetWindow().Ớ();
 						try
 						{
-							嚺 interval = this.PreviousVisibleRow(access, target);
+							Interval interval = this.PreviousVisibleRow(access, target);
 							if (interval == null)
 							{
-								嚺 next = this.NextVisibleRow(access, minimum);
-								if (next != null && next.쀉() < first)
+								Interval next = this.NextVisibleRow(access, minimum);
+								if (next != null && next.GetIndex() < first)
 									interval = next;
 							}
 							if (interval != null)
 							{
-								int start = interval.쀉();
+								int start = interval.GetIndex();
 								if (start >= minimum)
 								{
 									if (byPage)
 									{
 										int pageStart = this.FirstRowFitting(access, start);
-										this.Scroller().뽔(this, 举.쀉, true, pageStart, fullLines);
+										this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, true, pageStart, fullLines);
 										return;
 									}
 									// With a single laid-out row, the move is an absolute
 									// reposition, not an incremental shift.
 									if (first == last)
 									{
-										this.Scroller().뽔(this, 举.쀉, true, start, fullLines);
+										this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, true, start, fullLines);
 										return;
 									}
-									this.Scroller().뽔(this, 举.셳, true, start, fullLines);
+									this.Scroller().SetAxis(this, AxisLayoutAction.StartBackAt, true, start, fullLines);
 								}
 							}
 						}
@@ -907,82 +907,82 @@ internal class SheetViewLayout
 				}
 				else
 				{
-					this.Scroller().뽔(this, kind == 폕.숨 ? 举.식 : 举.숨, true, 0, fullLines);
+					this.Scroller().SetAxis(this, kind == AxisScrollKind.ToEnd ? AxisLayoutAction.식 : AxisLayoutAction.Relayout, true, 0, fullLines);
 				}
 			}
 		}
 		else
 		{
-			if (!columnIntervals.뽔() || SheetHost.쭙() > 0)
+			if (!columnIntervals.IsEmpty() || SheetHost.GetAvailableWidth() > 0)
 			{
 				int first = fullLines ? this.FirstFullColumnOrDefault() : this.FirstColumnOrDefault();
 				int last = this.LastColumnOrDefault();
-				if (kind == 폕.셳)
+				if (kind == AxisScrollKind.ToIndex)
 				{
 					if (amount < first)
 					{
-						kind = 폕.쀉;
+						kind = AxisScrollKind.Back;
 						amount = first - amount;
 					}
 					else
 					{
 						amount -= first;
-						kind = 폕.삾;
+						kind = AxisScrollKind.Forward;
 					}
 				}
-				if (kind == 폕.삾)
+				if (kind == AxisScrollKind.Forward)
 				{
-					int limit = this.SheetWindow().왦();
+					int limit = this.SheetWindow().GetLastColumnLimit();
 					if (first < limit)
 					{
 						int target = first + amount;
 						if (target > last)
 						{
-							this.Scroller().뽔(this, 举.쀉, false, target, fullLines);
+							this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, false, target, fullLines);
 							return;
 						}
 						if (byPage)
 						{
-							this.Scroller().뽔(this, 举.쀉, false, last, fullLines);
+							this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, false, last, fullLines);
 							return;
 						}
-						this.Scroller().뽔(this, 举.삾, false, target, fullLines);
+						this.Scroller().SetAxis(this, AxisLayoutAction.ShiftTo, false, target, fullLines);
 						return;
 					}
 				}
-				else if (kind == 폕.쀉)
+				else if (kind == AxisScrollKind.Back)
 				{
-					int minimum = this.SheetWindow().흞();
+					int minimum = this.SheetWindow().GetFirstColumnLimit();
 					if (first > minimum)
 					{
 						int target = Math.Max(first - amount + 1, minimum + 1);
 						RenderDevice access = this.SheetWindow().Ớ();
 						try
 						{
-							嚺 interval = this.PreviousVisibleColumn(access, target);
+							Interval interval = this.PreviousVisibleColumn(access, target);
 							if (interval == null)
 							{
-								嚺 next = this.NextVisibleColumn(access, minimum);
-								if (next != null && next.쀉() < first)
+								Interval next = this.NextVisibleColumn(access, minimum);
+								if (next != null && next.GetIndex() < first)
 									interval = next;
 							}
 							if (interval != null)
 							{
-								int start = interval.쀉();
+								int start = interval.GetIndex();
 								if (start >= minimum)
 								{
 									if (byPage)
 									{
 										int pageStart = this.FirstColumnFitting(access, start);
-										this.Scroller().뽔(this, 举.쀉, false, pageStart, fullLines);
+										this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, false, pageStart, fullLines);
 										return;
 									}
 									if (first == last)
 									{
-										this.Scroller().뽔(this, 举.쀉, false, start, fullLines);
+										this.Scroller().SetAxis(this, AxisLayoutAction.StartAt, false, start, fullLines);
 										return;
 									}
-									this.Scroller().뽔(this, 举.셳, false, start, fullLines);
+									this.Scroller().SetAxis(this, AxisLayoutAction.StartBackAt, false, start, fullLines);
 								}
 							}
 						}
@@ -994,7 +994,7 @@ internal class SheetViewLayout
 				}
 				else
 				{
-					this.Scroller().뽔(this, kind == 폕.숨 ? 举.식 : 举.숨, false, 0, fullLines);
+					this.Scroller().SetAxis(this, kind == AxisScrollKind.ToEnd ? AxisLayoutAction.식 : AxisLayoutAction.Relayout, false, 0, fullLines);
 				}
 			}
 		}
@@ -1006,29 +1006,29 @@ internal class SheetViewLayout
 	{
 		this.UpdateRows(access);
 		this.UpdateColumns(access);
-		this.Scroller().쀉(䶉.삾 | 䶉.식);
+		this.Scroller().ClearInvalidateFlags(InvalidatedViewParts.Layout | InvalidatedViewParts.식);
 	}
 
 	internal void UpdateRows(RenderDevice access)
 	{
 		if (this.Scroller().쪤())
 		{
-			if (this.Scroller().쑇() == 举.쎒)
+			if (this.Scroller().GetSecondAxisMode() == AxisLayoutAction.ResetFromWindow)
 			{
 				// Before rebuilding, the bounds are reset from the host and the window's own first
 				// row is fed back to the scroller. The offset is zeroed so no stale extent carries
 				// over into the relayout.
-				visibleBounds.숨(SheetHost.폕().RowHeaderRight());
-				visibleBounds.삾(SheetHost.찎());
+				visibleBounds.SetY(SheetHost.GetHeader().RowHeaderRight());
+				visibleBounds.SetHeight(SheetHost.GetAvailableHeight());
 				columnScrollOffset = 0;
-				this.Scroller().뽔(this.SheetWindow().쓼());
+				this.Scroller().SetSecondAxisIndex(this.SheetWindow().GetTopRow());
 			}
 			// The scroller state has to be cleared after the relayout reads it and before the
 			// window's top row is set.
 			int topRow = this.Relayout(access, true);
-			this.Scroller().쀉();
+			this.Scroller().ResetSecondAxis();
 			if (topRow >= 0)
-				this.SheetWindow().쎒(topRow);
+				this.SheetWindow().SetTopRow(topRow);
 		}
 	}
 
@@ -1036,111 +1036,111 @@ internal class SheetViewLayout
 	{
 		if (this.Scroller().쭙())
 		{
-			if (this.Scroller().쓼() == 举.쎒)
+			if (this.Scroller().GetFirstAxisMode() == AxisLayoutAction.ResetFromWindow)
 			{
-				visibleBounds.식(SheetHost.폕().ColumnHeaderRight());
-				visibleBounds.셳(SheetHost.쭙());
+				visibleBounds.SetX(SheetHost.GetHeader().ColumnHeaderRight());
+				visibleBounds.SetWidth(SheetHost.GetAvailableWidth());
 				rowScrollOffset = 0;
-				this.Scroller().쀉(this.SheetWindow().쑇());
+				this.Scroller().SetFirstAxisIndex(this.SheetWindow().GetLeftColumn());
 			}
 			int leftColumn = this.Relayout(access, false);
-			this.Scroller().뽔();
+			this.Scroller().ResetFirstAxis();
 			if (leftColumn >= 0)
-				this.SheetWindow().식(leftColumn);
+				this.SheetWindow().SetLeftColumn(leftColumn);
 		}
 	}
 
 	private int Relayout(RenderDevice access, bool vertical)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		偝 fitMode = this.SheetWindow().bmd();
+		LastLineFit fitMode = this.SheetWindow().bmd();
 		int extent = 0;
-		举 action;
+		AxisLayoutAction action;
 		int index, last, available;
-		嚺.IntervalList list;
+		Interval.IntervalList list;
 		ViewTracker.AxisTracker axisTracker;
 		if (vertical)
 		{
-			action = this.Scroller().쑇();
-			index = this.Scroller().얱();
-			if (this.Scroller().식())
+			action = this.Scroller().GetSecondAxisMode();
+			index = this.Scroller().GetSecondAxisIndex();
+			if (this.Scroller().GetSecondAxisFlag())
 				this.SheetWindow().ᰆ();
-			last = this.SheetWindow().횩();
-			available = SheetHost.찎();
+			last = this.SheetWindow().GetLastRowLimit();
+			available = SheetHost.GetAvailableHeight();
 			list = rowIntervals;
 			axisTracker = tracker.GetRowTracker();
 		}
 		else
 		{
-			action = this.Scroller().쓼();
-			index = this.Scroller().왦();
-			if (this.Scroller().쎒())
+			action = this.Scroller().GetFirstAxisMode();
+			index = this.Scroller().GetFirstAxisIndex();
+			if (this.Scroller().GetFirstAxisFlag())
 				this.SheetWindow().bmi();
-			last = this.SheetWindow().왦();
-			available = SheetHost.쭙();
+			last = this.SheetWindow().GetLastColumnLimit();
+			available = SheetHost.GetAvailableWidth();
 			list = columnIntervals;
 			axisTracker = tracker.GetColumnTracker();
 		}
 
-		if (action == 举.삾)
+		if (action == AxisLayoutAction.ShiftTo)
 		{
 			// This action shifts the existing intervals rather than rebuilding them. The tracker
 			// is given the strip uncovered by the shift so that only that strip needs repainting.
 			int shiftExtent, shiftIndex, changeCount;
-			list.뽔(index, out shiftExtent, out shiftIndex, out changeCount, out extent);
+			list.RemoveBefore(index, out shiftExtent, out shiftIndex, out changeCount, out extent);
 			if (vertical)
 			{
-				int left = SheetHost.폕().ColumnHeaderLeft();
-				int limit = SheetHost.폕().RowHeaderRight() + 1;
-				int width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
+				int left = SheetHost.GetHeader().ColumnHeaderLeft();
+				int limit = SheetHost.GetHeader().RowHeaderRight() + 1;
+				int width = SheetHost.GetHeader().ColumnHeaderHeight() + RowScrollOffset();
 				int scrolledTop = ScrolledTop();
 				// The top is clamped to the scrolled edge, so a shift larger than the strip gives
 				// a zero height rather than a negative one.
 				int top = Math.Min(scrolledTop, limit - shiftExtent);
 				int height = scrolledTop - top;
-				tracker.SetPosition(new 헹(left, top, width, height));
+				tracker.SetPosition(new IntRect(left, top, width, height));
 			}
 			else
 			{
-				int limit = SheetHost.폕().ColumnHeaderRight() + 1;
-				int top = SheetHost.폕().RowHeaderLeft();
+				int limit = SheetHost.GetHeader().ColumnHeaderRight() + 1;
+				int top = SheetHost.GetHeader().RowHeaderLeft();
 				int scrolledLeft = ScrolledLeft();
-				int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
+				int height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
 				int left = Math.Min(scrolledLeft, limit - shiftExtent);
 				int width = scrolledLeft - left;
-				tracker.SetPosition(new 헹(left, top, width, height));
+				tracker.SetPosition(new IntRect(left, top, width, height));
 			}
 			axisTracker.SetOffset(shiftExtent);
 			axisTracker.SetPending(shiftIndex);
 			axisTracker.ChangeCount = changeCount;
-			index = list.삾();
+			index = list.GetEnd();
 		}
-		else if (action == 举.셳 || action == 举.식)
+		else if (action == AxisLayoutAction.StartBackAt || action == AxisLayoutAction.식)
 		{
 			// The list is cleared and rebuilt. The end is taken from the list's current first
 			// entry less one, so the loop refills the lines before the old start.
-			if (action == 举.식)
-				index = list.식();
-			last = list.쎒().쀉() - 1;
-			list.얱();
-			list.식(0);
+			if (action == AxisLayoutAction.식)
+				index = list.GetFirstIndex();
+			last = list.GetFirst().GetIndex() - 1;
+			list.Save();
+			list.Reset(0);
 		}
-		else if (action == 举.숨)
+		else if (action == AxisLayoutAction.Relayout)
 		{
 			// A full relayout keeps the current extent and marks the whole pane dirty, counting
 			// every existing interval as changed.
 			extent = vertical ? ViewBottom() : ViewRight();
-			int left = SheetHost.폕().ColumnHeaderLeft();
-			int top = SheetHost.폕().RowHeaderLeft();
-			int width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
-			int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
-			tracker.SetPosition(new 헹(left, top, width, height));
-			axisTracker.ChangeCount = list.쓼();
-			index = list.삾();
+			int left = SheetHost.GetHeader().ColumnHeaderLeft();
+			int top = SheetHost.GetHeader().RowHeaderLeft();
+			int width = SheetHost.GetHeader().ColumnHeaderHeight() + RowScrollOffset();
+			int height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
+			tracker.SetPosition(new IntRect(left, top, width, height));
+			axisTracker.ChangeCount = list.GetCount();
+			index = list.GetEnd();
 		}
 		else
 		{
-			list.식(0);
+			list.Reset(0);
 		}
 
 		while (extent < available)
@@ -1160,9 +1160,9 @@ internal class SheetViewLayout
 				break;
 			}
 			int grown = extent + size;
-			if (grown > available && extent != 0 && fitMode == 偝.뽔)
+			if (grown > available && extent != 0 && fitMode == LastLineFit.WholeLinesOnly)
 				break;
-			list.왦().뽔(index, size);
+			list.NextInterval().Set(index, size);
 			extent = grown;
 			index++;
 		}
@@ -1170,50 +1170,50 @@ internal class SheetViewLayout
 		// After the refill, the tracker records where the old content begins and how many lines
 		// were added in front of it. The repaint rectangle then covers only the new strip, or the
 		// whole pane for the other action.
-		if (action == 举.셳 || action == 举.식)
+		if (action == AxisLayoutAction.StartBackAt || action == AxisLayoutAction.식)
 		{
 			int startExtent = extent;
-			int startCount = list.쓼();
+			int startCount = list.GetCount();
 			axisTracker.SetOffset(startExtent);
 			axisTracker.SetPending(startCount);
-			int edge = list.뽔(ref extent, available, fitMode);
-			axisTracker.ChangeCount = list.쓼() - startCount;
+			int edge = list.Restore(ref extent, available, fitMode);
+			axisTracker.ChangeCount = list.GetCount() - startCount;
 			if (vertical)
 			{
-				int left = SheetHost.폕().ColumnHeaderLeft();
-				int width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
+				int left = SheetHost.GetHeader().ColumnHeaderLeft();
+				int width = SheetHost.GetHeader().ColumnHeaderHeight() + RowScrollOffset();
 				int top, height;
-				if (action == 举.셳)
+				if (action == AxisLayoutAction.StartBackAt)
 				{
-					top = SheetHost.폕().RowHeaderRight() + 1;
+					top = SheetHost.GetHeader().RowHeaderRight() + 1;
 					height = edge;
 				}
 				else
 				{
-					top = SheetHost.폕().RowHeaderLeft();
-					height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
+					top = SheetHost.GetHeader().RowHeaderLeft();
+					height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
 				}
-				tracker.SetPosition(new 헹(left, top, width, height));
+				tracker.SetPosition(new IntRect(left, top, width, height));
 			}
 			else
 			{
 				int left, width;
-				if (action == 举.셳)
+				if (action == AxisLayoutAction.StartBackAt)
 				{
-					left = SheetHost.폕().ColumnHeaderRight() + 1;
+					left = SheetHost.GetHeader().ColumnHeaderRight() + 1;
 					width = edge;
 				}
 				else
 				{
-					left = SheetHost.폕().ColumnHeaderLeft();
-					width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
+					left = SheetHost.GetHeader().ColumnHeaderLeft();
+					width = SheetHost.GetHeader().ColumnHeaderHeight() + RowScrollOffset();
 				}
-				int top = SheetHost.폕().RowHeaderLeft();
-				int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
-				tracker.SetPosition(new 헹(left, top, width, height));
+				int top = SheetHost.GetHeader().RowHeaderLeft();
+				int height = SheetHost.GetHeader().RowHeaderWidth() + ColumnScrollOffset();
+				tracker.SetPosition(new IntRect(left, top, width, height));
 			}
-			index = list.삾();
-			last = vertical ? this.SheetWindow().횩() : this.SheetWindow().왦();
+			index = list.GetEnd();
+			last = vertical ? this.SheetWindow().GetLastRowLimit() : this.SheetWindow().GetLastColumnLimit();
 			// If the lines still do not fill the space, the end of the sheet was reached, so the
 			// index is marked past the limit.
 			if (extent < available)
@@ -1221,12 +1221,12 @@ internal class SheetViewLayout
 		}
 
 		list.쀉(index);
-		int anchor = list.식();
+		int anchor = list.GetFirstIndex();
 		axisTracker.SetCurrentStart(anchor);
-		axisTracker.SetCurrentEnd(list.셳());
+		axisTracker.SetCurrentEnd(list.GetLastIndex());
 		// When the sheet's end was reached and the lines do not fill the space, one extra pixel is
 		// added to the extent. The same is done under the other fit mode.
-		if (fitMode == 偝.삾 || extent < available)
+		if (fitMode == LastLineFit.AllowOverflow || extent < available)
 		{
 			if (index > last)
 				extent++;
@@ -1235,11 +1235,11 @@ internal class SheetViewLayout
 		int result = -1;
 		if (vertical)
 		{
-			visibleBounds.삾(extent);
+			visibleBounds.SetHeight(extent);
 			// The stored scroll offset is capped at the available space unless the fit mode lets
 			// lines overflow. For example, with extent 530 and 500 available it becomes 500. With
 			// extent 480 it stays 480.
-			columnScrollOffset = extent <= available || fitMode == 偝.삾 ? extent : available;
+			columnScrollOffset = extent <= available || fitMode == LastLineFit.AllowOverflow ? extent : available;
 			// The anchor from the interval list is returned when there is one. Otherwise, if there
 			// is room to show anything, the axis limit is returned. When neither holds, -1 tells
 			// the caller to leave the window's first line alone.
@@ -1250,8 +1250,8 @@ internal class SheetViewLayout
 		}
 		else
 		{
-			visibleBounds.셳(extent);
-			rowScrollOffset = extent <= available || fitMode == 偝.삾 ? extent : available;
+			visibleBounds.SetWidth(extent);
+			rowScrollOffset = extent <= available || fitMode == LastLineFit.AllowOverflow ? extent : available;
 			if (anchor >= 0)
 				result = anchor;
 			else if (available > 0)
@@ -1262,75 +1262,75 @@ internal class SheetViewLayout
 	#endregion Layout
 
 	#region Hidden and visible lines
-	internal 嚺 HiddenLineBefore(RenderDevice access, int index, bool rows)
+	internal Interval HiddenLineBefore(RenderDevice access, int index, bool rows)
 	{
 		// Only the line just before the index is checked. An interval is returned only when that
 		// line exists within the window's minimum and has zero size.
 		index--;
-		if (index >= (rows ? this.SheetWindow().bmc() : this.SheetWindow().흞()))
+		if (index >= (rows ? this.SheetWindow().bmc() : this.SheetWindow().GetFirstColumnLimit()))
 		{
 			int size = rows ? this.WorksheetImpl().GetRowHeightPixels(access, index) : this.WorksheetImpl().GetColumnWidthPixels(access, index);
 			if (size == 0)
 			{
-				嚺 interval = new 嚺();
-				interval.뽔(index, size);
+				Interval interval = new Interval();
+				interval.Set(index, size);
 				return interval;
 			}
 		}
 		return null;
 	}
 
-	internal 嚺 PreviousVisibleColumn(RenderDevice access, int column)
+	internal Interval PreviousVisibleColumn(RenderDevice access, int column)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		int minimum = this.SheetWindow().흞();
+		int minimum = this.SheetWindow().GetFirstColumnLimit();
 		int size;
 		if (ChartUtil.FindPreviousVisibleColumn(access, worksheet, column - 1, minimum, out column, out size))
 		{
-			嚺 interval = new 嚺();
-			interval.뽔(column, size);
+			Interval interval = new Interval();
+			interval.Set(column, size);
 			return interval;
 		}
 		return null;
 	}
 
-	internal 嚺 NextVisibleColumn(RenderDevice access, int column)
+	internal Interval NextVisibleColumn(RenderDevice access, int column)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		int maximum = this.SheetWindow().왦();
+		int maximum = this.SheetWindow().GetLastColumnLimit();
 		int size;
 		if (ChartUtil.FindNextVisibleColumn(access, worksheet, column + 1, maximum, out column, out size))
 		{
-			嚺 interval = new 嚺();
-			interval.뽔(column, size);
+			Interval interval = new Interval();
+			interval.Set(column, size);
 			return interval;
 		}
 		return null;
 	}
 
-	internal 嚺 PreviousVisibleRow(RenderDevice access, int row)
+	internal Interval PreviousVisibleRow(RenderDevice access, int row)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().bmc();
 		int size;
 		if (ChartUtil.FindPreviousVisibleRow(access, worksheet, row - 1, minimum, out row, out size))
 		{
-			嚺 interval = new 嚺();
-			interval.뽔(row, size);
+			Interval interval = new Interval();
+			interval.Set(row, size);
 			return interval;
 		}
 		return null;
 	}
 
-	internal 嚺 NextVisibleRow(RenderDevice access, int row)
+	internal Interval NextVisibleRow(RenderDevice access, int row)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		int maximum = this.SheetWindow().횩();
+		int maximum = this.SheetWindow().GetLastRowLimit();
 		int size;
 		if (ChartUtil.FindNextVisibleRow(access, worksheet, row + 1, maximum, out row, out size))
 		{
-			嚺 interval = new 嚺();
-			interval.뽔(row, size);
+			Interval interval = new Interval();
+			interval.Set(row, size);
 			return interval;
 		}
 		return null;
@@ -1338,13 +1338,13 @@ internal class SheetViewLayout
 
 	internal int FirstColumnFitting(RenderDevice access, int column)
 	{
-		return this.FirstColumnFitting(access, column, SheetHost.쭙());
+		return this.FirstColumnFitting(access, column, SheetHost.GetAvailableWidth());
 	}
 
 	internal int FirstColumnFitting(RenderDevice access, int column, int available)
 	{
 		Worksheet worksheet = this.WorksheetImpl();
-		int minimum = this.SheetWindow().흞();
+		int minimum = this.SheetWindow().GetFirstColumnLimit();
 		int extent = 0;
 		int size;
 		// The walk goes backwards over visible lines while their total fits the space. If a line
@@ -1368,7 +1368,7 @@ internal class SheetViewLayout
 
 	internal int FirstRowFitting(RenderDevice access, int row)
 	{
-		return this.FirstRowFitting(access, row, SheetHost.찎());
+		return this.FirstRowFitting(access, row, SheetHost.GetAvailableHeight());
 	}
 
 	internal int FirstRowFitting(RenderDevice access, int row, int available)
@@ -1394,12 +1394,12 @@ internal class SheetViewLayout
 
 	internal int ClampColumn(int column)
 	{
-		return Clamp(this.SheetWindow().흞(), column, this.SheetWindow().왦());
+		return Clamp(this.SheetWindow().GetFirstColumnLimit(), column, this.SheetWindow().GetLastColumnLimit());
 	}
 
 	internal int ClampRow(int row)
 	{
-		return Clamp(this.SheetWindow().bmc(), row, this.SheetWindow().횩());
+		return Clamp(this.SheetWindow().bmc(), row, this.SheetWindow().GetLastRowLimit());
 	}
 
 	/// <summary>

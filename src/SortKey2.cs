@@ -24,17 +24,17 @@ internal class SortKey2
     private double secondaryC;
 
     /// <summary>
-    /// Kinds are compared by their underlying enum value, so the declaration order of 鈞 decides
+    /// Kinds are compared by their underlying enum value, so the declaration order of PointValueState decides
     /// which kind wins.
     /// </summary>
-    private 鈞 primaryKind;
+    private PointValueState primaryKind;
 
-    private 鈞 secondaryKind;
+    private PointValueState secondaryKind;
 
     internal SortKey2()
     {
-        primaryKind = 鈞.쀉;
-        secondaryKind = 鈞.쀉;
+        primaryKind = PointValueState.Blank;
+        secondaryKind = PointValueState.Blank;
     }
 
     /// <summary>
@@ -43,22 +43,22 @@ internal class SortKey2
     /// </summary>
     internal bool IsDefaultKind()
     {
-        return GetEffectiveKind() == 鈞.쀉;
+        return GetEffectiveKind() == PointValueState.Blank;
     }
 
     internal bool IsKindB()
     {
-        return GetEffectiveKind() == 鈞.셳;
+        return GetEffectiveKind() == PointValueState.NonNumeric;
     }
 
     internal bool IsKindC()
     {
-        return GetEffectiveKind() == 鈞.삾;
+        return GetEffectiveKind() == PointValueState.Excluded;
     }
 
     internal bool IsKindD()
     {
-        return GetEffectiveKind() == 鈞.뽔;
+        return GetEffectiveKind() == PointValueState.Plotted;
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ internal class SortKey2
     /// Returns whichever of the two kinds has the higher enum value; on a tie the secondary one is
     /// returned, which is the same value.
     /// </summary>
-    internal 鈞 GetEffectiveKind()
+    internal PointValueState GetEffectiveKind()
     {
         if (primaryKind <= secondaryKind)
         {
@@ -82,22 +82,22 @@ internal class SortKey2
         return primaryKind;
     }
 
-    internal 鈞 GetPrimaryKind()
+    internal PointValueState GetPrimaryKind()
     {
         return primaryKind;
     }
 
-    internal void SetPrimaryKind(鈞 value)
+    internal void SetPrimaryKind(PointValueState value)
     {
         primaryKind = value;
     }
 
-    internal 鈞 GetSecondaryKind()
+    internal PointValueState GetSecondaryKind()
     {
         return secondaryKind;
     }
 
-    internal void SetSecondaryKind(鈞 value)
+    internal void SetSecondaryKind(PointValueState value)
     {
         secondaryKind = value;
     }
@@ -185,7 +185,7 @@ internal class SortKey2
         primaryKind = source.primaryKind;
     }
 
-    internal void Set(double a, double b, double c, double d, double e, double f, double g, 鈞 kind, 鈞 otherKind)
+    internal void Set(double a, double b, double c, double d, double e, double f, double g, PointValueState kind, PointValueState otherKind)
     {
         primaryA = a;
         primaryB = b;
@@ -204,7 +204,7 @@ internal class SortKey2
     internal void ResetSecondary()
     {
         secondaryA = (secondaryB = (secondaryC = 0.0));
-        secondaryKind = 鈞.쀉;
+        secondaryKind = PointValueState.Blank;
     }
 
     /// <summary>
@@ -213,7 +213,7 @@ internal class SortKey2
     /// </summary>
     internal int CompareTo(SortKey2 other)
     {
-        鈞 otherKind = other.GetPrimaryKind();
+        PointValueState otherKind = other.GetPrimaryKind();
         if (GetPrimaryKind() < otherKind)
         {
             return -1;
@@ -261,32 +261,32 @@ internal class SortKey2
 
     internal class KeyCollection2
     {
-        private readonly 咖<SortKey2> items;
+        private readonly FastList<SortKey2> items;
 
         internal KeyCollection2()
         {
-            items = new 咖<SortKey2>();
+            items = new FastList<SortKey2>();
         }
 
         internal SortKey2 GetItem(int index)
         {
-            return items.셳(index);
+            return items.GetItem(index);
         }
 
         internal int GetCount()
         {
-            return items.쓼();
+            return items.GetCount();
         }
 
         internal void SetCapacity(int value)
         {
-            items.삾(value);
+            items.RemoveAt(value);
         }
 
         internal SortKey2 Add()
         {
             SortKey2 key = new SortKey2();
-            items.식(key);
+            items.Add(key);
             return key;
         }
 
@@ -313,12 +313,12 @@ internal class SortKey2
             {
                 return null;
             }
-            return items.셳(index);
+            return items.GetItem(index);
         }
 
         internal void RemoveAt(int index)
         {
-            items.쀉(index);
+            items.EnsureCapacity(index);
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ internal class SortKey2
         {
             if (mode == SortMode.Default)
             {
-                items.뽔((IComparer<SortKey2>)new KeyComparer());
+                items.Sort((IComparer<SortKey2>)new KeyComparer());
             }
         }
 

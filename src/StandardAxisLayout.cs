@@ -18,7 +18,7 @@ internal abstract partial class AxisLayout
         /// vertical, near side, base x 200, offset 10, thickness 30 gives left = 200 - 40 = 160,
         /// width 30.
         /// </summary>
-        protected override 헹 GetLabelLineBounds(int A_0, int A_1)
+        protected override IntRect GetLabelLineBounds(int A_0, int A_1)
         {
             int left;
             int top;
@@ -54,7 +54,7 @@ internal abstract partial class AxisLayout
                 left = GetTickLeft();
                 width = GetTickWidth();
             }
-            return new 헹(left, top, width, height);
+            return new IntRect(left, top, width, height);
         }
 
         protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
@@ -206,7 +206,7 @@ internal abstract partial class AxisLayout
             base.OnProcessStage(A_0, A_1);
             // Stage 뽔 collapses the tick band onto the cross position, so the axis line runs where
             // the other axis crosses it. This happens after stage 쀉 has set the full band.
-            if (A_1 == AxisStyleOptions.뽔)
+            if (A_1 == AxisStyleOptions.MoveTickBandToCross)
             {
                 int crossPosition = GetCrossPosition();
                 if (IsVertical())
@@ -221,7 +221,7 @@ internal abstract partial class AxisLayout
                 }
                 return;
             }
-            if (A_1 != AxisStyleOptions.쀉)
+            if (A_1 != AxisStyleOptions.SetTickBand)
             {
                 return;
             }

@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣 <Worksheet >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
+internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ITabColorOwner, SpreadsheetGear.ITab, IBaseEquatable <Worksheet >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
 	internal partial class CellRange : SpreadsheetGear.IRange , System.Collections.IEnumerable , SpreadsheetGear.IPrintable , SpreadsheetGear.IFactoryChild , SpreadsheetGear.IHyperlinks {
 		/// <summary>
 		/// Resolves an address relative to this range's top-left cell. The address may list several
@@ -38,7 +38,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// With no separator the whole string is one part. Otherwise each part ends at
 					// the next separator, or at the string's end for the last part.
 					int end = separatorCount == 0 ? reference .Length : FindUnquoted (reference ,start ,separator );
-					scratch .addressBuffer .쭙 (); scratch .addressBuffer .삾 (reference, start, end - start);
+					scratch .addressBuffer .Clear (); scratch .addressBuffer .AppendUnescaped (reference, start, end - start);
 					start = end;
 					TextCursor cursor = new TextCursor (this .GetLocale (), scratch .addressBuffer );
 					// A reference that is not an entire row or entire column must have its row
@@ -54,12 +54,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// The name is looked up in the worksheet's scope first, then again
 							// from the raw buffer with no sheet. A name with nothing to refer to
 							// ends the loop and throws.
-							壔.另 name =worksheet .ckd .GetDefinedNamesInternal ().뽔 (ref cursor, worksheet ,true ) ;
+							FormulaCore.DefinedName name =worksheet .ckd .GetDefinedNamesInternal ().Find (ref cursor, worksheet ,true ) ;
 							if (name ==null )
-								name =worksheet .ckd .GetDefinedNamesInternal ().쐲 (scratch .addressBuffer, (Worksheet )null, true ) ;
-							if (name ==null ||name .쪤 () ==null )
+								name =worksheet .ckd .GetDefinedNamesInternal ().Find (scratch .addressBuffer, (Worksheet )null, true ) ;
+							if (name ==null ||name .GetFormula () ==null )
 								break ;
-							return name .뽔 (worksheet );
+							return name .GetRange (worksheet );
 						}
 					}
 					// The rectangle is normalised before the bounds check and before it is shifted
@@ -120,14 +120,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool AddIndent {
 			get {
-				return FormatAccess.흞 () ;
+				return FormatAccess.AddIndent () ;
 			}
 			// The same pattern is used by every format setter here. Each cell's record is
 			// rewritten only when its value differs or the group's defined flag is unset. A change
 			// notice is raised only if some cell was actually rewritten.
 			set {
 				CheckAccess () ;
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false ) ;
 				while (cursor .GetCurrentCell () !=null ) {
@@ -140,12 +140,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					cursor .MoveNext ();
 				}
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public bool AddIndentDefined {
 			get {
-				return FormatAccess.횩 () ;
+				return FormatAccess.IsAddIndentDefined () ;
 			}
 		}
 		public string Address {
@@ -155,10 +155,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool AllowEdit {
 			get {
-				if (!worksheet .㞙 ())
+				if (!worksheet .GetProtectContents ())
 					return true ;
 				CellFormatAccess ownerA = FormatAccess ;
-				return !ownerA .쭙 () &&ownerA .쪤 () ;
+				return !ownerA .Locked () &&ownerA .IsLockedDefined () ;
 			}
 		}
 		public int AreaCount {
@@ -173,12 +173,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public IBorders Borders {
 			get {
-				return FormatAccess.픿 ();
+				return FormatAccess.Borders ();
 			}
 		}
 		public SpreadsheetGear.IRange Cells {
 			get {
-				return 삾 (default (RangeKind ));
+				return WithKind (default (RangeKind ));
 			}
 		}
 		public int Column {
@@ -195,7 +195,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// Returns this range itself when it already has the wanted kind. Otherwise a new range
 		/// with the same areas and the new kind is built.
 		/// </summary>
-		private CellRange 삾(RangeKind row) {
+		private CellRange WithKind(RangeKind row) {
 			if (Kind==row )
 				return this ;
 			GridRect [] areas = GetAreas ();
@@ -205,7 +205,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IRange Columns {
 			get {
-				return 삾(RangeKind .Columns );
+				return WithKind(RangeKind .Columns );
 			}
 		}
 		public double ColumnWidth {
@@ -278,9 +278,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange CurrentArray {
 			get {
 				CheckAccess ();
-				壔.Formula2 formula =((戅 )worksheet ).쎒 (area .MinRow ,area .MinColumn );
-				if (formula !=null &&壔.Formula2 .뽔 (formula .屝 () ))
-					return new CellRange (worksheet ,formula .嫳 () );
+				FormulaCore.Formula2 formula =((CellTable )worksheet ).GetFormula (area .MinRow ,area .MinColumn );
+				if (formula !=null &&FormulaCore.Formula2 .IsArrayOrDataTable (formula .GetArrayFormulaFlags () ))
+					return new CellRange (worksheet ,formula .GetRange () );
 				return null ;
 			}
 		}
@@ -297,25 +297,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange EndDown {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,worksheet .FindRowEdge (area .Min .삾 () ,area .Min .쑇 () ,1 ),area .Min .쑇 () );
+				return new CellRange (worksheet ,worksheet .FindRowEdge (area .Min .GetRow () ,area .Min .GetColumn () ,1 ),area .Min .GetColumn () );
 			}
 		}
 		public SpreadsheetGear.IRange EndLeft {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,area .Min .삾 (),worksheet .삾 (area .Min .삾 () ,area .Min .쑇 () ,-1 ));
+				return new CellRange (worksheet ,area .Min .GetRow (),worksheet .FindEdgeInRow (area .Min .GetRow () ,area .Min .GetColumn () ,-1 ));
 			}
 		}
 		public SpreadsheetGear.IRange EndRight {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,area .Min .삾 (),worksheet .삾 (area .Min .삾 () ,area .Min .쑇 () ,1 ));
+				return new CellRange (worksheet ,area .Min .GetRow (),worksheet .FindEdgeInRow (area .Min .GetRow () ,area .Min .GetColumn () ,1 ));
 			}
 		}
 		public SpreadsheetGear.IRange EndUp {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,worksheet .FindRowEdge (area .Min .삾 () ,area .Min .쑇 () ,-1 ),area .Min .쑇 () );
+				return new CellRange (worksheet ,worksheet .FindRowEdge (area .Min .GetRow () ,area .Min .GetColumn () ,-1 ),area .Min .GetColumn () );
 			}
 		}
 		public SpreadsheetGear.IRange EntireColumn {
@@ -373,7 +373,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IFont Font {
 			get {
-				return FormatAccess.풊 () ;
+				return FormatAccess.Font () ;
 			}
 		}
 		public SpreadsheetGear.IFormatConditions FormatConditions {
@@ -396,8 +396,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// it is then copied to every area so relative references shift per cell.
 			set {
 				CheckAccess ();
-				뽔 (true ,false ,false ,true ,鸞 .뽔 );
-				躐 dirty = 躐 .쀉 ;
+				PrepareChange (true ,false ,false ,true ,SheetProtectionFlags .None );
+				RangeChangeKind dirty = RangeChangeKind .Values ;
 				int row =area .MinRow;
 				int col =area .MinColumn;
 				bool simple;
@@ -406,7 +406,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (!worksheet .EnterText (row ,col ,value ,worksheet .ckb .GetReferenceStyle (),out simple ,true ))
 					throw new ArgumentException ("Invalid formula.") ;
 				if (!IsSingleCell)
-					뽔 (simple ,ref dirty );
+					CopyTopLeftFormula (simple ,ref dirty );
 				OnChanged (dirty );
 			}
 		}
@@ -418,19 +418,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CheckAccess ();
 				// Unlike Formula, the third flag is true and the whole rectangle is passed, so one
 				// array formula covers the full area.
-				뽔 (true ,false ,true ,true ,鸞 .뽔 );
+				PrepareChange (true ,false ,true ,true ,SheetProtectionFlags .None );
 				if (!worksheet .EnterRangeValue (area .MinRow ,area .MinColumn ,area .MaxRow ,area .MaxColumn ,value ))
 					throw new ArgumentException ("Invalid array formula.");
-				OnChanged (躐 .쀉 );
+				OnChanged (RangeChangeKind .Values );
 			}
 		}
 		public bool FormulaHidden {
 			get {
-				return FormatAccess.폕 () ;
+				return FormatAccess.FormulaHidden () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true, 鸞 .뽔 );
+				PrepareChange (false, false, false, true, SheetProtectionFlags .None );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .GetCurrentCell () !=null ) {
@@ -443,12 +443,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					cursor .MoveNext ();
 				}
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public bool FormulaHiddenDefined {
 			get {
-				return FormatAccess.팠 () ;
+				return FormatAccess.IsFormulaHiddenDefined () ;
 			}
 		}
 		public string FormulaR1C1 {
@@ -458,24 +458,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				뽔 (true ,false ,false ,true ,鸞 .뽔 );
-				躐 dirty = 躐 .쀉 ;
+				PrepareChange (true ,false ,false ,true ,SheetProtectionFlags .None );
+				RangeChangeKind dirty = RangeChangeKind .Values ;
 				bool simple;
 				if (!worksheet .EnterText (area .MinRow ,area .MinColumn ,value ,SpreadsheetGear.ReferenceStyle.R1C1 ,out simple ,true ))
 					throw new ArgumentException ("Invalid formula.") ;
 				if (!IsSingleCell)
-					뽔 (simple ,ref dirty );
+					CopyTopLeftFormula (simple ,ref dirty );
 				OnChanged (dirty );
 			}
 		}
 		public bool HasArray {
 			get {
-				return FormatAccess.퉫 () ;
+				return FormatAccess.HasArray () ;
 			}
 		}
 		public bool HasArrayDefined {
 			get {
-				return FormatAccess.톶 ();
+				return FormatAccess.IsHasArrayDefined ();
 			}
 		}
 		/// <summary>
@@ -487,7 +487,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (drawing !=null ) {
 				int i =0 ;
 				do {
-					GridRect rect =삾 (i );
+					GridRect rect =GetAreaRect (i );
 					if (drawing .HasComments (rect.MinRow ,rect.MinColumn ,rect.MaxRow ,rect.MaxColumn))
 						return true ;
 				}while (++i <GetAreaCount ());
@@ -497,19 +497,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public bool HasFormula {
 			get {
 				worksheet .cjl ();
-				return worksheet .얱 (area .MinRow ,area .MinColumn );
+				return worksheet .HasFormula (area .MinRow ,area .MinColumn );
 			}
 		}
 		public bool HasFormulaDefined {
 			get {
-				return FormatAccess.큌 () ;
+				return FormatAccess.IsHasFormulaDefined () ;
 			}
 		}
 		public bool HasValidation {
 			get {
 				CheckAccess ();
 				bool found;
-				return worksheet .comments .뽔 (this ,out found) !=null ;
+				return worksheet .comments .FindIntersecting (this ,out found) !=null ;
 			}
 		}
 		public double Height {
@@ -528,7 +528,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				else if ((Kind &RangeKind .Rows )!=0 )
 					return worksheet .IsRowHidden (area .MinRow );
 				else
-					throw new InvalidOperationException (this .GetLocale ().흞 );
+					throw new InvalidOperationException (this .GetLocale ().RangeNotEntireRowsOrColumns );
 			}
 			// Rows are hidden for a range of row kind, otherwise columns; an address of whole
 			// columns or whole rows ("B:B", "2:2") is taken as its entire columns or rows. Each
@@ -542,24 +542,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				EnsureEntireRowsOrColumns ();
 				bool columns =IsColumnRange ();
 				// Bit 4 marks rows and bit 2 marks columns in the flags passed to the worksheet.
-				worksheet .CheckProtection ((鸞 )(uint )((IsRowRange ()?4:0 )|(columns?2:0)));
+				worksheet .CheckProtection ((SheetProtectionFlags )(uint )((IsRowRange ()?4:0 )|(columns?2:0)));
 				BeginChange (IsRowRange () ,columns ,false );
 				AreaEnumerator enumerator = new AreaEnumerator (this ,columns );
 				GridRect rect;
-				while (enumerator .쀉 (out rect )) {
+				while (enumerator .NextArea (out rect )) {
 					if (columns ) worksheet .SetColumnsHidden (rect .MinColumn ,rect .MaxColumn ,value );
 					else worksheet .SetRowsHidden (rect .MinRow ,rect .MaxRow ,value );
 				}
-				OnChanged (躐 .식 );
+				OnChanged (RangeChangeKind .식 );
 			}
 		}
 		public SpreadsheetGear.HAlign HorizontalAlignment {
 			get {
-				return FormatAccess.쾗 ();
+				return FormatAccess.HorizontalAlignment ();
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				bool changed = false;
 				// Values outside the HAlign set are rejected before any cell is touched.
 				if (関 .뽔 (value )) {
@@ -574,14 +574,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						cursor .MoveNext ();
 					}
 					if (changed )
-						OnChanged (躐 .셳 );
+						OnChanged (RangeChangeKind .셳 );
 				}else
 					throw new ArgumentException ("Invalid HAlign value.") ;
 			}
 		}
 		public bool HorizontalAlignmentDefined {
 			get {
-				return FormatAccess.컢 ();
+				return FormatAccess.IsHorizontalAlignmentDefined ();
 			}
 		}
 		public SpreadsheetGear.IHyperlinks Hyperlinks {
@@ -591,13 +591,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public int IndentLevel {
 			get {
-				return FormatAccess.츭 () ;
+				return FormatAccess.IndentLevel () ;
 			}
 			// Any nonzero indent forces alignment to Left unless it is already Left, Right or
 			// Distributed. For example, a centered cell given indent 2 becomes left-aligned.
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				bool changed = false;
 				// This call checks the value's range before the loop runs.
 				関.얱 (value );
@@ -616,12 +616,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					cursor .MoveNext ();
 				}
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public SpreadsheetGear.IInterior Interior {
 			get {
-				return FormatAccess.쳃 ();
+				return FormatAccess.Interior ();
 			}
 		}
 		/// <summary>
@@ -664,8 +664,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CheckAccess ();
 				if (!area .IsSingleCell ||GetAreas ()!=null )
 					throw new InvalidOperationException ();
-				CellColumn.Navigator navigator =((戅 )worksheet ).쑇 (area .MinRow ,area .MinColumn );
-				if (!navigator .흞 ()) {
+				CellColumn.Navigator navigator =((CellTable )worksheet ).GetNavigator (area .MinRow ,area .MinColumn );
+				if (!navigator .IsDetached ()) {
 					navigator .픿 ();
 					return navigator .횩 ();
 				}
@@ -674,11 +674,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool Locked {
 			get {
-				return FormatAccess.쭙 () ;
+				return FormatAccess.Locked () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .뽔 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .None );
 				bool changed =false ;
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .GetCurrentCell () !=null ) {
@@ -691,25 +691,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					cursor .MoveNext () ;
 				}
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public bool LockedDefined {
 			get {
-				return FormatAccess.쪤 () ;
+				return FormatAccess.IsLockedDefined () ;
 			}
 		}
 		public SpreadsheetGear.IRange MergeArea {
 			get {
 				CheckAccess ();
 				EnsureSingleArea ();
-				return worksheet .cellStore .뽔 (this );
+				return worksheet .cellStore .GetMergeArea (this );
 			}
 		}
 		public bool MergeCells {
 			get {
 				CheckAccess ();
-				return worksheet .cellStore .셳 (Row ,Column );
+				return worksheet .cellStore .IsMerged (Row ,Column );
 			}
 			set {
 				CheckAccess ();
@@ -738,8 +738,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				if (GetAreaCount () ==1 ) {
-					foreach (壔.另 name in worksheet .ckd .GetDefinedNamesInternal ().GetSorted ()) {
-						if (name .뽔 (worksheet ,ref area ))
+					foreach (FormulaCore.DefinedName name in worksheet .ckd .GetDefinedNamesInternal ().GetSorted ()) {
+						if (name .RefersToArea (worksheet ,ref area ))
 							return name ;
 					}
 				}
@@ -747,7 +747,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 		internal NumberFormat GetCellFormat () {
-			return FormatAccess.줺 ();
+			return FormatAccess.GetNumberFormat ();
 		}
 		/// <summary>
 		/// Moves to the next or previous cell that is unlocked and visible. When the search returns
@@ -757,28 +757,28 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange FindUnlockedAndVisible(bool vertical ,bool previous ) {
 			CheckAccess ();
 			EnsureSingleArea ();
-			龈 cell =worksheet .FindNextCell (area .MinRow ,area .MinColumn ,vertical ,previous );
-			if (cell .삾 () !=area .MinRow ||cell .쑇 () !=area .MinColumn )
+			CellAddress cell =worksheet .FindNextCell (area .MinRow ,area .MinColumn ,vertical ,previous );
+			if (cell .GetRow () !=area .MinRow ||cell .GetColumn () !=area .MinColumn )
 				return new CellRange (worksheet ,cell );
-			if ((worksheet .㞙 () &&worksheet .GetFormat (cell .삾 () ,cell .쑇 () ).Locked ())||worksheet .IsRowHidden (cell .삾 () )||worksheet .IsColumnHidden (cell .쑇 () ))
+			if ((worksheet .GetProtectContents () &&worksheet .GetFormat (cell .GetRow () ,cell .GetColumn () ).Locked ())||worksheet .IsRowHidden (cell .GetRow () )||worksheet .IsColumnHidden (cell .GetColumn () ))
 				return null ;
 			return this ;
 		}
 		public string NumberFormat {
 			get {
-				return FormatAccess.짯 () ;
+				return FormatAccess.NumberFormatText () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				꼖 scratch =worksheet .ckb ;
 				// A null value is rejected. An empty string is replaced in the buffer before
 				// parsing.
 				if (value ==null )
 					throw new ArgumentNullException ();
-				scratch .formulaBuffer .셳 (value );
-				if (scratch .formulaBuffer .찎 () ==0 )
-					scratch .GetLocale () .식 (ref scratch .formulaBuffer );
+				scratch .formulaBuffer .SetTextIfNotNull (value );
+				if (scratch .formulaBuffer .CharCount () ==0 )
+					scratch .GetLocale () .AppendGeneralFormat (ref scratch .formulaBuffer );
 				NumberFormat format =worksheet .ckd .Ớ() .AddFormat (scratch .formulaBuffer ,false );
 				if (format ==null )
 					throw new ArgumentException("Invalid number format.");
@@ -799,7 +799,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// readable copy calls OnNumberFormatChanged() here, declared in no build).
 				InvalidateRows ();
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public NumberFormatType NumberFormatType {
@@ -830,16 +830,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool NumberFormatDefined {
 			get {
-				return FormatAccess.종 () ;
+				return FormatAccess.IsNumberFormatDefined () ;
 			}
 		}
 		public int Orientation {
 			get {
-				return FormatAccess.쟐 () ;
+				return FormatAccess.Orientation () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				// Accepts degrees from -90 to 90, plus 255. Any other value throws before any cell
 				// changes.
 				if (value >=-90 &&value <=90 ||value ==255 ) {
@@ -856,7 +856,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					if (changed ) {
 						InvalidateRows ();
-						OnChanged (躐 .셳 );
+						OnChanged (RangeChangeKind .셳 );
 					}
 				}else
 					throw new ArgumentOutOfRangeException ("Invalid Orientation.") ;
@@ -864,7 +864,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool OrientationDefined {
 			get {
-				return FormatAccess.윛 () ;
+				return FormatAccess.IsOrientationDefined () ;
 			}
 		}
 		/// <summary>
@@ -889,11 +889,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (value >=1 &&value <=8 ) {
 					EnsureEntireRowsOrColumns ();
 					if (IsRowRange () )
-						worksheet .CheckProtection (鸞 .셳 );
+						worksheet .CheckProtection (SheetProtectionFlags .AllowFormatRows );
 					if (IsColumnRange () )
-						worksheet .CheckProtection (鸞 .삾 );
+						worksheet .CheckProtection (SheetProtectionFlags .AllowFormatColumns );
 					SetOutlineLevel (value -1);
-					OnChanged (躐 .祲 );
+					OnChanged (RangeChangeKind .祲 );
 				}else
 					throw new ArgumentException ("OutlineLevel must be between 1 and 8.") ;
 			}
@@ -953,15 +953,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public char PrefixCharacter {
 			get {
-				return FormatAccess.왦 () ;
+				return FormatAccess.PrefixCharacter () ;
 			}
 		}
 		/// <summary>
 		/// Only '\0', meaning no prefix, and the apostrophe are accepted.
 		/// </summary>
-		public void 뽔 (char value ) {
+		public void SetPrefixCharacter (char value ) {
 			CheckAccess ();
-			뽔 (true ,true ,false ,true ,鸞 .쀉 );
+			PrepareChange (true ,true ,false ,true ,SheetProtectionFlags .AllowFormatCells );
 			bool hasPrefix ;
 			if (value ==0L)
 				hasPrefix =false ;
@@ -981,11 +981,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				loData .MoveNext ();
 			}
 			if (changed )
-				OnChanged (躐 .셳 );
+				OnChanged (RangeChangeKind .셳 );
 		}
 		public bool PrefixCharacterDefined {
 			get {
-				return FormatAccess.얱 () ;
+				return FormatAccess.IsPrefixCharacterDefined () ;
 			}
 		}
 		public SpreadsheetGear.IRange Range {
@@ -993,14 +993,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return Cells ;
 			}
 		}
-		internal void 뽔 (out int loRow ,out int loCol ) {
+		internal void GetTopLeft (out int loRow ,out int loCol ) {
 			loRow =area .MinRow;
 			loCol =area .MinColumn;
 		}
 		/// <summary>
 		/// The workbook set's locale: list separator and messages.
 		/// </summary>
-		internal 霌 GetLocale () {
+		internal WorkbookCulture GetLocale () {
 			return worksheet .cjn () ;
 		}
 		public int Row {
@@ -1034,7 +1034,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IRange Rows {
 			get {
-				return 삾(RangeKind .Rows );
+				return WithKind(RangeKind .Rows );
 			}
 		}
 		public bool ShowDetail {
@@ -1072,16 +1072,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					EnsureSingleColumn ();
 					worksheet .ShowDetail (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles ,value );
 				}
-				worksheet .뽔 (迺 .沾 );
+				worksheet .OnSheetChanged (SheetChangeKind .OutlineSummary );
 			}
 		}
 		public bool ShrinkToFit {
 			get {
-				return FormatAccess.쓼 () ;
+				return FormatAccess.ShrinkToFit () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .GetCurrentCell () !=null ) {
@@ -1094,23 +1094,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					cursor .MoveNext ();
 				}
 				if (changed )
-					OnChanged (躐 .셳 );
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		public bool ShrinkToFitDefined {
 			get {
-				return FormatAccess.쑇 () ;
+				return FormatAccess.IsShrinkToFitDefined () ;
 			}
 		}
 		public SpreadsheetGear.IStyle Style {
 			get {
-				return FormatAccess.쎒 () ;
+				return FormatAccess.Style () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
-				if (뽔 (((CellStyleRecord )value ).쑇 ()))
-					OnChanged (躐 .셳 );
+				PrepareChange (false, false, false, true ,SheetProtectionFlags .AllowFormatCells );
+				if (ApplyStyle (((CellStyleRecord )value ).GetStyleFormat ()))
+					OnChanged (RangeChangeKind .셳 );
 			}
 		}
 		/// <summary>
@@ -1118,7 +1118,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// the style it does not set itself. Returns whether anything changed, so the caller raises
 		/// one notice.
 		/// </summary>
-		internal bool 뽔 (CellFormat loStyle ) {
+		internal bool ApplyStyle (CellFormat loStyle ) {
 			bool loAnyChanges =false;
 			CellCursor loData = new CellCursor (this ,false );
 			while (true ) {
@@ -1137,7 +1137,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool StyleDefined {
 			get {
-				return FormatAccess.식 () ;
+				return FormatAccess.IsStyleDefined () ;
 			}
 		}
 		public string Text {
@@ -1167,15 +1167,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// Copies the top-left cell's formula across every area, except when an area is just that
 		/// cell.
 		/// </summary>
-		private void 뽔 (bool loSimpleFormula ,ref 躐 loDirty ) {
+		private void CopyTopLeftFormula (bool loSimpleFormula ,ref RangeChangeKind loDirty ) {
 			int row =area .MinRow;
 			int col =area .MinColumn;
 			int i =0 ;
 			do {
-				GridRect other =삾 (i );
+				GridRect other =GetAreaRect (i );
 				if (other .MinRow !=row ||other .MaxRow !=row ||other .MinColumn !=col ||other .MaxColumn !=col ) {
 					// This call is always balanced by the one in the outer finally.
-					worksheet .ckd .쪤 ();
+					worksheet .ckd .BeginCopy ();
 					try {
 						// Under an active filter, only the row runs reported by the worksheet are
 						// pasted, so the rows between those runs get no copy.
@@ -1200,7 +1200,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							}
 						}
 					}finally {
-						worksheet .ckd .짯 ();
+						worksheet .ckd .EndCopy ();
 					}
 				}
 			} while (++i <GetAreaCount ());
@@ -1213,7 +1213,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			object[,] loReturn =new object[area .RowCount ,area .ColumnCount ];
 			for (int row =0 ;row <area .RowCount ;row ++ ) {
 				for (int col =0 ;col <area .ColumnCount ;col ++ )
-					loReturn [row ,col ] =((戅 )worksheet ).GetObject (area .MinRow +row ,area .MinColumn +col );
+					loReturn [row ,col ] =((CellTable )worksheet ).GetObject (area .MinRow +row ,area .MinColumn +col );
 			}
 			return loReturn ;
 		}

@@ -1,5 +1,5 @@
 internal abstract class TextElement : LayoutElement {
-	private 봺 flags;
+	private TextElementFlags flags;
 
 	private FloatPoint offset;
 
@@ -23,12 +23,12 @@ internal abstract class TextElement : LayoutElement {
 
 	private int indent;
 
-	private 얶.ParagraphList paragraphs;
+	private TextElementRun.ParagraphList paragraphs;
 
 	internal NumberFormat.FormatOutput lineLayout;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override 샃 숨() => 샃.쵸;
+	internal override UIElementKind GetElementKind() => UIElementKind.ChartText;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int AnchorX() => anchorX;
@@ -108,51 +108,51 @@ internal abstract class TextElement : LayoutElement {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal string Caption() => TextState().얱();
+	internal string Caption() => TextState().GetCaption();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal SpreadsheetGear.Color FillColor() => TextRun().종();
+	internal SpreadsheetGear.Color FillColor() => TextRun().GetColor();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetFillColor(SpreadsheetGear.Color value)
 	{
-		TextRun().뽔(value);
+		TextRun().SetColor(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal string FontName() => TextRun().쓼();
+	internal string FontName() => TextRun().GetFontName();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetFontName(string value)
 	{
-		TextRun().삾(value);
+		TextRun().SetFontName(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int TextLength() => TextState().왦();
+	internal int TextLength() => TextState().GetTextLength();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 얶 TextRun() => TextState().쓼();
+	internal TextElementRun TextRun() => TextState().GetFirstRun();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 얶.ParagraphList TextState() => paragraphs;
+	internal TextElementRun.ParagraphList TextState() => paragraphs;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal double FontSize() => TextRun().쑇();
+	internal double FontSize() => TextRun().GetFontSize();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetFontSize(double value)
 	{
-		TextRun().뽔(value);
+		TextRun().SetFontSize(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal FontStyleFlags FontStyle() => TextRun().식();
+	internal FontStyleFlags FontStyle() => TextRun().GetFontStyle();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetFontStyle(FontStyleFlags value)
 	{
-		TextRun().뽔(value);
+		TextRun().SetFontStyle(value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -195,7 +195,7 @@ internal abstract class TextElement : LayoutElement {
 	internal bool HasMultipleLines() => this.LineCount() > 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsEditable() => TextRun().윛();
+	internal bool IsEditable() => TextRun().HasText();
 
 	/// <summary>
 	/// 255 is a sentinel outside the -90..90 range that HasSmallRotation tests, so it never counts
@@ -205,98 +205,98 @@ internal abstract class TextElement : LayoutElement {
 	internal bool IsAutoRotation() => rotation == 255;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionL() => (flags & 봺.쟐) != 0;
+	internal bool IsOptionL() => (flags & TextElementFlags.쟐) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionL(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.쟐;
+			flags |= TextElementFlags.쟐;
 		}
 		else
 		{
-			flags &= ~봺.쟐;
+			flags &= ~TextElementFlags.쟐;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionA() => (flags & 봺.쀉) != 0;
+	internal bool IsOptionA() => (flags & TextElementFlags.쀉) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionA(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.쀉;
+			flags |= TextElementFlags.쀉;
 		}
 		else
 		{
-			flags &= ~봺.쀉;
+			flags &= ~TextElementFlags.쀉;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionB() => (flags & 봺.삾) != 0;
+	internal bool IsOptionB() => (flags & TextElementFlags.삾) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionB(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.삾;
+			flags |= TextElementFlags.삾;
 		}
 		else
 		{
-			flags &= ~봺.삾;
+			flags &= ~TextElementFlags.삾;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionC() => (flags & 봺.셳) != 0;
+	internal bool IsOptionC() => (flags & TextElementFlags.셳) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionC(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.셳;
+			flags |= TextElementFlags.셳;
 		}
 		else
 		{
-			flags &= ~봺.셳;
+			flags &= ~TextElementFlags.셳;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionD() => (flags & 봺.줺) != 0;
+	internal bool IsOptionD() => (flags & TextElementFlags.줺) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionD(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.줺;
+			flags |= TextElementFlags.줺;
 		}
 		else
 		{
-			flags &= ~봺.줺;
+			flags &= ~TextElementFlags.줺;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionE() => (flags & 봺.윛) != 0;
+	internal bool IsOptionE() => (flags & TextElementFlags.윛) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionE(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.윛;
+			flags |= TextElementFlags.윛;
 		}
 		else
 		{
-			flags &= ~봺.윛;
+			flags &= ~TextElementFlags.윛;
 		}
 	}
 
@@ -304,7 +304,7 @@ internal abstract class TextElement : LayoutElement {
 	internal bool IsAvailable() => true;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsLayoutPending() => (flags & 봺.종) != 0;
+	internal bool IsLayoutPending() => (flags & TextElementFlags.LayoutPending) != 0;
 
 	/// <summary>
 	/// Setting pending also clears option D, so D never stays set once a layout is requested;
@@ -315,12 +315,12 @@ internal abstract class TextElement : LayoutElement {
 	{
 		if (value)
 		{
-			flags |= 봺.종;
-			flags &= ~봺.줺;
+			flags |= TextElementFlags.LayoutPending;
+			flags &= ~TextElementFlags.줺;
 		}
 		else
 		{
-			flags &= ~봺.종;
+			flags &= ~TextElementFlags.LayoutPending;
 		}
 	}
 
@@ -328,82 +328,82 @@ internal abstract class TextElement : LayoutElement {
 	internal bool IsEditablePending() => this.IsLayoutPending() && IsEditable();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionG() => (flags & 봺.숨) != 0;
+	internal bool IsOptionG() => (flags & TextElementFlags.숨) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionG(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.숨;
+			flags |= TextElementFlags.숨;
 		}
 		else
 		{
-			flags &= ~봺.숨;
+			flags &= ~TextElementFlags.숨;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionH() => (flags & 봺.식) != 0;
+	internal bool IsOptionH() => (flags & TextElementFlags.식) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionH(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.식;
+			flags |= TextElementFlags.식;
 		}
 		else
 		{
-			flags &= ~봺.식;
+			flags &= ~TextElementFlags.식;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionI() => (flags & 봺.쎒) != 0;
+	internal bool IsOptionI() => (flags & TextElementFlags.쎒) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionI(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.쎒;
+			flags |= TextElementFlags.쎒;
 		}
 		else
 		{
-			flags &= ~봺.쎒;
+			flags &= ~TextElementFlags.쎒;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionJ() => (flags & 봺.쑇) != 0;
+	internal bool IsOptionJ() => (flags & TextElementFlags.쑇) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionJ(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.쑇;
+			flags |= TextElementFlags.쑇;
 		}
 		else
 		{
-			flags &= ~봺.쑇;
+			flags &= ~TextElementFlags.쑇;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionK() => (flags & 봺.쓼) != 0;
+	internal bool IsOptionK() => (flags & TextElementFlags.쓼) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionK(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.쓼;
+			flags |= TextElementFlags.쓼;
 		}
 		else
 		{
-			flags &= ~봺.쓼;
+			flags &= ~TextElementFlags.쓼;
 		}
 	}
 
@@ -414,7 +414,7 @@ internal abstract class TextElement : LayoutElement {
 		{
 			return false;
 		}
-		return (flags & 봺.얱) != 0;
+		return (flags & TextElementFlags.얱) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -422,27 +422,27 @@ internal abstract class TextElement : LayoutElement {
 	{
 		if (value)
 		{
-			flags |= 봺.얱;
+			flags |= TextElementFlags.얱;
 		}
 		else
 		{
-			flags &= ~봺.얱;
+			flags &= ~TextElementFlags.얱;
 		}
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool IsOptionN() => (flags & 봺.왦) != 0;
+	internal bool IsOptionN() => (flags & TextElementFlags.왦) != 0;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOptionN(bool value)
 	{
 		if (value)
 		{
-			flags |= 봺.왦;
+			flags |= TextElementFlags.왦;
 		}
 		else
 		{
-			flags &= ~봺.왦;
+			flags &= ~TextElementFlags.왦;
 		}
 	}
 
@@ -496,12 +496,12 @@ internal abstract class TextElement : LayoutElement {
 	internal int LineCount() => lineLayout.GetPaddingCount();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal string Text() => TextState().셳();
+	internal string Text() => TextState().GetText();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetText(string value)
 	{
-		TextRun().쀉(value);
+		TextRun().SetText(value);
 		// Changing the text invalidates the measured sizes, so the layout is reset and marked
 		// pending.
 		this.ResetLayout();
@@ -543,12 +543,12 @@ internal abstract class TextElement : LayoutElement {
 		textSize.Y = value;
 	}
 
-	internal virtual void GetMargins(룼 context, out int left, out int top, out int right, out int bottom)
+	internal virtual void GetMargins(RenderPassState context, out int left, out int top, out int right, out int bottom)
 	{
-		left = base.쀉();
-		top = base.뽔();
-		right = base.삾();
-		bottom = base.짯();
+		left = base.GetX();
+		top = base.GetY();
+		right = base.GetWidth();
+		bottom = base.GetHeight();
 	}
 
 	/// <summary>
@@ -560,7 +560,7 @@ internal abstract class TextElement : LayoutElement {
 	{
 		base.CopyFrom(source);
 		TextElement other = source as TextElement;
-		paragraphs.쀉(other.paragraphs);
+		paragraphs.CopyFrom(other.paragraphs);
 		lineLayout.CopyFrom(ref other.lineLayout);
 		flags = other.flags;
 		offset = other.offset;
@@ -614,12 +614,12 @@ internal abstract class TextElement : LayoutElement {
 	/// </summary>
 	internal void ResetDefaults()
 	{
-		flags = 봺.삾 | 봺.셳 | 봺.얱 | 봺.왦 | 봺.종;
+		flags = TextElementFlags.삾 | TextElementFlags.셳 | TextElementFlags.얱 | TextElementFlags.왦 | TextElementFlags.LayoutPending;
 		if (paragraphs == null)
 		{
-			paragraphs = new 얶.ParagraphList(this);
+			paragraphs = new TextElementRun.ParagraphList(this);
 		}
-		paragraphs.쀉(1);
+		paragraphs.SetRunCount(1);
 		lineLayout.Reset();
 		horizontalAlignment = SpreadsheetGear.HAlign.Center;
 		verticalAlignment = SpreadsheetGear.VAlign.Center;
@@ -643,33 +643,33 @@ internal abstract class TextElement : LayoutElement {
 
 	internal void SetFont(string fontName, double size, FontStyleFlags style, SpreadsheetGear.Color color)
 	{
-		TextRun().뽔(fontName, size, style, color);
+		TextRun().SetFormat(fontName, size, style, color);
 	}
 
 	internal void LoadFont(SpreadsheetGear.IFont font)
 	{
-		TextRun().쀉(font);
+		TextRun().LoadFont(font);
 	}
 
 	internal void ApplyFont(SpreadsheetGear.IFont font)
 	{
-		TextRun().뽔(font);
+		TextRun().ApplyFont(font);
 	}
 
 	internal void ApplyFormat(FontRecord format)
 	{
-		TextRun().뽔(format);
+		TextRun().LoadFont(format);
 	}
 
 	internal void LoadTextFrame(SpreadsheetGear.Shapes.ITextFrame textFrame)
 	{
-		셸.뽔(textFrame, out var buffer, out var entries);
+		RenderColors.GetTextRuns(textFrame, out var buffer, out var entries);
 		this.LoadRuns(ref buffer, entries, decode: false);
 	}
 
 	internal void LoadRuns(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries, FontRecord format)
 	{
-		셸.뽔(ref entries, format);
+		RenderColors.PrependDefaultRun(ref entries, format);
 		this.LoadRuns(ref buffer, entries, decode: false);
 	}
 
@@ -682,30 +682,30 @@ internal abstract class TextElement : LayoutElement {
 	internal void LoadRuns(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries, bool decode)
 	{
 		int count = entries.Length;
-		int length = buffer.찎();
+		int length = buffer.CharCount();
 		// Example: buffer length 10 with entries at 0, 4 and 10; the last one is dropped, giving
 		// runs 0..4 and 4..10.
-		while (count > 1 && entries[count - 1].뽔() >= length)
+		while (count > 1 && entries[count - 1].GetPosition() >= length)
 		{
 			count--;
 		}
 		if (count > 1)
 		{
-			TextState().쀉(count);
+			TextState().SetRunCount(count);
 			int start = 0;
 			for (int i = 0; i < count; i++)
 			{
 				int next = i + 1;
-				int end = ((next < count) ? entries[next].뽔() : length);
+				int end = ((next < count) ? entries[next].GetPosition() : length);
 				int runLength = end - start;
-				얶 run = TextState().셳(i);
-				run.뽔(entries[i].쀉());
+				TextElementRun run = TextState().GetRun(i);
+				run.LoadFont(entries[i].GetFont());
 				string text = buffer.Substring(start, runLength);
 				if (decode)
 				{
 					text = Utilities.ConvertToCrLf(text);
 				}
-				run.쀉(text);
+				run.SetText(text);
 				start = end;
 			}
 			// The multi-run path writes runs directly and never goes through SetText, so the
@@ -713,8 +713,8 @@ internal abstract class TextElement : LayoutElement {
 			this.ResetLayout();
 			return;
 		}
-		TextState().쀉(1);
-		this.ApplyFormat(entries[0].쀉());
+		TextState().SetRunCount(1);
+		this.ApplyFormat(entries[0].GetFont());
 		string wholeText = buffer.ToString();
 		if (decode)
 		{
@@ -732,7 +732,7 @@ internal abstract class TextElement : LayoutElement {
 /// TextElement's option and state bits (its flags field); 삾, 셳, 얱, 왦 and 종 are set by ResetDefaults.
 /// </summary>
 [System.Flags]
-internal enum 봺
+internal enum TextElementFlags
 {
 	쀉 = 1,
 	삾 = 2,
@@ -746,6 +746,6 @@ internal enum 봺
 	왦 = 0x200,
 	윛 = 0x400,
 	쟐 = 0x800,
-	종 = 0x1000,
+	LayoutPending = 0x1000,
 	줺 = 0x2000
 }

@@ -320,35 +320,35 @@ internal class SheetContext
 
   private CommandId command;
 
-  private 鈙 kindC;
+  private WorkbookSetChange kindC;
 
-  private 邯 kindD;
+  private WorkbookChangeKind kindD;
 
   private 鋎 kindE;
 
-  private 鎃 kindF;
+  private WindowChangeKind kindF;
 
-  private 迺 kindG;
+  private SheetChangeKind kindG;
 
-  private 躐 kindH;
+  private RangeChangeKind kindH;
 
   private ShapeChange kindI;
 
-  private 跛 kindJ;
+  private ChartChangeKind kindJ;
 
-  private 账 kindK;
+  private CalculationEndReason kindK;
 
   private bool itemAssigned;
 
   private GridRect gridRect;
 
   /// <summary>
-  /// Command 윛 always counts as simple; command 왦 counts only when kindD is 邯.뽔. Every simple
+  /// Command 윛 always counts as simple; command 왦 counts only when kindD is WorkbookChangeKind.뽔. Every simple
   /// command is also reported as non-editing by IsEditingCommand.
   /// </summary>
   internal bool IsSimpleCommand()
   {
-    return this.command == CommandId.윛 || (this.command == CommandId.왦 && this.kindD == 邯.뽔);
+    return this.command == CommandId.윛 || (this.command == CommandId.왦 && this.kindD == WorkbookChangeKind.뽔);
   }
 
   /// <summary>
@@ -366,10 +366,10 @@ internal class SheetContext
       case CommandId.쳃:
       case CommandId.톶:
       case CommandId.팠: return false;
-      // Command 짯 is non-editing only when kindF is 鎃.Display; with any other kindF it counts as
+      // Command 짯 is non-editing only when kindF is WindowChangeKind.Display; with any other kindF it counts as
       // editing.
       case CommandId.짯: {
-        if (this.GetKindF() == 鎃.Display)
+        if (this.GetKindF() == WindowChangeKind.Display)
         {
           return false;
         }
@@ -377,10 +377,10 @@ internal class SheetContext
         break;
       }
 
-      // Command 왦 is non-editing only when kindD is 邯.뽔, matching the condition in
+      // Command 왦 is non-editing only when kindD is WorkbookChangeKind.뽔, matching the condition in
       // IsSimpleCommand.
       case CommandId.왦: {
-        if (this.GetKindD() == 邯.뽔)
+        if (this.GetKindD() == WorkbookChangeKind.뽔)
         {
           return false;
         }
@@ -402,12 +402,12 @@ internal class SheetContext
     this.command = A_0;
   }
 
-  internal 账 GetKindK()
+  internal CalculationEndReason GetKindK()
   {
     return this.kindK;
   }
 
-  internal void SetKindK(账 A_0)
+  internal void SetKindK(CalculationEndReason A_0)
   {
     this.kindK = A_0;
   }
@@ -422,12 +422,12 @@ internal class SheetContext
     this.chart = A_0;
   }
 
-  internal 跛 GetKindJ()
+  internal ChartChangeKind GetKindJ()
   {
     return this.kindJ;
   }
 
-  internal void SetKindJ(跛 A_0)
+  internal void SetKindJ(ChartChangeKind A_0)
   {
     this.kindJ = A_0;
   }
@@ -452,12 +452,12 @@ internal class SheetContext
     this.range = A_0;
   }
 
-  internal 躐 GetKindH()
+  internal RangeChangeKind GetKindH()
   {
     return this.kindH;
   }
 
-  internal void SetKindH(躐 A_0)
+  internal void SetKindH(RangeChangeKind A_0)
   {
     this.kindH = A_0;
   }
@@ -502,12 +502,12 @@ internal class SheetContext
     this.sheet = A_0;
   }
 
-  internal 迺 GetKindG()
+  internal SheetChangeKind GetKindG()
   {
     return this.kindG;
   }
 
-  internal void SetKindG(迺 A_0)
+  internal void SetKindG(SheetChangeKind A_0)
   {
     this.kindG = A_0;
   }
@@ -531,12 +531,12 @@ internal class SheetContext
     this.worksheetWindowInfo = A_0;
   }
 
-  internal 鎃 GetKindF()
+  internal WindowChangeKind GetKindF()
   {
     return this.kindF;
   }
 
-  internal void SetKindF(鎃 A_0)
+  internal void SetKindF(WindowChangeKind A_0)
   {
     this.kindF = A_0;
   }
@@ -551,12 +551,12 @@ internal class SheetContext
     this.workbook = A_0;
   }
 
-  internal 邯 GetKindD()
+  internal WorkbookChangeKind GetKindD()
   {
     return this.kindD;
   }
 
-  internal void SetKindD(邯 A_0)
+  internal void SetKindD(WorkbookChangeKind A_0)
   {
     this.kindD = A_0;
   }
@@ -591,12 +591,12 @@ internal class SheetContext
     this.workbookSet = A_0;
   }
 
-  internal 鈙 GetKindC()
+  internal WorkbookSetChange GetKindC()
   {
     return this.kindC;
   }
 
-  internal void SetKindC(鈙 A_0)
+  internal void SetKindC(WorkbookSetChange A_0)
   {
     this.kindC = A_0;
   }

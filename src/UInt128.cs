@@ -168,7 +168,7 @@ internal struct UInt128 : IComparable<UInt128>
 	{
 		BigInteger result = new BigInteger(source.Low);
 		if (source.High != 0)
-			return (BigInteger)(new BigInteger(source.High) << 64) + result;
+			return (new BigInteger(source.High) << 64) + result;
 		return result;
 	}
 
@@ -424,7 +424,7 @@ internal struct UInt128 : IComparable<UInt128>
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public override int GetHashCode()
 	{
-		return 繍.뽔(High.GetHashCode(), Low.GetHashCode());
+		return HashHelper.Combine(High.GetHashCode(), Low.GetHashCode());
 	}
 
 	public override bool Equals(object? obj)

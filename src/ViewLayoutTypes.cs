@@ -3,15 +3,15 @@
 /// sets and reads them): 뽔 nothing, 쀉 start at the index, 삾 shift forward to it, 셳 start back
 /// at it, 숨/식 rebuild from the current or first line, 쎒 take the window's first line again.
 /// </summary>
-internal enum 举
+internal enum AxisLayoutAction
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨,
+	None,
+	StartAt,
+	ShiftTo,
+	StartBackAt,
+	Relayout,
 	식,
-	쎒
+	ResetFromWindow
 }
 
 /// <summary>
@@ -19,12 +19,12 @@ internal enum 举
 /// marks them to keep their lines whole.
 /// </summary>
 [System.Flags]
-internal enum 䶉
+internal enum InvalidatedViewParts
 {
 	쀉 = 1,
-	삾 = 2,
-	셳 = 4,
-	숨 = 8,
+	Layout = 2,
+	Headers = 4,
+	Outline = 8,
 	식 = 0x10
 }
 
@@ -32,37 +32,37 @@ internal enum 䶉
 /// How SheetViewLayout.Scroll moves an axis: 쀉 back and 삾 forward by an amount, 셳 to an index,
 /// 숨 to the far end; any other kind scrolls to the start.
 /// </summary>
-internal enum 폕
+internal enum AxisScrollKind
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨
+	ToStart,
+	Back,
+	Forward,
+	ToIndex,
+	ToEnd
 }
 
 /// <summary>
 /// How the last line of an axis is fitted: 뽔 leaves out a line that would not fit whole, 삾 lets
 /// it overflow.
 /// </summary>
-internal enum 偝
+internal enum LastLineFit
 {
-	뽔,
-	삾
+	WholeLinesOnly,
+	AllowOverflow
 }
 
 /// <summary>
 /// The capacity limits of a row's glyph store (FreeListArray&lt;CharacterInfo, 㦸&gt;): the same
 /// fixed size as MaxGridLimits.
 /// </summary>
-internal struct 㦸 : 㤃
+internal struct GlyphStoreLimits : IFreeListLimits
 {
-	public int 찎()
+	public int GetSoftCapacity()
 	{
 		return 2147482623;
 	}
 
-	public int 쳃()
+	public int GetMaxCapacity()
 	{
 		return 2147482623;
 	}

@@ -1,53 +1,53 @@
 using System;
 
-internal class 䢖 : UIElement.Appearance.AppearanceVariant
+internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 {
-	private 啐 owner;
+	private GridView owner;
 
 	private LayoutElement.GridCellList rectangles;
 
 	private EdgePair[] edges;
 
-	internal 䢖(啐 owner)
+	internal GridlinesAppearance(GridView owner)
 	{
 		this.owner = owner;
 		rectangles = new LayoutElement.GridCellList();
 	}
 
-	internal void 뽔(另 state, 헹 bounds)
+	internal void 뽔(RenderPass state, IntRect bounds)
 	{
 		RenderDevice valueSet = state.GetValueSet();
-		SheetViewLayout view = state.컢();
-		嚺.IntervalList rows = view.RowIntervals();
-		嚺.IntervalList columns = view.ColumnIntervals();
-		Worksheet sheet = state.윛();
-		int rowCount = rows.쓼() + 1;
-		int columnCount = columns.쓼() + 1;
+		SheetViewLayout view = state.GetLayout();
+		Interval.IntervalList rows = view.RowIntervals();
+		Interval.IntervalList columns = view.ColumnIntervals();
+		Worksheet sheet = state.GetWorksheet();
+		int rowCount = rows.GetCount() + 1;
+		int columnCount = columns.GetCount() + 1;
 		int x = view.ViewLeft();
 		int firstColumn;
 		// Columns are skipped while their accumulated width still lies before the start of the
 		// bounds, so firstColumn is the first column reaching it. The last slot is never passed,
 		// so an out-of-view area still yields a valid index.
-		for (firstColumn = 0; firstColumn + 1 < columnCount && x < bounds.쓼(); firstColumn++)
+		for (firstColumn = 0; firstColumn + 1 < columnCount && x < bounds.GetX(); firstColumn++)
 		{
-			x += columns.셳(firstColumn).뽔();
+			x += columns.GetAt(firstColumn).GetSize();
 		}
 		int lastColumn;
 		// This scan continues from the x left by the previous loop and stops at the first column
 		// that reaches the far edge, which is included.
 		for (lastColumn = firstColumn; lastColumn + 1 < columnCount; lastColumn++)
 		{
-			x += columns.셳(lastColumn).뽔();
-			if (x >= bounds.셳())
+			x += columns.GetAt(lastColumn).GetSize();
+			if (x >= bounds.GetRight())
 			{
 				break;
 			}
 		}
 		int y = view.ViewTop();
 		int firstRow;
-		for (firstRow = 0; firstRow + 1 < rowCount && y < bounds.쑇(); firstRow++)
+		for (firstRow = 0; firstRow + 1 < rowCount && y < bounds.GetY(); firstRow++)
 		{
-			y += rows.셳(firstRow).뽔();
+			y += rows.GetAt(firstRow).GetSize();
 		}
 		// Edges are cleared only inside the area: the first row keeps its vertical edge and the
 		// first column keeps its horizontal edge, so borders on the area's outline remain.
@@ -67,42 +67,42 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			}
 			if (row + 1 < rowCount)
 			{
-				y += rows.셳(row).뽔();
+				y += rows.GetAt(row).GetSize();
 			}
 			else
 			{
 				// The final slot has no interval, so its height comes from the sheet row after the
 				// previous slot's row, looked up within the 1048575 limit.
-				int nextRow = sheet.NextVisibleRow(rows.셳(row - 1).쀉(), 1048575);
+				int nextRow = sheet.NextVisibleRow(rows.GetAt(row - 1).GetIndex(), 1048575);
 				if (nextRow <= 1048575)
 				{
 					y += sheet.GetRowHeightPixels(valueSet, nextRow);
 				}
 			}
-			if (y >= bounds.쀉())
+			if (y >= bounds.GetBottom())
 			{
 				break;
 			}
 		}
 	}
 
-	internal void 뽔(另 state)
+	internal void 뽔(RenderPass state)
 	{
 		RenderContext context = state.GetSelection();
-		Worksheet sheet = state.윛();
-		SheetViewLayout view = state.컢();
-		嚺.IntervalList rows = view.RowIntervals();
-		嚺.IntervalList columns = view.ColumnIntervals();
-		儒 settings = owner.줺();
-		settings.식(out var gridColor, out var colorIndex, out var showGrid);
+		Worksheet sheet = state.GetWorksheet();
+		SheetViewLayout view = state.GetLayout();
+		Interval.IntervalList rows = view.RowIntervals();
+		Interval.IntervalList columns = view.ColumnIntervals();
+		IWorksheetViewHost settings = owner.GetWindow();
+		settings.GetGridlineSettings(out var gridColor, out var colorIndex, out var showGrid);
 		// A colour index of -1 means the grid colour comes from the context fill; with no fill,
 		// the grid is hidden and gets an empty colour.
 		if (showGrid && colorIndex == -1)
 		{
-			더 fill = context.GetBackgroundBrush(뺤.쓼);
+			RenderBrush fill = context.GetBackgroundBrush(BackgroundKind.Gridlines);
 			if (fill != null)
 			{
-				gridColor = fill.龍();
+				gridColor = fill.GetColor();
 			}
 			else
 			{
@@ -110,8 +110,8 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 				gridColor = SpreadsheetGear.Colors.Empty;
 			}
 		}
-		int rowCount = rows.쓼() + 1;
-		int columnCount = columns.쓼() + 1;
+		int rowCount = rows.GetCount() + 1;
+		int columnCount = columns.GetCount() + 1;
 		int cellCount = rowCount * columnCount;
 		EdgePair pair = default(EdgePair);
 		// The edge buffer only grows, so it may be longer than rowCount * columnCount, and stale
@@ -125,7 +125,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		if (rowCount > 1 && columnCount > 1)
 		{
 			bool printing = context.AdjustsColors();
-			bool flag = state.픿();
+			bool flag = state.IsRestricted();
 			SpreadsheetGear.Color defaultColor = ChartUtil.DefaultLineColor;
 			int firstRowLimit;
 			int firstColumnLimit;
@@ -136,30 +136,30 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			if (!printing)
 			{
 				firstRowLimit = settings.bmc();
-				firstColumnLimit = settings.흞();
-				lastRowLimit = settings.횩();
-				lastColumnLimit = settings.왦();
+				firstColumnLimit = settings.GetFirstColumnLimit();
+				lastRowLimit = settings.GetLastRowLimit();
+				lastColumnLimit = settings.GetLastColumnLimit();
 			}
 			else
 			{
-				firstRowLimit = settings.쓼();
-				lastRowLimit = rows.셳(rowCount - 2).쀉();
-				firstColumnLimit = settings.쑇();
-				lastColumnLimit = columns.셳(columnCount - 2).쀉();
+				firstRowLimit = settings.GetTopRow();
+				lastRowLimit = rows.GetAt(rowCount - 2).GetIndex();
+				firstColumnLimit = settings.GetLeftColumn();
+				lastColumnLimit = columns.GetAt(columnCount - 2).GetIndex();
 			}
-			int previousRow = sheet.PreviousVisibleRow(rows.셳(0).쀉(), firstRowLimit);
+			int previousRow = sheet.PreviousVisibleRow(rows.GetAt(0).GetIndex(), firstRowLimit);
 			// A neighbour found before the first limit is treated as absent (-1).
 			if (previousRow < firstRowLimit)
 			{
 				previousRow = -1;
 			}
-			int firstPreviousColumn = sheet.PreviousVisibleColumn(columns.셳(0).쀉(), firstColumnLimit);
+			int firstPreviousColumn = sheet.PreviousVisibleColumn(columns.GetAt(0).GetIndex(), firstColumnLimit);
 			if (firstPreviousColumn < firstColumnLimit)
 			{
 				firstPreviousColumn = -1;
 			}
 			int index = 0;
-			int finalColumn = sheet.NextVisibleColumn(columns.셳(columnCount - 2).쀉(), lastColumnLimit);
+			int finalColumn = sheet.NextVisibleColumn(columns.GetAt(columnCount - 2).GetIndex(), lastColumnLimit);
 			// Past the limit, the final column is set to 16384 and the final row to 1048576, which
 			// lie beyond any valid index.
 			if (finalColumn > lastColumnLimit)
@@ -171,11 +171,11 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 				int row;
 				if (i + 1 < rowCount)
 				{
-					row = rows.셳(i).쀉();
+					row = rows.GetAt(i).GetIndex();
 				}
 				else
 				{
-					row = sheet.NextVisibleRow(rows.셳(i - 1).쀉(), lastRowLimit);
+					row = sheet.NextVisibleRow(rows.GetAt(i - 1).GetIndex(), lastRowLimit);
 					if (row > lastRowLimit)
 					{
 						row = 1048576;
@@ -184,13 +184,13 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 				int previousColumn = firstPreviousColumn;
 				for (int j = 0; j < columnCount; j++)
 				{
-					int column = ((j + 1 < columnCount) ? columns.셳(j).쀉() : finalColumn);
+					int column = ((j + 1 < columnCount) ? columns.GetAt(j).GetIndex() : finalColumn);
 					bool changed = false;
 					sheet.GetGridlineBorders(row, column, previousRow, previousColumn, showGrid, gridColor, defaultColor, flag, out pair.vertical.Style, out pair.vertical.Color, out pair.horizontal.Style, out pair.horizontal.Color, ref changed);
 					// A change reported for a cell marks its row in the owner.
 					if (changed)
 					{
-						owner.큌().ExtendBand(row);
+						owner.GetPendingAreas().ExtendBand(row);
 					}
 					edges[index++] = pair;
 					previousColumn = column;
@@ -204,11 +204,11 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 	{
 		base.SetSurface(context, true);
 		rectangles.Trim(0);
-		SheetViewLayout view = owner.종();
-		嚺.IntervalList rows = view.RowIntervals();
-		嚺.IntervalList columns = view.ColumnIntervals();
-		int rowCount = rows.쓼() + 1;
-		int columnCount = columns.쓼() + 1;
+		SheetViewLayout view = owner.GetLayout();
+		Interval.IntervalList rows = view.RowIntervals();
+		Interval.IntervalList columns = view.ColumnIntervals();
+		int rowCount = rows.GetCount() + 1;
+		int columnCount = columns.GetCount() + 1;
 		// When printing, the resolution is scaled by a percentage from the context, where 100
 		// means 1.0.
 		double scale = context.AdjustsColors() ? context.GetZoom() * 0.01 : 1.0;
@@ -222,7 +222,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		int thickY = Math.Max((int)Math.Round(dpiY * 0.013888888888888888), 1);
 		int left = view.ViewLeft() + 1;
 		int top;
-		더 gridFill = context.CreateSolidBrush(ChartUtil.DefaultInteriorColor, false);
+		RenderBrush gridFill = context.CreateSolidBrush(ChartUtil.DefaultInteriorColor, false);
 		BorderEdge current = default(BorderEdge);
 		BorderEdge before = default(BorderEdge);
 		BorderEdge startLeft = default(BorderEdge);
@@ -238,7 +238,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			{
 				top = bottom;
 				int start = top;
-				bottom += rows.셳(row).뽔();
+				bottom += rows.GetAt(row).GetSize();
 				if (row != 0)
 				{
 					GetHorizontal(row - 1, column, out before);
@@ -260,12 +260,12 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					// A vertical run is extended down while the next edge has the same style and
 					// colour and no crossing edge outranks it. Double lines are never merged,
 					// because their corners need separate handling.
-					if (row + 2 >= rowCount || current.Style == 幼.쎒 || current.Style != after.Style || !(current.Color == after.Color) || current.Compare(ref endLeft) < 0 || current.Compare(ref endRight) < 0)
+					if (row + 2 >= rowCount || current.Style == BorderLineStyle.Double || current.Style != after.Style || !(current.Color == after.Color) || current.Compare(ref endLeft) < 0 || current.Compare(ref endRight) < 0)
 					{
 						break;
 					}
 					row++;
-					bottom += rows.셳(row).뽔();
+					bottom += rows.GetAt(row).GetSize();
 				}
 				while (row + 1 < rowCount);
 				int end = bottom - 1;
@@ -300,7 +300,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					{
 						end += Math.Max(endLeft.GetOffset(thinX, thickX), endRight.GetOffset(thinX, thickX));
 					}
-					if (current.Style != 幼.쎒)
+					if (current.Style != BorderLineStyle.Double)
 					{
 						rectangles.AddCell(context, GetEdgeFill(context, current), lineLeft, start, lineRight - lineLeft + 1, end - start + 1);
 					}
@@ -312,23 +312,23 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						int leftStart;
 						int gapStart;
 						int rightStart;
-						if (before.Style == 幼.쎒 || startLeft.Style == 幼.쎒 || startRight.Style == 幼.쎒)
+						if (before.Style == BorderLineStyle.Double || startLeft.Style == BorderLineStyle.Double || startRight.Style == BorderLineStyle.Double)
 						{
 							leftStart = rightStart = top;
 							gapStart = top - thickY;
-							if (startLeft.Style == 幼.쎒)
+							if (startLeft.Style == BorderLineStyle.Double)
 							{
 								leftStart += thickY;
 							}
-							else if (startRight.Style == 幼.쎒)
+							else if (startRight.Style == BorderLineStyle.Double)
 							{
 								leftStart -= thickY;
 							}
-							if (startRight.Style == 幼.쎒)
+							if (startRight.Style == BorderLineStyle.Double)
 							{
 								rightStart += thickY;
 							}
-							else if (startLeft.Style == 幼.쎒)
+							else if (startLeft.Style == BorderLineStyle.Double)
 							{
 								rightStart -= thickY;
 							}
@@ -340,22 +340,22 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						int leftEnd;
 						int gapEnd;
 						int rightEnd;
-						if (after.Style == 幼.쎒 || endLeft.Style == 幼.쎒 || endRight.Style == 幼.쎒)
+						if (after.Style == BorderLineStyle.Double || endLeft.Style == BorderLineStyle.Double || endRight.Style == BorderLineStyle.Double)
 						{
 							rightEnd = gapEnd = leftEnd = bottom - 1;
-							if (endLeft.Style == 幼.쎒)
+							if (endLeft.Style == BorderLineStyle.Double)
 							{
 								leftEnd -= thickY;
 							}
-							else if (after.Style == 幼.쎒)
+							else if (after.Style == BorderLineStyle.Double)
 							{
 								leftEnd++;
 							}
-							if (endRight.Style == 幼.쎒)
+							if (endRight.Style == BorderLineStyle.Double)
 							{
 								rightEnd -= thickY;
 							}
-							else if (after.Style == 幼.쎒)
+							else if (after.Style == BorderLineStyle.Double)
 							{
 								rightEnd++;
 							}
@@ -367,7 +367,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						// The gap is painted first, in the grid colour, so the two strokes then
 						// drawn thickX either side of it stay visible.
 						rectangles.AddCell(context, gridFill, left - thickX, gapStart, thickX, gapEnd - gapStart + 1);
-						더 lineFill = context.CreateSolidBrush(current.Color, true);
+						RenderBrush lineFill = context.CreateSolidBrush(current.Color, true);
 						rectangles.AddCell(context, lineFill, left - thickX * 2, leftStart, thickX, leftEnd - leftStart + 1);
 						rectangles.AddCell(context, lineFill, left, rightStart, thickX, rightEnd - rightStart + 1);
 					}
@@ -377,7 +377,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			{
 				break;
 			}
-			left += columns.셳(column).뽔();
+			left += columns.GetAt(column).GetSize();
 		}
 		top = view.ViewTop() + 1;
 		BorderEdge previous = default(BorderEdge);
@@ -394,7 +394,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			{
 				left = right;
 				int start = left;
-				right += columns.셳(column).뽔();
+				right += columns.GetAt(column).GetSize();
 				if (column != 0)
 				{
 					GetVertical(row, column - 1, out previous);
@@ -415,12 +415,12 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					GetHorizontal(row, column + 1, out endBelow);
 					// Horizontal runs use the same rules as vertical ones, with rows and columns
 					// swapped.
-					if (column + 2 >= columnCount || current.Style == 幼.쎒 || current.Style != next.Style || !(current.Color == next.Color) || current.Compare(ref endAbove) < 0 || current.Compare(ref endBelow) < 0)
+					if (column + 2 >= columnCount || current.Style == BorderLineStyle.Double || current.Style != next.Style || !(current.Color == next.Color) || current.Compare(ref endAbove) < 0 || current.Compare(ref endBelow) < 0)
 					{
 						break;
 					}
 					column++;
-					right += columns.셳(column).뽔();
+					right += columns.GetAt(column).GetSize();
 				}
 				while (column + 1 < columnCount);
 				int end = right - 1;
@@ -450,7 +450,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					{
 						end += Math.Max(endAbove.GetOffset(thinX, thickX), endBelow.GetOffset(thinX, thickX));
 					}
-					if (current.Style != 幼.쎒)
+					if (current.Style != BorderLineStyle.Double)
 					{
 						rectangles.AddCell(context, GetEdgeFill(context, current), start, lineTop, end - start + 1, lineBottom - lineTop + 1);
 					}
@@ -459,19 +459,19 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						int upperStart;
 						int gapStart;
 						int lowerStart;
-						if (previous.Style == 幼.쎒 || startAbove.Style == 幼.쎒 || startBelow.Style == 幼.쎒)
+						if (previous.Style == BorderLineStyle.Double || startAbove.Style == BorderLineStyle.Double || startBelow.Style == BorderLineStyle.Double)
 						{
 							upperStart = lowerStart = left;
 							gapStart = left - thickX;
-							if (startAbove.Style == 幼.쎒)
+							if (startAbove.Style == BorderLineStyle.Double)
 							{
 								upperStart += thickX;
 							}
-							else if (startBelow.Style == 幼.쎒)
+							else if (startBelow.Style == BorderLineStyle.Double)
 							{
 								upperStart -= thickX * 2;
 							}
-							if (startBelow.Style != 幼.쎒 && startAbove.Style == 幼.쎒)
+							if (startBelow.Style != BorderLineStyle.Double && startAbove.Style == BorderLineStyle.Double)
 							{
 								lowerStart -= thickX * 2;
 							}
@@ -483,30 +483,30 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						int upperEnd;
 						int gapEnd;
 						int lowerEnd;
-						if (next.Style == 幼.쎒 || endAbove.Style == 幼.쎒 || endBelow.Style == 幼.쎒)
+						if (next.Style == BorderLineStyle.Double || endAbove.Style == BorderLineStyle.Double || endBelow.Style == BorderLineStyle.Double)
 						{
 							lowerEnd = gapEnd = upperEnd = right - 1;
-							if (endAbove.Style == 幼.쎒)
+							if (endAbove.Style == BorderLineStyle.Double)
 							{
 								upperEnd -= thickX;
 							}
-							else if (endBelow.Style == 幼.쎒)
+							else if (endBelow.Style == BorderLineStyle.Double)
 							{
 								upperEnd += thickX;
 							}
-							else if (next.Style == 幼.쎒)
+							else if (next.Style == BorderLineStyle.Double)
 							{
 								upperEnd++;
 							}
-							if (endBelow.Style == 幼.쎒)
+							if (endBelow.Style == BorderLineStyle.Double)
 							{
 								lowerEnd -= thickX;
 							}
-							else if (endAbove.Style == 幼.쎒)
+							else if (endAbove.Style == BorderLineStyle.Double)
 							{
 								lowerEnd += thickX;
 							}
-							else if (next.Style == 幼.쎒)
+							else if (next.Style == BorderLineStyle.Double)
 							{
 								lowerEnd++;
 							}
@@ -516,7 +516,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 							lowerEnd = gapEnd = upperEnd = end;
 						}
 						rectangles.AddCell(context, gridFill, gapStart, top - thickY, gapEnd - gapStart + 1, thickY);
-						더 lineFill = context.CreateSolidBrush(current.Color, true);
+						RenderBrush lineFill = context.CreateSolidBrush(current.Color, true);
 						rectangles.AddCell(context, lineFill, upperStart, top - thickY * 2, upperEnd - upperStart + 1, thickY);
 						rectangles.AddCell(context, lineFill, lowerStart, top, lowerEnd - lowerStart + 1, thickY);
 					}
@@ -526,21 +526,21 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			{
 				break;
 			}
-			top += rows.셳(row).뽔();
+			top += rows.GetAt(row).GetSize();
 		}
 		// Elements left over from the previous draw and not reused in this pass are removed.
 		rectangles.Recycle(context, UIElementsMode.Paint);
 		this.ResetSurface(context, true);
 	}
 
-	private 더 GetEdgeFill(RenderContext context, BorderEdge edge)
+	private RenderBrush GetEdgeFill(RenderContext context, BorderEdge edge)
 	{
 		SpreadsheetGear.Color color = edge.Color;
 		// Below 600 dpi on either axis this style is drawn with a pattern fill instead of a solid
 		// colour.
-		if (edge.Style == 幼.쑇 && (context.GetDpiX() < 600.0 || context.GetDpiY() < 600.0))
+		if (edge.Style == BorderLineStyle.Hair && (context.GetDpiX() < 600.0 || context.GetDpiY() < 600.0))
 		{
-			return context.CreatePatternBrush(깦.쎒, ChartUtil.DefaultInteriorColor, color);
+			return context.CreatePatternBrush(PresetHatchPattern.Percent50, ChartUtil.DefaultInteriorColor, color);
 		}
 		return context.CreateSolidBrush(color, true);
 	}
@@ -561,40 +561,40 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		return true;
 	}
 
-	private static bool IsWideStyle(幼 style)
+	private static bool IsWideStyle(BorderLineStyle style)
 	{
 		switch (style)
 		{
-		case 幼.삾:
-		case 幼.식:
-		case 幼.쎒:
-		case 幼.쓼:
-		case 幼.왦:
-		case 幼.쟐:
+		case BorderLineStyle.Medium:
+		case BorderLineStyle.Thick:
+		case BorderLineStyle.Double:
+		case BorderLineStyle.MediumDashed:
+		case BorderLineStyle.MediumDashDot:
+		case BorderLineStyle.MediumDashDotDot:
 			return true;
 		default:
 			return false;
 		}
 	}
 
-	private static bool AtLeastTwoDouble(幼 first, 幼 second, 幼 third)
+	private static bool AtLeastTwoDouble(BorderLineStyle first, BorderLineStyle second, BorderLineStyle third)
 	{
-		if (first == 幼.쎒)
+		if (first == BorderLineStyle.Double)
 		{
-			if (second != 幼.쎒)
+			if (second != BorderLineStyle.Double)
 			{
-				return third == 幼.쎒;
+				return third == BorderLineStyle.Double;
 			}
 			return true;
 		}
-		if (second == 幼.쎒)
+		if (second == BorderLineStyle.Double)
 		{
-			return third == 幼.쎒;
+			return third == BorderLineStyle.Double;
 		}
 		return false;
 	}
 
-	private static bool IsOffsetStyle(幼 style)
+	private static bool IsOffsetStyle(BorderLineStyle style)
 	{
 		if ((uint)(style - 5) <= 1u)
 		{
@@ -605,28 +605,28 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 
 	private void GetVertical(int row, int column, out BorderEdge edge)
 	{
-		int index = row * (owner.종().ColumnIntervals().쓼() + 1) + column;
+		int index = row * (owner.GetLayout().ColumnIntervals().GetCount() + 1) + column;
 		edge = edges[index].vertical;
 	}
 
 	private void GetHorizontal(int row, int column, out BorderEdge edge)
 	{
-		int index = row * (owner.종().ColumnIntervals().쓼() + 1) + column;
+		int index = row * (owner.GetLayout().ColumnIntervals().GetCount() + 1) + column;
 		edge = edges[index].horizontal;
 	}
 
-	private static bool IsDoubleLike(幼 style)
+	private static bool IsDoubleLike(BorderLineStyle style)
 	{
-		if (style != 幼.식)
+		if (style != BorderLineStyle.Thick)
 		{
-			return style == 幼.쎒;
+			return style == BorderLineStyle.Double;
 		}
 		return true;
 	}
 
 	private struct BorderEdge
 	{
-		internal 幼 Style;
+		internal BorderLineStyle Style;
 
 		internal SpreadsheetGear.Color Color;
 
@@ -644,7 +644,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		/// </summary>
 		internal int GetOffset(int thin, int thick)
 		{
-			幼 style = Style;
+			BorderLineStyle style = Style;
 			if ((uint)(style - 5) <= 1u)
 			{
 				return thick;
@@ -656,29 +656,29 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		{
 			switch (Style)
 			{
-			case 幼.쑇:
-			case 幼.줺:
+			case BorderLineStyle.Hair:
+			case BorderLineStyle.Gridline:
 				return thin;
-			case 幼.짯:
+			case BorderLineStyle.HiddenGridline:
 				// This style takes one pixel only when the end pixel is counted; otherwise it has
 				// no width.
 				return inclusive ? 1 : 0;
-			case 幼.뽔:
+			case BorderLineStyle.None:
 			default:
 				return 0;
-			case 幼.삾:
-			case 幼.식:
-			case 幼.쎒:
-			case 幼.쓼:
-			case 幼.왦:
-			case 幼.쟐:
+			case BorderLineStyle.Medium:
+			case BorderLineStyle.Thick:
+			case BorderLineStyle.Double:
+			case BorderLineStyle.MediumDashed:
+			case BorderLineStyle.MediumDashDot:
+			case BorderLineStyle.MediumDashDotDot:
 				return thick * 2;
-			case 幼.쀉:
-			case 幼.셳:
-			case 幼.숨:
-			case 幼.얱:
-			case 幼.윛:
-			case 幼.종:
+			case BorderLineStyle.Thin:
+			case BorderLineStyle.Dashed:
+			case BorderLineStyle.Dotted:
+			case BorderLineStyle.DashDot:
+			case BorderLineStyle.DashDotDot:
+			case BorderLineStyle.SlantedDashDot:
 				return thick;
 			}
 		}
@@ -708,12 +708,12 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 
 		internal void ClearHorizontal()
 		{
-			horizontal.Style = 幼.뽔;
+			horizontal.Style = BorderLineStyle.None;
 		}
 
 		internal void ClearVertical()
 		{
-			vertical.Style = 幼.뽔;
+			vertical.Style = BorderLineStyle.None;
 		}
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class 坪
+internal partial class Workbook
 {
 	/// <summary>
 	/// A workbook read from the Workbook stream of a compound file (BIFF8, WorkbookCollection's
@@ -12,7 +12,7 @@ internal partial class 坪
 	/// order. The store's other streams (the summary information, the macro project) are not read:
 	/// no class reads them yet. The set adds the workbook, then calls CompleteOpen.
 	/// </summary>
-	internal 坪(꼖 workbookSet, string fileName, bool displayWaitScreen, CompoundFile store, CompoundFileStream workbookStream)
+	internal Workbook(꼖 workbookSet, string fileName, bool displayWaitScreen, CompoundFile store, CompoundFileStream workbookStream)
 		: this(workbookSet, fileName, displayWaitScreen)
 	{
 		newlyCreated = false;
@@ -62,7 +62,7 @@ internal partial class 坪
 		int activeTab = 0;
 		bool otherBooks = false;
 		// The sheet of the last SupBook's link that an Xct record gives its Crn records' values.
-		壔.AreaReferencePtg.AreaEndPtg cachedSheet = null;
+		FormulaCore.AreaReferencePtg.AreaEndPtg cachedSheet = null;
 		// The shared string table may end early on a record that is not a Continue: that record's
 		// header is then read already and is handled on the next pass.
 		bool headerRead = false;
@@ -83,7 +83,7 @@ internal partial class 坪
 				{
 					if (normal.CellStyle() == null)
 					{
-						cellStyles.뽔(normal, true);
+						cellStyles.AddForFormat(normal, true);
 					}
 					normalStyle = normal.CellStyle();
 				}
@@ -125,7 +125,7 @@ internal partial class 坪
 				copy = cellFormats.Intern(copy);
 				if ((object)extended == (object)defaultFormat)
 				{
-					뽔(copy);
+					SetDefaultFormat(copy);
 					((SharedItem<CellFormat, CellFormat.CellFormatCollection>)extended).Release();
 				}
 				reader.Cache.CellFormatList[xfIndex] = copy;
@@ -147,33 +147,33 @@ internal partial class 坪
 				break;
 			case BiffRecordStream.RecordType.Xct:
 				// The count of Crn records, then the sheet's place in the link (the link writer's
-				// xo.쐲): a sheet of a closed book takes the values; a bound one keeps its sheet's.
+				// xo.WriteLink): a sheet of a closed book takes the values; a bound one keeps its sheet's.
 				cachedSheet = null;
 				if (!otherBooks)
 				{
 					reader.Skip(2);
 					int sheetIndex = reader.ReadUInt16();
-					壔.AreaReferencePtg link = reader.Cache.AreaReferenceList[reader.Cache.AreaReferenceList.Count - 1];
+					FormulaCore.AreaReferencePtg link = reader.Cache.AreaReferenceList[reader.Cache.AreaReferenceList.Count - 1];
 					// As the package reader (xu): a place past the link's sheets is corrupt.
 					if (sheetIndex >= link.GetSheetCount())
 					{
 						reader.OnCorruptData();
 					}
-					if (link.뽔(sheetIndex).쐲(reader))
+					if (link.GetSheet(sheetIndex).CreateCachedValues(reader))
 					{
-						cachedSheet = link.뽔(sheetIndex);
+						cachedSheet = link.GetSheet(sheetIndex);
 					}
 				}
 				break;
 			case BiffRecordStream.RecordType.Crn:
-				cachedSheet?.쓹(reader);
+				cachedSheet?.ReadCachedRow(reader);
 				break;
 			case BiffRecordStream.RecordType.ExternName:
-				// A name of the last SupBook's link (the link writer's xo.쐲 writes them after it),
+				// A name of the last SupBook's link (the link writer's xo.WriteLink writes them after it),
 				// in the order that NameX tokens number them.
 				if (!otherBooks)
 				{
-					reader.Cache.AreaReferenceList[reader.Cache.AreaReferenceList.Count - 1].셳().쐲(reader);
+					reader.Cache.AreaReferenceList[reader.Cache.AreaReferenceList.Count - 1].EnsureNames().ReadExternName(reader);
 				}
 				break;
 			case BiffRecordStream.RecordType.ExternSheet:
@@ -181,7 +181,7 @@ internal partial class 坪
 				// link was made of, they stay unread.
 				if (!otherBooks)
 				{
-					GetPivotCachesInternal().쐲(reader, GetExternalReferencesInternal());
+					GetPivotCachesInternal().ReadExternSheet(reader, GetExternalReferencesInternal());
 				}
 				break;
 			case BiffRecordStream.RecordType.MsoDrawingGroup:
@@ -219,14 +219,14 @@ internal partial class 坪
 	{
 		int sheetCount = reader.ReadUInt16();
 		int marker = reader.ReadUInt16();
-		壔.AreaReferencePtg link;
+		FormulaCore.AreaReferencePtg link;
 		if (marker == 1025)
 		{
 			link = GetExternalReferencesInternal().GetSelfBook(true);
 		}
 		else if (marker == 14849)
 		{
-			link = GetExternalReferencesInternal().쐲(this, true, true, false, false);
+			link = GetExternalReferencesInternal().GetLink(this, true, true, false, false);
 		}
 		else if (sheetCount == 0)
 		{
@@ -279,7 +279,7 @@ internal partial class 坪
 	private void ReadBiffDrawingGroup(BiffRecordStream reader)
 	{
 		DrawingRecords.DrawingStream drawing = reader.GetSheetDrawing();
-		ShapeFactory.Blip.BlipCollection blips = 뽔(WorkbookFormat.Biff, true).GetBlipStore();
+		ShapeFactory.Blip.BlipCollection blips = GetShapeFactory(WorkbookFormat.Biff, true).GetBlipStore();
 		do
 		{
 			drawing.ReadHeader();
@@ -290,10 +290,10 @@ internal partial class 坪
 				drawing.SaveState();
 				break;
 			case DrawingRecords.RecordType.Bse:
-				ShapeFactory.Blip.BlipCollection.SectionSerializer.쀉(blips, drawing);
+				ShapeFactory.Blip.BlipCollection.SectionSerializer.Read(blips, drawing);
 				break;
 			case DrawingRecords.RecordType.Dgg:
-				뽔(WorkbookFormat.Biff, true).ReadDrawingGroupIds(drawing);
+				GetShapeFactory(WorkbookFormat.Biff, true).ReadDrawingGroupIds(drawing);
 				break;
 			default:
 				drawing.SkipBytes(drawing.RecordLength);
@@ -376,7 +376,7 @@ internal partial class 坪
 			{
 			case BiffStreamBase.BiffSheetType.Worksheet:
 			case BiffStreamBase.BiffSheetType.MacroSheet:
-				sheet.숨(reader);
+				sheet.ReadBinary(reader);
 				break;
 			case BiffStreamBase.BiffSheetType.Chart:
 				sheet.ReadBiffChartSheet(reader);

@@ -1,6 +1,6 @@
 using System.IO;
 
-internal partial class 坪
+internal partial class Workbook
 {
 	/// <summary>
 	/// The workbook written as BIFF8 into the Workbook stream of a new compound file, in the order
@@ -13,8 +13,8 @@ internal partial class 坪
 	/// </summary>
 	internal void SaveBiff(Stream stream)
 	{
-		drawings.셳();
-		drawings.삾();
+		drawings.CollectBlips();
+		drawings.PrepareForSave();
 		CompoundFile store = CompoundFile.Create(stream);
 		CompoundFileStream workbookStream = store.CreateStream("Workbook", 4096);
 		BiffRecordStream writer = new BiffRecordStream();
@@ -56,12 +56,12 @@ internal partial class 坪
 			// A built-in style's record names its style cell format, its built-in id and the
 			// outline level of RowLevel_n and ColLevel_n. (The style records hold no name for
 			// another style, so only the built-in ones are written.)
-			if (style.짯())
+			if (style.IsBuiltIn())
 			{
 				writer.BeginRecord(BiffRecordStream.RecordType.Style);
-				writer.WriteUInt16(((詒<CellFormat>)style.쑇()).뽔() | 32768);
-				writer.WriteByte(style.종());
-				writer.WriteByte(style.종() == 1 || style.종() == 2 ? style.쟐() : 255);
+				writer.WriteUInt16(((IndexedItem<CellFormat>)style.GetStyleFormat()).GetSlotIndex() | 32768);
+				writer.WriteByte(style.GetBuiltInId());
+				writer.WriteByte(style.GetBuiltInId() == 1 || style.GetBuiltInId() == 2 ? style.GetOutlineLevel() : 255);
 				writer.EndRecord();
 			}
 		});
@@ -88,7 +88,7 @@ internal partial class 坪
 				writer.WriteByte(0);
 				break;
 			}
-			writer.TextBuilder.숨(sheet.Name);
+			writer.TextBuilder.SetText(sheet.Name);
 			int flags = !writer.TextBuilder.IsCompressible() ? 1 : 0;
 			writer.WriteByte(writer.TextBuilder.Length());
 			writer.WriteByte(flags);
@@ -98,11 +98,11 @@ internal partial class 坪
 		// The books that the formulas' sheet references name (SupBook), then those references
 		// (ExternSheet), which the tokens of the sheets' formulas index.
 		GetExternalReferencesInternal().WriteBiff(writer);
-		GetPivotCachesInternal().쐲(writer);
+		GetPivotCachesInternal().WriteExternSheet(writer);
 		// The defined names (Name), in their sorted order, which the Name tokens index; their
 		// formulas index the sheet references above.
 		GetDefinedNamesInternal().Save(writer);
-		ShapeFactory shapeFactory = drawings.뽔(WorkbookFormat.Biff);
+		ShapeFactory shapeFactory = drawings.GetFactory(WorkbookFormat.Biff);
 		if (shapeFactory != null)
 		{
 			// The sheets' shapes (ClientHandle.GetFactory) and their pictures.
@@ -121,7 +121,7 @@ internal partial class 坪
 			writer.WriteBof(BiffStreamBase.ToBiffSheetType(sheet.Type));
 			// The used range is brought up to date first, as the package writer does
 			// (writeWorksheet): Save writes Dimensions and the rows from it.
-			sheet.쵸();
+			sheet.RefreshUsedRanges();
 			sheet.Save(writer);
 			writer.BeginRecord(BiffRecordStream.RecordType.Eof);
 			writer.EndRecord();

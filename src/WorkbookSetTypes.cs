@@ -12,7 +12,7 @@ internal interface 낀
 
 	void 쀉(bool value);
 
-	void 쀉(Action<꿋> action);
+	void 쀉(Action<BucketVisit> action);
 }
 
 /// <summary>
@@ -21,13 +21,13 @@ internal interface 낀
 /// </summary>
 internal interface IDisposableObject
 {
-	void 稏();
+	void Run();
 }
 
 /// <summary>
 /// What changed in a workbook set, as the set tells its command manager.
 /// </summary>
-internal enum 鈙
+internal enum WorkbookSetChange
 {
 	Settings,
 	ReferenceStyle,
@@ -38,23 +38,23 @@ internal enum 鈙
 /// Why a calculation ended, as the set tells its command manager; 숨 also ends a requested
 /// recalculation.
 /// </summary>
-internal enum 账
+internal enum CalculationEndReason
 {
 	숨
 }
 
 /// <summary>
-/// What is about to change in a workbook, as its changing notification (坪.뽔(酤)) tells the
+/// What is about to change in a workbook, as its changing notification (坪.뽔(WorkbookChangingKind)) tells the
 /// command manager: 뽔, its sheets (copied, deleted or moved).
 /// </summary>
-internal enum 酤
+internal enum WorkbookChangingKind
 {
-	뽔
+	Sheets
 }
 
 /// <summary>
 /// What changed in a workbook window, as a command's sheet context carries it (between the workbook
-/// change 邯 and the worksheet window change 鎃); no caller names a value yet.
+/// change WorkbookChangeKind and the worksheet window change WindowChangeKind); no caller names a value yet.
 /// </summary>
 internal enum 鋎
 {
@@ -72,54 +72,54 @@ internal interface 팠
 /// The command manager (a view's host) attached to a workbook set: told of changes, of the end of
 /// calculations and of the lock's release.
 /// </summary>
-internal interface ᵰ
+internal interface ICommandManager
 {
 	/// <summary>Whether the manager owns the commands, so that blocking waits for the lock are refused.</summary>
 	bool IsOwner { get; }
 
 	/// <summary>Whether the calling thread may block (false on the manager's own thread).</summary>
-	bool 脫();
+	bool CanBlock();
 
 	/// <summary>The user name the manager gives when the set has none.</summary>
-	string 熝();
+	string GetDefaultUserName();
 
 	/// <summary>Detaches the manager from the set.</summary>
-	void 识();
+	void Detach();
 
 	/// <summary>The outermost update has ended.</summary>
-	void 玼();
+	void OnUpdateEnded();
 
 	/// <summary>The lock has been released; pending tells whether calculation work is left.</summary>
-	void 皐(bool pending);
+	void OnLockReleased(bool pending);
 
 	/// <summary>Background calculation starts (true) or stops (false).</summary>
-	void 牒(bool running);
+	void OnBackgroundCalculation(bool running);
 
 	/// <summary>Takes the lock back for owner on the manager's thread.</summary>
-	Task 뽔(LockedObject owner);
+	Task TakeLockBack(LockedObject owner);
 
-	void 猇(账 reason);
+	void 猇(CalculationEndReason reason);
 
-	void 繗(鈙 change);
+	void 繗(WorkbookSetChange change);
 
 	/// <summary>Rows first to last of sheet need their height fitted.</summary>
-	void 睅(Worksheet sheet, int first, int last);
+	void FitRowHeights(Worksheet sheet, int first, int last);
 
 	/// <summary>Sets up the image handler that drawing uses.</summary>
-	void 蛓();
+	void SetupImageHandler();
 
-	/// <summary>A workbook is about to change (坪.뽔(酤)).</summary>
-	void OnWorkbookChanging(坪 workbook, 酤 change);
+	/// <summary>A workbook is about to change (坪.뽔(WorkbookChangingKind)).</summary>
+	void OnWorkbookChanging(Workbook workbook, WorkbookChangingKind change);
 
-	/// <summary>A workbook has changed (坪.쀉(邯), 坪.뽔(邯)).</summary>
-	void OnWorkbookChanged(坪 workbook, 邯 change);
+	/// <summary>A workbook has changed (坪.쀉(WorkbookChangeKind), 坪.뽔(WorkbookChangeKind)).</summary>
+	void OnWorkbookChanged(Workbook workbook, WorkbookChangeKind change);
 
 	/// <summary>A sheet's settings have changed.</summary>
-	void OnSheetChanged(Worksheet sheet, 迺 change);
+	void OnSheetChanged(Worksheet sheet, SheetChangeKind change);
 
-	void OnRangeChanged(SpreadsheetGear.IRange range, 躐 change);
+	void OnRangeChanged(SpreadsheetGear.IRange range, RangeChangeKind change);
 
-	void OnChartChanged(SpreadsheetGear.Charts.IChart chart, 跛 change);
+	void OnChartChanged(SpreadsheetGear.Charts.IChart chart, ChartChangeKind change);
 
 	void OnShapeChanged(IShapeList shapes, ShapeChange change);
 
@@ -129,15 +129,15 @@ internal interface ᵰ
 	/// <summary>The values of an area have changed.</summary>
 	void OnValueChanged(Worksheet sheet, int row1, int column1, int row2, int column2, bool fireRangeChanged);
 
-	void OnWorksheetWindowInfoChanged(SpreadsheetGear.IWorksheetWindowInfo windowInfo, 鎃 change);
+	void OnWorksheetWindowInfoChanged(SpreadsheetGear.IWorksheetWindowInfo windowInfo, WindowChangeKind change);
 }
 
 /// <summary>
 /// A link that a workbook set holds, attached to another set by 뽔.
 /// </summary>
-internal interface 줿
+internal interface IWorkbookSetLink
 {
-	void 뽔(꼖 workbookSet);
+	void Attach(꼖 workbookSet);
 }
 
 /// <summary>
@@ -146,14 +146,14 @@ internal interface 줿
 /// </summary>
 internal interface WorkbookCloseHandler
 {
-	void BeforeClose(坪 workbook, ref bool cancel);
+	void BeforeClose(Workbook workbook, ref bool cancel);
 }
 
 /// <summary>
 /// The waiters of a workbook set's lock, first come first served: a ring of entries from the head
 /// (쑇) on; 뽔 adds an entry at the end and returns it to fill.
 /// </summary>
-internal struct 嘀<T> where T : class, new()
+internal struct WaiterQueue<T> where T : class, new()
 {
 	private T[] items;
 
@@ -161,35 +161,35 @@ internal struct 嘀<T> where T : class, new()
 
 	private int count;
 
-	internal void 식()
+	internal void Initialize()
 	{
 		items = new T[4];
 		head = 0;
 		count = 0;
 	}
 
-	internal bool 쎒()
+	internal bool IsEmpty()
 	{
 		return count == 0;
 	}
 
-	internal int 쑇()
+	internal int GetHead()
 	{
 		return head;
 	}
 
-	internal T[] 쓼()
+	internal T[] GetItems()
 	{
 		return items;
 	}
 
-	internal T 숨()
+	internal T GetFirst()
 	{
 		return items[head];
 	}
 
 	/// <summary>Adds a new entry at the end and returns it.</summary>
-	internal T 뽔()
+	internal T Enqueue()
 	{
 		if (count == items.Length)
 		{
@@ -208,14 +208,14 @@ internal struct 嘀<T> where T : class, new()
 	}
 
 	/// <summary>Moves index to the next entry; false once it passes the last.</summary>
-	internal bool 뽔(ref int index)
+	internal bool MoveNext(ref int index)
 	{
 		index = (index + 1) % items.Length;
 		return index != (head + count) % items.Length;
 	}
 
 	/// <summary>Removes the entry at index; the entries after it move up one place.</summary>
-	internal void 뽔(int index)
+	internal void RemoveAt(int index)
 	{
 		int last = (head + count - 1) % items.Length;
 		while (index != last)
@@ -229,7 +229,7 @@ internal struct 嘀<T> where T : class, new()
 	}
 
 	/// <summary>Removes the first entry.</summary>
-	internal void 쀉()
+	internal void RemoveFirst()
 	{
 		items[head] = null;
 		head = (head + 1) % items.Length;
@@ -240,13 +240,13 @@ internal struct 嘀<T> where T : class, new()
 /// <summary>
 /// What a visit of a worksheet's buckets hands its callback: the worksheet, and the buckets added.
 /// </summary>
-internal class 꿋
+internal class BucketVisit
 {
 	internal readonly Worksheet Sheet;
 
 	private readonly List<Worksheet.BucketRange> buckets = new List<Worksheet.BucketRange>();
 
-	internal 꿋(Worksheet sheet)
+	internal BucketVisit(Worksheet sheet)
 	{
 		Sheet = sheet;
 	}

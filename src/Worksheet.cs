@@ -7,7 +7,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear.Shapes;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Class Members
 
@@ -40,7 +40,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private CellStore					cellStore;
 	private long						changeStamp;
 	private EscapedNameBuffer			formatKey;
-	internal 壔.另.CellReferenceState.NameStore chartLink;
+	internal FormulaCore.DefinedName.CellReferenceState.NameStore chartLink;
 	private Outline2					dirtyState;
 	private PageSetup2					pageSetupData;
 	private bool						autoRecalc;
@@ -59,7 +59,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private bool						showFormulas;
 	private SheetType					sheetKind;
 	private CellRange					sharedRangeBackup;
-	private 叡<ActiveCellState>			listeners;
+	private StructList<ActiveCellState>			listeners;
 	private GridRect					storedRange;
 	private GridRect					lastRange;
 	private GridRect					dataRange;
@@ -69,9 +69,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private SheetVisibility				visibility;
 	private PageBreakCollection			dataValidations;
 	private ActiveCellState				activeSelection;
-	private 羷.ConditionalRules			cellRules;
+	private Hyperlink.ConditionalRules			cellRules;
 	internal EscapedNameBuffer			codeName;
-	internal 毫							tabColor;
+	internal ColorSpec							tabColor;
 	private LinkedList<CellRange.RangeNode> disposables;
 	private bool						drawingBusy;
 	private const int					DirtyCellsFlag		= 7;
@@ -88,7 +88,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal void ApplyFilterCriteria(int row, int column, int field, AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria)
 	{
-		base.삾(column).ApplyFilter(row, field, !autoFilterApplied, criteria);
+		base.GetColumn(column).ApplyFilter(row, field, !autoFilterApplied, criteria);
 		autoFilterApplied = true;
 	}
 	internal void UpdateAutoFilterApplied() => autoFilterApplied = autoFilter != null && autoFilter.HasActiveFilter();
@@ -102,8 +102,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	private int LoadColumnValues(ref CalcEngine.CalcContext context, int column, int firstRow, int lastRow)
 	{
-		int count = context.Values.쀉();
-		context.Values.종();
+		int count = context.Values.GetCount();
+		context.Values.BeginCollection();
 		if (column < ckf.Length)
 		{
 			context.StartRow = firstRow;
@@ -113,7 +113,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				ckb.calcEngine.CalculatePending(false);
 			}
 			ckf[column].CollectValues(ref context);
-			context.Values.삾(count);
+			context.Values.RestoreStart(count);
 		}
 		return count;
 	}
@@ -138,7 +138,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private void RestoreValues(ref CalcEngine.CalcContext context, int count)
 	{
-		context.Values.뽔(count);
+		context.Values.RestoreCount(count);
 	}
 
 	#region Autofilter
@@ -158,18 +158,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		autoFilterApplied = false;
 		IName name = Names[cjn().ezn];
 		name?.Delete();
-		쑇();
-		range.OnChanged(躐.AutoFilter);
+		MarkPending();
+		range.OnChanged(RangeChangeKind.AutoFilter);
 	}
-	private bool TryGetFilterDatabase(out 壔.另 name, out GridRect area)
+	private bool TryGetFilterDatabase(out FormulaCore.DefinedName name, out GridRect area)
 	{
-		name = (壔.另)(object)Names[cjn().ezn];
+		name = (FormulaCore.DefinedName)(object)Names[cjn().ezn];
 		if (name != null)
 		{
-			壔.宨 reference = name.쪤() as 壔.宨;
+			FormulaCore.ExternalAreaReferenceNode reference = name.GetFormula() as FormulaCore.ExternalAreaReferenceNode;
 			if (reference != null)
 			{
-				reference.뽔(0, 0, out area);
+				reference.GetAreaAt(0, 0, out area);
 				return true;
 			}
 		}
@@ -329,7 +329,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					{
 						int link = column.Cells.Items[column.Segments.Storage[segment].DataOffset + (current + 1 - column.Segments.Storage[segment].FirstIndex)].CellIndex;
 						CellColumn.ChainLink[] links = column.ChainLinks();
-						if (links[link].퉫().헴())
+						if (links[link].GetFormula().CallsSubtotal())
 						{
 							break;
 						}
@@ -492,13 +492,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// <summary>
 	/// Does nothing when no bucket was ever registered. The visiting order is not defined.
 	/// </summary>
-	internal void ForEachBucket(Action<꿋> action)
+	internal void ForEachBucket(Action<BucketVisit> action)
 	{
 		DeferredAction deferred = new DeferredAction();
 		deferred.Callback = action;
 		if (bucketMap != null)
 		{
-			deferred.쀉 = new 꿋(this);
+			deferred.Visit = new BucketVisit(this);
 			bucketMap.ForEachUnordered(new Action<CellKey>(deferred.Run));
 		}
 	}
@@ -507,7 +507,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// own lock, so two threads cannot add the same row and column twice. The bucket call itself
 	/// runs after the lock is released.
 	/// </summary>
-	internal void RegisterBucket(int row, int column, 㵁 entry, bool flag)
+	internal void RegisterBucket(int row, int column, LinkedEntryList entry, bool flag)
 	{
 		if (bucketMap == null)
 		{
@@ -562,26 +562,26 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		cjl();
 		関.뽔(sheet, "sheet");
-		坪 workbook = (坪)(object)sheet.Workbook;
-		workbook.팠();
-		workbook.뽔(酤.뽔);
-		Worksheet copy = workbook.뽔(sheet.Index + 1, Type);
+		Workbook workbook = (Workbook)(object)sheet.Workbook;
+		workbook.CheckStructureProtection();
+		workbook.NotifyChanging(WorkbookChangingKind.Sheets);
+		Worksheet copy = workbook.InsertNewSheet(sheet.Index + 1, Type);
 		copy.CopyFrom(this);
-		workbook.쀉((邯)0);
-		return 坪.SheetCollection.뽔(copy);
+		workbook.NotifyEdited((WorkbookChangeKind)0);
+		return Workbook.SheetCollection.GetSheetInterface(copy);
 	}
 
 	public ISheet CopyBefore(ISheet sheet)
 	{
 		cjl();
 		関.뽔(sheet, "sheet");
-		坪 workbook = (坪)(object)sheet.Workbook;
-		workbook.팠();
-		workbook.뽔(酤.뽔);
-		Worksheet copy = workbook.뽔(sheet.Index, Type);
+		Workbook workbook = (Workbook)(object)sheet.Workbook;
+		workbook.CheckStructureProtection();
+		workbook.NotifyChanging(WorkbookChangingKind.Sheets);
+		Worksheet copy = workbook.InsertNewSheet(sheet.Index, Type);
 		copy.CopyFrom(this);
-		workbook.쀉((邯)0);
-		return 坪.SheetCollection.뽔(copy);
+		workbook.NotifyEdited((WorkbookChangeKind)0);
+		return Workbook.SheetCollection.GetSheetInterface(copy);
 	}
 
 	public IRange EvaluateRange(string formula)
@@ -598,7 +598,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		cjl();
 		関.왦(formula.Length);
-		ckb.formulaBuffer.숨(formula);
+		ckb.formulaBuffer.SetText(formula);
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
 		List<IRange> list = new List<IRange>();
 		while (true)
@@ -628,7 +628,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		cjl();
 		関.왦(formula.Length);
-		ckb.formulaBuffer.숨(formula);
+		ckb.formulaBuffer.SetText(formula);
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
 		object result = EvaluateFormula(ref cursor, (CalcEngine.FormulaParser.ExecState)2);
 		if (result != null)
@@ -645,7 +645,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		cjl();
 		関.왦(formula.Length);
-		ckb.formulaBuffer.숨(formula);
+		ckb.formulaBuffer.SetText(formula);
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
 		List<object> list = new List<object>();
 		while (true)
@@ -671,7 +671,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	public override string ToString()
 	{
-		if (ckd != null && formatKey.쳃() && formatKey.찎() != 0)
+		if (ckd != null && formatKey.IsAllocated() && formatKey.CharCount() != 0)
 		{
 			return "[" + ckd.ToString() + "]" + formatKey.ToString();
 		}
@@ -693,16 +693,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			return true;
 		}
-		if (formatKey.찎() == 0)
+		if (formatKey.CharCount() == 0)
 		{
 			return false;
 		}
 
-		return ckb.GetLocale().쀉(ref formatKey, ref other.formatKey);
+		return ckb.GetLocale().EqualsIgnoreCase(ref formatKey, ref other.formatKey);
 	}
 	public override int GetHashCode()
 	{
-		return formatKey.쎒();
+		return formatKey.GetHashIgnoreCase();
 	}
 
 	public IAutoFilter AutoFilter => autoFilter;
@@ -722,7 +722,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		set
 		{
 			cjl();
-			CheckProtection(鸞.뽔);
+			CheckProtection(SheetProtectionFlags.None);
 			if (value)
 			{
 				throw new InvalidOperationException("AutoFilterMode cannot be set to true, Use IRange.AutoFilter().");
@@ -769,7 +769,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (autoCalc != value)
 			{
 				autoCalc = value;
-				뽔((迺)3);
+				OnSheetChanged((SheetChangeKind)3);
 			}
 		}
 	}
@@ -794,7 +794,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		set
 		{
 			cjl();
-			ckd.팠();
+			ckd.CheckStructureProtection();
 			関.셳(value);
 			ISheet sheet = ckd.Sheets[value];
 			if (sheet != null && sheet != this)
@@ -803,10 +803,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 
 			RegisterSheet();
-			formatKey.셳(value);
+			formatKey.SetTextIfNotNull(value);
 			NotifySheetRenamed();
-			base.뽔().Primary.Invalidate(true);
-			뽔((迺)1);
+			base.GetCalcEngine().Primary.Invalidate(true);
+			OnSheetChanged((SheetChangeKind)1);
 		}
 	}
 
@@ -816,12 +816,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal void FixSheetNameForOpenXml()
 	{
-		ckb.addressBuffer.윛(0);
-		int length = formatKey.찎();
+		ckb.addressBuffer.Resize(0);
+		int length = formatKey.CharCount();
 		bool changed = false;
 		for (int i = 0; i < length; i++)
 		{
-			char value = formatKey.짯(i);
+			char value = formatKey.GetChar(i);
 			switch (value)
 			{
 			case '[':
@@ -838,16 +838,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		if (changed)
 		{
-			if (ckd.뽔(ckb.addressBuffer) != null)
+			if (ckd.FindSheetByName(ckb.addressBuffer) != null)
 			{
 				throw new InvalidOperationException("Cannot fix sheet name for Open XML.");
 			}
 
 			RegisterSheet();
-			formatKey.쀉(ref ckb.addressBuffer);
+			formatKey.SetText(ref ckb.addressBuffer);
 			NotifySheetRenamed();
-			base.뽔().Primary.Invalidate(true);
-			뽔((迺)1);
+			base.GetCalcEngine().Primary.Invalidate(true);
+			OnSheetChanged((SheetChangeKind)1);
 		}
 	}
 
@@ -859,7 +859,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				if (ckd != null)
 				{
-					chartLink = ckd.GetDefinedNamesInternal().뽔(this);
+					chartLink = ckd.GetDefinedNamesInternal().CreateNameStore(this);
 				}
 			}
 			return chartLink;
@@ -889,7 +889,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (isRightToLeft != value)
 			{
 				isRightToLeft = value;
-				뽔((迺)3);
+				OnSheetChanged((SheetChangeKind)3);
 			}
 		}
 	}
@@ -905,7 +905,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (showFormulas != value)
 			{
 				showFormulas = value;
-				뽔((迺)3);
+				OnSheetChanged((SheetChangeKind)3);
 			}
 		}
 	}
@@ -914,51 +914,51 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		get
 		{
-			return getProtection().HasAny(鸞.쪤);
+			return getProtection().HasAny(SheetProtectionFlags.ProtectContents);
 		}
 		set
 		{
-			getProtection().SetFlag(value, 鸞.쪤, true);
+			getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, true);
 		}
 	}
-	internal bool 㞙() => getProtection().HasAny(鸞.쪤);
-	internal void SetProtectContents(bool value) => getProtection().SetFlag(value, 鸞.쪤, false);
-	internal bool GetProtectContentsEffective() => getProtection().HasAnyIncludingOverrides(鸞.쪤);
+	internal bool GetProtectContents() => getProtection().HasAny(SheetProtectionFlags.ProtectContents);
+	internal void SetProtectContents(bool value) => getProtection().SetFlag(value, SheetProtectionFlags.ProtectContents, false);
+	internal bool GetProtectContentsEffective() => getProtection().HasAnyIncludingOverrides(SheetProtectionFlags.ProtectContents);
 
 	bool SpreadsheetGear.IWorksheet.ProtectDrawingObjects
 	{
 		get
 		{
-			return getProtection().HasAny(鸞.쭙);
+			return getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
 		}
 		set
 		{
-			getProtection().SetFlag(value, 鸞.쭙, true);
+			getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, true);
 		}
 	}
-	internal bool GetProtectDrawingObjects() => getProtection().HasAny(鸞.쭙);
-	internal void SetProtectDrawingObjects(bool value) => getProtection().SetFlag(value, 鸞.쭙, false);
+	internal bool GetProtectDrawingObjects() => getProtection().HasAny(SheetProtectionFlags.ProtectDrawingObjects);
+	internal void SetProtectDrawingObjects(bool value) => getProtection().SetFlag(value, SheetProtectionFlags.ProtectDrawingObjects, false);
 
 	bool SpreadsheetGear.IWorksheet.ProtectScenarios
 	{
 		get
 		{
-			return getProtection().HasAny(鸞.찎);
+			return getProtection().HasAny(SheetProtectionFlags.ProtectScenarios);
 		}
 		set
 		{
-			getProtection().SetFlag(value, 鸞.찎, true);
+			getProtection().SetFlag(value, SheetProtectionFlags.ProtectScenarios, true);
 		}
 	}
-	internal bool GetProtectScenarios() => getProtection().HasAny(鸞.찎);
-	internal void SetProtectScenarios(bool value) => getProtection().SetFlag(value, 鸞.찎, false);
-	internal bool GetProtectionOption() => getProtection().HasAny(鸞.쳃);
+	internal bool GetProtectScenarios() => getProtection().HasAny(SheetProtectionFlags.ProtectScenarios);
+	internal void SetProtectScenarios(bool value) => getProtection().SetFlag(value, SheetProtectionFlags.ProtectScenarios, false);
+	internal bool GetProtectionOption() => getProtection().HasAny(SheetProtectionFlags.ProtectionBits);
 
 	public IRange Range => Cells;
 	public IShapes Shapes => GetChartDrawing();
 
 	/// <summary>The flags of columns that have none of their own.</summary>
-	internal ColumnFlags cjk() => (ColumnFlags)(ushort)columnFlags.줺();
+	internal ColumnFlags cjk() => (ColumnFlags)(ushort)columnFlags.GetDefaultValue();
 
 	/// <summary>
 	/// Returns 0 when the columns-hidden flag is set. The setter always runs once to mark the width
@@ -974,7 +974,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				return 0.0;
 			}
 			RenderDevice widths = getZoomState();
-			int width = columnWidths.줺();
+			int width = columnWidths.GetDefaultValue();
 			return widths.ColumnUnitsToCharacters(width);
 		}
 		set
@@ -984,9 +984,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				関.삾(value);
 				int width = getZoomState().CharactersToColumnUnits(value);
-				columnWidths.쪤(width);
+				columnWidths.SetDefaultValue(width);
 				hasCustomColumnWidth = true;
-				뽔((迺)3);
+				OnSheetChanged((SheetChangeKind)3);
 			}
 		}
 	}
@@ -999,7 +999,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			쵸();
+			RefreshUsedRanges();
 			if (sharedRangeBackup != null)
 			{
 				return sharedRangeBackup;
@@ -1010,7 +1010,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal IRange GetUsedRangeInternal()
 	{
-		쵸();
+		RefreshUsedRanges();
 		return new CellRange(this, storedRange);
 	}
 
@@ -1032,14 +1032,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				return;
 			}
 
-			ckd.팠();
+			ckd.CheckStructureProtection();
 			switch (value)
 			{
 			case SheetVisibility.Visible:
 			{
 				visibility = value;
 				Select();
-				뽔((迺)4);
+				OnSheetChanged((SheetChangeKind)4);
 				break;
 			}
 			case SheetVisibility.Hidden:
@@ -1047,13 +1047,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				for (int i = 0; i != ckd.GetSheetCountInternal(); i++)
 				{
-					Worksheet sheet = ckd.식(i);
+					Worksheet sheet = ckd.GetSheet(i);
 					if (sheet != this && sheet.Visible == SheetVisibility.Visible)
 					{
 						visibility = value;
-						ckd.퉫();
-						ckd.톶();
-						뽔((迺)4);
+						ckd.OnSheetHidden();
+						ckd.EnsureVisibleActiveSheets();
+						OnSheetChanged((SheetChangeKind)4);
 						return;
 					}
 				}
@@ -1072,7 +1072,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal ActiveCellState GetWindowInfo() => activeSelection;
 
 	SpreadsheetGear.IWorkbook SpreadsheetGear.ISheet.Workbook => ckd;
-	internal 坪 GetWorkbook() => ckd;
+	internal Workbook GetWorkbook() => ckd;
 	SpreadsheetGear.IWorkbookSet SpreadsheetGear.ISheet.WorkbookSet => ckb;
 	internal 꼖 GetWorkbookSet() => ckb;
 
@@ -1083,11 +1083,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// <summary>
 	/// Whether every cell of area, which lies wholly in the validation entry, passes its rule.
 	/// </summary>
-	internal bool 뽔(GridRect area, CommentCollection.ChartEntry entry)
+	internal bool AreaPassesValidation(GridRect area, CommentCollection.ChartEntry entry)
 	{
 		for (int column = area.MinColumn; column <= area.MaxColumn; column++)
 		{
-			CellColumn cells = 삾(column);
+			CellColumn cells = GetColumn(column);
 			for (int row = area.MinRow; row <= area.MaxRow; row++)
 			{
 				if (!entry.IsValid(cells, row))
@@ -1104,23 +1104,23 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	public void ResetBlockFlags(ref BlockSet blocks, int first, int last, bool after)
 	{
 		cjl();
-		CheckProtection((鸞)(IsRowSet(ref blocks) ? 4u : 2u));
+		CheckProtection((SheetProtectionFlags)(IsRowSet(ref blocks) ? 4u : 2u));
 		if (after)
 		{
-			if (last < blocks.쟐())
+			if (last < blocks.GetMaxIndex())
 			{
-				blocks.뽔(last + 1, last + 1, 16, false);
+				blocks.SetOrClearBits(last + 1, last + 1, 16, false);
 			}
 		}
 		else if (first > 0)
 		{
-			blocks.뽔(first - 1, first - 1, 16, false);
+			blocks.SetOrClearBits(first - 1, first - 1, 16, false);
 		}
 		int combined = 0;
 		int index = first;
 		do
 		{
-			blocks.뽔(index, out int start, out int end, out int flags);
+			blocks.FindRun(index, out int start, out int end, out int flags);
 			if (end > last)
 			{
 				end = last;
@@ -1129,7 +1129,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if ((flags & 0x17) != 0)
 			{
 				combined |= flags;
-				blocks.쀉(index, end, -32, 0);
+				blocks.UpdateRange(index, end, -32, 0);
 			}
 			index = end + 1;
 		}
@@ -1153,7 +1153,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	private static bool IsRowSet(ref BlockSet blocks)
 	{
-		return blocks.쟐() == 1048575;
+		return blocks.GetMaxIndex() == 1048575;
 	}
 
 	#endregion
@@ -1161,12 +1161,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	public void Delete()
 	{
 		cjl();
-		坪 workbook = ckd;
-		workbook.팠();
-		workbook.뽔(酤.뽔);
-		workbook.뽔(Index, Index);
-		workbook.톶();
-		workbook.쀉((邯)0);
+		Workbook workbook = ckd;
+		workbook.CheckStructureProtection();
+		workbook.NotifyChanging(WorkbookChangingKind.Sheets);
+		workbook.RemoveSheets(Index, Index);
+		workbook.EnsureVisibleActiveSheets();
+		workbook.NotifyEdited((WorkbookChangeKind)0);
 	}
 
 	/// <summary>
@@ -1177,46 +1177,46 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		cjl();
 		this.CheckSameWorkbook(sheet, "Move sheet");
-		ckd.팠();
+		ckd.CheckStructureProtection();
 		int index = sheet.Index;
 		if (index != Index)
 		{
-			ckd.뽔(酤.뽔);
+			ckd.NotifyChanging(WorkbookChangingKind.Sheets);
 			if (Index > sheet.Index)
 			{
 				index++;
 			}
 
-			ckd.뽔(this, index);
-			ckd.쀉((邯)0);
+			ckd.MoveSheet(this, index);
+			ckd.NotifyEdited((WorkbookChangeKind)0);
 		}
-		return 坪.SheetCollection.뽔(this);
+		return Workbook.SheetCollection.GetSheetInterface(this);
 	}
 
 	public ISheet MoveBefore(ISheet sheet)
 	{
 		cjl();
 		this.CheckSameWorkbook(sheet, "Move sheet");
-		ckd.팠();
+		ckd.CheckStructureProtection();
 		int index = sheet.Index;
 		if (index != Index)
 		{
-			ckd.뽔(酤.뽔);
+			ckd.NotifyChanging(WorkbookChangingKind.Sheets);
 			if (Index < sheet.Index)
 			{
 				index--;
 			}
 
-			ckd.뽔(this, index);
-			ckd.쀉((邯)0);
+			ckd.MoveSheet(this, index);
+			ckd.NotifyEdited((WorkbookChangeKind)0);
 		}
-		return 坪.SheetCollection.뽔(this);
+		return Workbook.SheetCollection.GetSheetInterface(this);
 	}
 
 	public void Select()
 	{
 		cjl();
-		ckd.뽔(this);
+		ckd.SetActiveSheet(this);
 	}
 
 	#region Color
@@ -1226,16 +1226,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			return tabColor.숨(ckd, false);
+			return tabColor.GetDisplayColor(ckd, false);
 		}
 		set
 		{
 			cjl();
-			毫 color = 毫.뽔(value, false);
-			if (毫.뽔(tabColor, color))
+			ColorSpec color = ColorSpec.FromColor(value, false);
+			if (ColorSpec.AreDifferent(tabColor, color))
 			{
 				tabColor = color;
-				뽔((迺)2);
+				OnSheetChanged((SheetChangeKind)2);
 			}
 		}
 	}
@@ -1245,16 +1245,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			return ColorIndexConverter.FromFileIndex(tabColor.뽔(ckd, false));
+			return ColorIndexConverter.FromFileIndex(tabColor.GetFilePaletteIndex(ckd, false));
 		}
 		set
 		{
 			cjl();
-			毫 color = 毫.뽔(value);
-			if (毫.뽔(tabColor, color))
+			ColorSpec color = ColorSpec.FromBackgroundColorIndex(value);
+			if (ColorSpec.AreDifferent(tabColor, color))
 			{
 				tabColor = color;
-				뽔((迺)2);
+				OnSheetChanged((SheetChangeKind)2);
 			}
 		}
 	}
@@ -1264,16 +1264,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			return tabColor.식();
+			return tabColor.GetSchemeIndex();
 		}
 		set
 		{
 			cjl();
-			毫 color = 毫.뽔(value, tabColor.줺());
-			if (毫.뽔(color, tabColor))
+			ColorSpec color = ColorSpec.FromTheme(value, tabColor.GetScaledTint());
+			if (ColorSpec.AreDifferent(color, tabColor))
 			{
 				tabColor = color;
-				뽔((迺)2);
+				OnSheetChanged((SheetChangeKind)2);
 			}
 		}
 	}
@@ -1283,45 +1283,45 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			return tabColor.짯();
+			return tabColor.GetTint();
 		}
 		set
 		{
 			cjl();
-			if (tabColor.쑇() == 毫.ColorKind.셳)
+			if (tabColor.GetKind() == ColorSpec.ColorKind.Theme)
 			{
 				// Tint can be changed only on a theme colour. For any other colour kind the set is
 				// ignored.
-				毫 color = 毫.뽔(tabColor.식(), (int)毫.뽔(value));
-				if (毫.뽔(tabColor, color))
+				ColorSpec color = ColorSpec.FromTheme(tabColor.GetSchemeIndex(), (int)ColorSpec.ScaleTint(value));
+				if (ColorSpec.AreDifferent(tabColor, color))
 				{
 					tabColor = color;
-					뽔((迺)2);
+					OnSheetChanged((SheetChangeKind)2);
 				}
 			}
 		}
 	}
 
-	internal 毫 GetTabColor() => tabColor;
+	internal ColorSpec GetTabColor() => tabColor;
 
-	毫 豱.쀉()
+	ColorSpec ITabColorOwner.GetSheetTabColor()
 	{
 		cjl();
 		return tabColor;
 	}
 
-	void 豱.쀉(毫 color)
+	void ITabColorOwner.SetSheetTabColor(ColorSpec color)
 	{
 		cjl();
-		if (毫.뽔(tabColor, color))
+		if (ColorSpec.AreDifferent(tabColor, color))
 		{
 			tabColor = color;
-			뽔((迺)2);
+			OnSheetChanged((SheetChangeKind)2);
 		}
 	}
 	#endregion
 
-	IValue IValues.this[int row, int column] => base.식(row, column);
+	IValue IValues.this[int row, int column] => base.GetValue(row, column);
 
 	#region IValues
 
@@ -1362,7 +1362,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// Clears an occupied cell and marks its column changed, as an empty text value does; an
 	/// empty cell is left as it is.
 	/// </summary>
-	internal void 흞(int row, int column)
+	internal void ClearCell(int row, int column)
 	{
 		if (column < ckf.Length)
 		{
@@ -1381,24 +1381,24 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	}
 	void IValues.SetError(int row, int column, ValueError error)
 	{
-		base.뽔(row, column, error);
+		base.SetError(row, column, error);
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
 	}
 
-	private void SetFormulaCell(int row, int column, 壔.Formula2 formula)
+	private void SetFormulaCell(int row, int column, FormulaCore.Formula2 formula)
 	{
-		base.쀉(column)[column].SetFormula(row, formula, true);
+		base.EnsureColumns(column)[column].SetFormula(row, formula, true);
 	}
 	private bool TryParseFormula(ref TextCursor cursor, int row, int column, ReferenceStyle referenceStyle)
 	{
-		壔.Formula2 formula = base.뽔().Parse(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
+		FormulaCore.Formula2 formula = base.GetCalcEngine().Parse(ref cursor, this, row, column, FormulaScope.Cell, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
 		if (formula == null)
 		{
 			return false;
 		}
 		SetFormulaCell(row, column, formula);
-		base.뽔().EndParse();
+		base.GetCalcEngine().EndParse();
 		return true;
 	}
 	/// <summary>
@@ -1418,36 +1418,36 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	}
 	void IValues.SetFormula(int row, int column, string formula)
 	{
-		ckb.formulaBuffer.숨(formula);
+		ckb.formulaBuffer.SetText(formula);
 		ParseFormulaCell(row, column);
 	}
 	void IValues.SetFormula(int row, int column, StringBuilder formula)
 	{
-		ckb.formulaBuffer.삾(formula);
+		ckb.formulaBuffer.SetText(formula);
 		ParseFormulaCell(row, column);
 	}
 	void IValues.SetLogical(int row, int column, bool value)
 	{
-		base.뽔(row, column, value);
+		base.SetLogical(row, column, value);
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
 	}
 	void IValues.SetNumber(int row, int column, double value)
 	{
-		base.쀉(row, column, value, true);
+		base.SetNumber(row, column, value, true);
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
 	}
 
 	internal void ResetDrawings()
 	{
-		chartDrawing?.풊();
-		comments.셳();
+		chartDrawing?.DetachAll();
+		comments.InvalidateCaches();
 	}
 
 	void IValues.SetText(int row, int column, string text)
 	{
-		ckb.formulaBuffer.숨(text);
+		ckb.formulaBuffer.SetText(text);
 		SetTextCell(row, column, ref ckb.formulaBuffer);
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
@@ -1455,13 +1455,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private void SetTextCell(int row, int column, ref EscapedNameBuffer text)
 	{
-		base.뽔(row, column, ckd.GetExternalLinksInternal().Add(ref text));
+		base.SetSharedText(row, column, ckd.GetExternalLinksInternal().Add(ref text));
 	}
 
 	void IValues.SetText(int row, int column, StringBuilder text)
 	{
-		ckb.formulaBuffer.삾(text);
-		base.뽔(row, column, ckd.GetExternalLinksInternal().Add(ref ckb.formulaBuffer));
+		ckb.formulaBuffer.SetText(text);
+		base.SetSharedText(row, column, ckd.GetExternalLinksInternal().Add(ref ckb.formulaBuffer));
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
 	}

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ITabColorOwner, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Converts a vertical distance in measurer units to a fractional row index by walking runs of
@@ -21,9 +21,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int visibleEnd = 0;
 		while (true)
 		{
-			columnHeights.뽔(row, out var first, out var last, out var rowHeight);
+			columnHeights.FindRun(row, out var first, out var last, out var rowHeight);
 			int next = last + 1;
-			rowFlags.뽔(row, out first, out last, out var flags);
+			rowFlags.FindRun(row, out first, out last, out var flags);
 			if (next > last + 1)
 			{
 				next = last + 1;
@@ -90,9 +90,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int visibleEnd = 0;
 		while (true)
 		{
-			columnHeights.뽔(row, out var first, out var last, out var rowHeight);
+			columnHeights.FindRun(row, out var first, out var last, out var rowHeight);
 			int next = last + 1;
-			rowFlags.뽔(row, out first, out last, out var flags);
+			rowFlags.FindRun(row, out first, out last, out var flags);
 			if (next > last + 1)
 			{
 				next = last + 1;
@@ -149,12 +149,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		do
 		{
 			int end = lastRow + 1;
-			columnHeights.뽔(firstRow, out var first, out var last, out var height);
+			columnHeights.FindRun(firstRow, out var first, out var last, out var height);
 			if (last + 1 < end)
 			{
 				end = last + 1;
 			}
-			rowFlags.뽔(firstRow, out first, out last, out var flags);
+			rowFlags.FindRun(firstRow, out first, out last, out var flags);
 			if (last + 1 < end)
 			{
 				end = last + 1;
@@ -175,7 +175,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		AutoFitRows(row, row);
 		if (!IsRowHidden(row))
 		{
-			return columnHeights.쭙(row);
+			return columnHeights.GetValueAt(row);
 		}
 		return 0;
 	}
@@ -192,12 +192,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		do
 		{
 			int end = lastRow + 1;
-			columnHeights.뽔(firstRow, out var first, out var last, out int height);
+			columnHeights.FindRun(firstRow, out var first, out var last, out int height);
 			if (last + 1 < end)
 			{
 				end = last + 1;
 			}
-			rowFlags.뽔(firstRow, out first, out last, out var flags);
+			rowFlags.FindRun(firstRow, out first, out last, out var flags);
 			if (last + 1 < end)
 			{
 				end = last + 1;
@@ -347,9 +347,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		top -= activeSelection.RowToPoints(origin.MinRow);
 	}
 
-	ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType
+	ShapeFactory.ShapeClientKind ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType
 	{
-		get { return ShapeFactory.종.삾; }
+		get { return ShapeFactory.ShapeClientKind.Worksheet; }
 	}
 
 	WorkbookFormat ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Format
@@ -379,7 +379,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.GetFactory(bool create)
 	{
-		return ckd.뽔(WorkbookFormat.Biff, create);
+		return ckd.GetShapeFactory(WorkbookFormat.Biff, create);
 	}
 
 	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, bool value, ObjRecord.ValueSourceKind source)
@@ -432,13 +432,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		RuleComparer.CellChange change = default(RuleComparer.CellChange);
 		bool changeStarted = false;
 		RenderDevice measurer = getZoomState();
-		mergedCells.뽔(cellStore, firstRow);
+		mergedCells.Start(cellStore, firstRow);
 		int row = firstRow;
 		int endRow;
 		int blockCount = cellBlocks.Length;
 		// Drops trailing cell-format blocks that end before firstRow, so only blocks that may
 		// cover these rows are indexed.
-		while (blockCount != 0 && cellBlocks[blockCount - 1].종() < firstRow)
+		while (blockCount != 0 && cellBlocks[blockCount - 1].GetLastIndex() < firstRow)
 		{
 			blockCount--;
 		}
@@ -451,7 +451,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int next;
 		do
 		{
-			cellFormats.뽔(row, out var first, out var last, out CellFormat format);
+			cellFormats.GetRun(row, out var first, out var last, out CellFormat format);
 			endRow = limitRow;
 			if (last < endRow)
 			{
@@ -459,10 +459,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 			if (format == null)
 			{
-				format = columnStyles.줺();
+				format = columnStyles.GetDefaultFormat();
 			}
 			FontRecord font = format.Font();
-			int height = measurer.MeasureHeight(샃.쾗, format.Font());
+			int height = measurer.MeasureHeight(UIElementKind.Cell, format.Font());
 			// Excludes trailing cell columns that have no entries at or beyond this row.
 			while (lastColumn >= 0 && row >= ckf[lastColumn].GetRowLimit())
 			{
@@ -471,12 +471,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			for (int column = 0; column <= 16383; column++)
 			{
 				bool merged = false;
-				if (row < mergedCells.NextStart || !mergedCells.뽔(row, column, ref merged))
+				if (row < mergedCells.NextStart || !mergedCells.MoveToCovering(row, column, ref merged))
 				{
 					format = null;
 					if (column < blockCount)
 					{
-						cellBlocks[column].뽔(row, out first, out last, out format);
+						cellBlocks[column].GetRun(row, out first, out last, out format);
 						if (last < endRow)
 						{
 							endRow = last;
@@ -484,7 +484,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					}
 					if (format == null)
 					{
-						cellFormats.뽔(row, out first, out last, out format);
+						cellFormats.GetRun(row, out first, out last, out format);
 						if (last < endRow)
 						{
 							endRow = last;
@@ -492,7 +492,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					}
 					if (format == null)
 					{
-						format = columnStyles.왦(column);
+						format = columnStyles.GetFormat(column);
 					}
 					if (column <= lastColumn)
 					{
@@ -518,10 +518,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 									}
 									else
 									{
-										int mergedWidth = measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
+										int mergedWidth = measurer.ColumnUnitsToPixels(columnWidths.GetValueAt(column));
 										if (merged)
 										{
-											mergedCells.뽔(row, column, out var mergeFirst, out var mergeLast);
+											mergedCells.GetColumnSpan(row, column, out var mergeFirst, out var mergeLast);
 											if (IsColumnHidden(column))
 											{
 												mergedWidth = 0;
@@ -531,7 +531,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 												column++;
 												if (!IsColumnHidden(column))
 												{
-													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
+													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.GetValueAt(column));
 												}
 											}
 										}
@@ -541,12 +541,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 											{
 												mergedWidth = 0;
 											}
-											while (column < 16383 && !base.삾(column + 1).IsOccupied(row) && GetFormat(row, column + 1).HorizontalAlignment() == HAlign.CenterAcrossSelection)
+											while (column < 16383 && !base.GetColumn(column + 1).IsOccupied(row) && GetFormat(row, column + 1).HorizontalAlignment() == HAlign.CenterAcrossSelection)
 											{
 												column++;
 												if (!IsColumnHidden(column))
 												{
-													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
+													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.GetValueAt(column));
 												}
 											}
 										}
@@ -579,8 +579,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										뽔(firstRow, 0, lastRow, lastColumn, (RuleComparer.AreaOperation)22, out change);
 										changeStarted = true;
 									}
-									뒾 valueKind = 뒾.Default;
-									땳 displayKind = 땳.Default;
+									CellDataBar valueKind = CellDataBar.Default;
+									CellIconState displayKind = CellIconState.Default;
 									bool visible = true;
 									bool flag = false;
 									뽔(row, column, ref valueKind, ref displayKind, ref visible, ref flag);
@@ -606,7 +606,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					FontRecord cellFont = format.Font();
 					if (!ReferenceEquals(cellFont, font))
 					{
-						int fontHeight = measurer.MeasureHeight(샃.쾗, format.Font());
+						int fontHeight = measurer.MeasureHeight(UIElementKind.Cell, format.Font());
 						if (fontHeight > height)
 						{
 							height = fontHeight;
@@ -617,7 +617,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					// current column-style run.
 					if (column >= blockCount && column > lastColumn)
 					{
-						column = columnStyles.쓼(column) - 1;
+						column = columnStyles.GetRunEnd(column) - 1;
 					}
 				}
 				else
@@ -639,19 +639,19 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				// range entry.
 				if (row == 0 && endRow == 1048575)
 				{
-					columnHeights.윛();
-					columnHeights.쪤(newHeight);
+					columnHeights.ClearRuns();
+					columnHeights.SetDefaultValue(newHeight);
 				}
 				else
 				{
-					columnHeights.뽔(row, endRow, newHeight);
+					columnHeights.FillRange(row, endRow, newHeight);
 				}
 			}
 			next = endRow + 1;
 			row = next;
 		}
 		while (next <= lastRow);
-		rowFlags.뽔(firstRow, endRow, 256, true);
+		rowFlags.SetOrClearBits(firstRow, endRow, 256, true);
 		if (changeStarted)
 		{
 			CommitChange(ref change);
@@ -664,7 +664,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	private bool HasRowHeight(int row, int lastRow, int height)
 	{
-		columnHeights.뽔(row, out var first, out var last, out var current);
+		columnHeights.FindRun(row, out var first, out var last, out var current);
 		if (lastRow <= last)
 		{
 			return current == height;
@@ -672,9 +672,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return false;
 	}
 
-	private void CheckProtection(鸞 permission)
+	private void CheckProtection(SheetProtectionFlags permission)
 	{
-		if (㞙() && !IsAllowed(permission))
+		if (GetProtectContents() && !IsAllowed(permission))
 		{
 			throw new InvalidOperationException(cjn().ezc);
 		}
@@ -683,7 +683,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	[SpecialName]
 	private bool AreObjectsProtected()
 	{
-		return getProtection().Matches(鸞.쭙);
+		return getProtection().Matches(SheetProtectionFlags.ProtectDrawingObjects);
 	}
 
 	/// <summary>
@@ -693,9 +693,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal bool CheckFormatPermission(bool rows, bool columns, bool quiet = false, bool throwAlways = false)
 	{
 		bool allowed = true;
-		if ((columns | rows) & 㞙() & (quiet | !IsAllowed(鸞.짯)))
+		if ((columns | rows) & GetProtectContents() & (quiet | !IsAllowed(SheetProtectionFlags.UserInterfaceOnly)))
 		{
-			鸞 permission = (鸞)((uint)(rows ? 4 : 0) | (uint)(columns ? 2 : 0));
+			SheetProtectionFlags permission = (SheetProtectionFlags)((uint)(rows ? 4 : 0) | (uint)(columns ? 2 : 0));
 			allowed &= IsAllowed(permission);
 			if (!allowed && (!quiet || throwAlways))
 			{
@@ -707,11 +707,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal bool CheckRangeEditable(int top, int left, int bottom, int right, bool throwIfLocked = false)
 	{
-		if (㞙() && HasLockedCells(top, left, bottom, right))
+		if (GetProtectContents() && HasLockedCells(top, left, bottom, right))
 		{
 			if (throwIfLocked)
 			{
-				throw new InvalidOperationException(cjn().쳃);
+				throw new InvalidOperationException(cjn().RangeLockedOnProtectedSheet);
 			}
 			return false;
 		}
@@ -747,7 +747,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if ((byte)shape.ClientType == 0)
 		{
-			throw new InvalidOperationException(cjn().쾗);
+			throw new InvalidOperationException(cjn().ShapeInChartNotSupported);
 		}
 		if (AreObjectsProtected())
 		{
@@ -777,7 +777,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal bool CanSelect(GridRect area)
 	{
-		if (㞙())
+		if (GetProtectContents())
 		{
 			if (!((int)getEnableSelection() != 0))
 			{
@@ -795,7 +795,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal SpreadsheetGear.IRange ParseRange(string text, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
 		// The shared formula buffer of the set, as Worksheet.cs's EvaluateRanges/EvaluateValue use it.
-		ckb.formulaBuffer.숨(text);
+		ckb.formulaBuffer.SetText(text);
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
 		SpreadsheetGear.IRange range = ParseRange(ref cursor, (CalcEngine.FormulaParser.ExecState)2, referenceStyle);
 		if (range != null)
@@ -811,18 +811,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private SpreadsheetGear.IRange ParseRange(ref TextCursor cursor, CalcEngine.FormulaParser.ExecState state, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
-		壔.Formula2 formula = null;
-		CalcEngine parser = base.뽔();
+		FormulaCore.Formula2 formula = null;
+		CalcEngine parser = base.GetCalcEngine();
 		try
 		{
 			// Relative references resolve against the active cell.
 			GetActiveCell(out var row, out var column);
-			formula = parser.Parse(ref cursor, this, row, column, 矰.쀉, referenceStyle, this, state, true, false, false, false);
+			formula = parser.Parse(ref cursor, this, row, column, FormulaScope.Default, referenceStyle, this, state, true, false, false, false);
 			if (formula != null)
 			{
-				formula.啋();
-				壔.㩲 name = formula as 壔.㩲;
-				return name != null ? name.욇().뽔(this) : ToRange(parser, this, formula, row, column);
+				formula.AddUse();
+				FormulaCore.DefinedNameNode name = formula as FormulaCore.DefinedNameNode;
+				return name != null ? name.GetDefinedName().GetRange(this) : ToRange(parser, this, formula, row, column);
 			}
 		}
 		finally
@@ -830,7 +830,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			parser.EndParse();
 			if (formula != null)
 			{
-				formula.堟(parser);
+				formula.ReleaseUse(parser);
 			}
 		}
 		return null;
@@ -841,13 +841,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// hidden 凇 member 삾() no build declares; written as 另.뽔(Worksheet) in
 	/// Formula.DefinedName.cs turns its evaluated reference into a range.)
 	/// </summary>
-	private static SpreadsheetGear.IRange ToRange(壔.凇 value)
+	private static SpreadsheetGear.IRange ToRange(FormulaCore.FormulaResult value)
 	{
 		if (value != null && value.IsReference())
 		{
-			Worksheet target = value.퉫()?.cke;
+			Worksheet target = value.GetCells()?.cke;
 			if (target != null)
-				return ((SpreadsheetGear.IWorksheet)target).Cells[value.drf, value.drb, value.drf + value.쑇() - 1, value.drb + value.톶() - 1];
+				return ((SpreadsheetGear.IWorksheet)target).Cells[value.drf, value.drb, value.drf + value.GetRowCount() - 1, value.drb + value.GetColumnCount() - 1];
 		}
 		return null;
 	}
@@ -856,12 +856,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// The range a formula names: a union gives the areas of both its operands, on one sheet; any
 	/// other formula is evaluated as above.
 	/// </summary>
-	internal static SpreadsheetGear.IRange ToRange(CalcEngine parser, Worksheet sheet, 壔.Formula2 formula, int row, int column)
+	internal static SpreadsheetGear.IRange ToRange(CalcEngine parser, Worksheet sheet, FormulaCore.Formula2 formula, int row, int column)
 	{
-		if (!(formula is 壔.UnionNode))
+		if (!(formula is FormulaCore.UnionNode))
 			return ToRange(parser.Evaluate(sheet, formula, row, column, false));
-		SpreadsheetGear.IRange first = ToRange(parser, sheet, formula.妉(0), row, column);
-		SpreadsheetGear.IRange second = ToRange(parser, sheet, formula.妉(1), row, column);
+		SpreadsheetGear.IRange first = ToRange(parser, sheet, formula.GetChild(0), row, column);
+		SpreadsheetGear.IRange second = ToRange(parser, sheet, formula.GetChild(1), row, column);
 		if (first == null || second == null || first.Worksheet != second.Worksheet)
 			return null;
 		System.Collections.Generic.List<GridRect> areas = new System.Collections.Generic.List<GridRect>();
@@ -878,26 +878,26 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// the values of an array or a multi-cell reference. (This copy called a hidden 凇 member
 	/// 쓼(ref state) no build declares; written from the 凇 members for size and items.)
 	/// </summary>
-	private static object ToObject(ref CalcEngine.CalcContext state, 壔.凇 value)
+	private static object ToObject(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult value)
 	{
 		if (value == null)
 			return null;
 		int rows = 1;
 		int columns = 1;
-		value.뽔(ref rows, ref columns);
-		壔.匬 item = new 壔.匬(false);
+		value.GetSize(ref rows, ref columns);
+		FormulaCore.CalcValue item = new FormulaCore.CalcValue(false);
 		if (rows == 1 && columns == 1)
 		{
-			value.쀉(ref state, 0, 0, item);
-			return item.IsEmpty() ? null : item.삾();
+			value.GetItem(ref state, 0, 0, item);
+			return item.IsEmpty() ? null : item.ToObject();
 		}
 		object[,] result = new object[rows, columns];
 		for (int r = 0; r < rows; r++)
 		{
 			for (int c = 0; c < columns; c++)
 			{
-				value.쀉(ref state, r, c, item);
-				result[r, c] = item.IsEmpty() ? null : item.삾();
+				value.GetItem(ref state, r, c, item);
+				result[r, c] = item.IsEmpty() ? null : item.ToObject();
 			}
 		}
 		return result;
@@ -905,17 +905,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private object EvaluateFormula(ref TextCursor cursor, CalcEngine.FormulaParser.ExecState state)
 	{
-		壔.Formula2 formula = null;
-		CalcEngine parser = base.뽔();
+		FormulaCore.Formula2 formula = null;
+		CalcEngine parser = base.GetCalcEngine();
 		CalcEngine.CompilerState compilerState = parser.GetFrame();
 		try
 		{
 			// Relative references resolve against the active cell.
 			GetActiveCell(out var row, out var column);
-			formula = parser.Parse(ref cursor, this, row, column, 矰.뽔, ckb.GetReferenceStyle(), this, state, true, false, false, false);
+			formula = parser.Parse(ref cursor, this, row, column, FormulaScope.Cell, ckb.GetReferenceStyle(), this, state, true, false, false, false);
 			if (formula != null)
 			{
-				formula.啋();
+				formula.AddUse();
 				return ToObject(ref compilerState.state, parser.Evaluate(this, formula, row, column, false));
 			}
 		}
@@ -924,7 +924,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			parser.EndParse();
 			if (formula != null)
 			{
-				formula.堟(parser);
+				formula.ReleaseUse(parser);
 			}
 		}
 		return null;
@@ -1004,7 +1004,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				right++;
 			}
-			cellStore.뽔(ref top, ref left, ref bottom, ref right);
+			cellStore.ExtendWithAdjacent(ref top, ref left, ref bottom, ref right);
 			if (area.IsSameAs(top, left, bottom, right))
 			{
 				break;
@@ -1015,14 +1015,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		do
 		{
 			previous = area;
-			cellStore.뽔(ref area);
+			cellStore.ExpandToCover(ref area);
 		}
 		while (!area.IsSameAs(previous));
 	}
 
 	internal bool ExpandMerged(ref GridRect area)
 	{
-		return cellStore.뽔(ref area);
+		return cellStore.ExpandToCover(ref area);
 	}
 
 	internal int FindNextOutline(int index, int last, int level, bool matchLevel, bool rows)
@@ -1049,7 +1049,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		while (index >= limit)
 		{
-			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			flags.FindRun(index, out var blockFirst, out var blockLast, out var value);
 			first = Math.Max(limit, blockFirst);
 			last = index;
 			index = first - 1;
@@ -1059,7 +1059,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				{
 					while (index >= limit)
 					{
-						flags.뽔(index, out blockFirst, out blockLast, out value);
+						flags.FindRun(index, out blockFirst, out blockLast, out value);
 						if ((value & 8) != 0)
 						{
 							break;
@@ -1133,7 +1133,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		while (index <= limit)
 		{
-			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			flags.FindRun(index, out var blockFirst, out var blockLast, out var value);
 			first = index;
 			last = Math.Min(limit, blockLast);
 			index = last + 1;
@@ -1143,7 +1143,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				{
 					while (index <= limit)
 					{
-						flags.뽔(index, out blockFirst, out blockLast, out value);
+						flags.FindRun(index, out blockFirst, out blockLast, out value);
 						if ((value & 8) != 0)
 						{
 							break;
@@ -1167,7 +1167,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int first;
 		for (; i > 0; i = first)
 		{
-			flags.뽔(i - 1, out first, out var last, out var value);
+			flags.FindRun(i - 1, out first, out var last, out var value);
 			if ((value & 8) == 0)
 			{
 				return i - 1;
@@ -1192,9 +1192,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private int NextVisibleIndex(ref BlockSet flags, int index)
 	{
 		int last;
-		for (int i = index; i < flags.쟐(); i = last)
+		for (int i = index; i < flags.GetMaxIndex(); i = last)
 		{
-			flags.뽔(i + 1, out var first, out last, out var value);
+			flags.FindRun(i + 1, out var first, out last, out var value);
 			if ((value & 8) == 0)
 			{
 				return i + 1;
@@ -1223,10 +1223,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		BlockSet.FormatBlockEntry entry = default(BlockSet.FormatBlockEntry);
 		while (index <= limit)
 		{
-			flags.쀉(index, ref position, ref entry);
+			flags.ReadRun(index, ref position, ref entry);
 			first = index;
-			last = Math.Min(limit, entry.쀉());
-			if ((entry.뽔() & 8) == 0)
+			last = Math.Min(limit, entry.GetEnd());
+			if ((entry.GetValue() & 8) == 0)
 			{
 				return true;
 			}
@@ -1250,9 +1250,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			if (forward)
 			{
-				while (index <= flags.쟐())
+				while (index <= flags.GetMaxIndex())
 				{
-					flags.뽔(index, out var first, out var last, out var value);
+					flags.FindRun(index, out var first, out var last, out var value);
 					if ((value & 7) < level)
 					{
 						break;
@@ -1264,7 +1264,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				while (index >= 0)
 				{
-					flags.뽔(index, out var first, out var last, out var value);
+					flags.FindRun(index, out var first, out var last, out var value);
 					if ((value & 7) < level)
 					{
 						break;
@@ -1284,17 +1284,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	private int FindSummaryIndex(ref BlockSet flags, int index, bool summaryAfter)
 	{
-		flags.뽔(index, out var first, out var last, out var value);
+		flags.FindRun(index, out var first, out var last, out var value);
 		int level = value & 7;
 		if (summaryAfter)
 		{
-			if (index != 0 && index == first && (flags.쭙(index - 1) & 7) > level)
+			if (index != 0 && index == first && (flags.GetValueAt(index - 1) & 7) > level)
 			{
 				return index;
 			}
 			return FindLevelBoundary(ref flags, last + 1, level, true);
 		}
-		if (index < flags.쟐() && index == last && (flags.쭙(index + 1) & 7) > level)
+		if (index < flags.GetMaxIndex() && index == last && (flags.GetValueAt(index + 1) & 7) > level)
 		{
 			return index;
 		}
@@ -1303,7 +1303,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private bool IsExpanded(ref BlockSet flags, int index, bool summaryAfter)
 	{
-		return (flags.쭙(index) & 0x10) == 0;
+		return (flags.GetValueAt(index) & 0x10) == 0;
 	}
 
 	/// <summary>
@@ -1318,7 +1318,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		bool changed = false;
 		do
 		{
-			flags.뽔(index, out var first, out var last, out var value);
+			flags.FindRun(index, out var first, out var last, out var value);
 			int blockLevel = value & 7;
 			if (blockLevel == level)
 			{
@@ -1338,7 +1338,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						RefreshIfPending();
 					}
 				}
-				flags.뽔(first, last, 8, !show);
+				flags.SetOrClearBits(first, last, 8, !show);
 				index = (backward ? first - 1 : last + 1);
 				collapsed = (value & 0x10) != 0;
 				continue;
@@ -1355,7 +1355,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			// block seen at this level was not collapsed.
 			index = SetDetailVisible(ref flags, index, level + 1, backward, (!collapsed) & show);
 		}
-		while (index >= 0 && index <= flags.쟐());
+		while (index >= 0 && index <= flags.GetMaxIndex());
 		return index;
 	}
 
@@ -1371,9 +1371,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			throw new InvalidOperationException("No detail to show or hide.");
 		}
 		int value = 0;
-		if (summary >= 0 && summary <= flags.쟐())
+		if (summary >= 0 && summary <= flags.GetMaxIndex())
 		{
-			value = flags.쭙(summary);
+			value = flags.GetValueAt(summary);
 			if (show)
 			{
 				// -17 clears bit 0x10 and keeps the level bits (value & 7) and the hidden bit (8).
@@ -1383,7 +1383,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				value |= 0x10;
 			}
-			flags.윛(summary, value);
+			flags.SetValueAt(summary, value);
 		}
 		// Detail blocks sit one outline level deeper than the summary and start beside it: before
 		// it when summaries follow their detail, after it otherwise. If the summary index fell
@@ -1404,7 +1404,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				break;
 			}
-			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			flags.FindRun(index, out var blockFirst, out var blockLast, out var value);
 			int blockLevel = (value & 7) + 1;
 			if (matchLevel)
 			{
@@ -1440,7 +1440,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				break;
 			}
-			flags.뽔(index, out var blockFirst, out var blockLast, out var value);
+			flags.FindRun(index, out var blockFirst, out var blockLast, out var value);
 			int blockLevel = (value & 7) + 1;
 			if (matchLevel)
 			{

@@ -4,11 +4,11 @@ using System;
 /// Holds the shared error for touching gradient stops when the selection has no common gradient
 /// fill.
 /// </summary>
-internal static class sg_펉
+internal static class GradientStopError
 {
 	/// <summary>
 	/// Throws rather than returns; the Exception return type only lets callers write "throw
-	/// sg_펉.븹()".
+	/// GradientStopError.븹()".
 	/// </summary>
 	internal static Exception 븹()
 	{

@@ -1,4 +1,4 @@
-// Stand-in for the print device that the page printer (PagePrinter, src/result_206200.cs) prints
+// Stand-in for the print device that the page printer (PagePrinter, src/PagePrinter.cs) prints
 // through: the library's callers hand it a printing document whose pages come from a printer
 // driver, which does not exist here. This class prints nothing: it gives the printer a render
 // context (a recording SystemDrawingRenderContext), a fixed page area with its hard margins, the
@@ -9,7 +9,7 @@ internal class PrintDocumentContext : PrintContext
 {
 	private readonly RenderContext context;
 
-	private readonly 헹 pageArea;
+	private readonly IntRect pageArea;
 
 	private readonly int hardMarginX;
 
@@ -21,7 +21,7 @@ internal class PrintDocumentContext : PrintContext
 
 	internal int LayoutInvalidations;
 
-	internal PrintDocumentContext(RenderContext context, 헹 pageArea, int hardMarginX, int hardMarginY)
+	internal PrintDocumentContext(RenderContext context, IntRect pageArea, int hardMarginX, int hardMarginY)
 	{
 		this.context = context;
 		this.pageArea = pageArea;
@@ -54,7 +54,7 @@ internal class PrintDocumentContext : PrintContext
 		return PageCount;
 	}
 
-	public void GetPageArea(out 헹 area, out int hardMarginX, out int hardMarginY)
+	public void GetPageArea(out IntRect area, out int hardMarginX, out int hardMarginY)
 	{
 		area = pageArea;
 		hardMarginX = this.hardMarginX;

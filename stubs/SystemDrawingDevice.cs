@@ -1,7 +1,7 @@
 // Stand-in for the drawing device that the library's host makes and hands to a sheet
-// (RenderDevice.Initialize(sheet, ...)) and to its render context. The library's only device, 曽
+// (RenderDevice.Initialize(sheet, ...)) and to its render context. The library's only device, MeasuringRenderDevice
 // (src/DrawingDevice.cs), measures text and has no graphics: its canvases and picture renderers
-// throw. This class measures as 曽 does (it derives from it) and hands out canvases that record the
+// throw. This class measures as MeasuringRenderDevice does (it derives from it) and hands out canvases that record the
 // figure of their shape and the box it is drawn into (SystemDrawingRenderContext.RecordedPath, so
 // the recording render context records both), and picture renderers that keep their picture and
 // draw nothing themselves. Not part of the original code.
@@ -9,7 +9,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Printing;
 using SpreadsheetGear.Shapes;
 
-internal class SystemDrawingDevice : 曽
+internal class SystemDrawingDevice : MeasuringRenderDevice
 {
 	/// <summary>
 	/// The renderer of one picture or graphic; the render context draws the picture's element.
@@ -20,7 +20,7 @@ internal class SystemDrawingDevice : 曽
 		internal override void Render() { }
 	}
 
-	internal SystemDrawingDevice() : base(屢.뽔)
+	internal SystemDrawingDevice() : base(RenderEnvironment.Default)
 	{
 	}
 
@@ -32,5 +32,5 @@ internal class SystemDrawingDevice : 曽
 	internal override ShapeCanvas CreateAutoShapeCanvas(AutoShapeType autoShapeType) => Figure(autoShapeType.ToString());
 	internal override ShapeCanvas CreateAutoShapeCanvas(AutoShapeType autoShapeType, bool flip) => Figure(autoShapeType.ToString());
 	internal override ShapeCanvas CreateShapeCanvas(ShapeType shapeType) => Figure(shapeType.ToString());
-	internal override void DrawCanvas(ShapeCanvas canvas, 헹 bounds, double rotation, bool flipHorizontal, bool flipVertical) => canvas.AddRectangle(bounds);
+	internal override void DrawCanvas(ShapeCanvas canvas, IntRect bounds, double rotation, bool flipHorizontal, bool flipVertical) => canvas.AddRectangle(bounds);
 }

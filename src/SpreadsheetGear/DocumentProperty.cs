@@ -19,10 +19,10 @@ namespace SpreadsheetGear
 	internal class DocumentProperty : IDocumentProperty
 	{
 		private object value;
-		private readonly 坪 owner;
+		private readonly Workbook owner;
 		private readonly int index;
 
-		internal DocumentProperty(坪 owner, int index)
+		internal DocumentProperty(Workbook owner, int index)
 		{
 			this.owner = owner;
 			this.index = index;
@@ -130,7 +130,7 @@ namespace SpreadsheetGear
 
 		internal static bool TryParseRevisionNumber(string text, out int revisionNumber)
 		{
-			return TryParseRevisionNumber(new TextCursor(霌.屝, text), out revisionNumber);
+			return TryParseRevisionNumber(new TextCursor(WorkbookCulture.Invariant, text), out revisionNumber);
 		}
 
 		internal static bool TryParseRevisionNumber(TextCursor cursor, out int revisionNumber)
@@ -312,7 +312,7 @@ namespace SpreadsheetGear
 
 		internal BuiltinDocumentProperties GetParent()
 		{
-			return this.owner.ㇱ();
+			return this.owner.GetBuiltinDocumentProperties();
 		}
 
 		/// <summary>
@@ -343,7 +343,7 @@ namespace SpreadsheetGear
 
 		private void MarkChanged()
 		{
-			this.owner.쀉(邯.DocumentProperties);
+			this.owner.NotifyEdited(WorkbookChangeKind.DocumentProperties);
 		}
 	}
 }

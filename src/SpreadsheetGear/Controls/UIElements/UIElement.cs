@@ -10,7 +10,7 @@ using System.Threading.Tasks;
     private object tag;
     private UIElementFlags flags;
 
-    internal abstract 샃 숨();
+    internal abstract UIElementKind GetElementKind();
 
     internal UIElement()
     {
@@ -92,7 +92,7 @@ using System.Threading.Tasks;
     [SpecialName]
     internal void SetTag(object value) => this.tag = value;
 
-    internal virtual 샃 UIElementTypeFont => this.숨();
+    internal virtual UIElementKind UIElementTypeFont => this.GetElementKind();
 
     internal virtual void ClearUIElements()
     {
@@ -128,7 +128,7 @@ using System.Threading.Tasks;
       return TaskHelpers.CompletedTask;
     }
 
-    internal virtual void Paint(RenderContext g, 더 brush, 퉰 pen) => g.Prepare(this, brush, pen);
+    internal virtual void Paint(RenderContext g, RenderBrush brush, RenderPen pen) => g.Prepare(this, brush, pen);
 
     internal virtual void RemoveUIElements(RenderContext g, UIElementsMode mode)
     {
@@ -141,7 +141,7 @@ using System.Threading.Tasks;
 
     internal abstract class Appearance : UIElement
     {
-      internal override 샃 숨() => 샃.Surface;
+      internal override UIElementKind GetElementKind() => UIElementKind.Surface;
 
       internal virtual void AddUIElement(RenderContext g) => g.BeginRender(this);
 
@@ -162,7 +162,7 @@ using System.Threading.Tasks;
 
       internal abstract class AppearanceVariant : UIElement.Appearance
       {
-        internal override 샃 숨() => 샃.NestedSurface;
+        internal override UIElementKind GetElementKind() => UIElementKind.NestedSurface;
       }
     }
 
@@ -277,7 +277,7 @@ using System.Threading.Tasks;
           this.items[index].Paint(g);
       }
 
-      internal virtual void Paint(RenderContext g, 더 brush, 퉰 pen)
+      internal virtual void Paint(RenderContext g, RenderBrush brush, RenderPen pen)
       {
         for (int index = 0; index < this.Count(); ++index)
           this.items[index].Paint(g, brush, pen);
