@@ -17,15 +17,15 @@ internal abstract partial class AxisLayout
 
                 private IntRect bounds;
 
-                internal AxisLabelLineCollection(AxisLayout A_0)
+                internal AxisLabelLineCollection(AxisLayout layout)
                 {
-                    owner = A_0;
+                    owner = layout;
                     lines = new FastList<AxisLabelLine>();
                 }
 
-                internal AxisLabelLine GetItem(int A_0)
+                internal AxisLabelLine GetItem(int index)
                 {
-                    return lines.GetItem(A_0);
+                    return lines.GetItem(index);
                 }
 
                 internal AxisLayout GetOwner()
@@ -71,14 +71,14 @@ internal abstract partial class AxisLayout
                 /// Refreshes the bounds of each line and merges them into one box. The box stays
                 /// IntRect.fvz when there are no lines.
                 /// </summary>
-                internal void ComputeBounds(ChartRenderState A_0)
+                internal void ComputeBounds(ChartRenderState args)
                 {
                     bounds = IntRect.fvz;
                     int count = lines.GetCount();
                     for (int i = 0; i < count; i++)
                     {
                         AxisLabelLine line = lines.GetItem(i);
-                        line.ComputeBounds(A_0);
+                        line.ComputeBounds(args);
                         if (i == 0)
                         {
                             bounds = line.bounds;
@@ -90,12 +90,12 @@ internal abstract partial class AxisLayout
                     }
                 }
 
-                internal void Draw(ChartRenderState A_0)
+                internal void Draw(ChartRenderState args)
                 {
                     int count = lines.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        lines.GetItem(i).Draw(A_0);
+                        lines.GetItem(i).Draw(args);
                     }
                 }
 
@@ -103,18 +103,18 @@ internal abstract partial class AxisLayout
                 /// Shrinks by removing the tail, or grows by reserving room and appending new
                 /// lines. Existing lines are kept so their items can be reused.
                 /// </summary>
-                internal void Resize(int A_0)
+                internal void Resize(int count)
                 {
-                    if (A_0 < GetCount())
+                    if (count < GetCount())
                     {
-                        lines.RemoveRange(A_0, GetCount() - A_0);
+                        lines.RemoveRange(count, GetCount() - count);
                         lines.TrimExcess();
                         return;
                     }
-                    if (GetCount() < A_0)
+                    if (GetCount() < count)
                     {
-                        lines.EnsureCapacity(A_0);
-                        while (GetCount() < A_0)
+                        lines.EnsureCapacity(count);
+                        while (GetCount() < count)
                         {
                             lines.Add(new AxisLabelLine(this));
                         }
@@ -138,15 +138,15 @@ internal abstract partial class AxisLayout
 
             private IntRect bounds;
 
-            internal AxisLabelLine(AxisLabelLineCollection A_0)
+            internal AxisLabelLine(AxisLabelLineCollection collection)
             {
-                owner = A_0;
+                owner = collection;
                 items = new FastList<AxisLabelItem>();
             }
 
-            internal AxisLabelItem GetItem(int A_0)
+            internal AxisLabelItem GetItem(int index)
             {
-                return items.GetItem(A_0);
+                return items.GetItem(index);
             }
 
             internal AxisLayout GetOwner()
@@ -242,44 +242,44 @@ internal abstract partial class AxisLayout
             }
 
             /// <summary>
-            /// A_0 is the line's offset from the axis and A_1 its thickness (gap plus the largest
-            /// label depth). A_2 is the gap, and A_3 and A_4 are the largest label width and
+            /// lineOffset is the line's offset from the axis and lineThickness its thickness (gap plus the largest
+            /// label depth). lineGap is the gap, and labelWidth and labelHeight are the largest label width and
             /// height.
             /// </summary>
-            internal void SetMetrics(int A_0, int A_1, int A_2, int A_3, int A_4)
+            internal void SetMetrics(int lineOffset, int lineThickness, int lineGap, int labelWidth, int labelHeight)
             {
-                offset = A_0;
-                thickness = A_1;
-                gap = A_2;
-                maxWidth = A_3;
-                maxHeight = A_4;
+                offset = lineOffset;
+                thickness = lineThickness;
+                gap = lineGap;
+                maxWidth = labelWidth;
+                maxHeight = labelHeight;
             }
 
-            internal void ComputeBounds(ChartRenderState A_0)
+            internal void ComputeBounds(ChartRenderState args)
             {
                 bounds = GetOwner().GetLabelLineBounds(offset, thickness);
             }
 
-            internal void Draw(ChartRenderState A_0)
+            internal void Draw(ChartRenderState args)
             {
                 int count = items.GetCount();
                 for (int i = 0; i < count; i++)
                 {
-                    items.GetItem(i).Paint(A_0);
+                    items.GetItem(i).Paint(args);
                 }
             }
 
-            internal void Resize(int A_0)
+            internal void Resize(int count)
             {
-                if (A_0 < GetCount())
+                if (count < GetCount())
                 {
-                    items.RemoveRange(A_0, GetCount() - A_0);
+                    items.RemoveRange(count, GetCount() - count);
                     return;
                 }
-                if (GetCount() < A_0)
+                if (GetCount() < count)
                 {
-                    items.EnsureCapacity(A_0);
-                    while (GetCount() < A_0)
+                    items.EnsureCapacity(count);
+                    while (GetCount() < count)
                     {
                         items.Add(new AxisLabelItem(this));
                     }
@@ -289,9 +289,9 @@ internal abstract partial class AxisLayout
 
         private readonly AxisLabelLine line;
 
-        internal AxisLabelItem(AxisLabelLine A_0)
+        internal AxisLabelItem(AxisLabelLine labelLine)
         {
-            line = A_0;
+            line = labelLine;
         }
 
         internal override UIElementKind GetElementKind()
@@ -299,14 +299,14 @@ internal abstract partial class AxisLayout
             return UIElementKind.LegendAndAxisLabels;
         }
 
-        internal override void Paint(ChartRenderState A_0)
+        internal override void Paint(ChartRenderState args)
         {
-            if (A_0.Phase != RenderPhase.Rendering)
+            if (args.Phase != RenderPhase.Rendering)
             {
                 return;
             }
-            RenderContext renderer = A_0.Renderer;
-            ScanContext style = A_0.Target;
+            RenderContext renderer = args.Renderer;
+            ScanContext style = args.Target;
             base.Draw(renderer, style);
         }
 

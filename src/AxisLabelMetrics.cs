@@ -99,33 +99,33 @@ internal abstract partial class AxisLayout
         /// Unslanted labels split in half, for example 61 gives 30 and 30. Slanted labels put the
         /// overhang on one side and the rest on the other.
         /// </summary>
-        internal void SplitExtent(int A_0, out int A_1, out int A_2)
+        internal void SplitExtent(int extent, out int before, out int after)
         {
             if (IsSlanted())
             {
                 if (overhangBefore)
                 {
-                    A_1 = A_0 - overhang;
-                    A_2 = overhang;
+                    before = extent - overhang;
+                    after = overhang;
                 }
                 else
                 {
-                    A_1 = overhang;
-                    A_2 = A_0 - overhang;
+                    before = overhang;
+                    after = extent - overhang;
                 }
             }
             else
             {
-                A_1 = (A_2 = A_0 / 2);
+                before = (after = extent / 2);
             }
         }
 
-        internal void Measure(ChartRenderState A_0, ChartAxis A_1, bool A_2, bool A_3)
+        internal void Measure(ChartRenderState context, ChartAxis axis, bool vertical, bool flipped)
         {
-            RenderContext renderer = A_0.Renderer;
-            ScanContext style = A_0.Target;
-            ChartAxis.TickLabelSet tickLabels = A_1.GetTickLabels();
-            AxisLabelItem sample = A_0.LabelItem;
+            RenderContext renderer = context.Renderer;
+            ScanContext style = context.Target;
+            ChartAxis.TickLabelSet tickLabels = axis.GetTickLabels();
+            AxisLabelItem sample = context.LabelItem;
             font = tickLabels.Font;
             sample.Initialize();
             sample.LoadFont(font);
@@ -142,13 +142,13 @@ internal abstract partial class AxisLayout
             {
                 textRotation = 0;
             }
-            classicChart = !A_1.GetChart().IsChartEx();
-            SetRotation(textRotation, A_2, A_3);
+            classicChart = !axis.GetChart().IsChartEx();
+            SetRotation(textRotation, vertical, flipped);
         }
 
-        internal void SetRotation(int A_0, bool A_1, bool A_2)
+        internal void SetRotation(int textRotation, bool vertical, bool flipped)
         {
-            rotation = A_0;
+            rotation = textRotation;
             // Rotated means 1 to 90 degrees in either direction. Slanted excludes exactly ±90. 255
             // marks stacked text, which counts as neither.
             rotated = rotation != 0 && rotation >= -90 && rotation <= 90;
@@ -162,31 +162,31 @@ internal abstract partial class AxisLayout
                 double tan = System.Math.Tan(angle);
                 // The slant indent is 40% of the sample height.
                 slantIndent = System.Math.Abs(sampleHeight * 40f / 100f);
-                if (A_1)
+                if (vertical)
                 {
                     bool negative = rotation < 0;
                     // The overhang side depends on the rotation sign and on whether labels are on
                     // the far side. The overhang is half the projection of the text height across
                     // the axis.
-                    overhangBefore = A_2 != negative;
+                    overhangBefore = flipped != negative;
                     overhang = (int)System.Math.Ceiling(System.Math.Abs(sampleHeight * cos * 50.0 / 100.0));
                     slantedExtent = (int)System.Math.Abs(sampleHeight * tan);
                 }
                 else
                 {
                     bool positive = rotation > 0;
-                    overhangBefore = A_2 != positive;
+                    overhangBefore = flipped != positive;
                     overhang = (int)System.Math.Ceiling(System.Math.Abs(sampleHeight * sin * 50.0 / 100.0));
                     slantedExtent = (int)System.Math.Abs(sampleHeight / sin);
                 }
             }
         }
 
-        internal int GetFontSizePixels(RenderDevice A_0)
+        internal int GetFontSizePixels(RenderDevice device)
         {
             // Converts the font size into pixels with the supplied unit converter.
             double size = 100 * GetFontSize() / 100.0;
-            return A_0.PointsToPixelsX(size);
+            return device.PointsToPixelsX(size);
         }
     }
 }

@@ -32,10 +32,10 @@ internal abstract partial class AxisLayout
             return multiLevel;
         }
 
-        internal void Load(ChartAxis A_0)
+        internal void Load(ChartAxis axis)
         {
-            ChartAxis.TickLabelSet tickLabels = A_0.GetTickLabels();
-            ChartLayout.AxisGroup2 group = A_0.GetAxisGroup(true);
+            ChartAxis.TickLabelSet tickLabels = axis.GetTickLabels();
+            ChartLayout.AxisGroup2 group = axis.GetAxisGroup(true);
             ChartSeries series = group.GetCategoryData();
             ChartSeries.ChartCache groupCache = group.GetCategoryCache();
             cache = null;
@@ -66,32 +66,32 @@ internal abstract partial class AxisLayout
         }
 
         /// <summary>
-        /// A_0 is the label level and is used only for multi-level data. A_1 is the category index.
+        /// level is the label level and is used only for multi-level data. index is the category index.
         /// When there is no cache, the default value and the tick label format are returned.
         /// </summary>
-        internal void GetLabel(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
+        internal void GetLabel(int level, int index, out FormulaCore.CalcValue label, out NumberFormat numberFormat)
         {
-            A_2 = defaultValue;
-            A_3 = format;
+            label = defaultValue;
+            numberFormat = format;
             if (cache == null)
             {
                 return;
             }
             if (indexValue != null)
             {
-                A_2 = indexValue;
+                label = indexValue;
                 // The shared index value is reused and changed in place. Callers must consume it
                 // before the next call.
-                indexValue.SetValue((double)(A_1 + 1));
+                indexValue.SetValue((double)(index + 1));
                 return;
             }
-            FormulaCore.CalcValue value = (multiLevel ? cache.GetValue(A_0, A_1) : cache.GetValue(A_1));
+            FormulaCore.CalcValue value = (multiLevel ? cache.GetValue(level, index) : cache.GetValue(index));
             if (value != null && !value.IsEmpty())
             {
-                A_2 = value;
+                label = value;
                 if (useSourceFormat)
                 {
-                    A_3 = cache.GetNumberFormat(A_1);
+                    numberFormat = cache.GetNumberFormat(index);
                 }
             }
         }

@@ -37,20 +37,20 @@ internal abstract partial class AxisLayout
     /// Returns the strip a label line occupies, given the line's offset from the axis and its
     /// thickness.
     /// </summary>
-    protected abstract IntRect GetLabelLineBounds(int A_0, int A_1);
+    protected abstract IntRect GetLabelLineBounds(int offset, int thickness);
 
     /// <summary>
     /// Returns the end points of the gridline at a scale fraction, as left, top, right, bottom.
     /// </summary>
-    protected abstract void GetGridlineSegment(double A_0, out int A_1, out int A_2, out int A_3, out int A_4);
+    protected abstract void GetGridlineSegment(double fraction, out int left, out int top, out int right, out int bottom);
 
-    protected abstract void GetLabelAnchor(double A_0, out int A_1, out int A_2);
+    protected abstract void GetLabelAnchor(double fraction, out int x, out int y);
 
-    protected abstract void GetTickAnchor(double A_0, out int A_1, out int A_2);
+    protected abstract void GetTickAnchor(double fraction, out int x, out int y);
 
-    internal AxisLayout(AxisSet A_0)
+    internal AxisLayout(AxisSet axes)
     {
-        axisSet = A_0;
+        axisSet = axes;
         labelMetrics = new AxisLabelMetrics();
         tickLayout = new AxisTickLayout();
         labelLines = new AxisLabelItem.AxisLabelLine.AxisLabelLineCollection(this);
@@ -83,9 +83,9 @@ internal abstract partial class AxisLayout
         return GetTickLayout().GetTop();
     }
 
-    internal void SetTickTop(int A_0)
+    internal void SetTickTop(int top)
     {
-        GetTickLayout().SetTop(A_0);
+        GetTickLayout().SetTop(top);
     }
 
     internal bool GetIsReversed()
@@ -109,57 +109,57 @@ internal abstract partial class AxisLayout
     }
 
     /// <summary>
-    /// Pixel width of one category step: the distance between the positions of A_0 and A_0 + 1 on
+    /// Pixel width of one category step: the distance between the positions of value and value + 1 on
     /// the active scale. The difference goes through 㺫.뽔 so that a reversed axis still gives a
     /// usable size.
     /// </summary>
-    internal int GetCategoryWidth(double A_0)
+    internal int GetCategoryWidth(double value)
     {
         AxisScale currentScale = GetActiveScale();
-        double next = currentScale.ValueToFraction(A_0 + 1.0);
-        double current = currentScale.ValueToFraction(A_0);
+        double next = currentScale.ValueToFraction(value + 1.0);
+        double current = currentScale.ValueToFraction(value);
         int nextPixel = ToPixel(next);
         return ArrayUtil.Abs(ToPixel(current) - nextPixel);
     }
 
-    internal double GetScaleBound(bool A_0)
+    internal double GetScaleBound(bool barBase)
     {
-        return GetActiveScale().GetScaleBound(A_0);
+        return GetActiveScale().GetScaleBound(barBase);
     }
 
-    internal int ClampScaleIndex(int A_0)
+    internal int ClampScaleIndex(int index)
     {
-        return GetActiveScale().ClampScaleIndex(A_0);
+        return GetActiveScale().ClampScaleIndex(index);
     }
 
-    internal void ClampScaleRange(ref double A_0, ref double A_1)
+    internal void ClampScaleRange(ref double minimum, ref double maximum)
     {
-        GetActiveScale().ClampScaleRange(ref A_0, ref A_1);
+        GetActiveScale().ClampScaleRange(ref minimum, ref maximum);
     }
 
     /// <summary>
     /// Maps a data value to a pixel with the point mapping. On category scales that mapping
     /// includes the half-category shift for between-category placement.
     /// </summary>
-    internal int ValueToPosition(double A_0)
+    internal int ValueToPosition(double value)
     {
-        double fraction = GetActiveScale().ValueToPointFraction(A_0);
+        double fraction = GetActiveScale().ValueToPointFraction(value);
         return ToPixel(fraction);
     }
 
-    internal bool IsValidValue(double A_0)
+    internal bool IsValidValue(double value)
     {
-        return GetActiveScale().IsValidValue(A_0);
+        return GetActiveScale().IsValidValue(value);
     }
 
-    internal bool IsInRange(double A_0, bool A_1, bool A_2)
+    internal bool IsInRange(double value, bool checkMinimum, bool checkMaximum)
     {
-        return GetActiveScale().IsInRange(A_0, A_1, A_2);
+        return GetActiveScale().IsInRange(value, checkMinimum, checkMaximum);
     }
 
-    internal void SetAxis(ChartAxis A_0)
+    internal void SetAxis(ChartAxis chartAxis)
     {
-        axis = A_0;
+        axis = chartAxis;
     }
 
     /// <summary>
@@ -167,13 +167,13 @@ internal abstract partial class AxisLayout
     /// axis, drop tick marks wherever the matching gridlines are shown, and get no title. A
     /// reversed cross axis mirrors which side the axis and its labels sit on.
     /// </summary>
-    internal void Initialize(ChartImpl.ChartTypeState.AxisUsage A_0)
+    internal void Initialize(ChartImpl.ChartTypeState.AxisUsage usage)
     {
         SpreadsheetGear.Charts.AxisType type = axis.Type;
         ChartAxis.AxisOptions options = axis.GetOptions();
         AxisScaleKind kind = axis.GetAxisKind();
-        bool categoryIsVertical = A_0.IsHorizontal();
-        isSuppressed = A_0.HasRadarLabels();
+        bool categoryIsVertical = usage.IsHorizontal();
+        isSuppressed = usage.HasRadarLabels();
         isReversed = options.GetReversePlotOrder();
         isVisible = axis.IsVisible();
         majorTickMark = axis.MajorTickMark;
@@ -308,29 +308,29 @@ internal abstract partial class AxisLayout
         }
     }
 
-    internal void LayoutPart(ChartRenderState A_0)
+    internal void LayoutPart(ChartRenderState context)
     {
         // The bounds are refreshed before each part, because earlier parts can shrink the area the
         // layout host reports.
-        UpdateBounds(A_0);
-        OnLayoutPart(A_0, A_0.Part);
+        UpdateBounds(context);
+        OnLayoutPart(context, context.Part);
     }
 
     /// <summary>
     /// The base class reserves only the title space. Subclasses add space for their labels.
     /// </summary>
-    protected virtual void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
+    protected virtual void OnLayoutPart(ChartRenderState context, ChartPart part)
     {
-        if (A_1 == ChartPart.Value2 && HasTitle())
+        if (part == ChartPart.Value2 && HasTitle())
         {
-            GetTitleLayout().ReserveSpace(A_0);
+            GetTitleLayout().ReserveSpace(context);
         }
     }
 
-    internal void ProcessStage(ChartRenderState A_0)
+    internal void ProcessStage(ChartRenderState context)
     {
-        UpdateBounds(A_0);
-        OnProcessStage(A_0, A_0.AxisStyle);
+        UpdateBounds(context);
+        OnProcessStage(context, context.AxisStyle);
     }
 
     /// <summary>
@@ -338,18 +338,18 @@ internal abstract partial class AxisLayout
     /// labels, repeating until they fit. Stage 셳 places ticks and labels and then releases the
     /// font.
     /// </summary>
-    protected virtual void OnProcessStage(ChartRenderState A_0, AxisStyleOptions A_1)
+    protected virtual void OnProcessStage(ChartRenderState context, AxisStyleOptions stage)
     {
-        switch (A_1)
+        switch (stage)
         {
         case AxisStyleOptions.MeasureLabels:
-            labelMetrics.Measure(A_0, GetAxis(), IsVertical(), LabelsOnFarSide());
-            scale.RunPhase(A_0, AxisScalePhase.LoadOptions);
+            labelMetrics.Measure(context, GetAxis(), IsVertical(), LabelsOnFarSide());
+            scale.RunPhase(context, AxisScalePhase.LoadOptions);
             break;
         case AxisStyleOptions.ArrangeTitle:
             if (HasTitle())
             {
-                GetTitleLayout().Arrange(A_0, AxisTitleLayoutStep.Measure);
+                GetTitleLayout().Arrange(context, AxisTitleLayoutStep.Measure);
             }
             break;
         // Both stages run the same fitting loop. IsScaleStage lets only one of them act: the log
@@ -357,26 +357,26 @@ internal abstract partial class AxisLayout
         // a different point in the pipeline.
         case AxisStyleOptions.FitLogLabels:
         case AxisStyleOptions.FitLabels:
-            if (IsScaleStage(A_1))
+            if (IsScaleStage(stage))
             {
                 // The first adjust call resets the ticks. The loop then re-lays out the labels
                 // until AdjustForLabels reports that they fit, which happens when it returns true.
                 // Each false return has already changed the rotation or the step, so the loop
                 // moves toward a stop.
-                scale.AdjustForLabels(A_0, AxisFitStep.ResetTicks);
-                scale.RunPhase(A_0, AxisScalePhase.LayoutLabels);
-                while (!scale.AdjustForLabels(A_0, AxisFitStep.AdjustToFit))
+                scale.AdjustForLabels(context, AxisFitStep.ResetTicks);
+                scale.RunPhase(context, AxisScalePhase.LayoutLabels);
+                while (!scale.AdjustForLabels(context, AxisFitStep.AdjustToFit))
                 {
-                    scale.RunPhase(A_0, AxisScalePhase.LayoutLabels);
+                    scale.RunPhase(context, AxisScalePhase.LayoutLabels);
                 }
             }
             break;
         case AxisStyleOptions.PlaceTicksAndLabels:
-            scale.RunPhase(A_0, AxisScalePhase.PlaceLabels);
-            labelLines.ComputeBounds(A_0);
+            scale.RunPhase(context, AxisScalePhase.PlaceLabels);
+            labelLines.ComputeBounds(context);
             if (HasTitle())
             {
-                GetTitleLayout().Arrange(A_0, AxisTitleLayoutStep.Place);
+                GetTitleLayout().Arrange(context, AxisTitleLayoutStep.Place);
             }
             // The measured font is cleared once placement is done, so no later pass uses a stale
             // font.
@@ -385,49 +385,49 @@ internal abstract partial class AxisLayout
         }
     }
 
-    internal void Draw(ChartRenderState A_0)
+    internal void Draw(ChartRenderState context)
     {
         // Draws only in one render mode of the context. Other modes return without drawing.
-        if (A_0.Phase != RenderPhase.Rendering)
+        if (context.Phase != RenderPhase.Rendering)
         {
             return;
         }
-        OnDraw(A_0, A_0.LegendStyle);
+        OnDraw(context, context.LegendStyle);
     }
 
-    protected virtual void OnDraw(ChartRenderState A_0, LegendStyleOptions A_1)
+    protected virtual void OnDraw(ChartRenderState context, LegendStyleOptions layer)
     {
         // The draw layers are labels with the title, then the axis line with its ticks, then
         // gridlines. Minor gridlines are drawn before major ones so that major lines end up on
         // top.
-        switch (A_1)
+        switch (layer)
         {
         case LegendStyleOptions.Labels:
-            labelLines.Draw(A_0);
+            labelLines.Draw(context);
             if (HasTitle())
             {
-                GetTitleLayout().Paint(A_0);
+                GetTitleLayout().Paint(context);
             }
             break;
         case LegendStyleOptions.AxisLine:
             if (IsVisible())
             {
-                RenderContext renderer = A_0.Renderer;
-                RenderPen format = A_0.CreatePen(axis.Format);
+                RenderContext renderer = context.Renderer;
+                RenderPen format = context.CreatePen(axis.Format);
                 GetTickLayout().DrawAxisLine(renderer, format);
             }
             break;
         case LegendStyleOptions.Gridlines:
             if (HasMinorGridlines())
             {
-                RenderContext renderer = A_0.Renderer;
-                RenderPen minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
+                RenderContext renderer = context.Renderer;
+                RenderPen minorFormat = context.CreatePen(axis.MinorGridlines.Format);
                 GetTickLayout().DrawMinorGridlines(renderer, minorFormat);
             }
             if (HasMajorGridlines())
             {
-                RenderContext renderer = A_0.Renderer;
-                RenderPen majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
+                RenderContext renderer = context.Renderer;
+                RenderPen majorFormat = context.CreatePen(axis.MajorGridlines.Format);
                 GetTickLayout().DrawMajorGridlines(renderer, majorFormat);
             }
             break;
@@ -449,9 +449,9 @@ internal abstract partial class AxisLayout
         return GetTickLayout().GetBottom();
     }
 
-    private void SetTickBottom(int A_0)
+    private void SetTickBottom(int bottom)
     {
-        GetTickLayout().SetBottom(A_0);
+        GetTickLayout().SetBottom(bottom);
     }
 
     private int GetTickHeight()
@@ -464,9 +464,9 @@ internal abstract partial class AxisLayout
         return GetTickLayout().GetLeft();
     }
 
-    private void SetTickLeft(int A_0)
+    private void SetTickLeft(int left)
     {
-        GetTickLayout().SetLeft(A_0);
+        GetTickLayout().SetLeft(left);
     }
 
     private int GetTickRight()
@@ -474,9 +474,9 @@ internal abstract partial class AxisLayout
         return GetTickLayout().GetRight();
     }
 
-    private void SetTickRight(int A_0)
+    private void SetTickRight(int right)
     {
-        GetTickLayout().SetRight(A_0);
+        GetTickLayout().SetRight(right);
     }
 
     private int GetTickWidth()
@@ -705,9 +705,9 @@ internal abstract partial class AxisLayout
         };
     }
 
-    private bool IsScaleStage(AxisStyleOptions A_0)
+    private bool IsScaleStage(AxisStyleOptions stage)
     {
-        return A_0 switch
+        return stage switch
         {
             AxisStyleOptions.FitLabels => !IsLogAxis(),
             AxisStyleOptions.FitLogLabels => IsLogAxis(),
@@ -718,9 +718,9 @@ internal abstract partial class AxisLayout
     /// <summary>
     /// Log axes reserve label space only in part 쀉. Every other axis reserves it in every part.
     /// </summary>
-    private bool IsLabelPart(ChartPart A_0)
+    private bool IsLabelPart(ChartPart part)
     {
-        return A_0 switch
+        return part switch
         {
             ChartPart.Value0 => true,
             ChartPart.Value1 => IsLogAxis(),
@@ -733,14 +733,14 @@ internal abstract partial class AxisLayout
     /// unless reversed; horizontal axes grow rightward unless reversed. Example: top 100, bottom
     /// 300, fraction 0.25 gives 300 - 50 = 250.
     /// </summary>
-    private int ToPixel(double A_0)
+    private int ToPixel(double fraction)
     {
         if (IsVertical())
         {
             int top = GetTickCount();
             int bottom = GetTickBottom();
             int height = bottom - top;
-            int offset = ScaleToPixels(height, A_0);
+            int offset = ScaleToPixels(height, fraction);
             if (GetIsReversed())
             {
                 return top + offset;
@@ -750,7 +750,7 @@ internal abstract partial class AxisLayout
         int left = GetTickLeft();
         int right = GetTickRight();
         int width = right - left;
-        int horizontalOffset = ScaleToPixels(width, A_0);
+        int horizontalOffset = ScaleToPixels(width, fraction);
         if (GetIsReversed())
         {
             return right - horizontalOffset;
@@ -762,9 +762,9 @@ internal abstract partial class AxisLayout
     /// Rounds to whole pixels and clamps to ±1,000,000. A fraction far outside 0 to 1, such as from
     /// a value far off-scale, then cannot overflow the int cast.
     /// </summary>
-    private int ScaleToPixels(double A_0, double A_1)
+    private int ScaleToPixels(double length, double fraction)
     {
-        double value = System.Math.Round(A_1 * A_0);
+        double value = System.Math.Round(fraction * length);
         double lower = -1000000.0;
         double upper = 1000000.0;
         return (int)System.Math.Min(System.Math.Max(value, lower), upper);
@@ -774,10 +774,10 @@ internal abstract partial class AxisLayout
     /// The plot, axis and inner boxes are re-read from the host every time. Never cache them across
     /// stages.
     /// </summary>
-    private void UpdateBounds(ChartRenderState A_0)
+    private void UpdateBounds(ChartRenderState context)
     {
-        plotBounds = A_0.Host.Bounds;
-        axisBounds = A_0.PlotBounds;
-        innerBounds = A_0.GetCenteredSquare(axisBounds);
+        plotBounds = context.Host.Bounds;
+        axisBounds = context.PlotBounds;
+        innerBounds = context.GetCenteredSquare(axisBounds);
     }
 }

@@ -20,8 +20,8 @@ internal abstract partial class AxisLayout
 
             protected abstract int GetBaseItemCount();
 
-            internal AxisScaleBase(AxisLayout A_0)
-                : base(A_0)
+            internal AxisScaleBase(AxisLayout axisLayout)
+                : base(axisLayout)
             {
             }
 
@@ -39,7 +39,7 @@ internal abstract partial class AxisLayout
                 return System.Math.Max(count, 2);
             }
 
-            protected virtual void AdjustTickCount(int A_0)
+            protected virtual void AdjustTickCount(int maxCount)
             {
             }
 
@@ -48,9 +48,9 @@ internal abstract partial class AxisLayout
             /// or label step, so the caller lays out again, and true once labels fit or nothing
             /// more can change.
             /// </summary>
-            internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
+            internal override bool AdjustForLabels(ChartRenderState renderState, AxisFitStep fitStep)
             {
-                switch (A_1)
+                switch (fitStep)
                 {
                 case AxisFitStep.ResetTicks:
                     AdjustTickCount(100);
@@ -137,16 +137,16 @@ internal abstract partial class AxisLayout
             /// Only the first label line gets a size box. Inner lines of multi-level labels get
             /// zero-size boxes and flags only.
             /// </summary>
-            protected override void GetLabelLayout(RenderContext A_0, int A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
+            protected override void GetLabelLayout(RenderContext context, int lineIndex, out TextFormatFlags flags, out float width, out float height)
             {
-                A_2 = TextFormatFlags.AutoSize | TextFormatFlags.셳;
-                A_3 = (A_4 = 0f);
-                if (A_1 != 0)
+                flags = TextFormatFlags.AutoSize | TextFormatFlags.셳;
+                width = (height = 0f);
+                if (lineIndex != 0)
                 {
                     return;
                 }
                 GetOwner().GetLabelLines().GetFirst();
-                int itemCount = GetTickItemCount(A_1);
+                int itemCount = GetTickItemCount(lineIndex);
                 if (itemCount <= 0)
                 {
                     return;
@@ -158,50 +158,50 @@ internal abstract partial class AxisLayout
                     // Each label gets an equal share of the band along the axis. Across the axis
                     // it may use the room between the axis and the plot edge, minus one font gap,
                     // but at most half the plot.
-                    A_4 = GetOwner().GetTickHeight() / itemCount;
+                    height = GetOwner().GetTickHeight() / itemCount;
                     if (fitToPlot)
                     {
                         IntRect rendererBounds = GetOwner().GetRenderer().Bounds;
-                        int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.GetDevice());
+                        int fontPixels = GetLabelMetrics().GetFontSizePixels(context.GetDevice());
                         if (LabelsOnFarSide())
                         {
                             int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetRight();
-                            A_3 = System.Math.Max(0, GetOwner().GetPlotRight() - edge - fontPixels);
+                            width = System.Math.Max(0, GetOwner().GetPlotRight() - edge - fontPixels);
                         }
                         else
                         {
                             int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetLeft();
-                            A_3 = System.Math.Max(0, edge - GetOwner().GetPlotLeft() - fontPixels);
+                            width = System.Math.Max(0, edge - GetOwner().GetPlotLeft() - fontPixels);
                         }
-                        A_3 = System.Math.Min((float)(GetOwner().GetPlotWidth() / 2), A_3);
+                        width = System.Math.Min((float)(GetOwner().GetPlotWidth() / 2), width);
                     }
                     else
                     {
-                        A_3 = GetOwner().GetAxisWidth() / 2;
+                        width = GetOwner().GetAxisWidth() / 2;
                     }
                 }
                 else
                 {
-                    A_3 = GetOwner().GetTickWidth() / itemCount;
+                    width = GetOwner().GetTickWidth() / itemCount;
                     if (fitToPlot)
                     {
                         IntRect rendererBounds = GetOwner().GetRenderer().Bounds;
-                        int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.GetDevice());
+                        int fontPixels = GetLabelMetrics().GetFontSizePixels(context.GetDevice());
                         if (LabelsOnFarSide())
                         {
                             int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetTop();
-                            A_4 = System.Math.Max(0, edge - GetOwner().GetPlotTop() - fontPixels);
+                            height = System.Math.Max(0, edge - GetOwner().GetPlotTop() - fontPixels);
                         }
                         else
                         {
                             int edge = GetOwner().LabelsNextToAxis() ? GetOwner().GetCrossPosition() : rendererBounds.GetBottom();
-                            A_4 = System.Math.Max(0, GetOwner().GetPlotBottom() - edge - fontPixels);
+                            height = System.Math.Max(0, GetOwner().GetPlotBottom() - edge - fontPixels);
                         }
-                        A_4 = System.Math.Min((float)(GetOwner().GetPlotHeight() / 2), A_4);
+                        height = System.Math.Min((float)(GetOwner().GetPlotHeight() / 2), height);
                     }
                     else
                     {
-                        A_4 = GetOwner().GetAxisHeight() / 2;
+                        height = GetOwner().GetAxisHeight() / 2;
                     }
                 }
                 if (GetLabelMetrics().IsRotated())
@@ -213,15 +213,15 @@ internal abstract partial class AxisLayout
                         // derived from the rotation and reduced by the slant indent.
                         if (vertical)
                         {
-                            A_4 = GetOwner().GetPlotHeight();
+                            height = GetOwner().GetPlotHeight();
                         }
                         else
                         {
-                            A_3 = GetOwner().GetPlotWidth();
+                            width = GetOwner().GetPlotWidth();
                         }
-                        A_3 = ChartUtil.ToFloat(ChartUtil.GetRotatedDiagonal((double)labelRotation, (double)A_3, (double)A_4));
-                        A_3 = A_3 - GetLabelMetrics().GetSlantIndent();
-                        A_4 = 0f;
+                        width = ChartUtil.ToFloat(ChartUtil.GetRotatedDiagonal((double)labelRotation, (double)width, (double)height));
+                        width = width - GetLabelMetrics().GetSlantIndent();
+                        height = 0f;
                     }
                     else
                     {
@@ -229,36 +229,36 @@ internal abstract partial class AxisLayout
                         {
                             if (vertical)
                             {
-                                A_2 |= TextFormatFlags.식 | TextFormatFlags.ShrinkToFit;
+                                flags |= TextFormatFlags.식 | TextFormatFlags.ShrinkToFit;
                             }
                             else
                             {
-                                A_2 |= TextFormatFlags.WordWrap;
+                                flags |= TextFormatFlags.WordWrap;
                             }
                         }
-                        ChartUtil.FitRotatedSize((double)labelRotation, ref A_3, ref A_4);
+                        ChartUtil.FitRotatedSize((double)labelRotation, ref width, ref height);
                     }
                 }
                 else if (GetLabelMetrics().IsStacked())
                 {
-                    A_2 = TextFormatFlags.AutoSize;
+                    flags = TextFormatFlags.AutoSize;
                     if (vertical)
                     {
-                        A_2 |= TextFormatFlags.숨;
+                        flags |= TextFormatFlags.숨;
                     }
                 }
                 else if (GetLabelMetrics().IsClassicChart())
                 {
                     if (vertical)
                     {
-                        A_2 |= TextFormatFlags.WordWrap;
+                        flags |= TextFormatFlags.WordWrap;
                     }
                     else
                     {
-                        A_2 |= TextFormatFlags.ShrinkToFit;
+                        flags |= TextFormatFlags.ShrinkToFit;
                     }
                 }
-                A_3 = System.Math.Max(A_3, 1f);
+                width = System.Math.Max(width, 1f);
             }
 
             /// <summary>
@@ -288,26 +288,26 @@ internal abstract partial class AxisLayout
             /// With labels between categories, an item's centre is half a step beyond its edge.
             /// Example: 4 items plus 1 gives last index 4, and item 1 has its centre at 1.5 / 4.
             /// </summary>
-            internal override double ValueToCenterFraction(double A_0)
+            internal override double ValueToCenterFraction(double value)
             {
                 if (betweenCategories)
                 {
-                    A_0 += 0.5;
+                    value += 0.5;
                 }
-                return A_0 / GetLastIndex();
+                return value / GetLastIndex();
             }
 
-            internal override double ValueToFraction(double A_0)
+            internal override double ValueToFraction(double value)
             {
-                return A_0 / GetLastIndex();
+                return value / GetLastIndex();
             }
 
-            internal override double ValueToPointFraction(double A_0)
+            internal override double ValueToPointFraction(double value)
             {
-                return ValueToCenterFraction(A_0);
+                return ValueToCenterFraction(value);
             }
 
-            protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+            protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage usage, ChartLayout.AxisGroup2 group)
             {
                 intervalSpacing = options.GetTickMarkSpacing();
                 autoLabelStep = options.GetTickLabelSpacingIsAuto();
@@ -342,8 +342,8 @@ internal abstract partial class AxisLayout
             {
                 private NumberFormat labelFormat;
 
-                internal CategoryScale2(AxisLayout A_0)
-                    : base(A_0)
+                internal CategoryScale2(AxisLayout axisLayout)
+                    : base(axisLayout)
                 {
                 }
 
@@ -352,31 +352,31 @@ internal abstract partial class AxisLayout
                     return 2;
                 }
 
-                internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
+                internal override bool AdjustForLabels(ChartRenderState renderState, AxisFitStep fitStep)
                 {
                     return true;
                 }
 
-                internal override double GetMinorValue(int A_0)
+                internal override double GetMinorValue(int index)
                 {
                     return 0.0;
                 }
 
-                internal override double GetItemValue(int A_0)
+                internal override double GetItemValue(int index)
                 {
-                    return A_0;
+                    return index;
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int lineIndex, int index, out FormulaCore.CalcValue value, out NumberFormat format)
                 {
-                    A_2 = new FormulaCore.CalcValue(false);
-                    A_2.SetValue((double)(A_1 + 1));
-                    A_3 = labelFormat;
+                    value = new FormulaCore.CalcValue(false);
+                    value.SetValue((double)(index + 1));
+                    format = labelFormat;
                 }
 
-                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage usage, ChartLayout.AxisGroup2 group)
                 {
-                    base.LoadOptions(A_0, A_1);
+                    base.LoadOptions(usage, group);
                     labelFormat = GetTickLabels().GetNumberFormat();
                 }
 
@@ -396,8 +396,8 @@ internal abstract partial class AxisLayout
 
                 private int categoryCount;
 
-                internal TickIntervalScale(AxisLayout A_0)
-                    : base(A_0)
+                internal TickIntervalScale(AxisLayout axisLayout)
+                    : base(axisLayout)
                 {
                     labelSource = new AxisLabelSource();
                 }
@@ -426,15 +426,15 @@ internal abstract partial class AxisLayout
                 }
 
                 /// <summary>
-                /// Raises labelStep until at most A_0 labels remain. It jumps straight to count /
-                /// A_0 when that is larger, and otherwise steps by 1 so the loop always progresses.
+                /// Raises labelStep until at most maxCount labels remain. It jumps straight to count /
+                /// maxCount when that is larger, and otherwise steps by 1 so the loop always progresses.
                 /// </summary>
-                protected override void AdjustTickCount(int A_0)
+                protected override void AdjustTickCount(int maxCount)
                 {
-                    A_0 = System.Math.Max(A_0, 1);
-                    while (GetTickItemCount(0) > A_0)
+                    maxCount = System.Math.Max(maxCount, 1);
+                    while (GetTickItemCount(0) > maxCount)
                     {
-                        int step = GetLabelCount() / A_0;
+                        int step = GetLabelCount() / maxCount;
                         if (labelStep >= step)
                         {
                             labelStep++;
@@ -446,19 +446,19 @@ internal abstract partial class AxisLayout
                     }
                 }
 
-                internal override int ClampScaleIndex(int A_0)
+                internal override int ClampScaleIndex(int index)
                 {
-                    return System.Math.Min(A_0, categoryCount);
+                    return System.Math.Min(index, categoryCount);
                 }
 
                 /// <summary>
                 /// Counts the labels shown on line 0 with the step, rounding up. Example: 10 labels
                 /// with step 3 give 4 (0, 3, 6, 9).
                 /// </summary>
-                protected override int GetTickItemCount(int A_0)
+                protected override int GetTickItemCount(int lineIndex)
                 {
                     int count = GetLabelCount();
-                    if (A_0 == 0 && labelStep > 1)
+                    if (lineIndex == 0 && labelStep > 1)
                     {
                         int steps = count / labelStep;
                         if ((steps - 1) * labelStep + labelStep < count)
@@ -470,9 +470,9 @@ internal abstract partial class AxisLayout
                     return count;
                 }
 
-                protected override int GetTickItemStep(int A_0)
+                protected override int GetTickItemStep(int lineIndex)
                 {
-                    if (A_0 == 0)
+                    if (lineIndex == 0)
                     {
                         return labelStep;
                     }
@@ -482,24 +482,24 @@ internal abstract partial class AxisLayout
                 /// <summary>
                 /// Minor index i maps to i/2 plus 0.5 for odd i, giving 0, 0.5, 1, 1.5 and so on.
                 /// </summary>
-                internal override double GetMinorValue(int A_0)
+                internal override double GetMinorValue(int index)
                 {
-                    return (double)(A_0 / 2) + (double)(A_0 % 2) * 0.5;
+                    return (double)(index / 2) + (double)(index % 2) * 0.5;
                 }
 
-                internal override double GetItemValue(int A_0)
+                internal override double GetItemValue(int index)
                 {
-                    return A_0;
+                    return index;
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int lineIndex, int index, out FormulaCore.CalcValue value, out NumberFormat format)
                 {
-                    labelSource.GetLabel(A_0, A_1, out A_2, out A_3);
+                    labelSource.GetLabel(lineIndex, index, out value, out format);
                 }
 
-                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage usage, ChartLayout.AxisGroup2 group)
                 {
-                    base.LoadOptions(A_0, A_1);
+                    base.LoadOptions(usage, group);
                     labelSource.Load(GetAxis());
                     lineCount = 1;
                     if (labelSource.IsMultiLevel())
@@ -509,11 +509,11 @@ internal abstract partial class AxisLayout
                     }
                     // Between-category placement can be turned off only under these usage and
                     // group conditions. Otherwise the base default of true remains.
-                    if (A_0.SupportsDropLines() && A_1.IsCategoryDataClean())
+                    if (usage.SupportsDropLines() && group.IsCategoryDataClean())
                     {
                         betweenCategories = options.GetAxisBetweenCategories();
                     }
-                    categoryCount = A_1.GetMaxCategoryIndex();
+                    categoryCount = group.GetMaxCategoryIndex();
                 }
 
                 protected override void SaveScaleData()
@@ -553,8 +553,8 @@ internal abstract partial class AxisLayout
 
                 private bool autoMajorUnit;
 
-                internal DateScale(AxisLayout A_0)
-                    : base(A_0)
+                internal DateScale(AxisLayout axisLayout)
+                    : base(axisLayout)
                 {
                     dateValues = new FastList<FormulaCore.CalcValue>();
                 }
@@ -570,21 +570,21 @@ internal abstract partial class AxisLayout
                 }
 
                 /// <summary>
-                /// Makes the date step coarser until at most A_0 dates remain. With a fixed major
+                /// Makes the date step coarser until at most maxCount dates remain. With a fixed major
                 /// unit, the user's step is applied once. Days go 1 → 2 → 7 → 14 → 21 → next unit,
                 /// months go up to 11 and then to years, and years grow by one.
                 /// </summary>
-                protected override void AdjustTickCount(int A_0)
+                protected override void AdjustTickCount(int maxCount)
                 {
-                    A_0 = System.Math.Max(A_0, 1);
-                    while (GetTickValueCount() == 0 || (autoMajorUnit && GetTickValueCount() > A_0))
+                    maxCount = System.Math.Max(maxCount, 1);
+                    while (GetTickValueCount() == 0 || (autoMajorUnit && GetTickValueCount() > maxCount))
                     {
                         if (!autoMajorUnit)
                         {
                             step = majorUnit;
                             stepUnit = majorUnitScale;
                         }
-                        else if (GetTickValueCount() > A_0)
+                        else if (GetTickValueCount() > maxCount)
                         {
                             switch (stepUnit)
                             {
@@ -627,9 +627,9 @@ internal abstract partial class AxisLayout
                     }
                 }
 
-                internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
+                internal override bool AdjustForLabels(ChartRenderState renderState, AxisFitStep fitStep)
                 {
-                    if (A_1 == AxisFitStep.ResetTicks)
+                    if (fitStep == AxisFitStep.ResetTicks)
                     {
                         // Reset starts from a step of 1 in the data's base unit and clears the
                         // dates, so AdjustTickCount always rebuilds them.
@@ -637,7 +637,7 @@ internal abstract partial class AxisLayout
                         stepUnit = GetBaseUnit();
                         dateValues.RemoveAll();
                     }
-                    return base.AdjustForLabels(A_0, A_1);
+                    return base.AdjustForLabels(renderState, fitStep);
                 }
 
                 internal override double GetCrossesAt()
@@ -667,34 +667,34 @@ internal abstract partial class AxisLayout
                     return position;
                 }
 
-                internal override double GetMinorValue(int A_0)
+                internal override double GetMinorValue(int index)
                 {
                     return 0.0;
                 }
 
-                internal override double GetItemValue(int A_0)
+                internal override double GetItemValue(int index)
                 {
-                    return ToDateIndex(dateValues.GetItem(A_0).GetNumber());
+                    return ToDateIndex(dateValues.GetItem(index).GetNumber());
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int lineIndex, int index, out FormulaCore.CalcValue value, out NumberFormat format)
                 {
-                    A_2 = dateValues.GetItem(A_1);
-                    A_3 = labelFormat;
+                    value = dateValues.GetItem(index);
+                    format = labelFormat;
                 }
 
-                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage usage, ChartLayout.AxisGroup2 group)
                 {
-                    base.LoadOptions(A_0, A_1);
+                    base.LoadOptions(usage, group);
                     labelFormat = GetTickLabels().GetNumberFormat();
-                    dateRange = A_1.GetCategoryScale();
+                    dateRange = group.GetCategoryScale();
                     autoMajorUnit = options.GetMajorUnitIsAuto();
                     majorUnit = (int)options.GetMajorUnit();
                     majorUnitScale = options.GetMajorUnitScale();
                     labelStep = 1;
                     intervalSpacing = 1;
                     autoLabelStep = autoMajorUnit;
-                    if (A_0.SupportsDropLines() && A_1.IsCategoryDataClean())
+                    if (usage.SupportsDropLines() && group.IsCategoryDataClean())
                     {
                         betweenCategories = options.GetAxisBetweenCategories();
                     }
@@ -720,9 +720,9 @@ internal abstract partial class AxisLayout
                     return dateRange.GetMinimum();
                 }
 
-                private double ToDateIndex(double A_0)
+                private double ToDateIndex(double date)
                 {
-                    return dateRange.GetUnitIndex(A_0);
+                    return dateRange.GetUnitIndex(date);
                 }
             }
         }
@@ -775,12 +775,12 @@ internal abstract partial class AxisLayout
 
             protected abstract int GetNumericMaxTicks();
 
-            protected abstract int NextTickCount(int A_0);
+            protected abstract int NextTickCount(int multiplier);
 
             protected abstract void ComputeNumericTicks();
 
-            internal NumericScaleBase(AxisLayout A_0)
-                : base(A_0)
+            internal NumericScaleBase(AxisLayout axisLayout)
+                : base(axisLayout)
             {
                 tickValues = new FastList<FormulaCore.CalcValue>();
                 minorValues = new FastList<double>();
@@ -796,9 +796,9 @@ internal abstract partial class AxisLayout
                 return tickValues.GetCount();
             }
 
-            internal override bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1)
+            internal override bool AdjustForLabels(ChartRenderState renderState, AxisFitStep fitStep)
             {
-                switch (A_1)
+                switch (fitStep)
                 {
                 case AxisFitStep.ResetTicks:
                     majorMultiplier = 1;
@@ -912,45 +912,45 @@ internal abstract partial class AxisLayout
                 return crossesAt;
             }
 
-            internal override double GetMinorValue(int A_0)
+            internal override double GetMinorValue(int index)
             {
-                return minorValues.GetItem(A_0);
+                return minorValues.GetItem(index);
             }
 
-            internal override double ValueToCenterFraction(double A_0)
+            internal override double ValueToCenterFraction(double value)
             {
-                return ToFraction(A_0);
+                return ToFraction(value);
             }
 
-            internal override double ValueToFraction(double A_0)
+            internal override double ValueToFraction(double value)
             {
-                return ToFraction(A_0);
+                return ToFraction(value);
             }
 
-            internal override double ValueToPointFraction(double A_0)
+            internal override double ValueToPointFraction(double value)
             {
-                return ToFraction(A_0);
+                return ToFraction(value);
             }
 
-            internal override double GetItemValue(int A_0)
+            internal override double GetItemValue(int index)
             {
-                return tickValues.GetItem(A_0).GetNumber();
+                return tickValues.GetItem(index).GetNumber();
             }
 
-            internal override void ClampScaleRange(ref double A_0, ref double A_1)
+            internal override void ClampScaleRange(ref double minimum, ref double maximum)
             {
-                A_0 = System.Math.Max(A_0, FromScaleValue(scaleMin));
-                A_1 = System.Math.Min(A_1, FromScaleValue(scaleMax));
+                minimum = System.Math.Max(minimum, FromScaleValue(scaleMin));
+                maximum = System.Math.Min(maximum, FromScaleValue(scaleMax));
             }
 
             /// <summary>
-            /// With A_0 true this returns the value-axis base for bars and areas: scaleMin if
-            /// positive, otherwise 0 capped at scaleMax. With A_0 false it returns the crossing
+            /// With atMinimum true this returns the value-axis base for bars and areas: scaleMin if
+            /// positive, otherwise 0 capped at scaleMax. With atMinimum false it returns the crossing
             /// value.
             /// </summary>
-            internal override double GetScaleBound(bool A_0)
+            internal override double GetScaleBound(bool atMinimum)
             {
-                if (A_0)
+                if (atMinimum)
                 {
                     if (!(scaleMin > 0.0))
                     {
@@ -961,29 +961,29 @@ internal abstract partial class AxisLayout
                 return crossesAt;
             }
 
-            internal override bool IsInRange(double A_0, bool A_1, bool A_2)
+            internal override bool IsInRange(double value, bool checkMinimum, bool checkMaximum)
             {
-                return IsWithinScale(A_0, A_1, A_2);
+                return IsWithinScale(value, checkMinimum, checkMaximum);
             }
 
-            protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
+            protected override void GetLabelSource(int lineIndex, int index, out FormulaCore.CalcValue value, out NumberFormat format)
             {
-                A_2 = tickValues.GetItem(A_1);
-                A_3 = labelFormat;
+                value = tickValues.GetItem(index);
+                format = labelFormat;
             }
 
-            protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+            protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage usage, ChartLayout.AxisGroup2 group)
             {
                 SpreadsheetGear.Charts.AxisType type = options.GetAxisType();
                 switch (type)
                 {
                 case SpreadsheetGear.Charts.AxisType.Category:
-                    dataMinimum = A_1.GetMinCategory();
-                    dataMaximum = A_1.GetMaxCategory();
+                    dataMinimum = group.GetMinCategory();
+                    dataMaximum = group.GetMaxCategory();
                     break;
                 case SpreadsheetGear.Charts.AxisType.Value:
-                    dataMinimum = A_1.GetMinValue();
-                    dataMaximum = A_1.GetMaxValue();
+                    dataMinimum = group.GetMinValue();
+                    dataMaximum = group.GetMaxValue();
                     break;
                 default:
                     dataMaximum = (dataMinimum = 0.0);
@@ -999,18 +999,18 @@ internal abstract partial class AxisLayout
                 majorUnit = options.GetMajorUnit();
                 minorUnit = options.GetMinorUnit();
                 // paddingRatio is 0.165% of the group value.
-                paddingRatio = A_1.GetChartGroupValue() * 0.165 / 100.0;
-                chartKind = A_0.GetLayout();
+                paddingRatio = group.GetChartGroupValue() * 0.165 / 100.0;
+                chartKind = usage.GetLayout();
             }
 
-            protected virtual double ToScaleValue(double A_0)
+            protected virtual double ToScaleValue(double value)
             {
-                return A_0;
+                return value;
             }
 
-            protected virtual double FromScaleValue(double A_0)
+            protected virtual double FromScaleValue(double value)
             {
-                return A_0;
+                return value;
             }
 
             protected override void SaveScaleData()
@@ -1023,16 +1023,16 @@ internal abstract partial class AxisLayout
                 return scaleMax - scaleMin;
             }
 
-            private void AddTickValue(double A_0)
+            private void AddTickValue(double number)
             {
                 FormulaCore.CalcValue value = new FormulaCore.CalcValue(false);
-                value.SetValue(A_0);
+                value.SetValue(number);
                 tickValues.Add(value);
             }
 
-            private void AddMinorValue(double A_0)
+            private void AddMinorValue(double value)
             {
-                minorValues.Add(A_0);
+                minorValues.Add(value);
             }
 
             /// <summary>
@@ -1059,14 +1059,14 @@ internal abstract partial class AxisLayout
             /// Any non-finite bound, span or unit resets the scale to 0 to 1 with a unit of 1 (log)
             /// or 0.2 (linear).
             /// </summary>
-            private void EnsureValidScale(ref double A_0, ref double A_1, ref double A_2, ref double A_3, bool A_4)
+            private void EnsureValidScale(ref double minimum, ref double maximum, ref double major, ref double minor, bool logarithmic)
             {
-                if (!global::MathUtil.IsNumber(A_0) || !global::MathUtil.IsNumber(A_1) || !global::MathUtil.IsNumber(A_1 - A_0) || !global::MathUtil.IsNumber(A_2) || !global::MathUtil.IsNumber(A_3))
+                if (!global::MathUtil.IsNumber(minimum) || !global::MathUtil.IsNumber(maximum) || !global::MathUtil.IsNumber(maximum - minimum) || !global::MathUtil.IsNumber(major) || !global::MathUtil.IsNumber(minor))
                 {
-                    A_0 = 0.0;
-                    A_1 = 1.0;
-                    A_2 = (A_4 ? 1.0 : 0.2);
-                    A_3 = A_2;
+                    minimum = 0.0;
+                    maximum = 1.0;
+                    major = (logarithmic ? 1.0 : 0.2);
+                    minor = major;
                 }
             }
 
@@ -1084,52 +1084,52 @@ internal abstract partial class AxisLayout
             /// The rounded next tick. When the sum is not finite, the same value is returned, which
             /// ends the callers' loops.
             /// </summary>
-            private double NextMajor(double A_0)
+            private double NextMajor(double value)
             {
-                double next = A_0 + scaleMajor;
+                double next = value + scaleMajor;
                 if (global::MathUtil.IsNumber(next))
                 {
                     return global::MathUtil.Normalize(next);
                 }
-                return A_0;
+                return value;
             }
 
-            private double NextMinor(double A_0)
+            private double NextMinor(double value)
             {
-                double next = A_0 + scaleMinor;
+                double next = value + scaleMinor;
                 if (global::MathUtil.IsNumber(next))
                 {
                     return global::MathUtil.Normalize(next);
                 }
-                return A_0;
+                return value;
             }
 
             /// <summary>
-            /// A_1 and A_2 turn the minimum and maximum checks on or off.
+            /// checkMinimum and checkMaximum turn the minimum and maximum checks on or off.
             /// </summary>
-            private bool IsWithinScale(double A_0, bool A_1, bool A_2)
+            private bool IsWithinScale(double value, bool checkMinimum, bool checkMaximum)
             {
-                A_0 = global::MathUtil.Normalize(A_0);
-                if (!A_1 || A_0 >= scaleMin)
+                value = global::MathUtil.Normalize(value);
+                if (!checkMinimum || value >= scaleMin)
                 {
-                    if (A_2)
+                    if (checkMaximum)
                     {
-                        return A_0 <= scaleMax;
+                        return value <= scaleMax;
                     }
                     return true;
                 }
                 return false;
             }
 
-            private double ToFraction(double A_0)
+            private double ToFraction(double value)
             {
-                return (A_0 - scaleMin) / GetScaleSpan();
+                return (value - scaleMin) / GetScaleSpan();
             }
 
             internal class LinearScale : NumericScaleBase
             {
-                internal LinearScale(AxisLayout A_0)
-                    : base(A_0)
+                internal LinearScale(AxisLayout axisLayout)
+                    : base(axisLayout)
                 {
                 }
 
@@ -1138,11 +1138,11 @@ internal abstract partial class AxisLayout
                     return 10;
                 }
 
-                protected override int NextTickCount(int A_0)
+                protected override int NextTickCount(int multiplier)
                 {
                     // Multiplier steps that divide 10 evenly, used to coarsen the major unit: 1 →
                     // 2 → 3 → 5 → 10.
-                    return 10 / (10 / (A_0 + 1));
+                    return 10 / (10 / (multiplier + 1));
                 }
 
                 /// <summary>
@@ -1412,7 +1412,7 @@ internal abstract partial class AxisLayout
                     }
                 }
 
-                private double GetPaddedBound(double A_0, double A_1, bool A_2)
+                private double GetPaddedBound(double minimum, double maximum, bool forMaximum)
                 {
                     double small = 0.05;
                     double large = 0.5;
@@ -1424,32 +1424,32 @@ internal abstract partial class AxisLayout
                         break;
                     case AxisSetKind.Stacked100:
                     case AxisSetKind.Radar:
-                        ratio = (A_2 ? 0.0 : large);
+                        ratio = (forMaximum ? 0.0 : large);
                         break;
                     case AxisSetKind.Scatter:
                         ratio = small;
                         break;
                     default:
-                        ratio = (A_2 ? small : large);
+                        ratio = (forMaximum ? small : large);
                         break;
                     }
-                    double padding = System.Math.Abs(A_1 - A_0) * ratio;
-                    if (!A_2)
+                    double padding = System.Math.Abs(maximum - minimum) * ratio;
+                    if (!forMaximum)
                     {
-                        return System.Math.Abs(A_0) - padding;
+                        return System.Math.Abs(minimum) - padding;
                     }
-                    return System.Math.Abs(A_1) + padding;
+                    return System.Math.Abs(maximum) + padding;
                 }
 
                 /// <summary>
                 /// No more than 500 steps across the scale. A denser unit becomes span / 500.
                 /// </summary>
-                private void LimitTickDensity(ref double A_0)
+                private void LimitTickDensity(ref double unit)
                 {
                     double span = scaleMax - scaleMin;
-                    if (span / A_0 + 0.5 > 500.0)
+                    if (span / unit + 0.5 > 500.0)
                     {
-                        A_0 = global::MathUtil.Normalize(span / 500.0);
+                        unit = global::MathUtil.Normalize(span / 500.0);
                     }
                 }
             }
@@ -1464,8 +1464,8 @@ internal abstract partial class AxisLayout
 
                 private double logBase;
 
-                internal LogarithmicScale(AxisLayout A_0)
-                    : base(A_0)
+                internal LogarithmicScale(AxisLayout axisLayout)
+                    : base(axisLayout)
                 {
                     labelValue = new FormulaCore.CalcValue(false);
                 }
@@ -1475,42 +1475,42 @@ internal abstract partial class AxisLayout
                     return 100;
                 }
 
-                protected override int NextTickCount(int A_0)
+                protected override int NextTickCount(int multiplier)
                 {
-                    return A_0 + 1;
+                    return multiplier + 1;
                 }
 
-                internal override double GetScaleBound(bool A_0)
+                internal override double GetScaleBound(bool atMinimum)
                 {
-                    double value = (A_0 ? scaleMin : crossesAt);
+                    double value = (atMinimum ? scaleMin : crossesAt);
                     return FromScaleValue(value);
                 }
 
-                internal override double ValueToPointFraction(double A_0)
+                internal override double ValueToPointFraction(double value)
                 {
-                    return ToFraction(ToScaleValue(A_0));
+                    return ToFraction(ToScaleValue(value));
                 }
 
-                internal override bool IsValidValue(double A_0)
+                internal override bool IsValidValue(double value)
                 {
-                    return A_0 > 0.0;
+                    return value > 0.0;
                 }
 
-                internal override bool IsInRange(double A_0, bool A_1, bool A_2)
+                internal override bool IsInRange(double value, bool checkMinimum, bool checkMaximum)
                 {
-                    return IsWithinScale(ToScaleValue(A_0), A_1, A_2);
+                    return IsWithinScale(ToScaleValue(value), checkMinimum, checkMaximum);
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int lineIndex, int index, out FormulaCore.CalcValue value, out NumberFormat format)
                 {
-                    base.GetLabelSource(A_0, A_1, out A_2, out A_3);
-                    labelValue.SetValue(FromScaleValue(A_2.GetNumber()));
-                    A_2 = labelValue;
+                    base.GetLabelSource(lineIndex, index, out value, out format);
+                    labelValue.SetValue(FromScaleValue(value.GetNumber()));
+                    value = labelValue;
                 }
 
-                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
+                protected override void LoadOptions(ChartImpl.ChartTypeState.AxisUsage usage, ChartLayout.AxisGroup2 group)
                 {
-                    base.LoadOptions(A_0, A_1);
+                    base.LoadOptions(usage, group);
                     logBase = options.GetLogBase();
                 }
 
@@ -1590,18 +1590,18 @@ internal abstract partial class AxisLayout
                 /// Non-positive values have no logarithm and map to exponent 0, so they land on the
                 /// first tick.
                 /// </summary>
-                protected override double ToScaleValue(double A_0)
+                protected override double ToScaleValue(double value)
                 {
-                    if (A_0 > 0.0)
+                    if (value > 0.0)
                     {
-                        return ChartHelper.Log(A_0, logBase);
+                        return ChartHelper.Log(value, logBase);
                     }
                     return 0.0;
                 }
 
-                protected override double FromScaleValue(double A_0)
+                protected override double FromScaleValue(double value)
                 {
-                    return ChartHelper.Power(logBase, A_0);
+                    return ChartHelper.Power(logBase, value);
                 }
 
                 /// <summary>
@@ -1676,29 +1676,29 @@ internal abstract partial class AxisLayout
 
         protected abstract int GetItemCount();
 
-        internal abstract bool AdjustForLabels(ChartRenderState A_0, AxisFitStep A_1);
+        internal abstract bool AdjustForLabels(ChartRenderState renderState, AxisFitStep fitStep);
 
         internal abstract double GetCrossesAt();
 
-        internal abstract double GetMinorValue(int A_0);
+        internal abstract double GetMinorValue(int index);
 
-        internal abstract double ValueToCenterFraction(double A_0);
+        internal abstract double ValueToCenterFraction(double value);
 
-        internal abstract double ValueToFraction(double A_0);
+        internal abstract double ValueToFraction(double value);
 
-        internal abstract double ValueToPointFraction(double A_0);
+        internal abstract double ValueToPointFraction(double value);
 
-        internal abstract double GetItemValue(int A_0);
+        internal abstract double GetItemValue(int index);
 
-        protected abstract void GetLabelSource(int A_0, int A_1, out FormulaCore.CalcValue A_2, out NumberFormat A_3);
+        protected abstract void GetLabelSource(int lineIndex, int index, out FormulaCore.CalcValue value, out NumberFormat format);
 
-        protected abstract void LoadOptions(ChartImpl.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1);
+        protected abstract void LoadOptions(ChartImpl.ChartTypeState.AxisUsage usage, ChartLayout.AxisGroup2 group);
 
         protected abstract void SaveScaleData();
 
-        internal AxisScale(AxisLayout A_0)
+        internal AxisScale(AxisLayout axisLayout)
         {
-            owner = A_0;
+            owner = axisLayout;
         }
 
         internal AxisScaleKind GetScaleKind()
@@ -1706,39 +1706,39 @@ internal abstract partial class AxisLayout
             return scaleKind;
         }
 
-        internal virtual double GetScaleBound(bool A_0)
+        internal virtual double GetScaleBound(bool atMinimum)
         {
             return 0.0;
         }
 
-        internal virtual int ClampScaleIndex(int A_0)
+        internal virtual int ClampScaleIndex(int index)
         {
-            return A_0;
+            return index;
         }
 
-        internal virtual void ClampScaleRange(ref double A_0, ref double A_1)
+        internal virtual void ClampScaleRange(ref double minimum, ref double maximum)
         {
         }
 
-        internal virtual bool IsValidValue(double A_0)
+        internal virtual bool IsValidValue(double value)
         {
             return true;
         }
 
-        internal virtual bool IsInRange(double A_0, bool A_1, bool A_2)
+        internal virtual bool IsInRange(double value, bool checkMinimum, bool checkMaximum)
         {
             return true;
         }
 
-        internal void SetOptions(ChartAxis.AxisOptions A_0, AxisScaleKind A_1)
+        internal void SetOptions(ChartAxis.AxisOptions axisOptions, AxisScaleKind kind)
         {
-            options = A_0;
-            scaleKind = A_1;
+            options = axisOptions;
+            scaleKind = kind;
         }
 
-        internal void RunPhase(ChartRenderState A_0, AxisScalePhase A_1)
+        internal void RunPhase(ChartRenderState renderState, AxisScalePhase phase)
         {
-            switch (A_1)
+            switch (phase)
             {
             case AxisScalePhase.LoadOptions:
                 LoadOptions(GetUsage(), GetAxisGroup());
@@ -1752,9 +1752,9 @@ internal abstract partial class AxisLayout
                     break;
                 }
                 Workbook state = GetChartState().GetWorkbook();
-                RenderContext renderer = A_0.Renderer;
-                ScanContext style = A_0.Target;
-                RenderDevice units = A_0.DataIsEmpty;
+                RenderContext renderer = renderState.Renderer;
+                ScanContext style = renderState.Target;
+                RenderDevice units = renderState.DataIsEmpty;
                 SpreadsheetGear.IFont font = GetLabelMetrics().GetFont();
                 bool vertical = IsVertical();
                 int gap = GetLabelMetrics().GetFontSizePixels(units);
@@ -1800,7 +1800,7 @@ internal abstract partial class AxisLayout
                 bool hasMajorGridlines = GetOwner().HasMajorGridlines();
                 int valueCount = GetTickValueCount();
                 int spacing = GetIntervalSpacing();
-                PrepareTicks(A_0, valueCount, true);
+                PrepareTicks(renderState, valueCount, true);
                 if (hasLabels || hasMajorTicks || hasMajorGridlines)
                 {
                     bool farSide = GetOwner().LabelsOnFarSide();
@@ -1880,7 +1880,7 @@ internal abstract partial class AxisLayout
                 bool hasMinorTicks = GetOwner().HasMinorTicks();
                 bool hasMinorGridlines = GetOwner().HasMinorGridlines();
                 int minorCount = GetExtraTicks();
-                PrepareTicks(A_0, minorCount, false);
+                PrepareTicks(renderState, minorCount, false);
                 if (hasMinorTicks || hasMinorGridlines)
                 {
                     int minorIndex = 0;
@@ -1980,31 +1980,31 @@ internal abstract partial class AxisLayout
             return GetOwner().GetTickLabels();
         }
 
-        protected virtual void GetLabelLayout(RenderContext A_0, int A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
+        protected virtual void GetLabelLayout(RenderContext context, int lineIndex, out TextFormatFlags flags, out float width, out float height)
         {
-            A_2 = TextFormatFlags.AutoSize | TextFormatFlags.숨;
-            A_3 = (A_4 = 0f);
+            flags = TextFormatFlags.AutoSize | TextFormatFlags.숨;
+            width = (height = 0f);
         }
 
-        protected virtual int GetTickItemCount(int A_0)
+        protected virtual int GetTickItemCount(int lineIndex)
         {
             return GetTickValueCount();
         }
 
-        protected virtual int GetTickItemStep(int A_0)
+        protected virtual int GetTickItemStep(int lineIndex)
         {
             return 1;
         }
 
         /// <summary>
-        /// Adds a tick and a gridline at fraction A_0. An exact repeat of the previous segment is
+        /// Adds a tick and a gridline at fraction fraction. An exact repeat of the previous segment is
         /// skipped, so rounding never stacks duplicate lines.
         /// </summary>
-        private void AddTickAt(double A_0)
+        private void AddTickAt(double fraction)
         {
             if (tickMarks != null)
             {
-                GetOwner().GetTickAnchor(A_0, out var x, out var y);
+                GetOwner().GetTickAnchor(fraction, out var x, out var y);
                 int left = x - tickLeftExtent;
                 int top = y - tickTopExtent;
                 int right = x + tickRightExtent;
@@ -2020,7 +2020,7 @@ internal abstract partial class AxisLayout
             }
             if (gridlines != null)
             {
-                GetOwner().GetGridlineSegment(A_0, out var gridLeft, out var gridTop, out var gridRight, out var gridBottom);
+                GetOwner().GetGridlineSegment(fraction, out var gridLeft, out var gridTop, out var gridRight, out var gridBottom);
                 if (lastGridLeft != gridLeft || lastGridTop != gridTop || lastGridRight != gridRight || lastGridBottom != gridBottom)
                 {
                     gridlines.Add(gridLeft, gridTop, gridRight, gridBottom);
@@ -2033,11 +2033,11 @@ internal abstract partial class AxisLayout
         }
 
         /// <summary>
-        /// Chooses the target lists for majors (A_2 true) or minors and clears lists that are
+        /// Chooses the target lists for majors (isMajor true) or minors and clears lists that are
         /// turned off. It resets the duplicate filter and sets the tick lengths: 30% of the font
         /// size for majors, 20% for minors.
         /// </summary>
-        private void PrepareTicks(ChartRenderState A_0, int A_1, bool A_2)
+        private void PrepareTicks(ChartRenderState renderState, int count, bool isMajor)
         {
             AxisTickLayout layout = GetOwner().GetTickLayout();
             tickMarks = null;
@@ -2056,12 +2056,12 @@ internal abstract partial class AxisLayout
             lastTickBottom = int.MinValue;
             SpreadsheetGear.Charts.TickMark tickMark;
             double lengthPercent;
-            if (A_2)
+            if (isMajor)
             {
                 if (GetOwner().HasMajorTicks())
                 {
                     tickMarks = layout.GetMajorTicks();
-                    tickMarks.SetCapacity(A_1);
+                    tickMarks.SetCapacity(count);
                 }
                 else
                 {
@@ -2070,7 +2070,7 @@ internal abstract partial class AxisLayout
                 if (GetOwner().HasMajorGridlines())
                 {
                     gridlines = layout.GetMajorGridlines();
-                    gridlines.SetCapacity(A_1);
+                    gridlines.SetCapacity(count);
                 }
                 else
                 {
@@ -2084,7 +2084,7 @@ internal abstract partial class AxisLayout
                 if (GetOwner().HasMinorTicks())
                 {
                     tickMarks = layout.GetMinorTicks();
-                    tickMarks.SetCapacity(A_1);
+                    tickMarks.SetCapacity(count);
                 }
                 else
                 {
@@ -2093,7 +2093,7 @@ internal abstract partial class AxisLayout
                 if (GetOwner().HasMinorGridlines())
                 {
                     gridlines = layout.GetMinorGridlines();
-                    gridlines.SetCapacity(A_1);
+                    gridlines.SetCapacity(count);
                 }
                 else
                 {
@@ -2104,7 +2104,7 @@ internal abstract partial class AxisLayout
             }
             double fontSize = GetLabelMetrics().GetFontSize();
             double length = lengthPercent * fontSize / 100.0;
-            int tickLength = A_0.DataIsEmpty.PointsToPixelsX(length);
+            int tickLength = renderState.DataIsEmpty.PointsToPixelsX(length);
             bool drawInside = tickMark != SpreadsheetGear.Charts.TickMark.Outside;
             bool drawOutside = tickMark != SpreadsheetGear.Charts.TickMark.Inside;
             // On the far side the inside and outside directions swap, so inside still points into
@@ -2154,9 +2154,9 @@ internal abstract partial class AxisLayout
                 items = new FastList<AxisTickLayout>();
             }
 
-            internal AxisTickLayout GetItem(int A_0)
+            internal AxisTickLayout GetItem(int index)
             {
-                return items.GetItem(A_0);
+                return items.GetItem(index);
             }
 
             internal int GetCount()
@@ -2176,46 +2176,46 @@ internal abstract partial class AxisLayout
                 items.RemoveAll();
             }
 
-            internal void DrawAxisLines(RenderContext A_0, RenderPen A_1)
+            internal void DrawAxisLines(RenderContext context, RenderPen pen)
             {
-                if (A_1 != null)
+                if (pen != null)
                 {
                     int count = items.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        items.GetItem(i).DrawAxisLine(A_0, A_1);
+                        items.GetItem(i).DrawAxisLine(context, pen);
                     }
                 }
             }
 
-            internal void DrawMajorGridlines(RenderContext A_0, RenderPen A_1)
+            internal void DrawMajorGridlines(RenderContext context, RenderPen pen)
             {
-                if (A_1 != null)
+                if (pen != null)
                 {
                     int count = items.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        items.GetItem(i).DrawMajorGridlines(A_0, A_1);
+                        items.GetItem(i).DrawMajorGridlines(context, pen);
                     }
                 }
             }
 
-            internal void DrawMinorGridlines(RenderContext A_0, RenderPen A_1)
+            internal void DrawMinorGridlines(RenderContext context, RenderPen pen)
             {
-                if (A_1 != null)
+                if (pen != null)
                 {
                     int count = items.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        items.GetItem(i).DrawMinorGridlines(A_0, A_1);
+                        items.GetItem(i).DrawMinorGridlines(context, pen);
                     }
                 }
             }
 
-            internal void Reset(int A_0)
+            internal void Reset(int capacity)
             {
                 Clear();
-                items.EnsureCapacity(A_0);
+                items.EnsureCapacity(capacity);
             }
         }
 
@@ -2242,9 +2242,9 @@ internal abstract partial class AxisLayout
             return bounds.Height;
         }
 
-        internal void SetBottom(int A_0)
+        internal void SetBottom(int bottom)
         {
-            bounds.Height = A_0;
+            bounds.Height = bottom;
         }
 
         internal int GetHeight()
@@ -2257,9 +2257,9 @@ internal abstract partial class AxisLayout
             return bounds.X;
         }
 
-        internal void SetLeft(int A_0)
+        internal void SetLeft(int left)
         {
-            bounds.X = A_0;
+            bounds.X = left;
         }
 
         internal int GetRight()
@@ -2267,9 +2267,9 @@ internal abstract partial class AxisLayout
             return bounds.Width;
         }
 
-        internal void SetRight(int A_0)
+        internal void SetRight(int right)
         {
-            bounds.Width = A_0;
+            bounds.Width = right;
         }
 
         internal int GetTop()
@@ -2277,9 +2277,9 @@ internal abstract partial class AxisLayout
             return bounds.Y;
         }
 
-        internal void SetTop(int A_0)
+        internal void SetTop(int top)
         {
-            bounds.Y = A_0;
+            bounds.Y = top;
         }
 
         internal int GetWidth()
@@ -2310,21 +2310,21 @@ internal abstract partial class AxisLayout
         /// <summary>
         /// Minor ticks are drawn before majors, then the axis line on top.
         /// </summary>
-        internal void DrawAxisLine(RenderContext A_0, RenderPen A_1)
+        internal void DrawAxisLine(RenderContext context, RenderPen pen)
         {
-            minorTicks.Draw(A_0, A_1);
-            majorTicks.Draw(A_0, A_1);
-            A_0.DrawLine(A_1, bounds);
+            minorTicks.Draw(context, pen);
+            majorTicks.Draw(context, pen);
+            context.DrawLine(pen, bounds);
         }
 
-        internal void DrawMajorGridlines(RenderContext A_0, RenderPen A_1)
+        internal void DrawMajorGridlines(RenderContext context, RenderPen pen)
         {
-            majorGridlines.Draw(A_0, A_1);
+            majorGridlines.Draw(context, pen);
         }
 
-        internal void DrawMinorGridlines(RenderContext A_0, RenderPen A_1)
+        internal void DrawMinorGridlines(RenderContext context, RenderPen pen)
         {
-            minorGridlines.Draw(A_0, A_1);
+            minorGridlines.Draw(context, pen);
         }
     }
 
@@ -2335,9 +2335,9 @@ internal abstract partial class AxisLayout
     {
         private readonly AxisLayout owner;
 
-        internal AxisTitleLayout(AxisLayout A_0)
+        internal AxisTitleLayout(AxisLayout axisLayout)
         {
-            owner = A_0;
+            owner = axisLayout;
         }
 
         internal override UIElementKind GetElementKind()
@@ -2349,7 +2349,7 @@ internal abstract partial class AxisLayout
         /// Reserves the title size plus the label depth on the side where the axis crosses. A title
         /// excluded from layout reserves nothing.
         /// </summary>
-        internal void ReserveSpace(ChartRenderState A_0)
+        internal void ReserveSpace(ChartRenderState renderState)
         {
             ChartAxis.AxisTitleElement title = GetTitle();
             title.GetLayout().CheckLayout();
@@ -2357,41 +2357,41 @@ internal abstract partial class AxisLayout
             {
                 return;
             }
-            int offset = GetLabelOffset(A_0);
+            int offset = GetLabelOffset(renderState);
             if (IsVertical())
             {
                 int size = offset + GetWidth();
                 if (CrossesAtFarSide())
                 {
-                    A_0.EnsureRightMargin(size);
+                    renderState.EnsureRightMargin(size);
                 }
                 else
                 {
-                    A_0.EnsureLeftMargin(size);
+                    renderState.EnsureLeftMargin(size);
                 }
                 return;
             }
             int height = offset + GetHeight();
             if (CrossesAtFarSide())
             {
-                A_0.EnsureTopMargin(height);
+                renderState.EnsureTopMargin(height);
             }
             else
             {
-                A_0.EnsureBottomMargin(height);
+                renderState.EnsureBottomMargin(height);
             }
         }
 
-        internal void Arrange(ChartRenderState A_0, AxisTitleLayoutStep A_1)
+        internal void Arrange(ChartRenderState renderState, AxisTitleLayoutStep step)
         {
-            switch (A_1)
+            switch (step)
             {
             case AxisTitleLayoutStep.Place:
             {
                 ChartRenderer renderer = GetRenderer();
                 ChartFrame context = GetChartContext();
-                IntRect tickBounds = A_0.ChartBounds;
-                IntRect plotBounds = A_0.PlotBounds;
+                IntRect tickBounds = renderState.ChartBounds;
+                IntRect plotBounds = renderState.PlotBounds;
                 ChartAxis.AxisTitleElement title = GetTitle();
                 ElementLayout layout = title.GetLayout();
                 layout.CheckLayout();
@@ -2404,7 +2404,7 @@ internal abstract partial class AxisLayout
                     // layout overlaps the plot from the opposite edge, when the chart setting
                     // allows that. It is centred along the plot.
                     bool included = title.IncludeInLayout || !context.GetPlotAreaImpl().GetLayout().IsSpecialCustom;
-                    float offset = (included ? GetLabelOffset(A_0) : 0);
+                    float offset = (included ? GetLabelOffset(renderState) : 0);
                     float left;
                     float top;
                     if (IsVertical())
@@ -2472,13 +2472,13 @@ internal abstract partial class AxisLayout
             }
             case AxisTitleLayoutStep.Measure:
             {
-                RenderContext context = A_0.Renderer;
-                ScanContext style = A_0.Target;
+                RenderContext context = renderState.Renderer;
+                ScanContext style = renderState.Target;
                 ChartAxis.AxisTitleElement title = GetTitle();
                 int orientation = title.Orientation;
                 bool vertical = IsVertical();
-                int maxWidth = A_0.GetMaxWidth(vertical);
-                int maxHeight = A_0.GetMaxHeight(vertical);
+                int maxWidth = renderState.GetMaxWidth(vertical);
+                int maxHeight = renderState.GetMaxHeight(vertical);
                 SpreadsheetGear.Shapes.ITextFrame textFrame = ((ChartTextLabel)title).CreateTextFrame();
                 Init(context, style, textFrame, orientation, (float)maxWidth, (float)maxHeight, TextFormatFlags.WordWrap);
                 break;
@@ -2547,11 +2547,11 @@ internal abstract partial class AxisLayout
         /// <summary>
         /// Label depth counts only when the labels sit on the same side as the axis line.
         /// </summary>
-        private int GetLabelOffset(ChartRenderState A_0)
+        private int GetLabelOffset(ChartRenderState renderState)
         {
             if (GetOwner().HasTickLabels() && CrossesAtFarSide() == LabelsOnFarSide())
             {
-                return A_0.LargeGap;
+                return renderState.LargeGap;
             }
             return 0;
         }

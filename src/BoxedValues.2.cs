@@ -17,26 +17,26 @@ internal class BoxedValues {
     /// <summary>
     /// Always returns one of the two shared instances, so results can be compared by reference.
     /// </summary>
-    internal static object Box(bool A_0)
+    internal static object Box(bool value)
     {
-        if (!A_0)
+        if (!value)
         {
             return False;
         }
         return True;
     }
-    internal static object Box(double A_0)
+    internal static object Box(double value)
     {
         // Unlike the other overloads, this boxes a new object on every call. Box(0.0) is therefore
         // never the same reference as Zero.
-        return A_0;
+        return value;
     }
-    internal static object Box(SpreadsheetGear.ValueError A_0)
+    internal static object Box(SpreadsheetGear.ValueError error)
     {
         // The array is indexed by the enum's numeric value. It is correct only while each
         // ValueError's value equals its position in ValueErrors (None = 0 through NA = 7). Any
         // other value throws IndexOutOfRangeException.
-        return ValueErrors[(int)A_0];
+        return ValueErrors[(int)error];
     }
     static BoxedValues()
     {

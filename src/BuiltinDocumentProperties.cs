@@ -10,9 +10,9 @@ internal class BuiltinDocumentProperties
   private StructList<DocumentProperty> items;
   private int activeCount;
 
-  internal BuiltinDocumentProperties(Workbook A_0)
+  internal BuiltinDocumentProperties(Workbook parent)
   {
-    workbook = A_0;
+    workbook = parent;
     items.Initialize();
   }
 
@@ -157,9 +157,9 @@ internal class BuiltinDocumentProperties
     SetDefaults(true, false);
   }
 
-  internal void SetDefaults(bool A_0, bool A_1)
+  internal void SetDefaults(bool notify, bool saving)
   {
-    bool fChanged = A_1;
+    bool fChanged = saving;
     items.EnsureCapacity(4);
 
     var author = GetOrAdd(BuiltinPropertyIds.AuthorId);
@@ -169,89 +169,89 @@ internal class BuiltinDocumentProperties
       author.LoadValue(user);
       fChanged = true;
     }
-    if (A_1)
+    if (saving)
       GetOrAdd(BuiltinPropertyIds.LastAuthorId).LoadValue(user);
 
     var created = GetOrAdd(BuiltinPropertyIds.CreationDateId);
-    object now = A_1 || (created.GetValue() == null) ? (object)CustomDocumentProperty.Now() : null;
+    object now = saving || (created.GetValue() == null) ? (object)CustomDocumentProperty.Now() : null;
     if (created.GetValue() == null)
     {
       created.SetValue(now);
       fChanged = true;
     }
-    if (A_1)
+    if (saving)
       GetOrAdd(BuiltinPropertyIds.LastSaveTimeId).SetValue(now);
 
-    if (fChanged && A_0)
+    if (fChanged && notify)
       NotifyChanged();
   }
 
-  private string GetString(int A_0)
+  private string GetString(int propertyId)
   {
     CheckOpen();
-    return (string)Find(A_0)?.GetValue();
+    return (string)Find(propertyId)?.GetValue();
   }
 
-  private int? GetInt(int A_0)
+  private int? GetInt(int propertyId)
   {
     CheckOpen();
-    var property = Find(A_0);
+    var property = Find(propertyId);
     var val = (property == null) ? null : property.GetValue();
     return (val == null) ? (int?)null : (int?)val;
   }
 
-  private void SetString(int A_0, string A_1)
+  private void SetString(int propertyId, string value)
   {
     CheckOpen();
     DocumentProperty property;
-    if (A_1 != null)
+    if (value != null)
     {
-      CustomDocumentProperty.ValidateString(A_1, true, true);
-      property = GetOrAdd(A_0);
+      CustomDocumentProperty.ValidateString(value, true, true);
+      property = GetOrAdd(propertyId);
     }
     else
-      property = Find(A_0);
-    if (property != null && property.StoreValue((object)A_1))
+      property = Find(propertyId);
+    if (property != null && property.StoreValue((object)value))
       MarkChanged();
   }
 
-  private void SetRevisionNumber(int? A_0)
+  private void SetRevisionNumber(int? value)
   {
     CheckOpen();
     DocumentProperty revision;
-    if (A_0.HasValue)
+    if (value.HasValue)
     {
       revision = GetOrAdd(BuiltinPropertyIds.RevisionNumberId);
-      DocumentProperty.ValidateRevisionNumber(A_0.Value, true);
+      DocumentProperty.ValidateRevisionNumber(value.Value, true);
     }
     else
     {
       revision = Find(BuiltinPropertyIds.RevisionNumberId);
     }
-    if ((revision != null) && revision.StoreValue((object)A_0))
+    if ((revision != null) && revision.StoreValue((object)value))
       MarkChanged();
   }
 
-  private System.DateTime? GetDate(int A_0)
+  private System.DateTime? GetDate(int propertyId)
   {
     CheckOpen();
-    var val = Find(A_0)?.GetValue();
+    var val = Find(propertyId)?.GetValue();
     return (val == null) ? (DateTime?)null : (DateTime?)val;
   }
 
-  private void SetDate(int A_0, System.DateTime? A_1)
+  private void SetDate(int propertyId, System.DateTime? value)
   {
     CheckOpen();
     bool fChanged = false;
-    if (A_1.HasValue)
+    if (value.HasValue)
     {
-      var dateTime = A_1.Value;
+      var dateTime = value.Value;
       CustomDocumentProperty.ValidateDate(ref dateTime, true);
-      fChanged = GetOrAdd(A_0).StoreValue(dateTime);
+      fChanged = GetOrAdd(propertyId).StoreValue(dateTime);
     }
     else
     {
-      var property = Find(A_0);
+      var property = Find(propertyId);
       if (property != null)
         fChanged = property.ClearValue();
     }
@@ -280,29 +280,29 @@ internal class BuiltinDocumentProperties
     return ref items;
   }
 
-  internal bool HasProperties(bool A_0)
+  internal bool HasProperties(bool inSummaryInformation)
   {
     var count = items.GetCount();
     var properties = items.GetItems();
     for (int i = 0; i < count; ++i)
     {
       var property = properties[i];
-      if ((property.GetValue() != null) && (BuiltinDefinitions[property.GetIndex()].InSummaryInformation == A_0))
+      if ((property.GetValue() != null) && (BuiltinDefinitions[property.GetIndex()].InSummaryInformation == inSummaryInformation))
         return true;
     }
     return false;
   }
 
-  internal DocumentProperty Find(int A_0)
+  internal DocumentProperty Find(int propertyId)
   {
     var count = items.GetCount();
     var properties = items.GetItems();
     for (int i = 0; i < count; ++i)
     {
       var property = properties[i];
-      if (property.GetIndex() >= A_0)
+      if (property.GetIndex() >= propertyId)
       {
-        if (property.GetIndex() == A_0)
+        if (property.GetIndex() == propertyId)
           return property;
         break;
       }
@@ -310,7 +310,7 @@ internal class BuiltinDocumentProperties
     return null;
   }
 
-  internal DocumentProperty GetOrAdd(int A_0)
+  internal DocumentProperty GetOrAdd(int propertyId)
   {
     var count = items.GetCount();
     var properties = items.GetItems();
@@ -318,14 +318,14 @@ internal class BuiltinDocumentProperties
     for (index = 0; index < count; ++index)
     {
       var property = properties[index];
-      if (property.GetIndex() >= A_0)
+      if (property.GetIndex() >= propertyId)
       {
-        if (property.GetIndex() == A_0)
+        if (property.GetIndex() == propertyId)
           return property;
         break;
       }
     }
-    var newProperty = new DocumentProperty(workbook, A_0);
+    var newProperty = new DocumentProperty(workbook, propertyId);
     items.Insert(index, newProperty);
     return newProperty;
   }
@@ -353,17 +353,17 @@ internal class BuiltinDocumentProperties
     }
   }
 
-  internal DocumentProperty GetOrAdd(string A_0, bool A_1)
+  internal DocumentProperty GetOrAdd(string name, bool throwIfInvalid)
   {
     var count = BuiltinDefinitions.Length;
     for (int i = 0; i < count; ++i)
     {
-      if (FormatWin.NamesEqual(BuiltinDefinitions[i].Name, A_0))
+      if (FormatWin.NamesEqual(BuiltinDefinitions[i].Name, name))
         return GetOrAdd(i);
     }
 
-    if (A_1)
-      throw new System.ArgumentException("'" + A_0 + "' is not a valid built-in document property name.");
+    if (throwIfInvalid)
+      throw new System.ArgumentException("'" + name + "' is not a valid built-in document property name.");
 
     return null;
   }
@@ -392,15 +392,15 @@ internal class BuiltinDocumentProperties
     workbook.NotifyChanged(WorkbookChangeKind.DocumentProperties);
   }
 
-  SpreadsheetGear.IDocumentProperty SpreadsheetGear.IDocumentProperties.Add(string A_0, object A_1)
+  SpreadsheetGear.IDocumentProperty SpreadsheetGear.IDocumentProperties.Add(string name, object value)
   {
     CheckOpen();
-    var property = GetOrAdd(A_0, true);
+    var property = GetOrAdd(name, true);
     if (property.GetValue() != null)
-      FormatWin.ThrowDuplicate(A_0);
-    else if (A_1 == null)
+      FormatWin.ThrowDuplicate(name);
+    else if (value == null)
       throw new System.ArgumentNullException("value");
-    property.AssignValue(A_1);
+    property.AssignValue(value);
     return property;
   }
 
@@ -411,9 +411,9 @@ internal class BuiltinDocumentProperties
     internal readonly byte Pid;
     internal readonly bool InSummaryInformation;
 
-    internal BuiltinPropertyDefinition(string A_0, DocumentPropertyKind A_1, int A_2, bool A_3 = true)
+    internal BuiltinPropertyDefinition(string name, DocumentPropertyKind type, int pid, bool inSummaryInformation = true)
     {
-      this.Name = A_0; this.Type = A_1; this.Pid = (byte)A_2; this.InSummaryInformation = A_3;
+      this.Name = name; this.Type = type; this.Pid = (byte)pid; this.InSummaryInformation = inSummaryInformation;
     }
   }
 
@@ -423,9 +423,9 @@ internal class BuiltinDocumentProperties
 
   internal static readonly System.DateTime BaseDate = new System.DateTime(1899, 12, 31, 0, 0, 0, System.DateTimeKind.Utc);
 
-  internal static System.DateTime ReadDateTime(StyleElementReader A_0)
+  internal static System.DateTime ReadDateTime(StyleElementReader reader)
   {
-    return System.Xml.XmlConvert.ToDateTime(((XmlPartReader)A_0).ReadText(), System.Xml.XmlDateTimeSerializationMode.Utc);
+    return System.Xml.XmlConvert.ToDateTime(((XmlPartReader)reader).ReadText(), System.Xml.XmlDateTimeSerializationMode.Utc);
   }
 
   internal static readonly BuiltinDocumentProperties.BuiltinPropertyDefinition[] BuiltinDefinitions =
@@ -446,42 +446,42 @@ internal class BuiltinDocumentProperties
     new BuiltinDocumentProperties.BuiltinPropertyDefinition("Document version",DocumentPropertyKind.Text, 29, false),
   };
 
-  private void WriteString(XmlPartWriter A_0, string A_1, string A_2, int A_3)
+  private void WriteString(XmlPartWriter writer, string prefix, string name, int propertyId)
   {
-    object value = Find(A_3)?.GetValue();
+    object value = Find(propertyId)?.GetValue();
     if (value != null)
-      A_0.WritePreservedTextElement(A_1, A_2, (string)value, false);
+      writer.WritePreservedTextElement(prefix, name, (string)value, false);
   }
 
-  private void WriteInt(XmlPartWriter A_0, string A_1, string A_2, int A_3)
+  private void WriteInt(XmlPartWriter writer, string prefix, string name, int propertyId)
   {
-    object value = Find(A_3)?.GetValue();
+    object value = Find(propertyId)?.GetValue();
     if (value != null)
-      A_0.WriteIntTextElement(A_1, A_2, (int)value);
+      writer.WriteIntTextElement(prefix, name, (int)value);
   }
 
-  internal static string FormatDateTime(System.DateTime A_0)
+  internal static string FormatDateTime(System.DateTime dateTime)
   {
-    return System.Xml.XmlConvert.ToString(A_0, System.Xml.XmlDateTimeSerializationMode.Utc);
+    return System.Xml.XmlConvert.ToString(dateTime, System.Xml.XmlDateTimeSerializationMode.Utc);
   }
 
-  private void WriteDate(XmlPartWriter A_0, string A_1, string A_2, int A_3)
+  private void WriteDate(XmlPartWriter writer, string prefix, string name, int propertyId)
   {
-    object value = Find(A_3)?.GetValue();
+    object value = Find(propertyId)?.GetValue();
     if (value != null)
-      A_0.WriteTextElement(A_1, A_2, FormatDateTime((DateTime)value));
+      writer.WriteTextElement(prefix, name, FormatDateTime((DateTime)value));
   }
 
-  private void WriteW3cDate(XmlPartWriter A_0, string A_1, int A_2)
+  private void WriteW3cDate(XmlPartWriter writer, string name, int propertyId)
   {
-    object value = Find(A_2)?.GetValue();
+    object value = Find(propertyId)?.GetValue();
     if (value != null)
     {
-      A_0.WriteStartElement("dcterms", A_1, OpenXmlPackage.DcTermsNamespace);
-      A_0.GetXmlWriter().WriteAttributeString("xsi", "type", OpenXmlPackage.XsiNamespace, "dcterms:W3CDTF");
+      writer.WriteStartElement("dcterms", name, OpenXmlPackage.DcTermsNamespace);
+      writer.GetXmlWriter().WriteAttributeString("xsi", "type", OpenXmlPackage.XsiNamespace, "dcterms:W3CDTF");
       var str = FormatDateTime((DateTime)value);
-      A_0.GetXmlWriter().WriteString(str);
-      A_0.WriteEndElement();
+      writer.GetXmlWriter().WriteString(str);
+      writer.WriteEndElement();
     }
   }
 
@@ -492,35 +492,35 @@ internal class BuiltinDocumentProperties
     OpenXmlPackage.DcmiTypeNamespace, OpenXmlPackage.XsiNamespace
   };
 
-  internal void Read(StyleElementReader A_0)
+  internal void Read(StyleElementReader reader)
   {
-    var loader = new BuiltinDocumentProperties.CoreReader() { Reader = A_0, Owner = this };
+    var loader = new BuiltinDocumentProperties.CoreReader() { Reader = reader, Owner = this };
     if (loader.Reader.GetReader().ReadToFollowing("coreProperties", OpenXmlPackage.CorePropertiesNamespace))
       loader.Reader.ReadChildren(CoreNamespaces, loader.ReadElement);
   }
 
-  internal void Write(XmlPartWriter A_0)
+  internal void Write(XmlPartWriter partWriter)
   {
-    System.Xml.XmlWriter writer = A_0.GetXmlWriter();
+    System.Xml.XmlWriter writer = partWriter.GetXmlWriter();
     writer.WriteStartElement("cp", "coreProperties", OpenXmlPackage.CorePropertiesNamespace);
     writer.WriteAttributeString("xmlns", "dc", null, OpenXmlPackage.DcNamespace);
     writer.WriteAttributeString("xmlns", "dcterms", null, OpenXmlPackage.DcTermsNamespace);
     writer.WriteAttributeString("xmlns", "dcmitype", null, OpenXmlPackage.DcmiTypeNamespace);
     writer.WriteAttributeString("xmlns", "xsi", null, OpenXmlPackage.XsiNamespace);
-    WriteString(A_0, "dc", "title", 0);
-    WriteString(A_0, "dc", "subject", 1);
-    WriteString(A_0, "dc", "creator", 2);
-    WriteString(A_0, "cp", "keywords", 3);
-    WriteString(A_0, "dc", "description", 4);
-    WriteString(A_0, "cp", "lastModifiedBy", 5);
-    WriteInt(A_0, "cp", "revision", 6);
-    WriteDate(A_0, "cp", "lastPrinted", 7);
-    WriteW3cDate(A_0, "created", 8);
-    WriteW3cDate(A_0, "modified", 9);
-    WriteString(A_0, "cp", "category", 10);
-    WriteString(A_0, "cp", "contentStatus", 11);
-    WriteString(A_0, "dc", "language", 12);
-    WriteString(A_0, "cp", "version", 13);
+    WriteString(partWriter, "dc", "title", 0);
+    WriteString(partWriter, "dc", "subject", 1);
+    WriteString(partWriter, "dc", "creator", 2);
+    WriteString(partWriter, "cp", "keywords", 3);
+    WriteString(partWriter, "dc", "description", 4);
+    WriteString(partWriter, "cp", "lastModifiedBy", 5);
+    WriteInt(partWriter, "cp", "revision", 6);
+    WriteDate(partWriter, "cp", "lastPrinted", 7);
+    WriteW3cDate(partWriter, "created", 8);
+    WriteW3cDate(partWriter, "modified", 9);
+    WriteString(partWriter, "cp", "category", 10);
+    WriteString(partWriter, "cp", "contentStatus", 11);
+    WriteString(partWriter, "dc", "language", 12);
+    WriteString(partWriter, "cp", "version", 13);
     writer.WriteEndElement();
   }
 

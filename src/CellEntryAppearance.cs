@@ -4,9 +4,9 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 
 	private ILayoutBlockList entries;
 
-	internal 剼(GridView A_0)
+	internal 剼(GridView view)
 	{
-		owner = A_0;
+		owner = view;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -19,7 +19,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// This widens the bounds by reference to cover every entry's span; it leaves them unchanged
 	/// when there is no list.
 	/// </summary>
-	internal void 뽔(ref int A_0, ref int A_1)
+	internal void 뽔(ref int top, ref int bottom)
 	{
 		ILayoutBlockList list = this.entries;
 		if (list == null)
@@ -31,13 +31,13 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			ILayoutBlock entry = list.GetItem(i);
 			int num = entry.GetAnchorRow();
 			int num2 = entry.쵸();
-			if (num < A_0)
+			if (num < top)
 			{
-				A_0 = num;
+				top = num;
 			}
-			if (num2 > A_1)
+			if (num2 > bottom)
 			{
-				A_1 = num2;
+				bottom = num2;
 			}
 		}
 	}
@@ -45,21 +45,21 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// <summary>
 	/// This returns true if the grid reported a change for at least one matching entry.
 	/// </summary>
-	internal bool 식(RenderPass A_0)
+	internal bool 식(RenderPass pass)
 	{
 		SheetViewLayout grid = owner.GetLayout();
-		InvalidationTracker state = A_0.GetInvalidationTracker();
+		InvalidationTracker state = pass.GetInvalidationTracker();
 		ScanContext segments = null;
-		if (A_0.GetSelection().IsCompact())
+		if (pass.GetSelection().IsCompact())
 		{
-			segments = A_0.GetScan();
+			segments = pass.GetScan();
 			segments.UseSecondaryCollector((IGlyphStore)entries.GetSegments());
 		}
 		bool result = false;
 		for (int i = 0; i < entries.GetCount(); i++)
 		{
 			ILayoutBlock entry = entries.GetItem(i);
-			if (entry.RefreshBlock(A_0))
+			if (entry.RefreshBlock(pass))
 			{
 				int top = entry.GetAnchorRow();
 				int bottom = entry.쵸();
@@ -79,9 +79,9 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// The container is replaced only when its kind must change, so an existing list of the right
 	/// kind keeps its entries.
 	/// </summary>
-	internal void 뽔(bool A_0)
+	internal void 뽔(bool compact)
 	{
-		if (A_0)
+		if (compact)
 		{
 			if (!(entries is CellTextSegment.SegmentCollection))
 			{
@@ -97,28 +97,28 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// <summary>
 	/// The saved state is restored after scrolling or pruning, before the pass is closed.
 	/// </summary>
-	internal void 숨(RenderPass A_0)
+	internal void 숨(RenderPass pass)
 	{
-		RenderContext context = A_0.GetSelection();
+		RenderContext context = pass.GetSelection();
 		this.SetSurface(context, false);
 		this.뽔(context.IsCompact());
 		CellTextSegment.SegmentCollection collection = entries.GetSegments();
-		IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(A_0));
-		if (A_0.GetLayout().Tracker().HasMoved())
+		IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(pass));
+		if (pass.GetLayout().Tracker().HasMoved())
 		{
-			this.ScrollEntries(A_0);
+			this.ScrollEntries(pass);
 		}
 		else
 		{
-			this.RemoveStaleEntries(A_0);
+			this.RemoveStaleEntries(pass);
 		}
 		collection?.뽔(saved);
 		this.ResetSurface(context, false);
 	}
 
-	internal void 셳(RenderPass A_0)
+	internal void 셳(RenderPass pass)
 	{
-		RenderContext context = A_0.GetSelection();
+		RenderContext context = pass.GetSelection();
 		this.SetSurface(context, false);
 		if (!context.IsCompact())
 		{
@@ -131,27 +131,27 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// An entry already anchored at this row and column is left untouched, so duplicates are never
 	/// added. Content is filled in only for a non-null cell value.
 	/// </summary>
-	internal void 뽔(RenderPass A_0, SpreadsheetGear.IRange A_1, int A_2, int A_3, int A_4, int A_5, ref IntRect A_6)
+	internal void 뽔(RenderPass pass, SpreadsheetGear.IRange range, int row, int column, int firstColumn, int lastColumn, ref IntRect bounds)
 	{
-		if (this.FindEntry(A_2, A_3) == null)
+		if (this.FindEntry(row, column) == null)
 		{
-			A_0.GetSelection();
+			pass.GetSelection();
 			CellTextSegment.SegmentCollection collection = entries.GetSegments();
-			IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(A_0));
-			SpreadsheetGear.Advanced.Cells.IValue value = A_0.GetValues()[A_2, A_3];
-			CellEntry entry = entries.AcquireEntry(A_0);
-			entry.SetCell(A_2, A_3);
-			entry.SetSpanFirstColumn(A_4);
-			entry.SetSpanLastColumn(A_5);
-			entry.SetPixelBox(A_6);
+			IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(pass));
+			SpreadsheetGear.Advanced.Cells.IValue value = pass.GetValues()[row, column];
+			CellEntry entry = entries.AcquireEntry(pass);
+			entry.SetCell(row, column);
+			entry.SetSpanFirstColumn(firstColumn);
+			entry.SetSpanLastColumn(lastColumn);
+			entry.SetPixelBox(bounds);
 			if (value != null)
 			{
-				entry.ApplyAlignment(A_0, A_1, value);
-				entry.LayoutText(A_0, A_1);
+				entry.ApplyAlignment(pass, range, value);
+				entry.LayoutText(pass, range);
 			}
 			if (collection != null)
 			{
-				collection.AddEntry(A_0, entry);
+				collection.AddEntry(pass, entry);
 				collection.뽔(saved);
 			}
 		}
@@ -160,12 +160,12 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// <summary>
 	/// Entries are matched by their top and left values only.
 	/// </summary>
-	private ILayoutBlock FindEntry(int A_0, int A_1)
+	private ILayoutBlock FindEntry(int row, int column)
 	{
 		for (int i = 0; i < entries.GetCount(); i++)
 		{
 			ILayoutBlock entry = entries.GetItem(i);
-			if (entry.GetAnchorRow() == A_0 && ((ICellLayoutItem)entry).GetItemColumn() == A_1)
+			if (entry.GetAnchorRow() == row && ((ICellLayoutItem)entry).GetItemColumn() == column)
 			{
 				return entry;
 			}
@@ -173,19 +173,19 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		return null;
 	}
 
-	internal void 삾(RenderPass A_0)
+	internal void 삾(RenderPass pass)
 	{
-		RenderContext context = A_0.GetSelection();
-		ScanContext segments = A_0.GetScan();
+		RenderContext context = pass.GetSelection();
+		ScanContext segments = pass.GetScan();
 		GridlinesAppearance painter = owner.GetGridlines();
 		CellTextSegment.SegmentCollection collection = entries.GetSegments();
-		IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(A_0));
+		IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(pass));
 		this.SetSurface(context, true);
 		for (int i = 0; i < entries.GetCount(); i++)
 		{
 			ILayoutBlock entry = entries.GetItem(i);
 			entry.DrawBlock(context, segments);
-			painter.뽔(A_0, entry.GetOuterBounds());
+			painter.뽔(pass, entry.GetOuterBounds());
 		}
 		this.ResetSurface(context, true);
 		collection?.뽔(saved);
@@ -196,10 +196,10 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// trimmed by the removal count. For example, with 5 entries where the 2nd and 4th are dropped,
 	/// 3 remain at indices 0 to 2.
 	/// </summary>
-	private void ScrollEntries(RenderPass A_0)
+	private void ScrollEntries(RenderPass pass)
 	{
-		ViewTracker scroll = A_0.GetLayout().Tracker();
-		RenderContext context = A_0.GetSelection();
+		ViewTracker scroll = pass.GetLayout().Tracker();
+		RenderContext context = pass.GetSelection();
 		int num = scroll.GetRowTracker().GetOffset();
 		int num2 = scroll.GetColumnTracker().GetOffset();
 		GridRect result = default(GridRect);
@@ -240,17 +240,17 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// When the dirty set is the whole sheet, all entries are dropped at once. Otherwise an entry is
 	/// removed if it lies outside the visible rectangle or overlaps a dirty region.
 	/// </summary>
-	private void RemoveStaleEntries(RenderPass A_0)
+	private void RemoveStaleEntries(RenderPass pass)
 	{
-		AreaList dirty = A_0.GetInvalidationTracker().InvalidRanges();
+		AreaList dirty = pass.GetInvalidationTracker().InvalidRanges();
 		if (dirty.IsEntireSheet())
 		{
 			entries.Reset(0);
 			return;
 		}
-		RenderContext context = A_0.GetSelection();
+		RenderContext context = pass.GetSelection();
 		GridRect result = default(GridRect);
-		A_0.GetLayout().GetVisibleRange(ref result, SheetViewLayout.Axis.View);
+		pass.GetLayout().GetVisibleRange(ref result, SheetViewLayout.Axis.View);
 		int num = 0;
 		int num2 = 0;
 		int i = entries.GetCount();

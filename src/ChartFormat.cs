@@ -11,17 +11,17 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		[System.Runtime.CompilerServices.SpecialName]
 		ChartFormatParts GetParts();
 
-		void Prepare(ChartFormatParts A_0);
+		void Prepare(ChartFormatParts parts);
 
-		void GetFillColorDefaults(out SpreadsheetGear.Color A_0, out ChartFillKind A_1);
+		void GetFillColorDefaults(out SpreadsheetGear.Color color, out ChartFillKind fillKind);
 
-		void GetLineColorDefaults(out SpreadsheetGear.Color A_0, out ChartLinePattern A_1, out ChartLineWeight A_2);
+		void GetLineColorDefaults(out SpreadsheetGear.Color color, out ChartLinePattern linePattern, out ChartLineWeight lineWeight);
 
-		void GetFillDefaults(out ThemeColor A_0, out ChartFillKind A_1);
+		void GetFillDefaults(out ThemeColor themeColor, out ChartFillKind fillKind);
 
-		void GetLineDefaults(out ThemeColor A_0, out ChartLinePattern A_1, out float A_2);
+		void GetLineDefaults(out ThemeColor themeColor, out ChartLinePattern linePattern, out float weight);
 
-		void OnChanged(PropertyCategory A_0);
+		void OnChanged(PropertyCategory category);
 	}
 
 	[DefaultMember("Item")]
@@ -35,9 +35,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			[System.Runtime.CompilerServices.SpecialName]
 			long GetVersion();
 
-			void LoadFormats(FastList<ChartFormat> A_0, SeriesFormatScope A_1);
+			void LoadFormats(FastList<ChartFormat> formats, SeriesFormatScope scope);
 
-			void OnChanged(PropertyCategory A_0, SeriesFormatScope A_1);
+			void OnChanged(PropertyCategory category, SeriesFormatScope scope);
 		}
 
 		private readonly IFormatOwner owner;
@@ -53,9 +53,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		/// assumes at least one format.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
-		private ChartFormat GetItem(int A_0)
+		private ChartFormat GetItem(int index)
 		{
-			return formats.GetItem(A_0);
+			return formats.GetItem(index);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -82,13 +82,13 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		/// whole group.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void SetFillAutomatic(bool A_0)
+		internal void SetFillAutomatic(bool automatic)
 		{
 			MarkDirty();
 			int i = GetCount();
 			for (int j = 0; j < i; j++)
 			{
-				GetItem(j).SetFillAutomatic(A_0);
+				GetItem(j).SetFillAutomatic(automatic);
 			}
 			NotifyChanged(PropertyCategory.Fill);
 		}
@@ -119,13 +119,13 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void SetLineAutomatic(bool A_0)
+		internal void SetLineAutomatic(bool automatic)
 		{
 			MarkDirty();
 			int i = GetCount();
 			for (int j = 0; j < i; j++)
 			{
-				GetItem(j).SetLineAutomatic(A_0);
+				GetItem(j).SetLineAutomatic(automatic);
 			}
 			NotifyChanged(PropertyCategory.Line);
 		}
@@ -234,10 +234,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			this.GetChart().CheckUnprotected(true);
 		}
 
-		private void NotifyChanged(PropertyCategory A_0)
+		private void NotifyChanged(PropertyCategory category)
 		{
-			owner.OnChanged(A_0, context);
-			if (A_0 == PropertyCategory.Fill || A_0 == PropertyCategory.Line)
+			owner.OnChanged(category, context);
+			if (category == PropertyCategory.Fill || category == PropertyCategory.Line)
 			{
 				this.GetChart().NotifyChanged((ChartChangeKind)8, ModifyTypeInternal.Appearance);
 			}
@@ -261,10 +261,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			}
 		}
 
-		internal ChartFormatCollection(IFormatOwner A_0, SeriesFormatScope A_1)
+		internal ChartFormatCollection(IFormatOwner formatOwner, SeriesFormatScope scope)
 		{
-			owner = A_0;
-			context = A_1;
+			owner = formatOwner;
+			context = scope;
 			formats = new FastList<ChartFormat>();
 		}
 	}
@@ -327,7 +327,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			case "grpFill":
 				if (hasFill)
 				{
-					this.owner.SetFillAutomatic(A_0: false);
+					this.owner.SetFillAutomatic(automatic: false);
 					this.owner.LoadFill(reader, (ShapeFactory.ShapeCode)201);
 				}
 				else
@@ -338,7 +338,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			case "ln":
 				if (this.hasLine)
 				{
-					this.owner.SetLineAutomatic(A_0: false);
+					this.owner.SetLineAutomatic(automatic: false);
 					// The default weight is converted to the unit the line parser takes. When the
 					// parser reports no width was applied, EnsureLine later applies the default
 					// style.
@@ -433,10 +433,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetFillColor(Color A_0)
+	internal void SetFillColor(Color color)
 	{
-		SetFillAutomatic(A_0: false);
-		base.GetFill().SetForeColor(A_0);
+		SetFillAutomatic(automatic: false);
+		base.GetFill().SetForeColor(color);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -448,10 +448,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetLineColor(Color A_0)
+	internal void SetLineColor(Color color)
 	{
-		SetLineAutomatic(A_0: false);
-		base.GetLine().GetFill().SetForeColor(A_0);
+		SetLineAutomatic(automatic: false);
+		base.GetLine().GetFill().SetForeColor(color);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -469,10 +469,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void ApplyFillAutomatic(bool A_0)
+	internal void ApplyFillAutomatic(bool automatic)
 	{
 		MarkDirty();
-		SetFillAutomatic(A_0);
+		SetFillAutomatic(automatic);
 		NotifyChanged(PropertyCategory.Fill);
 	}
 
@@ -497,10 +497,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void ApplyLineAutomatic(bool A_0)
+	internal void ApplyLineAutomatic(bool automatic)
 	{
 		MarkDirty();
-		SetLineAutomatic(A_0);
+		SetLineAutomatic(automatic);
 		NotifyChanged(PropertyCategory.Line);
 	}
 
@@ -518,9 +518,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetAxisOn(bool A_0)
+	internal void SetAxisOn(bool value)
 	{
-		axisOn = A_0;
+		axisOn = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -536,9 +536,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetInvertIfNegative(bool A_0)
+	internal void SetInvertIfNegative(bool value)
 	{
-		invertIfNegative = A_0;
+		invertIfNegative = value;
 	}
 
 	/// <summary>
@@ -546,52 +546,52 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// only when at least one supported part is explicit. Parts the element does not support are
 	/// left untouched.
 	/// </summary>
-	internal void CopyFrom(ChartFormat A_0)
+	internal void CopyFrom(ChartFormat other)
 	{
 		bool flag = false;
 		if (SupportsFill())
 		{
-			if (A_0.fillAutomatic)
+			if (other.fillAutomatic)
 			{
-				if (A_0.IsFillPendingDefault())
+				if (other.IsFillPendingDefault())
 				{
 					SetFillAutomaticDefault();
 				}
 				else
 				{
-					SetFillAutomatic(A_0: true);
+					SetFillAutomatic(automatic: true);
 				}
 			}
 			else
 			{
-				SetFillAutomatic(A_0: false);
+				SetFillAutomatic(automatic: false);
 				flag = true;
 			}
-			invertIfNegative = A_0.invertIfNegative;
+			invertIfNegative = other.invertIfNegative;
 		}
 		if (SupportsLine())
 		{
-			if (A_0.lineAutomatic)
+			if (other.lineAutomatic)
 			{
-				if (A_0.IsLinePendingDefault())
+				if (other.IsLinePendingDefault())
 				{
 					SetLineAutomaticDefault();
 				}
 				else
 				{
-					SetLineAutomatic(A_0: true);
+					SetLineAutomatic(automatic: true);
 				}
 			}
 			else
 			{
-				SetLineAutomatic(A_0: false);
+				SetLineAutomatic(automatic: false);
 				flag = true;
 			}
-			axisOn = A_0.axisOn;
+			axisOn = other.axisOn;
 		}
 		if (flag)
 		{
-			base.CopyFrom(A_0);
+			base.CopyFrom(other);
 		}
 	}
 
@@ -599,16 +599,16 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Short-circuits from the cheap flags to the fill and then the line comparison. Both fill and
 	/// line resolve their pending state first.
 	/// </summary>
-	internal bool FormatEquals(ChartFormat A_0)
+	internal bool FormatEquals(ChartFormat other)
 	{
-		bool flag = invertIfNegative == A_0.invertIfNegative && axisOn == A_0.axisOn;
+		bool flag = invertIfNegative == other.invertIfNegative && axisOn == other.axisOn;
 		if (flag)
 		{
-			flag = FillEquals(A_0);
+			flag = FillEquals(other);
 		}
 		if (flag)
 		{
-			flag = LineEquals(A_0);
+			flag = LineEquals(other);
 		}
 		return flag;
 	}
@@ -617,26 +617,26 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Two explicit fills that are both "none" count as equal without comparing their other
 	/// properties, since those properties are not drawn.
 	/// </summary>
-	internal bool FillEquals(ChartFormat A_0)
+	internal bool FillEquals(ChartFormat other)
 	{
 		EnsureFill();
-		A_0.EnsureFill();
-		bool flag = fillAutomatic == A_0.fillAutomatic;
-		if (flag && !fillAutomatic && (!FillIsNone() || !A_0.FillIsNone()))
+		other.EnsureFill();
+		bool flag = fillAutomatic == other.fillAutomatic;
+		if (flag && !fillAutomatic && (!FillIsNone() || !other.FillIsNone()))
 		{
-			flag = base.IsEquivalentTo(A_0);
+			flag = base.IsEquivalentTo(other);
 		}
 		return flag;
 	}
 
-	internal bool LineEquals(ChartFormat A_0)
+	internal bool LineEquals(ChartFormat other)
 	{
 		EnsureLine();
-		A_0.EnsureLine();
-		bool flag = lineAutomatic == A_0.lineAutomatic;
-		if (flag && !lineAutomatic && (!LineIsNone() || !A_0.LineIsNone()))
+		other.EnsureLine();
+		bool flag = lineAutomatic == other.lineAutomatic;
+		if (flag && !lineAutomatic && (!LineIsNone() || !other.LineIsNone()))
 		{
-			flag = base.IsCompatibleWith(A_0);
+			flag = base.IsCompatibleWith(other);
 		}
 		return flag;
 	}
@@ -656,12 +656,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		if (SupportsFill())
 		{
-			SetFillAutomatic(A_0: true);
+			SetFillAutomatic(automatic: true);
 			invertIfNegative = false;
 		}
 		if (SupportsLine())
 		{
-			SetLineAutomatic(A_0: true);
+			SetLineAutomatic(automatic: true);
 			axisOn = false;
 		}
 	}
@@ -671,22 +671,22 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// pattern, where bit 0 means automatic and bit 1 means invert if negative. An automatic fill
 	/// skips the rest and is resolved later from the defaults.
 	/// </summary>
-	internal void ReadAreaFormat(BiffRecordStream A_0)
+	internal void ReadAreaFormat(BiffRecordStream reader)
 	{
-		A_0.Skip(8);
-		ChartFillKind pattern = (ChartFillKind)((BiffStreamBase)A_0).ReadUInt16();
-		ushort num = ((BiffStreamBase)A_0).ReadUInt16();
+		reader.Skip(8);
+		ChartFillKind pattern = (ChartFillKind)((BiffStreamBase)reader).ReadUInt16();
+		ushort num = ((BiffStreamBase)reader).ReadUInt16();
 		fillAutomatic = (num & 1) != 0;
 		invertIfNegative = (num & 2) != 0;
 		if (fillAutomatic)
 		{
 			fillState = PendingFillDefault.ColorDefaults;
-			A_0.Skip(4);
+			reader.Skip(4);
 			return;
 		}
 		fillState = PendingFillDefault.None;
-		SpreadsheetGear.Color color2 = ((BiffStreamBase)A_0).ReadColor();
-		A_0.Skip(2);
+		SpreadsheetGear.Color color2 = ((BiffStreamBase)reader).ReadColor();
+		reader.Skip(2);
 		base.SetLegacyFill(color2, pattern);
 	}
 
@@ -694,10 +694,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Clears the automatic flag first, since a properties record implies an explicit fill. Only
 	/// the three listed property ids are parsed; other items are skipped.
 	/// </summary>
-	internal void ReadShapePropertiesRecord(BiffRecordStream A_0)
+	internal void ReadShapePropertiesRecord(BiffRecordStream reader)
 	{
-		SetFillAutomatic(A_0: false);
-		DrawingRecords.DrawingStream item = A_0.GetChartDrawing();
+		SetFillAutomatic(automatic: false);
+		DrawingRecords.DrawingStream item = reader.GetChartDrawing();
 		while (item.HasError)
 		{
 			item.ReadHeader();
@@ -713,26 +713,26 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Binary line-format record. Bit 0 of the flags means automatic and bit 2 means axis on. The
 	/// weight is read as a signed value and cast to ChartLineWeight.
 	/// </summary>
-	internal void ReadLineFormat(BiffRecordStream A_0)
+	internal void ReadLineFormat(BiffRecordStream reader)
 	{
-		A_0.Skip(4);
-		ChartLinePattern lineStyle = (ChartLinePattern)((BiffStreamBase)A_0).ReadUInt16();
-		ChartLineWeight weight = (ChartLineWeight)((BiffStreamBase)A_0).ReadInt16();
-		ushort num = ((BiffStreamBase)A_0).ReadUInt16();
+		reader.Skip(4);
+		ChartLinePattern lineStyle = (ChartLinePattern)((BiffStreamBase)reader).ReadUInt16();
+		ChartLineWeight weight = (ChartLineWeight)((BiffStreamBase)reader).ReadInt16();
+		ushort num = ((BiffStreamBase)reader).ReadUInt16();
 		lineAutomatic = (num & 1) != 0;
 		axisOn = (num & 4) != 0;
 		if (lineAutomatic)
 		{
 			lineState = PendingLineDefault.ColorDefaults;
-			A_0.Skip(2);
+			reader.Skip(2);
 			return;
 		}
 		lineState = PendingLineDefault.None;
-		SpreadsheetGear.Color color2 = ((BiffStreamBase)A_0).ReadColor();
+		SpreadsheetGear.Color color2 = ((BiffStreamBase)reader).ReadColor();
 		base.SetLegacyLine(color2, lineStyle, weight);
 	}
 
-	internal void ReadUnusedRecord(BiffRecordStream A_0)
+	internal void ReadUnusedRecord(BiffRecordStream reader)
 	{
 	}
 
@@ -740,7 +740,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Seeds the window color and the value 78 as fallbacks, which base.뽔 may replace. Its result
 	/// decides whether a shape-properties record must follow; see Write.
 	/// </summary>
-	internal bool WriteAreaFormat(BiffRecordStream A_0)
+	internal bool WriteAreaFormat(BiffRecordStream writer)
 	{
 		EnsureFill();
 		SpreadsheetGear.Color A_ = SystemColors.Window;
@@ -752,10 +752,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		int A_6 = 77;
 		// The pattern written is 0 when base.뽔 reports A_3 and 1 otherwise.
 		ChartFillKind A_7 = (ChartFillKind)(A_3 ? 0 : 1);
-		A_0.BeginRecord(BiffRecordStream.RecordType.AreaFormat);
-		((BiffStreamBase)A_0).WriteRgb(A_4);
-		((BiffStreamBase)A_0).WriteRgb(A_5);
-		((BiffStreamBase)A_0).WriteUInt16((int)A_7);
+		writer.BeginRecord(BiffRecordStream.RecordType.AreaFormat);
+		((BiffStreamBase)writer).WriteRgb(A_4);
+		((BiffStreamBase)writer).WriteRgb(A_5);
+		((BiffStreamBase)writer).WriteUInt16((int)A_7);
 		// Only bit 1 is written, never the automatic bit 0, so on reading back the fill always
 		// comes out explicit.
 		ushort num = 0;
@@ -763,10 +763,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			num = (ushort)(num | 2u);
 		}
-		((BiffStreamBase)A_0).WriteUInt16((int)num);
-		((BiffStreamBase)A_0).WriteUInt16(A_2);
-		((BiffStreamBase)A_0).WriteUInt16(A_6);
-		A_0.EndRecord();
+		((BiffStreamBase)writer).WriteUInt16((int)num);
+		((BiffStreamBase)writer).WriteUInt16(A_2);
+		((BiffStreamBase)writer).WriteUInt16(A_6);
+		writer.EndRecord();
 		return flag;
 	}
 
@@ -774,23 +774,23 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// The record is dropped when nothing was written to it, so an empty properties block is never
 	/// emitted.
 	/// </summary>
-	internal void WriteShapePropertiesRecord(BiffRecordStream A_0)
+	internal void WriteShapePropertiesRecord(BiffRecordStream writer)
 	{
-		A_0.BeginRecord(BiffRecordStream.RecordType.GelFrame);
-		DrawingRecords.DrawingStream item = A_0.GetChartDrawing();
+		writer.BeginRecord(BiffRecordStream.RecordType.GelFrame);
+		DrawingRecords.DrawingStream item = writer.GetChartDrawing();
 		base.SaveFormats(true);
 		ShapeProperty.ShapePropertyList.PropertyListSerializer.Write(this, item);
-		if (A_0.CurrentRecordLength() == 0)
+		if (writer.CurrentRecordLength() == 0)
 		{
-			A_0.RewindHeader();
+			writer.RewindHeader();
 		}
 		else
 		{
-			A_0.EndRecord();
+			writer.EndRecord();
 		}
 	}
 
-	internal void WriteLineFormat(BiffRecordStream A_0)
+	internal void WriteLineFormat(BiffRecordStream writer)
 	{
 		this.EnsureLine();
 		SpreadsheetGear.Color A_ = SystemColors.WindowText;
@@ -799,47 +799,47 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		ChartLineWeight A_4 = ChartLineWeight.Hairline;
 		base.GetLegacyLine(ref A_, ref A_2, ref A_3, ref A_4);
 		int A_5 = A_.ToArgb();
-		A_0.BeginRecord(BiffRecordStream.RecordType.LineFormat);
-		((BiffStreamBase)A_0).WriteRgb(A_5);
-		((BiffStreamBase)A_0).WriteUInt16((int)A_3);
-		A_0.WriteInt16((int)A_4);
+		writer.BeginRecord(BiffRecordStream.RecordType.LineFormat);
+		((BiffStreamBase)writer).WriteRgb(A_5);
+		((BiffStreamBase)writer).WriteUInt16((int)A_3);
+		writer.WriteInt16((int)A_4);
 		ushort num = 0;
 		if (axisOn)
 		{
 			num = (ushort)(num | 4u);
 		}
-		((BiffStreamBase)A_0).WriteUInt16((int)num);
-		((BiffStreamBase)A_0).WriteUInt16(A_2);
-		A_0.EndRecord();
+		((BiffStreamBase)writer).WriteUInt16((int)num);
+		((BiffStreamBase)writer).WriteUInt16(A_2);
+		writer.EndRecord();
 	}
 
 	/// <summary>
 	/// The line record comes first. The extra shape-properties record is written only when the area
 	/// record could not hold the whole fill.
 	/// </summary>
-	internal void Write(BiffRecordStream A_0)
+	internal void Write(BiffRecordStream writer)
 	{
-		WriteLineFormat(A_0);
-		if (!WriteAreaFormat(A_0))
+		WriteLineFormat(writer);
+		if (!WriteAreaFormat(writer))
 		{
-			WriteShapePropertiesRecord(A_0);
+			WriteShapePropertiesRecord(writer);
 		}
 	}
 
-	internal void ReadInvertIfNegative(StyleElementReader A_0)
+	internal void ReadInvertIfNegative(StyleElementReader reader)
 	{
-		invertIfNegative = A_0.ReadFlag();
+		invertIfNegative = reader.ReadFlag();
 	}
 
-	internal void WriteInvertIfNegative(XmlPartWriter A_0)
+	internal void WriteInvertIfNegative(XmlPartWriter writer)
 	{
-		A_0.WriteExplicitBoolElement("c", "invertIfNegative", invertIfNegative);
+		writer.WriteExplicitBoolElement("c", "invertIfNegative", invertIfNegative);
 	}
 
-	internal void ReadPictureOptions(StyleElementReader A_0)
+	internal void ReadPictureOptions(StyleElementReader reader)
 	{
 		ChartFormat.PictureTargetFilter A_1 = new ChartFormat.PictureTargetFilter();
-		A_1.reader = A_0;
+		A_1.reader = reader;
 		if (!SupportsFill())
 		{
 			A_1.reader.ThrowCorrupt();
@@ -847,7 +847,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		A_1.reader.ReadElement(new SimpleCallback(A_1.HandleElement));
 	}
 
-	internal void WritePictureOptions(XmlPartWriter A_0)
+	internal void WritePictureOptions(XmlPartWriter writer)
 	{
 		HasPictureOptions();
 	}
@@ -860,61 +860,61 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// <summary>
 	/// The default line weight is 0.75, used when the caller gives none.
 	/// </summary>
-	internal void ReadShapeProperties(StyleElementReader A_0, double A_1)
+	internal void ReadShapeProperties(StyleElementReader reader, double defaultLineWeight)
 	{
 		ChartFormat.LineElementHandler A_2 = new ChartFormat.LineElementHandler();
-		A_2.reader = A_0;
+		A_2.reader = reader;
 		A_2.owner = this;
-		A_2.defaultLineWeight = A_1;
+		A_2.defaultLineWeight = defaultLineWeight;
 		A_2.hasFill = SupportsFill();
 		A_2.hasLine = SupportsLine();
 		A_2.reader.ForEachAttribute(new SimpleCallback(A_2.HandleAttribute));
 		A_2.reader.ReadChildren(OpenXmlPackage.DrawingNamespace, new SimpleCallback(A_2.HandleElement));
 	}
 
-	internal void ReadShapeProperties(StyleElementReader A_0)
+	internal void ReadShapeProperties(StyleElementReader reader)
 	{
-		ReadShapeProperties(A_0, 0.75);
+		ReadShapeProperties(reader, 0.75);
 	}
 
 	/// <summary>
-	/// The prefix is "cx" when A_4 is set and "c" otherwise. Nothing is written when neither the
+	/// The prefix is "cx" when chartEx is set and "c" otherwise. Nothing is written when neither the
 	/// requested fill nor the requested line is explicit; each child is written only for an
 	/// explicit part.
 	/// </summary>
-	internal void WriteShapeProperties(XmlPartWriter A_0, bool A_1, bool A_2, double A_3, bool A_4 = false)
+	internal void WriteShapeProperties(XmlPartWriter writer, bool includeFill, bool includeLine, double lineWeight, bool chartEx = false)
 	{
-		if (HasExplicitFormat(A_0: true, A_1, A_2))
+		if (HasExplicitFormat(resolvePending: true, includeFill, includeLine))
 		{
-			A_0.WriteStartElement(A_4 ? "cx" : "c", "spPr");
-			if (A_1 && !fillAutomatic)
+			writer.WriteStartElement(chartEx ? "cx" : "c", "spPr");
+			if (includeFill && !fillAutomatic)
 			{
-				base.WriteFill(A_0, (ShapeFactory.ShapeCode)201);
+				base.WriteFill(writer, (ShapeFactory.ShapeCode)201);
 			}
-			if (A_2 && !lineAutomatic)
+			if (includeLine && !lineAutomatic)
 			{
-				int a_ = (int)ShapeProperty.PointsToEmu(A_3);
-				base.WriteLine(A_0, (ShapeFactory.ShapeCode)201, a_);
+				int a_ = (int)ShapeProperty.PointsToEmu(lineWeight);
+				base.WriteLine(writer, (ShapeFactory.ShapeCode)201, a_);
 			}
-			A_0.WriteEndElement();
+			writer.WriteEndElement();
 		}
 	}
 
-	internal void WriteShapeProperties(XmlPartWriter A_0, bool A_1 = false)
+	internal void WriteShapeProperties(XmlPartWriter writer, bool chartEx = false)
 	{
-		WriteShapeProperties(A_0, A_1: true, A_2: true, 0.75, A_1);
+		WriteShapeProperties(writer, includeFill: true, includeLine: true, 0.75, chartEx);
 	}
 
 	/// <summary>
-	/// A_0 controls whether pending defaults resolve first. Without resolving, a pending-default
+	/// resolvePending controls whether pending defaults resolve first. Without resolving, a pending-default
 	/// part still counts as automatic.
 	/// </summary>
-	internal bool HasExplicitFormat(bool A_0, bool A_1, bool A_2)
+	internal bool HasExplicitFormat(bool resolvePending, bool includeFill, bool includeLine)
 	{
 		bool result = false;
-		if (A_1 && SupportsFill())
+		if (includeFill && SupportsFill())
 		{
-			if (A_0)
+			if (resolvePending)
 			{
 				EnsureFill();
 			}
@@ -923,9 +923,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				result = true;
 			}
 		}
-		if (A_2 && SupportsLine())
+		if (includeLine && SupportsLine())
 		{
-			if (A_0)
+			if (resolvePending)
 			{
 				EnsureLine();
 			}
@@ -937,18 +937,18 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		return result;
 	}
 
-	internal bool HasExplicitFormat(bool A_0)
+	internal bool HasExplicitFormat(bool resolvePending)
 	{
-		return HasExplicitFormat(A_0, A_1: true, A_2: true);
+		return HasExplicitFormat(resolvePending, includeFill: true, includeLine: true);
 	}
 
 	/// <summary>
 	/// The assignment inside the condition sets fillAutomatic and branches on it. An explicit fill
 	/// needs no resolving, while an automatic one is marked for recompute.
 	/// </summary>
-	internal void SetFillAutomatic(bool A_0)
+	internal void SetFillAutomatic(bool automatic)
 	{
-		if (fillAutomatic = A_0)
+		if (fillAutomatic = automatic)
 		{
 			fillState = PendingFillDefault.ThemeDefaults;
 		}
@@ -976,16 +976,16 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	internal void ClearFillAutomatic()
 	{
-		SetFillAutomatic(A_0: false);
+		SetFillAutomatic(automatic: false);
 	}
 
 	/// <summary>
 	/// Any change to the automatic flag cancels a pending width fix-up, because the line properties
 	/// are about to be replaced.
 	/// </summary>
-	internal void SetLineAutomatic(bool A_0)
+	internal void SetLineAutomatic(bool automatic)
 	{
-		if (lineAutomatic = A_0)
+		if (lineAutomatic = automatic)
 		{
 			lineState = PendingLineDefault.ThemeDefaults;
 		}
@@ -1005,13 +1005,13 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	internal void SetNoLine()
 	{
-		SetLineAutomatic(A_0: false);
+		SetLineAutomatic(automatic: false);
 		base.GetLine().GetFill().ConvertToNoFill();
 	}
 
-	internal void SetLineWeight(double A_0)
+	internal void SetLineWeight(double weight)
 	{
-		base.GetLine().SetWeight(A_0);
+		base.GetLine().SetWeight(weight);
 	}
 
 	internal void EnsureFormats()
@@ -1024,13 +1024,13 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Drops a resolved automatic fill or line back to the recompute state, so the next Ensure call
 	/// pulls fresh defaults. Explicit formats and pending-default states are left alone.
 	/// </summary>
-	internal void InvalidateAutomatic(ChartFormatParts A_0)
+	internal void InvalidateAutomatic(ChartFormatParts parts)
 	{
-		if ((A_0 & ChartFormatParts.Fill) != 0 && fillAutomatic && fillState == 0)
+		if ((parts & ChartFormatParts.Fill) != 0 && fillAutomatic && fillState == 0)
 		{
 			fillState = PendingFillDefault.ThemeDefaults;
 		}
-		if ((A_0 & ChartFormatParts.Line) != 0 && lineAutomatic && lineState == 0)
+		if ((parts & ChartFormatParts.Line) != 0 && lineAutomatic && lineState == 0)
 		{
 			lineState = PendingLineDefault.ThemeDefaults;
 		}
@@ -1052,18 +1052,18 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Editing fill or line through the shape interfaces makes that part explicit before observers
 	/// are told.
 	/// </summary>
-	void IDrawingNode.OnPropertyChanged(PropertyCategory A_0)
+	void IDrawingNode.OnPropertyChanged(PropertyCategory category)
 	{
-		switch (A_0)
+		switch (category)
 		{
 		case PropertyCategory.Fill:
-			SetFillAutomatic(A_0: false);
+			SetFillAutomatic(automatic: false);
 			break;
 		case PropertyCategory.Line:
-			SetLineAutomatic(A_0: false);
+			SetLineAutomatic(automatic: false);
 			break;
 		}
-		NotifyChanged(A_0);
+		NotifyChanged(category);
 	}
 
 	void IDrawingNode.MarkUnsupported()
@@ -1152,10 +1152,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// <summary>
 	/// Fill and line changes also send the chart a fixed update with kind 8.
 	/// </summary>
-	private void NotifyChanged(PropertyCategory A_0)
+	private void NotifyChanged(PropertyCategory category)
 	{
-		source.OnChanged(A_0);
-		if (A_0 == PropertyCategory.Fill || A_0 == PropertyCategory.Line)
+		source.OnChanged(category);
+		if (category == PropertyCategory.Fill || category == PropertyCategory.Line)
 		{
 			GetChart().NotifyChanged((ChartChangeKind)8, ModifyTypeInternal.Appearance);
 		}
@@ -1256,8 +1256,8 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 	}
 
-	internal ChartFormat(IFormatSource A_0)
+	internal ChartFormat(IFormatSource formatSource)
 	{
-		source = A_0;
+		source = formatSource;
 	}
 }

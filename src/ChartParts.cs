@@ -42,23 +42,23 @@ internal class DateAxisScale
   /// Copies every field, including the date holders by reference, so the two instances share
   /// startDate and endDate.
   /// </summary>
-  internal void CopyFrom(DateAxisScale A_0)
+  internal void CopyFrom(DateAxisScale source)
   {
-    this.axis = A_0.axis;
-    this.endDate = A_0.endDate;
-    this.startDate = A_0.startDate;
-    this.categoryData = A_0.categoryData;
-    this.baseUnit = A_0.baseUnit;
-    this.minimum = A_0.minimum;
-    this.maximum = A_0.maximum;
-    this.unitCount = A_0.unitCount;
-    this.pointCount = A_0.pointCount;
-    this.date1904 = A_0.date1904;
-    this.stepUnit = A_0.stepUnit;
-    this.stepOrigin = A_0.stepOrigin;
-    this.stepIndex = A_0.stepIndex;
-    this.stepScale = A_0.stepScale;
-    this.stepSize = A_0.stepSize;
+    this.axis = source.axis;
+    this.endDate = source.endDate;
+    this.startDate = source.startDate;
+    this.categoryData = source.categoryData;
+    this.baseUnit = source.baseUnit;
+    this.minimum = source.minimum;
+    this.maximum = source.maximum;
+    this.unitCount = source.unitCount;
+    this.pointCount = source.pointCount;
+    this.date1904 = source.date1904;
+    this.stepUnit = source.stepUnit;
+    this.stepOrigin = source.stepOrigin;
+    this.stepIndex = source.stepIndex;
+    this.stepScale = source.stepScale;
+    this.stepSize = source.stepSize;
   }
 
   internal ChartSeries.ChartCache GetCategoryData() => this.categoryData;
@@ -71,41 +71,41 @@ internal class DateAxisScale
 
   internal double GetMinimum() => this.minimum;
 
-  internal void 뽔(SortKey2 A_0)
+  internal void 뽔(SortKey2 key)
   {
-    if (!this.IsValidPoint(A_0.GetPrimaryKind()))
+    if (!this.IsValidPoint(key.GetPrimaryKind()))
       return;
-    double a = A_0.GetPrimaryB();
+    double a = key.GetPrimaryB();
     int b = this.GetUnitIndex(a);
-    A_0.SetPrimaryA((double) b);
+    key.SetPrimaryA((double) b);
   }
 
-  internal int GetUnitIndex(double A_0) => this.CountUnits(this.minimum, A_0);
+  internal int GetUnitIndex(double serial) => this.CountUnits(this.minimum, serial);
 
   /// <summary>
   /// Maps a serial to a unit position along the axis; a zero-width range maps everything to 0.
   /// </summary>
-  internal double ToUnitPosition(double A_0)
+  internal double ToUnitPosition(double serial)
   {
     double d = System.Math.Abs(this.maximum - this.minimum);
-    double num = d > 0.0 ? (A_0 - this.minimum) / d : 0.0;
+    double num = d > 0.0 ? (serial - this.minimum) / d : 0.0;
     return num * (double) this.unitCount;
   }
 
-  internal double GetNumber(int A_0, out PointValueState A_1) => this.categoryData.GetNumber(A_0, out A_1);
+  internal double GetNumber(int index, out PointValueState state) => this.categoryData.GetNumber(index, out state);
 
-  internal void GetRange(int A_0, out double A_1, out double A_2)
+  internal void GetRange(int A_0, out double minimumValue, out double maximumValue)
   {
-    A_1 = this.minimum;
-    A_2 = this.maximum;
+    minimumValue = this.minimum;
+    maximumValue = this.maximum;
   }
 
   /// <summary>
-  /// Returns the serial reached after A_1 base units from A_0, truncated to the base unit.
+  /// Returns the serial reached after units base units from serial, truncated to the base unit.
   /// </summary>
-  internal double AddUnits(double A_0, double A_1)
+  internal double AddUnits(double serial, double units)
   {
-    this.BeginSteps(this.baseUnit, A_0, (int) A_1);
+    this.BeginSteps(this.baseUnit, serial, (int) units);
     double value = this.NextStep();
     return this.TruncateToUnit(this.baseUnit, value);
   }
@@ -114,16 +114,16 @@ internal class DateAxisScale
   /// Fills the list with one tick per step from minimum up to maximum inclusive. The loop stops
   /// when the next value does not grow, which ends it once the clamped maximum serial repeats.
   /// </summary>
-  internal void FillTicks(FastList<FormulaCore.CalcValue> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
+  internal void FillTicks(FastList<FormulaCore.CalcValue> ticks, SpreadsheetGear.Charts.TimeUnit unit, int step)
   {
-    A_0.RemoveAll();
-    this.BeginSteps(A_1, this.minimum, A_2);
+    ticks.RemoveAll();
+    this.BeginSteps(unit, this.minimum, step);
     double value = this.minimum;
     while (value <= this.maximum)
     {
       FormulaCore.CalcValue tick = new FormulaCore.CalcValue(false);
       tick.SetValue(value);
-      A_0.Add(tick);
+      ticks.Add(tick);
       double next = this.NextStep();
       if (!(next > value))
         break;
@@ -136,13 +136,13 @@ internal class DateAxisScale
   /// because stepIndex starts at 1, so index 1 maps exactly to the start date. For Years the scale
   /// is 12 months per step and the origin is still counted in months.
   /// </summary>
-  internal void BeginSteps(SpreadsheetGear.Charts.TimeUnit A_0, double A_1, int A_2)
+  internal void BeginSteps(SpreadsheetGear.Charts.TimeUnit unit, double start, int step)
   {
-    this.startDate.SplitToMillisecond(A_1, this.date1904);
-    this.stepSize = A_2;
+    this.startDate.SplitToMillisecond(start, this.date1904);
+    this.stepSize = step;
     this.stepIndex = 1.0;
     this.stepScale = 1.0;
-    switch (this.stepUnit = A_0)
+    switch (this.stepUnit = unit)
     {
       case SpreadsheetGear.Charts.TimeUnit.Days:
       default:
@@ -201,11 +201,11 @@ internal class DateAxisScale
   /// Truncates a serial down to the start of its unit: the same day, the first of the month, or the
   /// first of January.
   /// </summary>
-  internal double TruncateToUnit(SpreadsheetGear.Charts.TimeUnit A_0, double A_1)
+  internal double TruncateToUnit(SpreadsheetGear.Charts.TimeUnit unit, double serial)
   {
-    this.endDate.SplitToMillisecond(A_1, this.date1904);
+    this.endDate.SplitToMillisecond(serial, this.date1904);
     double num;
-    switch (A_0)
+    switch (unit)
     {
       case SpreadsheetGear.Charts.TimeUnit.Days:
         num = (double) this.endDate.GetSerialDay();
@@ -229,11 +229,11 @@ internal class DateAxisScale
   /// valid it stays 0..0. Returns false when the range is not a valid date or the axis would have
   /// more than 32760 units.
   /// </summary>
-  internal bool Bind(ChartAxis A_0, ChartSeries A_1, int A_2)
+  internal bool Bind(ChartAxis chartAxis, ChartSeries series, int count)
   {
-    this.axis = A_0;
-    this.categoryData = A_1.GetCache();
-    this.pointCount = A_2;
+    this.axis = chartAxis;
+    this.categoryData = series.GetCache();
+    this.pointCount = count;
     this.date1904 = this.axis.GetChart().GetWorkbook().Date1904;
     double minValue = this.GetCategoryData().GetMinimum();
     double maxValue = this.GetCategoryData().GetMaximum();
@@ -278,13 +278,13 @@ internal class DateAxisScale
   /// Applies manual minimum and maximum where set. If only one end is automatic and the data would
   /// cross the fixed end, the automatic end is pulled onto it so the range never inverts.
   /// </summary>
-  internal void ApplyManualRange(double A_0, double A_1)
+  internal void ApplyManualRange(double dataMinimum, double dataMaximum)
   {
     ChartAxis.AxisOptions scaling = this.axis.GetOptions();
     bool minAuto = scaling.GetMinimumScaleIsAuto();
     bool maxAuto = scaling.GetMaximumScaleIsAuto();
-    double min = minAuto ? A_0 : scaling.GetMinimumScale();
-    double max = maxAuto ? A_1 : scaling.GetMaximumScale();
+    double min = minAuto ? dataMinimum : scaling.GetMinimumScale();
+    double max = maxAuto ? dataMaximum : scaling.GetMaximumScale();
     if (minAuto && !maxAuto && min > max)
       min = max;
     if (maxAuto && !minAuto && max < min)
@@ -301,10 +301,10 @@ internal class DateAxisScale
   /// <summary>
   /// Counts whole base units between two serials; it overwrites startDate and endDate as scratch.
   /// </summary>
-  private int CountUnits(double A_0, double A_1)
+  private int CountUnits(double start, double end)
   {
-    this.startDate.SplitToMillisecond(A_0, this.date1904);
-    this.endDate.SplitToMillisecond(A_1, this.date1904);
+    this.startDate.SplitToMillisecond(start, this.date1904);
+    this.endDate.SplitToMillisecond(end, this.date1904);
     switch (this.baseUnit)
     {
       case SpreadsheetGear.Charts.TimeUnit.Days:
@@ -320,25 +320,25 @@ internal class DateAxisScale
   /// <summary>
   /// Months since year zero: year*12 + month - 1, e.g. March 2020 gives 24242.
   /// </summary>
-  internal static int GetMonthIndex(ref DateSerial A_0) => A_0.GetYear() * 12 + A_0.GetMonth() - 1;
+  internal static int GetMonthIndex(ref DateSerial date) => date.GetYear() * 12 + date.GetMonth() - 1;
 
   /// <summary>
   /// Rejects invalid date serials, swaps nothing but raises a maximum below the minimum to the
   /// minimum, then snaps both ends to the base unit.
   /// </summary>
-  private bool SetRange(double A_0, double A_1)
+  private bool SetRange(double min, double max)
   {
-    if (!DateSerial.IsValid(A_0, this.date1904) || !DateSerial.IsValid(A_1, this.date1904))
+    if (!DateSerial.IsValid(min, this.date1904) || !DateSerial.IsValid(max, this.date1904))
       return false;
-    if (A_1 < A_0)
-      A_1 = A_0;
-    this.minimum = this.TruncateToUnit(this.baseUnit, A_0);
-    this.maximum = this.TruncateToUnit(this.baseUnit, A_1);
+    if (max < min)
+      max = min;
+    this.minimum = this.TruncateToUnit(this.baseUnit, min);
+    this.maximum = this.TruncateToUnit(this.baseUnit, max);
     this.unitCount = this.CountUnits(this.minimum, this.maximum);
     return true;
   }
 
-  private bool IsValidPoint(PointValueState A_0) => A_0 == PointValueState.Plotted;
+  private bool IsValidPoint(PointValueState state) => state == PointValueState.Plotted;
 }
 internal class ChartFrameFormat : ChartFormat.IFormatSource
 {
@@ -356,63 +356,63 @@ internal class ChartFrameFormat : ChartFormat.IFormatSource
 
   ChartFormatParts ChartFormat.IFormatSource.GetParts() => ChartFormatParts.Fill | ChartFormatParts.Line;
 
-  void ChartFormat.IFormatSource.Prepare(ChartFormatParts A_0)
+  void ChartFormat.IFormatSource.Prepare(ChartFormatParts parts)
   {
-    if ((A_0 & ChartFormatParts.Fill) == 0 || this.GetOwnerKind() != FrameOwnerKind.PlotArea)
+    if ((parts & ChartFormatParts.Fill) == 0 || this.GetOwnerKind() != FrameOwnerKind.PlotArea)
       return;
     this.GetOwnerChart().ᾏ();
   }
 
-  void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color A_0, out ChartFillKind A_1)
+  void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color color, out ChartFillKind fillKind)
   {
-    A_0 = SpreadsheetGear.SystemColors.Window;
-    A_1 = ChartFillKind.Solid;
+    color = SpreadsheetGear.SystemColors.Window;
+    fillKind = ChartFillKind.Solid;
   }
 
-  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out ChartLinePattern A_1, out ChartLineWeight A_2)
+  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color color, out ChartLinePattern pattern, out ChartLineWeight weight)
   {
-    A_0 = SpreadsheetGear.SystemColors.WindowText;
-    A_1 = ChartLinePattern.Solid;
-    A_2 = ChartLineWeight.Hairline;
+    color = SpreadsheetGear.SystemColors.WindowText;
+    pattern = ChartLinePattern.Solid;
+    weight = ChartLineWeight.Hairline;
   }
 
-  void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out ChartFillKind A_1)
+  void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor color, out ChartFillKind fillKind)
   {
-    A_0 = new ThemeColor(ThemeColor.SystemColorKind.Window);
+    color = new ThemeColor(ThemeColor.SystemColorKind.Window);
     switch (this.GetOwnerKind())
     {
       case FrameOwnerKind.DataTable:
       case FrameOwnerKind.Legend:
       case FrameOwnerKind.DataLabel:
-        A_1 = ChartFillKind.None;
+        fillKind = ChartFillKind.None;
         break;
       case FrameOwnerKind.PlotArea:
-        A_1 = !this.GetOwnerChart().GetTypeState().HasAxesIn2D() ? ChartFillKind.None : ChartFillKind.Solid;
+        fillKind = !this.GetOwnerChart().GetTypeState().HasAxesIn2D() ? ChartFillKind.None : ChartFillKind.Solid;
         break;
       default:
-        A_1 = ChartFillKind.Solid;
+        fillKind = ChartFillKind.Solid;
         break;
     }
   }
 
-  void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out ChartLinePattern A_1, out float A_2)
+  void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out ChartLinePattern pattern, out float width)
   {
-    A_0 = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
+    color = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
     switch (this.GetOwnerKind())
     {
       case FrameOwnerKind.PlotArea:
       case FrameOwnerKind.DataLabel:
       case FrameOwnerKind.Legend:
-        A_1 = ChartLinePattern.None;
+        pattern = ChartLinePattern.None;
         break;
       default:
-        A_1 = ChartLinePattern.Solid;
+        pattern = ChartLinePattern.Solid;
         break;
     }
-    A_2 = 0.75f;
+    width = 0.75f;
   }
 
-  void ChartFormat.IFormatSource.OnChanged(PropertyCategory A_0)
+  void ChartFormat.IFormatSource.OnChanged(PropertyCategory category)
   {
   }
 
@@ -426,19 +426,19 @@ internal class ChartFrameFormat : ChartFormat.IFormatSource
 
   internal bool IsAutoSize() => (this.options & FrameOptions.AutoSize) != 0;
 
-  internal void SetAutoSize(bool A_0)
+  internal void SetAutoSize(bool value)
   {
-    if (A_0)
+    if (value)
       this.options |= FrameOptions.AutoSize;
     else
       this.options &= ~FrameOptions.AutoSize;
   }
 
-  internal void CopyFrom(ChartFrameFormat A_0)
+  internal void CopyFrom(ChartFrameFormat source)
   {
-    this.format.CopyFrom(A_0.format);
-    this.mode = A_0.mode;
-    this.options = A_0.options;
+    this.format.CopyFrom(source.format);
+    this.mode = source.mode;
+    this.options = source.options;
   }
 
   internal void Detach()
@@ -447,7 +447,7 @@ internal class ChartFrameFormat : ChartFormat.IFormatSource
     this.format = (ChartFormat) null;
   }
 
-  internal bool FrameEquals(ChartFrameFormat A_0) => this.options == A_0.options && this.mode == A_0.mode && this.format.FormatEquals(A_0.format);
+  internal bool FrameEquals(ChartFrameFormat other) => this.options == other.options && this.mode == other.mode && this.format.FormatEquals(other.format);
 
   internal void ResetToDefaults()
   {
@@ -473,10 +473,10 @@ internal class ChartFrameFormat : ChartFormat.IFormatSource
     }
   }
 
-  internal void ReadFrame(BiffRecordStream A_0)
+  internal void ReadFrame(BiffRecordStream reader)
   {
-    this.mode = (FrameMode) ((BiffStreamBase) A_0).ReadUInt16();
-    this.options = (FrameOptions) ((BiffStreamBase) A_0).ReadUInt16();
+    this.mode = (FrameMode) ((BiffStreamBase) reader).ReadUInt16();
+    this.options = (FrameOptions) ((BiffStreamBase) reader).ReadUInt16();
   }
 
   internal bool NeedsFrameRecord()
@@ -505,23 +505,23 @@ internal class ChartFrameFormat : ChartFormat.IFormatSource
   /// <summary>
   /// Writes nothing when 븹() says the area matches the defaults.
   /// </summary>
-  internal void WriteFrame(BiffRecordStream A_0)
+  internal void WriteFrame(BiffRecordStream writer)
   {
     if (!this.NeedsFrameRecord())
       return;
-    A_0.BeginRecord(BiffRecordStream.RecordType.Frame);
-    ((BiffStreamBase) A_0).WriteUInt16((int) this.mode);
-    ((BiffStreamBase) A_0).WriteUInt16((int) this.options);
-    A_0.EndRecord();
-    A_0.WriteBegin();
-    this.format.Write(A_0);
-    A_0.WriteEnd();
+    writer.BeginRecord(BiffRecordStream.RecordType.Frame);
+    ((BiffStreamBase) writer).WriteUInt16((int) this.mode);
+    ((BiffStreamBase) writer).WriteUInt16((int) this.options);
+    writer.EndRecord();
+    writer.WriteBegin();
+    this.format.Write(writer);
+    writer.WriteEnd();
   }
 
-  internal ChartFrameFormat(ChartImpl A_0, FrameOwnerKind A_1)
+  internal ChartFrameFormat(ChartImpl chart, FrameOwnerKind kind)
   {
-    this.chart = A_0;
-    this.kind = A_1;
+    this.chart = chart;
+    this.kind = kind;
     this.format = new ChartFormat((ChartFormat.IFormatSource) this);
   }
 }
@@ -588,11 +588,11 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
-  FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.GetChart().ḥ();
+  FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool forSerialization) => this.GetChart().ḥ();
 
   string DataLabelFormat.IDataLabelOptions.GetAutoText() => (string) null;
 
-  bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool A_0) => false;
+  bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool keepTextFormatPr) => false;
 
   bool DataLabelFormat.IDataLabelOptions.HasManualLayout { get => false; }
 
@@ -604,7 +604,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.NotifyChanged(ChartChangeKind.Legend, ModifyTypeInternal.Layout | ModifyTypeInternal.Render);
   }
 
-  void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord A_0)
+  void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord format)
   {
   }
 
@@ -628,34 +628,34 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   internal DataLabelFormat GetText() => this.text;
 
-  internal void ApplyRunFormat(FontRecord A_0) => this.text.ApplyRunFormat(A_0);
+  internal void ApplyRunFormat(FontRecord font) => this.text.ApplyRunFormat(font);
 
   internal void ResetText() => this.text.ResetText();
 
-  internal void Release(Worksheet A_0)
+  internal void Release(Worksheet sheet)
   {
     this.area.Detach();
     this.layout.Reset();
-    this.text.Dispose(A_0);
+    this.text.Dispose(sheet);
     this.area = (ChartFrameFormat) null;
     this.text = (DataLabelFormat) null;
     this.layout = (ElementLayout) null;
   }
 
-  internal void UpdateReferences(FormulaCore.FormulaAdjuster A_0) => this.text.UpdateReferences(A_0);
+  internal void UpdateReferences(FormulaCore.FormulaAdjuster adjuster) => this.text.UpdateReferences(adjuster);
 
   internal void ActivateSeries() => this.text.ActivateSeries();
 
   internal void DeactivateSeries() => this.text.DeactivateSeries();
 
-  internal void CopyFrom(ChartLegend A_0, FormulaCore.CopyContext A_1)
+  internal void CopyFrom(ChartLegend source, FormulaCore.CopyContext context)
   {
-    this.position = A_0.position;
-    this.extraFlag = A_0.extraFlag;
-    this.isVertical = A_0.isVertical;
-    this.area.CopyFrom(A_0.area);
-    this.layout.CopyFrom(A_0.layout);
-    this.text.CopyFrom(A_0.text, A_1);
+    this.position = source.position;
+    this.extraFlag = source.extraFlag;
+    this.isVertical = source.isVertical;
+    this.area.CopyFrom(source.area);
+    this.layout.CopyFrom(source.layout);
+    this.text.CopyFrom(source.text, context);
   }
 
   internal void SetDefaults()
@@ -668,57 +668,57 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.text.SetDefaults(true);
   }
 
-  internal void ReadXml(StyleElementReader A_0)
+  internal void ReadXml(StyleElementReader reader)
   {
     // Child elements of the XML legend; unknown ones and legend entries are skipped so reading
     // stays in step.
-    A_0.ReadChildren(new SimpleCallback(() =>
+    reader.ReadChildren(new SimpleCallback(() =>
     {
-      switch (A_0.LocalName())
+      switch (reader.LocalName())
       {
         case "extLst":
-          ((XmlPartReader) A_0).SkipElement();
+          ((XmlPartReader) reader).SkipElement();
           break;
         case "spPr":
-          this.GetFormat().ReadShapeProperties(A_0);
+          this.GetFormat().ReadShapeProperties(reader);
           break;
         case "txPr":
-          this.text.ReadTextProperties(A_0);
+          this.text.ReadTextProperties(reader);
           break;
         case "legendPos":
-          string code = ((XmlPartReader) A_0).ReadOptionalStringVal("r");
-          SpreadsheetGear.Charts.LegendPosition newPosition = this.ParsePosition(A_0, code, (string) null);
+          string code = ((XmlPartReader) reader).ReadOptionalStringVal("r");
+          SpreadsheetGear.Charts.LegendPosition newPosition = this.ParsePosition(reader, code, (string) null);
           this.SetPosition(newPosition);
           break;
         case "layout":
-          this.GetLayout().ReadLayoutXML(A_0);
+          this.GetLayout().ReadLayoutXML(reader);
           break;
         case "legendEntry":
-          ((XmlPartReader) A_0).CheckAttributes();
-          ((XmlPartReader) A_0).SkipElement();
+          ((XmlPartReader) reader).CheckAttributes();
+          ((XmlPartReader) reader).SkipElement();
           break;
         case "overlay":
           // The XML overlay flag is the inverse of IncludeInLayout.
-          this.GetLayout().OverlayFlag = !A_0.ReadFlag();
+          this.GetLayout().OverlayFlag = !reader.ReadFlag();
           break;
         default:
-          ((XmlPartReader) A_0).SkipIgnorable();
+          ((XmlPartReader) reader).SkipIgnorable();
           break;
       }
     }));
   }
 
   /// <summary>
-  /// Maps the XML position code; an unknown code is reported and falls back to Right. "r" with A_2
-  /// "min" also means Corner, the reverse of GetPositionCodes with A_2 set.
+  /// Maps the XML position code; an unknown code is reported and falls back to Right. "r" with alignment
+  /// "min" also means Corner, the reverse of GetPositionCodes with cornerAsRight set.
   /// </summary>
   private SpreadsheetGear.Charts.LegendPosition ParsePosition(
-    StyleElementReader A_0,
-    string A_1,
-    string A_2)
+    StyleElementReader reader,
+    string code,
+    string alignment)
   {
     SpreadsheetGear.Charts.LegendPosition legendPosition = SpreadsheetGear.Charts.LegendPosition.Right;
-    switch (A_1)
+    switch (code)
     {
       case "b":
         legendPosition = SpreadsheetGear.Charts.LegendPosition.Bottom;
@@ -727,7 +727,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
         legendPosition = SpreadsheetGear.Charts.LegendPosition.Left;
         break;
       case "r":
-        legendPosition = !string.Equals(A_2, "min") ? SpreadsheetGear.Charts.LegendPosition.Right : SpreadsheetGear.Charts.LegendPosition.Corner;
+        legendPosition = !string.Equals(alignment, "min") ? SpreadsheetGear.Charts.LegendPosition.Right : SpreadsheetGear.Charts.LegendPosition.Corner;
         break;
       case "t":
         legendPosition = SpreadsheetGear.Charts.LegendPosition.Top;
@@ -736,75 +736,75 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
         legendPosition = SpreadsheetGear.Charts.LegendPosition.Corner;
         break;
       default:
-        ((XmlPartReader) A_0).CheckAttribute();
+        ((XmlPartReader) reader).CheckAttribute();
         break;
     }
     return legendPosition;
   }
 
-  private void GetPositionCodes(out string A_0, out string A_1, bool A_2)
+  private void GetPositionCodes(out string code, out string alignment, bool cornerAsRight)
   {
-    A_1 = "ctr";
+    alignment = "ctr";
     switch (this.position)
     {
       case SpreadsheetGear.Charts.LegendPosition.Left:
-        A_0 = "l";
+        code = "l";
         break;
       case SpreadsheetGear.Charts.LegendPosition.Corner:
-        if (A_2)
+        if (cornerAsRight)
         {
-          A_0 = "r";
-          A_1 = "min";
+          code = "r";
+          alignment = "min";
           break;
         }
-        A_0 = "tr";
+        code = "tr";
         break;
       case SpreadsheetGear.Charts.LegendPosition.Top:
-        A_0 = "t";
+        code = "t";
         break;
       case SpreadsheetGear.Charts.LegendPosition.Bottom:
-        A_0 = "b";
+        code = "b";
         break;
       default:
-        A_0 = "r";
+        code = "r";
         break;
     }
   }
 
-  internal void WriteXml(XmlPartWriter A_0)
+  internal void WriteXml(XmlPartWriter writer)
   {
-    A_0.WriteStartElement("c", "legend");
+    writer.WriteStartElement("c", "legend");
     // XML always writes Corner as "tr", since false is passed here.
     this.GetPositionCodes(out string code, out string _, false);
-    A_0.WriteValElement("c", "legendPos", code);
-    this.GetLayout().WriteLayoutXML(A_0);
-    this.GetLayout().SaveOverlayXML(A_0);
-    this.GetFormat().WriteShapeProperties(A_0, false);
-    this.text.WriteTextProperties(A_0, "txPr", false, false);
-    A_0.WriteEndElement();
+    writer.WriteValElement("c", "legendPos", code);
+    this.GetLayout().WriteLayoutXML(writer);
+    this.GetLayout().SaveOverlayXML(writer);
+    this.GetFormat().WriteShapeProperties(writer, false);
+    this.text.WriteTextProperties(writer, "txPr", false, false);
+    writer.WriteEndElement();
   }
 
   /// <summary>
   /// The binary read skips one field after the position; flags carry the vertical bit, the extra
   /// bit and any of three automatic-size bits.
   /// </summary>
-  internal void ReadBiff(BiffRecordStream A_0)
+  internal void ReadBiff(BiffRecordStream reader)
   {
-    this.GetLayout().ReadInnerAutoXLS(A_0);
-    this.position = (SpreadsheetGear.Charts.LegendPosition) ((BiffStreamBase) A_0).ReadByte();
-    ((BiffStreamBase) A_0).ReadByte();
-    LegendFlags flags = (LegendFlags) ((BiffStreamBase) A_0).ReadUInt16();
+    this.GetLayout().ReadInnerAutoXLS(reader);
+    this.position = (SpreadsheetGear.Charts.LegendPosition) ((BiffStreamBase) reader).ReadByte();
+    ((BiffStreamBase) reader).ReadByte();
+    LegendFlags flags = (LegendFlags) ((BiffStreamBase) reader).ReadUInt16();
     this.isVertical = (flags & LegendFlags.Vertical) != 0;
     this.extraFlag = (flags & LegendFlags.WasDataTable) != 0;
     this.GetLayout().IsSpecialXY = (flags & (LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY)) != 0;
   }
 
-  internal void WriteBiff(BiffRecordStream A_0)
+  internal void WriteBiff(BiffRecordStream writer)
   {
-    A_0.BeginRecord(BiffRecordStream.RecordType.Legend);
-    this.GetLayout().WriteInnerValuesXLS(A_0, this.extraFlag);
-    A_0.WriteByte((int) this.position);
-    A_0.WriteByte(1);
+    writer.BeginRecord(BiffRecordStream.RecordType.Legend);
+    this.GetLayout().WriteInnerValuesXLS(writer, this.extraFlag);
+    writer.WriteByte((int) this.position);
+    writer.WriteByte(1);
     LegendFlags flags = LegendFlags.Reserved;
     // The vertical bit is written only while the layout also reports its automatic state.
     if (this.isVertical && this.GetLayout().IsSpecialWH)
@@ -813,28 +813,28 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       flags |= LegendFlags.WasDataTable;
     if (this.GetLayout().IsSpecialXY)
       flags |= LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY;
-    ((BiffStreamBase) A_0).WriteUInt16((int) flags);
-    A_0.EndRecord();
-    A_0.WriteBegin();
-    this.GetLayout().WriteXLS(A_0, this.extraFlag);
-    this.text.WriteBiff(A_0);
+    ((BiffStreamBase) writer).WriteUInt16((int) flags);
+    writer.EndRecord();
+    writer.WriteBegin();
+    this.GetLayout().WriteXLS(writer, this.extraFlag);
+    this.text.WriteBiff(writer);
     this.area.SetAutoSize(this.GetLayout().IsSpecialWH);
-    this.area.WriteFrame(A_0);
-    A_0.WriteEnd();
+    this.area.WriteFrame(writer);
+    writer.WriteEnd();
   }
 
   internal void 뽔() => this.GetChart().CheckReadable();
 
-  private void NotifyChanged(ChartChangeKind A_0, ModifyTypeInternal A_1) => this.GetChart().NotifyChanged(A_0, A_1);
+  private void NotifyChanged(ChartChangeKind change, ModifyTypeInternal flags) => this.GetChart().NotifyChanged(change, flags);
 
   /// <summary>
   /// Left, Right and Corner stack entries vertically; Top and Bottom lay them out horizontally.
   /// Other values keep the previous direction.
   /// </summary>
-  private void SetPosition(SpreadsheetGear.Charts.LegendPosition A_0)
+  private void SetPosition(SpreadsheetGear.Charts.LegendPosition value)
   {
-    this.position = A_0;
-    switch (A_0)
+    this.position = value;
+    switch (value)
     {
       case SpreadsheetGear.Charts.LegendPosition.Left:
       case SpreadsheetGear.Charts.LegendPosition.Right:
@@ -849,10 +849,10 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.GetLayout().IsSpecialCustom = true;
   }
 
-  internal ChartLegend(ChartImpl A_0, FrameOwnerKind A_1)
+  internal ChartLegend(ChartImpl chart, FrameOwnerKind kind)
   {
-    this.area = new ChartFrameFormat(A_0, A_1);
-    this.text = new DataLabelFormat(A_0, (DataLabelFormat.IDataLabelOptions) this);
+    this.area = new ChartFrameFormat(chart, kind);
+    this.text = new DataLabelFormat(chart, (DataLabelFormat.IDataLabelOptions) this);
     this.layout = new ElementLayout((ElementLayout.ILayoutHost) this);
   }
 
@@ -866,11 +866,11 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
     int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
-    FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.chart.GetLegend().text.TextRunFormat;
+    FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool forSerialization) => this.chart.GetLegend().text.TextRunFormat;
 
     string DataLabelFormat.IDataLabelOptions.GetAutoText() => (string) null;
 
-    bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool A_0) => false;
+    bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool keepTextFormatPr) => false;
 
     bool DataLabelFormat.IDataLabelOptions.HasManualLayout { get => false; }
 
@@ -880,7 +880,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     {
     }
 
-    void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord A_0)
+    void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord format)
     {
     }
 
@@ -890,26 +890,26 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
     internal DataLabelFormat GetText() => this.text;
 
-    internal void ApplyRunFormat(FontRecord A_0)
+    internal void ApplyRunFormat(FontRecord font)
     {
       if (this.text == null)
         return;
-      this.text.ApplyRunFormat(A_0);
+      this.text.ApplyRunFormat(font);
     }
 
-    internal void 삾(Worksheet A_0) => this.ReleaseText(A_0);
+    internal void 삾(Worksheet sheet) => this.ReleaseText(sheet);
 
-    internal void Release(Worksheet A_0)
+    internal void Release(Worksheet sheet)
     {
-      this.ReleaseText(A_0);
+      this.ReleaseText(sheet);
       this.chart = (ChartImpl) null;
     }
 
-    internal void UpdateReferences(FormulaCore.FormulaAdjuster A_0)
+    internal void UpdateReferences(FormulaCore.FormulaAdjuster adjuster)
     {
       if (this.text == null)
         return;
-      this.text.UpdateReferences(A_0);
+      this.text.UpdateReferences(adjuster);
     }
 
     internal void ActivateSeries()
@@ -929,14 +929,14 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// <summary>
     /// Copies the source text, creating one if needed, or releases ours when the source has none.
     /// </summary>
-    internal void CopyFrom(ChartLegend.akv A_0, FormulaCore.CopyContext A_1)
+    internal void CopyFrom(ChartLegend.akv other, FormulaCore.CopyContext context)
     {
-      DataLabelFormat source = A_0.text;
+      DataLabelFormat source = other.text;
       if (source != null)
-        this.EnsureText(false).CopyFrom(source, A_1);
+        this.EnsureText(false).CopyFrom(source, context);
       else
         this.ReleaseText(this.chart.GetSheet());
-      this.marked = A_0.marked;
+      this.marked = other.marked;
     }
 
     internal void Reset()
@@ -949,9 +949,9 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// Bit 1 sets the marked flag and bit 2 means a text format follows, which is then created with
     /// defaults.
     /// </summary>
-    internal DataLabelFormat ReadBiff(BiffRecordStream A_0)
+    internal DataLabelFormat ReadBiff(BiffRecordStream reader)
     {
-      ushort num = ((BiffStreamBase) A_0).ReadUInt16();
+      ushort num = ((BiffStreamBase) reader).ReadUInt16();
       this.marked = ((int) num & 1) != 0;
       if (((int) num & 2) != 0)
         this.EnsureText(true);
@@ -962,48 +962,48 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// The flag word mirrors the one read in 븹(屝); the text block is written only when bit 2 is
     /// set.
     /// </summary>
-    internal void WriteBiff(BiffRecordStream A_0, int A_1)
+    internal void WriteBiff(BiffRecordStream writer, int index)
     {
-      A_0.BeginRecord(BiffRecordStream.RecordType.LegendException);
-      ((BiffStreamBase) A_0).WriteUInt16(A_1);
+      writer.BeginRecord(BiffRecordStream.RecordType.LegendException);
+      ((BiffStreamBase) writer).WriteUInt16(index);
       ushort num = 0;
       if (this.marked)
         num |= (ushort) 1;
       if (this.HasText())
         num |= (ushort) 2;
-      ((BiffStreamBase) A_0).WriteUInt16((int) num);
-      A_0.EndRecord();
+      ((BiffStreamBase) writer).WriteUInt16((int) num);
+      writer.EndRecord();
       if (this.HasText())
       {
-        A_0.WriteBegin();
-        this.text.WriteBiff(A_0);
-        A_0.WriteEnd();
+        writer.WriteBegin();
+        this.text.WriteBiff(writer);
+        writer.WriteEnd();
       }
     }
 
-    private void ReleaseText(Worksheet A_0)
+    private void ReleaseText(Worksheet sheet)
     {
       if (this.text == null)
         return;
-      this.text.Dispose(A_0);
+      this.text.Dispose(sheet);
       this.text = (DataLabelFormat) null;
     }
 
     /// <summary>
-    /// Creates the text lazily; A_0 applies defaults only to a newly created one.
+    /// Creates the text lazily; applyDefaults applies defaults only to a newly created one.
     /// </summary>
-    private DataLabelFormat EnsureText(bool A_0)
+    private DataLabelFormat EnsureText(bool applyDefaults)
     {
       if (this.text == null)
       {
         this.text = new DataLabelFormat(this.chart, (DataLabelFormat.IDataLabelOptions) this);
-        if (A_0)
+        if (applyDefaults)
           this.text.SetDefaults(true);
       }
       return this.text;
     }
 
-    internal akv(ChartImpl A_0) => this.chart = A_0;
+    internal akv(ChartImpl chart) => this.chart = chart;
   }
 }
 internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Charts.IGridlines, SpreadsheetGear.Charts.IHiLoLines, SpreadsheetGear.Charts.ILeaderLines, SpreadsheetGear.Charts.ISeriesLines, ChartFormat.IFormatSource
@@ -1018,43 +1018,43 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
 
   ChartFormatParts ChartFormat.IFormatSource.GetParts() => ChartFormatParts.Line;
 
-  void ChartFormat.IFormatSource.Prepare(ChartFormatParts A_0)
+  void ChartFormat.IFormatSource.Prepare(ChartFormatParts parts)
   {
   }
 
-  void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color A_0, out ChartFillKind A_1)
+  void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color color, out ChartFillKind fillKind)
   {
-    A_0 = SpreadsheetGear.SystemColors.Window;
-    A_1 = ChartFillKind.Solid;
+    color = SpreadsheetGear.SystemColors.Window;
+    fillKind = ChartFillKind.Solid;
   }
 
-  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out ChartLinePattern A_1, out ChartLineWeight A_2)
+  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color color, out ChartLinePattern pattern, out ChartLineWeight weight)
   {
-    A_0 = SpreadsheetGear.SystemColors.WindowText;
-    A_1 = ChartLinePattern.Solid;
-    A_2 = ChartLineWeight.Hairline;
+    color = SpreadsheetGear.SystemColors.WindowText;
+    pattern = ChartLinePattern.Solid;
+    weight = ChartLineWeight.Hairline;
   }
 
-  void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out ChartFillKind A_1)
+  void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor color, out ChartFillKind fillKind)
   {
-    A_0 = (ThemeColor) null;
-    A_1 = ChartFillKind.None;
+    color = (ThemeColor) null;
+    fillKind = ChartFillKind.None;
   }
 
-  void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out ChartLinePattern A_1, out float A_2)
+  void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out ChartLinePattern pattern, out float width)
   {
-    A_0 = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
-    A_1 = ChartLinePattern.Solid;
-    A_2 = 0.75f;
+    color = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
+    pattern = ChartLinePattern.Solid;
+    width = 0.75f;
   }
 
-  void ChartFormat.IFormatSource.OnChanged(PropertyCategory A_0)
+  void ChartFormat.IFormatSource.OnChanged(PropertyCategory category)
   {
   }
 
   internal ChartFormat GetFormat() => this.format;
 
-  internal void CopyFrom(LinesFormat A_0) => this.format.CopyFrom(A_0.format);
+  internal void CopyFrom(LinesFormat source) => this.format.CopyFrom(source.format);
 
   internal void Dispose()
   {
@@ -1067,29 +1067,29 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
   /// <summary>
   /// Only the shape properties element is read; other children are skipped.
   /// </summary>
-  internal void Read(StyleElementReader A_0)
+  internal void Read(StyleElementReader reader)
   {
-    A_0.ReadChildren(new SimpleCallback(() =>
+    reader.ReadChildren(new SimpleCallback(() =>
     {
-      if (A_0.LocalName() == "spPr")
-        this.format.ReadShapeProperties(A_0);
+      if (reader.LocalName() == "spPr")
+        this.format.ReadShapeProperties(reader);
       else
-        ((XmlPartReader) A_0).SkipIgnorable();
+        ((XmlPartReader) reader).SkipIgnorable();
     }));
   }
 
-  internal void Write(XmlPartWriter A_0, string A_1)
+  internal void Write(XmlPartWriter writer, string elementName)
   {
-    A_0.WriteStartElement("c", A_1);
-    this.format.WriteShapeProperties(A_0, false);
-    A_0.WriteEndElement();
+    writer.WriteStartElement("c", elementName);
+    this.format.WriteShapeProperties(writer, false);
+    writer.WriteEndElement();
   }
 
-  internal void WriteBiff(BiffRecordStream A_0) => this.format.WriteLineFormat(A_0);
+  internal void WriteBiff(BiffRecordStream writer) => this.format.WriteLineFormat(writer);
 
-  internal LinesFormat(ChartImpl A_0)
+  internal LinesFormat(ChartImpl chart)
   {
-    this.chart = A_0;
+    this.chart = chart;
     this.format = new ChartFormat((ChartFormat.IFormatSource) this);
   }
 }

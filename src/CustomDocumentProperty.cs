@@ -10,19 +10,19 @@ internal class CustomDocumentProperty
   private FormatWin collection;
   private string propertyName;
 
-  internal CustomDocumentProperty(FormatWin A_0) { collection = A_0; }
+  internal CustomDocumentProperty(FormatWin properties) { collection = properties; }
 
-  internal CustomDocumentProperty(FormatWin A_0, string A_1, object A_2)
+  internal CustomDocumentProperty(FormatWin properties, string name, object value)
   {
-    collection = A_0;
-    propertyName = A_1;
-    propertyValue = A_2;
+    collection = properties;
+    propertyName = name;
+    propertyValue = value;
   }
 
-  internal CustomDocumentProperty(FormatWin A_0, StyleElementReader A_1)
+  internal CustomDocumentProperty(FormatWin properties, StyleElementReader reader)
   {
-    collection = A_0;
-    Read(A_1);
+    collection = properties;
+    Read(reader);
   }
 
   [System.Runtime.CompilerServices.MethodImpl(
@@ -33,11 +33,11 @@ internal class CustomDocumentProperty
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
   internal DocumentPropertyKind GetValueType() { return ClassifyValue(propertyValue); }
 
-  internal static System.DateTime TruncateToSeconds(System.DateTime A_0)
+  internal static System.DateTime TruncateToSeconds(System.DateTime value)
   {
     // Excel store datetimes without milliseconds, so we do too, avoids issues with being semantically different.
-    long ticks = A_0.Ticks;
-    return new System.DateTime(ticks - (ticks % 10000000L), A_0.Kind);
+    long ticks = value.Ticks;
+    return new System.DateTime(ticks - (ticks % 10000000L), value.Kind);
   }
 
   internal const double MaxDoubleValue = 1.79769313486231E+308;
@@ -55,41 +55,41 @@ internal class CustomDocumentProperty
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
   internal static System.DateTime LocalMaxDate() { return MaxDate.ToLocalTime(); }
 
-  internal static bool ValidateString(string A_0, bool A_1, bool A_2)
+  internal static bool ValidateString(string value, bool isBuiltIn, bool throwOnError)
   {
     // Max length of 32767 for any string property.
-    int maxLength = A_1 ? 32767 : 32767;
-    if (A_0.Length <= maxLength)
+    int maxLength = isBuiltIn ? 32767 : 32767;
+    if (value.Length <= maxLength)
       return true;
 
-    if (A_2)
+    if (throwOnError)
     {
-      string builtin = A_1 ? "Built-in" : "Custom";
+      string builtin = isBuiltIn ? "Built-in" : "Custom";
       throw new System.ArgumentException($"{builtin} property string length must be <= {maxLength} characters.");
     }
     return false;
   }
 
-  internal static bool ValidateDouble(ref double A_0, bool A_1)
+  internal static bool ValidateDouble(ref double value, bool throwOnError)
   {
-    double doub = A_0;
-    if (MathUtil.ZeroIfNotNormal(ref A_0) && (Math.Abs(A_0) <= 1.79769313486231E+308))
+    double doub = value;
+    if (MathUtil.ZeroIfNotNormal(ref value) && (Math.Abs(value) <= 1.79769313486231E+308))
       return true;
 
-    if (A_1)
+    if (throwOnError)
       throw new System.ArgumentException(doub.ToString("R") + " is not a supported double precision number.");
     return false;
   }
 
-  internal static bool ValidateDate(ref System.DateTime A_0, bool A_1)
+  internal static bool ValidateDate(ref System.DateTime value, bool throwOnError)
   {
-    A_0 = CustomDocumentProperty.TruncateToSeconds(A_0);
-    if (A_0.Kind != System.DateTimeKind.Utc)
-      A_0 = A_0.ToUniversalTime();
+    value = CustomDocumentProperty.TruncateToSeconds(value);
+    if (value.Kind != System.DateTimeKind.Utc)
+      value = value.ToUniversalTime();
 
-    if ((A_0.Ticks < MinDateTicks) || (A_0.Ticks > MaxDateTicks))
+    if ((value.Ticks < MinDateTicks) || (value.Ticks > MaxDateTicks))
     {
-      if (A_1)
+      if (throwOnError)
         throw new System.ArgumentException($"Document property dates must be between {MinDate.ToString()} and {MaxDate.ToString()} inclusive.");
       return false;
     }
@@ -172,7 +172,7 @@ internal class CustomDocumentProperty
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-  internal void SetName(string A_0) { propertyName = A_0; }
+  internal void SetName(string name) { propertyName = name; }
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
@@ -180,7 +180,7 @@ internal class CustomDocumentProperty
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-  internal void SetValue(object A_0) { propertyValue = A_0; }
+  internal void SetValue(object value) { propertyValue = value; }
 
   [Conditional("DEBUG")]
   internal void AssertValid(bool A_0 = false)
@@ -197,24 +197,24 @@ internal class CustomDocumentProperty
     collection.MarkChanged();
   }
 
-  internal static DocumentPropertyKind ClassifyValue(object A_0)
+  internal static DocumentPropertyKind ClassifyValue(object value)
   {
-    if (A_0 is string)
+    if (value is string)
       return DocumentPropertyKind.Text;
-    if (A_0 is System.DateTime)
+    if (value is System.DateTime)
       return DocumentPropertyKind.Date;
-    if (A_0 is bool)
+    if (value is bool)
       return DocumentPropertyKind.Boolean;
-    if (A_0 is int)
+    if (value is int)
       return DocumentPropertyKind.Integer;
-    if (A_0 is double)
+    if (value is double)
       return DocumentPropertyKind.Double;
-    return (A_0 == null) ? DocumentPropertyKind.Null : DocumentPropertyKind.Other;
+    return (value == null) ? DocumentPropertyKind.Null : DocumentPropertyKind.Other;
   }
 
-  internal static DocumentPropertyKind CheckValueType(object A_0)
+  internal static DocumentPropertyKind CheckValueType(object value)
   {
-    var vt = ClassifyValue(A_0);
+    var vt = ClassifyValue(value);
     if ((int)vt >= 5)
       ThrowInvalidType();
     return vt;
@@ -225,33 +225,33 @@ internal class CustomDocumentProperty
     throw new System.ArgumentException("Property must be System.String, System.DateTime, System.Boolean, System.Int32 or System.Double.");
   }
 
-  internal static bool IsValid(object A_0, bool A_1)
+  internal static bool IsValid(object value, bool isBuiltIn)
   {
-    object validated = A_0;
-    return CustomDocumentProperty.Validate(ref validated, A_1, false) && A_0.Equals(validated);
+    object validated = value;
+    return CustomDocumentProperty.Validate(ref validated, isBuiltIn, false) && value.Equals(validated);
   }
 
-  internal static bool Validate(ref object A_0, bool A_1, bool A_2)
+  internal static bool Validate(ref object value, bool isBuiltIn, bool throwOnError)
   {
     bool valid = true;
-    switch (A_0)
+    switch (value)
     {
-      case string s: valid = CustomDocumentProperty.ValidateString(s, A_1, A_2); break;
+      case string s: valid = CustomDocumentProperty.ValidateString(s, isBuiltIn, throwOnError); break;
       case DateTime d:
-        valid = CustomDocumentProperty.ValidateDate(ref d, A_2);
-        if (!d.Equals(A_0))
-          A_0 = d;
+        valid = CustomDocumentProperty.ValidateDate(ref d, throwOnError);
+        if (!d.Equals(value))
+          value = d;
         break;
       case double dbl:
-        valid = CustomDocumentProperty.ValidateDouble(ref dbl, A_2);
-        if (!dbl.Equals(A_0))
-          A_0 = dbl;
+        valid = CustomDocumentProperty.ValidateDouble(ref dbl, throwOnError);
+        if (!dbl.Equals(value))
+          value = dbl;
         break;
       case int _:
       case bool _:
         break;
       default:
-        if (A_2)
+        if (throwOnError)
           ThrowInvalidType();
         valid = false;
         break;
@@ -259,9 +259,9 @@ internal class CustomDocumentProperty
     return valid;
   }
 
-  internal void SetCollection(FormatWin A_0)
+  internal void SetCollection(FormatWin properties)
   {
-    collection = A_0;
+    collection = properties;
   }
 
   internal void Detach()
@@ -269,9 +269,9 @@ internal class CustomDocumentProperty
     collection = null;
   }
 
-  private void Read(StyleElementReader A_0)
+  private void Read(StyleElementReader xmlReader)
   {
-    var loader = new CustomDocumentProperty.PropertyReader() { owner = this, reader = A_0 };
+    var loader = new CustomDocumentProperty.PropertyReader() { owner = this, reader = xmlReader };
     if (loader.reader.LocalName() == "property")
     {
       loader.reader.ForEachAttribute(loader.ReadAttribute);
@@ -283,21 +283,21 @@ internal class CustomDocumentProperty
       propertyValue = null;
   }
 
-  internal void Write(XmlPartWriter A_0, int A_1)
+  internal void Write(XmlPartWriter writer, int propertyId)
   {
-    A_0.WriteStartElement("property");
-    A_0.WriteAttribute("fmtid", "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}");
-    A_0.WriteIntAttribute("pid", A_1);
-    A_0.WriteAttribute("name", propertyName);
+    writer.WriteStartElement("property");
+    writer.WriteAttribute("fmtid", "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}");
+    writer.WriteIntAttribute("pid", propertyId);
+    writer.WriteAttribute("name", propertyName);
     switch (GetValue())
     {
-      case string s: A_0.WritePreservedTextElement("vt", "lpwstr", s, false); break;
-      case System.DateTime d: A_0.WriteTextElement("vt", "filetime", BuiltinDocumentProperties.FormatDateTime(d)); break;
-      case int i: A_0.WriteIntTextElement("vt", "i4", i); break;
-      case bool b: A_0.WriteBoolValueElement("vt", "bool", b); break;
-      case double d: A_0.WriteDoubleElement("", d, true); break;
+      case string s: writer.WritePreservedTextElement("vt", "lpwstr", s, false); break;
+      case System.DateTime d: writer.WriteTextElement("vt", "filetime", BuiltinDocumentProperties.FormatDateTime(d)); break;
+      case int i: writer.WriteIntTextElement("vt", "i4", i); break;
+      case bool b: writer.WriteBoolValueElement("vt", "bool", b); break;
+      case double d: writer.WriteDoubleElement("", d, true); break;
     }
-    A_0.WriteEndElement();
+    writer.WriteEndElement();
   }
 
   public override int GetHashCode()
@@ -310,9 +310,9 @@ internal class CustomDocumentProperty
     return GetBaseHashCode();
   }
 
-  bool IBaseEquatable<CustomDocumentProperty>.BaseEquals(CustomDocumentProperty A_0)
+  bool IBaseEquatable<CustomDocumentProperty>.BaseEquals(CustomDocumentProperty other)
   {
-    return FormatWin.NamesEqual(this.GetName(), A_0.GetName());
+    return FormatWin.NamesEqual(this.GetName(), other.GetName());
   }
 
   private sealed class PropertyReader

@@ -19,172 +19,172 @@ internal class
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy5(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 5;
+            value / 5;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy10(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 10;
+            value / 10;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy100(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 100;
+            value / 100;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy1000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 1000;
+            value / 1000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy10000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 10000;
+            value / 10000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy100000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 100000;
+            value / 100000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy1000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 1000000;
+            value / 1000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy10000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 10000000;
+            value / 10000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy100000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 100000000;
+            value / 100000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy1000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 1000000000;
+            value / 1000000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy10000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 10000000000;
+            value / 10000000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy100000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 100000000000;
+            value / 100000000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy1000000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 1000000000000;
+            value / 1000000000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy10000000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 10000000000000;
+            value / 10000000000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy100000000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 100000000000000;
+            value / 100000000000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy1000000000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 1000000000000000;
+            value / 1000000000000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy10000000000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 10000000000000000;
+            value / 10000000000000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy100000000000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 100000000000000000;
+            value / 100000000000000000;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy1000000000000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 1000000000000000000;
+            value / 1000000000000000000;
     }
 
     /// <summary>
@@ -194,10 +194,10 @@ internal class
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static ulong
         DivideBy10000000000000000000(
-            ulong A_0)
+            ulong value)
     {
         return
-            A_0 / 10000000000000000000;
+            value / 10000000000000000000;
     }
 
     #endregion
@@ -253,11 +253,11 @@ internal class
         /// </summary>
         internal void
             Initialize(
-                UInt128 A_0)
+                UInt128 divisor)
         {
-            Divisor = A_0;
+            Divisor = divisor;
 
-            int k = A_0.Log2;
+            int k = divisor.Log2;
 
 
             BigUnsigned base_pow_k = new BigUnsigned(1u);
@@ -267,7 +267,7 @@ internal class
             base_pow_k.ShiftLeft(k + 1 + 128, false);
 
             UInt128 q;
-            base_pow_k.Divide(A_0, out q, false);
+            base_pow_k.Divide(divisor, out q, false);
 
             // The reciprocal is taken as one less than the raw quotient.
             base_pow_k.Subtract(1ul, false);
@@ -287,65 +287,65 @@ internal class
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void
             Divide(
-                ref UInt128 A_0)
+                ref UInt128 value)
         {
             UInt128 tmp;
-            UInt128.MultiplyHigh(A_0, Reciprocal, out tmp);
+            UInt128.MultiplyHigh(value, Reciprocal, out tmp);
 
             // Subtracting and then halving before adding back keeps the intermediate sum within
             // 128 bits. Adding the input and the product directly could overflow.
-            A_0.Sub(tmp);
+            value.Sub(tmp);
 
-            A_0.Shr1();
+            value.Shr1();
 
-            A_0.Add(tmp);
+            value.Add(tmp);
 
-            A_0.Shr(Shift);
+            value.Shr(Shift);
         }
 
         /// <summary>
-        /// On return, A_0 holds the quotient and A_1 the remainder. The word-level overload writes
+        /// On return, value holds the quotient and remainder the remainder. The word-level overload writes
         /// both halves of each through its out and return values.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void
             DivideRem(
-                ref UInt128 A_0,
-                out UInt128 A_1)
+                ref UInt128 value,
+                out UInt128 remainder)
         {
-            A_0.Low =
+            value.Low =
 
-                DivideRem(A_0.High, A_0.Low, out A_1.High, out A_1.Low, out A_0.High);
+                DivideRem(value.High, value.Low, out remainder.High, out remainder.Low, out value.High);
         }
 
 
         /// <summary>
-        /// Takes the dividend as two 64-bit halves (A_0 high, A_1 low). Returns the low word of the
-        /// quotient, puts its high word in A_4, and puts the remainder's high and low words in A_2
-        /// and A_3.
+        /// Takes the dividend as two 64-bit halves (high high, low low). Returns the low word of the
+        /// quotient, puts its high word in quotientHigh, and puts the remainder's high and low words in remainderHigh
+        /// and remainderLow.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal ulong
             DivideRem(
-                ulong A_0,
-                ulong A_1,
-                out ulong A_2,
-                out ulong A_3,
-                out ulong A_4)
+                ulong high,
+                ulong low,
+                out ulong remainderHigh,
+                out ulong remainderLow,
+                out ulong quotientHigh)
         {
             ulong
                 tmp0,
                 tmp1;
 
             tmp0 =
-                UInt128.MultiplyHigh(A_0, A_1, Reciprocal.High, Reciprocal.Low, out tmp1);
+                UInt128.MultiplyHigh(high, low, Reciprocal.High, Reciprocal.Low, out tmp1);
 
             ulong
                 tmp2,
                 tmp3;
 
             tmp2 =
-                UInt128.Sub(A_0, A_1, tmp1, tmp0, out tmp3);
+                UInt128.Sub(high, low, tmp1, tmp0, out tmp3);
 
             UInt128.Shr1(ref tmp3, ref tmp2);
 
@@ -362,13 +362,13 @@ internal class
                 UInt128.Mul(tmp3, tmp2, Divisor.High, Divisor.Low,
                     out tmp1);
 
-            A_3 =
+            remainderLow =
 
-                UInt128.Sub(A_0, A_1
+                UInt128.Sub(high, low
                 , tmp1, tmp0
-                , out A_2);
+                , out remainderHigh);
 
-            A_4 = tmp3;
+            quotientHigh = tmp3;
 
             return
                 tmp2;
@@ -376,29 +376,29 @@ internal class
 
         /// <summary>
         /// Narrow form: the remainder is computed from the low words only, so it is exact only when
-        /// the divisor and remainder fit in 64 bits. A_3 receives the high word of the quotient.
+        /// the divisor and remainder fit in 64 bits. remainderLow receives the high word of the quotient.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal ulong
             DivideRem(
-                ulong A_0,
-                ulong A_1,
-                out ulong A_2,
-                out ulong A_3)
+                ulong high,
+                ulong low,
+                out ulong remainderHigh,
+                out ulong remainderLow)
         {
             ulong
                 tmp0,
                 tmp1;
 
             tmp0 =
-                UInt128.MultiplyHigh(A_0, A_1, Reciprocal.High, Reciprocal.Low, out tmp1);
+                UInt128.MultiplyHigh(high, low, Reciprocal.High, Reciprocal.Low, out tmp1);
 
             ulong
                 tmp2,
                 tmp3;
 
             tmp2 =
-                UInt128.Sub(A_0, A_1, tmp1, tmp0, out tmp3);
+                UInt128.Sub(high, low, tmp1, tmp0, out tmp3);
 
             UInt128.Shr1(ref tmp3, ref tmp2);
 
@@ -409,11 +409,11 @@ internal class
 
             UInt128.Shr(ref tmp3, ref tmp2, Shift);
 
-            A_3 = tmp3;
+            remainderLow = tmp3;
 
             // The subtraction wraps modulo 2^64, which gives the exact remainder as long as the
             // true remainder is below 2^64.
-            A_2 = A_1 - tmp2 * Divisor.Low;
+            remainderHigh = low - tmp2 * Divisor.Low;
 
 
             return

@@ -11,10 +11,10 @@ internal struct DoublePair
 
 	internal static readonly DoublePair eoh;
 
-	internal DoublePair(double A_0, double A_1)
+	internal DoublePair(double first, double second)
 	{
-		eof = A_0;
-		eog = A_1;
+		eof = first;
+		eog = second;
 	}
 
 	[SpecialName]
@@ -24,9 +24,9 @@ internal struct DoublePair
 	}
 
 	[SpecialName]
-	internal void SetFirst(double A_0)
+	internal void SetFirst(double value)
 	{
-		eof = A_0;
+		eof = value;
 	}
 
 	[SpecialName]
@@ -36,9 +36,9 @@ internal struct DoublePair
 	}
 
 	[SpecialName]
-	internal void SetSecond(double A_0)
+	internal void SetSecond(double value)
 	{
-		eog = A_0;
+		eog = value;
 	}
 
 	[SpecialName]

@@ -40,9 +40,9 @@ internal struct FillInfo
 	/// <summary>
 	/// True when forced or when the two values differ, so a NaN value always counts as a change.
 	/// </summary>
-	static internal bool HasChange(bool A_0, double A_1, double A_2)
+	static internal bool HasChange(bool forced, double value, double threshold)
 	{
-		return A_0 || A_1 != A_2;
+		return forced || value != threshold;
 	}
 
 	internal bool IsActive
@@ -50,19 +50,19 @@ internal struct FillInfo
 		get { return FillInfo.HasChange(Forced, Value, Threshold); }
 	}
 
-	internal void CopyFrom(FillInfo A_0)
+	internal void CopyFrom(FillInfo source)
 	{
-		this.Value = A_0.Value;
-		this.Threshold = A_0.Threshold;
+		this.Value = source.Value;
+		this.Threshold = source.Threshold;
 
-		Forced = A_0.Forced;
-		Option1 = A_0.Option1;
-		Option2 = A_0.Option2;
-		Option3 = A_0.Option3;
+		Forced = source.Forced;
+		Option1 = source.Option1;
+		Option2 = source.Option2;
+		Option3 = source.Option3;
 
-		PrimaryColor = A_0.PrimaryColor;
-		SecondaryColor = A_0.SecondaryColor;
-		TertiaryColor = A_0.TertiaryColor;
+		PrimaryColor = source.PrimaryColor;
+		SecondaryColor = source.SecondaryColor;
+		TertiaryColor = source.TertiaryColor;
 	}
 
 	internal void Reset()

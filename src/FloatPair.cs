@@ -11,10 +11,10 @@ internal struct FloatPair
 
 	internal static readonly FloatPair eok;
 
-	internal FloatPair(float A_0, float A_1)
+	internal FloatPair(float first, float second)
 	{
-		eoi = A_0;
-		eoj = A_1;
+		eoi = first;
+		eoj = second;
 	}
 
 	[SpecialName]
@@ -24,9 +24,9 @@ internal struct FloatPair
 	}
 
 	[SpecialName]
-	internal void SetFirst(float A_0)
+	internal void SetFirst(float value)
 	{
-		eoi = A_0;
+		eoi = value;
 	}
 
 	[SpecialName]
@@ -36,9 +36,9 @@ internal struct FloatPair
 	}
 
 	[SpecialName]
-	internal void SetSecond(float A_0)
+	internal void SetSecond(float value)
 	{
-		eoj = A_0;
+		eoj = value;
 	}
 
 	[SpecialName]

@@ -23,17 +23,17 @@ internal class FontDefaults {
     internal static readonly string[] KnownFonts;
     /// <summary>
     /// Exact, case-sensitive match with the default comparer. An unknown name returns false and
-    /// leaves A_1 null. The result is not looked up again.
+    /// leaves englishName null. The result is not looked up again.
     /// </summary>
-    internal static bool TryGetEnglishName(string A_0, out string A_1)
+    internal static bool TryGetEnglishName(string localizedName, out string englishName)
     {
-        return localizedFontNames.TryGetValue(A_0, out A_1);
+        return localizedFontNames.TryGetValue(localizedName, out englishName);
     }
-    internal static bool TryGetFamilyName(string A_0, out string A_1)
+    internal static bool TryGetFamilyName(string name, out string familyName)
     {
         // Single-step lookup: a value such as "DotumChe" is returned as is, even if it could be
         // looked up again.
-        return truncatedFontNames.TryGetValue(A_0, out A_1);
+        return truncatedFontNames.TryGetValue(name, out familyName);
     }
     static FontDefaults()
     {

@@ -13,18 +13,18 @@ internal partial class FormulaCore
 			return sheet == sourceSheet ? targetSheet : sheet;
 		}
 
-		internal override Formula2 AdjustExternalName(ExternalNameNode A_0)
+		internal override Formula2 AdjustExternalName(ExternalNameNode node)
 		{
 			// When source and destination sheets are the same object, a defined-name token needs
 			// no rewriting.
 			if (targetSheet == sourceSheet)
 			{
-				return A_0;
+				return node;
 			}
 			Workbook ckl = targetSheet.ckd;
-			DefinedName name = A_0.GetDefinedName();
-			ExternSheetEntry area = A_0.GetExternalSheet();
-			ExternalName entry = A_0.GetExternalName();
+			DefinedName name = node.GetDefinedName();
+			ExternSheetEntry area = node.GetExternalSheet();
+			ExternalName entry = node.GetExternalName();
 			if (name != null)
 			{
 				name = MapName(name, true);
@@ -51,17 +51,17 @@ internal partial class FormulaCore
 				AreaReferencePtg source = area.GetBook();
 				if (source.GetOpenBook() != targetSheet.ckd)
 				{
-					if (area == A_0.GetExternalSheet())
+					if (area == node.GetExternalSheet())
 					{
-						return A_0;
+						return node;
 					}
 					entry = 쐲(source, entry);
 				}
 				else if (source.IsAddIn())
 				{
-					if (area == A_0.GetExternalSheet())
+					if (area == node.GetExternalSheet())
 					{
-						return A_0;
+						return node;
 					}
 					entry = 쐲(source, entry);
 				}
@@ -70,12 +70,12 @@ internal partial class FormulaCore
 					Worksheet sheet = area.GetFirstWorksheet();
 					// The sheet index is checked against the entry count before lookup, so a stale
 					// or out-of-range index leaves the sheet unresolved rather than throwing.
-					if (sheet == null && entry.GetSheetIndex() >= 0 && entry.GetSheetIndex() < A_0.GetExternalSheet().GetBook().GetSheetCount())
+					if (sheet == null && entry.GetSheetIndex() >= 0 && entry.GetSheetIndex() < node.GetExternalSheet().GetBook().GetSheetCount())
 					{
-						sheet = A_0.GetExternalSheet().GetBook().GetSheet(entry.GetSheetIndex()).GetWorksheet();
+						sheet = node.GetExternalSheet().GetBook().GetSheet(entry.GetSheetIndex()).GetWorksheet();
 						if (sheet == null)
 						{
-							sheet = ckl.FindSheetByName(A_0.GetExternalSheet().GetBook().GetSheet(entry.GetSheetIndex()).GetName());
+							sheet = ckl.FindSheetByName(node.GetExternalSheet().GetBook().GetSheet(entry.GetSheetIndex()).GetName());
 						}
 						else if (sheet.ckd != targetSheet.ckd)
 						{
@@ -100,18 +100,18 @@ internal partial class FormulaCore
 			}
 			// A new token is built only when something changed; otherwise the original instance is
 			// returned so callers can test for change by reference equality.
-			if (area != A_0.GetExternalSheet() || name != A_0.GetDefinedName() || entry != A_0.GetExternalName())
+			if (area != node.GetExternalSheet() || name != node.GetDefinedName() || entry != node.GetExternalName())
 			{
-				return Intern(new ExternalNameNode(A_0.GetCode(), area, entry, name));
+				return Intern(new ExternalNameNode(node.GetCode(), area, entry, name));
 			}
-			return A_0;
+			return node;
 		}
 
 		/// <summary>
 		/// A cell reference (SheetCellReference.Clone hands it here): its row and column move, or are
 		/// transposed, as an area's corners are (氣); one moved off the sheet becomes #REF!.
 		/// </summary>
-		internal Formula2 CopyCellReference(SheetCellReference A_0, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal Formula2 CopyCellReference(SheetCellReference reference, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
 			int num = row;
 			int num2 = column;
@@ -121,11 +121,11 @@ internal partial class FormulaCore
 				// requests a copy.
 				if (IsCrossWorkbook() || MapSheet(sheet) != sheet || num != row || num2 != column)
 				{
-					return Intern(GetTargetEngine().CreateReference(A_0.GetCode(), MapSheet(sheet), num, rowRelative, num2, columnRelative, option));
+					return Intern(GetTargetEngine().CreateReference(reference.GetCode(), MapSheet(sheet), num, rowRelative, num2, columnRelative, option));
 				}
-				return A_0;
+				return reference;
 			}
-			return Intern(new DeletedCellNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)42, A_0.GetCategory())));
+			return Intern(new DeletedCellNode(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)42, reference.GetCategory())));
 		}
 
 		/// <summary>
@@ -133,20 +133,20 @@ internal partial class FormulaCore
 		/// is mapped (牛) as 泪 maps a 3-D area's, the cell moved or transposed as 瀆 does; one moved
 		/// off the sheet becomes #REF! through the entry (䥋).
 		/// </summary>
-		internal Formula2 CopyExternalCellReference(ExternalReference A_0, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		internal Formula2 CopyExternalCellReference(ExternalReference reference, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
-			ExternSheetEntry area = AdjustSheetEntry(A_0.externalSheet);
+			ExternSheetEntry area = AdjustSheetEntry(reference.externalSheet);
 			int num = row;
 			int num2 = column;
 			if (MoveCell(ref num, ref num2, rowRelative, columnRelative))
 			{
-				if (IsCrossWorkbook() || area != A_0.externalSheet || num != row || num2 != column)
+				if (IsCrossWorkbook() || area != reference.externalSheet || num != row || num2 != column)
 				{
-					return Intern(GetTargetEngine().CreateReference(A_0.GetCode(), area, num, rowRelative, num2, columnRelative, option));
+					return Intern(GetTargetEngine().CreateReference(reference.GetCode(), area, num, rowRelative, num2, columnRelative, option));
 				}
-				return A_0;
+				return reference;
 			}
-			return Intern(new DeletedExternalCellReference(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)60, A_0.GetCategory()), area));
+			return Intern(new DeletedExternalCellReference(Formula2.GetBaseHashCode((FormulaTokens.FormulaTokenCode)60, reference.GetCategory()), area));
 		}
 
 		/// <summary>
@@ -216,24 +216,24 @@ internal partial class FormulaCore
 			return formula.TryGetRange(sheet, ref area);
 		}
 
-		internal DefinedName MapName(DefinedName A_0, bool A_1)
+		internal DefinedName MapName(DefinedName name, bool workbookLevel)
 		{
 			Workbook ckl = sourceSheet.ckd;
 			Workbook ckl2 = targetSheet.ckd;
 			// A name already mapped during this operation is reused, so each source name is copied
 			// at most once.
-			DefinedName result = A_0.GetShared();
+			DefinedName result = name.GetShared();
 			if (result != null)
 			{
 				return result;
 			}
 			// V4 핌(): guess: the function-name flag; a function name is matched at
 			// workbook level only, never recreated per sheet.
-			bool 핌 = A_0.IsFunctionName();
+			bool 핌 = name.IsFunctionName();
 			bool resolved = false;
 			if (!핌)
 			{
-				Worksheet owner = A_0.GetSheet();
+				Worksheet owner = name.GetSheet();
 				if (owner != null)
 				{
 					resolved = true;
@@ -241,16 +241,16 @@ internal partial class FormulaCore
 					// destination sheet.
 					if (firstOption && owner == sourceSheet)
 					{
-						result = CreateTargetName(A_0, targetSheet);
+						result = CreateTargetName(name, targetSheet);
 					}
 					else
 					{
-						result = A_0;
+						result = name;
 						if (sourceSheet != targetSheet)
 						{
 							Worksheet target = targetSheet;
 							bool skip = false;
-							if (A_1)
+							if (workbookLevel)
 							{
 								// Within one workbook a workbook-level request keeps the
 								// sheet-scoped name as is.
@@ -271,10 +271,10 @@ internal partial class FormulaCore
 							}
 							if (!skip)
 							{
-								result = ckl2.GetDefinedNamesInternal().Find(A_0.GetNameText(), target, false);
+								result = ckl2.GetDefinedNamesInternal().Find(name.GetNameText(), target, false);
 								if (result == null)
 								{
-									result = CreateTargetName(A_0, target);
+									result = CreateTargetName(name, target);
 								}
 							}
 						}
@@ -285,32 +285,32 @@ internal partial class FormulaCore
 			{
 				if (!firstOption && ckl2 == ckl)
 				{
-					result = A_0;
+					result = name;
 				}
 				else
 				{
 					if (!핌)
 					{
-						result = ckl2.GetDefinedNamesInternal().Find(A_0.GetNameText(), targetSheet, false);
-						if (result == null && firstOption && A_0.ᝨ() != null && (ckl2 != ckl || RefersToSheet(A_0.ᝨ(), sourceSheet)))
+						result = ckl2.GetDefinedNamesInternal().Find(name.GetNameText(), targetSheet, false);
+						if (result == null && firstOption && name.ᝨ() != null && (ckl2 != ckl || RefersToSheet(name.ᝨ(), sourceSheet)))
 						{
-							result = CreateTargetName(A_0, targetSheet);
+							result = CreateTargetName(name, targetSheet);
 						}
 					}
 					if (result == null)
 					{
-						result = ckl2.GetDefinedNamesInternal().Find(A_0.GetNameText(), null, false);
+						result = ckl2.GetDefinedNamesInternal().Find(name.GetNameText(), null, false);
 						if (result == null)
 						{
-							result = CreateTargetName(A_0, null);
+							result = CreateTargetName(name, null);
 						}
 					}
 				}
 			}
-			((SharedItem<DefinedName, DefinedName.CellReferenceState>)A_0).SetShared(result);
-			if (result != A_0)
+			((SharedItem<DefinedName, DefinedName.CellReferenceState>)name).SetShared(result);
+			if (result != name)
 			{
-				Formula2 formula = 쐲(A_0.ᝨ());
+				Formula2 formula = 쐲(name.ᝨ());
 				// The rewritten formula is attached only to a new name with no formula yet;
 				// otherwise the rewritten copy is released.
 				if (result.ᝨ() != formula && result.ᝨ() == null)
@@ -327,65 +327,65 @@ internal partial class FormulaCore
 			return result;
 		}
 
-		internal DefinedName CreateTargetName(DefinedName A_0, Worksheet A_1)
+		internal DefinedName CreateTargetName(DefinedName name, Worksheet sheet)
 		{
 			DefinedName created = targetSheet.ckd.GetDefinedNamesInternal().TakeSpare();
-			created.Initialize(A_0.GetNameText(), A_1, null, A_0.IsShown, false, null, 0);
+			created.Initialize(name.GetNameText(), sheet, null, name.IsShown, false, null, 0);
 			GetTargetEngine().Position.Add((IReferenceCounted)created);
 			return created;
 		}
 
-		internal Formula2 쐲(Formula2 A_0)
+		internal Formula2 쐲(Formula2 formula)
 		{
-			if (A_0 != null)
+			if (formula != null)
 			{
 				// dji is set only while the nested formula is rewritten and is then restored, so
 				// recursive calls do not leave it set.
 				bool previous = this.dji;
 				this.dji = true;
-				A_0 = A_0.Clone(this);
+				formula = formula.Clone(this);
 				this.dji = previous;
 			}
-			return A_0;
+			return formula;
 		}
 
 		[SpecialName]
-		internal void SetExtraOption(bool A_0)
+		internal void SetExtraOption(bool value)
 		{
-			extraOption = A_0;
+			extraOption = value;
 		}
 
-		internal ExternalName 쐲(AreaReferencePtg A_0, ExternalName A_1)
+		internal ExternalName 쐲(AreaReferencePtg book, ExternalName name)
 		{
 			// extraOption makes 牛 use the alternate area factory while the external entry's formula is
 			// rewritten, and is cleared afterward.
 			extraOption = true;
-			TextCursor key = new TextCursor(GetTargetEngine().Host.GetLocale(), A_1.GetNameBuffer());
-			Formula2 formula = A_1.GetFormula();
+			TextCursor key = new TextCursor(GetTargetEngine().Host.GetLocale(), name.GetNameBuffer());
+			Formula2 formula = name.GetFormula();
 			if (formula != null)
 			{
 				formula = formula.Clone(this);
 			}
-			A_1 = A_0.EnsureNames().GetOrAdd(A_1.GetSheetIndex(), key, null, formula, (GetSourceEngine() != GetTargetEngine()) ? null : A_1.GetTarget(), A_1.GetNameFlags());
-			GetTargetEngine().Position.Add((IReferenceCounted)A_1);
+			name = book.EnsureNames().GetOrAdd(name.GetSheetIndex(), key, null, formula, (GetSourceEngine() != GetTargetEngine()) ? null : name.GetTarget(), name.GetNameFlags());
+			GetTargetEngine().Position.Add((IReferenceCounted)name);
 			extraOption = false;
-			return A_1;
+			return name;
 		}
 
-		internal override ExternSheetEntry AdjustSheetEntry(ExternSheetEntry A_0)
+		internal override ExternSheetEntry AdjustSheetEntry(ExternSheetEntry entry)
 		{
 			Workbook ckl = targetSheet.ckd;
 			// V4 took a second sheet-reference table (ᦽ()) while an external name's formula is
 			// copied (extraOption); V1's workbook holds one table, so both use it (guess).
 			ExternSheetEntry.QuoteEntry uj = ckl.GetPivotCachesInternal();
 			꼖 cby = ckl.workbookSet;
-			AreaReferencePtg source = A_0.GetBook();
-			AreaReferencePtg.AreaEndPtg first = A_0.GetFirstSheet();
-			AreaReferencePtg.AreaEndPtg last = A_0.GetLastSheet();
-			bool unrestricted = A_0.IsInvalid();
+			AreaReferencePtg source = entry.GetBook();
+			AreaReferencePtg.AreaEndPtg first = entry.GetFirstSheet();
+			AreaReferencePtg.AreaEndPtg last = entry.GetLastSheet();
+			bool unrestricted = entry.IsInvalid();
 			Worksheet firstSheet = null;
 			Worksheet lastSheet = null;
-			ExternSheetEntry result = A_0;
+			ExternSheetEntry result = entry;
 			bool done = false;
 			if (firstOption || dji)
 			{
@@ -417,7 +417,7 @@ internal partial class FormulaCore
 				{
 					if (sourceSheet.ckd == ckl)
 					{
-						return A_0;
+						return entry;
 					}
 					AreaReferencePtg mapped = null;
 					if (first != null)
@@ -457,7 +457,7 @@ internal partial class FormulaCore
 									}
 								}
 							}
-							result = uj.GetEntryForSheets(firstSheet.ckd, firstSheet, lastSheet, source.IsAddIn(), A_0.IsInvalid());
+							result = uj.GetEntryForSheets(firstSheet.ckd, firstSheet, lastSheet, source.IsAddIn(), entry.IsInvalid());
 							done = true;
 						}
 						else
@@ -513,37 +513,37 @@ internal partial class FormulaCore
 			return result;
 		}
 
-		private bool MoveCell(ref int A_0, ref int A_1, bool A_2, bool A_3)
+		private bool MoveCell(ref int row, ref int column, bool rowRelative, bool columnRelative)
 		{
-			int num = A_0;
-			int num2 = A_1;
-			if (A_2)
+			int num = row;
+			int num2 = column;
+			if (rowRelative)
 			{
 				// Relative row offsets are stored modulo 2^20, so adding the origin and masking
 				// with 0xFFFFF turns an offset into an absolute row that wraps instead of going
 				// negative; for example offset 0xFFFFF (-1) at origin row 10 gives row 9.
 				num = num + sourceRow & 0xFFFFF;
 			}
-			if (A_3)
+			if (columnRelative)
 			{
 				// Columns use the same scheme modulo 2^14 (0x3FFF), so offset 0x3FFF from column 5
 				// gives column 4.
 				num2 = num2 + sourceColumn & 0x3FFF;
 			}
-			if (!thirdOption) // V4 쬱: the transpose flag (ctor A_2; else branch maps firstRange -> secondRange)
+			if (!thirdOption) // V4 쬱: the transpose flag (ctor rowRelative; else branch maps firstRange -> secondRange)
 			{
-				if (A_2)
+				if (rowRelative)
 				{
 					num += djl - sourceRow;
 				}
-				if (A_3)
+				if (columnRelative)
 				{
 					num2 += targetColumn - sourceColumn;
 				}
 			}
 			else
 			{
-				TransposeCell(ref num, A_2, ref num2, A_3);
+				TransposeCell(ref num, rowRelative, ref num2, columnRelative);
 			}
 			// Tracks the smallest room left below any referenced row; for example a reference that
 			// lands on row 1048570 leaves 6 rows.
@@ -554,32 +554,32 @@ internal partial class FormulaCore
 			// The row is converted back to an offset relative to the destination origin and masked
 			// again, so a relative reference keeps wrapped encoding while an absolute one keeps
 			// the computed row.
-			A_0 = (A_2 ? (num - djl & 0xFFFFF) : num);
-			A_1 = (A_3 ? (num2 - targetColumn & 0x3FFF) : num2);
+			row = (rowRelative ? (num - djl & 0xFFFFF) : num);
+			column = (columnRelative ? (num2 - targetColumn & 0x3FFF) : num2);
 			// The result is true when the moved reference is still inside sheet bounds, or when 죜
 			// forces acceptance; a false result makes the caller emit a reference error token.
 			return secondOption | Validation.IsValidCell(num, num2); // V4 죜: ctor A_6, accept out-of-sheet results
 		}
 
-		private bool MoveArea(ref int A_0, ref int A_1, ref int A_2, ref int A_3, ref bool A_4, ref bool A_5, ref bool A_6, ref bool A_7)
+		private bool MoveArea(ref int firstRow, ref int firstColumn, ref int lastRow, ref int lastColumn, ref bool firstRowRelative, ref bool firstColumnRelative, ref bool lastRowRelative, ref bool lastColumnRelative)
 		{
-			int num = A_0;
-			int num2 = A_2;
-			int num3 = A_1;
-			int num4 = A_3;
-			if (A_4)
+			int num = firstRow;
+			int num2 = lastRow;
+			int num3 = firstColumn;
+			int num4 = lastColumn;
+			if (firstRowRelative)
 			{
 				num = num + sourceRow & 0xFFFFF;
 			}
-			if (A_6)
+			if (lastRowRelative)
 			{
 				num2 = num2 + sourceRow & 0xFFFFF;
 			}
-			if (A_5)
+			if (firstColumnRelative)
 			{
 				num3 = num3 + sourceColumn & 0x3FFF;
 			}
-			if (A_7)
+			if (lastColumnRelative)
 			{
 				num4 = num4 + sourceColumn & 0x3FFF;
 			}
@@ -589,11 +589,11 @@ internal partial class FormulaCore
 				// reference and is not shifted, otherwise it would wrap into a partial range.
 				if (num != 0 || num2 != 1048575)
 				{
-					if (A_4)
+					if (firstRowRelative)
 					{
 						num += djl - sourceRow;
 					}
-					if (A_6)
+					if (lastRowRelative)
 					{
 						num2 += djl - sourceRow;
 					}
@@ -601,11 +601,11 @@ internal partial class FormulaCore
 				// Likewise a reference covering all 16384 columns stays a whole-row reference.
 				if (num3 != 0 || num4 != 16383)
 				{
-					if (A_5)
+					if (firstColumnRelative)
 					{
 						num3 += targetColumn - sourceColumn;
 					}
-					if (A_7)
+					if (lastColumnRelative)
 					{
 						num4 += targetColumn - sourceColumn;
 					}
@@ -613,8 +613,8 @@ internal partial class FormulaCore
 			}
 			else
 			{
-				TransposeCell(ref num, A_4, ref num3, A_5);
-				TransposeCell(ref num2, A_6, ref num4, A_7);
+				TransposeCell(ref num, firstRowRelative, ref num3, firstColumnRelative);
+				TransposeCell(ref num2, lastRowRelative, ref num4, lastColumnRelative);
 			}
 			// Rotation or shifting can invert an area's corners, so they are put back in order and
 			// the relative/absolute flags are swapped with them to stay paired with their
@@ -622,7 +622,7 @@ internal partial class FormulaCore
 			if (num > num2)
 			{
 				Utilities.Swap(ref num, ref num2);
-				Utilities.Swap(ref A_4, ref A_6);
+				Utilities.Swap(ref firstRowRelative, ref lastRowRelative);
 			}
 			if (1048576 - num2 < RowLimit)
 			{
@@ -631,39 +631,39 @@ internal partial class FormulaCore
 			if (num3 > num4)
 			{
 				Utilities.Swap(ref num3, ref num4);
-				Utilities.Swap(ref A_5, ref A_7);
+				Utilities.Swap(ref firstColumnRelative, ref lastColumnRelative);
 			}
-			A_0 = (A_4 ? (num - djl & 0xFFFFF) : num);
-			A_2 = (A_6 ? (num2 - djl & 0xFFFFF) : num2);
-			A_1 = (A_5 ? (num3 - targetColumn & 0x3FFF) : num3);
-			A_3 = (A_7 ? (num4 - targetColumn & 0x3FFF) : num4);
+			firstRow = (firstRowRelative ? (num - djl & 0xFFFFF) : num);
+			lastRow = (lastRowRelative ? (num2 - djl & 0xFFFFF) : num2);
+			firstColumn = (firstColumnRelative ? (num3 - targetColumn & 0x3FFF) : num3);
+			lastColumn = (lastColumnRelative ? (num4 - targetColumn & 0x3FFF) : num4);
 			return secondOption | Validation.IsValidCells(num, num3, num2, num4);
 		}
 
-		private void TransposeCell(ref int A_0, bool A_1, ref int A_2, bool A_3)
+		private void TransposeCell(ref int row, bool rowRelative, ref int column, bool columnRelative)
 		{
 			int num;
 			// A cell inside the rotated source block is transposed: its row offset inside the
 			// block becomes the column offset at the target, and the reverse.
-			if (firstRange.Contains(A_0, A_2))
+			if (firstRange.Contains(row, column))
 			{
-				num = secondRange.MinRow + (A_2 - firstRange.MinColumn);
-				A_2 = secondRange.MinColumn + (A_0 - firstRange.MinRow);
-				A_0 = num;
+				num = secondRange.MinRow + (column - firstRange.MinColumn);
+				column = secondRange.MinColumn + (row - firstRange.MinRow);
+				row = num;
 				return;
 			}
 			// Outside the block only the relative parts are transposed; absolute row or column
 			// stay where they are.
-			num = A_0;
-			if (A_1)
+			num = row;
+			if (rowRelative)
 			{
-				num = secondRange.MinRow + (A_2 - firstRange.MinColumn);
+				num = secondRange.MinRow + (column - firstRange.MinColumn);
 			}
-			if (A_3)
+			if (columnRelative)
 			{
-				A_2 = secondRange.MinColumn + (A_0 - firstRange.MinRow);
+				column = secondRange.MinColumn + (row - firstRange.MinRow);
 			}
-			A_0 = num;
+			row = num;
 		}
 	}
 	internal partial class ExternalNameNode

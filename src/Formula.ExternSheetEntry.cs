@@ -15,9 +15,9 @@ internal partial class FormulaCore
                 {
                 }
 
-                internal void WriteDefinedName(FormulaCore.ExternalName A_0)
+                internal void WriteDefinedName(FormulaCore.ExternalName definedName)
                 {
-                    A_0.WriteDefinedName(dik);
+                    definedName.WriteDefinedName(dik);
                 }
             }
         }
@@ -225,12 +225,12 @@ internal partial class FormulaCore
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private void SetInvalidFlag(bool A_0)
+        private void SetInvalidFlag(bool value)
         {
-            this.dip = A_0;
+            this.dip = value;
         }
 
-        private ExternSheetEntry(FormulaCore.ExternSheetEntry.QuoteEntry A_0) : base(A_0)
+        private ExternSheetEntry(FormulaCore.ExternSheetEntry.QuoteEntry pool) : base(pool)
         {
         }
 
@@ -331,9 +331,9 @@ internal partial class FormulaCore
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private void SetFirstSheetEntry(FormulaCore.AreaReferencePtg.AreaEndPtg A_0)
+        private void SetFirstSheetEntry(FormulaCore.AreaReferencePtg.AreaEndPtg value)
         {
-            this.dir = A_0;
+            this.dir = value;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -343,9 +343,9 @@ internal partial class FormulaCore
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        private void SetLastSheetEntry(FormulaCore.AreaReferencePtg.AreaEndPtg A_0)
+        private void SetLastSheetEntry(FormulaCore.AreaReferencePtg.AreaEndPtg value)
         {
-            this.dis = A_0;
+            this.dis = value;
         }
 
         internal override void Reset()
@@ -356,92 +356,92 @@ internal partial class FormulaCore
             this.SetLastSheetEntry((FormulaCore.AreaReferencePtg.AreaEndPtg)null);
         }
 
-        internal override void CopyFrom(FormulaCore.ExternSheetEntry A_0)
+        internal override void CopyFrom(FormulaCore.ExternSheetEntry source)
         {
-            this.Initialize(A_0.diq, A_0.GetFirstSheetEntry(), A_0.GetLastSheetEntry(), A_0.GetInvalidFlag());
+            this.Initialize(source.diq, source.GetFirstSheetEntry(), source.GetLastSheetEntry(), source.GetInvalidFlag());
         }
 
         /// <summary>
         /// The shared pattern here: no sheet gives #REF!, one sheet is handled by that sheet, and a
         /// span is handled by the book using the two sheet indices.
         /// </summary>
-        internal void CollectValues(ref CalcEngine.CalcContext A_0)
+        internal void CollectValues(ref CalcEngine.CalcContext state)
         {
             if (this.GetFirstSheetEntry() != null)
             {
                 if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                 {
-                    this.diq.CollectSpanValues(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
+                    this.diq.CollectSpanValues(ref state, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
                     return;
                 }
-                this.GetFirstSheetEntry().CollectValues(ref A_0);
+                this.GetFirstSheetEntry().CollectValues(ref state);
                 return;
             }
-            A_0.ReportError(SpreadsheetGear.ValueError.Ref);
+            state.ReportError(SpreadsheetGear.ValueError.Ref);
         }
 
-        internal void 쓹(ref CalcEngine.CalcContext A_0)
+        internal void 쓹(ref CalcEngine.CalcContext state)
         {
             if (this.GetFirstSheetEntry() != null)
             {
                 if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                 {
-                    this.diq.쓹(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
+                    this.diq.쓹(ref state, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
                     return;
                 }
-                this.GetFirstSheetEntry().쓹(ref A_0);
+                this.GetFirstSheetEntry().쓹(ref state);
                 return;
             }
-            A_0.ReportError(SpreadsheetGear.ValueError.Ref);
+            state.ReportError(SpreadsheetGear.ValueError.Ref);
         }
 
         /// <summary>
         /// Equality must use the same four fields as GetHashCode, or lookups in the owning table
         /// break.
         /// </summary>
-        bool IBaseEquatable<FormulaCore.ExternSheetEntry>.BaseEquals(FormulaCore.ExternSheetEntry A_0)
+        bool IBaseEquatable<FormulaCore.ExternSheetEntry>.BaseEquals(FormulaCore.ExternSheetEntry other)
         {
-            if (this.diq != A_0.diq)
+            if (this.diq != other.diq)
             {
                 return false;
             }
-            if (this.GetFirstSheetEntry() != A_0.GetFirstSheetEntry())
+            if (this.GetFirstSheetEntry() != other.GetFirstSheetEntry())
             {
                 return false;
             }
-            if (this.GetLastSheetEntry() != A_0.GetLastSheetEntry())
+            if (this.GetLastSheetEntry() != other.GetLastSheetEntry())
             {
                 return false;
             }
-            return this.GetInvalidFlag() == A_0.GetInvalidFlag();
+            return this.GetInvalidFlag() == other.GetInvalidFlag();
         }
 
-        internal void KeepLinkValueAt(ref CalcEngine.CalcContext A_0, int A_1, int A_2)
+        internal void KeepLinkValueAt(ref CalcEngine.CalcContext state, int row, int column)
         {
-            A_0.StartRow = A_0.EndRow = A_1;
-            A_0.StartCol = A_0.EndCol = A_2;
-            this.KeepLinkValues(ref A_0);
+            state.StartRow = state.EndRow = row;
+            state.StartCol = state.EndCol = column;
+            this.KeepLinkValues(ref state);
         }
 
         /// <summary>
         /// Only local books that are not the special book are handled. If the formula's workbook
         /// differs from this book, the call does nothing.
         /// </summary>
-        internal void KeepLinkValues(ref CalcEngine.CalcContext A_0)
+        internal void KeepLinkValues(ref CalcEngine.CalcContext state)
         {
             if (this.diq.GetOpenBook() != null && !this.diq.IsInternal())
             {
-                Workbook 暲 = A_0.WorkbookOptions;
+                Workbook 暲 = state.WorkbookOptions;
                 if (暲 == null || this.diq.GetOpenBook() == 暲)
                 {
                     if (this.GetFirstSheetEntry() != null)
                     {
                         if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                         {
-                            this.diq.KeepSpanLinkValues(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
+                            this.diq.KeepSpanLinkValues(ref state, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
                             return;
                         }
-                        this.GetFirstSheetEntry().KeepLinkValues(ref A_0);
+                        this.GetFirstSheetEntry().KeepLinkValues(ref state);
                         return;
                     }
                 }
@@ -475,7 +475,7 @@ internal partial class FormulaCore
         /// set. An external book always returns false. A missing last sheet copies the first, so a
         /// one-sheet reference gives equal indices.
         /// </summary>
-        internal bool TryGetSheetIndexes(ref CalcEngine.CalcContext A_0, ref int A_1, ref int A_2)
+        internal bool TryGetSheetIndexes(ref CalcEngine.CalcContext state, ref int firstIndex, ref int lastIndex)
         {
             if (this.GetBook() != null)
             {
@@ -485,15 +485,15 @@ internal partial class FormulaCore
                 }
                 if (this.GetFirstSheet() != null)
                 {
-                    A_1 = this.GetFirstSheet().GetIndex();
-                    A_2 = (this.GetLastSheet() != null ? this.GetLastSheet().GetIndex() : A_1);
+                    firstIndex = this.GetFirstSheet().GetIndex();
+                    lastIndex = (this.GetLastSheet() != null ? this.GetLastSheet().GetIndex() : firstIndex);
                     return true;
                 }
             }
             else if (this.GetFirstSheet() != null)
             {
-                A_1 = this.GetFirstSheet().GetIndex();
-                A_2 = (this.GetLastSheet() != null ? this.GetLastSheet().GetIndex() : A_1);
+                firstIndex = this.GetFirstSheet().GetIndex();
+                lastIndex = (this.GetLastSheet() != null ? this.GetLastSheet().GetIndex() : firstIndex);
                 return true;
             }
             return false;
@@ -504,53 +504,53 @@ internal partial class FormulaCore
         /// marks an invalid reference and 65534/65534 marks a book-only reference. Otherwise the
         /// index is cast directly, so values over 65535 are truncated.
         /// </summary>
-        internal void GetRecordSheetIndexes(out ushort A_0, out ushort A_1)
+        internal void GetRecordSheetIndexes(out ushort firstIndex, out ushort lastIndex)
         {
             if (this.GetInvalidFlag())
             {
                 int num = 65535;
                 ushort num1 = (ushort)num;
-                A_1 = (ushort)num;
-                A_0 = num1;
+                lastIndex = (ushort)num;
+                firstIndex = num1;
                 return;
             }
             if (this.GetFirstSheet() == null)
             {
                 int num2 = 65534;
                 ushort num3 = (ushort)num2;
-                A_1 = (ushort)num2;
-                A_0 = num3;
+                lastIndex = (ushort)num2;
+                firstIndex = num3;
                 return;
             }
-            A_0 = (ushort)this.GetFirstSheet().GetIndex();
-            A_1 = (ushort)this.GetLastSheet().GetIndex();
+            firstIndex = (ushort)this.GetFirstSheet().GetIndex();
+            lastIndex = (ushort)this.GetLastSheet().GetIndex();
         }
 
         /// <summary>
-        /// The #REF! case writes the error twice: once to the value and once through 戈 on A_1.
+        /// The #REF! case writes the error twice: once to the value and once through 戈 on result.
         /// </summary>
-        internal void MakeReference(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
+        internal void MakeReference(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult result)
         {
             if (this.GetFirstSheetEntry() != null)
             {
                 if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                 {
-                    ((FormulaCore.CalcValue)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Value);
+                    ((FormulaCore.CalcValue)result).SetError(ref state, SpreadsheetGear.ValueError.Value);
                     return;
                 }
-                this.GetFirstSheetEntry().MakeReference(ref A_0, A_1);
+                this.GetFirstSheetEntry().MakeReference(ref state, result);
                 return;
             }
-            A_0.ReportError(SpreadsheetGear.ValueError.Ref);
-            ((FormulaCore.CalcValue)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Ref);
+            state.ReportError(SpreadsheetGear.ValueError.Ref);
+            ((FormulaCore.CalcValue)result).SetError(ref state, SpreadsheetGear.ValueError.Ref);
         }
 
-        internal void Initialize(FormulaCore.AreaReferencePtg A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
+        internal void Initialize(FormulaCore.AreaReferencePtg book, FormulaCore.AreaReferencePtg.AreaEndPtg firstSheet, FormulaCore.AreaReferencePtg.AreaEndPtg lastSheet, bool invalid)
         {
-            this.diq = A_0;
-            this.SetFirstSheetEntry(A_1);
-            this.SetLastSheetEntry(A_2);
-            this.SetInvalidFlag(A_3);
+            this.diq = book;
+            this.SetFirstSheetEntry(firstSheet);
+            this.SetLastSheetEntry(lastSheet);
+            this.SetInvalidFlag(invalid);
             // V4 埭(): the item's check after its fields are set; V1's SharedItem.Verify() (empty),
             // the references being taken in OnFirstReference (guess).
             this.Verify();
@@ -559,7 +559,7 @@ internal partial class FormulaCore
         /// <summary>
         /// No sheet counts as success here (true), unlike the error results of its sibling methods.
         /// </summary>
-        internal bool IsCalculated(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
+        internal bool IsCalculated(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult result)
         {
             if (this.GetFirstSheetEntry() == null)
             {
@@ -567,9 +567,9 @@ internal partial class FormulaCore
             }
             if (this.GetFirstSheetEntry() == this.GetLastSheetEntry())
             {
-                return this.GetFirstSheetEntry().IsCalculated(ref A_0, A_1);
+                return this.GetFirstSheetEntry().IsCalculated(ref state, result);
             }
-            return this.diq.IsSpanCalculated(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex(), A_1);
+            return this.diq.IsSpanCalculated(ref state, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex(), result);
         }
 
         internal override void OnLastRelease()
@@ -598,12 +598,12 @@ internal partial class FormulaCore
         /// The hash (噟) is captured before the fields change and passed to base.쐲. The owning table
         /// presumably needs the old hash to re-file the entry under its new value.
         /// </summary>
-        internal void SetSheets(bool A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2)
+        internal void SetSheets(bool invalid, FormulaCore.AreaReferencePtg.AreaEndPtg firstSheet, FormulaCore.AreaReferencePtg.AreaEndPtg lastSheet)
         {
             uint num = this.DetachReferences();
-            this.SetInvalidFlag(A_0);
-            this.SetFirstSheetEntry(A_1);
-            this.SetLastSheetEntry(A_2);
+            this.SetInvalidFlag(invalid);
+            this.SetFirstSheetEntry(firstSheet);
+            this.SetLastSheetEntry(lastSheet);
             base.RestoreReferences(num);
         }
 
@@ -612,37 +612,37 @@ internal partial class FormulaCore
         /// asked (Worksheet.AdvanceChains). A single sheet that has no backing sheet object gives
         /// false and is never treated as an error value.
         /// </summary>
-        internal bool AdvanceChains(ref CalcEngine.CalcContext A_0, FormulaCore.Formula2 A_1, FormulaCore.PrepareMode A_2)
+        internal bool AdvanceChains(ref CalcEngine.CalcContext state, FormulaCore.Formula2 formula, FormulaCore.PrepareMode mode)
         {
             if (this.GetFirstSheetEntry() != null)
             {
                 if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                 {
-                    return this.diq.AdvanceSpanChains(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex(), A_1, A_2);
+                    return this.diq.AdvanceSpanChains(ref state, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex(), formula, mode);
                 }
-                return (this.GetFirstSheetEntry().GetWorksheet() == null ? false : this.GetFirstSheetEntry().GetWorksheet().AdvanceChains(ref A_0, A_1, A_2));
+                return (this.GetFirstSheetEntry().GetWorksheet() == null ? false : this.GetFirstSheetEntry().GetWorksheet().AdvanceChains(ref state, formula, mode));
             }
             return false;
         }
 
-        internal void 욇(ref CalcEngine.CalcContext A_0)
+        internal void 욇(ref CalcEngine.CalcContext state)
         {
             if (this.GetFirstSheetEntry() != null)
             {
                 if (this.GetFirstSheetEntry() != this.GetLastSheetEntry())
                 {
-                    this.diq.욇(ref A_0, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
+                    this.diq.욇(ref state, this.GetFirstSheetEntry().GetIndex(), this.GetLastSheetEntry().GetIndex());
                     return;
                 }
-                this.GetFirstSheetEntry().욇(ref A_0);
+                this.GetFirstSheetEntry().욇(ref state);
                 return;
             }
-            A_0.ReportError(SpreadsheetGear.ValueError.Ref);
+            state.ReportError(SpreadsheetGear.ValueError.Ref);
         }
 
-        internal bool AppendReferenceText(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
+        internal bool AppendReferenceText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
         {
-            return this.AppendReferenceText(ref A_0, -1, ref A_1, false);
+            return this.AppendReferenceText(ref state, -1, ref text, false);
         }
 
         /// <summary>
@@ -682,56 +682,56 @@ internal partial class FormulaCore
         /// its name, a closed one by its stored path, quoted when needed (V4 diq.욇().쐲(僮(), ref
         /// text): a formatter no build declares; guess).
         /// </summary>
-        internal bool AppendBookPrefix(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
+        internal bool AppendBookPrefix(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
         {
-            if (A_0.Engine.GetOpenXmlPackage() == null)
+            if (state.Engine.GetOpenXmlPackage() == null)
             {
-                WorkbookCulture culture = A_0.ReferenceContext;
+                WorkbookCulture culture = state.ReferenceContext;
                 EscapedNameBuffer book = this.diq.GetOpenBook() != null ? new EscapedNameBuffer(this.diq.GetOpenBook().Name) : this.diq.GetPath();
-                int start = A_1.CharCount();
-                A_1.AppendText(ref book);
+                int start = text.CharCount();
+                text.AppendText(ref book);
                 if (FormulaCore.NeedsQuoting(culture, ref book, true))
                 {
-                    A_1.QuoteRange(start, A_1.CharCount() - start, '\u0027');
+                    text.QuoteRange(start, text.CharCount() - start, '\u0027');
                 }
-                A_1.삾(culture.eyz);
+                text.삾(culture.eyz);
                 return true;
             }
-            A_1.삾('\u005B');
-            A_1.AppendInteger(this.diq.GetLinkIndex());
-            A_1.식("]!");
+            text.삾('\u005B');
+            text.AppendInteger(this.diq.GetLinkIndex());
+            text.식("]!");
             return true;
         }
 
         /// <summary>
-        /// Writes this external reference as formula text into A_2 and always returns true, except
-        /// on the error path at 608. A_1 &gt;= 0 forces a single sheet from the book by index
-        /// instead of the stored range. A_3 = true writes the reference even when it is flagged
+        /// Writes this external reference as formula text into text and always returns true, except
+        /// on the error path at 608. sheetIndex &gt;= 0 forces a single sheet from the book by index
+        /// instead of the stored range. includeInvalid = true writes the reference even when it is flagged
         /// invalid. The start position i is kept so that every later step can insert, bracket or
         /// quote the whole reference afterwards.
         /// </summary>
-        internal bool AppendReferenceText(ref CalcEngine.CalcContext A_0, int A_1, ref EscapedNameBuffer A_2, bool A_3)
+        internal bool AppendReferenceText(ref CalcEngine.CalcContext state, int sheetIndex, ref EscapedNameBuffer text, bool includeInvalid)
         {
             int num;
             int num1;
             bool flag1 = (this.diq.GetOpenBook() == null ? false : true);
-            WorkbookCulture sgꃿ = A_0.ReferenceContext;
+            WorkbookCulture sgꃿ = state.ReferenceContext;
             // An invalid reference prints only the #REF! text. The result is true only when no
             // package is being read or written (꼖.GetOpenXmlPackage() is null; V4 eiy.혓()), so callers in that context are told
             // the text is not a proper reference.
-            if (this.GetInvalidFlag() && !A_3)
+            if (this.GetInvalidFlag() && !includeInvalid)
             {
-                A_2.식(sgꃿ.ErrorText(SpreadsheetGear.ValueError.Ref));
-                return A_0.Engine.GetOpenXmlPackage() == null;
+                text.식(sgꃿ.ErrorText(SpreadsheetGear.ValueError.Ref));
+                return state.Engine.GetOpenXmlPackage() == null;
             }
-            int i = A_2.CharCount();
+            int i = text.CharCount();
             int num2 = i;
             bool flag2 = false;
             FormulaCore.AreaReferencePtg.AreaEndPtg xq = this.GetFirstSheetEntry();
             FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = this.GetLastSheetEntry();
-            if (A_1 >= 0)
+            if (sheetIndex >= 0)
             {
-                xq = (xq1 = this.diq.GetSheet(A_1));
+                xq = (xq1 = this.diq.GetSheet(sheetIndex));
             }
             bool flag3 = false;
             EscapedNameBuffer sgꡏ;
@@ -739,60 +739,60 @@ internal partial class FormulaCore
             // must be added around it later.
             if (xq == null)
             {
-                if (A_0.Engine.GetOpenXmlPackage() != null)
+                if (state.Engine.GetOpenXmlPackage() != null)
                 {
                     flag2 = true;
-                    A_2.AppendInteger(this.diq.GetLinkIndex());
+                    text.AppendInteger(this.diq.GetLinkIndex());
                 }
                 else
                 {
                     // V4 diq.칍().엀()/읎(): an open book by its name, a closed one by its stored path.
                     sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.GetOpenBook().Name) : this.diq.GetPath());
-                    A_2.AppendText(ref sgꡏ);
+                    text.AppendText(ref sgꡏ);
                     flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref sgꡏ, false);
                 }
-                num1 = A_2.CharCount();
+                num1 = text.CharCount();
             }
             else
             {
                 // The book part is written only for a non-local book that differs from the one
                 // being formatted. References into the current book print just the sheet.
-                if (!this.diq.IsInternal() && this.diq != A_0.Engine.GetAreaReference())
+                if (!this.diq.IsInternal() && this.diq != state.Engine.GetAreaReference())
                 {
                     flag2 = true;
-                    if (A_0.Engine.GetOpenXmlPackage() == null)
+                    if (state.Engine.GetOpenXmlPackage() == null)
                     {
                         sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.GetOpenBook().Name) : this.diq.GetPath());
-                        A_2.AppendText(ref sgꡏ);
+                        text.AppendText(ref sgꡏ);
                         flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref sgꡏ, true);
                     }
                     else
                     {
-                        A_2.AppendInteger(this.diq.GetLinkIndex());
+                        text.AppendInteger(this.diq.GetLinkIndex());
                     }
                 }
-                num1 = A_2.CharCount();
+                num1 = text.CharCount();
                 sgꡏ = xq.GetName();
-                A_2.AppendText(ref sgꡏ);
+                text.AppendText(ref sgꡏ);
                 // The quote check only covers the sheet text written here, from num1 to the end of
                 // the buffer.
                 // V4 ctx.쐲(culture, ref text, start, length): the sheet-name quote test, as the book
                 // name's below but with no leading digit allowed (guess).
-                flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref A_2, num1, sgꡏ.CharCount(), false);
+                flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref text, num1, sgꡏ.CharCount(), false);
                 // A sheet span prints as First:Last. The separator char comes from the formatting
                 // context, so it may not be ':'.
                 if (xq1 != xq)
                 {
-                    A_2.삾(sgꃿ.RangeSeparator);
+                    text.삾(sgꃿ.RangeSeparator);
                     sgꡏ = xq1.GetName();
-                    A_2.AppendText(ref sgꡏ);
+                    text.AppendText(ref sgꡏ);
                     flag3 |= FormulaCore.NeedsQuoting(sgꃿ, ref sgꡏ, false);
                 }
             }
             // For external books written as a path, the code scans back from num1 for the last
             // '\\', ':' or '/'. num2 becomes the start of the file name, so the '[' goes there and
             // not before the directory. Any path separator also forces quoting.
-            if (!this.diq.IsInternal() && A_0.Engine.GetOpenXmlPackage() == null)
+            if (!this.diq.IsInternal() && state.Engine.GetOpenXmlPackage() == null)
             {
                 bool flag4 = false;
                 int i1 = num1;
@@ -805,7 +805,7 @@ internal partial class FormulaCore
                         flag4 = true;
                         break;
                     }
-                    else if (A_2.GetChar(i1) == '\\' || A_2.GetChar(i1) == ':' || A_2.GetChar(i1) == '/')
+                    else if (text.GetChar(i1) == '\\' || text.GetChar(i1) == ':' || text.GetChar(i1) == '/')
                     {
                         flag3 = true;
                         num2 = i1 + 1;
@@ -822,7 +822,7 @@ internal partial class FormulaCore
                         int i2 = i;
                         while (i2 < num2)
                         {
-                            char chr = A_2.GetChar(i2);
+                            char chr = text.GetChar(i2);
                             if (chr != ':')
                             {
                                 if (chr == '\\' || chr == '/')
@@ -841,10 +841,10 @@ internal partial class FormulaCore
                     }
                     if (flag4)
                     {
-                        string str = WorkbookDirectory(A_0.ActiveReferences.ckd);
-                        A_2.Insert(i, str);
+                        string str = WorkbookDirectory(state.ActiveReferences.ckd);
+                        text.Insert(i, str);
                         int length1 = str.Length;
-                        flag3 = flag3 | FormulaCore.NeedsQuoting(sgꃿ, ref A_2, i, length1, true);
+                        flag3 = flag3 | FormulaCore.NeedsQuoting(sgꃿ, ref text, i, length1, true);
                         num2 = num2 + length1;
                         num1 = num1 + length1;
                     }
@@ -854,22 +854,22 @@ internal partial class FormulaCore
             // the '[' inserted at num2 has already shifted the text by one.
             if (flag2)
             {
-                A_2.Insert(num2, '\u005B');
-                A_2.Insert(num1 + 1, '\u005D');
+                text.Insert(num2, '\u005B');
+                text.Insert(num1 + 1, '\u005D');
             }
             else if (!flag3)
             {
-                TextCursor sg굯 = new TextCursor(sgꃿ, A_2, i, A_2.CharCount());
+                TextCursor sg굯 = new TextCursor(sgꃿ, text, i, text.CharCount());
                 GridRect sgꣅ = default;
-                flag3 = sg굯.TryParseRange(0, 0, out sgꣅ, A_0.referenceMode, false, false);
+                flag3 = sg굯.TryParseRange(0, 0, out sgꣅ, state.referenceMode, false, false);
             }
             // The whole reference from i to the end is wrapped in single quotes as one unit. Then
             // the sheet/cell separator char (WorkbookCulture.eyz) is appended.
             if (flag3)
             {
-                A_2.QuoteRange(i, A_2.CharCount() - i, '\u0027');
+                text.QuoteRange(i, text.CharCount() - i, '\u0027');
             }
-            A_2.삾(sgꃿ.eyz);
+            text.삾(sgꃿ.eyz);
             return true;
         }
 
@@ -879,7 +879,7 @@ internal partial class FormulaCore
 
             internal FormulaCore.ExternSheetEntry diu;
 
-            internal QuoteEntry(Workbook A_0) : base(A_0, 1)
+            internal QuoteEntry(Workbook workbook) : base(workbook, 1)
             {
                 // V4 쓹(true): the pool's duplicate switch, as NameTable2's constructor sets it.
                 this.AllowDuplicates = true;
@@ -887,13 +887,13 @@ internal partial class FormulaCore
 
             /// <summary>
             /// Makes sure the first index is not greater than the last, for references into
-            /// workbook A_0 (for example after sheets were moved). The A_1 and A_2 arguments are
+            /// workbook workbook (for example after sheets were moved). The firstIndex and lastIndex arguments are
             /// not used.
             /// </summary>
-            internal void FixSheetOrder(Workbook A_0, int A_1, int A_2)
+            internal void FixSheetOrder(Workbook workbook, int firstIndex, int lastIndex)
             {
                 FormulaCore.ExternSheetEntry.QuoteEntry.uk _uk = new FormulaCore.ExternSheetEntry.QuoteEntry.uk();
-                _uk.div = A_0;
+                _uk.div = workbook;
                 if (this.Count != 0)
                 {
                     this.ForEachUnordered(_uk.FixOrder);
@@ -901,54 +901,54 @@ internal partial class FormulaCore
             }
 
             /// <summary>
-            /// Runs after sheets A_1..A_2 (inclusive) are removed from A_0. An end that falls in
-            /// the removed range is pulled inward: the first moves to A_2 + 1 and the last to A_1 -
+            /// Runs after sheets firstRemoved..lastRemoved (inclusive) are removed from workbook. An end that falls in
+            /// the removed range is pulled inward: the first moves to lastRemoved + 1 and the last to firstRemoved -
             /// 1. For example, range 2..6 with 3..6 removed becomes 2..2. An empty or out-of-range
             /// result marks the reference invalid.
             /// </summary>
-            internal void OnSheetsRemoved(Workbook A_0, int A_1, int A_2)
+            internal void OnSheetsRemoved(Workbook workbook, int firstRemoved, int lastRemoved)
             {
                 FormulaCore.ExternSheetEntry.QuoteEntry.ul _ul = new FormulaCore.ExternSheetEntry.QuoteEntry.ul();
-                _ul.diw = A_0;
-                _ul.FirstRemoved = A_1;
-                _ul.LastRemoved = A_2;
+                _ul.diw = workbook;
+                _ul.FirstRemoved = firstRemoved;
+                _ul.LastRemoved = lastRemoved;
                 this.ForEachUnordered(_ul.AdjustForRemovedSheets);
             }
 
-            internal FormulaCore.ExternSheetEntry GetEntry(FormulaCore.AreaReferencePtg A_0, FormulaCore.AreaReferencePtg.AreaEndPtg A_1, FormulaCore.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
+            internal FormulaCore.ExternSheetEntry GetEntry(FormulaCore.AreaReferencePtg book, FormulaCore.AreaReferencePtg.AreaEndPtg firstSheet, FormulaCore.AreaReferencePtg.AreaEndPtg lastSheet, bool invalid)
             {
                 FormulaCore.ExternSheetEntry 墴 = this.TakeSpare();
-                墴.Initialize(A_0, A_1, A_2, A_3);
+                墴.Initialize(book, firstSheet, lastSheet, invalid);
                 return this.Intern(墴);
             }
 
-            internal FormulaCore.ExternSheetEntry GetEntryForSheet(Worksheet A_0)
+            internal FormulaCore.ExternSheetEntry GetEntryForSheet(Worksheet sheet)
             {
-                return this.GetEntryForSheets(A_0.ckd, A_0, A_0, false, false);
+                return this.GetEntryForSheets(sheet.ckd, sheet, sheet, false, false);
             }
 
-            internal FormulaCore.ExternSheetEntry GetEntryForSheets(Workbook A_0, Worksheet A_1, Worksheet A_2, bool A_3, bool A_4)
+            internal FormulaCore.ExternSheetEntry GetEntryForSheets(Workbook workbook, Worksheet firstSheet, Worksheet lastSheet, bool addIn, bool invalid)
             {
-                FormulaCore.AreaReferencePtg a0 = this.GetWorkbook().GetExternalReferencesInternal().GetLink(A_0, A_0 == this.GetWorkbook(), A_3, false, true);
-                if (A_1 == null)
+                FormulaCore.AreaReferencePtg a0 = this.GetWorkbook().GetExternalReferencesInternal().GetLink(workbook, workbook == this.GetWorkbook(), addIn, false, true);
+                if (firstSheet == null)
                 {
-                    return this.GetEntry(a0, null, null, A_4);
+                    return this.GetEntry(a0, null, null, invalid);
                 }
-                return this.GetEntry(a0, a0.FindBoundSheet(A_1), a0.FindBoundSheet(A_2), A_4);
+                return this.GetEntry(a0, a0.FindBoundSheet(firstSheet), a0.FindBoundSheet(lastSheet), invalid);
             }
 
             /// <summary>
             /// Returns the cached bare book reference, creating it the first time. Creating it
             /// attaches it, and attaching fills the cache.
             /// </summary>
-            internal FormulaCore.ExternSheetEntry GetBookOnlyEntry(bool A_0)
+            internal FormulaCore.ExternSheetEntry GetBookOnlyEntry(bool addIn)
             {
-                FormulaCore.ExternSheetEntry 墴 = (A_0 ? this.dit : this.diu);
+                FormulaCore.ExternSheetEntry 墴 = (addIn ? this.dit : this.diu);
                 if (墴 == null)
                 {
                     // V4 坪.욇(addIn): the workbook's add-in link (true) or own-book link (false), from the
                     // link pool as 쐲(坪, ..) above takes a book's link (guess).
-                    return this.GetEntry(this.GetWorkbook().GetExternalReferencesInternal().GetLink(this.GetWorkbook(), true, A_0, false, !A_0), null, null, false);
+                    return this.GetEntry(this.GetWorkbook().GetExternalReferencesInternal().GetLink(this.GetWorkbook(), true, addIn, false, !addIn), null, null, false);
                 }
                 return 墴;
             }
@@ -963,22 +963,22 @@ internal partial class FormulaCore
             /// sheet field marks the entry invalid and leaves both sheets null. A book index past
             /// the list is passed to ꜷ before the lookup.
             /// </summary>
-            internal void ReadExternSheet(BiffRecordStream A_0, FormulaCore.AreaReferencePtg.xa A_1)
+            internal void ReadExternSheet(BiffRecordStream reader, FormulaCore.AreaReferencePtg.xa A_1)
             {
-                int num = A_0.ReadUInt16();
-                A_0.Cache.QuoteList.Capacity = num;
+                int num = reader.ReadUInt16();
+                reader.Cache.QuoteList.Capacity = num;
                 for (int i = 0; i < num; i++)
                 {
-                    int num1 = A_0.ReadUInt16();
-                    if (num1 >= A_0.Cache.AreaReferenceList.Count)
+                    int num1 = reader.ReadUInt16();
+                    if (num1 >= reader.Cache.AreaReferenceList.Count)
                     {
-                        A_0.OnCorruptData();
+                        reader.OnCorruptData();
                     }
-                    FormulaCore.AreaReferencePtg a0 = A_0.Cache.AreaReferenceList[num1];
+                    FormulaCore.AreaReferencePtg a0 = reader.Cache.AreaReferenceList[num1];
                     FormulaCore.AreaReferencePtg.AreaEndPtg xq = null;
                     FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = null;
-                    int i1 = A_0.ReadInt16();
-                    int i2 = A_0.ReadInt16();
+                    int i1 = reader.ReadInt16();
+                    int i2 = reader.ReadInt16();
                     bool flag = (i1 == -1 ? true : i2 == -1);
                     if (i1 >= 0 && i2 >= 0)
                     {
@@ -986,7 +986,7 @@ internal partial class FormulaCore
                         xq1 = a0.GetSheet(i2);
                     }
                     FormulaCore.ExternSheetEntry 墴 = this.GetEntry(a0, xq, xq1, flag);
-                    A_0.Cache.QuoteList.AddAndReference(墴);
+                    reader.Cache.QuoteList.AddAndReference(墴);
                 }
             }
 
@@ -1000,10 +1000,10 @@ internal partial class FormulaCore
             /// Each entry's position becomes its index in the same order, so formula records can
             /// refer to it by that index (the tokens write GetIndex()).
             /// </summary>
-            internal void WriteExternSheet(BiffRecordStream A_0)
+            internal void WriteExternSheet(BiffRecordStream writer)
             {
                 FormulaCore.ExternSheetEntry.QuoteEntry.un _un = new FormulaCore.ExternSheetEntry.QuoteEntry.un();
-                _un.Stream = A_0;
+                _un.Stream = writer;
                 if (this.Count != 0)
                 {
                     FormulaCore.ExternSheetEntry.QuoteEntry.uo _uo = new FormulaCore.ExternSheetEntry.QuoteEntry.uo();
@@ -1024,15 +1024,15 @@ internal partial class FormulaCore
                 {
                 }
 
-                internal void FixOrder(FormulaCore.ExternSheetEntry A_0)
+                internal void FixOrder(FormulaCore.ExternSheetEntry entry)
                 {
-                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = A_0.GetFirstSheetEntry();
+                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = entry.GetFirstSheetEntry();
                     if (xq != null && xq.GetOwner().GetOpenBook() == this.div)
                     {
-                        FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = A_0.GetLastSheetEntry();
+                        FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = entry.GetLastSheetEntry();
                         if (xq.GetIndex() > xq1.GetIndex())
                         {
-                            A_0.SetSheets(false, xq1, xq);
+                            entry.SetSheets(false, xq1, xq);
                         }
                     }
                 }
@@ -1050,12 +1050,12 @@ internal partial class FormulaCore
                 {
                 }
 
-                internal void AdjustForRemovedSheets(FormulaCore.ExternSheetEntry A_0)
+                internal void AdjustForRemovedSheets(FormulaCore.ExternSheetEntry entry)
                 {
-                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = A_0.GetFirstSheetEntry();
+                    FormulaCore.AreaReferencePtg.AreaEndPtg xq = entry.GetFirstSheetEntry();
                     if (xq != null && xq.GetOwner().GetOpenBook() == this.diw)
                     {
-                        FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = A_0.GetLastSheetEntry();
+                        FormulaCore.AreaReferencePtg.AreaEndPtg xq1 = entry.GetLastSheetEntry();
                         int i = xq.GetIndex();
                         if (i >= this.FirstRemoved && i <= this.LastRemoved)
                         {
@@ -1066,19 +1066,19 @@ internal partial class FormulaCore
                         {
                             i1 = this.FirstRemoved - 1;
                         }
-                        if (i >= 0 && i <= i1 && i1 < A_0.diq.GetSheetCount())
+                        if (i >= 0 && i <= i1 && i1 < entry.diq.GetSheetCount())
                         {
-                            FormulaCore.AreaReferencePtg.AreaEndPtg xq2 = A_0.diq.GetSheet(i);
-                            FormulaCore.AreaReferencePtg.AreaEndPtg xq3 = A_0.diq.GetSheet(i1);
+                            FormulaCore.AreaReferencePtg.AreaEndPtg xq2 = entry.diq.GetSheet(i);
+                            FormulaCore.AreaReferencePtg.AreaEndPtg xq3 = entry.diq.GetSheet(i1);
                             if (xq != xq2 || xq1 != xq3)
                             {
-                                A_0.SetSheets(false, xq2, xq3);
+                                entry.SetSheets(false, xq2, xq3);
                                 return;
                             }
                         }
                         else
                         {
-                            A_0.SetSheets(true, null, null);
+                            entry.SetSheets(true, null, null);
                         }
                     }
                 }
@@ -1104,11 +1104,11 @@ internal partial class FormulaCore
                 /// A negative sheet index means the sheet is gone, so the reference becomes
                 /// invalid.
                 /// </summary>
-                internal void InvalidateIfSheetGone(FormulaCore.ExternSheetEntry A_0)
+                internal void InvalidateIfSheetGone(FormulaCore.ExternSheetEntry entry)
                 {
-                    if (A_0.GetFirstSheet() != null && (A_0.GetFirstSheet().GetIndex() < 0 || A_0.GetLastSheet().GetIndex() < 0))
+                    if (entry.GetFirstSheet() != null && (entry.GetFirstSheet().GetIndex() < 0 || entry.GetLastSheet().GetIndex() < 0))
                     {
-                        A_0.SetSheets(true, null, null);
+                        entry.SetSheets(true, null, null);
                     }
                 }
             }
@@ -1132,16 +1132,16 @@ internal partial class FormulaCore
                 {
                 }
 
-                internal void WriteEntry(FormulaCore.ExternSheetEntry A_0)
+                internal void WriteEntry(FormulaCore.ExternSheetEntry entry)
                 {
-                    FormulaCore.ExternSheetEntry 墴 = A_0;
+                    FormulaCore.ExternSheetEntry 墴 = entry;
                     int num = this.diz;
                     this.diz = num + 1;
                     ((IndexedItem<FormulaCore.ExternSheetEntry>)墴).SetSlotIndex(num);
-                    this.Outer.Stream.WriteInt16(A_0.GetBook().GetLinkIndex());
+                    this.Outer.Stream.WriteInt16(entry.GetBook().GetLinkIndex());
                     ushort num1 = 0;
                     ushort num2 = 0;
-                    A_0.GetRecordSheetIndexes(out num1, out num2);
+                    entry.GetRecordSheetIndexes(out num1, out num2);
                     this.Outer.Stream.WriteInt16((int)num1);
                     this.Outer.Stream.WriteInt16((int)num2);
                 }
@@ -1210,39 +1210,39 @@ internal partial class FormulaCore
         /// djg is true when the target book differs from the source. It later forces array copies
         /// and rebuilt references even when nothing changed.
         /// </summary>
-        internal FormulaAdjuster(CalcEngine A_0, Workbook A_1)
+        internal FormulaAdjuster(CalcEngine sourceEngine, Workbook targetWorkbook)
         {
-            this.djf = A_0;
-            this.dje = A_1;
-            this.djd = A_1.ḥ();
-            this.djg = !(A_0 == this.djd);
+            this.djf = sourceEngine;
+            this.dje = targetWorkbook;
+            this.djd = targetWorkbook.ḥ();
+            this.djg = !(sourceEngine == this.djd);
             // djh: V4's pass stamp (Host.fcp()) for array-formula blocks, read only by the V4 涱 kept under
             // #if V4_ARRAY_BLOCK; V1 has no such node, so it stays 0.
             this.dld = 1;
         }
 
-        internal virtual void VisitCell(ref CellColumn.Navigator A_0)
+        internal virtual void VisitCell(ref CellColumn.Navigator cursor)
         {
         }
 
-        internal virtual FormulaCore.Formula2 AdjustFormulaAt(Worksheet A_0, int A_1, int A_2, int A_3, bool A_4, FormulaScope A_5, FormulaCore.Formula2 A_6)
+        internal virtual FormulaCore.Formula2 AdjustFormulaAt(Worksheet target, int row, int column, int count, bool relative, FormulaScope scope, FormulaCore.Formula2 formula)
         {
             return null;
         }
 
-        internal bool CloneBoth(ref FormulaCore.Formula2 A_0, ref FormulaCore.Formula2 A_1)
+        internal bool CloneBoth(ref FormulaCore.Formula2 first, ref FormulaCore.Formula2 second)
         {
             bool flag = false;
-            FormulaCore.Formula2 ur = A_0.Clone(this);
-            if (ur != A_0)
+            FormulaCore.Formula2 ur = first.Clone(this);
+            if (ur != first)
             {
-                A_0 = ur;
+                first = ur;
                 flag = true;
             }
-            ur = A_1.Clone(this);
-            if (ur != A_1)
+            ur = second.Clone(this);
+            if (ur != second)
             {
-                A_1 = ur;
+                second = ur;
                 flag = true;
             }
             return flag;
@@ -1253,28 +1253,28 @@ internal partial class FormulaCore
         /// array is returned as the same object. An empty input still gets a fresh array when the
         /// target book differs.
         /// </summary>
-        internal FormulaCore.Formula2[] CloneArray(FormulaCore.Formula2[] A_0)
+        internal FormulaCore.Formula2[] CloneArray(FormulaCore.Formula2[] formulas)
         {
-            FormulaCore.Formula2[] array = A_0;
-            if (A_0.Length != 0)
+            FormulaCore.Formula2[] array = formulas;
+            if (formulas.Length != 0)
             {
                 int num = 0;
                 while (true)
                 {
-                    FormulaCore.Formula2 ur = A_0[num];
+                    FormulaCore.Formula2 ur = formulas[num];
                     FormulaCore.Formula2 ur1 = ur.Clone(this);
                     if (ur1 != ur)
                     {
-                        if (array == A_0)
+                        if (array == formulas)
                         {
-                            int length = A_0.Length;
+                            int length = formulas.Length;
                             array = new FormulaCore.Formula2[length];
-                            global::ArrayUtil.Copy(A_0, array, length);
+                            global::ArrayUtil.Copy(formulas, array, length);
                         }
                         array[num] = ur1;
                     }
                     num++;
-                    if (num >= A_0.Length)
+                    if (num >= formulas.Length)
                     {
                         break;
                     }
@@ -1287,24 +1287,24 @@ internal partial class FormulaCore
             return array;
         }
 
-        internal virtual FormulaCore.Formula2 AdjustArea(FormulaCore.SheetAreaReference A_0)
+        internal virtual FormulaCore.Formula2 AdjustArea(FormulaCore.SheetAreaReference reference)
         {
-            return A_0;
+            return reference;
         }
 
-        internal virtual FormulaCore.Formula2 AdjustExternalArea(FormulaCore.ExternalAreaReferenceNode A_0)
+        internal virtual FormulaCore.Formula2 AdjustExternalArea(FormulaCore.ExternalAreaReferenceNode reference)
         {
-            return A_0;
+            return reference;
         }
 
-        internal virtual FormulaCore.Formula2 AdjustDefinedName(FormulaCore.DefinedNameNode A_0)
+        internal virtual FormulaCore.Formula2 AdjustDefinedName(FormulaCore.DefinedNameNode node)
         {
-            return A_0;
+            return node;
         }
 
-        internal virtual FormulaCore.Formula2 AdjustExternalName(FormulaCore.ExternalNameNode A_0)
+        internal virtual FormulaCore.Formula2 AdjustExternalName(FormulaCore.ExternalNameNode node)
         {
-            return A_0;
+            return node;
         }
 
 #if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type; no V1 node Clone calls these
@@ -1328,14 +1328,14 @@ internal partial class FormulaCore
         }
 #endif
 
-        internal virtual FormulaCore.ExternSheetEntry AdjustSheetEntry(FormulaCore.ExternSheetEntry A_0)
+        internal virtual FormulaCore.ExternSheetEntry AdjustSheetEntry(FormulaCore.ExternSheetEntry entry)
         {
-            return A_0;
+            return entry;
         }
 
-        internal FormulaCore.Formula2 Intern(FormulaCore.Formula2 A_0)
+        internal FormulaCore.Formula2 Intern(FormulaCore.Formula2 formula)
         {
-            return this.djd.Intern(A_0);
+            return this.djd.Intern(formula);
         }
 
         internal void 즣()
@@ -1376,13 +1376,13 @@ internal partial class FormulaCore
             }
         }
 
-        protected void QueueCell(CellColumn.Navigator A_0)
+        protected void QueueCell(CellColumn.Navigator cursor)
         {
             if (this.djk == null)
             {
                 this.djk = new System.Collections.Generic.List<CellColumn.Navigator>();
             }
-            this.djk.Add(A_0);
+            this.djk.Add(cursor);
         }
     }
 
@@ -1416,15 +1416,15 @@ internal partial class FormulaCore
 
         internal int RowLimit;
 
-        internal CopyContext(Worksheet A_0, Worksheet A_1, bool A_2, GridRect A_3, GridRect A_4, bool A_5, bool A_6) : base(A_0.ckd.ḥ(), A_1.ckd)
+        internal CopyContext(Worksheet sourceSheet, Worksheet targetSheet, bool thirdOption, GridRect firstRange, GridRect secondRange, bool firstOption, bool secondOption) : base(sourceSheet.ckd.ḥ(), targetSheet.ckd)
         {
-            this.sourceSheet = A_0;
-            this.targetSheet = A_1;
-            this.thirdOption = A_2;
-            this.firstRange = A_3;
-            this.secondRange = A_4;
-            this.firstOption = A_5;
-            this.secondOption = A_6;
+            this.sourceSheet = sourceSheet;
+            this.targetSheet = targetSheet;
+            this.thirdOption = thirdOption;
+            this.firstRange = firstRange;
+            this.secondRange = secondRange;
+            this.firstOption = firstOption;
+            this.secondOption = secondOption;
             this.RowLimit = 1048576;
         }
 
@@ -1432,69 +1432,69 @@ internal partial class FormulaCore
         /// Resets 종 to 1048576 before the walk, so 涱 can lower it. It is clamped to at least 1
         /// afterwards.
         /// </summary>
-        internal FormulaCore.Formula2 CopyFormula(FormulaCore.Formula2 A_0, int A_1, int A_2, int A_3, int A_4, FormulaScope A_5, Worksheet A_6, bool A_7)
+        internal FormulaCore.Formula2 CopyFormula(FormulaCore.Formula2 formula, int sourceRow, int sourceColumn, int targetRow, int targetColumn, FormulaScope scope, Worksheet sheet, bool A_7)
         {
-            this.sourceRow = A_1;
-            this.sourceColumn = A_2;
-            this.djl = A_3;
-            this.targetColumn = A_4;
-            this.djb = A_5;
+            this.sourceRow = sourceRow;
+            this.sourceColumn = sourceColumn;
+            this.djl = targetRow;
+            this.targetColumn = targetColumn;
+            this.djb = scope;
             this.djc = A_7;
-            this.춆 = A_6;
+            this.춆 = sheet;
             this.RowLimit = 1048576;
-            A_0 = A_0.Clone(this);
+            formula = formula.Clone(this);
             if (this.RowLimit < 1)
             {
                 this.RowLimit = 1;
             }
-            return A_0;
+            return formula;
         }
 
-        internal override FormulaCore.Formula2 AdjustArea(FormulaCore.SheetAreaReference A_0)
+        internal override FormulaCore.Formula2 AdjustArea(FormulaCore.SheetAreaReference reference)
         {
-            int num = A_0.GetFirstRow();
-            int num1 = A_0.GetFirstColumn();
-            int num2 = A_0.GetLastRow();
-            int num3 = A_0.GetLastColumn();
-            bool flag = A_0.IsFirstRowRelative();
-            bool flag1 = A_0.IsFirstColumnRelative();
-            bool flag2 = A_0.IsLastRowRelative();
-            bool flag3 = A_0.IsLastColumnRelative();
+            int num = reference.GetFirstRow();
+            int num1 = reference.GetFirstColumn();
+            int num2 = reference.GetLastRow();
+            int num3 = reference.GetLastColumn();
+            bool flag = reference.IsFirstRowRelative();
+            bool flag1 = reference.IsFirstColumnRelative();
+            bool flag2 = reference.IsLastRowRelative();
+            bool flag3 = reference.IsLastColumnRelative();
             // A reference that cannot be shifted becomes a #REF!-style token with the same token
             // class (GetCategory), not a failure.
             if (!this.MoveArea(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.Intern(new FormulaCore.DeletedAreaReferenceNode(FormulaCore.Formula2.GetBaseHashCode((FormulaCore.FormulaTokens.FormulaTokenCode)43, A_0.GetCategory())));
+                return this.Intern(new FormulaCore.DeletedAreaReferenceNode(FormulaCore.Formula2.GetBaseHashCode((FormulaCore.FormulaTokens.FormulaTokenCode)43, reference.GetCategory())));
             }
             // A new reference is built whenever anything changed, including a book or sheet
             // change. Otherwise the original is reused.
-            if (this.IsCrossWorkbook() || this.targetSheet != this.sourceSheet || num != A_0.GetFirstRow() || num2 != A_0.GetLastRow() || num1 != A_0.GetFirstColumn() || num3 != A_0.GetLastColumn() || flag != A_0.IsFirstRowRelative() || flag2 != A_0.IsLastRowRelative() || flag1 != A_0.IsFirstColumnRelative() || flag3 != A_0.IsLastColumnRelative())
+            if (this.IsCrossWorkbook() || this.targetSheet != this.sourceSheet || num != reference.GetFirstRow() || num2 != reference.GetLastRow() || num1 != reference.GetFirstColumn() || num3 != reference.GetLastColumn() || flag != reference.IsFirstRowRelative() || flag2 != reference.IsLastRowRelative() || flag1 != reference.IsFirstColumnRelative() || flag3 != reference.IsLastColumnRelative())
             {
-                return this.Intern(this.GetTargetEngine().CreateAreaReference(A_0.GetCode(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.Intern(this.GetTargetEngine().CreateAreaReference(reference.GetCode(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
-            return A_0;
+            return reference;
         }
 
-        internal override FormulaCore.Formula2 AdjustExternalArea(FormulaCore.ExternalAreaReferenceNode A_0)
+        internal override FormulaCore.Formula2 AdjustExternalArea(FormulaCore.ExternalAreaReferenceNode reference)
         {
-            FormulaCore.ExternSheetEntry nullable = this.AdjustSheetEntry(A_0.GetExternalSheet());
-            int num = A_0.GetFirstRow();
-            int num1 = A_0.GetFirstColumn();
-            int num2 = A_0.GetLastRow();
-            int num3 = A_0.GetLastColumn();
-            bool flag = A_0.IsFirstRowRelative();
-            bool flag1 = A_0.IsFirstColumnRelative();
-            bool flag2 = A_0.IsLastRowRelative();
-            bool flag3 = A_0.IsLastColumnRelative();
+            FormulaCore.ExternSheetEntry nullable = this.AdjustSheetEntry(reference.GetExternalSheet());
+            int num = reference.GetFirstRow();
+            int num1 = reference.GetFirstColumn();
+            int num2 = reference.GetLastRow();
+            int num3 = reference.GetLastColumn();
+            bool flag = reference.IsFirstRowRelative();
+            bool flag1 = reference.IsFirstColumnRelative();
+            bool flag2 = reference.IsLastRowRelative();
+            bool flag3 = reference.IsLastColumnRelative();
             if (!this.MoveArea(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.Intern(new FormulaCore.NumericLiteralNode(FormulaCore.Formula2.GetBaseHashCode((FormulaCore.FormulaTokens.FormulaTokenCode)61, A_0.GetCategory()), nullable));
+                return this.Intern(new FormulaCore.NumericLiteralNode(FormulaCore.Formula2.GetBaseHashCode((FormulaCore.FormulaTokens.FormulaTokenCode)61, reference.GetCategory()), nullable));
             }
-            if (this.IsCrossWorkbook() || nullable != A_0.GetExternalSheet() || num != A_0.GetFirstRow() || num2 != A_0.GetLastRow() || num1 != A_0.GetFirstColumn() || num3 != A_0.GetLastColumn() || flag != A_0.IsFirstRowRelative() || flag2 != A_0.IsLastRowRelative() || flag1 != A_0.IsFirstColumnRelative() || flag3 != A_0.IsLastColumnRelative())
+            if (this.IsCrossWorkbook() || nullable != reference.GetExternalSheet() || num != reference.GetFirstRow() || num2 != reference.GetLastRow() || num1 != reference.GetFirstColumn() || num3 != reference.GetLastColumn() || flag != reference.IsFirstRowRelative() || flag2 != reference.IsLastRowRelative() || flag1 != reference.IsFirstColumnRelative() || flag3 != reference.IsLastColumnRelative())
             {
-                return this.Intern(this.GetTargetEngine().CreateExternalAreaReference(A_0.GetCode(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.Intern(this.GetTargetEngine().CreateExternalAreaReference(reference.GetCode(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
-            return A_0;
+            return reference;
         }
 
 #if V4_ARRAY_BLOCK // V4 only: 壔.漿 (array-formula block node) has no V1 type; kept for reference
@@ -1522,18 +1522,18 @@ internal partial class FormulaCore
         }
 #endif
 
-        internal override FormulaCore.Formula2 AdjustDefinedName(FormulaCore.DefinedNameNode A_0)
+        internal override FormulaCore.Formula2 AdjustDefinedName(FormulaCore.DefinedNameNode node)
         {
-            FormulaCore.DefinedName nullable = this.MapName(A_0.GetDefinedName(), false);
+            FormulaCore.DefinedName nullable = this.MapName(node.GetDefinedName(), false);
             // An unchanged name on the same sheet is reused. A name that cannot be mapped becomes
             // #N/A.
-            if ((object)nullable == (object)A_0.GetDefinedName() && this.targetSheet == A_0.GetSheet())
+            if ((object)nullable == (object)node.GetDefinedName() && this.targetSheet == node.GetSheet())
             {
-                return A_0;
+                return node;
             }
             if (nullable != null)
             {
-                return this.Intern(new FormulaCore.DefinedNameNode(A_0.GetCode(), nullable, this.춆));
+                return this.Intern(new FormulaCore.DefinedNameNode(node.GetCode(), nullable, this.춆));
             }
             return this.GetTargetEngine().GetErrorValue(SpreadsheetGear.ValueError.NA);
         }

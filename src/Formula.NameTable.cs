@@ -14,33 +14,33 @@ internal partial class FormulaCore
 
 			internal readonly FormulaCore.AreaReferencePtg dhz;
 
-			internal NameTable2(FormulaCore.AreaReferencePtg A_0)
-				: base(A_0.GetWorkbook(), 0)
+			internal NameTable2(FormulaCore.AreaReferencePtg link)
+				: base(link.GetWorkbook(), 0)
 			{
-				dhz = A_0;
+				dhz = link;
 				this.AllowDuplicates = true;
 			}
 
-			internal FormulaCore.ExternalName GetByIndex(BiffStreamBase A_0, int A_1)
+			internal FormulaCore.ExternalName GetByIndex(BiffStreamBase reader, int index)
 			{
-				// An out-of-range index goes through A_0.OnCorruptData() before the lookup. The collection's
+				// An out-of-range index goes through reader.OnCorruptData() before the lookup. The collection's
 				// items start at offset dhy in the shared list.
-				if (A_1 < 0 || dhy + A_1 >= A_0.Cache.NameList.Count)
+				if (index < 0 || dhy + index >= reader.Cache.NameList.Count)
 				{
-					A_0.OnCorruptData();
+					reader.OnCorruptData();
 				}
-				return A_0.Cache.NameList[dhy + A_1];
+				return reader.Cache.NameList[dhy + index];
 			}
 
-			internal FormulaCore.ExternalName Find(int A_0, TextCursor A_1)
+			internal FormulaCore.ExternalName Find(int sheetIndex, TextCursor name)
 			{
 				FormulaCore.ExternalName A_2 = this.TakeSpare();
-				A_1.CopyTo(ref A_2.dht);
-				A_2.dhu = A_0;
+				name.CopyTo(ref A_2.dht);
+				A_2.dhu = sheetIndex;
 				// First try the name scoped to the given sheet, then fall back to the unscoped
 				// (-1) entry. The probe item is released afterwards in either case.
 				FormulaCore.ExternalName item = this[A_2];
-				if (item == null && A_0 != -1)
+				if (item == null && sheetIndex != -1)
 				{
 					A_2.dhu = -1;
 					item = this[A_2];
@@ -58,42 +58,42 @@ internal partial class FormulaCore
 			/// An ExternName record of the link's SupBook (V4's read, called by the .xls globals
 			/// reader): the name's flags, sheet, text and, for a workbook link, its formula.
 			/// </summary>
-			internal void ReadExternName(BiffRecordStream A_0)
+			internal void ReadExternName(BiffRecordStream reader)
 			{
 				// The offset is recorded only when the first item is read. It marks where this
 				// collection's items begin in the shared list.
 				if (this.Count == 0)
 				{
-					dhy = A_0.Cache.NameList.Count;
+					dhy = reader.Cache.NameList.Count;
 				}
-				FormulaCore.ExternalName.NameFlags uf = (FormulaCore.ExternalName.NameFlags) A_0.ReadUInt16();
+				FormulaCore.ExternalName.NameFlags uf = (FormulaCore.ExternalName.NameFlags) reader.ReadUInt16();
 				// The file stores the sheet 1-based, with 0 for none. Subtracting 1 gives the -1
 				// "no sheet" value.
-				int sheetIndex = A_0.ReadUInt16() - 1;
-				A_0.Skip(2);
-				int nameLength = A_0.ReadByte();
-				int nameOptions = A_0.ReadByte();
+				int sheetIndex = reader.ReadUInt16() - 1;
+				reader.Skip(2);
+				int nameLength = reader.ReadByte();
+				int nameOptions = reader.ReadByte();
 				FormulaCore.Formula2 ur = null;
 				FormulaCore.ExternalName item = this.TakeSpare();
-				A_0.ReadStringChars(nameLength, nameOptions, ref item.dht);
+				reader.ReadStringChars(nameLength, nameOptions, ref item.dht);
 				this.GetCulture().ExpandBuiltInName(ref item.dht);
 				byte[] bytes = null;
-				if (A_0.RemainingLength() > 0)
+				if (reader.RemainingLength() > 0)
 				{
 					// A formula that is not kept is still skipped by its length. Otherwise the
 					// reader would be misaligned for the next record.
 					if (!this.dhz.IsDdeOrOleLink())
 					{
-						int formulaLength = A_0.ReadUInt16();
+						int formulaLength = reader.ReadUInt16();
 						if (formulaLength > 0)
 						{
-							if (A_0.Workbook.SaveLinkValues || this.dhz.IsAddIn())
+							if (reader.Workbook.SaveLinkValues || this.dhz.IsAddIn())
 							{
-								ur = A_0.Document.calcEngine.ParseFormula(formulaLength, A_0, item, false, true, FormulaScope.Default, null, true, false, false, false);
+								ur = reader.Document.calcEngine.ParseFormula(formulaLength, reader, item, false, true, FormulaScope.Default, null, true, false, false, false);
 							}
 							else
 							{
-								A_0.Skip(formulaLength);
+								reader.Skip(formulaLength);
 							}
 						}
 					}
@@ -101,7 +101,7 @@ internal partial class FormulaCore
 					{
 						// When the link is not of this kind, the rest of the record is kept as raw
 						// bytes so it can be written back unchanged.
-						bytes = A_0.ReadBytes(A_0.RemainingLength());
+						bytes = reader.ReadBytes(reader.RemainingLength());
 					}
 				}
 				item.SetData(sheetIndex, ur, uf, bytes);
@@ -117,111 +117,111 @@ internal partial class FormulaCore
 					}
 				}
 				item = this.Intern(item);
-				A_0.Cache.NameList.AddAndReference(item);
+				reader.Cache.NameList.AddAndReference(item);
 			}
 
-			internal void ReadDdeItems(StyleElementReader A_0)
+			internal void ReadDdeItems(StyleElementReader reader)
 			{
-				A_0.ReadChildren(new SimpleCallback(delegate
+				reader.ReadChildren(new SimpleCallback(delegate
 				{
-					if (A_0.LocalName() == "ddeItems")
+					if (reader.LocalName() == "ddeItems")
 					{
-						A_0.ReadElement(new SimpleCallback(delegate
+						reader.ReadElement(new SimpleCallback(delegate
 						{
-							if (A_0.LocalName() == "ddeItem")
+							if (reader.LocalName() == "ddeItem")
 							{
 								FormulaCore.ExternalName item = this.TakeSpare();
-								item.ReadDdeItem(A_0);
+								item.ReadDdeItem(reader);
 								item = this.Intern(item);
-								A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
+								reader.GetPackage().StyleTables.NameList.AddAndReference(item);
 								this.GetContext().EndParse();
 								return;
 							}
-							((XmlPartReader)A_0).SkipIgnorable();
+							((XmlPartReader)reader).SkipIgnorable();
 						}));
 						return;
 					}
-					((XmlPartReader)A_0).SkipIgnorable();
+					((XmlPartReader)reader).SkipIgnorable();
 				}));
 			}
 
-			internal void WriteDdeItems(XmlPartWriter A_0)
+			internal void WriteDdeItems(XmlPartWriter writer)
 			{
-				A_0.WriteStartElement("ddeItems");
+				writer.WriteStartElement("ddeItems");
 				this.ForEachOrdered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.WriteDdeItem(A_0);
+					xk.WriteDdeItem(writer);
 				});
-				A_0.WriteEndElement();
+				writer.WriteEndElement();
 			}
 
-			internal void ReadOleItems(StyleElementReader A_0)
+			internal void ReadOleItems(StyleElementReader reader)
 			{
-				A_0.ReadChildren(new SimpleCallback(delegate
+				reader.ReadChildren(new SimpleCallback(delegate
 				{
-					if (A_0.LocalName() == "oleItems")
+					if (reader.LocalName() == "oleItems")
 					{
-						A_0.ReadElement(new SimpleCallback(delegate
+						reader.ReadElement(new SimpleCallback(delegate
 						{
-							if (A_0.LocalName() == "oleItem")
+							if (reader.LocalName() == "oleItem")
 							{
 								FormulaCore.ExternalName item = this.TakeSpare();
-								item.ReadOleItem(A_0);
+								item.ReadOleItem(reader);
 								item = this.Intern(item);
-								A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
+								reader.GetPackage().StyleTables.NameList.AddAndReference(item);
 								this.GetContext().EndParse();
 								return;
 							}
-							((XmlPartReader)A_0).SkipIgnorable();
+							((XmlPartReader)reader).SkipIgnorable();
 						}));
 						return;
 					}
-					((XmlPartReader)A_0).SkipIgnorable();
+					((XmlPartReader)reader).SkipIgnorable();
 				}));
 			}
 
-			internal void WriteOleItems(XmlPartWriter A_0)
+			internal void WriteOleItems(XmlPartWriter writer)
 			{
-				A_0.WriteStartElement("oleItems");
+				writer.WriteStartElement("oleItems");
 				this.ForEachOrdered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.WriteOleItem(A_0);
+					xk.WriteOleItem(writer);
 				});
-				A_0.WriteEndElement();
+				writer.WriteEndElement();
 			}
 
-			internal void ReadDefinedNames(StyleElementReader A_0)
+			internal void ReadDefinedNames(StyleElementReader reader)
 			{
 				// The owning link is set only for the duration of the read, so items can resolve
 				// against it. It is then cleared again.
 				this.GetWorkbookSet().SetCurrentAreaReference(dhz);
-				A_0.ReadElement(new SimpleCallback(delegate
+				reader.ReadElement(new SimpleCallback(delegate
 				{
-					if (A_0.LocalName() == "definedName")
+					if (reader.LocalName() == "definedName")
 					{
 						FormulaCore.ExternalName item = this.TakeSpare();
-						item.ReadDefinedName(A_0);
+						item.ReadDefinedName(reader);
 						item = this.Intern(item);
-						A_0.GetPackage().StyleTables.NameList.AddAndReference(item);
+						reader.GetPackage().StyleTables.NameList.AddAndReference(item);
 						this.GetContext().EndParse();
 						return;
 					}
-					((XmlPartReader)A_0).SkipIgnorable();
+					((XmlPartReader)reader).SkipIgnorable();
 				}));
 				this.GetWorkbookSet().SetCurrentAreaReference((FormulaCore.AreaReferencePtg) null);
 			}
 
-			internal void WriteDefinedNames(XmlPartWriter A_0)
+			internal void WriteDefinedNames(XmlPartWriter writer)
 			{
 				if (this.Count != 0)
 				{
 					this.GetWorkbookSet().SetCurrentAreaReference(dhz);
-					A_0.WriteStartElement("definedNames");
+					writer.WriteStartElement("definedNames");
 					this.ForEachOrdered(delegate(FormulaCore.ExternalName xk)
 					{
-						xk.WriteDefinedName(A_0);
+						xk.WriteDefinedName(writer);
 					});
-					A_0.WriteEndElement();
+					writer.WriteEndElement();
 					this.GetWorkbookSet().SetCurrentAreaReference((FormulaCore.AreaReferencePtg) null);
 				}
 			}
@@ -234,29 +234,29 @@ internal partial class FormulaCore
 				});
 			}
 
-			internal void RebindAllIfSource(Workbook A_0)
+			internal void RebindAllIfSource(Workbook source)
 			{
 				this.ForEachUnordered(delegate(FormulaCore.ExternalName xk)
 				{
-					xk.RebindIfSource(A_0);
+					xk.RebindIfSource(source);
 				});
 			}
 
-			internal FormulaCore.ExternalName GetOrAdd(int A_0, TextCursor A_1, string A_2, FormulaCore.Formula2 A_3, FormulaCore.DefinedName A_4, FormulaCore.ExternalName.NameFlags A_5)
+			internal FormulaCore.ExternalName GetOrAdd(int sheetIndex, TextCursor name, string nameText, FormulaCore.Formula2 formula, FormulaCore.DefinedName target, FormulaCore.ExternalName.NameFlags flags)
 			{
 				FormulaCore.ExternalName item = this.TakeSpare();
-				if (A_2 != null)
+				if (nameText != null)
 				{
-					item.dht.식(A_2);
+					item.dht.식(nameText);
 				}
 				else
 				{
-					A_1.CopyTo(ref item.dht);
+					name.CopyTo(ref item.dht);
 				}
-				item.SetData(A_0, A_3, A_5, null);
+				item.SetData(sheetIndex, formula, flags, null);
 				item = this.Intern(item);
 				// An existing entry is rebound unless it is already bound to this same target.
-				if (item.GetRefCount() != 0 && (object) item.dhr == (object) A_4)
+				if (item.GetRefCount() != 0 && (object) item.dhr == (object) target)
 					return item;
 				item.Rebind(false);
 				return item;
@@ -281,13 +281,13 @@ internal partial class FormulaCore
 
 		private byte[] dhx;
 
-		bool IBaseEquatable<FormulaCore.ExternalName>.BaseEquals(FormulaCore.ExternalName A_0)
+		bool IBaseEquatable<FormulaCore.ExternalName>.BaseEquals(FormulaCore.ExternalName other)
 		{
-			return NameEquals(A_0);
+			return NameEquals(other);
 		}
 
-		internal ExternalName(FormulaCore.ExternalName.NameTable2 A_0)
-			: base(A_0)
+		internal ExternalName(FormulaCore.ExternalName.NameTable2 pool)
+			: base(pool)
 		{
 			dhs = -1;
 			dht = EscapedNameBuffer.EmptyValue;
@@ -303,11 +303,11 @@ internal partial class FormulaCore
 			return dhs >= 0;
 		}
 
-		internal string GetNameText(bool A_0)
+		internal string GetNameText(bool keepPrefix)
 		{
 			// The argument picks between the full text and the text from offset 6. The offset form
 			// is only used when the name has the _xlfn. prefix.
-			int offset = (A_0 || !dht.HasFutureFunctionPrefix()) ? 0 : 6;
+			int offset = (keepPrefix || !dht.HasFutureFunctionPrefix()) ? 0 : 6;
 			return dht.Substring(offset, dht.GetLength() - offset);
 		}
 
@@ -365,15 +365,15 @@ internal partial class FormulaCore
 			return dht;
 		}
 
-		internal void AppendNameText(ref EscapedNameBuffer A_0, bool A_1)
+		internal void AppendNameText(ref EscapedNameBuffer text, bool keepPrefix)
 		{
-			if (A_1 || !dht.HasFutureFunctionPrefix())
+			if (keepPrefix || !dht.HasFutureFunctionPrefix())
 			{
-				A_0.SetText(ref dht);
+				text.SetText(ref dht);
 			}
 			else
 			{
-				A_0.SetText(dht.Substring(6, dht.GetLength() - 6));
+				text.SetText(dht.Substring(6, dht.GetLength() - 6));
 			}
 		}
 
@@ -382,16 +382,16 @@ internal partial class FormulaCore
 			return dhu;
 		}
 
-		internal FormulaCore.Formula2.qw 쐲(ref CalcEngine.CalcContext A_0, int A_1, FormulaCore.PrepareMode A_2, bool A_3)
+		internal FormulaCore.Formula2.qw 쐲(ref CalcEngine.CalcContext state, int index, FormulaCore.PrepareMode mode, bool force)
 		{
 			if (dhr != null)
 			{
-				return dhr.CheckDependencies(ref A_0, A_1, A_2, A_3);
+				return dhr.CheckDependencies(ref state, index, mode, force);
 			}
-			if (dhv != null && A_0.EnterVisit((object) dhv))
+			if (dhv != null && state.EnterVisit((object) dhv))
 			{
-				FormulaCore.Formula2.qw result = dhv.Prepare(ref A_0, A_1, A_2, A_3);
-				A_0.ExitVisit((object) dhv);
+				FormulaCore.Formula2.qw result = dhv.Prepare(ref state, index, mode, force);
+				state.ExitVisit((object) dhv);
 				return result;
 			}
 			return FormulaCore.Formula2.qw.쀉 | FormulaCore.Formula2.qw.삾;
@@ -408,23 +408,23 @@ internal partial class FormulaCore
 			dhu = 0;
 		}
 
-		internal override void CopyFrom(FormulaCore.ExternalName A_0)
+		internal override void CopyFrom(FormulaCore.ExternalName source)
 		{
-			this.SetData(ref A_0.dht, A_0.dhu, A_0.dhv, A_0.dhp, (A_0.dhx == null ? null : (byte[])A_0.dhx.Clone()) /* V4 sg_㣕.쐲: a copy of the kept record bytes (guess) */);
+			this.SetData(ref source.dht, source.dhu, source.dhv, source.dhp, (source.dhx == null ? null : (byte[])source.dhx.Clone()) /* V4 sg_㣕.쐲: a copy of the kept record bytes (guess) */);
 		}
 
-		internal void SetData(ref EscapedNameBuffer A_0, int A_1, FormulaCore.Formula2 A_2, FormulaCore.ExternalName.NameFlags A_3, byte[] A_4)
+		internal void SetData(ref EscapedNameBuffer name, int sheetIndex, FormulaCore.Formula2 formula, FormulaCore.ExternalName.NameFlags flags, byte[] data)
 		{
-			dht = new EscapedNameBuffer(ref A_0);
-			this.SetData(A_1, A_2, A_3, A_4);
+			dht = new EscapedNameBuffer(ref name);
+			this.SetData(sheetIndex, formula, flags, data);
 		}
 
-		internal void SetData(int A_0, FormulaCore.Formula2 A_1, FormulaCore.ExternalName.NameFlags A_2, byte[] A_3)
+		internal void SetData(int sheetIndex, FormulaCore.Formula2 formula, FormulaCore.ExternalName.NameFlags flags, byte[] data)
 		{
-			dhp = A_2;
-			dhu = A_0;
-			dhv = A_1;
-			dhx = A_3;
+			dhp = flags;
+			dhu = sheetIndex;
+			dhv = formula;
+			dhx = data;
 			this.MarkModified();
 		}
 
@@ -434,17 +434,17 @@ internal partial class FormulaCore
 			return this.GetNodeFlags();
 		}
 
-		internal FormulaCore.ExternSheetEntry GetExternSheetEntry(Workbook A_0, int A_1, int A_2)
+		internal FormulaCore.ExternSheetEntry GetExternSheetEntry(Workbook workbook, int firstIndex, int lastIndex)
 		{
 			FormulaCore.AreaReferencePtg owner = this.GetLink();
 			FormulaCore.AreaReferencePtg.AreaEndPtg first = null;
 			FormulaCore.AreaReferencePtg.AreaEndPtg last = null;
-			if (A_1 >= 0 && A_2 >= 0)
+			if (firstIndex >= 0 && lastIndex >= 0)
 			{
-				first = owner.GetSheet(A_1);
-				last = owner.GetSheet(A_2);
+				first = owner.GetSheet(firstIndex);
+				last = owner.GetSheet(lastIndex);
 			}
-			return A_0.GetPivotCachesInternal().GetEntry(owner, first, last, false);
+			return workbook.GetPivotCachesInternal().GetEntry(owner, first, last, false);
 		}
 
 		internal override void OnLastRelease()
@@ -457,15 +457,15 @@ internal partial class FormulaCore
 			this.GetLink().Release();
 		}
 
-		internal void RebindIfSource(Workbook A_0)
+		internal void RebindIfSource(Workbook source)
 		{
-			if (dhr != null && (object) dhr.千() == (object) A_0)
+			if (dhr != null && (object) dhr.千() == (object) source)
 			{
 				Rebind(true);
 			}
 		}
 
-		internal void Rebind(bool A_0)
+		internal void Rebind(bool calculate)
 		{
 			FormulaCore.ExternalName.NameTable2 collection = this.GetPool();
 			CalcEngine calc = collection.GetWorkbookSet().calcEngine;
@@ -550,7 +550,7 @@ internal partial class FormulaCore
 				}
 				dhu = sheet;
 				base.RestoreReferences(state);
-				if (A_0 && state != 0u)
+				if (calculate && state != 0u)
 				{
 					// V4: 壔.뽔(kind), calc.훚(), calc.ᠯ() (no V1 file declares them). As 另.SetFormula does
 					// when a name's formula changes (guess): a formula that was volatile (the flag test of
@@ -577,9 +577,9 @@ internal partial class FormulaCore
 			return HashHelper.Combine(HashHelper.HashFolded(dht.GetChars(), 1, dht.GetLength()), dhu);
 		}
 
-		internal bool NameEquals(FormulaCore.ExternalName A_0)
+		internal bool NameEquals(FormulaCore.ExternalName other)
 		{
-			return this.GetCulture().NameBuffersEqual(ref dht, ref A_0.dht) && dhu == A_0.dhu;
+			return this.GetCulture().NameBuffersEqual(ref dht, ref other.dht) && dhu == other.dhu;
 		}
 
 		/// <summary>
@@ -587,35 +587,35 @@ internal partial class FormulaCore
 		/// name of this workbook does (a 3-D or union reference each of its areas); false when
 		/// none is bound, and the caller takes the name's value.
 		/// </summary>
-		internal bool CollectValues(ref CalcEngine.CalcContext A_0)
+		internal bool CollectValues(ref CalcEngine.CalcContext state)
 		{
 			if (dhr != null)
 			{
-				dhr.CollectValues(ref A_0);
+				dhr.CollectValues(ref state);
 				return true;
 			}
 			return false;
 		}
 
-		internal void Evaluate(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
+		internal void Evaluate(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult result)
 		{
 			if (dhr != null)
 			{
-				dhr.Calc(ref A_0, A_1);
+				dhr.Calc(ref state, result);
 				return;
 			}
 			bool flag;
 			int num2;
 			// dhs guards against re-entry through a circular name. When the guard refuses, the
 			// error value is returned.
-			if (dhv != null && A_0.TryMarkVisited((object) this, ref dhs, out flag, out num2))
+			if (dhv != null && state.TryMarkVisited((object) this, ref dhs, out flag, out num2))
 			{
 				// V4 ꊍ: the formula evaluated into the target, as 另.쐲(ref ctx, 凇) does with Calc.
-				dhv.Calc(ref A_0, A_1);
-				A_0.UnmarkVisited((object) this, ref dhs, flag, num2);
+				dhv.Calc(ref state, result);
+				state.UnmarkVisited((object) this, ref dhs, flag, num2);
 				return;
 			}
-			((FormulaCore.CalcValue) A_1).SetError(ref A_0, this.GetUnresolvedError());
+			((FormulaCore.CalcValue) result).SetError(ref state, this.GetUnresolvedError());
 		}
 
 		/// <summary>
@@ -651,30 +651,30 @@ internal partial class FormulaCore
 		}
 #endif
 
-		internal void 쐲(ref CalcEngine.CalcContext A_0)
+		internal void 쐲(ref CalcEngine.CalcContext state)
 		{
 			if (dhr != null)
 			{
-				dhr.엀(ref A_0);
+				dhr.엀(ref state);
 				return;
 			}
 			if (dhv != null && this.TryClaimGuard())
 			{
-				dhw = A_0.NodeCount();
-				dhv.ScheduleEvaluation(ref A_0);
+				dhw = state.NodeCount();
+				dhv.ScheduleEvaluation(ref state);
 				return;
 			}
-			if (this.IsGuardClaimed() && dhw > 0 && dhw == A_0.NodeCount())
+			if (this.IsGuardClaimed() && dhw > 0 && dhw == state.NodeCount())
 			{
 				dhw = 0;
 				this.ReleaseGuard();
-				A_0.PopToken();
+				state.PopToken();
 			}
 			else
 			{
-				A_0.PopToken();
-				A_0.PushSlot();
-				((FormulaCore.CalcValue) A_0.ActiveSegment).SetError(ref A_0, this.GetUnresolvedError());
+				state.PopToken();
+				state.PushSlot();
+				((FormulaCore.CalcValue) state.ActiveSegment).SetError(ref state, this.GetUnresolvedError());
 			}
 		}
 
@@ -709,15 +709,15 @@ internal partial class FormulaCore
 		}
 #endif
 
-		internal void CreateNameCursor(out TextCursor A_0)
+		internal void CreateNameCursor(out TextCursor cursor)
 		{
-			A_0 = new TextCursor(this.GetWorkbookSet().GetLocale(), dht);
+			cursor = new TextCursor(this.GetWorkbookSet().GetLocale(), dht);
 		}
 
-		internal void ReadDdeItem(StyleElementReader A_0)
+		internal void ReadDdeItem(StyleElementReader reader)
 		{
 			FormulaCore.ExternalName.ug ug = new FormulaCore.ExternalName.ug();
-			ug.dil = A_0;
+			ug.dil = reader;
 			ug.dim = this;
 			dhp = FormulaCore.ExternalName.NameFlags.ClipboardFormat;
 			ug.dil.ForEachAttribute(new SimpleCallback(ug.ReadAttribute));
@@ -725,10 +725,10 @@ internal partial class FormulaCore
 			this.MarkModified();
 		}
 
-		internal void ReadOleItem(StyleElementReader A_0)
+		internal void ReadOleItem(StyleElementReader reader)
 		{
 			FormulaCore.ExternalName.uh uh = new FormulaCore.ExternalName.uh();
-			uh.din = A_0;
+			uh.din = reader;
 			uh.Item = this;
 			dhp = FormulaCore.ExternalName.NameFlags.OleLink;
 			uh.din.ForEachAttribute(new SimpleCallback(uh.ReadAttribute));
@@ -736,10 +736,10 @@ internal partial class FormulaCore
 			this.MarkModified();
 		}
 
-		internal void ReadDefinedName(StyleElementReader A_0)
+		internal void ReadDefinedName(StyleElementReader reader)
 		{
 			FormulaCore.ExternalName.ui ui = new FormulaCore.ExternalName.ui();
-			ui.dio = A_0;
+			ui.dio = reader;
 			ui.Item = this;
 			ui.욇 = this.GetWorkbookSet();
 			ui.욇.formulaBuffer.SetLength(0);
@@ -756,48 +756,48 @@ internal partial class FormulaCore
 			this.SetData(ui.SheetId, ur, (FormulaCore.ExternalName.NameFlags) 0, null);
 		}
 
-		internal void WriteDdeItem(XmlPartWriter A_0)
+		internal void WriteDdeItem(XmlPartWriter writer)
 		{
-			A_0.WriteStartElement("ddeItem");
-			A_0.WriteTextAttribute("name", ref dht);
+			writer.WriteStartElement("ddeItem");
+			writer.WriteTextAttribute("name", ref dht);
 			if ((dhp & FormulaCore.ExternalName.NameFlags.Ole) != 0)
 			{
-				A_0.WriteBoolAttribute("ole", true);
+				writer.WriteBoolAttribute("ole", true);
 			}
 			if ((dhp & FormulaCore.ExternalName.NameFlags.Advise) != 0)
 			{
-				A_0.WriteBoolAttribute("advise", true);
+				writer.WriteBoolAttribute("advise", true);
 			}
 			if ((dhp & FormulaCore.ExternalName.NameFlags.PreferPicture) != 0)
 			{
-				A_0.WriteBoolAttribute("preferPic", true);
+				writer.WriteBoolAttribute("preferPic", true);
 			}
-			A_0.WriteEndElement();
+			writer.WriteEndElement();
 		}
 
-		internal void WriteOleItem(XmlPartWriter A_0)
+		internal void WriteOleItem(XmlPartWriter writer)
 		{
-			A_0.WriteStartElement("oleItem");
-			A_0.WriteTextAttribute("name", ref dht);
+			writer.WriteStartElement("oleItem");
+			writer.WriteTextAttribute("name", ref dht);
 			if (dhq)
 			{
-				A_0.WriteBoolAttribute("icon", true);
+				writer.WriteBoolAttribute("icon", true);
 			}
 			if ((dhp & FormulaCore.ExternalName.NameFlags.Advise) != 0)
 			{
-				A_0.WriteBoolAttribute("advise", true);
+				writer.WriteBoolAttribute("advise", true);
 			}
 			if ((dhp & FormulaCore.ExternalName.NameFlags.PreferPicture) != 0)
 			{
-				A_0.WriteBoolAttribute("preferPic", true);
+				writer.WriteBoolAttribute("preferPic", true);
 			}
-			A_0.WriteEndElement();
+			writer.WriteEndElement();
 		}
 
-		internal void WriteDefinedName(XmlPartWriter A_0)
+		internal void WriteDefinedName(XmlPartWriter writer)
 		{
-			A_0.WriteStartElement("definedName");
-			A_0.WriteTextAttribute("name", ref dht);
+			writer.WriteStartElement("definedName");
+			writer.WriteTextAttribute("name", ref dht);
 			if (dhv is FormulaCore.ExternalReference || dhv is FormulaCore.ExternalAreaReferenceNode)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
@@ -806,64 +806,64 @@ internal partial class FormulaCore
 					book.formulaBuffer.SetLength(0);
 					book.formulaBuffer.Append('=');
 					book.calcEngine.WriteFormula(ref book.calcEngine.GetFrame().state, this.GetWorkbook().GetSheet(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.formulaBuffer);
-					A_0.WriteTextAttribute("refersTo", ref book.formulaBuffer);
+					writer.WriteTextAttribute("refersTo", ref book.formulaBuffer);
 				}
 			}
 			if (dhu >= 0 && dhu < this.GetLink().GetSheetCount())
 			{
-				A_0.WriteIntAttribute("sheetId", dhu);
+				writer.WriteIntAttribute("sheetId", dhu);
 			}
-			A_0.WriteEndElement();
+			writer.WriteEndElement();
 		}
 
-		internal void WriteExternName(BiffRecordStream A_0, int A_1)
+		internal void WriteExternName(BiffRecordStream writer, int index)
 		{
-			((IndexedItem<FormulaCore.ExternalName>)this).SetSlotIndex(A_1);
-			A_0.BeginRecord(BiffRecordStream.RecordType.ExternName);
-			A_0.WriteUInt16((int) dhp);
+			((IndexedItem<FormulaCore.ExternalName>)this).SetSlotIndex(index);
+			writer.BeginRecord(BiffRecordStream.RecordType.ExternName);
+			writer.WriteUInt16((int) dhp);
 			// This writes the sheet 1-based, with 0 meaning no sheet or out of range, mirroring
 			// the read above.
-			A_0.WriteUInt16((dhu >= 0 && dhu < this.GetLink().GetSheetCount()) ? (dhu + 1) : 0);
-			A_0.WriteZeros(2);
-			A_0.TextBuilder.SetText(ref dht);
-			int builtInIndex = this.GetCulture().IndexOfBuiltInName(ref A_0.TextBuilder);
+			writer.WriteUInt16((dhu >= 0 && dhu < this.GetLink().GetSheetCount()) ? (dhu + 1) : 0);
+			writer.WriteZeros(2);
+			writer.TextBuilder.SetText(ref dht);
+			int builtInIndex = this.GetCulture().IndexOfBuiltInName(ref writer.TextBuilder);
 			// A built-in name is written as a single character holding its index instead of its
 			// text.
 			if (builtInIndex >= 0)
 			{
-				A_0.TextBuilder.SetLength(1);
-				A_0.TextBuilder.SetChar(0, (char) builtInIndex);
+				writer.TextBuilder.SetLength(1);
+				writer.TextBuilder.SetChar(0, (char) builtInIndex);
 			}
-			int length = A_0.TextBuilder.CharCount();
-			int wide = A_0.TextBuilder.IsAllocated() ? 0 : 1;
-			A_0.WriteByte(length);
-			A_0.WriteByte(wide);
-			A_0.WriteStringChars(ref A_0.TextBuilder, length, wide);
+			int length = writer.TextBuilder.CharCount();
+			int wide = writer.TextBuilder.IsAllocated() ? 0 : 1;
+			writer.WriteByte(length);
+			writer.WriteByte(wide);
+			writer.WriteStringChars(ref writer.TextBuilder, length, wide);
 			if (dhv is FormulaCore.ExternalReference || dhv is FormulaCore.ExternalAreaReferenceNode)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{
-					CalcEngine fab = A_0.Document.calcEngine;
+					CalcEngine fab = writer.Document.calcEngine;
 					FormulaCore.FormulaTokens.TokenWriter head;
 					FormulaCore.FormulaTokens.TokenWriter tail;
-					A_0.Document.calcEngine.Compile(dhv, true, false, out head, out tail);
-					A_0.WriteUInt16(head.GetLength());
-					A_0.Write(head.GetBuffer(), 0, head.GetLength());
+					writer.Document.calcEngine.Compile(dhv, true, false, out head, out tail);
+					writer.WriteUInt16(head.GetLength());
+					writer.Write(head.GetBuffer(), 0, head.GetLength());
 					if (tail.GetLength() != 0)
 					{
-						A_0.Write(tail.GetBuffer(), 0, tail.GetLength());
+						writer.Write(tail.GetBuffer(), 0, tail.GetLength());
 					}
 				}
 			}
 			else if (!this.IsDdeOrOleLink())
 			{
-				A_0.WriteUInt16(0);
+				writer.WriteUInt16(0);
 			}
 			else if (dhx != null)
 			{
-				A_0.Write(dhx);
+				writer.Write(dhx);
 			}
-			A_0.EndRecord();
+			writer.EndRecord();
 		}
 
 		[SpecialName]

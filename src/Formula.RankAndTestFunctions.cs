@@ -17,9 +17,9 @@ internal partial class FormulaCore
 		/// <summary>
 		/// The two-sample passes' numbers (ProcessTwoSample), as TStatisticFunction's (StatsContext.NextTwoPass).
 		/// </summary>
-		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
+		internal override void PostProcess(ref CalcEngine.CalcContext state, double value)
 		{
-			A_0.Stats.NextTwoPass(A_1);
+			state.Stats.NextTwoPass(value);
 		}
 
 		/// <summary>The arguments into slots of their own (Formula2.CalcFromArguments), then the item form.</summary>
@@ -49,36 +49,36 @@ internal partial class FormulaCore
 			}
 		}
 
-		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1, FormulaCore.FormulaResult A_2, int A_3, int A_4, FormulaCore.CalcValue A_5)
+		private void Process(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult array1, FormulaCore.FormulaResult array2, int tails, int type, FormulaCore.CalcValue result)
 		{
 			// Only tails 1 and 2 and types 1 to 3 are accepted. Anything else is #NUM! before
 			// either range is read.
-			if (A_3 >= 1 && A_3 <= 2 && A_4 >= 1 && A_4 <= 3)
+			if (tails >= 1 && tails <= 2 && type >= 1 && type <= 3)
 			{
 				// Type 1 is the paired test. Types 2 and 3 both use the two-sample path, which
 				// branches on the type again.
-				if (A_4 == 1)
+				if (type == 1)
 				{
-					ProcessPaired(ref A_0, A_1, A_2, A_3, A_5);
+					ProcessPaired(ref state, array1, array2, tails, result);
 					return;
 				}
-				this.ProcessTwoSample(ref A_0, A_1, A_2, A_3, A_4, A_5);
+				this.ProcessTwoSample(ref state, array1, array2, tails, type, result);
 				return;
 			}
-			A_0.Error = ValueError.Num;
+			state.Error = ValueError.Num;
 		}
 		/// <summary>
 		/// Paired t-test over the element-wise differences. A single-cell first range never reaches
 		/// the loop and gives #DIV/0!.
 		/// </summary>
-		private static void ProcessPaired(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1, FormulaCore.FormulaResult A_2, int A_3, FormulaCore.CalcValue A_4)
+		private static void ProcessPaired(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult array1, FormulaCore.FormulaResult array2, int tails, FormulaCore.CalcValue result)
 		{
 			int num = 1;
 			int num2 = 1;
-			A_1.GetSize(ref num, ref num2);
+			array1.GetSize(ref num, ref num2);
 			int num3 = 1;
 			int num4 = 1;
-			A_2.GetSize(ref num3, ref num4);
+			array2.GetSize(ref num3, ref num4);
 			int num6;
 			if (num > 1 || num2 > 1)
 			{
@@ -86,14 +86,14 @@ internal partial class FormulaCore
 				// mismatch is #N/A.
 				if (num * num2 != num3 * num4)
 				{
-					A_4.SetError(ref A_0, ValueError.NA);
+					result.SetError(ref state, ValueError.NA);
 					return;
 				}
 				// Two scratch results are pushed so each cell read has its own target. They must
 				// be popped before returning.
-				A_0.PushPair();
-				FormulaCore.FormulaResult a_ = A_0.SegmentArray[A_0.SegmentIndex - 1];
-				FormulaCore.FormulaResult a_2 = A_0.ActiveSegment;
+				state.PushPair();
+				FormulaCore.FormulaResult a_ = state.SegmentArray[state.SegmentIndex - 1];
+				FormulaCore.FormulaResult a_2 = state.ActiveSegment;
 				bool num5 = num == num3 && num2 == num4;
 				num6 = 0;
 				double num7 = 0.0;
@@ -103,10 +103,10 @@ internal partial class FormulaCore
 				{
 					for (int j = 0; j < num; j++)
 					{
-						A_1.GetItem(ref A_0, j, i, (FormulaCore.CalcValue)a_);
+						array1.GetItem(ref state, j, i, (FormulaCore.CalcValue)a_);
 						if (num5)
 						{
-							A_2.GetItem(ref A_0, j, i, (FormulaCore.CalcValue)a_2);
+							array2.GetItem(ref state, j, i, (FormulaCore.CalcValue)a_2);
 						}
 						else
 						{
@@ -116,7 +116,7 @@ internal partial class FormulaCore
 							// second of 3 by 2, j=1 and i=2 give k=5. That reads row 2, column 1
 							// of the second range.
 							int num15 = j * num2 + i;
-							A_2.GetItem(ref A_0, num15 / num4, num15 % num4, (FormulaCore.CalcValue)a_2);
+							array2.GetItem(ref state, num15 / num4, num15 % num4, (FormulaCore.CalcValue)a_2);
 						}
 						// A pair is dropped unless both sides are numbers. Only kept pairs count
 						// toward n.
@@ -132,17 +132,17 @@ internal partial class FormulaCore
 						}
 					}
 				}
-				A_0.PopPair();
+				state.PopPair();
 				if (num6 != 0)
 				{
 					// Here num7-num8 is the sum of differences D and num10 is the sum of squared
 					// differences. t = sqrt(n-1)*|D| / sqrt(n*Σd² - D²), with df = n-1. For
 					// example, differences 1, 2, 3 give sqrt(2)*6/sqrt(42-36) ≈ 3.46.
-					A_4.SetNumber(ref A_0, BetaDistribution.TDistributionTail(System.Math.Sqrt(num6 - 1) * System.Math.Abs(num7 - num8) / System.Math.Sqrt(num6 * num10 - (num7 - num8) * (num7 - num8)), num6 - 1.0, A_3));
+					result.SetNumber(ref state, BetaDistribution.TDistributionTail(System.Math.Sqrt(num6 - 1) * System.Math.Abs(num7 - num8) / System.Math.Sqrt(num6 * num10 - (num7 - num8) * (num7 - num8)), num6 - 1.0, tails));
 					return;
 				}
 			}
-			A_4.SetError(ref A_0, ValueError.Div0);
+			result.SetError(ref state, ValueError.Div0);
 		}
 		/// <summary>
 		/// Two-sample t-test. Each range is collected twice. The first pass gives count and sum;
@@ -150,22 +150,22 @@ internal partial class FormulaCore
 		/// fields are saved here and restored at the end, so a nested or enclosing statistical
 		/// function keeps its running totals.
 		/// </summary>
-		private void ProcessTwoSample(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1, FormulaCore.FormulaResult A_2, int A_3, int A_4, FormulaCore.CalcValue A_5)
+		private void ProcessTwoSample(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult array1, FormulaCore.FormulaResult array2, int tails, int type, FormulaCore.CalcValue result)
 		{
-			FormulaCore.Formula2 currentFunction = A_0.Stats.CurrentFunction;
-			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
-			double num = A_0.Stats.EvaluateSum;
-			double num2 = A_0.Stats.EvaluateSum2;
-			int num7 = A_0.Stats.EvaluateCount;
-			int num3 = A_0.Stats.Flags;
-			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
-			A_0.Stats.CurrentFunction = this;
-			A_0.Stats.EvaluateSum = (A_0.Stats.EvaluateSum2 = 0.0);
-			A_0.Stats.EvaluateCount = 0;
-			A_0.Stats.Flags = 0;
+			FormulaCore.Formula2 currentFunction = state.Stats.CurrentFunction;
+			StatsContext.EvalMode evalMode = state.Stats.Mode;
+			double num = state.Stats.EvaluateSum;
+			double num2 = state.Stats.EvaluateSum2;
+			int num7 = state.Stats.EvaluateCount;
+			int num3 = state.Stats.Flags;
+			state.Stats.Mode = StatsContext.EvalMode.Statistics;
+			state.Stats.CurrentFunction = this;
+			state.Stats.EvaluateSum = (state.Stats.EvaluateSum2 = 0.0);
+			state.Stats.EvaluateCount = 0;
+			state.Stats.Flags = 0;
 			// This first pass uses Flags=0: it counts and sums.
-			A_1.Collect(ref A_0);
-			int num4 = A_0.Stats.EvaluateCount;
+			array1.Collect(ref state);
+			int num4 = state.Stats.EvaluateCount;
 			bool handled = false;
 			// Each sample needs at least two numbers. Otherwise the n-1 divisors below would be
 			// zero, and the result is #DIV/0!.
@@ -173,34 +173,34 @@ internal partial class FormulaCore
 			{
 				// EvaluateSum is turned into the mean before the second pass, because the Flags=1
 				// callbacks subtract it from each value.
-				A_0.Stats.EvaluateSum /= num4;
-				double num5 = A_0.Stats.EvaluateSum;
-				A_0.Stats.Flags = 1;
-				A_1.Collect(ref A_0);
-				double num6 = A_0.Stats.EvaluateSum2;
-				A_0.Stats.EvaluateSum = (A_0.Stats.EvaluateSum2 = 0.0);
-				A_0.Stats.EvaluateCount = 0;
-				A_0.Stats.Flags = 0;
-				A_2.Collect(ref A_0);
-				int num8 = A_0.Stats.EvaluateCount;
+				state.Stats.EvaluateSum /= num4;
+				double num5 = state.Stats.EvaluateSum;
+				state.Stats.Flags = 1;
+				array1.Collect(ref state);
+				double num6 = state.Stats.EvaluateSum2;
+				state.Stats.EvaluateSum = (state.Stats.EvaluateSum2 = 0.0);
+				state.Stats.EvaluateCount = 0;
+				state.Stats.Flags = 0;
+				array2.Collect(ref state);
+				int num8 = state.Stats.EvaluateCount;
 				if (num8 >= 2)
 				{
-					A_0.Stats.EvaluateSum /= num8;
-					double num9 = A_0.Stats.EvaluateSum;
-					A_0.Stats.Flags = 1;
-					A_2.Collect(ref A_0);
-					double num10 = A_0.Stats.EvaluateSum2;
+					state.Stats.EvaluateSum /= num8;
+					double num9 = state.Stats.EvaluateSum;
+					state.Stats.Flags = 1;
+					array2.Collect(ref state);
+					double num10 = state.Stats.EvaluateSum2;
 					// If both samples have zero spread, the statistic is undefined and this falls
 					// through to #DIV/0!.
 					if (num6 > 0.0 || num10 > 0.0)
 					{
 						handled = true;
-						if (A_4 == 2)
+						if (type == 2)
 						{
 							// Type 2 pools the variances, with df = n1+n2-2.
 							double num12 = (double)num4 + (double)num8 - 2.0;
 							double num11 = System.Math.Abs(num5 - num9) / System.Math.Sqrt(num6 + num10) * System.Math.Sqrt((double)num4 * (double)num8 * num12 / (double)(num4 + num8));
-							A_5.SetNumber(ref A_0, BetaDistribution.TDistributionTail(num11, num12, A_3));
+							result.SetNumber(ref state, BetaDistribution.TDistributionTail(num11, num12, tails));
 						}
 						else
 						{
@@ -212,14 +212,14 @@ internal partial class FormulaCore
 							double num14 = num10 / (double)(num8 - 1) / (double)num8;
 							if (num13 + num14 == 0.0)
 							{
-								A_5.SetError(ref A_0, ValueError.Div0);
+								result.SetError(ref state, ValueError.Div0);
 							}
 							else
 							{
 								double num11 = System.Math.Abs(num5 - num9) / System.Math.Sqrt(num13 + num14);
 								double num15 = num13 / (num13 + num14);
 								double num12 = 1.0 / (num15 * num15 / (double)(num4 - 1) + (1.0 - num15) * (1.0 - num15) / (double)(num8 - 1));
-								A_5.SetNumber(ref A_0, BetaDistribution.TDistributionTail(num11, num12, A_3));
+								result.SetNumber(ref state, BetaDistribution.TDistributionTail(num11, num12, tails));
 							}
 						}
 					}
@@ -227,15 +227,15 @@ internal partial class FormulaCore
 			}
 			if (!handled)
 			{
-				A_0.Error = ValueError.Div0;
+				state.Error = ValueError.Div0;
 			}
 			// Restores the caller's statistics state on every path, including the error paths.
-			A_0.Stats.EvaluateSum = num;
-			A_0.Stats.EvaluateSum2 = num2;
-			A_0.Stats.EvaluateCount = num7;
-			A_0.Stats.Flags = num3;
-			A_0.Stats.Mode = evalMode;
-			A_0.Stats.CurrentFunction = currentFunction;
+			state.Stats.EvaluateSum = num;
+			state.Stats.EvaluateSum2 = num2;
+			state.Stats.EvaluateCount = num7;
+			state.Stats.Flags = num3;
+			state.Stats.Mode = evalMode;
+			state.Stats.CurrentFunction = currentFunction;
 		}
 	}
 	/// <summary>
@@ -247,99 +247,99 @@ internal partial class FormulaCore
 		internal ModeFunction(FormulaTokens.FormulaTokenCode kind, FormulaCore.Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 330)
 		{
 		}
-		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
+		internal override void PostProcess(ref CalcEngine.CalcContext state, double value)
 		{
-			A_0.Stats.IncrementCount(A_1);
+			state.Stats.IncrementCount(value);
 		}
-		internal override void PostProcess(ref CalcEngine.CalcContext A_0)
+		internal override void PostProcess(ref CalcEngine.CalcContext state)
 		{
 			// Non-numeric entries that reach here are counted as 0.
-			this.PostProcess(ref A_0, 0.0);
+			this.PostProcess(ref state, 0.0);
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult result)
 		{
-			this.Process(ref A_0, false);
-			((FormulaCore.CalcValue)A_1).SetValue(A_0.Accumulator);
+			this.Process(ref state, false);
+			((FormulaCore.CalcValue)result).SetValue(state.Accumulator);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult result)
 		{
-			this.Process(ref A_0, true);
-			((FormulaCore.CalcValue)A_1).SetValue(A_0.Accumulator);
+			this.Process(ref state, true);
+			((FormulaCore.CalcValue)result).SetValue(state.Accumulator);
 		}
 		// No CalcCell override: an ArrayGuard holds no number of its own (V1 stores it in the cell's
 		// value slot), so Formula2's default (Calc into a scratch slot, then StoreTo) gives the same.
-		internal override double EvaluateNumber(ref CalcEngine.CalcContext A_0)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			this.Process(ref A_0, false);
-			return A_0.Accumulator;
+			this.Process(ref state, false);
+			return state.Accumulator;
 		}
-		internal override void OnJump(ref CalcEngine.CalcContext A_0)
+		internal override void OnJump(ref CalcEngine.CalcContext state)
 		{
-			if (this.IsJumpAble(ref A_0, true))
+			if (this.IsJumpAble(ref state, true))
 			{
-				A_0.Stats.BeginScope();
-				FormulaCore.Formula2 previousFunction = A_0.Stats.CurrentFunction;
-				StatsContext.EvalMode evalMode = A_0.Stats.Mode;
-				int frequencyCount = A_0.Stats.FrequencyCount();
-				int evaluations = A_0.Stats.Evaluations();
-				int evaluateCount = A_0.Stats.EvaluateCount;
-				A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
-				A_0.Stats.CurrentFunction = this;
-				A_0.Stats.EvaluateCount = 0;
-				this.EvaluateJumpArguments(ref A_0, 1);
-				((FormulaCore.CalcValue)A_0.ActiveSegment).SetValue(this.FindMode(ref A_0, evaluations));
-				A_0.Stats.EvaluateCount = evaluateCount;
-				A_0.Stats.SetFrequencyCount(frequencyCount);
-				A_0.Stats.SetEvaluations(evaluations);
-				A_0.Stats.Mode = evalMode;
-				A_0.Stats.CurrentFunction = previousFunction;
-				A_0.Stats.EndScope();
+				state.Stats.BeginScope();
+				FormulaCore.Formula2 previousFunction = state.Stats.CurrentFunction;
+				StatsContext.EvalMode evalMode = state.Stats.Mode;
+				int frequencyCount = state.Stats.FrequencyCount();
+				int evaluations = state.Stats.Evaluations();
+				int evaluateCount = state.Stats.EvaluateCount;
+				state.Stats.Mode = StatsContext.EvalMode.Statistics;
+				state.Stats.CurrentFunction = this;
+				state.Stats.EvaluateCount = 0;
+				this.EvaluateJumpArguments(ref state, 1);
+				((FormulaCore.CalcValue)state.ActiveSegment).SetValue(this.FindMode(ref state, evaluations));
+				state.Stats.EvaluateCount = evaluateCount;
+				state.Stats.SetFrequencyCount(frequencyCount);
+				state.Stats.SetEvaluations(evaluations);
+				state.Stats.Mode = evalMode;
+				state.Stats.CurrentFunction = previousFunction;
+				state.Stats.EndScope();
 			}
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, bool A_1)
+		private void Process(ref CalcEngine.CalcContext state, bool asArray)
 		{
-			A_0.Stats.BeginScope();
-			FormulaCore.Formula2 previousFunction = A_0.Stats.CurrentFunction;
-			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
-			int frequencyCount = A_0.Stats.FrequencyCount();
-			int evaluations = A_0.Stats.Evaluations();
-			int evaluateCount = A_0.Stats.EvaluateCount;
-			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
-			A_0.Stats.CurrentFunction = this;
-			A_0.Stats.EvaluateCount = 0;
-			if (A_1)
+			state.Stats.BeginScope();
+			FormulaCore.Formula2 previousFunction = state.Stats.CurrentFunction;
+			StatsContext.EvalMode evalMode = state.Stats.Mode;
+			int frequencyCount = state.Stats.FrequencyCount();
+			int evaluations = state.Stats.Evaluations();
+			int evaluateCount = state.Stats.EvaluateCount;
+			state.Stats.Mode = StatsContext.EvalMode.Statistics;
+			state.Stats.CurrentFunction = this;
+			state.Stats.EvaluateCount = 0;
+			if (asArray)
 			{
-				this.EvaluateArguments(ref A_0, true, 1, false);
+				this.EvaluateArguments(ref state, true, 1, false);
 			}
 			else
 			{
 				for (int i = 0; i < this.ChildCount(); i++)
 				{
-					dji[i].CollectValues(ref A_0);
+					dji[i].CollectValues(ref state);
 				}
 			}
 			// FindMode must run before the counters are restored, because it reads the window this
 			// call just pushed.
-			A_0.Accumulator = this.FindMode(ref A_0, evaluations);
-			A_0.Stats.EvaluateCount = evaluateCount;
-			A_0.Stats.SetFrequencyCount(frequencyCount);
-			A_0.Stats.SetEvaluations(evaluations);
-			A_0.Stats.Mode = evalMode;
-			A_0.Stats.CurrentFunction = previousFunction;
-			A_0.Stats.EndScope();
+			state.Accumulator = this.FindMode(ref state, evaluations);
+			state.Stats.EvaluateCount = evaluateCount;
+			state.Stats.SetFrequencyCount(frequencyCount);
+			state.Stats.SetEvaluations(evaluations);
+			state.Stats.Mode = evalMode;
+			state.Stats.CurrentFunction = previousFunction;
+			state.Stats.EndScope();
 		}
 		/// <summary>
 		/// Looks only at the last EvaluateCount frequency entries, the ones this call pushed. The
 		/// best count starts at 1, so a value must occur at least twice to be the mode. If every
 		/// value is unique, or nothing was collected, the result is #N/A.
 		/// </summary>
-		private double FindMode(ref CalcEngine.CalcContext A_0, int A_1)
+		private double FindMode(ref CalcEngine.CalcContext state, int evaluations)
 		{
-			int evaluateCount = A_0.Stats.EvaluateCount;
+			int evaluateCount = state.Stats.EvaluateCount;
 			int num = -1;
 			int num2 = 1;
-			int[] frequencies = A_0.Stats.Frequencies();
-			int num4 = A_0.Stats.FrequencyCount() - evaluateCount;
+			int[] frequencies = state.Stats.Frequencies();
+			int num4 = state.Stats.FrequencyCount() - evaluateCount;
 			for (int i = 0; i < evaluateCount; i++)
 			{
 				int num5 = frequencies[num4 + i];
@@ -352,9 +352,9 @@ internal partial class FormulaCore
 			}
 			if (num >= 0)
 			{
-				return A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + num];
+				return state.Stats.EvaluationStack()[state.Stats.Evaluations() - evaluateCount + num];
 			}
-			A_0.Error = ValueError.NA;
+			state.Error = ValueError.NA;
 			return 0.0;
 		}
 	}
@@ -366,152 +366,152 @@ internal partial class FormulaCore
 	{
 		private int rankMode;
 		/// <summary>The rank variant as its CalcEngine.ATFuncNum: PERCENTRANK ranks as PERCENTRANK.INC (i/(n-1)), PERCENTRANK.EXC as (i+1)/(n+1).</summary>
-		internal PercentRankFunction(FormulaTokens.FormulaTokenCode kind, FormulaCore.Formula2[] arguments, int A_2) : base(kind, (NodeFlags)16512, arguments, 329)
+		internal PercentRankFunction(FormulaTokens.FormulaTokenCode kind, FormulaCore.Formula2[] arguments, int mode) : base(kind, (NodeFlags)16512, arguments, 329)
 		{
-			this.rankMode = A_2;
+			this.rankMode = mode;
 		}
-		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, double[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext state, double[] values, int start, int count)
 		{
-			A_0.Stats.AddValues(A_1, A_2, A_3);
+			state.Stats.AddValues(values, start, count);
 		}
-		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.ArrayGuard[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext state, Worksheet.ArrayGuard[] values, int start, int count)
 		{
-			A_0.Stats.AddValues(A_1, A_2, A_3);
+			state.Stats.AddValues(values, start, count);
 		}
-		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
+		internal override void PostProcess(ref CalcEngine.CalcContext state, double value)
 		{
-			A_0.Stats.NextStatistical(A_1);
+			state.Stats.NextStatistical(value);
 		}
-		internal override void PostProcess(ref CalcEngine.CalcContext A_0)
+		internal override void PostProcess(ref CalcEngine.CalcContext state)
 		{
-			A_0.Stats.NextStatistical();
+			state.Stats.NextStatistical();
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
+		internal override void Calc(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult result)
 		{
-			this.Process(ref A_0, A_1);
+			this.Process(ref state, result);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult result)
 		{
-			if (this.HasArrayArguments() || A_0.InJumpMode())
+			if (this.HasArrayArguments() || state.InJumpMode())
 			{
-				bool wasJumping = A_0.IsJumping();
-				int calcStackIndex = A_0.SegmentIndex;
-				A_0.PushSlot();
-				FormulaCore.FormulaResult a_ = A_0.ActiveSegment;
-				dji[0].Calc(ref A_0, a_);
-				if (A_0.HasError)
+				bool wasJumping = state.IsJumping();
+				int calcStackIndex = state.SegmentIndex;
+				state.PushSlot();
+				FormulaCore.FormulaResult a_ = state.ActiveSegment;
+				dji[0].Calc(ref state, a_);
+				if (state.HasError)
 				{
-					A_0.PopSlot();
-					A_1.SetValue(A_0.Error);
-					A_0.RestoreIsJumping(wasJumping);
+					state.PopSlot();
+					result.SetValue(state.Error);
+					state.RestoreIsJumping(wasJumping);
 					return;
 				}
-				A_0.PushSlot();
-				FormulaCore.FormulaResult a_2 = A_0.ActiveSegment;
+				state.PushSlot();
+				FormulaCore.FormulaResult a_2 = state.ActiveSegment;
 				FormulaCore.Formula2 function = dji[1];
 				if (function.NeedsArrayCalc())
 				{
-					function.CalcArray(ref A_0, a_2);
+					function.CalcArray(ref state, a_2);
 				}
 				else
 				{
-					function.Calc(ref A_0, a_2);
+					function.Calc(ref state, a_2);
 				}
-				bool flag = IsArrayResult(ref A_0, function, a_2);
+				bool flag = IsArrayResult(ref state, function, a_2);
 				FormulaCore.FormulaResult a_3 = null;
 				if (this.ChildCount() == 3)
 				{
-					A_0.PushSlot();
-					a_3 = A_0.ActiveSegment;
+					state.PushSlot();
+					a_3 = state.ActiveSegment;
 					function = dji[2];
 					if (function.NeedsArrayCalc())
 					{
-						function.CalcArray(ref A_0, a_3);
+						function.CalcArray(ref state, a_3);
 					}
 					else
 					{
-						function.Calc(ref A_0, a_3);
+						function.Calc(ref state, a_3);
 					}
-					if (IsArrayResult(ref A_0, function, a_3))
+					if (IsArrayResult(ref state, function, a_3))
 					{
 						flag = true;
 					}
 				}
-				if (A_0.IsSuccess())
+				if (state.IsSuccess())
 				{
 					if (flag)
 					{
-						this.UpdateJumpOperators(ref A_0, calcStackIndex + 1, false);
-						A_1.SetOperator(ref A_0, A_0.SegmentArray[calcStackIndex + 1], false);
+						this.UpdateJumpOperators(ref state, calcStackIndex + 1, false);
+						result.SetOperator(ref state, state.SegmentArray[calcStackIndex + 1], false);
 					}
 					else
 					{
-						this.Calc(ref A_0, A_1);
+						this.Calc(ref state, result);
 					}
 				}
 				else
 				{
-					A_1.SetValue(A_0.Error);
+					result.SetValue(state.Error);
 				}
-				A_0.PopSlots(A_0.SegmentIndex - calcStackIndex);
-				A_0.RestoreIsJumping(wasJumping);
+				state.PopSlots(state.SegmentIndex - calcStackIndex);
+				state.RestoreIsJumping(wasJumping);
 				return;
 			}
-			this.Calc(ref A_0, A_1);
+			this.Calc(ref state, result);
 		}
-		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, FormulaCore.CalcValue A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, FormulaCore.CalcValue result)
 		{
-			this.Process(ref A_0, A_2, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_1 + 2] : null);
+			this.Process(ref state, result, state.SegmentArray[index], state.SegmentArray[index + 1], (this.ChildCount() == 3) ? state.SegmentArray[index + 2] : null);
 		}
-		internal override void OnJump(ref CalcEngine.CalcContext A_0)
+		internal override void OnJump(ref CalcEngine.CalcContext state)
 		{
-			if (this.IsJumpAble(ref A_0, true))
+			if (this.IsJumpAble(ref state, true))
 			{
-				this.Process(ref A_0, (FormulaCore.CalcValue)A_0.ActiveSegment, A_0.ActiveSegment, A_0.SegmentArray[A_0.SegmentIndex + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_0.SegmentIndex + 2] : null);
+				this.Process(ref state, (FormulaCore.CalcValue)state.ActiveSegment, state.ActiveSegment, state.SegmentArray[state.SegmentIndex + 1], (this.ChildCount() == 3) ? state.SegmentArray[state.SegmentIndex + 2] : null);
 			}
 		}
 		/// <summary>The array of numbers is taken whole; x and the significance are spread over (UpdateJumpOperators).</summary>
-		internal override bool SupportsOperator(int A_0)
+		internal override bool SupportsOperator(int index)
 		{
-			return A_0 == 0;
+			return index == 0;
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.FormulaResult A_1)
+		private void Process(ref CalcEngine.CalcContext state, FormulaCore.FormulaResult result)
 		{
-			dji[0].Calc(ref A_0, A_1);
-			A_0.PushSlot();
-			FormulaCore.FormulaResult value = A_0.ActiveSegment;
-			dji[1].Calc(ref A_0, value);
+			dji[0].Calc(ref state, result);
+			state.PushSlot();
+			FormulaCore.FormulaResult value = state.ActiveSegment;
+			dji[1].Calc(ref state, value);
 			FormulaCore.FormulaResult a_ = null;
 			if (this.ChildCount() == 3)
 			{
-				A_0.PushSlot();
-				a_ = A_0.ActiveSegment;
-				dji[2].Calc(ref A_0, a_);
+				state.PushSlot();
+				a_ = state.ActiveSegment;
+				dji[2].Calc(ref state, a_);
 			}
-			this.Process(ref A_0, (FormulaCore.CalcValue)A_1, A_1, value, a_);
-			A_0.PopSlots(this.ChildCount() - 1);
+			this.Process(ref state, (FormulaCore.CalcValue)result, result, value, a_);
+			state.PopSlots(this.ChildCount() - 1);
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, FormulaCore.CalcValue A_1, FormulaCore.FormulaResult A_2, FormulaCore.FormulaResult A_3, FormulaCore.FormulaResult A_4)
+		private void Process(ref CalcEngine.CalcContext state, FormulaCore.CalcValue result, FormulaCore.FormulaResult array, FormulaCore.FormulaResult x, FormulaCore.FormulaResult significance)
 		{
-			if (A_0.HasError)
+			if (state.HasError)
 			{
-				A_2.SetValue(A_0.Error);
+				array.SetValue(state.Error);
 				return;
 			}
-			FormulaCore.Formula2 previousFunction = A_0.Stats.CurrentFunction;
-			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
-			int evaluations = A_0.Stats.Evaluations();
-			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
-			A_0.Stats.CurrentFunction = this;
-			A_2.CalcArrayValue(ref A_0);
-			int num = A_0.Stats.Evaluations() - evaluations;
-			double num2 = A_3.ToNumber(ref A_0);
-			int num3 = (A_4 != null) ? A_4.ToInt(ref A_0) : 3;
-			if (A_0.IsSuccess() && num != 0 && num3 > 0)
+			FormulaCore.Formula2 previousFunction = state.Stats.CurrentFunction;
+			StatsContext.EvalMode evalMode = state.Stats.Mode;
+			int evaluations = state.Stats.Evaluations();
+			state.Stats.Mode = StatsContext.EvalMode.Statistics;
+			state.Stats.CurrentFunction = this;
+			array.CalcArrayValue(ref state);
+			int num = state.Stats.Evaluations() - evaluations;
+			double num2 = x.ToNumber(ref state);
+			int num3 = (significance != null) ? significance.ToInt(ref state) : 3;
+			if (state.IsSuccess() && num != 0 && num3 > 0)
 			{
-				double[] evaluationStack = A_0.Stats.EvaluationStack();
+				double[] evaluationStack = state.Stats.EvaluationStack();
 				System.Array.Sort(evaluationStack, evaluations, num);
-				int num4 = A_0.Stats.Evaluations() - 1;
+				int num4 = state.Stats.Evaluations() - 1;
 				int num5 = evaluations;
 				// Binary search for the first collected value not below x, in the values sorted
 				// above.
@@ -540,7 +540,7 @@ internal partial class FormulaCore
 				{
 					if (num2 == evaluationStack[num6])
 					{
-						if (num6 + 1 == A_0.Stats.Evaluations())
+						if (num6 + 1 == state.Stats.Evaluations())
 						{
 							num2 = 1.0;
 						}
@@ -555,7 +555,7 @@ internal partial class FormulaCore
 					}
 					else
 					{
-						A_0.Error = ValueError.NA;
+						state.Error = ValueError.NA;
 					}
 				}
 				else if (num2 == evaluationStack[num6])
@@ -568,7 +568,7 @@ internal partial class FormulaCore
 				}
 				else
 				{
-					A_0.Error = ValueError.NA;
+					state.Error = ValueError.NA;
 				}
 				// A significance above 20 leaves the result unrounded. Zero or negative
 				// significance, or no values, gives #N/A.
@@ -582,16 +582,16 @@ internal partial class FormulaCore
 					num2 = System.Math.Floor(num2);
 					global::MathUtil.ScaleByPow10InPlace(ref num2, -num3);
 				}
-				A_1.SetValue(num2);
+				result.SetValue(num2);
 			}
 			else
 			{
-				A_0.Error = ValueError.NA;
+				state.Error = ValueError.NA;
 			}
-			A_0.Stats.SetEvaluations(evaluations);
-			A_0.Stats.Mode = evalMode;
-			A_0.Stats.CurrentFunction = previousFunction;
-			A_0.Stats.EndScope();
+			state.Stats.SetEvaluations(evaluations);
+			state.Stats.Mode = evalMode;
+			state.Stats.CurrentFunction = previousFunction;
+			state.Stats.EndScope();
 		}
 	}
 }

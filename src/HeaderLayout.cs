@@ -64,9 +64,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 		CellTextLayout.CellLayoutList AsCellLayoutList();
 	}
 
-	internal HeaderLayout(GridView A_0)
+	internal HeaderLayout(GridView view)
 	{
-		qgc = A_0;
+		qgc = view;
 	}
 
 	internal HeaderCollection RowHeaders()
@@ -174,15 +174,15 @@ internal partial class HeaderLayout : UIElement.Appearance
 		return qgi;
 	}
 
-	internal override void AddUIElement(RenderContext A_0)
+	internal override void AddUIElement(RenderContext context)
 	{
-		UpdateLayoutMode(A_0);
-		base.AddUIElement(A_0);
+		UpdateLayoutMode(context);
+		base.AddUIElement(context);
 	}
 
-	internal void EnsureElements(bool A_0)
+	internal void EnsureElements(bool compact)
 	{
-		if (A_0)
+		if (compact)
 		{
 			// The corner element's type records which mode was last built, so repeat calls in the
 			// same mode keep their existing lists.
@@ -211,38 +211,38 @@ internal partial class HeaderLayout : UIElement.Appearance
 		qgf.AsCellLayout().SetKind(UIElementKind.CornerHeader);
 	}
 
-	internal void UpdateLayout(RenderContext A_0)
+	internal void UpdateLayout(RenderContext context)
 	{
 		// Layout is redone only when the flag checked here is set; it is then reset with the call
 		// at the end.
 		if (qgc.GetScroller().츭())
 		{
-			UpdateLayoutMode(A_0);
-			SetSurface(A_0, false);
-			EnsureElements(A_0.IsCompact());
+			UpdateLayoutMode(context);
+			SetSurface(context, false);
+			EnsureElements(context.IsCompact());
 			if (HasCorner())
 			{
 				qgf.SetItemRect(HeaderBounds());
 			}
-			else if (!A_0.IsCompact())
+			else if (!context.IsCompact())
 			{
-				qgf.AsCellLayout().RemoveUIElements(A_0, (UIElementsMode)3);
+				qgf.AsCellLayout().RemoveUIElements(context, (UIElementsMode)3);
 			}
-			LayoutColumnHeaders(A_0);
-			LayoutRowHeaders(A_0);
-			ResetSurface(A_0, false);
+			LayoutColumnHeaders(context);
+			LayoutRowHeaders(context);
+			ResetSurface(context, false);
 			qgc.GetScroller().ClearInvalidateFlags(InvalidatedViewParts.Headers);
 		}
 	}
 
-	internal IntRect GetRowHeaderBounds(int A_0)
+	internal IntRect GetRowHeaderBounds(int index)
 	{
 		// Searched from the end; returns the empty rectangle when the row has no header in view.
 		int num = qge.GetItemCount();
 		while (num-- > 0)
 		{
 			HeaderItem item = qge.GetHeaderItem(num);
-			if (item.GetItemOffsetY() == A_0)
+			if (item.GetItemOffsetY() == index)
 			{
 				IntRect result = item.GetItemRect();
 				// Stored bounds are relative to the view; the origin offset turns them into
@@ -254,13 +254,13 @@ internal partial class HeaderLayout : UIElement.Appearance
 		return IntRect.fvz;
 	}
 
-	internal IntRect GetColumnHeaderBounds(int A_0)
+	internal IntRect GetColumnHeaderBounds(int index)
 	{
 		int num = qgd.GetItemCount();
 		while (num-- > 0)
 		{
 			HeaderItem item = qgd.GetHeaderItem(num);
-			if (item.GetItemOffsetX() == A_0)
+			if (item.GetItemOffsetX() == index)
 			{
 				IntRect result = item.GetItemRect();
 				result.Offset(qgc.GetOriginX(), qgc.GetOriginY());
@@ -270,52 +270,52 @@ internal partial class HeaderLayout : UIElement.Appearance
 		return IntRect.fvz;
 	}
 
-	internal override void Paint(RenderContext A_0)
+	internal override void Paint(RenderContext context)
 	{
-		RenderBrush hs = A_0.GetBackgroundBrush((BackgroundKind)4);
-		RenderBrush hs2 = A_0.GetBackgroundBrush((BackgroundKind)13);
-		RenderPen rgn = A_0.GetBorderPen((BorderPenKind)2);
+		RenderBrush hs = context.GetBackgroundBrush((BackgroundKind)4);
+		RenderBrush hs2 = context.GetBackgroundBrush((BackgroundKind)13);
+		RenderPen rgn = context.GetBorderPen((BorderPenKind)2);
 		// V6 qgc.qxy().qwq() = V0 owner.뼠().뺧(): the areas waiting to be drawn (the view's
 		// invalidation tracker, InvalidationTracker.InvalidRanges(); V6 reads its neighbour qwr() = SecondaryRanges()):
 		// only the headers of rows and columns in them are drawn, the corner always.
-		Render(A_0, hs, hs2, rgn, qgc.GetPendingAreas().InvalidRanges(), true, false);
+		Render(context, hs, hs2, rgn, qgc.GetPendingAreas().InvalidRanges(), true, false);
 	}
 
-	internal void RenderSelection(RenderContext A_0)
+	internal void RenderSelection(RenderContext context)
 	{
 		// V6 Worksheet().㐭() = V0 빏().뾤(): the sheet's selection state (V0 names the locals
 		// selectionState / hasSelection / selection / cornerSelected); V1's is SelectionState, loaded
 		// here from the sheet's window (guess). The pass highlights the selected headers.
 		SelectionState settings = SheetSelection();
-		RenderBrush hs = A_0.GetBackgroundBrush((BackgroundKind)5);
-		RenderBrush hs2 = A_0.GetBackgroundBrush((BackgroundKind)14);
-		RenderPen item = A_0.GetBorderPen((BorderPenKind)3);
+		RenderBrush hs = context.GetBackgroundBrush((BackgroundKind)5);
+		RenderBrush hs2 = context.GetBackgroundBrush((BackgroundKind)14);
+		RenderPen item = context.GetBorderPen((BorderPenKind)3);
 		// Headers are highlighted only when the sheet has a selection; the corner also needs the
 		// state's flag.
 		bool include = settings.HasAreas();
 		AreaList sheetHeaders = (include ? settings.GetAreas() : null);
 		bool include2 = include && settings.IsFlagged();
-		Render(A_0, hs, hs2, item, sheetHeaders, include2, true);
+		Render(context, hs, hs2, item, sheetHeaders, include2, true);
 	}
 
-	internal void SetBounds(int A_0, int A_1, int A_2, int A_3)
+	internal void SetBounds(int x, int y, int width, int height)
 	{
-		qgj = A_0;
-		qgl = A_1;
-		qgk = A_2;
-		qgm = A_3;
+		qgj = x;
+		qgl = y;
+		qgk = width;
+		qgm = height;
 	}
 
-	private void Render(RenderContext A_0, RenderBrush A_1, RenderBrush A_2, RenderPen A_3, AreaList A_4, bool A_5, bool A_6)
+	private void Render(RenderContext context, RenderBrush rowBrush, RenderBrush columnBrush, RenderPen pen, AreaList areas, bool includeCorner, bool selectionPass)
 	{
-		UpdateLayout(A_0);
-		SetSurface(A_0, true);
+		UpdateLayout(context);
+		SetSurface(context, true);
 		// Offsets apply only in the selection pass; the normal paint keeps them zero, so no translate or
 		// clip is pushed.
 		int num = 0;
 		int num2 = 0;
 		bool flag = false;
-		if (A_6)
+		if (selectionPass)
 		{
 			num = qgc.SelectionOffsetX();
 			num2 = qgc.SelectionOffsetY();
@@ -328,12 +328,12 @@ internal partial class HeaderLayout : UIElement.Appearance
 			{
 				// Columns shift only horizontally: the strip stays fixed vertically while its
 				// contents follow the horizontal scroll.
-				A_0.SetOffset(-num, 0.0);
+				context.SetOffset(-num, 0.0);
 				// The clip grows upward by the vertical offset so the strip is not cut off after
 				// the shift.
-				A_0.SetClip(new IntRect(0, WindowInfo().ViewTop() - num2, WindowInfo().ScrolledLeft(), WindowInfo().ColumnScrollOffset() + num2));
+				context.SetClip(new IntRect(0, WindowInfo().ViewTop() - num2, WindowInfo().ScrolledLeft(), WindowInfo().ColumnScrollOffset() + num2));
 			}
-			if (A_0.IsCompact())
+			if (context.IsCompact())
 			{
 				qgh.SetPrimaryCollector((IGlyphStore)qgd.AsShapeList());
 			}
@@ -343,25 +343,25 @@ internal partial class HeaderLayout : UIElement.Appearance
 			while (num3-- > 0)
 			{
 				HeaderItem item = qgd.GetHeaderItem(num3);
-				bool flag2 = A_4 != null && RowInAreas(A_4, item.GetItemOffsetX());
-				if (A_0.IsCompact())
+				bool flag2 = areas != null && RowInAreas(areas, item.GetItemOffsetX());
+				if (context.IsCompact())
 				{
 					if (flag2)
 					{
-						item.AsLayoutShape().DrawShape(A_0, qgh, A_2, A_3);
+						item.AsLayoutShape().DrawShape(context, qgh, columnBrush, pen);
 					}
 				}
 				else
 				{
-					RenderHeader(A_0, item, A_2, A_3, flag2, A_6);
+					RenderHeader(context, item, columnBrush, pen, flag2, selectionPass);
 				}
 			}
 			// Each clip and translate pushed above is undone here, so the next strip starts from
 			// an unshifted origin.
 			if (flag)
 			{
-				A_0.ResetClip();
-				A_0.SetOffset(num, 0.0);
+				context.ResetClip();
+				context.SetOffset(num, 0.0);
 			}
 		}
 		if (HasRowHeaders())
@@ -369,10 +369,10 @@ internal partial class HeaderLayout : UIElement.Appearance
 			if (flag)
 			{
 				// Rows shift only vertically, mirroring the column strip.
-				A_0.SetOffset(0.0, -num2);
-				A_0.SetClip(new IntRect(WindowInfo().ViewLeft() - num, 0, WindowInfo().RowScrollOffset() + num, WindowInfo().ScrolledTop()));
+				context.SetOffset(0.0, -num2);
+				context.SetClip(new IntRect(WindowInfo().ViewLeft() - num, 0, WindowInfo().RowScrollOffset() + num, WindowInfo().ScrolledTop()));
 			}
-			if (A_0.IsCompact())
+			if (context.IsCompact())
 			{
 				qgh.SetPrimaryCollector((IGlyphStore)qge.AsShapeList());
 			}
@@ -380,23 +380,23 @@ internal partial class HeaderLayout : UIElement.Appearance
 			while (num4-- > 0)
 			{
 				HeaderItem item2 = qge.GetHeaderItem(num4);
-				bool flag3 = A_4 != null && ColumnInAreas(A_4, item2.GetItemOffsetY());
-				if (A_0.IsCompact())
+				bool flag3 = areas != null && ColumnInAreas(areas, item2.GetItemOffsetY());
+				if (context.IsCompact())
 				{
 					if (flag3)
 					{
-						item2.AsLayoutShape().DrawShape(A_0, qgh, A_1, A_3);
+						item2.AsLayoutShape().DrawShape(context, qgh, rowBrush, pen);
 					}
 				}
 				else
 				{
-					RenderHeader(A_0, item2, A_1, A_3, flag3, A_6);
+					RenderHeader(context, item2, rowBrush, pen, flag3, selectionPass);
 				}
 			}
 			if (flag)
 			{
-				A_0.ResetClip();
-				A_0.SetOffset(0.0, num2);
+				context.ResetClip();
+				context.SetOffset(0.0, num2);
 			}
 		}
 		if (HasCorner())
@@ -404,35 +404,35 @@ internal partial class HeaderLayout : UIElement.Appearance
 			if (flag)
 			{
 				// The corner moves by both offsets because it sits where the two strips meet.
-				A_0.SetOffset(-num, -num2);
+				context.SetOffset(-num, -num2);
 			}
-			if (A_0.IsCompact())
+			if (context.IsCompact())
 			{
-				if (A_5)
+				if (includeCorner)
 				{
-					qgf.AsLayoutShape().DrawShape(A_0, null, A_1, A_3);
+					qgf.AsLayoutShape().DrawShape(context, null, rowBrush, pen);
 				}
 			}
 			else
 			{
-				RenderHeader(A_0, qgf, A_1, A_3, A_5, A_6);
+				RenderHeader(context, qgf, rowBrush, pen, includeCorner, selectionPass);
 			}
 			if (flag)
 			{
-				A_0.SetOffset(num, num2);
+				context.SetOffset(num, num2);
 			}
 		}
-		ResetSurface(A_0, true);
+		ResetSurface(context, true);
 	}
 
-	private void RenderHeader(RenderContext A_0, HeaderItem A_1, RenderBrush A_2, RenderPen A_3, bool A_4, bool A_5)
+	private void RenderHeader(RenderContext context, HeaderItem item, RenderBrush brush, RenderPen pen, bool selected, bool selectionPass)
 	{
-		CellTextLayout layout = A_1.AsCellLayout();
+		CellTextLayout layout = item.AsCellLayout();
 		// Computed once, before any visibility change, and reused by both branches.
-		bool flag = A_0.GetGraphicsState(layout) == (RenderPassState)3;
-		if (A_4)
+		bool flag = context.GetGraphicsState(layout) == (RenderPassState)3;
+		if (selected)
 		{
-			if (A_5)
+			if (selectionPass)
 			{
 				layout.SetVisible(true);
 			}
@@ -440,22 +440,22 @@ internal partial class HeaderLayout : UIElement.Appearance
 			{
 				layout.SetVisible(false);
 			}
-			layout.Paint(A_0, A_2, A_3);
+			layout.Paint(context, brush, pen);
 			return;
 		}
 		// An unselected header in the selection pass is marked invisible, yet still drawn if the context's
 		// check says so.
-		if (A_5)
+		if (selectionPass)
 		{
 			layout.SetVisible(false);
 			if (flag)
 			{
-				layout.Paint(A_0, A_2, A_3);
+				layout.Paint(context, brush, pen);
 			}
 		}
 	}
 
-	private void LayoutRowHeaders(RenderContext A_0)
+	private void LayoutRowHeaders(RenderContext context)
 	{
 		if (HasRowHeaders())
 		{
@@ -469,14 +469,14 @@ internal partial class HeaderLayout : UIElement.Appearance
 			string fontName;
 			float fontSize;
 			SpreadsheetGear.Color color;
-			GetHeaderFont(A_0, out fontName, out fontSize, out color);
+			GetHeaderFont(context, out fontName, out fontSize, out color);
 			for (int i = 0; i < count; i++)
 			{
 				Interval entry = axis.GetAt(i);
 				int index = entry.GetIndex();
 				int size = entry.GetSize();
 				CellTextLayout layout;
-				if (A_0.IsCompact())
+				if (context.IsCompact())
 				{
 					// In shape mode one scratch layout is cleared and reused, because its contents
 					// are copied into a new shape at once.
@@ -497,32 +497,32 @@ internal partial class HeaderLayout : UIElement.Appearance
 				layout.SetFillColor(color);
 				layout.SetOptionB(false);
 				layout.SetOptionM(false);
-				if (A_0.IsCompact())
+				if (context.IsCompact())
 				{
-					AddStaticShape(A_0, qge, layout);
+					AddStaticShape(context, qge, layout);
 				}
 				position += size;
 			}
-			if (!A_0.IsCompact())
+			if (!context.IsCompact())
 			{
 				// After the loop, elements left from a previous pass beyond the new count are
 				// removed.
-				qge.AsCellLayoutList().Release(A_0, (UIElementsMode)1);
+				qge.AsCellLayoutList().Release(context, (UIElementsMode)1);
 				return;
 			}
 		}
 		else
 		{
-			if (A_0.IsCompact())
+			if (context.IsCompact())
 			{
 				qge.AsShapeList().Clear();
 				return;
 			}
-			qge.AsCellLayoutList().Recycle(A_0, (UIElementsMode)3);
+			qge.AsCellLayoutList().Recycle(context, (UIElementsMode)3);
 		}
 	}
 
-	private void LayoutColumnHeaders(RenderContext A_0)
+	private void LayoutColumnHeaders(RenderContext context)
 	{
 		if (HasColumnHeaders())
 		{
@@ -533,14 +533,14 @@ internal partial class HeaderLayout : UIElement.Appearance
 			string fontName;
 			float fontSize;
 			SpreadsheetGear.Color color;
-			GetHeaderFont(A_0, out fontName, out fontSize, out color);
+			GetHeaderFont(context, out fontName, out fontSize, out color);
 			for (int i = 0; i < count; i++)
 			{
 				Interval entry = axis.GetAt(i);
 				int index = entry.GetIndex();
 				int size = entry.GetSize();
 				CellTextLayout layout;
-				if (A_0.IsCompact())
+				if (context.IsCompact())
 				{
 					layout = qgg;
 					layout.Reset();
@@ -559,54 +559,54 @@ internal partial class HeaderLayout : UIElement.Appearance
 				layout.SetOptionB(false);
 				layout.SetOptionM(false);
 				layout.SetVerticalAlignment(SpreadsheetGear.VAlign.Bottom);
-				if (A_0.IsCompact())
+				if (context.IsCompact())
 				{
-					AddStaticShape(A_0, qgd, layout);
+					AddStaticShape(context, qgd, layout);
 				}
 				position += size;
 			}
-			if (!A_0.IsCompact())
+			if (!context.IsCompact())
 			{
-				qgd.AsCellLayoutList().Release(A_0, (UIElementsMode)1);
+				qgd.AsCellLayoutList().Release(context, (UIElementsMode)1);
 				return;
 			}
 		}
 		else
 		{
-			if (A_0.IsCompact())
+			if (context.IsCompact())
 			{
 				qgd.AsShapeList().Clear();
 				return;
 			}
-			qgd.AsCellLayoutList().Recycle(A_0, (UIElementsMode)3);
+			qgd.AsCellLayoutList().Recycle(context, (UIElementsMode)3);
 		}
 	}
 
-	private void AddStaticShape(RenderContext A_0, HeaderCollection A_1, CellTextLayout A_2)
+	private void AddStaticShape(RenderContext context, HeaderCollection headers, CellTextLayout layout)
 	{
-		LayoutShape.LayoutShapeList shapes = A_1.AsShapeList();
+		LayoutShape.LayoutShapeList shapes = headers.AsShapeList();
 		LayoutShape shape = new LayoutShape();
 		// The writer is pointed at this list before the layout is serialized into the shape.
 		qgh.SetPrimaryCollector((IGlyphStore)shapes);
-		shape.SetOffset(A_2.GetCellRow(), A_2.GetCellColumn());
-		shape.SetRect(((LayoutElement)A_2).GetPixelBox());
-		A_2.CollectText(A_0, qgh, shape);
+		shape.SetOffset(layout.GetCellRow(), layout.GetCellColumn());
+		shape.SetRect(((LayoutElement)layout).GetPixelBox());
+		layout.CollectText(context, qgh, shape);
 		shapes.Add(shape);
 	}
 
-	private void GetHeaderFont(RenderContext A_0, out string A_1, out float A_2, out SpreadsheetGear.Color A_3)
+	private void GetHeaderFont(RenderContext context, out string fontName, out float fontSize, out SpreadsheetGear.Color color)
 	{
 		SpreadsheetGear.IWorkbook workbook = qgc.GetWindow().bmj().Workbook;
-		A_1 = ChartUtil.GetDefaultFontName(workbook);
-		A_2 = ChartUtil.GetDefaultFontSize(workbook);
-		A_3 = ChartUtil.DefaultFontColor;
+		fontName = ChartUtil.GetDefaultFontName(workbook);
+		fontSize = ChartUtil.GetDefaultFontSize(workbook);
+		color = ChartUtil.DefaultFontColor;
 	}
 
-	private void UpdateLayoutMode(RenderContext A_0)
+	private void UpdateLayoutMode(RenderContext context)
 	{
 		// V6 ojr() / ojn().ohf, V0 빻() / 뺧().ekt: by V6's name order ojr is the fourth member after
 		// ojn = GetDevice(), i.e. IsMonochrome(); ohf is read as the device's one public flag (guess).
-		if (A_0.IsMonochrome() && A_0.GetDevice().IsCompact)
+		if (context.IsMonochrome() && context.GetDevice().IsCompact)
 		{
 			// The mode depends on both context checks; all other cases use the default mode.
 			qgi = UIElementKind.팠;
@@ -659,10 +659,10 @@ internal partial class HeaderLayout : UIElement.Appearance
 		return qgc.GetLayout();
 	}
 
-	private string GetHeaderText(int A_0)
+	private string GetHeaderText(int index)
 	{
 		// Indexes are zero-based but labels start at 1: column index 0 shows "1".
-		A_0++;
-		return A_0.ToString();
+		index++;
+		return index.ToString();
 	}
 }

@@ -9,69 +9,69 @@ internal abstract partial class AxisLayout
     /// </summary>
     internal class HiddenAxisLayout : AxisLayout
     {
-        internal HiddenAxisLayout(AxisSet A_0)
-            : base(A_0)
+        internal HiddenAxisLayout(AxisSet axes)
+            : base(axes)
         {
         }
 
-        protected override IntRect GetLabelLineBounds(int A_0, int A_1)
+        protected override IntRect GetLabelLineBounds(int offset, int thickness)
         {
             return IntRect.fvz;
         }
 
-        protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
+        protected override void OnLayoutPart(ChartRenderState args, ChartPart part)
         {
         }
 
-        protected override void GetGridlineSegment(double A_0, out int A_1, out int A_2, out int A_3, out int A_4)
-        {
-            if (IsVertical())
-            {
-                A_1 = GetAxisLeft() + 50;
-                A_3 = GetAxisRight() - 50;
-                A_2 = (A_4 = GetAxisTop() + 50);
-            }
-            else
-            {
-                A_1 = (A_3 = GetAxisLeft() + 60);
-                A_2 = GetAxisTop();
-                A_4 = GetAxisBottom() - 60;
-            }
-        }
-
-        protected override void GetLabelAnchor(double A_0, out int A_1, out int A_2)
+        protected override void GetGridlineSegment(double fraction, out int left, out int top, out int right, out int bottom)
         {
             if (IsVertical())
             {
-                A_1 = GetAxisLeft() + 50;
-                A_2 = GetAxisTop() + 50;
+                left = GetAxisLeft() + 50;
+                right = GetAxisRight() - 50;
+                top = (bottom = GetAxisTop() + 50);
             }
             else
             {
-                A_1 = GetAxisLeft() + 60;
-                A_2 = GetAxisBottom() - 60;
+                left = (right = GetAxisLeft() + 60);
+                top = GetAxisTop();
+                bottom = GetAxisBottom() - 60;
             }
         }
 
-        protected override void GetTickAnchor(double A_0, out int A_1, out int A_2)
+        protected override void GetLabelAnchor(double fraction, out int x, out int y)
         {
             if (IsVertical())
             {
-                A_1 = GetAxisLeft() + 50;
-                A_2 = GetAxisTop() + 50;
+                x = GetAxisLeft() + 50;
+                y = GetAxisTop() + 50;
             }
             else
             {
-                A_1 = GetAxisLeft() + 60;
-                A_2 = GetAxisBottom() - 60;
+                x = GetAxisLeft() + 60;
+                y = GetAxisBottom() - 60;
             }
         }
 
-        protected override void OnProcessStage(ChartRenderState A_0, AxisStyleOptions A_1)
+        protected override void GetTickAnchor(double fraction, out int x, out int y)
+        {
+            if (IsVertical())
+            {
+                x = GetAxisLeft() + 50;
+                y = GetAxisTop() + 50;
+            }
+            else
+            {
+                x = GetAxisLeft() + 60;
+                y = GetAxisBottom() - 60;
+            }
+        }
+
+        protected override void OnProcessStage(ChartRenderState args, AxisStyleOptions options)
         {
         }
 
-        protected override void OnDraw(ChartRenderState A_0, LegendStyleOptions A_1)
+        protected override void OnDraw(ChartRenderState args, LegendStyleOptions options)
         {
         }
     }

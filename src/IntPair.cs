@@ -12,29 +12,29 @@ internal struct IntPair
 	internal static readonly IntPair eoe;
 
 	[SpecialName]
-	public static bool AreEqual(IntPair A_0, IntPair A_1)
+	public static bool AreEqual(IntPair left, IntPair right)
 	{
-		if (A_0.GetSecond() == A_1.GetSecond())
+		if (left.GetSecond() == right.GetSecond())
 		{
-			return A_0.GetFirst() == A_1.GetFirst();
+			return left.GetFirst() == right.GetFirst();
 		}
 		return false;
 	}
 
 	[SpecialName]
-	public static bool AreNotEqual(IntPair A_0, IntPair A_1)
+	public static bool AreNotEqual(IntPair left, IntPair right)
 	{
-		if (A_0.GetSecond() == A_1.GetSecond())
+		if (left.GetSecond() == right.GetSecond())
 		{
-			return A_0.GetFirst() != A_1.GetFirst();
+			return left.GetFirst() != right.GetFirst();
 		}
 		return true;
 	}
 
-	internal IntPair(int A_0, int A_1)
+	internal IntPair(int first, int second)
 	{
-		eoc = A_0;
-		eod = A_1;
+		eoc = first;
+		eod = second;
 	}
 
 	[SpecialName]
@@ -44,9 +44,9 @@ internal struct IntPair
 	}
 
 	[SpecialName]
-	internal void SetFirst(int A_0)
+	internal void SetFirst(int value)
 	{
-		eoc = A_0;
+		eoc = value;
 	}
 
 	[SpecialName]
@@ -56,9 +56,9 @@ internal struct IntPair
 	}
 
 	[SpecialName]
-	internal void SetSecond(int A_0)
+	internal void SetSecond(int value)
 	{
-		eod = A_0;
+		eod = value;
 	}
 
 	[SpecialName]

@@ -18,9 +18,9 @@ internal class LayoutElement : UIElement
 		return bounds.GetColumnCount();
 	}
 
-	internal void SetColumnCount(int A_0)
+	internal void SetColumnCount(int value)
 	{
-		bounds.SetColumnCount(A_0);
+		bounds.SetColumnCount(value);
 	}
 
 	internal bool IsEmpty()
@@ -62,9 +62,9 @@ internal class LayoutElement : UIElement
 		return bounds.GetRowCount();
 	}
 
-	internal void SetRowCount(int A_0)
+	internal void SetRowCount(int value)
 	{
-		bounds.SetRowCount(A_0);
+		bounds.SetRowCount(value);
 	}
 
 	internal int GetRow()
@@ -72,9 +72,9 @@ internal class LayoutElement : UIElement
 		return bounds.GetRow();
 	}
 
-	internal void SetRow(int A_0)
+	internal void SetRow(int value)
 	{
-		bounds.SetRow(A_0);
+		bounds.SetRow(value);
 	}
 
 	internal int GetColumn()
@@ -82,24 +82,24 @@ internal class LayoutElement : UIElement
 		return bounds.GetColumn();
 	}
 
-	internal void SetColumn(int A_0)
+	internal void SetColumn(int value)
 	{
-		bounds.SetColumn(A_0);
+		bounds.SetColumn(value);
 	}
 
-	internal bool Contains(int A_0, int A_1)
+	internal bool Contains(int row, int column)
 	{
-		return bounds.Contains(A_0, A_1);
+		return bounds.Contains(row, column);
 	}
 
 	/// <summary>
 	/// The source must be a LayoutElement, or the cast gives null. Base state is copied first, then
 	/// the four bound values through the virtual SetBounds.
 	/// </summary>
-	internal override void CopyFrom(UIElement A_0)
+	internal override void CopyFrom(UIElement source)
 	{
-		base.CopyFrom(A_0);
-		LayoutElement element = A_0 as LayoutElement;
+		base.CopyFrom(source);
+		LayoutElement element = source as LayoutElement;
 		SetBounds(element.GetRow(), element.GetColumn(), element.GetRowCount(), element.GetColumnCount());
 	}
 
@@ -114,27 +114,27 @@ internal class LayoutElement : UIElement
 		bounds = CellRect.Empty;
 	}
 
-	internal override void Offset(int A_0, int A_1)
+	internal override void Offset(int dx, int dy)
 	{
-		base.Offset(A_0, A_1);
-		bounds.Offset(A_0, A_1);
+		base.Offset(dx, dy);
+		bounds.Offset(dx, dy);
 	}
 
 	/// <summary>
 	/// Sets row, column, row count and column count in that order; CopyFrom and AddCell both go
 	/// through this overload.
 	/// </summary>
-	internal virtual void SetBounds(int A_0, int A_1, int A_2, int A_3)
+	internal virtual void SetBounds(int row, int column, int rowCount, int columnCount)
 	{
-		SetRow(A_0);
-		SetColumn(A_1);
-		SetRowCount(A_2);
-		SetColumnCount(A_3);
+		SetRow(row);
+		SetColumn(column);
+		SetRowCount(rowCount);
+		SetColumnCount(columnCount);
 	}
 
-	internal void SetBounds(CellRect A_0)
+	internal void SetBounds(CellRect rect)
 	{
-		bounds = A_0;
+		bounds = rect;
 	}
 
 	/// <summary>

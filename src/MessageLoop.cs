@@ -77,11 +77,11 @@ using System.Xml.Serialization;
 				}
 			}
 
-			internal void Run(Task A_0)
+			internal void Run(Task task)
 			{
 				// The task is already finished, so only the queued callbacks are drained, without
 				// blocking.
-				if (A_0.IsCompleted)
+				if (task.IsCompleted)
 				{
 					while (m_messagesBlockingCollection.TryTake(out var value))
 					{
@@ -92,7 +92,7 @@ using System.Xml.Serialization;
 				running = true;
 				// Stopping is itself posted, so work queued before the task finished still runs
 				// before the loop exits.
-				A_0.ContinueWith(delegate
+				task.ContinueWith(delegate
 				{
 					Post(delegate
 					{
@@ -126,11 +126,11 @@ using System.Xml.Serialization;
 		}
 
 		/// <summary>
-		/// Runs A_0 under a fresh message-loop context when another context is current, so
+		/// Runs action under a fresh message-loop context when another context is current, so
 		/// continuations queue here instead of going back to it; the previous context is restored
-		/// afterwards, even if A_0 throws.
+		/// afterwards, even if action throws.
 		/// </summary>
-		internal static void RunInMessageLoop(Action A_0)
+		internal static void RunInMessageLoop(Action action)
 		{
 			SynchronizationContext current = null;
 			MessageLoopContext value = currentContext.Value;
@@ -144,7 +144,7 @@ using System.Xml.Serialization;
 			}
 			try
 			{
-				A_0();
+				action();
 			}
 			finally
 			{
@@ -161,17 +161,17 @@ using System.Xml.Serialization;
 		/// loop would never run. GetResult rethrows the task's own exception rather than an
 		/// AggregateException.
 		/// </summary>
-		internal static void WaitWithMessageLoop(Task A_0)
+		internal static void WaitWithMessageLoop(Task task)
 		{
 			MessageLoopContext value = currentContext.Value;
 			if (value != null)
 			{
-				value.Run(A_0);
+				value.Run(task);
 			}
 			else
 			{
-				A_0.Wait();
+				task.Wait();
 			}
-			A_0.GetAwaiter().GetResult();
+			task.GetAwaiter().GetResult();
 		}
 	}

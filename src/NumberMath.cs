@@ -51,27 +51,27 @@ internal struct
     #region Methods
 
     /// <summary>
-    /// Indexes the 64-bit and 128-bit power tables directly, so A_0 must be within table range;
+    /// Indexes the 64-bit and 128-bit power tables directly, so exponent must be within table range;
     /// only the BigUnsigned path computes the power.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static T
-        Pow10(int A_0)
+        Pow10(int exponent)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                (T)(object)(MathUtil.Pow10Ulongs[A_0]);
+                (T)(object)(MathUtil.Pow10Ulongs[exponent]);
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                (T)(object)(UInt128.PowersOfTen[A_0]);
+                (T)(object)(UInt128.PowersOfTen[exponent]);
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)BigUnsigned.PowerOfTen(A_0);
+                (T)(object)BigUnsigned.PowerOfTen(exponent);
 
         throw NotSupported;
     }
@@ -185,17 +185,17 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static int
         LeadingZeroCount(
-            T A_0)
+            T value)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                 MathUtil.LeadingZeroCount((ulong)(object)A_0);
+                 MathUtil.LeadingZeroCount((ulong)(object)value);
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).LeadingZeroCount;
+                ((UInt128)(object)value).LeadingZeroCount;
 
 
         // For BigUnsigned, the count is measured against the cache's threshold width, not the value's own
@@ -204,7 +204,7 @@ internal struct
 
             return
                 MaxBitIndex()
-                - ((BigUnsigned)(object)A_0).Log2;
+                - ((BigUnsigned)(object)value).Log2;
 
         throw NotSupported;
     }
@@ -212,22 +212,22 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static int
         TrailingZeroCount(
-            T A_0)
+            T value)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                MathUtil.TrailingZeroCount((ulong)(object)A_0);
+                MathUtil.TrailingZeroCount((ulong)(object)value);
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).TrailingZeroCount;
+                ((UInt128)(object)value).TrailingZeroCount;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).TrailingZeros;
+                ((BigUnsigned)(object)value).TrailingZeros;
 
         throw NotSupported;
     }
@@ -235,25 +235,25 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static int
         ReverseBitIndex(
-            T A_0,
-            int A_1)
+            T value,
+            int index)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                63 - A_1;
+                63 - index;
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                127 - A_1;
+                127 - index;
 
         // For BigUnsigned, the index is reversed within the value's current word count times 64. For
-        // example, two words and A_1 = 5 gives 128 - 1 - 5 = 122.
+        // example, two words and index = 5 gives 128 - 1 - 5 = 122.
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (int)((BigUnsigned)(object)A_0).WordCount * 64 - 1 - A_1;
+                (int)((BigUnsigned)(object)value).WordCount * 64 - 1 - index;
 
         throw NotSupported;
     }
@@ -261,44 +261,44 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         MultiplyBy(
-            ref BigUnsigned A_0,
-            T A_1,
-            bool A_2)
+            ref BigUnsigned target,
+            T factor,
+            bool copy)
     {
         if (typeof(T) == typeof(ulong))
         {
-            A_0.Multiply((ulong)(object)A_1, A_2);
+            target.Multiply((ulong)(object)factor, copy);
 
             return;
         }
 
         if (typeof(T) == typeof(UInt128))
         {
-            A_0.Multiply((UInt128)(object)A_1, A_2);
+            target.Multiply((UInt128)(object)factor, copy);
 
             return;
         }
 
         // Anything that is not ulong or UInt128 is cast to BigUnsigned, so an unsupported T fails at the cast
         // instead of throwing NotSupported.
-        A_0.Multiply((BigUnsigned)(object)A_1, A_2);
+        target.Multiply((BigUnsigned)(object)factor, copy);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static T
         DivRem(
-            T A_0,
-            T A_1,
-            out T A_2)
+            T dividend,
+            T divisor,
+            out T remainder)
     {
         if (typeof(T) == typeof(ulong))
         {
             ulong rem;
 
             ulong quotient =
-                MathUtil.QuotientWithRemainder((ulong)(object)A_0, (ulong)(object)A_1, out rem);
+                MathUtil.QuotientWithRemainder((ulong)(object)dividend, (ulong)(object)divisor, out rem);
 
-            A_2 = (T)(object)rem;
+            remainder = (T)(object)rem;
 
             return
                 (T)(object)quotient;
@@ -309,9 +309,9 @@ internal struct
             UInt128 rem;
 
             UInt128 quotient =
-                UInt128.DivRem((UInt128)(object)A_0, (UInt128)(object)A_1, out rem);
+                UInt128.DivRem((UInt128)(object)dividend, (UInt128)(object)divisor, out rem);
 
-            A_2 = (T)(object)rem;
+            remainder = (T)(object)rem;
 
             return
                 (T)(object)quotient;
@@ -322,9 +322,9 @@ internal struct
             BigUnsigned rem;
 
             BigUnsigned quotient =
-                BigUnsigned.DivRem((BigUnsigned)(object)A_0, (BigUnsigned)(object)A_1, out rem);
+                BigUnsigned.DivRem((BigUnsigned)(object)dividend, (BigUnsigned)(object)divisor, out rem);
 
-            A_2 = (T)(object)rem;
+            remainder = (T)(object)rem;
 
             return
                 (T)(object)quotient;
@@ -339,30 +339,30 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static int
         WordCount(
-            T A_0) =>
-        Log10(A_0) + 1;
+            T value) =>
+        Log10(value) + 1;
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static T
         FromDouble(
-            double A_0)
+            double value)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                (T)(object)((ulong)A_0);
+                (T)(object)((ulong)value);
 
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                (T)(object)(new UInt128(A_0));
+                (T)(object)(new UInt128(value));
 
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)((BigUnsigned)A_0);
+                (T)(object)((BigUnsigned)value);
 
 
         throw NotSupported;
@@ -371,47 +371,47 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static double
         ToDouble(
-            T A_0)
+            T value)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                (ulong)(object)A_0;
+                (ulong)(object)value;
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).GetDouble();
+                ((UInt128)(object)value).GetDouble();
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).ToDouble();
+                ((BigUnsigned)(object)value).ToDouble();
 
 
         throw NotSupported;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static bool AreEqual(T A_0, T A_1)
+    internal static bool AreEqual(T left, T right)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                (ulong)(object)A_0 ==
-                (ulong)(object)A_1;
+                (ulong)(object)left ==
+                (ulong)(object)right;
 
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                (UInt128)(object)A_0 == (UInt128)(object)A_1;
+                (UInt128)(object)left == (UInt128)(object)right;
 
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (BigUnsigned)(object)A_0 == (BigUnsigned)(object)A_1;
+                (BigUnsigned)(object)left == (BigUnsigned)(object)right;
 
 
         throw NotSupported;
@@ -423,28 +423,28 @@ internal struct
     /// </summary>
     internal static FloatClass
         TryPow10(
-            int A_0,
-            out T A_1)
+            int exponent,
+            out T power)
     {
         var
         result =
             FloatClass.Normal;
 
-        if (A_0 >= 0)
+        if (exponent >= 0)
         {
             if (typeof(T) == typeof(BigUnsigned))
 
-                A_1 =
-                    Pow10(A_0);
+                power =
+                    Pow10(exponent);
 
-            else if (A_0 < MaxDigits())
+            else if (exponent < MaxDigits())
 
-                A_1 =
-                    Pow10(A_0);
+                power =
+                    Pow10(exponent);
 
             else
             {
-                A_1 =
+                power =
 
                     MaxValue();
 
@@ -459,7 +459,7 @@ internal struct
             result =
                 FloatClass.Zero;
 
-            A_1 =
+            power =
                     default;
         }
 
@@ -470,39 +470,39 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         MultiplyByPow10(
-            ref T A_0,
-            int A_1,
-            bool A_2,
+            ref T value,
+            int exponent,
+            bool copy,
             bool A_3 = default)
     {
         // ulong multiplication here is unchecked and wraps, so the caller must keep the power and
         // the product in range.
         if (typeof(T) == typeof(ulong))
 
-            A_0 =
+            value =
 
                 (T)(object)
 
-                (MathUtil.Pow10Ulongs[A_1]
-                * ((ulong)(object)A_0));
+                (MathUtil.Pow10Ulongs[exponent]
+                * ((ulong)(object)value));
 
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 =
+            value =
 
-                (T)(object)(UInt128.PowersOfTen[A_1] *
-                (UInt128)(object)A_0);
+                (T)(object)(UInt128.PowersOfTen[exponent] *
+                (UInt128)(object)value);
 
 
         else if (typeof(T) == typeof(BigUnsigned))
         {
-            var x = (BigUnsigned)(object)A_0;
+            var x = (BigUnsigned)(object)value;
 
-            x.Multiply(BigUnsigned.PowerOfTen(A_1), A_2);
+            x.Multiply(BigUnsigned.PowerOfTen(exponent), copy);
 
 
-            A_0 =
+            value =
 
                 (T)(object)x;
         }
@@ -513,22 +513,22 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static int
         BitLength(
-            T A_0)
+            T value)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                MathUtil.HighestBit((ulong)(object)A_0);
+                MathUtil.HighestBit((ulong)(object)value);
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).Log2;
+                ((UInt128)(object)value).Log2;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).Log2;
+                ((BigUnsigned)(object)value).Log2;
 
         throw NotSupported;
     }
@@ -537,44 +537,44 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         AppendTo(
-            T A_0,
-            ref EscapedNameBuffer A_1,
-            int A_2)
+            T value,
+            ref EscapedNameBuffer buffer,
+            int digitCount)
     {
         if (typeof(T) == typeof(ulong))
 
-            A_1.AppendZeroPadded((ulong)(object)A_0, A_2);
+            buffer.AppendZeroPadded((ulong)(object)value, digitCount);
 
         else
-            A_1.식(A_0.ToString());
+            buffer.식(value.ToString());
     }
 
     /// <summary>
     /// Divides a number by 10.
     /// </summary>
-    /// <param name="A_0">
+    /// <param name="value">
     /// The number to divide by 10.
     /// </param>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         DivideBy10(
-            ref T A_0)
+            ref T value)
     {
         if (typeof(T) == typeof(ulong))
 
-            A_0 =
+            value =
 
                 (T)(object)
 
-                ((ulong)(object)A_0 / 10);
+                ((ulong)(object)value / 10);
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)((UInt128)(object)A_0 / 10UL);
+            value = (T)(object)((UInt128)(object)value / 10UL);
 
         else if (typeof(T) == typeof(BigUnsigned))
 
-            A_0 = (T)(object)((BigUnsigned)(object)A_0 / 10UL);
+            value = (T)(object)((BigUnsigned)(object)value / 10UL);
 
         else
             throw NotSupported;
@@ -583,28 +583,28 @@ internal struct
     /// <summary>
     /// Multiplies a number by 10.
     /// </summary>
-    /// <param name="A_0">
+    /// <param name="value">
     /// The number to multiply by 10.
     /// </param>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         MultiplyBy10(
-            ref T A_0)
+            ref T value)
     {
         if (typeof(T) == typeof(ulong))
 
-            A_0 =
+            value =
 
                 (T)(object)
-                ((ulong)(object)A_0 * 10);
+                ((ulong)(object)value * 10);
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)((UInt128)(object)A_0 * 10UL);
+            value = (T)(object)((UInt128)(object)value * 10UL);
 
         else if (typeof(T) == typeof(BigUnsigned))
 
-            A_0 = (T)(object)((BigUnsigned)(object)A_0 * 10UL);
+            value = (T)(object)((BigUnsigned)(object)value * 10UL);
 
         else
             throw NotSupported;
@@ -613,22 +613,22 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static int
         Log10(
-            T A_0)
+            T value)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                MathUtil.Log10Floor((ulong)(object)A_0);
+                MathUtil.Log10Floor((ulong)(object)value);
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).Log10;
+                ((UInt128)(object)value).Log10;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).Log10;
+                ((BigUnsigned)(object)value).Log10;
 
         throw NotSupported;
     }
@@ -636,10 +636,10 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static int
         DigitCount(
-            T A_0) =>
+            T value) =>
         Math.Max(
             1,
-            Log10(A_0) + 1);
+            Log10(value) + 1);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     [SpecialName]
@@ -694,12 +694,12 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static FloatClass
         Classify(
-            T A_0)
+            T value)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                (ulong)(object)A_0 == default
+                (ulong)(object)value == default
                 ? FloatClass
 
                 .Zero
@@ -710,56 +710,56 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                (FloatClass)((UInt128)(object)A_0).Sign;
+                (FloatClass)((UInt128)(object)value).Sign;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (FloatClass)((BigUnsigned)(object)A_0).Sign;
+                (FloatClass)((BigUnsigned)(object)value).Sign;
 
         throw NotSupported;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static bool IsZero(T A_0)
+    internal static bool IsZero(T value)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                (ulong)(object)A_0 == 0;
+                (ulong)(object)value == 0;
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).IsZero;
+                ((UInt128)(object)value).IsZero;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).IsZero;
+                ((BigUnsigned)(object)value).IsZero;
 
         throw NotSupported;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static bool IsOdd(T A_0)
+    internal static bool IsOdd(T value)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                ((ulong)(object)A_0 &
+                ((ulong)(object)value &
                 1) != default;
 
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).IsOdd;
+                ((UInt128)(object)value).IsOdd;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).IsOdd;
+                ((BigUnsigned)(object)value).IsOdd;
 
         throw NotSupported;
     }
@@ -767,22 +767,22 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static ulong
         LowWord(
-            T A_0)
+            T value)
     {
         if (typeof(T) == typeof(ulong))
 
             return
-                (ulong)(object)A_0;
+                (ulong)(object)value;
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).Low;
+                ((UInt128)(object)value).Low;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0)
+                ((BigUnsigned)(object)value)
 
                 .GetLowWord();
 
@@ -792,7 +792,7 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static bool
         IsSmall(
-            T A_0)
+            T value)
     {
         if (typeof(T) == typeof(ulong))
 
@@ -802,12 +802,12 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).IsUInt64;
+                ((UInt128)(object)value).IsUInt64;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).IsSingleWord;
+                ((BigUnsigned)(object)value).IsSingleWord;
 
         throw NotSupported;
     }
@@ -815,97 +815,97 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         ShiftLeft(
-            ref T A_0,
-            int A_1 = 1,
-            bool A_2 = true)
+            ref T value,
+            int shift = 1,
+            bool copy = true)
     {
         if (typeof(T) == typeof(ulong))
 
-            A_0 =
+            value =
 
                 (T)(object)
 
-                ((ulong)(object)A_0 <<
-                A_1);
+                ((ulong)(object)value <<
+                shift);
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)((UInt128)(object)A_0 << A_1);
+            value = (T)(object)((UInt128)(object)value << shift);
 
         else if (typeof(T) == typeof(BigUnsigned))
         {
-            var x = (BigUnsigned)(object)A_0;
+            var x = (BigUnsigned)(object)value;
 
-            x.ShiftLeft(A_1, A_2);
+            x.ShiftLeft(shift, copy);
 
-            A_0 = (T)(object)x;
+            value = (T)(object)x;
         }
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         ShiftRight(
-            ref T A_0,
-            int A_1 = 1,
-            bool A_2 = true)
+            ref T value,
+            int shift = 1,
+            bool copy = true)
     {
         if (typeof(T) == typeof(ulong))
 
-            A_0 =
+            value =
 
                 (T)(object)
 
-                ((ulong)(object)A_0 >>
-                A_1);
+                ((ulong)(object)value >>
+                shift);
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)((UInt128)(object)A_0 >> A_1);
+            value = (T)(object)((UInt128)(object)value >> shift);
 
         else if (typeof(T) == typeof(BigUnsigned))
         {
-            var x = (BigUnsigned)(object)A_0;
+            var x = (BigUnsigned)(object)value;
 
-            x.ShiftRight(A_1, A_2);
+            x.ShiftRight(shift, copy);
 
-            A_0 = (T)(object)x;
+            value = (T)(object)x;
         }
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         Increment(
-            ref T A_0)
+            ref T value)
     {
         if (typeof(T) == typeof(ulong))
 
-            A_0 =
+            value =
 
                 (T)(object)
 
-                ((ulong)(object)A_0 + 1);
+                ((ulong)(object)value + 1);
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)((UInt128)(object)A_0 + 1UL);
+            value = (T)(object)((UInt128)(object)value + 1UL);
 
         else if (typeof(T) == typeof(BigUnsigned))
 
-            A_0 = (T)(object)((BigUnsigned)(object)A_0 + 1UL);
+            value = (T)(object)((BigUnsigned)(object)value + 1UL);
     }
 
     /// <summary>
-    /// Prints the digits of A_0 with an optional exponent A_1 and a minus sign when A_2 is set.
+    /// Prints the digits of value with an optional exponent exponent and a minus sign when negative is set.
     /// Values with more than 8 digits get a two-significant-digit scientific summary before the
     /// full digits, shown in parentheses.
     /// </summary>
     internal static string
         Format(
-            T A_0,
-            int A_1,
-            bool A_2 = default)
+            T value,
+            int exponent,
+            bool negative = default)
     {
-        if (IsZero(A_0))
+        if (IsZero(value))
 
             return
                 "0";
@@ -913,20 +913,20 @@ internal struct
         int
         cb_chars =
 
-            WordCount(A_0);
+            WordCount(value);
 
 
         string
         result =
 
-            A_0.ToString();
+            value.ToString();
 
         // Short values without an exponent skip the shared buffer entirely.
         if (cb_chars <= 3 &&
 
-            A_1 == 0)
+            exponent == 0)
         {
-            if (!A_2)
+            if (!negative)
 
                 return
                     result;
@@ -943,7 +943,7 @@ internal struct
 
             EscapedNameBuffer.SharedScratch;
 
-        if (A_2)
+        if (negative)
 
             bt.삾('-');
 
@@ -958,7 +958,7 @@ internal struct
             T
             tmp =
 
-                A_0;
+                value;
 
             // Keeps the top two digits, rounded. For example, 123456789 has 9 digits, so tmp2 = 7,
             // and dividing by 10^7 with rounding gives 12.
@@ -986,9 +986,9 @@ internal struct
 
 
             // One is added because f / 10 places the decimal point after the first digit. For
-            // 123456789 with A_1 = 0 the summary is "1.2e8".
+            // 123456789 with exponent = 0 the summary is "1.2e8".
             tmp2 +=
-                A_1
+                exponent
                 + 1;
 
             if (tmp2 != 0)
@@ -998,7 +998,7 @@ internal struct
 
             bt.식(" (");
 
-            if (A_2)
+            if (negative)
 
                 bt.삾('-');
         }
@@ -1015,9 +1015,9 @@ internal struct
         bt.InsertGroupSeparators(shift);
 
 
-        if (A_1 != 0)
+        if (exponent != 0)
 
-            bt.식($"e{A_1}");
+            bt.식($"e{exponent}");
 
 
         if (cb_chars > 8)
@@ -1035,76 +1035,76 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         DivideByPow10(
-            ref T A_0,
-            int A_1,
-            bool A_2 = true) =>
+            ref T value,
+            int exponent,
+            bool copy = true) =>
         DivideByPow10
-        (ref A_0,
-        A_1,
+        (ref value,
+        exponent,
         MathUtil.RoundingMode.HalfEven,
 
-        A_2);
+        copy);
 
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         DivideByPow10(
-            ref T A_0,
-            int A_1,
-            MathUtil.RoundingMode A_2 = MathUtil.RoundingMode.HalfEven,
+            ref T value,
+            int exponent,
+            MathUtil.RoundingMode mode = MathUtil.RoundingMode.HalfEven,
 
-            bool A_3 = true)
+            bool copy = true)
     {
         if (typeof(T) == typeof(ulong))
         {
-            switch (A_2)
+            switch (mode)
             {
                 case MathUtil.RoundingMode.HalfEven:
 
-                    A_0 =
+                    value =
 
                         (T)(object)
 
-                        MathUtil.DivideByPow10RoundHalfEven((ulong)(object)A_0, A_1);
+                        MathUtil.DivideByPow10RoundHalfEven((ulong)(object)value, exponent);
 
                     return;
 
                 case MathUtil.RoundingMode.HalfAwayFromZero:
 
-                    A_0 =
+                    value =
 
                         (T)(object)
 
-                        MathUtil.DivideByPow10RoundHalfUp((ulong)(object)A_0, A_1);
+                        MathUtil.DivideByPow10RoundHalfUp((ulong)(object)value, exponent);
 
                     return;
 
                 default:
 
-                    A_0 =
+                    value =
 
                         (T)(object)
 
-                        MathUtil.DivideByPow10((ulong)(object)A_0, A_1);
+                        MathUtil.DivideByPow10((ulong)(object)value, exponent);
 
                     return;
             }
         }
         else if (typeof(T) == typeof(UInt128))
         {
-            var x = (UInt128)(object)A_0;
+            var x = (UInt128)(object)value;
 
 
             // A power beyond the 128-bit table always makes the quotient zero, so the value is
             // simply cleared.
-            if (A_1 < UInt128.PowersOfTen.Length)
+            if (exponent < UInt128.PowersOfTen.Length)
             {
-                if (A_2 == MathUtil.RoundingMode.Floor)
+                if (mode == MathUtil.RoundingMode.Floor)
 
 
                     UInt128
 
-                        .PowerEntries[A_1]
+                        .PowerEntries[exponent]
 
                         .Divide(
 
@@ -1115,7 +1115,7 @@ internal struct
                 {
                     UInt128
 
-                        .PowerEntries[A_1]
+                        .PowerEntries[exponent]
 
                         .DivideRem(
 
@@ -1136,7 +1136,7 @@ internal struct
 
                         tmp.CompareTo
 
-                        (UInt128.PowersOfTen[A_1]);
+                        (UInt128.PowersOfTen[exponent]);
 
 
                     // Above half always rounds up. At exactly half, mode HalfAwayFromZero rounds up, and
@@ -1146,35 +1146,35 @@ internal struct
 
                         (compare == 0
 
-                        && (A_2 == MathUtil.RoundingMode.HalfAwayFromZero ||
+                        && (mode == MathUtil.RoundingMode.HalfAwayFromZero ||
                         x.IsOdd)))
 
                         x.Inc();
                 }
-                A_0 = (T)(object)x;
+                value = (T)(object)x;
 
             }
             else
-                A_0 = default;
+                value = default;
         }
         else if (typeof(T) == typeof(BigUnsigned))
         {
-            var x = (BigUnsigned)(object)A_0;
+            var x = (BigUnsigned)(object)value;
 
 
             var tmp =
 
-                BigUnsigned.PowerOfTen(A_1);
+                BigUnsigned.PowerOfTen(exponent);
 
 
-            if (A_2 == MathUtil.RoundingMode.Floor)
+            if (mode == MathUtil.RoundingMode.Floor)
 
 
                 x.Divide
 
                 (tmp,
 
-                A_3);
+                copy);
 
 
             else
@@ -1186,7 +1186,7 @@ internal struct
                 out BigUnsigned
                 fraction,
 
-                A_3);
+                copy);
 
                 // Same doubling test as in the 128-bit branch, with the BigUnsigned remainder.
                 fraction.ShiftLeftOne(false);
@@ -1199,12 +1199,12 @@ internal struct
 
                     (compare == 0 &&
 
-                    (A_2 == MathUtil.RoundingMode.HalfAwayFromZero ||
+                    (mode == MathUtil.RoundingMode.HalfAwayFromZero ||
                     x.IsOdd)))
                     x.Increment(false);
             }
 
-            A_0 = (T)(object)x;
+            value = (T)(object)x;
         }
         else
             throw NotSupported;
@@ -1212,43 +1212,43 @@ internal struct
 
 
     /// <summary>
-    /// The exponent A_1 is passed by reference, so the type-specific routine can change the value
+    /// The exponent exponent is passed by reference, so the type-specific routine can change the value
     /// and its exponent together.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         Normalize(
-            ref T A_0,
-            ref int A_1,
-            bool A_2)
+            ref T value,
+            ref int exponent,
+            bool copy)
     {
         if (typeof(T) == typeof(ulong))
 
-            A_0 =
+            value =
 
                 (T)(object)
 
-                MathUtil.StripTrailingZeros((ulong)(object)A_0,
+                MathUtil.StripTrailingZeros((ulong)(object)value,
 
-                ref A_1);
+                ref exponent);
 
 
         else if (typeof(T) == typeof(UInt128))
         {
-            var x = (UInt128)(object)A_0;
+            var x = (UInt128)(object)value;
 
-            x.RemoveTrailingZeros(ref A_1);
+            x.RemoveTrailingZeros(ref exponent);
 
 
-            A_0 = (T)(object)x;
+            value = (T)(object)x;
         }
         else if (typeof(T) == typeof(BigUnsigned))
         {
-            var x = (BigUnsigned)(object)A_0;
+            var x = (BigUnsigned)(object)value;
 
-            x.StripTrailingDecimalZeros(ref A_1, A_2);
+            x.StripTrailingDecimalZeros(ref exponent, copy);
 
-            A_0 = (T)(object)x;
+            value = (T)(object)x;
         }
         else
             throw NotSupported;

@@ -6,7 +6,7 @@ internal class PasswordKey : System.IDisposable
 	/// Receives plaintext password bytes that are cleared as soon as the callback returns, so a
 	/// callback must copy anything it needs to keep.
 	/// </summary>
-	internal delegate void KeyDataCallback(byte[] A_0);
+	internal delegate void KeyDataCallback(byte[] keyData);
 	/// <summary>
 	/// Adapts a callback to single-byte characters. Each UTF-16 code unit with a nonzero high byte
 	/// becomes '?' (63); for example, U+0041 gives 0x41 and U+0416 gives 63.
@@ -14,14 +14,14 @@ internal class PasswordKey : System.IDisposable
 	private sealed class SingleByteAdapter
 	{
 		public PasswordKey.KeyDataCallback gbw;
-		internal void Invoke(byte[] A_0)
+		internal void Invoke(byte[] keyData)
 		{
 			// Two bytes per UTF-16 code unit; an odd trailing byte is dropped.
-			int num = A_0.Length >> 1;
+			int num = keyData.Length >> 1;
 			byte[] array = new byte[num];
 			for (int i = 0; i < num; i++)
 			{
-				array[i] = ((A_0[i * 2 + 1] != 0) ? ((byte)63) : A_0[i * 2]);
+				array[i] = ((keyData[i * 2 + 1] != 0) ? ((byte)63) : keyData[i * 2]);
 			}
 			try
 			{
@@ -44,41 +44,41 @@ internal class PasswordKey : System.IDisposable
 	/// Cuts the string at its first NUL and gives null for an empty result. The caller's reference
 	/// is always set to null.
 	/// </summary>
-	internal static PasswordKey FromPassword(ref string A_0)
+	internal static PasswordKey FromPassword(ref string password)
 	{
 		PasswordKey result = null;
-		if (A_0 != null)
+		if (password != null)
 		{
-			int num = A_0.IndexOf('\0');
+			int num = password.IndexOf('\0');
 			if (num >= 0)
 			{
-				A_0 = A_0.Substring(0, num);
+				password = password.Substring(0, num);
 			}
-			if (A_0.Length != 0)
+			if (password.Length != 0)
 			{
-				result = new PasswordKey(A_0);
+				result = new PasswordKey(password);
 			}
-			A_0 = null;
+			password = null;
 		}
 		return result;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public static bool NotEqual(PasswordKey A_0, PasswordKey A_1)
+	public static bool NotEqual(PasswordKey left, PasswordKey right)
 	{
-		if (A_0 != null)
+		if (left != null)
 		{
-			return !A_0.KeyEquals(A_1);
+			return !left.KeyEquals(right);
 		}
-		return A_1 != null;
+		return right != null;
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public static bool IsEqual(PasswordKey A_0, PasswordKey A_1)
+	public static bool IsEqual(PasswordKey left, PasswordKey right)
 	{
-		if (A_0 != null)
+		if (left != null)
 		{
-			return A_0.KeyEquals(A_1);
+			return left.KeyEquals(right);
 		}
-		return A_1 == null;
+		return right == null;
 	}
 	public override bool Equals(object obj)
 	{
@@ -88,9 +88,9 @@ internal class PasswordKey : System.IDisposable
 	{
 		return HashHelper.Hash(this.gbv);
 	}
-	internal bool KeyEquals(PasswordKey A_0)
+	internal bool KeyEquals(PasswordKey other)
 	{
-		return A_0 != null && System.MemoryExtensions.SequenceEqual<byte>(this.gbv, A_0.gbv);
+		return other != null && System.MemoryExtensions.SequenceEqual<byte>(this.gbv, other.gbv);
 	}
 	static PasswordKey()
 	{
@@ -107,9 +107,9 @@ internal class PasswordKey : System.IDisposable
 	/// Stores the UTF-16 bytes scrambled in place; the plaintext array is the one that becomes
 	/// scrambled.
 	/// </summary>
-	internal PasswordKey(string A_0)
+	internal PasswordKey(string password)
 	{
-		byte[] bytes = PasswordKey.PasswordEncoding.GetBytes(A_0);
+		byte[] bytes = PasswordKey.PasswordEncoding.GetBytes(password);
 		PasswordKey.CreateCipher().Encrypt(bytes, 0, bytes.Length);
 		this.gbv = bytes;
 	}
@@ -124,24 +124,24 @@ internal class PasswordKey : System.IDisposable
 	/// <summary>
 	/// Unscrambles a copy for the callback and clears it afterwards, even if the callback throws.
 	/// </summary>
-	internal void GetKeyData(PasswordKey.KeyDataCallback A_0)
+	internal void GetKeyData(PasswordKey.KeyDataCallback callback)
 	{
 		StreamCipher cipher = PasswordKey.CreateCipher();
 		byte[] array = (byte[])this.gbv.Clone();
 		cipher.Decrypt(array, 0, array.Length);
 		try
 		{
-			A_0(array);
+			callback(array);
 		}
 		finally
 		{
 			System.Array.Clear(array, 0, array.Length);
 		}
 	}
-	internal void GetSingleByteKeyData(PasswordKey.KeyDataCallback A_0)
+	internal void GetSingleByteKeyData(PasswordKey.KeyDataCallback callback)
 	{
 		PasswordKey.SingleByteAdapter anp = new PasswordKey.SingleByteAdapter();
-		anp.gbw = A_0;
+		anp.gbw = callback;
 		this.GetKeyData(new PasswordKey.KeyDataCallback(anp.Invoke));
 	}
 }

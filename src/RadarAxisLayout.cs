@@ -21,9 +21,9 @@ internal abstract partial class AxisLayout
                 private int maxHeight;
                 private int margin;
 
-                internal RadarLabelCollection(RadarAxisLayout A_0)
+                internal RadarLabelCollection(RadarAxisLayout axisLayout)
                 {
-                    owner = A_0;
+                    owner = axisLayout;
                     labels = new FastList<RadarLabel>();
                 }
 
@@ -32,9 +32,9 @@ internal abstract partial class AxisLayout
                     return labels.GetCount();
                 }
 
-                internal RadarLabel GetItem(int A_0)
+                internal RadarLabel GetItem(int index)
                 {
-                    return labels.GetItem(A_0);
+                    return labels.GetItem(index);
                 }
 
                 internal int GetMargin()
@@ -67,37 +67,37 @@ internal abstract partial class AxisLayout
                     maxWidth = 0;
                 }
 
-                internal void SetMetrics(int A_0, int A_1, int A_2)
+                internal void SetMetrics(int labelMargin, int labelWidth, int labelHeight)
                 {
-                    margin = A_0;
-                    maxWidth = A_1;
-                    maxHeight = A_2;
+                    margin = labelMargin;
+                    maxWidth = labelWidth;
+                    maxHeight = labelHeight;
                 }
 
-                internal void Draw(ChartRenderState A_0)
+                internal void Draw(ChartRenderState renderState)
                 {
                     int count = labels.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        labels.GetItem(i).Paint(A_0);
+                        labels.GetItem(i).Paint(renderState);
                     }
                 }
 
                 /// <summary>
-                /// Clears the labels and reserves room for A_0 entries before they are re-added.
+                /// Clears the labels and reserves room for capacity entries before they are re-added.
                 /// </summary>
-                internal void Reset(int A_0)
+                internal void Reset(int capacity)
                 {
                     Clear();
-                    labels.EnsureCapacity(A_0);
+                    labels.EnsureCapacity(capacity);
                 }
             }
 
             private readonly RadarLabelCollection owner;
 
-            internal RadarLabel(RadarLabelCollection A_0)
+            internal RadarLabel(RadarLabelCollection collection)
             {
-                owner = A_0;
+                owner = collection;
             }
 
             internal override UIElementKind GetElementKind()
@@ -105,14 +105,14 @@ internal abstract partial class AxisLayout
                 return UIElementKind.LegendAndAxisLabels;
             }
 
-            internal override void Paint(ChartRenderState A_0)
+            internal override void Paint(ChartRenderState renderState)
             {
-                if (A_0.Phase != RenderPhase.Rendering)
+                if (renderState.Phase != RenderPhase.Rendering)
                 {
                     return;
                 }
-                RenderContext renderer = A_0.Renderer;
-                ScanContext style = A_0.Target;
+                RenderContext renderer = renderState.Renderer;
+                ScanContext style = renderState.Target;
                 base.Draw(renderer, style);
             }
 
@@ -141,8 +141,8 @@ internal abstract partial class AxisLayout
 
         private int spokeCount;
 
-        internal RadarAxisLayout(AxisSet A_0)
-            : base(A_0)
+        internal RadarAxisLayout(AxisSet axisSet)
+            : base(axisSet)
         {
             spokeTicks = new AxisTickLayout.AxisTickLayoutCollection();
             radarLabels = new RadarLabel.RadarLabelCollection(this);
@@ -166,13 +166,13 @@ internal abstract partial class AxisLayout
         }
 
         /// <summary>
-        /// Gives the end points of a short segment starting at value A_2 on spoke A_1. The segment
+        /// Gives the end points of a short segment starting at value value on spoke spoke. The segment
         /// is 0.2 of the scale long and points outward, or inward when the axis is reversed. It is
         /// rotated like the spoke.
         /// </summary>
-        internal void GetSpokeSegment(RenderContext A_0, int A_1, double A_2, out int A_3, out int A_4, out int A_5, out int A_6)
+        internal void GetSpokeSegment(RenderContext context, int spoke, double value, out int x1, out int y1, out int x2, out int y2)
         {
-            double fraction = GetActiveScale().ValueToPointFraction(A_2);
+            double fraction = GetActiveScale().ValueToPointFraction(value);
             double endFraction = (GetIsReversed() ? (fraction - 0.2) : (fraction + 0.2));
             // The segment buffer is shared with the spoke layout, so these values are overwritten
             // by the next use.
@@ -181,34 +181,34 @@ internal abstract partial class AxisLayout
             SetStartX(left);
             SetStartY(ToPixel(fraction));
             SetEndY(ToPixel(endFraction));
-            CreateSpokeTransform(A_0, A_1).TransformPoints(GetSegmentBuffer());
-            A_3 = GetStartX();
-            A_4 = GetStartY();
-            A_5 = GetEndX();
-            A_6 = GetEndY();
+            CreateSpokeTransform(context, spoke).TransformPoints(GetSegmentBuffer());
+            x1 = GetStartX();
+            y1 = GetStartY();
+            x2 = GetEndX();
+            y2 = GetEndY();
         }
 
         /// <summary>
-        /// Radar labels always sit left of the unrotated value line, offset A_0, with thickness
-        /// A_1.
+        /// Radar labels always sit left of the unrotated value line, offset offset, with thickness
+        /// thickness.
         /// </summary>
-        protected override IntRect GetLabelLineBounds(int A_0, int A_1)
+        protected override IntRect GetLabelLineBounds(int offset, int thickness)
         {
-            int left = GetTickLeft() - (A_0 + A_1);
+            int left = GetTickLeft() - (offset + thickness);
             int top = GetTickCount();
-            int width = A_1;
+            int width = thickness;
             int height = GetTickHeight();
             return new IntRect(left, top, width, height);
         }
 
-        protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
+        protected override void OnLayoutPart(ChartRenderState renderState, ChartPart part)
         {
-            base.OnLayoutPart(A_0, A_1);
-            if (A_1 != ChartPart.Value0 && A_1 != ChartPart.Value1)
+            base.OnLayoutPart(renderState, part);
+            if (part != ChartPart.Value0 && part != ChartPart.Value1)
             {
                 return;
             }
-            if (!IsLabelPart(A_1))
+            if (!IsLabelPart(part))
             {
                 return;
             }
@@ -226,9 +226,9 @@ internal abstract partial class AxisLayout
                 // Unlike the standard axis, the whole split extent is reserved here, without
                 // subtracting half a category.
                 GetLabelMetrics().SplitExtent(startSize, out var before, out var after);
-                A_0.EnsureTopMargin(before);
+                renderState.EnsureTopMargin(before);
                 GetLabelMetrics().SplitExtent(endSize, out before, out after);
-                A_0.EnsureBottomMargin(after);
+                renderState.EnsureBottomMargin(after);
             }
             if (HasRadarLabels())
             {
@@ -237,35 +237,35 @@ internal abstract partial class AxisLayout
                 int maxHeight = radarLabels.GetMaxHeight();
                 // Every side gets the widest width, including top and bottom. This matches the
                 // width calls to 셳 and 삾 and the height calls to 쀉 and 숨, as written.
-                A_0.EnsureLeftMargin(maxWidth + margin);
-                A_0.EnsureRightMargin(maxWidth + margin);
-                A_0.EnsureTopMargin(maxHeight + margin);
-                A_0.EnsureBottomMargin(maxHeight + margin);
+                renderState.EnsureLeftMargin(maxWidth + margin);
+                renderState.EnsureRightMargin(maxWidth + margin);
+                renderState.EnsureTopMargin(maxHeight + margin);
+                renderState.EnsureBottomMargin(maxHeight + margin);
             }
         }
 
-        protected override void GetGridlineSegment(double A_0, out int A_1, out int A_2, out int A_3, out int A_4)
+        protected override void GetGridlineSegment(double fraction, out int left, out int top, out int right, out int bottom)
         {
-            GetTickAnchor(A_0, out var x, out var y);
-            A_1 = (A_3 = x);
-            A_2 = (A_4 = y);
+            GetTickAnchor(fraction, out var x, out var y);
+            left = (right = x);
+            top = (bottom = y);
         }
 
-        protected override void GetLabelAnchor(double A_0, out int A_1, out int A_2)
+        protected override void GetLabelAnchor(double fraction, out int x, out int y)
         {
-            GetTickAnchor(A_0, out A_1, out A_2);
+            GetTickAnchor(fraction, out x, out y);
         }
 
-        protected override void GetTickAnchor(double A_0, out int A_1, out int A_2)
+        protected override void GetTickAnchor(double fraction, out int x, out int y)
         {
-            A_1 = GetTickLeft();
-            A_2 = ToPixel(A_0);
+            x = GetTickLeft();
+            y = ToPixel(fraction);
         }
 
-        protected override void OnProcessStage(ChartRenderState A_0, AxisStyleOptions A_1)
+        protected override void OnProcessStage(ChartRenderState renderState, AxisStyleOptions stage)
         {
-            base.OnProcessStage(A_0, A_1);
-            switch (A_1)
+            base.OnProcessStage(renderState, stage);
+            switch (stage)
             {
             case AxisStyleOptions.MeasureLabels:
             {
@@ -290,7 +290,7 @@ internal abstract partial class AxisLayout
                     radarLabelMetrics = new AxisLabelMetrics();
                     radarLabelSource = new AxisLabelSource();
                     radarLabelSource.Load(labelAxis);
-                    radarLabelMetrics.Measure(A_0, labelAxis, true, false);
+                    radarLabelMetrics.Measure(renderState, labelAxis, true, false);
                     return;
                 }
                 radarLabelMetrics = null;
@@ -313,15 +313,15 @@ internal abstract partial class AxisLayout
                 // This case shares the label stage with non-radar axes, but it acts only when the
                 // stage passes IsScaleStage. Without that check, a log or non-log radar axis would
                 // lay out its labels twice.
-                if (!IsScaleStage(A_1))
+                if (!IsScaleStage(stage))
                 {
                     return;
                 }
                 if (HasRadarLabels())
                 {
-                    RenderContext renderer = A_0.Renderer;
-                    ScanContext style = A_0.Target;
-                    RenderDevice units = A_0.DataIsEmpty;
+                    RenderContext renderer = renderState.Renderer;
+                    ScanContext style = renderState.Target;
+                    RenderDevice units = renderState.DataIsEmpty;
                     Workbook state = GetChartState().GetWorkbook();
                     SpreadsheetGear.IFont font = radarLabelMetrics.GetFont();
                     int rotation = radarLabelMetrics.GetRotation();
@@ -366,7 +366,7 @@ internal abstract partial class AxisLayout
             }
             // Each spoke gets a fresh tick layout. The Add call must come before LayoutSpoke and
             // the others, because they read the last item in spokeTicks.
-            RenderContext context = A_0.Renderer;
+            RenderContext context = renderState.Renderer;
             spokeTicks.Reset(GetSpokeCount());
             for (int i = 0; i < GetSpokeCount(); i++)
             {
@@ -384,15 +384,15 @@ internal abstract partial class AxisLayout
             }
         }
 
-        protected override void OnDraw(ChartRenderState A_0, LegendStyleOptions A_1)
+        protected override void OnDraw(ChartRenderState renderState, LegendStyleOptions layer)
         {
-            switch (A_1)
+            switch (layer)
             {
             case LegendStyleOptions.AxisLine:
                 if (IsVisible())
                 {
-                    RenderContext renderer = A_0.Renderer;
-                    RenderPen format = A_0.CreatePen(axis.Format);
+                    RenderContext renderer = renderState.Renderer;
+                    RenderPen format = renderState.CreatePen(axis.Format);
                     // The renderer state is pushed and popped around each spoke batch, because the
                     // drawing changes that state.
                     renderer.BeginGroup();
@@ -403,16 +403,16 @@ internal abstract partial class AxisLayout
             case LegendStyleOptions.Gridlines:
                 if (HasMinorGridlines())
                 {
-                    RenderContext renderer = A_0.Renderer;
-                    RenderPen minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
+                    RenderContext renderer = renderState.Renderer;
+                    RenderPen minorFormat = renderState.CreatePen(axis.MinorGridlines.Format);
                     renderer.BeginGroup();
                     spokeTicks.DrawMinorGridlines(renderer, minorFormat);
                     renderer.EndGroup();
                 }
                 if (HasMajorGridlines())
                 {
-                    RenderContext renderer = A_0.Renderer;
-                    RenderPen majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
+                    RenderContext renderer = renderState.Renderer;
+                    RenderPen majorFormat = renderState.CreatePen(axis.MajorGridlines.Format);
                     renderer.BeginGroup();
                     spokeTicks.DrawMajorGridlines(renderer, majorFormat);
                     renderer.EndGroup();
@@ -423,9 +423,9 @@ internal abstract partial class AxisLayout
                 // drawn in every case.
                 if (HasSpokes())
                 {
-                    base.OnDraw(A_0, A_1);
+                    base.OnDraw(renderState, layer);
                 }
-                radarLabels.Draw(A_0);
+                radarLabels.Draw(renderState);
                 break;
             }
         }
@@ -459,9 +459,9 @@ internal abstract partial class AxisLayout
             return (int)System.Math.Round(GetPointBuffer()[0].X, 2);
         }
 
-        private void SetPointX(int A_0)
+        private void SetPointX(int x)
         {
-            GetPointBuffer()[0].X = A_0;
+            GetPointBuffer()[0].X = x;
         }
 
         private int GetStartX()
@@ -469,9 +469,9 @@ internal abstract partial class AxisLayout
             return (int)System.Math.Round(GetSegmentBuffer()[0].X, 2);
         }
 
-        private void SetStartX(int A_0)
+        private void SetStartX(int x)
         {
-            GetSegmentBuffer()[0].X = A_0;
+            GetSegmentBuffer()[0].X = x;
         }
 
         private int GetEndX()
@@ -479,9 +479,9 @@ internal abstract partial class AxisLayout
             return (int)System.Math.Round(GetSegmentBuffer()[1].X, 2);
         }
 
-        private void SetEndX(int A_0)
+        private void SetEndX(int x)
         {
-            GetSegmentBuffer()[1].X = A_0;
+            GetSegmentBuffer()[1].X = x;
         }
 
         private int GetPointY()
@@ -489,9 +489,9 @@ internal abstract partial class AxisLayout
             return (int)System.Math.Round(GetPointBuffer()[0].Y, 2);
         }
 
-        private void SetPointY(int A_0)
+        private void SetPointY(int y)
         {
-            GetPointBuffer()[0].Y = A_0;
+            GetPointBuffer()[0].Y = y;
         }
 
         private int GetStartY()
@@ -499,9 +499,9 @@ internal abstract partial class AxisLayout
             return (int)System.Math.Round(GetSegmentBuffer()[0].Y, 2);
         }
 
-        private void SetStartY(int A_0)
+        private void SetStartY(int y)
         {
-            GetSegmentBuffer()[0].Y = A_0;
+            GetSegmentBuffer()[0].Y = y;
         }
 
         private int GetEndY()
@@ -509,9 +509,9 @@ internal abstract partial class AxisLayout
             return (int)System.Math.Round(GetSegmentBuffer()[1].Y, 2);
         }
 
-        private void SetEndY(int A_0)
+        private void SetEndY(int y)
         {
-            GetSegmentBuffer()[1].Y = A_0;
+            GetSegmentBuffer()[1].Y = y;
         }
 
         /// <summary>
@@ -519,54 +519,54 @@ internal abstract partial class AxisLayout
         /// divided by half the spoke count plus 1. Example: 8 spokes and height 300 give 300 / 5 =
         /// 60. Rotated slanted labels get a width fitted to the angle minus the slant indent.
         /// </summary>
-        private void GetRadarLabelLayout(RenderContext A_0, AxisLabelMetrics A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
+        private void GetRadarLabelLayout(RenderContext context, AxisLabelMetrics metrics, out TextFormatFlags flags, out float width, out float height)
         {
-            A_2 = TextFormatFlags.AutoSize | TextFormatFlags.셳;
-            A_3 = GetAxisWidth() / 4;
-            A_4 = GetAxisHeight() / (GetSpokeCount() / 2 + 1);
-            if (A_1.IsRotated())
+            flags = TextFormatFlags.AutoSize | TextFormatFlags.셳;
+            width = GetAxisWidth() / 4;
+            height = GetAxisHeight() / (GetSpokeCount() / 2 + 1);
+            if (metrics.IsRotated())
             {
-                int rotation = A_1.GetRotation();
-                if (A_1.IsSlanted())
+                int rotation = metrics.GetRotation();
+                if (metrics.IsSlanted())
                 {
-                    A_3 = ChartUtil.ToFloat(ChartUtil.GetRotatedDiagonal((double)rotation, (double)A_3, (double)A_4));
-                    A_3 = A_3 - A_1.GetSlantIndent();
-                    A_4 = 0f;
+                    width = ChartUtil.ToFloat(ChartUtil.GetRotatedDiagonal((double)rotation, (double)width, (double)height));
+                    width = width - metrics.GetSlantIndent();
+                    height = 0f;
                 }
                 else
                 {
-                    A_2 |= TextFormatFlags.WordWrap;
-                    ChartUtil.FitRotatedSize((double)rotation, ref A_3, ref A_4);
+                    flags |= TextFormatFlags.WordWrap;
+                    ChartUtil.FitRotatedSize((double)rotation, ref width, ref height);
                 }
             }
-            else if (A_1.IsStacked())
+            else if (metrics.IsStacked())
             {
-                A_2 = TextFormatFlags.AutoSize;
+                flags = TextFormatFlags.AutoSize;
             }
             else
             {
-                A_2 |= TextFormatFlags.WordWrap;
+                flags |= TextFormatFlags.WordWrap;
             }
             // The width is never below 1, so text measurement never gets an empty width.
-            A_3 = System.Math.Max(A_3, 1f);
+            width = System.Math.Max(width, 1f);
         }
 
         /// <summary>
-        /// Rotation for spoke A_1 about the centre of a box twice the band size, so the tick band's
+        /// Rotation for spoke spoke about the centre of a box twice the band size, so the tick band's
         /// left/bottom point is its centre. The result is shifted by the plot origin.
         /// </summary>
-        private GraphicsTransform CreateSpokeTransform(RenderContext A_0, int A_1)
+        private GraphicsTransform CreateSpokeTransform(RenderContext context, int spoke)
         {
-            float angle = A_1 * angleStep;
+            float angle = spoke * angleStep;
             int left = GetAxisLeft();
             int top = GetAxisTop();
             FloatRect bounds = new FloatRect((float)left, (float)top, (float)((GetTickLeft() - left) * 2), (float)((GetTickBottom() - top) * 2));
-            GraphicsTransform transform = A_0.GetCache((double)angle, bounds);
+            GraphicsTransform transform = context.GetCache((double)angle, bounds);
             transform.Translate(GetPlotLeft(), GetPlotTop());
             return transform;
         }
 
-        private void LayoutSpoke(GraphicsTransform A_0)
+        private void LayoutSpoke(GraphicsTransform transform)
         {
             int index = spokeTicks.GetCount() - 1;
             AxisTickLayout spoke = spokeTicks.GetItem(index);
@@ -574,7 +574,7 @@ internal abstract partial class AxisLayout
             SetStartY(GetTickCount());
             SetEndX(GetTickLeft());
             SetEndY(GetTickBottom());
-            A_0.TransformPoints(GetSegmentBuffer());
+            transform.TransformPoints(GetSegmentBuffer());
             int startX = GetStartX();
             int startY = GetStartY();
             int endX = GetEndX();
@@ -593,7 +593,7 @@ internal abstract partial class AxisLayout
             SetStartY(GetTickCount() - radarLabels.GetMargin());
             SetEndX(GetTickLeft());
             SetEndY(GetTickBottom());
-            A_0.TransformPoints(GetSegmentBuffer());
+            transform.TransformPoints(GetSegmentBuffer());
             startX = GetStartX();
             startY = GetStartY();
             endX = GetEndX();
@@ -631,9 +631,9 @@ internal abstract partial class AxisLayout
         /// the segment end on spoke n - 1. The last spoke takes its end points from spoke 0, which
         /// closes the polygon. This needs at least 2 points and 2 spokes.
         /// </summary>
-        private void LayoutGridlines(GraphicsTransform A_0, bool A_1)
+        private void LayoutGridlines(GraphicsTransform transform, bool isMajor)
         {
-            IntBounds.BoundsList source = (A_1 ? GetTickLayout().GetMajorGridlines() : GetTickLayout().GetMinorGridlines());
+            IntBounds.BoundsList source = (isMajor ? GetTickLayout().GetMajorGridlines() : GetTickLayout().GetMinorGridlines());
             int count = source.Count;
             if (count <= 1 || GetSpokeCount() <= 1)
             {
@@ -651,7 +651,7 @@ internal abstract partial class AxisLayout
             IntBounds.BoundsList target;
             IntBounds.BoundsList first = null;
             IntBounds.BoundsList previous = null;
-            if (A_1)
+            if (isMajor)
             {
                 target = current.GetMajorGridlines();
                 if (isLastSpoke)
@@ -682,7 +682,7 @@ internal abstract partial class AxisLayout
                 IntBounds point = source[i];
                 SetPointX(point.X);
                 SetPointY(point.Y);
-                A_0.TransformPoints(GetPointBuffer());
+                transform.TransformPoints(GetPointBuffer());
                 int x = GetPointX();
                 int y = GetPointY();
                 target.Add(x, y, x, y);
@@ -703,9 +703,9 @@ internal abstract partial class AxisLayout
         /// Rotates each tick segment of the unrotated axis onto the current spoke, skipping the hub
         /// tick the same way as LayoutGridlines.
         /// </summary>
-        private void LayoutTicks(GraphicsTransform A_0, bool A_1)
+        private void LayoutTicks(GraphicsTransform transform, bool isMajor)
         {
-            IntBounds.BoundsList source = (A_1 ? GetTickLayout().GetMajorTicks() : GetTickLayout().GetMinorTicks());
+            IntBounds.BoundsList source = (isMajor ? GetTickLayout().GetMajorTicks() : GetTickLayout().GetMinorTicks());
             int count = source.Count;
             if (count <= 1)
             {
@@ -715,7 +715,7 @@ internal abstract partial class AxisLayout
             bool skipFirst = !GetIsReversed();
             int last = (GetIsReversed() ? (count - 2) : (count - 1));
             AxisTickLayout current = spokeTicks.GetItem(spokeIndex);
-            IntBounds.BoundsList target = (A_1 ? current.GetMajorTicks() : current.GetMinorTicks());
+            IntBounds.BoundsList target = (isMajor ? current.GetMajorTicks() : current.GetMinorTicks());
             target.SetCapacity(count - 1);
             for (int i = (skipFirst ? 1 : 0); i <= last; i++)
             {
@@ -724,7 +724,7 @@ internal abstract partial class AxisLayout
                 SetStartY(tick.Y);
                 SetEndX(tick.Width);
                 SetEndY(tick.Height);
-                A_0.TransformPoints(GetSegmentBuffer());
+                transform.TransformPoints(GetSegmentBuffer());
                 target.Add(GetStartX(), GetStartY(), GetEndX(), GetEndY());
             }
         }

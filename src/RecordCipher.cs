@@ -20,33 +20,33 @@ internal class RecordCipher
 		/// Absolute stream position. For example, block 2, offset 100 and extra 4 give 2*1024+100+4
 		/// = 2152.
 		/// </summary>
-		internal StreamPosition(int A_0, int A_1, int A_2)
+		internal StreamPosition(int block, int blockOffset, int delta)
 		{
-			this.Position = A_0 * 1024 + A_1 + A_2;
+			this.Position = block * 1024 + blockOffset + delta;
 		}
 	}
-	internal StreamPosition GetPosition(int A_0)
+	internal StreamPosition GetPosition(int delta)
 	{
-		return new StreamPosition(this.gca - 1, this.gcb, A_0);
+		return new StreamPosition(this.gca - 1, this.gcb, delta);
 	}
 	/// <summary>
 	/// Works on a lazily made clone, so the main stream state is untouched. It splits the position
 	/// into block and offset, rekeys, skips to the offset, then processes the range.
 	/// </summary>
-	internal void EncryptAt(ref StreamPosition A_0, byte[] A_1, int A_2, int A_3)
+	internal void EncryptAt(ref StreamPosition position, byte[] data, int start, int end)
 	{
 		if (this.seekCopy == null)
 		{
 			this.seekCopy = this.Clone();
 		}
 		RecordCipher copy = this.seekCopy;
-		int num = A_0.Position;
+		int num = position.Position;
 		int num2;
 		int num3 = System.Math.DivRem(num, 1024, out num2);
 		copy.gca = num3;
 		copy.NextBlock();
 		copy.SkipBytes(num2);
-		copy.Encrypt(A_1, A_2, A_3);
+		copy.Encrypt(data, start, end);
 	}
 	private sealed class ans
 	{
@@ -66,13 +66,13 @@ internal class RecordCipher
 		/// Checks the XOR verifier and key against the password. On a match it installs the XOR
 		/// cipher; otherwise it only marks the attempt failed.
 		/// </summary>
-		internal void TryPassword(byte[] A_0)
+		internal void TryPassword(byte[] passwordBytes)
 		{
-			int verifier = XorPassword.GetVerifier(A_0, true);
-			int key = XorPassword.GetKey(A_0);
+			int verifier = XorPassword.GetVerifier(passwordBytes, true);
+			int key = XorPassword.GetKey(passwordBytes);
 			if (this.gcc == verifier && this.Key == key)
 			{
-				byte[] array = XorPassword.GetKeyArray(key, A_0);
+				byte[] array = XorPassword.GetKeyArray(key, passwordBytes);
 				this.Attempt.Cipher.cipher = new XorCipher(array);
 				this.Attempt.Cipher.NextBlock();
 				return;
@@ -84,13 +84,13 @@ internal class RecordCipher
 	{
 		public byte[] gcd;
 		public Md5Hasher Hasher;
-		internal void HashPassword(byte[] A_0)
+		internal void HashPassword(byte[] passwordBytes)
 		{
-			int num = A_0.Length;
+			int num = passwordBytes.Length;
 			// Buffer is sized for the hasher's padding, not just the data. Only the data part is
 			// cleared afterwards.
 			byte[] array = new byte[Md5Hasher.BufferSize(num)];
-			System.Array.Copy(A_0, array, num);
+			System.Array.Copy(passwordBytes, array, num);
 			this.gcd = this.Hasher.Hash(null, array, num);
 			System.Array.Clear(array, 0, num);
 		}
@@ -99,16 +99,16 @@ internal class RecordCipher
 	/// Copy constructor. Key arrays are cloned and a new hasher is made, so the copy can rekey
 	/// without disturbing the source.
 	/// </summary>
-	internal RecordCipher(RecordCipher A_0)
+	internal RecordCipher(RecordCipher source)
 	{
-		this.gbx = (byte[])A_0.gbx.Clone();
-		this.gby = (byte[])A_0.gby.Clone();
-		this.gbz = (byte[])A_0.gbz.Clone();
-		this.gca = A_0.gca;
-		this.gcb = A_0.gcb;
-		this.Kind = A_0.Kind;
+		this.gbx = (byte[])source.gbx.Clone();
+		this.gby = (byte[])source.gby.Clone();
+		this.gbz = (byte[])source.gbz.Clone();
+		this.gca = source.gca;
+		this.gcb = source.gcb;
+		this.Kind = source.Kind;
 		this.hasher = new Md5Hasher();
-		this.cipher = A_0.cipher.Clone();
+		this.cipher = source.cipher.Clone();
 	}
 	internal RecordCipher Clone()
 	{
@@ -127,12 +127,12 @@ internal class RecordCipher
 	{
 		throw new System.NotImplementedException("Unsupported encryption method.");
 	}
-	internal RecordCipher(int A_0, byte[] A_1, int A_2, int A_3, PasswordKey A_4, WorkbookCulture A_5)
+	internal RecordCipher(int start, byte[] buffer, int offset, int length, PasswordKey password, WorkbookCulture culture)
 	{
 		// A length of 6 means a 2-byte prefix before the 4-byte XOR data, so that prefix is
 		// skipped.
-		int num = (A_3 == 6) ? (A_2 + 2) : A_2;
-		int num2 = (A_3 == 6) ? (A_3 - 2) : A_3;
+		int num = (length == 6) ? (offset + 2) : offset;
+		int num2 = (length == 6) ? (length - 2) : length;
 		this.header = null;
 		// First tries the given password, or the default when none is given. After a failure with
 		// a non-default password it retries once with the default; a failure with the default
@@ -141,9 +141,9 @@ internal class RecordCipher
 		{
 			RecordCipher.ans ans = new RecordCipher.ans();
 			ans.Cipher = this;
-			if (PasswordKey.IsEqual(A_4, null))
+			if (PasswordKey.IsEqual(password, null))
 			{
-				A_4 = RecordCipher.DefaultPassword;
+				password = RecordCipher.DefaultPassword;
 			}
 			ans.Matched = true;
 			if (num2 == 4)
@@ -151,9 +151,9 @@ internal class RecordCipher
 				RecordCipher.XorPasswordCheck xorCheck = new RecordCipher.XorPasswordCheck();
 				xorCheck.Attempt = ans;
 				this.Kind = RecordCipher.CipherKind.Secondary;
-				xorCheck.Key = ((int)A_1[num]) + ((int)A_1[num + 1] << 8);
-				xorCheck.gcc = ((int)A_1[num + 2] + ((int)A_1[num + 3] << 8));
-				A_4.GetSingleByteKeyData(new PasswordKey.KeyDataCallback(xorCheck.TryPassword));
+				xorCheck.Key = ((int)buffer[num]) + ((int)buffer[num + 1] << 8);
+				xorCheck.gcc = ((int)buffer[num + 2] + ((int)buffer[num + 3] << 8));
+				password.GetSingleByteKeyData(new PasswordKey.KeyDataCallback(xorCheck.TryPassword));
 			}
 			else
 			{
@@ -165,10 +165,10 @@ internal class RecordCipher
 					byte[] array3 = new byte[16];
 					// Header layout: salt at +6, encrypted verifier at +22, encrypted verifier
 					// hash at +38, 16 bytes each.
-					System.Array.Copy(A_1, num + 6, array3, 0, 16);
-					System.Array.Copy(A_1, num + 22, array2, 0, 16);
-					System.Array.Copy(A_1, num + 38, array, 0, 16);
-					byte[] array4 = RecordCipher.HashPassword(this.hasher, A_4);
+					System.Array.Copy(buffer, num + 6, array3, 0, 16);
+					System.Array.Copy(buffer, num + 22, array2, 0, 16);
+					System.Array.Copy(buffer, num + 38, array, 0, 16);
+					byte[] array4 = RecordCipher.HashPassword(this.hasher, password);
 					byte[] array5 = new byte[Md5Hasher.BufferSize(336)];
 					// Builds 16 repeats of 5 hash bytes plus the 16-byte salt, since 16*21 = 336.
 					// The loop advances 5 and then 16 per step.
@@ -206,7 +206,7 @@ internal class RecordCipher
 					{
 						// Moves the stream to the position after the header, so later data lines
 						// up with the writer's keystream.
-						this.SkipBytes(A_0 + num2 - 32);
+						this.SkipBytes(start + num2 - 32);
 					}
 				}
 				else
@@ -218,33 +218,33 @@ internal class RecordCipher
 			{
 				break;
 			}
-			if (PasswordKey.IsEqual(A_4, RecordCipher.DefaultPassword))
+			if (PasswordKey.IsEqual(password, RecordCipher.DefaultPassword))
 			{
-				throw new System.InvalidOperationException(A_5.InvalidPasswordMessage);
+				throw new System.InvalidOperationException(culture.InvalidPasswordMessage);
 			}
-			A_4 = null;
+			password = null;
 		}
 	}
-	private static byte[] HashPassword(Md5Hasher A_0, PasswordKey A_1)
+	private static byte[] HashPassword(Md5Hasher md5, PasswordKey password)
 	{
 		RecordCipher.PasswordDigest hasher = new RecordCipher.PasswordDigest();
-		hasher.Hasher = A_0;
+		hasher.Hasher = md5;
 		hasher.gcd = null;
-		A_1.GetKeyData(new PasswordKey.KeyDataCallback(hasher.HashPassword));
+		password.GetKeyData(new PasswordKey.KeyDataCallback(hasher.HashPassword));
 		return hasher.gcd;
 	}
 	/// <summary>
 	/// Writer setup: creates a new header for the chosen scheme and primes the cipher so it matches
 	/// what a reader derives.
 	/// </summary>
-	internal RecordCipher(MathUtil.WellRandom A_0, RecordCipher.CipherKind A_1, int A_2, PasswordKey A_3)
+	internal RecordCipher(MathUtil.WellRandom random, RecordCipher.CipherKind kind, int start, PasswordKey password)
 	{
 		CipherKind anr;
-		this.Kind = (anr = A_1);
+		this.Kind = (anr = kind);
 		switch (anr)
 		{
 		case RecordCipher.CipherKind.Secondary:
-			A_3.GetSingleByteKeyData(new PasswordKey.KeyDataCallback(this.SetXorPassword));
+			password.GetSingleByteKeyData(new PasswordKey.KeyDataCallback(this.SetXorPassword));
 			break;
 		case RecordCipher.CipherKind.Primary:
 			this.cipher = new Rc4Cipher();
@@ -252,7 +252,7 @@ internal class RecordCipher
 			// The first six header bytes are written as 1,0,1,0,1,0.
 			this.header[0] = this.header[2] = this.header[4] = 1;
 			this.header[1] = this.header[3] = this.header[5] = 0;
-			byte[] array = RecordCipher.HashPassword(this.hasher, A_3);
+			byte[] array = RecordCipher.HashPassword(this.hasher, password);
 			byte[] array2 = new byte[Md5Hasher.BufferSize(16)];
 			System.Array.Copy(array, 0, array2, 0, 16);
 			byte[] array3 = this.hasher.Hash(null, array2, 16);
@@ -261,7 +261,7 @@ internal class RecordCipher
 			System.Array.Copy(array4, 0, array2, 0, 16);
 			// The counter value replaces the last 4 bytes of the hashed value before the final
 			// hash. That final hash is used as the salt written at +6.
-			int num9 = A_0.NextInt();
+			int num9 = random.NextInt();
 			array2[12] = (byte)num9;
 			array2[13] = (byte)(num9 >> 8);
 			array2[14] = (byte)(num9 >> 16);
@@ -287,26 +287,26 @@ internal class RecordCipher
 			System.Array.Copy(array4, 0, this.header, 38, 16);
 			// Only bytes 22..54, the verifier and its hash, are encrypted; the salt stays plain.
 			this.Encrypt(this.header, 22, 54);
-			this.SkipBytes(A_2 + this.header.Length - 32);
+			this.SkipBytes(start + this.header.Length - 32);
 			break;
 		}
 	}
-	internal void WriteHeader(BiffRecordStream A_0)
+	internal void WriteHeader(BiffRecordStream writer)
 	{
-		A_0.Write(this.header);
+		writer.Write(this.header);
 	}
 	/// <summary>
 	/// XOR writer. Passwords longer than 15 bytes are rejected. The header is two zero bytes, then
 	/// the key and the verifier, both little-endian.
 	/// </summary>
-	private void SetXorPassword(byte[] A_0)
+	private void SetXorPassword(byte[] passwordBytes)
 	{
-		if (A_0.Length > 15)
+		if (passwordBytes.Length > 15)
 		{
 			throw new System.NotSupportedException("Cannot save a password protected workbook with XOR (weak) encryption with a password containing more than 15 characters.");
 		}
-		int num = XorPassword.GetVerifier(A_0, true);
-		int num2 = XorPassword.GetKey(A_0);
+		int num = XorPassword.GetVerifier(passwordBytes, true);
+		int num2 = XorPassword.GetKey(passwordBytes);
 		int num3 = 0;
 		this.header = new byte[6];
 		this.header[num3++] = 0;
@@ -315,7 +315,7 @@ internal class RecordCipher
 		this.header[num3++] = (byte)(num2 >> 8);
 		this.header[num3++] = (byte)num;
 		this.header[num3++] = (byte)(num >> 8);
-		byte[] array = XorPassword.GetKeyArray(num2, A_0);
+		byte[] array = XorPassword.GetKeyArray(num2, passwordBytes);
 		this.cipher = new XorCipher(array);
 		this.NextBlock();
 	}
@@ -341,22 +341,22 @@ internal class RecordCipher
 	/// Skips keystream bytes and rekeys at every 1024-byte boundary crossed. For example, offset
 	/// 1000 plus 50 skips 24 bytes, rekeys, then skips 26.
 	/// </summary>
-	internal void SkipBytes(int A_0)
+	internal void SkipBytes(int count)
 	{
-		while (this.gcb + A_0 >= 1024)
+		while (this.gcb + count >= 1024)
 		{
 			int num = 1024 - this.gcb;
 			this.cipher.Skip(num);
 			this.NextBlock();
-			A_0 -= num;
+			count -= num;
 		}
-		this.cipher.Skip(A_0);
-		this.gcb += A_0;
+		this.cipher.Skip(count);
+		this.gcb += count;
 	}
 	/// <summary>
 	/// XOR mode passes a combined value to the cipher; cipher mode only skips 4 bytes.
 	/// </summary>
-	internal void StartRecord(int A_0, int A_1)
+	internal void StartRecord(int headerStart, int length)
 	{
 		CipherKind anr = this.Kind;
 		if (anr != RecordCipher.CipherKind.Secondary)
@@ -369,39 +369,39 @@ internal class RecordCipher
 		}
 		else
 		{
-			this.cipher.SetPosition(A_0 + A_1 + 4);
+			this.cipher.SetPosition(headerStart + length + 4);
 			return;
 		}
 	}
 	/// <summary>
-	/// A_1 and A_2 are start and end indexes, not a count. Ranges that cross a block boundary are
+	/// start and end are start and end indexes, not a count. Ranges that cross a block boundary are
 	/// split and rekeyed.
 	/// </summary>
-	internal void Encrypt(byte[] A_0, int A_1, int A_2)
+	internal void Encrypt(byte[] data, int start, int end)
 	{
-		while (this.gcb + (A_2 - A_1) >= 1024)
+		while (this.gcb + (end - start) >= 1024)
 		{
-			int num = A_1 + (1024 - this.gcb);
-			this.cipher.Encrypt(A_0, A_1, num);
+			int num = start + (1024 - this.gcb);
+			this.cipher.Encrypt(data, start, num);
 			this.NextBlock();
-			A_1 = num;
+			start = num;
 		}
-		this.cipher.Encrypt(A_0, A_1, A_2);
-		this.gcb += A_2 - A_1;
+		this.cipher.Encrypt(data, start, end);
+		this.gcb += end - start;
 	}
 	/// <summary>
 	/// Same block splitting as Encrypt, using the cipher's other direction.
 	/// </summary>
-	internal void Decrypt(byte[] A_0, int A_1, int A_2)
+	internal void Decrypt(byte[] data, int start, int end)
 	{
-		while (this.gcb + (A_2 - A_1) >= 1024)
+		while (this.gcb + (end - start) >= 1024)
 		{
-			int num = A_1 + (1024 - this.gcb);
-			this.cipher.Decrypt(A_0, A_1, num);
+			int num = start + (1024 - this.gcb);
+			this.cipher.Decrypt(data, start, num);
 			this.NextBlock();
-			A_1 = num;
+			start = num;
 		}
-		this.cipher.Decrypt(A_0, A_1, A_2);
-		this.gcb += A_2 - A_1;
+		this.cipher.Decrypt(data, start, end);
+		this.gcb += end - start;
 	}
 }

@@ -36,15 +36,15 @@ internal class 䨀 : UIElement.Appearance
 			anchor = IntRect.fvz;
 		}
 
-		internal void 뽔(RenderDevice A_0, SpreadsheetGear.Shapes.IShape A_1, IntRect A_2)
+		internal void 뽔(RenderDevice device, SpreadsheetGear.Shapes.IShape markedShape, IntRect bounds)
 		{
-			shape = A_1;
-			anchor = A_2;
+			shape = markedShape;
+			anchor = bounds;
 			// The marker is three points forming an L at the anchor's left edge: a horizontal arm
 			// of the scaled marker length ending at the anchor, then a vertical arm of the same
 			// length going down. For example, with a scaled length of 75, a left of 100 and a
 			// value of 40, the points are (25,41), (100,41) and (100,116).
-			int num = A_0.TwipsToPixelsX(MarkerLength);
+			int num = device.TwipsToPixelsX(MarkerLength);
 			int left = anchor.GetRight();
 			int num2 = anchor.GetTop();
 			// The one-unit offset places the corner just below the value taken from the anchor.
@@ -74,9 +74,9 @@ internal class 䨀 : UIElement.Appearance
 
 	private ShapeElement.ShapeElementList elements;
 
-	internal 䨀(GridView A_0)
+	internal 䨀(GridView view)
 	{
-		owner = A_0;
+		owner = view;
 		this.elements = new ShapeElement.ShapeElementList();
 	}
 
@@ -86,22 +86,22 @@ internal class 䨀 : UIElement.Appearance
 		return this.elements.Last();
 	}
 
-	internal void 뽔(RenderDevice A_0, SpreadsheetGear.Shapes.IShape A_1, GridRect A_2)
+	internal void 뽔(RenderDevice device, SpreadsheetGear.Shapes.IShape shape, GridRect area)
 	{
-		IntRect range = owner.GetLayout().GetBounds(A_2, true, SheetViewLayout.Axis.View);
-		this.elements.Acquire().뽔(A_0, A_1, range);
+		IntRect range = owner.GetLayout().GetBounds(area, true, SheetViewLayout.Axis.View);
+		this.elements.Acquire().뽔(device, shape, range);
 	}
 
 	/// <summary>
 	/// Stale elements are removed before painting, and the paint runs between the two calls that
 	/// open and close the drawing pass.
 	/// </summary>
-	internal override void Paint(RenderContext A_0)
+	internal override void Paint(RenderContext context)
 	{
-		this.SetSurface(A_0, true);
-		this.elements.Release(A_0, UIElementsMode.Paint);
-		this.elements.Paint(A_0);
-		this.ResetSurface(A_0, true);
+		this.SetSurface(context, true);
+		this.elements.Release(context, UIElementsMode.Paint);
+		this.elements.Paint(context);
+		this.ResetSurface(context, true);
 	}
 
 	internal override void Reset()

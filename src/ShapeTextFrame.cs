@@ -57,7 +57,7 @@ internal class ShapeTextFrame : ITextFrame
 
     internal void ValidateUnlocked() { shapeRange.CheckWrite(); }
 
-    internal void ValidateWrite(bool A_0 = true) { shapeRange.CheckTextWrite(A_0); }
+    internal void ValidateWrite(bool layoutChanged = true) { shapeRange.CheckTextWrite(layoutChanged); }
 
     /// <summary>
     /// The stored margin value is converted to points on read; SetMargin applies the matching
@@ -247,7 +247,7 @@ internal class ShapeTextFrame : ITextFrame
     /// <summary>
     /// The range is held, not copied, so changes to it show through this frame.
     /// </summary>
-    internal ShapeTextFrame(ITextBodySource A_0) { this.shapeRange = A_0; }
+    internal ShapeTextFrame(ITextBodySource source) { this.shapeRange = source; }
     void EnsureSingleShape() {
         if (shapeRange.Count != 1)
             throw new System.InvalidOperationException("Invalid operation for IShapeRange with multiple shapes.");

@@ -17,7 +17,7 @@ where TRow : SharedItem<TV, TRow>.Pool
     internal virtual void Reset()
     {
     }
-    internal abstract void CopyFrom(TV A_0);
+    internal abstract void CopyFrom(TV source);
     public override int GetHashCode()
     {
         return base.GetHashCode();
@@ -26,9 +26,9 @@ where TRow : SharedItem<TV, TRow>.Pool
     {
         return base.Equals(obj);
     }
-    internal SharedItem(TRow A_0)
+    internal SharedItem(TRow ownerPool)
     {
-        pool = A_0;
+        pool = ownerPool;
     }
     internal uint GetRefCount()
     {
@@ -69,15 +69,15 @@ where TRow : SharedItem<TV, TRow>.Pool
     {
         return base.SharedValue;
     }
-    internal void SetShared(TV A_0)
+    internal void SetShared(TV value)
     {
         // The change is recorded with the workbook set before the new shared value gains a
         // reference. When the flag is clear, nothing is stored.
         if (GetWorkbookSet().IsFlagSet())
         {
-            base.SharedValue = A_0;
+            base.SharedValue = value;
             GetWorkbookSet().AddPendingItem((IPendingItem)this);
-            A_0.AddReference();
+            value.AddReference();
         }
     }
     internal TRow GetPool()
@@ -118,12 +118,12 @@ where TRow : SharedItem<TV, TRow>.Pool
         }
         return result;
     }
-    internal void RestoreReferences(uint A_0)
+    internal void RestoreReferences(uint count)
     {
         // A zero count is not restored, which keeps an unreferenced item out of the pool.
-        if (A_0 != 0)
+        if (count != 0)
         {
-            ewt = A_0;
+            ewt = count;
             pool.Add(GetSelf());
         }
     }
@@ -157,14 +157,14 @@ where TRow : SharedItem<TV, TRow>.Pool
     {
         ewu = true;
     }
-    internal void CollectUnindexed(List<TV> A_0)
+    internal void CollectUnindexed(List<TV> items)
     {
         // ushort.MaxValue marks an item with no index yet. Only such items get the next index and
         // are collected.
         if (base.GetSlotIndex() == ushort.MaxValue)
         {
             GetPool().AssignIndex(GetSelf());
-            A_0.Add(GetSelf());
+            items.Add(GetSelf());
         }
     }
     void IReferenceCounted.AddRef()
@@ -200,10 +200,10 @@ where TRow : SharedItem<TV, TRow>.Pool
 
         internal abstract TV CreateItem();
 
-        internal Pool(Workbook A_0, int A_1)
-            : base(A_1)
+        internal Pool(Workbook ownerWorkbook, int capacity)
+            : base(capacity)
         {
-            workbook = A_0;
+            workbook = ownerWorkbook;
         }
 
         internal CalcEngine GetContext()
@@ -226,17 +226,17 @@ where TRow : SharedItem<TV, TRow>.Pool
             return workbook.workbookSet;
         }
 
-        internal SharedItem<TV, TRow> AsShared(TV A_0)
+        internal SharedItem<TV, TRow> AsShared(TV item)
         {
-            return (SharedItem<TV, TRow>)(object)A_0;
+            return (SharedItem<TV, TRow>)(object)item;
         }
 
-        internal void ForEachOrdered(Action<TV> A_0)
+        internal void ForEachOrdered(Action<TV> action)
         {
             TV[] array = GetValuesOrdered();
             for (int i = 0; i < array.Length; i++)
             {
-                A_0(array[i]);
+                action(array[i]);
             }
         }
 
@@ -270,14 +270,14 @@ where TRow : SharedItem<TV, TRow>.Pool
             nextIndex = 0;
         }
 
-        internal TV GetShared(TV A_0)
+        internal TV GetShared(TV item)
         {
-            SharedItem<TV, TRow> shared = AsShared(A_0);
+            SharedItem<TV, TRow> shared = AsShared(item);
             TV val = shared.GetShared();
             // The shared value is looked up on first use and cached on the item.
             if (val == null)
             {
-                val = Intern(CreateCopy(A_0));
+                val = Intern(CreateCopy(item));
                 shared.SetShared(val);
             }
             return val;
@@ -296,44 +296,44 @@ where TRow : SharedItem<TV, TRow>.Pool
             return result;
         }
 
-        internal TV CreateCopy(TV A_0)
+        internal TV CreateCopy(TV source)
         {
             TV val = TakeSpare();
-            val.CopyFrom(A_0);
+            val.CopyFrom(source);
             return val;
         }
 
-        internal void ReturnSpare(TV A_0)
+        internal void ReturnSpare(TV item)
         {
-            A_0.Reset();
-            spare = A_0;
+            item.Reset();
+            spare = item;
         }
 
         /// <summary>
         /// When an equal value is already pooled, the candidate is reset and kept as the single
         /// spare, and the pooled instance is returned. Any earlier spare is replaced.
         /// </summary>
-        internal TV Intern(TV A_0)
+        internal TV Intern(TV candidate)
         {
-            TV val = this[A_0];
+            TV val = this[candidate];
             if (val != null)
             {
-                A_0.Reset();
-                spare = A_0;
+                candidate.Reset();
+                spare = candidate;
                 return val;
             }
-            return A_0;
+            return candidate;
         }
 
-        internal TV Share(TV A_0)
+        internal TV Share(TV item)
         {
             // An item that already belongs to this pool is returned as it is. An item from another
             // pool is copied and interned here.
-            if ((object)AsShared(A_0).pool == this)
+            if ((object)AsShared(item).pool == this)
             {
-                return A_0;
+                return item;
             }
-            return GetShared(A_0);
+            return GetShared(item);
         }
 
         internal void AssignIndexes()
@@ -354,9 +354,9 @@ where TRow : SharedItem<TV, TRow>.Pool
         {
         }
 
-        internal void AssignIndex(TV A_0)
+        internal void AssignIndex(TV item)
         {
-            IndexedItem<TV> obj = (IndexedItem<TV>)(object)A_0;
+            IndexedItem<TV> obj = (IndexedItem<TV>)(object)item;
             Pool pool = this;
             // Indexes are handed out in sequence from the counter that ResetIndexes sets to 0.
             ushort result = nextIndex;
@@ -370,10 +370,10 @@ where TRow : SharedItem<TV, TRow>.Pool
             /// Sorts by reference count, highest first. Counts 5 and 2 give -1, so the item with 5
             /// comes first. Equal counts compare as 0.
             /// </summary>
-            int IComparer<TV>.Compare(TV A_0, TV A_1)
+            int IComparer<TV>.Compare(TV x, TV y)
             {
-                uint first = A_0.GetRefCount();
-                uint second = A_1.GetRefCount();
+                uint first = x.GetRefCount();
+                uint second = y.GetRefCount();
                 if (first <= second)
                 {
                     return first < second ? 1 : 0;

@@ -191,9 +191,9 @@ internal class ViewChangeState
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetFirstAxisIndex(int A_0)
+	internal void SetFirstAxisIndex(int index)
 	{
-		firstAxisIndex = A_0;
+		firstAxisIndex = index;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -203,9 +203,9 @@ internal class ViewChangeState
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetSecondAxisIndex(int A_0)
+	internal void SetSecondAxisIndex(int index)
 	{
-		secondAxisIndex = A_0;
+		secondAxisIndex = index;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -254,19 +254,19 @@ internal class ViewChangeState
 	{
 	}
 
-	internal void ClearUpdateFlags(PendingParts A_0)
+	internal void ClearUpdateFlags(PendingParts flags)
 	{
-		updateFlags &= ~A_0;
+		updateFlags &= ~flags;
 	}
 
 	/// <summary>
 	/// Clearing the bit checked below also resets both axis states, so a pending scroll request is
 	/// dropped together with it.
 	/// </summary>
-	internal void ClearInvalidateFlags(InvalidatedViewParts A_0)
+	internal void ClearInvalidateFlags(InvalidatedViewParts flags)
 	{
-		invalidateFlags &= ~A_0;
-		if ((A_0 & InvalidatedViewParts.Layout) != 0)
+		invalidateFlags &= ~flags;
+		if ((flags & InvalidatedViewParts.Layout) != 0)
 		{
 			this.ResetFirstAxis();
 			this.ResetSecondAxis();
@@ -290,64 +290,64 @@ internal class ViewChangeState
 		firstAxisFlag = false;
 	}
 
-	internal void ClearChangeFlags(ChangeFlags A_0)
+	internal void ClearChangeFlags(ChangeFlags flags)
 	{
-		changeFlags &= ~A_0;
+		changeFlags &= ~flags;
 	}
 
-	internal void AddUpdateFlags(PendingParts A_0)
+	internal void AddUpdateFlags(PendingParts flags)
 	{
-		updateFlags |= A_0;
+		updateFlags |= flags;
 	}
 
 	/// <summary>
 	/// Setting that bit marks both axes with the same mode and an index of -1. The extra flag is
 	/// combined by OR, so once it is set it stays set until the axis is reset.
 	/// </summary>
-	internal void AddInvalidateFlags(InvalidatedViewParts A_0)
+	internal void AddInvalidateFlags(InvalidatedViewParts flags)
 	{
-		invalidateFlags |= A_0;
-		if ((A_0 & InvalidatedViewParts.Layout) != 0)
+		invalidateFlags |= flags;
+		if ((flags & InvalidatedViewParts.Layout) != 0)
 		{
 			secondAxisMode = AxisLayoutAction.ResetFromWindow;
 			firstAxisMode = AxisLayoutAction.ResetFromWindow;
 			secondAxisIndex = -1;
 			firstAxisIndex = -1;
-			bool flag = (A_0 & InvalidatedViewParts.식) != 0;
+			bool flag = (flags & InvalidatedViewParts.식) != 0;
 			secondAxisFlag |= flag;
 			firstAxisFlag |= flag;
 		}
 	}
 
-	internal void AddChangeFlags(ChangeFlags A_0)
+	internal void AddChangeFlags(ChangeFlags flags)
 	{
-		changeFlags |= A_0;
+		changeFlags |= flags;
 	}
 
-	internal void AddFlags(InvalidatedViewParts A_0, ChangeFlags A_1, PendingParts A_2)
+	internal void AddFlags(InvalidatedViewParts invalidated, ChangeFlags changes, PendingParts pending)
 	{
-		this.AddInvalidateFlags(A_0);
-		this.AddChangeFlags(A_1);
-		this.AddUpdateFlags(A_2);
+		this.AddInvalidateFlags(invalidated);
+		this.AddChangeFlags(changes);
+		this.AddUpdateFlags(pending);
 	}
 
 	/// <summary>
 	/// The boolean chooses the axis. Each axis converts the index through its own mapping on the
 	/// grid.
 	/// </summary>
-	internal void SetAxis(SheetViewLayout A_0, AxisLayoutAction A_1, bool A_2, int A_3, bool A_4)
+	internal void SetAxis(SheetViewLayout layout, AxisLayoutAction action, bool isRow, int index, bool fullLines)
 	{
-		if (A_2)
+		if (isRow)
 		{
-			secondAxisMode = A_1;
-			secondAxisIndex = A_0.ClampRow(A_3);
-			secondAxisFlag = A_4;
+			secondAxisMode = action;
+			secondAxisIndex = layout.ClampRow(index);
+			secondAxisFlag = fullLines;
 		}
 		else
 		{
-			firstAxisMode = A_1;
-			firstAxisIndex = A_0.ClampColumn(A_3);
-			firstAxisFlag = A_4;
+			firstAxisMode = action;
+			firstAxisIndex = layout.ClampColumn(index);
+			firstAxisFlag = fullLines;
 		}
 	}
 }

@@ -7,18 +7,18 @@ internal abstract partial class AxisLayout
     /// </summary>
     internal class StandardAxisLayout : AxisLayout
     {
-        internal StandardAxisLayout(AxisSet A_0)
-            : base(A_0)
+        internal StandardAxisLayout(AxisSet axisSet)
+            : base(axisSet)
         {
         }
 
         /// <summary>
-        /// The label line strip runs along the full tick band. Across the band it sits A_0 away
+        /// The label line strip runs along the full tick band. Across the band it sits offset away
         /// from the label base, outward on the near side and inward on the far side. Example:
         /// vertical, near side, base x 200, offset 10, thickness 30 gives left = 200 - 40 = 160,
         /// width 30.
         /// </summary>
-        protected override IntRect GetLabelLineBounds(int A_0, int A_1)
+        protected override IntRect GetLabelLineBounds(int offset, int thickness)
         {
             int left;
             int top;
@@ -29,13 +29,13 @@ internal abstract partial class AxisLayout
                 left = GetLabelBaseX();
                 if (LabelsOnFarSide())
                 {
-                    left += A_0;
+                    left += offset;
                 }
                 else
                 {
-                    left -= A_0 + A_1;
+                    left -= offset + thickness;
                 }
-                width = A_1;
+                width = thickness;
                 top = GetTickCount();
                 height = GetTickHeight();
             }
@@ -44,28 +44,28 @@ internal abstract partial class AxisLayout
                 top = GetLabelBaseY();
                 if (LabelsOnFarSide())
                 {
-                    top -= A_0 + A_1;
+                    top -= offset + thickness;
                 }
                 else
                 {
-                    top += A_0;
+                    top += offset;
                 }
-                height = A_1;
+                height = thickness;
                 left = GetTickLeft();
                 width = GetTickWidth();
             }
             return new IntRect(left, top, width, height);
         }
 
-        protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
+        protected override void OnLayoutPart(ChartRenderState context, ChartPart part)
         {
-            base.OnLayoutPart(A_0, A_1);
+            base.OnLayoutPart(context, part);
             // Label space is reserved only in the two label parts.
-            if (A_1 != ChartPart.Value0 && A_1 != ChartPart.Value1)
+            if (part != ChartPart.Value0 && part != ChartPart.Value1)
             {
                 return;
             }
-            if (!HasTickLabels() || !IsLabelPart(A_1))
+            if (!HasTickLabels() || !IsLabelPart(part))
             {
                 return;
             }
@@ -86,7 +86,7 @@ internal abstract partial class AxisLayout
                         int axisRight = GetAxisRight();
                         offset -= System.Math.Max(0, axisRight - crossPosition);
                     }
-                    A_0.EnsureRightMargin(offset);
+                    context.EnsureRightMargin(offset);
                 }
                 else
                 {
@@ -95,7 +95,7 @@ internal abstract partial class AxisLayout
                         int axisLeft = GetAxisLeft();
                         offset -= System.Math.Max(0, crossPosition - axisLeft);
                     }
-                    A_0.EnsureLeftMargin(offset);
+                    context.EnsureLeftMargin(offset);
                 }
                 // The first and last labels can hang past the ends of the axis. Only the part
                 // beyond half a category is reserved. The first label's height belongs to the
@@ -112,8 +112,8 @@ internal abstract partial class AxisLayout
                 int startOverhang = System.Math.Max(0, before - halfCategory);
                 GetLabelMetrics().SplitExtent(endSize, out before, out after);
                 int endOverhang = System.Math.Max(0, after - halfCategory);
-                A_0.EnsureTopMargin(startOverhang);
-                A_0.EnsureBottomMargin(endOverhang);
+                context.EnsureTopMargin(startOverhang);
+                context.EnsureBottomMargin(endOverhang);
                 return;
             }
             if (LabelsOnFarSide())
@@ -124,7 +124,7 @@ internal abstract partial class AxisLayout
                     int overlap = System.Math.Max(0, crossPosition - axisTop);
                     offset -= overlap;
                 }
-                A_0.EnsureTopMargin(offset);
+                context.EnsureTopMargin(offset);
             }
             else
             {
@@ -134,7 +134,7 @@ internal abstract partial class AxisLayout
                     int overlap = System.Math.Max(0, axisBottom - crossPosition);
                     offset -= overlap;
                 }
-                A_0.EnsureBottomMargin(offset);
+                context.EnsureBottomMargin(offset);
             }
             int firstSize = firstLine.GetFirstWidth();
             int lastSize = firstLine.GetLastWidth();
@@ -151,62 +151,62 @@ internal abstract partial class AxisLayout
             int leftOverhang = System.Math.Max(0, leading - halfCategory);
             GetLabelMetrics().SplitExtent(lastSize, out leading, out trailing);
             int rightOverhang = System.Math.Max(0, trailing - halfCategory);
-            A_0.EnsureLeftMargin(leftOverhang);
-            A_0.EnsureRightMargin(rightOverhang);
+            context.EnsureLeftMargin(leftOverhang);
+            context.EnsureRightMargin(rightOverhang);
         }
 
-        protected override void GetGridlineSegment(double A_0, out int A_1, out int A_2, out int A_3, out int A_4)
+        protected override void GetGridlineSegment(double fraction, out int x1, out int y1, out int x2, out int y2)
         {
             if (IsVertical())
             {
-                A_1 = GetAxisLeft();
-                A_3 = GetAxisRight();
+                x1 = GetAxisLeft();
+                x2 = GetAxisRight();
                 // A vertical axis draws horizontal gridlines across the full axis box at the
                 // value's y position.
-                A_2 = (A_4 = ToPixel(A_0));
+                y1 = (y2 = ToPixel(fraction));
             }
             else
             {
-                A_1 = (A_3 = ToPixel(A_0));
-                A_2 = GetAxisTop();
-                A_4 = GetAxisBottom();
+                x1 = (x2 = ToPixel(fraction));
+                y1 = GetAxisTop();
+                y2 = GetAxisBottom();
             }
         }
 
-        protected override void GetLabelAnchor(double A_0, out int A_1, out int A_2)
+        protected override void GetLabelAnchor(double fraction, out int x, out int y)
         {
             if (IsVertical())
             {
-                A_1 = GetLabelBaseX();
-                A_2 = ToPixel(A_0);
+                x = GetLabelBaseX();
+                y = ToPixel(fraction);
             }
             else
             {
-                A_1 = ToPixel(A_0);
-                A_2 = GetLabelBaseY();
+                x = ToPixel(fraction);
+                y = GetLabelBaseY();
             }
         }
 
-        protected override void GetTickAnchor(double A_0, out int A_1, out int A_2)
+        protected override void GetTickAnchor(double fraction, out int x, out int y)
         {
             if (IsVertical())
             {
-                A_1 = GetTickLeft();
-                A_2 = ToPixel(A_0);
+                x = GetTickLeft();
+                y = ToPixel(fraction);
             }
             else
             {
-                A_1 = ToPixel(A_0);
-                A_2 = GetTickCount();
+                x = ToPixel(fraction);
+                y = GetTickCount();
             }
         }
 
-        protected override void OnProcessStage(ChartRenderState A_0, AxisStyleOptions A_1)
+        protected override void OnProcessStage(ChartRenderState context, AxisStyleOptions stage)
         {
-            base.OnProcessStage(A_0, A_1);
+            base.OnProcessStage(context, stage);
             // Stage 뽔 collapses the tick band onto the cross position, so the axis line runs where
             // the other axis crosses it. This happens after stage 쀉 has set the full band.
-            if (A_1 == AxisStyleOptions.MoveTickBandToCross)
+            if (stage == AxisStyleOptions.MoveTickBandToCross)
             {
                 int crossPosition = GetCrossPosition();
                 if (IsVertical())
@@ -221,7 +221,7 @@ internal abstract partial class AxisLayout
                 }
                 return;
             }
-            if (A_1 != AxisStyleOptions.SetTickBand)
+            if (stage != AxisStyleOptions.SetTickBand)
             {
                 return;
             }

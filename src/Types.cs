@@ -174,44 +174,44 @@ internal class ChangeFlagSet
   {
   }
 
-  internal void Clear(ModeFlags A_0)
+  internal void Clear(ModeFlags flags)
   {
-    this.modeFlags &= ~A_0;
+    this.modeFlags &= ~flags;
   }
 
-  internal void Clear(OptionFlags A_0)
+  internal void Clear(OptionFlags flags)
   {
-    this.optionFlags &= ~A_0;
+    this.optionFlags &= ~flags;
   }
 
-  internal void Clear(RefreshReason A_0)
+  internal void Clear(RefreshReason flags)
   {
-    this.refreshReasons &= ~A_0;
+    this.refreshReasons &= ~flags;
   }
 
-  internal void Clear(StateFlags A_0)
+  internal void Clear(StateFlags flags)
   {
-    this.stateFlags &= ~A_0;
+    this.stateFlags &= ~flags;
   }
 
-  internal void Set(ModeFlags A_0)
+  internal void Set(ModeFlags flags)
   {
-    this.modeFlags |= A_0;
+    this.modeFlags |= flags;
   }
 
-  internal void Set(OptionFlags A_0)
+  internal void Set(OptionFlags flags)
   {
-    this.optionFlags |= A_0;
+    this.optionFlags |= flags;
   }
 
-  internal void Set(RefreshReason A_0)
+  internal void Set(RefreshReason flags)
   {
-    this.refreshReasons |= A_0;
+    this.refreshReasons |= flags;
   }
 
-  internal void Set(StateFlags A_0)
+  internal void Set(StateFlags flags)
   {
-    this.stateFlags |= A_0;
+    this.stateFlags |= flags;
   }
 }
 
@@ -280,9 +280,9 @@ internal class WorkbookState
     return this.handled;
   }
 
-  internal void SetHandled(bool A_0)
+  internal void SetHandled(bool value)
   {
-    this.handled = A_0;
+    this.handled = value;
   }
 
   internal SpreadsheetGear.IWorkbook GetWorkbook()
@@ -290,9 +290,9 @@ internal class WorkbookState
     return this.workbook;
   }
 
-  internal void SetWorkbook(SpreadsheetGear.IWorkbook A_0)
+  internal void SetWorkbook(SpreadsheetGear.IWorkbook value)
   {
-    this.workbook = A_0;
+    this.workbook = value;
   }
 }
 
@@ -397,9 +397,9 @@ internal class SheetContext
     return this.command;
   }
 
-  internal void SetCommand(CommandId A_0)
+  internal void SetCommand(CommandId value)
   {
-    this.command = A_0;
+    this.command = value;
   }
 
   internal CalculationEndReason GetKindK()
@@ -407,9 +407,9 @@ internal class SheetContext
     return this.kindK;
   }
 
-  internal void SetKindK(CalculationEndReason A_0)
+  internal void SetKindK(CalculationEndReason value)
   {
-    this.kindK = A_0;
+    this.kindK = value;
   }
 
   internal SpreadsheetGear.Charts.IChart GetChart()
@@ -417,9 +417,9 @@ internal class SheetContext
     return this.chart;
   }
 
-  internal void SetChart(SpreadsheetGear.Charts.IChart A_0)
+  internal void SetChart(SpreadsheetGear.Charts.IChart value)
   {
-    this.chart = A_0;
+    this.chart = value;
   }
 
   internal ChartChangeKind GetKindJ()
@@ -427,9 +427,9 @@ internal class SheetContext
     return this.kindJ;
   }
 
-  internal void SetKindJ(ChartChangeKind A_0)
+  internal void SetKindJ(ChartChangeKind value)
   {
-    this.kindJ = A_0;
+    this.kindJ = value;
   }
 
   internal GridRect GetGridRect()
@@ -437,9 +437,9 @@ internal class SheetContext
     return this.gridRect;
   }
 
-  internal void SetGridRect(GridRect A_0)
+  internal void SetGridRect(GridRect value)
   {
-    this.gridRect = A_0;
+    this.gridRect = value;
   }
 
   internal SpreadsheetGear.IRange GetRange()
@@ -447,9 +447,9 @@ internal class SheetContext
     return this.range;
   }
 
-  internal void SetRange(SpreadsheetGear.IRange A_0)
+  internal void SetRange(SpreadsheetGear.IRange value)
   {
-    this.range = A_0;
+    this.range = value;
   }
 
   internal RangeChangeKind GetKindH()
@@ -457,9 +457,9 @@ internal class SheetContext
     return this.kindH;
   }
 
-  internal void SetKindH(RangeChangeKind A_0)
+  internal void SetKindH(RangeChangeKind value)
   {
-    this.kindH = A_0;
+    this.kindH = value;
   }
 
   internal Comment GetKindB()
@@ -467,9 +467,9 @@ internal class SheetContext
     return this.kindB;
   }
 
-  internal void SetKindB(Comment A_0)
+  internal void SetKindB(Comment value)
   {
-    this.kindB = A_0;
+    this.kindB = value;
   }
 
   internal IShapeList GetKindA()
@@ -477,9 +477,9 @@ internal class SheetContext
     return this.kindA;
   }
 
-  internal void SetKindA(IShapeList A_0)
+  internal void SetKindA(IShapeList value)
   {
-    this.kindA = A_0;
+    this.kindA = value;
   }
 
   internal ShapeChange GetKindI()
@@ -487,9 +487,9 @@ internal class SheetContext
     return this.kindI;
   }
 
-  internal void SetKindI(ShapeChange A_0)
+  internal void SetKindI(ShapeChange value)
   {
-    this.kindI = A_0;
+    this.kindI = value;
   }
 
   internal SpreadsheetGear.ISheet GetSheet()
@@ -497,9 +497,9 @@ internal class SheetContext
     return this.sheet;
   }
 
-  internal void SetSheet(SpreadsheetGear.ISheet A_0)
+  internal void SetSheet(SpreadsheetGear.ISheet value)
   {
-    this.sheet = A_0;
+    this.sheet = value;
   }
 
   internal SheetChangeKind GetKindG()
@@ -507,9 +507,9 @@ internal class SheetContext
     return this.kindG;
   }
 
-  internal void SetKindG(SheetChangeKind A_0)
+  internal void SetKindG(SheetChangeKind value)
   {
-    this.kindG = A_0;
+    this.kindG = value;
   }
 
   /// <summary>
@@ -526,9 +526,9 @@ internal class SheetContext
     return this.worksheetWindowInfo;
   }
 
-  internal void SetWorksheetWindowInfo(SpreadsheetGear.IWorksheetWindowInfo A_0)
+  internal void SetWorksheetWindowInfo(SpreadsheetGear.IWorksheetWindowInfo value)
   {
-    this.worksheetWindowInfo = A_0;
+    this.worksheetWindowInfo = value;
   }
 
   internal WindowChangeKind GetKindF()
@@ -536,9 +536,9 @@ internal class SheetContext
     return this.kindF;
   }
 
-  internal void SetKindF(WindowChangeKind A_0)
+  internal void SetKindF(WindowChangeKind value)
   {
-    this.kindF = A_0;
+    this.kindF = value;
   }
 
   internal SpreadsheetGear.IWorkbook GetWorkbook()
@@ -546,9 +546,9 @@ internal class SheetContext
     return this.workbook;
   }
 
-  internal void SetWorkbook(SpreadsheetGear.IWorkbook A_0)
+  internal void SetWorkbook(SpreadsheetGear.IWorkbook value)
   {
-    this.workbook = A_0;
+    this.workbook = value;
   }
 
   internal WorkbookChangeKind GetKindD()
@@ -556,9 +556,9 @@ internal class SheetContext
     return this.kindD;
   }
 
-  internal void SetKindD(WorkbookChangeKind A_0)
+  internal void SetKindD(WorkbookChangeKind value)
   {
-    this.kindD = A_0;
+    this.kindD = value;
   }
 
   internal SpreadsheetGear.IWorkbookWindowInfo GetWorkbookWindowInfo()
@@ -566,9 +566,9 @@ internal class SheetContext
     return this.workbookWindowInfo;
   }
 
-  internal void SetWorkbookWindowInfo(SpreadsheetGear.IWorkbookWindowInfo A_0)
+  internal void SetWorkbookWindowInfo(SpreadsheetGear.IWorkbookWindowInfo value)
   {
-    this.workbookWindowInfo = A_0;
+    this.workbookWindowInfo = value;
   }
 
   internal 鋎 GetKindE()
@@ -576,9 +576,9 @@ internal class SheetContext
     return this.kindE;
   }
 
-  internal void SetKindE(鋎 A_0)
+  internal void SetKindE(鋎 value)
   {
-    this.kindE = A_0;
+    this.kindE = value;
   }
 
   internal SpreadsheetGear.IWorkbookSet GetWorkbookSet()
@@ -586,9 +586,9 @@ internal class SheetContext
     return this.workbookSet;
   }
 
-  internal void SetWorkbookSet(SpreadsheetGear.IWorkbookSet A_0)
+  internal void SetWorkbookSet(SpreadsheetGear.IWorkbookSet value)
   {
-    this.workbookSet = A_0;
+    this.workbookSet = value;
   }
 
   internal WorkbookSetChange GetKindC()
@@ -596,9 +596,9 @@ internal class SheetContext
     return this.kindC;
   }
 
-  internal void SetKindC(WorkbookSetChange A_0)
+  internal void SetKindC(WorkbookSetChange value)
   {
-    this.kindC = A_0;
+    this.kindC = value;
   }
 
   internal 팠 GetItem()
@@ -606,19 +606,19 @@ internal class SheetContext
     return this.item;
   }
 
-  internal void SetItem(팠 A_0)
+  internal void SetItem(팠 value)
   {
-    this.item = A_0;
+    this.item = value;
   }
 
   /// <summary>
   /// Writes two values into the stored GridRect in place. This only affects the field if GridRect
   /// is a mutable struct or a class whose methods change its state.
   /// </summary>
-  internal void SetGridStart(int A_0, int A_1)
+  internal void SetGridStart(int minRow, int maxRow)
   {
-    this.gridRect.MinRow = A_0;
-    this.gridRect.MaxRow = A_1;
+    this.gridRect.MinRow = minRow;
+    this.gridRect.MaxRow = maxRow;
   }
 
   /// <summary>
@@ -639,9 +639,9 @@ internal class SheetContext
   /// Unlike SetItem, this marks the item as assigned so that GetAssignedItem returns it. Nothing in
   /// this class resets the marker.
   /// </summary>
-  internal void AssignItem(팠 A_0)
+  internal void AssignItem(팠 item)
   {
-    this.item = A_0;
+    this.item = item;
     this.itemAssigned = true;
   }
 }

@@ -260,15 +260,15 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
         ColorSpec IStoredInterior.bdu() => throw new NotSupportedException();
 
         [SpecialName]
-        void IStoredInterior.bdv(ColorSpec A_0) => throw new NotSupportedException();
+        void IStoredInterior.bdv(ColorSpec color) => throw new NotSupportedException();
 
         [SpecialName]
         ColorSpec IStoredInterior.GetPatternColor() => throw new NotSupportedException();
 
         [SpecialName]
-        void IStoredInterior.SetPatternColor(ColorSpec A_0) => throw new NotSupportedException();
+        void IStoredInterior.SetPatternColor(ColorSpec color) => throw new NotSupportedException();
 
-        void IStoredInterior.EditGradient(IGradientFillEdit A_0) => throw new NotSupportedException();
+        void IStoredInterior.EditGradient(IGradientFillEdit update) => throw new NotSupportedException();
 
         internal abstract class GradientBase : IGradient, IColorStops
         {

@@ -221,18 +221,18 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				get { return this.start + this.count - 1; }
 			}
 
-			internal void Init(DataSeriesFiller A_0, int A_1, bool A_2, bool A_3)
+			internal void Init(DataSeriesFiller filler, int line, bool vertical, bool forward)
 			{
-				this.executor = A_0;
-				this.line = A_1;
-				this.vertical = A_2;
-				this.forward = A_3;
+				this.executor = filler;
+				this.line = line;
+				this.vertical = vertical;
+				this.forward = forward;
 			}
 
-			private bool AreCompatible(NumberFormat A_0, NumberFormat A_1)
+			private bool AreCompatible(NumberFormat cellFormat, NumberFormat segmentFormat)
 			{
-				NumberFormat.SectionFlags first = A_0.GetFlags();
-				NumberFormat.SectionFlags second = A_1.GetFlags();
+				NumberFormat.SectionFlags first = cellFormat.GetFlags();
+				NumberFormat.SectionFlags second = segmentFormat.GetFlags();
 				if (first == second)
 					return true;
 				if ((first & NumberFormat.SectionFlags.General) != 0)
@@ -256,18 +256,18 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return false;
 			}
 
-			internal SeriesSegment Add(int A_0, CellColumn A_1, ref CellColumn.CellCursor A_2, ref CellColumn.Probe A_3, NumberFormat A_4)
+			internal SeriesSegment Add(int index, CellColumn cells, ref CellColumn.CellCursor cursor, ref CellColumn.Probe probe, NumberFormat numberFormat)
 			{
 				bool trend = executor.trend;
 				if (this.count == 0)
 				{
-					this.start = A_0;
+					this.start = index;
 					this.count = 1;
-					this.format = A_4;
+					this.format = numberFormat;
 					this.increment = this.forward ? 1 : -1;
-					this.state = this.Classify(A_1, ref A_2, ref A_3, ref this.template, out this.numberPosition, out this.digitWidth, out this.number, out this.list, out this.listIndex);
+					this.state = this.Classify(cells, ref cursor, ref probe, ref this.template, out this.numberPosition, out this.digitWidth, out this.number, out this.list, out this.listIndex);
 					if (this.state == SeriesState.Numeric)
-						this.AddValue(A_3.GetNumber());
+						this.AddValue(probe.GetNumber());
 					else if (trend)
 						this.state = SeriesState.Numeric;
 					else if (this.state == SeriesState.TextList)
@@ -279,7 +279,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					return this;
 				}
 
-				if (this.AreCompatible(A_4, this.format) || trend)
+				if (this.AreCompatible(numberFormat, this.format) || trend)
 				{
 					int position;
 					int width;
@@ -287,7 +287,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					System.Collections.Generic.List<string> items;
 					int itemIndex;
 					꼖 buffers = this.Worksheet.ckb;
-					SeriesState next = this.Classify(A_1, ref A_2, ref A_3, ref buffers.formulaBuffer, out position, out width,
+					SeriesState next = this.Classify(cells, ref cursor, ref probe, ref buffers.formulaBuffer, out position, out width,
 						out value, out items, out itemIndex);
 					if (next == this.state)
 					{
@@ -299,7 +299,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								return this;
 							case SeriesState.Numeric:
 								this.count++;
-								this.AddValue(A_3.GetNumber());
+								this.AddValue(probe.GetNumber());
 								return this;
 							case SeriesState.TextList:
 								if (this.list != items)
@@ -375,7 +375,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 						// Blanks inside a numeric run stay in the segment and are skipped by the
 						// fit through their indices.
-						if (this.state == SeriesState.Numeric && A_3.IsBlank())
+						if (this.state == SeriesState.Numeric && probe.IsBlank())
 						{
 							this.count++;
 							return this;
@@ -394,19 +394,19 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				this.Complete(false);
 				SeriesSegment segment = new SeriesSegment();
 				segment.Init(executor, this.line, this.vertical, this.forward);
-				segment.Add(A_0, A_1, ref A_2, ref A_3, A_4);
+				segment.Add(index, cells, ref cursor, ref probe, numberFormat);
 				return segment;
 			}
 
-			private void DetectCase(ref EscapedNameBuffer A_0)
+			private void DetectCase(ref EscapedNameBuffer text)
 			{
 				bool firstUpper = false;
 				int upperCount = 0;
-				int length = A_0.Length();
+				int length = text.Length();
 				WorkbookCulture mapper = this.Worksheet.ckb.GetLocale();
 				for (int i = 0; i < length; i++)
 				{
-					if (mapper.IsUpper(A_0.CharAt(i)))
+					if (mapper.IsUpper(text.CharAt(i)))
 					{
 						upperCount++;
 						if (0 == i)
@@ -424,7 +424,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					this.caseMode = BlankMode.LowerCase;
 			}
 
-			internal bool Fill(ref int A_0, int A_1, int A_2)
+			internal bool Fill(ref int position, int end, int segmentCount)
 			{
 				if (this.state == SeriesState.Skip)
 					return false;
@@ -435,19 +435,19 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					// Unless the line holds a single Copy segment, one pass fills at most count
 					// cells, so segments repeat in turn along the target. A lone Copy segment
 					// fills the whole rest in one copy.
-					if (((A_1 - A_0) + 1) > this.count && (1 < A_2 || this.state != SeriesState.Copy))
+					if (((end - position) + 1) > this.count && (1 < segmentCount || this.state != SeriesState.Copy))
 					{
-						A_1 = (A_0 + this.count) - 1;
+						end = (position + this.count) - 1;
 					}
 				}
 				else
 				{
 					delta = -1;
-					if (((A_0 - A_1) + 1) > this.count)
+					if (((position - end) + 1) > this.count)
 					{
-						if (1 < A_2 || this.state != SeriesState.Copy)
+						if (1 < segmentCount || this.state != SeriesState.Copy)
 						{
-							A_1 = (A_0 - this.count) + 1;
+							end = (position - this.count) + 1;
 						}
 					}
 				}
@@ -461,11 +461,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						source = new GridRect(this.start, this.line, this.LastIndex, this.line);
 						if (this.forward)
 						{
-							target = new GridRect(A_0, this.line, A_1, this.line);
+							target = new GridRect(position, this.line, end, this.line);
 						}
 						else
 						{
-							target = new GridRect(A_1, this.line, A_0, this.line);
+							target = new GridRect(end, this.line, position, this.line);
 							// When the remaining target is shorter than the source, a backward
 							// copy keeps the source cells nearest the target.
 							if (target.RowCount < source.RowCount)
@@ -477,11 +477,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						source = new GridRect(this.line, this.start, this.line, this.LastIndex);
 						if (this.forward)
 						{
-							target = new GridRect(this.line, A_0, this.line, A_1);
+							target = new GridRect(this.line, position, this.line, end);
 						}
 						else
 						{
-							target = new GridRect(this.line, A_1, this.line, A_0);
+							target = new GridRect(this.line, end, this.line, position);
 							if (target.ColumnCount < source.ColumnCount)
 								source.MinColumn = source.MaxColumn - target.ColumnCount + 1;
 						}
@@ -493,7 +493,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						false, false, SpreadsheetGear.PasteOperation.None, false, ref outcome, false, false, false, false, false);
 					// The position moves past the copied block so the caller continues from the
 					// next cell.
-					A_0 = A_1 + delta;
+					position = end + delta;
 					return true;
 				}
 
@@ -507,14 +507,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 				int formatRow = sourceRow;
 				int formatColumn = sourceColumn;
-				while (this.forward ? A_0 <= A_1 : A_0 >= A_1)
+				while (this.forward ? position <= end : position >= end)
 				{
-					int row = A_0;
+					int row = position;
 					int column = this.line;
 					if (!this.vertical)
 					{
 						row = this.line;
-						column = A_0;
+						column = position;
 					}
 
 					꼖 buffers = this.Worksheet.ckb;
@@ -675,13 +675,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					else if (--sourceColumn < this.start)
 						sourceColumn = this.LastIndex;
 
-					A_0 += delta;
+					position += delta;
 				}
 
 				return true;
 			}
 
-			internal void Complete(bool A_0)
+			internal void Complete(bool onlySegment)
 			{
 				// Going backwards, start was the highest index. It is moved down, so
 				// start..LastIndex is always ascending.
@@ -726,7 +726,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								{
 									this.numericOnly = true;
 								}
-								else if (A_0)
+								else if (onlySegment)
 								{
 									this.state = SeriesState.Copy;
 								}
@@ -1019,13 +1019,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 
-			internal static int MonthIndex(ref DateSerial A_0)
+			internal static int MonthIndex(ref DateSerial date)
 			{
 				// Example: year 2020, month 3 gives 2020 * 12 + 3 - 1 = 24242.
-				return ((A_0.GetYear() * 12) + A_0.GetMonth()) - 1;
+				return ((date.GetYear() * 12) + date.GetMonth()) - 1;
 			}
 
-			internal void AddValue(double A_0)
+			internal void AddValue(double value)
 			{
 				if (this.values == null)
 				{
@@ -1036,7 +1036,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					}
 				}
 
-				this.values.Add(A_0);
+				this.values.Add(value);
 				if (this.indices != null)
 				{
 					// Indices record each value's position within the segment, so blanks leave
@@ -1045,17 +1045,17 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 
-			private SeriesState Classify(CellColumn A_0, ref CellColumn.CellCursor A_1, ref CellColumn.Probe A_2, ref EscapedNameBuffer A_3, out int A_4, out int A_5,
-					out long A_6, out System.Collections.Generic.List<string> A_7, out int A_8)
+			private SeriesState Classify(CellColumn cells, ref CellColumn.CellCursor cursor, ref CellColumn.Probe probe, ref EscapedNameBuffer buffer, out int position, out int width,
+					out long number, out System.Collections.Generic.List<string> items, out int itemIndex)
 			{
-				A_4 = 0;
-				A_5 = 0;
-				A_6 = 0;
-				A_7 = null;
-				A_8 = 0;
-				if (!A_2.IsBlank())
+				position = 0;
+				width = 0;
+				number = 0;
+				items = null;
+				itemIndex = 0;
+				if (!probe.IsBlank())
 				{
-					if (A_1.Kind == CellColumn.CellKind.Formula)
+					if (cursor.Kind == CellColumn.CellKind.Formula)
 					{
 						if (executor.type == 0)
 						{
@@ -1064,12 +1064,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 						// The cell is recalculated and sought again, because recalculation can
 						// leave the cursor stale.
-						if (A_0.HasPendingCells(false, A_1.Row, A_1.Row, false))
+						if (cells.HasPendingCells(false, cursor.Row, cursor.Row, false))
 							this.Worksheet.ckb.calcEngine.CalculatePending(false);
-						A_0.RunProbe(A_1.Row, ref A_1, ref A_2);
+						cells.RunProbe(cursor.Row, ref cursor, ref probe);
 					}
 
-					switch (A_2.GetValueKind())
+					switch (probe.GetValueKind())
 					{
 						case CellAlignmentKind.Number:
 						case CellAlignmentKind.Logical:
@@ -1084,10 +1084,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								return SeriesState.Skip;
 							}
 
-							EscapedNameBuffer text = A_2.GetText(A_0, ref A_1, ref this.Worksheet.ckb.addressBuffer, false);
+							EscapedNameBuffer text = probe.GetText(cells, ref cursor, ref this.Worksheet.ckb.addressBuffer, false);
 							TextCursor reader = new TextCursor(this.Worksheet.cjn(), text, 0, text.Length());
 							int numberStart = reader.SkipWhitespace();
-							if (reader.TryReadInteger(out A_6))
+							if (reader.TryReadInteger(out number))
 							{
 								// A leading integer counts only when it is followed by a space or
 								// by the end. Trailing spaces alone give it a digit width, so zero
@@ -1098,15 +1098,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 									reader.SkipWhitespace();
 									if (reader.AtEnd)
 									{
-										A_5 = numberEnd - numberStart;
+										width = numberEnd - numberStart;
 									}
 									else
 									{
 										reader.Position = numberEnd;
 									}
 
-									A_3.SetText(ref text, 0, A_4 = numberStart);
-									A_3.AppendText(ref text, reader.Position, reader.End - reader.Position);
+									buffer.SetText(ref text, 0, position = numberStart);
+									buffer.AppendText(ref text, reader.Position, reader.End - reader.Position);
 									return SeriesState.TextNumber;
 								}
 							}
@@ -1118,17 +1118,17 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								char c = text.CharAt(end);
 								if (WorkbookCulture.IsDigit(c))
 								{
-									A_4 = end;
-									while (0 < A_4 && WorkbookCulture.IsDigit(text.CharAt(A_4 - 1)))
+									position = end;
+									while (0 < position && WorkbookCulture.IsDigit(text.CharAt(position - 1)))
 									{
-										--A_4;
+										--position;
 									}
 
-									reader = new TextCursor(this.Worksheet.cjn(), text, A_4, end + 1);
-									if (reader.TryReadInteger(out A_6))
+									reader = new TextCursor(this.Worksheet.cjn(), text, position, end + 1);
+									if (reader.TryReadInteger(out number))
 									{
-										A_5 = reader.Position - A_4;
-										A_3.SetText(ref text, 0, A_4);
+										width = reader.Position - position;
+										buffer.SetText(ref text, 0, position);
 										return SeriesState.TextNumber;
 									}
 								}
@@ -1142,10 +1142,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							{
 								// Text without a number can still extend a custom list. Its match
 								// index becomes the starting point.
-								this.Worksheet.GetWorkbookSet().FindCustomList(ref text, out A_7, out A_8);
-								if (null != A_7)
+								this.Worksheet.GetWorkbookSet().FindCustomList(ref text, out items, out itemIndex);
+								if (null != items)
 								{
-									A_3.Assign(ref text);
+									buffer.Assign(ref text);
 									return SeriesState.TextList;
 								}
 							}
@@ -1281,9 +1281,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		public int lastRow;
 		public int lastColumn;
 
-		internal void Verify(꼖 A_0, ref ArrayGuard A_1)
+		internal void Verify(꼖 engine, ref ArrayGuard guard)
 		{
-			FormulaCore.Formula2 formula = A_1.GetFormula(A_0);
+			FormulaCore.Formula2 formula = guard.GetFormula(engine);
 			FormulaCore.Formula2.ArrayFormulaFlags flags = formula.GetArrayFormulaFlags();
 			if (FormulaCore.Formula2.IsArrayOrDataTable(flags))
 			{

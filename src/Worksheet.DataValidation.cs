@@ -16,50 +16,50 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 
-			internal FormulaCore.Formula2 AdjustFormula(FormulaCore.Formula2 A_0, FormulaCore.FormulaAdjuster A_1)
+			internal FormulaCore.Formula2 AdjustFormula(FormulaCore.Formula2 formula, FormulaCore.FormulaAdjuster adjuster)
 			{
-				bool flag = A_0 != null;
+				bool flag = formula != null;
 				if (flag)
 				{
-					A_0 = A_1.AdjustFormulaAt(this.Owner, 0, 0, 1, false, FormulaScope.Default, A_0);
+					formula = adjuster.AdjustFormulaAt(this.Owner, 0, 0, 1, false, FormulaScope.Default, formula);
 				}
-				return A_0;
+				return formula;
 			}
 
-			internal FormulaCore.Formula2 AdjustFormula(FormulaCore.Formula2 A_0, int A_1, int A_2, int A_3, FormulaCore.FormulaAdjuster A_4)
+			internal FormulaCore.Formula2 AdjustFormula(FormulaCore.Formula2 formula, int row, int column, int count, FormulaCore.FormulaAdjuster adjuster)
 			{
-				bool flag = A_0 != null;
+				bool flag = formula != null;
 				if (flag)
 				{
-					A_0 = A_4.AdjustFormulaAt(this.Owner, A_1, A_2, A_3, true, FormulaScope.Default, A_0);
+					formula = adjuster.AdjustFormulaAt(this.Owner, row, column, count, true, FormulaScope.Default, formula);
 				}
-				return A_0;
+				return formula;
 			}
 
 			/// <summary>
-			/// Turns a rule formula into text. A_4 true selects the XML form: A1 references, no
-			/// leading '=', and list literals wrapped in quotes. A_4 false gives the display form,
+			/// Turns a rule formula into text. forXml true selects the XML form: A1 references, no
+			/// leading '=', and list literals wrapped in quotes. forXml false gives the display form,
 			/// using the workbook's reference style and separator. Returns "" when there is no
 			/// formula or nothing was written.
 			/// </summary>
-			internal string FormatFormula(WorkbookCulture A_0, FormulaCore.Formula2 A_1, int A_2, int A_3, bool A_4)
+			internal string FormatFormula(WorkbookCulture culture, FormulaCore.Formula2 formula, int row, int column, bool forXml)
 			{
 				꼖 lu = this.Owner.ckb;
 				lu.formulaBuffer.Resize(0);
-				bool flag = A_1 != null;
+				bool flag = formula != null;
 				if (flag)
 				{
 					SpreadsheetGear.ValidationType validationType = this.GetValidationType();
-					FormulaCore.FormulaTokens.FormulaTokenCode kind = A_1.GetCode();
+					FormulaCore.FormulaTokens.FormulaTokenCode kind = formula.GetCode();
 					if (kind == FormulaCore.FormulaTokens.FormulaTokenCode.Str)
 					{
 						bool flag2 = validationType == SpreadsheetGear.ValidationType.List || validationType == SpreadsheetGear.ValidationType.Custom;
-						bool flag3 = flag2 & A_4;
+						bool flag3 = flag2 & forXml;
 						if (flag3)
 						{
 							lu.formulaBuffer.삾('"');
 						}
-						EscapedNameBuffer text = ((FormulaCore.TextConstant)A_1).GetTextBuffer();
+						EscapedNameBuffer text = ((FormulaCore.TextConstant)formula).GetTextBuffer();
 						lu.formulaBuffer.AppendText(ref text);
 						bool flag4 = validationType == SpreadsheetGear.ValidationType.List;
 						if (flag4)
@@ -67,13 +67,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							// Starts at 1 because index 0 is either the opening quote added above
 							// or the first character of an item, which is never a separator. Items
 							// are stored separated by NUL characters, which are replaced here by
-							// ',' in XML or by the separator from A_0 otherwise.
+							// ',' in XML or by the separator from culture otherwise.
 							for (int i = 1; i < lu.formulaBuffer.CharCount(); i++)
 							{
 								char c = lu.formulaBuffer.GetChar(i);
 								if (c == '\0')
 								{
-									lu.formulaBuffer.SetChar(i, A_4 ? ',' : A_0.ListSeparator());
+									lu.formulaBuffer.SetChar(i, forXml ? ',' : culture.ListSeparator());
 								}
 								else if (c == '"')
 								{
@@ -89,15 +89,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						{
 							lu.formulaBuffer.삾('"');
 						}
-						A_1 = null;
+						formula = null;
 					}
 					else if ((int)kind == 30 || (int)kind == 31)
 					{
 						// Numeric constants in Date or Time rules are shown in the display form as
 						// formatted dates or times. XML and every other rule type write the plain
 						// number.
-						double num = A_1.EvaluateNumber(ref lu.calcEngine.GetFrame().state);
-						bool flag7 = !A_4;
+						double num = formula.EvaluateNumber(ref lu.calcEngine.GetFrame().state);
+						bool flag7 = !forXml;
 						if (flag7)
 						{
 							SpreadsheetGear.ValidationType validationType2 = this.GetValidationType();
@@ -117,23 +117,23 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								return dateText.ToString();
 							}
 						}
-						lu.formulaBuffer.AppendRoundTripNumber(num, A_0);
-						A_1 = null;
+						lu.formulaBuffer.AppendRoundTripNumber(num, culture);
+						formula = null;
 					}
 					else
 					{
 						// Only the display form gets a leading '='; the XML formula elements hold
 						// the formula without it.
-						bool flag8 = !A_4;
+						bool flag8 = !forXml;
 						if (flag8)
 						{
 							lu.formulaBuffer.삾('=');
 						}
 					}
-					if (A_1 != null)
+					if (formula != null)
 					{
-						SpreadsheetGear.ReferenceStyle style = A_4 ? SpreadsheetGear.ReferenceStyle.A1 : lu.GetReferenceStyle();
-						lu.calcEngine.WriteFormula(ref lu.calcEngine.GetFrame().state, this.Owner, A_2, A_3, A_1, style, ref lu.formulaBuffer);
+						SpreadsheetGear.ReferenceStyle style = forXml ? SpreadsheetGear.ReferenceStyle.A1 : lu.GetReferenceStyle();
+						lu.calcEngine.WriteFormula(ref lu.calcEngine.GetFrame().state, this.Owner, row, column, formula, style, ref lu.formulaBuffer);
 					}
 					if (lu.formulaBuffer.CharCount() != 0)
 					{
@@ -143,20 +143,20 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return "";
 			}
 
-			internal void ShiftRanges(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+			internal void ShiftRanges(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowOffset, int columnOffset)
 			{
-				this.Ranges = this.Ranges.뽔(A_0, A_1, A_2, A_3, A_4, A_5);
+				this.Ranges = this.Ranges.뽔(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset);
 				this.NotifyListChanged();
 			}
 
-			internal bool ValidateAreas(GridRect A_0)
+			internal bool ValidateAreas(GridRect area)
 			{
 				AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(this.Ranges);
 				while (cursor.MoveNext())
 				{
 					GridRect rect;
 					cursor.GetCurrent(out rect);
-					bool flag = rect.Intersects(A_0);
+					bool flag = rect.Intersects(area);
 					if (flag)
 					{
 						bool flag2 = !this.Owner.AreaPassesValidation(rect, this);
@@ -169,75 +169,75 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return true;
 			}
 
-			internal bool Intersects(int A_0, int A_1, int A_2, int A_3)
+			internal bool Intersects(int firstRow, int firstColumn, int lastRow, int lastColumn)
 			{
-				return this.Ranges.Intersects(A_1, A_0, A_3, A_2);
+				return this.Ranges.Intersects(firstColumn, firstRow, lastColumn, lastRow);
 			}
 
-			internal bool Intersects(Worksheet.CellRange A_0)
+			internal bool Intersects(Worksheet.CellRange range)
 			{
-				return this.Ranges.삾(A_0);
+				return this.Ranges.삾(range);
 			}
 
-			internal bool Contains(GridRect A_0)
+			internal bool Contains(GridRect rect)
 			{
-				return this.Ranges.ContainsAll(ref A_0);
+				return this.Ranges.ContainsAll(ref rect);
 			}
 
-			internal bool Contains(Worksheet.CellRange A_0)
+			internal bool Contains(Worksheet.CellRange range)
 			{
-				return this.Ranges.ContainsAll(A_0);
+				return this.Ranges.ContainsAll(range);
 			}
 
-			internal void Modify(SpreadsheetGear.ValidationType A_0, SpreadsheetGear.ValidationAlertStyle A_1, SpreadsheetGear.ValidationOperator A_2, FormulaCore.Formula2 A_3, FormulaCore.Formula2 A_4)
+			internal void Modify(SpreadsheetGear.ValidationType type, SpreadsheetGear.ValidationAlertStyle alertStyle, SpreadsheetGear.ValidationOperator validationOperator, FormulaCore.Formula2 formula1, FormulaCore.Formula2 formula2)
 			{
 				this.NotifyListChanged();
-				this.SetValidationType(A_0);
-				this.SetAlertStyle(A_1);
-				this.SetOperator(A_2);
+				this.SetValidationType(type);
+				this.SetAlertStyle(alertStyle);
+				this.SetOperator(validationOperator);
 				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
-				this.Formula12.SetFormula(fju, A_3);
-				this.Formula22.SetFormula(fju, A_4);
+				this.Formula12.SetFormula(fju, formula1);
+				this.Formula22.SetFormula(fju, formula2);
 				this.UpdateExplicitList();
 				this.NotifyListChanged();
 			}
 
-			internal void ReadRecord(BiffRecordStream A_0)
+			internal void ReadRecord(BiffRecordStream reader)
 			{
-				this.Flags = ((BiffStreamBase)A_0).ReadUInt32();
-				this.ReadString(A_0, ref this.PromptTitle);
-				this.ReadString(A_0, ref this.ErrorTitle2);
-				this.ReadString(A_0, ref this.Prompt);
-				this.ReadString(A_0, ref this.ErrorMessage2);
+				this.Flags = ((BiffStreamBase)reader).ReadUInt32();
+				this.ReadString(reader, ref this.PromptTitle);
+				this.ReadString(reader, ref this.ErrorTitle2);
+				this.ReadString(reader, ref this.Prompt);
+				this.ReadString(reader, ref this.ErrorMessage2);
 				// Offsets are measured from the record position after the four strings: the first
 				// formula length, then the second length past the first formula, then two more
 				// values further on. The cursor is moved to these values before the formula bytes
 				// are read back.
-				int num = A_0.PeekUInt16(0);
-				int num2 = A_0.PeekUInt16(2 + num + 2);
-				int num3 = A_0.PeekUInt16(4 + num + 4 + num2 + 2);
-				int num4 = A_0.PeekUInt16(4 + num + 4 + num2 + 2 + 2 + 2);
-				A_0.SetMark(num3, num4);
-				A_0.Skip(4);
-				CalcEngine fju = A_0.Document.calcEngine;
+				int num = reader.PeekUInt16(0);
+				int num2 = reader.PeekUInt16(2 + num + 2);
+				int num3 = reader.PeekUInt16(4 + num + 4 + num2 + 2);
+				int num4 = reader.PeekUInt16(4 + num + 4 + num2 + 2 + 2 + 2);
+				reader.SetMark(num3, num4);
+				reader.Skip(4);
+				CalcEngine fju = reader.Document.calcEngine;
 				bool flag = num != 0;
 				if (flag)
 				{
-					this.Formula12.SetFormula(fju, fju.ParseFormula(num, A_0, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, A_0.CurrentContext, false, true, false, false));
+					this.Formula12.SetFormula(fju, fju.ParseFormula(num, reader, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, reader.CurrentContext, false, true, false, false));
 				}
-				A_0.Skip(4);
+				reader.Skip(4);
 				bool flag2 = num2 != 0;
 				if (flag2)
 				{
-					this.Formula22.SetFormula(fju, fju.ParseFormula(num2, A_0, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, A_0.CurrentContext, false, true, false, false));
+					this.Formula22.SetFormula(fju, fju.ParseFormula(num2, reader, (FormulaCore.ExternalName)null, false, false, FormulaScope.Default, reader.CurrentContext, false, true, false, false));
 				}
-				int num5 = ((BiffStreamBase)A_0).ReadUInt16();
+				int num5 = ((BiffStreamBase)reader).ReadUInt16();
 				for (int i = 0; i < num5; i++)
 				{
-					int num6 = ((BiffStreamBase)A_0).ReadUInt16();
-					int num7 = ((BiffStreamBase)A_0).ReadUInt16();
-					int num8 = ((BiffStreamBase)A_0).ReadUInt16();
-					int num9 = ((BiffStreamBase)A_0).ReadUInt16();
+					int num6 = ((BiffStreamBase)reader).ReadUInt16();
+					int num7 = ((BiffStreamBase)reader).ReadUInt16();
+					int num8 = ((BiffStreamBase)reader).ReadUInt16();
+					int num9 = ((BiffStreamBase)reader).ReadUInt16();
 					// Areas with first greater than last on either axis are dropped without error;
 					// only well-formed areas reach Ranges.
 					bool flag3 = num8 <= num9 && num6 <= num7;
@@ -248,17 +248,17 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				// 쎒 runs after the ranges are loaded so it sees the final area set.
 				this.NotifyListChanged();
-				((BiffStreamBase)A_0).ClearMark();
+				((BiffStreamBase)reader).ClearMark();
 			}
 
 			/// <summary>
 			/// Attributes are read before child elements, because the formula elements are parsed
 			/// relative to the Row and Column that the sqref attribute sets.
 			/// </summary>
-			internal void ReadXml(StyleElementReader A_0, bool A_1)
+			internal void ReadXml(StyleElementReader xmlReader, bool A_1)
 			{
 				Worksheet.CommentCollection.ChartEntry.DataValidationReader reader = new Worksheet.CommentCollection.ChartEntry.DataValidationReader();
-				reader.Reader = A_0;
+				reader.Reader = xmlReader;
 				reader.Validation2 = this;
 				reader.Option = A_1;
 				reader.Row = 0;
@@ -270,96 +270,96 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				this.UpdateExplicitList();
 			}
 
-			internal void WriteXml(XmlPartWriter A_0)
+			internal void WriteXml(XmlPartWriter writer)
 			{
-				A_0.WriteStartElement("dataValidation");
+				writer.WriteStartElement("dataValidation");
 				SpreadsheetGear.ValidationType validationType = this.GetValidationType();
 				// Values equal to the format defaults (type none, errorStyle stop, operator
 				// between) are left out and restored by the parse defaults on read.
 				bool flag = validationType != SpreadsheetGear.ValidationType.InputOnly;
 				if (flag)
 				{
-					A_0.WriteAttribute("type", Worksheet.CommentCollection.ChartEntry.TypeToString(validationType));
+					writer.WriteAttribute("type", Worksheet.CommentCollection.ChartEntry.TypeToString(validationType));
 				}
 				SpreadsheetGear.ValidationAlertStyle validationAlertStyle = this.GetAlertStyle();
 				bool flag2 = validationAlertStyle != SpreadsheetGear.ValidationAlertStyle.Stop;
 				if (flag2)
 				{
-					A_0.WriteAttribute("errorStyle", Worksheet.CommentCollection.ChartEntry.AlertStyleToString(validationAlertStyle));
+					writer.WriteAttribute("errorStyle", Worksheet.CommentCollection.ChartEntry.AlertStyleToString(validationAlertStyle));
 				}
 				SpreadsheetGear.ValidationOperator validationOperator = this.GetOperator();
 				bool flag3 = validationOperator != SpreadsheetGear.ValidationOperator.Default;
 				if (flag3)
 				{
-					A_0.WriteAttribute("operator", Worksheet.CommentCollection.ChartEntry.OperatorToString(validationOperator));
+					writer.WriteAttribute("operator", Worksheet.CommentCollection.ChartEntry.OperatorToString(validationOperator));
 				}
 				bool flag4 = this.GetIgnoreBlank();
 				if (flag4)
 				{
-					A_0.WriteBoolAttribute("allowBlank", true);
+					writer.WriteBoolAttribute("allowBlank", true);
 				}
 				// The stored flag is the inverse of showDropDown, so the attribute is written only
 				// when the flag is off; OnAttribute inverts it back on read.
 				bool flag5 = !this.GetInCellDropdown();
 				if (flag5)
 				{
-					A_0.WriteBoolAttribute("showDropDown", true);
+					writer.WriteBoolAttribute("showDropDown", true);
 				}
 				bool flag6 = this.GetShowInput();
 				if (flag6)
 				{
-					A_0.WriteBoolAttribute("showInputMessage", true);
+					writer.WriteBoolAttribute("showInputMessage", true);
 				}
 				bool flag7 = this.GetShowError();
 				if (flag7)
 				{
-					A_0.WriteBoolAttribute("showErrorMessage", true);
+					writer.WriteBoolAttribute("showErrorMessage", true);
 				}
 				bool flag8 = this.ErrorTitle2.Length > 0;
 				if (flag8)
 				{
-					A_0.WriteEncodedAttribute("errorTitle", this.ErrorTitle2);
+					writer.WriteEncodedAttribute("errorTitle", this.ErrorTitle2);
 				}
 				bool flag9 = this.ErrorMessage2.Length > 0;
 				if (flag9)
 				{
-					A_0.WriteEncodedAttribute("error", this.ErrorMessage2);
+					writer.WriteEncodedAttribute("error", this.ErrorMessage2);
 				}
 				bool flag10 = this.PromptTitle.Length > 0;
 				if (flag10)
 				{
-					A_0.WriteEncodedAttribute("promptTitle", this.PromptTitle);
+					writer.WriteEncodedAttribute("promptTitle", this.PromptTitle);
 				}
 				bool flag11 = this.Prompt.Length > 0;
 				if (flag11)
 				{
-					A_0.WriteEncodedAttribute("prompt", this.Prompt);
+					writer.WriteEncodedAttribute("prompt", this.Prompt);
 				}
 				// Writing sqref also gives the top-left cell of the ranges, and both formulas are
 				// written relative to that cell.
-				A_0.GetXmlWriter().WriteStartAttribute("sqref");
-				this.Ranges.WriteSqref(A_0, out int num, out int num2);
-				A_0.GetXmlWriter().WriteEndAttribute();
-				this.WriteFormula(A_0, "formula1", this.Formula12, num, num2);
-				this.WriteFormula(A_0, "formula2", this.Formula22, num, num2);
-				A_0.WriteEndElement();
+				writer.GetXmlWriter().WriteStartAttribute("sqref");
+				this.Ranges.WriteSqref(writer, out int num, out int num2);
+				writer.GetXmlWriter().WriteEndAttribute();
+				this.WriteFormula(writer, "formula1", this.Formula12, num, num2);
+				this.WriteFormula(writer, "formula2", this.Formula22, num, num2);
+				writer.WriteEndElement();
 			}
 
-			private void WriteFormula(XmlPartWriter A_0, string A_1, FormulaCore.FormulaSlot A_2, int A_3, int A_4)
+			private void WriteFormula(XmlPartWriter writer, string elementName, FormulaCore.FormulaSlot slot, int row, int column)
 			{
-				FormulaCore.Formula2 qu = A_2.GetFormula();
+				FormulaCore.Formula2 qu = slot.GetFormula();
 				bool flag = qu != null;
 				if (flag)
 				{
-					A_0.WriteStartElement(A_1);
-					A_0.GetXmlWriter().WriteString(this.FormatFormula(A_0.GetSettings(), qu, A_3, A_4, true));
-					A_0.WriteEndElement();
+					writer.WriteStartElement(elementName);
+					writer.GetXmlWriter().WriteString(this.FormatFormula(writer.GetSettings(), qu, row, column, true));
+					writer.WriteEndElement();
 				}
 			}
 
-			internal static SpreadsheetGear.ValidationAlertStyle ParseAlertStyle(StyleElementReader A_0, string A_1)
+			internal static SpreadsheetGear.ValidationAlertStyle ParseAlertStyle(StyleElementReader reader, string value)
 			{
-				string text = A_1;
+				string text = value;
 				string a = text;
 				bool flag = a == "information";
 				SpreadsheetGear.ValidationAlertStyle result;
@@ -385,7 +385,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						{
 							// An unknown value is reported through the reader and then mapped to
 							// Information, so loading goes on.
-							A_0.ThrowCorrupt();
+							reader.ThrowCorrupt();
 							result = SpreadsheetGear.ValidationAlertStyle.Information;
 						}
 					}
@@ -393,12 +393,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return result;
 			}
 
-			internal static string AlertStyleToString(SpreadsheetGear.ValidationAlertStyle A_0)
+			internal static string AlertStyleToString(SpreadsheetGear.ValidationAlertStyle style)
 			{
 				string result;
-				if (A_0 != SpreadsheetGear.ValidationAlertStyle.Stop)
+				if (style != SpreadsheetGear.ValidationAlertStyle.Stop)
 				{
-					if (A_0 != SpreadsheetGear.ValidationAlertStyle.Information)
+					if (style != SpreadsheetGear.ValidationAlertStyle.Information)
 					{
 						result = "warning";
 					}
@@ -414,9 +414,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return result;
 			}
 
-			internal static SpreadsheetGear.ValidationOperator ParseOperator(StyleElementReader A_0, string A_1)
+			internal static SpreadsheetGear.ValidationOperator ParseOperator(StyleElementReader reader, string value)
 			{
-				string text = A_1;
+				string text = value;
 				string a = text;
 				bool flag = a == "between";
 				SpreadsheetGear.ValidationOperator result;
@@ -477,7 +477,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 											{
 												// An unknown operator is reported through the reader
 												// and then mapped to Default, which is "between".
-												A_0.ThrowCorrupt();
+												reader.ThrowCorrupt();
 												result = SpreadsheetGear.ValidationOperator.Default;
 											}
 										}
@@ -490,9 +490,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return result;
 			}
 
-			internal static string OperatorToString(SpreadsheetGear.ValidationOperator A_0)
+			internal static string OperatorToString(SpreadsheetGear.ValidationOperator validationOperator)
 			{
-				switch (A_0)
+				switch (validationOperator)
 				{
 				case SpreadsheetGear.ValidationOperator.Default:
 					return "between";
@@ -513,9 +513,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 
-			internal static SpreadsheetGear.ValidationType ParseType(StyleElementReader A_0, string A_1)
+			internal static SpreadsheetGear.ValidationType ParseType(StyleElementReader reader, string value)
 			{
-				string text = A_1;
+				string text = value;
 				string a = text;
 				bool flag = a == "custom";
 				SpreadsheetGear.ValidationType result;
@@ -576,7 +576,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 											{
 												// An unknown type is reported through the reader and
 												// then mapped to Custom.
-												A_0.ThrowCorrupt();
+												reader.ThrowCorrupt();
 												result = SpreadsheetGear.ValidationType.Custom;
 											}
 										}
@@ -589,9 +589,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return result;
 			}
 
-			internal static string TypeToString(SpreadsheetGear.ValidationType A_0)
+			internal static string TypeToString(SpreadsheetGear.ValidationType type)
 			{
-				switch (A_0)
+				switch (type)
 				{
 				case SpreadsheetGear.ValidationType.Custom:
 					return "custom";
@@ -612,50 +612,50 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 
-			internal void ReadString(BiffRecordStream A_0, ref string A_1)
+			internal void ReadString(BiffRecordStream reader, ref string value)
 			{
-				A_1 = "";
-				A_0.ReadString(ref A_0.TextBuilder);
+				value = "";
+				reader.ReadString(ref reader.TextBuilder);
 				// A string that holds only one NUL character reads back as empty, the same as a
 				// zero-length string.
-				bool flag = A_0.TextBuilder.CharCount() == 0 || (A_0.TextBuilder.CharCount() == 1 && A_0.TextBuilder.GetChar(0) == '\0');
+				bool flag = reader.TextBuilder.CharCount() == 0 || (reader.TextBuilder.CharCount() == 1 && reader.TextBuilder.GetChar(0) == '\0');
 				if (flag)
 				{
-					A_1 = "";
+					value = "";
 				}
 				else
 				{
-					A_1 = A_0.TextBuilder.ToString();
+					value = reader.TextBuilder.ToString();
 				}
 			}
 
 			/// <summary>
-			/// Adds a copy of this rule clipped to A_0, with its ranges set to the intersection.
-			/// The list is created only when the first match is found, so A_1 stays null if nothing
+			/// Adds a copy of this rule clipped to range, with its ranges set to the intersection.
+			/// The list is created only when the first match is found, so results stays null if nothing
 			/// intersects.
 			/// </summary>
-			internal void CollectIntersection(Worksheet.CellRange A_0, ref System.Collections.Generic.List<Worksheet.CommentCollection.ChartEntry> A_1)
+			internal void CollectIntersection(Worksheet.CellRange range, ref System.Collections.Generic.List<Worksheet.CommentCollection.ChartEntry> results)
 			{
-				bool flag = this.Intersects(A_0);
+				bool flag = this.Intersects(range);
 				if (flag)
 				{
 					Worksheet.CommentCollection.ChartEntry entry = this.Clone();
-					entry.Ranges.AddRange(A_0);
+					entry.Ranges.AddRange(range);
 					entry.Ranges.IntersectWith(this.Ranges);
-					bool flag2 = A_1 == null;
+					bool flag2 = results == null;
 					if (flag2)
 					{
-						A_1 = new System.Collections.Generic.List<Worksheet.CommentCollection.ChartEntry>();
+						results = new System.Collections.Generic.List<Worksheet.CommentCollection.ChartEntry>();
 					}
-					A_1.Add(entry);
+					results.Add(entry);
 				}
 			}
 
-			internal bool IsValid(CellColumn A_0, int A_1)
+			internal bool IsValid(CellColumn column, int row)
 			{
 				// With allowBlank set, a blank cell passes every rule type before any value is
 				// read.
-				bool flag = this.GetIgnoreBlank() && !A_0.IsOccupied(A_1);
+				bool flag = this.GetIgnoreBlank() && !column.IsOccupied(row);
 				if (flag)
 				{
 					return true;
@@ -672,12 +672,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					{
 						this.ValueCache = (value = new FormulaCore.CalcValue(false));
 					}
-					A_0.TryCopyAt(A_1, value, true);
+					column.TryCopyAt(row, value, true);
 				}
 				double number;
 				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
 				CalcEngine.CompilerState vm = fju.GetFrame();
-				int epoch = A_0.Epoch;
+				int epoch = column.Epoch;
 				switch (this.GetValidationType())
 				{
 				case SpreadsheetGear.ValidationType.Custom:
@@ -687,7 +687,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						{
 							return false;
 						}
-						value = fju.Evaluate(this.Owner, this.Formula12.GetFormula(), A_1, epoch, true);
+						value = fju.Evaluate(this.Owner, this.Formula12.GetFormula(), row, epoch, true);
 						bool flag11 = value.ToBoolOr(ref vm.state, false);
 						// A Custom rule passes only when its formula gives a true result that is
 						// not an error; a missing formula always fails.
@@ -753,7 +753,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						break;
 					}
 				case SpreadsheetGear.ValidationType.List:
-					return this.IsInList(A_1, epoch);
+					return this.IsInList(row, epoch);
 				default:
 					return true;
 				}
@@ -761,7 +761,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				// A missing lower bound becomes double.MaxValue and a missing upper bound becomes
 				// double.MinValue, so a between test with a missing bound fails. Any error while
 				// evaluating a bound fails the check.
-				double lower = this.EvaluateBound(this.Formula12.GetFormula(), A_1, epoch, double.MaxValue, ref failed);
+				double lower = this.EvaluateBound(this.Formula12.GetFormula(), row, epoch, double.MaxValue, ref failed);
 				if (failed)
 				{
 					return false;
@@ -772,7 +772,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				case SpreadsheetGear.ValidationOperator.Default:
 				case SpreadsheetGear.ValidationOperator.NotBetween:
 					{
-						double upper = this.EvaluateBound(this.Formula22.GetFormula(), A_1, epoch, double.MinValue, ref failed);
+						double upper = this.EvaluateBound(this.Formula22.GetFormula(), row, epoch, double.MinValue, ref failed);
 						if (failed)
 						{
 							return false;
@@ -805,15 +805,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 
 			/// <summary>
-			/// Returns the drop-down items. A_2 is set true only for a literal list. Literal lists
+			/// Returns the drop-down items. isLiteral is set true only for a literal list. Literal lists
 			/// are split once and cached in ErrorMessages. Reference lists are re-evaluated only
 			/// when the version, row or column differs from the cached call.
 			/// </summary>
-			internal string[] GetListItems(int A_0, int A_1, out bool A_2)
+			internal string[] GetListItems(int row, int column, out bool isLiteral)
 			{
 				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
 				CalcEngine.CompilerState vm = fju.GetFrame();
-				A_2 = false;
+				isLiteral = false;
 				FormulaCore.Formula2 qu = this.Formula12.GetFormula();
 				bool flag = qu == null;
 				if (flag)
@@ -830,7 +830,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					this.HasBlankItems = false;
 					this.ItemCells = null;
-					A_2 = true;
+					isLiteral = true;
 					bool flag4 = this.ErrorMessages == null;
 					if (flag4)
 					{
@@ -897,16 +897,16 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				else
 				{
-					bool flag13 = this.CachedSheetVersion != fju.GetRecalcDepth() || this.CachedRow != A_0 || this.CachedColumn != A_1;
+					bool flag13 = this.CachedSheetVersion != fju.GetRecalcDepth() || this.CachedRow != row || this.CachedColumn != column;
 					if (flag13)
 					{
-						FormulaCore.FormulaResult reference = fju.Evaluate(this.Owner, qu, A_0, A_1, false);
+						FormulaCore.FormulaResult reference = fju.Evaluate(this.Owner, qu, row, column, false);
 						vm.state.PushSlot();
 						try
 						{
 							this.CachedSheetVersion = fju.CommitVersion();
-							this.CachedRow = A_0;
-							this.CachedColumn = A_1;
+							this.CachedRow = row;
+							this.CachedColumn = column;
 							this.HasBlankItems = false;
 							this.ItemCells = null;
 							int num4 = 0;
@@ -969,20 +969,20 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								FormulaCore.CalcValue cell = vm.state.NextSegment;
 								int num8 = 0;
 								int num9 = 0;
-								for (A_0 = 0; A_0 < num4; A_0++)
+								for (row = 0; row < num4; row++)
 								{
-									for (A_1 = 0; A_1 < num5; A_1++)
+									for (column = 0; column < num5; column++)
 									{
 										// num9 counts every position, while num8 counts filled
 										// slots. A cell that fails the check is skipped, and when
 										// a later cell is kept, the gap is filled with "" and
 										// HasBlankItems is set. Blanks at the end are never
 										// filled.
-										bool flag19 = source == null || source.IsOccupied(A_0 + num6, A_1 + num7);
+										bool flag19 = source == null || source.IsOccupied(row + num6, column + num7);
 										if (flag19)
 										{
 											vm.state.ResetStatus();
-											reference.GetItem(ref vm.state, A_0, A_1, cell);
+											reference.GetItem(ref vm.state, row, column, cell);
 											bool flag20 = worksheet != null;
 											if (flag20)
 											{
@@ -1013,7 +1013,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 												}
 												else
 												{
-													this.ErrorMessages[num8] = worksheet.GetDisplayText(A_0 + num6, A_1 + num7);
+													this.ErrorMessages[num8] = worksheet.GetDisplayText(row + num6, column + num7);
 												}
 												num8++;
 											}
@@ -1065,12 +1065,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return this.ErrorMessages;
 			}
 
-			internal bool IsInList(int A_0, int A_1)
+			internal bool IsInList(int row, int column)
 			{
 				CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
 				CalcEngine.CompilerState vm = fju.GetFrame();
 				bool flag;
-				string[] array = this.GetListItems(A_0, A_1, out flag);
+				string[] array = this.GetListItems(row, column, out flag);
 				// With allowBlank set, any list that has blank items accepts every value.
 				bool flag2 = this.GetIgnoreBlank() & this.HasBlankItems;
 				if (flag2)
@@ -1157,44 +1157,44 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 
 			/// <summary>
-			/// Returns A_3 when there is no formula. On an evaluation error it sets A_4 but leaves
+			/// Returns defaultValue when there is no formula. On an evaluation error it sets failed but leaves
 			/// it unchanged otherwise, so the caller must start it false.
 			/// </summary>
-			internal double EvaluateBound(FormulaCore.Formula2 A_0, int A_1, int A_2, double A_3, ref bool A_4)
+			internal double EvaluateBound(FormulaCore.Formula2 formula, int row, int column, double defaultValue, ref bool failed)
 			{
-				bool flag = A_0 == null;
+				bool flag = formula == null;
 				double result;
 				if (flag)
 				{
-					result = A_3;
+					result = defaultValue;
 				}
 				else
 				{
 					CalcEngine fju = ((CellTable)this.Owner).GetCalcEngine();
 					CalcEngine.CompilerState vm = fju.GetFrame();
-					double result2 = fju.Evaluate(this.Owner, A_0, A_1, A_2, true).ToNumber(ref vm.state);
+					double result2 = fju.Evaluate(this.Owner, formula, row, column, true).ToNumber(ref vm.state);
 					bool flag2 = vm.state.HasError;
 					if (flag2)
 					{
-						A_4 = true;
+						failed = true;
 					}
 					result = result2;
 				}
 				return result;
 			}
 
-			internal void WriteString(BiffRecordStream A_0, string A_1)
+			internal void WriteString(BiffRecordStream writer, string value)
 			{
 				// Empty strings take a separate write path instead of the text buffer.
-				bool flag = A_1.Length != 0;
+				bool flag = value.Length != 0;
 				if (flag)
 				{
-					A_0.TextBuilder.SetText(A_1);
-					A_0.WriteString(ref A_0.TextBuilder);
+					writer.TextBuilder.SetText(value);
+					writer.WriteString(ref writer.TextBuilder);
 				}
 				else
 				{
-					A_0.WriteInt32(1);
+					writer.WriteInt32(1);
 				}
 			}
 
@@ -1220,12 +1220,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			/// Moves to the next area that passes the 쎒 check on GridRect; the other areas are
 			/// skipped here and are not counted when writing.
 			/// </summary>
-			internal bool NextArea(ref AreaGrid.AreaCursor A_0, ref GridRect A_1)
+			internal bool NextArea(ref AreaGrid.AreaCursor cursor, ref GridRect area)
 			{
-				while (A_0.MoveNext())
+				while (cursor.MoveNext())
 				{
-					A_0.GetCurrent(out A_1);
-					bool flag = A_1.IsValid();
+					cursor.GetCurrent(out area);
+					bool flag = area.IsValid();
 					if (flag)
 					{
 						return true;
@@ -1234,7 +1234,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				return false;
 			}
 
-			internal void WriteRecord(BiffRecordStream A_0)
+			internal void WriteRecord(BiffRecordStream writer)
 			{
 				int num = 0;
 				AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(this.Ranges);
@@ -1249,13 +1249,13 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				while (num != 0)
 				{
 					this.NextArea(ref cursor, ref rect);
-					A_0.BeginRecord(BiffRecordStream.RecordType.Dv);
-					((BiffStreamBase)A_0).WriteUInt32(this.Flags);
-					this.WriteString(A_0, this.PromptTitle);
-					this.WriteString(A_0, this.ErrorTitle2);
-					this.WriteString(A_0, this.Prompt);
-					this.WriteString(A_0, this.ErrorMessage2);
-					A_0.SetMark(rect.MinRow, rect.MinColumn);
+					writer.BeginRecord(BiffRecordStream.RecordType.Dv);
+					((BiffStreamBase)writer).WriteUInt32(this.Flags);
+					this.WriteString(writer, this.PromptTitle);
+					this.WriteString(writer, this.ErrorTitle2);
+					this.WriteString(writer, this.Prompt);
+					this.WriteString(writer, this.ErrorMessage2);
+					writer.SetMark(rect.MinRow, rect.MinColumn);
 					for (int i = 0; i < 2; i++)
 					{
 						FormulaCore.Formula2 qu = (i == 0) ? this.Formula12.GetFormula() : this.Formula22.GetFormula();
@@ -1265,28 +1265,28 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							FormulaCore.FormulaTokens.TokenWriter first = default(FormulaCore.FormulaTokens.TokenWriter);
 							FormulaCore.FormulaTokens.TokenWriter second = default(FormulaCore.FormulaTokens.TokenWriter);
 							// Formulas are encoded relative to the first area of each record.
-							A_0.Document.calcEngine.Compile(rect.MinRow, rect.MinColumn, qu, false, true, out first, out second);
-							((BiffStreamBase)A_0).WriteUInt16(first.GetLength());
-							((BiffStreamBase)A_0).WriteUInt16(0);
-							A_0.Write(first.GetBuffer(), 0, first.GetLength());
+							writer.Document.calcEngine.Compile(rect.MinRow, rect.MinColumn, qu, false, true, out first, out second);
+							((BiffStreamBase)writer).WriteUInt16(first.GetLength());
+							((BiffStreamBase)writer).WriteUInt16(0);
+							writer.Write(first.GetBuffer(), 0, first.GetLength());
 						}
 						else
 						{
-							((BiffStreamBase)A_0).WriteZeros(4);
+							((BiffStreamBase)writer).WriteZeros(4);
 						}
 					}
-					((BiffStreamBase)A_0).ClearMark();
+					((BiffStreamBase)writer).ClearMark();
 					// Each record holds at most 512 areas; for example 1030 areas give records of
 					// 512, 512 and 6, each repeating the flags, strings and formulas.
 					int num2 = System.Math.Min(512, num);
-					((BiffStreamBase)A_0).WriteUInt16(num2);
+					((BiffStreamBase)writer).WriteUInt16(num2);
 					num -= num2;
 					while (true)
 					{
-						((BiffStreamBase)A_0).WriteUInt16(rect.MinRow);
-						((BiffStreamBase)A_0).WriteUInt16(rect.MaxRow);
-						((BiffStreamBase)A_0).WriteUInt16(rect.MinColumn);
-						((BiffStreamBase)A_0).WriteUInt16(rect.MaxColumn);
+						((BiffStreamBase)writer).WriteUInt16(rect.MinRow);
+						((BiffStreamBase)writer).WriteUInt16(rect.MaxRow);
+						((BiffStreamBase)writer).WriteUInt16(rect.MinColumn);
+						((BiffStreamBase)writer).WriteUInt16(rect.MaxColumn);
 						bool flag2 = --num2 == 0;
 						if (flag2)
 						{
@@ -1294,7 +1294,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						}
 						this.NextArea(ref cursor, ref rect);
 					}
-					A_0.EndRecord();
+					writer.EndRecord();
 				}
 			}
 
@@ -1536,22 +1536,22 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 		/// most recent call.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
-		internal Worksheet Lookup(TextCursor A_0)
+		internal Worksheet Lookup(TextCursor key)
 		{
-			A_0.CopyTo(ref this.Sheet.formatKey);
+			key.CopyTo(ref this.Sheet.formatKey);
 			return this[this.Sheet];
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal Worksheet Lookup(EscapedNameBuffer A_0)
+		internal Worksheet Lookup(EscapedNameBuffer key)
 		{
-			this.Sheet.formatKey.SetText(ref A_0);
+			this.Sheet.formatKey.SetText(ref key);
 			return this[this.Sheet];
 		}
 
-		internal WorksheetIndexer(Workbook A_0) : base(3)
+		internal WorksheetIndexer(Workbook workbook) : base(3)
 		{
-			this.Sheet = new Worksheet(A_0.workbookSet);
+			this.Sheet = new Worksheet(workbook.workbookSet);
 			// The scratch sheet exists only as a lookup key, and its key buffer is the shared
 			// scratch buffer.
 			this.Sheet.formatKey = EscapedNameBuffer.SharedScratch;

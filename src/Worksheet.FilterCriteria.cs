@@ -18,51 +18,51 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 /// set on the owning workbook. Math.Floor drops the time of day, so every moment of
                 /// a day maps to the same whole serial.
                 /// </summary>
-                private double ToSerial(DateTime A_0)
+                private double ToSerial(DateTime date)
                 {
                     bool a=this.cmy.owner.owner.ckd.Date1904;
-                    return Math.Floor(DateSerial.FromTicks(A_0.Ticks,a));
+                    return Math.Floor(DateSerial.FromTicks(date.Ticks,a));
                 }
                 /// <summary>
                 /// Moves the date to day a of its own month, with a taken from the month index and
                 /// year, then converts it. The time of day is dropped by ToSerial, as for any other
                 /// date.
                 /// </summary>
-                private double ToMonthEndSerial(DateTime A_0)
+                private double ToMonthEndSerial(DateTime date)
                 {
-                    int a=DateSerial.DaysInMonth(A_0.Month-1,A_0.Year);
-                    A_0=A_0.AddDays(a-A_0.Day);
-                    return ToSerial(A_0);
+                    int a=DateSerial.DaysInMonth(date.Month-1,date.Year);
+                    date=date.AddDays(a-date.Day);
+                    return ToSerial(date);
                 }
                 /// <summary>
-                /// Sets fromValue to the first serial of the period that lies A_1 periods away from
-                /// the current date. Sets toValue to the first serial after that period. A_1 is 1 for
+                /// Sets fromValue to the first serial of the period that lies offset periods away from
+                /// the current date. Sets toValue to the first serial after that period. offset is 1 for
                 /// next, 0 for this and -1 for last. A period value not listed leaves both fields
                 /// as they were.
                 /// </summary>
-                private void SetPeriod(DynamicPeriod A_0,int A_1)
+                private void SetPeriod(DynamicPeriod period,int offset)
                 {
                     // All periods are measured from this one reading of the current date. Do not
                     // read the clock again in a later step.
                     DateTime 
                         now=CalcEngine.GetNow();
-                    switch(A_0)
+                    switch(period)
                     {
                         case DynamicPeriod.Day: //日
-                            fromValue=this.ToSerial(now.AddDays(A_1));
+                            fromValue=this.ToSerial(now.AddDays(offset));
                             this.toValue=fromValue+1;
                             break;
 
                         case DynamicPeriod.Week: //周
                             // DayOfWeek counts Sunday as 0, so subtracting it moves back to the
-                            // Sunday that starts the week. On a Wednesday (3) with A_1 = 1, the
+                            // Sunday that starts the week. On a Wednesday (3) with offset = 1, the
                             // offset is 7 - 3 = 4 days, which lands on the next Sunday. On a
                             // Sunday there is no shift.
                             int dayOfWeek=(int)now.DayOfWeek;
-                            A_1*=7;
+                            offset*=7;
                             if (0!=dayOfWeek)
-                                A_1-=dayOfWeek;
-                            fromValue=this.ToSerial(now.AddDays(A_1));
+                                offset-=dayOfWeek;
+                            fromValue=this.ToSerial(now.AddDays(offset));
                             // A week always spans exactly 7 serials from its Sunday.
                             this.toValue=fromValue+7;
                             break;
@@ -73,7 +73,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                             int num1=now.Day-1;
                             if (0!=num1)
                                 now=now.AddDays(-num1);
-                            now=now.AddMonths(A_1);
+                            now=now.AddMonths(offset);
                             fromValue=this.ToSerial(now);
                             // The end is day 1 of the following month, so months of 28 to 31 days
                             // all work without counting days.
@@ -85,19 +85,19 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                             int num2=now.Day-1;
                             if (0!=num2)
                                 now=now.AddDays(-num2);
-                            A_1*=3;
+                            offset*=3;
                             // Moves back to the first month of the current quarter before the
                             // quarter offset is added. In May, (5 - 1) % 3 = 1: ThisQuarter goes
                             // back one month to April 1, and NextQuarter moves 3 - 1 = 2 months
                             // ahead to July 1.
-                            A_1-= (now.Month-1)%3;
-                            now=now.AddMonths(A_1);
+                            offset-= (now.Month-1)%3;
+                            now=now.AddMonths(offset);
                             this.fromValue=this.ToSerial(now);
                             // A quarter is three calendar months from its first day.
                             this.toValue=this.ToSerial(now.AddMonths(3));
                             break;
                         case DynamicPeriod.Year:
-                            int year=now.Year+A_1;
+                            int year=now.Year+offset;
                             // A year is built from January 1 directly, so the current month and
                             // day play no part.
                             fromValue=this.ToSerial(new DateTime(year,1,1));
@@ -183,24 +183,24 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 /// Writes a dynamicFilter element. A NaN bound means it was never set, and the
                 /// attribute is then left out, not written as NaN.
                 /// </summary>
-                internal override void bmh(XmlPartWriter A_0)
+                internal override void bmh(XmlPartWriter writer)
                 {
-                    A_0.WriteStartElement("dynamicFilter");
-                    A_0.WriteAttribute("type",FormatCriteria(A_0,this.criteria));
+                    writer.WriteStartElement("dynamicFilter");
+                    writer.WriteAttribute("type",FormatCriteria(writer,this.criteria));
                     if (!Double.IsNaN(this.fromValue))
-                        A_0.WriteNumberAttribute("val",fromValue);
+                        writer.WriteNumberAttribute("val",fromValue);
                     if (!double.IsNaN(this.toValue))
-                        A_0.WriteNumberAttribute("maxVal",this.toValue);
-                    A_0.WriteEndElement();
+                        writer.WriteNumberAttribute("maxVal",this.toValue);
+                    writer.WriteEndElement();
                 }
                 /// <summary>
                 /// Maps the XML type attribute to the criteria. The names are case-sensitive. For
                 /// an unknown value the reader is first told to skip (쭙), and the result is then
                 /// the default criteria, the same as the "null" value.
                 /// </summary>
-                private static DynamicFilterCriteria ParseCriteria(StyleElementReader A_0,string A_1)
+                private static DynamicFilterCriteria ParseCriteria(StyleElementReader reader,string value)
                 {
-                    switch(A_1)
+                    switch(value)
                     {
                         case "null":
                             return default(DynamicFilterCriteria);
@@ -273,7 +273,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                         case "M12":
                             return DynamicFilterCriteria.AllDatesInPeriodDecember;
                         default:
-                            A_0.ThrowCorrupt();
+                            reader.ThrowCorrupt();
                             return default(DynamicFilterCriteria);
                     }
                 }
@@ -282,9 +282,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 /// that a rule read back gives the same criteria. Any value without a name is
                 /// written as "null".
                 /// </summary>
-                private static string FormatCriteria(XmlPartWriter A_0,DynamicFilterCriteria A_1)
+                private static string FormatCriteria(XmlPartWriter writer,DynamicFilterCriteria criteria)
                 {
-                    switch(A_1)
+                    switch(criteria)
                     {
                         case default(DynamicFilterCriteria):
                             return "null";
@@ -380,22 +380,22 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
             internal class IconFilter : CriteriaBase
             {
                 private IconReference icon;
-                internal IconFilter(AutoFilterColumn A_0) : base(A_0)
+                internal IconFilter(AutoFilterColumn column) : base(column)
                 {
                 }
-                internal IconFilter(AutoFilterColumn A_0,IconReference A_1) : base(A_0)
+                internal IconFilter(AutoFilterColumn column,IconReference icon) : base(column)
                 {
-                    this.icon=A_1;
+                    this.icon=icon;
                 }
                 /// <summary>
                 /// Makes a copy for another column. The icon is looked up again through the target
                 /// column's workbook by its two keys, so the copy holds an icon from that workbook.
                 /// </summary>
-                internal override CriteriaBase CopyFor(AutoFilterColumn A_0)
+                internal override CriteriaBase CopyFor(AutoFilterColumn column)
                 {
-                    IconFilter a=new IconFilter(A_0);
+                    IconFilter a=new IconFilter(column);
                     if (null!=this.icon)
-                        a.icon=((IconReference.IconSetEntry.IconSetCollection)A_0.owner.owner.ckd.IconSets).Create(this.icon.GetIconSet(),this.icon.GetIndex()); // V1 坪.ょ() = the workbook's icon-set table
+                        a.icon=((IconReference.IconSetEntry.IconSetCollection)column.owner.owner.ckd.IconSets).Create(this.icon.GetIconSet(),this.icon.GetIndex()); // V1 坪.ょ() = the workbook's icon-set table
                     return a;
                 }
                 internal override RuleComparer.AreaOperation ᾏ()
@@ -424,38 +424,38 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 /// Every Matches overload ignores the cell value it is given and checks only the
                 /// icon shown at the row and column.
                 /// </summary>
-                internal override bool bmj(int A_0,int A_1)
+                internal override bool bmj(int row,int column)
                 {
-                    return this.HasMatchingIcon(A_0,A_1);
+                    return this.HasMatchingIcon(row,column);
                 }
-                internal override bool ᵰ(int A_0,int A_1,EscapedNameBuffer A_2)
+                internal override bool ᵰ(int row,int column,EscapedNameBuffer text)
                 {
-                    return this.HasMatchingIcon(A_0,A_1);
+                    return this.HasMatchingIcon(row,column);
                 }
-                internal override bool bme(int A_0,int A_1,double A_2)
+                internal override bool bme(int row,int column,double number)
                 {
-                    return this.HasMatchingIcon(A_0,A_1);
+                    return this.HasMatchingIcon(row,column);
                 }
-                internal override bool ḥ(int A_0,int A_1,bool A_2)
+                internal override bool ḥ(int row,int column,bool logical)
                 {
-                    return this.HasMatchingIcon(A_0,A_1);
+                    return this.HasMatchingIcon(row,column);
                 }
-                internal override bool Ớ(int A_0,int A_1,ValueError A_2)
+                internal override bool Ớ(int row,int column,ValueError error)
                 {
-                    return this.HasMatchingIcon(A_0,A_1);
+                    return this.HasMatchingIcon(row,column);
                 }
                 /// <summary>
                 /// Asks the worksheet for the formatting shown at the cell; c receives its icon.
                 /// The flags passed by ref are filled in but not used here.
                 /// </summary>
-                private bool HasMatchingIcon(int A_0,int A_1)
+                private bool HasMatchingIcon(int row,int column)
                 {
                     Worksheet a=this.cmy.owner.owner;
                     CellDataBar b=CellDataBar.Default;
                     CellIconState c=CellIconState.Default;
                     bool d=false;
                     bool flag2=false;
-                    a.ResolveBorders(A_0,A_1,ref b,ref c,ref d,ref flag2);
+                    a.ResolveBorders(row,column,ref b,ref c,ref d,ref flag2);
                     if (this.bmc()==AutoFilterOperator.Icon)
                         return c.icon==this.icon.GetIcon();
                     return c.icon==SpreadsheetGear.Icon.NoCellIcon;
@@ -464,25 +464,25 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 /// The icon set starts as ThreeArrows, and -1 stands for no iconId. When the
                 /// element has no iconId, icon stays null and the filter reads as NoIcon.
                 /// </summary>
-                internal void ReadXml(StyleElementReader A_0)
+                internal void ReadXml(StyleElementReader reader)
                 {
                     IconSet 
                         iconSet=IconSet.ThreeArrows;
                     int num1=-1;
-                    A_0.ForEachAttribute(delegate ()
+                    reader.ForEachAttribute(delegate ()
                     {
-                        switch(A_0.CurrentLocalName())
+                        switch(reader.CurrentLocalName())
                         {
                             case "iconSet":
                                 // The set name is mapped through the same name table that WriteXml
                                 // uses.
-                                iconSet=IconReference.IconSetNames.FromName(((XmlPartReader)A_0).GetValue());
+                                iconSet=IconReference.IconSetNames.FromName(((XmlPartReader)reader).GetValue());
                                 break;
                             case "iconId":
-                                num1=((XmlPartReader)A_0).ReadInt();
+                                num1=((XmlPartReader)reader).ReadInt();
                                 break;
                             default:
-                                A_0.ThrowCorrupt();
+                                reader.ThrowCorrupt();
                                 break;
                         }
                     });
@@ -493,9 +493,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 /// A NoIcon filter is written as ThreeArrows with no iconId. ReadXml turns that
                 /// back into a null icon, so the round trip keeps NoIcon.
                 /// </summary>
-                internal override void bmh(XmlPartWriter A_0)
+                internal override void bmh(XmlPartWriter writer)
                 {
-                    A_0.WriteStartElement("iconFilter");
+                    writer.WriteStartElement("iconFilter");
                     IconSet a;
                     int b;
                     if (this.bmc()==AutoFilterOperator.Icon)
@@ -508,10 +508,10 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                         a=IconSet.ThreeArrows;
                         b=-1;
                     }
-                    A_0.WriteAttribute("iconSet",IconReference.IconSetNames.ToName(a));
+                    writer.WriteAttribute("iconSet",IconReference.IconSetNames.ToName(a));
                     if (-1!=b)
-                        A_0.WriteIntAttribute("iconId",b);
-                    A_0.WriteEndElement();
+                        writer.WriteIntAttribute("iconId",b);
+                    writer.WriteEndElement();
                 }
                 private IWorkbook Workbook
                 {
@@ -527,7 +527,7 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
             /// </summary>
             internal class AutoFilterColumnList : List<AutoFilterColumn>,IFilters
             {
-                internal AutoFilterColumnList(int A_0) : base(A_0)
+                internal AutoFilterColumnList(int capacity) : base(capacity)
                 {
 
                 }
@@ -681,24 +681,24 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 return SpreadsheetGear.Advanced.Cells.ValueType.Error;
             }
         }
-        void IValue.GetFormula(StringBuilder A_0)
+        void IValue.GetFormula(StringBuilder builder)
         {
-            A_0.Length=0;
+            builder.Length=0;
         }
-        void IValue.GetText(StringBuilder A_0)
+        void IValue.GetText(StringBuilder builder)
         {
-            A_0.Length=0;
+            builder.Length=0;
         }
         /// <summary>
         /// An out-of-range error value throws IndexOutOfRangeException from the array access.
         /// </summary>
-        internal static ErrorValue FromError(ValueError A_0)
+        internal static ErrorValue FromError(ValueError error)
         {
-            return ErrorValues[(int)A_0];
+            return ErrorValues[(int)error];
         }
-        private ErrorValue(ValueError A_0)
+        private ErrorValue(ValueError error)
         {
-            this.error=A_0;
+            this.error=error;
         }
     }
     /// <summary>
@@ -757,13 +757,13 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 return reference.GetCells()[reference.GetDataIndex()].GetValueType(reference.GetDependencies(),reference.GetRow());
             }
         }
-        void IValue.GetFormula(StringBuilder A_0)
+        void IValue.GetFormula(StringBuilder builder)
         {
-            reference.GetCells()[reference.GetDataIndex()].GetFormulaText(ref reference,A_0);
+            reference.GetCells()[reference.GetDataIndex()].GetFormulaText(ref reference,builder);
         }
-        void IValue.GetText(StringBuilder A_0)
+        void IValue.GetText(StringBuilder builder)
         {
-            reference.GetCells()[reference.GetDataIndex()].GetText(ref reference,ref reference.GetCellSlots()[reference.GetDataIndex()],A_0,reference.GetRow());
+            reference.GetCells()[reference.GetDataIndex()].GetText(ref reference,ref reference.GetCellSlots()[reference.GetDataIndex()],builder,reference.GetRow());
         }
         /// <summary>
         /// Two references are equal when they share the same 톶 object (a reference comparison) and
@@ -780,9 +780,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
         {
             return base.GetHashCode();
         }
-        internal CellReferenceValue(CellColumn A_0,int A_1)
+        internal CellReferenceValue(CellColumn block,int row)
         {
-            this.reference=new CellColumn.Navigator(A_0,A_1);
+            this.reference=new CellColumn.Navigator(block,row);
         }
     }
     /// <summary>
@@ -842,24 +842,24 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 return SpreadsheetGear.Advanced.Cells.ValueType.Logical;
             }
         }
-        void IValue.GetFormula(StringBuilder A_0)
+        void IValue.GetFormula(StringBuilder builder)
         {
-            A_0.Length=0;
+            builder.Length=0;
         }
-        void IValue.GetText(StringBuilder A_0)
+        void IValue.GetText(StringBuilder builder)
         {
-            A_0.Length=0;
+            builder.Length=0;
         }
-        private LogicalValue(bool A_0)
+        private LogicalValue(bool logical)
         {
-            this.logical=A_0;
+            this.logical=logical;
         }
         /// <summary>
         /// This is the only way to get an instance, because the constructor is private.
         /// </summary>
-        internal static LogicalValue FromBoolean(bool A_0)
+        internal static LogicalValue FromBoolean(bool value)
         {
-            if (!A_0)
+            if (!value)
                 return FalseValue;
             return TrueValue;
         }
@@ -919,13 +919,13 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
                 return SpreadsheetGear.Advanced.Cells.ValueType.Number;
             }
         }
-        void IValue.GetFormula(StringBuilder A_0)
+        void IValue.GetFormula(StringBuilder builder)
         {
-            A_0.Length=0;
+            builder.Length=0;
         }
-        void IValue.GetText(StringBuilder A_0)
+        void IValue.GetText(StringBuilder builder)
         {
-            A_0.Length=0;
+            builder.Length=0;
         }
         /// <summary>
         /// The numbers are compared with ==, so a NaN value is never equal to another NaN, and 0.0
@@ -940,9 +940,9 @@ internal partial class Worksheet : CellTable, IWorksheet, ISheet, IPrintable, IF
         {
             return HashHelper.Combine(1,ref this.number);
         }
-        internal NumberValue(double A_0)
+        internal NumberValue(double number)
         {
-            this.number=A_0;
+            this.number=number;
         }
     }
 }

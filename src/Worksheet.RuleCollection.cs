@@ -5,28 +5,28 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 {
 	internal partial class CellStore : IComparer<GridRect>
 	{
-		internal void OffsetAreas(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+		internal void OffsetAreas(int minRow, int minColumn, int maxRow, int maxColumn, int rowOffset, int columnOffset)
 		{
 			if (this.GetCount() != 0)
 			{
 				bool needsSort = false;
 				GridRect[] cells = this.areas.Storage;
-				// Start the scan maxWidth - 1 before A_0 so that areas beginning before A_0 are
+				// Start the scan maxWidth - 1 before minRow so that areas beginning before minRow are
 				// still checked.
-				int index = this.FindFirstFromRow(A_0 - this.maxWidth + 1);
+				int index = this.FindFirstFromRow(minRow - this.maxWidth + 1);
 				while (index < cells.Length)
 				{
 					GridRect area = cells[index];
-					if (area.Intersects(A_0, A_1, A_2, A_3))
+					if (area.Intersects(minRow, minColumn, maxRow, maxColumn))
 					{
 						this.version++;
-						int lastRow = area.MaxRow + A_4;
-						int lastColumn = area.MaxColumn + A_5;
-						// An area pushed wholly before A_0 or A_1 by the shift is deleted rather
+						int lastRow = area.MaxRow + rowOffset;
+						int lastColumn = area.MaxColumn + columnOffset;
+						// An area pushed wholly before minRow or minColumn by the shift is deleted rather
 						// than kept with its bounds inverted.
-						if (lastRow >= A_0 && lastColumn >= A_1)
+						if (lastRow >= minRow && lastColumn >= minColumn)
 						{
-							cells[index].Set(area.MinRow + A_4, area.MinColumn + A_5, lastRow, lastColumn);
+							cells[index].Set(area.MinRow + rowOffset, area.MinColumn + columnOffset, lastRow, lastColumn);
 							if (index > 0)
 							{
 								int previous = this.areas.PreviousPhysical(index);
@@ -59,24 +59,24 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+		internal void 뽔(int minRow, int minColumn, int maxRow, int maxColumn, int rowOffset, int columnOffset)
 		{
 			if (this.GetCount() != 0)
 			{
 				bool needsSort = false;
 				GridRect[] cells = this.areas.Storage;
-				int index = this.FindFirstFromRow(A_0 - this.maxWidth + 1);
-				// The scan stops at the first area that starts after A_2. Later areas cannot lie
+				int index = this.FindFirstFromRow(minRow - this.maxWidth + 1);
+				// The scan stops at the first area that starts after maxRow. Later areas cannot lie
 				// inside the shifted block.
-				while (index < cells.Length && cells[index].MinRow <= A_2)
+				while (index < cells.Length && cells[index].MinRow <= maxRow)
 				{
 					// Take the next index before moving the area. The move can put this area out
 					// of order, and the scan must still go on to its old neighbour.
 					int next = this.areas.NextPhysical(index);
-					if (cells[index].Intersects(A_0, A_1, A_2, A_3))
+					if (cells[index].Intersects(minRow, minColumn, maxRow, maxColumn))
 					{
 						this.version++;
-						cells[index].Offset(A_4, A_5);
+						cells[index].Offset(rowOffset, columnOffset);
 						if (next < cells.Length && cells[index].CompareTo(ref cells[next]) > 0)
 						{
 							needsSort = true;
@@ -117,7 +117,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void WriteBinary(BiffRecordStream A_0)
+		internal void WriteBinary(BiffRecordStream writer)
 		{
 			int total = 0;
 			GridRect[] cells = this.areas.Storage;
@@ -141,51 +141,51 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				{
 					break;
 				}
-				A_0.BeginRecord(BiffRecordStream.RecordType.MergeCells);
-				((BiffStreamBase)A_0).WriteUInt16(batch);
+				writer.BeginRecord(BiffRecordStream.RecordType.MergeCells);
+				((BiffStreamBase)writer).WriteUInt16(batch);
 				do
 				{
 					GridRect area = cells[index];
 					index = this.areas.NextPhysical(index);
 					if (area.FitsSmallGrid())
 					{
-						((BiffStreamBase)A_0).WriteUInt16(area.MinRow);
-						((BiffStreamBase)A_0).WriteUInt16(Math.Min(area.MaxRow, 65535));
-						((BiffStreamBase)A_0).WriteUInt16(area.MinColumn);
-						((BiffStreamBase)A_0).WriteUInt16(Math.Min(area.MaxColumn, 255));
+						((BiffStreamBase)writer).WriteUInt16(area.MinRow);
+						((BiffStreamBase)writer).WriteUInt16(Math.Min(area.MaxRow, 65535));
+						((BiffStreamBase)writer).WriteUInt16(area.MinColumn);
+						((BiffStreamBase)writer).WriteUInt16(Math.Min(area.MaxColumn, 255));
 						written++;
 						batch--;
 					}
 				}
 				while (batch != 0);
-				A_0.EndRecord();
+				writer.EndRecord();
 			}
 		}
 
-		internal void WriteXml(XmlPartWriter A_0)
+		internal void WriteXml(XmlPartWriter writer)
 		{
 			int index = this.areas.ToPhysical(0);
 			GridRect[] cells = this.areas.Storage;
 			// With no areas, no mergeCells element is written at all.
 			if (index < cells.Length)
 			{
-				A_0.WriteStartElement("mergeCells");
-				A_0.WriteIntAttribute("count", this.GetCount());
+				writer.WriteStartElement("mergeCells");
+				writer.WriteIntAttribute("count", this.GetCount());
 				do
 				{
-					A_0.WriteStartElement("mergeCell");
-					A_0.WriteRangeAttribute("ref", ref cells[index]);
-					A_0.WriteEndElement();
+					writer.WriteStartElement("mergeCell");
+					writer.WriteRangeAttribute("ref", ref cells[index]);
+					writer.WriteEndElement();
 					index = this.areas.NextPhysical(index);
 				}
 				while (index < cells.Length);
-				A_0.WriteEndElement();
+				writer.WriteEndElement();
 			}
 		}
 
-		int IComparer<GridRect>.Compare(GridRect A_0, GridRect A_1)
+		int IComparer<GridRect>.Compare(GridRect x, GridRect y)
 		{
-			return A_0.CompareTo(ref A_1);
+			return x.CompareTo(ref y);
 		}
 
 		internal struct MergeAreaCursor
@@ -196,15 +196,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 			private int position;
 
-			internal void Start(Worksheet.CellStore A_0, int A_1)
+			internal void Start(Worksheet.CellStore store, int row)
 			{
 				// int.MaxValue in NextStart means no area is left to reach.
 				this.NextStart = int.MaxValue;
-				if (A_0.GetCount() != 0)
+				if (store.GetCount() != 0)
 				{
-					this.owner = A_0;
-					GridRect[] cells = A_0.areas.Storage;
-					int index = A_0.FindFirstFromRow(A_1 - A_0.maxWidth + 1);
+					this.owner = store;
+					GridRect[] cells = store.areas.Storage;
+					int index = store.FindFirstFromRow(row - store.maxWidth + 1);
 					if (index < cells.Length)
 					{
 						this.position = index;
@@ -213,27 +213,27 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 			}
 
-			internal void GetColumnSpan(int A_0, int A_1, out int A_2, out int A_3)
+			internal void GetColumnSpan(int row, int column, out int firstColumn, out int lastColumn)
 			{
 				GridRect[] cells = this.owner.areas.Storage;
 				int index = this.position;
 				// The loop has no end check. It must only be called for a cell known to lie in
 				// some area.
-				while (!cells[index].Contains(A_0, A_1))
+				while (!cells[index].Contains(row, column))
 				{
 					index = this.owner.areas.NextPhysical(index);
 				}
-				A_2 = cells[index].MinColumn;
-				A_3 = cells[index].MaxColumn;
+				firstColumn = cells[index].MinColumn;
+				lastColumn = cells[index].MaxColumn;
 			}
 
 			/// <summary>
-			/// This moves the cursor past areas that end above row A_0, but never past one that
+			/// This moves the cursor past areas that end above row row, but never past one that
 			/// could still cover a later column of that row. Column matching then scans ahead
-			/// without moving the cursor. A_2 is set only when a covering area is found. The result
+			/// without moving the cursor. found is set only when a covering area is found. The result
 			/// is true when that area spans more than one row.
 			/// </summary>
-			internal bool MoveToCovering(int A_0, int A_1, ref bool A_2)
+			internal bool MoveToCovering(int row, int column, ref bool found)
 			{
 				GridRect[] cells = this.owner.areas.Storage;
 				int index = this.position;
@@ -241,7 +241,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				int lastRow = cells[index].MaxRow;
 				int firstColumn = cells[index].MinColumn;
 				int lastColumn = cells[index].MaxColumn;
-				while (lastRow < A_0)
+				while (lastRow < row)
 				{
 					index = this.owner.areas.NextPhysical(index);
 					this.position = index;
@@ -255,12 +255,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					lastRow = cells[index].MaxRow;
 					firstColumn = cells[index].MinColumn;
 					lastColumn = cells[index].MaxColumn;
-					if (firstRow > A_0)
+					if (firstRow > row)
 					{
 						return false;
 					}
 				}
-				while (lastRow < A_0 || lastColumn < A_1 || firstColumn > A_1)
+				while (lastRow < row || lastColumn < column || firstColumn > column)
 				{
 					index = this.owner.areas.NextPhysical(index);
 					if (index >= cells.Length)
@@ -271,12 +271,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					lastRow = cells[index].MaxRow;
 					firstColumn = cells[index].MinColumn;
 					lastColumn = cells[index].MaxColumn;
-					if (firstRow > A_0)
+					if (firstRow > row)
 					{
 						return false;
 					}
 				}
-				A_2 = true;
+				found = true;
 				return firstRow < lastRow;
 			}
 		}
@@ -306,12 +306,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
 		private Worksheet.RuleComparer.AreaOperation 왦;
 
-		internal RuleComparer(Worksheet A_0)
+		internal RuleComparer(Worksheet sheet)
 		{
-			this.sheet = A_0;
+			this.sheet = sheet;
 		}
 
-		internal void Add(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
+		internal void Add(Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule)
 		{
 			// Each added rule counts toward the next duplicate merge in 쀉(int).
 			this.dirtyCount++;
@@ -326,7 +326,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				}
 				this.items = grown;
 			}
-			this.items[this.itemCount++] = A_0;
+			this.items[this.itemCount++] = rule;
 		}
 
 		internal void RefreshAll()
@@ -351,12 +351,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			this.MergeDuplicates(1);
 		}
 
-		internal void RemoveArea(int A_0, int A_1, int A_2, int A_3)
+		internal void RemoveArea(int firstRow, int firstColumn, int lastRow, int lastColumn)
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				rule.RemoveArea(A_0, A_1, A_2, A_3);
+				rule.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
 				if (!rule.HasRange())
 				{
 					this.RemoveAt(i);
@@ -365,21 +365,21 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void RemoveRange(Worksheet.CellRange A_0)
+		internal void RemoveRange(Worksheet.CellRange range)
 		{
-			for (int i = 0; i < A_0.GetAreaCount(); i++)
+			for (int i = 0; i < range.GetAreaCount(); i++)
 			{
-				GridRect area = A_0.GetAreaRect(i);
+				GridRect area = range.GetAreaRect(i);
 				this.RemoveArea(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			}
 		}
 
-		internal void RemoveAreas(AreaGrid A_0)
+		internal void RemoveAreas(AreaGrid grid)
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				rule.RemoveAreas(A_0);
+				rule.RemoveAreas(grid);
 				if (!rule.HasRange())
 				{
 					this.RemoveAt(i);
@@ -396,47 +396,47 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void CopyFrom(Worksheet.RuleComparer A_0)
+		internal void CopyFrom(Worksheet.RuleComparer source)
 		{
-			int count = A_0.itemCount;
+			int count = source.itemCount;
 			if (count != 0)
 			{
 				this.items = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule[count];
 				// Copying a whole sheet maps the full XML grid: rows 0..1048575 and columns
 				// 0..16383.
 				GridRect wholeSheet = new GridRect(0, 0, 1048575, 16383);
-				FormulaCore.CopyContext eFormat = new FormulaCore.CopyContext(A_0.sheet, this.sheet, false, wholeSheet, wholeSheet, true, false);
+				FormulaCore.CopyContext eFormat = new FormulaCore.CopyContext(source.sheet, this.sheet, false, wholeSheet, wholeSheet, true, false);
 				for (int i = 0; i < count; i++)
 				{
 					this.items[i] = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(this.sheet);
-					this.items[i].CopyFrom(eFormat, A_0.items[i], true);
+					this.items[i].CopyFrom(eFormat, source.items[i], true);
 					this.itemCount++;
 				}
 			}
 		}
 
-		internal void CopyRange(FormulaCore.CopyContext A_0, Worksheet.RuleComparer A_1, int A_2, int A_3, int A_4, int A_5, int A_6, int A_7, int A_8, int A_9)
+		internal void CopyRange(FormulaCore.CopyContext context, Worksheet.RuleComparer sourceRules, int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn)
 		{
-			int count = A_1.itemCount;
+			int count = sourceRules.itemCount;
 			if (count != 0)
 			{
-				if (A_0 == null)
+				if (context == null)
 				{
-					A_0 = new FormulaCore.CopyContext(A_1.sheet, this.sheet, false, new GridRect(A_2, A_3, A_4, A_5), new GridRect(A_6, A_7, A_8, A_9), false, false);
+					context = new FormulaCore.CopyContext(sourceRules.sheet, this.sheet, false, new GridRect(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn), new GridRect(dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn), false, false);
 				}
 				FastList<Worksheet.RuleComparer.ConditionalFormat> added = null;
 				for (int i = 0; i < count; i++)
 				{
-					Worksheet.RuleComparer.ConditionalFormat.ConditionRule source = A_1.items[i];
-					if (source.뽔(A_2, A_3, A_4, A_5))
+					Worksheet.RuleComparer.ConditionalFormat.ConditionRule source = sourceRules.items[i];
+					if (source.뽔(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn))
 					{
 						Worksheet.RuleComparer.ConditionalFormat.ConditionRule target = source;
 						// When copying within the same collection, the source rules are moved in
 						// place rather than cloned.
-						if ((object)A_1 != (object)this)
+						if ((object)sourceRules != (object)this)
 						{
 							target = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(this.sheet);
-							target.CopyFrom(A_0, source, false);
+							target.CopyFrom(context, source, false);
 							if (added == null)
 							{
 								added = new FastList<Worksheet.RuleComparer.ConditionalFormat>();
@@ -444,7 +444,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 							target.CopyFormatsTo(added);
 							this.Add(target);
 						}
-						target.CopyAreas(source, A_2, A_3, A_4, A_5, A_6, A_7, A_8, A_9);
+						target.CopyAreas(source, srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn, dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn);
 					}
 				}
 				if (added != null)
@@ -460,36 +460,36 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void RemoveAt(int A_0)
+		internal void RemoveAt(int index)
 		{
-			this.items[A_0].ReleaseFormats();
-			if (A_0 + 1 < this.itemCount)
+			this.items[index].ReleaseFormats();
+			if (index + 1 < this.itemCount)
 			{
-				global::ArrayUtil.Copy(this.items, A_0 + 1, this.items, A_0, this.itemCount - (A_0 + 1));
+				global::ArrayUtil.Copy(this.items, index + 1, this.items, index, this.itemCount - (index + 1));
 			}
 			// The freed last slot is set to null so it no longer holds a reference to the removed
 			// rule.
 			this.items[--this.itemCount] = null;
 		}
 
-		internal void Remove(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
+		internal void Remove(Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule)
 		{
 			int index = 0;
 			// The rule must be in the list. There is no bound check, and a missing rule runs past
 			// itemCount.
-			while ((object)this.items[index] != (object)A_0)
+			while ((object)this.items[index] != (object)rule)
 			{
 				index++;
 			}
 			this.RemoveAt(index);
 		}
 
-		internal void OffsetAreas(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+		internal void OffsetAreas(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowOffset, int columnOffset)
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				rule.OffsetAreas(A_0, A_1, A_2, A_3, A_4, A_5);
+				rule.OffsetAreas(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset);
 				if (!rule.HasRange())
 				{
 					this.RemoveAt(i);
@@ -513,29 +513,29 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void PushOperation(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4, out Worksheet.RuleComparer.CellChange A_5)
+		internal void PushOperation(int firstRow, int firstColumn, int lastRow, int lastColumn, Worksheet.RuleComparer.AreaOperation operation, out Worksheet.RuleComparer.CellChange previous)
 		{
 			this.ReturnCellTable();
 			// The previous state goes back to the caller so it can be restored later with 뽔(ref
 			// CellChange).
-			A_5 = this.state;
+			previous = this.state;
 			this.state = default(Worksheet.RuleComparer.CellChange);
-			this.BeginOperation(A_0, A_1, A_2, A_3, A_4);
+			this.BeginOperation(firstRow, firstColumn, lastRow, lastColumn, operation);
 		}
 
-		internal void BeginOperation(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4)
+		internal void BeginOperation(int firstRow, int firstColumn, int lastRow, int lastColumn, Worksheet.RuleComparer.AreaOperation operation)
 		{
-			this.state.Operation = A_4;
+			this.state.Operation = operation;
 			// 385 selects bits 0, 7 and 8. The coordinates are remapped through the sheet only
 			// when both the operation and 왦 carry one of these bits.
-			if (((ushort)A_4 & (ushort)this.왦 & 385) != 0)
+			if (((ushort)operation & (ushort)this.왦 & 385) != 0)
 			{
-				A_0 = this.sheet.VisibleRowBefore(A_0);
-				A_1 = this.sheet.VisibleColumnBefore(A_1);
-				A_2 = this.sheet.VisibleRowAfter(A_2);
-				A_3 = this.sheet.VisibleColumnAfter(A_3);
+				firstRow = this.sheet.VisibleRowBefore(firstRow);
+				firstColumn = this.sheet.VisibleColumnBefore(firstColumn);
+				lastRow = this.sheet.VisibleRowAfter(lastRow);
+				lastColumn = this.sheet.VisibleColumnAfter(lastColumn);
 			}
-			this.state.entries = this.GetFormatsInArea(A_0, A_1, A_2, A_3, A_4, out this.state.FoundOperations);
+			this.state.entries = this.GetFormatsInArea(firstRow, firstColumn, lastRow, lastColumn, operation, out this.state.FoundOperations);
 			if (this.state.entries != null)
 			{
 				꼖 workbook = this.sheet.ckb;
@@ -568,9 +568,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			this.state.Operation = Worksheet.RuleComparer.AreaOperation.뽔;
 		}
 
-		internal void RestoreState(ref Worksheet.RuleComparer.CellChange A_0)
+		internal void RestoreState(ref Worksheet.RuleComparer.CellChange saved)
 		{
-			this.state = A_0;
+			this.state = saved;
 			if (this.state.HasOperation())
 			{
 				this.TakeCellTable();
@@ -597,14 +597,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		private Worksheet.RuleComparer.CellContext EvaluateCell(int A_0, int A_1, ref bool A_2)
+		private Worksheet.RuleComparer.CellContext EvaluateCell(int row, int column, ref bool isVolatile)
 		{
 			Worksheet.RuleComparer.CellContext context = null;
 			while (this.state.entries != null)
 			{
 				if (this.state.Table != null)
 				{
-					context = this.state.Table.Find(A_0, A_1);
+					context = this.state.Table.Find(row, column);
 					if (context != null)
 					{
 						break;
@@ -614,11 +614,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				for (int i = 0; i < count; i++)
 				{
 					Worksheet.RuleComparer.ConditionalFormat format = this.state.entries.GetItem(i);
-					if (format.Owner().Contains(A_0, A_1))
+					if (format.Owner().Contains(row, column))
 					{
 						if (context == null)
 						{
-							context = new Worksheet.RuleComparer.CellContext(A_0, A_1);
+							context = new Worksheet.RuleComparer.CellContext(row, column);
 							// Computed contexts are cached only for the 줺 operation. Other
 							// operations evaluate the cell again on every call.
 							if (this.state.Operation == Worksheet.RuleComparer.AreaOperation.줺)
@@ -653,23 +653,23 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			{
 				// The result is marked volatile when a format asked for it or a recalc is still
 				// pending, so the caller knows it may change.
-				A_2 = context.IsVolatile || ((CellTable)this.sheet).GetCalcEngine().HasPendingRecalc();
+				isVolatile = context.IsVolatile || ((CellTable)this.sheet).GetCalcEngine().HasPendingRecalc();
 			}
 			return context;
 		}
 
-		internal int 뽔(int A_0, int A_1, int A_2)
+		internal int 뽔(int firstRow, int lastRow, int column)
 		{
-			int result = A_1 + 1;
+			int result = lastRow + 1;
 			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳 | Worksheet.RuleComparer.AreaOperation.식)) != 0)
 			{
 				int count = this.state.entries.GetCount();
 				for (int i = 0; i < count; i++)
 				{
 					// Each format's grid can change the bound. The loop stops early once the
-					// result equals A_0.
-					result = this.state.entries.GetItem(i).Owner().GetAreas().FindFirstRowInColumn(A_0, result - 1, A_2);
-					if (result == A_0)
+					// result equals firstRow.
+					result = this.state.entries.GetItem(i).Owner().GetAreas().FindFirstRowInColumn(firstRow, result - 1, column);
+					if (result == firstRow)
 					{
 						break;
 					}
@@ -678,11 +678,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			return result;
 		}
 
-		internal void ResolveDataBarAndIcon(int A_0, int A_1, ref CellDataBar A_2, ref CellIconState A_3, ref bool A_4, ref bool A_5)
+		internal void ResolveDataBarAndIcon(int row, int column, ref CellDataBar barInfo, ref CellIconState iconInfo, ref bool showText, ref bool isVolatile)
 		{
 			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳)) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_5);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(row, column, ref isVolatile);
 				if (context != null)
 				{
 					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
@@ -700,7 +700,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.DataBarRule dataBar = format.DataBarSettings();
 								if (dataBar != null)
 								{
-									dataBar.FillBarInfo(context, ref A_2, ref A_4);
+									dataBar.FillBarInfo(context, ref barInfo, ref showText);
 									pending &= ~Worksheet.RuleComparer.SheetPart.DataBar;
 								}
 							}
@@ -709,7 +709,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 								Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule iconSet = format.IconSetSettings();
 								if (iconSet != null)
 								{
-									iconSet.FillIconInfo(context, ref A_3, ref A_4);
+									iconSet.FillIconInfo(context, ref iconInfo, ref showText);
 									pending &= ~Worksheet.RuleComparer.SheetPart.IconSet;
 								}
 							}
@@ -723,11 +723,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void ResolveFont(int A_0, int A_1, ref FontRecord.FontFlags A_2, ref SpreadsheetGear.UnderlineStyle A_3, ref SpreadsheetGear.Color A_4, ref bool A_5, ref bool A_6)
+		internal void ResolveFont(int row, int column, ref FontRecord.FontFlags fontFlags, ref SpreadsheetGear.UnderlineStyle underline, ref SpreadsheetGear.Color color, ref bool hasColor, ref bool isVolatile)
 		{
 			if ((this.state.FoundOperations & Worksheet.RuleComparer.AreaOperation.윛) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_6);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(row, column, ref isVolatile);
 				if (context != null)
 				{
 					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
@@ -742,7 +742,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.GetItem(i).ApplyFont(ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
+							formats.GetItem(i).ApplyFont(ref pending, ref fontFlags, ref underline, ref color, ref hasColor);
 							if (pending == 0)
 							{
 								break;
@@ -753,11 +753,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void ResolveNumberFormat(int A_0, int A_1, ref NumberFormat A_2, ref bool A_3)
+		internal void ResolveNumberFormat(int row, int column, ref NumberFormat numberFormat, ref bool isVolatile)
 		{
 			if ((this.state.FoundOperations & Worksheet.RuleComparer.AreaOperation.식) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_3);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(row, column, ref isVolatile);
 				if (context != null)
 				{
 					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
@@ -767,7 +767,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.GetItem(i).ApplyGradient(ref pending, ref A_2);
+							formats.GetItem(i).ApplyGradient(ref pending, ref numberFormat);
 							if (!pending)
 							{
 								break;
@@ -778,11 +778,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void ResolveFill(int A_0, int A_1, ref SpreadsheetGear.Pattern A_2, ref SpreadsheetGear.Color A_3, ref SpreadsheetGear.Color A_4, ref Fill.GradientFill A_5, ref bool A_6)
+		internal void ResolveFill(int row, int column, ref SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color color, ref SpreadsheetGear.Color patternColor, ref Fill.GradientFill gradient, ref bool isVolatile)
 		{
 			if ((this.state.FoundOperations & Worksheet.RuleComparer.AreaOperation.왦) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_6);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(row, column, ref isVolatile);
 				if (context != null)
 				{
 					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
@@ -792,7 +792,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.GetItem(i).ApplyInterior(context, ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
+							formats.GetItem(i).ApplyInterior(context, ref pending, ref pattern, ref color, ref patternColor, ref gradient);
 							if (pending == 0)
 							{
 								break;
@@ -803,11 +803,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, ref BorderLine A_2, ref bool A_3, ref BorderLine A_4, ref bool A_5, ref SpreadsheetGear.Pattern A_6, ref bool A_7)
+		internal void 뽔(int row, int column, ref BorderLine firstBorder, ref bool firstSet, ref BorderLine secondBorder, ref bool secondSet, ref SpreadsheetGear.Pattern pattern, ref bool isVolatile)
 		{
 			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_7);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(row, column, ref isVolatile);
 				if (context != null)
 				{
 					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
@@ -817,7 +817,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.GetItem(i).ApplyEdgeBorders(ref pending, ref A_2, ref A_3, ref A_4, ref A_5, ref A_6);
+							formats.GetItem(i).ApplyEdgeBorders(ref pending, ref firstBorder, ref firstSet, ref secondBorder, ref secondSet, ref pattern);
 							if (pending == 0)
 							{
 								break;
@@ -828,11 +828,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void 쀉(int A_0, int A_1, ref BorderLine A_2, ref bool A_3, ref SpreadsheetGear.Pattern A_4, ref bool A_5)
+		internal void 쀉(int row, int column, ref BorderLine border, ref bool borderSet, ref SpreadsheetGear.Pattern pattern, ref bool isVolatile)
 		{
 			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_5);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(row, column, ref isVolatile);
 				if (context != null)
 				{
 					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
@@ -842,7 +842,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.GetItem(i).ApplyHorizontalBorder(ref pending, ref A_2, ref A_3, ref A_4);
+							formats.GetItem(i).ApplyHorizontalBorder(ref pending, ref border, ref borderSet, ref pattern);
 							if (pending == 0)
 							{
 								break;
@@ -853,11 +853,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, ref BorderLine A_2, ref bool A_3, ref SpreadsheetGear.Pattern A_4, ref bool A_5)
+		internal void 뽔(int row, int column, ref BorderLine border, ref bool borderSet, ref SpreadsheetGear.Pattern pattern, ref bool isVolatile)
 		{
 			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_5);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(row, column, ref isVolatile);
 				if (context != null)
 				{
 					FastList<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
@@ -867,7 +867,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						int count = formats.GetCount();
 						for (int i = 0; i < count; i++)
 						{
-							formats.GetItem(i).ApplyVerticalBorder(ref pending, ref A_2, ref A_3, ref A_4);
+							formats.GetItem(i).ApplyVerticalBorder(ref pending, ref border, ref borderSet, ref pattern);
 							if (pending == 0)
 							{
 								break;
@@ -878,12 +878,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void RaiseVersion(int A_0)
+		internal void RaiseVersion(int version)
 		{
 			// The version only ever rises. A lower value is ignored.
-			if (A_0 > this.version)
+			if (version > this.version)
 			{
-				this.version = A_0;
+				this.version = version;
 			}
 		}
 
@@ -892,7 +892,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			return ++this.version;
 		}
 
-		internal void AdjustFormulas(FormulaCore.FormulaAdjuster A_0)
+		internal void AdjustFormulas(FormulaCore.FormulaAdjuster adjuster)
 		{
 			// isModified is cleared for every rule first. The second pass then skips any rule
 			// marked during that pass.
@@ -905,7 +905,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[j];
 				if (!rule.isModified)
 				{
-					rule.AdjustFormulas(A_0);
+					rule.AdjustFormulas(adjuster);
 					if (!rule.HasRange())
 					{
 						this.RemoveAt(j);
@@ -915,18 +915,18 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal FastList<Worksheet.RuleComparer.ConditionalFormat> GetFormatsInArea(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4, out Worksheet.RuleComparer.AreaOperation A_5)
+		internal FastList<Worksheet.RuleComparer.ConditionalFormat> GetFormatsInArea(int firstRow, int firstColumn, int lastRow, int lastColumn, Worksheet.RuleComparer.AreaOperation operation, out Worksheet.RuleComparer.AreaOperation foundOperations)
 		{
 			// Pending duplicate merges are applied before collecting, and the result is sorted by
 			// this comparer's priority.
 			this.MergeDuplicates(1);
 			FastList<Worksheet.RuleComparer.ConditionalFormat> formats = null;
-			A_5 = Worksheet.RuleComparer.AreaOperation.뽔;
-			if (this.HasFlag(A_4) && 関.뽔(A_0, A_1, A_2, A_3))
+			foundOperations = Worksheet.RuleComparer.AreaOperation.뽔;
+			if (this.HasFlag(operation) && 関.뽔(firstRow, firstColumn, lastRow, lastColumn))
 			{
 				for (int i = 0; i < this.itemCount; i++)
 				{
-					this.items[i].CollectFormats(A_0, A_1, A_2, A_3, ref formats, A_4, ref A_5);
+					this.items[i].CollectFormats(firstRow, firstColumn, lastRow, lastColumn, ref formats, operation, ref foundOperations);
 				}
 				if (formats != null)
 				{
@@ -936,51 +936,51 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			return formats;
 		}
 
-		internal void 뽔(Worksheet.CellRange A_0, FastList<Worksheet.RuleComparer.ConditionalFormat> A_1, out Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_2, out bool A_3, int A_4)
+		internal void 뽔(Worksheet.CellRange range, FastList<Worksheet.RuleComparer.ConditionalFormat> formats, out Worksheet.RuleComparer.ConditionalFormat.ConditionRule single, out bool uniform, int threshold)
 		{
-			this.MergeDuplicates(A_4);
+			this.MergeDuplicates(threshold);
 			// version starts at 0 and each rule may raise it through the ref argument.
 			this.version = 0;
-			A_2 = null;
-			A_3 = true;
+			single = null;
+			uniform = true;
 			bool found = false;
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				bool intersects = rule.삾(A_0);
+				bool intersects = rule.삾(range);
 				if (intersects)
 				{
 					if (found)
 					{
-						// A_3 stays true only when exactly one rule intersects the range and that
-						// rule passes 셳. A_2 gets the first intersecting rule that passes 쀉.
-						A_3 = false;
+						// uniform stays true only when exactly one rule intersects the range and that
+						// rule passes 셳. single gets the first intersecting rule that passes 쀉.
+						uniform = false;
 					}
 					else
 					{
 						found = true;
-						if (!rule.Intersects(A_0))
+						if (!rule.Intersects(range))
 						{
-							A_3 = false;
+							uniform = false;
 						}
 					}
-					if (A_2 == null && rule.ContainsRange(A_0))
+					if (single == null && rule.ContainsRange(range))
 					{
-						A_2 = rule;
+						single = rule;
 					}
 				}
-				rule.CollectFormatsAndMaxPriority(A_0, A_1, intersects, ref this.version);
+				rule.CollectFormatsAndMaxPriority(range, formats, intersects, ref this.version);
 			}
-			A_1.Sort(this);
+			formats.Sort(this);
 		}
 
-		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule 쀉(Worksheet.CellRange A_0)
+		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule 쀉(Worksheet.CellRange range)
 		{
 			this.MergeDuplicates(1);
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				if (rule.ContainsRange(A_0))
+				if (rule.ContainsRange(range))
 				{
 					return rule;
 				}
@@ -988,11 +988,11 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			return null;
 		}
 
-		internal void MergeDuplicates(int A_0)
+		internal void MergeDuplicates(int threshold)
 		{
-			// Merging runs only when at least A_0 rules have been added since the last merge, and
-			// at least one has. With A_0 = 1, any add triggers it.
-			if (this.dirtyCount >= A_0 && this.dirtyCount > 0)
+			// Merging runs only when at least threshold rules have been added since the last merge, and
+			// at least one has. With threshold = 1, any add triggers it.
+			if (this.dirtyCount >= threshold && this.dirtyCount > 0)
 			{
 				if (this.itemCount > 1)
 				{
@@ -1039,20 +1039,20 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void 뽔(int A_0)
+		internal void 뽔(int minPriority)
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
-				this.items[i].ShiftPriorities(A_0);
+				this.items[i].ShiftPriorities(minPriority);
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+		internal void 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowShift, int columnShift)
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				rule.뽔(A_0, A_1, A_2, A_3, A_4, A_5);
+				rule.뽔(firstRow, firstColumn, lastRow, lastColumn, rowShift, columnShift);
 				if (!rule.HasRange())
 				{
 					this.RemoveAt(i);
@@ -1061,14 +1061,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal bool 뽔(Worksheet.CellRange A_0)
+		internal bool 뽔(Worksheet.CellRange range)
 		{
 			bool result = true;
 			bool found = false;
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				if (rule.삾(A_0))
+				if (rule.삾(range))
 				{
 					if (found)
 					{
@@ -1078,7 +1078,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					else
 					{
 						found = true;
-						if (!rule.Intersects(A_0))
+						if (!rule.Intersects(range))
 						{
 							result = false;
 							break;
@@ -1089,34 +1089,34 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			return result;
 		}
 
-		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule AddWithColumnArea(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0, int A_1, int A_2, int A_3)
+		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule AddWithColumnArea(Worksheet.RuleComparer.ConditionalFormat.ConditionRule incoming, int firstRow, int column, int rowCount)
 		{
-			Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.AddOrFindEqual(A_0);
-			// The area is one column wide, with rows A_1 to A_1 + A_3 - 1. For example A_1 = 4 and
-			// A_3 = 3 give rows 4 to 6.
-			rule.AddArea(A_1, A_2, A_1 + A_3 - 1, A_2);
+			Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.AddOrFindEqual(incoming);
+			// The area is one column wide, with rows firstRow to firstRow + rowCount - 1. For example firstRow = 4 and
+			// rowCount = 3 give rows 4 to 6.
+			rule.AddArea(firstRow, column, firstRow + rowCount - 1, column);
 			return rule;
 		}
 
-		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule AddOrFindEqual(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
+		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule AddOrFindEqual(Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule)
 		{
 			int index = 0;
 			while (true)
 			{
 				if (index == this.itemCount)
 				{
-					this.Add(A_0);
+					this.Add(rule);
 					break;
 				}
 				else
 				{
 					Worksheet.RuleComparer.ConditionalFormat.ConditionRule existing = this.items[index];
-					if (existing.IsEquivalent(A_0, false))
+					if (existing.IsEquivalent(rule, false))
 					{
 						// When an equal rule already exists, the incoming one is released and the
 						// existing one is returned in its place.
-						A_0.ReleaseFormats();
-						A_0 = existing;
+						rule.ReleaseFormats();
+						rule = existing;
 						break;
 					}
 					else
@@ -1125,14 +1125,14 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 					}
 				}
 			}
-			return A_0;
+			return rule;
 		}
 
-		internal void ValidateCondition(SpreadsheetGear.FormatConditionType A_0)
+		internal void ValidateCondition(SpreadsheetGear.FormatConditionType type)
 		{
 			// Only these types are valid with no operator or operand. Any other type throws
 			// ArgumentException.
-			switch (A_0)
+			switch (type)
 			{
 				case SpreadsheetGear.FormatConditionType.ColorScale:
 				case SpreadsheetGear.FormatConditionType.Databar:
@@ -1154,9 +1154,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			}
 		}
 
-		internal void ValidateCondition(SpreadsheetGear.FormatConditionType A_0, ref SpreadsheetGear.FormatConditionOperator A_1, string A_2, string A_3)
+		internal void ValidateCondition(SpreadsheetGear.FormatConditionType type, ref SpreadsheetGear.FormatConditionOperator conditionOperator, string formula1, string formula2)
 		{
-			SpreadsheetGear.FormatConditionType formatConditionType = A_0;
+			SpreadsheetGear.FormatConditionType formatConditionType = type;
 			if (formatConditionType == SpreadsheetGear.FormatConditionType.CellValue || formatConditionType == SpreadsheetGear.FormatConditionType.Expression)
 			{
 				return;
@@ -1164,25 +1164,25 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 			throw new ArgumentException("Invalid conditional format type.");
 		}
 
-		internal void ValidateCondition(SpreadsheetGear.FormatConditionType A_0, SpreadsheetGear.ContainsOperator A_1, string A_2)
+		internal void ValidateCondition(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.ContainsOperator textOperator, string text)
 		{
-			if (A_0 != SpreadsheetGear.FormatConditionType.TextString)
+			if (type != SpreadsheetGear.FormatConditionType.TextString)
 			{
 				throw new ArgumentException("Invalid conditional format type.");
 			}
-			if (A_1 == SpreadsheetGear.ContainsOperator.None)
+			if (textOperator == SpreadsheetGear.ContainsOperator.None)
 			{
 				throw new ArgumentException("Invalid text operator.");
 			}
 		}
 
-		internal void ValidateCondition(SpreadsheetGear.FormatConditionType A_0, SpreadsheetGear.TimePeriods A_1)
+		internal void ValidateCondition(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.TimePeriods timePeriod)
 		{
-			if (A_0 != SpreadsheetGear.FormatConditionType.TimePeriod)
+			if (type != SpreadsheetGear.FormatConditionType.TimePeriod)
 			{
 				throw new ArgumentException("Invalid conditional format type.");
 			}
-			if (A_1 == SpreadsheetGear.TimePeriods.None)
+			if (timePeriod == SpreadsheetGear.TimePeriods.None)
 			{
 				throw new ArgumentException("Invalid period operator.");
 			}

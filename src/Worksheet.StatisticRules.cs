@@ -20,10 +20,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     {
                         private Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule owner;
                         private int criterionIndex;
-                        internal IconCriterion(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule A_0, int A_1)
+                        internal IconCriterion(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule iconSet, int index)
                         {
-                            owner = A_0;
-                            criterionIndex = A_1;
+                            owner = iconSet;
+                            criterionIndex = index;
                             base.SetValueTypeRaw(GetDefaultValueType());
                             base.SetThreshold(GetDefaultThreshold());
                         }
@@ -114,19 +114,19 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             return owner.GetIcon(criterionIndex);
                         }
 
-                        internal void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion A_0, FormulaCore.CopyContext A_1)
+                        internal void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion source, FormulaCore.CopyContext context)
                         {
                             // The criterion index is copied as well, so the copy refers to the
                             // same icon slot as its source.
-                            criterionIndex = A_0.criterionIndex;
-                            base.CopyValueFrom((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue)A_0, A_1);
+                            criterionIndex = source.criterionIndex;
+                            base.CopyValueFrom((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue)source, context);
                         }
 
-                        internal bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion A_0)
+                        internal bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion other)
                         {
                             // Two criteria are equal only if they have the same slot index and the
                             // same base value settings.
-                            return criterionIndex == A_0.criterionIndex && base.IsSameValueAs((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue)A_0);
+                            return criterionIndex == other.criterionIndex && base.IsSameValueAs((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue)other);
                         }
 
                         public override int GetHashCode()
@@ -136,29 +136,29 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             return HashHelper.Combine(base.GetHashCode(), criterionIndex);
                         }
 
-                        internal override void ReadValue(StyleElementReader A_0)
+                        internal override void ReadValue(StyleElementReader reader)
                         {
                             // The first criterion's stored cfvo is skipped rather than parsed.
                             // This keeps its default type and threshold no matter what the file
                             // holds, which matches the setters refusing to change it.
                             if (criterionIndex > 0)
                             {
-                                base.ReadValue(A_0);
+                                base.ReadValue(reader);
                                 return;
                             }
-                            A_0.SkipElement();
+                            reader.SkipElement();
                         }
 
-                        internal override void ReadExtValue(StyleElementReader A_0)
+                        internal override void ReadExtValue(StyleElementReader reader)
                         {
                             // The extension form of the cfvo follows the same first-criterion rule
                             // as ReadValue.
                             if (criterionIndex > 0)
                             {
-                                base.ReadExtValue(A_0);
+                                base.ReadExtValue(reader);
                                 return;
                             }
-                            A_0.SkipElement();
+                            reader.SkipElement();
                         }
 
                         [SpecialName]
@@ -194,10 +194,10 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             return SpreadsheetGear.ConditionValueTypes.Percent;
                         }
 
-                        protected override bool IsValidValueType(SpreadsheetGear.ConditionValueTypes A_0)
+                        protected override bool IsValidValueType(SpreadsheetGear.ConditionValueTypes type)
                         {
-                            return A_0 == SpreadsheetGear.ConditionValueTypes.Number
-                                || (A_0 >= SpreadsheetGear.ConditionValueTypes.Percent && A_0 <= SpreadsheetGear.ConditionValueTypes.Percentile);
+                            return type == SpreadsheetGear.ConditionValueTypes.Number
+                                || (type >= SpreadsheetGear.ConditionValueTypes.Percent && type <= SpreadsheetGear.ConditionValueTypes.Percentile);
                         }
 
                         private void CheckOwner()
@@ -396,24 +396,24 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         }
                     }
 
-                    private void SetIcon(int A_0, SpreadsheetGear.Icon A_1)
+                    private void SetIcon(int index, SpreadsheetGear.Icon icon)
                     {
                         EnsureCustomIcons();
                         // V1 坪.ょ() is the workbook's icon-set table (IconSets).
-                        customIcons.SetItem(A_0, ((IconReference.IconSetEntry.IconSetCollection)this.GetSettings().IconSets).Find(A_1));
+                        customIcons.SetItem(index, ((IconReference.IconSetEntry.IconSetCollection)this.GetSettings().IconSets).Find(icon));
                     }
 
-                    private void SetIcon(int A_0, SpreadsheetGear.IconSet A_1, int A_2, bool A_3)
+                    private void SetIcon(int index, SpreadsheetGear.IconSet iconSet, int iconIndex, bool noIcon)
                     {
                         // Cell icon slots are stored as entries taken from the icon set tables. A
                         // no-icon request goes through the Icon overload so it maps to NoCellIcon.
                         EnsureCustomIcons();
-                        if (A_3)
+                        if (noIcon)
                         {
-                            SetIcon(A_0, SpreadsheetGear.Icon.NoCellIcon);
+                            SetIcon(index, SpreadsheetGear.Icon.NoCellIcon);
                             return;
                         }
-                        customIcons.SetItem(A_0, this.GetSettings().IconSets[A_1][A_2] as IconReference);
+                        customIcons.SetItem(index, this.GetSettings().IconSets[iconSet][iconIndex] as IconReference);
                     }
                 }
 
@@ -427,8 +427,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
                     private int stdDevCount;
 
-                    internal AboveAverageRule(Worksheet.RuleComparer.ConditionalFormat A_0)
-                    : base(A_0)
+                    internal AboveAverageRule(Worksheet.RuleComparer.ConditionalFormat format)
+                    : base(format)
                     {
                         SetAboveBelow(SpreadsheetGear.AboveBelow.AboveAverage);
                     }
@@ -513,7 +513,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     }
 
                     [SpecialName]
-                    internal void SetAboveBelow(SpreadsheetGear.AboveBelow A_0)
+                    internal void SetAboveBelow(SpreadsheetGear.AboveBelow value)
                     {
                         // All three fields are reset before the switch. Each AboveBelow value
                         // therefore fully defines the state, and AboveAverage (or any value not
@@ -521,7 +521,7 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         isAbove = true;
                         includeEqual = false;
                         stdDevCount = 0;
-                        switch (A_0)
+                        switch (value)
                         {
                             case SpreadsheetGear.AboveBelow.BelowAverage:
                                 isAbove = false;
@@ -555,9 +555,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     }
 
                     [SpecialName]
-                    internal void SetIsAbove(bool A_0)
+                    internal void SetIsAbove(bool value)
                     {
-                        isAbove = A_0;
+                        isAbove = value;
                     }
 
                     [SpecialName]
@@ -567,9 +567,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     }
 
                     [SpecialName]
-                    internal void SetIncludeEqual(bool A_0)
+                    internal void SetIncludeEqual(bool value)
                     {
-                        includeEqual = A_0;
+                        includeEqual = value;
                     }
 
                     [SpecialName]
@@ -585,9 +585,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     }
 
                     [SpecialName]
-                    internal void SetStdDevCount(int A_0)
+                    internal void SetStdDevCount(int value)
                     {
-                        stdDevCount = A_0;
+                        stdDevCount = value;
                     }
 
                     [SpecialName]
@@ -596,20 +596,20 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         return true;
                     }
 
-                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, FormulaCore.CopyContext A_1)
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 source, FormulaCore.CopyContext context)
                     {
                         // The cast assumes the source is the same rule type. Any other type gives
                         // a null and an exception on the first field read. The other CopyFrom and
                         // IsSameAs overrides make the same assumption.
-                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule rule = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule;
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule rule = source as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule;
                         isAbove = rule.isAbove;
                         includeEqual = rule.includeEqual;
                         stdDevCount = rule.stdDevCount;
                     }
 
-                    internal override bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0)
+                    internal override bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 other)
                     {
-                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule jy = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule;
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule jy = other as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.AboveAverageRule;
                         return isAbove == jy.isAbove && includeEqual == jy.includeEqual && stdDevCount == jy.stdDevCount;
                     }
 
@@ -620,71 +620,71 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         return HashHelper.Combine(isAbove ? 3 : 2, includeEqual ? 7 : 5, stdDevCount);
                     }
 
-                    internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
+                    internal override void ComputeValue(Worksheet.CellRange cellRange, ref EscapedNameBuffer buffer)
                     {
-                        string cellAddress = owner.GetWorksheet().ckb.GetAddress(A_0.Row, A_0.Column);
+                        string cellAddress = owner.GetWorksheet().ckb.GetAddress(cellRange.Row, cellRange.Column);
                         if (UsesStdDev())
                         {
-                            string text = A_0.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
+                            string text = cellRange.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
                             string text2 = isAbove ? ">=" : "<=";
                             // Below-mean rules use a negative multiplier. With two deviations
                             // below, this builds =(A1-AVERAGE(r))<=STDEVP(r)*(-2), meaning the
                             // cell is at least two population deviations under the mean.
                             int num = isAbove ? stdDevCount : (-stdDevCount);
-                            A_1.식("=(" + cellAddress + "-AVERAGE(" + text + "))" + text2 + "STDEVP(" + text + ")*(" + num + ")");
+                            buffer.식("=(" + cellAddress + "-AVERAGE(" + text + "))" + text2 + "STDEVP(" + text + ")*(" + num + ")");
                             return;
                         }
                         string text3 = isAbove ? ">" : "<";
                         // For the plain form the result is, for example, =A1>=AVERAGE( ...) when
                         // equality is included, because the "=" is appended right after the
                         // comparison sign.
-                        A_1.식("=" + cellAddress + text3);
+                        buffer.식("=" + cellAddress + text3);
                         if (includeEqual)
                         {
-                            A_1.식("=");
+                            buffer.식("=");
                         }
-                        A_1.식("AVERAGE( ");
-                        int areaCount = A_0.AreaCount;
+                        buffer.식("AVERAGE( ");
+                        int areaCount = cellRange.AreaCount;
                         for (int i = 0; i < areaCount; i++)
                         {
                             if (i > 0)
                             {
-                                A_1.식(", ");
+                                buffer.식(", ");
                             }
-                            string text4 = A_0.GetArea(i).GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
+                            string text4 = cellRange.GetArea(i).GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
                             // Each area is wrapped so that error and blank cells turn into ""
                             // text. AVERAGE skips text, so those cells do not pull the mean toward
                             // zero or make the whole formula fail.
-                            A_1.식(string.Concat("IF(ISERROR(", text4, "), \"\", IF(ISBLANK(", text4, "), \"\", ", text4, "))"));
+                            buffer.식(string.Concat("IF(ISERROR(", text4, "), \"\", IF(ISBLANK(", text4, "), \"\", ", text4, "))"));
                         }
-                        A_1.식(")");
+                        buffer.식(")");
                     }
 
-                    internal override void OnBeforeSave(XmlPartWriter A_0)
+                    internal override void OnBeforeSave(XmlPartWriter writer)
                     {
                         // aboveAverage is written only when it is false, because true is what a
                         // reader assumes when the attribute is absent.
                         if (!isAbove)
                         {
-                            A_0.WriteBoolAttribute("aboveAverage", false);
+                            writer.WriteBoolAttribute("aboveAverage", false);
                         }
                         // equalAverage is left out in standard-deviation mode, because those
                         // variants always include equality. The reader restores it when it sees
                         // stdDev.
                         if (UsesStdDev())
                         {
-                            A_0.WriteIntAttribute("stdDev", stdDevCount);
+                            writer.WriteIntAttribute("stdDev", stdDevCount);
                         }
                         else if (includeEqual)
                         {
-                            A_0.WriteBoolAttribute("equalAverage", true);
+                            writer.WriteBoolAttribute("equalAverage", true);
                         }
                     }
 
-                    internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext A_0)
+                    internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext context)
                     {
                         double A_2 = 0.0;
-                        if (base.TryGetNumber(A_0.GetRow(), A_0.GetColumn(), ref A_2))
+                        if (base.TryGetNumber(context.GetRow(), context.GetColumn(), ref A_2))
                         {
                             StatisticsCache val = this.GetStatistics();
                             double num = val.GetCountAsDouble();
@@ -738,8 +738,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 
                     private SpreadsheetGear.TopBottom topBottom;
 
-                    internal Top10Rule(Worksheet.RuleComparer.ConditionalFormat A_0)
-                    : base(A_0)
+                    internal Top10Rule(Worksheet.RuleComparer.ConditionalFormat format)
+                    : base(format)
                     {
                         topBottom = SpreadsheetGear.TopBottom.Top;
                         isPercent = false;
@@ -816,12 +816,12 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     }
 
                     [SpecialName]
-                    internal void SetPercent(bool A_0)
+                    internal void SetPercent(bool value)
                     {
                         // Switching to percent mode clamps the rank to 100, because percent ranks
                         // are limited to 1 through 100. Switching back does not restore the
                         // earlier larger rank.
-                        if ((isPercent = A_0) && rank > 100)
+                        if ((isPercent = value) && rank > 100)
                         {
                             rank = 100;
                         }
@@ -834,9 +834,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     }
 
                     [SpecialName]
-                    internal void SetRank(int A_0)
+                    internal void SetRank(int value)
                     {
-                        rank = A_0;
+                        rank = value;
                     }
 
                     [SpecialName]
@@ -846,9 +846,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     }
 
                     [SpecialName]
-                    internal void SetTopBottom(SpreadsheetGear.TopBottom A_0)
+                    internal void SetTopBottom(SpreadsheetGear.TopBottom value)
                     {
-                        topBottom = A_0;
+                        topBottom = value;
                     }
 
                     [SpecialName]
@@ -857,17 +857,17 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         return true;
                     }
 
-                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, FormulaCore.CopyContext A_1)
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 source, FormulaCore.CopyContext context)
                     {
-                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule rule = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule;
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule rule = source as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule;
                         isPercent = rule.isPercent;
                         rank = rule.rank;
                         topBottom = rule.topBottom;
                     }
 
-                    internal override bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0)
+                    internal override bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 other)
                     {
-                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule jz = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule;
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule jz = other as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.Top10Rule;
                         return isPercent == jz.isPercent && rank == jz.rank && topBottom == jz.topBottom;
                     }
 
@@ -876,21 +876,21 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         return HashHelper.Combine((int)topBottom, rank, isPercent ? 3 : 2);
                     }
 
-                    internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
+                    internal override void ComputeValue(Worksheet.CellRange cellRange, ref EscapedNameBuffer buffer)
                     {
-                        string cellAddress = owner.GetWorksheet().ckb.GetAddress(A_0.Row, A_0.Column);
-                        string text = A_0.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
+                        string cellAddress = owner.GetWorksheet().ckb.GetAddress(cellRange.Row, cellRange.Column);
+                        string text = cellRange.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
                         if (topBottom == SpreadsheetGear.TopBottom.Bottom)
                         {
                             if (isPercent)
                             {
                                 // The bottom forms mirror the top ones, using SMALL and MIN and
                                 // flipping the comparison.
-                                A_1.식(string.Concat("=IF(INT(COUNT(", text, ")*", rank, "%)>0,SMALL(", text, ",INT(COUNT(", text, ")*", rank, "%)),MIN( ", text, "))>=", cellAddress));
+                                buffer.식(string.Concat("=IF(INT(COUNT(", text, ")*", rank, "%)>0,SMALL(", text, ",INT(COUNT(", text, ")*", rank, "%)),MIN( ", text, "))>=", cellAddress));
                             }
                             else
                             {
-                                A_1.식(string.Concat("=SMALL((", text, "),MIN( ", rank, ",COUNT(", text, ")))>=", cellAddress));
+                                buffer.식(string.Concat("=SMALL((", text, "),MIN( ", rank, ",COUNT(", text, ")))>=", cellAddress));
                             }
                         }
                         else if (isPercent)
@@ -899,36 +899,36 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                             // 10% this is INT(2) = 2, so the cutoff is LARGE(r,2). When the
                             // product rounds down to zero, as with 5 values at 10%, it falls back
                             // to MAX so that at least the top value qualifies.
-                            A_1.식(string.Concat("=IF(INT(COUNT(", text, ")*", rank, "%)>0,LARGE(", text, ",INT(COUNT(", text, ")*", rank, "%)),MAX( ", text, "))<=", cellAddress));
+                            buffer.식(string.Concat("=IF(INT(COUNT(", text, ")*", rank, "%)>0,LARGE(", text, ",INT(COUNT(", text, ")*", rank, "%)),MAX( ", text, "))<=", cellAddress));
                         }
                         else
                         {
                             // MIN(rank, COUNT(r)) keeps LARGE within range when the rank exceeds
                             // the number of numeric cells. For example, rank 10 over 4 values uses
                             // LARGE(r,4), which marks every value.
-                            A_1.식(string.Concat("=LARGE((", text, "),MIN( ", rank, ",COUNT(", text, ")))<=", cellAddress));
+                            buffer.식(string.Concat("=LARGE((", text, "),MIN( ", rank, ",COUNT(", text, ")))<=", cellAddress));
                         }
                     }
 
-                    internal override void OnBeforeSave(XmlPartWriter A_0)
+                    internal override void OnBeforeSave(XmlPartWriter writer)
                     {
                         if (topBottom == SpreadsheetGear.TopBottom.Bottom)
                         {
-                            A_0.WriteBoolAttribute("bottom", true);
+                            writer.WriteBoolAttribute("bottom", true);
                         }
                         // rank is always written, while bottom and percent are written only when
                         // they differ from top and item-count mode.
-                        A_0.WriteIntAttribute("rank", rank);
+                        writer.WriteIntAttribute("rank", rank);
                         if (isPercent)
                         {
-                            A_0.WriteBoolAttribute("percent", true);
+                            writer.WriteBoolAttribute("percent", true);
                         }
                     }
 
-                    internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext A_0)
+                    internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext context)
                     {
                         double A_2 = 0.0;
-                        if (base.TryGetNumber(A_0.GetRow(), A_0.GetColumn(), ref A_2))
+                        if (base.TryGetNumber(context.GetRow(), context.GetColumn(), ref A_2))
                         {
                             double num = this.GetStatistics().GetKth(GetRank(), isPercent, topBottom == SpreadsheetGear.TopBottom.Top);
                             if (topBottom == SpreadsheetGear.TopBottom.Top)
@@ -952,8 +952,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     // V1 搤 = MatchCounter (counts the cells equal to one reference cell).
                     private readonly MatchCounter uniqueSet = new MatchCounter();
 
-                    internal UniqueSettings(Worksheet.RuleComparer.ConditionalFormat A_0)
-                    : base(A_0)
+                    internal UniqueSettings(Worksheet.RuleComparer.ConditionalFormat format)
+                    : base(format)
                     {
                         dupeUnique = SpreadsheetGear.DupeUnique.Unique;
                     }
@@ -982,9 +982,9 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                     }
 
                     [SpecialName]
-                    internal void SetDupeUnique(SpreadsheetGear.DupeUnique A_0)
+                    internal void SetDupeUnique(SpreadsheetGear.DupeUnique value)
                     {
-                        dupeUnique = A_0;
+                        dupeUnique = value;
                     }
 
                     [SpecialName]
@@ -993,15 +993,15 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         return true;
                     }
 
-                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0, FormulaCore.CopyContext A_1)
+                    internal override void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 source, FormulaCore.CopyContext context)
                     {
-                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings rule = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings;
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings rule = source as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings;
                         dupeUnique = rule.dupeUnique;
                     }
 
-                    internal override bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 A_0)
+                    internal override bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2 other)
                     {
-                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings ka = A_0 as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings;
+                        Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings ka = other as Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.UniqueSettings;
                         return dupeUnique == ka.dupeUnique;
                     }
 
@@ -1010,32 +1010,32 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
                         return HashHelper.Combine((int)dupeUnique);
                     }
 
-                    internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
+                    internal override void ComputeValue(Worksheet.CellRange cellRange, ref EscapedNameBuffer buffer)
                     {
-                        string cellAddress = owner.GetWorksheet().ckb.GetAddress(A_0.Row, A_0.Column);
-                        A_1.식("=AND(");
-                        int areaCount = A_0.AreaCount;
+                        string cellAddress = owner.GetWorksheet().ckb.GetAddress(cellRange.Row, cellRange.Column);
+                        buffer.식("=AND(");
+                        int areaCount = cellRange.AreaCount;
                         for (int i = 0; i < areaCount; i++)
                         {
                             if (i > 0)
                             {
-                                A_1.식("+");
+                                buffer.식("+");
                             }
-                            string text = A_0.GetArea(i).GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
+                            string text = cellRange.GetArea(i).GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
                             // The COUNTIF results for the areas are added together, so duplicates
                             // are counted across all areas of the range, not within a single area.
-                            A_1.식("COUNTIF(" + text + ", " + cellAddress + ")");
+                            buffer.식("COUNTIF(" + text + ", " + cellAddress + ")");
                         }
                         // Unique means the value occurs exactly once and duplicate means more than
                         // once. Blank cells are excluded from both.
-                        A_1.식(((dupeUnique == SpreadsheetGear.DupeUnique.Duplicate) ? ">" : "=") + "1,NOT(ISBLANK(" + cellAddress + ")))");
+                        buffer.식(((dupeUnique == SpreadsheetGear.DupeUnique.Duplicate) ? ">" : "=") + "1,NOT(ISBLANK(" + cellAddress + ")))");
                     }
 
-                    internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext A_0)
+                    internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext context)
                     {
                         double A_2 = 0.0;
-                        int num = A_0.GetRow();
-                        int num2 = A_0.GetColumn();
+                        int num = context.GetRow();
+                        int num2 = context.GetColumn();
                         if (base.TryGetNumber(num, num2, ref A_2))
                         {
                             FastList<double> A_3 = base.GetValues(true);

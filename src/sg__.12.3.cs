@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 interface sg_䃮<T0>
 {
-	bool 㪣(T0 A_0);
+	bool 㪣(T0 other);
 	int 裷();
 }
