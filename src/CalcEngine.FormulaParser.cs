@@ -265,7 +265,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         bookName = new TextCursor(cursor.ObjectName.Locale, joined);
       }
       book = this.workbook.GetExternalReferencesInternal().FindBook(bookName, true);
-      sheetRef = this.workbook.GetPivotCachesInternal().GetEntry(book, (FormulaCore.AreaReferencePtg.AreaEndPtg)null, (FormulaCore.AreaReferencePtg.AreaEndPtg)null, false);
+      sheetRef = this.workbook.GetSheetReferences().GetEntry(book, (FormulaCore.AreaReferencePtg.AreaEndPtg)null, (FormulaCore.AreaReferencePtg.AreaEndPtg)null, false);
       compiler.Position.Add((IReferenceCounted)sheetRef);
       names = book.EnsureNames();
       name = names.Find(0, cursor.Name);

@@ -50,7 +50,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		SheetViewLayout grid = owner.GetLayout();
 		InvalidationTracker state = pass.GetInvalidationTracker();
 		ScanContext segments = null;
-		if (pass.GetSelection().IsCompact())
+		if (pass.GetSurface().IsCompact())
 		{
 			segments = pass.GetScan();
 			segments.UseSecondaryCollector((IGlyphStore)entries.GetSegments());
@@ -99,7 +99,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// </summary>
 	internal void 숨(RenderPass pass)
 	{
-		RenderContext context = pass.GetSelection();
+		RenderContext context = pass.GetSurface();
 		this.SetSurface(context, false);
 		this.뽔(context.IsCompact());
 		CellTextSegment.SegmentCollection collection = entries.GetSegments();
@@ -118,7 +118,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 
 	internal void 셳(RenderPass pass)
 	{
-		RenderContext context = pass.GetSelection();
+		RenderContext context = pass.GetSurface();
 		this.SetSurface(context, false);
 		if (!context.IsCompact())
 		{
@@ -135,7 +135,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	{
 		if (this.FindEntry(row, column) == null)
 		{
-			pass.GetSelection();
+			pass.GetSurface();
 			CellTextSegment.SegmentCollection collection = entries.GetSegments();
 			IGlyphStore saved = ((!(collection != null)) ? null : collection.쀉(pass));
 			SpreadsheetGear.Advanced.Cells.IValue value = pass.GetValues()[row, column];
@@ -175,7 +175,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 
 	internal void 삾(RenderPass pass)
 	{
-		RenderContext context = pass.GetSelection();
+		RenderContext context = pass.GetSurface();
 		ScanContext segments = pass.GetScan();
 		GridlinesAppearance painter = owner.GetGridlines();
 		CellTextSegment.SegmentCollection collection = entries.GetSegments();
@@ -199,7 +199,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	private void ScrollEntries(RenderPass pass)
 	{
 		ViewTracker scroll = pass.GetLayout().Tracker();
-		RenderContext context = pass.GetSelection();
+		RenderContext context = pass.GetSurface();
 		int num = scroll.GetRowTracker().GetOffset();
 		int num2 = scroll.GetColumnTracker().GetOffset();
 		GridRect result = default(GridRect);
@@ -248,7 +248,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			entries.Reset(0);
 			return;
 		}
-		RenderContext context = pass.GetSelection();
+		RenderContext context = pass.GetSurface();
 		GridRect result = default(GridRect);
 		pass.GetLayout().GetVisibleRange(ref result, SheetViewLayout.Axis.View);
 		int num = 0;

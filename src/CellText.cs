@@ -147,7 +147,7 @@ class CellTextElement : ICellLayoutItem, TextCollector
             }
             else
             {
-                RenderContext context = renderer.GetSelection();
+                RenderContext context = renderer.GetSurface();
                 CellTextElement text = new CellTextElement();
                 text.Column = layout.GetCellColumn();
                 text.Left = ((LayoutElement)layout).GetLeft();
@@ -222,7 +222,7 @@ class CellTextElement : ICellLayoutItem, TextCollector
         {
             this.Begin(renderer);
 
-            RenderContext context = renderer.GetSelection();
+            RenderContext context = renderer.GetSurface();
             GridlinesAppearance clip = renderer.GetOwner().GetGridlines();
             AreaList visible = renderer.InvalidRanges();
 
@@ -231,7 +231,7 @@ class CellTextElement : ICellLayoutItem, TextCollector
             int drawTop;
             // Row or column selections draw every element from the top of the band. Other kinds
             // draw only visible columns at the row's own top.
-            switch(renderer.GetSelectionKind())
+            switch(renderer.GetGraphicsState())
             {
             case (RenderPassState)2:
             case (RenderPassState)3:

@@ -836,7 +836,7 @@ internal class CellTextLayout : TextBlock, CellDecoration.ICellAlignment, ICellL
 
 	internal void LayoutText(RenderPass context, IRange range)
 	{
-		context.GetSelection().GetDevice();
+		context.GetSurface().GetDevice();
 		Worksheet styles = context.GetWorksheet();
 		this.ApplyFont(range.Font);
 		if (context.ShowFormulas())
@@ -1054,7 +1054,7 @@ internal class CellTextLayout : TextBlock, CellDecoration.ICellAlignment, ICellL
 		CellDataBar style = CellDataBar.Default;
 		CellIconState overlay = CellIconState.Default;
 		bool rowDirty = false;
-		RenderContext selection = context.GetSelection();
+		RenderContext selection = context.GetSurface();
 		RenderDevice palette = selection.GetDevice();
 		Worksheet styles = context.GetWorksheet();
 		visible = true;
@@ -1182,7 +1182,7 @@ internal class CellTextLayout : TextBlock, CellDecoration.ICellAlignment, ICellL
 			}
 			base.SetTopSpread(ChartUtil.ToFloat(num));
 		}
-		EnsureLayout(context.GetSelection(), context.GetScan());
+		EnsureLayout(context.GetSurface(), context.GetScan());
 	}
 
 	void HeaderLayout.HeaderItem.SetItemRect(IntRect value)
@@ -1344,12 +1344,12 @@ internal class CellTextLayout : TextBlock, CellDecoration.ICellAlignment, ICellL
 
 		internal void DrawItems(RenderPass context, int first, int last)
 		{
-			RenderContext selection = context.GetSelection();
+			RenderContext selection = context.GetSurface();
 			ScanContext target = context.GetScan();
 			GridlinesAppearance overflow = context.GetOwner().GetGridlines();
 			AreaList region = context.InvalidRanges();
 			bool render = context.IsFullRedraw();
-			RenderPassState kind = context.GetSelectionKind();
+			RenderPassState kind = context.GetGraphicsState();
 			bool renderAll = false;
 			if ((int)kind == 2 || (int)kind == 3)
 			{

@@ -202,7 +202,7 @@ internal class CellTextSegment : CellTextElement, ILayoutBlock, ICellLayoutItem
 			}
 			else
 			{
-				RenderContext context = state.GetSelection();
+				RenderContext context = state.GetSurface();
 				CellTextSegment segment = new CellTextSegment();
 				segment.SetAnchor(((CellTextLayout)entry).GetCellRow());
 				((CellTextElement)segment).Column = entry.GetCellColumn();

@@ -354,15 +354,15 @@ internal class ChartImpl :
 
             private bool hasDropLines;
 
-            private bool hasHighLowLines;
+            private bool isCategoryBased;
 
             private bool hasGridlines;
 
-            private bool hasAxisLines;
+            private bool hasAxisTitles;
 
             private bool isRadar;
 
-            private bool is3D;
+            private bool isHorizontal;
 
             private bool isUsed;
 
@@ -380,7 +380,7 @@ internal class ChartImpl :
 
             internal bool IsHorizontal()
             {
-                return is3D;
+                return isHorizontal;
             }
 
             /// <summary>
@@ -394,7 +394,7 @@ internal class ChartImpl :
 
             internal bool IsCategoryBased()
             {
-                return hasHighLowLines;
+                return isCategoryBased;
             }
 
             internal bool SupportsDropLines()
@@ -419,7 +419,7 @@ internal class ChartImpl :
 
             internal bool HasAxisTitles()
             {
-                return hasAxisLines;
+                return hasAxisTitles;
             }
 
             internal AxisSetKind GetLayout()
@@ -455,7 +455,7 @@ internal class ChartImpl :
             {
                 groupCount++;
                 group.GetAxisGroup();
-                is3D = group.IsHorizontal();
+                isHorizontal = group.IsHorizontal();
                 isUsed = true;
                 // A later group never changes the direction, except that a radar-kind group below
                 // always forces it.
@@ -486,16 +486,16 @@ internal class ChartImpl :
                     case ChartTypeInternal.Line:
                         hasCategoryAxis = true;
                         hasDropLines = true;
-                        hasHighLowLines = true;
+                        isCategoryBased = true;
                         hasGridlines = true;
                         hasValueAxis = true;
-                        hasAxisLines = true;
+                        hasAxisTitles = true;
                         return;
                     case ChartTypeInternal.Scatter:
                         hasCategoryAxis = true;
                         hasGridlines = true;
                         hasValueAxis = true;
-                        hasAxisLines = true;
+                        hasAxisTitles = true;
                         return;
                     case ChartTypeInternal.Radar:
                         hasRadarAxis = true;
@@ -509,7 +509,7 @@ internal class ChartImpl :
                     case ChartTypeInternal.Line3D:
                         hasCategoryAxis = true;
                         hasDropLines = true;
-                        hasHighLowLines = true;
+                        isCategoryBased = true;
                         hasGridlines = true;
                         hasValueAxis = true;
                         // The series axis is kept only when the group reports the condition tested
@@ -518,19 +518,19 @@ internal class ChartImpl :
                         {
                             hasSeriesAxis = true;
                         }
-                        hasAxisLines = true;
+                        hasAxisTitles = true;
                         return;
                     case ChartTypeInternal.Bar3D:
                     case ChartTypeInternal.Column3D:
                         hasCategoryAxis = true;
-                        hasHighLowLines = true;
+                        isCategoryBased = true;
                         hasGridlines = true;
                         hasValueAxis = true;
                         if (group.IsDepthLayout())
                         {
                             hasSeriesAxis = true;
                         }
-                        hasAxisLines = true;
+                        hasAxisTitles = true;
                         return;
                     case ChartTypeInternal.Surface:
                         hasCategoryAxis = true;
@@ -538,7 +538,7 @@ internal class ChartImpl :
                         hasGridlines = true;
                         hasValueAxis = true;
                         hasSeriesAxis = true;
-                        hasAxisLines = true;
+                        hasAxisTitles = true;
                         return;
                     default:
                         return;
@@ -2951,7 +2951,7 @@ internal class ChartImpl :
         return IsChartSheet() && !((object)sheet.getChartShapes() == (object)shape.ParentShapes);
     }
 
-    internal bool HasPendingFlag()
+    internal bool IsSuspended()
     {
         return (refreshFlags & ChartRefreshFlags.Suspended) != 0;
     }
@@ -3053,7 +3053,7 @@ internal class ChartImpl :
     /// </summary>
     internal void FireChanged(ChartRefreshReason reason)
     {
-        if (HasPendingFlag())
+        if (IsSuspended())
         {
             return;
         }
@@ -3453,11 +3453,11 @@ internal class ChartImpl :
         {
             layoutCache = null;
         }
-        if ((flags & ModifyTypeInternal.Layout) != 0 && !HasPendingFlag())
+        if ((flags & ModifyTypeInternal.Layout) != 0 && !IsSuspended())
         {
             refreshFlags |= ChartRefreshFlags.쀉;
         }
-        if ((flags & ModifyTypeInternal.Render) != 0 && !HasPendingFlag())
+        if ((flags & ModifyTypeInternal.Render) != 0 && !IsSuspended())
         {
             refreshFlags |= ChartRefreshFlags.삾;
         }

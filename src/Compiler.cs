@@ -429,7 +429,7 @@ internal sealed partial class CalcEngine : ChainGroup
         return false;
       if (this.cursor.FirstSheetRef == null)
         this.cursor.FirstSheetRef = this.cursor.LastSheetRef = this.cursor.Book.GetSheet(0);
-      range = this.workbook.GetPivotCachesInternal().GetEntry(this.cursor.Book, this.cursor.FirstSheetRef, this.cursor.LastSheetRef, false);
+      range = this.workbook.GetSheetReferences().GetEntry(this.cursor.Book, this.cursor.FirstSheetRef, this.cursor.LastSheetRef, false);
       this.compiler.Position.Add((IReferenceCounted) range);
       return true;
     }
@@ -640,7 +640,7 @@ internal sealed partial class CalcEngine : ChainGroup
         }
         else if (this.allowsFullReference && !isExternal)
         {
-          range = sheet.ckd.GetPivotCachesInternal().GetEntryForSheet(sheet);
+          range = sheet.ckd.GetSheetReferences().GetEntryForSheet(sheet);
           this.currentOp = FormulaCore.FormulaTokens.FormulaTokenCode.Ớ;
         }
       }
@@ -699,12 +699,12 @@ internal sealed partial class CalcEngine : ChainGroup
           areaEnd = nameSheet != null ? area.GetSheet(nameSheet.Index) : (FormulaCore.AreaReferencePtg.AreaEndPtg) null;
           if ((object) ((SharedItem<FormulaCore.DefinedName, FormulaCore.DefinedName.CellReferenceState>) definedName).GetWorkbook() == (object) this.workbook)
           {
-            range = this.workbook.GetPivotCachesInternal().GetEntry(area, areaEnd, areaEnd, false);
+            range = this.workbook.GetSheetReferences().GetEntry(area, areaEnd, areaEnd, false);
             this.compiler.Position.Add((IReferenceCounted) range);
           }
           else
           {
-            range = this.workbook.GetPivotCachesInternal().GetEntry(area, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, false);
+            range = this.workbook.GetSheetReferences().GetEntry(area, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, false);
             this.compiler.Position.Add((IReferenceCounted) range);
             TextCursor localName = new TextCursor(this.lexer.Locale, definedName.GetNameText());
             addedName = range.GetBook().EnsureNames().GetOrAdd(nameSheet != null ? nameSheet.Index : -1, localName, (string) null, (FormulaCore.Formula2) null, definedName, default(FormulaCore.ExternalName.NameFlags));
@@ -716,7 +716,7 @@ internal sealed partial class CalcEngine : ChainGroup
         {
           if (!this.cursor.Name.LooksLikeName(this.Host))
             return false;
-          range = this.workbook.GetPivotCachesInternal().GetEntry(area, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, false);
+          range = this.workbook.GetSheetReferences().GetEntry(area, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, (FormulaCore.AreaReferencePtg.AreaEndPtg) null, false);
           addedName = area.EnsureNames().GetOrAdd(areaEnd != null ? areaEnd.GetIndex() : -1, this.cursor.Name, (string) null, (FormulaCore.Formula2) null, (FormulaCore.DefinedName) null, default(FormulaCore.ExternalName.NameFlags));
           this.compiler.Position.Add((IReferenceCounted) addedName);
         }
@@ -735,7 +735,7 @@ internal sealed partial class CalcEngine : ChainGroup
       string formula)
     {
       CalcEngine owner = this.Compiler;
-      range = this.workbook.GetPivotCachesInternal().GetBookOnlyEntry(true);
+      range = this.workbook.GetSheetReferences().GetBookOnlyEntry(true);
       owner.Position.Add((IReferenceCounted) range);
       FormulaCore.ExternalName.NameTable2 names = range.GetBook().EnsureNames();
       name = names.Find(-1, this.cursor.Name);

@@ -807,7 +807,7 @@ internal sealed partial class CalcEngine : ChainGroup {
         // A name that belongs to another sheet is encoded as an external name token. The offset 57
         // + (token - 35) keeps the class variant, that is reference, value or array.
         if (definedName.GetSheet() != null && definedName.GetSheet() != sheet) {
-            return new global::FormulaCore.ExternalNameNode(57 + (token - 35), record.Workbook.GetPivotCachesInternal().GetEntryForSheet(definedName.GetSheet()), null, definedName);
+            return new global::FormulaCore.ExternalNameNode(57 + (token - 35), record.Workbook.GetSheetReferences().GetEntryForSheet(definedName.GetSheet()), null, definedName);
         }
 
         return new global::FormulaCore.DefinedNameNode(token, definedName, sheet);

@@ -30,7 +30,7 @@ internal partial class FormulaCore
 				name = MapName(name, true);
 				Worksheet owner = name.GetSheet();
 				int index = ((owner != null) ? owner.Index : -1);
-				area = ckl.GetPivotCachesInternal().GetEntryForSheets(name.千(), null, null, false, area.IsInvalid());
+				area = ckl.GetSheetReferences().GetEntryForSheets(name.千(), null, null, false, area.IsInvalid());
 				GetTargetEngine().Position.Add((IReferenceCounted)area);
 				// A name resolved in another workbook cannot be referenced directly, so it becomes
 				// an external-name entry and the local name is cleared.
@@ -83,7 +83,7 @@ internal partial class FormulaCore
 						}
 						if (sheet != null)
 						{
-							area = ckl.GetPivotCachesInternal().GetEntryForSheets(ckl, sheet, sheet, false, false);
+							area = ckl.GetSheetReferences().GetEntryForSheets(ckl, sheet, sheet, false, false);
 							GetTargetEngine().Position.Add((IReferenceCounted)area);
 						}
 					}
@@ -377,7 +377,7 @@ internal partial class FormulaCore
 			Workbook ckl = targetSheet.ckd;
 			// V4 took a second sheet-reference table (ᦽ()) while an external name's formula is
 			// copied (extraOption); V1's workbook holds one table, so both use it (guess).
-			ExternSheetEntry.QuoteEntry uj = ckl.GetPivotCachesInternal();
+			ExternSheetEntry.QuoteEntry uj = ckl.GetSheetReferences();
 			꼖 cby = ckl.workbookSet;
 			AreaReferencePtg source = entry.GetBook();
 			AreaReferencePtg.AreaEndPtg first = entry.GetFirstSheet();

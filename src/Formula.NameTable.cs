@@ -444,7 +444,7 @@ internal partial class FormulaCore
 				first = owner.GetSheet(firstIndex);
 				last = owner.GetSheet(lastIndex);
 			}
-			return workbook.GetPivotCachesInternal().GetEntry(owner, first, last, false);
+			return workbook.GetSheetReferences().GetEntry(owner, first, last, false);
 		}
 
 		internal override void OnLastRelease()

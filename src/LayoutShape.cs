@@ -38,10 +38,10 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
     internal void SetHeight(int value) => rect.SetHeight(value);
 
     [SpecialName]
-    internal int Right() => rect.GetBottom();
+    internal int Bottom() => rect.GetBottom();
 
     [SpecialName]
-    internal int Bottom() => rect.GetRight();
+    internal int Right() => rect.GetRight();
 
     [SpecialName]
     internal IntRect Rect() => rect;
@@ -80,13 +80,13 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
     int HeaderLayout.HeaderItem.GetItemLeft() => Left();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.GetItemRight() => Bottom();
+    int HeaderLayout.HeaderItem.GetItemRight() => Right();
 
     [SpecialName]
     int HeaderLayout.HeaderItem.GetItemTop() => Top();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.GetItemBottom() => Right();
+    int HeaderLayout.HeaderItem.GetItemBottom() => Bottom();
 
     [SpecialName]
     IntRect HeaderLayout.HeaderItem.GetItemRect() => Rect();

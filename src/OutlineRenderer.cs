@@ -175,7 +175,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	/// </summary>
 	internal void Layout(RenderPass view) {
 		if (this.owner.GetScroller().쵸()) {
-			var context = view.GetSelection();
+			var context = view.GetSurface();
 			this.SetPaintPending(true);
 			this.SetSurface(context, false);
 			if (this.HasWidth()) {
@@ -198,7 +198,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	internal void Render(RenderPass view) {
 		this.Layout(view);
 		if (this.IsPaintPending()) {
-			var context = view.GetSelection();
+			var context = view.GetSurface();
 			this.SetSurface(context, true);
 			context.BeginGroup();
 			if (this.HasWidth() || this.HasHeight()) {

@@ -83,24 +83,24 @@ internal class RenderPass
 	}
 
 	/// <summary>The device of the surface (null while no surface is attached).</summary>
-	internal RenderDevice GetValueSet()
+	internal RenderDevice GetDevice()
 	{
 		return device;
 	}
 
 	/// <summary>The surface drawn on.</summary>
-	internal RenderContext GetSelection()
+	internal RenderContext GetSurface()
 	{
 		return surface;
 	}
 
 	/// <summary>The surface's state for the item being drawn (areas 2 and 3 draw every cell).</summary>
-	internal RenderPassState GetSelectionKind()
+	internal RenderPassState GetGraphicsState()
 	{
 		return graphicsState;
 	}
 
-	internal bool HasSelection()
+	internal bool HasSurface()
 	{
 		return surface != null;
 	}
@@ -261,7 +261,7 @@ internal class RenderPass
 	/// <summary>The width of a column in pixels.</summary>
 	internal int GetColumnWidthPixels(int column)
 	{
-		return GetWorksheet().GetColumnWidthPixels(GetValueSet(), column);
+		return GetWorksheet().GetColumnWidthPixels(GetDevice(), column);
 	}
 
 	/// <summary>
@@ -275,7 +275,7 @@ internal class RenderPass
 		if (remaining > 0)
 		{
 			int used;
-			result = GetWorksheet().FindColumnWithinWidth(GetValueSet(), row, column, direction, remaining, out used);
+			result = GetWorksheet().FindColumnWithinWidth(GetDevice(), row, column, direction, remaining, out used);
 			if (result != column)
 			{
 				if (direction < 0)
@@ -400,7 +400,7 @@ internal class RenderPass
 		{
 			rotationTangent = Math.Tan(AngleMath.ToRadians(rotation));
 		}
-		overflowLimit = HasSelection() ? GetValueSet().PointsToPixelsX(5400.0) : 0;
+		overflowLimit = HasSurface() ? GetDevice().PointsToPixelsX(5400.0) : 0;
 	}
 
 	/// <summary>
@@ -423,14 +423,14 @@ internal class RenderPass
 	internal void BeginItem(UIElement.Appearance item, bool invalid)
 	{
 		activeItem = item;
-		graphicsState = GetSelection().GetGraphicsState(activeItem);
+		graphicsState = GetSurface().GetGraphicsState(activeItem);
 		scan.SetMode(graphicsState);
 		// V0 also tests the item's bounds against the invalid areas; the caller passes that test.
 		fullRedraw = GetInvalidationTracker().IsFullyFlagged() || invalid;
 		itemOpened = fullRedraw || graphicsState == RenderPassState.셳;
 		if (itemOpened)
 		{
-			activeItem.SetSurface(GetSelection(), true);
+			activeItem.SetSurface(GetSurface(), true);
 		}
 	}
 
@@ -438,7 +438,7 @@ internal class RenderPass
 	{
 		if (itemOpened)
 		{
-			activeItem.ResetSurface(GetSelection(), true);
+			activeItem.ResetSurface(GetSurface(), true);
 		}
 		activeItem = null;
 		graphicsState = RenderPassState.뽔;

@@ -311,7 +311,7 @@ internal class GridView : ShapeBoundsSink, IViewHost
 				// background layer, which stands in no build, is drawn under the rows: drawn here).
 				if (range.Interior.Pattern == SpreadsheetGear.Pattern.Solid)
 				{
-					fills.AddCell(pass.GetSelection(), pass.GetSelection().CreateSolidBrush(range.Interior.Color, false), left, top, width + 1, height + 1);
+					fills.AddCell(pass.GetSurface(), pass.GetSurface().CreateSolidBrush(range.Interior.Color, false), left, top, width + 1, height + 1);
 				}
 			}
 			rowElement.End(pass);

@@ -23,15 +23,15 @@ internal class ViewChangeState
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool HasAnyChange()
 	{
-		if (!this.HasInvalidateFlags() && !this.찎() && !this.횩())
+		if (!this.HasInvalidateFlags() && !this.찎() && !this.HasChangeFlags())
 		{
-			return this.HasChangeFlags();
+			return this.HasUpdateFlags();
 		}
 		return true;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool HasChangeFlags()
+	internal bool HasUpdateFlags()
 	{
 		return updateFlags != 0;
 	}
@@ -43,7 +43,7 @@ internal class ViewChangeState
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool 횩()
+	internal bool HasChangeFlags()
 	{
 		return changeFlags != 0;
 	}

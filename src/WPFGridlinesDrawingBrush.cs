@@ -16,7 +16,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 
 	internal void 뽔(RenderPass state, IntRect bounds)
 	{
-		RenderDevice valueSet = state.GetValueSet();
+		RenderDevice valueSet = state.GetDevice();
 		SheetViewLayout view = state.GetLayout();
 		Interval.IntervalList rows = view.RowIntervals();
 		Interval.IntervalList columns = view.ColumnIntervals();
@@ -88,7 +88,7 @@ internal class GridlinesAppearance : UIElement.Appearance.AppearanceVariant
 
 	internal void 뽔(RenderPass state)
 	{
-		RenderContext context = state.GetSelection();
+		RenderContext context = state.GetSurface();
 		Worksheet sheet = state.GetWorksheet();
 		SheetViewLayout view = state.GetLayout();
 		Interval.IntervalList rows = view.RowIntervals();

@@ -181,7 +181,7 @@ internal partial class Workbook
 				// link was made of, they stay unread.
 				if (!otherBooks)
 				{
-					GetPivotCachesInternal().ReadExternSheet(reader, GetExternalReferencesInternal());
+					GetSheetReferences().ReadExternSheet(reader, GetExternalReferencesInternal());
 				}
 				break;
 			case BiffRecordStream.RecordType.MsoDrawingGroup:

@@ -98,7 +98,7 @@ internal partial class Workbook
 		// The books that the formulas' sheet references name (SupBook), then those references
 		// (ExternSheet), which the tokens of the sheets' formulas index.
 		GetExternalReferencesInternal().WriteBiff(writer);
-		GetPivotCachesInternal().WriteExternSheet(writer);
+		GetSheetReferences().WriteExternSheet(writer);
 		// The defined names (Name), in their sorted order, which the Name tokens index; their
 		// formulas index the sheet references above.
 		GetDefinedNamesInternal().Save(writer);

@@ -516,7 +516,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 	}
 
 	/// <summary>The sheet references (own and external) that the workbook's formulas use.</summary>
-	internal FormulaCore.ExternSheetEntry.QuoteEntry GetPivotCachesInternal()
+	internal FormulaCore.ExternSheetEntry.QuoteEntry GetSheetReferences()
 	{
 		return sheetReferences;
 	}
