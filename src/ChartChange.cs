@@ -283,8 +283,9 @@ internal enum ChartSheetPropertyFlags
 }
 
 /// <summary>
-/// A chart's pending refresh state (ChartImpl.refreshFlags): 뽔 none, 쀉 and 삾 set by change flags,
-/// 셳 a refresh is pending.
+/// A chart's refresh state (ChartImpl.refreshFlags): None; 쀉 and 삾 set by layout and render
+/// changes (ChartImpl.MarkChanged), which let FireChanged refresh; Suspended set by
+/// ChartImpl.Suspend(), which blocks refreshes and change marks until Resume() clears it.
 /// </summary>
 [Flags]
 internal enum ChartRefreshFlags

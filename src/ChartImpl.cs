@@ -3048,8 +3048,9 @@ internal class ChartImpl :
     }
 
     /// <summary>
-    /// Nothing happens while the pending flag is set. A refresh request that throws puts the
-    /// refresh flags back to their base value instead of passing the error on.
+    /// Nothing happens while the chart is suspended (the Suspended flag, set by Suspend). A refresh
+    /// request that throws puts the refresh flags back to their base value instead of passing the
+    /// error on.
     /// </summary>
     internal void FireChanged(ChartRefreshReason reason)
     {

@@ -22,7 +22,7 @@ internal partial class FormulaCore
 		AreaReference = 7,
 		얱 = 9,
 		왦 = 10,
-		/// <summary>Area (V0 OperandKind.Area, by the order of V0's MATCH switch; unchecked).</summary>
+		/// <summary>An array of values (ValueTable), set by SetArraySize and SetTable; items are read by row and column.</summary>
 		Array = 11,
 		/// <summary>Union (V0 OperandKind.Union, by the same order; unchecked).</summary>
 		쟐 = 12,

@@ -36,9 +36,9 @@ internal enum OperandValueClass
 }
 
 /// <summary>
-/// What a formula is parsed or adjusted for (readable name FormulaScope): 뽔 (0, the default)
-/// for a cell's own formula, 쀉 for the formulas of conditional formats and data validation; with
-/// 삾 the parser adds no implicit wrapper and the compiler takes operands as arrays.
+/// What a formula is parsed or adjusted for: Cell (0) for a cell's own formula, Default (1) for the
+/// formulas of conditional formats and data validation; with Array (2) the parser adds no implicit
+/// wrapper and the compiler takes operands as arrays.
 /// </summary>
 internal enum FormulaScope
 {
