@@ -470,12 +470,12 @@ internal class ChartUtil
 
   internal static string GetText(SpreadsheetGear.IWorkbookSet workbookSet, int id) => 関.뽔(workbookSet).GetColumnName(id);
 
-  internal static string GetDefaultFontName(SpreadsheetGear.IWorkbook workbook) => 関.뽔(workbook).GetStylesInternal().GetName();
+  internal static string GetDefaultFontName(SpreadsheetGear.IWorkbook workbook) => 関.뽔(workbook).GetDefaultFont().GetName();
 
   /// <summary>
   /// The stored font size is in twentieths of a point, so 220 gives 11.
   /// </summary>
-  internal static float GetDefaultFontSize(SpreadsheetGear.IWorkbook workbook) => 関.뽔(workbook).GetStylesInternal().GetSize() / 20f;
+  internal static float GetDefaultFontSize(SpreadsheetGear.IWorkbook workbook) => 関.뽔(workbook).GetDefaultFont().GetSize() / 20f;
 
   internal static string GetDefaultFontName(SpreadsheetGear.IWorkbookSet workbookSet) => 関.뽔(workbookSet).DefaultFontName;
 

@@ -982,7 +982,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
                 case "rPr":
                     // A run font begins as a copy of the workbook's default style font, so
                     // attributes missing from rPr take that font's values.
-                    runFont = this.CreateCopy(this.GetWorkbook().GetStylesInternal());
+                    runFont = this.CreateCopy(this.GetWorkbook().GetDefaultFont());
                     runFont.ReadXml(reader, true);
                     runFont = this.Intern(runFont);
                     break;
@@ -1011,7 +1011,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
             reader.GetPackage().StyleTables.FontList.AddAndReference(font);
         }
         internal void WriteBiff(BiffRecordStream stream) {
-            FontRecord target = this.GetWorkbook().GetStylesInternal();
+            FontRecord target = this.GetWorkbook().GetDefaultFont();
             ((IndexedItem<FontRecord>)target).SetSlotIndex(0);
             // The default font is written four times as the first four entries and gets index 0;
             // every other font is then numbered from 4.
@@ -1046,7 +1046,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
             꼖 settings = this.GetWorkbookSet();
             // Markup fonts also begin as a copy of the default style font; only face, size and
             // color are read from attributes.
-            FontRecord font = this.CreateCopy(this.GetWorkbook().GetStylesInternal());
+            FontRecord font = this.CreateCopy(this.GetWorkbook().GetDefaultFont());
             reader.ForEachAttribute(() => {
                 switch (reader.CurrentLocalName()) {
                 case "face":

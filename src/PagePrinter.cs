@@ -255,7 +255,7 @@ using SpreadsheetGear.Charts;
  text.SetLength(0);
  Workbook workbook = this.GetPrinter().GetWorkbookImpl();
  WorkbookCulture culture = workbook.GetWorkbookSetCulture();
- FontRecord normalStyle = workbook.GetStylesInternal();
+ FontRecord normalStyle = workbook.GetDefaultFont();
  // Font name, size and style restart from the Normal style for each part, so codes in one part do
  // not carry into the next.
  string fontName = normalStyle.GetName();

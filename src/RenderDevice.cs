@@ -312,7 +312,7 @@ internal abstract class RenderDevice
     /// </summary>
     internal void Initialize(Worksheet sheet, bool wideDigits, int zoom)
     {
-        this.InitializeDevice(sheet.GetWorkbookSet(), sheet.ckd.GetStylesInternal(), wideDigits, zoom);
+        this.InitializeDevice(sheet.GetWorkbookSet(), sheet.ckd.GetDefaultFont(), wideDigits, zoom);
         sheet.ApplyZoomState(this);
     }
     

@@ -261,11 +261,11 @@ internal partial class ShapeFactory : IDrawingNode
 					return workbook.cds();
 				case ShapeType.FormControl:
 					if (Obj.GetObjType() == ObjRecord.ObjType.Button)
-						return workbook.GetStylesInternal();
+						return workbook.GetDefaultFont();
 					else
 						return workbook.cdt();
 				default:
-					return workbook.GetStylesInternal();
+					return workbook.GetDefaultFont();
 			}
 		}
 		string TextBody.ITextBodyHost.GetDefaultText() { return null; }

@@ -1008,7 +1008,7 @@ internal class TextBody : Cell
 				string typeface = reader.GetReader().GetAttribute("typeface");
 				if (string.IsNullOrEmpty(typeface))
 				{
-					typeface = Sheet.GetWorkbook().GetStylesInternal().GetName();
+					typeface = Sheet.GetWorkbook().GetDefaultFont().GetName();
 				}
 				font.SetName(typeface);
 				font.SetNameSet(true);

@@ -31,7 +31,7 @@ class VmlShapeWriter : XmlPartWriter
         // on every call.
         if (standardSize == 0.0)
         {
-            FontRecord style = this.GetWorkbook().GetStylesInternal();
+            FontRecord style = this.GetWorkbook().GetDefaultFont();
             // Converts twips to points at 72 points per 1440 twips. For example, 300 twips * 72 /
             // 1440 = 15 pt.
             standardSize = GetSheet().MeasureHeight(UIElementKind.숨, style) * 72.0 / 1440.0;

@@ -524,7 +524,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 	/// <summary>
 	/// The font of the workbook's Normal style: the set's default font name, size and theme font.
 	/// </summary>
-	internal FontRecord GetStylesInternal()
+	internal FontRecord GetDefaultFont()
 	{
 		if (defaultFont == null)
 		{
@@ -632,7 +632,7 @@ internal partial class Workbook : ChainGroup, IWorkbook
 		if (normalStyle == null)
 		{
 			CellFormat xf = styleFormats.TakeSpare();
-			xf.Initialize(GetStylesInternal(), numberFormats.GetItem(0), borders.CreateEmpty(), fills.CreateEmpty());
+			xf.Initialize(GetDefaultFont(), numberFormats.GetItem(0), borders.CreateEmpty(), fills.CreateEmpty());
 			xf = styleFormats.Intern(xf);
 			if (xf.CellStyle() == null)
 			{

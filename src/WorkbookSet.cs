@@ -2006,7 +2006,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	internal RenderDevice GetRenderCache(RenderDevice current, Workbook workbook, bool option, int level)
 	{
 		DefaultHandler factory = DefaultHandler.Instance;
-		FontRecord styles = workbook.GetStylesInternal();
+		FontRecord styles = workbook.GetDefaultFont();
 		if (factory.DeviceFits(current, option, level, styles))
 		{
 			return current;
