@@ -45,8 +45,8 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
 
     /// <summary>
     /// Raises this to the given power by square-and-multiply. An exponent of zero leaves the value
-    /// unchanged rather than setting it to one. For exponent 5 (binary 101) this multiplies by x,
-    /// squares twice to x^4, then multiplies by x^4.
+    /// unchanged rather than setting it to one. For exponent 5 (binary 101) this starts at one,
+    /// multiplies by x, squares twice to x^4, then multiplies by x^4.
     /// </summary>
     internal void Pow(int exponent, bool copy)
     {
@@ -55,6 +55,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             // The square starts out sharing this buffer, so its first squaring must copy before
             // writing.
             BigUnsigned square = this;
+            this = new BigUnsigned(1ul);
             bool copySquare = true;
             while (exponent != 0)
             {

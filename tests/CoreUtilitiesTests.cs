@@ -9,6 +9,14 @@ public class CoreUtilitiesTests
 	}
 
 	[Fact]
+	public void BigUnsignedPowRaisesTheBaseToTheExponent()
+	{
+		BigUnsigned value = new BigUnsigned(3ul);
+		value.Pow(5, true);
+		Assert.Equal(243ul, (ulong)value);
+	}
+
+	[Fact]
 	public void EncodeSpacesEndsAtNul()
 	{
 		Assert.Equal("a%20b", Utilities.EncodeSpaces("a b\0c"));
