@@ -90,6 +90,11 @@ internal struct CircularQueue<ValueType>
 
   internal void ReplaceAtTail( ValueType vt )
     {
+    if( Count == 0 || Count != _all_items.Length )
+      {
+      Enqueue( vt );
+      return;
+      }
     ValueType old = _all_items[_tail];
     _all_items[_tail] = vt;
     Enqueue( old );

@@ -17,6 +17,17 @@ public class CoreUtilitiesTests
 	}
 
 	[Fact]
+	public void CircularQueueReplaceAtTailOnAQueueNotFullKeepsTheValue()
+	{
+		CircularQueue<int> queue = new CircularQueue<int>();
+		queue.Clear();
+		queue.Enqueue(1);
+		queue.ReplaceAtTail(2);
+		Assert.Equal(1, queue.DequeueHead());
+		Assert.Equal(2, queue.DequeueHead());
+	}
+
+	[Fact]
 	public void EncodeSpacesEndsAtNul()
 	{
 		Assert.Equal("a%20b", Utilities.EncodeSpaces("a b\0c"));
