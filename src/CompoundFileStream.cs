@@ -202,7 +202,7 @@ internal class CompoundFileStream : StreamBase
                 }
 
                 // Zero the new tail of the window so bytes never written read back as zero.
-                for (int i = _cacheEnd % _cacheSize; i < (end % _cacheSize); i++)
+                for (int i = _cacheEnd - _cacheStart; i < (end - _cacheStart); i++)
                 {
                     _cache[i] = 0;
                 }
@@ -527,7 +527,7 @@ internal class CompoundFileStream : StreamBase
 
         if (available < _cacheEnd)
         {
-            for (int i = Math.Max(_cacheStart, available) % _cacheSize; i < (_cacheEnd % _cacheSize); i++)
+            for (int i = Math.Max(_cacheStart, available) % _cacheSize; i < (_cacheEnd - _cacheStart); i++)
             {
                 _cache[i] = 0;
             }

@@ -117,6 +117,18 @@ public class FilesTests
 	}
 
 	[Fact]
+	public void CompoundFileStreamGrownToTheEndOfItsCacheWindowReadsZeros()
+	{
+		CompoundFileStream stream = CompoundFile.Create(new MemoryStream()).CreateStream("Workbook", 512);
+		stream.Write(SampleData(), 0, 600);
+		stream.SetLength(1000);
+		stream.Position = 600;
+		byte[] back = new byte[400];
+		Assert.Equal(400, stream.Read(back, 0, 400));
+		Assert.Equal(new byte[400], back);
+	}
+
+	[Fact]
 	public void CompoundFileWith4096ByteSectorsReadsBack()
 	{
 		// A version 4 file: the 512-byte header fills the whole first 4096-byte sector, then
