@@ -686,7 +686,7 @@ internal class NumberFormat : sg_였
 			for (int i = 0; i < num; i++)
 			{
 				NumberFormat format = this[i];
-				if (format == this.GetRaw(i) && format.IsSameAs(A_0))
+				if (format != null && format == this.GetRaw(i) && format.IsSameAs(A_0))
 				{
 					A_0.SetMapped(format);
 					return format;
