@@ -18,8 +18,8 @@ internal partial class ShapeFactory : IDrawingNode
         /// </summary>
         internal bool SetBounds(double left, double top, double width, double height, bool lockAspectRatio, bool horizontalFlip, bool verticalFlip, bool setSize)
         {
-            // Flip and aspect flags are applied before position and size, so SetWidth and
-            // SetHeight below already see the new lock state.
+            // Flip and aspect flags are applied before position and size; a locked ratio is
+            // lifted while SetWidth and SetHeight run, so neither rescales the other side.
             bool modified = false;
 
             if (IsLockAspectRatio != lockAspectRatio)
@@ -47,8 +47,12 @@ internal partial class ShapeFactory : IDrawingNode
 
             if (setSize)
             {
+                if (lockAspectRatio)
+                    IsLockAspectRatio = false;
                 modified |= this.SetWidth(width);
                 modified |= this.SetHeight(height);
+                if (lockAspectRatio)
+                    IsLockAspectRatio = true;
             }
 
             // One Layout notification covers every field changed here, and none is raised when

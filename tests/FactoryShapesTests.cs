@@ -46,6 +46,16 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void BoundsSetWithTheAspectRatioLockedTakeTheGivenWidthAndHeight()
+	{
+		IShape box = Signed.NewWorkbook().Worksheets[0].Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		((ShapeFactory.ShapeImpl)box).SetBounds(10, 20, 60, 60, true, false, false, true);
+		Assert.True(box.LockAspectRatio);
+		Assert.Equal(60, box.Width, 1);
+		Assert.Equal(60, box.Height, 1);
+	}
+
+	[Fact]
 	public void AShapeWhollyInDeletedRowsOrColumnsKeepsNoHeightOrWidth()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];

@@ -271,8 +271,13 @@ namespace SpreadsheetGear.Shapes
 				changed |= SetTop(top);
 				// When set_size is false, only the position and the flags are applied.
 				if (set_size) {
+					// A locked ratio is lifted while both sides are set, so neither rescales the other.
+					if (lock_aspect_ratio)
+						LockAspectRatioInternal = false;
 					changed |= SetWidth(width);
 					changed |= SetHeight(height);
+					if (lock_aspect_ratio)
+						LockAspectRatioInternal = true;
 				}
 				if (changed)
 					UpdateInternal(UP.TRANSFORM);
