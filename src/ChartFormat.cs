@@ -49,8 +49,8 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		private long version;
 
 		/// <summary>
-		/// Does not call Refresh; callers get the current count through GetCount first. GetFirst
-		/// assumes at least one format.
+		/// Does not call Refresh; callers get the current list through GetCount or GetFirst first.
+		/// GetFirst assumes at least one format.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
 		private ChartFormat GetItem(int index)
@@ -68,6 +68,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		[System.Runtime.CompilerServices.SpecialName]
 		internal ChartFormat GetFirst()
 		{
+			Refresh();
 			return GetItem(0);
 		}
 

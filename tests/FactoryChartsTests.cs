@@ -37,6 +37,17 @@ public class FactoryChartsTests
 	}
 
 	[Fact]
+	public void ASeriesFormatReadsItsFirstFormatWithoutAskingForItsCountFirst()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 1.0 }, { 2.0 }, { 3.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		ChartFormat.ChartFormatCollection format = (ChartFormat.ChartFormatCollection)chart.SeriesCollection[0].Format;
+		Assert.True(format.IsFillAutomaticUniform());
+	}
+
+	[Fact]
 	public void AChartSheetIsAddedPointedAtARangeAndReadBack()
 	{
 		IWorkbook book = Signed.NewWorkbook();
