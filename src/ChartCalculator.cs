@@ -1676,7 +1676,8 @@ internal class ChartCalculator
 					}
 					else
 					{
-						double x = this.xData.븹(i, out categoryState);
+						categoryState = sg_퇆.비;
+						double x = (this.xData != null) ? this.xData.븹(i, out categoryState) : 0.0;
 						category = x;
 						scaledCategory = x;
 						position = x;

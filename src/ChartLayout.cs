@@ -1328,7 +1328,8 @@ internal class ChartLayout
                     }
                     else
                     {
-                        double xValue = categoriesCache.GetNumber(i, out xState);
+                        xState = PointValueState.Blank;
+                        double xValue = categoriesCache != null ? categoriesCache.GetNumber(i, out xState) : 0.0;
                         xStart = xValue;
                         xEnd = xValue;
                         x = xValue;

@@ -209,6 +209,26 @@ public class FactoryDrawingTests
 	}
 
 	[Fact]
+	public void AScatterSeriesWhoseXValuesHoldNoDataIsStillDrawn()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 1.0 }, { 2.0 }, { 3.0 } };
+		IShape chartShape = sheet.Shapes.AddChart(10, 80, 300, 200);
+		IChart chart = chartShape.Chart;
+		chart.ChartType = ChartType.XYScatter;
+		ISeries series = chart.SeriesCollection.Add();
+		series.Values = "=Sheet1!$A$1:$A$3";
+		// Cleared X values keep neither a formula nor a cache.
+		((ChartSeries2)series).GetData().GetCategoriesRef().Clear();
+
+		RenderDevice device = ((Worksheet)sheet).getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		new ChartShapeHost(chartShape).Render(context, new IntRect(0, 0, 2000, 2000), PixelBounds(device, chartShape));
+		Assert.Equal(3, context.Drawn.TakeWhile(item => item.Operation != "Text").Count(item => item.Operation == "FillPolygon"));
+	}
+
+	[Fact]
 	public void ARectangleAnOvalALineAndAPictureAreDrawnAtTheirPlaces()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
