@@ -255,7 +255,7 @@ class FontManager
 	}
 
 	private static readonly object mutex = new object();
-	private static Dictionary<string, char> charMapTmp2;
+	private static volatile Dictionary<string, char> charMapTmp2;
 	private static Dictionary<char, CharacterInfo.CharFlags> charFlagMap;
 	private static BlockSet[] genericSubstitutionList;
 	private static int genericFamilyIndex;
@@ -266,8 +266,8 @@ class FontManager
 	/// </summary>
 	private void FillCharMapCache()
 	{
-		// charMapTmp2 is assigned before it is filled, so another thread can pass this unlocked
-		// check and read a dictionary that is only partly loaded.
+		// charMapTmp2 is assigned last, once both maps are filled, so a thread that passes this
+		// unlocked check reads complete maps.
 		if (charMapTmp2 != null)
 			return;
 
@@ -276,7 +276,7 @@ class FontManager
 			if (charMapTmp2 != null)
 				return;
 
-			charMapTmp2 = new Dictionary<string, char>();
+			Dictionary<string, char> charMap = new Dictionary<string, char>();
 			charFlagMap = new Dictionary<char, CharacterInfo.CharFlags>();
 
 			string resourceName = "SG.CharMap.xlsx";
@@ -294,11 +294,12 @@ class FontManager
 					while ((key = values[row, 0]) != null)
 					{
 						IValue value = values[row, 1];
-						charMapTmp2.Add(key.Text, value.Text[0]);
+						charMap.Add(key.Text, value.Text[0]);
 						++row;
 					}
 				}
 			}
+			charMapTmp2 = charMap;
 		}
 	}
 
