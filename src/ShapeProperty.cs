@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.IO;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
@@ -16,7 +17,7 @@ internal class ShapeProperty
 
 	internal static PropertyInfo[] descriptors;
 
-	internal static Dictionary<PropertyId, DefaultShapeProperty> descriptorCache;
+	internal static ConcurrentDictionary<PropertyId, DefaultShapeProperty> descriptorCache;
 
 	internal ShapeProperty(PropertyId id)
 	{
@@ -56,7 +57,7 @@ internal class ShapeProperty
 		// Slots are indexed directly by the numeric property id, so the array must be longer than
 		// the highest registered id.
 		descriptors = new PropertyInfo[1990];
-		descriptorCache = new Dictionary<PropertyId, DefaultShapeProperty>();
+		descriptorCache = new ConcurrentDictionary<PropertyId, DefaultShapeProperty>();
 		// The DefaultShapeProperty of each id, which carries the set's default value, is cached on
 		// first use (ShapePropertyList.GetDefault), not here: PropertySetDefaults' constructor
 		// calls GetLastValueId, so when its static constructor runs first it starts this one
@@ -1716,7 +1717,7 @@ internal class ShapeProperty
 					if (!descriptorCache.TryGetValue(id, out property))
 					{
 						property = new DefaultShapeProperty(id, GetDefaultValue(id));
-						descriptorCache.Add(id, property);
+						descriptorCache.TryAdd(id, property);
 					}
 				}
 			}
