@@ -9,6 +9,25 @@ public class CoreUtilitiesTests
 	}
 
 	[Fact]
+	public void BigUnsignedPowRaisesTheBaseToTheExponent()
+	{
+		BigUnsigned value = new BigUnsigned(3ul);
+		value.Pow(5, true);
+		Assert.Equal(243ul, (ulong)value);
+	}
+
+	[Fact]
+	public void CircularQueueReplaceAtTailOnAQueueNotFullKeepsTheValue()
+	{
+		CircularQueue<int> queue = new CircularQueue<int>();
+		queue.Clear();
+		queue.Enqueue(1);
+		queue.ReplaceAtTail(2);
+		Assert.Equal(1, queue.DequeueHead());
+		Assert.Equal(2, queue.DequeueHead());
+	}
+
+	[Fact]
 	public void EncodeSpacesEndsAtNul()
 	{
 		Assert.Equal("a%20b", Utilities.EncodeSpaces("a b\0c"));
