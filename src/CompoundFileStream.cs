@@ -527,7 +527,7 @@ internal class CompoundFileStream : StreamBase
 
         if (available < _cacheEnd)
         {
-            for (int i = Math.Max(_cacheStart, available) % _cacheSize; i < (_cacheEnd - _cacheStart); i++)
+            for (int i = Math.Max(_cacheStart, available) - _cacheStart; i < (_cacheEnd - _cacheStart); i++)
             {
                 _cache[i] = 0;
             }
