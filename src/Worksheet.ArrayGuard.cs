@@ -172,12 +172,16 @@ internal partial class Worksheet
 				switch (result.GetKind())
 				{
 				case FormulaCore.FormulaValueKind.Number:
-					// A zero numeric result does not overwrite the stored value and does not set
-					// complexFlag.
+					// A zero numeric result is stored as the empty kind, which reads as the number 0.
 					if (result.dno != 0.0)
 					{
 						value = result.dno;
 						this.complexFlag = 1;
+					}
+					else
+					{
+						this.SetNoneKind(book, ref value);
+						value = 0.0;
 					}
 					break;
 				case FormulaCore.FormulaValueKind.Logical:

@@ -174,6 +174,24 @@ public class FactoryCalcChainsTests
 		Assert.Equal(20.0, cells["C1"].Value);
 	}
 
+	// A cached result is stored into a formula that waits to be calculated (as a file's values are
+	// read); a zero replaces the value the cell held before, as any other number does.
+	[Fact]
+	public void AZeroResultStoredIntoAWaitingFormulaReplacesItsEarlierText()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["B1"].Value = "n";
+		cells["A1"].Formula = "=B1";
+		Assert.Equal("n", cells["A1"].Value);
+		workbook.WorkbookSet.Calculation = Calculation.Manual;
+		cells["B1"].Value = 0;
+		FormulaCore.CalcValue zero = new FormulaCore.CalcValue(false);
+		zero.SetValue(0.0);
+		((Worksheet)workbook.Worksheets[0]).CopyAt(0, 0, zero);
+		Assert.Equal(0.0, cells["A1"].Value);
+	}
+
 	// A circular pair converges with iteration on, and keeps one pass's values with it off.
 	[Fact]
 	public void ACircularPairIsIteratedToItsFixedPoint()
