@@ -135,12 +135,16 @@ internal partial class Worksheet
 				{
 					case sg_啌.觕.鷝:
 						double dValue = result.NumberValue;
-						// A zero number writes nothing, so the cell keeps whatever value it held
-						// before this call.
+						// A zero number is stored as the empty kind, which reads as the number 0.
 						if (dValue != 0)
 						{
 							kindCode = 1;
 							NumericValue = dValue;
+						}
+						else
+						{
+							this.鳮(book, CellKind.鳮);
+							NumericValue = 0;
 						}
 						break;
 					case sg_啌.觕.龻: SetBoolean(book, result.뽹()); break;
