@@ -380,11 +380,11 @@ internal partial class FormulaCore
     }
 
     /// <summary>
-    /// defaultValue is not passed to dmc here, unlike the Formula2 overload.
+    /// An empty value (an omitted argument) gives defaultValue, as the Formula2 overload does.
     /// </summary>
     internal static double EvaluateDouble(ref CalcEngine.CalcContext state, FormulaResult argument, double defaultValue)
     {
-        return argument.ToNumber(ref state);
+        return argument.IsEmpty() ? defaultValue : argument.ToNumber(ref state);
     }
 
     internal static bool EvaluateBool(ref CalcEngine.CalcContext state, FormulaResult argument)

@@ -786,7 +786,7 @@ internal partial class sg_桀
 
 	internal static double 쐲(ref sg_羒.zf value, 爣 converter, double defaultValue)
 	{
-		return converter.쿛(ref value);
+		return converter.ᭋ() ? defaultValue : converter.쿛(ref value);
 	}
 
 	internal static bool 쐲(ref sg_羒.zf value, 爣 converter)

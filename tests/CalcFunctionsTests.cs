@@ -12,4 +12,11 @@ public class CalcFunctionsTests
 		Assert.Null(new FormulaCore.FunctionInfo(255, 0, 255, OperandClass.Value, OperandClass.RepeatedReference, none).GetName());
 		Assert.Null(new FormulaCore.FunctionInfo(380, 2, 2, OperandClass.Reference, OperandClass.Reference, none).GetName());
 	}
+
+	[Fact]
+	public void AnEmptyEvaluatedArgumentReadAsANumberGivesTheSuppliedDefault()
+	{
+		CalcEngine.CalcContext state = default;
+		Assert.Equal(1000.0, FormulaCore.EvaluateDouble(ref state, new FormulaCore.FormulaResult(), 1000.0));
+	}
 }
