@@ -483,6 +483,8 @@ internal partial class DrawingNode : IDrawingNode
                             id = null;
                         }
                     }
+                    else if (shape == null)
+                        shape = CreateShape(shapes, parent);
                     number = shape.shapeId;
                     if (!context.IgnoreIdBlocks())
                     {

@@ -416,6 +416,8 @@ internal partial class ShapeFactory
 							id = null;
 						}
 					}
+					else if (_shape == null)
+						_shape = CreateFromShapeType(_shapes, _parent);
 
 					internalID = _shape._id;
 

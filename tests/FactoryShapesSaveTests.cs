@@ -460,6 +460,21 @@ public class FactoryShapesSaveTests
 		}
 	}
 
+	[Fact]
+	public void AVmlShapeWithNeitherIdNorSpidIsDroppedAndTheOtherCommentsOpen()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["B2"].AddComment("Kept");
+		sheet.Cells["C3"].AddComment("Nameless");
+		byte[] package = Packages.EditPart(sheet.SaveToMemory(FileFormat.OpenXMLWorkbook), "xl/drawings/vmlDrawing1.vml", xml =>
+		{
+			Assert.Contains("<v:shape id=\"_x0000_s1026\"", xml);
+			return xml.Replace("<v:shape id=\"_x0000_s1026\"", "<v:shape");
+		});
+		IWorksheet opened = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(package).Worksheets[0];
+		Assert.Equal("Kept", opened.Cells["B2"].Comment.Shape.TextFrame.Characters.Text);
+	}
+
 	private static void AssertShape(IShape shape, ShapeType type, double left, double top, double width, double height)
 	{
 		Assert.Equal(type, shape.Type);
