@@ -504,6 +504,7 @@ internal abstract partial class AxisLayout
                     lineCount = 1;
                     if (labelSource.IsMultiLevel())
                     {
+                        lineCount = group.GetCategoryLevels();
                         intervalSpacing = 1;
                         labelStep = 1;
                     }

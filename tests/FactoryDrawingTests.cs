@@ -229,6 +229,32 @@ public class FactoryDrawingTests
 	}
 
 	[Fact]
+	public void ACategoryAxisOverTwoColumnsOfLabelsDrawsBothLevels()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:C4"].Value = new object[,] { { "North", "Jan", 1.0 }, { null, "Feb", 2.0 }, { "South", "Jan", 3.0 }, { null, "Feb", 4.0 } };
+		IShape chartShape = sheet.Shapes.AddChart(10, 80, 400, 300);
+		IChart chart = chartShape.Chart;
+		chart.ChartType = ChartType.ColumnClustered;
+		chart.HasLegend = false;
+		ISeries series = chart.SeriesCollection.Add();
+		series.Values = "=Sheet1!$C$1:$C$4";
+		series.XValues = "=Sheet1!$A$1:$B$4";
+
+		RenderDevice device = ((Worksheet)sheet).getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		new ChartShapeHost(chartShape).Render(context, new IntRect(0, 0, 2000, 2000), PixelBounds(device, chartShape));
+		var texts = context.Drawn.Where(item => item.Operation == "Text").ToList();
+		// The months are the inner level next to the axis; the regions are the outer level below.
+		var jan = texts.First(item => item.Text == "Jan");
+		var north = texts.Single(item => item.Text == "North");
+		var south = texts.Single(item => item.Text == "South");
+		Assert.True(north.Bounds.GetTop() > jan.Bounds.GetTop());
+		Assert.True(south.Bounds.GetLeft() > north.Bounds.GetLeft());
+	}
+
+	[Fact]
 	public void ARectangleAnOvalALineAndAPictureAreDrawnAtTheirPlaces()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
