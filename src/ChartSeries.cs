@@ -1310,9 +1310,10 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 	internal void SetNumber(double value)
 	{
 		// A number is stored as a one-element array-constant formula, for example 2.5 becomes
-		// "{2.5}". The fields below then mark it as literal numeric data, overriding what
-		// SetFormulaText chose.
-		string text = "{" + value.ToString() + "}";
+		// "{2.5}", written with the decimal separator of the workbook set's culture, which
+		// SetFormulaText parses with. The fields below then mark it as literal numeric data,
+		// overriding what SetFormulaText chose.
+		string text = "{" + value.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace('.', GetFormulaContext().Host.GetLocale().DecimalSeparator()) + "}";
 		SetFormulaText(text, false);
 		literalText = null;
 		sourceMode = SourceMode.Literal;

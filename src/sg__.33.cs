@@ -1338,7 +1338,8 @@ internal class sg_트 : sg_썋.썬
 
 	internal void 븹(double value)
 	{
-		string arrayFormula = "{" + value.ToString() + "}";
+		// Written with the decimal separator of the workbook set's culture, which 비 parses with.
+		string arrayFormula = "{" + value.ToString(global::System.Globalization.CultureInfo.InvariantCulture).Replace('.', 뿱().dkp.뼕().뺑()) + "}";
 		비(arrayFormula, false);
 		literal = null;
 		sourceType = sg_톏.비;

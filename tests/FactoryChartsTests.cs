@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
@@ -34,6 +35,28 @@ public class FactoryChartsTests
 		sheet.Workbook.WorkbookSet.Calculate();
 		cache = ((ChartSeries2)chart.SeriesCollection[0]).GetData().GetEvaluatedValuesRef().GetCache();
 		Assert.Equal(new double[] { 1.0, 5.0, 3.0 }, new double[] { cache.GetNumber(0, out _), cache.GetNumber(1, out _), cache.GetNumber(2, out _) });
+	}
+
+	[Fact]
+	public void ASeriesGivenAFractionKeepsItWhileTheThreadCultureWritesDecimalCommas()
+	{
+		Signed.Set(true);
+		IWorksheet sheet = Factory.GetWorkbook(new CultureInfo("en-US")).Worksheets[0];
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		ISeries series = chart.SeriesCollection.Add();
+		CultureInfo before = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			series.Values = 2.5;
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = before;
+		}
+		ChartSeries.ChartCache cache = ((ChartSeries2)series).GetData().GetEvaluatedValuesRef().GetCache();
+		Assert.Equal(1, cache.Count());
+		Assert.Equal(2.5, cache.GetNumber(0, out _));
 	}
 
 	[Fact]
