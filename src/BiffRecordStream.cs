@@ -875,9 +875,7 @@ internal abstract class BiffStreamBase {
 				Monitor.Exit(this);
 				locked = false;
 			}
-			if (stream.Read(buffer, start, count) != count) {
-				throw new System.IO.EndOfStreamException();
-			}
+			stream.ReadExactly(buffer, start, count);
 			if (unlock) {
 				Monitor.Enter(this);
 				locked = true;

@@ -128,6 +128,24 @@ public class FilesTests
 		Assert.Equal(new byte[400], back);
 	}
 
+	/// <summary>A stream that returns at most 5 bytes a read, as network or decompressing streams may.</summary>
+	internal sealed class ShortReadStream : MemoryStream
+	{
+		internal ShortReadStream(byte[] bytes) : base(bytes) { }
+
+		public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 5));
+	}
+
+	[Fact]
+	public void TheBiffReadAheadFillsABlockFromAStreamThatReturnsFewerBytesAtATime()
+	{
+		byte[] data = SampleData().AsSpan(0, 1000).ToArray();
+		BiffStreamBase.BlockStreamReader reader = new BiffStreamBase.BlockStreamReader(new ShortReadStream(data), 1, 16384, 0);
+		int start = 0, end = 0, slot = 0;
+		reader.NextBlock(ref start, ref end, ref slot);
+		Assert.Equal(data, reader.Buffer.AsSpan(start, end - start).ToArray());
+	}
+
 	[Fact]
 	public void CompoundFileWith4096ByteSectorsReadsBack()
 	{
