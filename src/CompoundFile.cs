@@ -548,7 +548,7 @@ internal class CompoundFile
                     stream.Position = filePosition;
                     position = filePosition;
                 }
-                read = stream.Read(buffer, offset, count);
+                read = stream.ReadAtLeast(new Span<byte>(buffer, offset, count), count, false);
                 filePosition += (uint)read;
                 count -= read;
                 offset += read;

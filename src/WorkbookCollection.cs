@@ -334,7 +334,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 			
 			// Read the first 8 bytes so we can check for valid stream formats.
 			var start = new byte[8];
-			stream.Read(start, 0, 8);
+			stream.ReadAtLeast(start, 8, false);
 			
 			// Seek back to the beginning now.
 			stream.Seek(0, SeekOrigin.Begin);
