@@ -162,7 +162,7 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
     {
       stream.Position = pos;
       byte[] buffer = new byte[22];
-      stream.Read(buffer, 0, 22);
+      stream.ReadAtLeast(buffer, 22, false);
       if (ArrayUtil.IndexOfInt32(0x06054B50, buffer, 0, 22) == 0)
         return this.ReadEndOfCentralDirectory(buffer, 0, stream, pos);
 
@@ -181,7 +181,7 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
         if (pos < 0)
           pos = 0;
         stream.Seek(pos, SeekOrigin.Begin);
-        stream.Read(buffer, 0, buffer.Length);
+        stream.ReadAtLeast(buffer, buffer.Length, false);
         int found = ArrayUtil.IndexOfInt32(0x06054B50, buffer, 0, buffer.Length);
         if (found >= 0)
           return this.ReadEndOfCentralDirectory(buffer, found, stream, pos + found);
@@ -212,7 +212,7 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
     // Zip64 locator
     stream.Seek(record_pos - 20, SeekOrigin.Begin);
     buffer = new byte[56];
-    stream.Read(buffer, 0, 20);
+    stream.ReadAtLeast(buffer, 20, false);
     if (ArrayUtil.ReadInt32(buffer, 0) != 0x07064B50)
       ThrowCorrupt();
 
@@ -221,7 +221,7 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
     stream.Seek(zip64_end, SeekOrigin.Begin);
     // Reads the fixed 56-byte Zip64 end record. The central directory offset is its 8-byte field
     // at position 48.
-    stream.Read(buffer, 0, buffer.Length);
+    stream.ReadAtLeast(buffer, buffer.Length, false);
     if (ArrayUtil.ReadInt32(buffer, 0) != 0x06064B50)
       ThrowCorrupt();
     return ArrayUtil.ReadInt64(buffer, 48);
@@ -398,7 +398,7 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
       }
 
       byte[] block = new byte[42];
-      if (stream.Read(block, 0, block.Length) != block.Length)
+      if (stream.ReadAtLeast(block, block.Length, false) != block.Length)
         ListZip.ThrowCorrupt();
 
       int offset = 0;
@@ -524,7 +524,7 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
       this.headerOffset = cdfd.LocalHeaderOffset;           // offset in stream (header)
 
       byte[] block = new byte[30];
-      if (this.stream.Read(block, 0, block.Length) != block.Length)
+      if (this.stream.ReadAtLeast(block, block.Length, false) != block.Length)
         ListZip.ThrowCorrupt();
       if (ArrayUtil.IndexOfInt32(0x04034B50, block, 0, 4) != 0)   //SIG_EH
         ListZip.ThrowCorrupt();
