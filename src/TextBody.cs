@@ -1241,7 +1241,9 @@ internal class TextBody : Cell
 				if (runStart < end)
 				{
 					writer.WriteStartElement("a", "r", OpenXmlPackage.DrawingNamespace);
-					FontRecord font = runs[i].GetFont();
+					// Text before the first run start (i is then -1) has no run font and is
+					// written in the paragraph's default font.
+					FontRecord font = i < 0 ? defaultFont : runs[i].GetFont();
 					WriteRunProperties(writer, "rPr", font, defaultFont, chartText);
 					int next = i + 1;
 					int runEnd;
@@ -1268,7 +1270,7 @@ internal class TextBody : Cell
 				}
 				else
 				{
-					WriteRunProperties(writer, "endParaRPr", runs[i].GetFont(), defaultFont, chartText);
+					WriteRunProperties(writer, "endParaRPr", i < 0 ? defaultFont : runs[i].GetFont(), defaultFont, chartText);
 					break;
 				}
 			}

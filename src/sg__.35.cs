@@ -702,7 +702,9 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 				if (position < end)
 				{
 					writer.빏("a", "r", sg_섄.뾤);
-					sg_쓸 font = runs[index].비();
+					// Text before the first run start (index is then -1) has no run font and is
+					// written in the paragraph's default font.
+					sg_쓸 font = index < 0 ? defaultFont : runs[index].비();
 					this.WriteRunProperties(writer, "rPr", font, defaultFont, minimal);
 					int next = index + 1;
 					int runEnd;
@@ -735,7 +737,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					{
 						break;
 					}
-					this.WriteRunProperties(writer, "endParaRPr", runs[index].비(), defaultFont, minimal);
+					this.WriteRunProperties(writer, "endParaRPr", index < 0 ? defaultFont : runs[index].비(), defaultFont, minimal);
 					break;
 				}
 			}

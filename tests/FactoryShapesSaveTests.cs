@@ -286,6 +286,33 @@ public class FactoryShapesSaveTests
 		}
 	}
 
+	/// <summary>
+	/// An xls holding a button captioned "Hello World" whose first formatting run starts at
+	/// "World", so "Hello " has no run font, as another writer's file may hold it.
+	/// </summary>
+	private static IWorkbook OpenXlsButtonWithTextBeforeItsFirstRun()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Shapes.AddFormControl(FormControlType.ButtonControl, 150, 20, 80, 30).TextFrame.Characters.Text = "Hello World";
+		byte[] xls = sheet.Workbook.SaveToMemory(FileFormat.Excel8);
+		// The text object's runs follow its text in a 16-byte Continue record, led by the first
+		// run's character index.
+		byte[] runs = { (byte)'d', 0x3C, 0, 0x10, 0 };
+		int at = xls.AsSpan().IndexOf(runs);
+		Assert.True(at >= 0);
+		xls[at + runs.Length] = 6;
+		return Factory.GetWorkbookSet().Workbooks.OpenFromMemory(xls);
+	}
+
+	[Fact]
+	public void AButtonWithTextBeforeItsFirstRunSavesAsAPackageWithItsText()
+	{
+		IWorkbook opened = OpenXlsButtonWithTextBeforeItsFirstRun();
+		Assert.Equal("Hello World", opened.Worksheets[0].Shapes[0].TextFrame.Characters.Text);
+		IWorkbook read = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(opened.SaveToMemory(FileFormat.OpenXMLWorkbook));
+		Assert.Equal("Hello World", read.Worksheets[0].Shapes[0].TextFrame.Characters.Text);
+	}
+
 	[Fact]
 	public void AnOpenedShapeKeepsItsThemeStyleAndSavesAgain()
 	{
