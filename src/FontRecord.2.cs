@@ -430,24 +430,20 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
         
         internal void WriteHtmlRichText(sg_섻 writer, ref sg_잗 text, sg_잗.ug[] runs)
         {
+            // A null runs array writes nothing at all.
             if (runs != null)
             {
                 int i = 0;
                 int num = 0;
                 while (i < text.뻿())
                 {
-                    // The loop writes only while the position is exactly the start of the next
-                    // run, and stops at the first position that is not. A null runs array writes
-                    // nothing at all.
-                    if (num >= runs.Length || i != runs[num].븹())
-                    {
-                        break;
-                    }
                     writer.븹("font");
                     // Counts the elements opened for this run (the font element plus each style
                     // element), so the loop below closes all of them after the text.
                     int num2 = 1;
-                    FontRecord font = runs[num].비();
+                    // Text before the first run start is written in the workbook's default font,
+                    // which a font element's missing attributes also read back as.
+                    FontRecord font = num < runs.Length && i == runs[num].븹() ? runs[num++].비() : this.빰().쁔();
                     writer.뺆("face", font.name);
                     ((XmlPartWriter)writer).WriteIntAttribute("size", (int)font.size);
                     writer.븹("color", ref font.color);
@@ -482,7 +478,6 @@ internal class FontRecord : sg_옡<FontRecord, FontRecord.Collection>, sg_앛<Fo
                         writer.븹("sup");
                         num2++;
                     }
-                    num++;
                     int num3 = (num < runs.Length) ? runs[num].븹() : text.뻿();
                     text.븹(((XmlPartWriter)writer).GetXmlWriter(), i, num3 - i);
                     i = num3;

@@ -1123,14 +1123,11 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
                 int offset = 0;
                 int run_i = 0;
                 while (offset < text.Length()) {
-                    // Writing stops at the first run that does not start at the current offset;
-                    // text before the first run, or past a gap, is not written.
-                    if (run_i >= runs.Length || offset != runs[run_i].GetPosition()) {
-                        break;
-                    }
                     writer.WriteStartElement("font");
                     int ancestor_count = 1;
-                    FontRecord font = runs[run_i].GetFont();
+                    // Text before the first run start is written in the workbook's default font,
+                    // which a font element's missing attributes also read back as.
+                    FontRecord font = run_i < runs.Length && offset == runs[run_i].GetPosition() ? runs[run_i++].GetFont() : this.GetWorkbook().GetDefaultFont();
                     writer.WriteAttribute("face", font.name);
                     ((XmlPartWriter)writer).WriteIntAttribute("size", (int)font.size);
                     writer.WriteColorAttribute("color", ref font.color);
@@ -1158,7 +1155,6 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
                         writer.WriteStartElement("sup");
                         ancestor_count++;
                     }
-                    run_i++;
                     int run_end = run_i < runs.Length ? runs[run_i].GetPosition() : text.Length();
                     text.WriteEscaped(((XmlPartWriter)writer).GetXmlWriter(), offset, run_end - offset);
                     offset = run_end;

@@ -314,6 +314,18 @@ public class FactoryShapesSaveTests
 	}
 
 	[Fact]
+	public void AButtonsLegacyDrawingKeepsTheTextBeforeItsFirstRun()
+	{
+		byte[] package = OpenXlsButtonWithTextBeforeItsFirstRun().SaveToMemory(FileFormat.OpenXMLWorkbook);
+		using (ZipArchive zip = new ZipArchive(new MemoryStream(package)))
+		{
+			System.Xml.XmlDocument vml = new System.Xml.XmlDocument();
+			vml.Load(zip.GetEntry("xl/drawings/vmlDrawing1.vml").Open());
+			Assert.Equal("Hello World", vml.GetElementsByTagName("div")[0].InnerText);
+		}
+	}
+
+	[Fact]
 	public void AnOpenedShapeKeepsItsThemeStyleAndSavesAgain()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
