@@ -865,7 +865,7 @@ internal partial class CellColumn {
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						// Leading formula cells counted as plain numbers are summed straight from
 						// CellSlots in bulk. The rest go through each cell.
-						int plain = CellColumn.CountReadyRows(cells, store.ChainLinks(), from, first, length);
+						int plain = CellColumn.CountReadyRows(cells, store.ChainLinks(), FirstIndex + first - DataOffset, first, length);
 						double[] slots = store.CellSlots.Items;
 						if (plain != 0) {
 							accumulator.AddNumbers(slots, first, plain);
@@ -909,7 +909,7 @@ internal partial class CellColumn {
 					case CellKind.Formula:
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						double[] slots = store.CellSlots.Items;
-						first += CellColumn.CountReadyRows(cells, store.ChainLinks(), from, first, length);
+						first += CellColumn.CountReadyRows(cells, store.ChainLinks(), FirstIndex + first - DataOffset, first, length);
 						꼖 workbookSet = store.Dependencies();
 						for (; first <= last; first++) {
 							cells[first].뽔(workbookSet, visitor, ref slots[first]);

@@ -338,4 +338,41 @@ public class FactoryDataFeaturesTests
 		Assert.Equal(1, cells["D6:E6"].Hyperlinks.Count);
 		Assert.Equal(0, cells["F6"].Hyperlinks.Count);
 	}
+
+	[Fact]
+	public void AnAboveAverageRuleOverANumberThenFormulasWithATextResultAveragesOnlyTheNumbers()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = "Head";
+		cells["A2"].Value = 0;
+		cells["A3"].Formula = "=0";
+		cells["A4"].Formula = "=\"x\"";
+		cells["A5"].Formula = "=1";
+		cells["A6"].Formula = "=0.4";
+		cells["A2:A6"].FormatConditions.AddAboveAverage().Interior.Color = Colors.Red;
+		cells["A1:A6"].AutoFilter(0, Colors.Red, AutoFilterOperator.CellColor, null, true);
+		// The average of 0, 0, 1 and 0.4 is 0.35, so 1 and 0.4 are above it.
+		Assert.False(cells["A5"].EntireRow.Hidden);
+		Assert.False(cells["A6"].EntireRow.Hidden);
+		Assert.True(cells["A2"].EntireRow.Hidden);
+	}
+
+	[Fact]
+	public void AUniqueValuesRuleOverANumberThenFormulasSeesTheRepeatedTextResults()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = "Head";
+		cells["A2"].Value = 0;
+		cells["A3"].Formula = "=0";
+		cells["A4"].Formula = "=\"x\"";
+		cells["A5"].Formula = "=1";
+		cells["A6"].Formula = "=\"x\"";
+		cells["A2:A6"].FormatConditions.AddUniqueValues().Interior.Color = Colors.Red;
+		cells["A1:A6"].AutoFilter(0, Colors.Red, AutoFilterOperator.CellColor, null, true);
+		// 1 is the one value that is not repeated.
+		Assert.False(cells["A5"].EntireRow.Hidden);
+		Assert.True(cells["A4"].EntireRow.Hidden);
+	}
 }
