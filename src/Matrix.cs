@@ -950,12 +950,12 @@ internal class Matrix
 
         /// <summary>
         /// Advances to the next lexicographic ordering in place and returns false at the last one.
-        /// Lengths up to 2 never advance.
+        /// A length below 2 never advances.
         /// </summary>
         internal bool NextPermutation()
         {
             int i = _length - 2;
-            if (i <= 0)
+            if (i < 0)
                 return false;
             while (_indices[i + _offset] > _indices[i + _offset + 1] && i != 0)
                 i--;
@@ -981,7 +981,7 @@ internal class Matrix
         internal bool PreviousPermutation()
         {
             int i = _length - 2;
-            if (i <= 0)
+            if (i < 0)
                 return false;
             while (_indices[_offset + i] < _indices[_offset + i + 1] && i != 0)
                 i--;

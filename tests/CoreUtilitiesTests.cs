@@ -38,4 +38,15 @@ public class CoreUtilitiesTests
 	{
 		Assert.Equal("a\r\n\r\nb", Utilities.ConvertToCrLf("a\n\rb"));
 	}
+
+	[Fact]
+	public void PermutationOfTwoStepsToTheSwappedOrderAndBack()
+	{
+		Matrix.Permutation permutation = new Matrix.Permutation(new[] { 0, 1 }, 0, 2);
+		Assert.True(permutation.NextPermutation());
+		Assert.Equal(new[] { 1, 0 }, permutation.Indices);
+		Assert.False(permutation.NextPermutation());
+		Assert.True(permutation.PreviousPermutation());
+		Assert.Equal(new[] { 0, 1 }, permutation.Indices);
+	}
 }
