@@ -286,6 +286,45 @@ public class FactoryShapesSaveTests
 		}
 	}
 
+	/// <summary>
+	/// An xls holding a button captioned "Hello World" whose first formatting run starts at
+	/// "World", so "Hello " has no run font, as another writer's file may hold it.
+	/// </summary>
+	private static IWorkbook OpenXlsButtonWithTextBeforeItsFirstRun()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Shapes.AddFormControl(FormControlType.ButtonControl, 150, 20, 80, 30).TextFrame.Characters.Text = "Hello World";
+		byte[] xls = sheet.Workbook.SaveToMemory(FileFormat.Excel8);
+		// The text object's runs follow its text in a 16-byte Continue record, led by the first
+		// run's character index.
+		byte[] runs = { (byte)'d', 0x3C, 0, 0x10, 0 };
+		int at = xls.AsSpan().IndexOf(runs);
+		Assert.True(at >= 0);
+		xls[at + runs.Length] = 6;
+		return Factory.GetWorkbookSet().Workbooks.OpenFromMemory(xls);
+	}
+
+	[Fact]
+	public void AButtonWithTextBeforeItsFirstRunSavesAsAPackageWithItsText()
+	{
+		IWorkbook opened = OpenXlsButtonWithTextBeforeItsFirstRun();
+		Assert.Equal("Hello World", opened.Worksheets[0].Shapes[0].TextFrame.Characters.Text);
+		IWorkbook read = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(opened.SaveToMemory(FileFormat.OpenXMLWorkbook));
+		Assert.Equal("Hello World", read.Worksheets[0].Shapes[0].TextFrame.Characters.Text);
+	}
+
+	[Fact]
+	public void AButtonsLegacyDrawingKeepsTheTextBeforeItsFirstRun()
+	{
+		byte[] package = OpenXlsButtonWithTextBeforeItsFirstRun().SaveToMemory(FileFormat.OpenXMLWorkbook);
+		using (ZipArchive zip = new ZipArchive(new MemoryStream(package)))
+		{
+			System.Xml.XmlDocument vml = new System.Xml.XmlDocument();
+			vml.Load(zip.GetEntry("xl/drawings/vmlDrawing1.vml").Open());
+			Assert.Equal("Hello World", vml.GetElementsByTagName("div")[0].InnerText);
+		}
+	}
+
 	[Fact]
 	public void AnOpenedShapeKeepsItsThemeStyleAndSavesAgain()
 	{
@@ -458,6 +497,21 @@ public class FactoryShapesSaveTests
 		{
 			File.Delete(path);
 		}
+	}
+
+	[Fact]
+	public void AVmlShapeWithNeitherIdNorSpidIsDroppedAndTheOtherCommentsOpen()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["B2"].AddComment("Kept");
+		sheet.Cells["C3"].AddComment("Nameless");
+		byte[] package = Packages.EditPart(sheet.SaveToMemory(FileFormat.OpenXMLWorkbook), "xl/drawings/vmlDrawing1.vml", xml =>
+		{
+			Assert.Contains("<v:shape id=\"_x0000_s1026\"", xml);
+			return xml.Replace("<v:shape id=\"_x0000_s1026\"", "<v:shape");
+		});
+		IWorksheet opened = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(package).Worksheets[0];
+		Assert.Equal("Kept", opened.Cells["B2"].Comment.Shape.TextFrame.Characters.Text);
 	}
 
 	private static void AssertShape(IShape shape, ShapeType type, double left, double top, double width, double height)
