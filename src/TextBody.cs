@@ -1236,14 +1236,14 @@ internal class TextBody : Cell
 					runStart = start;
 					i--;
 				}
+				// Text before the first run start (i is then -1) has no run font and is
+				// written in the paragraph's default font.
+				FontRecord font = i < 0 ? defaultFont : runs[i].GetFont();
 				// When the paragraph has no text left (start has reached end), the run's font is
 				// written as endParaRPr instead of an empty run.
 				if (runStart < end)
 				{
 					writer.WriteStartElement("a", "r", OpenXmlPackage.DrawingNamespace);
-					// Text before the first run start (i is then -1) has no run font and is
-					// written in the paragraph's default font.
-					FontRecord font = i < 0 ? defaultFont : runs[i].GetFont();
 					WriteRunProperties(writer, "rPr", font, defaultFont, chartText);
 					int next = i + 1;
 					int runEnd;
@@ -1270,7 +1270,7 @@ internal class TextBody : Cell
 				}
 				else
 				{
-					WriteRunProperties(writer, "endParaRPr", i < 0 ? defaultFont : runs[i].GetFont(), defaultFont, chartText);
+					WriteRunProperties(writer, "endParaRPr", font, defaultFont, chartText);
 					break;
 				}
 			}

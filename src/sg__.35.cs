@@ -699,12 +699,12 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					position = start;
 					--index;
 				}
+				// Text before the first run start (index is then -1) has no run font and is
+				// written in the paragraph's default font.
+				sg_쓸 font = index < 0 ? defaultFont : runs[index].비();
 				if (position < end)
 				{
 					writer.빏("a", "r", sg_섄.뾤);
-					// Text before the first run start (index is then -1) has no run font and is
-					// written in the paragraph's default font.
-					sg_쓸 font = index < 0 ? defaultFont : runs[index].비();
 					this.WriteRunProperties(writer, "rPr", font, defaultFont, minimal);
 					int next = index + 1;
 					int runEnd;
@@ -737,7 +737,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 					{
 						break;
 					}
-					this.WriteRunProperties(writer, "endParaRPr", index < 0 ? defaultFont : runs[index].비(), defaultFont, minimal);
+					this.WriteRunProperties(writer, "endParaRPr", font, defaultFont, minimal);
 					break;
 				}
 			}
