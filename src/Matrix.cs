@@ -121,6 +121,7 @@ internal class Matrix
                 Trace.WriteLine(key + ": Matched");
                 return true;
             }
+            srcAndDest.CopyArrayFull(rows, cols, src, srcOffset, srcStride);
             Trace.WriteLine(string.Format("{0}: Copied {1}", key, srcAndDest));
         }
         else if (srcAndDest == null)

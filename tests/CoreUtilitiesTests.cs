@@ -49,4 +49,13 @@ public class CoreUtilitiesTests
 		Assert.True(permutation.PreviousPermutation());
 		Assert.Equal(new[] { 0, 1 }, permutation.Indices);
 	}
+
+	[Fact]
+	public void MatrixAssertSizeCopiesTheSourceIntoADestinationOfTheSameSizeThatDiffers()
+	{
+		Matrix destination = new Matrix(2, 1);
+		Assert.False(Matrix.AssertSize(null, ref destination, 2, new[] { 3.0, 4.0 }, 0));
+		Assert.Equal(3.0, destination[0, 0]);
+		Assert.Equal(4.0, destination[1, 0]);
+	}
 }
