@@ -422,15 +422,15 @@ internal class Matrix
     /// <summary>
     /// MultiplyTransposedLeft takes each output entry as a dot product of two contiguous columns,
     /// so A is turned into its transpose first. A square A is transposed in place and restored
-    /// afterwards, so A is briefly altered during the call. A non-square A is copied, and a row
-    /// vector needs no change.
+    /// afterwards, so A is briefly altered during the call. A non-square A, or one that shares its
+    /// storage with B (as when A is B), is copied, and a row vector needs no change.
     /// </summary>
     internal void Multiply(Matrix A, Matrix B)
     {
         bool transposeA = false;
         if (A.Rows != 1)
         {
-            if (A.Cols == A.Rows)
+            if (A.Cols == A.Rows && A.Values != B.Values)
             {
                 A.Transpose();
                 transposeA = true;

@@ -58,4 +58,13 @@ public class CoreUtilitiesTests
 		Assert.Equal(3.0, destination[0, 0]);
 		Assert.Equal(4.0, destination[1, 0]);
 	}
+
+	[Fact]
+	public void MatrixMultiplyOfASquareMatrixByItselfGivesItsSquare()
+	{
+		Matrix a = Matrix.Create(2, 2, new[] { 1.0, 3.0, 2.0, 4.0 }, 0, 2);
+		Matrix product = new Matrix(2, 2);
+		product.Multiply(a, a);
+		Assert.True(product.Equals(2, 2, new[] { 7.0, 15.0, 10.0, 22.0 }, 0, 2));
+	}
 }
