@@ -575,9 +575,12 @@ internal class Matrix
     internal void Clear()
     {
         double[] data = Values;
-        int last = _offset + Rows * Cols;
-        for (int n = _offset; n < last; n++)
-            data[n] = 0.0;
+        for (int c = 0; c < Cols; c++)
+        {
+            int last = ColOffset(c) + Rows;
+            for (int n = ColOffset(c); n < last; n++)
+                data[n] = 0.0;
+        }
     }
 
     internal void Clear(int atRow, int atCol, int numRows, int numCols)

@@ -67,4 +67,13 @@ public class CoreUtilitiesTests
 		product.Multiply(a, a);
 		Assert.True(product.Equals(2, 2, new[] { 7.0, 15.0, 10.0, 22.0 }, 0, 2));
 	}
+
+	[Fact]
+	public void MatrixClearOfAViewWithAWiderStrideClearsJustTheViewsCells()
+	{
+		Matrix matrix = Matrix.Create(3, 2, new[] { 1.0, 2.0, 3.0, 4.0, 5.0, 6.0 }, 0, 3);
+		matrix.SetView(0, 0, 2, 2);
+		matrix.Clear();
+		Assert.Equal(new[] { 0.0, 0.0, 3.0, 0.0, 0.0, 6.0 }, matrix.Values);
+	}
 }

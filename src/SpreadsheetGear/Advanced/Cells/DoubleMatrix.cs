@@ -450,12 +450,14 @@ namespace SpreadsheetGear.Advanced.Cells
 		internal void Zero()
 		{
 			double[] array = Data;
-			// This treats the storage as contiguous; it clears exactly the elements only when
-			// stride equals Rows.
-			int end = offset + Rows * Columns;
-			for (int i = offset; i < end; i++)
+			// Each column is cleared on its own, so a stride above Rows leaves the gaps alone.
+			for (int column = 0; column < Columns; column++)
 			{
-				array[i] = 0.0;
+				int end = ColumnStart(column) + Rows;
+				for (int i = ColumnStart(column); i < end; i++)
+				{
+					array[i] = 0.0;
+				}
 			}
 		}
 
