@@ -1409,7 +1409,7 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 					valueKinds = cache.GetValueKinds();
 					bool numeric = (valueKinds & ValueKinds.Number) != 0;
 					dataMode = (numeric ? SeriesValueType.Number : SeriesValueType.General);
-					if (!numeric)
+					if (numeric)
 					{
 						FillCache(true);
 					}
@@ -1425,9 +1425,9 @@ internal class ChartSeries : FormulaCore.IFormulaOwner
 					bool numeric = (valueKinds & ValueKinds.Number) != 0;
 					dataMode = (numeric ? SeriesValueType.Number : SeriesValueType.General);
 					// Time categories fall back to default sequence values when the data is
-					// numeric, multi-level or empty. Only non-numeric text gets filled from the
-					// cache.
-					if (numeric || multiLevel || !hasValues)
+					// non-numeric, multi-level or empty. Only numeric data, such as dates, gets
+					// filled from the cache.
+					if (!numeric || multiLevel || !hasValues)
 					{
 						FillDefaults(true);
 					}

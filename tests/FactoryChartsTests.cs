@@ -129,4 +129,25 @@ public class FactoryChartsTests
 			}
 		}
 	}
+
+	[Fact]
+	public void TimeScaleAndAutomaticAxesOverDateCategoriesRunFromTheFirstDateToTheLast()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = new DateTime(2024, 1, 1);
+		sheet.Cells["A2"].Value = new DateTime(2024, 1, 5);
+		sheet.Cells["A3"].Value = new DateTime(2024, 2, 1);
+		sheet.Cells["B1:B3"].Value = new object[,] { { 1.0 }, { 2.0 }, { 3.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.ChartType = ChartType.Line;
+		ISeries series = chart.SeriesCollection.Add();
+		series.Values = "=Sheet1!$B$1:$B$3";
+		series.XValues = "=Sheet1!$A$1:$A$3";
+		IAxis categories = chart.Axes[AxisType.Category];
+		categories.CategoryType = CategoryType.TimeScale;
+		Assert.Equal(new DateTime(2024, 1, 1).ToOADate(), categories.MinimumScale);
+		Assert.Equal(new DateTime(2024, 2, 1).ToOADate(), categories.MaximumScale);
+		categories.CategoryType = CategoryType.AutomaticScale;
+		Assert.Equal(new DateTime(2024, 1, 1).ToOADate(), categories.MinimumScale);
+	}
 }
