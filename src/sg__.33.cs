@@ -807,7 +807,7 @@ internal class sg_트 : sg_썋.썬
 	{
 		writer.WriteStartElement("c", "multiLvlStrRef");
 		WriteFormula(writer, false);
-		WriteMultiLvlStrCache(writer, "");
+		WriteMultiLvlStrCache(writer, "multiLvlStrCache");
 		writer.WriteEndElement();
 	}
 
