@@ -199,6 +199,8 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 									element.GetPackage().PushShapeRegistry(sheet);
 									ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadControls(element);
 								}
+								else
+									element.SkipElement();
 							}
 							else
 								element.SkipElement();
