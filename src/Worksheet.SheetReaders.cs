@@ -683,15 +683,23 @@ internal partial class Worksheet : CellTable, SpreadsheetGear.IWorksheet, Spread
 						this.sheet.columnHeights.SetDefault(b);
 					break;
 				case "customHeight":
+					if (!((XmlPartReader)this.element).ReadBoolean())
+						break;
 					this.defaultRowFlags |= RowFlags.CustomHeight;
 					break;
 				case "zeroHeight":
+					if (!((XmlPartReader)this.element).ReadBoolean())
+						break;
 					this.defaultRowFlags |= RowFlags.Hidden;
 					break;
 				case "thickTop":
+					if (!((XmlPartReader)this.element).ReadBoolean())
+						break;
 					this.defaultRowFlags |= RowFlags.ThickTop;
 					break;
 				case "thickBottom":
+					if (!((XmlPartReader)this.element).ReadBoolean())
+						break;
 					this.defaultRowFlags |= RowFlags.ThickBottom;
 					break;
 				case "outlineLevelRow":

@@ -1236,16 +1236,20 @@ internal partial class Worksheet
 				break;
 			}
 			case "customHeight":
-				rowFlags |= ExtendedColumnFlags.CustomHeight;
+				if (reader.GetBooleanValue())
+					rowFlags |= ExtendedColumnFlags.CustomHeight;
 				break;
 			case "zeroHeight":
-				rowFlags |= ExtendedColumnFlags.Hidden;
+				if (reader.GetBooleanValue())
+					rowFlags |= ExtendedColumnFlags.Hidden;
 				break;
 			case "thickTop":
-				rowFlags |= ExtendedColumnFlags.BestFit;
+				if (reader.GetBooleanValue())
+					rowFlags |= ExtendedColumnFlags.BestFit;
 				break;
 			case "thickBottom":
-				rowFlags |= ExtendedColumnFlags.Phonetic;
+				if (reader.GetBooleanValue())
+					rowFlags |= ExtendedColumnFlags.Phonetic;
 				break;
 			case "outlineLevelRow":
 				// The level is range-checked to 0..7, but only its presence is recorded.

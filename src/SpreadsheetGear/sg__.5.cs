@@ -1188,16 +1188,32 @@ namespace SpreadsheetGear
 					return;
 				}
 				case "customHeight":
-					this.栿 |= sg_炌.qm.栮;
+					if (this.coc.欉())
+					{
+						this.栿 |= sg_炌.qm.栮;
+						return;
+					}
 					return;
 				case "zeroHeight":
-					this.栿 |= sg_炌.qm.栌;
+					if (this.coc.欉())
+					{
+						this.栿 |= sg_炌.qm.栌;
+						return;
+					}
 					return;
 				case "thickTop":
-					this.栿 |= sg_炌.qm.栿;
+					if (this.coc.欉())
+					{
+						this.栿 |= sg_炌.qm.栿;
+						return;
+					}
 					return;
 				case "thickBottom":
-					this.栿 |= sg_炌.qm.桐;
+					if (this.coc.欉())
+					{
+						this.栿 |= sg_炌.qm.桐;
+						return;
+					}
 					return;
 				case "outlineLevelRow":
 					this.coc.栌(0, 7);
