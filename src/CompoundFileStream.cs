@@ -130,7 +130,16 @@ internal class CompoundFileStream : StreamBase
                     chunk = _cacheStart - _position;
                 }
 
-                _file.ReadChain(buffer, offset + read, chunk, _position, _startSector, ref _lastChainSector, ref _lastChainIndex, GetSectorSize());
+                // Only the allocated part is in the chain; bytes past it were never written and
+                // read as zero, as LoadCache does.
+                int available = Math.Max(0, Math.Min(chunk, _allocatedLength - _position));
+
+                if (available > 0)
+                {
+                    _file.ReadChain(buffer, offset + read, available, _position, _startSector, ref _lastChainSector, ref _lastChainIndex, GetSectorSize());
+                }
+
+                Array.Clear(buffer, offset + read + available, chunk - available);
                 _position += chunk;
 
                 if ((read += chunk) == count)

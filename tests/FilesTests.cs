@@ -128,6 +128,18 @@ public class FilesTests
 		Assert.Equal(new byte[400], back);
 	}
 
+	[Fact]
+	public void CompoundFileStreamGrownPastItsWrittenSectorsReadsZerosAcrossCacheWindows()
+	{
+		CompoundFileStream stream = CompoundFile.Create(new MemoryStream()).CreateStream("Workbook", 512);
+		stream.Write(SampleData(), 0, 5000);
+		stream.SetLength(8000);
+		stream.Position = 5000;
+		byte[] back = new byte[3000];
+		Assert.Equal(3000, stream.Read(back, 0, 3000));
+		Assert.Equal(new byte[3000], back);
+	}
+
 	/// <summary>A stream that returns at most 5 bytes a read, as network or decompressing streams may.</summary>
 	internal sealed class ShortReadStream : MemoryStream
 	{
