@@ -797,11 +797,16 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     }
 
     /// <summary>
-    /// Returns false for a negative input. Values up to ulong.MaxValue take the inline path.
+    /// Returns false for a negative input, whose magnitude is stored. Values up to ulong.MaxValue
+    /// take the inline path.
     /// </summary>
     internal static bool TryFromBigInteger(BigInteger value, out BigUnsigned result)
     {
         int sign = value.Sign;
+        if (sign < 0)
+        {
+            value = -value;
+        }
         if (value <= ulong.MaxValue)
         {
             result.small = (ulong)value;

@@ -17,6 +17,13 @@ public class CoreUtilitiesTests
 	}
 
 	[Fact]
+	public void BigUnsignedTryFromBigIntegerReturnsFalseForANegativeValue()
+	{
+		Assert.False(BigUnsigned.TryFromBigInteger(new System.Numerics.BigInteger(-5), out BigUnsigned result));
+		Assert.Equal(new BigUnsigned(5ul), result);
+	}
+
+	[Fact]
 	public void CircularQueueReplaceAtTailOnAQueueNotFullKeepsTheValue()
 	{
 		CircularQueue<int> queue = new CircularQueue<int>();
