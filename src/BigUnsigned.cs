@@ -1243,15 +1243,15 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     }
 
     /// <summary>
-    /// In array form the hash mixes in small, which is the count, followed by each used word.
-    /// Values that are equal but stored in different forms can therefore hash differently.
+    /// Starts from the low word and mixes in each further used word, so a one-word array hashes
+    /// like the same value held inline.
     /// </summary>
     public override int GetHashCode()
     {
-        int hash = small.GetHashCode();
+        int hash = this.LowWord.GetHashCode();
         if (words != null)
         {
-            for (int i = 0; i < this.Count; i++)
+            for (int i = 1; i < this.Count; i++)
             {
                 hash = HashHelper.Combine(hash, words[i].GetHashCode());
             }

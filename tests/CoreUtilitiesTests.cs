@@ -24,6 +24,15 @@ public class CoreUtilitiesTests
 	}
 
 	[Fact]
+	public void BigUnsignedHashCodeIsTheSameForAOneWordArrayAndTheInlineValue()
+	{
+		BigUnsigned inline = new BigUnsigned(5ul);
+		BigUnsigned array = new BigUnsigned(new ulong[] { 5 }, 1ul, 2u);
+		Assert.Equal(inline, array);
+		Assert.Equal(inline.GetHashCode(), array.GetHashCode());
+	}
+
+	[Fact]
 	public void CircularQueueReplaceAtTailOnAQueueNotFullKeepsTheValue()
 	{
 		CircularQueue<int> queue = new CircularQueue<int>();
