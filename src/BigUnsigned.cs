@@ -2862,8 +2862,8 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     }
 
     /// <summary>
-    /// Shifts left by shift bits. Zero stays zero. When the shift fits within the top word's
-    /// leading zeros, the word count is unchanged.
+    /// Shifts left by shift bits. Zero stays zero, and a shift of zero changes nothing. When the
+    /// shift fits within the top word's leading zeros, the word count is unchanged.
     /// </summary>
     internal void ShiftLeft(int shift, bool copy)
     {
@@ -2891,7 +2891,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             count = (uint)small;
             word = source[(int)count - 1];
-            if (word == 0uL)
+            if (word == 0uL || shift == 0)
             {
                 return;
             }

@@ -33,6 +33,14 @@ public class CoreUtilitiesTests
 	}
 
 	[Fact]
+	public void BigUnsignedShiftLeftByZeroLeavesAMultiWordValueUnchanged()
+	{
+		BigUnsigned value = new BigUnsigned(new ulong[] { 1, 2 });
+		value.ShiftLeft(0, true);
+		Assert.Equal(new BigUnsigned(new ulong[] { 1, 2 }), value);
+	}
+
+	[Fact]
 	public void CircularQueueReplaceAtTailOnAQueueNotFullKeepsTheValue()
 	{
 		CircularQueue<int> queue = new CircularQueue<int>();

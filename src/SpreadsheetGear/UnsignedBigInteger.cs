@@ -2518,7 +2518,7 @@ namespace SpreadsheetGear
 			{
 				length = (uint)_valueOrLength;
 				top = source[length - 1];
-				if (top == 0)
+				if (top == 0 || shift == 0)
 					return;
 				leadingZeros = MathHelper.LeadingZeroCount(top);
 				if (shift <= leadingZeros)
