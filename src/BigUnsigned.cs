@@ -2082,10 +2082,14 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
 
     /// <summary>
     /// Multiplies by the 128-bit value high:low, where high is expected to be non-zero. The caller
-    /// Multiply(DualWord) routes zero-high values to the single-word path.
+    /// Multiply(DualWord) routes zero-high values to the single-word path. Zero stays zero.
     /// </summary>
     private void Multiply(ulong high, ulong low, bool copy)
     {
+        if (this.IsZero)
+        {
+            return;
+        }
         ulong[] buffer = words;
         if (buffer == null)
         {

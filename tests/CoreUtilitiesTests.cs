@@ -41,6 +41,14 @@ public class CoreUtilitiesTests
 	}
 
 	[Fact]
+	public void BigUnsignedZeroTimesA128BitValueIsZero()
+	{
+		BigUnsigned value = new BigUnsigned(0ul);
+		value.Multiply(new UInt128(1ul, 0ul), true);
+		Assert.True(value.IsZero);
+	}
+
+	[Fact]
 	public void CircularQueueReplaceAtTailOnAQueueNotFullKeepsTheValue()
 	{
 		CircularQueue<int> queue = new CircularQueue<int>();

@@ -1780,6 +1780,8 @@ namespace SpreadsheetGear
 
 		private void Multiply(ulong high, ulong low, bool copy)
 		{
+			if (this.IsZero())
+				return;
 			var words = _words;
 			if (words == null)
 			{
