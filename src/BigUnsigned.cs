@@ -2670,6 +2670,12 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             quotient.ShiftRight(-totalShift, false);
         }
+        // Callers pass a remainder of at least the divisor, so the quotient is at least one even
+        // when the low-biased estimate falls just below one and truncates to zero.
+        if (quotient.IsZero)
+        {
+            quotient.Assign(1uL, false);
+        }
         BigUnsigned product = quotient * divisor;
         if (product > remainder)
         {

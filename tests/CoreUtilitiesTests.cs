@@ -49,6 +49,15 @@ public class CoreUtilitiesTests
 	}
 
 	[Fact]
+	public void BigUnsignedDividingAThreeWordValueByItselfGivesOne()
+	{
+		BigUnsigned value = new BigUnsigned(new ulong[] { 0, 0, 1 });
+		System.Threading.Tasks.Task<BigUnsigned> division = System.Threading.Tasks.Task.Run(() => value / value);
+		Assert.True(division.Wait(10000));
+		Assert.Equal(new BigUnsigned(1ul), division.Result);
+	}
+
+	[Fact]
 	public void CircularQueueReplaceAtTailOnAQueueNotFullKeepsTheValue()
 	{
 		CircularQueue<int> queue = new CircularQueue<int>();

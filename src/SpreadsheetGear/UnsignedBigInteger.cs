@@ -2309,6 +2309,10 @@ namespace SpreadsheetGear
 				quotient.ShiftLeft(scale, false);
 			else if (scale < 0)
 				quotient.ShiftRight(-scale, false);
+			// Callers pass a remainder of at least the divisor, so the quotient is at least one
+			// even when the low-biased estimate falls just below one and truncates to zero.
+			if (quotient.IsZero())
+				quotient.Assign(1ul, false);
 			var product = quotient * divisor;
 			if (product > remainder)
 			{
