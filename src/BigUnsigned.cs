@@ -2164,14 +2164,20 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             p0 = MathUtil.MultiplyFull(buffer[(int)index], low, out p1);
             MathUtil.AddWithCarry(ref p0, carryLow, ref p1);
-            ulong x0 = MathUtil.MultiplyFull(buffer[(int)index], high, out p2);
+            // p2 and p3 start at zero to gather carries, and the high halves x0High and x1High
+            // are added after, so no carry lands on a word that may already be full.
+            ulong x0High;
+            ulong x0 = MathUtil.MultiplyFull(buffer[(int)index], high, out x0High);
+            p2 = 0uL;
             MathUtil.AddWithCarry(ref p1, carryHigh, ref p2);
             MathUtil.AddWithCarry(ref p1, x0, ref p2);
             ulong y1High;
             ulong y1 = MathUtil.MultiplyFull(buffer[(int)index + 1], low, out y1High);
             MathUtil.AddWithCarry(ref p1, y1, ref p2);
-            ulong p3;
-            ulong x1 = MathUtil.MultiplyFull(buffer[(int)index + 1], high, out p3);
+            ulong p3 = 0uL;
+            MathUtil.AddWithCarry(ref p2, x0High, ref p3);
+            ulong x1High;
+            ulong x1 = MathUtil.MultiplyFull(buffer[(int)index + 1], high, out x1High);
             MathUtil.AddWithCarry(ref p2, y1High, ref p3);
             MathUtil.AddWithCarry(ref p2, x1, ref p3);
             ulong y2High;
@@ -2179,6 +2185,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             MathUtil.AddWithCarry(ref p2, y2, ref p3);
             ulong p4;
             ulong x2 = MathUtil.MultiplyFull(buffer[(int)index + 2], high, out p4);
+            MathUtil.AddWithCarry(ref p3, x1High, ref p4);
             MathUtil.AddWithCarry(ref p3, y2High, ref p4);
             MathUtil.AddWithCarry(ref p3, x2, ref p4);
             buffer[(int)index] = p0;

@@ -1,3 +1,4 @@
+using System.Numerics;
 using Xunit;
 
 public class CoreUtilitiesTests
@@ -55,6 +56,14 @@ public class CoreUtilitiesTests
 		System.Threading.Tasks.Task<BigUnsigned> division = System.Threading.Tasks.Task.Run(() => value / value);
 		Assert.True(division.Wait(10000));
 		Assert.Equal(new BigUnsigned(1ul), division.Result);
+	}
+
+	[Fact]
+	public void BigUnsignedMultiplyByA128BitValueKeepsEveryCarry()
+	{
+		BigUnsigned value = new BigUnsigned(new ulong[] { ulong.MaxValue, ulong.MaxValue, 1 });
+		value.Multiply(new UInt128(ulong.MaxValue, ulong.MaxValue), true);
+		Assert.Equal(((BigInteger.One << 129) - 1) * ((BigInteger.One << 128) - 1), (BigInteger)value);
 	}
 
 	[Fact]

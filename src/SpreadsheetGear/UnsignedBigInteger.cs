@@ -1841,22 +1841,28 @@ namespace SpreadsheetGear
 					ulong carry0 = 0, carry1 = 0;
 					do
 					{
-						ulong word1, word2, word3, word4;
+						ulong word1, word2 = 0, word3 = 0, word4;
 						ulong word0 = MathHelper.MultiplyFull(words[index], low, out word1);
 						MathHelper.AddWithCarry(ref word0, carry0, ref word1);
-						ulong highLow0 = MathHelper.MultiplyFull(words[index], high, out word2);
+						// word2 and word3 start at zero to gather carries, and the high halves
+						// highHigh0 and highHigh1 are added after, so no carry lands on a full word.
+						ulong highHigh0;
+						ulong highLow0 = MathHelper.MultiplyFull(words[index], high, out highHigh0);
 						MathHelper.AddWithCarry(ref word1, carry1, ref word2);
 						MathHelper.AddWithCarry(ref word1, highLow0, ref word2);
 						ulong lowHigh1;
 						ulong lowLow1 = MathHelper.MultiplyFull(words[index + 1], low, out lowHigh1);
 						MathHelper.AddWithCarry(ref word1, lowLow1, ref word2);
-						ulong highLow1 = MathHelper.MultiplyFull(words[index + 1], high, out word3);
+						MathHelper.AddWithCarry(ref word2, highHigh0, ref word3);
+						ulong highHigh1;
+						ulong highLow1 = MathHelper.MultiplyFull(words[index + 1], high, out highHigh1);
 						MathHelper.AddWithCarry(ref word2, lowHigh1, ref word3);
 						MathHelper.AddWithCarry(ref word2, highLow1, ref word3);
 						ulong lowHigh2;
 						ulong lowLow2 = MathHelper.MultiplyFull(words[index + 2], low, out lowHigh2);
 						MathHelper.AddWithCarry(ref word2, lowLow2, ref word3);
 						ulong highLow2 = MathHelper.MultiplyFull(words[index + 2], high, out word4);
+						MathHelper.AddWithCarry(ref word3, highHigh1, ref word4);
 						MathHelper.AddWithCarry(ref word3, lowHigh2, ref word4);
 						MathHelper.AddWithCarry(ref word3, highLow2, ref word4);
 						words[index] = word0;
