@@ -2862,6 +2862,8 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             this.Assign(quotient, copy);
             copy = false;
             this = quotient;
+            // this now shares the quotient's buffer, so the next division must copy it.
+            copyQuotient = true;
             exponent += zeros;
         }
         // Zeros at the end of the remainder mean a smaller power of ten would have divided

@@ -67,6 +67,16 @@ public class CoreUtilitiesTests
 	}
 
 	[Fact]
+	public void BigUnsignedStripTrailingDecimalZerosKeepsTheDigitsWhenALaterPowerOfTenDoesNotDivide()
+	{
+		BigUnsigned value = (BigUnsigned)(((BigInteger.One << 65) + 2) * BigInteger.Pow(10, 19));
+		int exponent = 0;
+		value.StripTrailingDecimalZeros(ref exponent, true);
+		Assert.Equal((BigInteger.One << 65) + 2, (BigInteger)value);
+		Assert.Equal(19, exponent);
+	}
+
+	[Fact]
 	public void CircularQueueReplaceAtTailOnAQueueNotFullKeepsTheValue()
 	{
 		CircularQueue<int> queue = new CircularQueue<int>();
