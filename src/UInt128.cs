@@ -771,17 +771,18 @@ internal struct UInt128 : IComparable<UInt128>
 		}
 		else
 		{
-			UInt128 sub;
+			UInt128 sub, over;
 			// Large quotients are rebuilt as the significand less one, shifted into place. The
-			// step repeats while the product still exceeds the remainder, so the quotient never
-			// overshoots and the remainder stays non-negative.
+			// step repeats while the product still exceeds the remainder (a product past 128 bits
+			// counts as exceeding it), so the quotient never overshoots and the remainder stays
+			// non-negative.
 			do
 			{
 				quotient.High = 0;
 				quotient.Low = significand = significand - 1;
 				quotient.Shl(rightShift);
-				sub = divisor * quotient;
-			} while (a < sub);
+				BigMul(divisor, quotient, out over, out sub);
+			} while (over.IsNonZero || a < sub);
 			a.Sub(sub);
 		}
 	}

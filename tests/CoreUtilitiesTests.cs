@@ -77,6 +77,15 @@ public class CoreUtilitiesTests
 	}
 
 	[Fact]
+	public void UInt128DivRemByAWordGivesTheQuotientWhenTheProductOfTheEstimatePassesTheTopBit()
+	{
+		UInt128 quotient = UInt128.DivRem(new UInt128(0xFFFFFFFFFFFFFFFF, 0xF9C364F5613FA2E7), 0x848A686A7F03276C, out ulong remainder);
+		Assert.Equal(1ul, quotient.High);
+		Assert.Equal(0xEE75A8871892AC62ul, quotient.Low);
+		Assert.Equal(0x3D16796807F5FB8Ful, remainder);
+	}
+
+	[Fact]
 	public void CircularQueueReplaceAtTailOnAQueueNotFullKeepsTheValue()
 	{
 		CircularQueue<int> queue = new CircularQueue<int>();

@@ -1016,18 +1016,19 @@ namespace SpreadsheetGear
 				}
 				return;
 			}
-			sg_뻓 product;
+			sg_뻓 product, overflow;
 			// For large quotients the significand is lowered by one on each pass and shifted back
-			// up until the product no longer exceeds the remainder. The result can still be below
-			// the true quotient, so callers keep dividing the remainder.
+			// up until the product no longer exceeds the remainder (a product past 128 bits counts
+			// as exceeding it). The result can still be below the true quotient, so callers keep
+			// dividing the remainder.
 			do
 			{
 				quotient.asr = 0uL;
 				quotient.ass = num2 = num2 - 1;
 				quotient.빏(exp);
-				product = 뺑(quotient, divisor);
+				@sg_뻓.븹(quotient, divisor, out overflow, out product);
 			}
-			while (!빥(product, remainder));
+			while (overflow.뻞() || !빥(product, remainder));
 			remainder.빏(product);
 		}
 
