@@ -797,11 +797,16 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     }
 
     /// <summary>
-    /// Returns false for a negative input. Values up to ulong.MaxValue take the inline path.
+    /// Returns false for a negative input, whose magnitude is stored. Values up to ulong.MaxValue
+    /// take the inline path.
     /// </summary>
     internal static bool TryFromBigInteger(BigInteger value, out BigUnsigned result)
     {
         int sign = value.Sign;
+        if (sign < 0)
+        {
+            value = -value;
+        }
         if (value <= ulong.MaxValue)
         {
             result.small = (ulong)value;
@@ -1238,15 +1243,15 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     }
 
     /// <summary>
-    /// In array form the hash mixes in small, which is the count, followed by each used word.
-    /// Values that are equal but stored in different forms can therefore hash differently.
+    /// Starts from the low word and mixes in each further used word, so a one-word array hashes
+    /// like the same value held inline.
     /// </summary>
     public override int GetHashCode()
     {
-        int hash = small.GetHashCode();
+        int hash = this.LowWord.GetHashCode();
         if (words != null)
         {
-            for (int i = 0; i < this.Count; i++)
+            for (int i = 1; i < this.Count; i++)
             {
                 hash = HashHelper.Combine(hash, words[i].GetHashCode());
             }
@@ -2077,10 +2082,14 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
 
     /// <summary>
     /// Multiplies by the 128-bit value high:low, where high is expected to be non-zero. The caller
-    /// Multiply(DualWord) routes zero-high values to the single-word path.
+    /// Multiply(DualWord) routes zero-high values to the single-word path. Zero stays zero.
     /// </summary>
     private void Multiply(ulong high, ulong low, bool copy)
     {
+        if (this.IsZero)
+        {
+            return;
+        }
         ulong[] buffer = words;
         if (buffer == null)
         {
@@ -2155,14 +2164,20 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             p0 = MathUtil.MultiplyFull(buffer[(int)index], low, out p1);
             MathUtil.AddWithCarry(ref p0, carryLow, ref p1);
-            ulong x0 = MathUtil.MultiplyFull(buffer[(int)index], high, out p2);
+            // p2 and p3 start at zero to gather carries, and the high halves x0High and x1High
+            // are added after, so no carry lands on a word that may already be full.
+            ulong x0High;
+            ulong x0 = MathUtil.MultiplyFull(buffer[(int)index], high, out x0High);
+            p2 = 0uL;
             MathUtil.AddWithCarry(ref p1, carryHigh, ref p2);
             MathUtil.AddWithCarry(ref p1, x0, ref p2);
             ulong y1High;
             ulong y1 = MathUtil.MultiplyFull(buffer[(int)index + 1], low, out y1High);
             MathUtil.AddWithCarry(ref p1, y1, ref p2);
-            ulong p3;
-            ulong x1 = MathUtil.MultiplyFull(buffer[(int)index + 1], high, out p3);
+            ulong p3 = 0uL;
+            MathUtil.AddWithCarry(ref p2, x0High, ref p3);
+            ulong x1High;
+            ulong x1 = MathUtil.MultiplyFull(buffer[(int)index + 1], high, out x1High);
             MathUtil.AddWithCarry(ref p2, y1High, ref p3);
             MathUtil.AddWithCarry(ref p2, x1, ref p3);
             ulong y2High;
@@ -2170,6 +2185,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             MathUtil.AddWithCarry(ref p2, y2, ref p3);
             ulong p4;
             ulong x2 = MathUtil.MultiplyFull(buffer[(int)index + 2], high, out p4);
+            MathUtil.AddWithCarry(ref p3, x1High, ref p4);
             MathUtil.AddWithCarry(ref p3, y2High, ref p4);
             MathUtil.AddWithCarry(ref p3, x2, ref p4);
             buffer[(int)index] = p0;
@@ -2661,6 +2677,12 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             quotient.ShiftRight(-totalShift, false);
         }
+        // Callers pass a remainder of at least the divisor, so the quotient is at least one even
+        // when the low-biased estimate falls just below one and truncates to zero.
+        if (quotient.IsZero)
+        {
+            quotient.Assign(1uL, false);
+        }
         BigUnsigned product = quotient * divisor;
         if (product > remainder)
         {
@@ -2840,6 +2862,8 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             this.Assign(quotient, copy);
             copy = false;
             this = quotient;
+            // this now shares the quotient's buffer, so the next division must copy it.
+            copyQuotient = true;
             exponent += zeros;
         }
         // Zeros at the end of the remainder mean a smaller power of ten would have divided
@@ -2857,8 +2881,8 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     }
 
     /// <summary>
-    /// Shifts left by shift bits. Zero stays zero. When the shift fits within the top word's
-    /// leading zeros, the word count is unchanged.
+    /// Shifts left by shift bits. Zero stays zero, and a shift of zero changes nothing. When the
+    /// shift fits within the top word's leading zeros, the word count is unchanged.
     /// </summary>
     internal void ShiftLeft(int shift, bool copy)
     {
@@ -2886,7 +2910,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             count = (uint)small;
             word = source[(int)count - 1];
-            if (word == 0uL)
+            if (word == 0uL || shift == 0)
             {
                 return;
             }

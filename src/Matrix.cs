@@ -121,6 +121,7 @@ internal class Matrix
                 Trace.WriteLine(key + ": Matched");
                 return true;
             }
+            srcAndDest.CopyArrayFull(rows, cols, src, srcOffset, srcStride);
             Trace.WriteLine(string.Format("{0}: Copied {1}", key, srcAndDest));
         }
         else if (srcAndDest == null)
@@ -421,15 +422,15 @@ internal class Matrix
     /// <summary>
     /// MultiplyTransposedLeft takes each output entry as a dot product of two contiguous columns,
     /// so A is turned into its transpose first. A square A is transposed in place and restored
-    /// afterwards, so A is briefly altered during the call. A non-square A is copied, and a row
-    /// vector needs no change.
+    /// afterwards, so A is briefly altered during the call. A non-square A, or one that shares its
+    /// storage with B (as when A is B), is copied, and a row vector needs no change.
     /// </summary>
     internal void Multiply(Matrix A, Matrix B)
     {
         bool transposeA = false;
         if (A.Rows != 1)
         {
-            if (A.Cols == A.Rows)
+            if (A.Cols == A.Rows && A.Values != B.Values)
             {
                 A.Transpose();
                 transposeA = true;
@@ -574,9 +575,12 @@ internal class Matrix
     internal void Clear()
     {
         double[] data = Values;
-        int last = _offset + Rows * Cols;
-        for (int n = _offset; n < last; n++)
-            data[n] = 0.0;
+        for (int c = 0; c < Cols; c++)
+        {
+            int last = ColOffset(c) + Rows;
+            for (int n = ColOffset(c); n < last; n++)
+                data[n] = 0.0;
+        }
     }
 
     internal void Clear(int atRow, int atCol, int numRows, int numCols)

@@ -1780,6 +1780,8 @@ namespace SpreadsheetGear
 
 		private void Multiply(ulong high, ulong low, bool copy)
 		{
+			if (this.IsZero())
+				return;
 			var words = _words;
 			if (words == null)
 			{
@@ -1839,22 +1841,28 @@ namespace SpreadsheetGear
 					ulong carry0 = 0, carry1 = 0;
 					do
 					{
-						ulong word1, word2, word3, word4;
+						ulong word1, word2 = 0, word3 = 0, word4;
 						ulong word0 = MathHelper.MultiplyFull(words[index], low, out word1);
 						MathHelper.AddWithCarry(ref word0, carry0, ref word1);
-						ulong highLow0 = MathHelper.MultiplyFull(words[index], high, out word2);
+						// word2 and word3 start at zero to gather carries, and the high halves
+						// highHigh0 and highHigh1 are added after, so no carry lands on a full word.
+						ulong highHigh0;
+						ulong highLow0 = MathHelper.MultiplyFull(words[index], high, out highHigh0);
 						MathHelper.AddWithCarry(ref word1, carry1, ref word2);
 						MathHelper.AddWithCarry(ref word1, highLow0, ref word2);
 						ulong lowHigh1;
 						ulong lowLow1 = MathHelper.MultiplyFull(words[index + 1], low, out lowHigh1);
 						MathHelper.AddWithCarry(ref word1, lowLow1, ref word2);
-						ulong highLow1 = MathHelper.MultiplyFull(words[index + 1], high, out word3);
+						MathHelper.AddWithCarry(ref word2, highHigh0, ref word3);
+						ulong highHigh1;
+						ulong highLow1 = MathHelper.MultiplyFull(words[index + 1], high, out highHigh1);
 						MathHelper.AddWithCarry(ref word2, lowHigh1, ref word3);
 						MathHelper.AddWithCarry(ref word2, highLow1, ref word3);
 						ulong lowHigh2;
 						ulong lowLow2 = MathHelper.MultiplyFull(words[index + 2], low, out lowHigh2);
 						MathHelper.AddWithCarry(ref word2, lowLow2, ref word3);
 						ulong highLow2 = MathHelper.MultiplyFull(words[index + 2], high, out word4);
+						MathHelper.AddWithCarry(ref word3, highHigh1, ref word4);
 						MathHelper.AddWithCarry(ref word3, lowHigh2, ref word4);
 						MathHelper.AddWithCarry(ref word3, highLow2, ref word4);
 						words[index] = word0;
@@ -2307,6 +2315,10 @@ namespace SpreadsheetGear
 				quotient.ShiftLeft(scale, false);
 			else if (scale < 0)
 				quotient.ShiftRight(-scale, false);
+			// Callers pass a remainder of at least the divisor, so the quotient is at least one
+			// even when the low-biased estimate falls just below one and truncates to zero.
+			if (quotient.IsZero())
+				quotient.Assign(1ul, false);
 			var product = quotient * divisor;
 			if (product > remainder)
 			{
@@ -2518,7 +2530,7 @@ namespace SpreadsheetGear
 			{
 				length = (uint)_valueOrLength;
 				top = source[length - 1];
-				if (top == 0)
+				if (top == 0 || shift == 0)
 					return;
 				leadingZeros = MathHelper.LeadingZeroCount(top);
 				if (shift <= leadingZeros)
