@@ -574,13 +574,7 @@ internal class Matrix
 
     internal void Clear()
     {
-        double[] data = Values;
-        for (int c = 0; c < Cols; c++)
-        {
-            int last = ColOffset(c) + Rows;
-            for (int n = ColOffset(c); n < last; n++)
-                data[n] = 0.0;
-        }
+        Clear(0, 0, Rows, Cols);
     }
 
     internal void Clear(int atRow, int atCol, int numRows, int numCols)

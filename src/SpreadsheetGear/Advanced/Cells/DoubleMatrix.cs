@@ -449,16 +449,8 @@ namespace SpreadsheetGear.Advanced.Cells
 
 		internal void Zero()
 		{
-			double[] array = Data;
 			// Each column is cleared on its own, so a stride above Rows leaves the gaps alone.
-			for (int column = 0; column < Columns; column++)
-			{
-				int end = ColumnStart(column) + Rows;
-				for (int i = ColumnStart(column); i < end; i++)
-				{
-					array[i] = 0.0;
-				}
-			}
+			Fill(0, 0, Rows, Columns, 0.0);
 		}
 
 		internal void Fill(int row, int column, int rowCount, int columnCount, double value)
